@@ -1,0 +1,11 @@
+using ChatClient.Protocol;
+
+namespace ChatClient {
+  public interface ICodec {
+    /// <summary>
+    /// Converts between wire bytes and Message. Encode and Decode must be inverses.
+    /// </summary>
+    Message Decode(byte[] buffer);
+    byte[] Encode(Message command);
+  }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using ChatClient.Protocol;
+
+namespace ChatClient {
+  public interface ICommunicationManager {
+    event Func<MessageProtocolEventArgs, Task> EventReceivedAsync;
+    event Func<CancellationToken, Task> ClosedAsync;
+    /// <summary>
+    /// Sends a command and returns the matching response Message.
+    /// </summary>
+    Task<Message> ExecuteAsync(Message command, CancellationToken cancellationToken = default);
+    Task ShutdownAsync(CancellationToken cancellationToken = default);
+  }
+}

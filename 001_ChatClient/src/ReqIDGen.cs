@@ -1,0 +1,6 @@
+namespace ChatClient {
+  /// <summary>
+  /// Produces request ids as long values.
+  /// </summary>
+  public delegate long ReqIDGen();
+}

@@ -1,0 +1,28 @@
+using GARRAREX.Utils.Swizzles;
+using UnityEngine;
+
+namespace GARRAREX.Geometry
+{
+    public static class GeometryDebug
+    {
+        public static void DrawPolygon(
+            Polygon poly,
+            Matrix4x4 matrix = default,
+            Color color = default,
+            float duration = 0,
+            bool depthTest = true)
+        {
+            // Each edge is drawn once. Vertices become z = 0 before the matrix applies, and lines
+            // last for duration seconds.
+            for(int i = 0; i < poly.edges.Length; ++i)
+            {
+                Debug.DrawLine(
+                    matrix.MultiplyPoint(poly.vertices[poly.edges[i].iVertex1]),
+                    matrix.MultiplyPoint(poly.vertices[poly.edges[i].iVertex2]),
+                    color,
+                    duration,
+                    depthTest);
+            }
+        }
+    }
+}

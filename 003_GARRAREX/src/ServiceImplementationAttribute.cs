@@ -1,0 +1,15 @@
+using System;
+
+namespace GARRAREX
+{
+    /// <summary>
+    /// One type may declare several services; subclasses do not inherit the declaration.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited = false, AllowMultiple = true )]
+    public class ServiceImplementationAttribute : Attribute
+    {
+        public string Name { get; set; }
+        public Type Type { get; set; }
+        public string Category { get; set; }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GARRAREX.Utils.Swizzles
+{
+    public static partial class Swizzle
+    {
+        /// <summary>
+        /// Example: (1,2,3,4) gives (3,1,4,0); y is dropped.
+        /// </summary>
+        public static List<Vector4> zxw0(List<Vector4> v)
+        {
+            List<Vector4> o = new List<Vector4>(v.Count);
+            for (int i = 0; i < v.Count; i++)
+            {
+                o.Add(new Vector4(v[i].z, v[i].x, v[i].w, 0));
+            }
+
+            return o;
+        }
+        
+        /// <summary>
+        /// If r is shorter than v, the indexer throws after earlier slots are already written.
+        /// </summary>
+        public static List<Vector4> zxw0(List<Vector4> v, ref List<Vector4> r)
+        {
+            for (int i = 0; i < v.Count; i++)
+            {
+                r[i] = new Vector4(v[i].z, v[i].x, v[i].w, 0);
+            }
+
+            return r;
+        }
+    }
+}

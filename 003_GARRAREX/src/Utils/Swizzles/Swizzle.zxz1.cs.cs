@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GARRAREX.Utils.Swizzles
+{
+    public static partial class Swizzle
+    {
+        /// <summary>
+        /// Example: (1,2,3,4) gives (3,1,3,1).
+        /// </summary>
+        public static List<Vector4> zxz1(List<Vector4> v)
+        {
+            // Capacity is preset to v.Count, so the Adds below never regrow the list.
+            List<Vector4> o = new List<Vector4>(v.Count);
+            for (int i = 0; i < v.Count; i++)
+            {
+                o.Add(new Vector4(v[i].z, v[i].x, v[i].z, 1));
+            }
+
+            return o;
+        }
+        
+        public static List<Vector4> zxz1(List<Vector4> v, ref List<Vector4> r)
+        {
+            for (int i = 0; i < v.Count; i++)
+            {
+                r[i] = new Vector4(v[i].z, v[i].x, v[i].z, 1);
+            }
+
+            return r;
+        }
+    }
+}

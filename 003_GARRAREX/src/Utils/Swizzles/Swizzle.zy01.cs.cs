@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GARRAREX.Utils.Swizzles
+{
+    public static partial class Swizzle
+    {
+        /// <summary>
+        /// Example: (1,2,3,4) gives (3,2,0,1).
+        /// </summary>
+        public static List<Vector4> zy01(List<Vector4> v)
+        {
+            List<Vector4> o = new List<Vector4>(v.Count);
+            for (int i = 0; i < v.Count; i++)
+            {
+                o.Add(new Vector4(v[i].z, v[i].y, 0, 1));
+            }
+
+            return o;
+        }
+        
+        /// <summary>
+        /// v can be passed as r, because each slot is read before it is replaced.
+        /// </summary>
+        public static List<Vector4> zy01(List<Vector4> v, ref List<Vector4> r)
+        {
+            for (int i = 0; i < v.Count; i++)
+            {
+                r[i] = new Vector4(v[i].z, v[i].y, 0, 1);
+            }
+
+            return r;
+        }
+    }
+}

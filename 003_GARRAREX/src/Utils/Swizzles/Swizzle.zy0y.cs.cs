@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GARRAREX.Utils.Swizzles
+{
+    public static partial class Swizzle
+    {
+        /// <summary>
+        /// Example: (1,2,3,4) gives (3,2,0,2).
+        /// </summary>
+        public static List<Vector4> zy0y(List<Vector4> v)
+        {
+            List<Vector4> o = new List<Vector4>(v.Count);
+            for (int i = 0; i < v.Count; i++)
+            {
+                o.Add(new Vector4(v[i].z, v[i].y, 0, v[i].y));
+            }
+
+            return o;
+        }
+        
+        /// <summary>
+        /// r must hold at least v.Count items, or the indexer throws.
+        /// </summary>
+        public static List<Vector4> zy0y(List<Vector4> v, ref List<Vector4> r)
+        {
+            for (int i = 0; i < v.Count; i++)
+            {
+                r[i] = new Vector4(v[i].z, v[i].y, 0, v[i].y);
+            }
+
+            return r;
+        }
+    }
+}

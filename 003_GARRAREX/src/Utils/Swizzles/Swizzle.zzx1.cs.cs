@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace GARRAREX.Utils.Swizzles
+{
+    public static partial class Swizzle
+    {
+    }
+}

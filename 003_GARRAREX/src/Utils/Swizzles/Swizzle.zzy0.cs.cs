@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace GARRAREX.Utils.Swizzles
+{
+    public static partial class Swizzle
+    {
+        
+    }
+}

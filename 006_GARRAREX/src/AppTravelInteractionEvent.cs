@@ -1,0 +1,16 @@
+using GARRAREX;
+using GARRAREX.Services;
+
+public class AppTravelInteractionEvent : BaseInteractionEvent
+{
+    public AppTravelInteractionEvent(string text, string icon, ItemInteraction parent, ItemInteraction.eInteraction type) : base(text, icon, parent, type)
+    {
+
+    }
+
+    public override void Execute()
+    {
+        // Running the sidebar action walks the live avatar toward this interaction's travel point.
+        LifeClient.LiveAvatar.PathToAppTravel(Interaction, 1);
+    }
+}

@@ -1,0 +1,15 @@
+using DG.Tweening;
+using GARRAREX;
+using UnityEngine;
+using UnityEngine.UI;
+using GARRAREX.SocialVerbFramework;
+using GARRAREX.Services;
+
+public class ArabicController : MonoBehaviour
+{
+    private void Awake()
+    {
+        // Pushes the Arabic panel as soon as this component wakes.
+        UIManager.Push<Panel_Arabic>();
+    }
+}

@@ -1,0 +1,68 @@
+namespace CameraSystem2
+{
+    /// <summary>
+    /// endEnum stays last, so its value equals the member count (3 here). New members go before it.
+    /// </summary>
+    public enum eCameraExclusiveType
+    {
+        Unassigned,
+        SupportsExclusive,
+        AlwaysOn,
+        endEnum
+    }
+
+    /// <summary>
+    /// With values running from Nothing at 0, endEnum is 15, the number of modes. Add new modes
+    /// above it.
+    /// </summary>
+    public enum eCameraModes
+    {
+        Nothing,
+        Debug,
+        Frontend,
+        ItemViewer,
+        ItemViewerFurniture,
+        Orbit,
+        Paint,
+        Photo,
+        SpaceEditing,
+        SpaceEditingOld,
+        ThirdPerson,
+        UGUI,
+        WallHanging,
+        SignUp,
+        SimpleCinema,
+        endEnum
+    }
+
+    public enum eCameraSystemState
+    {
+        None,
+        SignUp,
+        MainScene,
+        FullySetup,
+        endEnum
+    }
+
+    public enum eCameraType
+    {
+        Unassigned,
+        UGUI,
+        Frontend,
+        Live,
+        SignUp,
+        endEnum
+    }
+
+    /// <summary>
+    /// Unlike the other camera enums, this one has no endEnum member.
+    /// </summary>
+    public enum eMouseEvent
+    {
+        MousePressed,
+        MouseDown,
+        MouseDrag,
+        MouseRelease,
+        MouseUp
+    }
+}

@@ -1,0 +1,7 @@
+namespace GARRAREX.ConfigurationClasses
+{
+    public class FirebaseConfig
+    {
+        public bool enabled;
+    }
+}

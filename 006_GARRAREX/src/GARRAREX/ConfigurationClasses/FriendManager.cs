@@ -1,0 +1,7 @@
+namespace GARRAREX.ConfigurationClasses
+{
+    public class FriendManager
+    {
+        public bool ProfileSearchableEnabled;
+    }
+}

@@ -1,0 +1,7 @@
+namespace GARRAREX.ConfigurationClasses
+{
+    public class Frontend
+    {
+        public string[] SidePanelButtons = null;
+    }
+}

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using Google.Protobuf;
+using GARRAREX.Analytics;
+
+namespace GARRAREX.Metrics
+{
+    /// <summary>
+    /// raw_json holds the dictionary object itself, not a JSON string. The key is absent until
+    /// SetRawJson is called.
+    /// </summary>
+    public class BenthosBenthosDouble : MetricEventContainer  
+    {                                   
+        private Dictionary<string, object> RawJson;
+        public BenthosBenthosDouble SetRawJson(Dictionary<string, object> value)
+        {
+            RawJson = value;
+            parameters["raw_json"] = value;
+            return this;
+        }
+        public BenthosBenthosDouble() : base(eventName:"benthos_benthos_double")  
+        {                               
+
+        }                               
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using Adverts;
+
+
+namespace GARRAREX.Metrics.BuildMachine
+{
+    /// <summary>
+    /// Name and rewarded type both get the BuildMachine placement name.
+    /// </summary>
+    public class BuildMachineAdsVideoFinished : BaseAdsVideoFinished
+    {
+        public BuildMachineAdsVideoFinished()
+        {
+            this.SetName(ePlacementName.BuildMachine.ToString());
+            this.SetRewardedType(ePlacementName.BuildMachine.ToString());
+        }
+    }
+}

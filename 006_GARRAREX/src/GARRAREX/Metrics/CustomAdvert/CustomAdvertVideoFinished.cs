@@ -1,0 +1,23 @@
+using UnityEngine;
+
+
+namespace GARRAREX.Metrics.CustomAdvert
+{
+    /// <summary>
+    /// The constructor is private, so the only way to use this is the static Send. It takes any
+    /// placement name and rewarded type.
+    /// </summary>
+    public class CustomAdvertVideoFinished : BaseAdsVideoFinished
+    {
+        private CustomAdvertVideoFinished(string placementName, string rewardedType)
+        {
+            this.SetName(placementName);
+            this.SetRewardedType(rewardedType);
+        }
+
+        public static void Send(string placementName, string rewardedType)
+        {
+            new CustomAdvertVideoFinished(placementName, rewardedType).Send();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using Adverts;
+
+
+namespace GARRAREX.Metrics.DailyBonus
+{
+    /// <summary>
+    /// Name and rewarded type both get the DailyBonus placement name.
+    /// </summary>
+    public class DailyBonusAdsVideoAvailable : BaseAdsVideoAvailable
+    {
+        public DailyBonusAdsVideoAvailable()
+        {
+            this.SetName(ePlacementName.DailyBonus.ToString());
+            this.SetRewardedType(ePlacementName.DailyBonus.ToString());
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using InternalUtils;
+using Brivator;
+
+using GARRAREX.WebService;
+using GARRAREX.WebService.ApiRequest;
+using GARRAREX.WebService.AppsFlyer;
+using GARRAREX.WebService.ApiRequest.Analytics;
+using GARRAREX.WebService.ApiRequest.Geo;
+
+namespace GARRAREX.Metrics
+{
+	public class FeatureDailyTasksUiOpen : MetricEventContainer
+	{
+		
+		// Optional fields
+
+		// fluent setters
+		private void SetSource ( State_DailyTask.eSource value ) { parameters["source"] = value.ToString(); }
+
+		/// <summary>
+		/// The source is sent as its enum member name, so renaming a State_DailyTask.eSource member
+		/// changes the reported value.
+		/// </summary>
+		public FeatureDailyTasksUiOpen ( State_DailyTask.eSource source ) : base("feature_daily_tasks_ui_open")
+		{
+			SetSource(source);
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using InternalUtils;
+using Brivator;
+
+using GARRAREX.WebService;
+using GARRAREX.WebService.ApiRequest;
+using GARRAREX.WebService.AppsFlyer;
+using GARRAREX.WebService.ApiRequest.Analytics;
+using GARRAREX.WebService.ApiRequest.Geo;
+
+namespace GARRAREX.Metrics
+{
+	/// <summary>
+	/// Parameterless event: only the name friends_external_invite_pressed is passed to the base.
+	/// </summary>
+	public class FriendsExternalInvitePressed : MetricEventContainer
+	{
+		
+
+		// Optional fields
+
+		// fluent setters
+
+		public FriendsExternalInvitePressed (  ) : base("friends_external_invite_pressed")
+		{
+
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using InternalUtils;
+using Brivator;
+
+using GARRAREX.WebService;
+using GARRAREX.WebService.ApiRequest;
+using GARRAREX.WebService.AppsFlyer;
+using GARRAREX.WebService.ApiRequest.Analytics;
+using GARRAREX.WebService.ApiRequest.Geo;
+
+namespace GARRAREX.Metrics
+{
+	/// <summary>
+	/// Parameterless; only the name friends_via_same_network is passed to the base.
+	/// </summary>
+	public class FriendsViaSameNetwork : MetricEventContainer
+	{
+		
+
+		// Optional fields
+
+		// fluent setters
+
+		public FriendsViaSameNetwork (  ) : base("friends_via_same_network")
+		{
+
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using Adverts;
+
+
+namespace GARRAREX.Metrics.LevelUp
+{
+    /// <summary>
+    /// Name and rewarded type both get the LevelUp placement name.
+    /// </summary>
+    public class LevelUpAdsVideoAvailable : BaseAdsVideoAvailable
+    {
+        public LevelUpAdsVideoAvailable()
+        {
+            this.SetName(ePlacementName.LevelUp.ToString());
+            this.SetRewardedType(ePlacementName.LevelUp.ToString());
+        }
+    }
+}

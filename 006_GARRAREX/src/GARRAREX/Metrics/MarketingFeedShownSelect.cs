@@ -1,0 +1,30 @@
+using System;
+using GARRAREX.Metrics;
+using GARRAREX.Utils.Extensions;
+
+namespace GARRAREX.Metrics
+{
+   /// <summary>
+   /// Event "marketing_feed_shown_select". The count is passed through unchecked, so zero or
+   /// negative values are sent as given.
+   /// </summary>
+   public class MarketingFeedShownSelect : MetricEventContainer
+   {
+
+      private Int64 Count;
+
+      public MarketingFeedShownSelect SetCount(long value)
+      {
+         this.Count = value;
+         this.parameters["count"] = value;
+         return this;
+      }
+
+      public MarketingFeedShownSelect(
+         Int64 Count) :
+         base("marketing_feed_shown_select")
+      {
+         this.SetCount(Count);
+      }
+   }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using Adverts;
+
+
+namespace GARRAREX.Metrics.MysteryBox
+{
+    /// <summary>
+    /// Name and rewarded type both get the MysteryBox placement name.
+    /// </summary>
+    public class MysteryBoxAdsVideoFinished : BaseAdsVideoFinished
+    {
+        public MysteryBoxAdsVideoFinished()
+        {
+            this.SetName(ePlacementName.MysteryBox.ToString());
+            this.SetRewardedType(ePlacementName.MysteryBox.ToString());
+        }
+    }
+}

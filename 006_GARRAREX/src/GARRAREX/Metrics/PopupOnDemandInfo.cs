@@ -1,0 +1,63 @@
+using System;
+using GARRAREX.Metrics;
+using GARRAREX.Utils.Extensions;
+
+namespace GARRAREX.Metrics
+{
+   /// <summary>
+   /// Event "popup_on_demand_info". The constructor sets result, contentful id and signature.
+   /// </summary>
+   public class PopupOnDemandInfo : MetricEventContainer
+   {
+
+      private Int64 Result;
+
+      public PopupOnDemandInfo SetResult(long value)
+      {
+         this.Result = value;
+         this.parameters["result"] = value;
+         return this;
+      }
+
+      private String ContentfulId;
+
+      public PopupOnDemandInfo SetContentfulId(string value)
+      {
+         this.ContentfulId = value;
+         this.parameters["contentful_id"] = value;
+         return this;
+      }
+
+      private String Signature;
+
+      public PopupOnDemandInfo SetSignature(string value)
+      {
+         this.Signature = value;
+         this.parameters["signature"] = value;
+         return this;
+      }
+
+      /// <summary>
+      /// Status is optional. The "status" key is absent until SetStatus is called.
+      /// </summary>
+      private String Status;
+
+      public PopupOnDemandInfo SetStatus(string value)
+      {
+         this.Status = value;
+         this.parameters["status"] = value;
+         return this;
+      }
+
+      public PopupOnDemandInfo(
+         Int64 Result,
+         String ContentfulId,
+         String Signature) :
+         base("popup_on_demand_info")
+      {
+         this.SetResult(Result);
+         this.SetContentfulId(ContentfulId);
+         this.SetSignature(Signature);
+      }
+   }
+}

@@ -1,0 +1,6 @@
+namespace GARRAREX.Tutorial
+{
+    public partial class TutorialSetup
+    {
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GARRAREX.UI.Panels
+{
+    public class Panel_ItemWithinBundle: DialogPanel
+    {
+        [SerializeField] private RawImage BundleImage;
+        
+        private Material m_BundleItemMaterial;
+        
+        protected override void Awake()
+        {
+            base.Awake();
+            // A new Material per panel instance keeps this image's material separate from any
+            // shared one.
+            m_BundleItemMaterial = new Material(Services.ShaderLibrary.GetShader("Unlit/Texture"));
+            BundleImage.material = m_BundleItemMaterial;
+        }
+
+        public void OnNoClick()
+        {
+            Services.UIManager.Pop(this);
+        }
+        public void OnYesClick()
+        {
+            Services.UIManager.Pop(this);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace GARRAREX.UI.Settings
+{
+    public class ScrollerCellData_Toggle : ScrollerCellData
+    {
+        public bool Value { get; protected set; }
+
+        /// <summary>
+        /// With localiseTitle false, titleKey is shown as literal text.
+        /// </summary>
+        public ScrollerCellData_Toggle(string cellKey, string titleKey, bool value, string iconKey, bool localiseTitle = true) : base(cellKey, titleKey, iconKey, localiseTitle)
+        {
+            Value = value;
+        }
+
+        public override void SetValue(object val)
+        {
+            // Throws InvalidCastException unless val is a boxed bool.
+            Value = (bool)val;
+        }
+    }
+}

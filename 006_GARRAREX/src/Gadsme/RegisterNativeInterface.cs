@@ -1,0 +1,2 @@
+using UnityEngine;
+namespace Gadsme{class RegisterNativeInterface {[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]static void registerInterface() {}}}

@@ -1,0 +1,20 @@
+using Homebrew.Components;
+using GARRAREX.DebugUtils;
+using GARRAREX.Elements;
+using GARRAREX.Elements.TouchVS;
+using UnityEngine;
+
+namespace Homebrew.Elements
+{
+    /// <summary>
+    /// As a struct, every assignment copies all four fields. The Transform and image references
+    /// still point to the same objects.
+    /// </summary>
+    public struct PagingData
+    {
+        public Transform RootTransform;
+        public GARRAREX.UI.Components.GARRAREXImage TemplateIndicator;
+        public string SelectedImage;
+        public string DefaultImage;
+    }
+}

@@ -1,0 +1,14 @@
+using Homebrew.Core;
+using GARRAREX.Elements;
+
+namespace Homebrew.Panels
+{
+    /// <summary>
+    /// Panels expose only a string reference through this interface.
+    /// </summary>
+    public interface IHomebrewPanel
+    {
+        string PanelRef { get; }
+
+    }
+}

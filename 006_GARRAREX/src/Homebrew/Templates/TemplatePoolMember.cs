@@ -1,0 +1,16 @@
+using GARRAREX.Services.UIManager;
+using UnityEngine;
+
+namespace Homebrew.Templates
+{
+    public class TemplatePoolMember : MonoBehaviour, IPoolMember
+    {
+        public HomebrewGameObject TemplateGameObject;
+        public string TemplateID;
+
+        /// <summary>
+        /// Returns this object to its template's stack. TemplateID must already be pooled.
+        /// </summary>
+        public void Recycle() => GARRAREX.Services.UIManager.TemplatePoolManager.Recycle(TemplateGameObject, TemplateID);
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace Utils
+{
+    public class AndroidGarbageCollector
+    {
+        /// <summary>
+        /// Calls the activity's TriggerGarbageCollection through JNI, so it needs the Android
+        /// player.
+        /// </summary>
+        public static void TriggerGC()
+        {
+            var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            var activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            activity.Call("TriggerGarbageCollection");
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace LibChat.Exceptions
+{
+    /// <summary>
+    /// Subclass of ChatException, so ChatException handlers also catch it.
+    /// </summary>
+    public class NotAuthorisedException : ChatException
+    {
+    }
+}
