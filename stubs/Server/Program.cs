@@ -1,0 +1,27 @@
+// Stand-in for the game's servers: one small program on 127.0.0.1 that keeps its data in memory.
+using Microsoft.AspNetCore.Builder;
+
+namespace StubServer
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            var app = ServerHost.Build(args);
+            app.Run();
+        }
+    }
+
+    public static class ServerHost
+    {
+        /// <summary>Builds the server; each stand-in module maps its routes here.</summary>
+        public static WebApplication Build(string[] args)
+        {
+            var builder = WebApplication.CreateBuilder(args);
+            var app = builder.Build();
+            app.UseWebSockets();
+            app.MapGet("/", () => "stub server");
+            return app;
+        }
+    }
+}
