@@ -21,6 +21,12 @@ namespace StubServer
             var app = builder.Build();
             app.UseWebSockets();
             app.MapGet("/", () => "stub server");
+
+            // group chat (001_ChatClient's server): maps its WebSocket here
+
+            // LibChat backend (008_LibChat's server): maps its WebSocket here
+
+            // game web API, CDN files and SmartFox (006): map here
             return app;
         }
     }
