@@ -109,7 +109,7 @@ namespace ChatClient
         /// Queues the command and waits until a reply, a CmdError, a timeout or a failure completes
         /// its holder.
         /// </summary>
-        public async Task<Message> ExecuteAsync(Message command, CancellationToken cancellationToken = default)
+        public async Task<Protocol.Message> ExecuteAsync(Protocol.Message command, CancellationToken cancellationToken = default)
         {
             using var cts = CancellationTokenSource.CreateLinkedTokenSource(_ShutdownTokenSource.Token, cancellationToken);
             // The linked source fires on the caller's token, on shutdown, or once
@@ -362,7 +362,7 @@ namespace ChatClient
         /// Replies with no pending holder, because it was already evicted or failed or the ID is
         /// unknown, are logged and dropped.
         /// </summary>
-        private void SendResponseToCaller(Message message)
+        private void SendResponseToCaller(Protocol.Message message)
         {
             var reqID = message.RequestId;
             var holder = GetPendingCommandHolder(reqID);
@@ -410,7 +410,7 @@ namespace ChatClient
             return _PendingCommands.Where(kvp => kvp.Value.Expired(_Config.CommandExecutionTimeout)).ToList();
         }
 
-        private async Task<Message> ReceiveMessageInternalAsync(CancellationToken cancellationToken)
+        private async Task<Protocol.Message> ReceiveMessageInternalAsync(CancellationToken cancellationToken)
         {
             var frame = await _Transport.ReceiveAsync(cancellationToken);
             return _ProtocolCodec.Decode(frame.Payload);
@@ -420,7 +420,7 @@ namespace ChatClient
         /// The receiver awaits this, so a slow handler delays later replies. Handler exceptions are
         /// logged and swallowed so a failing listener does not stop the receiver.
         /// </summary>
-        private async Task PropagateMessageAsync(Message message)
+        private async Task PropagateMessageAsync(Protocol.Message message)
         {
             if (EventReceivedAsync != null)
             {
@@ -461,7 +461,7 @@ namespace ChatClient
             _PendingCommands[holder.Command.RequestId] = holder;
         }
 
-        private static bool IsCommandResponse(Message message)
+        private static bool IsCommandResponse(Protocol.Message message)
         {
             return message.RequestId > 0;
         }
@@ -509,19 +509,19 @@ namespace ChatClient
         private class CommandHolder
         {
             private readonly DateTime _StartedAt;
-            private readonly TaskCompletionSource<Message> _Result;
+            private readonly TaskCompletionSource<Protocol.Message> _Result;
 
-            public Message Command { get; }
+            public Protocol.Message Command { get; }
             public long RequestID => Command.RequestId;
 
-            public CommandHolder(Message command)
+            public CommandHolder(Protocol.Message command)
             {
                 Command = command;
-                _Result = new TaskCompletionSource<Message>();
+                _Result = new TaskCompletionSource<Protocol.Message>();
                 _StartedAt = DateTime.Now;
             }
 
-            public void SetResult(Message message)
+            public void SetResult(Protocol.Message message)
             {
                 try
                 {
@@ -557,7 +557,7 @@ namespace ChatClient
                 }
             }
 
-            public async Task<Message> ResultAsync() => await _Result.Task.ConfigureAwait(false);
+            public async Task<Protocol.Message> ResultAsync() => await _Result.Task.ConfigureAwait(false);
 
             /// <summary>
             /// True once more than timeout has passed since creation, e.g. created at t with 5 s,

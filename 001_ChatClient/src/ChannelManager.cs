@@ -105,7 +105,7 @@ namespace ChatClient
                 "ChannelManager",
                 opener: subscriber.SubscribeAsync,
                 closer: subscriber.UnsubscribeAsync,
-                connectionTimeout: _Config.ReconnectionTimeout,
+                timeout: _Config.ReconnectionTimeout,
                 reconnectionBackoff: reconnectionBackoff);
             _Reconnector.StatusChanged += OnSubscriptionStatusChangedAsync;
 

@@ -5,6 +5,15 @@ namespace ChatClient {
   public enum ChannelStatus {
     Subscribing,
     Subscribed,
-    Unsubscribed
+    Unsubscribed,
+
+    /// <summary>The name the game reads for Subscribing.</summary>
+    Connecting = Subscribing,
+    /// <summary>The name the game reads for Subscribed.</summary>
+    Connected = Subscribed,
+    /// <summary>The name the game reads for Subscribed, once the channel is joined.</summary>
+    Joined = Subscribed,
+    /// <summary>The name the game reads for Unsubscribed.</summary>
+    Shutdown = Unsubscribed
   }
 }

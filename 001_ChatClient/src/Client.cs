@@ -61,7 +61,7 @@ namespace ChatClient
                 async (initializer, cancellationToken) =>
                 {
                     var transport = await WebSocketsTransport.ConnectAsync(logger, endpoint, cancellationToken);
-                    var heartbeatTransport = new HeartbeatTransportWrapper(logger, transport);
+                    var heartbeatTransport = new HeartbeatTransportWrapper(logger, transport, TimeSpan.Zero, TimeSpan.Zero);
                     var commMgr = new AsyncCommunicationManager(logger, heartbeatTransport, new ProtobufCodec(), _TrackingID);
                     // The initializer sees the new manager before StartProcessing, so its setup is
                     // in place before any message is processed.

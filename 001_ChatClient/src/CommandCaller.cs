@@ -21,8 +21,8 @@ namespace ChatClient
         /// route, and unwraps the reply as M.
         /// </summary>
         public async Task<M> CallAsync<T, M>(string route, T input, CancellationToken cancellationToken = default)
-            where T : IMessage, new()
-            where M : IMessage, new()
+            where T : Google.Protobuf.IMessage, new()
+            where M : Google.Protobuf.IMessage, new()
         {
             var request = Protocol.ProtocolHelper.WrapPayload(_IdGen(), route, input);
             var response = await _CommunicationManager.ExecuteAsync(request, cancellationToken);

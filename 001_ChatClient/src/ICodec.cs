@@ -5,7 +5,7 @@ namespace ChatClient {
     /// <summary>
     /// Converts between wire bytes and Message. Encode and Decode must be inverses.
     /// </summary>
-    Message Decode(byte[] buffer);
-    byte[] Encode(Message command);
+    Protocol.Message Decode(byte[] buffer);
+    byte[] Encode(Protocol.Message command);
   }
 }

@@ -10,7 +10,7 @@ namespace ChatClient {
     /// <summary>
     /// Sends a command and returns the matching response Message.
     /// </summary>
-    Task<Message> ExecuteAsync(Message command, CancellationToken cancellationToken = default);
+    Task<Protocol.Message> ExecuteAsync(Protocol.Message command, CancellationToken cancellationToken = default);
     Task ShutdownAsync(CancellationToken cancellationToken = default);
   }
 }
