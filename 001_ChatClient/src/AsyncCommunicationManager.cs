@@ -121,8 +121,9 @@ namespace ChatClient
                 await _CommandQueue.Writer.WriteAsync(holder, cancellationToken);
                 _Logger.Log(LogLevel.Debug, $"Command has been queued for execution: {holder}.");
                 // Completed by the receiver (reply or CmdError), the evictor (timeout) or the
-                // sender (send failure or cancellation).
-                var tResult = await holder.ResultAsync();
+                // sender (send failure or cancellation); the wait also ends when the linked source
+                // fires, since a dropped connection stops all three.
+                var tResult = await holder.ResultAsync().CustomWaitAsync(cts.Token);
                 try
                 {
                     return tResult;

@@ -585,7 +585,7 @@ namespace ChatClient
                 }
                 catch (CommandException exc)
                 {
-                    if (exc.Code == ErrorCode.NotAuthorized)
+                    if (exc.Code == ErrorCode.NotSubscribed)
                     {
                         // Already unsubscribed
                         return;

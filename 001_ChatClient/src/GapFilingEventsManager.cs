@@ -218,9 +218,9 @@ namespace ChatClient
 
             foreach (var ev in _Events)
             {
-                // Marks the first MessageEvent with a matching ID. A delete that arrives before
-                // its message has no effect when the message comes later.
-                if (ev.Root.ID != res.EventID) continue;
+                // Marks the first MessageEvent with a matching message ID. A delete that arrives
+                // before its message has no effect when the message comes later.
+                if (ev.Root.MessageID != res.EventID) continue;
                 if (ev is MessageEvent msgEvent)
                 {
                     msgEvent.Deleted = true;

@@ -23,6 +23,7 @@ namespace StubServer
             app.MapGet("/", () => "stub server");
 
             // group chat (001_ChatClient's server): maps its WebSocket here
+            GroupChat.GroupChatServer.Map(app);
 
             // LibChat backend (008_LibChat's server): maps its WebSocket here
 
