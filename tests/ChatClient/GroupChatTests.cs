@@ -66,7 +66,8 @@ namespace Tests.ChatClient
             await AdminAsync(HttpMethod.Post, "delay/3000");
 
             var sending = channel.SendMessagesAsync(Texts("into the void"));
-            await Task.Delay(300);
+            await Until(() => Log.Lines.Any(l => l.Text.StartsWith("Sending queued command") && l.Text.Contains("cmd/send_messages")), "the command to go out");
+            await Task.Delay(200);
             await AdminAsync(HttpMethod.Post, "users/1001/disconnect");
 
             Assert.Same(sending, await Task.WhenAny(sending, Task.Delay(2000)));
