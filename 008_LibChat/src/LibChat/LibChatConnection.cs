@@ -4,10 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Google.Protobuf;
 using LibChat.API;
-using LibChat.API.Messages;
 using LibChat.Caching;
 using GARRAREX.LibChat.Payload;
-using LibChat.SocketTransport;
 using Chat.Api;
 using Chat.Api.Pub;
 using Chat.Api.Pub.Service;
@@ -17,6 +15,8 @@ using ThirdParty.LibChat.Extensions;
 using ThirdParty.LibChat.API.Messages.MessageDataStructureConversions;
 using ThirdParty.LibChat.API.Events.EventTypes.Events;
 using LibChat.API.SimpleEvents;
+using Thread = LibChat.API.Thread;
+using User = LibChat.API.User;
 
 namespace LibChat
 {

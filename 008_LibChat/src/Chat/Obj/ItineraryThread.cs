@@ -188,7 +188,7 @@ namespace Chat.Obj {
       int hash = 1;
       if (ThreadId.Length != 0) hash ^= ThreadId.GetHashCode();
       // Defaults (empty, 0, Normal) are left out, matching WriteTo, which never writes them.
-      if (ThreadType != global::Chat.Obj.Thread.Types.Spec.Types.Type.Normal) hash ^= ThreadType.GetHashCode();
+      if (ThreadType != global::Chat.Obj.Thread.Types.Spec.Types.Type.None) hash ^= ThreadType.GetHashCode();
       if (Updated != 0UL) hash ^= Updated.GetHashCode();
       if (optionalNewPostsCase_ == OptionalNewPostsOneofCase.NewPosts) hash ^= NewPosts.GetHashCode();
       if (ThreadUpdated != 0UL) hash ^= ThreadUpdated.GetHashCode();
@@ -227,7 +227,7 @@ namespace Chat.Obj {
         output.WriteRawTag(32);
         output.WriteUInt64(ThreadUpdated);
       }
-      if (ThreadType != global::Chat.Obj.Thread.Types.Spec.Types.Type.Normal) {
+      if (ThreadType != global::Chat.Obj.Thread.Types.Spec.Types.Type.None) {
         output.WriteRawTag(40);
         output.WriteEnum((int) ThreadType);
       }
@@ -245,7 +245,7 @@ namespace Chat.Obj {
         // one byte.
         size += 1 + pb::CodedOutputStream.ComputeStringSize(ThreadId);
       }
-      if (ThreadType != global::Chat.Obj.Thread.Types.Spec.Types.Type.Normal) {
+      if (ThreadType != global::Chat.Obj.Thread.Types.Spec.Types.Type.None) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ThreadType);
       }
       if (Updated != 0UL) {
@@ -273,7 +273,7 @@ namespace Chat.Obj {
       if (other.ThreadId.Length != 0) {
         ThreadId = other.ThreadId;
       }
-      if (other.ThreadType != global::Chat.Obj.Thread.Types.Spec.Types.Type.Normal) {
+      if (other.ThreadType != global::Chat.Obj.Thread.Types.Spec.Types.Type.None) {
         ThreadType = other.ThreadType;
       }
       if (other.Updated != 0UL) {

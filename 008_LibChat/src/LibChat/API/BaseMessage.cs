@@ -17,7 +17,7 @@ namespace LibChat.API
         /// </summary>
         public static bool CanHaveDelayedMessage(this BaseMessage baseMessage)
         {
-            return baseMessage.MessageType == MessageType.Message ||
+            return baseMessage.MessageType == MessageType.Post ||
                    baseMessage.MessageType == MessageType.Replace ||
                    baseMessage.MessageType == MessageType.Supplement ||
                    baseMessage.MessageType == MessageType.Delete ||

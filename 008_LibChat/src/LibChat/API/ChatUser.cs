@@ -11,7 +11,6 @@ namespace LibChat.API
 
     using Newtonsoft.Json;
 
-    using MessageType = Chat.Api.Pub.Response.Types.Resolve.Types.MessageType;
 
     /// <summary>
     /// Users is a static table shared by every instance; InjectCache, then InitializeCache, must
@@ -109,7 +108,7 @@ namespace LibChat.API
                 // ids.
                 if (userToBeAdded.Resolution != null)
                 {
-                    var chatUser = new ChatUser(userToBeAdded.Resolution.UserId, userToBeAdded.Resolution.External.DratavanId);
+                    var chatUser = new ChatUser(userToBeAdded.Resolution.UserId, userToBeAdded.Resolution.External.SouqaId);
                     Users.TryAdd(chatUser.Id, chatUser);
                     ret.Add(chatUser);
                 }

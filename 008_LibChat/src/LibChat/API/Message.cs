@@ -35,7 +35,7 @@ namespace LibChat.API
         public static bool IsVisiblePrimaryMessage(this Message message)
         {
             return message.MessageType == MessageType.Join ||
-                   message.MessageType == MessageType.Message ||
+                   message.MessageType == MessageType.Post ||
                    message.MessageType == MessageType.Leave ||
                    message.MessageType == MessageType.AuthChange ||
                    message.MessageType == MessageType.Delayed;

@@ -54,7 +54,7 @@ namespace LibChat.API
         public string Id { get; set; }
         public bool IsStub { get; set; }
         [JsonProperty]
-        public List<long> DirectMessageMemberDratavanIds { get; set; } = new List<long>();
+        public List<long> DirectMessageMemberSouqaIds { get; set; } = new List<long>();
         [JsonProperty]
         public List<string> DirectMessageMemberChatIds { get; set; }
         public string Category { get; set; }
@@ -189,14 +189,14 @@ namespace LibChat.API
         {
             if (ThreadType != ThreadType.Group)
             {
-                if (DirectMessageMemberChatIds != null && DirectMessageMemberDratavanIds != null)
+                if (DirectMessageMemberChatIds != null && DirectMessageMemberSouqaIds != null)
                 {
-                    if (DirectMessageMemberDratavanIds.Count == 0)
+                    if (DirectMessageMemberSouqaIds.Count == 0)
                     {
                         List<ChatUser> users = await ChatUser.ResolveUsers(DirectMessageMemberChatIds);
                         for (int i = 0; i < users.Count; i++)
                         {
-                            DirectMessageMemberDratavanIds.Add(users[i].ExternalId.ToLong());
+                            DirectMessageMemberSouqaIds.Add(users[i].ExternalId.ToLong());
                         }
                     }
                 }
@@ -472,7 +472,7 @@ namespace LibChat.API
                 RosterNoise = new Noise_Req()
                 {
                     ThreadId = Id,
-                    Level = allowNotification ? RosterUser.Types.NoiseLevel.Allow : RosterUser.Types.NoiseLevel.Block
+                    Level = allowNotification ? RosterUser.Types.NoiseLevel.Normal : RosterUser.Types.NoiseLevel.Silent
                 }
             };
 

@@ -4,12 +4,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Chat.Api.Pub;
-using LibChat.API.Events.EventSubscription.Router;
 using LibChat.API.Interfaces;
 using LibChat.Caching;
 using LibChat.Exceptions;
 using LibChat.Extensions;
-using GARRAREX.Containers;
+using System.Collections.Concurrent;
 using Newtonsoft.Json;
 using ThirdParty.LibChat.API.Events.EventTypes.Events;
 using Thread = LibChat.API.Thread;
@@ -196,7 +195,7 @@ public class ThreadHistory
                 }
 
                 //This is a normal message we need to insert all pending updates there is.
-                if (msg.MessageType == MessageType.Normal)
+                if (msg.MessageType == MessageType.Post)
                 {
                     // A confirmed Normal message replaces the local temporary copy that has the
                     // same tracking id.
@@ -264,7 +263,7 @@ public class ThreadHistory
                 if (msg.TrackingId is not null)
                 {
                     // Only Normal messages are later recognised as our own sends.
-                    if(msg.MessageType == MessageType.Normal)
+                    if(msg.MessageType == MessageType.Post)
                         _trackingIds.TryAdd(msg.TrackingId);
                 }
 

@@ -61,7 +61,7 @@ namespace LibChat.API
 
 			var req = new Request
 			{
-				MessagePost = new Message.Post_Req
+				MessagePost = new Chat.Api.Pub.Message.Post_Req
 				{
 					ThreadId = _thread.Id,
 					Payload = ByteString.CopyFromUtf8(message.ToString(Formatting.None)),
@@ -142,7 +142,7 @@ namespace LibChat.API
 			var trackingId = Guid.NewGuid().ToString();
 			var req = new Request
 			{
-				MessageReplace = new Message.Replace_Req
+				MessageReplace = new Chat.Api.Pub.Message.Replace_Req
 				{
 					ThreadId = _thread.Id,
 					Payload = ByteString.CopyFromUtf8(message.ToString(Formatting.None)),
@@ -164,7 +164,7 @@ namespace LibChat.API
 			var trackingId = Guid.NewGuid().ToString();
 			var req = new Request
 			{
-				MessageDelete = new Message.Delete_Req
+				MessageDelete = new Chat.Api.Pub.Message.Delete_Req
 				{
 					ThreadId = _thread.Id,
 					TrackingId = trackingId,
@@ -189,7 +189,7 @@ namespace LibChat.API
 
 			var req = new Request
 			{
-				MessageSupplement = new Message.Supplement_Req
+				MessageSupplement = new Chat.Api.Pub.Message.Supplement_Req
 				{
 					ThreadId = _thread.Id,
 					Payload = ByteString.CopyFromUtf8(message.ToString(Formatting.None)),

@@ -255,7 +255,7 @@ namespace LibChat.API
 			};
 
 			var resp = await _connection.SendMessage(req, _thread);
-			if (resp.Error == Chat.Api.Error.Success)
+			if (resp.Error == Chat.Api.Error.None)
 			{
 				foreach (var user in resp.RosterMembers.Members)
 				{

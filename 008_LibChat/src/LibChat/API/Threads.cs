@@ -170,7 +170,7 @@ namespace LibChat.API
             }
 
             var result = await _connection.SendMessage(createReq);
-            if (result.Error != Chat.Api.Error.Success)
+            if (result.Error != Chat.Api.Error.None)
                 throw new Exception(result.Error.ToString());
 
             // The new thread is loaded through GetThreadAsync, so it is cached like any other.
@@ -251,7 +251,7 @@ namespace LibChat.API
 
             foreach (var getResult in result.ThreadGet.Results)
             {
-                if (getResult.Error != Chat.Api.Error.Success)
+                if (getResult.Error != Chat.Api.Error.None)
                     continue;
 
                 // For a single id already in the itinerary, the itinerary object is filled in
@@ -387,7 +387,7 @@ namespace LibChat.API
             await _connection.SendMessage(req);
         }
 
-        public async Task DeleteDmThreadDratavanID(string dratavanId)
+        public async Task DeleteDmThreadSouqaID(string dratavanId)
         {
             var req = new Request
             {

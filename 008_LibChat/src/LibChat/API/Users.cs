@@ -87,7 +87,7 @@ namespace LibChat.API
                 require.ClientEnabledCheck = new EnabledCheck_Req();
                 require.ClientEnabledCheck.Externals.AddRange(x.Select(id => new Chat.Obj.User.Types.External()
                 {
-                    DratavanId = id
+                    SouqaId = id
                 }));
 
                 return Instance._connection.SendMessage(require);
@@ -169,11 +169,11 @@ namespace LibChat.API
 
             var require = new Request();
             require.ClientEnabledCheck = new EnabledCheck_Req();
-            require.ClientEnabledCheck.Externals.Add(new Chat.Obj.User.Types.External() {DratavanId = dratavanId});
+            require.ClientEnabledCheck.Externals.Add(new Chat.Obj.User.Types.External() {SouqaId = dratavanId});
 
             var response = await Instance._connection.SendMessage(require);
             var result = response.ClientEnabledCheck.Results.FirstOrDefault();
-            return result is not {Error: Chat.Api.Error.Success} ? null : response.ClientEnabledCheck.Results.First().UserId;
+            return result is not {Error: Chat.Api.Error.None} ? null : response.ClientEnabledCheck.Results.First().UserId;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace ThirdParty.LibChat.Extensions
     /// <summary>
     /// Maps raw chat protocol objects to the library's type tags and converts wire timestamps.
     /// </summary>
-    internal class Utils
+    internal static class Utils
     {
          /// <summary>
          /// Fields are checked in a fixed order and the first one set wins, so a message carrying
@@ -65,7 +65,7 @@ namespace ThirdParty.LibChat.Extensions
          /// <summary>
          /// Same first-match rule; an event with none of these fields gives NotSupported.
          /// </summary>
-         internal static EventType DiscernEventType(Event e) 
+         internal static EventType DiscernEventType(this Event e) 
         {
             if (e.Delivery != null) return EventType.Delivery;
             if (e.Typing != null) return EventType.Typing;
@@ -78,7 +78,7 @@ namespace ThirdParty.LibChat.Extensions
         /// <summary>
         /// Returns the name of the first set field, or an empty string when none is set.
         /// </summary>
-        internal static string DiscernRequestType(Request r) 
+        internal static string DiscernRequestType(this Request r) 
         {
             if (r.Info != null) return "Info";
             if (r.Ping != null) return "Ping";
@@ -117,7 +117,7 @@ namespace ThirdParty.LibChat.Extensions
         /// Diagnostics is checked first, so a response carrying diagnostics alongside a payload is
         /// reported as "Diagnostics".
         /// </summary>
-        internal static string DiscernResponseType(Response r) 
+        internal static string DiscernResponseType(this Response r) 
         {
             if (r.Diagnostics != null) return "Diagnostics";
             if (r.Info != null) return "Info";
@@ -157,7 +157,7 @@ namespace ThirdParty.LibChat.Extensions
         /// Reads the value as nanoseconds since the Unix epoch, in UTC. Example: 1,500,000,000
         /// becomes 1,500 ms, which is 1.5 seconds after the epoch.
         /// </summary>
-        internal static DateTime ToDateTime(ulong at) 
+        internal static DateTime ToDateTime(this ulong at) 
         {
             var epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             // Integer division drops anything below one millisecond before the value is added.
