@@ -25,6 +25,7 @@ namespace StubServer
             // group chat (001_ChatClient's server): maps its WebSocket here
 
             // LibChat backend (008_LibChat's server): maps its WebSocket here
+            LibChat.LibChatModule.Map(app);
 
             // game web API, CDN files and SmartFox (006): map here
             return app;

@@ -166,7 +166,7 @@ namespace LibChat.API
 
                 // ASCIIEncoding.UTF8 is the inherited Encoding.UTF8, so the bytes are UTF-8, not
                 // ASCII.
-                createReq.ThreadData.DataPub = ByteString.CopyFrom(ASCIIEncoding.UTF8.GetBytes(jObjData.ToString()));
+                createReq.ClientGroupCreate.DataPub = ByteString.CopyFrom(ASCIIEncoding.UTF8.GetBytes(jObjData.ToString()));
             }
 
             var result = await _connection.SendMessage(createReq);

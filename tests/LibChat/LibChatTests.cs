@@ -1,0 +1,240 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Chat.Api;
+using Chat.Api.Pub;
+using LibChat;
+using LibChat.API;
+using LibChat.API.SimpleEvents;
+using StubServer.LibChat;
+using ThirdParty.LibChat.API.Events.EventTypes.Events;
+using Xunit;
+using PubClient = Chat.Api.Pub.Client;
+using PubMessage = Chat.Api.Pub.Message;
+using PubRoster = Chat.Api.Pub.Roster;
+
+namespace Tests.LibChat
+{
+    /// <summary>
+    /// Jobs L1-L8 of 008_LibChat through LibChatConnection against the backend stand-in, then the
+    /// rules they rest on. One class: the library keeps static state (router, user tables).
+    /// </summary>
+    [Collection("LibChat")]
+    public class LibChatTests
+    {
+        private const string Me = "1001";
+        private const string Bob = "2002";
+        private const string Cat = "3003";
+
+        /// <summary>A group made by another client (owner), with the others added.</summary>
+        private static (string Id, ChatSession Owner) Group(ChatBackend backend, string owner, params string[] members)
+        {
+            var session = backend.Connect(owner, _ => Task.CompletedTask);
+            var id = session.Send(new Request { ClientGroupCreate = new PubClient.GroupCreate_Req() }).ClientGroupCreate.ThreadId;
+            var add = new PubClient.GroupAdd_Req { ThreadId = id };
+            add.UserIds.AddRange(members.Select(backend.UserIdOf));
+            Assert.Equal(Error.None, session.Send(new Request { ClientGroupAdd = add }).Error);
+            return (id, session);
+        }
+
+        private static void Post(ChatSession session, string threadId, string json)
+        {
+            var post = new PubMessage.Post_Req { ThreadId = threadId, Payload = Google.Protobuf.ByteString.CopyFromUtf8(json) };
+            Assert.Equal(Error.None, session.Send(new Request { MessagePost = post }).Error);
+        }
+
+        [Fact]
+        public void L1_StartsAndKeepsASession() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var (groupId, _) = Group(backend, Bob, Me);
+            var me = await ChatClient.StartAsync(backend, Me);
+
+            Assert.NotNull(me.Connection);
+            Assert.Equal(backend.UserIdOf(Me), me.Connection.SessionData.UserId);
+            Assert.True((await me.Connection.Ping()).WasSucceeded);
+            Assert.Equal("stub-1", await me.Connection.Info.GetVersionAsync());
+
+            await me.Connection.User.GetInitialItineraryAsync();
+            var group = await me.Connection.User.Itinerary[groupId].Open();
+            await me.Connection.Reconnect();
+            Assert.Equal(2, backend.RequestCounts[Request.RequestOneofCase.ThreadSubscribe]);
+            Assert.Contains(group.Id, me.Connection.User.Itinerary.Keys);
+            await group.Close();
+        });
+
+        [Fact]
+        public void L2_ListsConversationsWithUnreadCounts() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var (groupId, bob) = Group(backend, Bob, Me);
+            Post(bob, groupId, "{\"version\":1,\"text\":\"one\"}");
+            Post(bob, groupId, "{\"version\":1,\"text\":\"two\"}");
+            var (quietId, _) = Group(backend, Cat, Me);
+
+            var me = await ChatClient.StartAsync(backend, Me);
+            await me.Connection.User.GetInitialItineraryAsync();
+
+            Assert.Equal(2, me.Connection.User.Itinerary[groupId].NewPosts);
+            Assert.Equal(0, me.Connection.User.Itinerary[quietId].NewPosts);
+            Assert.Equal(ThreadType.Group, me.Connection.User.Itinerary[groupId].ThreadType);
+            Assert.False(await me.Connection.User.GetItinerary());
+
+            var thread = await me.Connection.User.Itinerary[groupId].Open();
+            Assert.Same(thread, await me.Connection.Threads.GetThreadAsync(groupId, onlyCheckCache: true));
+            await thread.Close();
+        });
+
+        [Fact]
+        public void L3_FindsCreatesAndDeletesDirectThreadsAndGroups() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var me = await ChatClient.StartAsync(backend, Me);
+
+            var dm = await me.Connection.Threads.CreateAsync(Bob);
+            Assert.Equal(ThreadType.DirectMessage, dm.ThreadType);
+            Assert.Contains(backend.UserIdOf(Bob), dm.DirectMessageMemberChatIds);
+            Assert.Equal(dm.Id, (await me.Connection.Threads.ResolveAsync(Bob)).Id);
+
+            var group = await me.Connection.Threads.CreateGroupAsync(Chat.Json("{\"version\":1,\"name\":\"Team\"}"));
+            Assert.Equal(ThreadType.Group, group.ThreadType);
+            Assert.Equal("Team", (string)group.MetaData["name"]);
+
+            await me.Connection.Threads.DeleteDmThreadSouqaID(Bob);
+            await Chat.Until(() => !me.Connection.User.Itinerary.ContainsKey(dm.Id));
+            Assert.Null(await me.Connection.Threads.ResolveAsync(Bob));
+        });
+
+        [Fact]
+        public void L4_OpensAndReadsAConversation() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var (groupId, bob) = Group(backend, Bob, Me);
+            for (var i = 1; i <= 30; i++)
+            {
+                Post(bob, groupId, $"{{\"version\":1,\"n\":{i}}}");
+            }
+
+            var me = await ChatClient.StartAsync(backend, Me);
+            var thread = await (await me.Connection.Threads.GetThreadAsync(groupId)).Open();
+            await thread.GetInitialHistoryAsync(10);
+
+            Assert.Equal(20, thread.Messages.Count);
+            Assert.Equal(32, thread.Messages.Keys.Max());
+            Assert.Equal(30, (int)((PostMessage)thread.Messages[32]).Data["n"]);
+            await thread.Close();
+        });
+
+        [Fact]
+        public void L5_PostsEditsDeletesAndSharesTypingAndCursors() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var (groupId, bob) = Group(backend, Bob, Me);
+            var me = await ChatClient.StartAsync(backend, Me);
+            var thread = await (await me.Connection.Threads.GetThreadAsync(groupId)).Open();
+            await thread.GetInitialHistoryAsync(10);
+            using var replaced = Chat.Capture<ReplacedMessageEvent>();
+            using var typing = Chat.Capture<TypingEvent>();
+
+            _ = thread.PostMessage(Chat.Json("{\"version\":1,\"text\":\"hello\"}"));
+            await Chat.Until(() => thread.Messages.Values.OfType<PostMessage>().Any());
+            var tsn = thread.Messages.Values.OfType<PostMessage>().Single().Tsn;
+            Assert.Empty(thread.MessageDispatcher.TemporaryPostMessages);
+
+            Assert.Equal(Error.None, (await thread.UpdateMessage((ulong)tsn, Chat.Json("{\"version\":1,\"text\":\"edited\"}"))).Error);
+            await Chat.Until(() => (string)((PostMessage)thread.Messages[tsn]).Data?["text"] == "edited");
+            Assert.Contains(replaced.Events, e => e.ThreadId == groupId);
+
+            Assert.Equal(Error.None, (await thread.DeleteMessage((ulong)tsn)).Error);
+            await Chat.Until(() => thread.Messages[tsn].Updates.Any(u => u.MessageType == MessageType.Delete));
+            Assert.Null(((PostMessage)thread.Messages[tsn]).Payload);
+
+            await thread.TypingMessageAsync();
+            await thread.CursorChangeAsync();
+            var members = bob.Send(new Request { RosterMembers = new PubRoster.Members_Req { ThreadId = groupId } }).RosterMembers.Members;
+            Assert.Equal((ulong)thread.ThreadHistory.HighTsn, members.Single(m => m.UserId == me.Connection.SessionData.UserId).Cursor.Tsn);
+
+            bob.Send(new Request { MessageTyping = new PubMessage.Typing_Req { ThreadId = groupId } });
+            bob.Send(new Request { RosterCursor = new PubRoster.Cursor_Req { ThreadId = groupId, Tsn = 2 } });
+            await Chat.Until(() => typing.Events.Any(e => e.EventType == EventType.CursorChange));
+            Assert.Contains(typing.Events, e => e.EventType == EventType.Typing && e.UserId == backend.UserIdOf(Bob));
+            Assert.Equal(2UL, typing.Events.Single(e => e.EventType == EventType.CursorChange).Cursor.Tsn);
+            await thread.Close();
+        });
+
+        [Fact]
+        public void L6_AdministersAGroup() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var me = await ChatClient.StartAsync(backend, Me);
+            var group = await (await me.Connection.Threads.CreateGroupAsync(Chat.Json("{\"version\":1,\"name\":\"G\"}"))).Open();
+            var bobId = backend.UserIdOf(Bob);
+            var catId = backend.UserIdOf(Cat);
+
+            await group.ThreadRoster.GroupAddRangeAsync(new() { Bob, Cat });
+            Assert.Equal(new[] { bobId, catId, me.Connection.SessionData.UserId }.OrderBy(x => x), group.ThreadRoster.Roster.Keys.Select(u => u.Id).OrderBy(x => x));
+
+            await group.ThreadRoster.GroupChangeUserAuthLevelAsync(new() { (Bob, AuthLevel.Owner) });
+            Assert.Equal(AuthLevel.Owner, group.ThreadRoster.Roster.Single(r => r.Key.Id == bobId).Value.AuthLevel);
+
+            await group.ThreadRoster.GroupRemoveRangeAsync(new() { Cat });
+            Assert.DoesNotContain(group.ThreadRoster.Roster.Keys, u => u.Id == catId);
+
+            Assert.Equal("H", (string)(await group.PutData(Chat.Json("{\"version\":2,\"name\":\"H\"}")))["name"]);
+            await group.SetNoiseLevel(false);
+            Assert.Equal(global::Chat.Obj.RosterUser.Types.NoiseLevel.Silent, group.NoiseLevel);
+
+            await group.LeaveGroupAsync();
+            Assert.DoesNotContain(group.Id, me.Connection.User.Itinerary.Keys);
+            await group.Close();
+
+            var other = await me.Connection.Threads.CreateGroupAsync();
+            await Chat.Until(() => me.Connection.User.Itinerary.ContainsKey(other.Id));
+            await other.DeleteGroupThread();
+            await Chat.Until(() => !me.Connection.User.Itinerary.ContainsKey(other.Id));
+        });
+
+        [Fact]
+        public void L7_LooksUpUsersAndKeepsLanguages() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var me = await ChatClient.StartAsync(backend, Me);
+
+            var ids = await me.Connection.Users.EnabledCheck(new() { Bob, Cat });
+            Assert.Equal(new[] { backend.UserIdOf(Bob), backend.UserIdOf(Cat) }, ids);
+            Assert.Equal(backend.UserIdOf(Bob), me.Connection.Users.ExternalToUserId[Bob].Id);
+
+            var dm = await me.Connection.Threads.CreateAsync(Bob);
+            Assert.Contains(2002L, dm.DirectMessageMemberSouqaIds);
+
+            Assert.Equal(1, backend.RequestCounts[Request.RequestOneofCase.UserSetLang]);
+            await ChatClient.StartAsync(backend, Me, me.Cache);
+            Assert.Equal(1, backend.RequestCounts[Request.RequestOneofCase.UserSetLang]);
+            await ChatClient.StartAsync(backend, Me, me.Cache, new GARRAREX.LibChat.Payload.LanguagesPayloadData("en", "fr-FR", ""));
+            Assert.Equal(2, backend.RequestCounts[Request.RequestOneofCase.UserSetLang]);
+        });
+
+        [Fact]
+        public void L8_RoutesEventsToSubscribers() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var (groupId, bob) = Group(backend, Bob, Me);
+            var me = await ChatClient.StartAsync(backend, Me);
+            await me.Connection.User.GetInitialItineraryAsync();
+            var newPosts = Chat.Capture<NewPostEvent>();
+            using var changes = Chat.Capture<ThreadChangeEvent>();
+
+            Post(bob, groupId, "{\"version\":1,\"text\":\"ping\"}");
+            await Chat.Until(() => newPosts.Events.Any());
+            Assert.Equal(1UL, newPosts.Events.Single().NewPosts);
+            Assert.Equal(1, me.Connection.User.Itinerary[groupId].NewPosts);
+
+            newPosts.Dispose();
+            bob.Send(new Request { ThreadData = new global::Chat.Api.Pub.Thread.Data_Req { ThreadId = groupId, DataPub = Google.Protobuf.ByteString.CopyFromUtf8("{\"version\":1}") } });
+            Post(bob, groupId, "{\"version\":1,\"text\":\"pong\"}");
+            await Chat.Until(() => changes.Events.Any());
+            await Task.Delay(100);
+            Assert.Single(newPosts.Events);
+        });
+    }
+}
