@@ -116,7 +116,7 @@ namespace Tests.LibChat
         public readonly List<string> Log = new();
 
         public static async Task<ChatClient> StartAsync(ChatBackend backend, string souqaId, MemoryChatCacheProvider cache = null,
-            LanguagesPayloadData languages = null, Func<byte[], int, Task<byte[]>> transport = null)
+            LanguagesPayloadData languages = null, Func<ChatSession, byte[], Task<byte[]>> transport = null)
         {
             var client = new ChatClient { Cache = cache ?? new MemoryChatCacheProvider() };
             var main = System.Threading.SynchronizationContext.Current as MainThread;
@@ -132,7 +132,8 @@ namespace Tests.LibChat
                     client.Log.Add($"{level}: {text}");
                 }
             };
-            var wire = new Transport(transport ?? ((bytes, timeout) => Task.FromResult(client.Session.Handle(bytes))), () => DateTime.UtcNow);
+            transport ??= (session, bytes) => Task.FromResult(session.Handle(bytes));
+            var wire = new Transport((bytes, timeout) => transport(client.Session, bytes), () => DateTime.UtcNow);
             client.Connection = await new ConnectionFactory().CreateConnection(wire, options, souqaId, languages ?? new LanguagesPayloadData("en", "en-GB", ""));
             return client;
         }

@@ -39,7 +39,7 @@ namespace Tests.LibChat
 
         private static void Post(ChatSession session, string threadId, string json)
         {
-            var post = new PubMessage.Post_Req { ThreadId = threadId, Payload = Google.Protobuf.ByteString.CopyFromUtf8(json) };
+            var post = new PubMessage.Post_Req { ThreadId = threadId, Payload = Google.Protobuf.ByteString.CopyFromUtf8(json), TrackingId = Guid.NewGuid().ToString() };
             Assert.Equal(Error.None, session.Send(new Request { MessagePost = post }).Error);
         }
 
@@ -235,6 +235,125 @@ namespace Tests.LibChat
             await Chat.Until(() => changes.Events.Any());
             await Task.Delay(100);
             Assert.Single(newPosts.Events);
+        });
+
+        [Fact]
+        public void MissingMessagesAreFetchedByTheirRange() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var (groupId, bob) = Group(backend, Bob, Me);
+            Post(bob, groupId, "{\"version\":1}");
+            var me = await ChatClient.StartAsync(backend, Me);
+            var thread = await (await me.Connection.Threads.GetThreadAsync(groupId)).Open();
+            await thread.GetInitialHistoryAsync(10);
+
+            backend.AppendSilently(groupId, Bob, "{\"version\":1}");
+            backend.AppendSilently(groupId, Bob, "{\"version\":1}");
+            Post(bob, groupId, "{\"version\":1}");
+            await Chat.Until(() => thread.Messages.ContainsKey(4) && thread.Messages.ContainsKey(5), 8000);
+            Assert.Contains(backend.HistoryRequests, r => r.MaxTsn == 5 && r.MinTsn == 4);
+            await thread.Close();
+        });
+
+        [Fact]
+        public void RedeliveredHistoryStopsTheBatch() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var (groupId, bob) = Group(backend, Bob, Me);
+            for (var i = 1; i <= 5; i++)
+            {
+                Post(bob, groupId, $"{{\"version\":1,\"n\":{i}}}");
+            }
+
+            var me = await ChatClient.StartAsync(backend, Me);
+            var thread = await (await me.Connection.Threads.GetThreadAsync(groupId)).Open();
+            await thread.GetInitialHistoryAsync(10);
+            using var deliveries = Chat.Capture<DeliveryEvent>();
+            await thread.GetHistoryAsync(10);
+
+            Assert.Single(deliveries.Events);
+            Assert.Equal(7, thread.Messages.Count);
+            await thread.Close();
+        });
+
+        [Fact]
+        public void RestartBySameUserKeepsTheMemoryCache() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var first = await ChatClient.StartAsync(backend, Me);
+            Assert.Equal(1, first.Cache.MemoryPurges);
+
+            await ChatClient.StartAsync(backend, Me, first.Cache);
+            Assert.Equal(1, first.Cache.MemoryPurges);
+
+            var other = await ChatClient.StartAsync(backend, Bob, first.Cache);
+            Assert.Equal(2, first.Cache.MemoryPurges);
+            Assert.Equal(backend.UserIdOf(Bob), other.Connection.SessionData.UserId);
+        });
+
+        [Fact]
+        public void MembersAddedBySomeoneElseAreApplied() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var (groupId, _) = Group(backend, Bob, Me);
+            var me = await ChatClient.StartAsync(backend, Me);
+            var thread = await (await me.Connection.Threads.GetThreadAsync(groupId)).Open();
+            var change = new global::Chat.Obj.Event.Types.RosterChange { ThreadId = groupId };
+            change.Changes.Add(new global::Chat.Obj.Event.Types.RosterChange.Types.Change { UserId = backend.UserIdOf(Cat), Added = new() });
+            var packet = new Packet { Event = new global::Chat.Obj.Event { RosterChange = change } };
+
+            await me.Connection.HandlePacket(Google.Protobuf.MessageExtensions.ToByteArray(packet));
+            Assert.Contains(thread.ThreadRoster.Roster.Keys, u => u.Id == backend.UserIdOf(Cat));
+            await thread.Close();
+        });
+
+        [Fact]
+        public void ErrorRepliesReachTheCaller() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            backend.ForcedErrors[Request.RequestOneofCase.UserGet] = Error.Notfound;
+            Assert.Null((await ChatClient.StartAsync(backend, Me)).Connection);
+
+            backend.ForcedErrors[Request.RequestOneofCase.UserGet] = Error.Maintenance;
+            using (var maintenance = Chat.Capture<MaintenanceEvent>())
+            using (var unverified = Chat.Capture<OnConnectionMaintenanceEvent>())
+            {
+                Assert.NotNull((await ChatClient.StartAsync(backend, Me)).Connection);
+                Assert.Single(maintenance.Events);
+                Assert.Single(unverified.Events);
+            }
+
+            backend.ForcedErrors.Clear();
+            var me = await ChatClient.StartAsync(backend, Me);
+            var (groupId, _) = Group(backend, Bob, Me);
+            await me.Connection.User.GetInitialItineraryAsync();
+            var thread = me.Connection.User.Itinerary[groupId];
+            using var roster = Chat.Capture<RosterChangeEvent>();
+            backend.ForcedErrors[Request.RequestOneofCase.RosterNoise] = Error.Notauthorised;
+            await thread.SetNoiseLevel(false);
+            Assert.DoesNotContain(groupId, me.Connection.User.Itinerary.Keys);
+            Assert.Contains(roster.Events, e => e.RosterRemoved.Contains(me.Connection.SessionData.UserId));
+        });
+
+        [Fact]
+        public void UnansweredRequestsTimeOutAfterThreeTries() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var pings = 0;
+            var me = await ChatClient.StartAsync(backend, Me, transport: (session, bytes) =>
+            {
+                if (Request.Parser.ParseFrom(bytes).RequestCase != Request.RequestOneofCase.Ping)
+                {
+                    return Task.FromResult(session.Handle(bytes));
+                }
+
+                pings++;
+                return Task.FromException<byte[]>(new global::LibChat.Exceptions.TimeoutException());
+            });
+            using var timeouts = Chat.Capture<TimeoutEvent>();
+            Assert.False((await me.Connection.Ping()).WasSucceeded);
+            Assert.Equal(3, pings);
+            Assert.Single(timeouts.Events);
         });
     }
 }

@@ -452,11 +452,11 @@ namespace LibChat
                         {
                             foreach (var pair in added)
                             {
-                                // Expects GroupAddIds to already have an entry for this thread,
-                                // since the indexer throws otherwise. Ids are added once each.
-                                if (!ThreadRoster.GroupAddIds[thread.Id].Contains(pair.Key))
+                                // Only adds this client started (GroupAddIds has an entry for the
+                                // thread) wait for confirmations. Ids are added once each.
+                                if (ThreadRoster.GroupAddIds.TryGetValue(thread.Id, out var addIds) && !addIds.Contains(pair.Key))
                                 {
-                                    ThreadRoster.GroupAddIds[thread.Id].Add(pair.Key);
+                                    addIds.Add(pair.Key);
                                 }
                             }
                         }
@@ -526,7 +526,7 @@ namespace LibChat
                         }
 
                         //Has user (externalID cache) changed
-                        if (SessionData.UserId != chatId)
+                        if (SessionData.UserId != resp.UserGet.User.Id)
                         {
                                 //Clear memory cache
                                 ChatCacheProvider.PurgeMemoryCache();

@@ -91,7 +91,7 @@ namespace LibChat.API
                 _logger.LogMessage(Logging.LogLevel.Warning,
                     $"Tsn Count: {msgCount} TSN gaps found tsn: {minTsn} to {maxTsn}, re-fetching");
 
-                await _getHistoryAsync(msgCount, minTsn, 0, true, true);
+                await _getHistoryAsync(msgCount, maxTsn, minTsn, true, true);
             }
         }
 

@@ -168,6 +168,7 @@ public class ThreadHistory
     //Process the message that we are assimilating and handles any edge cases
     void ProcessMessageByType(BaseMessage baseMessage, bool isDuplicatedMessage, bool isFutureMessage, out bool overFetchedMessages)
     {
+        overFetchedMessages = true;
         //we are looking at a message so we must normalize it or whatever we need.
         if (baseMessage is Message msg)
         {
@@ -310,8 +311,6 @@ public class ThreadHistory
                 
             }
         }
-
-        overFetchedMessages = true;
     }
 
     /// <summary>
