@@ -26,6 +26,7 @@ namespace StubServer
             GroupChat.GroupChatServer.Map(app);
 
             // LibChat backend (008_LibChat's server): maps its WebSocket here
+            LibChat.LibChatModule.Map(app);
 
             // game web API, CDN files and SmartFox (006): map here
             return app;

@@ -4,10 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Google.Protobuf;
 using LibChat.API;
-using LibChat.API.Messages;
 using LibChat.Caching;
 using GARRAREX.LibChat.Payload;
-using LibChat.SocketTransport;
 using Chat.Api;
 using Chat.Api.Pub;
 using Chat.Api.Pub.Service;
@@ -17,6 +15,8 @@ using ThirdParty.LibChat.Extensions;
 using ThirdParty.LibChat.API.Messages.MessageDataStructureConversions;
 using ThirdParty.LibChat.API.Events.EventTypes.Events;
 using LibChat.API.SimpleEvents;
+using Thread = LibChat.API.Thread;
+using User = LibChat.API.User;
 
 namespace LibChat
 {
@@ -452,11 +452,11 @@ namespace LibChat
                         {
                             foreach (var pair in added)
                             {
-                                // Expects GroupAddIds to already have an entry for this thread,
-                                // since the indexer throws otherwise. Ids are added once each.
-                                if (!ThreadRoster.GroupAddIds[thread.Id].Contains(pair.Key))
+                                // Only adds this client started (GroupAddIds has an entry for the
+                                // thread) wait for confirmations. Ids are added once each.
+                                if (ThreadRoster.GroupAddIds.TryGetValue(thread.Id, out var addIds) && !addIds.Contains(pair.Key))
                                 {
-                                    ThreadRoster.GroupAddIds[thread.Id].Add(pair.Key);
+                                    addIds.Add(pair.Key);
                                 }
                             }
                         }
@@ -526,7 +526,7 @@ namespace LibChat
                         }
 
                         //Has user (externalID cache) changed
-                        if (SessionData.UserId != chatId)
+                        if (SessionData.UserId != resp.UserGet.User.Id)
                         {
                                 //Clear memory cache
                                 ChatCacheProvider.PurgeMemoryCache();
