@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 
 namespace GARRAREX.Utils.Extensions
@@ -9,6 +10,23 @@ namespace GARRAREX.Utils.Extensions
         {
             long result;
             return long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : 0;
+        }
+
+        /// <summary>
+        /// An ordinal prefix test, free of culture rules; a null text or prefix gives false.
+        /// </summary>
+        public static bool CustomStartsWith(this string value, string prefix)
+        {
+            if (value == null || prefix == null || value.Length < prefix.Length)
+            {
+                return false;
+            }
+            return string.CompareOrdinal(value, 0, prefix, 0, prefix.Length) == 0;
+        }
+
+        public static bool IsNullOrWhiteSpace(this string value)
+        {
+            return string.IsNullOrWhiteSpace(value);
         }
     }
 }

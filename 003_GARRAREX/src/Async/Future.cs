@@ -1,0 +1,185 @@
+using System;
+using System.Collections;
+
+namespace GARRAREX.Async
+{
+    /// <summary>
+    /// The result of work that finishes later: pending until it is completed, rejected or cancelled,
+    /// then settled for good. The callback runs once, on the thread that settles it. A coroutine can
+    /// yield a Future to wait for it.
+    /// </summary>
+    public class Future : IEnumerator
+    {
+        public enum eState
+        {
+            PENDING,
+            SUCCESS,
+            FAILURE,
+            CANCELLED
+        }
+
+        private readonly object m_Lock = new object();
+        private Action<Future> m_Callback;
+        private volatile eState m_State = eState.PENDING;
+        private Exception m_Failure;
+
+        protected Future(FutureCallback<Future> lCallback)
+        {
+            m_Callback = lCallback?.Action;
+        }
+
+        public static Future Create(Action<Future> lCallback = null)
+        {
+            return new Future(FutureCallback<Future>.Create(lCallback));
+        }
+
+        public eState State => m_State;
+
+        public bool IsDone => m_State != eState.PENDING;
+
+        public bool IsPending => m_State == eState.PENDING;
+
+        public bool IsSuccess => m_State == eState.SUCCESS;
+
+        public bool IsFailure => m_State == eState.FAILURE;
+
+        public bool IsCancelled => m_State == eState.CANCELLED;
+
+        /// <summary>
+        /// From 0 to 1, as far as the work reports it.
+        /// </summary>
+        public float Progress { get; set; }
+
+        /// <summary>
+        /// Whatever the creator wants to keep with the work.
+        /// </summary>
+        public object Context { get; set; }
+
+        public Exception GetFailure()
+        {
+            return m_Failure;
+        }
+
+        public void Complete()
+        {
+            Settle(eState.SUCCESS, null);
+        }
+
+        public void Reject(Exception lException)
+        {
+            Settle(eState.FAILURE, lException);
+        }
+
+        /// <summary>
+        /// Cancels a pending future; a settled one stays as it is and this returns false.
+        /// </summary>
+        public bool AttemptCancel()
+        {
+            return Settle(eState.CANCELLED, null);
+        }
+
+        protected bool Settle(eState lState, Exception lFailure)
+        {
+            Action<Future> lCallback;
+            lock (m_Lock)
+            {
+                if (m_State != eState.PENDING)
+                {
+                    return false;
+                }
+
+                m_Failure = lFailure;
+                if (lState == eState.SUCCESS)
+                {
+                    Progress = 1.0f;
+                }
+                m_State = lState;
+                lCallback = m_Callback;
+                m_Callback = null;
+            }
+
+            if (lCallback != null)
+            {
+                try
+                {
+                    lCallback(this);
+                }
+                catch (Exception lException)
+                {
+                    LogService.LogError(GetType().Name + " : callback threw an Exception : " + lException.Message + "\n---\n" + lException.StackTrace);
+                }
+            }
+
+            return true;
+        }
+
+        #region IEnumerator
+        object IEnumerator.Current => null;
+
+        bool IEnumerator.MoveNext()
+        {
+            return !IsDone;
+        }
+
+        void IEnumerator.Reset()
+        {
+        }
+        #endregion
+    }
+
+    /// <summary>
+    /// A Future that carries a value when it succeeds.
+    /// </summary>
+    public class Future<T> : Future
+    {
+        private T m_Value;
+
+        protected Future(Action<Future<T>> lCallback)
+            : base(lCallback == null ? null : FutureCallback<Future>.Create(lFuture => lCallback((Future<T>)lFuture)))
+        {
+        }
+
+        public static Future<T> Create(Action<Future<T>> lCallback = null)
+        {
+            return new Future<T>(lCallback);
+        }
+
+        public void Resolve(T lValue)
+        {
+            m_Value = lValue;
+            if (!Settle(eState.SUCCESS, null))
+            {
+                m_Value = default(T);
+            }
+        }
+
+        /// <summary>
+        /// The value once resolved; default(T) before that or after a failure.
+        /// </summary>
+        public T Get()
+        {
+            return IsSuccess ? m_Value : default(T);
+        }
+    }
+
+    /// <summary>
+    /// A callback for a future of type F, passed to the Future constructors.
+    /// </summary>
+    public sealed class FutureCallback<F> where F : Future
+    {
+        internal Action<Future> Action { get; }
+
+        private FutureCallback(Action<Future> lAction)
+        {
+            Action = lAction;
+        }
+
+        /// <summary>
+        /// A null callback gives null.
+        /// </summary>
+        public static FutureCallback<F> Create(Action<F> lCallback)
+        {
+            return lCallback == null ? null : new FutureCallback<F>(lFuture => lCallback((F)lFuture));
+        }
+    }
+}

@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace GARRAREX
+{
+    /// <summary>
+    /// A stack of states. The top state is active; pushing suspends it (or pauses it under an
+    /// overlay), popping exits it and resumes the one below.
+    /// </summary>
+    public class StateMachine
+    {
+        public enum PushState
+        {
+            DEFAULT,
+            AlwaysPush,
+            Replace,
+            UniqueKeepSubstates,
+            Overlay,
+            Exclusive,
+            Forward,
+            ForwardThenReplace,
+            Join,
+            Linear,
+            Queue,
+            CLOSE,
+            POP,
+            RELATIVE
+        }
+
+        protected readonly List<State> m_Stack = new List<State>();
+
+        public int Count => m_Stack.Count;
+
+        /// <summary>
+        /// Pushes a new T. A unique T already on the stack is not created again: the states above it
+        /// are popped (kept with UniqueKeepSubstates) and it is reset with the new data instead.
+        /// Replace pops the top first; Overlay pauses the top instead of suspending it.
+        /// </summary>
+        public T Push<T>(object lData = null, PushState lPushState = PushState.DEFAULT) where T : State, new()
+        {
+            if (lPushState != PushState.AlwaysPush)
+            {
+                T lExisting = GetState<T>();
+                if (lExisting != null && lExisting.IsUnique)
+                {
+                    if (lPushState != PushState.UniqueKeepSubstates)
+                    {
+                        PopUntil<T>();
+                    }
+                    lExisting.AttachData(lData);
+                    lExisting.Reset();
+                    return lExisting;
+                }
+            }
+
+            if (lPushState == PushState.Replace && m_Stack.Count > 0)
+            {
+                Pop(null, false);
+            }
+
+            return (T)Push(new T(), lData, lPushState);
+        }
+
+        /// <summary>
+        /// Pushes a state made elsewhere.
+        /// </summary>
+        public State Push(State lState, object lData = null, PushState lPushState = PushState.DEFAULT)
+        {
+            State lTop = GetCurrentState<State>();
+            if (lTop != null && lTop.Internal == State.InternalState.Active)
+            {
+                if (lPushState == PushState.Overlay)
+                {
+                    lTop.Pause();
+                }
+                else
+                {
+                    lTop.Suspend();
+                }
+            }
+
+            lState.SetOwningMachine(this);
+            lState.AttachData(lData);
+            m_Stack.Add(lState);
+            lState.Enter();
+            return lState;
+        }
+
+        /// <summary>
+        /// Exits the top state; the new top resumes unless lResume is false.
+        /// </summary>
+        public void Pop(object lData = null, bool lResume = true)
+        {
+            if (m_Stack.Count == 0)
+            {
+                return;
+            }
+
+            State lTop = m_Stack[m_Stack.Count - 1];
+            m_Stack.RemoveAt(m_Stack.Count - 1);
+            lTop.Exit();
+
+            State lNewTop = GetCurrentState<State>();
+            if (lNewTop != null)
+            {
+                if (lData != null)
+                {
+                    lNewTop.AttachData(lData);
+                }
+                if (lResume && lNewTop.Internal != State.InternalState.Active)
+                {
+                    lNewTop.Resume();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Exits the top-most T wherever it is; the state below resumes if T was on top.
+        /// </summary>
+        public void PopExact<T>() where T : State
+        {
+            for (int i = m_Stack.Count - 1; i >= 0; --i)
+            {
+                if (m_Stack[i] is T)
+                {
+                    if (i == m_Stack.Count - 1)
+                    {
+                        Pop();
+                    }
+                    else
+                    {
+                        State lState = m_Stack[i];
+                        m_Stack.RemoveAt(i);
+                        lState.Exit();
+                    }
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Pops every state above the top-most T, which then resumes. Without a T nothing is popped.
+        /// </summary>
+        public void PopUntil<T>() where T : State
+        {
+            if (GetState<T>() == null)
+            {
+                return;
+            }
+
+            while (m_Stack.Count > 0 && !(m_Stack[m_Stack.Count - 1] is T))
+            {
+                Pop(null, false);
+            }
+
+            State lTop = GetCurrentState<State>();
+            if (lTop != null && lTop.Internal != State.InternalState.Active)
+            {
+                lTop.Resume();
+            }
+        }
+
+        /// <summary>
+        /// Exits every state, top first.
+        /// </summary>
+        public void Terminate()
+        {
+            while (m_Stack.Count > 0)
+            {
+                Pop(null, false);
+            }
+        }
+
+        /// <summary>
+        /// The top-most T on the stack, or null.
+        /// </summary>
+        public T GetState<T>() where T : State
+        {
+            for (int i = m_Stack.Count - 1; i >= 0; --i)
+            {
+                if (m_Stack[i] is T lState)
+                {
+                    return lState;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The top state if it is a T, else null.
+        /// </summary>
+        public T GetCurrentState<T>() where T : State
+        {
+            return m_Stack.Count == 0 ? null : m_Stack[m_Stack.Count - 1] as T;
+        }
+
+        /// <summary>
+        /// Ticks every state, bottom first; each state decides by its own status what runs.
+        /// </summary>
+        public void Update()
+        {
+            foreach (State lState in m_Stack.ToArray())
+            {
+                lState.Update();
+            }
+        }
+
+        public void ProcessEndOfFrame()
+        {
+            foreach (State lState in m_Stack.ToArray())
+            {
+                lState.ProcessEndOfFrame();
+            }
+        }
+
+        public string Dump()
+        {
+            var lOutput = new StringBuilder();
+            OutputStateStack(lOutput);
+            return lOutput.ToString();
+        }
+
+        internal void OutputStateStack(StringBuilder lOutput)
+        {
+            for (int i = 0; i < m_Stack.Count; ++i)
+            {
+                if (i > 0)
+                {
+                    lOutput.Append(" > ");
+                }
+                m_Stack[i].OutputStateStack(lOutput);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A state with its own stack of sub-states, made on enter and emptied on exit.
+    /// </summary>
+    public abstract class StateWithStateMachine : State
+    {
+        protected StateMachine m_StateMachine;
+
+        public T GetCurrentState<T>() where T : State
+        {
+            return m_StateMachine?.GetCurrentState<T>();
+        }
+
+        protected override void OnEnter()
+        {
+            if (m_StateMachine == null)
+            {
+                m_StateMachine = new StateMachine();
+            }
+        }
+
+        protected override void OnExit()
+        {
+            m_StateMachine?.Terminate();
+        }
+
+        protected override void ActiveUpdate()
+        {
+            m_StateMachine?.Update();
+        }
+
+        protected override void SuspendedUpdate()
+        {
+            m_StateMachine?.Update();
+        }
+
+        internal override void OutputStateStack(StringBuilder lOutput)
+        {
+            base.OutputStateStack(lOutput);
+            if (m_StateMachine != null && m_StateMachine.Count > 0)
+            {
+                lOutput.Append(" [");
+                m_StateMachine.OutputStateStack(lOutput);
+                lOutput.Append("]");
+            }
+        }
+    }
+}
