@@ -1,5 +1,4 @@
 using System.Collections;
-using GARRAREX.Telemetry.Instrumentation;
 using UnityEngine;
 
 namespace GARRAREX.Coroutines

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using Cysharp.Text;
 using JetBrains.Annotations;
 using GARRAREX.Coroutines;
-using GARRAREX.Tech.Async.Tasks;
 using UnityEngine;
 
 namespace GARRAREX.Async.Tasks

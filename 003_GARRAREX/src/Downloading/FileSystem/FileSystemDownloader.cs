@@ -1,4 +1,3 @@
-using GARRAREX.Automation;
 using GARRAREX.Async;
 using BestHTTP;
 using System;

@@ -1,4 +1,3 @@
-using GARRAREX.Automation.Common;
 using UnityEngine;
 
 namespace GARRAREX.Utils.Swizzles

@@ -6,7 +6,7 @@ namespace GARRAREX.Utils.Swizzles
 	/// <summary>
 	/// Use these so that I can actually remember what swizzles I'm using.
 	/// </summary>
-	public static class Swizzle
+	public static partial class Swizzle
 	{
 		/// <summary>
 		/// Each name spells the output components in x, y, z order. A letter copies that component

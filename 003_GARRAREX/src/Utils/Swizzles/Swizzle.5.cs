@@ -6,7 +6,6 @@ using GARRAREX.Utils.Swizzles;
 
 
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Utils.Operators;
 
 namespace GARRAREX.Utils.Swizzles
 {
