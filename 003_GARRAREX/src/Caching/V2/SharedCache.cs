@@ -51,7 +51,8 @@ namespace GARRAREX.Caching.V2
             }
 
             var nestedCaches = new List<ICache>();
-            // An APPCache shared by several stacks gets its manifest read only once.
+            // V2 has no APPCache: its disk tiers are HDDCaches, and one shared by several stacks
+            // gets its manifest read only once.
             var alreadyCheckedUnnestedCaches = new HashSet<ICache>();
 
             // Manifests are loaded only for caches registered at this moment; APPCache instances
@@ -63,7 +64,7 @@ namespace GARRAREX.Caching.V2
 
             for (var i = 0; i < nestedCaches.Count; ++i)
             {
-                if (nestedCaches[i] is APPCache appCache)
+                if (nestedCaches[i] is HDDCache appCache)
                 {
                     if (alreadyCheckedUnnestedCaches.Add(appCache))
                     {
