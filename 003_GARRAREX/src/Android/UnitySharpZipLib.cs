@@ -9,8 +9,4 @@ namespace Unity.SharpZipLib.Zip
         public ZipFile(string lName) : base(lName) { }
     }
 
-    public class ZipEntry : ICSharpCode.SharpZipLib.Zip.ZipEntry
-    {
-        public ZipEntry(string lName) : base(lName) { }
-    }
 }
