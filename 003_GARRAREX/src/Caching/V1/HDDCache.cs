@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using GARRAREX.Async.Tasks;
 using GARRAREX.Containers;
+using System.Collections.Concurrent;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.Utils.Hashing;

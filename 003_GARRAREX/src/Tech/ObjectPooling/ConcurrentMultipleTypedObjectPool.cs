@@ -1,6 +1,6 @@
 using System;
 using Cysharp.Text;
-using GARRAREX.Containers;
+using System.Collections.Concurrent;
 
 namespace GARRAREX.Tech.ObjectPooling
 {
