@@ -1,12 +1,12 @@
-using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace GARRAREX
 {
     /// <summary>
-    /// The game's log: every part writes its messages through here. A message may carry a tag
-    /// ("State", "Telemetry", ...) and a context object; a message given as null shows the tag
-    /// alone. The last messages are also kept as crumbs for crash reports.
+    /// The game's log: every part writes its messages through here, to UnityEngine.Debug. A message
+    /// may carry a tag ("State", "Telemetry", ...) and a context object; a message given as null
+    /// shows the tag alone. The last messages are also kept as crumbs for crash reports.
     /// </summary>
     public static class LogService
     {
@@ -36,32 +36,32 @@ namespace GARRAREX
 
         public static void Log(object message, object context = null, object extra = null)
         {
-            Write(LogLevel.Log, null, message);
+            Write(LogType.Log, null, message, context);
         }
 
         public static void Log(string tag, string message, object context = null, object extra = null)
         {
-            Write(LogLevel.Log, tag, message);
+            Write(LogType.Log, tag, message, context);
         }
 
         public static void LogWarning(object message, object context = null, object extra = null)
         {
-            Write(LogLevel.Warning, null, message);
+            Write(LogType.Warning, null, message, context);
         }
 
         public static void LogWarning(string tag, string message, object context = null, object extra = null)
         {
-            Write(LogLevel.Warning, tag, message);
+            Write(LogType.Warning, tag, message, context);
         }
 
         public static void LogError(object message, object context = null, object extra = null)
         {
-            Write(LogLevel.Error, null, message);
+            Write(LogType.Error, null, message, context);
         }
 
         public static void LogError(string tag, string message, object context = null, object extra = null)
         {
-            Write(LogLevel.Error, tag, message);
+            Write(LogType.Error, tag, message, context);
         }
 
         /// <summary>
@@ -75,27 +75,29 @@ namespace GARRAREX
             }
         }
 
-        private enum LogLevel
+        /// <summary>
+        /// Keeps a crumb for crash reports without logging it.
+        /// </summary>
+        public static void AddCrumb(string crumb, LogType type = LogType.Log)
         {
-            Log,
-            Warning,
-            Error
+            Crumb(type == LogType.Log ? crumb : type + ": " + crumb);
         }
 
-        private static void Write(LogLevel level, string tag, object message)
+        private static void Write(LogType type, string tag, object message, object context)
         {
             string text = message == null ? tag : (tag == null ? message.ToString() : "[" + tag + "] " + message);
             Crumb(text);
-            switch (level)
+            var unityContext = context as Object;
+            switch (type)
             {
-                case LogLevel.Warning:
-                    Console.WriteLine("Warning: " + text);
+                case LogType.Warning:
+                    Debug.LogWarning(text, unityContext);
                     break;
-                case LogLevel.Error:
-                    Console.Error.WriteLine("Error: " + text);
+                case LogType.Error:
+                    Debug.LogError(text, unityContext);
                     break;
                 default:
-                    Console.WriteLine(text);
+                    Debug.Log(text, unityContext);
                     break;
             }
         }

@@ -101,7 +101,7 @@ namespace Tests.Framework
             new WarehouseReporter(data => submitted = data).Report(metrics);
             for (int i = 0; i < 3 && submitted == null; ++i)
             {
-                Cysharp.Threading.Tasks.PlayerLoopHelper.RunFrame();
+                UnityEngine.EngineLoop.Frame(1f / 60f);
             }
 
             var rows = (List<Dictionary<string, object>>)submitted["data"];

@@ -1,49 +1,28 @@
-// Stand-in for UniTask (Cysharp.Threading.Tasks): the player-loop runner. Every continuation that must resume
-// on the player loop is queued here; the engine's player loop (or a test) runs each timing once per frame.
+// Stand-in for UniTask (Cysharp.Threading.Tasks): the player-loop hook. Every continuation that must resume on the
+// player loop is queued here, as a runner of the engine stand-in's loop (UnityEngine.EngineLoop) in the phase of its
+// PlayerLoopTiming.
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
-using System.Threading;
+using UnityEngine;
 
 namespace Cysharp.Threading.Tasks
 {
     public static class PlayerLoopHelper
     {
-        private static readonly object s_Lock = new object();
-        private static readonly List<Func<bool>>[] s_Actions = CreateLists();
         private static readonly Stopwatch s_Clock = Stopwatch.StartNew();
-        private static int s_MainThreadId = Thread.CurrentThread.ManagedThreadId;
 
         /// <summary>Milliseconds on a monotonic clock.</summary>
         internal static long Now => s_Clock.ElapsedMilliseconds;
 
-        public static int MainThreadId => s_MainThreadId;
+        public static int MainThreadId => EngineLoop.MainThreadId;
 
-        public static bool IsMainThread => Thread.CurrentThread.ManagedThreadId == s_MainThreadId;
+        /// <summary>True on the thread that runs the player loop.</summary>
+        public static bool IsMainThread => EngineLoop.IsMainThread;
 
-        private static List<Func<bool>>[] CreateLists()
-        {
-            var lists = new List<Func<bool>>[Enum.GetValues(typeof(PlayerLoopTiming)).Length];
-            for (int i = 0; i < lists.Length; ++i)
-            {
-                lists[i] = new List<Func<bool>>();
-            }
-            return lists;
-        }
-
-        /// <summary>The thread that runs the loop counts as the main thread.</summary>
-        public static void SetMainThread()
-        {
-            s_MainThreadId = Thread.CurrentThread.ManagedThreadId;
-        }
-
-        /// <summary>Queues an action that runs each frame at the timing until it returns false.</summary>
+        /// <summary>Runs the action each frame at the timing until it returns false.</summary>
         public static void AddAction(PlayerLoopTiming timing, Func<bool> action)
         {
-            lock (s_Lock)
-            {
-                s_Actions[(int)timing].Add(action);
-            }
+            EngineLoop.AddRunner(ToPhase(timing), action);
         }
 
         /// <summary>Runs the continuation once, at the next run of the timing.</summary>
@@ -56,54 +35,26 @@ namespace Cysharp.Threading.Tasks
             });
         }
 
-        /// <summary>
-        /// Runs the actions queued for the timing; the player loop calls this once per frame for each timing.
-        /// Actions queued while it runs wait for the next call.
-        /// </summary>
-        public static void Run(PlayerLoopTiming timing)
+        private static LoopPhase ToPhase(PlayerLoopTiming timing)
         {
-            List<Func<bool>> list = s_Actions[(int)timing];
-            Func<bool>[] current;
-            lock (s_Lock)
+            switch (timing)
             {
-                current = list.ToArray();
-                list.Clear();
-            }
-
-            var keep = new List<Func<bool>>();
-            foreach (Func<bool> action in current)
-            {
-                bool again;
-                try
-                {
-                    again = action();
-                }
-                catch (Exception exception)
-                {
-                    UniTaskScheduler.PublishUnobservedTaskException(exception);
-                    again = false;
-                }
-                if (again)
-                {
-                    keep.Add(action);
-                }
-            }
-
-            if (keep.Count > 0)
-            {
-                lock (s_Lock)
-                {
-                    list.InsertRange(0, keep);
-                }
-            }
-        }
-
-        /// <summary>Runs every timing once, in player-loop order: one frame.</summary>
-        public static void RunFrame()
-        {
-            foreach (PlayerLoopTiming timing in Enum.GetValues(typeof(PlayerLoopTiming)))
-            {
-                Run(timing);
+                case PlayerLoopTiming.Initialization:
+                case PlayerLoopTiming.LastInitialization:
+                case PlayerLoopTiming.EarlyUpdate:
+                case PlayerLoopTiming.LastEarlyUpdate:
+                    return LoopPhase.Initialization;
+                case PlayerLoopTiming.FixedUpdate:
+                case PlayerLoopTiming.LastFixedUpdate:
+                    return LoopPhase.FixedUpdate;
+                case PlayerLoopTiming.PreLateUpdate:
+                case PlayerLoopTiming.LastPreLateUpdate:
+                case PlayerLoopTiming.PostLateUpdate:
+                    return LoopPhase.LateUpdate;
+                case PlayerLoopTiming.LastPostLateUpdate:
+                    return LoopPhase.EndOfFrame;
+                default:
+                    return LoopPhase.Update;
             }
         }
     }
