@@ -25,7 +25,7 @@ namespace GARRAREX.Downloading
 
         void LoadConfiguration(IDictionary<string, object> configuration);
 
-        Future<Download> LoadAsync(Uri uri, in Options options, Action<Future<Download>> callback);
+        Future<Download> LoadAsync(Uri uri, in Options options, Action<Future<Download>> callback = null);
 
         DownloaderStatistics GetStatistics();
     }
