@@ -46,7 +46,7 @@ namespace GARRAREX.Caching.V1
         {
             base.InitializeSettings();
             //Settings overrides
-            m_CacheDirectory = ZString.Format("garrarex_cache", ApplicationDataPath());
+            m_CacheDirectory = ZString.Format("{0}/garrarex_cache", ApplicationDataPath());
             // Writes are refused here, and FileWrite and WriteManifest also always fail.
             m_Options.m_WritePermission = false;
         }
