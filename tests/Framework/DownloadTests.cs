@@ -94,6 +94,28 @@ namespace Tests.Framework
         }
 
         [Fact]
+        public void F03_FuzzyDownloaderInjectsAtMostThreeFailuresPerUrl()
+        {
+            UnityEngine.Random.InitState(3);
+            m_Manager.GetDownloader("http", out GARRAREX.Downloading.BestHTTP.BestHTTPDownloader inner);
+            var fuzzy = new GARRAREX.Downloading.FuzzTesting.FuzzyDownloader(inner);
+            var futures = new System.Collections.Generic.List<Future<Download>>();
+            for (int i = 0; i < 8; ++i)
+            {
+                futures.Add(fuzzy.LoadAsync(new Uri(m_Server.BaseUrl + "file")));
+            }
+            foreach (Future<Download> future in futures)
+            {
+                Pump(future);
+            }
+
+            int failures = futures.FindAll(f => f.Get().DownloadState == Download.State.CONNECTION_ERROR).Count;
+            Assert.InRange(failures, 1, 3);
+            Assert.All(futures, f => Assert.Contains(f.Get().DownloadState, new[] { Download.State.CONNECTION_ERROR, Download.State.SUCCESS }));
+            Assert.Equal(8 - failures, m_Server.Hits["/file"]);
+        }
+
+        [Fact]
         public void F02_LoadsLocalFilesAndZipEntries()
         {
             string folder = Path.Combine(Path.GetTempPath(), "f02-" + Guid.NewGuid().ToString("N"));

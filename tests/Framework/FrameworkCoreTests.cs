@@ -113,25 +113,54 @@ namespace Tests.Framework
             Assert.Empty(timeline.Take());
         }
 
+        private sealed class RecordingReporter : IReporter
+        {
+            public readonly List<long> Counts = new List<long>();
+
+            public override void Report(IDictionary<MetricKey, Metric> lMetricCollection)
+            {
+                foreach (KeyValuePair<MetricKey, Metric> pair in lMetricCollection)
+                {
+                    if (pair.Key.MeasurementName == "Tests.F08b.Kept" && pair.Value.IsEnabled())
+                    {
+                        Counts.Add(((Counter)pair.Value).GetValue());
+                    }
+                }
+            }
+        }
+
         [Fact]
-        public void F08_SetupFiltersMetricsByNameAndType()
+        public void F08_SetupFiltersMetricsAndSchedulesTheReporter()
         {
             Counter kept = TelemetrySystem.Counter("Tests.F08b.Kept");
             Gauge otherType = TelemetrySystem.Gauge("Tests.F08b.Gauge");
             Counter otherName = TelemetrySystem.Counter("Elsewhere.F08b");
+            var reporter = new RecordingReporter();
+            TelemetrySystem.RegisterCustomReporterFactory("recording", _ => reporter);
             try
             {
                 TelemetrySystem.Setup(new Dictionary<string, object>
                 {
-                    { "enabled", true }, { "filters", new[] { "Tests.F08b.*" } }, { "filter_types", new[] { "counter" } }
+                    { "enabled", true }, { "filters", new[] { "Tests.F08b.*" } }, { "filter_types", new[] { "counter" } },
+                    { "reporter", new Dictionary<string, object> { { "type", "recording" }, { "interval", 0.05f } } }
                 });
                 Assert.True(kept.IsEnabled());
                 Assert.False(otherType.IsEnabled());
                 Assert.False(otherName.IsEnabled());
+
+                kept.Increment(4);
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                while (reporter.Counts.Count == 0 && clock.ElapsedMilliseconds < 5000)
+                {
+                    UnityEngine.EngineLoop.Frame(1f / 60f);
+                    System.Threading.Thread.Sleep(5);
+                }
+                Assert.Equal(4, reporter.Counts[0]);
             }
             finally
             {
                 TelemetrySystem.Setup(new Dictionary<string, object> { { "enabled", true } });
+                UnityEngine.EngineLoop.Reset();
             }
         }
 
