@@ -34,7 +34,7 @@ namespace Tests.Framework
 
         private static T Await<T>(Future<T> future)
         {
-            EngineLoop.RunUntil(() => future.IsDone, 10);
+            EngineLoop.RunUntil(() => future.IsDone, 10, 0f);
             Assert.True(future.IsSuccess);
             return future.Get();
         }

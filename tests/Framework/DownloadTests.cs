@@ -37,7 +37,7 @@ namespace Tests.Framework
             var clock = Stopwatch.StartNew();
             while (!future.IsDone && clock.Elapsed.TotalSeconds < seconds)
             {
-                EngineLoop.Frame(1f / 60f);
+                EngineLoop.Frame(0f);
                 Thread.Sleep(1);
             }
             Assert.True(future.IsDone, "the future did not settle in time");
@@ -88,7 +88,7 @@ namespace Tests.Framework
         {
             Future<Download> future = m_Manager.LoadAsync(m_Server.BaseUrl + "file");
             Assert.True(future.AttemptCancel());
-            EngineLoop.Frames(3);
+            EngineLoop.Frames(3, 0f);
             Assert.True(future.IsCancelled);
             Assert.Null(future.Get());
         }
@@ -98,7 +98,8 @@ namespace Tests.Framework
         {
             UnityEngine.Random.InitState(3);
             m_Manager.GetDownloader("http", out GARRAREX.Downloading.BestHTTP.BestHTTPDownloader inner);
-            var fuzzy = new GARRAREX.Downloading.FuzzTesting.FuzzyDownloader(inner);
+            using var stop = new CancellationTokenSource();
+            var fuzzy = new GARRAREX.Downloading.FuzzTesting.FuzzyDownloader(inner, stop.Token);
             var futures = new System.Collections.Generic.List<Future<Download>>();
             for (int i = 0; i < 8; ++i)
             {
@@ -113,6 +114,7 @@ namespace Tests.Framework
             Assert.InRange(failures, 1, 3);
             Assert.All(futures, f => Assert.Contains(f.Get().DownloadState, new[] { Download.State.CONNECTION_ERROR, Download.State.SUCCESS }));
             Assert.Equal(8 - failures, m_Server.Hits["/file"]);
+            stop.Cancel();
         }
 
         [Fact]

@@ -66,16 +66,16 @@ namespace Tests.Framework
             Future done = null;
             var task = new UnityCoroutineTask<int, List<int>>(CountTo, 3, counted, f => done = f);
             task.Begin();
-            EngineLoop.Frames(2);
+            EngineLoop.Frames(2, 0f);
             Assert.False(task.IsDone);
-            EngineLoop.Frames(3);
+            EngineLoop.Frames(3, 0f);
             Assert.True(task.IsSuccess);
             Assert.Same(task, done);
             Assert.Equal(new[] { 1, 2, 3 }, counted);
 
             var failing = new UnityCoroutineTask<int, int>(Throw, 0, 0);
             failing.Begin();
-            EngineLoop.Frames(3);
+            EngineLoop.Frames(3, 0f);
             Assert.True(failing.IsFailure);
             Assert.Equal("boom", failing.GetFailure().Message);
         }
@@ -86,19 +86,19 @@ namespace Tests.Framework
             var counter = new UpdateCounter();
             m_Events.SubscribeToUpdateLoop(counter);
             m_Events.SubscribeToUpdateLoop(counter);
-            EngineLoop.Frames(3);
+            EngineLoop.Frames(3, 0f);
             Assert.Equal(3, counter.Updates);
             m_Events.UnsubscribeFromUpdateLoop(counter);
-            EngineLoop.Frames(1);
+            EngineLoop.Frames(1, 0f);
             Assert.Equal(3, counter.Updates);
 
             int steps = 0;
             Routine routine = CoroutineService.StartCoroutine(Forever(() => ++steps));
-            EngineLoop.Frames(3);
+            EngineLoop.Frames(3, 0f);
             Assert.True(routine.IsRunning);
             CoroutineService.StopAndClear(ref routine);
             int stopped = steps;
-            EngineLoop.Frames(3);
+            EngineLoop.Frames(3, 0f);
             Assert.Null(routine);
             Assert.Equal(stopped, steps);
         }

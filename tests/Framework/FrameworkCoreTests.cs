@@ -101,7 +101,7 @@ namespace Tests.Framework
             new WarehouseReporter(data => submitted = data).Report(metrics);
             for (int i = 0; i < 3 && submitted == null; ++i)
             {
-                UnityEngine.EngineLoop.Frame(1f / 60f);
+                UnityEngine.EngineLoop.Frame(0f);
             }
 
             var rows = (List<Dictionary<string, object>>)submitted["data"];
@@ -152,7 +152,7 @@ namespace Tests.Framework
                 var clock = System.Diagnostics.Stopwatch.StartNew();
                 while (reporter.Counts.Count == 0 && clock.ElapsedMilliseconds < 5000)
                 {
-                    UnityEngine.EngineLoop.Frame(1f / 60f);
+                    UnityEngine.EngineLoop.Frame(0f);
                     System.Threading.Thread.Sleep(5);
                 }
                 Assert.Equal(4, reporter.Counts[0]);
