@@ -63,6 +63,28 @@ namespace BestHTTP
         {
         }
 
+        public HTTPRequest(Uri uri, bool isKeepAlive, OnRequestFinishedDelegate callback)
+            : this(uri, HTTPMethods.Get, isKeepAlive, false, callback)
+        {
+        }
+
+        public HTTPRequest(Uri uri, bool isKeepAlive, bool disableCache, OnRequestFinishedDelegate callback)
+            : this(uri, HTTPMethods.Get, isKeepAlive, disableCache, callback)
+        {
+        }
+
+        public HTTPRequest(Uri uri, HTTPMethods methodType, bool isKeepAlive, OnRequestFinishedDelegate callback)
+            : this(uri, methodType, isKeepAlive, false, callback)
+        {
+        }
+
+        public HTTPRequest(Uri uri, HTTPMethods methodType, bool isKeepAlive, bool disableCache, OnRequestFinishedDelegate callback)
+            : this(uri, methodType, callback)
+        {
+            IsKeepAlive = isKeepAlive;
+            DisableCache = disableCache;
+        }
+
         public HTTPRequest(Uri uri, HTTPMethods methodType, OnRequestFinishedDelegate callback = null)
         {
             Uri = uri;
@@ -79,6 +101,12 @@ namespace BestHTTP
         public Uri CurrentUri { get; private set; }
 
         public HTTPMethods MethodType { get; set; }
+
+        public bool IsKeepAlive { get; set; } = true;
+
+        public bool DisableCache { get; set; }
+
+        public int MaxRedirects { get; set; } = 10;
 
         public byte[] RawData { get; set; }
 
@@ -116,6 +144,8 @@ namespace BestHTTP
 
         public bool HasHeader(string name) => m_Headers.ContainsKey(name);
 
+        public bool RemoveHeader(string name) => m_Headers.Remove(name);
+
         public string GetFirstHeaderValue(string name)
         {
             return m_Headers.TryGetValue(name, out List<string> values) && values.Count > 0 ? values[0] : null;
@@ -126,6 +156,18 @@ namespace BestHTTP
             State = HTTPRequestStates.Queued;
             Task.Run(RunAsync);
             return this;
+        }
+
+        /// <summary>Sends the request and completes with its response (null when none came).</summary>
+        public async Task<HTTPResponse> GetHTTPResponseAsync(CancellationToken token = default)
+        {
+            using (token.Register(Abort))
+            {
+                State = HTTPRequestStates.Queued;
+                await Task.Run(RunAsync).ConfigureAwait(false);
+            }
+            token.ThrowIfCancellationRequested();
+            return Response;
         }
 
         public void Abort()
@@ -152,6 +194,10 @@ namespace BestHTTP
                 if (RawData != null)
                 {
                     message.Content = new ByteArrayContent(RawData);
+                }
+                if (!m_Headers.ContainsKey("User-Agent") && HTTPManager.UserAgent != null)
+                {
+                    message.Headers.TryAddWithoutValidation("User-Agent", HTTPManager.UserAgent);
                 }
                 foreach (KeyValuePair<string, List<string>> header in m_Headers)
                 {
@@ -229,6 +275,17 @@ namespace BestHTTP
         }
     }
 
+    /// <summary>Settings shared by all requests.</summary>
+    public static class HTTPManager
+    {
+        public static string UserAgent { get; set; }
+
+        public static void SetUserAgent(string os, string osVersion, string buildVersion)
+        {
+            UserAgent = "BestHTTP (" + os + " " + osVersion + ") " + buildVersion;
+        }
+    }
+
     /// <summary>The answer to an HTTPRequest: status, headers and the whole body.</summary>
     public class HTTPResponse : IDisposable
     {
@@ -265,6 +322,8 @@ namespace BestHTTP
         public Dictionary<string, List<string>> Headers => m_Headers;
 
         public bool HasHeader(string name) => m_Headers.ContainsKey(name);
+
+        public bool RemoveHeader(string name) => m_Headers.Remove(name);
 
         public string GetFirstHeaderValue(string name)
         {
