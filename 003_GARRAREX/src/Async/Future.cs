@@ -78,7 +78,10 @@ namespace GARRAREX.Async
             return Settle(eState.CANCELLED, null);
         }
 
-        protected bool Settle(eState lState, Exception lFailure)
+        /// <summary>
+        /// Settles a pending future; lStore runs first, under the same lock, to keep its result.
+        /// </summary>
+        protected bool Settle(eState lState, Exception lFailure, Action lStore = null)
         {
             Action<Future> lCallback;
             lock (m_Lock)
@@ -88,6 +91,7 @@ namespace GARRAREX.Async
                     return false;
                 }
 
+                lStore?.Invoke();
                 m_Failure = lFailure;
                 if (lState == eState.SUCCESS)
                 {
@@ -144,13 +148,12 @@ namespace GARRAREX.Async
             return new Future<T>(lCallback);
         }
 
+        /// <summary>
+        /// Succeeds with the value; a future already settled keeps what it had.
+        /// </summary>
         public void Resolve(T lValue)
         {
-            m_Value = lValue;
-            if (!Settle(eState.SUCCESS, null))
-            {
-                m_Value = default(T);
-            }
+            Settle(eState.SUCCESS, null, () => m_Value = lValue);
         }
 
         /// <summary>
