@@ -1,12 +1,252 @@
-// The player: does the engine's part of starting the game.
+// The player: does the engine's part of starting the game. It registers the roots of each scene the code loads by
+// name, loads the first one and runs the player loop, reading commands on standard input until told to quit.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
 namespace Player
 {
     public static class Program
     {
+        const string Usage = "usage: dotnet run --project player [-- [--root DIR] [--scene NAME] [--quiet]]";
+
         public static int Main(string[] args)
         {
-            System.Console.WriteLine("player: no scene registered yet");
+            string scene = Scenes.First;
+            for (int i = 0; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--root" when i + 1 < args.Length:
+                        Application.root = args[++i];
+                        break;
+                    case "--scene" when i + 1 < args.Length:
+                        scene = args[++i];
+                        break;
+                    case "--quiet":
+                        UnityEngine.Debug.PrintExceptionStackTraces = false;
+                        break;
+                    default:
+                        Console.Error.WriteLine(Usage);
+                        return 2;
+                }
+            }
+
+            Scenes.RegisterAll();
+            if (!SceneManager.RegisteredScenes.Contains(scene))
+            {
+                Console.Error.WriteLine("no scene '" + scene + "'; scenes: " + string.Join(", ", SceneManager.RegisteredScenes));
+                return 2;
+            }
+            EngineLoop.MakeCurrentThreadMain();
+            RunInitializeOnLoadMethods(true);
+            SceneManager.LoadScene(scene);
+            EngineLoop.Frame(0f);
+            RunInitializeOnLoadMethods(false);
+            EngineLoop.Frame(1f / 60f);
+            Console.WriteLine("player: scene '" + scene + "' loaded; type 'help' for the commands.");
+            Console.Write(PlayerScreen.Print());
+            new Commands().Run();
+            EngineLoop.Shutdown();
             return 0;
+        }
+
+        /// <summary>Calls the static methods marked [RuntimeInitializeOnLoadMethod] in the program's assemblies, as the engine does.</summary>
+        static void RunInitializeOnLoadMethods(bool beforeSceneLoad)
+        {
+            var seen = new HashSet<Assembly>();
+            var queue = new Queue<Assembly>(new[] { typeof(Program).Assembly });
+            while (queue.Count > 0)
+            {
+                Assembly a = queue.Dequeue();
+                if (!seen.Add(a)) continue;
+                foreach (AssemblyName r in a.GetReferencedAssemblies())
+                {
+                    if (r.Name.StartsWith("System") || r.Name.StartsWith("Microsoft") || r.Name == "netstandard") continue;
+                    try { queue.Enqueue(Assembly.Load(r)); }
+                    catch (Exception) { }
+                }
+                Type[] types;
+                try { types = a.GetTypes(); }
+                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                foreach (Type t in types)
+                {
+                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    {
+                        var attr = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+                        if (attr == null || m.GetParameters().Length != 0) continue;
+                        bool before = attr.loadType != RuntimeInitializeLoadType.AfterSceneLoad;
+                        if (before != beforeSceneLoad) continue;
+                        try { m.Invoke(null, null); }
+                        catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException ?? e); }
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>Reads the commands on standard input (a thread) and runs them between frames on the loop's thread.</summary>
+    internal sealed class Commands
+    {
+        const string Help =
+            "commands:\n" +
+            "  screen                 print the screen (panels with their texts, buttons, inputs; IMGUI controls; game states)\n" +
+            "  click TARGET           click a button, toggle or other object by name, path (A/B/C) or label; or an IMGUI button by label\n" +
+            "  type TARGET TEXT       type TEXT into the input field TARGET (name or path) and end the edit\n" +
+            "  press KEY              press a key (KeyCode name: escape, return, space, a, f1, ...)\n" +
+            "  wait N | wait Ns       run N frames, or N seconds\n" +
+            "  load SCENE             load a scene by name\n" +
+            "  tree                   print every object of the loaded scenes\n" +
+            "  pause | resume         send the application to the background and back\n" +
+            "  quit                   end the program";
+
+        readonly BlockingCollection<string> m_Lines = new BlockingCollection<string>();
+        int m_WaitFrames;
+        double m_WaitUntil;
+        readonly Stopwatch m_Clock = Stopwatch.StartNew();
+
+        public void Run()
+        {
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.In.ReadLine()) != null) m_Lines.Add(line);
+                m_Lines.CompleteAdding();
+            }) { IsBackground = true, Name = "player stdin" };
+            reader.Start();
+
+            double last = m_Clock.Elapsed.TotalSeconds;
+            while (!EngineLoop.QuitRequested)
+            {
+                if (m_WaitFrames <= 0 && m_Clock.Elapsed.TotalSeconds >= m_WaitUntil)
+                {
+                    if (m_Lines.TryTake(out string line))
+                    {
+                        if (!Execute(line.Trim())) break;
+                    }
+                    else if (m_Lines.IsCompleted)
+                    {
+                        break;
+                    }
+                }
+                double now = m_Clock.Elapsed.TotalSeconds;
+                EngineLoop.Frame((float)(now - last));
+                last = now;
+                if (m_WaitFrames > 0) m_WaitFrames--;
+                double spare = 1.0 / 60.0 - (m_Clock.Elapsed.TotalSeconds - now);
+                if (spare > 0 && m_WaitFrames == 0) Thread.Sleep(TimeSpan.FromSeconds(spare));
+            }
+        }
+
+        /// <summary>Runs one command; false to quit.</summary>
+        bool Execute(string line)
+        {
+            if (line.Length == 0 || line.StartsWith("#")) return true;
+            int space = line.IndexOf(' ');
+            string verb = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();
+            string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            switch (verb)
+            {
+                case "help":
+                    Console.WriteLine(Help);
+                    break;
+                case "screen":
+                case "print":
+                    Console.Write(PlayerScreen.Print());
+                    break;
+                case "click":
+                    Console.WriteLine(PlayerScreen.Click(Unquote(rest)));
+                    break;
+                case "type":
+                    SplitTarget(rest, out string target, out string text);
+                    Console.WriteLine(PlayerScreen.Type(target, text));
+                    break;
+                case "press":
+                    Console.WriteLine(PlayerScreen.Press(rest));
+                    break;
+                case "wait":
+                    Wait(rest);
+                    break;
+                case "load":
+                    SceneManager.LoadScene(Unquote(rest));
+                    break;
+                case "tree":
+                    PrintTree();
+                    break;
+                case "pause":
+                    EngineLoop.SetPaused(true);
+                    break;
+                case "resume":
+                    EngineLoop.SetPaused(false);
+                    break;
+                case "quit":
+                case "exit":
+                    return false;
+                default:
+                    Console.WriteLine("unknown command '" + verb + "'; type 'help'");
+                    break;
+            }
+            return true;
+        }
+
+        void Wait(string arg)
+        {
+            string a = arg.Trim().ToLowerInvariant();
+            if (a.EndsWith("s") && double.TryParse(a.TrimEnd('s'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double seconds))
+            {
+                m_WaitUntil = m_Clock.Elapsed.TotalSeconds + seconds;
+            }
+            else if (int.TryParse(a, out int frames))
+            {
+                m_WaitFrames = frames;
+            }
+            else
+            {
+                Console.WriteLine("wait N (frames) or wait Ns (seconds)");
+            }
+        }
+
+        static string Unquote(string s) => s.Length >= 2 && s[0] == '"' && s[s.Length - 1] == '"' ? s.Substring(1, s.Length - 2) : s;
+
+        /// <summary>A target is one word, or a quoted run of words; the text is the rest.</summary>
+        static void SplitTarget(string rest, out string target, out string text)
+        {
+            if (rest.StartsWith("\""))
+            {
+                int close = rest.IndexOf('"', 1);
+                if (close > 0)
+                {
+                    target = rest.Substring(1, close - 1);
+                    text = rest.Substring(close + 1).TrimStart();
+                    return;
+                }
+            }
+            int space = rest.IndexOf(' ');
+            target = space < 0 ? rest : rest.Substring(0, space);
+            text = space < 0 ? "" : rest.Substring(space + 1);
+        }
+
+        static void PrintTree()
+        {
+            for (int i = 0; i < SceneManager.sceneCount; i++)
+            {
+                Scene s = SceneManager.GetSceneAt(i);
+                Console.WriteLine("scene '" + s.name + "'");
+                foreach (GameObject root in s.GetRootGameObjects()) PrintNode(root.transform, "  ");
+            }
+        }
+
+        static void PrintNode(Transform t, string indent)
+        {
+            string comps = string.Join(", ", t.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name));
+            Console.WriteLine(indent + t.name + (t.gameObject.activeSelf ? "" : " (inactive)") + (comps.Length > 0 ? "  [" + comps + "]" : ""));
+            foreach (Transform c in t) PrintNode(c, indent + "  ");
         }
     }
 }

@@ -47,7 +47,7 @@ public class JeeQueryTest : MonoBehaviour
                             innerSw.Start();
                             var testResult = JeeQuery.Do(expression, inputJsonDict);
                             innerSw.Stop();
-                            float timeTaken = (float)innerSw.ElapsedTicks / 10000.0f;
+                            float timeTaken = (float)innerSw.ElapsedTicks * 1000.0f / Stopwatch.Frequency;
                             
                             if (testResult == expResult)
                             {

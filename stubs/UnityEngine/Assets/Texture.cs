@@ -376,8 +376,4 @@ namespace UnityEngine
         public void RequestCharactersInTexture(string characters, int size) { }
         public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
     }
-
-    public partial class Material : Object
-    {
-    }
 }

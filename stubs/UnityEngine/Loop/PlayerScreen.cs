@@ -1,0 +1,173 @@
+// Stand-in for the Unity engine's screen and input devices: what the player prints as "the screen" (the active
+// panels with their texts, buttons and inputs, the IMGUI controls, the game-state stack) and where its commands
+// (click, type, press) reach the objects.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+    public static partial class PlayerScreen
+    {
+        /// <summary>The game's state stack, bottom first, for the screen to list (the game sets it).</summary>
+        public static Func<IEnumerable<string>> GameStateStack { get; set; }
+
+        /// <summary>Per element type, how it shows on the screen (null: not shown). UI stand-ins add theirs.</summary>
+        static readonly List<Func<Component, string>> s_Describers = new List<Func<Component, string>>();
+
+        /// <summary>Per element type, what a click on it does (true: handled). UI stand-ins add theirs.</summary>
+        static readonly List<Func<Component, bool>> s_Clickers = new List<Func<Component, bool>>();
+
+        /// <summary>Per element type, what typing into it does (true: handled).</summary>
+        static readonly List<Func<Component, string, bool>> s_Typers = new List<Func<Component, string, bool>>();
+
+        public static void AddDescriber(Func<Component, string> describe) => s_Describers.Add(describe);
+        public static void AddClicker(Func<Component, bool> click) => s_Clickers.Add(click);
+        public static void AddTyper(Func<Component, string, bool> type) => s_Typers.Add(type);
+
+        static bool s_Registered;
+
+        static void EnsureRegistered()
+        {
+            if (s_Registered) return;
+            s_Registered = true;
+            UI.UIScreen.Register();
+        }
+
+        /// <summary>The path of an object from its scene root, "Root/Child/Leaf".</summary>
+        public static string PathOf(GameObject go)
+        {
+            var parts = new List<string>();
+            for (Transform t = go.transform; t != null; t = t.parent) parts.Add(t.name);
+            parts.Reverse();
+            return string.Join("/", parts);
+        }
+
+        static string Describe(Component c)
+        {
+            foreach (Func<Component, string> d in s_Describers)
+            {
+                string s = d(c);
+                if (s != null) return s;
+            }
+            return null;
+        }
+
+        /// <summary>The screen as text.</summary>
+        public static string Print()
+        {
+            EnsureRegistered();
+            var sb = new StringBuilder();
+            string scene = SceneManagement.SceneManager.GetActiveScene().name;
+            sb.Append("=== screen: scene '").Append(scene).Append("', frame ").Append(Time.frameCount).Append(" ===\n");
+            foreach (GameObject root in World.LiveRoots())
+            {
+                if (!root.activeInHierarchy) continue;
+                var lines = new List<string>();
+                foreach (GameObject go in root.SelfAndDescendants(false))
+                {
+                    foreach (Component c in go.m_Components)
+                    {
+                        if (c.m_Destroyed || (c is Behaviour b && !b.enabled)) continue;
+                        string d = Describe(c);
+                        if (d != null) lines.Add("  " + d + "  @" + PathOf(go));
+                    }
+                }
+                if (lines.Count == 0) continue;
+                sb.Append('[').Append(root.name).Append("]\n");
+                foreach (string l in lines) sb.Append(l).Append('\n');
+            }
+            foreach (IGrouping<string, GUI.DrawnControl> g in GUI.LastDrawn.GroupBy(c => c.Owner))
+            {
+                sb.Append('[').Append(g.Key).Append("] (IMGUI)\n");
+                foreach (GUI.DrawnControl c in g)
+                {
+                    sb.Append("  ").Append(c.Kind);
+                    if (c.Kind == "toggle") sb.Append(c.On ? " [x]" : " [ ]");
+                    sb.Append(" \"").Append(c.Text).Append("\"\n");
+                }
+            }
+            IEnumerable<string> states = null;
+            try { states = GameStateStack?.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
+            if (states != null) sb.Append("game states: ").Append(string.Join(" > ", states)).Append('\n');
+            return sb.ToString();
+        }
+
+        static IEnumerable<GameObject> Candidates(string target)
+        {
+            var active = World.LiveObjects().Where(g => g.activeInHierarchy).ToList();
+            if (target.Contains("/"))
+            {
+                string t = target.Trim('/');
+                foreach (GameObject g in active)
+                {
+                    string p = PathOf(g);
+                    if (p == t || p.EndsWith("/" + t)) yield return g;
+                }
+                yield break;
+            }
+            foreach (GameObject g in active)
+            {
+                if (g.name == target) yield return g;
+            }
+            // A button or toggle by the text it shows.
+            foreach (GameObject g in active)
+            {
+                foreach (Component c in g.m_Components)
+                {
+                    string d = Describe(c);
+                    if (d != null && d.Contains("\"" + target + "\"") && !d.StartsWith("text")) yield return g;
+                }
+            }
+        }
+
+        /// <summary>Clicks the object with that name, path (ending) or label; else an IMGUI button or toggle with that label. Says what happened.</summary>
+        public static string Click(string target)
+        {
+            EnsureRegistered();
+            foreach (GameObject go in Candidates(target))
+            {
+                foreach (Component c in go.m_Components.ToArray())
+                {
+                    if (c.m_Destroyed) continue;
+                    foreach (Func<Component, bool> click in s_Clickers)
+                    {
+                        if (click(c)) return "clicked " + PathOf(go);
+                    }
+                }
+            }
+            if (GUI.Click(target)) return "clicked IMGUI \"" + target + "\" (on the next frame)";
+            return "nothing to click: " + target;
+        }
+
+        /// <summary>Types the text into the input field with that name or path (it ends the edit as Enter does).</summary>
+        public static string Type(string target, string text)
+        {
+            EnsureRegistered();
+            foreach (GameObject go in Candidates(target))
+            {
+                foreach (Component c in go.m_Components.ToArray())
+                {
+                    foreach (Func<Component, string, bool> type in s_Typers)
+                    {
+                        if (type(c, text)) return "typed into " + PathOf(go);
+                    }
+                }
+            }
+            return "no input field: " + target;
+        }
+
+        /// <summary>Presses a key by KeyCode name (also "esc", "enter"): it is down during the next frame.</summary>
+        public static string Press(string key)
+        {
+            string k = key.Trim();
+            if (k.Equals("esc", StringComparison.OrdinalIgnoreCase)) k = "Escape";
+            if (k.Equals("enter", StringComparison.OrdinalIgnoreCase)) k = "Return";
+            if (!Enum.TryParse(k, true, out KeyCode code)) return "no such key: " + key;
+            Input.PressKey(code);
+            return "pressed " + code;
+        }
+    }
+}
