@@ -217,6 +217,31 @@ namespace UnityEngine
             LoadRawTextureData(bytes);
         }
 
+        public Unity.Collections.NativeArray<T> GetRawTextureData<T>() where T : struct
+        {
+            byte[] raw = GetRawTextureData();
+            var bytes = new Unity.Collections.NativeArray<byte>(raw, Unity.Collections.Allocator.Persistent);
+            return bytes.Reinterpret<T>(1);
+        }
+
+        public void LoadRawTextureData<T>(Unity.Collections.NativeArray<T> data) where T : struct
+            => LoadRawTextureData(data.Reinterpret<byte>(System.Runtime.InteropServices.Marshal.SizeOf<T>()).ToArray());
+
+        public void SetPixelData<T>(T[] data, int mipLevel, int sourceDataStartIndex = 0) where T : struct
+        {
+            var bytes = new byte[(data.Length - sourceDataStartIndex) * System.Runtime.InteropServices.Marshal.SizeOf<T>()];
+            var handle = System.Runtime.InteropServices.GCHandle.Alloc(data, System.Runtime.InteropServices.GCHandleType.Pinned);
+            try
+            {
+                System.Runtime.InteropServices.Marshal.Copy(handle.AddrOfPinnedObject() + sourceDataStartIndex * System.Runtime.InteropServices.Marshal.SizeOf<T>(), bytes, 0, bytes.Length);
+            }
+            finally
+            {
+                handle.Free();
+            }
+            LoadRawTextureData(bytes);
+        }
+
         public byte[] GetRawTextureData()
         {
             if (m_Raw != null) return (byte[])m_Raw.Clone();
