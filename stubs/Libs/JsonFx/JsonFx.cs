@@ -1,136 +1,154 @@
-// Stand-in for JsonFx (JsonFx.Json 1.x): JsonReader.Deserialize and JsonWriter.Serialize on Newtonsoft.Json.
-// Untyped reading gives Dictionary<string, object> for objects, arrays typed by their elements when those are all
-// of one reference type (else object[]), int or long for whole numbers, double for the rest. Typed reading and
-// writing use public fields and properties under their [JsonName], skipping [JsonIgnore]; enums are written by name.
+// Stand-in for JsonFx (JsonFx.Json 1.x): JsonReader.Deserialize and JsonWriter.Serialize over Newtonsoft.Json, with
+// JsonFx's untyped results (objects as Dictionary<string, object>, arrays as arrays of their most specific common
+// element type, numbers as int, long or double) and its JsonName / JsonIgnore attributes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 
 namespace JsonFx.Json
 {
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Enum | AttributeTargets.Class | AttributeTargets.Struct, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Enum | AttributeTargets.Class)]
     public class JsonNameAttribute : Attribute
     {
-        public JsonNameAttribute() { }
-        public JsonNameAttribute(string jsonName) { Name = jsonName; }
+        public JsonNameAttribute()
+        {
+        }
+
+        public JsonNameAttribute(string name)
+        {
+            Name = name;
+        }
+
         public string Name { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false)]
-    public sealed class JsonIgnoreAttribute : Attribute
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public class JsonIgnoreAttribute : Attribute
     {
     }
 
-    public class JsonDeserializationException : ArgumentException
+    public class JsonDeserializationException : Exception
     {
-        public JsonDeserializationException(string message, Exception innerException) : base(message, innerException) { }
-    }
-
-    public class JsonSerializationException : InvalidOperationException
-    {
-        public JsonSerializationException(string message, Exception innerException) : base(message, innerException) { }
-    }
-
-    /// <summary>Members as JsonFx sees them: public fields and properties, named by JsonName, without JsonIgnore.</summary>
-    internal sealed class JsonFxContractResolver : DefaultContractResolver
-    {
-        internal static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
+        public JsonDeserializationException(string message, Exception inner) : base(message, inner)
         {
-            ContractResolver = new JsonFxContractResolver(),
-            Converters = { new StringEnumConverter() },
-            Formatting = Formatting.None,
-            ReferenceLoopHandling = ReferenceLoopHandling.Ignore
-        };
-
-        protected override List<MemberInfo> GetSerializableMembers(Type objectType)
-        {
-            return objectType.GetFields(BindingFlags.Instance | BindingFlags.Public).Cast<MemberInfo>()
-                .Concat(objectType.GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(p => p.GetIndexParameters().Length == 0))
-                .Where(m => !m.IsDefined(typeof(JsonIgnoreAttribute), true))
-                .ToList();
-        }
-
-        protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
-        {
-            JsonProperty p = base.CreateProperty(member, memberSerialization);
-            var name = member.GetCustomAttribute<JsonNameAttribute>(true);
-            if (name != null && !string.IsNullOrEmpty(name.Name)) p.PropertyName = name.Name;
-            p.Ignored = false;
-            if (member is PropertyInfo pi) p.Writable = pi.CanWrite && pi.GetSetMethod() != null;
-            return p;
         }
     }
 
     public class JsonReader
     {
-        public static object Deserialize(string value) => Deserialize(value, 0, null);
-
-        public static T Deserialize<T>(string value) => (T)Deserialize(value, 0, typeof(T));
-
-        public static object Deserialize(string value, Type type) => Deserialize(value, 0, type);
-
-        public static object Deserialize(string value, int start, Type type)
+        internal static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
         {
-            if (string.IsNullOrEmpty(value)) return type != null && type.IsValueType ? Activator.CreateInstance(type) : null;
-            JToken token;
+            ContractResolver = new JsonFxContractResolver(),
+            NullValueHandling = NullValueHandling.Include
+        };
+
+        private readonly string m_Input;
+
+        public JsonReader(string input)
+        {
+            m_Input = input;
+        }
+
+        public object Deserialize() => Deserialize(m_Input);
+
+        public T Deserialize<T>() => Deserialize<T>(m_Input);
+
+        /// <summary>The JSON text as untyped values.</summary>
+        public static object Deserialize(string value)
+        {
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return null;
+            }
             try
             {
-                using (var reader = new JsonTextReader(new System.IO.StringReader(value.Substring(start))) { DateParseHandling = DateParseHandling.None })
-                {
-                    token = JToken.ReadFrom(reader);
-                }
+                return ToPlain(JToken.Parse(value));
             }
-            catch (Newtonsoft.Json.JsonReaderException e)
+            catch (JsonException exception)
             {
-                throw new JsonDeserializationException(e.Message, e);
-            }
-            object plain = ToPlain(token);
-            if (type == null || type == typeof(object) || (plain != null && type.IsInstanceOfType(plain))) return plain;
-            try
-            {
-                return token.ToObject(type, JsonSerializer.Create(JsonFxContractResolver.Settings));
-            }
-            catch (Newtonsoft.Json.JsonException e)
-            {
-                throw new JsonDeserializationException(e.Message, e);
+                throw new JsonDeserializationException(exception.Message, exception);
             }
         }
 
-        /// <summary>A JSON value as JsonFx gives it untyped.</summary>
+        public static T Deserialize<T>(string value)
+        {
+            return (T)Deserialize(value, typeof(T));
+        }
+
+        public static object Deserialize(string value, Type type)
+        {
+            if (type == null || type == typeof(object))
+            {
+                return Deserialize(value);
+            }
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return type.IsValueType ? Activator.CreateInstance(type) : null;
+            }
+            try
+            {
+                JToken token = JToken.Parse(value);
+                if (type == typeof(Dictionary<string, object>) || type == typeof(IDictionary<string, object>))
+                {
+                    return ToPlain(token);
+                }
+                return token.ToObject(type, JsonSerializer.Create(Settings));
+            }
+            catch (JsonException exception)
+            {
+                throw new JsonDeserializationException(exception.Message, exception);
+            }
+        }
+
         internal static object ToPlain(JToken token)
         {
             switch (token.Type)
             {
                 case JTokenType.Object:
-                    var dict = new Dictionary<string, object>();
-                    foreach (JProperty p in ((JObject)token).Properties()) dict[p.Name] = ToPlain(p.Value);
-                    return dict;
+                    var dictionary = new Dictionary<string, object>();
+                    foreach (JProperty property in ((JObject)token).Properties())
+                    {
+                        dictionary[property.Name] = ToPlain(property.Value);
+                    }
+                    return dictionary;
                 case JTokenType.Array:
-                    object[] items = token.Select(ToPlain).ToArray();
-                    Type common = items.Length > 0 && items[0] != null ? items[0].GetType() : null;
-                    if (common == null || common.IsValueType || items.Any(i => i == null || i.GetType() != common)) return items;
-                    Array typed = Array.CreateInstance(common, items.Length);
-                    Array.Copy(items, typed, items.Length);
-                    return typed;
+                    return ToArray(token.Select(ToPlain).ToList());
                 case JTokenType.Integer:
-                    var big = ((JValue)token).Value;
-                    if (big is long l) return l >= int.MinValue && l <= int.MaxValue ? (object)(int)l : l;
-                    return Convert.ToDouble(big);
+                    long number = token.Value<long>();
+                    return number >= int.MinValue && number <= int.MaxValue ? (object)(int)number : number;
                 case JTokenType.Float:
-                    return Convert.ToDouble(((JValue)token).Value);
+                    return token.Value<double>();
+                case JTokenType.String:
+                case JTokenType.Date:
+                case JTokenType.Guid:
+                case JTokenType.Uri:
+                case JTokenType.TimeSpan:
+                    return token.ToString();
                 case JTokenType.Boolean:
-                    return (bool)token;
-                case JTokenType.Null:
-                case JTokenType.Undefined:
-                    return null;
+                    return token.Value<bool>();
                 default:
-                    return ((JValue)token).Value?.ToString();
+                    return null;
             }
+        }
+
+        /// <summary>An array of the elements' common type (int[], string[], Dictionary&lt;string, object&gt;[], ...) or object[].</summary>
+        private static Array ToArray(List<object> items)
+        {
+            Type common = items.Count == 0 || items.Any(i => i == null) ? typeof(object) : items[0].GetType();
+            if (items.Any(i => i != null && i.GetType() != common))
+            {
+                common = typeof(object);
+            }
+            Array array = Array.CreateInstance(common, items.Count);
+            for (int i = 0; i < items.Count; i++)
+            {
+                array.SetValue(items[i], i);
+            }
+            return array;
         }
     }
 
@@ -138,14 +156,38 @@ namespace JsonFx.Json
     {
         public static string Serialize(object value)
         {
-            try
+            return JsonConvert.SerializeObject(value, JsonReader.Settings);
+        }
+    }
+
+    /// <summary>Public fields and properties by their JsonName, leaving out JsonIgnore members.</summary>
+    internal sealed class JsonFxContractResolver : DefaultContractResolver
+    {
+        protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+        {
+            return objectType.GetMembers(BindingFlags.Public | BindingFlags.Instance)
+                .Where(m => m is FieldInfo || (m is PropertyInfo p && p.GetIndexParameters().Length == 0))
+                .ToList();
+        }
+
+        protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+        {
+            JsonProperty property = base.CreateProperty(member, memberSerialization);
+            JsonNameAttribute name = member.GetCustomAttribute<JsonNameAttribute>();
+            if (name != null && !string.IsNullOrEmpty(name.Name))
             {
-                return JsonConvert.SerializeObject(value, JsonFxContractResolver.Settings);
+                property.PropertyName = name.Name;
             }
-            catch (Newtonsoft.Json.JsonException e)
+            if (member.GetCustomAttribute<JsonIgnoreAttribute>() != null)
             {
-                throw new JsonSerializationException(e.Message, e);
+                property.Ignored = true;
             }
+            if (member is PropertyInfo info)
+            {
+                property.Readable = info.CanRead;
+                property.Writable = info.CanWrite;
+            }
+            return property;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
         protected AndroidJavaObject() { }
 
-        internal string ClassName { get; set; }
+        public string ClassName { get; protected set; }
 
         public void Dispose() { }
         public void Call(string methodName, params object[] args) { }

@@ -117,7 +117,13 @@ namespace UnityEngine.Networking
             if (m_Operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its parameters cannot be modified");
             m_Operation = new UnityWebRequestAsyncOperation { webRequest = this };
             m_Cancel = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
-            Task.Run(() => Send(m_Cancel.Token)).ContinueWith(t => EngineLoop.Post(Finish));
+            Task.Run(() => Send(m_Cancel.Token)).ContinueWith(t =>
+            {
+                // Done as soon as the answer is in; the operation's completed handlers run on the loop.
+                downloadHandler?.MarkDone();
+                isDone = true;
+                EngineLoop.Post(Finish);
+            });
             return m_Operation;
         }
 
@@ -127,15 +133,14 @@ namespace UnityEngine.Networking
         {
             try
             {
-                if (url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                if (url != null && (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("jar:file://", StringComparison.OrdinalIgnoreCase)))
                 {
-                    string path = new Uri(url).LocalPath;
-                    if (!File.Exists(path))
+                    byte[] bytes = ReadLocal(url);
+                    if (bytes == null)
                     {
-                        Fail(Result.ConnectionError, "Cannot connect to destination host", 0);
+                        Fail(Result.ConnectionError, "404 Not Found", 404);
                         return;
                     }
-                    byte[] bytes = File.ReadAllBytes(path);
                     responseCode = 200;
                     m_ResponseHeaders = new Dictionary<string, string>();
                     downloadHandler?.ReceiveData(bytes, this);
@@ -181,6 +186,40 @@ namespace UnityEngine.Networking
             }
         }
 
+        /// <summary>A file:// address, or jar:file://archive!/entry (an entry of a zip such as an APK); null if missing.</summary>
+        static byte[] ReadLocal(string address)
+        {
+            try
+            {
+                const string jar = "jar:file://";
+                if (address.StartsWith(jar, StringComparison.OrdinalIgnoreCase))
+                {
+                    string[] parts = address.Substring(jar.Length).Split('!');
+                    using (var archive = System.IO.Compression.ZipFile.OpenRead(Uri.UnescapeDataString(parts[0])))
+                    {
+                        var entry = archive.GetEntry(parts.Length > 1 ? parts[1].TrimStart('/') : "");
+                        if (entry == null) return null;
+                        using (Stream stream = entry.Open())
+                        using (var buffer = new MemoryStream())
+                        {
+                            stream.CopyTo(buffer);
+                            return buffer.ToArray();
+                        }
+                    }
+                }
+                string path = new Uri(address).LocalPath;
+                return File.Exists(path) ? File.ReadAllBytes(path) : null;
+            }
+            catch (IOException)
+            {
+                return null;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return null;
+            }
+        }
+
         void Fail(Result r, string message, long code)
         {
             result = r;
@@ -190,7 +229,6 @@ namespace UnityEngine.Networking
 
         void Finish()
         {
-            isDone = true;
             downloadHandler?.Complete(this);
             m_Operation.Complete();
         }
@@ -231,7 +269,9 @@ namespace UnityEngine.Networking
 
         internal virtual void ReceiveData(byte[] data, UnityWebRequest request) { m_Data = data; }
 
-        internal virtual void Complete(UnityWebRequest request) { isDone = true; CompleteContent(); }
+        internal void MarkDone() { isDone = true; }
+
+        internal virtual void Complete(UnityWebRequest request) { CompleteContent(); }
 
         protected virtual void CompleteContent() { }
 

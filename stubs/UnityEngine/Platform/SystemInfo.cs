@@ -145,7 +145,7 @@ namespace UnityEngine
     public enum SkinWeights { None = 0, OneBone = 1, TwoBones = 2, FourBones = 4, Unlimited = 255 }
     public enum ColorSpace { Uninitialized = -1, Gamma = 0, Linear = 1 }
 
-    public sealed partial class Gizmos
+    public static partial class Gizmos
     {
         public static Color color { get; set; } = Color.white;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
@@ -209,7 +209,7 @@ namespace Unity.Profiling
     {
         public ProfilerMarker(string name) { Name = name; }
 
-        internal string Name { get; }
+        public string Name { get; }
 
         public void Begin() { }
         public void Begin(UnityEngine.Object contextUnityObject) { }
