@@ -150,6 +150,9 @@ namespace Tests.Framework
                     }
                 }
 
+                Download packaged = LoadUri("jar:file://" + apk + "!/assets/data.txt");
+                Assert.Equal("packaged", Encoding.ASCII.GetString(packaged.Data));
+
                 string[] split = IOSupport.SplitZipPath("jar:file://" + apk + "!/assets/data.txt");
                 Assert.True(IOSupport.ZipEntryRead(split[0], split[1], out byte[] data));
                 Assert.Equal("packaged", Encoding.ASCII.GetString(data));
