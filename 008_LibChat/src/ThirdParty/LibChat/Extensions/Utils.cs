@@ -10,7 +10,6 @@ using Event = Chat.Obj.Event;
 using Message = Chat.Obj.Message;
 using Request = Chat.Api.Pub.Request;
 using Response = Chat.Api.Pub.Response;
-using EventType = LibChat.API.EventType;
 namespace ThirdParty.LibChat.Extensions
 {
     /// <summary>
