@@ -7,6 +7,7 @@ using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
 using Event = Chat.Obj.Event;
+using EventType = LibChat.API.EventType;
 using Message = Chat.Obj.Message;
 using Request = Chat.Api.Pub.Request;
 using Response = Chat.Api.Pub.Response;
