@@ -38,7 +38,7 @@ namespace BestHTTP
     public delegate void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response);
 
     /// <summary>One HTTP request; Send starts it and State tells how far it got.</summary>
-    public class HTTPRequest : IDisposable
+    public partial class HTTPRequest : IDisposable
     {
         private static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler
         {
@@ -186,6 +186,7 @@ namespace BestHTTP
 
         private async Task RunAsync()
         {
+            Prepare();
             var timeout = new CancellationTokenSource(Timeout);
             using var linked = CancellationTokenSource.CreateLinkedTokenSource(m_Cancellation.Token, timeout.Token);
             try

@@ -1,0 +1,201 @@
+// Stand-in for the game's web API (006_GARRAREX's WebServices): the data it answers from, kept in memory and seeded
+// from Data/seed.json: accounts with their balances, items, objects, messages and friends; sessions and
+// pre-registrations; the shop catalogue and bundles; areas, groups and daily tasks.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text.Json.Nodes;
+
+namespace StubServer.Game
+{
+    public sealed class Account
+    {
+        public long UserId;
+        public string Username;
+        public string Email;
+        public byte[] PasswordSalt;
+        public byte[] PasswordHash;
+        public bool Guest;
+        public long Coins;
+        public long Gems;
+        public long Xp;
+        public readonly HashSet<string> Items = new HashSet<string>();
+        public readonly HashSet<long> Friends = new HashSet<long>();
+        public readonly Dictionary<string, string> LinkedPlatforms = new Dictionary<string, string>();
+        public readonly Dictionary<string, JsonObject> Objects = new Dictionary<string, JsonObject>();
+        public readonly List<JsonObject> Messages = new List<JsonObject>();
+        public readonly HashSet<string> AwardedRewards = new HashSet<string>();
+        public readonly Dictionary<string, int> TaskProgress = new Dictionary<string, int>();
+        public readonly HashSet<string> TasksClaimed = new HashSet<string>();
+        public readonly HashSet<string> Consents = new HashSet<string>();
+        public JsonObject Lock;
+        public string DateOfBirth;
+        public int? ClaimedAge;
+        public string LoginToken;
+        public JsonObject PushPreferences = new JsonObject { ["mails"] = true, ["gifts"] = true, ["friends"] = true, ["chat"] = true, ["daily_tasks"] = true };
+
+        public bool CheckPassword(string password)
+        {
+            if (PasswordHash == null || password == null)
+            {
+                return false;
+            }
+            return CryptographicOperations.FixedTimeEquals(PasswordHash, GameData.HashPassword(password, PasswordSalt));
+        }
+    }
+
+    public sealed class GameSession
+    {
+        public string Id;
+        public long UserId;
+        public string Token;
+        public string Jwt;
+        public DateTime Expires;
+    }
+
+    public sealed class CatalogueItem
+    {
+        public string Id;
+        public string Name;
+        public long Price;
+        public string Currency;
+    }
+
+    public sealed class Area
+    {
+        public string Id;
+        public long OwnerId;
+        public JsonObject Header;
+        public JsonNode Layout;
+        public readonly Dictionary<long, int> Ratings = new Dictionary<long, int>();
+    }
+
+    public sealed class Group
+    {
+        public string Id;
+        public string Name;
+        public long OwnerId;
+        public JsonObject Data;
+        public readonly List<long> Members = new List<long>();
+        public readonly Dictionary<string, long> JoinRequests = new Dictionary<string, long>();
+        public readonly Dictionary<string, long> Invites = new Dictionary<string, long>();
+    }
+
+    public sealed class GameData
+    {
+        private long m_NextId = 5000;
+
+        public readonly object Lock = new object();
+        public readonly Dictionary<long, Account> Accounts = new Dictionary<long, Account>();
+        public readonly Dictionary<string, GameSession> Sessions = new Dictionary<string, GameSession>();
+        public readonly Dictionary<long, string> PreRegistrations = new Dictionary<long, string>();
+        public readonly Dictionary<string, CatalogueItem> Catalogue = new Dictionary<string, CatalogueItem>();
+        public readonly List<JsonObject> Bundles = new List<JsonObject>();
+        public readonly List<JsonObject> DailyTasks = new List<JsonObject>();
+        public readonly List<string> RequiredConsents = new List<string>();
+        public readonly Dictionary<string, JsonObject> Rewards = new Dictionary<string, JsonObject>();
+        public readonly Dictionary<string, Area> Areas = new Dictionary<string, Area>();
+        public readonly Dictionary<string, Group> Groups = new Dictionary<string, Group>();
+
+        public long NextId() => ++m_NextId;
+
+        public static GameData Load(string seedPath)
+        {
+            var data = new GameData();
+            JsonObject seed = JsonNode.Parse(File.ReadAllText(seedPath)).AsObject();
+            foreach (JsonNode node in seed["accounts"]?.AsArray() ?? new JsonArray())
+            {
+                var account = new Account
+                {
+                    UserId = (long)node["user_id"],
+                    Username = (string)node["username"],
+                    Email = (string)node["email"],
+                    Coins = (long?)node["coins"] ?? 0,
+                    Gems = (long?)node["gems"] ?? 0,
+                    Lock = node["lock"]?.DeepClone().AsObject(),
+                };
+                account.PasswordSalt = RandomNumberGenerator.GetBytes(16);
+                account.PasswordHash = HashPassword((string)node["password"], account.PasswordSalt);
+                foreach (JsonNode item in node["items"]?.AsArray() ?? new JsonArray())
+                {
+                    account.Items.Add((string)item);
+                }
+                foreach (JsonNode friend in node["friends"]?.AsArray() ?? new JsonArray())
+                {
+                    account.Friends.Add((long)friend);
+                }
+                data.Accounts.Add(account.UserId, account);
+            }
+            // Friendship goes both ways.
+            foreach (Account account in data.Accounts.Values.ToList())
+            {
+                foreach (long friend in account.Friends.ToList())
+                {
+                    if (data.Accounts.TryGetValue(friend, out Account other))
+                    {
+                        other.Friends.Add(account.UserId);
+                    }
+                }
+            }
+            foreach (JsonNode node in seed["catalogue"]?.AsArray() ?? new JsonArray())
+            {
+                var item = new CatalogueItem { Id = (string)node["id"], Name = (string)node["name"], Price = (long)node["price"], Currency = (string)node["currency"] };
+                data.Catalogue.Add(item.Id, item);
+            }
+            foreach (JsonNode node in seed["bundles"]?.AsArray() ?? new JsonArray())
+            {
+                data.Bundles.Add(node.DeepClone().AsObject());
+            }
+            foreach (JsonNode node in seed["daily_tasks"]?.AsArray() ?? new JsonArray())
+            {
+                data.DailyTasks.Add(node.DeepClone().AsObject());
+            }
+            foreach (KeyValuePair<string, JsonNode> reward in seed["rewards"]?.AsObject() ?? new JsonObject())
+            {
+                data.Rewards.Add(reward.Key, reward.Value.DeepClone().AsObject());
+            }
+            foreach (JsonNode node in seed["consents"]?.AsArray() ?? new JsonArray())
+            {
+                data.RequiredConsents.Add((string)node);
+            }
+            // Seeded players have accepted the current consents, except those the seed lists as pending.
+            foreach (JsonNode node in seed["accounts"]?.AsArray() ?? new JsonArray())
+            {
+                Account account = data.Accounts[(long)node["user_id"]];
+                var pending = new HashSet<string>((node["pending_consents"]?.AsArray() ?? new JsonArray()).Select(n => (string)n));
+                foreach (string consent in data.RequiredConsents.Where(c => !pending.Contains(c)))
+                {
+                    account.Consents.Add(consent);
+                }
+            }
+            return data;
+        }
+
+        public static byte[] HashPassword(string password, byte[] salt)
+        {
+            return Rfc2898DeriveBytes.Pbkdf2(password ?? string.Empty, salt, 10000, HashAlgorithmName.SHA256, 32);
+        }
+
+        public Account FindByEmail(string email)
+        {
+            return Accounts.Values.FirstOrDefault(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public Account FindByLoginToken(string token)
+        {
+            return string.IsNullOrEmpty(token) ? null : Accounts.Values.FirstOrDefault(a => a.LoginToken == token);
+        }
+
+        public Account FindByPlatform(string platform, string id)
+        {
+            return string.IsNullOrEmpty(id) ? null : Accounts.Values.FirstOrDefault(a => a.LinkedPlatforms.TryGetValue(platform, out string linked) && linked == id);
+        }
+
+        public IEnumerable<string> MissingConsents(Account account)
+        {
+            return RequiredConsents.Where(c => !account.Consents.Contains(c));
+        }
+    }
+}

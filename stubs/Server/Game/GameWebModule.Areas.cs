@@ -1,0 +1,168 @@
+// Stand-in for the game's web API (006_GARRAREX's WebServices): apartments (areas) and groups.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace StubServer.Game
+{
+    public sealed partial class GameWebModule
+    {
+        private void RegisterAreaRoutes()
+        {
+            WithSession("area/1/area/1/create", call =>
+            {
+                var area = new Area { Id = "a" + call.Data.NextId(), OwnerId = call.Account.UserId };
+                area.Header = call.Body["header"] as JsonObject ?? new JsonObject();
+                area.Header = (JsonObject)area.Header.DeepClone();
+                area.Header["areaInstanceId"] = area.Id;
+                area.Header["owner_id"] = area.OwnerId;
+                call.Data.Areas[area.Id] = area;
+                return GameReply.Ok(new JsonObject { ["area"] = area.Header.DeepClone() });
+            });
+            WithSession("area/1/area/1/get", call =>
+            {
+                if (!call.Data.Areas.TryGetValue(call.Text("area_id") ?? string.Empty, out Area area))
+                {
+                    return GameReply.Error(404, "area not found");
+                }
+                return GameReply.Ok(new JsonObject { ["area"] = area.Header.DeepClone(), ["layout"] = area.Layout?.DeepClone() });
+            });
+            WithSession("area/1/header/1/get", call =>
+            {
+                long userId = call.Long("user_id", call.Account.UserId);
+                string areaId = call.Text("area_id");
+                IEnumerable<Area> areas = call.Data.Areas.Values.Where(a => a.OwnerId == userId && (areaId == null || a.Id == areaId));
+                return GameReply.Ok(new JsonObject { ["areas"] = new JsonArray(areas.Select(a => (JsonNode)a.Header.DeepClone()).ToArray()) });
+            });
+            WithSession("area/1/area/1/save", call => SaveArea(call, layout: false));
+            WithSession("area/1/layout/1/save", call => SaveArea(call, layout: true));
+            WithSession("area/1/rating/1/get", call =>
+            {
+                if (!call.Data.Areas.TryGetValue(call.Text("area_instance_id") ?? string.Empty, out Area area))
+                {
+                    return GameReply.Error(404, "area not found");
+                }
+                return GameReply.Ok(new JsonObject { ["rating"] = area.Ratings.GetValueOrDefault(call.Account.UserId) });
+            });
+        }
+
+        /// <summary>Only the owner saves an area's header or layout (403 otherwise).</summary>
+        private GameReply SaveArea(GameCall call, bool layout)
+        {
+            JsonObject header = call.Body["header"] as JsonObject;
+            string id = (string)header?["areaInstanceId"] ?? call.Text("area_id");
+            if (id == null || !call.Data.Areas.TryGetValue(id, out Area area))
+            {
+                return GameReply.Error(404, "area not found");
+            }
+            if (area.OwnerId != call.Account.UserId)
+            {
+                return GameReply.Error(403, "not the owner");
+            }
+            if (header != null)
+            {
+                area.Header = (JsonObject)header.DeepClone();
+                area.Header["areaInstanceId"] = area.Id;
+                area.Header["owner_id"] = area.OwnerId;
+            }
+            if (layout)
+            {
+                area.Layout = call.Body["layout"]?.DeepClone();
+            }
+            return GameReply.Ok(new JsonObject { ["area"] = area.Header.DeepClone() });
+        }
+
+        private void RegisterGroupRoutes()
+        {
+            WithSession("grp/1/group/1/current", call =>
+            {
+                Group group = call.Data.Groups.Values.FirstOrDefault(g => g.Members.Contains(call.Account.UserId));
+                return group == null ? GameReply.Ok(new JsonObject()) : GameReply.Ok(GroupJson(group));
+            });
+            WithSession("grp/1/group/1/check_name", call => GameReply.Ok(new JsonObject
+            {
+                ["available"] = !call.Data.Groups.Values.Any(g => string.Equals(g.Name, call.Text("name"), StringComparison.OrdinalIgnoreCase)),
+            }));
+            WithSession("grp/1/group/1/create", call =>
+            {
+                if (call.Data.Groups.Values.Any(g => g.Members.Contains(call.Account.UserId)))
+                {
+                    return GameReply.Error(409, "already in a group");
+                }
+                var group = new Group { Id = "g" + call.Data.NextId(), Name = call.Text("name"), OwnerId = call.Account.UserId, Data = call.Body.DeepClone().AsObject() };
+                group.Members.Add(call.Account.UserId);
+                call.Data.Groups[group.Id] = group;
+                return GameReply.Ok(GroupJson(group));
+            });
+            WithSession("grp/1/group/1/get", call => WithGroup(call, group => GameReply.Ok(GroupJson(group))));
+            WithSession("grp/1/group/1/join", call => WithGroup(call, group =>
+            {
+                if (call.Data.Groups.Values.Any(g => g.Members.Contains(call.Account.UserId)))
+                {
+                    return GameReply.Error(409, "already in a group");
+                }
+                group.Members.Add(call.Account.UserId);
+                return GameReply.Ok(GroupJson(group));
+            }));
+            WithSession("grp/1/group/1/leave", call => WithGroup(call, group =>
+            {
+                if (group.OwnerId == call.Account.UserId)
+                {
+                    return GameReply.Error(409, "owner cannot leave");
+                }
+                group.Members.Remove(call.Account.UserId);
+                return GameReply.Ok();
+            }));
+            WithSession("grp/1/group/1/disband", call => WithGroup(call, group =>
+            {
+                if (group.OwnerId != call.Account.UserId)
+                {
+                    return GameReply.Error(403, "not the owner");
+                }
+                call.Data.Groups.Remove(group.Id);
+                return GameReply.Ok();
+            }));
+            WithSession("grp/1/member/1/list", call => WithGroup(call, group => GameReply.Ok(new JsonObject
+            {
+                ["members"] = new JsonArray(group.Members.Select(m => (JsonNode)new JsonObject
+                {
+                    ["user_id"] = m, ["username"] = call.Data.Accounts.TryGetValue(m, out Account a) ? a.Username : null, ["owner"] = m == group.OwnerId,
+                }).ToArray()),
+            })));
+            WithSession("grp/1/member/1/kick", call => WithGroup(call, group =>
+            {
+                if (group.OwnerId != call.Account.UserId)
+                {
+                    return GameReply.Error(403, "not the owner");
+                }
+                return group.Members.Remove(call.Long("user_id")) ? GameReply.Ok() : GameReply.Error(404, "not a member");
+            }));
+            WithSession("grp/1/member/1/transfer", call => WithGroup(call, group =>
+            {
+                long userId = call.Long("user_id");
+                if (group.OwnerId != call.Account.UserId || !group.Members.Contains(userId))
+                {
+                    return GameReply.Error(403, "not allowed");
+                }
+                group.OwnerId = userId;
+                return GameReply.Ok(GroupJson(group));
+            }));
+        }
+
+        private static GameReply WithGroup(GameCall call, Func<Group, GameReply> action)
+        {
+            return call.Data.Groups.TryGetValue(call.Text("group_id") ?? string.Empty, out Group group) ? action(group) : GameReply.Error(404, "group not found");
+        }
+
+        private static JsonObject GroupJson(Group group)
+        {
+            JsonObject json = (JsonObject)group.Data.DeepClone();
+            json["id"] = group.Id;
+            json["name"] = group.Name;
+            json["owner_id"] = group.OwnerId;
+            json["member_count"] = group.Members.Count;
+            return json;
+        }
+    }
+}

@@ -1,0 +1,516 @@
+// Stand-in for the game's web API (006_GARRAREX's WebServices): the routes, each answered from GameData.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text.Json.Nodes;
+
+namespace StubServer.Game
+{
+    public sealed partial class GameWebModule
+    {
+        private void RegisterRoutes()
+        {
+            // Before sign-in.
+            Public("ws/1/ping/1/get", _ => GameReply.Ok(new JsonObject { ["status"] = "ok", ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() }));
+            Public("cfg/1/restricted_entries/1/list", _ => FileReply("config/restricted_entries.json"));
+            Public("ws/1/availability/1/get", Availability);
+            Public("auth/1/preregister/1/create", PreRegister);
+            Public("auth/1/login/1/email", LoginEmail);
+            Public("auth/1/login/1/token", LoginToken);
+            foreach (string platform in new[] { "apple", "ios", "google", "steam" })
+            {
+                string name = platform;
+                Public("auth/1/login/1/" + name, call => LoginPlatform(call, name));
+            }
+            Public("auth/1/password/1/reset", call => GameReply.Ok());
+            Public("push/1/maintenance/1/unregister", call => GameReply.Ok());
+            Public("profile/1/username/1/validate", ValidateUsername);
+            Public("profile/1/username/1/suggest", SuggestUsernames);
+
+            // Consents (also open to the consent-only session a 451 login hands out).
+            WithConsent("gdpr/1/consent/1/actionable", call => GameReply.Ok(new JsonObject { ["consents"] = ConsentList(call.Data.MissingConsents(call.Account)) }));
+            WithConsent("gdpr/1/consent/1/user", call => GameReply.Ok(new JsonObject { ["current_consents"] = ConsentList(call.Account.Consents) }));
+            WithConsent("gdpr/1/consent/1/current", call => GameReply.Error(451, "consents", new JsonObject { ["consents"] = ConsentList(call.Data.RequiredConsents) }));
+            WithConsent("gdpr/1/consent/1/post", PostConsents);
+            WithSession("gdpr/1/consent/1/admob", call => GameReply.Ok(new JsonObject { ["consents"] = new JsonArray() }));
+            WithSession("gdpr/1/data/1/request", call => GameReply.Ok(new JsonObject { ["retry_at"] = DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeSeconds() }));
+
+            // Session and profile.
+            WithSession("auth/1/sfs/1/token", call => GameReply.Ok(new JsonObject { ["signature"] = IssueSfsSignature(call.Account.UserId) }));
+            WithSession("profile/1/profile/1/get", ProfileGet);
+            WithSession("profile/1/profile/1/set", ProfileSet);
+            WithSession("profile/1/username/1/update", UpdateUsername);
+            WithSession("auth/1/discord/1/code", call => GameReply.Ok(new JsonObject { ["code"] = "D" + call.Account.UserId }));
+            WithSession("auth/1/planetplay/1/check", call => GameReply.Ok(new JsonObject { ["linked"] = call.Account.LinkedPlatforms.ContainsKey("planetplay") }));
+            WithSession("auth/1/planetplay/1/link", call =>
+            {
+                call.Account.LinkedPlatforms["planetplay"] = call.Account.UserId.ToString();
+                return GameReply.Ok(new JsonObject { ["linked"] = true });
+            });
+            WithSession("auth/1/helpshift/1/qrcode", call => GameReply.Ok(new JsonObject { ["qrcode"] = "helpshift:" + call.Account.UserId }));
+            WithSession("ws/1/sift/1/validate", call => GameReply.Ok(new JsonObject { ["text"] = call.Text("text") }));
+            WithSession("ws/1/branch/1/lookup", call => GameReply.Error(404, "link not found"));
+            WithSession("push/1/device/1/register", call => GameReply.Ok());
+            WithSession("push/1/preferences/1/get", call => GameReply.Ok(call.Account.PushPreferences.DeepClone()));
+            WithSession("push/1/preferences/1/set", call =>
+            {
+                foreach (KeyValuePair<string, JsonNode> entry in call.Body)
+                {
+                    call.Account.PushPreferences[entry.Key] = entry.Value?.DeepClone();
+                }
+                return GameReply.Ok(call.Account.PushPreferences.DeepClone());
+            });
+            WithSession("metrics/1/event/1/submit", call => GameReply.Ok());
+            Public("metrics/1/telemetry/1/submit", call => GameReply.Ok());
+
+            // Shop, balances and purchases.
+            WithSession("shop/1/balance/1/get", call => GameReply.Ok(Balance(call.Account)));
+            WithSession("shop/1/item/1/purchase", Purchase);
+            WithSession("shop/1/bundleshop/1/list", call => GameReply.Ok(new JsonObject
+            {
+                ["client_bundle"] = new JsonObject { ["bundles"] = new JsonArray(call.Data.Bundles.Select(b => (JsonNode)b.DeepClone()).ToArray()) },
+            }));
+            WithSession("ws/1/popup/1/list", call => GameReply.Ok(new JsonObject { ["popups"] = new JsonArray() }));
+            WithSession("shop/1/mysterybox/1/odds", call => GameReply.Ok(new JsonObject { ["odds"] = new JsonArray() }));
+
+            // Billing: nothing here can take a payment, so every receipt is answered unpaid.
+            WithSession("iap/1/store/1/products", call => GameReply.Ok(new JsonObject { ["products"] = new JsonArray() }));
+            WithSession("iap/1/store/1/validate", call => GameReply.Error(402, "payment not verified"));
+            WithSession("iap/1/subscription/1/products", call => GameReply.Ok(new JsonObject { ["products"] = new JsonArray() }));
+            WithSession("iap/1/subscription/1/get", call => GameReply.Ok(new JsonObject { ["subscriptions"] = new JsonArray() }));
+            WithSession("iap/1/subscription/1/reprocess", call => GameReply.Ok(new JsonObject { ["subscriptions"] = new JsonArray() }));
+            WithSession("iap/1/subscription/1/validate", call => GameReply.Error(402, "payment not verified"));
+            WithSession("steam/1/steam/1/init_purchase", call => GameReply.Error(402, "payment not verified"));
+            WithSession("av/1/verification/1/start", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
+            WithSession("av/1/verification/1/status", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
+
+            // Rewards, messages and daily tasks.
+            WithSession("reward/1/reward/1/award", AwardReward);
+            WithSession("reward/1/reward/1/receive", AwardReward);
+            WithSession("msg/1/message/1/list", call => GameReply.Ok(new JsonObject
+            {
+                ["messages"] = new JsonArray(call.Account.Messages.Where(m => (long)m["sent_at"] >= call.Long("last_accessed")).Select(m => (JsonNode)m.DeepClone()).ToArray()),
+            }));
+            WithSession("msg/1/message/1/send", SendMessage);
+            WithSession("task/1/daily/1/get", call => GameReply.Ok(Tasks(call)));
+            WithSession("task/1/daily/1/update", call =>
+            {
+                string id = call.Text("task_id");
+                if (!call.Data.DailyTasks.Any(t => (string)t["id"] == id))
+                {
+                    return GameReply.Error(404, "task not found");
+                }
+                call.Account.TaskProgress[id] = call.Account.TaskProgress.GetValueOrDefault(id) + (int)call.Long("amount", 1);
+                return GameReply.Ok(Tasks(call));
+            });
+            WithSession("task/1/daily/1/claim", ClaimTask);
+
+            // Stored objects (avatars, outfits, looks).
+            WithSession("obj/1/object/1/add", call => GameReply.Ok(StoreObject(call.Account, null, call.Text("type"), call.Body["data"])));
+            WithSession("obj/1/object/1/update", call => call.Account.Objects.ContainsKey(call.Text("id") ?? string.Empty)
+                ? GameReply.Ok(StoreObject(call.Account, call.Text("id"), call.Text("type"), call.Body["data"]))
+                : GameReply.Error(404, "object not found"));
+            WithSession("obj/1/object/1/remove", call => call.Account.Objects.Remove(call.Text("id") ?? string.Empty) ? GameReply.Ok() : GameReply.Error(404, "object not found"));
+            WithSession("obj/1/object/1/list", call => GameReply.Ok(new JsonObject
+            {
+                ["objects"] = new JsonArray(call.Account.Objects.Values.Where(o => (string)o["type"] == call.Text("type")).Select(o => (JsonNode)o.DeepClone()).ToArray()),
+            }));
+            WithSession("obj/1/object/1/update_many", call =>
+            {
+                var stored = new JsonArray();
+                foreach (JsonNode entry in call.Body["objects"]?.AsArray() ?? new JsonArray())
+                {
+                    stored.Add(StoreObject(call.Account, (string)entry["id"], (string)entry["type"], entry["data"]));
+                }
+                return GameReply.Ok(new JsonObject { ["objects"] = stored });
+            });
+            WithSession("obj/1/object/1/remove_many", call =>
+            {
+                foreach (JsonNode entry in call.Body["objects"]?.AsArray() ?? new JsonArray())
+                {
+                    call.Account.Objects.Remove((string)entry["id"] ?? string.Empty);
+                }
+                return GameReply.Ok();
+            });
+            WithSession("media/1/image/1/upload", call => GameReply.Error(503, "media uploads are not kept"));
+
+            RegisterAreaRoutes();
+            RegisterGroupRoutes();
+        }
+
+        private void WithConsent(string route, Func<GameCall, GameReply> handler)
+        {
+            WithSession(route, handler);
+            m_ConsentRoutes.Add(route);
+        }
+
+        private GameReply FileReply(string path)
+        {
+            string file = Path.Combine(CdnFolder, path);
+            return File.Exists(file) ? GameReply.Ok(JsonNode.Parse(File.ReadAllText(file))) : GameReply.Error(404, "not found");
+        }
+
+        private GameReply Availability(GameCall call)
+        {
+            long seconds = long.TryParse(Settings["GameWeb:Maintenance:Seconds"], out long value) ? value : 0;
+            string message = Settings["GameWeb:Maintenance:Message"] ?? "The game is under maintenance.";
+            JsonObject Entry(bool closed) => new JsonObject
+            {
+                ["available"] = !closed,
+                ["message"] = closed ? message : string.Empty,
+                ["time_in_maintenance"] = closed && seconds > 0 ? seconds : null,
+                ["timestamp"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+            };
+            return GameReply.Ok(new JsonObject
+            {
+                ["login"] = Entry(Setting("GameWeb:Maintenance:Login") || call.Bool("emulate_login_maintenance")),
+                ["register"] = Entry(Setting("GameWeb:Maintenance:Register") || call.Bool("emulate_register_maintenance")),
+            });
+        }
+
+        private GameReply PreRegister(GameCall call)
+        {
+            long preId = call.Data.NextId();
+            string preSession = Convert.ToBase64String(RandomNumberGenerator.GetBytes(24));
+            call.Data.PreRegistrations[preId] = preSession;
+            return GameReply.Ok(new JsonObject { ["user_id"] = preId, ["pre_session"] = preSession });
+        }
+
+        private GameReply LoginEmail(GameCall call)
+        {
+            Account account = call.Data.FindByEmail(call.Text("email"));
+            if (account == null || !account.CheckPassword(call.Text("password")))
+            {
+                return GameReply.Error(401, "invalid credentials");
+            }
+            return CompleteLogin(call, account);
+        }
+
+        private GameReply LoginToken(GameCall call)
+        {
+            Account account = call.Data.FindByLoginToken(call.Text("token"));
+            return account == null ? GameReply.Error(401, "token invalid") : CompleteLogin(call, account);
+        }
+
+        /// <summary>A platform sign-in finds the account linked to that platform's player id (412 when none is).</summary>
+        private GameReply LoginPlatform(GameCall call, string platform)
+        {
+            Account account = call.Data.FindByPlatform(platform, call.Text("id"));
+            return account == null ? GameReply.Error(412, "user not found") : CompleteLogin(call, account);
+        }
+
+        /// <summary>
+        /// The checks of every login: maintenance (503), a locked account (423 with its lock) and
+        /// consents still to give (451, with a consent-only session); then a session and a new login token.
+        /// </summary>
+        private GameReply CompleteLogin(GameCall call, Account account)
+        {
+            if (Setting("GameWeb:Maintenance:Login"))
+            {
+                return GameReply.Error(503, "maintenance");
+            }
+            if (account.Lock != null)
+            {
+                return GameReply.Error(423, "account locked", new JsonObject { ["lock"] = account.Lock.DeepClone() });
+            }
+            if (call.Data.MissingConsents(account).Any())
+            {
+                JsonObject body = ConsentsBody(account);
+                body["user_id"] = account.UserId;
+                body["session"] = SessionJson(OpenSession(account, consentOnly: true));
+                return GameReply.Error(451, "consent required", body);
+            }
+
+            account.LoginToken = Convert.ToBase64String(RandomNumberGenerator.GetBytes(24));
+            GameSession session = OpenSession(account);
+            return GameReply.Ok(new JsonObject
+            {
+                ["user_id"] = account.UserId,
+                ["login_token"] = account.LoginToken,
+                ["session"] = SessionJson(session),
+            });
+        }
+
+        private static JsonObject SessionJson(GameSession session) => new JsonObject { ["jwt"] = session.Jwt, ["token"] = session.Token };
+
+        private JsonObject ConsentsBody(Account account) => new JsonObject { ["consents"] = ConsentList(Data.MissingConsents(account)) };
+
+        private static JsonArray ConsentList(IEnumerable<string> consents)
+        {
+            return new JsonArray(consents.Select(c => (JsonNode)new JsonObject
+            {
+                ["uuid"] = "consent." + c,
+                ["data"] = new JsonObject { ["url"] = "http://127.0.0.1/terms", ["title_key"] = "TermsOfService", ["privacy_url"] = "http://127.0.0.1/privacy", ["privacy_title_key"] = "PrivacyPolicy" },
+            }).ToArray());
+        }
+
+        /// <summary>Takes the consents given ({"consents": {"consent.x": true}}); a consent-only session ends when none is left.</summary>
+        private GameReply PostConsents(GameCall call)
+        {
+            if (call.Body["consents"] is JsonObject given)
+            {
+                foreach (KeyValuePair<string, JsonNode> entry in given)
+                {
+                    string name = entry.Key.StartsWith("consent.", StringComparison.Ordinal) ? entry.Key.Substring("consent.".Length) : entry.Key;
+                    if (entry.Value is JsonValue value && value.TryGetValue(out bool accepted) && accepted)
+                    {
+                        call.Account.Consents.Add(name);
+                    }
+                    else
+                    {
+                        call.Account.Consents.Remove(name);
+                    }
+                }
+            }
+            if (call.Session.Id.StartsWith("consent-", StringComparison.Ordinal) && !call.Data.MissingConsents(call.Account).Any())
+            {
+                call.Data.Sessions.Remove(call.Session.Id);
+            }
+            return GameReply.Ok(new JsonObject { ["current_consents"] = ConsentList(call.Account.Consents) });
+        }
+
+        private static JsonObject Balance(Account account) => new JsonObject { ["coins"] = account.Coins, ["gems"] = account.Gems };
+
+        private GameReply ProfileGet(GameCall call)
+        {
+            long userId = call.Long("user_id", call.Account.UserId);
+            if (!call.Data.Accounts.TryGetValue(userId, out Account account))
+            {
+                return GameReply.Error(412, "user not found");
+            }
+            var profile = new JsonObject
+            {
+                ["user_id"] = account.UserId,
+                ["souqa_id"] = account.UserId.ToString(),
+                ["username"] = account.Username,
+                ["xp"] = account.Xp,
+                ["friends"] = new JsonArray(account.Friends.Select(f => (JsonNode)f).ToArray()),
+            };
+            if (account == call.Account)
+            {
+                profile["email"] = account.Email;
+                profile["coins"] = account.Coins;
+                profile["gems"] = account.Gems;
+                profile["items"] = new JsonArray(account.Items.Select(i => (JsonNode)i).ToArray());
+                profile["dob"] = account.DateOfBirth;
+                profile["claimed_age"] = account.ClaimedAge;
+                profile["guest"] = account.Guest;
+                profile["flags"] = new JsonObject { ["admin"] = false };
+                profile["debug"] = false;
+                profile["dev_server"] = false;
+            }
+            return GameReply.Ok(profile);
+        }
+
+        private GameReply ProfileSet(GameCall call)
+        {
+            if (call.Body["dob"] != null)
+            {
+                call.Account.DateOfBirth = call.Text("dob");
+            }
+            if (call.Body["claimed_age"] != null)
+            {
+                call.Account.ClaimedAge = (int)call.Long("claimed_age");
+            }
+            return GameReply.Ok();
+        }
+
+        private readonly Dictionary<string, string> m_SignedUsernames = new Dictionary<string, string>();
+
+        /// <summary>Signs a free username; the signature is what a rename or a registration hands back.</summary>
+        private string UsernameSignature(string username)
+        {
+            string signature = Mac("username:" + username + ":" + Guid.NewGuid().ToString("N"));
+            m_SignedUsernames[signature] = username;
+            return signature;
+        }
+
+        private bool UsernameTaken(string username) => Data.Accounts.Values.Any(a => string.Equals(a.Username, username, StringComparison.OrdinalIgnoreCase));
+
+        private GameReply ValidateUsername(GameCall call)
+        {
+            string username = (call.Text("username") ?? string.Empty).Trim();
+            if (username.Length < 3 || username.Length > 20)
+            {
+                return GameReply.Error(400, "username length");
+            }
+            bool taken = UsernameTaken(username);
+            return GameReply.Ok(new JsonObject
+            {
+                ["username"] = username,
+                ["processed_name"] = username,
+                ["taken"] = taken,
+                ["profane"] = false,
+                ["signature"] = taken ? null : UsernameSignature(username),
+            });
+        }
+
+        private GameReply SuggestUsernames(GameCall call)
+        {
+            var names = new JsonArray();
+            for (int i = 0; names.Count < 3 && i < 100; i++)
+            {
+                string name = "Avakin" + RandomNumberGenerator.GetInt32(1000, 99999);
+                if (!UsernameTaken(name))
+                {
+                    names.Add(new JsonObject { ["username"] = name, ["processed_name"] = name, ["taken"] = false, ["profane"] = false, ["signature"] = UsernameSignature(name) });
+                }
+            }
+            return GameReply.Ok(new JsonObject { ["usernames"] = names });
+        }
+
+        /// <summary>Renames to the name a validation signed ({"signature"}); without a signature it tells whether a rename is allowed.</summary>
+        private GameReply UpdateUsername(GameCall call)
+        {
+            string signature = call.Text("signature");
+            if (signature == null)
+            {
+                return GameReply.Ok(new JsonObject { ["allowed"] = true });
+            }
+            if (!m_SignedUsernames.TryGetValue(signature, out string username) || UsernameTaken(username))
+            {
+                return GameReply.Error(409, "signature invalid");
+            }
+            m_SignedUsernames.Remove(signature);
+            call.Account.Username = username;
+            return GameReply.Ok(new JsonObject { ["username"] = username });
+        }
+
+        /// <summary>
+        /// Buys an item for the player or, with a recipient, as a gift: 404 unknown item, 409 owned,
+        /// 402 (with the balances) when the balance is short; otherwise the price is taken.
+        /// </summary>
+        private GameReply Purchase(GameCall call)
+        {
+            if (!call.Data.Catalogue.TryGetValue(call.Text("item_id") ?? string.Empty, out CatalogueItem item))
+            {
+                return GameReply.Error(404, "item not found");
+            }
+            Account recipient = call.Account;
+            string recipientId = call.Text("recipient");
+            if (!string.IsNullOrEmpty(recipientId) && (!long.TryParse(recipientId, out long id) || !call.Data.Accounts.TryGetValue(id, out recipient)))
+            {
+                return GameReply.Error(412, "user not found");
+            }
+            if (recipient.Items.Contains(item.Id))
+            {
+                return GameReply.Error(409, "owned");
+            }
+            bool gems = item.Currency == "gems";
+            long balance = gems ? call.Account.Gems : call.Account.Coins;
+            if (balance < item.Price)
+            {
+                return GameReply.Error(402, "insufficient funds", Balance(call.Account));
+            }
+            if (gems)
+            {
+                call.Account.Gems -= item.Price;
+            }
+            else
+            {
+                call.Account.Coins -= item.Price;
+            }
+            recipient.Items.Add(item.Id);
+            if (recipient != call.Account)
+            {
+                recipient.Messages.Add(new JsonObject
+                {
+                    ["id"] = call.Data.NextId(), ["from"] = call.Account.UserId, ["type"] = "gift",
+                    ["data"] = new JsonObject { ["item_id"] = item.Id }, ["sent_at"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                });
+            }
+            call.Account.Xp += 10;
+            JsonObject reply = Balance(call.Account);
+            reply["item_id"] = item.Id;
+            reply["xp"] = call.Account.Xp;
+            return GameReply.Ok(reply);
+        }
+
+        /// <summary>Gives a named reward of the seed's list; "once" rewards only the first time (409 after).</summary>
+        private GameReply AwardReward(GameCall call)
+        {
+            string reward = call.Text("reward") ?? call.Text("reward_id");
+            if (reward == null || !call.Data.Rewards.TryGetValue(reward, out JsonObject definition))
+            {
+                return GameReply.Error(404, "reward not found");
+            }
+            if (call.Bool("once") && !call.Account.AwardedRewards.Add(reward))
+            {
+                return GameReply.Error(409, "already awarded");
+            }
+            long coins = (long?)definition["coins"] ?? 0;
+            call.Account.Coins += coins;
+            JsonObject reply = Balance(call.Account);
+            reply["reward"] = reward;
+            reply["awarded"] = new JsonObject { ["coins"] = coins };
+            return GameReply.Ok(reply);
+        }
+
+        private GameReply SendMessage(GameCall call)
+        {
+            var sent = new JsonArray();
+            foreach (JsonNode node in call.Body["recipients"]?.AsArray() ?? new JsonArray())
+            {
+                if (long.TryParse((string)node, out long id) && call.Data.Accounts.TryGetValue(id, out Account recipient))
+                {
+                    recipient.Messages.Add(new JsonObject
+                    {
+                        ["id"] = call.Data.NextId(), ["from"] = call.Account.UserId, ["type"] = call.Text("type"),
+                        ["data"] = call.Body["data"]?.DeepClone(), ["sent_at"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                    });
+                    sent.Add(id);
+                }
+            }
+            return sent.Count == 0 ? GameReply.Error(412, "user not found") : GameReply.Ok(new JsonObject { ["sent"] = sent });
+        }
+
+        private static JsonObject Tasks(GameCall call)
+        {
+            return new JsonObject
+            {
+                ["tasks"] = new JsonArray(call.Data.DailyTasks.Select(t =>
+                {
+                    string id = (string)t["id"];
+                    return (JsonNode)new JsonObject
+                    {
+                        ["id"] = id, ["target"] = t["target"]?.DeepClone(), ["reward_coins"] = t["reward_coins"]?.DeepClone(),
+                        ["progress"] = call.Account.TaskProgress.GetValueOrDefault(id), ["claimed"] = call.Account.TasksClaimed.Contains(id),
+                    };
+                }).ToArray()),
+            };
+        }
+
+        /// <summary>Claims a finished task's coins once (400 when not finished, 409 when claimed).</summary>
+        private GameReply ClaimTask(GameCall call)
+        {
+            string id = call.Text("task_id");
+            JsonObject task = call.Data.DailyTasks.FirstOrDefault(t => (string)t["id"] == id);
+            if (task == null)
+            {
+                return GameReply.Error(404, "task not found");
+            }
+            if (call.Account.TaskProgress.GetValueOrDefault(id) < (long)task["target"])
+            {
+                return GameReply.Error(400, "task not complete");
+            }
+            if (!call.Account.TasksClaimed.Add(id))
+            {
+                return GameReply.Error(409, "already claimed");
+            }
+            call.Account.Coins += (long?)task["reward_coins"] ?? 0;
+            JsonObject reply = Tasks(call);
+            reply["coins"] = call.Account.Coins;
+            return GameReply.Ok(reply);
+        }
+
+        private static JsonObject StoreObject(Account account, string id, string type, JsonNode data)
+        {
+            id ??= Guid.NewGuid().ToString("N");
+            var stored = new JsonObject { ["id"] = id, ["type"] = type, ["data"] = data?.DeepClone() };
+            account.Objects[id] = stored;
+            return (JsonObject)stored.DeepClone();
+        }
+    }
+}

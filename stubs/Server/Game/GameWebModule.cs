@@ -1,0 +1,210 @@
+// Stand-in for the game's web API and CDN (006_GARRAREX's WebServices and its file downloads): answers the routes the
+// game calls ("service/1/resource/1/action", a JSON body in, a JSON object out) from GameData, and serves the CDN's
+// files (localisation, item database, configuration) under /cdn/ from the cdn folder beside this file.
+// Every route except the few a player calls before signing in needs a session: the X-Norravik-JWTSession header
+// with a token this server issued, whose session is still open (401 otherwise).
+// Settings (appsettings, environment GameWeb__X or --GameWeb:X=...): GameWeb:Maintenance:Login and
+// GameWeb:Maintenance:Register (true closes them), GameWeb:Maintenance:Message, GameWeb:Maintenance:Seconds,
+// GameWeb:DataFolder (the folder holding Data/seed.json and cdn/), GameWeb:SessionHours.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Configuration;
+
+namespace StubServer.Game
+{
+    public sealed partial class GameWebModule
+    {
+        public const string JWTSessionHeader = "X-Norravik-JWTSession";
+
+        private readonly Dictionary<string, Func<GameCall, GameReply>> m_PublicRoutes = new Dictionary<string, Func<GameCall, GameReply>>();
+        private readonly Dictionary<string, Func<GameCall, GameReply>> m_SessionRoutes = new Dictionary<string, Func<GameCall, GameReply>>();
+        private readonly HashSet<string> m_ConsentRoutes = new HashSet<string>();
+
+        public GameData Data { get; }
+        public GameJwt Jwt { get; }
+        public IConfiguration Settings { get; }
+        public string DataFolder { get; }
+        public string CdnFolder => Path.Combine(DataFolder, "cdn");
+        public TimeSpan SessionLength { get; }
+
+        /// <summary>The module of the last server built (the SmartFox stand-in checks its login signatures here).</summary>
+        public static GameWebModule Current { get; private set; }
+
+        private GameWebModule(IConfiguration settings)
+        {
+            Settings = settings;
+            DataFolder = settings["GameWeb:DataFolder"] ?? SourceFolder();
+            SessionLength = TimeSpan.FromHours(double.TryParse(settings["GameWeb:SessionHours"], out double hours) ? hours : 12);
+            Data = GameData.Load(Path.Combine(DataFolder, "Data", "seed.json"));
+            Jwt = new GameJwt(RandomNumberGenerator.GetBytes(32));
+            RegisterRoutes();
+        }
+
+        private static string SourceFolder([CallerFilePath] string path = "") => Path.GetDirectoryName(path);
+
+        public static GameWebModule Map(WebApplication app)
+        {
+            var module = new GameWebModule(app.Configuration);
+            Current = module;
+
+            app.MapGet("/cdn/{**path}", (string path) => module.ServeFile(path));
+            app.Map("/{service}/{version:int}/{**rest}", context => module.HandleAsync(context));
+            return module;
+        }
+
+        private IResult ServeFile(string path)
+        {
+            string root = Path.GetFullPath(CdnFolder);
+            string file = Path.GetFullPath(Path.Combine(root, path ?? string.Empty));
+            if (!file.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) || !File.Exists(file))
+            {
+                return Results.NotFound();
+            }
+            string type = Path.GetExtension(file) == ".json" ? "application/json" : "application/octet-stream";
+            return Results.File(file, type);
+        }
+
+        private void Public(string route, Func<GameCall, GameReply> handler) => m_PublicRoutes.Add(route, handler);
+
+        private void WithSession(string route, Func<GameCall, GameReply> handler) => m_SessionRoutes.Add(route, handler);
+
+        private async Task HandleAsync(HttpContext context)
+        {
+            string route = context.Request.Path.Value.TrimStart('/');
+            GameReply reply;
+            try
+            {
+                reply = await AnswerAsync(context, route);
+            }
+            catch (JsonException)
+            {
+                reply = GameReply.Error(400, "invalid json");
+            }
+
+            context.Response.StatusCode = reply.Status;
+            foreach (KeyValuePair<string, string> header in reply.Headers)
+            {
+                context.Response.Headers[header.Key] = header.Value;
+            }
+            if (reply.Body != null)
+            {
+                context.Response.ContentType = "application/json";
+                await context.Response.WriteAsync(reply.Body.ToJsonString());
+            }
+        }
+
+        private async Task<GameReply> AnswerAsync(HttpContext context, string route)
+        {
+            bool isPublic = m_PublicRoutes.TryGetValue(route, out Func<GameCall, GameReply> handler);
+            if (!isPublic && !m_SessionRoutes.TryGetValue(route, out handler))
+            {
+                return GameReply.Error(404, "unknown route");
+            }
+
+            var call = new GameCall { Data = Data, Module = this, Context = context, Body = new JsonObject() };
+            if (context.Request.ContentLength != 0 && !HttpMethods.IsGet(context.Request.Method))
+            {
+                string text = await new StreamReader(context.Request.Body, Encoding.UTF8).ReadToEndAsync();
+                if (!string.IsNullOrWhiteSpace(text))
+                {
+                    call.Body = JsonNode.Parse(text) as JsonObject ?? new JsonObject();
+                }
+            }
+
+            lock (Data.Lock)
+            {
+                ReadSession(call);
+                if (!isPublic)
+                {
+                    if (call.Account == null)
+                    {
+                        return GameReply.Error(401, "session invalid");
+                    }
+                    if (call.Session.Id.StartsWith("consent-", StringComparison.Ordinal) && !m_ConsentRoutes.Contains(route))
+                    {
+                        return GameReply.Error(451, "consent required", ConsentsBody(call.Account));
+                    }
+                }
+                return handler(call);
+            }
+        }
+
+        /// <summary>Reads the session named by the JWT header, when it is one this server issued and still holds.</summary>
+        private void ReadSession(GameCall call)
+        {
+            string token = call.Context.Request.Headers[JWTSessionHeader];
+            if (!Jwt.TryRead(token, out long userId, out string sessionId))
+            {
+                return;
+            }
+            if (Data.Sessions.TryGetValue(sessionId, out GameSession session) && session.UserId == userId && session.Expires > DateTime.UtcNow
+                && Data.Accounts.TryGetValue(userId, out Account account))
+            {
+                call.Session = session;
+                call.Account = account;
+            }
+        }
+
+        /// <summary>Opens a session; a consent-only one serves just the consent routes.</summary>
+        public GameSession OpenSession(Account account, bool consentOnly = false)
+        {
+            string id = (consentOnly ? "consent-" : "s-") + Guid.NewGuid().ToString("N");
+            DateTime expires = DateTime.UtcNow + SessionLength;
+            var session = new GameSession
+            {
+                Id = id,
+                UserId = account.UserId,
+                Token = Convert.ToBase64String(RandomNumberGenerator.GetBytes(24)),
+                Jwt = Jwt.Issue(account.UserId, id, expires),
+                Expires = expires,
+            };
+            Data.Sessions[id] = session;
+            return session;
+        }
+
+        /// <summary>The one-time SmartFox login signature: "userId.expiry.mac".</summary>
+        public string IssueSfsSignature(long userId)
+        {
+            long expires = DateTimeOffset.UtcNow.AddMinutes(5).ToUnixTimeSeconds();
+            string text = userId + "." + expires;
+            return text + "." + Mac(text);
+        }
+
+        /// <summary>True for a signature IssueSfsSignature made that has not expired; gives its user id.</summary>
+        public bool CheckSfsSignature(string signature, out long userId)
+        {
+            userId = 0;
+            string[] parts = signature?.Split('.');
+            if (parts == null || parts.Length != 3 || !long.TryParse(parts[0], out long id) || !long.TryParse(parts[1], out long expires))
+            {
+                return false;
+            }
+            if (expires < DateTimeOffset.UtcNow.ToUnixTimeSeconds()
+                || !CryptographicOperations.FixedTimeEquals(Encoding.ASCII.GetBytes(Mac(parts[0] + "." + parts[1])), Encoding.ASCII.GetBytes(parts[2])))
+            {
+                return false;
+            }
+            userId = id;
+            return true;
+        }
+
+        private readonly byte[] m_MacKey = RandomNumberGenerator.GetBytes(32);
+
+        private string Mac(string text)
+        {
+            using var hmac = new HMACSHA256(m_MacKey);
+            return Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(text))).ToLowerInvariant();
+        }
+
+        private bool Setting(string key) => bool.TryParse(Settings[key], out bool value) && value;
+    }
+}
