@@ -1,0 +1,11 @@
+namespace GARRAREX.WebService
+{
+	public enum eEnvironmentType
+	{
+		Production,
+		Staging,
+		Development,
+		Local,
+		Custom,
+	}
+}
