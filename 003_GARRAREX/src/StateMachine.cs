@@ -25,7 +25,16 @@ namespace GARRAREX
             Queue,
             CLOSE,
             POP,
-            RELATIVE
+            RELATIVE,
+            // The same meanings under the names the game also writes.
+            Add = DEFAULT,
+            Child = DEFAULT,
+            Additive = Overlay,
+            ABOVE = Overlay,
+            REPLACE = Replace,
+            POP_CURRENT = POP,
+            POP_ALL = POP,
+            CLOSE_OVERLAY = CLOSE
         }
 
         protected readonly List<State> m_Stack = new List<State>();

@@ -1,5 +1,5 @@
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 
 public class AppTravelInteractionEvent : BaseInteractionEvent
 {

@@ -8,7 +8,7 @@ using Cysharp.Text;
 using Brivator.Metrics;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService.Session;
 using States.Login;

@@ -3,7 +3,7 @@ using GARRAREX;
 using UnityEngine;
 using UnityEngine.UI;
 using GARRAREX.SocialVerbFramework;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 
 public class ArabicController : MonoBehaviour
 {

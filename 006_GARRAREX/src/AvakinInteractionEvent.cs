@@ -7,7 +7,7 @@ using Inventory.Interfaces;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.ContextInteractionWidget;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.UserReporting;
 using Brivator;
 using UnityEngine;

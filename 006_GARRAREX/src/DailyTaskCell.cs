@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Cysharp.Text;
 using Brivator;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 

@@ -1,7 +1,7 @@
 using System;
 using DG.Tweening;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 using TMPro;

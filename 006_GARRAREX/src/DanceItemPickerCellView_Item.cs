@@ -1,5 +1,5 @@
 using EnhancedUI.EnhancedScroller;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Tutorial;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;

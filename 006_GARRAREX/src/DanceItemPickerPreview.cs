@@ -1,4 +1,4 @@
-using GARRAREX.Services;
+using GARRAREX;
 using GARRAREX.Utils.Extensions;
 using Brivator;
 using UnityEngine;

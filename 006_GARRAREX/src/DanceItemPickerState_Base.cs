@@ -1,7 +1,7 @@
 using EnhancedUI.EnhancedScroller;
 using Google.Protobuf.Collections;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using States.ItemPicker;
 using System;

@@ -3,7 +3,6 @@ using EnhancedUI.EnhancedScroller;
 using Google.Protobuf.Collections;
 using Inventory.Interfaces;
 using GARRAREX;
-using GARRAREX.Services;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

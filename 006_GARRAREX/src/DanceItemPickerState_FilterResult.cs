@@ -4,7 +4,7 @@ using System.Linq;
 using EnhancedUI.EnhancedScroller;
 using Inventory.Interfaces;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.Utils.Extensions;
 using States.ItemPicker;

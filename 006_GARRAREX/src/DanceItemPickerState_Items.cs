@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using EnhancedUI.EnhancedScroller;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Window;
 using GARRAREX.Utils.Extensions;

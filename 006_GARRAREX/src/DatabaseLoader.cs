@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using LogService = GARRAREX.LogService;
-using ResourceManager = GARRAREX.Services.ResourceManager;
+using static GARRAREX.Services;
 using Services = GARRAREX.Services;
 
 /// <summary>

@@ -7,7 +7,7 @@ using DG.Tweening;
 using Cysharp.Text;
 
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;

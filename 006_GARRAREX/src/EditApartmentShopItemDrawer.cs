@@ -7,7 +7,7 @@ using DG.Tweening;
 using Cysharp;
 
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 

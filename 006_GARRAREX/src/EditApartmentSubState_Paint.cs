@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using EnhancedUI.EnhancedScroller;
 using GARRAREX;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;

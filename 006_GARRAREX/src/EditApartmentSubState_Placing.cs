@@ -1,8 +1,7 @@
 using System;
 using GARRAREX;
 using GARRAREX.Exceptions;
-using GARRAREX.Services;
-using GARRAREX.Services.Oss;
+using static GARRAREX.Services;
 using GARRAREX.Ui.ItemPicker;
 using GARRAREX.Metrics;
 using GARRAREX.UI;

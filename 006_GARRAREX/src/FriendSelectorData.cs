@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Brivator;
-using GARRAREX.Services;
+using GARRAREX;
 using GARRAREX.Utils.Extensions;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Social;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;

@@ -6,7 +6,7 @@ using Brivator;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Data;
 using GARRAREX.UI.Panels;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Brivator;
 using GARRAREX;
 using GARRAREX.Groups;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.Utils.Extensions;
 using Data = GARRAREX.UI.FriendCellButton.Data;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
-using Services;
+using static GARRAREX.Services;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using BrunoMikoski.DebugTools;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Tech;
 using Pathfinding;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using GARRAREX.Avakin.DataProviders;
-using GARRAREX.Services.AssetLoader;
+using static GARRAREX.Services;
 using TMPro;
 using GARRAREX.UI.Buttons;
 using GARRAREX.Tech.Editor;

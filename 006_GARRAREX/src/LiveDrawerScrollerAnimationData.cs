@@ -1,6 +1,6 @@
 using System;
 using GARRAREX.Avakin.DataProviders;
-using GARRAREX.Services.AssetLoader;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using GARRAREX.Avakin.DataProviders;
-using GARRAREX.Services.AssetLoader;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 

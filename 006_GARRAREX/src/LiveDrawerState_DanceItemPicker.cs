@@ -1,8 +1,8 @@
 using GARRAREX.Avakin.StateMachine.ItemPicker;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Services;
-using GARRAREX.Services.LifeClient.StateMachine;
-using GARRAREX.StateMachine;
+using GARRAREX;
+using static GARRAREX.Services;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using Brivator.UI.Panels;

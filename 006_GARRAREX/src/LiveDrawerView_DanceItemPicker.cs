@@ -1,6 +1,6 @@
 using EnhancedUI.EnhancedScroller;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Utils;

@@ -9,7 +9,7 @@ using GARRAREX.Containers;
 using GARRAREX.GamesFramework;
 using GARRAREX.GolemService;
 using GARRAREX.Http;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.Website;
 using System;

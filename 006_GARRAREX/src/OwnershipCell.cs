@@ -1,5 +1,5 @@
 using Cysharp.Threading.Tasks;
-using GARRAREX.Services;
+using GARRAREX;
 using GARRAREX.UI;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Cysharp.Text;
 using GARRAREX.Configuration;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Settings;
 using GARRAREX.WebService;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 using GARRAREX.UI.Panels;
 using GARRAREX.UI.Components;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.LibChat;
 using GARRAREX.Utils.Extensions;
 

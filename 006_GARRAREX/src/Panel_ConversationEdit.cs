@@ -5,7 +5,7 @@ using Cysharp.Threading.Tasks;
 using Brivator;
 using LibChat.API;
 using GARRAREX.LibChat;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Cysharp.Text;
 using DG.Tweening;
 using GARRAREX.Groups;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;

@@ -1,6 +1,6 @@
 using System;
 using GARRAREX.Groups;
-using GARRAREX.Services;
+using GARRAREX;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

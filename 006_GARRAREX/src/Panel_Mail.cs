@@ -6,7 +6,7 @@ using GARRAREX;
 using GARRAREX.Lockwood;
 using GARRAREX.RestrictedEntries;
 using GARRAREX.RewardedSystems;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

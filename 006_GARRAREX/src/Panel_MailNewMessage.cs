@@ -5,7 +5,6 @@ using EnhancedUI.EnhancedScroller;
 using Brivator;
 using GARRAREX;
 using GARRAREX.Lockwood;
-using GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using GARRAREX.IAP;
 using GARRAREX.UI;
-using GARRAREX.Services;
+using GARRAREX;
 
 //--- Base class ---//
 

@@ -1,5 +1,5 @@
 using System;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using States.Shop.External;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

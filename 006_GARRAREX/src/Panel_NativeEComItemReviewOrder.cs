@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using States.Shop.External;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;

@@ -4,7 +4,7 @@ using AvakinGame;
 using DG.Tweening;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Logger;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Social.GARRAREXSteam;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Components.Input;

@@ -7,7 +7,7 @@ using GameManagement.Skybox;
 using GARRAREX;
 using GARRAREX.ICCS;
 using GARRAREX.Logger;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Social.GARRAREXSteam;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.DebugDrawer;

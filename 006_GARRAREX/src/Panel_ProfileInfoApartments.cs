@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Cysharp.Text;
 using DG.Tweening;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Emoji;

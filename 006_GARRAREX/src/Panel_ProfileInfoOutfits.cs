@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using EnhancedUI.EnhancedScroller;
 using TMPro;
-using GARRAREX.Services;
+using GARRAREX;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Emoji;

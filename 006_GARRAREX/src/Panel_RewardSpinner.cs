@@ -7,7 +7,7 @@ using DG.Tweening;
 using Brivator;
 using GARRAREX;
 using GARRAREX.Reward.Wheel;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;

@@ -1,4 +1,4 @@
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Framework.Scroller;
 using GARRAREX.UI.Panels;

@@ -7,7 +7,7 @@ using GARRAREX.UI.Panels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using UI.Overhaul.Panel.Shop;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,7 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 
 public class Panel_ShopAnimationBar : Panel
 {

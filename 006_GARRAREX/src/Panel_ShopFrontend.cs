@@ -4,7 +4,7 @@ using Cysharp.Text;
 using DG.Tweening;
 using Brivator;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Tutorial;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using DG.Tweening;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

@@ -3,7 +3,7 @@ using GARRAREX;
 using GARRAREX.Camera;
 using GARRAREX.Data.Resources;
 using GARRAREX.IAP;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Framework.iState;
 using GARRAREX.UI.Panels;

@@ -4,7 +4,7 @@ using TMPro.GARRAREX;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Enums;

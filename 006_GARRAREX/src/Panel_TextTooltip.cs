@@ -1,7 +1,7 @@
 using GARRAREX;
 using GARRAREX.Data.Configuration;
 using GARRAREX.RestrictedEntries;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;

@@ -4,7 +4,7 @@ using GARRAREX;
 using GARRAREX.Localisation;
 using GARRAREX.LocalisationStore;
 using GARRAREX.UI.Panels;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using UnityEngine;
 using Brivator;
 using StackTrace = System.Diagnostics.StackTrace;

@@ -11,7 +11,7 @@ using GARRAREX.ConfigurationClasses;
 using GARRAREX.Logic;
 using GARRAREX.Metrics;
 using GARRAREX.Sales;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
 using GARRAREX.UI.State.SubMachine;
 using GARRAREX.Utils.Extensions;

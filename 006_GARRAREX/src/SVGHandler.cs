@@ -8,7 +8,7 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.Async;
 
 using Cysharp.Text;
-using static GARRAREX.Services.ResourceManager;
+using static GARRAREX.Services;
 using static Globals;
 /// <summary>
 /// Loads a vector mesh from a local SVGSO or a CDN URL. State goes from INITIAL to LOADING, then to
@@ -97,7 +97,7 @@ public class SVGHandler
 		}
 		else if (string.IsNullOrEmpty(m_RemoteURL) == false )
 		{
-			Get<byte[]>(EvaluateCDNUrl(m_RemoteURL), ResourceOptions.Default().SetVersion(m_FileVersion), OnRemoteResourceLoaded);
+			ResourceManager.Get<byte[]>(EvaluateCDNUrl(m_RemoteURL), ResourceOptions.Default().SetVersion(m_FileVersion), OnRemoteResourceLoaded);
 		}
 	}
 

@@ -11,7 +11,7 @@ using static GARRAREX.UI.DataStructures.Cast;
 using static GARRAREX.UI.Loader.DynamicAssets;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.UI.Fx;
-using GARRAREX.Services;
+using GARRAREX;
 
 /// <summary>
 /// Each Show* method goes through Reset first, so nothing from the previous mode stays visible.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GARRAREX;
 using static GARRAREX.Logging;
-using static GARRAREX.Services.Shop;
 using GARRAREX.UI.Panels;
 using static GARRAREX.UI.Loader.DynamicAssets;
 using UnityEngine;

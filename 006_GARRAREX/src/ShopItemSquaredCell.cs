@@ -2,7 +2,7 @@ using UnityEngine;
 using EnhancedUI.EnhancedScroller;
 using Cysharp.Text;
 using GARRAREX.UI.Components;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 
 public class ShopItemSquaredCell : EnhancedScrollerCellView

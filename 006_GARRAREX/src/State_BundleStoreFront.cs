@@ -10,7 +10,7 @@ using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.BundlesService;
 using GARRAREX.Metrics;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;

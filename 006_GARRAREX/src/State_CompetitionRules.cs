@@ -1,7 +1,7 @@
 using GARRAREX;
 using GARRAREX.Contests;
 using GARRAREX.Model;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
 using GARRAREX.WebService;
 using System;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Cysharp.Text;
 
 using GARRAREX;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using Brivator;

@@ -1,5 +1,4 @@
 using System.Collections;
-using StateMachine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +10,7 @@ using GARRAREX.UI.Settings;
 
 using Brivator;
 using GARRAREX.Fashion;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.Utils.Extensions;
 using Boosters;
 

@@ -7,7 +7,7 @@ using States.ItemPicker;
 using UnityEngine;
 using UnityEngine.Rendering;
 using GARRAREX;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.UI.ScatteredTextures;

@@ -6,7 +6,7 @@ using GARRAREX;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using static GARRAREX.Services;
-using StateMachine = GARRAREX.StateMachine.StateMachine;
+using StateMachine = GARRAREX.StateMachine;
 using UI=GARRAREX.UI;
 
 /// <summary>

@@ -13,7 +13,7 @@ using GARRAREX.Metrics;
 using GARRAREX.UserReporting;
 using GARRAREX.Usermail;
 using GARRAREX.Utils.Extensions;
-using StateMachine = GARRAREX.StateMachine.StateMachine;
+using StateMachine = GARRAREX.StateMachine;
 
 public class State_Mail : GARRAREX.GameStateWithStateMachine
 {

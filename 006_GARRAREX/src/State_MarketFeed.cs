@@ -10,7 +10,7 @@ using GARRAREX;
 using GARRAREX.Utils.Extensions;
 using System.Linq;
 using GARRAREX.IAP;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Messages;
 

@@ -2,10 +2,10 @@ using GARRAREX;
 using GARRAREX.IAP;
 using System;
 using System.Collections.Generic;
-using LifeClient;
+using static LifeClient;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.UI.Panels;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using UnityEngine;
 
 public class State_MiniTravel : GameState

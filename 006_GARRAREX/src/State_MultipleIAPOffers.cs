@@ -3,7 +3,7 @@ using GARRAREX.IAP;
 using System;
 using System.Collections.Generic;
 using GARRAREX.UI.Panels;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 

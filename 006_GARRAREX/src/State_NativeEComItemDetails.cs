@@ -2,7 +2,7 @@ using Cysharp.Text;
 using EnhancedUI.EnhancedScroller;
 using GARRAREX;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

@@ -6,7 +6,7 @@ using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
 using static GARRAREX.Services;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.Telemetry;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Snapshot;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.UI.Panels;

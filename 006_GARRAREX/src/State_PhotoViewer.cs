@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Snapshot;
 using GARRAREX.UI.Panels;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 
 /// <summary>

@@ -12,7 +12,7 @@ using GARRAREX.Utils.Extensions;
 using System.Text.RegularExpressions;
 using Cysharp.Threading.Tasks;
 using Cysharp.Text;
-using Brivator.OnDemandManager;
+using static Brivator.OnDemandManager;
 using Config = GARRAREX.ConfigurationClasses;
 #if STEAMWORKS_WIN
 using Steamworks;

@@ -1,7 +1,7 @@
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Metrics;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;

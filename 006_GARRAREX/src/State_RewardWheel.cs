@@ -8,8 +8,8 @@ using GARRAREX.LocalNotification;
 using GARRAREX.Metrics;
 using GARRAREX.Metrics.RewardSpin;
 using GARRAREX.Reward.Wheel;
-using GARRAREX.Services;
-using GARRAREX.StateMachine;
+using static GARRAREX.Services;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
@@ -17,9 +17,7 @@ using GARRAREX.WebService;
 using States.Login;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using AdvertManager = GARRAREX.Services.AdvertManager;
 using AdvertManager_Proxy = Adverts.AdvertManager;
-using RewardWheelManager = GARRAREX.Services.RewardWheelManager;
 
 public class State_RewardWheel : GameState
 {
@@ -54,13 +52,13 @@ public class State_RewardWheel : GameState
 
         if (obj is eScope lScope)
         {
-            _data = RewardWheelManager.GetConfig(lScope);
+            _data = Services.RewardWheelManager.GetConfig(lScope);
         }
 
         if (obj is AttachSpinnerData attachSpinnerData)
         {
-            _data = RewardWheelManager.GetConfig(attachSpinnerData.Scope);
-            RewardWheelManager.Metrics.Location = attachSpinnerData.Location;
+            _data = Services.RewardWheelManager.GetConfig(attachSpinnerData.Scope);
+            Services.RewardWheelManager.Metrics.Location = attachSpinnerData.Location;
         }
     }
 
@@ -86,16 +84,16 @@ public class State_RewardWheel : GameState
         Setup.OnInternalRefreshAction = OnRefreshAction;
 
         // OnExit marks metrics Closed, so entering without a fresh location falls back to Unknown.
-        if (RewardWheelManager.Metrics == null ||
-            RewardWheelManager.Metrics.Location == RewardWheelMetrics.eLocation.Closed)
+        if (Services.RewardWheelManager.Metrics == null ||
+            Services.RewardWheelManager.Metrics.Location == RewardWheelMetrics.eLocation.Closed)
         {
-            RewardWheelManager.Metrics = new RewardWheelMetrics(RewardWheelMetrics.eLocation.Unknown);
+            Services.RewardWheelManager.Metrics = new RewardWheelMetrics(RewardWheelMetrics.eLocation.Unknown);
             LogService.LogError("Error: State_RewardWheel Opened without correct location");
         }
 
-        if (!RewardWheelManager.Metrics.TrackOnEnter)
+        if (!Services.RewardWheelManager.Metrics.TrackOnEnter)
         {
-            RewardWheelManager.Metrics.PushMetric(RewardWheelMetrics.eEvent.open, _data);
+            Services.RewardWheelManager.Metrics.PushMetric(RewardWheelMetrics.eEvent.open, _data);
         }
 
         // Removing before adding keeps exactly one subscription, because OnEnter also runs from
@@ -139,11 +137,11 @@ public class State_RewardWheel : GameState
 
             UIManager.Pop(_panel);
 
-            RewardWheelManager.Metrics.PushMetric(RewardWheelMetrics.eEvent.closed, _data);
-            RewardWheelManager.Metrics.Location = RewardWheelMetrics.eLocation.Closed;
+            Services.RewardWheelManager.Metrics.PushMetric(RewardWheelMetrics.eEvent.closed, _data);
+            Services.RewardWheelManager.Metrics.Location = RewardWheelMetrics.eLocation.Closed;
         }
 
-        AdvertManager.RemoveObserver(OnAdvertState);
+        Services.AdvertManager.RemoveObserver(OnAdvertState);
 
         OnStateClosed.AttemptInvoke();
     }
@@ -176,12 +174,12 @@ public class State_RewardWheel : GameState
     {
         if (_data.Type == Setup.eWheelType.Advert &&
             AdvertManager_Proxy.IsAdvertAvailable() &&
-            AdvertManager.IsInitialised)
+            Services.AdvertManager.IsInitialised)
         {
             _advertCallbacksInitialized = true;
 
-            AdvertManager.AddObserver(OnAdvertState);
-            AdvertManager.Load();
+            Services.AdvertManager.AddObserver(OnAdvertState);
+            Services.AdvertManager.Load();
         }
     }
 
@@ -286,13 +284,13 @@ public class State_RewardWheel : GameState
         if (!_data.ClaimReward(OnClaimReward))
         {
             ShowErrorMessage(eErrorType.ClaimReward);
-            RewardWheelManager.RemoveConfig(_data.Scope);
+            Services.RewardWheelManager.RemoveConfig(_data.Scope);
 
             m_OwningManager.Pop();
             return;
         }
 
-        RewardWheelManager.Metrics.PushMetric(RewardWheelMetrics.eEvent.claimed, _data);
+        Services.RewardWheelManager.Metrics.PushMetric(RewardWheelMetrics.eEvent.claimed, _data);
 
         // A refresh arriving while the claim is pending would push a new wheel state over the
         // spinning one, so the hook stays cleared until the next OnEnter or an advert failure.
@@ -306,7 +304,7 @@ public class State_RewardWheel : GameState
         {
             if (_data.Bonus.PrizeIndex != null)
             {
-                RewardWheelManager.Metrics.TrackClaimed = true;
+                Services.RewardWheelManager.Metrics.TrackClaimed = true;
                 _panel.SpinWheel((int)_data.Bonus.PrizeIndex);
                 return;
             }
@@ -317,7 +315,7 @@ public class State_RewardWheel : GameState
         {
             case Setup.eConfigResponseState.FAILED:
                 ShowErrorMessage(eErrorType.ClaimReward);
-                RewardWheelManager.RemoveConfig(_data.Scope);
+                Services.RewardWheelManager.RemoveConfig(_data.Scope);
 
                 m_OwningManager.Pop();
                 break;
@@ -393,7 +391,7 @@ public class State_RewardWheel : GameState
                 // The flag makes LOADING show the wait spinner and LOADED play the video; the
                 // reward is claimed on REWARD.
                 _advertShowAfterLoad = true;
-                AdvertManager.Load();
+                Services.AdvertManager.Load();
                 break;
             case Setup.eWheelType.Coins:
                 ClaimReward();
@@ -467,7 +465,7 @@ public class State_RewardWheel : GameState
         
         // If the manager already holds a config with setup or refresh for this scope, the wheel
         // reopens with it and no reminder is scheduled.
-        var lConfig = RewardWheelManager.GetConfig(_data.Scope);
+        var lConfig = Services.RewardWheelManager.GetConfig(_data.Scope);
         if (lConfig != null)
         {
             if (lConfig.HasSetup || lConfig.HasRefresh)
@@ -484,7 +482,7 @@ public class State_RewardWheel : GameState
         {
             // The returned config is stored first; one carrying its own config reopens the wheel,
             // otherwise it becomes the current data.
-            RewardWheelManager.SetConfig(_data.Scope, _data.Bonus.Config);
+            Services.RewardWheelManager.SetConfig(_data.Scope, _data.Bonus.Config);
 
             if (_data.Bonus.HasConfig)
             {
@@ -498,7 +496,7 @@ public class State_RewardWheel : GameState
         // Without a refresh, the scope's config is removed and the state closes.
         if (!_data.HasRefresh)
         {
-            RewardWheelManager.RemoveConfig(_data.Scope);
+            Services.RewardWheelManager.RemoveConfig(_data.Scope);
 
             m_OwningManager.Pop();
             return;
@@ -572,7 +570,7 @@ public class State_RewardWheel : GameState
                     // hook is cleared while the video runs.
                     _advertShowAfterLoad = false;
                     Setup.OnInternalRefreshAction = null;
-                    AdvertManager.Play(ePlacementName.RewardSpin);
+                    Services.AdvertManager.Play(ePlacementName.RewardSpin);
                 }
                 else
                 {
@@ -588,7 +586,7 @@ public class State_RewardWheel : GameState
                 // state again.
                 Setup.OnInternalRefreshAction = OnRefreshAction;
 
-                var lConfig = RewardWheelManager.GetConfig(_data.Scope);
+                var lConfig = Services.RewardWheelManager.GetConfig(_data.Scope);
                 // If the scope's config is no longer an advert wheel, the wheel is refreshed
                 // instead.
                 if (lConfig.Type != Setup.eWheelType.Advert)
@@ -625,7 +623,7 @@ public class State_RewardWheel : GameState
     {
         // A later LOADED will not auto-play after the player cancels.
         _advertShowAfterLoad = false;
-        RewardWheelManager.Metrics.PushMetric(RewardWheelMetrics.eEvent.advert_cancelled, _data);
+        Services.RewardWheelManager.Metrics.PushMetric(RewardWheelMetrics.eEvent.advert_cancelled, _data);
     }
 
     #endregion

@@ -8,7 +8,7 @@ using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
 using GARRAREX.RestrictedEntries;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.Tutorial;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;

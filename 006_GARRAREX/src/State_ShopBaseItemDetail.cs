@@ -1,7 +1,7 @@
 using GARRAREX;
 using GARRAREX.Backend.Server;
-using GARRAREX.Services;
-using GARRAREX.StateMachine;
+using static GARRAREX.Services;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Cysharp.Text;
-using GARRAREX.Services;
+using GARRAREX;
+using static GARRAREX.Services;
 using GARRAREX.Tutorial;
 using GARRAREX.Utils.Extensions;
 using Brivator;

@@ -9,7 +9,7 @@ using JsonFx.Json;
 using GARRAREX;
 using GARRAREX.LocalisationKeys;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.UI.Travel;
 using UnityEngine;

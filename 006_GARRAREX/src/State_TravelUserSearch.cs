@@ -4,7 +4,7 @@ using Cysharp.Text;
 using JetBrains.Annotations;
 using GARRAREX;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Data;
 using GARRAREX.UI.Panels;

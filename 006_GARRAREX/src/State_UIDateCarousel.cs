@@ -1,7 +1,7 @@
 using System;
 using Cysharp.Text;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 
 /// <summary>

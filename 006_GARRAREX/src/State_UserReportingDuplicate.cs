@@ -1,5 +1,5 @@
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.UserReporting;
 using GARRAREX.Utils.Extensions;

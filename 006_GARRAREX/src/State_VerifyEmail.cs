@@ -7,7 +7,8 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Cysharp.Threading.Tasks;
-using GARRAREX.Services;
+using GARRAREX;
+using static GARRAREX.Services;
 using Service = GARRAREX.WebService.Service;
 using StringValidator = Brivator.Core.StringValidator;
 

@@ -5,7 +5,7 @@ using GARRAREX;
 using GARRAREX.Models.Playground.Templates.AdTokens;
 using GARRAREX.Playground;
 using GARRAREX.Playground.Microservice;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.TimerUtils;
 using GARRAREX.WebService;
 using NSubsystem;

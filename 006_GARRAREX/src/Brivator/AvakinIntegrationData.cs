@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 using GARRAREX.Containers;
-using GARRAREX.Services.AvakinApi;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using Cysharp.Text;
-using GARRAREX.Services.Ref;
 
 namespace Brivator
 {

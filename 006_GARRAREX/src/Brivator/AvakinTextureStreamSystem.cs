@@ -6,7 +6,7 @@ using System.Threading;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Streaming;
 using GARRAREX.Telemetry;
 using GARRAREX.Utils;

@@ -5,7 +5,7 @@ namespace Brivator
     using GARRAREX;
     using GARRAREX.Async;
     using GARRAREX.Models;
-    using GARRAREX.Services;
+    using static GARRAREX.Services;
     using GARRAREX.UsernameService;
     using GARRAREX.Utils.Extensions;
     using UnityEngine;

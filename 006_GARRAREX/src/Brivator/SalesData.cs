@@ -1,7 +1,7 @@
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Async.Tasks;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using Devices;
-using GARRAREX.Services;
+using GARRAREX;
 using UnityEngine;
 using MovementSystem;
 

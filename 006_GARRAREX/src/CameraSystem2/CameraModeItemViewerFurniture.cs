@@ -1,4 +1,4 @@
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using UnityEngine;
 
 namespace CameraSystem2

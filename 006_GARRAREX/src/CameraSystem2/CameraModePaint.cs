@@ -1,4 +1,4 @@
-using GARRAREX.Services;
+using GARRAREX;
 using UnityEngine;
 
 namespace CameraSystem2

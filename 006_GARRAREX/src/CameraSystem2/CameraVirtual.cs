@@ -1,6 +1,6 @@
 using Cinemachine;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using UnityEngine;
 using Ref = GARRAREX.Services.Ref;
 

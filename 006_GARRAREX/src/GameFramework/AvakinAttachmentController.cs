@@ -4,7 +4,7 @@ using Norravik.Smartfox.Networking.Components;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using Brivator;
 using System;

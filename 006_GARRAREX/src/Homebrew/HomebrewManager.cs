@@ -9,7 +9,7 @@ using Homebrew.Templates;
 using GARRAREX;
 using GARRAREX.UI.Components;
 using UnityEngine;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 
 namespace Homebrew

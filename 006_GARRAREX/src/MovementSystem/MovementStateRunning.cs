@@ -1,4 +1,4 @@
-using GARRAREX.Services;
+using GARRAREX;
 using System;
 using UnityEngine;
 namespace MovementSystem

@@ -1,6 +1,5 @@
 using System.Collections;
 using GARRAREX;
-using GARRAREX.Services;
 using GARRAREX.WebService;
 using Smartfox;
 using UnityEngine;

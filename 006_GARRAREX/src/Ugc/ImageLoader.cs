@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GARRAREX.Async;
 using GARRAREX.Data.Resources;
-using GARRAREX.Services;
+using GARRAREX;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using Cysharp.Text;

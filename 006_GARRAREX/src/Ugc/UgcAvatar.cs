@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using Cysharp.Text;
 using GARRAREX.Containers;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using Brivator;
 using Unity.Collections;
 using UnityEngine;

@@ -5,7 +5,7 @@ using Cysharp.Threading.Tasks;
 using Homebrew.Core;
 using Homebrew.Data;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using Brivator;
 using UnityEngine;
 using Ugc.Dynamic;

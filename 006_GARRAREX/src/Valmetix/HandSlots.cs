@@ -9,7 +9,7 @@ using JsonFx.Json;
 using GARRAREX;
 using GARRAREX.Containers;
 using GARRAREX.Core;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Streaming;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 
 namespace Valmetix
 {

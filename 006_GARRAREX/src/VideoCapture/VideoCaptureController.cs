@@ -3,9 +3,8 @@ using Cysharp.Text;
 using UnityEngine;
 using Norravik.Graphics;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
-using QualitySettingsController = GARRAREX.Services.QualitySettingsController;
 
 namespace VideoCapture
 {
@@ -262,9 +261,9 @@ namespace VideoCapture
 			Application.OpenURL("file://" + path);
 
 			//Force Windowed mode
-			if (QualitySettingsController.GetIsInFullscreenMode())
+			if (Services.QualitySettingsController.GetIsInFullscreenMode())
 			{
-				QualitySettingsController.SetDisplayMode(Norravik.Graphics.QualitySettingsController.DisplayMode.Windowed);
+				Services.QualitySettingsController.SetDisplayMode(Norravik.Graphics.QualitySettingsController.DisplayMode.Windowed);
 			}
 			
 			Application.OpenURL("https://");
@@ -272,7 +271,7 @@ namespace VideoCapture
 
 		public void NativeShareRecording()
 		{
-			QualitySettingsController.WarnAndChangeToWindowedMode(LocalisationKeys.ConfirmWebSwitch, OpenURLAndFolder);
+			Services.QualitySettingsController.WarnAndChangeToWindowedMode(LocalisationKeys.ConfirmWebSwitch, OpenURLAndFolder);
 		}
 
 		// Provide TikTok instance
@@ -346,7 +345,7 @@ namespace VideoCapture
 		private Vector2 AutoCalculateResolution(bool isLandscape)
 		{
 			var resolutions = isLandscape ? s_captureSizesLandscape: s_captureSizesPortrait;
-			var qualityLevel = QualitySettingsController.MaxLevel;
+			var qualityLevel = Services.QualitySettingsController.MaxLevel;
 			return resolutions[qualityLevel];
 		}
 		
@@ -356,7 +355,7 @@ namespace VideoCapture
 		/// </summary>
 		private Vector2 AutoCalculateNativeResolution()
 		{
-			var multiplier = QualitySettingsController.MaxLevel switch
+			var multiplier = Services.QualitySettingsController.MaxLevel switch
 			{
 				0  => 0.5f, // Half res
 				1 => 0.8f, // 80% res

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GARRAREX;
 using GARRAREX.DebugTools;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 

@@ -3,8 +3,7 @@ using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using Firebase.Analytics;
 using GARRAREX;
-using GARRAREX.Services;
-using GARRAREX.Services.Ref;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using States.Login;
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 
 namespace Brivator.Metrics
 {

@@ -1,7 +1,7 @@
 using System.Collections;
 using GARRAREX;
 using GARRAREX.LibChat;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using UnityEngine;
 
 namespace DeepLinking.Routing

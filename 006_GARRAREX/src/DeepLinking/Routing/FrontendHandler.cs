@@ -1,7 +1,7 @@
 using System.Collections;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 
 namespace DeepLinking.Routing
 {

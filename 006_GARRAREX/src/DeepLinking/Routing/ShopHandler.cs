@@ -7,7 +7,7 @@ using Cysharp.Text;
 using GARRAREX;
 using GARRAREX.BundlesService;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using System.Collections;
 using GARRAREX;
 using GARRAREX.Metrics;
 using GARRAREX.Reward.Wheel;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using UnityEngine;
 
 namespace DeepLinking.Routing

@@ -1,6 +1,6 @@
 using System.Collections;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.UI;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using System.Collections;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using UnityEngine;
 
 namespace DeepLinking.Routing

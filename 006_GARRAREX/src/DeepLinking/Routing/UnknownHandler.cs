@@ -1,5 +1,4 @@
 using GARRAREX;
-using GARRAREX.Services;
 using GARRAREX.Tracking;
 using GARRAREX.UI.Panels;
 using GARRAREX.UI;

@@ -12,7 +12,7 @@ using Brivator;
 using GARRAREX.Metrics;
 using GARRAREX.Tech.Utils;
 using GARRAREX.Utils;
-using GARRAREX.Utils.Broadcaster;
+using static GARRAREX.Utils.Broadcaster;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -125,7 +125,7 @@ namespace GARRAREX.LibChat
         /// highest such tsn. With no match, LastOrDefault yields a default pair whose Value is
         /// null.
         /// </summary>
-        public Message LastMessage => Thread?.Messages.Where(x => x.Value.MessageType == MessageType.Text || 
+        public Message LastMessage => Thread?.Messages.Where(x => x.Value.MessageType == MessageType.Post || 
                                                                   x.Value.MessageType == MessageType.Join || x.Value.MessageType == MessageType.Leave).LastOrDefault().Value;
         /// <summary>
         /// The lowest-tsn message held, of any type.
@@ -152,7 +152,7 @@ namespace GARRAREX.LibChat
             get {
                 // Drafts always report notifications as on.
                 if (!IsDraft) {
-                    return Thread?.NoiseLevel == global::Chat.Obj.RosterUser.Types.NoiseLevel.Noisy;
+                    return Thread?.NoiseLevel == global::Chat.Obj.RosterUser.Types.NoiseLevel.Normal;
                 }
                 return true;
             }
@@ -185,7 +185,7 @@ namespace GARRAREX.LibChat
             Thread = thread;
             InternalState = eInternalState.Live;
             Name = Thread.Id;
-            UserList = new List<long>(Thread.ThreadType == ThreadType.Direct ? 2 : 8);
+            UserList = new List<long>(Thread.ThreadType == ThreadType.DirectMessage ? 2 : 8);
             ChatTyping = new ChatTyping(this);
             DeletedMessageLoca = LocalisationKeys.ChatMessageDeleted.Localise();
         }
@@ -196,7 +196,7 @@ namespace GARRAREX.LibChat
             m_Id = Guid.NewGuid().ToString();
             // Thread is still null here, so ThreadType resolves to CreateType, which must already
             // be assigned above.
-            UserList = new List<long>(ThreadType == ThreadType.Direct ? 2 : 8);
+            UserList = new List<long>(ThreadType == ThreadType.DirectMessage ? 2 : 8);
             ChatTyping = new ChatTyping(this);
             DeletedMessageLoca = LocalisationKeys.ChatMessageDeleted.Localise();
         }
@@ -229,7 +229,7 @@ namespace GARRAREX.LibChat
             Future<Thread> registerTask = null;
             switch (ThreadType)
             {
-                case ThreadType.Direct:
+                case ThreadType.DirectMessage:
                     registerTask = Services.LibChatManager.CreateDirectThread(DirectMessageUsersId(), null);
                     break;
                 case ThreadType.Group:
@@ -257,7 +257,7 @@ namespace GARRAREX.LibChat
                 // again.
                 InternalState = eInternalState.Unregistered;
                 LibChatManager.LogFutureFailure("ChatThread: Failure to register thread", registerTask);
-                FriendShared.DisplayPopup(PopupDataFactory.eButtonType.Confirm, ThreadType == ThreadType.Direct
+                FriendShared.DisplayPopup(PopupDataFactory.eButtonType.Confirm, ThreadType == ThreadType.DirectMessage
                     ? LocalisationKeys.ChatErrorDmCreate.Localise()
                     : LocalisationKeys.ChatErrorGroupCreate.Localise());
             }
@@ -526,7 +526,7 @@ namespace GARRAREX.LibChat
             {
                 UserList.Add(userId);
             }
-            if (Thread != null && Thread.ThreadType == ThreadType.Direct)
+            if (Thread != null && Thread.ThreadType == ThreadType.DirectMessage)
             {
                 if (!Thread.DirectMessageMemberSouqaIds.Contains(userId))
                 {
@@ -541,7 +541,7 @@ namespace GARRAREX.LibChat
         /// </summary>
         public long DirectMessageUsersId()
         {
-            if (ThreadType != ThreadType.Direct)
+            if (ThreadType != ThreadType.DirectMessage)
             {
                 // This should never be used for anything other than a direct thread.
                 LogService.LogError( "This should never be used for anything other than a direct thread.");
@@ -653,7 +653,7 @@ namespace GARRAREX.LibChat
             {
                 return null;
             }
-            if (ThreadType == ThreadType.Direct)
+            if (ThreadType == ThreadType.DirectMessage)
             {
                 return null;
             }
@@ -676,7 +676,7 @@ namespace GARRAREX.LibChat
         public Future DeleteDirectThread(Action<Future> callback = null)
         {
             // Returns null for group threads.
-            if (ThreadType == ThreadType.Direct)
+            if (ThreadType == ThreadType.DirectMessage)
             {
                 return Services.LibChatManager.DeleteDirectMessageThreadByThreadId(Thread.Id, callback);
             }
@@ -844,7 +844,7 @@ namespace GARRAREX.LibChat
                 message.MessageType == MessageType.Leave)
             {
                 // Join and leave messages are hidden in direct threads.
-                if (ThreadType == ThreadType.Direct)
+                if (ThreadType == ThreadType.DirectMessage)
                 {
                     return false;
                 }
@@ -930,7 +930,7 @@ namespace GARRAREX.LibChat
                     {
                         if (message1.Tsn == lastDisplayedHighTsn)
                         {
-                            if (message1.MessageType == MessageType.Text)
+                            if (message1.MessageType == MessageType.Post)
                             {
                                 lastAt = message1.At;
                                 lastUser = Services.LibChatManager.ChatManager.GetOrCreateMember(message1.User);
@@ -1232,7 +1232,7 @@ namespace GARRAREX.LibChat
                 {
                     // In direct threads, join and leave messages never produce a day separator,
                     // because their cells are not shown there either.
-                    if (ThreadType == ThreadType.Direct)
+                    if (ThreadType == ThreadType.DirectMessage)
                     {
                         if (message.MessageType != MessageType.Join && message.MessageType != MessageType.Leave)
                         {
@@ -1274,7 +1274,7 @@ namespace GARRAREX.LibChat
             }
             switch (message.MessageType)
             {
-                case MessageType.Text:
+                case MessageType.Post:
                     {
                         var markedDeleted = false;
                         var markedEdited = false;
@@ -1336,7 +1336,7 @@ namespace GARRAREX.LibChat
                     }
                 case MessageType.Join:
                     {
-                        if (ThreadType == ThreadType.Direct)
+                        if (ThreadType == ThreadType.DirectMessage)
                         {
                             return;
                         }
@@ -1358,7 +1358,7 @@ namespace GARRAREX.LibChat
                     }
                 case MessageType.Leave:
                     {
-                        if (ThreadType == ThreadType.Direct)
+                        if (ThreadType == ThreadType.DirectMessage)
                         {
                             return;
                         }
@@ -1658,7 +1658,7 @@ namespace GARRAREX.LibChat
         {
             switch (ThreadType)
             {
-                case ThreadType.Direct:
+                case ThreadType.DirectMessage:
                 {
                     var userId = DirectMessageUsersId();
                     if (userId == -1)

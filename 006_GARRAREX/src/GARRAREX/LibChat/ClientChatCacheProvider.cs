@@ -146,25 +146,25 @@ namespace GARRAREX.LibChat
             {
                 switch (cacheType)
                 {
-                    case CachingConstants.CacheType.ChatDataCache:
+                    case CachingConstants.CacheType.ThreadData:
                         future = _service.LookUpThreadDataEntry(key, tcs);
                         break;
 
-                    case CachingConstants.CacheType.ThreadCache:
+                    case CachingConstants.CacheType.Thread:
                         object localValue = m_LocalThreadCache.Get(key);
                         if (localValue != null) return localValue as T;
                         future = _service.LookUpThreadEntry(key, tcs);
                         break;
 
-                    case CachingConstants.CacheType.MessageRequestCache:
-                    case CachingConstants.CacheType.MessageRequestIgnoredCache:
-                    case CachingConstants.CacheType.BlockedUserCache:
-                    case CachingConstants.CacheType.PriorityChatsCache:
-                    case CachingConstants.CacheType.GroupChatsCache:
+                    case CachingConstants.CacheType.ExternalReferenceTable:
+                    case CachingConstants.CacheType.InternalReferenceTable:
+                    case CachingConstants.CacheType.ExternalId:
+                    case CachingConstants.CacheType.UserId:
+                    case CachingConstants.CacheType.Version:
                         future = _service.LookUpPrimaryEntry(key, tcs);
                         break;
 
-                    case CachingConstants.CacheType.ThreadHistoryCache:
+                    case CachingConstants.CacheType.ThreadHistory:
                         break;
 
                     default:
@@ -204,7 +204,7 @@ namespace GARRAREX.LibChat
 
                 // Only thread entries are kept in the LRU, so the next Get for the same key skips
                 // storage.
-                if (cacheType == CachingConstants.CacheType.ThreadCache)
+                if (cacheType == CachingConstants.CacheType.Thread)
                     m_LocalThreadCache.Add(key, cacheEntry);
 
                 return cacheEntry;
@@ -258,24 +258,24 @@ namespace GARRAREX.LibChat
 
             switch (type)
             {
-                case CachingConstants.CacheType.ThreadHistoryCache:
+                case CachingConstants.CacheType.ThreadHistory:
                     m_Context.StartCoroutine(_service.SetThreadHistoryEntry(entry));
                     break;
 
-                case CachingConstants.CacheType.ChatDataCache:
+                case CachingConstants.CacheType.ThreadData:
                     m_Context.StartCoroutine(_service.SetThreadDataEntry(entry));
                     break;
 
-                case CachingConstants.CacheType.ThreadCache:
+                case CachingConstants.CacheType.Thread:
                     m_LocalThreadCache.Add(key, value);
                     m_Context.StartCoroutine(_service.SetThreadEntry(entry));
                     break;
 
-                case CachingConstants.CacheType.MessageRequestCache:
-                case CachingConstants.CacheType.MessageRequestIgnoredCache:
-                case CachingConstants.CacheType.BlockedUserCache:
-                case CachingConstants.CacheType.PriorityChatsCache:
-                case CachingConstants.CacheType.GroupChatsCache:
+                case CachingConstants.CacheType.ExternalReferenceTable:
+                case CachingConstants.CacheType.InternalReferenceTable:
+                case CachingConstants.CacheType.ExternalId:
+                case CachingConstants.CacheType.UserId:
+                case CachingConstants.CacheType.Version:
                     if (m_LocalCache.ContainsKey(key))
                     {
                         m_LocalCache.Remove(key);

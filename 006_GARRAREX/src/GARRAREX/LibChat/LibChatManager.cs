@@ -17,9 +17,9 @@ using DeviceTools;
 using LibChat;
 using LibChat.API;
 using LibChat.API.SimpleEvents;
-using LibChat.Logging;
+using LogLevel = LibChat.Logging.LogLevel;
 using ThirdParty.LibChat.API.Events.EventTypes.Events;
-using LibChat.Utils.Extensions;
+using LibChat.Extensions;
 using DeepLinking.Service;
 using ChatThread = GARRAREX.LibChat.ChatThread;
 using Extensions = GARRAREX.Utils.Extensions.ListExtensions;
@@ -307,7 +307,7 @@ namespace GARRAREX.LibChat
 
         private void OnMaintenanceEvent(MaintenanceEvent maintenanceEvent)
         {
-            LogCallback( LogLevel.Log, "Still in maintenance" );
+            LogCallback( LogLevel.Info, "Still in maintenance" );
             InMaintenanceMode = true;
             OnMaintenanceMode.AttemptInvoke();
         }
@@ -646,7 +646,7 @@ namespace GARRAREX.LibChat
             if (string.IsNullOrEmpty(message)) return;
             switch (level)
             {
-                case LogLevel.Log:
+                case LogLevel.Info:
                     {
                         LogService.Log("Chat", message);
                         break;

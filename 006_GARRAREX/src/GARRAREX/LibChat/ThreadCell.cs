@@ -5,7 +5,7 @@ using GARRAREX.UI.Data;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using LibChat;
-using Services.LibChatManager;
+using static GARRAREX.Services;
 using EnhancedUI.EnhancedScroller;
 using System;
 using System.Collections.Generic;
@@ -405,12 +405,12 @@ namespace GARRAREX.LibChat
             ProcessedText messageText = default;
             switch (lastMessage.MessageType)
             {
-                case MessageType.UserJoined:
+                case MessageType.Join:
                     Localisation.RemoveReplacement("<USERNAME");
                     messageText = ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText("Chat_UserJoinedGroup"), new KeyValuePair<string, string>("<USERNAME>", processedUsername ?? userName));
                     break;
 
-                case MessageType.UserLeft:
+                case MessageType.Leave:
                     Localisation.RemoveReplacement("<USERNAME");
                     messageText = ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText("Chat_UserLeftGroup"), new KeyValuePair<string, string>("<USERNAME>", userName));
                     break;

@@ -2,7 +2,7 @@ using Cysharp.Text;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService.Session;
-using Services;
+using static GARRAREX.Services;
 
 namespace GARRAREX.Metrics
 {

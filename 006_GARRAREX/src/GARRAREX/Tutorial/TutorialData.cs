@@ -1,4 +1,4 @@
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using System;
 using System.Collections.Generic;

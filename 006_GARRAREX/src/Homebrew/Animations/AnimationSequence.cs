@@ -1,7 +1,7 @@
 using DG.Tweening;
 using Homebrew.Animations.ActionSteps;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using System;
 using System.Collections.Generic;

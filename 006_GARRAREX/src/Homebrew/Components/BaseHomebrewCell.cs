@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Homebrew.Core;
 using Homebrew.Elements;
-using GARRAREX.Services;
+using GARRAREX;
 using GARRAREX.UI.Framework.Scroller;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;

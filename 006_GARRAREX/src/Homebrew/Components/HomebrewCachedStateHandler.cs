@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Homebrew.Core;
-using GARRAREX.Services;
+using GARRAREX;
 using GARRAREX.UI.Framework.Scroller;
 
 namespace Homebrew.Components

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Framework.Scroller;
 
 namespace Homebrew.Components

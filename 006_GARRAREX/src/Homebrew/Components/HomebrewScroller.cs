@@ -9,7 +9,7 @@ using Homebrew.Data;
 using Homebrew.Elements;
 using JetBrains.Annotations;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Framework.Scroller;
 using GARRAREX.Utils.Extensions;

@@ -7,7 +7,7 @@ namespace Homebrew.Core
     using Animations;
     using JsonFx.Json;
     using GARRAREX;
-    using GARRAREX.Services.UIManager;
+    using static GARRAREX.Services;
     using Templates;
     using UnityEngine;
     using Cysharp.Text;

@@ -6,7 +6,7 @@ using Homebrew.Responses;
 using JsonFx.Json;
 using GARRAREX;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using Brivator;

@@ -6,7 +6,6 @@ using Homebrew.Components;
 using Homebrew.Elements;
 using Homebrew.Panels;
 using GARRAREX;
-using GARRAREX.Services.UIManager;
 using GARRAREX.UI.Experimental;
 using GARRAREX.Utils.Extensions;
 

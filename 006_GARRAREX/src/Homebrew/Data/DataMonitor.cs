@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Cysharp.Text;
 using Homebrew.Elements;
 using GARRAREX;
-using GARRAREX.Services.UIManager;
 
 namespace Homebrew.Data
 {

@@ -6,7 +6,7 @@ using Homebrew.Data;
 using Homebrew.Layouts;
 using Homebrew.Panels;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 
 namespace Homebrew.Elements
 {

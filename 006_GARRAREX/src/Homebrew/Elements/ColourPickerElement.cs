@@ -6,7 +6,7 @@ namespace Homebrew.Elements
   using Core;
   using Panels;
   using GARRAREX;
-  using GARRAREX.Services;
+  using static GARRAREX.Services;
   using GARRAREX.UI.Components;
   using UnityEngine;
   using Responses;

@@ -5,7 +5,7 @@ namespace Homebrew.Elements
   using Core;
   using Data;
   using GARRAREX;
-  using GARRAREX.Services;
+  using static GARRAREX.Services;
   using GARRAREX.UI.Components;
   using Responses;
   using UnityEngine;

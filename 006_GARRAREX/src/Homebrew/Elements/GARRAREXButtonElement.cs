@@ -7,13 +7,11 @@ using Homebrew.Data;
 using Homebrew.Responses;
 using GARRAREX;
 using GARRAREX.UI.Components;
-using GARRAREX.Services;
-using GARRAREX.Services.UIManager;
+using static GARRAREX.Services;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using HomebrewManager = GARRAREX.Services.UIManager.HomebrewManager;
 using Object = UnityEngine.Object;
 
 namespace Homebrew.Elements
@@ -309,7 +307,7 @@ namespace Homebrew.Elements
                 {
                     if (!string.IsNullOrEmpty(toggleID))
                     {
-                        toggles.Add(HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<GameObject>(cloneID + toggleID));
+                        toggles.Add(UIManager.HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<GameObject>(cloneID + toggleID));
                     }
                 }
                 _buttonComponent.ToggleGraphics = toggles;
@@ -321,7 +319,7 @@ namespace Homebrew.Elements
                 {
                     if (!string.IsNullOrEmpty(disableImageID))
                     {
-                        disableImages.Add((Image)HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<GARRAREXImage>(cloneID + disableImageID));
+                        disableImages.Add((Image)UIManager.HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<GARRAREXImage>(cloneID + disableImageID));
                     }
                 }
                 _buttonComponent.m_DisableImages = disableImages;
@@ -333,7 +331,7 @@ namespace Homebrew.Elements
                 {
                     if (!string.IsNullOrEmpty(disableTextID))
                     {
-                        disableTexts.Add(HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<GARRAREXTextMeshProUGUI>(cloneID + disableTextID));
+                        disableTexts.Add(UIManager.HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<GARRAREXTextMeshProUGUI>(cloneID + disableTextID));
                     }
                 }
                 _buttonComponent.m_DisableText = disableTexts;
@@ -341,7 +339,7 @@ namespace Homebrew.Elements
             
             if (!string.IsNullOrEmpty(_tweenTargetID))
             {
-                RectTransform tweenTarget = HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<RectTransform>(cloneID + _tweenTargetID);
+                RectTransform tweenTarget = UIManager.HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<RectTransform>(cloneID + _tweenTargetID);
                 if (tweenTarget != null)
                 {
                     _buttonComponent.m_TweenTarget = tweenTarget;
@@ -350,7 +348,7 @@ namespace Homebrew.Elements
             
             if (!string.IsNullOrEmpty(_disableCanvasID))
             {
-                CanvasGroup disableCanvasGroup = HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<CanvasGroup>(cloneID + _disableCanvasID);
+                CanvasGroup disableCanvasGroup = UIManager.HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<CanvasGroup>(cloneID + _disableCanvasID);
                 if (disableCanvasGroup != null)
                 {
                     _buttonComponent.m_DisableCanvasGroup = disableCanvasGroup;

@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using GARRAREX.Services.UIManager;
 using Homebrew.Core;
 using Homebrew.Data;
 

@@ -11,7 +11,7 @@ using GARRAREX;
 using GARRAREX.UI.Components;
 using UnityEngine.UI;
 using Homebrew.Responses;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using TMPro;
 using UnityEngine.Events;

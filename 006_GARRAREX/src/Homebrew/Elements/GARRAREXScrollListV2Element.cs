@@ -9,7 +9,7 @@ using Homebrew.Utils;
 using GARRAREX;
 using GARRAREX.LifeTech.Framework.Util;
 using GARRAREX.GARRAREXScrollList;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Framework.Scroller;
 using UnityEngine;

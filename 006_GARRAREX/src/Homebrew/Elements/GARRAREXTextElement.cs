@@ -5,7 +5,7 @@ using Homebrew.Core;
 using Homebrew.Data;
 using GARRAREX;
 using GARRAREX.Containers;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using TMPro;
 using UnityEngine;

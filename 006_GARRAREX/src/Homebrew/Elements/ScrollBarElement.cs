@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,5 @@
 using Homebrew.Components;
-using GARRAREX.Services;
+using GARRAREX;
 using GARRAREX.UI.Components;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Cysharp.Text;
 using Data;
 using GARRAREX;
-using GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using Homebrew.Core;
 using UnityEngine;

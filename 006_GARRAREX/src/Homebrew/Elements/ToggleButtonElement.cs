@@ -5,7 +5,7 @@ using Homebrew.Core;
 using Homebrew.Data;
 using Homebrew.Responses;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;

@@ -3,7 +3,6 @@ using Cysharp.Text;
 using Homebrew.Core;
 using Homebrew.Panels;
 using GARRAREX;
-using GARRAREX.Services.UIManager;
 
 namespace Homebrew.Responses
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Cysharp.Text;
 using Homebrew.Core;
-using GARRAREX.Services.UIManager;
+using static GARRAREX.Services;
 
 namespace Homebrew.Responses
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Cysharp.Text;
 using Homebrew.Core;
 using GARRAREX;
-using GARRAREX.Services.UIManager;
 
 namespace Homebrew.Responses
 {

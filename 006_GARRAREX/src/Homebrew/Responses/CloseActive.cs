@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Cysharp.Text;
 using GARRAREX;
-using GARRAREX.Services.UIManager;
 
 namespace Homebrew.Responses
 {

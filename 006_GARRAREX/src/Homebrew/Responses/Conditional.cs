@@ -4,7 +4,6 @@ using Cysharp.Text;
 using Homebrew.Core;
 using Homebrew.Data;
 using GARRAREX;
-using GARRAREX.Services.UIManager;
 using UnityEngine;
 
 namespace Homebrew.Responses

@@ -3,8 +3,7 @@ using Cysharp.Text;
 using Homebrew.Core;
 using Homebrew.Data;
 using GARRAREX;
-using GARRAREX.Services;
-using GARRAREX.Services.UIManager;
+using static GARRAREX.Services;
 
 namespace Homebrew.Responses
 {

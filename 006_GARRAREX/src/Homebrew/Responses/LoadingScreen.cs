@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GARRAREX;
 using GARRAREX.Metrics;
-using GARRAREX.Services.UIManager;
 using GARRAREX.UI.Panels;
 using Cysharp.Text;
 using Homebrew.Core;

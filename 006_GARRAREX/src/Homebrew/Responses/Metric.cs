@@ -4,7 +4,7 @@ using Cysharp.Text;
 using GARRAREX;
 using Homebrew.Core;
 using Homebrew.Data;
-using GARRAREX.Services.UIManager;
+using static GARRAREX.Services;
 
 namespace Homebrew.Responses
 {

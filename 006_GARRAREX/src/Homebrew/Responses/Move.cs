@@ -3,7 +3,6 @@ using Cysharp.Text;
 using GARRAREX;
 using Homebrew.Core;
 using Homebrew.Data;
-using GARRAREX.Services.UIManager;
 
 namespace Homebrew.Responses
 {

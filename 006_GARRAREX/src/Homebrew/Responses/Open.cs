@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Cysharp.Text;
 using GARRAREX;
 using Homebrew.Core;
-using GARRAREX.Services.UIManager;
 
 namespace Homebrew.Responses
 {

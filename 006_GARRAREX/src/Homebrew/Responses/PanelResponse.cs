@@ -3,10 +3,8 @@ using System.Linq;
 using System.Collections.Generic;
 using Cysharp.Text;
 using GARRAREX;
-using GARRAREX.Services;
 using Homebrew.Core;
 using Homebrew.Panels;
-using GARRAREX.Services.UIManager;
 
 namespace Homebrew.Responses
 {

@@ -1,5 +1,4 @@
 using GARRAREX;
-using GARRAREX.Services.UIManager;
 using Homebrew.Core;
 using Homebrew.Data;
 using System.Collections.Generic;

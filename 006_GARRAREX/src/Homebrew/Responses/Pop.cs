@@ -1,7 +1,6 @@
 using GARRAREX;
 using System.Collections.Generic;
 using Cysharp.Text;
-using GARRAREX.Services.UIManager;
 using Homebrew.Panels;
 
 namespace Homebrew.Responses

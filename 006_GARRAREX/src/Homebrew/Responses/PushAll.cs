@@ -1,7 +1,6 @@
 using Cysharp.Text;
 using Homebrew.Core;
 using GARRAREX;
-using GARRAREX.Services.UIManager;
 using System.Collections.Generic;
 
 namespace Homebrew.Responses

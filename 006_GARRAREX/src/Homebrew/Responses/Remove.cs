@@ -3,7 +3,6 @@ using Homebrew.Data;
 using Homebrew.Core;
 using GARRAREX;
 using System.Collections.Generic;
-using GARRAREX.Services.UIManager;
 
 namespace Homebrew.Responses
 {

@@ -3,7 +3,6 @@ using Homebrew.Core;
 using Homebrew.Data;
 using Homebrew.Panels;
 using GARRAREX;
-using GARRAREX.Services.UIManager;
 using System.Collections.Generic;
 
 namespace Homebrew.Responses

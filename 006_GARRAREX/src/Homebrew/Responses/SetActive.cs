@@ -2,7 +2,6 @@ using Cysharp.Text;
 using Homebrew.Core;
 using Homebrew.Panels;
 using GARRAREX;
-using GARRAREX.Services.UIManager;
 using System.Collections.Generic;
 
 namespace Homebrew.Responses

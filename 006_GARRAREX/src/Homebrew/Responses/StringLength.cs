@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Cysharp.Text;
 using Homebrew.Core;
 using Homebrew.Data;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 
 namespace Homebrew.Responses

@@ -3,7 +3,7 @@ using Cysharp.Text;
 using Homebrew.Core;
 using Homebrew.Data;
 using Homebrew.Panels;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 
 namespace Homebrew.Responses

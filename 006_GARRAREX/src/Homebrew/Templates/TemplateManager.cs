@@ -6,7 +6,7 @@ using Homebrew.Core;
 using Homebrew.Elements;
 using JsonFx.Json;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using UnityEngine;
 
 namespace Homebrew.Templates

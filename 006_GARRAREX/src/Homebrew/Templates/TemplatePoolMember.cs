@@ -1,4 +1,4 @@
-using GARRAREX.Services.UIManager;
+using static GARRAREX.Services;
 using UnityEngine;
 
 namespace Homebrew.Templates

@@ -15,7 +15,7 @@ namespace Music.AvaBeats
     using GARRAREX.Metrics;
     using GARRAREX.Models;
     using GARRAREX.Music;
-    using GARRAREX.Services;
+    using static GARRAREX.Services;
     using GARRAREX.Utils.Extensions;
     using GARRAREX.Utils;
     using UnityEngine;

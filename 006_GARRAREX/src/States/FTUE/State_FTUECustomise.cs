@@ -1,7 +1,7 @@
 using DG.Tweening;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using Brivator;
 using UnityEngine;

@@ -5,7 +5,7 @@ using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.FTUE;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;

@@ -6,7 +6,7 @@ using Inventory.Interfaces;
 using JetBrains.Annotations;
 using GARRAREX;
 using GARRAREX.Extensions.Initializer.Utils;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using Newtonsoft.Json;
 using System;

@@ -13,7 +13,7 @@ using Data;
 using Inventory.Interfaces;
 using GARRAREX;
 using GARRAREX.Avakin;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Tech.Analytics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GARRAREX.InputHandler;
-using GARRAREX.Services;
-using GARRAREX.Services.LifeClient;
+using static GARRAREX.Services;
 
 namespace UI.Framework
 {

@@ -5,7 +5,7 @@ using Cysharp.Text;
 using UnityEngine;
 using GARRAREX;
 using GARRAREX.Data.Resources;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using Cysharp.Threading.Tasks;
 using Debug = UnityEngine.Debug;
 

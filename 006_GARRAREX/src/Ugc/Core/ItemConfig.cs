@@ -9,7 +9,7 @@ using GARRAREX.Async;
 using GARRAREX.Caching.V1;
 using GARRAREX.Containers;
 using GARRAREX.Data.Resources;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils;
 using JsonFx.Json;
 

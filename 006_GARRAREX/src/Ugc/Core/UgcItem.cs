@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Inventory.Interfaces;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 

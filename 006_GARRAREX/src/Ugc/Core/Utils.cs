@@ -12,7 +12,7 @@ using UnityEngine.Networking;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Data;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.Data.Resources;
 

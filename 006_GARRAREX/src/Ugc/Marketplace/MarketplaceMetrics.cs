@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using GARRAREX.GameFeatures.Shop;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using States.Marketplace;
 
 namespace Ugc.Marketplace

@@ -4,7 +4,7 @@ using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.Graphics.WebP;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using Ugc.Core;
 using Ugc.Utils;

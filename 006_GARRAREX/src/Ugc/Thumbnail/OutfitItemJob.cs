@@ -3,7 +3,6 @@ using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using Inventory;
 using GARRAREX;
-using GARRAREX.Services;
 using Ugc.Core;
 using Ugc.Utils;
 

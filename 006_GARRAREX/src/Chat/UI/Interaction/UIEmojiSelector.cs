@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;

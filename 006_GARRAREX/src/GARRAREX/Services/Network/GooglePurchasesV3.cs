@@ -1,4 +1,4 @@
-namespace GARRAREX.Services.Network
+namespace GARRAREX.Network
 {
 	using System;
 	using System.Collections.Generic;

@@ -18,7 +18,7 @@ using static GARRAREX.Testing.GARRAREXComponent;
 using UnityEngine.Events;
 using Homebrew.Elements;
 using static SFXManager;
-using Services;
+using static GARRAREX.Services;
 
 namespace GARRAREX.UI.Components
 {

@@ -7,7 +7,7 @@ using Panels;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using State_LoginStart;
+using static State_LoginStart;
 using Newtonsoft.Json;
 using ZString = Cysharp.Text.ZString;
 using GARRAREX.WebService;

@@ -10,7 +10,7 @@ using GARRAREX.UI.Panels;
 using Smartfox.Networking.Components.UI;
 using Brivator;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Services;
+using GARRAREX;
 using Cysharp.Text;
 
 namespace GARRAREX.UI.Panels

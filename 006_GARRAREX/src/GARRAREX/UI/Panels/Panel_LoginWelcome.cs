@@ -6,7 +6,7 @@ using GARRAREX.Async;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
-using Services;
+using static GARRAREX.Services;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -3,7 +3,7 @@ using GARRAREX.Utils.Extensions;
 using Brivator;
 using GARRAREX.UI.Components;
 using GARRAREX.WebService.WebServices;
-using Services;
+using static GARRAREX.Services;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

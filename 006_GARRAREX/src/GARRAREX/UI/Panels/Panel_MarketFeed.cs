@@ -1,4 +1,4 @@
-using Services;
+using static GARRAREX.Services;
 using System;
 using System.Collections.Generic;
 using DG.Tweening;

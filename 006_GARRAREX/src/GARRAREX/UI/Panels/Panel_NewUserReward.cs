@@ -3,7 +3,7 @@ using DG.Tweening;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Experimental;
 using Brivator;
-using Services;
+using static GARRAREX.Services;
 using System;
 using System.Collections.Generic;
 using Brivator.Analytics;

@@ -3,7 +3,7 @@ using DG.Tweening;
 using GARRAREX.UI.Data;
 using GARRAREX.UI.Emoji;
 using Brivator;
-using Services.StoreFront;
+using static GARRAREX.Services;
 using System;
 using System.Collections.Generic;
 using GARRAREX.UI.Components;

@@ -11,7 +11,7 @@ using GARRAREX.WebService;
 using GARRAREX.WebService.Requests;
 using Brivator;
 using Lockwood.Analytics.Metrics;
-using Services.MessageAuditTrail;
+using static GARRAREX.Services;
 using UnityEngine;
 
 namespace GARRAREX.UI.Settings

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Services;
+using static GARRAREX.Services;
 using EnhancedUI.EnhancedScroller;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.UI.Components;

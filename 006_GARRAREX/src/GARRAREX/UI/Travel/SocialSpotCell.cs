@@ -4,7 +4,7 @@ using GARRAREX.UI.Components;
 using GARRAREX.UI.Data;
 using GARRAREX.Utils.Extensions;
 using Brivator.Photo;
-using Services;
+using static GARRAREX.Services;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

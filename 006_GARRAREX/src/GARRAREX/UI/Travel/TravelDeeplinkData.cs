@@ -1,4 +1,4 @@
-using Services;
+using static GARRAREX.Services;
 
 namespace GARRAREX.UI.Travel
 {

@@ -5,7 +5,7 @@ using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService.WebServices;
-using Services;
+using static GARRAREX.Services;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -7,7 +7,7 @@ using GARRAREX.DebugTools;
 using GARRAREX.Metrics;
 using GARRAREX.Utils.Extensions;
 using Brivator;
-using Services;
+using static GARRAREX.Services;
 using UnityEngine;
 
 namespace GARRAREX.WebService.Session

@@ -2,7 +2,7 @@ using Norravik.Smartfox.Networking;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.Data.Resources;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using System;
 using System.Collections;

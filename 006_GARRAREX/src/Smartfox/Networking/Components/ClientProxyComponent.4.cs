@@ -16,7 +16,7 @@ using Brivator.AreaSettings;
 using Newtonsoft.Json;
 using GARRAREX.Async;
 using GARRAREX.Main;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.FE;
 using GARRAREX.UI.Gameplay;
 using GARRAREX.UI.Panels;

@@ -9,7 +9,7 @@ using GSR.Metrics;
 using GARRAREX;
 using GARRAREX.FTUE;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;

@@ -8,7 +8,7 @@ using Cysharp.Threading.Tasks;
 using JsonFx.Json;
 using Smartfox.Effects;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using Brivator.PetkinV2;
 using Norravik.Smartfox.Networking;

@@ -8,7 +8,7 @@ using Norravik.Smartfox.Networking.Vehicles;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using NWF.CloudServices;

@@ -10,7 +10,7 @@ using Ugc.Core;
 using Ugc.Thumbnail;
 using Ugc;
 using UnityEngine;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using GARRAREX;
 

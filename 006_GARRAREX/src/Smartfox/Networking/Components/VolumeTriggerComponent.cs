@@ -4,7 +4,7 @@ using System.Linq;
 using Norravik.Smartfox.Networking;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Tech.Life.Client.Root;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;

@@ -3,7 +3,6 @@ using Cysharp.Text;
 using Brivator;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Services;
 using GARRAREX.WebService;
 using GARRAREX.WebService.MockAPI;
 using Newtonsoft.Json;

@@ -2,7 +2,6 @@ using Cysharp.Text;
 using Brivator;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Services;
 using GARRAREX.WebService;
 using Newtonsoft.Json;
 using System;

@@ -1,7 +1,6 @@
 using Cysharp.Text;
 using Brivator;
 using GARRAREX;
-using GARRAREX.Services;
 using GARRAREX.WebService;
 using Newtonsoft.Json;
 using System;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Cysharp.Text;
 using GARRAREX;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.Utils.Extensions;
 using Lockwood.Data;
 using UnityEngine;

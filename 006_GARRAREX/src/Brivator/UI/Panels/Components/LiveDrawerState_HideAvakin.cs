@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Norravik.UIHelpers;
 using Norravik.UIHelpers.Buttons;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;

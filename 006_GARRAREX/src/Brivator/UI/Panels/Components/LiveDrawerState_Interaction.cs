@@ -6,7 +6,7 @@ using GARRAREX.Async;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Logging;
 using GARRAREX.Metrics;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Data;
 using GARRAREX.UI.Panels;

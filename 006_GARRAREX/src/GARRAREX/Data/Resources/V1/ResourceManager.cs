@@ -9,7 +9,7 @@ using GARRAREX.Async;
 using GARRAREX.Caching.V1;
 using GARRAREX.Data.Resources.V1.Handlers;
 using GARRAREX.Downloading;
-using GARRAREX.Telemetry.Timeline;
+using static GARRAREX.Telemetry.Timeline;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;

@@ -10,7 +10,7 @@ using Cysharp.Threading.Tasks.CompilerServices;
 using GARRAREX.Async;
 using GARRAREX.Caching.V2;
 using GARRAREX.Data.Resources.V2.Handlers;
-using GARRAREX.Telemetry.Timeline;
+using static GARRAREX.Telemetry.Timeline;
 using GARRAREX.Telemetry.Utils;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;

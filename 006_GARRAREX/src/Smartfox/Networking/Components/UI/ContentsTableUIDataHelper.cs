@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GARRAREX.Services;
-using GARRAREX.Services.UIManager;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;

@@ -6,7 +6,7 @@ using Cysharp.Text;
 using Homebrew.Panels;
 using GARRAREX;
 using static GARRAREX.Services;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
 using Brivator.UI.Panels;
 using UnityEngine;

@@ -6,7 +6,7 @@ using Cysharp.Text;
 using GARRAREX;
 using GARRAREX.BuddyList;
 using GARRAREX.DailyBonus;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;

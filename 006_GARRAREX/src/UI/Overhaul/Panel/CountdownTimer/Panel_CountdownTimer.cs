@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Norravik.Smartfox.Networking.Components;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using UnityEngine;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Valmetix;
 using DG.Tweening;
-using GARRAREX.Services;
+using GARRAREX;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

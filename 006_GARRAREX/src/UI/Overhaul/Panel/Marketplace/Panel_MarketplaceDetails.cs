@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Inventory.Interfaces;
 using GARRAREX.Downloading;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
