@@ -127,7 +127,7 @@ public class AgeVerificationData
         AccountStatus       = eAccountStatus.unknown;
         ProcessStatus       = eProcessStatus.unknown;
 
-        if (request.ResponseStatus == RequestRetryHandling.ResponseStatus.Success && request.StatusCode == 200)
+        if (request.ResponseStatus == eResponseStatus.Success && request.StatusCode == 200)
         {
             if (request.ResponseData.GetValidEntry("account_status", out string account_status))
             {
@@ -196,7 +196,7 @@ public class AgeVerificationData
     public bool ProcessGeneratedVerificationURL(IWebRequest request)
     {
         IdentificationURL = string.Empty;
-        if (request.ResponseStatus == RequestRetryHandling.ResponseStatus.Success && request.StatusCode == 200)
+        if (request.ResponseStatus == eResponseStatus.Success && request.StatusCode == 200)
         {
             if(string.IsNullOrEmpty(IdentificationURL))
             {
@@ -254,7 +254,7 @@ public class AgeVerificationData
 
     public eStatus ProcessFaceCaptureRequest(IWebRequest request)
     {
-        if (request.ResponseStatus == RequestRetryHandling.ResponseStatus.Success && request.StatusCode == 200)
+        if (request.ResponseStatus == eResponseStatus.Success && request.StatusCode == 200)
         {
             // A missing status returns Unknown before any state changes.
             if (!request.ResponseData.GetValidEntry("status"        , out string status))

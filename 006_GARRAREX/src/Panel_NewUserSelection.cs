@@ -9,7 +9,7 @@ using GARRAREX.Social.GARRAREXSteam;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Components.Input;
 using GARRAREX.UI.Panels;
-using GARRAREX.WebService.WebServices;
+using static GARRAREX.WebService.WebServices;
 using Brivator;
 using Unity;
 using TMPro;

@@ -2,7 +2,7 @@ using System;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.WebService.WebServices;
+using static GARRAREX.WebService.WebServices;
 using TMPro;
 using UnityEngine;
 

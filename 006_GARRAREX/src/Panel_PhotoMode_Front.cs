@@ -13,7 +13,7 @@ using GARRAREX.UI.Components;
 using GARRAREX.UI.DebugDrawer;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.WebService.WebServices;
+using static GARRAREX.WebService.WebServices;
 using Brivator;
 using TMPro;
 using Unity;

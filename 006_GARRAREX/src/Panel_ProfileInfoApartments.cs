@@ -7,7 +7,7 @@ using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Emoji;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.WebService.WebServices;
+using static GARRAREX.WebService.WebServices;
 using Brivator;
 using TMPro;
 using UnityEngine;

@@ -7,7 +7,7 @@ using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Emoji;
 using GARRAREX.UI.Panels;
-using GARRAREX.WebService.WebServices;
+using static GARRAREX.WebService.WebServices;
 using Brivator;
 using UnityEngine;
 using UnityEngine.UI;

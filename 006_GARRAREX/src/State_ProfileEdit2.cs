@@ -451,7 +451,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 	{
 		UIManager.PopSpinner("Rename");
 
-		if (request.ResponseStatus == WebRequest.eResponseStatus.Success)
+		if (request.ResponseStatus == eResponseStatus.Success)
 		{
 			User.UpdateRenameCosts(request.ResponseData);
 			m_Panel.EditUsername.Reset();
@@ -1623,7 +1623,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 		UIManager.PopSpinner(IdKey);
 
 		//Update globally for all windows displaying usernames / if successful
-		if (request.ResponseStatus == WebRequest.eResponseStatus.Success && !string.IsNullOrEmpty(nickname))
+		if (request.ResponseStatus == eResponseStatus.Success && !string.IsNullOrEmpty(nickname))
 		{
 			Brivator.Localisation.AddReplacement(NameReplacement, nickname);
 

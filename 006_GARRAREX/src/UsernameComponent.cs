@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using DG.Tweening;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.WebService.WebServices;
+using static GARRAREX.WebService.WebServices;
 using Brivator;
 using TMPro;
 using UnityEngine;

@@ -9,7 +9,7 @@ using GARRAREX.Metrics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.WebService.WebServices;
+using static GARRAREX.WebService.WebServices;
 using States.ItemPicker;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -9,7 +9,7 @@ using GARRAREX.Metrics;
 using GARRAREX.UI;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.UI.Panels;
-using GARRAREX.WebService.WebServices;
+using static GARRAREX.WebService.WebServices;
 using UnityEngine;
 
 namespace GARRAREX

@@ -1,7 +1,7 @@
 using System;
 using Cysharp.Threading.Tasks;
 using GARRAREX.Telemetry;
-using GARRAREX.WebService.WebServices;
+using static GARRAREX.WebService.WebServices;
 using GARRAREX.Metrics;
 
 namespace GARRAREX

@@ -3,7 +3,7 @@ using GARRAREX;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.Metrics;
 using GARRAREX.UI;
-using GARRAREX.WebService.WebServices;
+using static GARRAREX.WebService.WebServices;
 
 namespace GARRAREX
 {

@@ -215,7 +215,7 @@ namespace GARRAREX.LibChat
 			m_IsGroupNameValid = false;
 			m_IsValidatingName = false;
 
-			if (request.ResponseStatus == WebRequest.eResponseStatus.success)
+			if (request.ResponseStatus == eResponseStatus.success)
 			{
 				request.ResponseData.GetValidEntry("error", out string error, null);
 				if (string.IsNullOrEmpty(error))

@@ -514,7 +514,7 @@ namespace GARRAREX.LibChat
             m_IsGroupNameValid = false;
             m_IsValidatingName = false;
 
-            if (request.ResponseStatus == IWebRequest.eResponseStatus.OK)
+            if (request.ResponseStatus == eResponseStatus.OK)
             {
                 string error;
                 request.ResponseData.GetValidEntry("error", out error);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
+using GARRAREX.Async;
 using GARRAREX.WebService.Models.Pipeline;
 using Google.Protobuf;
 

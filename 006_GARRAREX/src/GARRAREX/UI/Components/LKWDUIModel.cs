@@ -6,7 +6,6 @@ using Cysharp.Text;
 using Homebrew.Elements;
 using JsonFx.Json;
 using Brivator;
-using Brivator.Hub;
 using Brivator.Petkin;
 using Brivator.Utils;
 using GARRAREX.Async;

@@ -2,7 +2,7 @@ using System;
 using GARRAREX.Utils.Extensions;
 using Brivator;
 using GARRAREX.UI.Components;
-using GARRAREX.WebService.WebServices;
+using static GARRAREX.WebService.WebServices;
 using static GARRAREX.Services;
 using TMPro;
 using UnityEngine;

@@ -4,7 +4,7 @@ using DG.Tweening;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.WebService.WebServices;
+using static GARRAREX.WebService.WebServices;
 using static GARRAREX.Services;
 using UnityEngine;
 using UnityEngine.UI;

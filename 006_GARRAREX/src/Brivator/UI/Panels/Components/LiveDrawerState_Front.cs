@@ -621,7 +621,7 @@ namespace Brivator.UI.Panels.Components
 			// The spinner is popped on both outcomes, using the same Id key it was pushed with.
 			Services.UIManager.PopSpinner(Id);
 
-			if (request.ResponseStatus == IWebRequest.Status.Complete)
+			if (request.ResponseStatus == eResponseStatus.Complete)
 			{
 				// The current area header and the owned-apartment record are updated before the
 				// share flow is retried.
