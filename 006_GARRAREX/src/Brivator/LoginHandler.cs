@@ -85,10 +85,13 @@ namespace Brivator
 			return WebServices.SubmitRequest(request);
 		}
 
-		/// <summary>A successful login carries the session: {"session": {"jwt", "token"}}.</summary>
+		/// <summary>
+		/// A successful login carries the session: {"session": {"jwt", "token"}}. A 451 (consents to
+		/// give) carries one too, good only for the consent calls.
+		/// </summary>
 		internal static void ProcessLoginResponse(WebRequest request)
 		{
-			if (request.ResponseStatus != eResponseStatus.Successful)
+			if (request.ResponseStatus != eResponseStatus.Successful && request.StatusCode != 451)
 			{
 				return;
 			}

@@ -18,6 +18,8 @@ namespace StubServer.Game
         public byte[] PasswordSalt;
         public byte[] PasswordHash;
         public bool Guest;
+        public bool AllowEmailMarketing;
+        public long EmailChangedAt;
         public long Coins;
         public long Gems;
         public long Xp;

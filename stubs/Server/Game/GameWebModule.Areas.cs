@@ -10,13 +10,11 @@ namespace StubServer.Game
     {
         private void RegisterAreaRoutes()
         {
+            // An area travels as {"area": {"id", "t" (access), "n" (name), "o" (owner), "h" (header fields), …}}.
             WithSession("area/1/area/1/create", call =>
             {
-                var area = new Area { Id = "a" + call.Data.NextId(), OwnerId = call.Account.UserId };
-                area.Header = call.Body["header"] as JsonObject ?? new JsonObject();
-                area.Header = (JsonObject)area.Header.DeepClone();
-                area.Header["areaInstanceId"] = area.Id;
-                area.Header["owner_id"] = area.OwnerId;
+                var area = new Area { Id = call.Data.NextId().ToString(), OwnerId = call.Account.UserId };
+                area.Header = AreaHeader(call.Body["area"] as JsonObject, area);
                 call.Data.Areas[area.Id] = area;
                 return GameReply.Ok(new JsonObject { ["area"] = area.Header.DeepClone() });
             });
@@ -47,11 +45,19 @@ namespace StubServer.Game
             });
         }
 
+        private static JsonObject AreaHeader(JsonObject posted, Area area)
+        {
+            JsonObject header = (JsonObject)(posted ?? new JsonObject()).DeepClone();
+            header["id"] = long.Parse(area.Id);
+            header["o"] = area.OwnerId.ToString();
+            return header;
+        }
+
         /// <summary>Only the owner saves an area's header or layout (403 otherwise).</summary>
         private GameReply SaveArea(GameCall call, bool layout)
         {
-            JsonObject header = call.Body["header"] as JsonObject;
-            string id = (string)header?["areaInstanceId"] ?? call.Text("area_id");
+            JsonObject posted = call.Body["area"] as JsonObject;
+            string id = posted?["id"]?.ToJsonString().Trim('"');
             if (id == null || !call.Data.Areas.TryGetValue(id, out Area area))
             {
                 return GameReply.Error(404, "area not found");
@@ -60,12 +66,7 @@ namespace StubServer.Game
             {
                 return GameReply.Error(403, "not the owner");
             }
-            if (header != null)
-            {
-                area.Header = (JsonObject)header.DeepClone();
-                area.Header["areaInstanceId"] = area.Id;
-                area.Header["owner_id"] = area.OwnerId;
-            }
+            area.Header = AreaHeader(posted, area);
             if (layout)
             {
                 area.Layout = call.Body["layout"]?.DeepClone();
@@ -95,6 +96,28 @@ namespace StubServer.Game
                 call.Data.Groups[group.Id] = group;
                 return GameReply.Ok(GroupJson(group));
             });
+            WithSession("grp/1/group/1/search", call => GameReply.Ok(new JsonObject
+            {
+                ["clans"] = new JsonArray(call.Data.Groups.Values
+                    .Where(g => string.IsNullOrEmpty(call.Text("query")) || (g.Name ?? string.Empty).Contains(call.Text("query"), StringComparison.OrdinalIgnoreCase))
+                    .Select(g => (JsonNode)GroupJson(g)).ToArray()),
+            }));
+            WithSession("grp/1/group/1/recommended", call => GameReply.Ok(new JsonObject
+            {
+                ["clans"] = new JsonArray(call.Data.Groups.Values.Where(g => !g.Members.Contains(call.Account.UserId)).Select(g => (JsonNode)GroupJson(g)).ToArray()),
+            }));
+            WithSession("grp/1/group/1/save", call => WithGroup(call, group =>
+            {
+                if (group.OwnerId != call.Account.UserId)
+                {
+                    return GameReply.Error(403, "not the owner");
+                }
+                foreach (KeyValuePair<string, JsonNode> entry in call.Body)
+                {
+                    group.Data[entry.Key] = entry.Value?.DeepClone();
+                }
+                return GameReply.Ok(GroupJson(group));
+            }));
             WithSession("grp/1/group/1/get", call => WithGroup(call, group => GameReply.Ok(GroupJson(group))));
             WithSession("grp/1/group/1/join", call => WithGroup(call, group =>
             {
@@ -152,13 +175,14 @@ namespace StubServer.Game
 
         private static GameReply WithGroup(GameCall call, Func<Group, GameReply> action)
         {
-            return call.Data.Groups.TryGetValue(call.Text("group_id") ?? string.Empty, out Group group) ? action(group) : GameReply.Error(404, "group not found");
+            return call.Data.Groups.TryGetValue(call.Text("clan_id") ?? string.Empty, out Group group) ? action(group) : GameReply.Error(404, "group not found");
         }
 
         private static JsonObject GroupJson(Group group)
         {
             JsonObject json = (JsonObject)group.Data.DeepClone();
             json["id"] = group.Id;
+            json["clan_id"] = group.Id;
             json["name"] = group.Name;
             json["owner_id"] = group.OwnerId;
             json["member_count"] = group.Members.Count;

@@ -136,6 +136,48 @@ namespace StubServer.Game
             });
             WithSession("media/1/image/1/upload", call => GameReply.Error(503, "media uploads are not kept"));
 
+            WithSession("reward/1/reward/1/list", call => GameReply.Ok(new JsonObject
+            {
+                ["rewards"] = new JsonArray((call.Body["rewards"]?.AsArray() ?? new JsonArray())
+                    .Select(n => (string)n)
+                    .Where(r => r != null && call.Data.Rewards.ContainsKey(r) && (call.Bool("include_awarded") || !call.Account.AwardedRewards.Contains(r)))
+                    .Select(r => (JsonNode)new JsonObject { ["reward"] = r, ["coins"] = call.Data.Rewards[r]["coins"]?.DeepClone(), ["awarded"] = call.Account.AwardedRewards.Contains(r) })
+                    .ToArray()),
+            }));
+            WithSession("reward/1/spinner/1/config", call => GameReply.Ok(new JsonObject { ["scope"] = call.Text("scope"), ["enabled"] = false }));
+            WithSession("fashion/1/contest/1/leaderboard", call => GameReply.Ok(new JsonObject { ["contest_id"] = call.Long("contest_id"), ["entries"] = new JsonArray() }));
+            WithSession("av/1/verification/1/face", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
+            WithSession("iap/1/subscription/1/claim", call => GameReply.Error(402, "payment not verified"));
+            WithSession("profile/1/marketing/1/set", call =>
+            {
+                call.Account.AllowEmailMarketing = call.Bool("allow_email_marketing");
+                return GameReply.Ok();
+            });
+            WithSession("auth/1/email/1/send_validation", call => string.IsNullOrEmpty(call.Account.Email) ? GameReply.Error(400, "email_invalid:none") : GameReply.Ok());
+            WithSession("auth/1/account/1/update", UpdateAccount);
+            WithSession("auth/1/account/1/link", call =>
+            {
+                string platform = call.Text("platform");
+                string id = call.Text("id");
+                if (string.IsNullOrEmpty(platform) || string.IsNullOrEmpty(id))
+                {
+                    return GameReply.Error(400, "platform and id required");
+                }
+                Account other = call.Data.FindByPlatform(platform, id);
+                if (other != null && other != call.Account)
+                {
+                    return GameReply.Error(409, "account already linked");
+                }
+                call.Account.LinkedPlatforms[platform] = id;
+                return GameReply.Ok();
+            });
+            WithSession("auth/1/account/1/unlink", call => call.Account.LinkedPlatforms.Remove(call.Text("platform") ?? string.Empty) ? GameReply.Ok() : GameReply.Error(404, "not linked"));
+            WithSession("auth/1/session/1/logout", call =>
+            {
+                call.Data.Sessions.Remove(call.Session.Id);
+                return GameReply.Ok();
+            });
+
             RegisterAreaRoutes();
             RegisterGroupRoutes();
         }
@@ -271,6 +313,45 @@ namespace StubServer.Game
             return GameReply.Ok(new JsonObject { ["current_consents"] = ConsentList(call.Account.Consents) });
         }
 
+        /// <summary>
+        /// Sets the e-mail and/or password. Changing a password that exists needs the current one (403);
+        /// an address in use is refused (400 "email_taken:…"); a new address may change once a day (425 "until:cooldown").
+        /// </summary>
+        private GameReply UpdateAccount(GameCall call)
+        {
+            string email = call.Text("email");
+            string password = call.Text("password");
+            if (!string.IsNullOrEmpty(password) && call.Account.PasswordHash != null && !call.Account.CheckPassword(call.Text("current_password")))
+            {
+                return GameReply.Error(403, "password_incorrect:current");
+            }
+            if (!string.IsNullOrEmpty(email))
+            {
+                if (!email.Contains('@'))
+                {
+                    return GameReply.Error(400, "email_invalid:" + email);
+                }
+                Account other = call.Data.FindByEmail(email);
+                if (other != null && other != call.Account)
+                {
+                    return GameReply.Error(400, "email_taken:" + email);
+                }
+                if (call.Account.EmailChangedAt > DateTimeOffset.UtcNow.AddDays(-1).ToUnixTimeSeconds())
+                {
+                    return GameReply.Error(425, (call.Account.EmailChangedAt + 86400) + ":cooldown");
+                }
+                call.Account.Email = email;
+                call.Account.EmailChangedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                call.Account.Guest = false;
+            }
+            if (!string.IsNullOrEmpty(password))
+            {
+                call.Account.PasswordSalt = RandomNumberGenerator.GetBytes(16);
+                call.Account.PasswordHash = GameData.HashPassword(password, call.Account.PasswordSalt);
+            }
+            return GameReply.Ok(new JsonObject { ["email"] = call.Account.Email });
+        }
+
         private static JsonObject Balance(Account account) => new JsonObject { ["coins"] = account.Coins, ["gems"] = account.Gems };
 
         private GameReply ProfileGet(GameCall call)
@@ -297,6 +378,8 @@ namespace StubServer.Game
                 profile["dob"] = account.DateOfBirth;
                 profile["claimed_age"] = account.ClaimedAge;
                 profile["guest"] = account.Guest;
+                profile["has_password"] = account.PasswordHash != null;
+                profile["allow_email_marketing"] = account.AllowEmailMarketing;
                 profile["flags"] = new JsonObject { ["admin"] = false };
                 profile["debug"] = false;
                 profile["dev_server"] = false;

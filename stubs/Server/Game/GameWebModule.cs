@@ -36,8 +36,10 @@ namespace StubServer.Game
         public string CdnFolder => Path.Combine(DataFolder, "cdn");
         public TimeSpan SessionLength { get; }
 
-        /// <summary>The module of the last server built (the SmartFox stand-in checks its login signatures here).</summary>
-        public static GameWebModule Current { get; private set; }
+        private static readonly ConditionalWeakTable<WebApplication, GameWebModule> s_Modules = new ConditionalWeakTable<WebApplication, GameWebModule>();
+
+        /// <summary>The module mapped on this server (the SmartFox stand-in checks its login signatures there).</summary>
+        public static GameWebModule Of(WebApplication app) => s_Modules.TryGetValue(app, out GameWebModule module) ? module : null;
 
         private GameWebModule(IConfiguration settings)
         {
@@ -54,7 +56,7 @@ namespace StubServer.Game
         public static GameWebModule Map(WebApplication app)
         {
             var module = new GameWebModule(app.Configuration);
-            Current = module;
+            s_Modules.Add(app, module);
 
             app.MapGet("/cdn/{**path}", (string path) => module.ServeFile(path));
             app.Map("/{service}/{version:int}/{**rest}", context => module.HandleAsync(context));

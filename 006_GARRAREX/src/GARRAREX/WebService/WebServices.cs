@@ -695,6 +695,36 @@ namespace GARRAREX.WebService
 			return Submit("av/1/verification/1/status", null);
 		}
 
+		/// <summary>Has the server check a subscription receipt; the server answers unpaid.</summary>
+		public static IWebRequest SubscriptionProcessData(string store, string transactionId, string originalTransactionId, string payload, string signature, Dictionary<string, object> extraData)
+		{
+			return Submit("iap/1/subscription/1/validate", new Dictionary<string, object>
+			{
+				{ "store", store },
+				{ "transaction_id", transactionId },
+				{ "original_transaction_id", originalTransactionId },
+				{ "payload", payload },
+				{ "signature", signature },
+				{ "extra_data", extraData },
+			});
+		}
+
+		/// <summary>Sends a face image for age estimation.</summary>
+		public static IWebRequest AgeVerificationFaceCapture(byte[] image)
+		{
+			return Submit("av/1/verification/1/face", new Dictionary<string, object> { { "image", System.Convert.ToBase64String(image ?? new byte[0]) } });
+		}
+
+		public static IWebRequest RewardListDetails(string[] rewards, bool includeAwarded)
+		{
+			return Submit("reward/1/reward/1/list", new Dictionary<string, object> { { "rewards", rewards }, { "include_awarded", includeAwarded } });
+		}
+
+		public static IWebRequest GetContestLeaderboardRequest(int contestId)
+		{
+			return Submit("fashion/1/contest/1/leaderboard", new Dictionary<string, object> { { "contest_id", contestId } });
+		}
+
 		public static IWebRequest MysteryBoxGetOdds()
 		{
 			return Submit("shop/1/mysterybox/1/odds", null);
@@ -706,27 +736,27 @@ namespace GARRAREX.WebService
 
 		public static IWebRequest GroupGetCurrentGroup() => Submit("grp/1/group/1/current", null);
 		public static IWebRequest GroupCheckGroupName(string name) => Submit("grp/1/group/1/check_name", new Dictionary<string, object> { { "name", name } });
-		public static IWebRequest GroupJoin(string groupId) => Submit("grp/1/group/1/join", new Dictionary<string, object> { { "group_id", groupId } });
-		public static IWebRequest GroupLeave(string groupId) => Submit("grp/1/group/1/leave", new Dictionary<string, object> { { "group_id", groupId } });
-		public static IWebRequest GroupDisband(string groupId) => Submit("grp/1/group/1/disband", new Dictionary<string, object> { { "group_id", groupId } });
-		public static IWebRequest RefreshGroupData(string groupId) => Submit("grp/1/group/1/get", new Dictionary<string, object> { { "group_id", groupId } });
-		public static IWebRequest GroupMemberList(string groupId) => Submit("grp/1/member/1/list", new Dictionary<string, object> { { "group_id", groupId } });
-		public static IWebRequest GroupMemberKick(string userId, string groupId) => Submit("grp/1/member/1/kick", new Dictionary<string, object> { { "user_id", userId }, { "group_id", groupId } });
-		public static IWebRequest GroupTransferOwnership(string userId, string groupId) => Submit("grp/1/member/1/transfer", new Dictionary<string, object> { { "user_id", userId }, { "group_id", groupId } });
-		public static IWebRequest GroupJoinRequestSend(string groupId) => Submit("grp/1/join_request/1/send", new Dictionary<string, object> { { "group_id", groupId } });
+		public static IWebRequest GroupJoin(string groupId) => Submit("grp/1/group/1/join", new Dictionary<string, object> { { "clan_id", groupId } });
+		public static IWebRequest GroupLeave(string groupId) => Submit("grp/1/group/1/leave", new Dictionary<string, object> { { "clan_id", groupId } });
+		public static IWebRequest GroupDisband(string groupId) => Submit("grp/1/group/1/disband", new Dictionary<string, object> { { "clan_id", groupId } });
+		public static IWebRequest RefreshGroupData(string groupId) => Submit("grp/1/group/1/get", new Dictionary<string, object> { { "clan_id", groupId } });
+		public static IWebRequest GroupMemberList(string groupId) => Submit("grp/1/member/1/list", new Dictionary<string, object> { { "clan_id", groupId } });
+		public static IWebRequest GroupMemberKick(string userId, string groupId) => Submit("grp/1/member/1/kick", new Dictionary<string, object> { { "user_id", userId }, { "clan_id", groupId } });
+		public static IWebRequest GroupTransferOwnership(string userId, string groupId) => Submit("grp/1/member/1/transfer", new Dictionary<string, object> { { "user_id", userId }, { "clan_id", groupId } });
+		public static IWebRequest GroupJoinRequestSend(string groupId) => Submit("grp/1/join_request/1/send", new Dictionary<string, object> { { "clan_id", groupId } });
 		public static IWebRequest GroupJoinRequestCancel(string joinRequestId) => Submit("grp/1/join_request/1/cancel", new Dictionary<string, object> { { "join_request_id", joinRequestId } });
 		public static IWebRequest GroupJoinRequestApprove(string joinRequestId) => Submit("grp/1/join_request/1/approve", new Dictionary<string, object> { { "join_request_id", joinRequestId } });
 		public static IWebRequest GroupJoinRequestReject(string joinRequestId) => Submit("grp/1/join_request/1/reject", new Dictionary<string, object> { { "join_request_id", joinRequestId } });
-		public static IWebRequest GroupJoinRequestOwnerList(string groupId) => Submit("grp/1/join_request/1/owner_list", new Dictionary<string, object> { { "group_id", groupId } });
+		public static IWebRequest GroupJoinRequestOwnerList(string groupId) => Submit("grp/1/join_request/1/owner_list", new Dictionary<string, object> { { "clan_id", groupId } });
 		public static IWebRequest GroupJoinRequestUserList() => Submit("grp/1/join_request/1/user_list", null);
 		public static IWebRequest GroupUserPendingInvitations() => Submit("grp/1/invite/1/user_list", null);
-		public static IWebRequest GroupOwnerPendingInvitations(string groupId) => Submit("grp/1/invite/1/owner_list", new Dictionary<string, object> { { "group_id", groupId } });
+		public static IWebRequest GroupOwnerPendingInvitations(string groupId) => Submit("grp/1/invite/1/owner_list", new Dictionary<string, object> { { "clan_id", groupId } });
 		public static IWebRequest GroupAcceptInvite(string token) => Submit("grp/1/invite/1/accept", new Dictionary<string, object> { { "token", token } });
 		public static IWebRequest GroupRejectInvite(string token) => Submit("grp/1/invite/1/reject", new Dictionary<string, object> { { "token", token } });
 		public static IWebRequest GroupRevokeSentInvite(string token) => Submit("grp/1/invite/1/revoke", new Dictionary<string, object> { { "token", token } });
 		public static IWebRequest RefreshInviteData(string token) => Submit("grp/1/invite/1/get", new Dictionary<string, object> { { "token", token } });
-		public static IWebRequest GroupSendInviteViaFriendCode(string groupId, string friendCode) => Submit("grp/1/invite/1/send", new Dictionary<string, object> { { "group_id", groupId }, { "friend_code", friendCode } });
-		public static IWebRequest GroupSendInviteViaUserId(string groupId, IEnumerable<string> userIds) => Submit("grp/1/invite/1/send", new Dictionary<string, object> { { "group_id", groupId }, { "user_ids", new List<string>(userIds).ToArray() } });
+		public static IWebRequest GroupSendInviteViaFriendCode(string groupId, string friendCode) => Submit("grp/1/invite/1/send", new Dictionary<string, object> { { "clan_id", groupId }, { "friend_code", friendCode } });
+		public static IWebRequest GroupSendInviteViaUserId(string groupId, IEnumerable<string> userIds) => Submit("grp/1/invite/1/send", new Dictionary<string, object> { { "clan_id", groupId }, { "user_ids", new List<string>(userIds).ToArray() } });
 
 		#endregion
 	}

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+
+namespace GARRAREX.WebService
+{
+	public static partial class WebServices
+	{
+		/// <summary>An area as HeaderData.CreateHeaderData reads it back: id, status, name, owner, item and the header fields.</summary>
+		static Dictionary<string, object> AreaJson(HeaderData header)
+		{
+			return new Dictionary<string, object>
+			{
+				{ "id", header.areaInstanceId },
+				{ "t", header.accessLevel.ToString().ToLowerInvariant() },
+				{ "n", header.nameOverride ?? string.Empty },
+				{ "o", header.ownerId },
+				{ "item_id", header.shopItem?.ID },
+				{ "reset_to_private", header.resetToPrivate },
+				{ "h", new Dictionary<string, object>
+					{
+						{ "name_override", header.nameOverride },
+						{ "description_override", header.descriptionOverride },
+						{ "image_override", header.imageOverrideName },
+						{ "version", header.headerDataVersion },
+					}
+				},
+			};
+		}
+
+		public static IWebRequest AreaCreate(HeaderData header)
+		{
+			return Submit("area/1/area/1/create", new Dictionary<string, object> { { "area", AreaJson(header) } });
+		}
+
+		public static IWebRequest AreaSave(HeaderData header)
+		{
+			return Submit("area/1/area/1/save", new Dictionary<string, object> { { "area", AreaJson(header) } });
+		}
+
+		public static IWebRequest AreaLayoutSave(HeaderData header, Dictionary<string, object> layout)
+		{
+			return Submit("area/1/layout/1/save", new Dictionary<string, object> { { "area", AreaJson(header) }, { "layout", layout } });
+		}
+	}
+}

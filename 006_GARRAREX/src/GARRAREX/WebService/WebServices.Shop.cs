@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+
+namespace GARRAREX.WebService
+{
+	public static partial class WebServices
+	{
+		/// <summary>
+		/// Buys a shop item, for the player or as a gift to recipientSouqaId. The server checks the
+		/// balance (402 with the balances when short) and ownership (409 "owned").
+		/// </summary>
+		public static IWebRequest PurchaseItem(ShopItem item, string recipientSouqaId, string signature, Dictionary<string, object> extraData, string convertSignature = null)
+		{
+			var parameters = new Dictionary<string, object>
+			{
+				{ "item_id", item.ID },
+				{ "extra_data", extraData },
+			};
+			if (!string.IsNullOrEmpty(recipientSouqaId))
+			{
+				parameters["recipient"] = recipientSouqaId;
+			}
+			if (!string.IsNullOrEmpty(signature))
+			{
+				parameters["signature"] = signature;
+			}
+			if (!string.IsNullOrEmpty(convertSignature))
+			{
+				parameters["convert_signature"] = convertSignature;
+			}
+			return Submit("shop/1/item/1/purchase", parameters);
+		}
+	}
+}
