@@ -13,6 +13,7 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService.Session;
 using States.Login;
 using UnityEngine;
+using UsercentricsHelper = States.Login.UsercentricsHelper;
 
 
 [ServiceImplementation]
@@ -91,16 +92,16 @@ public class AppsFlyerService : MonoBehaviour, IDependsOnServices
         
         // Setup waits until the consent request has finished, so nothing is created or started
         // before the user has answered. If consent never completes, this await never returns.
-        await UniTask.WaitUntil(() => ConsentHandler.CurrentConsentRequest ==
+        await UniTask.WaitUntil(() => Services.ConsentHandler.CurrentConsentRequest ==
                                       ConsentHandler.ConsentRequest.COMPLETE);
         // Without AppsFlyer consent the Steam module is never created, so IsRunning stays false
         // and the sharing-filter methods do nothing.
-        if (await ConsentHandler.HasConsentForUUID(nameof(UsercentricsHelper.ConsentedServiceEnum.appsflyer)))
+        if (await Services.ConsentHandler.HasConsentForUUID(nameof(UsercentricsHelper.ConsentedServiceEnum.appsflyer)))
         {
         
             LogService.Log($"{nameof(UsingSandbox)} = {UsingSandbox}" );
         
-            bool hasAdPartnersConsent = await ConsentHandler.HasConsentForUUID(
+            bool hasAdPartnersConsent = await Services.ConsentHandler.HasConsentForUUID(
                 nameof(UsercentricsHelper.ConsentedServiceEnum.appsflyer_ad_partner_sharing));
             AFSM = new AppsflyerSteamModule(DevKey, SteamManager.AppID + "", this);
 
@@ -168,11 +169,11 @@ public class AppsFlyerService : MonoBehaviour, IDependsOnServices
     {
         Setup();
 
-        await UniTask.WaitUntil(() => ConsentHandler.CurrentConsentRequest ==
+        await UniTask.WaitUntil(() => Services.ConsentHandler.CurrentConsentRequest ==
                                       ConsentHandler.ConsentRequest.COMPLETE);
-        if (ConsentHandler.HasConsentForUUID(UsercentricsHelper.ConsentedServiceEnum.appsflyer))
+        if (Services.ConsentHandler.HasConsentForUUID(UsercentricsHelper.ConsentedServiceEnum.appsflyer))
         {
-            var hasMarketingConsent = ConsentHandler.HasConsentForUUID(
+            var hasMarketingConsent = Services.ConsentHandler.HasConsentForUUID(
                 UsercentricsHelper.ConsentedServiceEnum.appsflyer_marketing);
             ConfigureAppsFlyer(true, true, hasMarketingConsent);
         }

@@ -10,6 +10,7 @@ using GARRAREX.Metrics;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.WebService.Session;
+using UsercentricsHelper = States.Login.UsercentricsHelper;
 
 [ServiceImplementation]
 public class ConsentHandler

@@ -116,7 +116,7 @@ public class FriendShared
         if (friend.InviteTime < Time.realtimeSinceStartup)
         {
             friend.InviteTime = Time.realtimeSinceStartup + 30.0f;
-            MessageManager.SendInvite(friend.DratavanID);
+            Services.MessageManager.SendInvite(friend.DratavanID);
 
             return eActionState.Success;
         }
@@ -186,7 +186,7 @@ public class FriendShared
             return eActionState.AlreadySent;
         }
 
-        MessageManager.SendInvite(validFriendList);
+        Services.MessageManager.SendInvite(validFriendList);
         
         return eActionState.Success;
     }

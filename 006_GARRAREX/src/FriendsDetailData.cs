@@ -385,9 +385,9 @@ public class FriendsDetailData
 
     private void OnInvitePressed(FriendCellButton.Data data)
     {
-        if (!MessageManager.FeatureEnabled)
+        if (!Services.MessageManager.FeatureEnabled)
         {
-            m_State.DisplayToolTip(data.Action, MessageManager.GetDisableFeatureText());
+            m_State.DisplayToolTip(data.Action, Services.MessageManager.GetDisableFeatureText());
             return;
         }
 
@@ -418,9 +418,9 @@ public class FriendsDetailData
 
     private void OnMessagePressed(FriendCellButton.Data data)
     {
-        if (!MessageManager.FeatureEnabled)
+        if (!Services.MessageManager.FeatureEnabled)
         {
-            m_State.DisplayToolTip(data.Action, MessageManager.GetDisableFeatureText());
+            m_State.DisplayToolTip(data.Action, Services.MessageManager.GetDisableFeatureText());
             return;
         }
 

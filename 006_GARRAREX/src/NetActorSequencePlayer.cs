@@ -20,6 +20,7 @@ using UnityEngine;
 using AssetBundle = UnityEngine.AssetBundle;
 using AssetBundleRequest = GARRAREX.GolemService.AssetBundleRequest;
 using WebResponse = GARRAREX.Http.WebResponse;
+using GFModelLoader = GARRAREX.GamesFramework.GFModelLoader;
 
 /// <summary>
 /// Builds preview sequences from an item's "preview_sequences" shop data and plays them through its

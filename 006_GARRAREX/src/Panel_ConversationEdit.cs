@@ -114,7 +114,7 @@ public class Panel_ConversationEdit : Panel
         m_Scroller.CellHandling = CellHandling;
         m_EditThread = thread;
 
-        var isAdmin = m_EditThread.HasAdminRights(User.UserID);
+        var isAdmin = m_EditThread.HasAdminRights(GARRAREX.Services.User.UserID);
 
         m_ChatGroup.Initialise(m_EditThread);
         m_ToggleNotification.Init(m_EditThread.Notifications);
@@ -152,7 +152,7 @@ public class Panel_ConversationEdit : Panel
         // Direct messages use the friends-count text; groups use the member count.
         SetUserCount(m_UserCount, m_EditThread.ThreadType == ThreadType.DirectMessage);
 
-        var isAdmin = m_EditThread.HasAdminRights(User.UserID);
+        var isAdmin = m_EditThread.HasAdminRights(GARRAREX.Services.User.UserID);
         GenerateMenuOptions(isAdmin, m_EditThread.ThreadType);
 
         // keepPosition only applies to the immediate path. The delayed reload always jumps back to

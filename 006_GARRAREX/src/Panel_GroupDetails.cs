@@ -78,7 +78,7 @@ public class Panel_GroupDetails : Panel
 
     protected override void OnTweenShow(Action completeAction)
     {
-        SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn);
+        GARRAREX.Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn);
         DOTween.Kill(TweenName);
         
         // The laid-out y is read before the panel is moved off-screen, so the panel slides back to
@@ -107,7 +107,7 @@ public class Panel_GroupDetails : Panel
     /// </summary>
     public void OnAnimateHide( Action completeAction )
     {
-        SFXManager.PlaySound(SFXManager.eButtonType.WhooshOut);
+        GARRAREX.Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshOut);
         DOTween.Kill(TweenName);
         m_BottomBarCG.interactable = false;
         
@@ -238,7 +238,7 @@ public class Panel_GroupDetails : Panel
                 m_BtnReport.SetActive(true);
                 break;
             case GroupData.PrivacyState.REQUESTINVITE:
-                bool sentRequest = GroupManager.HasJoinRequest(GroupData);
+                bool sentRequest = GARRAREX.Services.GroupManager.HasJoinRequest(GroupData);
                 // A pending request shows Cancel in place of Request.
                 m_BtnRequest.SetActive(!sentRequest);
                 m_BtnCancel.SetActive(sentRequest);
@@ -247,7 +247,7 @@ public class Panel_GroupDetails : Panel
                 m_BtnReport.SetActive(true);
                 break;
             case GroupData.PrivacyState.PRIVATE:
-                bool receivedInvite = GroupManager.HasJoinRequest(GroupData);
+                bool receivedInvite = GARRAREX.Services.GroupManager.HasJoinRequest(GroupData);
                 m_BtnCancel.SetActive(receivedInvite);
                 
                 m_BtnRequest.SetActive(false);

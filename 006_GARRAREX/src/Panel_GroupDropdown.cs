@@ -17,6 +17,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using GroupManager = GARRAREX.Groups.GroupManager;
 
 /// <summary>
 /// Dropdown under the top bar's social button. It shows capped badges for online friends, friend
@@ -190,13 +191,13 @@ public class Panel_GroupDropdown : Panel
         m_yPosition = -height;
         m_PanelParent.sizeDelta = new Vector2(m_width, 0);
 
-        SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn);
+        Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn);
         m_PanelParent.DOAnchorPosY(m_yPosition, 0.25f);
     }
     
     private void OnAnimateHide(TweenCallback callback)
     {
-        SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn);
+        Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn);
         // The pop runs only from the tween's OnComplete, after the panel has slid out.
         m_PanelParent.DOAnchorPosY(Mathf.Abs(m_yPosition), 0.25f).OnComplete(callback);
     }
@@ -272,7 +273,7 @@ public class Panel_GroupDropdown : Panel
 
     public void OnBtnGroupsPressed()
     {
-        switch (GroupManager.FeatureState)
+        switch (Services.GroupManager.FeatureState)
         {
             case GroupManager.eFeatureState.Enabled:
                 CloseViaButton();
@@ -281,14 +282,14 @@ public class Panel_GroupDropdown : Panel
             case GroupManager.eFeatureState.DisabledWithAccess:
                 // When a retry is available, groups are reloaded and this method runs again with
                 // the new state, and the dropdown stays open meanwhile.
-                if (GroupManager.IsRetryAvailable)
+                if (Services.GroupManager.IsRetryAvailable)
                 {
                     AttemptToLoadGroups().Forget();
                     return;
                 }
                 
                 CloseViaButton();
-                GroupData.DisplayErrorPopup(LocalisationKeys.GroupsFeatureUnavailable, GroupManager.LastErrorMessage);
+                GroupData.DisplayErrorPopup(LocalisationKeys.GroupsFeatureUnavailable, Services.GroupManager.LastErrorMessage);
                 break;
             case GroupManager.eFeatureState.Locked:
                 CloseViaButton();
@@ -307,20 +308,20 @@ public class Panel_GroupDropdown : Panel
     private void GroupAddListeners()
     {
         // Only admins get a join-request badge; a non-admin member gets no group badge at all.
-        if (GroupManager.HasGroup)
+        if (Services.GroupManager.HasGroup)
         {
-            if (GroupManager.CurrentGroup.IsAdmin())
+            if (Services.GroupManager.CurrentGroup.IsAdmin())
             {
                 // Kept so OnDisable unsubscribes from this same instance even if
                 // GroupManager.CurrentGroup changes in between.
-                CurrentGroup = GroupManager.CurrentGroup;
+                CurrentGroup = Services.GroupManager.CurrentGroup;
                 CurrentGroup.GroupUpdateAction += OnGroupDataUpdateAction;
                 OnGroupDataUpdateAction(GroupData.eUpdateAction.JoinRequest);
             }
         }
         else
         {
-            GroupManager.GroupUpdateAction += OnGroupManagerUpdateAction;
+            Services.GroupManager.GroupUpdateAction += OnGroupManagerUpdateAction;
             OnGroupManagerUpdateAction(GroupManager.eUpdateAction.Pending, false);
         }
     }
@@ -331,7 +332,7 @@ public class Panel_GroupDropdown : Panel
         // whichever branch subscribed.
         if (Services.Ref.GroupManager.Exists)
         {
-            GroupManager.GroupUpdateAction -= OnGroupManagerUpdateAction;
+            Services.GroupManager.GroupUpdateAction -= OnGroupManagerUpdateAction;
         }
 
         if (CurrentGroup != null)
@@ -347,7 +348,7 @@ public class Panel_GroupDropdown : Panel
         // userInitiated is not used; every Pending update refreshes the badge.
         if (action == GroupManager.eUpdateAction.Pending)
         {
-            OnGroupOnlineCount(GroupManager.PendingCount);
+            OnGroupOnlineCount(Services.GroupManager.PendingCount);
         }
     }
 
@@ -365,7 +366,7 @@ public class Panel_GroupDropdown : Panel
     {
         // The spinner is keyed by class name so PopSpinner removes the same entry.
         UIManager.PushSpinner(nameof(Panel_GroupDropdown), "", null);
-        await GroupManager.GetCurrentGroup();
+        await Services.GroupManager.GetCurrentGroup();
         OnBtnGroupsPressed();
         UIManager.PopSpinner(nameof(Panel_GroupDropdown));
     }

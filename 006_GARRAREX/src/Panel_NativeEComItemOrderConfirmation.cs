@@ -6,6 +6,7 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using TMPro;
 using UnityEngine;
+using NativeECom = States.Shop.External.NativeECom;
 
 /*
 Panel used to display when an order is successful.

@@ -11,6 +11,7 @@ using GARRAREX.Utils.Extensions;
 using Cysharp.Text;
 using TMPro;
 using UnityEngine;
+using NativeECom = States.Shop.External.NativeECom;
 
 /*
 Panel used to review a purchase order.

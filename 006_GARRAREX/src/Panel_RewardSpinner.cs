@@ -137,7 +137,7 @@ public class Panel_RewardSpinner : Panel
         if (data != null)
         {
             _setupData = data;
-            AudioManager.SetAudioMixerOnAudioSource(audioSource, AudioManager.AudioType.SFX);
+            Services.AudioManager.SetAudioMixerOnAudioSource(audioSource, AudioManager.AudioType.SFX);
             ResetWheel();
             GenerateWheel();
             AnimateIntro();

@@ -111,7 +111,7 @@ public class Panel_ShopAnimationBar : Panel
     protected override void OnTweenShow(Action finishedCallback)
     {
         m_Panel.anchoredPosition = new Vector2(100, 0);
-        SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn);
+        GARRAREX.Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn);
         m_Panel.DOAnchorPosX(-100, 0.25f).OnComplete(() =>
         {
             finishedCallback();
@@ -121,7 +121,7 @@ public class Panel_ShopAnimationBar : Panel
     protected override void OnTweenHide(Action finishedCallback)
     {
         m_Panel.anchoredPosition = new Vector2(-100, 0);
-        SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn);
+        GARRAREX.Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn);
         m_Panel.DOAnchorPosX(100, 0.25f).OnComplete(() =>
         {
             finishedCallback();

@@ -695,7 +695,7 @@ public class Panel_ShopColourBar : Panel
         // The show tween starts off to the right at 120 and slides to -120 over 0.25 seconds. The
         // callback runs only when the tween completes.
         m_Panel.anchoredPosition = new Vector2(120.0f, 0.0f);
-        SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1.0f, 1.0f);
+        Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1.0f, 1.0f);
         m_Panel.DOAnchorPosX(-120.0f, 0.25f).OnComplete(() => { finishedCallback(); });
     }
 
@@ -704,7 +704,7 @@ public class Panel_ShopColourBar : Panel
         // The hide tween resets to the shown position first, so it always slides the full 240
         // units even if the show tween did not finish.
         m_Panel.anchoredPosition = new Vector2(-120.0f, 0.0f);
-        SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1.0f, 1.0f);
+        Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1.0f, 1.0f);
         m_Panel.DOAnchorPosX(120.0f, 0.25f).OnComplete(() => { finishedCallback(); });
     }
 

@@ -317,14 +317,14 @@ public class Panel_ShopItemViewer : Panel
         PurchaseView.SetPurchaseInfo(item);
         _viewItem = item;
         // Start is reported on every call. End is reported only for the last item, in OnDestroy.
-        PushwooshNotificator.ShopRankStart(item);
+        GARRAREX.Services.PushwooshNotificator.ShopRankStart(item);
     }
 
     protected override void OnDestroy()
     {
         if (_viewItem != null)
         {
-            PushwooshNotificator.ShopRankEnd(_viewItem);
+            GARRAREX.Services.PushwooshNotificator.ShopRankEnd(_viewItem);
         }
     }
 

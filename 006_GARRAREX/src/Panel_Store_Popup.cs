@@ -343,7 +343,7 @@ public class Panel_Store_Popup : Panel
 
         m_HeldItem = item;
 
-        SFXManager.PlaySound(SFXManager.eButtonType.Select);
+        Services.SFXManager.PlaySound(SFXManager.eButtonType.Select);
 
         m_StandardHighlight.Initialise(item);
         m_StandardHighlight.gameObject.SetActive(true);

@@ -74,11 +74,11 @@ public class SelectablePersonCell : SelectableScrollCell<SelectablePersonScrollD
             m_TxtStatus.color = Color.grey;
             m_ImgOnline.color = ColorExtension.FromHexString(HexColorOffline);
             // The grey offline dot is hidden only on the local user's own row.
-            m_ObjOnline.SetActive((m_Data.Person.UserID != User.UserID));
+            m_ObjOnline.SetActive((m_Data.Person.UserID != Services.User.UserID));
         }
 
         // The favourite mark follows the local user's FavouriteFriends list, not the row data.
-        bool isFavourite = User.FavouriteFriends.Contains(m_Data.Person.SouqaID);
+        bool isFavourite = Services.User.FavouriteFriends.Contains(m_Data.Person.SouqaID);
         m_ImgFavourite.gameObject.SetActive(isFavourite);
     }
     

@@ -438,8 +438,8 @@ public class State_AgeVerification : State
             // presses reuse the first request and call this directly with null.
             if (VerificationData.RequiresPayment())
             {
-                StoreFront.PurchaseEventHandler += OnIAPCompleted;
-                StoreFront.PurchaseProduct(offer, IAP.StoreFront.eMetricScope.AgeVerification);
+                Services.StoreFront.PurchaseEventHandler += OnIAPCompleted;
+                Services.StoreFront.PurchaseProduct(offer, IAP.StoreFront.eMetricScope.AgeVerification);
             }
             else
             {
@@ -492,7 +492,7 @@ public class State_AgeVerification : State
     {
         List<IAPOffer> offers = new List<IAPOffer>();
 
-        foreach (BaseOffer offer in StoreFront.StoreList)
+        foreach (BaseOffer offer in Services.StoreFront.StoreList)
         {
             IAPOffer iapOffer = offer as IAPOffer;
             
@@ -523,7 +523,7 @@ public class State_AgeVerification : State
     {
         // Unsubscribed whatever the result, so one purchase attempt gets one callback. The
         // purchase section is rebuilt and the flow steps back one section in every case.
-        StoreFront.PurchaseEventHandler -= OnIAPCompleted;
+        Services.StoreFront.PurchaseEventHandler -= OnIAPCompleted;
         SetupPurchaseSection();
         OnBackPressed();
     }
@@ -535,7 +535,7 @@ public class State_AgeVerification : State
             // The spinner pushed here is popped by the capture complete or failed callbacks, or in
             // the catch below.
             UIManager.PushSpinner(Id);
-            Yoti.StartYotiAgeEstimation();
+            Services.Yoti.StartYotiAgeEstimation();
         }
         catch (Exception exception)
         {

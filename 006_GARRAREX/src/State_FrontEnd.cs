@@ -24,6 +24,7 @@ using Brivator.Localisation;
 using SRF;
 using UnityEngine;
 using Random = System.Random;
+using TutorialManager = GARRAREX.Tutorial.TutorialManager;
 
 /// <summary>
 /// Game state for the main menu. It builds a fixed, ordered list of checks and pop-ups and runs
@@ -378,7 +379,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			yield break;
 		}
 
-		PushwooshNotificator.PostLoginEvent();
+		Services.PushwooshNotificator.PostLoginEvent();
 		LogPopupHandler(FrontEndActions.DailyRewards, "Processed",  true);
 
 		// While bonus data exists the item stays queued, so every pass offers the bonus whenever
@@ -416,7 +417,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			return false;
 		}
 
-		if (TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
+		if (Services.TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
 		{
 			m_FrontEndActionQueue.Remove(FrontEndActions.DailyRewards);
 			return false;
@@ -887,7 +888,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 	private bool CanShowDailyTasks()
 	{
-		if (TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
+		if (Services.TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
 		{
 			m_FrontEndActionQueue.Remove(FrontEndActions.DailyTasks);
 			return false;
@@ -956,7 +957,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			return false;
 		}
 
-		if (User.NewAccount || TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
+		if (User.NewAccount || Services.TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
 		{
 			return false;
 		}
@@ -1135,7 +1136,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			return false;
 		}
 
-		if (TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
+		if (Services.TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
 		{
 			m_FrontEndActionQueue.Remove(FrontEndActions.MarketFeed);
 			return false;
@@ -1348,7 +1349,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		// Deeplink on load to travel if FTUE tutorial is incomplete and TodoList is disabled.
 		m_FrontEndActionQueue.Remove(FrontEndActions.FTUEAutoTravel);
 
-		if (!TutorialManager.HasAllCompleted(TutorialManager.InSceneTutorialNUX) && State_FTUETodoList.FeatureDisabled)
+		if (!Services.TutorialManager.HasAllCompleted(TutorialManager.InSceneTutorialNUX) && State_FTUETodoList.FeatureDisabled)
 		{
 			string deeplink = TutorialConfig.GetInSceneDeeplink();
 			if (string.IsNullOrEmpty(deeplink))
@@ -1373,7 +1374,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		
 		m_FrontEndActionQueue.Remove(FrontEndActions.FTUEAutoShow);
 
-		if (!TutorialManager.HasAllCompleted(TutorialManager.InSceneTutorialNUX) && !State_FTUETodoList.FeatureDisabled)
+		if (!Services.TutorialManager.HasAllCompleted(TutorialManager.InSceneTutorialNUX) && !State_FTUETodoList.FeatureDisabled)
 		{
 			if (State_FTUETodoList.RestTutorialFTUE())
 			{
@@ -1403,7 +1404,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			yield break;
 		}
 
-		if (!TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
+		if (!Services.TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
 		{
 			m_FrontEndActionQueue.Remove(FrontEndActions.FTUETutorial);
 			yield break;
@@ -1411,7 +1412,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		bool waitForFinish = false;
 
-		TutorialManager.TriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend, () =>
+		Services.TutorialManager.TriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend, () =>
 		{
 			// Finishing the NUX drops FTUETodoList from the queue as well.
 			m_FrontEndActionQueue.Remove(FrontEndActions.FTUETutorial);
@@ -1538,7 +1539,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 	/// </summary>
 	private static bool IsFTUETutorialActive()
 	{
-		if (TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
+		if (Services.TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
 		{
 			LogService.Log("FTUE Tutorial is active");
 			return true;

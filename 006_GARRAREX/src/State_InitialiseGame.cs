@@ -26,6 +26,7 @@ using System.Collections;
 using UnityEngine;
 using Environment = GARRAREX.WebService.Environment.Environment;
 using Object = UnityEngine.Object;
+using UsercentricsHelper = States.Login.UsercentricsHelper;
 
 public class State_InitialiseGame : State_BaseBootup
 {
@@ -544,7 +545,7 @@ public class State_InitialiseGame : State_BaseBootup
 
 		if (Ref.AvakinGraphicsManager.Exists)
 		{
-			AvakinGraphicsManager.Debug = (configuration.GetValue("avakin.graphics.debug", out bool value6) && value6);
+			Services.AvakinGraphicsManager.Debug = (configuration.GetValue("avakin.graphics.debug", out bool value6) && value6);
 		}
 
 		// Kept last so that the data and content URLs reflect the CDN settings applied above.
@@ -558,7 +559,7 @@ public class State_InitialiseGame : State_BaseBootup
 
 	private static void StatePushwoosh()
 	{
-		PushwooshNotificator.Initialise();
+		Services.PushwooshNotificator.Initialise();
 	}
 
 	private static IEnumerator StateInitialiseHelpshift()
@@ -573,7 +574,7 @@ public class State_InitialiseGame : State_BaseBootup
     {
         using (NewEvent("InitialiseCMP"))
         {
-            yield return ConsentHandler.Initialise().ToCoroutine();
+            yield return Services.ConsentHandler.Initialise().ToCoroutine();
         }
     }
 

@@ -145,7 +145,7 @@ public class State_LoginGDPR : StateWithStateMachine
 					Consents = Consents,
 					DismissCMP = didPressCloseButton =>
 					{
-						ConsentHandler.HandleConsentChanges();
+						Services.ConsentHandler.HandleConsentChanges();
 						OnConsentContinue(didPressCloseButton);
 
 					},

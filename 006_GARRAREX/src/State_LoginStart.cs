@@ -353,7 +353,7 @@ public class State_LoginStart : StateWithStateMachine
             
             // ConsentHandler has to finish initialising before the accepted consents are recorded
             // and persisted.
-            await ConsentHandler.Initialise(m_StateMachine, true);
+            await Services.ConsentHandler.Initialise(m_StateMachine, true);
 
             GDPRDataHandler.ConsentsAcceptedData[ageConsent.uuid] = true;
             if (GetConsentData("terms", out var terms))

@@ -61,8 +61,8 @@ public class State_MarketFeed : GameState
 	{
 		new Metrics.ClientNavigation(Metrics.ClientNavigation.eSource.marketfeed, true).Send();
 
-		AudioManager.UnMute(this, AudioManager.AudioType.Ambient_Items);
-		AudioManager.UnMute(this, AudioManager.AudioType.Music);
+		Services.AudioManager.UnMute(this, AudioManager.AudioType.Ambient_Items);
+		Services.AudioManager.UnMute(this, AudioManager.AudioType.Music);
 
 		m_JustSelected = false;
 		m_LoadCount = 0;
@@ -123,7 +123,7 @@ public class State_MarketFeed : GameState
 				OnFeedLoaded();
 			}
 
-			SFXManager.PlaySound(SFXManager.eButtonType.DropDown);
+			Services.SFXManager.PlaySound(SFXManager.eButtonType.DropDown);
 
 			ApplicationBackHandler.RegisterBackDelegate(CurrentPanel.gameObject, OnBackPressed);
 		}
@@ -146,8 +146,8 @@ public class State_MarketFeed : GameState
 	{
 		new Metrics.ClientNavigation(Metrics.ClientNavigation.eSource.marketfeed, false).Send();
 
-		AudioManager.UnMute(this, AudioManager.AudioType.Ambient_Items);
-		AudioManager.UnMute(this, AudioManager.AudioType.Music);
+		Services.AudioManager.UnMute(this, AudioManager.AudioType.Ambient_Items);
+		Services.AudioManager.UnMute(this, AudioManager.AudioType.Music);
 
 		if (CurrentPanel != null)
         {
@@ -173,8 +173,8 @@ public class State_MarketFeed : GameState
 	
 	protected override void OnSuspend()
 	{
-		AudioManager.UnMute(this, AudioManager.AudioType.Ambient_Items);
-		AudioManager.UnMute(this, AudioManager.AudioType.Music);
+		Services.AudioManager.UnMute(this, AudioManager.AudioType.Ambient_Items);
+		Services.AudioManager.UnMute(this, AudioManager.AudioType.Music);
 
 		if (CurrentPanel != null)
 		{
@@ -184,8 +184,8 @@ public class State_MarketFeed : GameState
 	
 	protected override void OnResume()
 	{
-		AudioManager.UnMute(this, AudioManager.AudioType.Ambient_Items);
-		AudioManager.UnMute(this, AudioManager.AudioType.Music);
+		Services.AudioManager.UnMute(this, AudioManager.AudioType.Ambient_Items);
+		Services.AudioManager.UnMute(this, AudioManager.AudioType.Music);
 
 		if (CurrentPanel != null)
         {
@@ -248,14 +248,14 @@ public class State_MarketFeed : GameState
 			return false;
 		}
 		
-		if (!StoreFront.IsCoinPacksInitialised())
+		if (!Services.StoreFront.IsCoinPacksInitialised())
 		{
 			//Remove when not initialised
 			return true;
 		}
 		
 		//Remove when we do not have this match by id so no IAP Coin Package
-		IAPOffer storeFeedOffer = StoreFront.FindViaUniqueID(item.CoinpackID);
+		IAPOffer storeFeedOffer = Services.StoreFront.FindViaUniqueID(item.CoinpackID);
 		if (storeFeedOffer == null)
 		{
 			LogService.Log(ZString.Format("Market Feed Entries: no store item for : {0}", item.CoinpackID));
@@ -351,7 +351,7 @@ public class State_MarketFeed : GameState
 			}
 		}
 
-		SFXManager.PlaySound(SFXManager.eButtonType.DropUp);
+		Services.SFXManager.PlaySound(SFXManager.eButtonType.DropUp);
 		m_OwningManager.Pop(null);
 	}
 	

@@ -47,7 +47,7 @@ public class State_NativeEComItemOrderConfirmation : GameState
                     .SetAction("complete_order")
                     .Send();
 
-                GARRAREXMetrics.GetAllPlatforms().SendAppEvent("complete_order");
+                Services.GARRAREXMetrics.GetAllPlatforms().SendAppEvent("complete_order");
             }
 
             Setup(Data.ItemID);

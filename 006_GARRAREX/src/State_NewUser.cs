@@ -197,7 +197,7 @@ public class State_NewUser : StateWithStateMachine
 				GameStateManager.Pop();
 				new LoginNewConfirm("completed").Send();
 
-				AvakinHUD.LoadNewUserProfile(m_LoadCompleted, m_ProcessTime).Forget();
+				Services.AvakinHUD.LoadNewUserProfile(m_LoadCompleted, m_ProcessTime).Forget();
 				break;
 		}
 	}

@@ -61,7 +61,7 @@ public class State_PrizeBox : GameState
 	{
 		if (!m_Pressed)
 		{
-			SFXManager.PlaySound(SFXManager.eButtonType.Accept);
+			Services.SFXManager.PlaySound(SFXManager.eButtonType.Accept);
 			m_Panel.TriggerOpenAnimation();
 
 			m_Pressed = true;

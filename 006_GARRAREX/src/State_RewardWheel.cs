@@ -18,6 +18,7 @@ using States.Login;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using AdvertManager_Proxy = Adverts.AdvertManager;
+using UsercentricsHelper = States.Login.UsercentricsHelper;
 
 public class State_RewardWheel : GameState
 {

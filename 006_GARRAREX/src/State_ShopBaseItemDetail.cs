@@ -72,7 +72,7 @@ public class State_ShopBaseItemDetail : State
     {
         // A null recipient buys for the player. The gift flow passes the selected friend in this
         // position instead.
-        PurchaseManager.AttemptPurchase(items, null, OnPurchaseComplete, true, scope, null, m_Data.MetricData);
+        Services.PurchaseManager.AttemptPurchase(items, null, OnPurchaseComplete, true, scope, null, m_Data.MetricData);
     }
 
     protected virtual void OnPurchaseComplete(PurchaseManager.ePurchaseState state, List<ShopItem> shopItems)
@@ -165,7 +165,7 @@ public class State_ShopBaseItemDetail : State
         if(friends != null && friends.Count == 1)
         {
             // Zero or several selected friends are ignored without feedback.
-            PurchaseManager.AttemptPurchase(items, friends[0], OnGiftFinished, true, scope, null, m_Data.MetricData);
+            Services.PurchaseManager.AttemptPurchase(items, friends[0], OnGiftFinished, true, scope, null, m_Data.MetricData);
         }
     }
 

@@ -6,6 +6,7 @@ using GARRAREX.Tutorial;
 using GARRAREX.Utils.Extensions;
 using Brivator;
 using UnityEngine;
+using TutorialManager = GARRAREX.Tutorial.TutorialManager;
 
 /// <summary>
 /// The shop front page. It builds one cell per visible category, keeps the new, sale and expiring

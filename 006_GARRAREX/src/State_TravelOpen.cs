@@ -94,7 +94,7 @@ public class State_TravelOpen : State_TravelBase
     NUXManager.OpenNUX(NUXManager.eActiveProgression.Travel_OpenApartments);
     // Ducking is keyed on this instance and is paired with the UnDuck calls in OnExit and
     // OnSuspend.
-    AudioManager.DuckMusicAndAmbient((object) this);
+    Services.AudioManager.DuckMusicAndAmbient((object) this);
   }
 
   protected override void OnExit()
@@ -106,19 +106,19 @@ public class State_TravelOpen : State_TravelBase
       ApplicationBackHandler.DeregisterBackDelegate(this.m_Panel.gameObject);
       UIManager.Pop((Panel) this.m_Panel);
     }
-    AudioManager.UnDuckMusicAndAmbient((object) this);
+    Services.AudioManager.UnDuckMusicAndAmbient((object) this);
   }
 
   protected override void OnResume()
   {
     this.m_Panel.Show();
-    AudioManager.DuckMusicAndAmbient((object) this);
+    Services.AudioManager.DuckMusicAndAmbient((object) this);
   }
 
   protected override void OnSuspend()
   {
     this.m_Panel.Hide();
-    AudioManager.UnDuckMusicAndAmbient((object) this);
+    Services.AudioManager.UnDuckMusicAndAmbient((object) this);
   }
 
   protected override TravelScrollItem GetCell(TravelInfoDataObject data) => this.m_Panel.GetCell(data);

@@ -71,7 +71,7 @@ public class State_TravelUserSearch : State
 
         // Ducking is keyed by this state. OnExit and OnSuspend release it and OnResume takes it
         // again, so the calls stay paired.
-        AudioManager.DuckMusicAndAmbient(this);
+        Services.AudioManager.DuckMusicAndAmbient(this);
     }
 
     protected override void OnExit()
@@ -84,21 +84,21 @@ public class State_TravelUserSearch : State
             UIManager.Pop(Panel, true);
         }
 
-        AudioManager.UnDuckMusicAndAmbient(this);
+        Services.AudioManager.UnDuckMusicAndAmbient(this);
     }
 
     protected override void OnResume()
     {
         Panel?.Show(true);
         UIManager.TopBarManager.ToggleVisiblity(Id, false);
-        AudioManager.DuckMusicAndAmbient(this);
+        Services.AudioManager.DuckMusicAndAmbient(this);
     }
 
     protected override void OnSuspend()
     {
         Panel?.Hide(false, false);
         UIManager.TopBarManager.ToggleVisiblity(Id, true);
-        AudioManager.UnDuckMusicAndAmbient(this);
+        Services.AudioManager.UnDuckMusicAndAmbient(this);
     }
 
     #endregion State Overrides

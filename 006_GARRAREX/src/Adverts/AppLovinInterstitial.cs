@@ -134,7 +134,7 @@ namespace Adverts
             AdvertManager.AdvertCrumb(MethodBase.GetCurrentMethod().Name, LogType.Log);
             // Any successful purchase updates the timestamp that UserHasPurchasedRecentIAP
             // compares with DaysSinceLastPurchase.
-            StoreFront.PurchaseEventHandler += (success, offer) =>
+            Services.StoreFront.PurchaseEventHandler += (success, offer) =>
             {
                 Debug.Log($"AppLovinInterstitial PurchaseEventHandler called: {success}");
                 if (success)

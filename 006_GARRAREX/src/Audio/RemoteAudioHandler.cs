@@ -70,7 +70,7 @@ namespace Audio
             _remoteAudioSource = gameObject.GetOrAddComponent<AudioSource>();
             _remoteAudioSource.playOnAwake = false;
 
-            AudioManager.SetAudioMixerOnAudioSource(_remoteAudioSource, AudioManager.AudioType.SFX);
+            Services.AudioManager.SetAudioMixerOnAudioSource(_remoteAudioSource, AudioManager.AudioType.SFX);
         }
 
         public void Destroy()
@@ -197,7 +197,7 @@ namespace Audio
             // to SFX.
             if (_sceneAudioSource.outputAudioMixerGroup == null)
             {
-                AudioManager.SetAudioMixerOnAudioSource(_sceneAudioSource, AudioManager.AudioType.SFX);
+                Services.AudioManager.SetAudioMixerOnAudioSource(_sceneAudioSource, AudioManager.AudioType.SFX);
             }
 
             // The original play-on-awake value is saved before it is changed, so StopAudioUrl can

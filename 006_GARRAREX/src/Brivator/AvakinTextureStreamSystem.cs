@@ -109,7 +109,7 @@ namespace Brivator
         {
             mMemoryPolicy = MemoryPolicy.MinimizeTextureOperations;
             mMemoryUsageInBytes = 0;
-            AvakinGraphicsManager.GetTextureMemoryBudgetInMB(out var memoryBudgetInMB);
+            Services.AvakinGraphicsManager.GetTextureMemoryBudgetInMB(out var memoryBudgetInMB);
             DebugAssert.Assert(memoryBudgetInMB >= 32, "memoryBudgetInMB >= 32");
             mMemoryBudgetInBytes = DataUtils.GetSizeInBytes(memoryBudgetInMB, DataUnit.Megabyte);
 
@@ -625,7 +625,7 @@ namespace Brivator
 
                     // The budget is read again on every pass, so budget changes take effect at the
                     // next evaluation.
-                    AvakinGraphicsManager.GetTextureMemoryBudgetInMB(out var memoryBudgetInMB);
+                    Services.AvakinGraphicsManager.GetTextureMemoryBudgetInMB(out var memoryBudgetInMB);
                     DebugAssert.Assert(memoryBudgetInMB >= 32, "memoryBudgetInMB >= 32");
                     mMemoryBudgetInBytes = DataUtils.GetSizeInBytes(memoryBudgetInMB, DataUnit.Megabyte);
 

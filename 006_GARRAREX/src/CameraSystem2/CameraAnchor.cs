@@ -56,7 +56,7 @@ namespace CameraSystem2
 			// Cached once in Awake. A MimicTransform added later is never used.
 			m_hasMimic = m_mimicTransform != null;
 
-			CameraManager.RegisterCameraAnchor( this );
+			GARRAREX.Services.CameraManager.RegisterCameraAnchor( this );
 		}
 
 		private void OnDestroy()
@@ -64,7 +64,7 @@ namespace CameraSystem2
 			// Unregistering is skipped when the manager no longer exists.
 			if( Ref.CameraManager.Exists )
 			{
-				CameraManager.UnregisterCameraAnchor( this );
+				GARRAREX.Services.CameraManager.UnregisterCameraAnchor( this );
 			}
 		}
 

@@ -197,7 +197,7 @@ namespace CameraSystem2
             // Registration happens before deactivation and runs for every kind, including an
             // unrecognised one. In that case m_virtualCamera stays null and the type stays
             // endEnum.
-            CameraManager.RegisterVirtualCamera(this);
+            Services.CameraManager.RegisterVirtualCamera(this);
 
             // Deactivating here triggers OnDisable straight away, which disables the rig again.
             gameObject.SetActive(false);
@@ -208,7 +208,7 @@ namespace CameraSystem2
             // Unregisters only while the camera manager still exists.
             if (Ref.CameraManager.Exists == true)
             {
-                CameraManager.UnregisterVirtualCamera(this);
+                Services.CameraManager.UnregisterVirtualCamera(this);
             }
         }
 

@@ -51,7 +51,7 @@ namespace Ugc
         /// </summary>
         private async UniTask<Core.UgcItem> PreloadItemInternal(string itemId, string avakinId)
         {
-            var item = await UgcItemController.GetItem(itemId);
+            var item = await GARRAREX.Services.UgcItemController.GetItem(itemId);
             if (item != null)
             {
                 if (item is Core.UgcOutfitItem outfit)
@@ -147,7 +147,7 @@ namespace Ugc
             var drawAllItems = true;
             foreach (var itemId in _avakinOutfitIds[avakinID])
             {
-                var item = await UgcItemController.GetItem(itemId);
+                var item = await GARRAREX.Services.UgcItemController.GetItem(itemId);
                 // CacheItem logs a null item and returns, so the null check below still runs.
                 await CacheItem(item);
                 if (item == null || item.Materials.Count == 0)

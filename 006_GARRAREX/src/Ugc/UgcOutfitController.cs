@@ -51,7 +51,7 @@ namespace Ugc
         {
             // Releases every applied and disposable item recorded for this avakin in the shared
             // storage.
-            UgcItemController.RemoveAllTempItems(_avakinId);
+            Services.UgcItemController.RemoveAllTempItems(_avakinId);
 
             if (_avakinController != null && _outfitIds.Count > 0)
             {
@@ -180,7 +180,7 @@ namespace Ugc
             // skips this step.
             if (items != null)
             {
-                await UgcItemController.AddAppliedItems(_avakinId, items);
+                await Services.UgcItemController.AddAppliedItems(_avakinId, items);
             }
             
             var outfitStackItem = new OutfitStackItem(outfitId, femaleOutfitJwt, maleOutfitJwt, priority);
@@ -193,7 +193,7 @@ namespace Ugc
         {
             if (items != null)
             {
-                await UgcItemController.AddAppliedItems(_avakinId, items);
+                await Services.UgcItemController.AddAppliedItems(_avakinId, items);
             }
 
             var outfitStackItem = new OutfitStackItem(outfitId, femaleOutfit, maleOutfit, priority);
@@ -207,7 +207,7 @@ namespace Ugc
         {
             if(items != null)
             {
-                await UgcItemController.AddAppliedItems(_avakinId, items);
+                await Services.UgcItemController.AddAppliedItems(_avakinId, items);
             }
 
             string passOutfitId = outfitId;
@@ -228,7 +228,7 @@ namespace Ugc
             {
                 var newDynamicItemConfig = dynamicItem.GetConfig(true);
                 string newDynamicItemId = newDynamicItemConfig["id"] as string;
-                UgcItemController.AddDisposableItem(_avakinId, newDynamicItemId, newDynamicItemConfig)
+                Services.UgcItemController.AddDisposableItem(_avakinId, newDynamicItemId, newDynamicItemConfig)
                 .ContinueWith(() =>
                 {
                     string prevDynamicItemId = newDynamicItemConfig["prev_id"] as string;
@@ -307,7 +307,7 @@ namespace Ugc
             }
 
             // All valid default configs are applied in one call, even when some entries failed.
-            await UgcItemController.AddAppliedItems(_avakinId, dynamicItems);
+            await Services.UgcItemController.AddAppliedItems(_avakinId, dynamicItems);
             return isReady;
         }
 
@@ -409,7 +409,7 @@ namespace Ugc
 
                     if (_outfitDefinitions.TryGetValue(outfitId, out var outfitDefinition))
                     {
-                        UgcItemController.RemoveTempOutfitItems(_avakinId, outfitDefinition.OutfitStackItem);
+                        Services.UgcItemController.RemoveTempOutfitItems(_avakinId, outfitDefinition.OutfitStackItem);
                     }
 
                     _outfitIds.Remove(outfitId);

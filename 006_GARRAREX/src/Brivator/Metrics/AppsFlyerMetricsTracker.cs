@@ -167,7 +167,7 @@ namespace Brivator.Metrics
             LogService.Log("AppsFlyerMetricsTracker: " + name);
             
             // Check if we're a oneShot and have already fired
-            if (oneShot && GARRAREXMetrics.HasTriggeredMetric(name))
+            if (oneShot && Services.GARRAREXMetrics.HasTriggeredMetric(name))
             {
                 LogService.Log("AppsFlyerMetricsTracker: "+ name + " not sent due to being a one shot");
                 return false;
@@ -182,7 +182,7 @@ namespace Brivator.Metrics
             // returned.
             SendAppsFlyerEvent(name, metaData);
 
-            GARRAREXMetrics.RecordMetricTriggered(name);
+            Services.GARRAREXMetrics.RecordMetricTriggered(name);
             MetricDebug.AddAppsFlyerMetric(name, metaData);
             
             return true;

@@ -73,7 +73,7 @@ namespace Brivator.Metrics
         public bool SendAppEvent(string name, Dictionary<string, string> metaData, bool oneShot = false)
         {
             //  Check if we're a oneShot and have already fired
-            if (oneShot && GARRAREXMetrics.HasTriggeredMetric(name))
+            if (oneShot && Services.GARRAREXMetrics.HasTriggeredMetric(name))
             {
                 LogService.Log("FirebaseMetricsTracker: "+ name + " not sent due to being a one shot");
                 return false;
@@ -125,7 +125,7 @@ namespace Brivator.Metrics
             
             
             // Recorded only after the event was logged.
-            GARRAREXMetrics.RecordMetricTriggered(name);
+            Services.GARRAREXMetrics.RecordMetricTriggered(name);
             GARRAREX.DebugTools.MetricDebug.AddFirebaseMetric(name, metaData);
             return true;
         }

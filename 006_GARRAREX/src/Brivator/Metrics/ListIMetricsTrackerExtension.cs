@@ -22,7 +22,7 @@ namespace Brivator.Metrics
 
             if(allTriggered)
             {
-                GARRAREXMetrics.RecordMetricTriggered(name);
+                GARRAREX.Services.GARRAREXMetrics.RecordMetricTriggered(name);
             }
 
         }

@@ -177,7 +177,7 @@ namespace DeepLinking.Routing
                             }
                             else
                             {
-                                PurchaseManager.SetMetricData(PurchaseManager.eScope.ShopItemDeeplink);
+                                Services.PurchaseManager.SetMetricData(PurchaseManager.eScope.ShopItemDeeplink);
                                 ItemPickerSetupData itemPickerSetupData =
                                     ShopMultiItemViewItemPickerGenerator.GenerateShopData(generatingData);
                                 if (itemPickerSetupData != null && generatingData.Count > 0)

@@ -34,7 +34,7 @@ namespace DeepLinking.Routing
             
             // When the scope has no wheel config, the frontend is entered with the deep link
             // travel context.
-            if (RewardWheelManager.GetConfig(scope) != null)
+            if (Services.RewardWheelManager.GetConfig(scope) != null)
             {
                 State_RewardWheel.AttachSpinnerData data = new(scope, RewardWheelMetrics.eLocation.Deeplink);
                 GameStateManager.Push<State_RewardWheel>(data);

@@ -19,6 +19,7 @@ using Newtonsoft.Json.Linq;
 using ThirdParty.LibChat.API.Events.EventTypes.Events;
 using UnityEngine;
 using Cursor = LibChat.API.Cursor;
+using Message = LibChat.API.Message;
 using Thread = LibChat.API.Thread;
 using ThreadType = LibChat.API.ThreadType;
 namespace GARRAREX.LibChat

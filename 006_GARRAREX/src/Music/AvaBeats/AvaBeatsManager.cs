@@ -20,6 +20,7 @@ namespace Music.AvaBeats
     using GARRAREX.Utils;
     using UnityEngine;
     using UnityEngine.Networking;
+using StreamingMusicAvaBeats = Audio.StreamingMusicAvaBeats;
     
     /// <summary>
     /// Drives the room music player: loads the catalog, plays and cues tracks, and keeps visitors

@@ -21,6 +21,7 @@ using Ugc.Marketplace;
 using UI.Overhaul.Panel.Marketplace;
 using UI.Overhaul.Panel.Shop;
 using UnityEngine;
+using UgcMarketplaceController = Ugc.Marketplace.UgcMarketplaceController;
 
 namespace States.Marketplace
 {
@@ -107,7 +108,7 @@ namespace States.Marketplace
             _editableAvakin = await EditableAvakin.GenerateAsync(FrontendController.FrontEndAvatar.Avakin, User.CurrentConfig.Config);
             _editableAvakin.SetOriginalHolder(User.CurrentConfig);
             // The link status is fetched without waiting; purchases check it again before buying.
-            UgcMarketplaceController.AccountLinking.GetAccountLinkStatus().Forget();
+            Services.UgcMarketplaceController.AccountLinking.GetAccountLinkStatus().Forget();
             UIManager.TopBarManager.ToggleVisiblity("EditAvakin", false);
 
             var initialData = new ItemPickerData("TypeMarketplace")
@@ -129,7 +130,7 @@ namespace States.Marketplace
                                          ? ShopItem.eGender.female
                                          : ShopItem.eGender.male);
 
-            ItemPickerCategory categories = UgcMarketplaceController.GetCategories();
+            ItemPickerCategory categories = Services.UgcMarketplaceController.GetCategories();
             initialData.AddRoute(categories);
 
             _setupData = new MarketplaceSetupData
@@ -139,7 +140,7 @@ namespace States.Marketplace
                 Sort = ItemPicker.SortState.ShopNewtoOld,
                 InitialData = initialData
             };
-            PurchaseManager.SetMetricData(PurchaseManager.eScope.EditAvakin_Clothes, null, null);
+            Services.PurchaseManager.SetMetricData(PurchaseManager.eScope.EditAvakin_Clothes, null, null);
         }
 
         private void OnEditAvakinItemPressed(IItemPickerItem item, List<string> ids)
@@ -830,7 +831,7 @@ namespace States.Marketplace
             }
             
             UIManager.PushSpinner("Purchasing_Item");
-            var purchaseResult = await UgcMarketplaceController.PurchaseItem(item);
+            var purchaseResult = await Services.UgcMarketplaceController.PurchaseItem(item);
             UIManager.PopSpinner("Purchasing_Item");
             switch (purchaseResult)
             {
@@ -864,22 +865,22 @@ namespace States.Marketplace
         private async UniTask<bool> HasSufficientFunds(MarketplaceItem currentItem)
         {
             int cost = currentItem.ItemDetails.Cost;
-            if (UgcMarketplaceController.Wallet.Balance < cost)
+            if (Services.UgcMarketplaceController.Wallet.Balance < cost)
             {
-                await UgcMarketplaceController.Wallet.ShowInsufficientFunds(cost);
-                return UgcMarketplaceController.Wallet.Balance >= cost;
+                await Services.UgcMarketplaceController.Wallet.ShowInsufficientFunds(cost);
+                return Services.UgcMarketplaceController.Wallet.Balance >= cost;
             }
             return true;
         }
 
         private static void PlaySuccess()
         {
-            SFXManager.PlaySound(SFXManager.eButtonType.PurchaseSuccess);
+            Services.SFXManager.PlaySound(SFXManager.eButtonType.PurchaseSuccess);
         }
 
         private void PlayFailed()
         {
-            SFXManager.PlaySound(SFXManager.eButtonType.PurchaseFail);
+            Services.SFXManager.PlaySound(SFXManager.eButtonType.PurchaseFail);
         }
 
         private void OnBuyPressed()
@@ -927,7 +928,7 @@ namespace States.Marketplace
             // continuation is kept so OnItemPurchased can run it after a successful purchase.
             if (state)
             {
-                UgcMarketplaceController.AccountLinking.ConfirmAccountLinked(linkStatus =>
+                Services.UgcMarketplaceController.AccountLinking.ConfirmAccountLinked(linkStatus =>
                 {
                     if (linkStatus == MarketplaceAccountLinking.AccountLinkStatus.Linked)
                     {
@@ -1032,7 +1033,7 @@ namespace States.Marketplace
                 UIManager.Pop(m_PurchasePanel, true);
                 m_PurchasePanel = null;
                 
-                UgcMarketplaceController.AccountLinking.ConfirmAccountLinked(linkStatus =>
+                Services.UgcMarketplaceController.AccountLinking.ConfirmAccountLinked(linkStatus =>
                 {
                     if (linkStatus == MarketplaceAccountLinking.AccountLinkStatus.Linked)
                     {
@@ -1530,7 +1531,7 @@ namespace States.Marketplace
             _filterDataList.Clear();
             _panelMarketplace.SetFilterCount(0);
             _filterDataList.Add(BuildColourFilter());
-            if (UgcMarketplaceController.EnableStyleTag)
+            if (Services.UgcMarketplaceController.EnableStyleTag)
             {
                 _filterDataList.Add(BuildStyleFilter());
             }

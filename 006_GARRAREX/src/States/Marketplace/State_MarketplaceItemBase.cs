@@ -218,7 +218,7 @@ namespace States.Marketplace
 			_panelMarketplaceItems.OnPrevPressed = OnPagePrev;
 			_panelMarketplaceItems.OnNextPressed = OnPageNext;
 			// Replaces the default of 100 with the controller's page size.
-			_itemLimit = UgcMarketplaceController.GetItemPageLimit();
+			_itemLimit = Services.UgcMarketplaceController.GetItemPageLimit();
 		}
 
 		private void SetupEvents()
@@ -260,7 +260,7 @@ namespace States.Marketplace
 			}
 
 			UIManager.PushSpinner("LoadingItems");
-			_categoryTagName = UgcMarketplaceController.GetCategoryTagName(_marketplaceDataHolder.GetLastRoute());
+			_categoryTagName = Services.UgcMarketplaceController.GetCategoryTagName(_marketplaceDataHolder.GetLastRoute());
 
 			// The set is copied first. The gender and category tags are then appended to every
 			// fetch.
@@ -270,7 +270,7 @@ namespace States.Marketplace
 				_categoryTagName
 			};
 			
-			UgcMarketplaceController.FetchItems(tags, _sortState, _itemLimit, _itemOffset).ContinueWith(items =>
+			Services.UgcMarketplaceController.FetchItems(tags, _sortState, _itemLimit, _itemOffset).ContinueWith(items =>
 			{
 				_items = items;
 				GetItems(items);
@@ -283,7 +283,7 @@ namespace States.Marketplace
 
 				// Read only after the fetch completes, as the page count comes from the
 				// controller.
-				_maxPages = UgcMarketplaceController.GetMaxPages();
+				_maxPages = Services.UgcMarketplaceController.GetMaxPages();
 				_panelMarketplaceItems.UpdatePageCount(_pageCounter, _maxPages);
 				
 				UIManager.PopSpinner("LoadingItems");
@@ -905,9 +905,9 @@ namespace States.Marketplace
 				_categoryTagName
 			};
 			// Unlike the first fetch, this passes the current item to the controller.
-			UgcMarketplaceController.FetchItems(tags, _sortState, _itemLimit, _itemOffset, State_Marketplace.CurrentItem).ContinueWith(items =>
+			Services.UgcMarketplaceController.FetchItems(tags, _sortState, _itemLimit, _itemOffset, State_Marketplace.CurrentItem).ContinueWith(items =>
 			{
-				_maxPages = UgcMarketplaceController.GetMaxPages();
+				_maxPages = Services.UgcMarketplaceController.GetMaxPages();
 				// You can close before the items are fetched, in this case maxPages will be saved. The panel would just not refresh..
 				if (_panelMarketplaceItems != null)
 				{
@@ -948,7 +948,7 @@ namespace States.Marketplace
 
 		public void OnPurchaseComplete(MarketplaceItem item, bool leavingWithItemPurchase)
 		{
-			PurchaseManager.RecentPurchases.AddMarketplaceItem(item);
+			Services.PurchaseManager.RecentPurchases.AddMarketplaceItem(item);
 
 			// Leaving with the purchase skips the cell update.
 			if (!leavingWithItemPurchase)

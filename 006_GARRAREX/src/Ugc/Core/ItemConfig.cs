@@ -35,7 +35,7 @@ namespace Ugc.Core
             };
         
             _itemConfigCache = new HDDCache("ugc_item_config", options);
-            SharedCache.RegisterCache(ugcItemConfigCacheName, _itemConfigCache);
+            Services.SharedCache.RegisterCache(ugcItemConfigCacheName, _itemConfigCache);
         }
         
         /// <summary>

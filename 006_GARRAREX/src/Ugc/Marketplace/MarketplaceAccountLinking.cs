@@ -319,7 +319,7 @@ namespace Ugc.Marketplace
 						_linkStatus = AccountLinkStatus.Unlinked;
 						// After an unlink succeeds the wallet balance is reset along with the
 						// status.
-						UgcMarketplaceController.Wallet.ResetBalance();
+						Services.UgcMarketplaceController.Wallet.ResetBalance();
 						
 						new GARRAREX.Metrics.SettingsUnlink("modio").Send();
 						LogService.Log("Marketplace account unlinking successful");

@@ -10,7 +10,7 @@ namespace Ugc.Marketplace
 	{
 		public static void MarketplaceListingPreviewed(MarketplaceItem item, int itemLimit, int itemOffset)
 		{
-			var totalItemCount = UgcMarketplaceController.GetTotalItemCount();
+			var totalItemCount = GARRAREX.Services.UgcMarketplaceController.GetTotalItemCount();
 			// For example, itemLimit 20, itemOffset 2 and PagePosition 5 give listing_index 45.
 			var listingPosition = itemLimit * itemOffset + item.ItemDetails.PagePosition;
 			

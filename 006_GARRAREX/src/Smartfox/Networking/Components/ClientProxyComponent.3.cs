@@ -358,7 +358,7 @@ namespace Smartfox.Networking.Components
 
                     if (!string.IsNullOrEmpty(audioUrl))
                     {
-                        SFXManager.HandleAudioUrl(audioUrl, false);
+                        Services.SFXManager.HandleAudioUrl(audioUrl, false);
                     }
 
                     //Close straight away

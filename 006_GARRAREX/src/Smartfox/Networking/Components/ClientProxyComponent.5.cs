@@ -53,7 +53,7 @@ namespace Smartfox.Networking.Components
                 if (!@event.GetValidEntry("attributes", out Dictionary<string, object> eventAttributes))
                     continue;
 
-                PushwooshNotificator.PostEvent(eventName, eventAttributes);
+                Services.PushwooshNotificator.PostEvent(eventName, eventAttributes);
             }
         }
         
@@ -194,14 +194,14 @@ namespace Smartfox.Networking.Components
             {
                 if (actionType == "add")
                 {
-                    PurchaseManager.AddPurchaseHint(hintRef, itemIds?.ToList());
+                    Services.PurchaseManager.AddPurchaseHint(hintRef, itemIds?.ToList());
                     // The list keeps duplicates, so a ref added twice needs two removals to clear
                     // it.
                     this.m_PurchaseHints.Add(hintRef);
                 }
                 else
                 {
-                    PurchaseManager.RemovePurchaseHint(hintRef);
+                    Services.PurchaseManager.RemovePurchaseHint(hintRef);
                     this.m_PurchaseHints.Remove(hintRef);
                 }
             }
@@ -271,7 +271,7 @@ namespace Smartfox.Networking.Components
             // The hint is registered before the item lookup starts.
             if (hintRef != null)
             {
-                PurchaseManager.AddPurchaseHint(hintRef, itemIDs.ToList());
+                Services.PurchaseManager.AddPurchaseHint(hintRef, itemIDs.ToList());
                 this.m_PurchaseHints.Add(hintRef);
             }
 
@@ -282,7 +282,7 @@ namespace Smartfox.Networking.Components
             }
             List<ShopItem> shopItems = future.Get();
 
-            PurchaseManager.AttemptPurchase(
+            Services.PurchaseManager.AttemptPurchase(
                 items: shopItems, 
                 friend: null, 
                 onPurchaseCallback: null, 
@@ -309,7 +309,7 @@ namespace Smartfox.Networking.Components
                 // active.
                 if (!this.m_RegisteredIAPPurchaseHandler) 
                 {
-                    StoreFront.PurchaseEventHandler += this.OnIapPurchase;
+                    Services.StoreFront.PurchaseEventHandler += this.OnIapPurchase;
                     this.m_RegisteredIAPPurchaseHandler = true;
                 }
             } 
@@ -320,7 +320,7 @@ namespace Smartfox.Networking.Components
                 // ref changes nothing.
                 if (this.m_RegisteredIAPPurchaseHandler && this.m_PurchaseIapHints.Count == 0)
                 {
-                    StoreFront.PurchaseEventHandler -= this.OnIapPurchase;
+                    Services.StoreFront.PurchaseEventHandler -= this.OnIapPurchase;
                     this.m_RegisteredIAPPurchaseHandler = false;
                 }
             }
@@ -390,7 +390,7 @@ namespace Smartfox.Networking.Components
         private IEnumerator Play(ExecutionContext context, LifeAction lAction)
         {
             // Without the loaded multitrack the action only logs and ends.
-            AudioMultiTrackMusic multi = AudioManager.GetMultitrackMusic(MULTITRACK_ID);
+            AudioMultiTrackMusic multi = Services.AudioManager.GetMultitrackMusic(MULTITRACK_ID);
             if (!multi)
             {
                 LogService.Log("Multitrack", "Cannot call client_play, multitrack not loaded", Color.cyan);
@@ -407,7 +407,7 @@ namespace Smartfox.Networking.Components
         [NetActionProcessor("client_stop")]
         private IEnumerator Stop(ExecutionContext context, LifeAction lAction)
         {
-            AudioMultiTrackMusic multi = AudioManager.GetMultitrackMusic(MULTITRACK_ID);
+            AudioMultiTrackMusic multi = Services.AudioManager.GetMultitrackMusic(MULTITRACK_ID);
 
             if (!multi)
             {
@@ -427,7 +427,7 @@ namespace Smartfox.Networking.Components
         [NetActionProcessor("client_change_track")]
         private IEnumerator ChangeTrack(ExecutionContext context, LifeAction lAction)
         {
-            AudioMultiTrackMusic multi = AudioManager.GetMultitrackMusic(MULTITRACK_ID);
+            AudioMultiTrackMusic multi = Services.AudioManager.GetMultitrackMusic(MULTITRACK_ID);
 
             if (!multi)
             {

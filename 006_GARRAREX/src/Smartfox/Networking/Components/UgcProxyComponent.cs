@@ -362,7 +362,7 @@ namespace Smartfox.Networking.Components
             var returnPayload = new System.Collections.Generic.Dictionary<string, object> { { "error", errorMessage } };
             if (errorMessage == null)
             {
-                UgcItemController.NotifyRefreshRequired(valmetixId, forceRefresh)
+                Services.UgcItemController.NotifyRefreshRequired(valmetixId, forceRefresh)
                     .ContinueWith(() => LifeClient.NotifyRemote(actionRef, returnPayload));
             }
             else

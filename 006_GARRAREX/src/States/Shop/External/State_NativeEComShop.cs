@@ -200,7 +200,7 @@ namespace States.Shop.External
                 // Variants are fetched only when the item lists variant ids.
                 if (nativeecomShopItem.HasVariantIds())
                 {
-                    List<NativeEComShopItem?> variants = await NativeECom.GetMultipleShopItems(nativeecomShopItem.VariantIds, 20);
+                    List<NativeEComShopItem?> variants = await Services.NativeECom.GetMultipleShopItems(nativeecomShopItem.VariantIds, 20);
 
                     nativeecomShopItem.SetVariants(variants);
                 }
@@ -225,7 +225,7 @@ namespace States.Shop.External
 
         private async Task<NativeEComShopItem> GetSingleShopItem(ulong itemId)
         {
-            NativeEComShopItem? nativeecomShopItem = await NativeECom.GetSingleShopItem(itemId);
+            NativeEComShopItem? nativeecomShopItem = await Services.NativeECom.GetSingleShopItem(itemId);
 
             // A null lookup becomes an exception so it follows the same catch path as other
             // failures.

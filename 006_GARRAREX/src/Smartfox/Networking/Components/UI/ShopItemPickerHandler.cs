@@ -251,7 +251,7 @@ namespace Smartfox.Networking.Components.UI
                 m_SetupData.OnItemOverlayCheck = m_OnItemOverlayCheck;
 
                 //Start Metrics Scope
-                PurchaseManager.SetMetricData(PurchaseManager.eScope.GatedSpaces, ShopUtils.GetScenePath());
+                Services.PurchaseManager.SetMetricData(PurchaseManager.eScope.GatedSpaces, ShopUtils.GetScenePath());
 
                 // Hidden for the picker's lifetime. Every close and back path shows it again.
                 UIManager.TopBarManager.ToggleVisiblity("IP", false);
@@ -283,7 +283,7 @@ namespace Smartfox.Networking.Components.UI
                 ShopItem item = m_SelectedItem;
                 if (item != null)
                 {
-                    PurchaseManager.AttemptPurchase(new List<ShopItem>(){item}, null, (purchaseState, lShopItem) =>
+                    Services.PurchaseManager.AttemptPurchase(new List<ShopItem>(){item}, null, (purchaseState, lShopItem) =>
                     {
                         // Any result other than Success closes the picker, which then reports
                         // ownership as User.IsItemOwned sees it.

@@ -108,7 +108,7 @@ namespace UI.Overhaul.Panel.Shop
             // Slides up from 500 units below to y 0 over 0.25s, with x pinned at 830.
             // finishedCallback runs only when the tween completes.
             m_PanelParent.anchoredPosition = new Vector2(830f, -500f);
-            SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1.0f, 1.0f);
+            Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1.0f, 1.0f);
             m_PanelParent.DOAnchorPosY(0f, 0.25f)
             .OnComplete(() => { finishedCallback.Invoke(); });
         }
@@ -117,7 +117,7 @@ namespace UI.Overhaul.Panel.Shop
         {
             // The mirror of OnTweenShow: slides from y 0 down to -500.
             m_PanelParent.anchoredPosition = new Vector2(830f, 0f);
-            SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1.0f, 1.0f);
+            Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1.0f, 1.0f);
             m_PanelParent.DOAnchorPosY(-500f, 0.25f)
             .OnComplete(() => { finishedCallback.Invoke(); });
         }
