@@ -38,8 +38,22 @@ namespace GARRAREX
         }
 
         protected readonly List<State> m_Stack = new List<State>();
+        int m_ProcessingDepth;
 
         public int Count => m_Stack.Count;
+
+        public int StateCount => m_Stack.Count;
+
+        /// <summary>
+        /// The stack, bottom first.
+        /// </summary>
+        public IReadOnlyList<State> States => m_Stack;
+
+        /// <summary>
+        /// True while a push, pop or terminate runs, including the states' own enter, exit,
+        /// suspend and resume work inside it.
+        /// </summary>
+        public bool ProcessingActions => m_ProcessingDepth > 0;
 
         /// <summary>
         /// Pushes a new T. A unique T already on the stack is not created again: the states above it
@@ -76,6 +90,13 @@ namespace GARRAREX
         /// </summary>
         public State Push(State lState, object lData = null, PushState lPushState = PushState.DEFAULT)
         {
+            ++m_ProcessingDepth;
+            try { return PushInternal(lState, lData, lPushState); }
+            finally { --m_ProcessingDepth; }
+        }
+
+        private State PushInternal(State lState, object lData, PushState lPushState)
+        {
             State lTop = GetCurrentState<State>();
             if (lTop != null && lTop.Internal == State.InternalState.Active)
             {
@@ -100,6 +121,13 @@ namespace GARRAREX
         /// Exits the top state; the new top resumes unless lResume is false.
         /// </summary>
         public void Pop(object lData = null, bool lResume = true)
+        {
+            ++m_ProcessingDepth;
+            try { PopInternal(lData, lResume); }
+            finally { --m_ProcessingDepth; }
+        }
+
+        private void PopInternal(object lData, bool lResume)
         {
             if (m_Stack.Count == 0)
             {
@@ -129,6 +157,13 @@ namespace GARRAREX
         /// </summary>
         public void PopExact<T>() where T : State
         {
+            ++m_ProcessingDepth;
+            try { PopExactInternal<T>(); }
+            finally { --m_ProcessingDepth; }
+        }
+
+        private void PopExactInternal<T>() where T : State
+        {
             for (int i = m_Stack.Count - 1; i >= 0; --i)
             {
                 if (m_Stack[i] is T)
@@ -153,6 +188,13 @@ namespace GARRAREX
         /// </summary>
         public void PopUntil<T>() where T : State
         {
+            ++m_ProcessingDepth;
+            try { PopUntilInternal<T>(); }
+            finally { --m_ProcessingDepth; }
+        }
+
+        private void PopUntilInternal<T>() where T : State
+        {
             if (GetState<T>() == null)
             {
                 return;
@@ -175,6 +217,13 @@ namespace GARRAREX
         /// </summary>
         public void Terminate()
         {
+            ++m_ProcessingDepth;
+            try { TerminateInternal(); }
+            finally { --m_ProcessingDepth; }
+        }
+
+        private void TerminateInternal()
+        {
             while (m_Stack.Count > 0)
             {
                 Pop(null, false);
@@ -194,6 +243,14 @@ namespace GARRAREX
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// The top state, or null when the stack is empty.
+        /// </summary>
+        public State GetCurrentState()
+        {
+            return GetCurrentState<State>();
         }
 
         /// <summary>
