@@ -1,14 +1,19 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using JsonFx.Json;
+using UnityEngine;
 
 namespace GARRAREX.Utils.Extensions
 {
     public static class DictionaryExtension
     {
         /// <summary>
-        /// Reads the entry as a T: a value of another number type or a numeric text is converted.
-        /// A missing, null or unconvertible entry gives lDefault and false.
+        /// Reads the entry as a T: a value of another number type or a numeric text is converted,
+        /// an enum comes from its name or number, an array or list becomes an array of T's element
+        /// type element by element, a Vector2 or Vector3 from [x, y(, z)] or {x, y(, z)}, a Color
+        /// from a hex text. A missing, null or unconvertible entry gives lDefault and false.
         /// </summary>
         public static bool GetValidEntry<T>(this IDictionary<string, object> lDictionary, string lKey, out T lValue, T lDefault = default(T))
         {
@@ -24,26 +29,235 @@ namespace GARRAREX.Utils.Extensions
                 return true;
             }
 
+            if (TryConvert(lEntry, typeof(T), out object lConverted))
+            {
+                lValue = (T)lConverted;
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// True when the key is there with a non-null value.
+        /// </summary>
+        public static bool HasValidKey<V>(this IDictionary<string, V> lDictionary, string lKey)
+        {
+            return lDictionary != null && lKey != null && lDictionary.TryGetValue(lKey, out V lValue) && lValue != null;
+        }
+
+        /// <summary>
+        /// The entry as a T, or lDefault when it is missing or not convertible.
+        /// </summary>
+        public static T GetTypedValueOrDefault<T>(this IDictionary<string, object> lDictionary, string lKey, T lDefault = default(T))
+        {
+            return lDictionary.GetValidEntry(lKey, out T lValue, lDefault) ? lValue : lDefault;
+        }
+
+        public static bool GetValidVector2(this IDictionary<string, object> lDictionary, string lKey, ref Vector2 lValue)
+        {
+            if (!lDictionary.GetValidEntry(lKey, out Vector2 lRead))
+            {
+                return false;
+            }
+            lValue = lRead;
+            return true;
+        }
+
+        public static bool GetValidVector2(this IDictionary<string, object> lDictionary, string lKey, out Vector2 lValue, Vector2 lDefault = default(Vector2))
+        {
+            return lDictionary.GetValidEntry(lKey, out lValue, lDefault);
+        }
+
+        public static bool GetValidVector3(this IDictionary<string, object> lDictionary, string lKey, ref Vector3 lValue)
+        {
+            if (!lDictionary.GetValidEntry(lKey, out Vector3 lRead))
+            {
+                return false;
+            }
+            lValue = lRead;
+            return true;
+        }
+
+        public static bool GetValidVector3(this IDictionary<string, object> lDictionary, string lKey, out Vector3 lValue, Vector3 lDefault = default(Vector3))
+        {
+            return lDictionary.GetValidEntry(lKey, out lValue, lDefault);
+        }
+
+        public static bool GetValidFloatArray(this IDictionary<string, object> lDictionary, string lKey, out float[] lValue)
+        {
+            return lDictionary.GetValidEntry(lKey, out lValue);
+        }
+
+        /// <summary>
+        /// Casts a value read from JSON to T, converting as GetValidEntry does.
+        /// </summary>
+        public static bool TryCast<T>(object lEntry, out T lValue)
+        {
+            lValue = default(T);
+            if (lEntry is T lTyped)
+            {
+                lValue = lTyped;
+                return true;
+            }
+            if (lEntry != null && TryConvert(lEntry, typeof(T), out object lConverted))
+            {
+                lValue = (T)lConverted;
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Parses JSON text into a dictionary; text that is empty, malformed or not an object gives
+        /// false and null.
+        /// </summary>
+        public static bool TryGetJsonData(this string lJson, out Dictionary<string, object> lData)
+        {
+            lData = null;
+            if (string.IsNullOrEmpty(lJson))
+            {
+                return false;
+            }
             try
             {
-                Type lTarget = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-                if (lTarget.IsEnum)
+                lData = JsonReader.Deserialize(lJson) as Dictionary<string, object>;
+            }
+            catch (Exception lException)
+            {
+                LogService.LogWarning("TryGetJsonData: " + lException.Message);
+            }
+            return lData != null;
+        }
+
+        /// <summary>
+        /// JSON text as a dictionary; null when it is not a JSON object.
+        /// </summary>
+        public static Dictionary<string, object> GetJsonData(this string lJson)
+        {
+            lJson.TryGetJsonData(out Dictionary<string, object> lData);
+            return lData;
+        }
+
+        public static string GetJsonString(this IDictionary<string, object> lDictionary)
+        {
+            return JsonWriter.Serialize(lDictionary);
+        }
+
+        public static string GetJsonString(this object lValue)
+        {
+            return JsonWriter.Serialize(lValue);
+        }
+
+        private static bool TryConvert(object lEntry, Type lType, out object lValue)
+        {
+            lValue = null;
+            try
+            {
+                Type lTarget = Nullable.GetUnderlyingType(lType) ?? lType;
+                if (lTarget.IsInstanceOfType(lEntry))
                 {
-                    lValue = (T)(lEntry is string lName ? Enum.Parse(lTarget, lName, true) : Enum.ToObject(lTarget, lEntry));
+                    lValue = lEntry;
                     return true;
                 }
-                if (lEntry is IConvertible)
+                if (lTarget.IsEnum)
                 {
-                    lValue = (T)Convert.ChangeType(lEntry, lTarget, CultureInfo.InvariantCulture);
+                    lValue = lEntry is string lName ? Enum.Parse(lTarget, lName, true) : Enum.ToObject(lTarget, lEntry);
+                    return true;
+                }
+                if (lTarget.IsArray && lEntry is IEnumerable lItems && !(lEntry is string) && !(lEntry is IDictionary))
+                {
+                    Type lElement = lTarget.GetElementType();
+                    var lList = new List<object>();
+                    foreach (object lItem in lItems)
+                    {
+                        if (lItem == null || lElement.IsInstanceOfType(lItem))
+                        {
+                            lList.Add(lItem);
+                        }
+                        else if (TryConvert(lItem, lElement, out object lConverted))
+                        {
+                            lList.Add(lConverted);
+                        }
+                        else
+                        {
+                            return false;
+                        }
+                    }
+                    Array lArray = Array.CreateInstance(lElement, lList.Count);
+                    for (int i = 0; i < lList.Count; i++)
+                    {
+                        lArray.SetValue(lList[i], i);
+                    }
+                    lValue = lArray;
+                    return true;
+                }
+                if (lTarget == typeof(Vector2) || lTarget == typeof(Vector3))
+                {
+                    int lCount = lTarget == typeof(Vector2) ? 2 : 3;
+                    if (!TryReadFloats(lEntry, lCount, out float[] lFloats))
+                    {
+                        return false;
+                    }
+                    lValue = lCount == 2 ? (object)new Vector2(lFloats[0], lFloats[1]) : new Vector3(lFloats[0], lFloats[1], lFloats[2]);
+                    return true;
+                }
+                if (lTarget == typeof(Color))
+                {
+                    if (lEntry is string lHex && ColorExtension.TryParseHex(lHex, out Color lColor))
+                    {
+                        lValue = lColor;
+                        return true;
+                    }
+                    return false;
+                }
+                if (lEntry is IConvertible && typeof(IConvertible).IsAssignableFrom(lTarget))
+                {
+                    lValue = Convert.ChangeType(lEntry, lTarget, CultureInfo.InvariantCulture);
                     return true;
                 }
             }
             catch (Exception)
             {
-                lValue = lDefault;
+                lValue = null;
             }
-
             return false;
+        }
+
+        /// <summary>
+        /// The first lCount numbers of [x, y, z] or of {x, y, z}.
+        /// </summary>
+        private static bool TryReadFloats(object lEntry, int lCount, out float[] lFloats)
+        {
+            lFloats = new float[lCount];
+            string[] lNames = { "x", "y", "z" };
+            var lDictionary = lEntry as IDictionary<string, object>;
+            var lList = lDictionary == null ? lEntry as IList : null;
+            if (lDictionary == null && (lList == null || lList.Count < lCount))
+            {
+                return false;
+            }
+            for (int i = 0; i < lCount; i++)
+            {
+                object lItem;
+                if (lDictionary != null)
+                {
+                    if (!lDictionary.TryGetValue(lNames[i], out lItem))
+                    {
+                        return false;
+                    }
+                }
+                else
+                {
+                    lItem = lList[i];
+                }
+                if (!(lItem is IConvertible))
+                {
+                    return false;
+                }
+                lFloats[i] = Convert.ToSingle(lItem, CultureInfo.InvariantCulture);
+            }
+            return true;
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using UnityEngine;
 
 namespace GARRAREX.Utils.Extensions
 {
@@ -24,9 +26,70 @@ namespace GARRAREX.Utils.Extensions
             return string.CompareOrdinal(value, 0, prefix, 0, prefix.Length) == 0;
         }
 
+        /// <summary>
+        /// An ordinal suffix test, free of culture rules; a null text or suffix gives false.
+        /// </summary>
+        public static bool CustomEndsWith(this string value, string suffix)
+        {
+            if (value == null || suffix == null || value.Length < suffix.Length)
+            {
+                return false;
+            }
+            return string.CompareOrdinal(value, value.Length - suffix.Length, suffix, 0, suffix.Length) == 0;
+        }
+
         public static bool IsNullOrWhiteSpace(this string value)
         {
             return string.IsNullOrWhiteSpace(value);
+        }
+
+        public static bool IsNullOrEmpty(this string value)
+        {
+            return string.IsNullOrEmpty(value);
+        }
+
+        public static bool IsNotNullOrEmpty(this string value)
+        {
+            return !string.IsNullOrEmpty(value);
+        }
+
+        /// <summary>
+        /// string.Format with the text as the format, in the invariant culture.
+        /// </summary>
+        public static string F(this string format, params object[] args)
+        {
+            return string.Format(CultureInfo.InvariantCulture, format, args);
+        }
+
+        /// <summary>
+        /// Cuts the text into pieces of at most lChunkSize characters, in order; a null or empty
+        /// text gives an empty list.
+        /// </summary>
+        public static List<string> SplitIntoChunks(this string value, int lChunkSize = 1000)
+        {
+            var lChunks = new List<string>();
+            if (string.IsNullOrEmpty(value) || lChunkSize <= 0)
+            {
+                return lChunks;
+            }
+            for (int i = 0; i < value.Length; i += lChunkSize)
+            {
+                lChunks.Add(value.Substring(i, Math.Min(lChunkSize, value.Length - i)));
+            }
+            return lChunks;
+        }
+
+        /// <summary>
+        /// Reads a hex colour ("#RRGGBB", "RRGGBBAA", "RGB"); on failure lColor is left as it was.
+        /// </summary>
+        public static bool TryParseHexString(this string value, ref Color lColor)
+        {
+            if (!ColorExtension.TryParseHex(value, out Color lRead))
+            {
+                return false;
+            }
+            lColor = lRead;
+            return true;
         }
     }
 }
