@@ -8,7 +8,7 @@ namespace GARRAREX.Async
     /// then settled for good. The callback runs once, on the thread that settles it. A coroutine can
     /// yield a Future to wait for it.
     /// </summary>
-    public class Future : IEnumerator
+    public class Future : IFuture
     {
         public enum eState
         {
