@@ -57,8 +57,52 @@ namespace UnityEngine
         NoDistanceSort = 2
     }
 
+    [Flags]
+    public enum CameraType
+    {
+        Game = 1,
+        SceneView = 2,
+        Preview = 4,
+        VR = 8,
+        Reflection = 16
+    }
+
+    public enum FogMode
+    {
+        Linear = 1,
+        Exponential = 2,
+        ExponentialSquared = 3
+    }
+
+    /// <summary>The scene's lighting settings, kept as set.</summary>
+    public sealed partial class RenderSettings : Object
+    {
+        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
+        public static Color ambientSkyColor { get { return ambientLight; } set { ambientLight = value; } }
+        public static Color ambientEquatorColor { get; set; } = new Color(0.114f, 0.125f, 0.133f, 1f);
+        public static Color ambientGroundColor { get; set; } = new Color(0.047f, 0.043f, 0.035f, 1f);
+        public static float ambientIntensity { get; set; } = 1f;
+        public static Rendering.AmbientMode ambientMode { get; set; } = Rendering.AmbientMode.Skybox;
+        public static Material skybox { get; set; }
+        public static Light sun { get; set; }
+        public static bool fog { get; set; }
+        public static Color fogColor { get; set; } = Color.gray;
+        public static float fogDensity { get; set; } = 0.01f;
+        public static float fogStartDistance { get; set; }
+        public static float fogEndDistance { get; set; } = 300f;
+        public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
+        public static float reflectionIntensity { get; set; } = 1f;
+        public static int reflectionBounces { get; set; } = 1;
+        public static Color subtractiveShadowColor { get; set; } = new Color(0.42f, 0.478f, 0.627f, 1f);
+        public static float haloStrength { get; set; } = 0.5f;
+        public static float flareStrength { get; set; } = 1f;
+        public static Texture customReflectionTexture { get; set; }
+    }
+
     public partial class Camera : Behaviour
     {
+        public CameraType cameraType { get; set; } = CameraType.Game;
+
         static readonly List<Camera> s_All = new List<Camera>();
 
         public enum MonoOrStereoscopicEye
@@ -958,6 +1002,14 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
+    public enum AmbientMode
+    {
+        Skybox = 0,
+        Trilight = 1,
+        Flat = 3,
+        Custom = 4
+    }
+
     public enum ShadowCastingMode
     {
         Off = 0,

@@ -84,6 +84,10 @@ namespace UnityEngine
         public static event Func<bool> wantsToQuit;
         public static event Action<bool> focusChanged;
         public static event Action<string> deepLinkActivated;
+        public static event UnityEngine.Events.UnityAction onBeforeRender;
+
+        /// <summary>The loop calls this each frame before the GUI pass, where the engine would render.</summary>
+        internal static void RaiseBeforeRender() => onBeforeRender?.Invoke();
 
         /// <summary>The folder under which persistentDataPath, streamingAssetsPath, dataPath and temporaryCachePath live (the player may set it).</summary>
         public static string root

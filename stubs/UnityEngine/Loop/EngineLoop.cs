@@ -139,6 +139,7 @@ namespace UnityEngine
                 CallAll("LateUpdate");
                 RunRunners(LoopPhase.LateUpdate);
                 ProcessDestroyQueue();
+                Application.RaiseBeforeRender();
                 GUI.RunPass(Sorted());
                 ResumeCoroutines(true);
                 RunRunners(LoopPhase.EndOfFrame);
