@@ -1,0 +1,83 @@
+// Stand-in for BrunoMikoski's DebugTools (BrunoMikoski.DebugTools): the attributes that put classes, fields, lists and methods on
+// the in-game debug panel, and DebugPanel, which keeps the registered actions and debuggable objects.
+using System;
+using System.Collections.Generic;
+
+namespace BrunoMikoski.DebugTools
+{
+    public abstract class DebuggableAttributeBase : Attribute
+    {
+        public string Path { get; set; }
+        public string SubTitle { get; set; }
+        public bool ReadOnly { get; set; }
+        public bool UpdateEveryFrame { get; set; }
+        public string OnBeforeGetValueMethodName { get; set; }
+        public string OnAfterSetValueMethodName { get; set; }
+        public string NameLookupMethodName { get; set; }
+        public string SubtitleLookupMethodName { get; set; }
+        public string InvokeMethodName { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct, Inherited = true)]
+    public sealed class DebuggableClassAttribute : DebuggableAttributeBase { }
+
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public sealed class DebuggableFieldAttribute : DebuggableAttributeBase { }
+
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public sealed class DebuggableListAttribute : DebuggableAttributeBase { }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class DebuggableMethodAttribute : DebuggableAttributeBase { }
+
+    /// <summary>The debug panel's registry: actions by path, and the objects whose [Debuggable…] members it lists.</summary>
+    public static class DebugPanel
+    {
+        static readonly Dictionary<string, Action> s_Actions = new Dictionary<string, Action>();
+        static readonly List<object> s_Debuggables = new List<object>();
+
+        public static event Action OnRefresh;
+
+        public static IReadOnlyDictionary<string, Action> Actions => s_Actions;
+        public static IReadOnlyList<object> Debuggables => s_Debuggables;
+
+        public static void AddAction(string path, Action action)
+        {
+            if (string.IsNullOrEmpty(path) || action == null) return;
+            s_Actions[path] = action;
+        }
+
+        public static void RemoveAction(string path) => s_Actions.Remove(path ?? string.Empty);
+
+        /// <summary>Runs the action at that path; false when there is none.</summary>
+        public static bool InvokeAction(string path)
+        {
+            if (path == null || !s_Actions.TryGetValue(path, out Action action)) return false;
+            action();
+            return true;
+        }
+
+        public static void RegisterDebuggable(object target)
+        {
+            if (target != null && !s_Debuggables.Contains(target)) s_Debuggables.Add(target);
+        }
+
+        public static void UnregisterDebuggable(object target) => s_Debuggables.Remove(target);
+
+        public static void RefreshCurrentPage() => OnRefresh?.Invoke();
+    }
+}
+
+namespace BrunoMikoski.DebugPanel
+{
+    /// <summary>The debug panel's page kinds (the game imports this namespace and names no member of it).</summary>
+    public enum DebugPageType { Actions, Debuggables }
+}
+
+namespace BrunoMikoski.AnimationSequencer
+{
+    /// <summary>Stand-in for the AnimationSequencer package's sequence component (the game imports the namespace and calls none of its members).</summary>
+    public partial class AnimationSequencerController : UnityEngine.MonoBehaviour
+    {
+    }
+}
