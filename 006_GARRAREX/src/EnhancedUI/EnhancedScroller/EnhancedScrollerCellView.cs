@@ -1,0 +1,47 @@
+using GARRAREX.UI.Components;
+using UnityEngine;
+
+namespace EnhancedUI.EnhancedScroller
+{
+	/// <summary>
+	/// Base of every cell the scroller shows. The scroller recycles cells by cellIdentifier: a cell
+	/// that scrolls out of view is kept and handed back for the next data index that asks for a
+	/// cell of the same identifier.
+	/// </summary>
+	public class EnhancedScrollerCellView : MonoBehaviour
+	{
+		/// <summary>
+		/// Cells with the same identifier are interchangeable when recycled.
+		/// </summary>
+		public string cellIdentifier;
+
+		/// <summary>
+		/// Position of the cell in the scroller's list of cells (differs from dataIndex when looped).
+		/// </summary>
+		[System.NonSerialized]
+		public int cellIndex;
+
+		/// <summary>
+		/// Index of the data this cell shows.
+		/// </summary>
+		[System.NonSerialized]
+		public int dataIndex;
+
+		/// <summary>
+		/// True while the cell is shown by the scroller, false while it waits in the recycle list.
+		/// </summary>
+		[System.NonSerialized]
+		public bool active;
+
+		/// <summary>
+		/// The GARRAREX list that asked the scroller for this cell, if any.
+		/// </summary>
+		[System.NonSerialized]
+		public GARRAREXEnhancedScroller ParentScrollList;
+
+		/// <summary>
+		/// Called by EnhancedScroller.RefreshActiveCellViews so a cell can redraw from its data.
+		/// </summary>
+		public virtual void RefreshCellView() { }
+	}
+}
