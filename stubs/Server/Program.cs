@@ -29,6 +29,7 @@ namespace StubServer
             LibChat.LibChatModule.Map(app);
 
             // game web API, CDN files and SmartFox (006): map here
+            SmartFox.SmartFoxServer.Map(app);
             return app;
         }
     }

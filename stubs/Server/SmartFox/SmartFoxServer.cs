@@ -1,0 +1,231 @@
+// Stand-in for the game's SmartFox server: a TCP listener on 127.0.0.1 (port 9600, and the "SSL" port
+// 9599 speaking the same plain protocol) for the SmartFox client stand-in (stubs/Libs/SmartFox). Each
+// frame is a 4-byte big-endian length and that many bytes of UTF-8 JSON; see SmartFoxClient.cs for the
+// messages. Zone "Life" only; rooms, users, messages, variables and NetActor actions live in
+// SmartFoxZone, in memory.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Hosting;
+
+namespace StubServer.SmartFox
+{
+    /// <summary>
+    /// Settings: SmartFox:Port (default 9600; 0 picks a free port), SmartFox:SslPort (default 9599,
+    /// -1 for none), SmartFox:Secret (the key of the login signature, shared with the web API's
+    /// GetSFSLoginToken through SignatureFor), SmartFox:Host (the host named in the address handed
+    /// back at login, default 127.0.0.1).
+    /// </summary>
+    public sealed class SmartFoxServer
+    {
+        public const string DefaultSecret = "stub-sfs-secret";
+
+        private static readonly ConditionalWeakTable<WebApplication, SmartFoxServer> s_Servers = new();
+
+        private readonly List<TcpListener> m_Listeners = new();
+        private readonly CancellationTokenSource m_Stop = new();
+        private readonly int m_Port;
+        private readonly int m_SslPort;
+
+        public SmartFoxZone Zone { get; }
+
+        /// <summary>The plain port actually bound (after Start).</summary>
+        public int Port { get; private set; }
+
+        public SmartFoxServer(SmartFoxZone lZone, int lPort, int lSslPort)
+        {
+            Zone = lZone;
+            m_Port = lPort;
+            m_SslPort = lSslPort;
+        }
+
+        /// <summary>Maps the SmartFox server on the app: it listens while the app runs.</summary>
+        public static void Map(WebApplication app)
+        {
+            var config = app.Configuration;
+            var secret = config["SmartFox:Secret"] ?? DefaultSecret;
+            var host = config["SmartFox:Host"] ?? "127.0.0.1";
+            var server = new SmartFoxServer(new SmartFoxZone(secret, host), config.GetValue("SmartFox:Port", 9600), config.GetValue("SmartFox:SslPort", 9599));
+            s_Servers.AddOrUpdate(app, server);
+            app.Lifetime.ApplicationStarted.Register(server.Start);
+            app.Lifetime.ApplicationStopping.Register(server.Stop);
+        }
+
+        /// <summary>The SmartFox server mapped on this app.</summary>
+        public static SmartFoxServer For(WebApplication app) => s_Servers.TryGetValue(app, out var server) ? server : null;
+
+        /// <summary>
+        /// The login signature of a user: the hex HMAC-SHA256 of the user name (the game logs in with
+        /// its SouqaID) keyed with SmartFox:Secret. The web API's GetSFSLoginToken hands it back as
+        /// "signature"; the game sends it as the password of the zone login.
+        /// </summary>
+        public static string SignatureFor(IConfiguration config, string userName) =>
+            Signature(config["SmartFox:Secret"] ?? DefaultSecret, userName);
+
+        public static string Signature(string secret, string userName)
+        {
+            using var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(secret));
+            return Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(userName ?? ""))).ToLowerInvariant();
+        }
+
+        public void Start()
+        {
+            var first = Listen(m_Port);
+            Port = ((IPEndPoint)first.LocalEndpoint).Port;
+            if (m_SslPort >= 0 && m_SslPort != m_Port)
+                Listen(m_SslPort);
+        }
+
+        public void Stop()
+        {
+            m_Stop.Cancel();
+            foreach (var listener in m_Listeners)
+                listener.Stop();
+            Zone.DropAll();
+        }
+
+        private TcpListener Listen(int port)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            m_Listeners.Add(listener);
+            _ = AcceptAsync(listener);
+            return listener;
+        }
+
+        private async Task AcceptAsync(TcpListener listener)
+        {
+            while (!m_Stop.IsCancellationRequested)
+            {
+                TcpClient client;
+                try
+                {
+                    client = await listener.AcceptTcpClientAsync(m_Stop.Token);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                _ = RunSessionAsync(client);
+            }
+        }
+
+        private async Task RunSessionAsync(TcpClient client)
+        {
+            var session = new SmartFoxSession(client);
+            try
+            {
+                var stream = client.GetStream();
+                while (!m_Stop.IsCancellationRequested)
+                {
+                    var message = await ReadFrameAsync(stream, m_Stop.Token);
+                    if (message == null)
+                        break;
+                    Zone.Handle(session, message);
+                    if (session.Closed)
+                        break;
+                }
+            }
+            catch (Exception e) when (e is IOException || e is OperationCanceledException || e is System.Text.Json.JsonException || e is SocketException || e is ObjectDisposedException)
+            {
+                // The peer went away or sent a broken frame.
+            }
+            finally
+            {
+                Zone.Leave(session);
+                session.Close();
+            }
+        }
+
+        private static async Task<JsonObject> ReadFrameAsync(Stream stream, CancellationToken token)
+        {
+            var head = new byte[4];
+            if (!await ReadExactlyAsync(stream, head, true, token))
+                return null;
+            int length = (head[0] << 24) | (head[1] << 16) | (head[2] << 8) | head[3];
+            if (length < 0 || length > 4 * 1024 * 1024)
+                throw new IOException("frame length out of range");
+            var body = new byte[length];
+            await ReadExactlyAsync(stream, body, false, token);
+            return JsonNode.Parse(body) as JsonObject ?? throw new IOException("frame is not an object");
+        }
+
+        private static async Task<bool> ReadExactlyAsync(Stream stream, byte[] buffer, bool endAllowed, CancellationToken token)
+        {
+            int read = 0;
+            while (read < buffer.Length)
+            {
+                int n = await stream.ReadAsync(buffer.AsMemory(read), token);
+                if (n == 0)
+                {
+                    if (read == 0 && endAllowed)
+                        return false;
+                    throw new EndOfStreamException();
+                }
+                read += n;
+            }
+            return true;
+        }
+    }
+
+    /// <summary>One connected client: its socket, and once logged in its user.</summary>
+    public sealed class SmartFoxSession
+    {
+        private readonly TcpClient m_Client;
+        private readonly object m_SendLock = new();
+
+        public SmartFoxSession(TcpClient client)
+        {
+            m_Client = client;
+        }
+
+        public SfsUser User { get; set; }
+        public bool Closed { get; private set; }
+
+        /// <summary>The server port this client came in on (named in the login answer).</summary>
+        public int LocalPort => (m_Client.Client.LocalEndPoint as IPEndPoint)?.Port ?? 0;
+
+        public void Send(JsonObject message)
+        {
+            var body = Encoding.UTF8.GetBytes(message.ToJsonString());
+            var frame = new byte[body.Length + 4];
+            frame[0] = (byte)(body.Length >> 24);
+            frame[1] = (byte)(body.Length >> 16);
+            frame[2] = (byte)(body.Length >> 8);
+            frame[3] = (byte)body.Length;
+            body.CopyTo(frame, 4);
+            lock (m_SendLock)
+            {
+                if (Closed)
+                    return;
+                try
+                {
+                    m_Client.GetStream().Write(frame, 0, frame.Length);
+                }
+                catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidOperationException)
+                {
+                    Closed = true;
+                }
+            }
+        }
+
+        public void Close()
+        {
+            lock (m_SendLock)
+            {
+                Closed = true;
+                m_Client.Close();
+            }
+        }
+    }
+}

@@ -1,0 +1,555 @@
+// Stand-in for the game's SmartFox zone "Life" and its "me" and "chat" extensions: users, rooms (one a
+// room index of an area), public and private messages, room and user variables, the join, scene-list,
+// room-switch, kick, block and platform-data requests, chat history, node chat groups and the NetActor
+// actions that clients push to each other, all in memory (see SmartFoxServer.cs for the transport).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Text.Json.Nodes;
+
+namespace StubServer.SmartFox
+{
+    public sealed class SfsUser
+    {
+        public int Id;
+        public string Name;
+        public SmartFoxSession Session;
+        public SfsRoom Room;
+        public JsonObject Variables = new();
+        public JsonObject PlatformData;
+        public HashSet<string> Blocked = new();
+        public bool Monitored;
+
+        public JsonObject ToJson() => new()
+        {
+            ["id"] = Id, ["name"] = Name, ["vars"] = Variables.DeepClone(), ["mod"] = false, ["spec"] = false, ["pid"] = 0,
+        };
+    }
+
+    public sealed class SfsArea
+    {
+        public int Id;
+        public string Name;
+        public string ScenePath;
+        public string Owner;
+        public string[] Tags = Array.Empty<string>();
+        public bool Hidden;
+        public DateTime Created = DateTime.UtcNow;
+    }
+
+    public sealed class SfsRoom
+    {
+        public int Id;
+        public string Name;
+        public SfsArea Area;
+        public int RoomIndex;
+        public JsonObject Variables = new();
+        public List<SfsUser> Users = new();
+        public List<JsonObject> History = new();
+        public List<JsonObject> Actions = new();
+        public Dictionary<string, JsonNode> ChatGroups = new();
+
+        public JsonObject ToJson(bool withUsers)
+        {
+            var json = new JsonObject { ["id"] = Id, ["name"] = Name, ["vars"] = Variables.DeepClone(), ["count"] = Users.Count };
+            if (withUsers)
+                json["users"] = new JsonArray(Users.Select(u => (JsonNode)u.ToJson()).ToArray());
+            return json;
+        }
+    }
+
+    public sealed class SmartFoxZone
+    {
+        public const string ZoneName = "Life";
+        public const int HistoryLength = 30;
+        public const int ActionLogLength = 200;
+
+        private readonly object m_Lock = new();
+        private readonly string m_Secret;
+        private readonly string m_Host;
+        private readonly Dictionary<string, SfsUser> m_Users = new();
+        private readonly Dictionary<int, SfsRoom> m_Rooms = new();
+        private readonly Dictionary<int, SfsArea> m_Areas = new();
+        private readonly HashSet<string> m_Banned = new();
+        private int m_NextUserId = 1;
+        private int m_NextRoomId = 1;
+        private bool m_Draining;
+
+        /// <summary>Users a room index holds before a join by area is sent on to the next index.</summary>
+        public int RoomCapacity { get; set; } = 30;
+
+        public SmartFoxZone(string secret, string host)
+        {
+            m_Secret = secret;
+            m_Host = host;
+            AddArea(new SfsArea { Id = 1, Name = "Plaza", ScenePath = "public/plaza", Tags = new[] { "public" } });
+            AddArea(new SfsArea { Id = 2, Name = "Beach", ScenePath = "public/beach", Tags = new[] { "public" } });
+            CreateRoom("Lobby", null, 0);
+        }
+
+        public void AddArea(SfsArea area)
+        {
+            lock (m_Lock)
+                m_Areas[area.Id] = area;
+        }
+
+        public IReadOnlyList<string> UsersIn(string roomName)
+        {
+            lock (m_Lock)
+                return m_Rooms.Values.Where(r => r.Name == roomName).SelectMany(r => r.Users).Select(u => u.Name).ToList();
+        }
+
+        /// <summary>Back office: bars a user from logging in (read by the "bv" request too).</summary>
+        public void Ban(string userName)
+        {
+            lock (m_Lock)
+                m_Banned.Add(userName);
+        }
+
+        /// <summary>Back office: drops a user's connection without a goodbye, as a network failure would.</summary>
+        public bool Drop(string userName)
+        {
+            SmartFoxSession session;
+            lock (m_Lock)
+                session = m_Users.TryGetValue(userName, out var user) ? user.Session : null;
+            session?.Close();
+            return session != null;
+        }
+
+        /// <summary>Back office: a message to everyone logged in.</summary>
+        public void SendAdminMessage(string message)
+        {
+            lock (m_Lock)
+                foreach (var user in m_Users.Values)
+                    user.Session.Send(new JsonObject { ["t"] = "admin", ["msg"] = message });
+        }
+
+        /// <summary>Back office: marks the server as draining (clients should move elsewhere).</summary>
+        public void SetDraining(bool draining)
+        {
+            lock (m_Lock)
+            {
+                m_Draining = draining;
+                foreach (var user in m_Users.Values)
+                    user.Session.Send(new JsonObject { ["t"] = "draining", ["on"] = draining });
+            }
+        }
+
+        public void DropAll()
+        {
+            List<SmartFoxSession> sessions;
+            lock (m_Lock)
+                sessions = m_Users.Values.Select(u => u.Session).ToList();
+            foreach (var session in sessions)
+                session.Close();
+        }
+
+        public void Handle(SmartFoxSession session, JsonObject message)
+        {
+            lock (m_Lock)
+            {
+                var type = (string)message["t"];
+                if (type == "login")
+                {
+                    Login(session, message);
+                    return;
+                }
+                var user = session.User;
+                if (user == null)
+                    return;
+                switch (type)
+                {
+                    case "logout":
+                        Remove(user);
+                        session.User = null;
+                        session.Send(new JsonObject { ["t"] = "logout" });
+                        break;
+                    case "roomList":
+                        session.Send(new JsonObject { ["t"] = "roomList", ["rooms"] = new JsonArray(m_Rooms.Values.Select(r => (JsonNode)r.ToJson(false)).ToArray()) });
+                        break;
+                    case "joinRoom":
+                        var wanted = message["room"];
+                        var room = wanted is JsonValue v && v.TryGetValue(out int id)
+                            ? m_Rooms.GetValueOrDefault(id)
+                            : m_Rooms.Values.FirstOrDefault(r => r.Name == (string)wanted);
+                        if (room == null)
+                            session.Send(new JsonObject { ["t"] = "joinKO", ["error"] = "room_not_found" });
+                        else
+                            Join(user, room);
+                        break;
+                    case "leaveRoom":
+                        LeaveRoom(user);
+                        break;
+                    case "pubMsg":
+                        PublicMessage(user, (string)message["msg"]);
+                        break;
+                    case "prvMsg":
+                        PrivateMessage(user, (int?)message["to"] ?? -1, (string)message["msg"]);
+                        break;
+                    case "setRoomVars":
+                        if (user.Room != null && message["vars"] is JsonObject roomVars)
+                        {
+                            Merge(user.Room.Variables, roomVars);
+                            Broadcast(user.Room, new JsonObject { ["t"] = "rVars", ["room"] = user.Room.Id, ["vars"] = roomVars.DeepClone() }, null);
+                        }
+                        break;
+                    case "setUserVars":
+                        if (message["vars"] is JsonObject userVars)
+                        {
+                            Merge(user.Variables, userVars);
+                            if (user.Room != null)
+                                Broadcast(user.Room, new JsonObject { ["t"] = "uVars", ["room"] = user.Room.Id, ["id"] = user.Id, ["vars"] = userVars.DeepClone() }, null);
+                        }
+                        break;
+                    case "xt":
+                        Extension(user, (string)message["ext"], (string)message["cmd"], message["data"] as JsonObject ?? new JsonObject());
+                        break;
+                }
+            }
+        }
+
+        public void Leave(SmartFoxSession session)
+        {
+            lock (m_Lock)
+            {
+                if (session.User != null)
+                    Remove(session.User);
+                session.User = null;
+            }
+        }
+
+        private void Login(SmartFoxSession session, JsonObject message)
+        {
+            var name = (string)message["name"];
+            string error = null;
+            if ((string)message["zone"] != ZoneName)
+                error = "unknown_zone";
+            else if (string.IsNullOrEmpty(name) || (string)message["pwd"] != SmartFoxServer.Signature(m_Secret, name))
+                error = "bad_signature";
+            else if (m_Banned.Contains(name))
+                error = "banned";
+            else if (session.User != null || m_Users.ContainsKey(name))
+                error = "already_logged_in";
+            if (error != null)
+            {
+                session.Send(new JsonObject { ["t"] = "loginKO", ["error"] = error });
+                return;
+            }
+
+            var user = new SfsUser { Id = m_NextUserId++, Name = name, Session = session };
+            m_Users[name] = user;
+            session.User = user;
+            session.Send(new JsonObject { ["t"] = "loginOK", ["id"] = user.Id, ["name"] = name, ["addr"] = $"sf://{m_Host}:{session.LocalPort}" });
+            if (m_Draining)
+                session.Send(new JsonObject { ["t"] = "draining", ["on"] = true });
+        }
+
+        private void Remove(SfsUser user)
+        {
+            LeaveRoom(user);
+            if (m_Users.TryGetValue(user.Name, out var held) && held == user)
+                m_Users.Remove(user.Name);
+        }
+
+        private SfsRoom CreateRoom(string name, SfsArea area, int roomIndex)
+        {
+            var room = new SfsRoom { Id = m_NextRoomId++, Name = name, Area = area, RoomIndex = roomIndex };
+            m_Rooms[room.Id] = room;
+            return room;
+        }
+
+        private SfsRoom AreaRoom(SfsArea area, int roomIndex)
+        {
+            return m_Rooms.Values.FirstOrDefault(r => r.Area == area && r.RoomIndex == roomIndex)
+                ?? CreateRoom($"area_{area.Id}_{roomIndex}", area, roomIndex);
+        }
+
+        private void Join(SfsUser user, SfsRoom room)
+        {
+            if (user.Room == room)
+                return;
+            LeaveRoom(user);
+            user.Room = room;
+            room.Users.Add(user);
+            user.Session.Send(new JsonObject { ["t"] = "joinOK", ["room"] = room.ToJson(true) });
+            Broadcast(room, new JsonObject { ["t"] = "uER", ["room"] = room.Id, ["user"] = user.ToJson() }, user);
+        }
+
+        private void LeaveRoom(SfsUser user)
+        {
+            var room = user.Room;
+            if (room == null)
+                return;
+            room.Users.Remove(user);
+            user.Room = null;
+            var left = new JsonObject { ["t"] = "uLR", ["room"] = room.Id, ["id"] = user.Id, ["name"] = user.Name };
+            Broadcast(room, left, null);
+            user.Session.Send(left);
+        }
+
+        private void PublicMessage(SfsUser user, string text)
+        {
+            var room = user.Room;
+            if (room == null || text == null)
+                return;
+            room.History.Add(new JsonObject { ["u"] = user.Name, ["m"] = text, ["t"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+            if (room.History.Count > HistoryLength)
+                room.History.RemoveAt(0);
+            foreach (var member in room.Users.Where(m => !m.Blocked.Contains(user.Name)))
+                member.Session.Send(new JsonObject { ["t"] = "pubMsg", ["room"] = room.Id, ["sender"] = user.ToJson(), ["msg"] = text });
+        }
+
+        private void PrivateMessage(SfsUser user, int toId, string text)
+        {
+            var to = m_Users.Values.FirstOrDefault(u => u.Id == toId);
+            if (to == null || text == null || to.Blocked.Contains(user.Name))
+                return;
+            var roomId = user.Room?.Id ?? -1;
+            to.Session.Send(new JsonObject { ["t"] = "prvMsg", ["room"] = roomId, ["sender"] = user.ToJson(), ["msg"] = text });
+            if (to != user)
+                user.Session.Send(new JsonObject { ["t"] = "prvMsg", ["room"] = roomId, ["sender"] = user.ToJson(), ["msg"] = text });
+        }
+
+        private static void Broadcast(SfsRoom room, JsonObject message, SfsUser except)
+        {
+            foreach (var member in room.Users)
+                if (member != except)
+                    member.Session.Send((JsonObject)message.DeepClone());
+        }
+
+        private static void Merge(JsonObject target, JsonObject changes)
+        {
+            foreach (var (key, value) in changes)
+            {
+                if (value == null)
+                    target.Remove(key);
+                else
+                    target[key] = value.DeepClone();
+            }
+        }
+
+        private static void Reply(SfsUser user, JsonObject data)
+        {
+            user.Session.Send(new JsonObject { ["t"] = "xtRes", ["type"] = "json", ["data"] = data });
+        }
+
+        private void Extension(SfsUser user, string ext, string cmd, JsonObject data)
+        {
+            if (ext == "chat")
+            {
+                switch (cmd)
+                {
+                    case "ch":
+                        var history = user.Room?.History ?? new List<JsonObject>();
+                        Reply(user, new JsonObject { ["r"] = "ch", ["h"] = new JsonArray(history.Select(h => (JsonNode)h.DeepClone()).ToArray()) });
+                        break;
+                    case "chg":
+                        bool made = user.Room != null && data["ID"] != null;
+                        if (made)
+                            user.Room.ChatGroups[data["ID"].ToString()] = data.DeepClone();
+                        Reply(user, new JsonObject { ["r"] = "chg", ["rID"] = data["rID"]?.DeepClone(), ["s"] = made ? 1 : 0 });
+                        break;
+                }
+                return;
+            }
+            if (ext != "me")
+                return;
+
+            switch (cmd)
+            {
+                case "pld":
+                    user.PlatformData = (JsonObject)data.DeepClone();
+                    Reply(user, new JsonObject { ["r"] = "pld" });
+                    break;
+                case "":
+                    user.Monitored = (int?)data["m"] == 1;
+                    break;
+                case "bv":
+                    Reply(user, new JsonObject { ["r"] = "bv", ["b"] = m_Banned.Contains(user.Name) ? 1 : 0 });
+                    break;
+                case "ub":
+                    user.Blocked = new HashSet<string>((data["users"] as JsonArray ?? new JsonArray()).Select(u => (string)u));
+                    break;
+                case "rl":
+                    SceneList(user, data);
+                    break;
+                case "rr":
+                    JoinByArea(user, data);
+                    break;
+                case "rf":
+                    var friend = m_Users.GetValueOrDefault((string)data["f"] ?? "");
+                    if (friend?.Room?.Area == null || friend.Blocked.Contains(user.Name))
+                        Reply(user, new JsonObject { ["r"] = "rf", ["s"] = 0, ["e"] = "friend_not_found" });
+                    else
+                        EnterArea(user, friend.Room, "rf", null);
+                    break;
+                case "ri":
+                    JoinByInvite(user, data);
+                    break;
+                case "rrr":
+                    var scene = (string)data["s"];
+                    var candidates = m_Areas.Values.Where(a => a.ScenePath == scene && !a.Hidden).ToList();
+                    if (candidates.Count == 0)
+                    {
+                        Reply(user, new JsonObject { ["r"] = "rrr", ["s"] = 0, ["e"] = "no_scene" });
+                        break;
+                    }
+                    var random = candidates[Random.Shared.Next(candidates.Count)];
+                    EnterArea(user, OpenRoom(random, 0, out var rerouted), "rrr", rerouted ? "full_room" : null);
+                    break;
+                case "srs":
+                    var current = user.Room;
+                    if (current?.Area == null)
+                    {
+                        Reply(user, new JsonObject { ["r"] = "srs", ["s"] = 0 });
+                        break;
+                    }
+                    Join(user, AreaRoom(current.Area, (int?)data["r"] ?? 0));
+                    Reply(user, new JsonObject { ["r"] = "srs", ["s"] = 1, ["ri"] = user.Room.RoomIndex });
+                    break;
+                case "rk":
+                    Kick(user, (string)data["f"], (string)data["d"]);
+                    break;
+                case "na":
+                    NetActorAction(user, data);
+                    break;
+                case "naa":
+                    var actions = user.Room?.Actions ?? new List<JsonObject>();
+                    Reply(user, new JsonObject { ["r"] = "naa", ["l"] = new JsonArray(actions.Select(a => (JsonNode)a.DeepClone()).ToArray()) });
+                    break;
+            }
+        }
+
+        private void SceneList(SfsUser user, JsonObject data)
+        {
+            IEnumerable<SfsArea> areas = m_Areas.Values.OrderBy(a => a.Id);
+            if (data["a"] is JsonArray ids)
+            {
+                var wanted = ids.Select(i => (int)i).ToHashSet();
+                areas = areas.Where(a => wanted.Contains(a.Id));
+            }
+            else
+            {
+                var include = (bool?)data["include_hidden"] ?? false;
+                var path = (string)data["s"];
+                var filter = (string)data["fl"];
+                areas = areas.Where(a => include || !a.Hidden);
+                if (path != null)
+                    areas = areas.Where(a => a.ScenePath == path);
+                if (!string.IsNullOrEmpty(filter))
+                    areas = areas.Where(a => a.Name.Contains(filter, StringComparison.OrdinalIgnoreCase));
+                areas = areas.Skip((int?)data["o"] ?? 0).Take((int?)data["l"] is int l && l > 0 ? l : int.MaxValue);
+            }
+            var scenes = new JsonArray(areas.Select(a => (JsonNode)AreaJson(a, 0)).ToArray());
+            Reply(user, new JsonObject { ["r"] = "rl", ["sc"] = scenes, ["ec"] = 0 });
+        }
+
+        private JsonObject AreaJson(SfsArea area, int roomIndex) => new()
+        {
+            ["id"] = area.Id, ["n"] = area.Name, ["s"] = area.ScenePath, ["o"] = area.Owner,
+            ["at"] = new JsonArray(area.Tags.Select(t => (JsonNode)t).ToArray()),
+            ["ri"] = roomIndex, ["c"] = m_Rooms.Values.Where(r => r.Area == area).Sum(r => r.Users.Count),
+            ["age_ms"] = (long)(DateTime.UtcNow - area.Created).TotalMilliseconds,
+        };
+
+        /// <summary>The room of this index, or the next one with space when it is full.</summary>
+        private SfsRoom OpenRoom(SfsArea area, int roomIndex, out bool rerouted)
+        {
+            var room = AreaRoom(area, roomIndex);
+            rerouted = false;
+            while (room.Users.Count >= RoomCapacity)
+            {
+                rerouted = true;
+                room = AreaRoom(area, ++roomIndex);
+            }
+            return room;
+        }
+
+        private void JoinByArea(SfsUser user, JsonObject data)
+        {
+            SfsArea area = null;
+            if (data["id"] != null)
+                area = m_Areas.GetValueOrDefault((int)data["id"]);
+            else if (data["at"] is JsonArray tags)
+            {
+                var wanted = tags.Select(t => (string)t).ToList();
+                area = m_Areas.Values.FirstOrDefault(a => wanted.All(a.Tags.Contains));
+            }
+            if (area == null)
+            {
+                Reply(user, new JsonObject { ["r"] = "rr", ["s"] = 0, ["e"] = "no_area" });
+                return;
+            }
+            var room = OpenRoom(area, (int?)data["ri"] ?? 0, out var rerouted);
+            EnterArea(user, room, "rr", rerouted ? "full_room" : null);
+        }
+
+        private void JoinByInvite(SfsUser user, JsonObject data)
+        {
+            SfsRoom room = null;
+            if (data["r"] != null)
+                room = m_Rooms.Values.FirstOrDefault(r => r.Name == data["r"].ToString() && r.Area != null);
+            if (room == null && data["id"] != null && m_Areas.TryGetValue((int)data["id"], out var area))
+                room = AreaRoom(area, (int?)data["i"] ?? 0);
+            if (room == null && data["o"] != null)
+                room = m_Users.GetValueOrDefault((string)data["o"])?.Room;
+            if (room?.Area == null)
+                Reply(user, new JsonObject { ["r"] = "ri", ["s"] = 0, ["e"] = "invite_expired" });
+            else
+                EnterArea(user, room, "ri", null);
+        }
+
+        /// <summary>
+        /// Answers the join request, moves the user into the room (joinOK to them, uER to the
+        /// others) and sends the area's data as "ad".
+        /// </summary>
+        private void EnterArea(SfsUser user, SfsRoom room, string cmd, string notice)
+        {
+            var answer = new JsonObject { ["r"] = cmd, ["s"] = 1 };
+            if (notice != null)
+                answer["e"] = notice;
+            Reply(user, answer);
+            Join(user, room);
+            var areaData = AreaJson(room.Area, room.RoomIndex);
+            areaData["r"] = "ad";
+            areaData["re"] = "local";
+            areaData["daily_gems_mode"] = "client";
+            Reply(user, areaData);
+        }
+
+        private void Kick(SfsUser user, string targetName, string displayName)
+        {
+            var room = user.Room;
+            var target = targetName == null ? null : m_Users.GetValueOrDefault(targetName);
+            // Only the owner of the area may kick, and only someone in the same room.
+            if (room?.Area == null || room.Area.Owner != user.Name || target?.Room != room || target == user)
+                return;
+            Reply(target, new JsonObject { ["r"] = "rk", ["o"] = "kicked by owner" });
+            LeaveRoom(target);
+            Reply(user, new JsonObject { ["r"] = "rk", ["s"] = 1, ["d"] = displayName });
+        }
+
+        /// <summary>
+        /// A NetActor action: kept in the room's log (newest last, at most ActionLogLength) and
+        /// pushed to the room's other users as {r:"na", u, id, a, p, m}.
+        /// </summary>
+        private void NetActorAction(SfsUser user, JsonObject data)
+        {
+            var room = user.Room;
+            if (room == null || data["a"] == null)
+                return;
+            var action = new JsonObject
+            {
+                ["r"] = "na", ["u"] = user.Name, ["id"] = data["id"]?.DeepClone(), ["a"] = data["a"].DeepClone(),
+                ["p"] = data["p"]?.DeepClone(), ["m"] = data["m"]?.DeepClone(),
+                ["ts"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+            };
+            room.Actions.Add(action);
+            if (room.Actions.Count > ActionLogLength)
+                room.Actions.RemoveAt(0);
+            foreach (var member in room.Users.Where(m => m != user))
+                Reply(member, (JsonObject)action.DeepClone());
+        }
+    }
+}
