@@ -110,9 +110,16 @@ namespace StubServer.SmartFox
         /// <summary>Back office: drops a user's connection without a goodbye, as a network failure would.</summary>
         public bool Drop(string userName)
         {
-            SmartFoxSession session;
+            SmartFoxSession session = null;
             lock (m_Lock)
-                session = m_Users.TryGetValue(userName, out var user) ? user.Session : null;
+            {
+                if (m_Users.TryGetValue(userName, out var user))
+                {
+                    session = user.Session;
+                    Remove(user);
+                    session.User = null;
+                }
+            }
             session?.Close();
             return session != null;
         }
