@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using StubServer.SmartFox;
+using Norravik.Smartfox.Networking;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,7 @@ namespace Tests.Sfs006
 
         public async Task InitializeAsync()
         {
+            EngineLoop.Reset();
             m_App = StubServer.ServerHost.Build(new[] { "--urls", "http://127.0.0.1:0", "--SmartFox:Port=0", "--SmartFox:SslPort=-1" });
             await m_App.StartAsync();
             m_Server = SmartFoxServer.For(m_App);
@@ -55,6 +57,7 @@ namespace Tests.Sfs006
                 Assert.True(DateTime.UtcNow < end, "timed out");
                 foreach (var wrapper in m_Wrappers)
                     wrapper.ProcessEvents();
+                EngineLoop.Frame(0.02f);
                 Thread.Sleep(5);
             }
         }
@@ -185,6 +188,53 @@ namespace Tests.Sfs006
             annaAgain.Connect("127.0.0.1", port, false, 5000, false, false, false);
             PumpUntil(() => errors.Count == 2);
             Assert.Equal(eSFSError.ConnectionFailed, errors[1]);
+        }
+
+        [Fact]
+        public void NetActorActionsReachTheRoomAndTheKeptStateIsReplayedToLateComers()
+        {
+            var anna = NewWrapper("anna");
+            var annaResponses = LogIn(anna, "anna");
+            var bob = NewWrapper("bob");
+            var bobResponses = LogIn(bob, "bob");
+            var annaActors = new NetActorSystem(null);
+            annaActors.OnConnect();
+            anna.OnReceivedExtensionResponse += (s, e) => annaActors.OnMessageRecieved((Dictionary<string, object>)e.obj);
+            anna.SendXt("me", "rr", new Hashtable { { "id", 1 } });
+            bob.SendXt("me", "rr", new Hashtable { { "id", 1 } });
+            PumpUntil(() => annaResponses.Any(r => (string)r["r"] == "ad") && bobResponses.Any(r => (string)r["r"] == "ad"));
+
+            bob.SendXt("me", "na", new Hashtable
+            {
+                { "actor_id", "lamp" },
+                { "actions", new[] { new Hashtable { { "a", "var" }, { "p", new Hashtable { { "k", "on" }, { "v", 1 } } } } } },
+            });
+            PumpUntil(() => annaActors.GetActor("lamp") is NetActor lamp && lamp.HasInitialized);
+            var variable = annaActors.GetActor("lamp").GetServerVariable("on");
+            Assert.Equal(1L, variable.GetLong());
+
+            int changes = 0;
+            variable.OnChanged += () => changes++;
+            bob.SendXt("me", "na", new Hashtable
+            {
+                { "actor_id", "lamp" },
+                { "actions", new[] { new Hashtable { { "a", "var" }, { "p", new Hashtable { { "k", "on" }, { "v", 0 } } } } } },
+            });
+            PumpUntil(() => changes == 1);
+            Assert.Equal(0L, variable.GetLong());
+
+            // Whoever joins later is given the actor as the room keeps it.
+            var carl = NewWrapper("carl");
+            var carlResponses = LogIn(carl, "carl");
+            var carlActors = new NetActorSystem(null);
+            carlActors.OnConnect();
+            carl.OnReceivedExtensionResponse += (s, e) => carlActors.OnMessageRecieved((Dictionary<string, object>)e.obj);
+            carl.SendXt("me", "rr", new Hashtable { { "id", 1 } });
+            PumpUntil(() => carlActors.GetActor("lamp") is NetActor lamp && lamp.HasInitialized);
+            Assert.Equal(0L, carlActors.GetActor("lamp").GetServerVariable("on").GetLong());
+
+            bob.SendXt("me", "na", new Hashtable { { "actor_id", "lamp" }, { "actions", new[] { new Hashtable { { "a", "destroy" } } } } });
+            PumpUntil(() => annaActors.GetActor("lamp") == null && carlActors.GetActor("lamp") == null);
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the game's SmartFox zone "Life" and its "me" and "chat" extensions: users, rooms (one a
 // room index of an area), public and private messages, room and user variables, the join, scene-list,
-// room-switch, kick, block and platform-data requests, chat history, node chat groups and the NetActor
-// actions that clients push to each other, all in memory (see SmartFoxServer.cs for the transport).
+// room-switch, kick, block and platform-data requests, chat history, node chat groups and the
+// room's NetActors with the actions pushed to them (kept, and replayed to whoever joins), all in memory (see SmartFoxServer.cs for the transport).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,8 +47,10 @@ namespace StubServer.SmartFox
         public JsonObject Variables = new();
         public List<SfsUser> Users = new();
         public List<JsonObject> History = new();
-        public List<JsonObject> Actions = new();
+        /// <summary>The room's NetActors and the actions each was sent, oldest first.</summary>
+        public Dictionary<string, List<JsonObject>> Actors = new();
         public Dictionary<string, JsonNode> ChatGroups = new();
+        public int LastActionId;
 
         public JsonObject ToJson(bool withUsers)
         {
@@ -281,6 +283,8 @@ namespace StubServer.SmartFox
             room.Users.Add(user);
             user.Session.Send(new JsonObject { ["t"] = "joinOK", ["room"] = room.ToJson(true) });
             Broadcast(room, new JsonObject { ["t"] = "uER", ["room"] = room.Id, ["user"] = user.ToJson() }, user);
+            if (room.Actors.Count > 0)
+                Reply(user, ActorsMessage("create_actors", room, room.Actors.Keys));
         }
 
         private void LeaveRoom(SfsUser user)
@@ -419,11 +423,11 @@ namespace StubServer.SmartFox
                     Kick(user, (string)data["f"], (string)data["d"]);
                     break;
                 case "na":
-                    NetActorAction(user, data);
+                    NetActorActions(user, data);
                     break;
                 case "naa":
-                    var actions = user.Room?.Actions ?? new List<JsonObject>();
-                    Reply(user, new JsonObject { ["r"] = "naa", ["l"] = new JsonArray(actions.Select(a => (JsonNode)a.DeepClone()).ToArray()) });
+                    if (user.Room != null)
+                        Reply(user, ActorsMessage("create_actors", user.Room, user.Room.Actors.Keys));
                     break;
             }
         }
@@ -538,25 +542,71 @@ namespace StubServer.SmartFox
         }
 
         /// <summary>
-        /// A NetActor action: kept in the room's log (newest last, at most ActionLogLength) and
-        /// pushed to the room's other users as {r:"na", u, id, a, p, m}.
+        /// Actions for one NetActor of the room: {actor_id, actions: [{c, a, p, ...}]}. Each action is
+        /// stamped with the room's next action id and the server time and kept; everyone in the room
+        /// (the sender too) gets them as "data_actors", or as "create_actors" when the actor is new.
+        /// An action "destroy" without "c" removes the actor: "destroy_actors" {actor_ids}.
         /// </summary>
-        private void NetActorAction(SfsUser user, JsonObject data)
+        private void NetActorActions(SfsUser user, JsonObject data)
         {
             var room = user.Room;
-            if (room == null || data["a"] == null)
+            var actorId = (string)data["actor_id"];
+            if (room == null || string.IsNullOrEmpty(actorId) || data["actions"] is not JsonArray actions)
                 return;
-            var action = new JsonObject
+
+            bool created = !room.Actors.TryGetValue(actorId, out var kept);
+            if (created)
+                room.Actors[actorId] = kept = new List<JsonObject>();
+
+            var sent = new JsonArray();
+            foreach (var node in actions.OfType<JsonObject>())
             {
-                ["r"] = "na", ["u"] = user.Name, ["id"] = data["id"]?.DeepClone(), ["a"] = data["a"].DeepClone(),
-                ["p"] = data["p"]?.DeepClone(), ["m"] = data["m"]?.DeepClone(),
-                ["ts"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+                if ((string)node["a"] == "destroy" && node["c"] == null)
+                {
+                    room.Actors.Remove(actorId);
+                    Broadcast(room, XtRes(new JsonObject { ["r"] = "destroy_actors", ["actor_ids"] = new JsonArray(actorId) }), null);
+                    return;
+                }
+                var action = (JsonObject)node.DeepClone();
+                action["id"] = ++room.LastActionId;
+                action["ts"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                kept.Add(action);
+                sent.Add(action.DeepClone());
+            }
+            // The oldest actions go first once there are too many, but never a component's "add".
+            while (kept.Count > ActionLogLength)
+            {
+                int oldest = kept.FindIndex(k => (string)k["a"] != "add");
+                if (oldest < 0)
+                    break;
+                kept.RemoveAt(oldest);
+            }
+
+            var message = new JsonObject
+            {
+                ["r"] = created ? "create_actors" : "data_actors",
+                ["actor_data"] = new JsonArray(new JsonObject { ["actor_id"] = actorId, ["actions"] = sent }),
             };
-            room.Actions.Add(action);
-            if (room.Actions.Count > ActionLogLength)
-                room.Actions.RemoveAt(0);
-            foreach (var member in room.Users.Where(m => m != user))
-                Reply(member, (JsonObject)action.DeepClone());
+            Broadcast(room, XtRes(message), null);
         }
+
+        /// <summary>The kept state of these actors, as one message of kind r.</summary>
+        private static JsonObject ActorsMessage(string r, SfsRoom room, IEnumerable<string> actorIds)
+        {
+            var actorData = new JsonArray();
+            foreach (var id in actorIds)
+            {
+                var actions = new JsonArray(room.Actors[id].Select(a =>
+                {
+                    var copy = (JsonObject)a.DeepClone();
+                    copy["pst"] = true;
+                    return (JsonNode)copy;
+                }).ToArray());
+                actorData.Add(new JsonObject { ["actor_id"] = id, ["actions"] = actions });
+            }
+            return new JsonObject { ["r"] = r, ["actor_data"] = actorData };
+        }
+
+        private static JsonObject XtRes(JsonObject data) => new() { ["t"] = "xtRes", ["type"] = "json", ["data"] = data };
     }
 }
