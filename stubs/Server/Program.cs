@@ -30,6 +30,7 @@ namespace StubServer
 
             // game web API, CDN files and SmartFox (006): map here
             Game.GameWebModule.Map(app);
+            SmartFox.SmartFoxServer.Map(app);
             return app;
         }
     }
