@@ -24,7 +24,7 @@ namespace Tests.Web006
 
         public async Task InitializeAsync()
         {
-            m_App = StubServer.ServerHost.Build(new[] { "--urls", "http://127.0.0.1:0" }.Concat(Settings).ToArray());
+            m_App = StubServer.ServerHost.Build(new[] { "--urls", "http://127.0.0.1:0", "--SmartFox:Port=0", "--SmartFox:SslPort=-1" }.Concat(Settings).ToArray());
             await m_App.StartAsync();
             m_Http = new HttpClient { BaseAddress = new Uri(m_App.Urls.First() + "/") };
         }
@@ -161,15 +161,12 @@ namespace Tests.Web006
         }
 
         [Fact]
-        public async Task SfsToken_IsASignatureTheServerAcceptsForThatUserOnly()
+        public async Task SfsToken_IsTheSignatureTheSmartFoxZoneChecksForThatUser()
         {
             string player = await Login("player@example.com", "password1");
             (_, JsonObject body) = await Call("auth/1/sfs/1/token", null, player);
-            string signature = (string)body["signature"];
-            var module = StubServer.Game.GameWebModule.Of(m_App);
-            Assert.True(module.CheckSfsSignature(signature, out long userId));
-            Assert.Equal(1001, userId);
-            Assert.False(module.CheckSfsSignature(signature.Replace("1001.", "1002."), out _));
+            Assert.Equal(StubServer.SmartFox.SmartFoxServer.SignatureFor(m_App.Configuration, "1001"), (string)body["signature"]);
+            Assert.NotEqual(StubServer.SmartFox.SmartFoxServer.SignatureFor(m_App.Configuration, "1002"), (string)body["signature"]);
         }
     }
 

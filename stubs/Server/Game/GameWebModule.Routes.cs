@@ -38,7 +38,12 @@ namespace StubServer.Game
             WithSession("gdpr/1/data/1/request", call => GameReply.Ok(new JsonObject { ["retry_at"] = DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeSeconds() }));
 
             // Session and profile.
-            WithSession("auth/1/sfs/1/token", call => GameReply.Ok(new JsonObject { ["signature"] = IssueSfsSignature(call.Account.UserId) }));
+            // The SmartFox zone login takes the player's SouqaID and this signature as its password.
+            WithSession("auth/1/sfs/1/token", call => GameReply.Ok(new JsonObject
+            {
+                ["signature"] = SmartFox.SmartFoxServer.SignatureFor(Settings, call.Account.UserId.ToString()),
+                ["souqa_id"] = call.Account.UserId.ToString(),
+            }));
             WithSession("profile/1/profile/1/get", ProfileGet);
             WithSession("profile/1/profile/1/set", ProfileSet);
             WithSession("profile/1/username/1/update", UpdateUsername);

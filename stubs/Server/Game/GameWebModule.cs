@@ -173,32 +173,6 @@ namespace StubServer.Game
             return session;
         }
 
-        /// <summary>The one-time SmartFox login signature: "userId.expiry.mac".</summary>
-        public string IssueSfsSignature(long userId)
-        {
-            long expires = DateTimeOffset.UtcNow.AddMinutes(5).ToUnixTimeSeconds();
-            string text = userId + "." + expires;
-            return text + "." + Mac(text);
-        }
-
-        /// <summary>True for a signature IssueSfsSignature made that has not expired; gives its user id.</summary>
-        public bool CheckSfsSignature(string signature, out long userId)
-        {
-            userId = 0;
-            string[] parts = signature?.Split('.');
-            if (parts == null || parts.Length != 3 || !long.TryParse(parts[0], out long id) || !long.TryParse(parts[1], out long expires))
-            {
-                return false;
-            }
-            if (expires < DateTimeOffset.UtcNow.ToUnixTimeSeconds()
-                || !CryptographicOperations.FixedTimeEquals(Encoding.ASCII.GetBytes(Mac(parts[0] + "." + parts[1])), Encoding.ASCII.GetBytes(parts[2])))
-            {
-                return false;
-            }
-            userId = id;
-            return true;
-        }
-
         private readonly byte[] m_MacKey = RandomNumberGenerator.GetBytes(32);
 
         private string Mac(string text)
