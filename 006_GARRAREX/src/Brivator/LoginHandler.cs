@@ -152,8 +152,9 @@ namespace Brivator
 		}
 
 		/// <summary>
-		/// Loads the signed-in player's profile and takes the session fields it carries (user id,
-		/// debug flags, Helpshift HMAC, client token). Null when the profile could not be loaded.
+		/// Loads the signed-in player's profile into Services.User and takes the session fields it
+		/// carries (user id, debug flags, Helpshift HMAC, client token). Null when the profile could
+		/// not be loaded.
 		/// </summary>
 		public async UniTask<Dictionary<string, object>> GetProfileData(Timeline timeline)
 		{
@@ -170,6 +171,7 @@ namespace Brivator
 			}
 
 			Dictionary<string, object> profile = request.ResponseData;
+			GARRAREX.Services.User.LoadProfile(profile);
 			WebServices.Session.ProcessProfileUserId(profile);
 			WebServices.Session.ProcessProfileDebugData(profile);
 			if (profile.GetValidEntry("helpshift_hmac", out string hmac))

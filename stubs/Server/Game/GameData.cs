@@ -19,6 +19,8 @@ namespace StubServer.Game
         public byte[] PasswordHash;
         public bool Guest;
         public bool AllowEmailMarketing;
+        public long Created = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        public JsonObject UserEntries = new JsonObject();
         public long EmailChangedAt;
         public long Coins;
         public long Gems;
@@ -36,7 +38,7 @@ namespace StubServer.Game
         public string DateOfBirth;
         public int? ClaimedAge;
         public string LoginToken;
-        public JsonObject PushPreferences = new JsonObject { ["mails"] = true, ["gifts"] = true, ["friends"] = true, ["chat"] = true, ["daily_tasks"] = true };
+        public JsonObject PushPreferences = new JsonObject { ["mail_notify"] = true, ["gift_notify"] = true, ["buddyreq_notify"] = true, ["chat_notify"] = true, ["daily_tasks_notify"] = true };
 
         public bool CheckPassword(string password)
         {

@@ -58,14 +58,14 @@ namespace StubServer.Game
             WithSession("ws/1/sift/1/validate", call => GameReply.Ok(new JsonObject { ["text"] = call.Text("text") }));
             WithSession("ws/1/branch/1/lookup", call => GameReply.Error(404, "link not found"));
             WithSession("push/1/device/1/register", call => GameReply.Ok());
-            WithSession("push/1/preferences/1/get", call => GameReply.Ok(call.Account.PushPreferences.DeepClone()));
+            WithSession("push/1/preferences/1/get", call => GameReply.Ok(new JsonObject { ["preferences"] = call.Account.PushPreferences.DeepClone() }));
             WithSession("push/1/preferences/1/set", call =>
             {
                 foreach (KeyValuePair<string, JsonNode> entry in call.Body)
                 {
                     call.Account.PushPreferences[entry.Key] = entry.Value?.DeepClone();
                 }
-                return GameReply.Ok(call.Account.PushPreferences.DeepClone());
+                return GameReply.Ok(new JsonObject { ["preferences"] = call.Account.PushPreferences.DeepClone() });
             });
             WithSession("metrics/1/event/1/submit", call => GameReply.Ok());
             Public("metrics/1/telemetry/1/submit", call => GameReply.Ok());
@@ -384,6 +384,10 @@ namespace StubServer.Game
                 profile["claimed_age"] = account.ClaimedAge;
                 profile["guest"] = account.Guest;
                 profile["has_password"] = account.PasswordHash != null;
+                profile["created"] = account.Created;
+                profile["friend_code"] = "F" + account.UserId;
+                profile["linked"] = new JsonObject(account.LinkedPlatforms.Select(p => new KeyValuePair<string, JsonNode>(p.Key, p.Value)));
+                profile["user_entries"] = account.UserEntries.DeepClone();
                 profile["allow_email_marketing"] = account.AllowEmailMarketing;
                 profile["flags"] = new JsonObject { ["admin"] = false };
                 profile["debug"] = false;
@@ -392,8 +396,17 @@ namespace StubServer.Game
             return GameReply.Ok(profile);
         }
 
+        private static readonly string[] s_ProfileTexts = { "location", "mood", "favourite_music", "favourite_film", "favourite_fashion", "favourite_hobby" };
+
         private GameReply ProfileSet(GameCall call)
         {
+            foreach (string field in s_ProfileTexts)
+            {
+                if (call.Body[field] != null)
+                {
+                    call.Account.UserEntries[field] = call.Text(field);
+                }
+            }
             if (call.Body["dob"] != null)
             {
                 call.Account.DateOfBirth = call.Text("dob");

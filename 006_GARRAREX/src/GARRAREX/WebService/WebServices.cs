@@ -308,11 +308,11 @@ namespace GARRAREX.WebService
 		{
 			return Submit("push/1/preferences/1/set", new Dictionary<string, object>
 			{
-				{ "mails", mails },
-				{ "gifts", gifts },
-				{ "friends", friends },
-				{ "chat", chat },
-				{ "daily_tasks", dailyTasks },
+				{ "mail_notify", mails },
+				{ "gift_notify", gifts },
+				{ "buddyreq_notify", friends },
+				{ "chat_notify", chat },
+				{ "daily_tasks_notify", dailyTasks },
 			});
 		}
 
