@@ -183,6 +183,26 @@ namespace StubServer.Game
                 return GameReply.Ok();
             });
 
+            // External merchandise shop: an account link is kept; there is no merchandise and no payment here.
+            WithSession("ecom/1/shop/1/products", call => GameReply.Ok(new JsonObject { ["products"] = new JsonArray() }));
+            WithSession("ecom/1/shop/1/account", call => call.Account.LinkedPlatforms.ContainsKey("ecom")
+                ? GameReply.Ok(new JsonObject { ["linked"] = true })
+                : GameReply.Error(404, "account not linked"));
+            WithSession("ecom/1/shop/1/account_status", call => GameReply.Ok(new JsonObject { ["linked"] = call.Account.LinkedPlatforms.ContainsKey("ecom") }));
+            WithSession("ecom/1/shop/1/account_link", call =>
+            {
+                if (call.Account.LinkedPlatforms.ContainsKey("ecom"))
+                {
+                    return GameReply.Error(409, "account already linked");
+                }
+                call.Account.LinkedPlatforms["ecom"] = call.Text("auth_code") ?? string.Empty;
+                return GameReply.Ok(new JsonObject { ["linked"] = true });
+            });
+            WithSession("ecom/1/shop/1/account_unlink", call => call.Account.LinkedPlatforms.Remove("ecom") ? GameReply.Ok() : GameReply.Error(404, "account not linked"));
+            WithSession("ecom/1/shop/1/prepare_order", call => GameReply.Error(404, "product not found"));
+            WithSession("ecom/1/shop/1/shipping_address", call => GameReply.Error(404, "order not found"));
+            WithSession("ecom/1/shop/1/place_order", call => GameReply.Error(402, "payment not verified"));
+
             RegisterAreaRoutes();
             RegisterGroupRoutes();
         }
