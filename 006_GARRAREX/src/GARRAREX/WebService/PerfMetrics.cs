@@ -16,9 +16,9 @@ namespace GARRAREX.WebService
 		public static bool IsReady => HasServerTime;
 
 		/// <summary>The header name and "session:sequence"; each call takes the next sequence number.</summary>
-		public static (string, string) GetJourneyTag()
+		public static System.Collections.Generic.KeyValuePair<string, string> GetJourneyTag()
 		{
-			return (WebRequest.JourneySeqHeader, Session.SessionData.GameSessionID + ":" + WebServices.Session.SequenceID);
+			return new System.Collections.Generic.KeyValuePair<string, string>(WebRequest.JourneySeqHeader, Session.SessionData.GameSessionID + ":" + WebServices.Session.SequenceID);
 		}
 
 		/// <summary>The server's time now, in Unix milliseconds.</summary>

@@ -73,9 +73,9 @@ namespace GARRAREX.WebService
 		/// <summary>Seconds before a request without an answer fails.</summary>
 		public static int RequestTimeoutSeconds = 30;
 
-		static Environment.Environment s_Environment = Environment.Environment.ProductionEnvironment;
+		static global::GARRAREX.WebService.Environment.Environment s_Environment = global::GARRAREX.WebService.Environment.Environment.ProductionEnvironment;
 
-		public static Environment.Environment Environment => s_Environment;
+		public static global::GARRAREX.WebService.Environment.Environment Environment => s_Environment;
 
 		public static SessionData Session { get; } = new SessionData();
 
@@ -93,7 +93,7 @@ namespace GARRAREX.WebService
 		/// <summary>The response header telling why an order answered 206.</summary>
 		public const string AvakinPartialContentReasonHeader = "X-Norravik-PartialContent-Reason";
 
-		public static void ChangeEnvironment(Environment.Environment environment)
+		public static void ChangeEnvironment(global::GARRAREX.WebService.Environment.Environment environment)
 		{
 			if (environment == null)
 			{
