@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using AvakinShadowFeature = EvleNo.EvtelixShadowFeature;
 
 namespace EvleNo
 {

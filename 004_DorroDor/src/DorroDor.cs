@@ -9,7 +9,8 @@ namespace DorroDor
     {
         Hair,
         Cape,
-        Skirt
+        Skirt,
+        Static
     }
 
     public enum MotionKind

@@ -146,7 +146,26 @@ namespace DorroDor {
         }
         private static Dictionary<TextT, TypeT> Decode(TextT json) {
             MethodT parse = Type.GetType("Newtonsoft.Json.JsonConvert, Newtonsoft.Json")?.GetMethod("DeserializeObject", new[] { typeof(string), typeof(Type) });
-            return parse?.Invoke(null, new object[] { json, typeof(Dictionary<TextT, TypeT>) }) as Dictionary<TextT, TypeT>;
+            return Plain(parse?.Invoke(null, new object[] { json, typeof(Dictionary<TextT, TypeT>) })) as Dictionary<TextT, TypeT>;
+        }
+        // The reader hands nested objects and arrays back as its own tokens; they are read as plain dictionaries and lists.
+        private static TypeT Plain(TypeT value) {
+            TextT kind = value?.GetType().Name;
+            if (value is Dictionary<TextT, TypeT> || kind == "JObject") {
+                Dictionary<TextT, TypeT> fields = new Dictionary<TextT, TypeT>();
+                foreach (TypeT pair in (IEnumerable)value) {
+                    fields[(TextT)pair.GetType().GetProperty("Key").GetValue(pair)] = Plain(pair.GetType().GetProperty("Value").GetValue(pair));
+                }
+                return fields;
+            }
+            if (kind == "JArray") {
+                List<TypeT> items = new List<TypeT>();
+                foreach (TypeT item in (IEnumerable)value) {
+                    items.Add(Plain(item));
+                }
+                return items;
+            }
+            return kind == "JValue" ? value.GetType().GetProperty("Value").GetValue(value) : value;
         }
         public static TextT Encode(TypeT value) {
             MethodT write = Type.GetType("Newtonsoft.Json.JsonConvert, Newtonsoft.Json")?.GetMethod("SerializeObject", new[] { typeof(object) });
@@ -483,8 +502,8 @@ namespace DorroDor {
                 }
                 object original = null;
                 foreach (TypeT candidate in bone.Value) {
-                    VecT[] points = (VecT[])Read(candidate, "Vertices");
-                    if (original is null || (IntT)Read(candidate, "UvSet") < (IntT)Read(original, "UvSet") || (IntT)Read(candidate, "UvSet") == (IntT)Read(original, "UvSet") && points.Length > ((VecT[])Read(original, "Vertices")).Length) {
+                    VecT[] found = (VecT[])Read(candidate, "Vertices");
+                    if (original is null || (IntT)Read(candidate, "UvSet") < (IntT)Read(original, "UvSet") || (IntT)Read(candidate, "UvSet") == (IntT)Read(original, "UvSet") && found.Length > ((VecT[])Read(original, "Vertices")).Length) {
                         original = candidate;
                     }
                 }

@@ -1,0 +1,244 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using global::EvleNo;
+using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.RenderGraphModule;
+using UnityEngine.Rendering.Universal;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.EvleNo
+{
+    [CollectionDefinition("EvleNo", DisableParallelization = true)]
+    public sealed class EvleNoCollection
+    {
+    }
+
+    // Jobs E1-E8 through the part's own classes, then the rules they rest on.
+    [Collection("EvleNo")]
+    public sealed class EvleNoTests
+    {
+        static List<string> Logged(Action action)
+        {
+            var lines = new List<string>();
+            Application.LogCallback hook = (condition, stackTrace, type) => lines.Add(condition);
+            Application.logMessageReceived += hook;
+            try { action(); }
+            finally { Application.logMessageReceived -= hook; }
+            return lines;
+        }
+
+        // E1: the glass theme is chosen, clamped and kept in PlayerPrefs; a custom colour switches to the custom theme.
+        [Fact]
+        public void GlassTheme_KeepsThemeAndCustomColour()
+        {
+            GlassTheme.Theme = 3;
+            Assert.Equal(3, GlassTheme.Theme);
+            Assert.Equal(3, PlayerPrefs.GetInt("valmetix_glass_theme", -1));
+            GlassTheme.Theme = 99;
+            Assert.Equal(GlassTheme.Names.Length - 1, GlassTheme.Theme);
+
+            GlassTheme.SetCustom(new Color(0.2f, 0.4f, 0.6f, 0.5f), 1.7f);
+            Assert.Equal(GlassTheme.CustomIndex, GlassTheme.Theme);
+            Assert.Equal(1f, GlassTheme.CustomStrength);
+            Assert.Equal(1f, GlassTheme.CustomColor.a);
+            Assert.Equal("336699", PlayerPrefs.GetString("valmetix_glass_color", ""));
+
+            GlassTheme.Enabled = false;
+            Assert.False(GlassTheme.Enabled);
+            Assert.Equal(0, PlayerPrefs.GetInt("valmetix_glass_ui", -1));
+            GlassTheme.Enabled = true;
+        }
+
+        // E1 rule: the blur is a halving chain down to the glass's minimum width and back up one level short; the copy kept is that level.
+        [Fact]
+        public void GlassBlurPass_RecordsTheKawaseChain()
+        {
+            var pass = new GlassBlurPass(null);
+            var graph = new RenderGraph();
+            var frame = new ContextContainer();
+            frame.Get<UniversalResourceData>().activeColorTexture = graph.CreateTexture(new TextureDesc(1920, 1080));
+
+            pass.RecordRenderGraph(graph, frame);
+
+            // log2(1920 / 300) gives 2 levels down, 1 back up, and the keep copy.
+            Assert.Equal(4, graph.passCount);
+            Assert.Equal(960, pass.Kept.rt.width);
+            Assert.Equal(540, pass.Kept.rt.height);
+            graph.Execute();
+
+            var back = new ContextContainer();
+            back.Get<UniversalResourceData>().isActiveTargetBackBuffer = true;
+            var empty = new RenderGraph();
+            pass.RecordRenderGraph(empty, back);
+            Assert.Equal(0, empty.passCount);
+        }
+
+        // E2: the settings page gets the shadow and physics sliders, and moving them sets the shadow feature and its preferences.
+        [Fact]
+        public void SettingsMenu_AddsSlidersThatDriveTheShadow()
+        {
+            var page = new ControlsPage();
+            SettingsMenu.Attach(page);
+            Assert.Equal(9, page.cells.Count);
+            SettingsMenu.Attach(page);
+            Assert.Equal(9, page.cells.Count);
+            var cells = page.cells.Cast<generic_slider_cell>().ToList();
+            Assert.Equal("AvakinShadow_Enabled", cells[0].key);
+            Assert.All(cells, cell => Assert.False(cell.fromServer));
+
+            SettingsMenu.HandleSlider("AvakinShadow_Length", 3);
+            SettingsMenu.HandleSlider("AvakinShadow_Direction", 9);
+            SettingsMenu.HandleSlider("AvakinShadow_Softness", 0);
+            SettingsMenu.HandleSlider("AvakinShadow_Picture", 7);
+            SettingsMenu.HandleSlider("AvakinShadow_Enabled", 0);
+            Assert.Equal(2.6f, EvtelixShadowFeature.Length);
+            Assert.Equal(315f, EvtelixShadowFeature.AzimuthDegrees);
+            Assert.Equal(1f, EvtelixShadowFeature.Softness);
+            Assert.Equal(3, EvtelixShadowFeature.Picture);
+            Assert.False(EvtelixShadowFeature.Enabled);
+
+            // What the sliders stored is what the feature reads back.
+            EvtelixShadowFeature.SetLength(1f, 0f);
+            EvtelixShadowFeature.Enabled = true;
+            EvtelixShadowFeature.ValmetixReadPreferences();
+            Assert.Equal(2.6f, EvtelixShadowFeature.Length);
+            Assert.Equal(315f, EvtelixShadowFeature.AzimuthDegrees);
+            Assert.False(EvtelixShadowFeature.Enabled);
+            EvtelixShadowFeature.Enabled = true;
+            PlayerPrefs.SetInt("AvakinShadow_Enabled", 1);
+        }
+
+        // E2 rule: the light falls down and across by the shadow length, toward the side the azimuth names.
+        [Fact]
+        public void ShadowLight_FollowsLengthAndAzimuth()
+        {
+            EvtelixShadowFeature.SetLength(1f, 45f);
+            Vector3 right = EvtelixShadowFeature.LightDirection;
+            Assert.True(right.x > 0.7f && right.y < -0.7f && Mathf.Abs(right.z) < 1e-4f);
+            EvtelixShadowFeature.SetLength(2f, 135f + 360f);
+            Assert.Equal(135f, EvtelixShadowFeature.AzimuthDegrees);
+            Vector3 back = EvtelixShadowFeature.LightDirection;
+            Assert.Equal(2f, -back.z / -back.y, 3);
+        }
+
+        // E3: choosing the Ultra cell turns Ultra on and refreshes the page; any other quality cell turns it off.
+        [Fact]
+        public void UltraQuality_FollowsTheQualityCells()
+        {
+            var page = new QualityPage();
+            UltraQuality.AttachQuality(page);
+            Assert.Single(page._rows);
+            UltraQuality.AttachQuality(page);
+            Assert.Single(page._rows);
+
+            Assert.True(UltraQuality.HandleQuality(page, "QualitySettings_3"));
+            Assert.True(UltraQuality.Enabled);
+            Assert.Equal(1, PlayerPrefs.GetInt("valmetix_quality_ultra", 0));
+            Assert.Equal(1, page.updates);
+
+            Assert.False(UltraQuality.HandleQuality(page, "QualitySettings_1"));
+            Assert.False(UltraQuality.Enabled);
+            Assert.Equal("SettingsQualityHigh", UltraQuality.QualityTextKey("SettingsQualityHigh"));
+        }
+
+        public sealed class StockBinder : MonoBehaviour
+        {
+        }
+
+        // E4: aux data turns first person on with its eye offsets, sets avatar sizes and speeds, and flies the camera.
+        [Fact]
+        public void AuxData_SetsCameraAndAvatarModes()
+        {
+            CameraFraming.OnAuxData(new Dictionary<string, object> { ["text"] = "1,0.2,0.3", ["avtune"] = "1.5;alice,2,0.5;bob,20" });
+
+            string firstPerson = FirstPerson.Describe();
+            Assert.Contains("wanted=True", firstPerson);
+            Assert.Contains("eye=0.200 0.300", firstPerson);
+            Assert.Equal("Own=1.5 Applied=1 ln(2) (alice x2 ~0.5:-:s-1 (bob x1 ~1:-:s-1", SizeSpeed.Describe());
+            Assert.False(FirstPerson.Start("0"));
+            Assert.False(FirstPerson.Start("1,high"));
+            Assert.Equal("first person server off", FirstPerson.Stop("server"));
+            Assert.Equal("first person off already", FirstPerson.Stop("server"));
+
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            StockBinder steering = camera.AddComponent<StockBinder>();
+            FreeCam.OnAuxData(new Dictionary<string, object> { ["action"] = "on" });
+            Assert.False(steering.enabled);
+            Assert.NotNull(camera.GetComponent<RlkCameraFly>());
+            Assert.Equal(5f, camera.GetComponent<RlkCameraFly>().speed);
+            FreeCam.OnLeaveScene();
+            Assert.True(steering.enabled);
+            UnityEngine.Object.Destroy(camera);
+        }
+
+        // E5: the welcome screen is built once over the connect panel, and its invite link opens the invitation.
+        [Fact]
+        public void WelcomeScreen_BuildsOnceAndOpensTheInvite()
+        {
+            var panel = new GameObject("Panel_LoginWelcome", typeof(RectTransform));
+            new GameObject("BackgroundContainer", typeof(RectTransform)).transform.SetParent(panel.transform, false);
+            var row = new GameObject("Buttons", typeof(RectTransform));
+            row.transform.SetParent(panel.transform, false);
+            var login = new GameObject("BtnLogin", typeof(RectTransform), typeof(Button));
+            login.transform.SetParent(row.transform, false);
+            var invite = new InviteLanding.Invite { Url = "https://example.invalid/invite", Link = "Get an invite", Title = "Welcome" };
+
+            Assert.True(WelcomeScreen.Build(panel.transform, login.GetComponent<Button>(), invite));
+            Assert.False(WelcomeScreen.Build(panel.transform, login.GetComponent<Button>(), invite));
+            Assert.NotNull(panel.transform.Find("ValmetixWelcomePhoto"));
+            Assert.Equal(Vector3.zero, row.transform.localScale);
+
+            var lines = Logged(() => panel.transform.Find("ValmetixWelcomeInvite").GetComponent<Button>().onClick.Invoke());
+            Assert.Contains(lines, line => line.Contains("https://example.invalid/invite"));
+
+            Assert.True(WelcomeScreen.Plain(panel.transform));
+            Assert.False(WelcomeScreen.Plain(panel.transform));
+            UnityEngine.Object.Destroy(panel);
+        }
+
+        // E6: without the game's font switcher the system font filter stops itself and says why.
+        [Fact]
+        public void SystemFontFilter_StopsWithoutTheFontSwitcher()
+        {
+            var host = new GameObject("EvleNoFonts");
+            SystemFontFilter filter = host.AddComponent<SystemFontFilter>();
+            typeof(SystemFontFilter).GetMethod("LateUpdate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(filter, null);
+            Assert.False(filter.enabled);
+            Assert.Equal("manager type not found; manager not reached", SystemFontFilter.Report());
+            UnityEngine.Object.Destroy(host);
+        }
+
+        // E7: without the native AvakinVideo library the video bridge opens nothing but keeps its settings; the window sizing reports libobjc missing.
+        [Fact]
+        public void VideoBridge_TakesTheLibraryMissingPath()
+        {
+            var owner = new object();
+            Assert.False(MacVideo.OpenMedia(owner, "/tmp/none.mp4"));
+            Assert.False(MacVideo.CanPlay(owner));
+            MacVideo.SetVolume(owner, 3f);
+            MacVideo.SetPlaybackRate(owner, 9f);
+            Assert.Equal(1f, MacVideo.GetVolume(owner));
+            Assert.Equal(4f, MacVideo.GetPlaybackRate(owner));
+            Assert.Null(MacVideo.GetTexture(owner, 0));
+
+            Assert.StartsWith("window failed:", DevChannel.Run("window 800 600"));
+        }
+
+        // E8: the Android picker's answer reaches the profile-picture upload, looked up in the game by name.
+        [Fact]
+        public void ProfilePictureReceiver_HandsThePickToTheUpload()
+        {
+            var host = new GameObject("ValmetixProfilePictureReceiver");
+            ProfilePictureReceiver receiver = host.AddComponent<ProfilePictureReceiver>();
+            var lines = Logged(() => receiver.OnPicked("/tmp/picked.gif"));
+            Assert.Contains(lines, line => line.Contains("/tmp/picked.gif"));
+            lines = Logged(() => receiver.OnPicked(""));
+            Assert.Contains(lines, line => line.Contains("no profile picture picked"));
+            UnityEngine.Object.Destroy(host);
+        }
+    }
+}
