@@ -154,7 +154,8 @@ namespace DorroDor {
             if (value is Dictionary<TextT, TypeT> || kind == "JObject") {
                 Dictionary<TextT, TypeT> fields = new Dictionary<TextT, TypeT>();
                 foreach (TypeT pair in (IEnumerable)value) {
-                    fields[(TextT)pair.GetType().GetProperty("Key").GetValue(pair)] = Plain(pair.GetType().GetProperty("Value").GetValue(pair));
+                    Type entry = pair.GetType();
+                    fields[(TextT)(entry.GetProperty("Key") ?? entry.GetProperty("Name")).GetValue(pair)] = Plain(entry.GetProperty("Value").GetValue(pair));
                 }
                 return fields;
             }

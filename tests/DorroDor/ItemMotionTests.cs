@@ -7,9 +7,14 @@ using Xunit;
 namespace Tests.DorroDor
 {
     // Jobs D4 (procedural item motion) and D5 (avatar glow); then the motion formulas.
-    [Collection("DorroDor")]
+    [Collection("Engine")]
     public sealed class ItemMotionTests
     {
+        public ItemMotionTests()
+        {
+            EngineLoop.Reset();
+        }
+
         static (Transform root, ItemMotionDriver driver) Rig(MotionRule rule, float side, params string[] names)
         {
             Transform root = new GameObject("avatar").transform;

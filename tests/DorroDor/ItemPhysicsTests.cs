@@ -8,17 +8,13 @@ using Xunit;
 
 namespace Tests.DorroDor
 {
-    [CollectionDefinition("DorroDor", DisableParallelization = true)]
-    public sealed class DorroDorCollection
-    {
-    }
-
     // Jobs D1-D3: configuration, planning chains from meshes, simulating them; then the rules they rest on.
-    [Collection("DorroDor")]
+    [Collection("Engine")]
     public sealed class ItemPhysicsTests : IDisposable
     {
         public ItemPhysicsTests()
         {
+            EngineLoop.Reset();
             ItemPhysics.Restore();
             ItemPhysics.SetLocal(true, 1f, 1f, 1f);
             ItemPhysics.Enabled = true;

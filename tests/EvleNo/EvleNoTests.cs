@@ -11,15 +11,15 @@ using Xunit;
 
 namespace Tests.EvleNo
 {
-    [CollectionDefinition("EvleNo", DisableParallelization = true)]
-    public sealed class EvleNoCollection
-    {
-    }
-
     // Jobs E1-E8 through the part's own classes, then the rules they rest on.
-    [Collection("EvleNo")]
+    [Collection("Engine")]
     public sealed class EvleNoTests
     {
+        public EvleNoTests()
+        {
+            EngineLoop.Reset();
+        }
+
         static List<string> Logged(Action action)
         {
             var lines = new List<string>();
