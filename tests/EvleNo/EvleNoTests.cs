@@ -52,6 +52,55 @@ namespace Tests.EvleNo
             GlassTheme.Enabled = true;
         }
 
+        // E1, E2: the hooks install the glass engine and the shadow driver. A frame joins the shadow feature to the
+        // renderer; glass panels get the glass material; a rendered camera draws the shadow and queues the blur.
+        [Fact]
+        public void Install_JoinsShadowAndGlassToTheRenderer()
+        {
+            var asset = ScriptableObject.CreateInstance<UniversalRenderPipelineAsset>();
+            asset.renderScale = 0.5f;
+            GraphicsSettings.defaultRenderPipeline = asset;
+            try
+            {
+                EvtelixShadowHooks.Install();
+                EngineLoop.Frame(1f / 60f);
+                Assert.Contains(asset.scriptableRenderer.rendererFeatures, feature => feature is EvtelixShadowFeature);
+                Assert.Equal(1f, asset.renderScale);
+                Assert.True(EvtelixShadowFeature.Active);
+
+                var camera = new GameObject("UICamera").AddComponent<Camera>();
+                new GameObject("WorldCamera").AddComponent<Camera>().depth = -1f;
+                var panel = new GameObject("Panel_ChatNew2(Clone)", typeof(RectTransform), typeof(Canvas));
+                panel.GetComponent<Canvas>().worldCamera = camera;
+                var content = new GameObject("ContentRoot", typeof(RectTransform));
+                content.transform.SetParent(panel.transform, false);
+                var decor = new GameObject("DecorBackground", typeof(RectTransform), typeof(Image));
+                decor.transform.SetParent(content.transform, false);
+                Image image = decor.GetComponent<Image>();
+                Color own = new Color(0.5f, 0.4f, 0.3f, 1f);
+                image.color = own;
+
+                Canvas.ForceUpdateCanvases();
+                Assert.Equal("Evtelix/UAV Glass UI", image.material.shader.name);
+                Assert.Equal(Color.white, image.color);
+
+                RenderPipelineManager.Render(camera);
+                List<string> passes = asset.scriptableRenderer.lastGraph.passNames.ToList();
+                Assert.Equal(new[] { "EvtelixShadowDepth", "EvtelixShadowComposite" }, passes.Take(2));
+                Assert.True(passes.Count > 2);
+
+                GlassTheme.Enabled = false;
+                Canvas.ForceUpdateCanvases();
+                Assert.Equal(own, image.color);
+                GlassTheme.Enabled = true;
+            }
+            finally
+            {
+                GraphicsSettings.defaultRenderPipeline = null;
+                EngineLoop.Reset();
+            }
+        }
+
         // E1 rule: the blur is a halving chain down to the glass's minimum width and back up one level short; the copy kept is that level.
         [Fact]
         public void GlassBlurPass_RecordsTheKawaseChain()

@@ -107,7 +107,7 @@ namespace UnityEngine.Rendering.RenderGraphModule
             return new Builder<PassData>(this, passName, passData);
         }
 
-        /// <summary>Runs every recorded pass in order and forgets them.</summary>
+        /// <summary>Runs every recorded pass in order (a graph is one frame's).</summary>
         public void Execute()
         {
             foreach (Pass pass in m_Passes)
@@ -117,7 +117,6 @@ namespace UnityEngine.Rendering.RenderGraphModule
                 foreach (KeyValuePair<int, TextureHandle> global in pass.globals)
                     Shader.SetGlobalTexture(global.Key, global.Value.texture);
             }
-            m_Passes.Clear();
         }
 
         internal RenderTexture Texture(TextureHandle handle) => m_Textures[handle.index];

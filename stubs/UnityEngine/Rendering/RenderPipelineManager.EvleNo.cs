@@ -26,9 +26,7 @@ namespace UnityEngine.Rendering
             UniversalRenderPipelineAsset asset = GraphicsSettings.currentRenderPipeline as UniversalRenderPipelineAsset;
             if (asset != null)
             {
-                UniversalAdditionalCameraData data = camera.GetUniversalAdditionalCameraData();
-                ScriptableRenderer renderer = data.scriptableRenderer ?? asset.scriptableRenderer;
-                renderer?.Execute(camera);
+                camera.GetUniversalAdditionalCameraData().scriptableRenderer?.Execute(camera);
             }
             endCameraRendering?.Invoke(context, camera);
         }

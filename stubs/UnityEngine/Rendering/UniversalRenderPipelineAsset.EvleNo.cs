@@ -105,8 +105,16 @@ namespace UnityEngine.Rendering.Universal
 
     public partial class UniversalAdditionalCameraData : MonoBehaviour
     {
+        private ScriptableRenderer m_Renderer;
+
         public CameraRenderType renderType { get; set; }
-        public ScriptableRenderer scriptableRenderer { get; set; }
+
+        /// <summary>The camera's own renderer, else the active pipeline asset's.</summary>
+        public ScriptableRenderer scriptableRenderer
+        {
+            get { return m_Renderer ?? (GraphicsSettings.currentRenderPipeline as UniversalRenderPipelineAsset)?.scriptableRenderer; }
+            set { m_Renderer = value; }
+        }
     }
 
     public static partial class CameraExtensions
