@@ -94,6 +94,29 @@ namespace Tests.DorroDor
             UnityEngine.Object.Destroy(root.gameObject);
         }
 
+        // D5: the glow layer puts one glow material, carrying the clothing's glow textures, last on each clothing renderer.
+        [Fact]
+        public void GlowLayer_AddsOneGlowMaterialPerClothingRenderer()
+        {
+            var avatar = new GameObject("avatar");
+            var renderer = avatar.AddComponent<SkinnedMeshRenderer>();
+            var clothing = new Material(Shader.Find(Q.s(3229, 188)));
+            var flash = new Texture2D(2, 2);
+            clothing.SetTexture(AvatarGlow.Textures[0], flash);
+            var stale = new Material(Shader.Find(Q.s(42862, 172)));
+            renderer.sharedMaterials = new[] { clothing, stale };
+
+            AvatarGlow.Attach(avatar.transform);
+            EngineLoop.Frame(1f / 30f);
+            EngineLoop.Frame(1f);
+
+            Material[] materials = renderer.sharedMaterials;
+            Assert.Equal(2, materials.Length);
+            Assert.Same(clothing, materials[0]);
+            Assert.Equal(AvatarGlow.GlowShader, materials[1].shader.name);
+            Assert.Same(flash, materials[1].GetTexture(AvatarGlow.Textures[0]));
+        }
+
         public sealed class GlowPart
         {
             public string id;

@@ -108,7 +108,7 @@ namespace Tests.DorroDor
             Assert.Null(ItemPhysics.Planned(model));
         }
 
-        // D3: a driver on the avatar steps the chains; moving the avatar leaves the hem behind its targets.
+        // D3: a driver on the avatar steps the chains each LateUpdate while its renderers are seen; moving the avatar leaves the hem behind its targets.
         [Fact]
         public void Driver_SimulatesChainsAsTheAvatarMoves()
         {
@@ -116,15 +116,16 @@ namespace Tests.DorroDor
             ItemPhysics.Prepare(model);
             Transform avatar = ItemModel.Build(model);
 
+            avatar.gameObject.AddComponent<SkinnedMeshRenderer>();
             ItemPhysics.Attach(model, avatar, avatar);
             ItemPhysicsDriver driver = avatar.GetComponent<ItemPhysicsDriver>();
             Assert.NotNull(driver);
             Assert.Equal(ItemPhysics.Planned(model).Count, driver.Chains);
 
-            for (int tick = 0; tick < 6; tick++)
+            for (int frame = 0; frame < 6; frame++)
             {
                 avatar.position += new Vector3(0.03f, 0f, 0f);
-                driver.Tick(1f / 30f);
+                EngineLoop.Frame(1f / 30f);
             }
 
             Assert.True(driver.Steps >= 12);
@@ -133,7 +134,7 @@ namespace Tests.DorroDor
 
             // A jump resets the motion instead of flinging the cloth.
             avatar.position += new Vector3(5f, 0f, 0f);
-            driver.Tick(1f / 30f);
+            EngineLoop.Frame(1f / 30f);
             Assert.Equal(2, driver.Resets);
             UnityEngine.Object.Destroy(avatar.gameObject);
         }
