@@ -17,10 +17,9 @@ namespace UnityEngine.Rendering
         public static event Action<ScriptableRenderContext, Camera> beginCameraRendering;
         public static event Action<ScriptableRenderContext, Camera> endCameraRendering;
 
-        /// <summary>Renders one camera as the pipeline does: the frame's before-render event, the begin event, the renderer's features and queued passes, the end event.</summary>
+        /// <summary>Renders one camera as the pipeline does: the begin event, the renderer's features and queued passes, the end event.</summary>
         public static void Render(Camera camera)
         {
-            Application.BeforeRender();
             ScriptableRenderContext context = default(ScriptableRenderContext);
             beginCameraRendering?.Invoke(context, camera);
             UniversalRenderPipelineAsset asset = GraphicsSettings.currentRenderPipeline as UniversalRenderPipelineAsset;
