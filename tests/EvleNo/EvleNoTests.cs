@@ -89,6 +89,15 @@ namespace Tests.EvleNo
                 Assert.Equal(new[] { "EvtelixShadowDepth", "EvtelixShadowComposite" }, passes.Take(2));
                 Assert.True(passes.Count > 2);
 
+                // Below native resolution the screen size is published to the shaders before and after the transparents.
+                Assert.Equal("render scale override 0.75", DevChannel.Run("scale 0.75"));
+                EngineLoop.Frame(1f / 60f);
+                Assert.Equal(0.75f, asset.renderScale);
+                RenderPipelineManager.Render(camera);
+                Assert.Contains("ValmetixScreenParamsWindow", asset.scriptableRenderer.lastGraph.passNames);
+                Assert.Equal(camera.pixelWidth, Shader.GetGlobalVector("_ValmetixScreenParams").x);
+                DevChannel.Run("scale 0");
+
                 GlassTheme.Enabled = false;
                 Canvas.ForceUpdateCanvases();
                 Assert.Equal(own, image.color);
