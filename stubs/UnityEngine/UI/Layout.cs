@@ -324,6 +324,12 @@ namespace UnityEngine.UI
                         return "dropdown " + Q(d.captionText != null ? d.captionText.text : d.value.ToString());
                     case Text x:
                         return x.GetComponentInParent<Selectable>() == null && x.text.Length > 0 ? "text " + Q(x.text) : null;
+                    case TMPro.TMP_InputField f:
+                        return "input " + Q(f.text) + (f.placeholder is TMPro.TMP_Text p && f.text.Length == 0 ? " (" + p.text + ")" : "");
+                    case TMPro.TMP_Dropdown d:
+                        return "dropdown " + Q(d.captionText != null ? d.captionText.text : d.value.ToString());
+                    case TMPro.TMP_Text x:
+                        return x.GetComponentInParent<Selectable>() == null && x.text.Length > 0 ? "text " + Q(x.GetParsedText()) : null;
                 }
                 return null;
             });
@@ -338,9 +344,17 @@ namespace UnityEngine.UI
             });
             PlayerScreen.AddTyper((c, text) =>
             {
-                if (!(c is InputField f)) return false;
-                f.TypeFromPlayer(text);
-                return true;
+                if (c is InputField f)
+                {
+                    f.TypeFromPlayer(text);
+                    return true;
+                }
+                if (c is TMPro.TMP_InputField t)
+                {
+                    t.TypeFromPlayer(text);
+                    return true;
+                }
+                return false;
             });
         }
 
@@ -348,9 +362,10 @@ namespace UnityEngine.UI
         internal static string LabelOf(GameObject go)
         {
             var texts = new List<string>();
-            foreach (Text t in go.GetComponentsInChildren<Text>())
+            foreach (Graphic g in go.GetComponentsInChildren<Graphic>())
             {
-                if (t.text.Length > 0) texts.Add(t.text);
+                string t = g is Text x ? x.text : g is TMPro.TMP_Text m ? m.GetParsedText() : "";
+                if (t.Length > 0) texts.Add(t);
             }
             return texts.Count > 0 ? string.Join(" ", texts) : go.name;
         }
