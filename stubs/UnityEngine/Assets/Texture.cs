@@ -402,3 +402,35 @@ namespace UnityEngine
         public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
     }
 }
+
+namespace UnityEngine
+{
+    public enum TextAlignment
+    {
+        Left = 0,
+        Center = 1,
+        Right = 2
+    }
+
+    /// <summary>An array of same-size textures: keeps its size, depth and format.</summary>
+    public sealed partial class Texture2DArray : Texture
+    {
+        public Texture2DArray(int width, int height, int depth, TextureFormat textureFormat, bool mipChain) : this(width, height, depth, textureFormat, mipChain, false) { }
+        public Texture2DArray(int width, int height, int depth, TextureFormat textureFormat, bool mipChain, bool linear)
+        {
+            m_Width = width;
+            m_Height = height;
+            this.depth = depth;
+            format = textureFormat;
+        }
+
+        public int depth { get; }
+        public TextureFormat format { get; }
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+        public void SetPixels32(Color32[] colors, int arrayElement) { }
+        public void SetPixels32(Color32[] colors, int arrayElement, int miplevel) { }
+        public void SetPixels(Color[] colors, int arrayElement) { }
+    }
+}
