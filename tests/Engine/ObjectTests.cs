@@ -50,6 +50,35 @@ namespace Tests.Engine
             Assert.Equal(1, copy.Awakes);
         }
 
+        class Panel : MonoBehaviour
+        {
+            [SerializeField] UnityEngine.UI.Button m_Close;
+            [SerializeField] string m_Title;
+            [SerializeField] List<Entry> m_Rows;
+            public UnityEngine.UI.Button Close => m_Close;
+            public string Title => m_Title;
+            public List<Entry> Rows => m_Rows;
+        }
+
+        [Fact]
+        public void AMissingPrefabIsABlankObjectWithItsFieldsFilled()
+        {
+            EngineLoop.Reset();
+            Panel prefab = Resources.Load<Panel>("UI/Panels/Panel_Missing");
+            Assert.Same(prefab, Resources.Load<Panel>("UI/Panels/Panel_Missing"));
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Panel>());
+
+            Panel panel = UnityEngine.Object.Instantiate(prefab);
+            Assert.Same(panel, UnityEngine.Object.FindObjectOfType<Panel>());
+            Assert.Same(panel.transform.Find("Close").gameObject, panel.Close.gameObject);
+            Assert.Equal("", panel.Title);
+            Assert.Empty(panel.Rows);
+            int clicks = 0;
+            panel.Close.onClick.AddListener(() => clicks++);
+            PlayerScreen.Click("Panel_Missing(Clone)/Close");
+            Assert.Equal(1, clicks);
+        }
+
         [Fact]
         public void TransformsComposeParentRotationAndScale()
         {
