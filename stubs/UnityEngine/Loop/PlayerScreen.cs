@@ -64,19 +64,18 @@ namespace UnityEngine
             foreach (GameObject root in World.LiveRoots())
             {
                 if (!root.activeInHierarchy) continue;
-                var lines = new List<string>();
-                foreach (GameObject go in root.SelfAndDescendants(false))
+                // A canvas at the root holds panels: each active child is listed as a panel of its own.
+                bool canvas = root.GetComponent<Canvas>() != null;
+                var panels = new List<GameObject>();
+                if (canvas)
                 {
-                    foreach (Component c in go.m_Components)
+                    foreach (Transform child in root.transform.m_Children.ToArray())
                     {
-                        if (c.m_Destroyed || (c is Behaviour b && !b.enabled)) continue;
-                        string d = Describe(c);
-                        if (d != null) lines.Add("  " + d + "  @" + PathOf(go));
+                        if (child.gameObject.activeInHierarchy) panels.Add(child.gameObject);
                     }
                 }
-                if (lines.Count == 0) continue;
-                sb.Append('[').Append(root.name).Append("]\n");
-                foreach (string l in lines) sb.Append(l).Append('\n');
+                PrintPanel(sb, root, canvas ? panels : null);
+                foreach (GameObject panel in panels) PrintPanel(sb, panel, null);
             }
             foreach (IGrouping<string, GUI.DrawnControl> g in GUI.LastDrawn.GroupBy(c => c.Owner))
             {
@@ -93,6 +92,28 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); }
             if (states != null) sb.Append("game states: ").Append(string.Join(" > ", states)).Append('\n');
             return sb.ToString();
+        }
+
+        /// <summary>The panel's controls and texts, one a line with its path; the parts listed as panels of their own are skipped.</summary>
+        static void PrintPanel(StringBuilder sb, GameObject panel, List<GameObject> skip)
+        {
+            var lines = new List<string>();
+            Collect(panel, skip, lines);
+            if (lines.Count == 0) return;
+            sb.Append('[').Append(PathOf(panel)).Append("]\n");
+            foreach (string l in lines) sb.Append(l).Append('\n');
+        }
+
+        static void Collect(GameObject go, List<GameObject> skip, List<string> lines)
+        {
+            if (!go.activeInHierarchy || (skip != null && skip.Contains(go))) return;
+            foreach (Component c in go.m_Components)
+            {
+                if (c.m_Destroyed || (c is Behaviour b && !b.enabled)) continue;
+                string d = Describe(c);
+                if (d != null) lines.Add("  " + d + "  @" + PathOf(go));
+            }
+            foreach (Transform child in go.transform.m_Children.ToArray()) Collect(child.gameObject, skip, lines);
         }
 
         static IEnumerable<GameObject> Candidates(string target)
