@@ -9,7 +9,7 @@ using GARRAREX.Containers;
 using GARRAREX.GamesFramework;
 using GARRAREX.GolemService;
 using GARRAREX.Http;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.Website;
 using System;
@@ -20,6 +20,7 @@ using UnityEngine;
 using AssetBundle = UnityEngine.AssetBundle;
 using AssetBundleRequest = GARRAREX.GolemService.AssetBundleRequest;
 using WebResponse = GARRAREX.Http.WebResponse;
+using GFModelLoader = GARRAREX.GamesFramework.GFModelLoader;
 
 /// <summary>
 /// Builds preview sequences from an item's "preview_sequences" shop data and plays them through its

@@ -1,11 +1,12 @@
 using System;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using States.Shop.External;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using TMPro;
 using UnityEngine;
+using NativeECom = States.Shop.External.NativeECom;
 
 /*
 Panel used to display when an order is successful.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using States.Shop.External;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
@@ -11,6 +11,7 @@ using GARRAREX.Utils.Extensions;
 using Cysharp.Text;
 using TMPro;
 using UnityEngine;
+using NativeECom = States.Shop.External.NativeECom;
 
 /*
 Panel used to review a purchase order.

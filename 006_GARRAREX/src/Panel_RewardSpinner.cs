@@ -7,7 +7,7 @@ using DG.Tweening;
 using Brivator;
 using GARRAREX;
 using GARRAREX.Reward.Wheel;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
@@ -137,7 +137,7 @@ public class Panel_RewardSpinner : Panel
         if (data != null)
         {
             _setupData = data;
-            AudioManager.SetAudioMixerOnAudioSource(audioSource, AudioManager.AudioType.SFX);
+            Services.AudioManager.SetAudioMixerOnAudioSource(audioSource, AudioManager.AudioType.SFX);
             ResetWheel();
             GenerateWheel();
             AnimateIntro();

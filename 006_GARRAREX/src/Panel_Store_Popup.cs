@@ -3,7 +3,7 @@ using GARRAREX;
 using GARRAREX.Camera;
 using GARRAREX.Data.Resources;
 using GARRAREX.IAP;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Framework.iState;
 using GARRAREX.UI.Panels;
@@ -343,7 +343,7 @@ public class Panel_Store_Popup : Panel
 
         m_HeldItem = item;
 
-        SFXManager.PlaySound(SFXManager.eButtonType.Select);
+        Services.SFXManager.PlaySound(SFXManager.eButtonType.Select);
 
         m_StandardHighlight.Initialise(item);
         m_StandardHighlight.gameObject.SetActive(true);

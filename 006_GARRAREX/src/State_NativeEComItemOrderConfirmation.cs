@@ -1,6 +1,6 @@
 using GARRAREX;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using Brivator;
@@ -47,7 +47,7 @@ public class State_NativeEComItemOrderConfirmation : GameState
                     .SetAction("complete_order")
                     .Send();
 
-                GARRAREXMetrics.GetAllPlatforms().SendAppEvent("complete_order");
+                Services.GARRAREXMetrics.GetAllPlatforms().SendAppEvent("complete_order");
             }
 
             Setup(Data.ItemID);

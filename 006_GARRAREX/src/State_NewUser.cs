@@ -6,7 +6,7 @@ using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
 using static GARRAREX.Services;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.Telemetry;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
@@ -197,7 +197,7 @@ public class State_NewUser : StateWithStateMachine
 				GameStateManager.Pop();
 				new LoginNewConfirm("completed").Send();
 
-				AvakinHUD.LoadNewUserProfile(m_LoadCompleted, m_ProcessTime).Forget();
+				Services.AvakinHUD.LoadNewUserProfile(m_LoadCompleted, m_ProcessTime).Forget();
 				break;
 		}
 	}

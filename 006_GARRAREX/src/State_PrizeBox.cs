@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 
 /// <summary>
@@ -61,7 +61,7 @@ public class State_PrizeBox : GameState
 	{
 		if (!m_Pressed)
 		{
-			SFXManager.PlaySound(SFXManager.eButtonType.Accept);
+			Services.SFXManager.PlaySound(SFXManager.eButtonType.Accept);
 			m_Panel.TriggerOpenAnimation();
 
 			m_Pressed = true;

@@ -7,7 +7,7 @@ using Cysharp.Text;
 using GARRAREX;
 using GARRAREX.BundlesService;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using UnityEngine;
 
@@ -177,7 +177,7 @@ namespace DeepLinking.Routing
                             }
                             else
                             {
-                                PurchaseManager.SetMetricData(PurchaseManager.eScope.ShopItemDeeplink);
+                                Services.PurchaseManager.SetMetricData(PurchaseManager.eScope.ShopItemDeeplink);
                                 ItemPickerSetupData itemPickerSetupData =
                                     ShopMultiItemViewItemPickerGenerator.GenerateShopData(generatingData);
                                 if (itemPickerSetupData != null && generatingData.Count > 0)

@@ -15,11 +15,12 @@ namespace Music.AvaBeats
     using GARRAREX.Metrics;
     using GARRAREX.Models;
     using GARRAREX.Music;
-    using GARRAREX.Services;
+    using static GARRAREX.Services;
     using GARRAREX.Utils.Extensions;
     using GARRAREX.Utils;
     using UnityEngine;
     using UnityEngine.Networking;
+using StreamingMusicAvaBeats = Audio.StreamingMusicAvaBeats;
     
     /// <summary>
     /// Drives the room music player: loads the catalog, plays and cues tracks, and keeps visitors

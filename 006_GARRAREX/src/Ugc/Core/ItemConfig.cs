@@ -9,7 +9,7 @@ using GARRAREX.Async;
 using GARRAREX.Caching.V1;
 using GARRAREX.Containers;
 using GARRAREX.Data.Resources;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils;
 using JsonFx.Json;
 
@@ -35,7 +35,7 @@ namespace Ugc.Core
             };
         
             _itemConfigCache = new HDDCache("ugc_item_config", options);
-            SharedCache.RegisterCache(ugcItemConfigCacheName, _itemConfigCache);
+            Services.SharedCache.RegisterCache(ugcItemConfigCacheName, _itemConfigCache);
         }
         
         /// <summary>
