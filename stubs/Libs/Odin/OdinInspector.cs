@@ -42,4 +42,9 @@ namespace Sirenix.OdinInspector
 
 namespace Sirenix.Serialization
 {
+    /// <summary>Odin's mark for a member its serializer keeps (nothing at run time here; the page-dots element imports the namespace only).</summary>
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public sealed class OdinSerializeAttribute : Attribute
+    {
+    }
 }
