@@ -1,533 +1,518 @@
-// Stand-in for TextMeshPro (TMPro): TMP_Text, TextMeshProUGUI and TextMeshPro. The text is kept (the player's screen
-// print shows it), parsed into characters, sprites and links, and measured for layout with a plain metric (no glyphs are drawn).
+// Stand-in for TextMesh Pro (TMPro, a Unity package): text components keep their text and settings; the text
+// information (characters, lines, links) is worked out from the text with its rich-text tags; nothing is drawn.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace TMPro
 {
+    public enum TextAlignmentOptions
+    {
+        TopLeft = 257, Top = 258, TopRight = 260, TopJustified = 264, TopFlush = 272, TopGeoAligned = 288,
+        Left = 513, Center = 514, Right = 516, Justified = 520, Flush = 528, CenterGeoAligned = 544,
+        BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, BottomJustified = 1032, BottomFlush = 1040, BottomGeoAligned = 1056,
+        BaselineLeft = 2049, Baseline = 2050, BaselineRight = 2052, BaselineJustified = 2056, BaselineFlush = 2064, BaselineGeoAligned = 2080,
+        MidlineLeft = 4097, Midline = 4098, MidlineRight = 4100, MidlineJustified = 4104, MidlineFlush = 4112, MidlineGeoAligned = 4128,
+        CaplineLeft = 8193, Capline = 8194, CaplineRight = 8196, CaplineJustified = 8200, CaplineFlush = 8208, CaplineGeoAligned = 8224,
+        Converted = 65535
+    }
+
+    public enum HorizontalAlignmentOptions { Left = 1, Center = 2, Right = 4, Justified = 8, Flush = 16, Geometry = 32 }
+    public enum VerticalAlignmentOptions { Top = 256, Middle = 512, Bottom = 1024, Baseline = 2048, Geometry = 4096, Capline = 8192 }
+
+    [Flags]
+    public enum FontStyles
+    {
+        Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32,
+        Strikethrough = 64, Superscript = 128, Subscript = 256, Highlight = 512
+    }
+
+    public enum FontWeight { Thin = 100, ExtraLight = 200, Light = 300, Regular = 400, Medium = 500, SemiBold = 600, Bold = 700, Heavy = 800, Black = 900 }
+    public enum TextOverflowModes { Overflow = 0, Ellipsis = 1, Masking = 2, Truncate = 3, ScrollRect = 4, Page = 5, Linked = 6 }
+    public enum TextWrappingModes { NoWrap = 0, Normal = 1, PreserveWhitespace = 2, PreserveWhitespaceNoWrap = 3 }
+    public enum TextureMappingOptions { Character = 0, Line = 1, Paragraph = 2, MatchAspect = 3 }
+    public enum VertexSortingOrder { Normal = 0, Reverse = 1 }
+    public enum TMP_VertexDataUpdateFlags { None = 0, Vertices = 1, Uv0 = 2, Uv2 = 4, Uv4 = 8, Colors32 = 16, All = 255 }
+    public enum TMP_TextElementType { Character = 0, Sprite = 1 }
+
+    [Serializable]
+    public partial struct VertexGradient
+    {
+        public Color topLeft;
+        public Color topRight;
+        public Color bottomLeft;
+        public Color bottomRight;
+
+        public VertexGradient(Color color) { topLeft = topRight = bottomLeft = bottomRight = color; }
+        public VertexGradient(Color color0, Color color1, Color color2, Color color3) { topLeft = color0; topRight = color1; bottomLeft = color2; bottomRight = color3; }
+    }
+
+    public partial struct TMP_CharacterInfo
+    {
+        public char character;
+        public int index;
+        public int stringLength;
+        public TMP_TextElementType elementType;
+        public int lineNumber;
+        public int pageNumber;
+        public int vertexIndex;
+        public Vector3 bottomLeft;
+        public Vector3 topLeft;
+        public Vector3 topRight;
+        public Vector3 bottomRight;
+        public float origin;
+        public float ascender;
+        public float baseLine;
+        public float descender;
+        public float xAdvance;
+        public float aspectRatio;
+        public float scale;
+        public Color32 color;
+        public FontStyles style;
+        public bool isVisible;
+        public int materialReferenceIndex;
+        public TMP_FontAsset fontAsset;
+        public TMP_SpriteAsset spriteAsset;
+        public int spriteIndex;
+    }
+
+    public partial struct TMP_LineInfo
+    {
+        public int characterCount;
+        public int visibleCharacterCount;
+        public int spaceCount;
+        public int wordCount;
+        public int firstCharacterIndex;
+        public int firstVisibleCharacterIndex;
+        public int lastCharacterIndex;
+        public int lastVisibleCharacterIndex;
+        public float length;
+        public float lineHeight;
+        public float ascender;
+        public float baseline;
+        public float descender;
+        public float width;
+        public Extents lineExtents;
+    }
+
+    public partial struct Extents
+    {
+        public Vector2 min;
+        public Vector2 max;
+        public Extents(Vector2 min, Vector2 max) { this.min = min; this.max = max; }
+    }
+
+    public partial struct TMP_WordInfo
+    {
+        public TMP_Text textComponent;
+        public int firstCharacterIndex;
+        public int lastCharacterIndex;
+        public int characterCount;
+        public string GetWord()
+        {
+            string t = textComponent.GetParsedText();
+            return firstCharacterIndex >= 0 && lastCharacterIndex < t.Length ? t.Substring(firstCharacterIndex, characterCount) : "";
+        }
+    }
+
+    public partial struct TMP_LinkInfo
+    {
+        public TMP_Text textComponent;
+        public int hashCode;
+        public int linkIdFirstCharacterIndex;
+        public int linkIdLength;
+        public int linkTextfirstCharacterIndex;
+        public int linkTextLength;
+        internal string m_Id;
+        internal string m_Text;
+
+        public string GetLinkID() => m_Id ?? "";
+        public string GetLinkText() => m_Text ?? "";
+    }
+
+    public partial struct TMP_MeshInfo
+    {
+        public Mesh mesh;
+        public int vertexCount;
+        public Vector3[] vertices;
+        public Vector3[] normals;
+        public Vector4[] tangents;
+        public Vector2[] uvs0;
+        public Vector2[] uvs2;
+        public Color32[] colors32;
+        public int[] triangles;
+        public Material material;
+    }
+
+    public partial class TMP_TextInfo
+    {
+        public TMP_Text textComponent;
+        public int characterCount;
+        public int spriteCount;
+        public int spaceCount;
+        public int wordCount;
+        public int linkCount;
+        public int lineCount;
+        public int pageCount = 1;
+        public int materialCount = 1;
+        public TMP_CharacterInfo[] characterInfo = new TMP_CharacterInfo[0];
+        public TMP_WordInfo[] wordInfo = new TMP_WordInfo[0];
+        public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
+        public TMP_LineInfo[] lineInfo = new TMP_LineInfo[0];
+        public TMP_MeshInfo[] meshInfo = { new TMP_MeshInfo { vertices = new Vector3[0], colors32 = new Color32[0], uvs0 = new Vector2[0] } };
+
+        public TMP_TextInfo() { }
+        public TMP_TextInfo(TMP_Text textComponent) { this.textComponent = textComponent; }
+
+        public void Clear()
+        {
+            characterCount = spriteCount = spaceCount = wordCount = linkCount = lineCount = 0;
+        }
+        public void ClearMeshInfo(bool updateMesh) { }
+        public void ClearAllMeshInfo() { }
+        public TMP_MeshInfo[] CopyMeshInfoVertexData() => (TMP_MeshInfo[])meshInfo.Clone();
+    }
+
     public abstract partial class TMP_Text : MaskableGraphic
     {
-        // a character's advance and a line's height, as fractions of the font size
-        const float k_Advance = 0.55f;
-        const float k_LineHeight = 1.2f;
-        static readonly Regex s_Tag = new Regex("<(/?)([a-zA-Z\\-]+)(=\"?([^\">]*)\"?)?[^>]*>", RegexOptions.Compiled);
+        static readonly Regex s_Tags = new Regex("<[^<>]*>", RegexOptions.Compiled);
+        static readonly Regex s_Links = new Regex("<link=\"?([^\">]*)\"?>(.*?)</link>", RegexOptions.Compiled | RegexOptions.Singleline);
 
         [SerializeField] protected string m_text = string.Empty;
         [SerializeField] protected TMP_FontAsset m_fontAsset;
         [SerializeField] protected Material m_sharedMaterial;
-        [SerializeField] protected TMP_SpriteAsset m_spriteAsset;
         [SerializeField] protected float m_fontSize = 36f;
         [SerializeField] protected float m_fontSizeMin = 18f;
         [SerializeField] protected float m_fontSizeMax = 72f;
         [SerializeField] protected bool m_enableAutoSizing;
-        [SerializeField] protected FontStyles m_fontStyle = FontStyles.Normal;
-        [SerializeField] protected FontWeight m_fontWeight = FontWeight.Regular;
-        [SerializeField] protected HorizontalAlignmentOptions m_HorizontalAlignment = HorizontalAlignmentOptions.Left;
-        [SerializeField] protected VerticalAlignmentOptions m_VerticalAlignment = VerticalAlignmentOptions.Top;
-        [SerializeField] protected TextOverflowModes m_overflowMode = TextOverflowModes.Overflow;
-        [SerializeField] protected TextWrappingModes m_TextWrappingMode = TextWrappingModes.Normal;
+        [SerializeField] protected FontStyles m_fontStyle;
+        [SerializeField] protected TextAlignmentOptions m_textAlignment = TextAlignmentOptions.TopLeft;
         [SerializeField] protected bool m_isRichText = true;
-        [SerializeField] protected bool m_isRightToLeft;
-        [SerializeField] protected Vector4 m_margin;
+        [SerializeField] protected bool m_enableWordWrapping = true;
+        [SerializeField] protected TextOverflowModes m_overflowMode;
         [SerializeField] protected float m_characterSpacing;
         [SerializeField] protected float m_wordSpacing;
         [SerializeField] protected float m_lineSpacing;
         [SerializeField] protected float m_paragraphSpacing;
+        [SerializeField] protected Vector4 m_margin;
         [SerializeField] protected int m_maxVisibleCharacters = 99999;
         [SerializeField] protected int m_maxVisibleLines = 99999;
         [SerializeField] protected int m_firstVisibleCharacter;
         [SerializeField] protected int m_pageToDisplay = 1;
+        [SerializeField] protected TMP_SpriteAsset m_spriteAsset;
+        [SerializeField] protected bool m_isRightToLeft;
         [SerializeField] protected bool m_enableKerning = true;
-        [SerializeField] protected bool m_enableVertexGradient;
+        [SerializeField] protected bool m_enableExtraPadding;
+        [SerializeField] protected bool m_isOrthographic;
         [SerializeField] protected bool m_parseCtrlCharacters = true;
-        [SerializeField] protected bool m_isOrthographic = true;
-        [SerializeField] protected bool m_autoSizeTextContainer;
+        [SerializeField] protected VertexGradient m_fontColorGradient = new VertexGradient(Color.white);
+        [SerializeField] protected bool m_enableVertexGradient;
         [SerializeField] protected Color32 m_faceColor = new Color32(255, 255, 255, 255);
         [SerializeField] protected Color32 m_outlineColor = new Color32(0, 0, 0, 255);
         [SerializeField] protected float m_outlineWidth;
+        [SerializeField] protected TMP_Text m_linkedTextComponent;
+        [SerializeField] protected TMP_StyleSheet m_StyleSheet;
 
-        protected bool m_havePropertiesChanged = true;
-        protected bool m_isLayoutDirty = true;
-        protected bool m_isCalculatingPreferredValues;
-        protected MaterialReference[] m_materialReferences = new MaterialReference[1];
-        protected TMP_TextInfo m_textInfo;
-        string m_ParsedText = string.Empty;
+        TMP_TextInfo m_TextInfo;
+        bool m_InfoDirty = true;
 
-        static TMP_Text()
-        {
-            TMP_Screen.Register();
-        }
-
-        // ---- text ----
+        public event Action<TMP_TextInfo> OnPreRenderText;
 
         public virtual string text
         {
             get { return m_text; }
             set
             {
-                value = value ?? string.Empty;
                 if (m_text == value) return;
-                m_text = value;
-                m_havePropertiesChanged = true;
+                m_text = value ?? "";
+                m_InfoDirty = true;
+                havePropertiesChanged = true;
                 SetVerticesDirty();
                 SetLayoutDirty();
             }
         }
 
-        /// <summary>The text the parse reads (the fork lets a subclass hand in a processed one).</summary>
-        public virtual string RenderingText => text;
-
         public void SetText(string sourceText) => text = sourceText;
         public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
+        public void SetText(string sourceText, float arg0) => text = Format(sourceText, arg0);
+        public void SetText(string sourceText, float arg0, float arg1) => text = Format(sourceText, arg0, arg1);
+        public void SetText(string sourceText, float arg0, float arg1, float arg2) => text = Format(sourceText, arg0, arg1, arg2);
+        public void SetText(string sourceText, float arg0, float arg1, float arg2, float arg3) => text = Format(sourceText, arg0, arg1, arg2, arg3);
         public void SetText(StringBuilder sourceText) => text = sourceText?.ToString();
-        public void SetText(char[] sourceText) => text = sourceText == null ? string.Empty : new string(sourceText);
-        public void SetText(char[] sourceText, int start, int length) => text = sourceText == null ? string.Empty : new string(sourceText, start, length);
-        public void SetText(string sourceText, float arg0) => text = FormatNumbers(sourceText, arg0);
-        public void SetText(string sourceText, float arg0, float arg1) => text = FormatNumbers(sourceText, arg0, arg1);
-        public void SetText(string sourceText, float arg0, float arg1, float arg2) => text = FormatNumbers(sourceText, arg0, arg1, arg2);
+        public void SetText(char[] sourceText) => text = sourceText == null ? "" : new string(sourceText);
+        public void SetText(char[] sourceText, int start, int length) => text = new string(sourceText, start, length);
+        public void SetCharArray(char[] sourceText) => SetText(sourceText);
+        public void SetCharArray(char[] sourceText, int start, int length) => SetText(sourceText, start, length);
 
-        // TextMeshPro's SetText formats {0}, {0:2} (two decimals) and so on
-        static string FormatNumbers(string source, params float[] args)
+        /// <summary>TMP's SetText format: {n} or {n:d} places argument n with d decimals.</summary>
+        static string Format(string source, params float[] args)
         {
-            return Regex.Replace(source ?? string.Empty, "\\{(\\d)(?::(\\d))?\\}", m =>
+            return Regex.Replace(source ?? "", "\\{(\\d)(?::(\\d+))?\\}", m =>
             {
                 int i = m.Groups[1].Value[0] - '0';
                 if (i >= args.Length) return m.Value;
-                int decimals = m.Groups[2].Success ? m.Groups[2].Value[0] - '0' : 0;
-                return args[i].ToString("F" + decimals, System.Globalization.CultureInfo.InvariantCulture);
+                int decimals = m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0;
+                return args[i].ToString("F" + decimals, CultureInfo.InvariantCulture);
             });
         }
 
-        /// <summary>The text as shown: tags taken out.</summary>
-        public string GetParsedText()
+        public TMP_FontAsset font { get { return m_fontAsset; } set { m_fontAsset = value; } }
+        public virtual Material fontSharedMaterial { get { return m_sharedMaterial; } set { m_sharedMaterial = value; } }
+        public virtual Material[] fontSharedMaterials { get { return new[] { m_sharedMaterial }; } set { m_sharedMaterial = value != null && value.Length > 0 ? value[0] : null; } }
+        public Material fontMaterial
         {
-            EnsureParsed();
-            return m_ParsedText;
+            get { return m_sharedMaterial ?? (m_sharedMaterial = new Material(Shader.Find("TextMeshPro/Distance Field"))); }
+            set { m_sharedMaterial = value; }
         }
-
-        // ---- font and style ----
-
-        public TMP_FontAsset font { get { return m_fontAsset; } set { m_fontAsset = value; m_havePropertiesChanged = true; SetLayoutDirty(); } }
-        public virtual Material fontSharedMaterial { get { return m_sharedMaterial != null ? m_sharedMaterial : m_fontAsset != null ? m_fontAsset.material : null; } set { m_sharedMaterial = value; } }
-        public virtual Material fontMaterial { get { return fontSharedMaterial; } set { m_sharedMaterial = value; } }
-        public virtual Material[] fontSharedMaterials { get { return new[] { fontSharedMaterial }; } set { m_sharedMaterial = value != null && value.Length > 0 ? value[0] : null; } }
-        public TMP_SpriteAsset spriteAsset { get { return m_spriteAsset; } set { m_spriteAsset = value; m_havePropertiesChanged = true; } }
-
-        public float fontSize
-        {
-            get { return m_fontSize; }
-            set
-            {
-                if (m_fontSize == value) return;
-                m_fontSize = value;
-                m_havePropertiesChanged = true;
-                OnFontSizeChanged();
-                SetLayoutDirty();
-            }
-        }
-
+        public virtual Material[] fontMaterials { get { return new[] { fontMaterial }; } set { fontSharedMaterials = value; } }
+        public float fontSize { get { return m_fontSize; } set { m_fontSize = value; } }
         public float fontSizeMin { get { return m_fontSizeMin; } set { m_fontSizeMin = value; } }
         public float fontSizeMax { get { return m_fontSizeMax; } set { m_fontSizeMax = value; } }
-        public bool enableAutoSizing { get { return m_enableAutoSizing; } set { m_enableAutoSizing = value; SetLayoutDirty(); } }
-        public FontStyles fontStyle { get { return m_fontStyle; } set { m_fontStyle = value; m_havePropertiesChanged = true; } }
-        public FontWeight fontWeight { get { return m_fontWeight; } set { m_fontWeight = value; m_havePropertiesChanged = true; } }
-        public bool isUsingBold => (m_fontStyle & FontStyles.Bold) != 0 || m_fontWeight >= FontWeight.Bold;
-
-        public TextAlignmentOptions alignment
+        public bool enableAutoSizing { get { return m_enableAutoSizing; } set { m_enableAutoSizing = value; } }
+        public FontStyles fontStyle { get { return m_fontStyle; } set { m_fontStyle = value; } }
+        public FontWeight fontWeight { get; set; } = FontWeight.Regular;
+        public bool isUsingBold => (m_fontStyle & FontStyles.Bold) != 0;
+        public TextAlignmentOptions alignment { get { return m_textAlignment; } set { m_textAlignment = value; } }
+        public HorizontalAlignmentOptions horizontalAlignment
         {
-            get { return (TextAlignmentOptions)((int)m_HorizontalAlignment | (int)m_VerticalAlignment); }
-            set
-            {
-                m_HorizontalAlignment = (HorizontalAlignmentOptions)((int)value & 0xFF);
-                m_VerticalAlignment = (VerticalAlignmentOptions)((int)value & 0xFF00);
-            }
+            get { return (HorizontalAlignmentOptions)((int)m_textAlignment & 0xFF); }
+            set { m_textAlignment = (TextAlignmentOptions)(((int)m_textAlignment & 0xFF00) | (int)value); }
         }
-
-        public HorizontalAlignmentOptions horizontalAlignment { get { return m_HorizontalAlignment; } set { m_HorizontalAlignment = value; } }
-        public VerticalAlignmentOptions verticalAlignment { get { return m_VerticalAlignment; } set { m_VerticalAlignment = value; } }
-        public TextOverflowModes overflowMode { get { return m_overflowMode; } set { m_overflowMode = value; SetLayoutDirty(); } }
-        public TextWrappingModes textWrappingMode { get { return m_TextWrappingMode; } set { m_TextWrappingMode = value; SetLayoutDirty(); } }
-
-        public bool enableWordWrapping
+        public VerticalAlignmentOptions verticalAlignment
         {
-            get { return m_TextWrappingMode == TextWrappingModes.Normal || m_TextWrappingMode == TextWrappingModes.PreserveWhitespace; }
-            set { m_TextWrappingMode = value ? TextWrappingModes.Normal : TextWrappingModes.NoWrap; SetLayoutDirty(); }
+            get { return (VerticalAlignmentOptions)((int)m_textAlignment & 0xFF00); }
+            set { m_textAlignment = (TextAlignmentOptions)(((int)m_textAlignment & 0xFF) | (int)value); }
         }
-
-        public bool richText { get { return m_isRichText; } set { m_isRichText = value; m_havePropertiesChanged = true; } }
-        public bool isRightToLeftText { get { return m_isRightToLeft; } set { m_isRightToLeft = value; m_havePropertiesChanged = true; } }
-        public Vector4 margin { get { return m_margin; } set { m_margin = value; SetLayoutDirty(); } }
-        public float characterSpacing { get { return m_characterSpacing; } set { m_characterSpacing = value; SetLayoutDirty(); } }
-        public float wordSpacing { get { return m_wordSpacing; } set { m_wordSpacing = value; SetLayoutDirty(); } }
-        public float lineSpacing { get { return m_lineSpacing; } set { m_lineSpacing = value; SetLayoutDirty(); } }
-        public float paragraphSpacing { get { return m_paragraphSpacing; } set { m_paragraphSpacing = value; SetLayoutDirty(); } }
+        public bool richText { get { return m_isRichText; } set { m_isRichText = value; m_InfoDirty = true; } }
+        public bool enableWordWrapping { get { return m_enableWordWrapping; } set { m_enableWordWrapping = value; } }
+        public TextWrappingModes textWrappingMode { get { return m_enableWordWrapping ? TextWrappingModes.Normal : TextWrappingModes.NoWrap; } set { m_enableWordWrapping = value != TextWrappingModes.NoWrap; } }
+        public TextOverflowModes overflowMode { get { return m_overflowMode; } set { m_overflowMode = value; } }
+        public bool isTextOverflowing => false;
+        public bool isTextTruncated => false;
+        public float characterSpacing { get { return m_characterSpacing; } set { m_characterSpacing = value; } }
+        public float wordSpacing { get { return m_wordSpacing; } set { m_wordSpacing = value; } }
+        public float lineSpacing { get { return m_lineSpacing; } set { m_lineSpacing = value; } }
+        public float lineSpacingAdjustment { get; set; }
+        public float paragraphSpacing { get { return m_paragraphSpacing; } set { m_paragraphSpacing = value; } }
+        public float characterWidthAdjustment { get; set; }
+        public Vector4 margin { get { return m_margin; } set { m_margin = value; } }
         public int maxVisibleCharacters { get { return m_maxVisibleCharacters; } set { m_maxVisibleCharacters = value; } }
+        public int maxVisibleWords { get; set; } = 99999;
         public int maxVisibleLines { get { return m_maxVisibleLines; } set { m_maxVisibleLines = value; } }
         public int firstVisibleCharacter { get { return m_firstVisibleCharacter; } set { m_firstVisibleCharacter = value; } }
         public int pageToDisplay { get { return m_pageToDisplay; } set { m_pageToDisplay = value; } }
+        public TMP_SpriteAsset spriteAsset { get { return m_spriteAsset; } set { m_spriteAsset = value; } }
+        public TMP_StyleSheet styleSheet { get { return m_StyleSheet; } set { m_StyleSheet = value; } }
+        public TMP_Style textStyle { get; set; }
+        public bool isRightToLeftText { get { return m_isRightToLeft; } set { m_isRightToLeft = value; } }
         public bool enableKerning { get { return m_enableKerning; } set { m_enableKerning = value; } }
-        public bool enableVertexGradient { get { return m_enableVertexGradient; } set { m_enableVertexGradient = value; } }
-        public bool parseCtrlCharacters { get { return m_parseCtrlCharacters; } set { m_parseCtrlCharacters = value; } }
+        public bool extraPadding { get { return m_enableExtraPadding; } set { m_enableExtraPadding = value; } }
         public bool isOrthographic { get { return m_isOrthographic; } set { m_isOrthographic = value; } }
-        public bool autoSizeTextContainer { get { return m_autoSizeTextContainer; } set { m_autoSizeTextContainer = value; } }
-        public bool extraPadding { get; set; }
-        public bool havePropertiesChanged { get { return m_havePropertiesChanged; } set { m_havePropertiesChanged = value; } }
+        public bool parseCtrlCharacters { get { return m_parseCtrlCharacters; } set { m_parseCtrlCharacters = value; } }
+        public bool enableVertexGradient { get { return m_enableVertexGradient; } set { m_enableVertexGradient = value; } }
+        public VertexGradient colorGradient { get { return m_fontColorGradient; } set { m_fontColorGradient = value; } }
+        public TMP_ColorGradient colorGradientPreset { get; set; }
+        public bool overrideColorTags { get; set; }
         public Color32 faceColor { get { return m_faceColor; } set { m_faceColor = value; } }
         public Color32 outlineColor { get { return m_outlineColor; } set { m_outlineColor = value; } }
         public float outlineWidth { get { return m_outlineWidth; } set { m_outlineWidth = value; } }
+        public TMP_Text linkedTextComponent { get { return m_linkedTextComponent; } set { m_linkedTextComponent = value; } }
+        public bool isLinkedTextComponent { get; set; }
+        public bool autoSizeTextContainer { get; set; }
+        public bool havePropertiesChanged { get; set; }
+        public bool isVolumetricText { get; set; }
+        public bool ignoreVisibility { get; set; }
+        public bool useMaxVisibleDescender { get; set; } = true;
+        public TextureMappingOptions horizontalMapping { get; set; }
+        public TextureMappingOptions verticalMapping { get; set; }
+        public VertexSortingOrder geometrySortingOrder { get; set; }
+        public bool isTextObjectScaleStatic { get; set; }
+        public bool vertexBufferAutoSizeReduction { get; set; }
+        public bool emojiFallbackSupport { get; set; } = true;
+        public float flexibleHeight => -1f;
+        public float flexibleWidth => -1f;
+        public float minWidth => 0f;
+        public float minHeight => 0f;
+        public float maxWidth => 10000f;
+        public float maxHeight => 10000f;
+        public int layoutPriority => 0;
+        public float pixelsPerUnit => 1f;
+        public new RectTransform rectTransform => transform as RectTransform;
+        public Mesh mesh { get; } = new Mesh();
+        public ITextPreprocessor textPreprocessor { get; set; }
 
-        public float alpha
+        public float preferredWidth => GetPreferredValues().x;
+        public float preferredHeight => GetPreferredValues().y;
+        public float renderedWidth => preferredWidth;
+        public float renderedHeight => preferredHeight;
+        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(preferredWidth, preferredHeight, 0f));
+        public Bounds textBounds => bounds;
+
+        public Vector2 GetPreferredValues() => GetPreferredValues(m_text);
+        public Vector2 GetPreferredValues(float width, float height) => GetPreferredValues(m_text, width, height);
+        public Vector2 GetPreferredValues(string text) => GetPreferredValues(text, 0f, 0f);
+        public Vector2 GetPreferredValues(string text, float width, float height)
         {
-            get { return color.a; }
-            set
+            string parsed = Parse(text ?? "");
+            string[] lines = parsed.Split('\n');
+            float w = 0f;
+            foreach (string l in lines) w = Mathf.Max(w, l.Length * m_fontSize * 0.5f);
+            float h = lines.Length * m_fontSize * 1.2f;
+            if (width > 0f && m_enableWordWrapping && w > width)
             {
-                Color c = color;
-                c.a = value;
-                color = c;
+                h *= Mathf.Ceil(w / width);
+                w = width;
             }
+            return new Vector2(w + m_margin.x + m_margin.z, h + m_margin.y + m_margin.w);
         }
-
-        // ---- parse ----
-
+        public TMP_TextInfo GetTextInfo(string text)
+        {
+            var info = new TMP_TextInfo(this);
+            Fill(info, text);
+            return info;
+        }
         public TMP_TextInfo textInfo
         {
             get
             {
-                EnsureParsed();
-                return m_textInfo;
+                if (m_TextInfo == null) m_TextInfo = new TMP_TextInfo(this);
+                if (m_InfoDirty)
+                {
+                    Fill(m_TextInfo, m_text);
+                    m_InfoDirty = false;
+                }
+                return m_TextInfo;
             }
         }
 
-        public bool isTextOverflowing
-        {
-            get
-            {
-                Vector2 extent = GetMaxExtents();
-                return preferredHeight > extent.y + 0.01f || (!enableWordWrapping && preferredWidth > extent.x + 0.01f);
-            }
-        }
+        string Parse(string t) => m_isRichText ? s_Tags.Replace(t, "") : t;
 
-        public int firstOverflowCharacterIndex => isTextOverflowing ? Mathf.Max(0, textInfo.characterCount - 1) : -1;
+        /// <summary>The text without its rich-text tags.</summary>
+        public string GetParsedText() => Parse(m_text);
 
-        void EnsureParsed()
+        void Fill(TMP_TextInfo info, string source)
         {
-            if (m_textInfo == null || m_havePropertiesChanged)
-            {
-                if (m_textInfo == null) m_textInfo = new TMP_TextInfo(this);
-                ParseInputText();
-                m_havePropertiesChanged = false;
-            }
-        }
-
-        /// <summary>Turns the rendering text into characters: rich-text tags (with their links) out, each element looked up as font character or sprite.</summary>
-        protected virtual void ParseInputText()
-        {
-            if (m_textInfo == null) m_textInfo = new TMP_TextInfo(this);
-            TMP_TextInfo info = m_textInfo;
-            info.Clear();
-            string source = RenderingText ?? string.Empty;
-            var sb = new StringBuilder(source);
-            var characters = new List<TMP_CharacterInfo>();
-            var links = new List<TMP_LinkInfo>();
-            var materials = new List<MaterialReference> { new MaterialReference { index = 0, fontAsset = m_fontAsset, material = fontSharedMaterial, isDefaultMaterial = true } };
-            var shown = new StringBuilder();
-            int openLink = -1;
+            source = source ?? "";
+            string parsed = Parse(source);
+            info.characterCount = parsed.Length;
+            info.characterInfo = new TMP_CharacterInfo[parsed.Length];
             int line = 0;
-
-            int i = 0;
-            while (i < sb.Length)
+            for (int i = 0; i < parsed.Length; i++)
             {
-                char c = sb[i];
-                if (m_isRichText && c == '<')
-                {
-                    Match tag = s_Tag.Match(source, i);
-                    if (tag.Success && tag.Index == i && i + tag.Length <= source.Length)
-                    {
-                        string name = tag.Groups[2].Value.ToLowerInvariant();
-                        bool closing = tag.Groups[1].Value == "/";
-                        if (name == "link")
-                        {
-                            if (!closing)
-                            {
-                                openLink = links.Count;
-                                links.Add(new TMP_LinkInfo { textComponent = this, m_LinkId = tag.Groups[4].Value, linkTextfirstCharacterIndex = characters.Count, hashCode = tag.Groups[4].Value.GetHashCode() });
-                            }
-                            else if (openLink >= 0)
-                            {
-                                TMP_LinkInfo l = links[openLink];
-                                l.linkTextLength = characters.Count - l.linkTextfirstCharacterIndex;
-                                l.m_LinkText = shown.ToString(l.linkTextfirstCharacterIndex, Mathf.Min(l.linkTextLength, shown.Length - l.linkTextfirstCharacterIndex));
-                                links[openLink] = l;
-                                openLink = -1;
-                            }
-                        }
-                        if (name == "br")
-                        {
-                            line++;
-                            shown.Append('\n');
-                        }
-                        i += tag.Length;
-                        continue;
-                    }
-                }
-
-                int unicode;
-                int length;
-                if (!ParseUnicodeChar(sb, i, out unicode, out length) || length <= 0)
-                {
-                    if (char.IsHighSurrogate(c) && i + 1 < sb.Length && char.IsLowSurrogate(sb[i + 1]))
-                    {
-                        unicode = char.ConvertToUtf32(c, sb[i + 1]);
-                        length = 2;
-                    }
-                    else
-                    {
-                        unicode = c;
-                        length = 1;
-                    }
-                }
-
-                TMP_TextElement element = GARRAREXGetTextElement((uint)unicode, m_fontAsset, m_fontStyle, m_fontWeight, out bool _);
-                var ci = new TMP_CharacterInfo
-                {
-                    character = unicode <= char.MaxValue ? (char)unicode : '\uFFFD',
-                    index = i,
-                    stringLength = length,
-                    textElement = element,
-                    fontAsset = m_fontAsset,
-                    lineNumber = line,
-                    isVisible = !char.IsWhiteSpace((char)Mathf.Min(unicode, char.MaxValue)),
-                    color = color,
-                    style = m_fontStyle
-                };
-                if (element is TMP_SpriteCharacter sprite)
-                {
-                    ci.elementType = TMP_TextElementType.Sprite;
-                    ci.spriteAsset = sprite.textAsset as TMP_SpriteAsset;
-                    int slot = materials.FindIndex(m => m.spriteAsset != null && m.spriteAsset == ci.spriteAsset);
-                    if (slot < 0)
-                    {
-                        slot = materials.Count;
-                        materials.Add(new MaterialReference { index = slot, spriteAsset = ci.spriteAsset, material = ci.spriteAsset != null ? ci.spriteAsset.material : null });
-                    }
-                    ci.materialReferenceIndex = slot;
-                    info.spriteCount++;
-                    shown.Append('\uFFFC');
-                }
-                else
-                {
-                    if (unicode == ' ') info.spaceCount++;
-                    if (unicode == '\n') line++;
-                    shown.Append(unicode <= char.MaxValue ? ((char)unicode).ToString() : char.ConvertFromUtf32(unicode));
-                }
-                characters.Add(ci);
-                i += length;
+                info.characterInfo[i] = new TMP_CharacterInfo { character = parsed[i], index = i, lineNumber = line, isVisible = !char.IsWhiteSpace(parsed[i]), color = m_faceColor, fontAsset = m_fontAsset };
+                if (parsed[i] == '\n') line++;
             }
-
-            info.characterInfo = characters.ToArray();
-            info.characterCount = characters.Count;
+            string[] lines = parsed.Split('\n');
+            info.lineCount = lines.Length;
+            info.lineInfo = new TMP_LineInfo[lines.Length];
+            int start = 0;
+            for (int l = 0; l < lines.Length; l++)
+            {
+                info.lineInfo[l] = new TMP_LineInfo { firstCharacterIndex = start, lastCharacterIndex = start + Math.Max(0, lines[l].Length - 1), characterCount = lines[l].Length, lineHeight = m_fontSize * 1.2f };
+                start += lines[l].Length + 1;
+            }
+            info.spaceCount = 0;
+            foreach (char c in parsed) if (c == ' ') info.spaceCount++;
+            var words = new List<TMP_WordInfo>();
+            foreach (Match m in Regex.Matches(parsed, "\\S+")) words.Add(new TMP_WordInfo { textComponent = this, firstCharacterIndex = m.Index, lastCharacterIndex = m.Index + m.Length - 1, characterCount = m.Length });
+            info.wordInfo = words.ToArray();
+            info.wordCount = words.Count;
+            var links = new List<TMP_LinkInfo>();
+            if (m_isRichText)
+            {
+                foreach (Match m in s_Links.Matches(source))
+                {
+                    int first = Parse(source.Substring(0, m.Index)).Length;
+                    string linkText = Parse(m.Groups[2].Value);
+                    links.Add(new TMP_LinkInfo { textComponent = this, m_Id = m.Groups[1].Value, m_Text = linkText, hashCode = m.Groups[1].Value.GetHashCode(), linkTextfirstCharacterIndex = first, linkTextLength = linkText.Length });
+                }
+            }
             info.linkInfo = links.ToArray();
             info.linkCount = links.Count;
-            info.lineCount = characters.Count == 0 ? 0 : line + 1;
-            info.wordCount = shown.ToString().Split(new[] { ' ', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries).Length;
-            info.materialCount = materials.Count;
-            info.meshInfo = new TMP_MeshInfo[materials.Count];
-            for (int m = 0; m < materials.Count; m++)
-            {
-                int count = 0;
-                foreach (TMP_CharacterInfo ci in characters) if (ci.materialReferenceIndex == m && ci.isVisible) count++;
-                info.meshInfo[m] = new TMP_MeshInfo { vertexCount = count * 4, material = materials[m].material };
-            }
-            m_materialReferences = materials.ToArray();
-            m_ParsedText = shown.ToString();
         }
 
-        /// <summary>A hook of the game's TextMeshPro fork: a subclass may read an element of several characters at index (true, with its code and length).</summary>
-        protected virtual bool ParseUnicodeChar(StringBuilder sourceText, int index, out int unicode, out int length)
+        public void ForceMeshUpdate() => ForceMeshUpdate(false, false);
+        public void ForceMeshUpdate(bool ignoreActiveState, bool forceTextReparsing)
         {
-            unicode = 0;
-            length = 0;
-            return false;
+            m_InfoDirty = true;
+            OnPreRenderText?.Invoke(textInfo);
         }
-
-        /// <summary>A hook of the game's fork: the element for a code point (a sprite of the sprite asset when it has one, else the font's character).</summary>
-        protected virtual TMP_TextElement GARRAREXGetTextElement(uint unicode, TMP_FontAsset fontAsset, FontStyles fontStyle, FontWeight fontWeight, out bool isUsingAlternativeTypeface)
-        {
-            isUsingAlternativeTypeface = false;
-            TMP_SpriteAsset sprites = m_spriteAsset != null ? m_spriteAsset : TMP_Settings.defaultSpriteAsset;
-            if (sprites != null && unicode > 0xFFFF)
-            {
-                TMP_SpriteCharacter sprite = TMP_FontAssetUtilities.GetSpriteCharacterFromSpriteAsset(unicode, sprites, true);
-                if (sprite != null) return sprite;
-            }
-            return new TMP_Character { unicode = unicode, textAsset = fontAsset };
-        }
-
-        /// <summary>A hook of the game's fork: called with the parse result before the mesh would be drawn.</summary>
-        protected virtual void OnPreRenderTextInternal(TMP_TextInfo info) { }
-
-        /// <summary>Called before the canvas would draw this text.</summary>
-        protected virtual void OnPreRenderCanvas() { }
-
-        /// <summary>A hook of the game's fork: the font size changed.</summary>
-        protected virtual void OnFontSizeChanged() { }
-
-        /// <summary>Parses now and runs the pre-render steps, as the canvas update would.</summary>
-        public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
-        {
-            if (forceTextReparsing) m_havePropertiesChanged = true;
-            OnPreRenderCanvas();
-            EnsureParsed();
-            OnPreRenderTextInternal(m_textInfo);
-            m_isLayoutDirty = false;
-        }
-
         public void UpdateMeshPadding() { }
         public void UpdateVertexData() { }
         public void UpdateVertexData(TMP_VertexDataUpdateFlags flags) { }
-
-        public override void SetVerticesDirty()
-        {
-            m_havePropertiesChanged = true;
-            base.SetVerticesDirty();
-        }
-
-        public override void SetLayoutDirty()
-        {
-            m_isLayoutDirty = true;
-            base.SetLayoutDirty();
-        }
-
-        public override void SetAllDirty()
-        {
-            m_havePropertiesChanged = true;
-            m_isLayoutDirty = true;
-            base.SetAllDirty();
-        }
-
-        // ---- measuring ----
-
-        /// <summary>The area the text may fill: the rect less the margins (a subclass may widen it).</summary>
-        protected virtual Vector2 GetMaxExtents()
-        {
-            Rect r = rectTransform != null ? rectTransform.rect : new Rect(0, 0, 0, 0);
-            return new Vector2(Mathf.Max(0f, r.width - m_margin.x - m_margin.z), Mathf.Max(0f, r.height - m_margin.y - m_margin.w));
-        }
-
-        public virtual float preferredWidth => CalculatePreferredWidth(RenderingText, new Vector2(float.PositiveInfinity, float.PositiveInfinity));
-
-        public virtual float preferredHeight => CalculatePreferredHeight(RenderingText, GetMaxExtents());
-
-        public float renderedWidth => Mathf.Min(preferredWidth, GetMaxExtents().x);
-        public float renderedHeight => Mathf.Min(preferredHeight, GetMaxExtents().y);
-
-        public Vector2 GetPreferredValues() => new Vector2(preferredWidth, preferredHeight);
-        public Vector2 GetPreferredValues(float width, float height) => GetPreferredValues(RenderingText, width, height);
-        public Vector2 GetPreferredValues(string text) => GetPreferredValues(text, float.PositiveInfinity, float.PositiveInfinity);
-
-        public Vector2 GetPreferredValues(string text, float width, float height)
-        {
-            var extent = new Vector2(width, height);
-            return new Vector2(CalculatePreferredWidth(text, extent), CalculatePreferredHeight(text, extent));
-        }
-
+        public void UpdateGeometry(Mesh mesh, int index) { }
+        public void ClearMesh() { }
+        public void ClearMesh(bool uploadGeometry) { }
+        public void SetVertices(Vector3[] vertices) { }
+        public void CalculateLayoutInputHorizontal() { }
+        public void CalculateLayoutInputVertical() { }
+        public virtual void ComputeMarginSize() { }
+        public float GetRenderedValues(bool onlyVisibleCharacters, int axis) => axis == 0 ? renderedWidth : renderedHeight;
         public Vector2 GetRenderedValues() => new Vector2(renderedWidth, renderedHeight);
         public Vector2 GetRenderedValues(bool onlyVisibleCharacters) => GetRenderedValues();
-
-        public Bounds textBounds => new Bounds(Vector3.zero, new Vector3(renderedWidth, renderedHeight, 0f));
-        public Bounds bounds => textBounds;
-
-        protected float CalculatePreferredWidth(string text, Vector2 extent) => Measure(text, m_fontSize, extent.x).x;
-
-        protected float CalculatePreferredHeight(string text, Vector2 extent) => Measure(text, m_fontSize, extent.x).y;
-
-        /// <summary>The largest size in [min, max] (in steps of 0.5) at which the text fits the size, as auto sizing picks it.</summary>
-        protected float CalculatePreferredFontSize(string text, Vector2 size, float fontSizeMin, float fontSizeMax)
+        public override void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) => color = targetColor;
+        public override void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
-            float lo = fontSizeMin;
-            float hi = Mathf.Max(fontSizeMin, fontSizeMax);
-            if (Fits(text, hi, size)) return hi;
-            while (hi - lo > 0.5f)
-            {
-                float mid = (lo + hi) * 0.5f;
-                if (Fits(text, mid, size)) lo = mid;
-                else hi = mid;
-            }
-            return Mathf.Floor(lo * 2f) / 2f;
+            Color c = color;
+            c.a = alpha;
+            color = c;
         }
-
-        bool Fits(string text, float size, Vector2 extent)
-        {
-            Vector2 m = Measure(text, size, extent.x);
-            return m.x <= extent.x + 0.01f && m.y <= extent.y + 0.01f;
-        }
-
-        /// <summary>Width and height of the text at that size: plain advance per character, words wrapped at the width when wrapping is on.</summary>
-        Vector2 Measure(string text, float size, float width)
-        {
-            string plain = m_isRichText ? s_Tag.Replace(text ?? string.Empty, string.Empty) : text ?? string.Empty;
-            float advance = size * k_Advance + m_characterSpacing * 0.01f * size;
-            float lineHeight = size * k_LineHeight + m_lineSpacing * 0.01f * size;
-            float maxWidth = float.IsInfinity(width) || width <= 0f || !enableWordWrapping ? float.PositiveInfinity : width;
-            float widest = 0f;
-            int lines = 0;
-            foreach (string paragraph in plain.Split('\n'))
-            {
-                lines++;
-                float lineWidth = 0f;
-                foreach (string word in paragraph.Split(' '))
-                {
-                    float w = word.Length * advance;
-                    float withSpace = lineWidth > 0f ? lineWidth + advance + w : w;
-                    if (withSpace > maxWidth && lineWidth > 0f)
-                    {
-                        widest = Mathf.Max(widest, lineWidth);
-                        lines++;
-                        lineWidth = w;
-                    }
-                    else
-                    {
-                        lineWidth = withSpace;
-                    }
-                }
-                widest = Mathf.Max(widest, lineWidth);
-            }
-            if (plain.Length == 0) lines = 0;
-            return new Vector2(widest + m_margin.x + m_margin.z, lines * lineHeight + m_margin.y + m_margin.w);
-        }
-
-        // ---- layout element ----
-
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
-        public virtual float minWidth => 0f;
-        public virtual float flexibleWidth => -1f;
-        public virtual float minHeight => 0f;
-        public virtual float flexibleHeight => -1f;
-        public virtual int layoutPriority => 0;
+        public static void ClearTextPreprocessor() { }
     }
 
-    public enum TMP_VertexDataUpdateFlags { None = 0x0, Vertices = 0x1, Uv0 = 0x2, Uv2 = 0x4, Uv4 = 0x8, Colors32 = 0x10, All = 0xFF }
+    public interface ITextPreprocessor
+    {
+        string PreprocessText(string text);
+    }
 
-    /// <summary>TextMeshPro's UI text (on a canvas).</summary>
+    [DisallowMultipleComponent]
+    [RequireComponent(typeof(RectTransform))]
+    [RequireComponent(typeof(CanvasRenderer))]
     public partial class TextMeshProUGUI : TMP_Text, ILayoutElement
     {
-        protected override void OnRectTransformDimensionsChange()
-        {
-            m_isLayoutDirty = true;
-            base.OnRectTransformDimensionsChange();
-        }
+        public override Material materialForRendering => fontSharedMaterial;
+        public void SetAllDirtyUGUI() => SetAllDirty();
     }
 
-    /// <summary>TextMeshPro's world-space text (on a mesh renderer).</summary>
-    public partial class TextMeshPro : TMP_Text
+    [DisallowMultipleComponent]
+    [RequireComponent(typeof(MeshRenderer))]
+    public partial class TextMeshPro : TMP_Text, ILayoutElement
     {
-        public Renderer renderer => GetComponent<Renderer>();
-        public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
+        public int sortingOrder { get; set; }
+        public new Renderer renderer => GetComponent<Renderer>();
+        public MeshFilter meshFilter => GetComponent<MeshFilter>();
+    }
+
+    [Serializable]
+    public partial class TMP_ColorGradient : ScriptableObject
+    {
+        public Color topLeft = Color.white;
+        public Color topRight = Color.white;
+        public Color bottomLeft = Color.white;
+        public Color bottomRight = Color.white;
+    }
+
+    [Serializable]
+    public partial class TMP_Style
+    {
+        public string name { get; set; } = "";
+        public int hashCode => name.GetHashCode();
+        public string styleOpeningDefinition { get; set; } = "";
+        public string styleClosingDefinition { get; set; } = "";
+    }
+
+    [Serializable]
+    public partial class TMP_StyleSheet : ScriptableObject
+    {
+        public List<TMP_Style> styles { get; } = new List<TMP_Style>();
+        public TMP_Style GetStyle(string name) => styles.Find(s => s.name == name);
+        public TMP_Style GetStyle(int hashCode) => styles.Find(s => s.hashCode == hashCode);
+        public void RefreshStyles() { }
     }
 }
