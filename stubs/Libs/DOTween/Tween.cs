@@ -147,6 +147,10 @@ namespace DG.Tweening
             m_Killed = true;
             m_IsPlaying = false;
             TweenManager.Remove(this);
+            if (this is Sequence sequence)
+            {
+                sequence.KillChildren();
+            }
             Invoke(onKill);
         }
 
@@ -308,6 +312,14 @@ namespace DG.Tweening
                     continue;
                 }
                 child.MoveTo(childTime * child.timeScale, fireCallbacks);
+            }
+        }
+
+        internal void KillChildren()
+        {
+            foreach (Item item in m_Items)
+            {
+                item.Tween?.Kill();
             }
         }
 
