@@ -243,7 +243,7 @@ namespace UnityEngine
             a %= 360f;
             if (a < 0f) a += 360f;
             if (a >= 360f) a -= 360f;
-            return a;
+            return a + 0f;
         }
 
         public override bool Equals(object other) => other is Quaternion q && Equals(q);

@@ -485,7 +485,7 @@ namespace TMPro
     {
         public int sortingLayerID { get; set; }
         public int sortingOrder { get; set; }
-        public new Renderer renderer => GetComponent<Renderer>();
+        public Renderer renderer => GetComponent<Renderer>();
         public MeshFilter meshFilter => GetComponent<MeshFilter>();
     }
 
