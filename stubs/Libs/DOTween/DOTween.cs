@@ -53,7 +53,7 @@ namespace DG.Tweening
             Tween[] tweens = s_Active.ToArray();
             foreach (Tween tween in tweens)
             {
-                if (tween.m_Killed || !tween.m_IsPlaying || tween.m_Parent != null)
+                if (tween.m_Killed || tween.m_Parent != null || !FollowLink(tween) || !tween.m_IsPlaying)
                 {
                     continue;
                 }
@@ -75,6 +75,61 @@ namespace DG.Tweening
                     tween.m_IsPlaying = false;
                 }
             }
+        }
+
+        /// <summary>Applies the tween's link to its GameObject (SetLink); false when the tween was killed by it.</summary>
+        static bool FollowLink(Tween tween)
+        {
+            if (ReferenceEquals(tween.m_Link, null))
+            {
+                return true;
+            }
+            if (tween.m_Link == null)
+            {
+                // the linked object was destroyed: every link kills the tween then
+                tween.Kill();
+                return false;
+            }
+            bool active = tween.m_Link.activeInHierarchy;
+            if (active == tween.m_LinkWasActive)
+            {
+                return true;
+            }
+            tween.m_LinkWasActive = active;
+            switch (tween.m_LinkBehaviour)
+            {
+                case LinkBehaviour.KillOnDisable:
+                    if (!active) { tween.Kill(); return false; }
+                    break;
+                case LinkBehaviour.CompleteAndKillOnDisable:
+                    if (!active) { tween.Complete(); tween.Kill(); return false; }
+                    break;
+                case LinkBehaviour.CompleteOnDisable:
+                    if (!active) tween.Complete();
+                    break;
+                case LinkBehaviour.PauseOnDisable:
+                    if (!active) tween.Pause();
+                    break;
+                case LinkBehaviour.PauseOnDisablePlayOnEnable:
+                    if (active) tween.Play(); else tween.Pause();
+                    break;
+                case LinkBehaviour.PauseOnDisableRestartOnEnable:
+                    if (active) tween.Restart(); else tween.Pause();
+                    break;
+                case LinkBehaviour.PlayOnEnable:
+                    if (active) tween.Play();
+                    break;
+                case LinkBehaviour.RestartOnEnable:
+                    if (active) tween.Restart();
+                    break;
+                case LinkBehaviour.RewindOnDisable:
+                    if (!active) tween.Rewind();
+                    break;
+                case LinkBehaviour.RewindAndPlayOnEnable:
+                    if (active) tween.Restart(); else tween.Rewind();
+                    break;
+            }
+            return !tween.m_Killed;
         }
 
         internal static bool Matches(Tween tween, object targetOrId)

@@ -14,6 +14,12 @@ namespace DG.Tweening
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
     public enum UpdateType { Normal, Late, Fixed, Manual }
 
+    public enum LinkBehaviour
+    {
+        PauseOnDisable, PauseOnDisablePlayOnEnable, PauseOnDisableRestartOnEnable, PlayOnEnable, RestartOnEnable,
+        KillOnDisable, KillOnDestroy, CompleteOnDisable, CompleteAndKillOnDisable, RewindOnDisable, RewindAndPlayOnEnable
+    }
+
     /// <summary>A tween: played by the loop once created (DOTween's autoplay), killed when complete unless SetAutoKill(false).</summary>
     public abstract class Tween
     {
@@ -51,6 +57,9 @@ namespace DG.Tweening
         internal int m_CompletedLoops;
         internal Sequence m_Parent;
         internal UpdateType m_UpdateType = UpdateType.Normal;
+        internal GameObject m_Link;
+        internal LinkBehaviour m_LinkBehaviour;
+        internal bool m_LinkWasActive = true;
 
         internal delegate float AnimationCurveFunc(float t);
 

@@ -95,6 +95,21 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>Ties the tween to a GameObject: killed when it is destroyed, and the behaviour's action when it is disabled or enabled.</summary>
+        public static T SetLink<T>(this T t, GameObject gameObject, LinkBehaviour behaviour = LinkBehaviour.KillOnDestroy) where T : Tween
+        {
+            if (t != null && gameObject != null)
+            {
+                t.m_Link = gameObject;
+                t.m_LinkBehaviour = behaviour;
+                t.m_LinkWasActive = gameObject.activeInHierarchy;
+            }
+            return t;
+        }
+
+        /// <summary>Whether the tween goes back to DOTween's pool when killed (the stand-in keeps no pool: a killed tween is gone).</summary>
+        public static T SetRecyclable<T>(this T t, bool recyclable = true) where T : Tween => t;
+
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
         {
             if (t != null) t.m_IsIndependentUpdate = isIndependentUpdate;
