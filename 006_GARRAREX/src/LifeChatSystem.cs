@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using GARRAREX;
+using GARRAREX.Chat;
+using Newtonsoft.Json;
+using UnityEngine;
+
+/// <summary>
+/// The room's chat as LifeClient sees it: what the player submits (PublicMessageSubmit and
+/// PrivateMessageSubmit, which SmartFoxConnection hooks to LifeClient's senders), what arrives
+/// from the room (unpacked into ChatData and handed on through MessageAdded), who the private
+/// conversation is with, and whom the player muted.
+/// </summary>
+public class LifeChatSystem
+{
+	public enum eConversation
+	{
+		INVALID = -1,
+		PUBLIC,
+		PRIVATE,
+		GROUP,
+	}
+
+	/// <summary>The player sends a line to the room.</summary>
+	public event Action<string> PublicMessageSubmit;
+
+	/// <summary>The player sends a line to one user (message, user name).</summary>
+	public event Action<string, string> PrivateMessageSubmit;
+
+	/// <summary>A line to show: from the room, privately, or from the system.</summary>
+	public event Action<ChatData> MessageAdded;
+
+	private readonly HashSet<string> m_MutedUsers = new HashSet<string>();
+	private readonly List<ChatData> m_Conversation = new List<ChatData>();
+
+	/// <summary>The room's chat seating is set up (true until a scene says otherwise).</summary>
+	public bool SeatingNodeCompleted { get; set; } = true;
+
+	public bool ChatAnimationAllowed { get; set; } = true;
+
+	/// <summary>The chat panel has not yet shown the room's users.</summary>
+	public bool IsFirstTime { get; set; } = true;
+
+	public string PrivateUserID { get; private set; }
+
+	public Color ChatColour { get; private set; } = Color.white;
+
+	/// <summary>The lines since the room was entered.</summary>
+	public IReadOnlyList<ChatData> Conversation => m_Conversation;
+
+	public void SubmitPublicMessage(string lMessage)
+	{
+		if (!string.IsNullOrEmpty(lMessage))
+			PublicMessageSubmit?.Invoke(lMessage);
+	}
+
+	public void SubmitPrivateMessage(string lMessage, string lUserName)
+	{
+		if (!string.IsNullOrEmpty(lMessage) && !string.IsNullOrEmpty(lUserName))
+			PrivateMessageSubmit?.Invoke(lMessage, lUserName);
+	}
+
+	public void SetPrivateUser(string lUserID)
+	{
+		PrivateUserID = lUserID;
+	}
+
+	public void ResetPrivateUser()
+	{
+		PrivateUserID = null;
+	}
+
+	public void SetChatColour(Color lColour)
+	{
+		ChatColour = lColour;
+		LifeSettings.ChatColour = lColour;
+	}
+
+	public bool IsUserMuted(string lUserID) => lUserID != null && m_MutedUsers.Contains(lUserID);
+
+	public void SetUserMuted(string lUserID, bool lMuted)
+	{
+		if (lMuted)
+			m_MutedUsers.Add(lUserID);
+		else
+			m_MutedUsers.Remove(lUserID);
+	}
+
+	/// <summary>A new room: the lines of the last one go, and the private partner with them.</summary>
+	public void ResetConversation()
+	{
+		m_Conversation.Clear();
+		PrivateUserID = null;
+		IsFirstTime = true;
+	}
+
+	public void OnAddMessage(ChatData lChatData)
+	{
+		if (lChatData == null)
+			return;
+		m_Conversation.Add(lChatData);
+		MessageAdded?.Invoke(lChatData);
+	}
+
+	/// <summary>A packed line from the room (see LifeClient.SendChatMsg); muted senders are dropped.</summary>
+	public void OnPublicMessage(string lUserID, string lPacked)
+	{
+		if (IsUserMuted(lUserID))
+			return;
+		var data = Unpack(lPacked);
+		if (data != null)
+			OnAddMessage(new ChatData(lUserID, string.Empty, eChatType.Public, data));
+	}
+
+	public void OnPrivateMessage(string lUserID, string lPacked)
+	{
+		if (IsUserMuted(lUserID))
+			return;
+		var data = Unpack(lPacked);
+		if (data != null)
+			OnAddMessage(new ChatData(lUserID, Services.User.SouqaID, eChatType.Private, data));
+	}
+
+	public void OnAdminMessage(string lMessage)
+	{
+		if (!string.IsNullOrEmpty(lMessage))
+			OnAddMessage(new ChatData(string.Empty, string.Empty, lMessage, Color.yellow, eChatType.System));
+	}
+
+	/// <summary>The private conversation ends when its partner leaves the room.</summary>
+	public void OnUserLeft(string lUserID)
+	{
+		if (lUserID != null && lUserID == PrivateUserID)
+			PrivateUserID = null;
+	}
+
+	private static Dictionary<string, object> Unpack(string lPacked)
+	{
+		try
+		{
+			return JsonConvert.DeserializeObject<Dictionary<string, object>>(LifeCompression.DecodeBase64(lPacked));
+		}
+		catch (JsonException)
+		{
+			return null;
+		}
+	}
+}
