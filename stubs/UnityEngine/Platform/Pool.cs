@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's UnityEngine.Pool (object, list, set and dictionary pools), UnityEngine.UIElements
-// (the base element only; the game draws no UI Toolkit panels) and Unity IAP's MiniJSON.
+// Stand-in for the Unity engine's UnityEngine.Pool (object, list, set and dictionary pools) and UnityEngine.UIElements
+// (the base element only; the game draws no UI Toolkit panels).
 using System;
 using System.Collections.Generic;
 
@@ -133,48 +133,5 @@ namespace UnityEngine.UIElements
         }
         public void Clear() => m_Children.Clear();
         public IEnumerable<VisualElement> Children() => m_Children.ToArray();
-    }
-}
-
-namespace UnityEngine.Purchasing.MiniJSON
-{
-    /// <summary>Unity IAP's MiniJSON: JSON text to and from dictionaries, lists and plain values.</summary>
-    public static partial class Json
-    {
-        public static object Deserialize(string json)
-        {
-            if (json == null) return null;
-            using (var doc = System.Text.Json.JsonDocument.Parse(json))
-            {
-                return ToPlain(doc.RootElement);
-            }
-        }
-
-        static object ToPlain(System.Text.Json.JsonElement e)
-        {
-            switch (e.ValueKind)
-            {
-                case System.Text.Json.JsonValueKind.Object:
-                    var d = new Dictionary<string, object>();
-                    foreach (System.Text.Json.JsonProperty p in e.EnumerateObject()) d[p.Name] = ToPlain(p.Value);
-                    return d;
-                case System.Text.Json.JsonValueKind.Array:
-                    var l = new List<object>();
-                    foreach (System.Text.Json.JsonElement i in e.EnumerateArray()) l.Add(ToPlain(i));
-                    return l;
-                case System.Text.Json.JsonValueKind.String:
-                    return e.GetString();
-                case System.Text.Json.JsonValueKind.Number:
-                    return e.TryGetInt64(out long n) ? (object)n : e.GetDouble();
-                case System.Text.Json.JsonValueKind.True:
-                    return true;
-                case System.Text.Json.JsonValueKind.False:
-                    return false;
-                default:
-                    return null;
-            }
-        }
-
-        public static string Serialize(object obj) => UDP.Common.MiniJson.JsonEncode(obj);
     }
 }
