@@ -103,6 +103,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type))
             {
                 if (depth >= MaxDepth) return null;
+                if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
                 if (owner != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
                 {
                     var child = new GameObject(name, owner.gameObject.IsLive);
@@ -111,7 +112,6 @@ namespace UnityEngine
                     if (owner.gameObject.IsLive) World.OnParentChanged(child);
                     if (owner.transform is RectTransform) child.ReplaceTransformWithRect();
                     if (type == typeof(GameObject)) return child;
-                    if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
                     Component c = typeof(Transform).IsAssignableFrom(type)
                         ? (type == typeof(RectTransform) ? (Component)child.ReplaceTransformWithRect() : child.transform)
                         : child.AddComponent(type);

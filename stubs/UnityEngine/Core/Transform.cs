@@ -218,6 +218,8 @@ namespace UnityEngine
             }
             if (ReferenceEquals(m_Parent, parent) || (parent is null && m_Parent is null)) return;
             GameObject go = m_GameObject;
+            Transform oldParent = m_Parent;
+            if (go.IsLive) EngineLoop.SendToHierarchy(go, "OnBeforeTransformParentChanged");
             bool wasActive = go.activeInHierarchy;
             Vector3 worldPos = position;
             Quaternion worldRot = rotation;
@@ -252,6 +254,12 @@ namespace UnityEngine
             hasChanged = true;
             bool nowActive = go.activeInHierarchy;
             if (wasActive != nowActive && go.IsLive) EngineLoop.OnHierarchyActiveChanged(go, nowActive);
+            if (go.IsLive)
+            {
+                EngineLoop.SendToHierarchy(go, "OnTransformParentChanged");
+                if (oldParent != null) EngineLoop.SendToObject(oldParent.m_GameObject, "OnTransformChildrenChanged");
+                if (parent != null) EngineLoop.SendToObject(parent.m_GameObject, "OnTransformChildrenChanged");
+            }
         }
 
         static float Div(float a, float b) => b == 0f ? 0f : a / b;

@@ -280,6 +280,21 @@ namespace UnityEngine
             foreach (GameObject root in World.LiveRoots()) DestroyNow(root);
         }
 
+        /// <summary>Sends a message without arguments to the awoken behaviours of the object and its children.</summary>
+        internal static void SendToHierarchy(GameObject go, string message)
+        {
+            foreach (GameObject g in go.SelfAndDescendants(true).ToArray()) SendToObject(g, message);
+        }
+
+        /// <summary>Sends a message without arguments to the object's awoken behaviours.</summary>
+        internal static void SendToObject(GameObject go, string message)
+        {
+            foreach (Component c in go.m_Components.ToArray())
+            {
+                if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed && Messages.Find(mb.GetType(), message, 0) != null) Messages.Call(mb, message);
+            }
+        }
+
         internal static void OnGameObjectBecameLive(GameObject go)
         {
             lock (World.Lock)
