@@ -59,6 +59,19 @@ namespace UnityEngine
                 FillFields(so, 0);
                 return so;
             }
+            if (type == typeof(Sprite))
+            {
+                Sprite sprite = Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0f, 0f, 4f, 4f), new Vector2(0.5f, 0.5f));
+                sprite.name = name;
+                return sprite;
+            }
+            if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(4, 4) { name = name };
+            if (type == typeof(Material)) return new Material(Shader.Find("Standard")) { name = name };
+            if (type == typeof(AudioClip))
+            {
+                AudioClip clip = AudioClip.Create(name, 0, 1, 44100, false);
+                return clip;
+            }
             if (type.IsAbstract) return null;
             Object o;
             try
