@@ -40,9 +40,26 @@ namespace UnityEngine
     {
         const int MaxDepth = 3;
 
+        /// <summary>For a field of an abstract engine type, the kind of object the engine's scenes hold there.</summary>
+        static readonly Dictionary<Type, Type> s_Concrete = new Dictionary<Type, Type>
+        {
+            { typeof(TMPro.TMP_Text), typeof(TMPro.TextMeshProUGUI) },
+            { typeof(UI.Graphic), typeof(UI.Image) },
+            { typeof(UI.MaskableGraphic), typeof(UI.Image) },
+            { typeof(UI.Selectable), typeof(UI.Button) },
+            { typeof(UI.LayoutGroup), typeof(UI.VerticalLayoutGroup) },
+            { typeof(UI.HorizontalOrVerticalLayoutGroup), typeof(UI.VerticalLayoutGroup) },
+            { typeof(Renderer), typeof(MeshRenderer) },
+            { typeof(Collider), typeof(BoxCollider) },
+            { typeof(Texture), typeof(Texture2D) },
+        };
+
+        static Type Concrete(Type type) => s_Concrete.TryGetValue(type, out Type c) ? c : type;
+
         /// <summary>A blank asset of that type: a GameObject (with the component, for a component type), a ScriptableObject or a blank engine object.</summary>
         public static Object Create(Type type, string name)
         {
+            if (type != null) type = Concrete(type);
             if (type == null || type == typeof(Object) || type == typeof(GameObject)) return GameObject.CreateAsset(name);
             if (typeof(Component).IsAssignableFrom(type))
             {
@@ -108,6 +125,7 @@ namespace UnityEngine
 
         static object Blank(Type type, string fieldName, Component owner, int depth)
         {
+            type = Concrete(type);
             if (type == typeof(string)) return "";
             if (type.IsArray) return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
