@@ -48,8 +48,21 @@ public class MaxSdkBase
         public string Message { get; internal set; } = string.Empty;
         public int MediatedNetworkErrorCode { get; internal set; }
         public string MediatedNetworkErrorMessage { get; internal set; } = string.Empty;
+        public string AdLoadFailureInfo { get; internal set; } = string.Empty;
+        public long LatencyMillis { get; internal set; }
+        public WaterfallInfo WaterfallInfo { get; internal set; }
 
         public override string ToString() => "[ErrorInfo code: " + Code + ", message: " + Message + "]";
+    }
+
+    /// <summary>The networks tried for one ad load (none here).</summary>
+    public class WaterfallInfo
+    {
+        public string Name { get; internal set; } = string.Empty;
+        public string TestName { get; internal set; } = string.Empty;
+        public long LatencyMillis { get; internal set; }
+
+        public override string ToString() => "[MediatedNetworkInfo: name = " + Name + ", testName = " + TestName + ", latency = " + LatencyMillis + "]";
     }
 
     public struct Reward

@@ -213,6 +213,8 @@ namespace Pathfinding
     {
         public int layerCount = 1;
 
+        public int LayerCount => layerCount;
+
         public GridNodeBase GetNode(int x, int z, int layer) => layer == 0 ? GetNode(x, z) : null;
     }
 

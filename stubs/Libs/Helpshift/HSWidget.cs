@@ -4,6 +4,11 @@ namespace HSWidgetLibrary
 {
     public class HelpshiftConfig
     {
+        public string Domain;
+        public string PlatformId;
+        public string AppId;
+        public string WidgetType;
+        public System.Collections.Generic.Dictionary<string, object> Cifs;
         public string UserId;
         public string UserName;
         public string UserAuthToken;
