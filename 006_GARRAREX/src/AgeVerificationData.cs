@@ -7,7 +7,7 @@ using Brivator;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.IAP;
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;

@@ -1,5 +1,5 @@
 using System;
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;

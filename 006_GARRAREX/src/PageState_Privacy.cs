@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Cysharp.Text;
-using GARRAREX.Configuration;
+using static GARRAREX.Configuration;
 using GARRAREX.ConfigurationClasses;
 using static GARRAREX.Services;
 using GARRAREX.UI;

@@ -1,5 +1,5 @@
 using System;
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 
 using UnityEngine;
 using GARRAREX.UI.Panels;

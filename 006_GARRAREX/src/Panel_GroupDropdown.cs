@@ -5,7 +5,7 @@ using System.Linq;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using GARRAREX.Groups;
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using GARRAREX;
 using static GARRAREX.Services;
 using GARRAREX.UI;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using static GARRAREX.Logging;
 using GARRAREX.UI.DataStructures;
 using static GARRAREX.UI.DataStructures.Cast;

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 using DG.Tweening;
 
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using static GARRAREX.Logging;
 using GARRAREX.UI.DataStructures;
 using static GARRAREX.UI.DataStructures.Cast;

@@ -6,7 +6,7 @@ using EnhancedUI.EnhancedScroller;
 using Cysharp.Text;
 
 using GARRAREX.UI.Loader;
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using GARRAREX.Graphics;
 using static GARRAREX.Logging;
 using GARRAREX.UI.DataStructures;

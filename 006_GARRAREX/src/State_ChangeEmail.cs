@@ -1,6 +1,6 @@
 using Cysharp.Threading.Tasks;
 using GARRAREX;
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using GARRAREX.Metrics;
 using GARRAREX.UI;
 

@@ -7,7 +7,7 @@ using Assets.Scripts.UI.Data.SpaceInfoRequests;
 using Cysharp.Text;
 using JsonFx.Json;
 using GARRAREX;
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using GARRAREX.Metrics;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.LegalText;
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using GARRAREX.Metrics;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;

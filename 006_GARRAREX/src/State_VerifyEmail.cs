@@ -1,7 +1,7 @@
 using System;
 using Brivator;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using GARRAREX.Metrics;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;

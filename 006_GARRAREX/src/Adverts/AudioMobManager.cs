@@ -5,7 +5,7 @@ using Audiomob.Unmanaged;
 using Cysharp.Text;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using States.Login;
 using GARRAREX.Tech.Utils;
 using GARRAREX.UI;

@@ -18,7 +18,7 @@ using Ugc.Core;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Collections;
-using GARRAREX.Configuration;
+using static GARRAREX.Configuration;
 using GARRAREX.Containers;
 using GARRAREX.Data.Resources;
 using GARRAREX.Streaming;

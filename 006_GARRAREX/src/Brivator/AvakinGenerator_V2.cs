@@ -14,7 +14,7 @@ using LibChat.Precense;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Async.Tasks;
-using GARRAREX.Configuration;
+using static GARRAREX.Configuration;
 using GARRAREX.Containers;
 using GARRAREX.Core;
 using GARRAREX.Data.Resources;

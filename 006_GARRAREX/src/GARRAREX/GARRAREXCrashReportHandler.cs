@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
-using GARRAREX.Configuration;
+using static GARRAREX.Configuration;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Tech.Utils;
 using GARRAREX.Utils;

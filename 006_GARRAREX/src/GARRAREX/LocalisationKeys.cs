@@ -64,6 +64,8 @@ namespace GARRAREX
 		public static readonly LocalisationKey Buy = new LocalisationKey("Buy");
 		public static readonly LocalisationKey Cancel = new LocalisationKey("Cancel");
 		public static readonly LocalisationKey ChangeAvakinNameSuccess = new LocalisationKey("ChangeAvakinNameSuccess");
+		public static readonly LocalisationKey ChangeEmailFailed = new LocalisationKey("ChangeEmailFailed");
+		public static readonly LocalisationKey ChangeEmailPopupBody = new LocalisationKey("ChangeEmailPopupBody");
 		public static readonly LocalisationKey ChatAddNewOwnerButton = new LocalisationKey("Chat_AddNewOwner_Button");
 		public static readonly LocalisationKey ChatAddNewOwnerDescription = new LocalisationKey("Chat_AddNewOwner_Description");
 		public static readonly LocalisationKey ChatAddNewOwnerTitle = new LocalisationKey("Chat_AddNewOwner_Title");
@@ -138,6 +140,7 @@ namespace GARRAREX
 		public static readonly LocalisationKey EditApartmentItemLoadFail = new LocalisationKey("EditApartmentItemLoadFail");
 		public static readonly LocalisationKey Email = new LocalisationKey("Email");
 		public static readonly LocalisationKey EmailAddressInvalid = new LocalisationKey("EmailAddressInvalid");
+		public static readonly LocalisationKey EmailChangeCooldownPopupBody = new LocalisationKey("EmailChangeCooldownPopupBody");
 		public static readonly LocalisationKey EmailRegistrationEmailAlreadyLinked = new LocalisationKey("EmailRegistrationEmailAlreadyLinked");
 		public static readonly LocalisationKey EmailRegistrationLegalText = new LocalisationKey("EmailRegistrationLegalText");
 		public static readonly LocalisationKey Enter = new LocalisationKey("Enter");
@@ -145,6 +148,7 @@ namespace GARRAREX
 		public static readonly LocalisationKey Error = new LocalisationKey("Error");
 		public static readonly LocalisationKey ErrorPopupMarketingPreferenceUpdateTitle = new LocalisationKey("ErrorPopupMarketingPreferenceUpdateTitle");
 		public static readonly LocalisationKey Exit = new LocalisationKey("Exit");
+		public static readonly LocalisationKey ExitWithUnsavedChanges = new LocalisationKey("ExitWithUnsavedChanges");
 		public static readonly LocalisationKey FailedSignInAccountTitle = new LocalisationKey("FailedSignInAccountTitle");
 		public static readonly LocalisationKey FashionFeatureDisabled = new LocalisationKey("FashionFeatureDisabled");
 		public static readonly LocalisationKey FashionFeaturedTitle = new LocalisationKey("Fashion_Featured_Title");
@@ -359,7 +363,11 @@ namespace GARRAREX
 		public static readonly LocalisationKey MaybeLater = new LocalisationKey("MaybeLater");
 		public static readonly LocalisationKey MinutesAbb = new LocalisationKey("MinutesAbb");
 		public static readonly LocalisationKey ModerationFaceCaptureError = new LocalisationKey("ModerationFaceCaptureError");
+		public static readonly LocalisationKey ModerationFailedMessage = new LocalisationKey("ModerationFailedMessage");
+		public static readonly LocalisationKey ModerationFailedMessageRetry = new LocalisationKey("ModerationFailedMessageRetry");
 		public static readonly LocalisationKey ModerationIdFailedUrl = new LocalisationKey("ModerationIdFailedUrl");
+		public static readonly LocalisationKey ModerationIdNotificationFailed = new LocalisationKey("ModerationIdNotificationFailed");
+		public static readonly LocalisationKey ModerationIdNotificationSuccess = new LocalisationKey("ModerationIdNotificationSuccess");
 		public static readonly LocalisationKey ModerationIdQuestion = new LocalisationKey("ModerationIdQuestion");
 		public static readonly LocalisationKey MyTaskCancelTaskQuestion = new LocalisationKey("MyTaskCancelTaskQuestion");
 		public static readonly LocalisationKey MyTaskCancelTaskUnavailable = new LocalisationKey("MyTaskCancelTaskUnavailable");
@@ -451,6 +459,8 @@ namespace GARRAREX
 		public static readonly LocalisationKey SubscriptionP31DAccess = new LocalisationKey("SubscriptionP31DAccess");
 		public static readonly LocalisationKey SubscriptionPrivacyPolicy = new LocalisationKey("Subscription_PrivacyPolicy");
 		public static readonly LocalisationKey SubscriptionTermsofService = new LocalisationKey("Subscription_TermsofService");
+		public static readonly LocalisationKey TextStreamingContentPhoneData = new LocalisationKey("TextStreamingContentPhoneData");
+		public static readonly LocalisationKey TextStreamingContentWifi = new LocalisationKey("TextStreamingContentWifi");
 		public static readonly LocalisationKey TheLookTitle = new LocalisationKey("TheLookTitle");
 		public static readonly LocalisationKey Today = new LocalisationKey("Today");
 		public static readonly LocalisationKey TravelAddFavourite = new LocalisationKey("TravelAddFavourite");
@@ -458,6 +468,7 @@ namespace GARRAREX
 		public static readonly LocalisationKey TravelSearchFirstMessage = new LocalisationKey("TravelSearchFirstMessage");
 		public static readonly LocalisationKey TravelShowLess = new LocalisationKey("TravelShowLess");
 		public static readonly LocalisationKey TravelShowMore = new LocalisationKey("TravelShowMore");
+		public static readonly LocalisationKey Unavailable = new LocalisationKey("Unavailable");
 		public static readonly LocalisationKey UserNotFoundMessage = new LocalisationKey("UserNotFoundMessage");
 		public static readonly LocalisationKey UserReportDetailsReportDescription = new LocalisationKey("UserReportDetailsReportDescription");
 		public static readonly LocalisationKey UserReportDuplicateBlockAlready = new LocalisationKey("UserReportDuplicateBlockAlready");

@@ -21,12 +21,12 @@ namespace GARRAREX.Tech.Utils
         /// positions are 0 to 31.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static int SetBit(int input, int position, bool value)
+        public static int SetBit(this int input, int position, bool value)
         {
             return value ? input |= 0b1 << position : input &= ~(0b1 << position);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static bool IsBit1(int input, int position) => (input & (0b1 << position)) != AllZero;
+        public static bool IsBit1(this int input, int position) => (input & (0b1 << position)) != AllZero;
     }
 }

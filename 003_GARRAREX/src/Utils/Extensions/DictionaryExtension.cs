@@ -15,23 +15,23 @@ namespace GARRAREX.Utils.Extensions
         /// type element by element, a Vector2 or Vector3 from [x, y(, z)] or {x, y(, z)}, a Color
         /// from a hex text. A missing, null or unconvertible entry gives lDefault and false.
         /// </summary>
-        public static bool GetValidEntry<T>(this IDictionary<string, object> lDictionary, string lKey, out T lValue, T lDefault = default(T))
+        public static bool GetValidEntry<T>(this IDictionary<string, object> lDictionary, string key, out T value, T defaultValue = default(T))
         {
-            lValue = lDefault;
-            if (lDictionary == null || lKey == null || !lDictionary.TryGetValue(lKey, out object lEntry) || lEntry == null)
+            value = defaultValue;
+            if (lDictionary == null || key == null || !lDictionary.TryGetValue(key, out object lEntry) || lEntry == null)
             {
                 return false;
             }
 
             if (lEntry is T lTyped)
             {
-                lValue = lTyped;
+                value = lTyped;
                 return true;
             }
 
             if (TryConvert(lEntry, typeof(T), out object lConverted))
             {
-                lValue = (T)lConverted;
+                value = (T)lConverted;
                 return true;
             }
 

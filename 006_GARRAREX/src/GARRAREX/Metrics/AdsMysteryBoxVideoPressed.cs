@@ -1,5 +1,4 @@
 using Google.Protobuf;
-using GARRAREX.Analytics;
 
 namespace GARRAREX.Metrics
 {

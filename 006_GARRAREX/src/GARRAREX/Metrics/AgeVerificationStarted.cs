@@ -1,5 +1,4 @@
 using Apartment = global::Apartment;
-using GARRAREX.Analytics;
 
 namespace GARRAREX.Metrics
 {

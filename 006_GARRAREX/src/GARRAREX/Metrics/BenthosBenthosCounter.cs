@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Google.Protobuf;
-using GARRAREX.Analytics;
 
 namespace GARRAREX.Metrics
 {

@@ -1,11 +1,6 @@
-using InternalUtils;
 using Brivator;
 
 using GARRAREX.WebService;
-using GARRAREX.WebService.ApiRequest;
-using GARRAREX.WebService.AppsFlyer;
-using GARRAREX.WebService.ApiRequest.Analytics;
-using GARRAREX.WebService.ApiRequest.Geo;
 
 namespace GARRAREX.Metrics
 {

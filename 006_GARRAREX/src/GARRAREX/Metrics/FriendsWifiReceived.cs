@@ -1,13 +1,8 @@
 using System.Linq;
 
-using InternalUtils;
 using Brivator;
 
 using GARRAREX.WebService;
-using GARRAREX.WebService.ApiRequest;
-using GARRAREX.WebService.AppsFlyer;
-using GARRAREX.WebService.ApiRequest.Analytics;
-using GARRAREX.WebService.ApiRequest.Geo;
 
 namespace GARRAREX.Metrics
 {

@@ -7,11 +7,7 @@ using Brivator;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Hashing;
 using GARRAREX.WebService;
-using GARRAREX.WebService.ApiRequest;
-using GARRAREX.WebService.AppsFlyer;
 using GARRAREX.WebService.Session;
-using GARRAREX.WebService.ApiRequest.Analytics;
-using GARRAREX.WebService.ApiRequest.Geo;
 
 namespace GARRAREX.Metrics
 {

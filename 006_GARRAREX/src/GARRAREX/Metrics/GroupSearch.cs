@@ -1,12 +1,7 @@
-using InternalUtils;
 using Brivator;
 
 using GARRAREX.Groups;
 using GARRAREX.WebService;
-using GARRAREX.WebService.ApiRequest;
-using GARRAREX.WebService.AppsFlyer;
-using GARRAREX.WebService.ApiRequest.Analytics;
-using GARRAREX.WebService.ApiRequest.Geo;
 
 namespace GARRAREX.Metrics
 {

@@ -1,4 +1,3 @@
-using CommonContracts.UnityMetrics;
 
 namespace GARRAREX.Metrics
 {

@@ -1,5 +1,4 @@
 using System;
-using CommonContracts.UnityMetrics;
 
 namespace GARRAREX.Metrics
 {

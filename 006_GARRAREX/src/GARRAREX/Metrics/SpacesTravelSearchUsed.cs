@@ -1,4 +1,3 @@
-using CommonContracts.UnityMetrics;
 using GARRAREX.Utils.Extensions;
 
 namespace GARRAREX.Metrics

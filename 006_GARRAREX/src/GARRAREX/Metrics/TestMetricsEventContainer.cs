@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using BrunoMikoski.DebugTools;
-using CommonContracts.UnityMetrics;
 
 namespace GARRAREX.Metrics
 {
