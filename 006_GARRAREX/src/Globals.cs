@@ -35,12 +35,12 @@ public static class Globals
 	/// The live CDN root; the configuration's "CDNLocation" replaces it. The default is the
 	/// servers' stand-in on this machine.
 	/// </summary>
-	public static string CDN_URL_LIVE = "http://127.0.0.1:5000/cdn";
+	public static string CDN_URL_LIVE = "http://127.0.0.1:5080/cdn";
 
 	/// <summary>
 	/// The development CDN root, used by the Development environments.
 	/// </summary>
-	public static string CDN_URL_DEV = "http://127.0.0.1:5000/cdn";
+	public static string CDN_URL_DEV = "http://127.0.0.1:5080/cdn";
 
 	/// <summary>
 	/// The roots of the Custom environment: content files and the data (bundle) files.
@@ -48,8 +48,8 @@ public static class Globals
 	public static string CustomCDNContentURLRoot;
 	public static string CustomCDNAvakinURLRoot;
 
-	public static string UgcMarketplaceEndpoint = "http://127.0.0.1:5000/ugc/marketplace";
-	public static string UgcOwnershipEndpoint = "http://127.0.0.1:5000/ugc/ownership";
+	public static string UgcMarketplaceEndpoint = "http://127.0.0.1:5080/ugc/marketplace";
+	public static string UgcOwnershipEndpoint = "http://127.0.0.1:5080/ugc/ownership";
 
 	public static int LocalizationVersion = 1;
 	public static int WhoVersion = 1;

@@ -12,8 +12,8 @@ namespace Brivator
 {
 	/// <summary>
 	/// The game's texts by key in the chosen language. Load fetches the language's file from the
-	/// CDN: cdn://localisation/&lt;group&gt;/&lt;version&gt;/&lt;language tag&gt;.json, one JSON object of key to
-	/// text. Texts of named buckets (sent by the server with an action) are looked up first; a key
+	/// CDN: cdn://localisation/&lt;language tag&gt;.json?v=&lt;version&gt; (the Life group), one JSON object of
+	/// key to text. Texts of named buckets (sent by the server with an action) are looked up first; a key
 	/// found nowhere comes back as the key itself. Replacements added with AddReplacement are
 	/// applied to every text handed out until they are removed.
 	/// </summary>
@@ -197,7 +197,7 @@ namespace Brivator
 		public static IFuture Load(eLocalisationGroups lGroup, int lVersion)
 		{
 			Future lFuture = Future.Create();
-			string lUrl = Globals.EvaluateCDNUrl(string.Format(CultureInfo.InvariantCulture, "cdn://localisation/{0}/{1}/{2}.json", lGroup.ToString().ToLowerInvariant(), lVersion, LanguageTag));
+			string lUrl = Globals.EvaluateCDNUrl(string.Format(CultureInfo.InvariantCulture, "cdn://localisation/{0}.json?v={1}", LanguageTag, lVersion));
 			DownloadManager lDownloads = ServiceLocator.Instance != null ? ServiceLocator.Instance.GetInstance<DownloadManager>() : null;
 			if (lDownloads == null)
 			{
