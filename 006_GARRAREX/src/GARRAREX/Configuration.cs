@@ -6,7 +6,6 @@ using System.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX.Downloading;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.WebService;
 using JsonFx.Json;
 using UnityEngine;
 
@@ -24,7 +23,7 @@ namespace GARRAREX
 	/// each time a level sets it.
 	/// </summary>
 	[ServiceImplementation]
-	public class Configuration
+	public partial class Configuration
 	{
 		/// <summary>
 		/// Lowest first: a higher level hides the lower ones.
@@ -61,8 +60,6 @@ namespace GARRAREX
 
 		public const string LocalConfigFile = "config.json";
 		public const string RemoteConfigUrl = "cdn://config/config.json";
-		public const string RestrictedEntriesRoute = "cfg/1/restricted_entries/1/list";
-		public const string PingCheckRoute = "ws/1/ping/1/get";
 
 		private readonly object m_Lock = new object();
 		private readonly Dictionary<string, SortedList<ValueOverrideLevel, object>> m_Values = new Dictionary<string, SortedList<ValueOverrideLevel, object>>();
@@ -280,32 +277,6 @@ namespace GARRAREX
 		}
 
 		/// <summary>
-		/// Asks the web API for the restricted entries ({"entries": {key: value}}) and sets them at
-		/// RESTRICTED when they come.
-		/// </summary>
-		public IWebRequest GetRestrictedEntries(EntryType lType = EntryType.All)
-		{
-			return RequestRestrictedEntries(new Dictionary<string, object> { { "type", lType.ToString() } });
-		}
-
-		/// <summary>
-		/// The restricted entry of one key, awaited.
-		/// </summary>
-		public async UniTask GetRestrictedEntries(string key)
-		{
-			IWebRequest lRequest = RequestRestrictedEntries(new Dictionary<string, object> { { "key", key } });
-			await lRequest.ToUniTask();
-		}
-
-		/// <summary>
-		/// The server's health check; its body's "status" is "ok" when the service is up.
-		/// </summary>
-		public IWebRequest GetPingCheck()
-		{
-			return WebServices.SubmitRequest(new WebRequest(PingCheckRoute, new Dictionary<string, object>(), eWebRequestType.RawJSONContent | eWebRequestType.Microservice));
-		}
-
-		/// <summary>
 		/// Puts back the frame rate the configuration's "target_frame_rate" asks for, when it has one.
 		/// </summary>
 		public void TryToRevertFrameRate()
@@ -314,22 +285,6 @@ namespace GARRAREX
 			{
 				Application.targetFrameRate = lFrameRate;
 			}
-		}
-
-		private IWebRequest RequestRestrictedEntries(Dictionary<string, object> lParameters)
-		{
-			var lRequest = new WebRequest(RestrictedEntriesRoute, lParameters, eWebRequestType.RawJSONContent | eWebRequestType.Microservice);
-			lRequest.OnFinished = lFinished =>
-			{
-				if (lFinished.IsSuccess && lFinished.ResponseData.GetValidEntry("entries", out Dictionary<string, object> lEntries))
-				{
-					foreach (KeyValuePair<string, object> lPair in lEntries)
-					{
-						Override(lPair.Key, ValueOverrideLevel.RESTRICTED, lPair.Value);
-					}
-				}
-			};
-			return WebServices.SubmitRequest(lRequest);
 		}
 
 		private bool TryGetRaw(string key, out object lValue)
@@ -345,11 +300,11 @@ namespace GARRAREX
 				{
 					return true;
 				}
-				if (m_Remaps.TryGetValue(key, out string lTo) && TryGetLevels(lTo, out lValue))
+				if (TryGetPath(key, out lValue))
 				{
 					return true;
 				}
-				return TryGetPath(key, out lValue);
+				return m_Remaps.TryGetValue(key, out string lTo) && (TryGetLevels(lTo, out lValue) || TryGetPath(lTo, out lValue));
 			}
 		}
 

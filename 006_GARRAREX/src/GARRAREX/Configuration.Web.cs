@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using Cysharp.Threading.Tasks;
+using GARRAREX.Utils.Extensions;
+using GARRAREX.WebService;
+
+namespace GARRAREX
+{
+	/// <summary>
+	/// The configuration's calls to the web API: the restricted entries and the ping check.
+	/// </summary>
+	public partial class Configuration
+	{
+		public const string RestrictedEntriesRoute = "cfg/1/restricted_entries/1/list";
+		public const string PingCheckRoute = "ws/1/ping/1/get";
+
+		/// <summary>
+		/// Asks the web API for the restricted entries ({"entries": {key: value}}) and sets them at
+		/// RESTRICTED when they come.
+		/// </summary>
+		public IWebRequest GetRestrictedEntries(EntryType lType = EntryType.All)
+		{
+			return RequestRestrictedEntries(new Dictionary<string, object> { { "type", lType.ToString() } });
+		}
+
+		/// <summary>
+		/// The restricted entry of one key, awaited.
+		/// </summary>
+		public async UniTask GetRestrictedEntries(string key)
+		{
+			IWebRequest lRequest = RequestRestrictedEntries(new Dictionary<string, object> { { "key", key } });
+			await lRequest.ToUniTask();
+		}
+
+		/// <summary>
+		/// The server's health check; its body's "status" is "ok" when the service is up.
+		/// </summary>
+		public IWebRequest GetPingCheck()
+		{
+			return WebServices.SubmitRequest(new WebRequest(PingCheckRoute, new Dictionary<string, object>(), eWebRequestType.RawJSONContent | eWebRequestType.Microservice));
+		}
+
+		private IWebRequest RequestRestrictedEntries(Dictionary<string, object> lParameters)
+		{
+			var lRequest = new WebRequest(RestrictedEntriesRoute, lParameters, eWebRequestType.RawJSONContent | eWebRequestType.Microservice);
+			lRequest.OnFinished = lFinished =>
+			{
+				if (lFinished.IsSuccess && lFinished.ResponseData.GetValidEntry("entries", out Dictionary<string, object> lEntries))
+				{
+					foreach (KeyValuePair<string, object> lPair in lEntries)
+					{
+						Override(lPair.Key, ValueOverrideLevel.RESTRICTED, lPair.Value);
+					}
+				}
+			};
+			return WebServices.SubmitRequest(lRequest);
+		}
+	}
+}
