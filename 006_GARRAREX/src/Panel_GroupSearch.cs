@@ -4,7 +4,7 @@ using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using EnhancedUI.EnhancedScroller;
 using GARRAREX.Groups;
-using static GARRAREX.LocalisationKeys;
+using GARRAREX;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

@@ -196,7 +196,9 @@ namespace GARRAREX
 		public static readonly LocalisationKey GroupReportDuplicateBlockAlready = new LocalisationKey("GroupReportDuplicateBlockAlready");
 		public static readonly LocalisationKey GroupReportDuplicateDescription = new LocalisationKey("GroupReportDuplicateDescription");
 		public static readonly LocalisationKey GroupReportingSubmit = new LocalisationKey("GroupReportingSubmit");
+		public static readonly LocalisationKey GroupsAcceptJoinBody = new LocalisationKey("GroupsAcceptJoinBody");
 		public static readonly LocalisationKey GroupsAcceptJoinRequest = new LocalisationKey("GroupsAcceptJoinRequest");
+		public static readonly LocalisationKey GroupsAcceptJoinTitle = new LocalisationKey("GroupsAcceptJoinTitle");
 		public static readonly LocalisationKey GroupsAdminYou = new LocalisationKey("GroupsAdminYou");
 		public static readonly LocalisationKey GroupsAgeVerificationJoin = new LocalisationKey("GroupsAgeVerificationJoin");
 		public static readonly LocalisationKey GroupsAgeVerificationRequest = new LocalisationKey("GroupsAgeVerificationRequest");
@@ -204,6 +206,8 @@ namespace GARRAREX
 		public static readonly LocalisationKey GroupsApprovalRequiredTooltip = new LocalisationKey("GroupsApprovalRequiredTooltip");
 		public static readonly LocalisationKey GroupsApproved = new LocalisationKey("GroupsApproved");
 		public static readonly LocalisationKey GroupsCancelInvite = new LocalisationKey("GroupsCancelInvite");
+		public static readonly LocalisationKey GroupsCancelInviteBody = new LocalisationKey("GroupsCancelInviteBody");
+		public static readonly LocalisationKey GroupsCancelInviteTitle = new LocalisationKey("GroupsCancelInviteTitle");
 		public static readonly LocalisationKey GroupsChat = new LocalisationKey("GroupsChat");
 		public static readonly LocalisationKey GroupsChatUnavailable = new LocalisationKey("GroupsChatUnavailable");
 		public static readonly LocalisationKey GroupsCreateDescriptionNux01 = new LocalisationKey("GroupsCreateDescriptionNux01");
@@ -219,13 +223,20 @@ namespace GARRAREX
 		public static readonly LocalisationKey GroupsCreateOptionsNux03 = new LocalisationKey("GroupsCreateOptionsNux03");
 		public static readonly LocalisationKey GroupsCreateOptionsNux04 = new LocalisationKey("GroupsCreateOptionsNux04");
 		public static readonly LocalisationKey GroupsCreateRewardTitle = new LocalisationKey("GroupsCreateRewardTitle");
+		public static readonly LocalisationKey GroupsDeclineJoinBody = new LocalisationKey("GroupsDeclineJoinBody");
 		public static readonly LocalisationKey GroupsDeclineJoinRequest = new LocalisationKey("GroupsDeclineJoinRequest");
+		public static readonly LocalisationKey GroupsDeclineJoinTitle = new LocalisationKey("GroupsDeclineJoinTitle");
+		public static readonly LocalisationKey GroupsDemote = new LocalisationKey("GroupsDemote");
 		public static readonly LocalisationKey GroupsDemoteAdmin = new LocalisationKey("GroupsDemoteAdmin");
+		public static readonly LocalisationKey GroupsDemoteAdminBody = new LocalisationKey("GroupsDemoteAdminBody");
+		public static readonly LocalisationKey GroupsDemoteAdminTitle = new LocalisationKey("GroupsDemoteAdminTitle");
+		public static readonly LocalisationKey GroupsDisband = new LocalisationKey("GroupsDisband");
 		public static readonly LocalisationKey GroupsExitCreate = new LocalisationKey("GroupsExitCreate");
 		public static readonly LocalisationKey GroupsFeatureUnavailable = new LocalisationKey("GroupsFeatureUnavailable");
 		public static readonly LocalisationKey GroupsFilterByInterest = new LocalisationKey("GroupsFilterByInterest");
 		public static readonly LocalisationKey GroupsFilterByLanguage = new LocalisationKey("GroupsFilterByLanguage");
 		public static readonly LocalisationKey GroupsFilterByLocation = new LocalisationKey("GroupsFilterByLocation");
+		public static readonly LocalisationKey GroupsGroupMembers = new LocalisationKey("GroupsGroupMembers");
 		public static readonly LocalisationKey GroupsGroupNameCheckAvailability = new LocalisationKey("GroupsGroupNameCheckAvailability");
 		public static readonly LocalisationKey GroupsGroupNameSiftError = new LocalisationKey("GroupsGroupNameSiftError");
 		public static readonly LocalisationKey GroupsInputFailedValidation = new LocalisationKey("GroupsInputFailedValidation");
@@ -249,6 +260,7 @@ namespace GARRAREX
 		public static readonly LocalisationKey GroupsJoinGroupTitle = new LocalisationKey("GroupsJoinGroupTitle");
 		public static readonly LocalisationKey GroupsJoinRequestGroupLimitTooltip = new LocalisationKey("GroupsJoinRequestGroupLimitTooltip");
 		public static readonly LocalisationKey GroupsJoinRequestUserLimitTooltip = new LocalisationKey("GroupsJoinRequestUserLimitTooltip");
+		public static readonly LocalisationKey GroupsJoinRequests = new LocalisationKey("GroupsJoinRequests");
 		public static readonly LocalisationKey GroupsKickFromGroup = new LocalisationKey("GroupsKickFromGroup");
 		public static readonly LocalisationKey GroupsLastMemberLeft = new LocalisationKey("GroupsLastMemberLeft");
 		public static readonly LocalisationKey GroupsLockedMessage = new LocalisationKey("GroupsLockedMessage");
@@ -259,6 +271,7 @@ namespace GARRAREX
 		public static readonly LocalisationKey GroupsMemberLimitTooltip = new LocalisationKey("GroupsMemberLimitTooltip");
 		public static readonly LocalisationKey GroupsMemberYou = new LocalisationKey("GroupsMemberYou");
 		public static readonly LocalisationKey GroupsMembers = new LocalisationKey("GroupsMembers");
+		public static readonly LocalisationKey GroupsMembersCount = new LocalisationKey("GroupsMembersCount");
 		public static readonly LocalisationKey GroupsNoFriendsTooltip = new LocalisationKey("GroupsNoFriendsTooltip");
 		public static readonly LocalisationKey GroupsNotificationInviteToGroup = new LocalisationKey("GroupsNotificationInviteToGroup");
 		public static readonly LocalisationKey GroupsNotificationJoinGroup = new LocalisationKey("GroupsNotificationJoinGroup");
@@ -268,20 +281,26 @@ namespace GARRAREX
 		public static readonly LocalisationKey GroupsOwner = new LocalisationKey("GroupsOwner");
 		public static readonly LocalisationKey GroupsOwnerYou = new LocalisationKey("GroupsOwnerYou");
 		public static readonly LocalisationKey GroupsPrivateMessage = new LocalisationKey("GroupsPrivateMessage");
+		public static readonly LocalisationKey GroupsPromote = new LocalisationKey("GroupsPromote");
 		public static readonly LocalisationKey GroupsPromoteAdmin = new LocalisationKey("GroupsPromoteAdmin");
+		public static readonly LocalisationKey GroupsPromoteAdminBody = new LocalisationKey("GroupsPromoteAdminBody");
+		public static readonly LocalisationKey GroupsPromoteAdminTitle = new LocalisationKey("GroupsPromoteAdminTitle");
 		public static readonly LocalisationKey GroupsPurchaseGroup = new LocalisationKey("GroupsPurchaseGroup");
+		public static readonly LocalisationKey GroupsReceivedCount = new LocalisationKey("GroupsReceivedCount");
 		public static readonly LocalisationKey GroupsRecommendationCount = new LocalisationKey("GroupsRecommendationCount");
 		public static readonly LocalisationKey GroupsRecommendedEmpty = new LocalisationKey("GroupsRecommendedEmpty");
 		public static readonly LocalisationKey GroupsRecommendedGroups = new LocalisationKey("GroupsRecommendedGroups");
 		public static readonly LocalisationKey GroupsRecommendedToolTip = new LocalisationKey("GroupsRecommendedToolTip");
 		public static readonly LocalisationKey GroupsRejectInviteBody = new LocalisationKey("GroupsRejectInviteBody");
 		public static readonly LocalisationKey GroupsRejectInviteTitle = new LocalisationKey("GroupsRejectInviteTitle");
+		public static readonly LocalisationKey GroupsRemoveUserBody = new LocalisationKey("GroupsRemoveUserBody");
 		public static readonly LocalisationKey GroupsRequest = new LocalisationKey("GroupsRequest");
 		public static readonly LocalisationKey GroupsRequestSent = new LocalisationKey("GroupsRequestSent");
 		public static readonly LocalisationKey GroupsSearchQuery = new LocalisationKey("GroupsSearchQuery");
 		public static readonly LocalisationKey GroupsSelectGroupInterest = new LocalisationKey("GroupsSelectGroupInterest");
 		public static readonly LocalisationKey GroupsSelectGroupLanguage = new LocalisationKey("GroupsSelectGroupLanguage");
 		public static readonly LocalisationKey GroupsSelectGroupLocation = new LocalisationKey("GroupsSelectGroupLocation");
+		public static readonly LocalisationKey GroupsSentCount = new LocalisationKey("GroupsSentCount");
 		public static readonly LocalisationKey GroupsSentRequestCount = new LocalisationKey("GroupsSentRequestCount");
 		public static readonly LocalisationKey GroupsSentRequestDescription = new LocalisationKey("GroupsSentRequestDescription");
 		public static readonly LocalisationKey GroupsSentRequestEmpty = new LocalisationKey("GroupsSentRequestEmpty");
@@ -432,7 +451,6 @@ namespace GARRAREX
 		public static readonly LocalisationKey SfsErrorConnectionFailedDesc = new LocalisationKey("SfsErrorConnectionFailedDesc");
 		public static readonly LocalisationKey SfsErrorConnectionFailedTitle = new LocalisationKey("SfsErrorConnectionFailedTitle");
 		public static readonly LocalisationKey SfsWaitRequestRoomList = new LocalisationKey("SfsWaitRequestRoomList");
-		public static readonly LocalisationKey Shop = new LocalisationKey("Shop");
 		public static readonly LocalisationKey ShopFiltersTitle = new LocalisationKey("ShopFiltersTitle");
 		public static readonly LocalisationKey ShopNoItemsTitle = new LocalisationKey("ShopNoItemsTitle");
 		public static readonly LocalisationKey ShopNoWishlistItemsSubTitle = new LocalisationKey("ShopNoWishlistItemsSubTitle");
@@ -479,5 +497,13 @@ namespace GARRAREX
 		public static readonly LocalisationKey WelcomeToAvakin = new LocalisationKey("WelcomeToAvakin");
 		public static readonly LocalisationKey Yes = new LocalisationKey("Yes");
 		public static readonly LocalisationKey Yesterday = new LocalisationKey("Yesterday");
+
+		/// <summary>
+		/// The shop's keys.
+		/// </summary>
+		public static class Shop
+		{
+			public static readonly LocalisationKey SalesUpToPercentage = new LocalisationKey("Shop_SalesUpToPercentage");
+		}
 	}
 }

@@ -3,7 +3,7 @@
 using System;
 using BrunoMikoski.AnimationSequencer;
 using DG.Tweening;
-using Brivator.Localisation;
+using static Brivator.Localisation;
 using GARRAREX.UI;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;

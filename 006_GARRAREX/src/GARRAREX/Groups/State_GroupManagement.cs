@@ -9,7 +9,7 @@ using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
-using static LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 
 namespace GARRAREX.Groups
 {

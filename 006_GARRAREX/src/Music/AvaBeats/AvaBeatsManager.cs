@@ -11,7 +11,7 @@ namespace Music.AvaBeats
     using GARRAREX;
     using GARRAREX.ActionFloat;
     using GARRAREX.ConfigurationClasses;
-    using GARRAREX.LocalisationKeys;
+    using static GARRAREX.LocalisationKeys;
     using GARRAREX.Metrics;
     using GARRAREX.Models;
     using GARRAREX.Music;

@@ -4,7 +4,7 @@ using DG.Tweening;
 using EnhancedUI.EnhancedScroller;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
-using Brivator.Localisation;
+using static Brivator.Localisation;
 using UnityEngine;
 
 namespace GARRAREX.UI.Panels

@@ -2,7 +2,7 @@ using System;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using Brivator.Localisation;
+using static Brivator.Localisation;
 using UnityEngine;
 using UnityEngine.UI;
 using ColorUtility = UnityEngine.ColorUtility;

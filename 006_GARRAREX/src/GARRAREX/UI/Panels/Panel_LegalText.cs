@@ -6,7 +6,7 @@ using GARRAREX.Async;
 using GARRAREX.Downloading;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
-using Brivator.Localisation;
+using static Brivator.Localisation;
 using UnityEngine;
 
 namespace GARRAREX.UI.Panels

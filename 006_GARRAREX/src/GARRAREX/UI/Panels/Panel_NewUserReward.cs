@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using Brivator.Analytics;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
-using static LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 
 namespace GARRAREX.UI.Panels
 {
