@@ -53,7 +53,17 @@ namespace DG.Tweening
             Tween[] tweens = s_Active.ToArray();
             foreach (Tween tween in tweens)
             {
-                if (tween.m_Killed || tween.m_Parent != null || !FollowLink(tween) || !tween.m_IsPlaying)
+                if (tween.m_Killed || tween.m_Parent != null || !FollowLink(tween))
+                {
+                    continue;
+                }
+                // safe mode: a tween whose target was destroyed is killed, not run
+                if (tween.target is UnityEngine.Object targetObject && targetObject == null)
+                {
+                    tween.Kill();
+                    continue;
+                }
+                if (!tween.m_IsPlaying)
                 {
                     continue;
                 }
@@ -69,7 +79,17 @@ namespace DG.Tweening
                     tween.m_DelayElapsed = tween.m_Delay;
                 }
                 float next = tween.m_IsBackwards ? tween.m_Position - dt : tween.m_Position + dt;
-                tween.MoveTo(next, true);
+                try
+                {
+                    tween.MoveTo(next, true);
+                }
+                catch (Exception e)
+                {
+                    // safe mode: a tween whose getter or setter throws (its object is gone) is killed
+                    Debug.LogWarning("DOTween: a tween's target failed and the tween was killed: " + e.Message);
+                    tween.Kill();
+                    continue;
+                }
                 if (tween.m_IsBackwards && next <= 0f)
                 {
                     tween.m_IsPlaying = false;
