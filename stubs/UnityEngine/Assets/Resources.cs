@@ -40,9 +40,26 @@ namespace UnityEngine
     {
         const int MaxDepth = 3;
 
+        /// <summary>For a field of an abstract engine type, the kind of object the engine's scenes hold there.</summary>
+        static readonly Dictionary<Type, Type> s_Concrete = new Dictionary<Type, Type>
+        {
+            { typeof(TMPro.TMP_Text), typeof(TMPro.TextMeshProUGUI) },
+            { typeof(UI.Graphic), typeof(UI.Image) },
+            { typeof(UI.MaskableGraphic), typeof(UI.Image) },
+            { typeof(UI.Selectable), typeof(UI.Button) },
+            { typeof(UI.LayoutGroup), typeof(UI.VerticalLayoutGroup) },
+            { typeof(UI.HorizontalOrVerticalLayoutGroup), typeof(UI.VerticalLayoutGroup) },
+            { typeof(Renderer), typeof(MeshRenderer) },
+            { typeof(Collider), typeof(BoxCollider) },
+            { typeof(Texture), typeof(Texture2D) },
+        };
+
+        static Type Concrete(Type type) => s_Concrete.TryGetValue(type, out Type c) ? c : type;
+
         /// <summary>A blank asset of that type: a GameObject (with the component, for a component type), a ScriptableObject or a blank engine object.</summary>
         public static Object Create(Type type, string name)
         {
+            if (type != null) type = Concrete(type);
             if (type == null || type == typeof(Object) || type == typeof(GameObject)) return GameObject.CreateAsset(name);
             if (typeof(Component).IsAssignableFrom(type))
             {
@@ -58,6 +75,19 @@ namespace UnityEngine
                 so.name = name;
                 FillFields(so, 0);
                 return so;
+            }
+            if (type == typeof(Sprite))
+            {
+                Sprite sprite = Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0f, 0f, 4f, 4f), new Vector2(0.5f, 0.5f));
+                sprite.name = name;
+                return sprite;
+            }
+            if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(4, 4) { name = name };
+            if (type == typeof(Material)) return new Material(Shader.Find("Standard")) { name = name };
+            if (type == typeof(AudioClip))
+            {
+                AudioClip clip = AudioClip.Create(name, 0, 1, 44100, false);
+                return clip;
             }
             if (type.IsAbstract) return null;
             Object o;
@@ -95,6 +125,7 @@ namespace UnityEngine
 
         static object Blank(Type type, string fieldName, Component owner, int depth)
         {
+            type = Concrete(type);
             if (type == typeof(string)) return "";
             if (type.IsArray) return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
@@ -103,6 +134,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type))
             {
                 if (depth >= MaxDepth) return null;
+                if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
                 if (owner != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
                 {
                     var child = new GameObject(name, owner.gameObject.IsLive);
@@ -111,7 +143,6 @@ namespace UnityEngine
                     if (owner.gameObject.IsLive) World.OnParentChanged(child);
                     if (owner.transform is RectTransform) child.ReplaceTransformWithRect();
                     if (type == typeof(GameObject)) return child;
-                    if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
                     Component c = typeof(Transform).IsAssignableFrom(type)
                         ? (type == typeof(RectTransform) ? (Component)child.ReplaceTransformWithRect() : child.transform)
                         : child.AddComponent(type);
