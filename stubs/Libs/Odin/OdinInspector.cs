@@ -11,11 +11,12 @@ namespace Sirenix.OdinInspector
         public bool CenterLabel { get; }
         public float Order { get; }
 
-        public BoxGroupAttribute(string group, bool showLabel = true, bool centerLabel = false, float order = 0)
+        /// <summary>The game's files write the centring flag both as centerLabel and as center.</summary>
+        public BoxGroupAttribute(string group, bool showLabel = true, bool centerLabel = false, float order = 0, bool center = false)
         {
             GroupID = group;
             ShowLabel = showLabel;
-            CenterLabel = centerLabel;
+            CenterLabel = centerLabel || center;
             Order = order;
         }
     }
