@@ -82,7 +82,7 @@ public class ConsentHandler
 			}
 			else
 			{
-				GameStateManager.Push<State_Vendors>(stateData, StateMachine.PushState.POP_ALL);
+				Services.GameStateManager.Push<State_Vendors>(stateData, StateMachine.PushState.POP_ALL);
 			}
 		}
 		else
@@ -103,7 +103,7 @@ public class ConsentHandler
 		}
 		else
 		{
-			GameStateManager.PopExact<State_Vendors>();
+			Services.GameStateManager.PopExact<State_Vendors>();
 		}
 
 		if (!string.IsNullOrEmpty(LoadingSpinnerID))

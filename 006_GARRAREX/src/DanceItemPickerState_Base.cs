@@ -165,7 +165,7 @@ public abstract class DanceItemPickerState_Base : State
 		attachmentData.PurchaseContext = category;
 		attachmentData.m_CompleteContext = category;
 		attachmentData.m_OnPurchaseComplete = OnPurchasedItem;
-		GameStateManager.Push<State_QuickShop>(attachmentData);
+		Services.GameStateManager.Push<State_QuickShop>(attachmentData);
 	}
 
 	private void OnPurchasedItem(PurchaseManager.ePurchaseState state, ShopItem item, string context)
@@ -181,7 +181,7 @@ public abstract class DanceItemPickerState_Base : State
 			m_DataHolder.GetCurrent().IsDirty = true;
 			m_DataHolder.RecentlyPurchased = item;
 			m_DataHolder.SetCurrentData();
-			GameStateManager.PopExact<State_QuickShop>();
+			Services.GameStateManager.PopExact<State_QuickShop>();
 		}
 	}
 }

@@ -243,7 +243,7 @@ public class FriendShared
     public static void SendMessage(Friend friend)
     {
         var contact = new List<string>() { friend.DratavanID };
-        GameStateManager.Push<State_MailNewMessage>(contact);
+        Services.GameStateManager.Push<State_MailNewMessage>(contact);
     }
 
     /// <summary>
@@ -263,7 +263,7 @@ public class FriendShared
             return eActionState.LimitHit;
         }
 
-        GameStateManager.Push<State_MailNewMessage>(contacts);
+        Services.GameStateManager.Push<State_MailNewMessage>(contacts);
 
         return eActionState.Success;
     }

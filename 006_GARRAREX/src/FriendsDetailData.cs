@@ -365,7 +365,7 @@ public class FriendsDetailData
         // nothing.
         if (Friend == null) return;
 
-        GameStateManager.Push<State_Profile>(Friend.SouqaID);
+        Services.GameStateManager.Push<State_Profile>(Friend.SouqaID);
     }
 
     private void OnJoinPressed(FriendCellButton.Data data)

@@ -262,13 +262,13 @@ public class Panel_GroupDropdown : Panel
     public void OnBtnFriendsPressed()
     {
         CloseViaButton();
-        GameStateManager.Push<State_Friends>();
+        Services.GameStateManager.Push<State_Friends>();
     }
     
     public void OnBtnFriendRequestsPressed()
     {
         CloseViaButton();
-        GameStateManager.Push<State_Friends>(new State_Friends.DeeplinkInfo(State_Friends.ButtonType.Pending));
+        Services.GameStateManager.Push<State_Friends>(new State_Friends.DeeplinkInfo(State_Friends.ButtonType.Pending));
     }
 
     public void OnBtnGroupsPressed()
@@ -277,7 +277,7 @@ public class Panel_GroupDropdown : Panel
         {
             case GroupManager.eFeatureState.Enabled:
                 CloseViaButton();
-                GameStateManager.Push<State_Groups>();
+                Services.GameStateManager.Push<State_Groups>();
                 break;
             case GroupManager.eFeatureState.DisabledWithAccess:
                 // When a retry is available, groups are reloaded and this method runs again with

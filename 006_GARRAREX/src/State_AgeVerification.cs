@@ -427,7 +427,7 @@ public class State_AgeVerification : State
 
     private void OnInfoPressed(IAPOffer offer)
     {
-        GameStateManager.Push<State_Store_Popup>(new State_Store_Popup.AttachStorePopupData(offer, null));
+        Services.GameStateManager.Push<State_Store_Popup>(new State_Store_Popup.AttachStorePopupData(offer, null));
     }
 
     private void OnPurchasePressed(IAPOffer offer)
@@ -775,7 +775,7 @@ public class State_AgeVerification : State
 
     public static void StartAgeVerification()
     {
-        GameStateManager.Push<State_AgeVerification>(null);
+        Services.GameStateManager.Push<State_AgeVerification>(null);
     }
 
     private void OpenValidationURL()

@@ -96,9 +96,9 @@ public class State_FrontEnd : GameStateWithStateMachine
 	/// </summary>
 	public static void PushIfNotExisting()
 	{
-		if (!GameStateManager.HasState<State_FrontEnd>())
+		if (!Services.GameStateManager.HasState<State_FrontEnd>())
 		{
-			GameStateManager.Push<State_FrontEnd>();
+			Services.GameStateManager.Push<State_FrontEnd>();
 		}
 	}
 
@@ -771,12 +771,12 @@ public class State_FrontEnd : GameStateWithStateMachine
 		{
 			Reward rewardData = new Reward(response[0]);
 
-			GameStateManager.Push<State_NewUserReward>(rewardData);
+			Services.GameStateManager.Push<State_NewUserReward>(rewardData);
 		}
 
 		yield return null;
 
-		yield return new WaitUntil(() => { return !GameStateManager.HasState<State_NewUserReward>(); });
+		yield return new WaitUntil(() => { return !Services.GameStateManager.HasState<State_NewUserReward>(); });
 	}
 
 	private IEnumerator ProcessStore()
@@ -879,11 +879,11 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		LogPopupHandler(FrontEndActions.DailyTasks, "Processed",true);
 
-		GameStateManager.Push<State_DailyTask>();
+		Services.GameStateManager.Push<State_DailyTask>();
 
 		yield return null;
 
-		yield return new WaitUntil(() => !GameStateManager.HasState<State_DailyTask>());
+		yield return new WaitUntil(() => !Services.GameStateManager.HasState<State_DailyTask>());
 	}
 
 	private bool CanShowDailyTasks()
@@ -899,7 +899,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			return false;
 		}
 
-		if (GameStateManager.HasState<State_BeginTraveling>())
+		if (Services.GameStateManager.HasState<State_BeginTraveling>())
 		{
 			return false;
 		}
@@ -938,11 +938,11 @@ public class State_FrontEnd : GameStateWithStateMachine
 		{
 			LogPopupHandler(FrontEndActions.Changelog, "Processed",true);
 
-			GameStateManager.Push<State_Changelog>();
+			Services.GameStateManager.Push<State_Changelog>();
 
 			yield return null;
 
-			yield return new WaitUntil(() => { return !GameStateManager.HasState<State_Changelog>(); });
+			yield return new WaitUntil(() => { return !Services.GameStateManager.HasState<State_Changelog>(); });
 		}
 		else
 		{
@@ -1112,15 +1112,15 @@ public class State_FrontEnd : GameStateWithStateMachine
 		// display turned off anyway.
 		if (FeedManager.Loaded == FeedManager.eLoaded.LOADED) 
 		{
-			if(GameStateManager.GetCurrentState<State_MarketFeed>() == null)
+			if(Services.GameStateManager.GetCurrentState<State_MarketFeed>() == null)
 			{
 				LogPopupHandler(FrontEndActions.MarketFeed, "Show", true);
 				yield return new WaitForSeconds(0.2f);
-				GameStateManager.Push<State_MarketFeed>(new State_MarketFeed.StateData(){m_ShowContinueButton = true, Scope = "frontend"}, GARRAREX.StateMachine.PushState.Overlay);
+				Services.GameStateManager.Push<State_MarketFeed>(new State_MarketFeed.StateData(){m_ShowContinueButton = true, Scope = "frontend"}, GARRAREX.StateMachine.PushState.Overlay);
 			}
 
 			yield return null;
-			yield return new WaitUntil(() => { return GameStateManager.GetCurrentState<State_MarketFeed>() == null; });
+			yield return new WaitUntil(() => { return Services.GameStateManager.GetCurrentState<State_MarketFeed>() == null; });
 		}
 
 		m_FrontEndActionQueue.Remove(FrontEndActions.MarketFeed);
@@ -1222,7 +1222,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 					// the wait loop below.
 					GDPRDataHandler.DeletePlayerDOB();
 					GDPRDataHandler.ShowAgeGateAtLogin = false;
-					GameStateManager.PopExact<State_AgeGating>();
+					Services.GameStateManager.PopExact<State_AgeGating>();
 				}
 			}
 		};
@@ -1231,11 +1231,11 @@ public class State_FrontEnd : GameStateWithStateMachine
 		// gone.
 		UIManager.TopBarManager.ToggleVisiblity("age_gating", false);
 
-		GameStateManager.Push<State_AgeGating>(data, GARRAREX.StateMachine.PushState.Exclusive);
+		Services.GameStateManager.Push<State_AgeGating>(data, GARRAREX.StateMachine.PushState.Exclusive);
 
 		yield return null;
 
-		while (GameStateManager.HasState<State_AgeGating>())
+		while (Services.GameStateManager.HasState<State_AgeGating>())
 		{
 			yield return null;
 		}
@@ -1274,11 +1274,11 @@ public class State_FrontEnd : GameStateWithStateMachine
 			yield break;
 		}
 
-		GameStateManager.Push<State_EmailVerificationSettings>(config.Frontend.DisplaySecurityInfo);
+		Services.GameStateManager.Push<State_EmailVerificationSettings>(config.Frontend.DisplaySecurityInfo);
 
 		yield return null;
 
-		yield return new WaitUntil(() => GameStateManager.GetCurrentState<State_EmailVerificationSettings>() == null);
+		yield return new WaitUntil(() => Services.GameStateManager.GetCurrentState<State_EmailVerificationSettings>() == null);
 		
 		// Marked as shown only after the screen has closed.
 		State_EmailVerificationSettings.HasShownEmailVerificationFrontEndScreen();
@@ -1289,7 +1289,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 	{
 		LogPopupHandler(FrontEndActions.ExitLoading, "Processed",  true);
 		yield return new WaitForSeconds(0);
-		if (!GameStateManager.HasState<State_BeginTraveling>()) { Main.ExitLoading(); }
+		if (!Services.GameStateManager.HasState<State_BeginTraveling>()) { Main.ExitLoading(); }
 	}
 
 	private void ProcessAutoProfileTaker()
@@ -1384,7 +1384,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			if (State_FTUETodoList.IsTutorialAvailable())
 			{
 				LogPopupHandler(FrontEndActions.FTUEAutoShow, "Processing", true);
-				GameStateManager.Push<State_FTUETodoList>();
+				Services.GameStateManager.Push<State_FTUETodoList>();
 				ClearFrontEndActionQueue();
 			}
 			else
@@ -1476,11 +1476,11 @@ public class State_FrontEnd : GameStateWithStateMachine
 	// It's messy to add checks this way, however a backup to ensure NUX is not conflicting with another process/panel
 	private static bool CanTodoNUXShowPopup()
 	{
-		return !GameStateManager.HasState<State_FTUETodoList>() &&
-		       !GameStateManager.HasState<State_Settings>() &&
-		       !GameStateManager.HasState<State_MysteryBox>() &&
-		       !GameStateManager.HasState<State_EarnCoins>() &&
-		       !GameStateManager.HasState<State_BuildMachine>() &&
+		return !Services.GameStateManager.HasState<State_FTUETodoList>() &&
+		       !Services.GameStateManager.HasState<State_Settings>() &&
+		       !Services.GameStateManager.HasState<State_MysteryBox>() &&
+		       !Services.GameStateManager.HasState<State_EarnCoins>() &&
+		       !Services.GameStateManager.HasState<State_BuildMachine>() &&
 		       !UIManager.GetActive<Panel_MarketFeed>();
 	}
 
@@ -1503,7 +1503,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 					User.UpdateFTUETodoListWebCall();
 				}
 
-				GameStateManager.Push<State_FTUETodoList>(onClosed);
+				Services.GameStateManager.Push<State_FTUETodoList>(onClosed);
 			},
 			OnDecline = () =>
 			{

@@ -64,7 +64,7 @@ public class State_LoginUser : State_LoginBase
     {
         // A resumed bootstrap login returns true without setting details here. The caller then
         // copies whatever m_CurrentLoginDetails already holds.
-        if (GARRAREX.Valmetix.BootstrapLogin.Resume())
+        if (Valmetix.BootstrapLogin.Resume())
         {
             return true;
         }

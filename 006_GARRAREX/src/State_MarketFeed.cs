@@ -416,14 +416,14 @@ public class State_MarketFeed : GameState
 				AvaBeatsManager.HideAvaBeatsStationsUI();
 			}
 
-			bool avaShopState = GameStateManager.HasState<State_ShopMaster>();
-			bool smallProductOrPackState = GameStateManager.HasState<State_BuildMachine>();
+			bool avaShopState = Services.GameStateManager.HasState<State_ShopMaster>();
+			bool smallProductOrPackState = Services.GameStateManager.HasState<State_BuildMachine>();
 
 			// Both shop states are removed only when both exist, BuildMachine first.
 			if (avaShopState && smallProductOrPackState)
 			{
-				GameStateManager.PopExact<State_BuildMachine>();
-				GameStateManager.PopExact<State_ShopMaster>();
+				Services.GameStateManager.PopExact<State_BuildMachine>();
+				Services.GameStateManager.PopExact<State_ShopMaster>();
 			}
 
 			m_OwningManager.Pop(null);

@@ -152,8 +152,8 @@ public class State_NewUser : StateWithStateMachine
 			case State.Exit:
 				Panel_LoadingScreen.GetOrPush(loadingType: LoadProgress.LoadingType.new_user_exit).UpdatePercent("Loading");
 				LoadCompleteStop();
-				GameStateManager.Pop();
-				SceneLoader.TransitionScene("LoginNew");
+				Services.GameStateManager.Pop();
+				Services.SceneLoader.TransitionScene("LoginNew");
 				break;
 #pragma warning disable CS0618 // Type or member is obsolete
 			case State.Consent:
@@ -194,7 +194,7 @@ public class State_NewUser : StateWithStateMachine
 				// The Completed case does not call LoadCompleteStop. The open timeline event and
 				// timer are handed to LoadNewUserProfile instead.
 				Panel_LoadingScreen.GetOrPush(loadingType: LoadProgress.LoadingType.post_login);
-				GameStateManager.Pop();
+				Services.GameStateManager.Pop();
 				new LoginNewConfirm("completed").Send();
 
 				Services.AvakinHUD.LoadNewUserProfile(m_LoadCompleted, m_ProcessTime).Forget();
@@ -313,9 +313,9 @@ public class State_NewUser : StateWithStateMachine
 	private static void OnStepAlternativeLogin()
 	{
 		Panel_LoadingScreen.GetOrPush();
-		GameStateManager.Pop();
+		Services.GameStateManager.Pop();
 		LoginBootstrap.ReenableFirstTime();
-		SceneLoader.TransitionScene("LoginNew");
+		Services.SceneLoader.TransitionScene("LoginNew");
 	}
 
 	private void OnRegisterAccountRecoverComplete()

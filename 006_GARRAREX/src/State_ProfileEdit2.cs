@@ -1705,7 +1705,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 		PurchaseManager.eGiftable giftable = m_CurrentItem.CanGiftItem();
 		if (giftable == PurchaseManager.eGiftable.YES)
 		{
-			GameStateManager.Push<State_FriendSelector>(new FriendSelectorData(State_FriendSelector.Style.Gift, State_FriendSelector.FilterType.Friends, OnFriendSelected));
+			Services.GameStateManager.Push<State_FriendSelector>(new FriendSelectorData(State_FriendSelector.Style.Gift, State_FriendSelector.FilterType.Friends, OnFriendSelected));
 		}
 		else
 		{

@@ -272,7 +272,7 @@ public class State_RewardWheel : GameState
         LogService.Log("[SPIN] - REFRESH WHEEL STATE");
 
         // Pushing with the scope makes AttachData resolve the config from the manager.
-        GameStateManager.Push<State_RewardWheel>(scope);
+        Services.GameStateManager.Push<State_RewardWheel>(scope);
     }
 
     private void ClaimReward()
@@ -471,7 +471,7 @@ public class State_RewardWheel : GameState
         {
             if (lConfig.HasSetup || lConfig.HasRefresh)
             {
-                GameStateManager.Push<State_RewardWheel>(_data.Scope);
+                Services.GameStateManager.Push<State_RewardWheel>(_data.Scope);
                 return;
             }
         }
@@ -487,7 +487,7 @@ public class State_RewardWheel : GameState
 
             if (_data.Bonus.HasConfig)
             {
-                GameStateManager.Push<State_RewardWheel>(_data.Scope);
+                Services.GameStateManager.Push<State_RewardWheel>(_data.Scope);
                 return;
             }
 
@@ -505,7 +505,7 @@ public class State_RewardWheel : GameState
 
         var lDummyData = GARRAREX.Reward.Wheel.RewardWheelManager.LoadDummyData();
         _data.MergeConfigs(lDummyData);
-        GameStateManager.Push<State_RewardWheel>(_data.Scope);
+        Services.GameStateManager.Push<State_RewardWheel>(_data.Scope);
     }
 
     private void OnCloseAction()

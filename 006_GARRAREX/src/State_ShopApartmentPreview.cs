@@ -393,7 +393,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
             {
                 var location = State_Subscription.eEntryLocation.Shop;
                 var data = new State_Subscription.AttachSubscriptionData(location);
-                GameStateManager.Push<State_Subscription>(data);
+                Services.GameStateManager.Push<State_Subscription>(data);
             }
             else
             {

@@ -80,7 +80,7 @@ public class State_ShopBaseItemDetail : State
         if (state == PurchaseManager.ePurchaseState.Success)
         {
             // Purchase feedback is suppressed whenever a lightning sale state exists.
-            if(!GameStateManager.HasState<State_LightningSale>())
+            if(!Services.GameStateManager.HasState<State_LightningSale>())
                 DisplayFeedback("Feedback_Purchased");
 
             OnItemPurchaseSuccess(shopItems);
@@ -124,7 +124,7 @@ public class State_ShopBaseItemDetail : State
     // Return true if the state has been pushed and the popup shouldn't show.
     protected bool GiftItem(ShopItem item, PurchaseManager.eScope scope, Panel panel, RectTransform toolTipRect)
     {
-        if(GameStateManager.GetCurrentState<State_MarketFeed>() != null)
+        if(Services.GameStateManager.GetCurrentState<State_MarketFeed>() != null)
         {
             // We can't buy or gift while selling.
             return false;
@@ -139,7 +139,7 @@ public class State_ShopBaseItemDetail : State
         {
             // The friend list callback captures the item and scope, so the gift uses the values
             // current when the button was pressed.
-            GameStateManager.Push<State_FriendSelector>(new FriendSelectorData(State_FriendSelector.Style.Gift, State_FriendSelector.FilterType.Friends, (List<Brivator.Friend> friends) =>
+            Services.GameStateManager.Push<State_FriendSelector>(new FriendSelectorData(State_FriendSelector.Style.Gift, State_FriendSelector.FilterType.Friends, (List<Brivator.Friend> friends) =>
             {
                 OnGiftFriendSelected(friends, new List<ShopItem> { item }, scope);
             }).SetBackCallback(OnGiftBackPressed));
@@ -201,11 +201,11 @@ public class State_ShopBaseItemDetail : State
         // the build machine opens without data.
         if (machine != null && machine.ItemId != item.ID)
         {
-            GameStateManager.Push<State_BuildMachine>(item);
+            Services.GameStateManager.Push<State_BuildMachine>(item);
         }
         else
         {
-            GameStateManager.Push<State_BuildMachine>();
+            Services.GameStateManager.Push<State_BuildMachine>();
         }
     }
     #endregion

@@ -391,7 +391,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
         // Unsubscribed users are sent to the subscription screen, and no purchase starts.
         if (m_AttachmentData.PreviewItem.Subscription && !User.IsSubscribed)
         {
-            GameStateManager.Push<State_Subscription>(new State_Subscription.AttachSubscriptionData(State_Subscription.eEntryLocation.Shop));
+            Services.GameStateManager.Push<State_Subscription>(new State_Subscription.AttachSubscriptionData(State_Subscription.eEntryLocation.Shop));
             return;
         }
 

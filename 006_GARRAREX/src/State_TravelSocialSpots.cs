@@ -1342,7 +1342,7 @@ public class State_TravelSocialSpots : State
                     // popped straight after the deeplink call.
                     LifeClient.LeaveAreaEvent.Set(LifeClient.LeaveAreaEvent.eIntention.travel_fashion);
                     DeepLinkingService.ProcessDeepLinkAsync(deeplinkData.Data.Link, true);
-                    GameStateManager.PopExact<State_Travel>();
+                    Services.GameStateManager.PopExact<State_Travel>();
                 }
                 break;
             }

@@ -53,6 +53,6 @@ public class State_UIDateCarousel : State
     /// </summary>
     private static void OnCloseAction()
     {
-        GameStateManager.PopExact<State_UIDateCarousel>();
+        Services.GameStateManager.PopExact<State_UIDateCarousel>();
     }
 }

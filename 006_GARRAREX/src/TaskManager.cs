@@ -596,7 +596,7 @@ public static class TaskManager
     private static void PushNewTaskNotification()
     {
         // Check for invalid states.
-        if (GameStateManager.GetCurrentState<State_DailyTask>() != null)
+        if (Services.GameStateManager.GetCurrentState<State_DailyTask>() != null)
         {
             return;
         }
@@ -648,7 +648,7 @@ public static class TaskManager
 
     private static void DisplayUI()
     {
-        GameStateManager.Push<State_DailyTask>();
+        Services.GameStateManager.Push<State_DailyTask>();
     }
 
     /// <summary>

@@ -67,7 +67,7 @@ public class TermsOfServicePrivacyPolicySection : MonoBehaviour, IPointerDownHan
                     return false;
                 }
 
-                GameStateManager.Push<State_LegalText>(TermsData);
+                Services.GameStateManager.Push<State_LegalText>(TermsData);
                 return true;
             }
 
@@ -78,7 +78,7 @@ public class TermsOfServicePrivacyPolicySection : MonoBehaviour, IPointerDownHan
                     return false;
                 }
 
-                GameStateManager.Push<State_LegalText>(PrivacyData);
+                Services.GameStateManager.Push<State_LegalText>(PrivacyData);
                 return true;
             }
 

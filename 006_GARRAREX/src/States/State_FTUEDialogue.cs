@@ -63,7 +63,7 @@ namespace States
                 if (StateData == null)
                 {
                     DebugAssert.Message("StateData is null");
-                    GameStateManager.PopExact<State_FTUEDialogue>();
+                    Services.GameStateManager.PopExact<State_FTUEDialogue>();
                     return;
                 }
 
@@ -139,13 +139,13 @@ namespace States
             private void OnBackPressedAction()
             {
                 StateData.OnActionRef.AttemptInvoke(StateData.BackActionRef);
-                GameStateManager.PopExact<State_FTUEDialogue>();
+                Services.GameStateManager.PopExact<State_FTUEDialogue>();
             }
 
             private void OnConfirmPressedAction()
             {
                 StateData.OnActionRef.AttemptInvoke(StateData.ConfirmActionRef);
-                GameStateManager.PopExact<State_FTUEDialogue>();
+                Services.GameStateManager.PopExact<State_FTUEDialogue>();
             }
 
             private void OnClosePressedAction()
@@ -153,7 +153,7 @@ namespace States
                 // Set before the pop because OnExit reads it to restore the third-person camera.
                 StateData.ExitCameraModeOnClose = true;
                 StateData.OnActionRef.AttemptInvoke(StateData.CloseActionRef);
-                GameStateManager.PopExact<State_FTUEDialogue>();
+                Services.GameStateManager.PopExact<State_FTUEDialogue>();
             }
 
             private void DidRespond(string responseId, bool close)
@@ -161,7 +161,7 @@ namespace States
                 // The response decides whether OnExit restores the third-person camera.
                 StateData.ExitCameraModeOnClose = close;
                 StateData.OnSelectAction.AttemptInvoke(StateData.ResponseActionRef, responseId);
-                GameStateManager.PopExact<State_FTUEDialogue>();
+                Services.GameStateManager.PopExact<State_FTUEDialogue>();
             }
 
             public class AttachSelectData

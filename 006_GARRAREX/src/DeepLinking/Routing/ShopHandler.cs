@@ -98,7 +98,7 @@ namespace DeepLinking.Routing
 
                         BundleMetrics.RecordEvent(BundleMetrics.DeeplinkedTo, UserStats.IAPBought.ToString());
 
-                        GameStateManager.Push<State_ShopMaster>(data);
+                        Services.GameStateManager.Push<State_ShopMaster>(data);
                     }
                     else
                     {
@@ -111,7 +111,7 @@ namespace DeepLinking.Routing
                         };
 
 
-                        GameStateManager.Push<State_ShopMaster>(data);
+                        Services.GameStateManager.Push<State_ShopMaster>(data);
                     }
                     break;
                 }
@@ -130,7 +130,7 @@ namespace DeepLinking.Routing
                     };
 
 
-                    GameStateManager.Push<State_ShopMaster>(data);
+                    Services.GameStateManager.Push<State_ShopMaster>(data);
                     break;
                 }
 
@@ -146,7 +146,7 @@ namespace DeepLinking.Routing
                     if (!string.IsNullOrEmpty(m_ItemId))
                     {
                         data.DeeplinkData.ItemId = m_ItemId;
-                        GameStateManager.Push<State_ShopMaster>(data);
+                        Services.GameStateManager.Push<State_ShopMaster>(data);
                     }
                     else if (m_ItemIdList is { Length: > 0 })
                     {
@@ -173,7 +173,7 @@ namespace DeepLinking.Routing
                                 // This passes the raw id list, including keys that did not resolve
                                 // to items.
                                 data.DeeplinkData.ItemIds = new(m_ItemIdList);
-                                GameStateManager.Push<State_ShopMaster>(data);
+                                Services.GameStateManager.Push<State_ShopMaster>(data);
                             }
                             else
                             {
@@ -186,7 +186,7 @@ namespace DeepLinking.Routing
                                     // The first resolved item is preselected in the picker.
                                     ItemPickerExternalHandler.SetSelected(new()
                                         { generatingData[0].ID });
-                                    GameStateManager.Push<State_ItemPicker>(itemPickerSetupData);
+                                    Services.GameStateManager.Push<State_ItemPicker>(itemPickerSetupData);
                                 }
                             }
                         }
@@ -206,12 +206,12 @@ namespace DeepLinking.Routing
                     if (!string.IsNullOrEmpty(m_ItemId))
                     {
                         data.DeeplinkData.ItemId = m_ItemId;
-                        GameStateManager.Push<State_ShopMaster>(data);
+                        Services.GameStateManager.Push<State_ShopMaster>(data);
                     }
                     else if (m_ItemIdList is { Length: > 0 })
                     {
                         data.DeeplinkData.ItemIds = new(m_ItemIdList);
-                        GameStateManager.Push<State_ShopMaster>(data);
+                        Services.GameStateManager.Push<State_ShopMaster>(data);
                     }
 
                     break;
@@ -229,7 +229,7 @@ namespace DeepLinking.Routing
                         DeeplinkData = deeplinkData
                     };
 
-                    GameStateManager.Push<State_ShopMaster>(data);
+                    Services.GameStateManager.Push<State_ShopMaster>(data);
                     break;
                 }
             }

@@ -37,7 +37,7 @@ namespace DeepLinking.Routing
             if (Services.RewardWheelManager.GetConfig(scope) != null)
             {
                 State_RewardWheel.AttachSpinnerData data = new(scope, RewardWheelMetrics.eLocation.Deeplink);
-                GameStateManager.Push<State_RewardWheel>(data);
+                Services.GameStateManager.Push<State_RewardWheel>(data);
             }
             else
             {

@@ -50,9 +50,9 @@ namespace DeepLinking.Routing
             FrontendController.HideFrontendPetkin(false);
 
             // Pops one state when a settings state exists.
-            if (GameStateManager.HasState<State_Settings>())
+            if (Services.GameStateManager.HasState<State_Settings>())
             {
-                GameStateManager.Pop(null);
+                Services.GameStateManager.Pop(null);
             }
 
             if (!string.IsNullOrEmpty(m_SubSection))

@@ -292,7 +292,7 @@ namespace States.FTUE
             StateData.OnAcceptAction.AttemptInvoke(EditableAvatar.ModifiableConfig);
             // Popping runs OnExit, which unsubscribes the filter event and pops the customise
             // panel.
-            GameStateManager.PopExact<State_FTUECustomise>();
+            Services.GameStateManager.PopExact<State_FTUECustomise>();
         }
 
         /// <summary>
@@ -344,7 +344,7 @@ namespace States.FTUE
                     // Invoked directly, so OnBackAction must be set whenever show_next_button is
                     // true.
                     StateData.OnBackAction.Invoke();
-                    GameStateManager.PopExact<State_FTUECustomise>();
+                    Services.GameStateManager.PopExact<State_FTUECustomise>();
                     return;
                 }
 

@@ -970,7 +970,7 @@ namespace States.Marketplace
         {
             
             // No equip prompt during a lightning sale state or for a temporary avatar.
-            if (!GameStateManager.HasState<State_LightningSale>()
+            if (!Services.GameStateManager.HasState<State_LightningSale>()
                 && !_dataHolder.EditableAvakin.IsTempAvakin)
             {   
                 m_EquipPopup = PopupController.Show(PopupDataFactory.GetEquipPrompt(LocalisationKeys.FlashSaleEquipItemMessage, 
@@ -1116,7 +1116,7 @@ namespace States.Marketplace
 
         static void OnReportReady(DataReport reportData)
         {
-            GameStateManager.Push<State_UserReporting>(reportData);
+            Services.GameStateManager.Push<State_UserReporting>(reportData);
         }
 
         #endregion

@@ -127,7 +127,7 @@ namespace Ugc.Marketplace
 				// the status becomes Unlinked.
 				if (data != null)
 				{
-					GameStateManager.Push<State_MarketplaceConsent>(data);
+					Services.GameStateManager.Push<State_MarketplaceConsent>(data);
 				}
 				else
 				{
@@ -274,7 +274,7 @@ namespace Ugc.Marketplace
 				{ConsentStringKeys.TermsText, "ModioUnlinkWarning".Localize()}
 			};
             
-			GameStateManager.Push<State_MarketplaceConsent>(localData);
+			Services.GameStateManager.Push<State_MarketplaceConsent>(localData);
 		}
 
 		private void ShowConfirmationPanel(bool accepted, Action<AccountLinkStatus> onUnlinkedCallback)

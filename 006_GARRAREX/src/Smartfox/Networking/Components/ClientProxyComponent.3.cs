@@ -315,7 +315,7 @@ namespace Smartfox.Networking.Components
                     // Shows the age gate instead of the advert. The advert state is not pushed and
                     // the id is not tracked; once the gate finishes it only sends the reload ref
                     // to the server.
-                    GameStateManager.Push<State_AdsAgeGate>(new System.Action(()=> { data.OnReloadEvent.Invoke(); }));
+                    Services.GameStateManager.Push<State_AdsAgeGate>(new System.Action(()=> { data.OnReloadEvent.Invoke(); }));
                     yield break;
                 }
             }

@@ -100,19 +100,19 @@ namespace States.Shop.External
         [DebuggableMethod(Path = "Show Item Detail Panel")]
         void ShowNativeEComItemDetailPanel() {
             State_NativeEComShop.PushStateData pushData = new State_NativeEComShop.PushStateData() { ItemID = ItemId };
-            GameStateManager.Push<State_NativeEComShop>(pushData);
+            Services.GameStateManager.Push<State_NativeEComShop>(pushData);
         }
 
         [DebuggableMethod(Path = "Show Item with no variations")]
         void ShowNativeEComItemDetailPanelNoVariation() {
             State_NativeEComShop.PushStateData pushData = new State_NativeEComShop.PushStateData() { ItemID = 951334506 };
-            GameStateManager.Push<State_NativeEComShop>(pushData);
+            Services.GameStateManager.Push<State_NativeEComShop>(pushData);
         }
 
         [DebuggableMethod(Path = "Show Item with just colour variation")]
         void ShowNativeEComItemDetailPanelColourVariation() {
             State_NativeEComShop.PushStateData pushData = new State_NativeEComShop.PushStateData() { ItemID = 881358322 };
-            GameStateManager.Push<State_NativeEComShop>(pushData);
+            Services.GameStateManager.Push<State_NativeEComShop>(pushData);
         }
 
         [DebuggableMethod(Path = DEBUGGABLE_PATH_API_ACCOUNT_DETAILS)]

@@ -524,7 +524,7 @@ namespace Brivator.UI.Panels.Components
 					ItemPickerExternalHandler.SetSelected(new List<string>{ data.InitialData.OverrideItems[0].ID });
 				}
 
-				GameStateManager.Push<State_ItemPicker>(data);
+				Services.GameStateManager.Push<State_ItemPicker>(data);
 			}
 		}
 
@@ -545,7 +545,7 @@ namespace Brivator.UI.Panels.Components
 
 		private static void OpenSpaceInfo()
 		{
-			GameStateManager.Push<State_SpaceInfo>();
+			Services.GameStateManager.Push<State_SpaceInfo>();
 		}
 
 		private void OpenEditApartment()
@@ -570,7 +570,7 @@ namespace Brivator.UI.Panels.Components
 			if (!PlayerLocationHandler.IsInDressingRoom())
 			{
 				ContextInteractionManager.ForceMinimise();
-				GameStateManager.Push<State_PhotoMode>();
+				Services.GameStateManager.Push<State_PhotoMode>();
 
 				if (Ref.AvaBeatsManager.Exists)
 				{

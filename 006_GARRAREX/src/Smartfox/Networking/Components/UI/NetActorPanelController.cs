@@ -379,7 +379,7 @@ namespace Smartfox.Networking.Components.UI
             }
             else
             {
-                GameStateManager.Push<T>(gameStateConfig);
+                Services.GameStateManager.Push<T>(gameStateConfig);
                 var activeState = new ActiveGameState(taskRef, closeRef, typeof(T));
                 _activeTasks[activeState.TaskRef] = activeState; //Put an active task
 

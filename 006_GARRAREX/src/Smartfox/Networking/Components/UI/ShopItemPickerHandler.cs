@@ -259,7 +259,7 @@ namespace Smartfox.Networking.Components.UI
                 if (!m_RequiresDressingRoom)
 	                m_SetupData.OnCameraReady = OnCameraReady;
 
-                GameStateManager.Push<State_ItemPicker>(m_SetupData, PushState.REPLACE);
+                Services.GameStateManager.Push<State_ItemPicker>(m_SetupData, PushState.REPLACE);
             }
             else
             {

@@ -713,7 +713,7 @@ namespace Smartfox.Networking.Components.UI
 			// this method. The refs below are read after the wait.
 			await UniTask.WaitUntil( () =>
 			{
-				return GameStateManager.HasState<State_MiniGameTutorial>() == false;
+				return Services.GameStateManager.HasState<State_MiniGameTutorial>() == false;
 			} );
 			
 			action.m_Params.GetValidEntry<string>( "confirm_button_ref", out confirmButtonRef, null );
@@ -932,7 +932,7 @@ namespace Smartfox.Networking.Components.UI
             // This waits for any existing community-goals state to leave, so only one is on the
             // stack at a time. The button refs are read after the wait.
             await UniTask.WaitUntil(() => {
-                return !GameStateManager.HasState<State_MiniGameCommunityGoals>();
+                return !Services.GameStateManager.HasState<State_MiniGameCommunityGoals>();
             });
 
 
