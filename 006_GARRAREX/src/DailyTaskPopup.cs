@@ -57,7 +57,7 @@ public class DailyTaskPopup : MonoBehaviour
     {
         OnBeforeShow(true);
         // The device back button acts like the left button.
-        ApplicationBackHandler.RegisterBackDelegate(gameObject, OnButtonLeftPressed);
+        Services.ApplicationBackHandler.RegisterBackDelegate(gameObject, OnButtonLeftPressed);
     }
 
     private void OnDisable()
@@ -85,7 +85,7 @@ public class DailyTaskPopup : MonoBehaviour
 	private void OnTweenHide()
     {
 		// Deregistering before the 0.25s hide stops a second back press from dismissing again.
-		ApplicationBackHandler.DeregisterBackDelegate(this.gameObject);
+		Services.ApplicationBackHandler.DeregisterBackDelegate(this.gameObject);
 		
 		// Animate popup out
 		Sequence seq = DOTween.Sequence();

@@ -169,7 +169,7 @@ public class LiveDrawerState_DanceItemPicker : StateWithStateMachine
         if (lLiveDrawer != null)
         {
             // While the drawer panel is active, the device back action goes to OnReturnPressed.
-            ApplicationBackHandler.RegisterBackDelegate(lLiveDrawer.gameObject, OnReturnPressed);
+            Services.ApplicationBackHandler.RegisterBackDelegate(lLiveDrawer.gameObject, OnReturnPressed);
         }
     }
 
@@ -191,7 +191,7 @@ public class LiveDrawerState_DanceItemPicker : StateWithStateMachine
         var lLiveDrawer = UIManager.GetActive<Panel_LiveDrawer>();
         if (lLiveDrawer != null)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(lLiveDrawer.gameObject);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(lLiveDrawer.gameObject);
         }
     }
 

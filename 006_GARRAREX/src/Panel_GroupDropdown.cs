@@ -83,7 +83,7 @@ public class Panel_GroupDropdown : Panel
     private void OnEnable()
     {
         m_ButtonPromptGroup.Enable();
-        ApplicationBackHandler.RegisterBackDelegate(gameObject, Close, false);
+        Services.ApplicationBackHandler.RegisterBackDelegate(gameObject, Close, false);
         
         FriendsManager.OnOnlineCountChanged += OnFriendsOnlineCount;
         FriendsManager.OnRequestsOrPendingChanged += OnPendingRequestsChanged;
@@ -101,7 +101,7 @@ public class Panel_GroupDropdown : Panel
         // Deregistering is skipped when the back handler service no longer exists.
         if (Services.Ref.ApplicationBackHandler.Exists)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(gameObject, false);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(gameObject, false);
         }
         
         GroupRemoveListeners();

@@ -23,7 +23,7 @@ public class Panel_TMPInputField : Panel
         base.OnAfterShow(showAnimation);
 
         // Registered after the show completes, so back pops this panel.
-        ApplicationBackHandler.RegisterBackDelegate(gameObject, OnBack);
+        Services.ApplicationBackHandler.RegisterBackDelegate(gameObject, OnBack);
     }
 
     protected override void OnBeforeDestroy()

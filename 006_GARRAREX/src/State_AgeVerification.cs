@@ -130,7 +130,7 @@ public class State_AgeVerification : State
     {
         if (m_Panel != null)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
         }
 
         // The auto-retry callback would otherwise still point at this state after it has left.

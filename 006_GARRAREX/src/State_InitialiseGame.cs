@@ -443,11 +443,11 @@ public class State_InitialiseGame : State_BaseBootup
 					break;
 				case GARRAREX.WebService.eEnvironmentType.Staging:
 					WebServices.ChangeEnvironment(Environment.StagingEnvironment);
-					DebugInformation.AddApplicationInformation("DRATAVAN_API_QA", "");
+					Services.DebugInformation.AddApplicationInformation("DRATAVAN_API_QA", "");
 					break;
 				case GARRAREX.WebService.eEnvironmentType.Development:
 					WebServices.ChangeEnvironment(Environment.DevelopmentEnvironment);
-					DebugInformation.AddApplicationInformation("DRATAVAN_API_DEVELOPMENT", 0);
+					Services.DebugInformation.AddApplicationInformation("DRATAVAN_API_DEVELOPMENT", 0);
 					break;
 				case GARRAREX.WebService.eEnvironmentType.Custom:
 					if (configuration.GetValue("main.web_service_custom_api", out string customApi))
@@ -549,12 +549,12 @@ public class State_InitialiseGame : State_BaseBootup
 		}
 
 		// Kept last so that the data and content URLs reflect the CDN settings applied above.
-		DebugInformation.AddApplicationInformation("Application", BuildData.BuildVersion + "." + BuildData.BuildNumber);
-		DebugInformation.AddApplicationInformation("Data", Globals.BaseDataURL());
-		DebugInformation.AddApplicationInformation("Content", Globals.ContentDataURL());
-		DebugInformation.AddApplicationInformation("HostPlatform", Brivator.HostPlatform.GetPlatform());
-		DebugInformation.AddApplicationInformation("HostOSClass", Brivator.HostPlatform.GetOSClass());
-		DebugInformation.AddApplicationInformation("HostOSVersion", Brivator.HostPlatform.GetOSVersion());
+		Services.DebugInformation.AddApplicationInformation("Application", BuildData.BuildVersion + "." + BuildData.BuildNumber);
+		Services.DebugInformation.AddApplicationInformation("Data", Globals.BaseDataURL());
+		Services.DebugInformation.AddApplicationInformation("Content", Globals.ContentDataURL());
+		Services.DebugInformation.AddApplicationInformation("HostPlatform", Brivator.HostPlatform.GetPlatform());
+		Services.DebugInformation.AddApplicationInformation("HostOSClass", Brivator.HostPlatform.GetOSClass());
+		Services.DebugInformation.AddApplicationInformation("HostOSVersion", Brivator.HostPlatform.GetOSVersion());
 	}
 
 	private static void StatePushwoosh()

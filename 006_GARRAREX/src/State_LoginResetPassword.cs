@@ -46,7 +46,7 @@ public class State_LoginResetPassword : GARRAREX.State
 			OnHelpshiftPoll();
 		}
 
-		ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed);
+		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed);
 	}
 
 	protected override void OnExit()
@@ -56,7 +56,7 @@ public class State_LoginResetPassword : GARRAREX.State
 			UIManager.NotificationManager.Unlock(m_Panel);
 			UIManager.Pop(m_Panel);
 			
-			ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
 		}
 
 		if (HelpshiftHandler != null)

@@ -120,8 +120,8 @@ public class State_LoginStart : StateWithStateMachine
         
         // The panel's back delegate is deregistered first so that re-entering does not register it
         // twice.
-        ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
-        ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, Main.ShowExitApplicationDialogue, true);
+        Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
+        Services.ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, Main.ShowExitApplicationDialogue, true);
         
         // The flag is cleared so that coming back to this state does not skip straight to login
         // choice again.
@@ -150,7 +150,7 @@ public class State_LoginStart : StateWithStateMachine
     {
         base.OnExit();
         
-        ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
+        Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
         UIManager.Pop<Panel_LoginStart>(true);
     }
     

@@ -125,7 +125,7 @@ public class State_MarketFeed : GameState
 
 			Services.SFXManager.PlaySound(SFXManager.eButtonType.DropDown);
 
-			ApplicationBackHandler.RegisterBackDelegate(CurrentPanel.gameObject, OnBackPressed);
+			Services.ApplicationBackHandler.RegisterBackDelegate(CurrentPanel.gameObject, OnBackPressed);
 		}
 		
 		if (Main.AppState == Main.eAppState.Live)
@@ -156,14 +156,14 @@ public class State_MarketFeed : GameState
 			UINavigationHandler.DeregisterDelegate(CurrentPanel, m_PanelInterface.HandleUINavigation);
 			AutoPortraitTaker.TakeAutoPhoto(FrontendController.FrontEndAvatar);
 			UIManager.Pop(CurrentPanel, true);
-			ApplicationBackHandler.DeregisterBackDelegate(CurrentPanel.gameObject);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(CurrentPanel.gameObject);
 		}
 		
 		if (m_PanelSelected != null)
 		{
 			m_PanelSelected.destroyedEvent += DisposeAllImages;
 			UIManager.Pop(m_PanelSelected, true);
-			ApplicationBackHandler.DeregisterBackDelegate(m_PanelSelected.gameObject);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(m_PanelSelected.gameObject);
 		}
 
 		CameraManager.EnableKeyboardControls();
@@ -325,7 +325,7 @@ public class State_MarketFeed : GameState
 	{
 		if (m_PanelSelected != null)
 		{
-			ApplicationBackHandler.DeregisterBackDelegate(m_PanelSelected.gameObject);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(m_PanelSelected.gameObject);
 			UIManager.Pop(m_PanelSelected, false);
 			
 			// Only an entry opened from the list and closed without pressing View reports a close,
@@ -389,7 +389,7 @@ public class State_MarketFeed : GameState
 
 		m_PanelSelected = UIManager.Push<Panel_MarketFeedItem>();
 		m_PanelSelected.Setup(item, OnViewPressed, OnBackPressed);
-		ApplicationBackHandler.RegisterBackDelegate(m_PanelSelected.gameObject, OnBackPressed);
+		Services.ApplicationBackHandler.RegisterBackDelegate(m_PanelSelected.gameObject, OnBackPressed);
 		
 		if (CurrentPanel != null)
 		{

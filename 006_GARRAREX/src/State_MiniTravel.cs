@@ -222,14 +222,14 @@ public class State_MiniTravel : GameState
         // follows the selected entry.
         RefreshEntry();
         m_Panel.RefreshScroller(m_Data.EntryDataList.Count);
-        ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnClose, true);
+        Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnClose, true);
     }
 
     protected override void OnExit()
     {
         if (m_Panel != null)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
             UIManager.Pop(m_Panel);
             m_Panel = null;
         }

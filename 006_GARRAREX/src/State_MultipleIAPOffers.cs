@@ -42,14 +42,14 @@ public class State_MultipleIAPOffers : GameState
         // Must use the same key as the restore call in OnExit.
         UIManager.TopBarManager.ToggleVisiblity("MultipleIAPOffers", false);
 
-        ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnDeviceClose, true);
+        Services.ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnDeviceClose, true);
     }
 
     protected override void OnExit()
     {
         if (Panel != null)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
             UIManager.Pop(Panel);
             Panel = null;
             UIManager.TopBarManager.ToggleVisiblity("MultipleIAPOffers");

@@ -55,7 +55,7 @@ public class State_NewUserReward : GameState
 		
 		if (Panel != null)
 		{
-			ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject, false);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject, false);
 			UIManager.Pop(Panel, immediate: true);
 			Panel = null;
 		}
@@ -81,7 +81,7 @@ public class State_NewUserReward : GameState
 		Panel.SetGemsText(RewardData.m_Gems.ToString());
 
 		Panel.StartTween();
-		ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressed);
+		Services.ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressed);
 	}
 	
 	private void OnTweenFinished()

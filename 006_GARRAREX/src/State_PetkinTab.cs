@@ -69,7 +69,7 @@ public class State_PetkinTab : GameState
 			UIManager.NotificationManager.OnNotificationPressedEvent += OnNotificationPressed;
 		}
 
-		ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBack);
+		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBack);
 		
 		Petkin.LoadPetkin(m_Data.m_SouqaID, m_Data.m_Petkin.ID, OnPetkinLoadComplete);
 	}
@@ -88,7 +88,7 @@ public class State_PetkinTab : GameState
 		if (m_Panel != null)
 		{
 			UIManager.PopSpinner(m_Panel.gameObject);
-			ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject, false);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject, false);
 			UIManager.Pop(m_Panel, true);
 		}
 	}

@@ -206,7 +206,7 @@ public class State_PhotoSnapshot : State
 
 		UIManager.NotificationManager.Lock(this);
 
-		ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnClosePressed, true);
+		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnClosePressed, true);
 	}
 
 	protected override void OnExit()
@@ -216,7 +216,7 @@ public class State_PhotoSnapshot : State
 		DestroyTexture();
 
 		UIManager.NotificationManager.Unlock(this);
-		ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+		Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
 		CaptureHelper.OnPopupClosedAction = null;
 
 		if (m_GreenScreenEnabled) 	OnGreenScreenPressed(false);

@@ -86,7 +86,7 @@ public class State_PhotoViewer : StateWithStateMachine
 			UIManager.TopBarManager.ToggleVisiblity("photo_viewer", false);
 			UIManager.NotificationManager.Lock(this);
 			MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenanceStatusChanged;
-			ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnClosePressed, true);
+			Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnClosePressed, true);
 		}
 	}
 
@@ -99,7 +99,7 @@ public class State_PhotoViewer : StateWithStateMachine
 		UIManager.TopBarManager.ToggleVisiblity("photo_viewer", true);
 		UIManager.NotificationManager.Unlock(this);
 		MaintenanceMonitor.MaintenanceStatusChangedEventHandler -= OnMaintenanceStatusChanged;
-		ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+		Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
 
 		UIManager.Pop<Panel_PhotoViewer>();
 		m_Panel = null;

@@ -130,7 +130,7 @@ public class State_RewardWheel : GameState
         {
             new ClientNavigation(ClientNavigation.eSource.reward_wheel, false).Send();
 
-            ApplicationBackHandler.DeregisterBackDelegate(_panel.gameObject);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(_panel.gameObject);
 
             // This undoes the top bar and notification changes made when the panel was pushed.
             UIManager.TopBarManager.ToggleVisiblity(Id, true);
@@ -222,7 +222,7 @@ public class State_RewardWheel : GameState
                     UIManager.TopBarManager.ToggleVisiblity(Id, false);
                     UIManager.NotificationManager.Lock(_panel.gameObject);
 
-                    ApplicationBackHandler.RegisterBackDelegate(_panel.gameObject, OnBackPressed);
+                    Services.ApplicationBackHandler.RegisterBackDelegate(_panel.gameObject, OnBackPressed);
                 };
             }
             else
@@ -243,7 +243,7 @@ public class State_RewardWheel : GameState
                 UIManager.TopBarManager.ToggleVisiblity(Id, false);
                 UIManager.NotificationManager.Lock(_panel.gameObject);
 
-                ApplicationBackHandler.RegisterBackDelegate(_panel.gameObject, OnBackPressed);
+                Services.ApplicationBackHandler.RegisterBackDelegate(_panel.gameObject, OnBackPressed);
             }
         }
         else

@@ -78,7 +78,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
 
         RefreshUI();
 
-        ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed, true);
+        Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed, true);
     }
 
     protected override void OnResume()
@@ -121,7 +121,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
 
         if (m_Panel != null && m_Panel.gameObject != null)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
             UIManager.Pop(m_Panel, true);
         }
 

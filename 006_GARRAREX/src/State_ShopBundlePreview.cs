@@ -86,7 +86,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
         // Runs after the panel is pushed and wired, because it writes straight to m_Panel.
         RefreshUI();
 
-        ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed);
+        Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed);
 
         CameraManager.SetFrontendDisplayingFullscreenUICamera();
     }
@@ -101,7 +101,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
 
         if (m_Panel != null && m_Panel.gameObject != null)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
             Services.UIManager.Pop(m_Panel);
         }
 

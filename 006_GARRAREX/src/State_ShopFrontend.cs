@@ -125,7 +125,7 @@ public class State_ShopFrontend : GARRAREX.State
 
         new GARRAREX.Metrics.UserRetailShopOpened().Send();
 
-        ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed);
+        Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed);
         CameraManager.SetFrontendDisplayingFullscreenUICamera();
 
         // Needs the category data built above.
@@ -138,7 +138,7 @@ public class State_ShopFrontend : GARRAREX.State
         SwagSE.CancelSwagSearch();
         if (m_Panel)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
             Services.UIManager.Pop(m_Panel);
             m_Panel = null;
         }

@@ -13,6 +13,7 @@ using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.UI.Travel;
 using UnityEngine;
+using ApplicationBackHandler = GARRAREX.ApplicationBackHandler;
 
 public class State_TravelOpen : State_TravelBase
 {
@@ -90,7 +91,7 @@ public class State_TravelOpen : State_TravelBase
     // gating.
     this.m_Panel.SetActiveCategory(State_TravelOpen.CategoryType.Top20_18Plus, false);
     this.m_Panel.SetEnterOrVerifyButton(true, true);
-    ApplicationBackHandler.RegisterBackDelegate(this.m_Panel.gameObject, new ApplicationBackHandler.OnBackPressedDelegate(this.OnBackPressed));
+    Services.ApplicationBackHandler.RegisterBackDelegate(this.m_Panel.gameObject, new ApplicationBackHandler.OnBackPressedDelegate(this.OnBackPressed));
     NUXManager.OpenNUX(NUXManager.eActiveProgression.Travel_OpenApartments);
     // Ducking is keyed on this instance and is paired with the UnDuck calls in OnExit and
     // OnSuspend.
@@ -103,7 +104,7 @@ public class State_TravelOpen : State_TravelBase
     // Guards against a panel already destroyed before exit.
     if ((UnityEngine.Object) this.m_Panel != (UnityEngine.Object) null)
     {
-      ApplicationBackHandler.DeregisterBackDelegate(this.m_Panel.gameObject);
+      Services.ApplicationBackHandler.DeregisterBackDelegate(this.m_Panel.gameObject);
       UIManager.Pop((Panel) this.m_Panel);
     }
     Services.AudioManager.UnDuckMusicAndAmbient((object) this);

@@ -67,7 +67,7 @@ public class State_TravelUserSearch : State
         Panel.DetailsPanel.OnEnterAction = OnEnterPressed;
         Panel.DetailsPanel.OnVerifyAction = State_TravelSocialSpots.OnAgeVerifyPressed;
         Panel.DetailsPanel.OnFavouriteAction = OnFavouritePressed;
-        ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressed);
+        Services.ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressed);
 
         // Ducking is keyed by this state. OnExit and OnSuspend release it and OnResume takes it
         // again, so the calls stay paired.
@@ -80,7 +80,7 @@ public class State_TravelUserSearch : State
 
         if (Panel != null)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject, false);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject, false);
             UIManager.Pop(Panel, true);
         }
 

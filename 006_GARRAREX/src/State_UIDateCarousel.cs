@@ -31,13 +31,13 @@ public class State_UIDateCarousel : State
         
         UIManager.TopBarManager.ToggleVisiblity(IDKey, false);
         
-        ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnCloseAction);
+        Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnCloseAction);
     }
 
     protected override void OnExit()
     {
         UIManager.TopBarManager.ToggleVisiblity(IDKey, true);
-        ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+        Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
         UIManager.Pop<Panel_UIDateCarousel>();
     }
 

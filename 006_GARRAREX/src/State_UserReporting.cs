@@ -179,7 +179,7 @@ public class State_UserReporting : GameStateWithStateMachine
             m_StateMachine.Push<State_UserReportingType>(StateData);
         }
         
-        ApplicationBackHandler.RegisterBackDelegate(StateData.PanelBase.gameObject, OnBackAction, true);
+        Services.ApplicationBackHandler.RegisterBackDelegate(StateData.PanelBase.gameObject, OnBackAction, true);
         UIManager.NotificationManager.Lock(this);
         // Unsubscribed in OnExit. The start of maintenance closes the whole flow.
         MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenanceChanged;
@@ -191,7 +191,7 @@ public class State_UserReporting : GameStateWithStateMachine
 
         if (StateData.PanelBase != null)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(StateData.PanelBase.gameObject);    
+            Services.ApplicationBackHandler.DeregisterBackDelegate(StateData.PanelBase.gameObject);    
         }
         
         UIManager.Pop<Panel_UserReporting_Base>(true);

@@ -51,13 +51,13 @@ public class State_UserReportingCompleted : GameState
 
         // Replaces the parent's back handler, so device back exits the flow instead of stepping
         // back into the submitted report.
-        ApplicationBackHandler.DeregisterBackDelegate(StateData.PanelBase.gameObject);
-        ApplicationBackHandler.RegisterBackDelegate(StateData.PanelBase.gameObject, OnBackAction, true);
+        Services.ApplicationBackHandler.DeregisterBackDelegate(StateData.PanelBase.gameObject);
+        Services.ApplicationBackHandler.RegisterBackDelegate(StateData.PanelBase.gameObject, OnBackAction, true);
     }
 
     protected override void OnExit()
     {
-        ApplicationBackHandler.DeregisterBackDelegate(StateData.PanelBase.gameObject);
+        Services.ApplicationBackHandler.DeregisterBackDelegate(StateData.PanelBase.gameObject);
         UIManager.Pop<Panel_UserReporting_Completed>(true);
     }
 

@@ -112,7 +112,7 @@ namespace States
                 {
                     //prevents popping out of the state with android back buton 
                     //in case users don't have back button in dressing room
-                    ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressedAction);
+                    Services.ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressedAction);
                 }
             }
 
@@ -123,7 +123,7 @@ namespace States
                 {
                     // Panel stays null if the state exits while OnEnter is still waiting on the
                     // loading screen.
-                    ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
+                    Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
                 }
 
                 // The null check on StateData covers an exit after AttachData received no usable

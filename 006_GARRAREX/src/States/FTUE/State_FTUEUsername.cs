@@ -141,7 +141,7 @@ namespace States.FTUE
 
 		protected override void OnExit()
 		{
-			ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
 
 			UIManager.Pop<Panel_FTUEUsername>(true);
 		}
@@ -197,7 +197,7 @@ namespace States.FTUE
 			Panel.SetLocalisation(StateData.Localisation);
 
 			// The device back button goes to the same handler. OnExit removes it.
-			ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressed);
+			Services.ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressed);
 		}
 		
 		private void InitialiseAvatar()

@@ -555,7 +555,7 @@ namespace States.Marketplace
                 if (_panelMarketplace != null)
                 {
                     ItemPickerResizeHelper.OnScreenSizeChanged += _panelMarketplace.OnScreenSizeChanged;
-                    ApplicationBackHandler.RegisterBackDelegate(_panelMarketplace.gameObject, OnBackPressed);
+                    Services.ApplicationBackHandler.RegisterBackDelegate(_panelMarketplace.gameObject, OnBackPressed);
                 }
             }
             else
@@ -565,7 +565,7 @@ namespace States.Marketplace
                 if (_panelMarketplace != null)
                 {
                     ItemPickerResizeHelper.OnScreenSizeChanged -= _panelMarketplace.OnScreenSizeChanged;
-                    ApplicationBackHandler.DeregisterBackDelegate(_panelMarketplace.gameObject);
+                    Services.ApplicationBackHandler.DeregisterBackDelegate(_panelMarketplace.gameObject);
                 }
             }
         }

@@ -497,7 +497,7 @@ namespace Smartfox.Networking.Components{
 						// server close notifies the server and pops the panel.
 						if( _currentActions.Remove( actionId ) ){
 							// De-register the callback for the back button
-							ApplicationBackHandler.DeregisterBackDelegate( purchasePanel.gameObject );
+							Services.ApplicationBackHandler.DeregisterBackDelegate( purchasePanel.gameObject );
 
 							// Notify remote of button pressed
 							LifeClient.NotifyRemote( isBuy ? buyRef : cancelRef );
@@ -507,12 +507,12 @@ namespace Smartfox.Networking.Components{
 					};
 
 					// Register call back for the back button
-					ApplicationBackHandler.RegisterBackDelegate( purchasePanel.gameObject, () => {
+					Services.ApplicationBackHandler.RegisterBackDelegate( purchasePanel.gameObject, () => {
 						// Guarded by the same removal as the buttons, so pressing back after a
 						// button, or a button after back, sends nothing more.
 						if( _currentActions.Remove( actionId ) ){
 							// De-register the callback for the back button
-							ApplicationBackHandler.DeregisterBackDelegate( purchasePanel.gameObject );
+							Services.ApplicationBackHandler.DeregisterBackDelegate( purchasePanel.gameObject );
 
 							// Notify cancel
 							LifeClient.NotifyRemote( cancelRef );

@@ -77,7 +77,7 @@ namespace Brivator.UI.Panels.Components
             m_View.SetShopButtonActive(false);
             m_View.SetTopOffset(UIManager.IsActive<Panel_TopBar>());
             m_View.Reload(CastToInterface(m_Data.m_CellData));
-            ApplicationBackHandler.RegisterBackDelegate(m_View.gameObject, OnBackPressed);
+            Services.ApplicationBackHandler.RegisterBackDelegate(m_View.gameObject, OnBackPressed);
         }
 
         protected override void OnExit()
@@ -87,7 +87,7 @@ namespace Brivator.UI.Panels.Components
             if (m_View != null)
             {
                 m_View.SetTitleActive(false, "");
-                ApplicationBackHandler.DeregisterBackDelegate(m_View.gameObject);
+                Services.ApplicationBackHandler.DeregisterBackDelegate(m_View.gameObject);
             }
         }
 

@@ -325,12 +325,12 @@ namespace Smartfox.Networking.Components.UI
 						{
 							LifeClient.NotifyRemote( dismissPopupRef, null );
 							ClosePanel( panel );
-							ApplicationBackHandler.DeregisterBackDelegate( panel.gameObject );
+							Services.ApplicationBackHandler.DeregisterBackDelegate( panel.gameObject );
 						};
 
 						// The back button routes through m_OnExitAction, so replacing that action
 						// later also changes what back does.
-						ApplicationBackHandler.RegisterBackDelegate( panel.gameObject, () =>
+						Services.ApplicationBackHandler.RegisterBackDelegate( panel.gameObject, () =>
 						{
 							rewardsPanel.m_OnExitAction.AttemptInvoke();
 						}, true );

@@ -44,12 +44,12 @@ namespace UI.Overhaul.Panel.Shop
 
         private void WaitOneFrameForBack()
         {
-            ApplicationBackHandler.RegisterBackDelegate(gameObject, OnBtnClose, false);
+            Services.ApplicationBackHandler.RegisterBackDelegate(gameObject, OnBtnClose, false);
         }
 
         private void OnDisable()
         {
-            ApplicationBackHandler.DeregisterBackDelegate(gameObject, false);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(gameObject, false);
             UIManager.NotificationManager.Unlock(gameObject);
         }
 
