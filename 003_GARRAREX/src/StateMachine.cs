@@ -153,16 +153,16 @@ namespace GARRAREX
         }
 
         /// <summary>
-        /// Exits the top-most T wherever it is; the state below resumes if T was on top.
+        /// Exits the top-most T wherever it is; the state below resumes, with lData, if T was on top.
         /// </summary>
-        public void PopExact<T>() where T : State
+        public void PopExact<T>(object lData = null) where T : State
         {
             ++m_ProcessingDepth;
-            try { PopExactInternal<T>(); }
+            try { PopExactInternal<T>(lData); }
             finally { --m_ProcessingDepth; }
         }
 
-        private void PopExactInternal<T>() where T : State
+        private void PopExactInternal<T>(object lData) where T : State
         {
             for (int i = m_Stack.Count - 1; i >= 0; --i)
             {
@@ -170,7 +170,7 @@ namespace GARRAREX
                 {
                     if (i == m_Stack.Count - 1)
                     {
-                        Pop();
+                        Pop(lData);
                     }
                     else
                     {

@@ -25,6 +25,7 @@ using SRF;
 using UnityEngine;
 using Random = System.Random;
 using TutorialManager = GARRAREX.Tutorial.TutorialManager;
+using Main = GARRAREX.Main;
 
 /// <summary>
 /// Game state for the main menu. It builds a fixed, ordered list of checks and pop-ups and runs
@@ -984,10 +985,10 @@ public class State_FrontEnd : GameStateWithStateMachine
 		}
 
 		// There is no timeout: the pass waits here until the on-demand manager has loaded.
-		yield return new WaitUntil(() => Main.OnDemandManager.IsLoaded);
+		yield return new WaitUntil(() => Services.Main.OnDemandManager.IsLoaded);
 		FrontendBlockingDeeplinks = false; // We don't want to block this because it is blocking resurrection
 		LogPopupHandler(FrontEndActions.OnDemandInitial, "Processed", true);
-		Main.OnDemandManager.ShowPlacement(OnDemandManager.ePlacement.Initial);
+		Services.Main.OnDemandManager.ShowPlacement(OnDemandManager.ePlacement.Initial);
 
 		yield return new WaitUntil(() => { return !UIManager.IsActive<Panel_OnDemand>(); });
 		// Blocking is restored for the rest of the pass.
@@ -1011,10 +1012,10 @@ public class State_FrontEnd : GameStateWithStateMachine
 			yield break;
 		}
 
-		yield return new WaitUntil(() => Main.OnDemandManager.IsLoaded); // We want to wait a little extra here, because it can be blocked by a daily display
+		yield return new WaitUntil(() => Services.Main.OnDemandManager.IsLoaded); // We want to wait a little extra here, because it can be blocked by a daily display
 
 		LogPopupHandler(FrontEndActions.OnDemandAppLaunch, "Processed", true);
-		Main.OnDemandManager.ShowPlacement(OnDemandManager.ePlacement.AppLaunch);
+		Services.Main.OnDemandManager.ShowPlacement(OnDemandManager.ePlacement.AppLaunch);
 
 		// Don't need to block, as nothing is following
 		m_FrontEndActionQueue.Remove(FrontEndActions.OnDemandAppLaunch);

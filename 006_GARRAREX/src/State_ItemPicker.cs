@@ -15,6 +15,7 @@ using States.ItemPicker;
 using Ugc.Core;
 using UnityEngine;
 using static GARRAREX.Services;
+using Main = GARRAREX.Main;
 
 public class State_ItemPicker : GameStateWithStateMachine
 {

@@ -14,6 +14,7 @@ using GARRAREX.WebService;
 using Brivator;
 using UnityEngine;
 using LocalisationKeys = GARRAREX.LocalisationKeys;
+using Main = GARRAREX.Main;
 
 public class State_LoginStart : StateWithStateMachine
 {

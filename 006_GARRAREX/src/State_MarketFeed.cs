@@ -13,6 +13,7 @@ using GARRAREX.IAP;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Messages;
+using Main = GARRAREX.Main;
 
 public class State_MarketFeed : GameState
 {

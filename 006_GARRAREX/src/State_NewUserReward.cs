@@ -8,6 +8,7 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
+using Main = GARRAREX.Main;
 
 // ReSharper disable once CheckNamespace
 

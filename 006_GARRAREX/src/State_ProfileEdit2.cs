@@ -16,6 +16,7 @@ using static Brivator.OnDemandManager;
 using Config = GARRAREX.ConfigurationClasses;
 #if STEAMWORKS_WIN
 using Steamworks;
+using Main = GARRAREX.Main;
 #endif
 
 public class State_ProfileEdit2 : StateWithStateMachine

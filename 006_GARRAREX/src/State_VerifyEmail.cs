@@ -11,6 +11,7 @@ using GARRAREX;
 using static GARRAREX.Services;
 using Service = GARRAREX.WebService.Service;
 using StringValidator = Brivator.Core.StringValidator;
+using Main = GARRAREX.Main;
 
 // ReSharper disable once CheckNamespace
 public class State_VerifyEmail : GameState

@@ -6,6 +6,7 @@ namespace Assets.Scripts
   using UnityEngine;
   using System;
   using static GARRAREX.Services;
+using Main = GARRAREX.Main;
 
   public class PlayerLocationHandler : MonoBehaviour
   {

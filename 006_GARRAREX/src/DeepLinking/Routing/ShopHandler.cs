@@ -10,6 +10,7 @@ using GARRAREX.Metrics;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using UnityEngine;
+using Main = GARRAREX.Main;
 
 namespace DeepLinking.Routing
 {

@@ -42,7 +42,7 @@ namespace DeepLinking.Routing
             else
             {
                 TravelIntentUtils.CurrentContext = TravelIntentUtils.Context.deep_link;
-                Main.EnterFrontend();
+                Services.Main.EnterFrontend();
             }
         }
 

@@ -4,6 +4,7 @@ using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.UI;
 using UnityEngine;
+using Main = GARRAREX.Main;
 
 namespace DeepLinking.Routing
 {

@@ -2,6 +2,7 @@ using System.Collections;
 using GARRAREX;
 using static GARRAREX.Services;
 using UnityEngine;
+using Main = GARRAREX.Main;
 
 namespace DeepLinking.Routing
 {

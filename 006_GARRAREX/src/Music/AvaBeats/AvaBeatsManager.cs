@@ -21,6 +21,7 @@ namespace Music.AvaBeats
     using UnityEngine;
     using UnityEngine.Networking;
 using StreamingMusicAvaBeats = Audio.StreamingMusicAvaBeats;
+using Main = GARRAREX.Main;
     
     /// <summary>
     /// Drives the room music player: loads the catalog, plays and cues tracks, and keeps visitors

@@ -12,6 +12,7 @@ using GARRAREX.Utils.Extensions;
 using Brivator;
 using UnityEngine;
 using static GARRAREX.Services;
+using Main = GARRAREX.Main;
 
 namespace Norravik.Graphics
 {

@@ -481,7 +481,7 @@ namespace States.Marketplace
                 _panelMarketplace.UpdateAvakinCount(ZString.Format("{0}/{1}", m_CurrentIndex + 1, User.AvakinCount));
                 _panelMarketplace.ToggleArrows(hasMultipleAvakins, hasMultipleAvakins);
                 
-                Main.OnDemandManager.ShowPlacement(OnDemandManager.ePlacement.EditAvakinLaunch, false);
+                Services.Main.OnDemandManager.ShowPlacement(OnDemandManager.ePlacement.EditAvakinLaunch, false);
             
                 MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenance;
                 _panelMarketplace.Show(true);
@@ -1097,7 +1097,7 @@ namespace States.Marketplace
 
                 var extraData = new Dictionary<string, object>
                 {
-                    { "log", Main.ReportEventLogCallback() },
+                    { "log", Services.Main.ReportEventLogCallback() },
                     { "sfs_language", LifeClient.LanguageSelection.Selection },
                     { "avacraft_items", itemIDs },
                     { "item_name", itemName }

@@ -10,6 +10,7 @@ using GARRAREX.UI.Panels;
 using DG.Tweening;
 using System.Linq;
 using Brivator;
+using Main = GARRAREX.Main;
 
 namespace Smartfox.Networking.Components
 {

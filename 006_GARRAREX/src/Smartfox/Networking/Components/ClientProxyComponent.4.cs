@@ -794,7 +794,7 @@ namespace Smartfox.Networking.Components
 								var panelOnDemand = p as Panel_OnDemand;
 								if (panelOnDemand != null)
 								{
-									Main.OnDemandManager.ShowPlacement(placementKey, false, panelOnDemand);
+									Services.Main.OnDemandManager.ShowPlacement(placementKey, false, panelOnDemand);
 									UIManager.NetActorController.Pop(actionId, ParentActor.ID);
 
 									_currentActions.Remove(actionId);

@@ -20,6 +20,7 @@ using States.FTUE;
 using UnityEngine;
 using UnityEngine.UI.Extensions;
 using Data = LifeModel.Events.Data;
+using Main = GARRAREX.Main;
 
 namespace Smartfox.Networking.Components
 {

@@ -26,6 +26,7 @@ using GARRAREX.WebService.WebRequestData;
 using Main;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using Main = GARRAREX.Main;
 
 namespace Brivator.UI.Panels.Components
 {

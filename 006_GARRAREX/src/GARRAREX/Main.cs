@@ -1,0 +1,194 @@
+using System;
+using Brivator;
+using Cysharp.Threading.Tasks;
+using UnityEngine;
+
+namespace GARRAREX
+{
+	/// <summary>
+	/// The MonoBehaviour of scene Main (Services.Main): it registers itself as a service, loads the
+	/// game's data through State_LoadMainScene and then enters the front end. It holds what the
+	/// game is doing (AppState), the on-demand placements, the item viewer and the session's event
+	/// log.
+	/// </summary>
+	public class Main : MonoBehaviour
+	{
+		public enum eAppState
+		{
+			Init,
+			PRELOADING,
+			Loading,
+			Frontend,
+			Live,
+			Edit,
+			PhotoMode,
+			MiniGame,
+			MINIGAME = MiniGame
+		}
+
+		public delegate void DefaultCallback();
+
+		/// <summary>
+		/// True while the servers report maintenance (MaintenanceMonitor).
+		/// </summary>
+		public static bool IsInMaintenance { get; private set; }
+
+		[SerializeField] private ItemViewer m_ItemViewer;
+
+		private eAppState m_AppState = eAppState.Init;
+
+		/// <summary>
+		/// Told each time AppState changes, with the new state.
+		/// </summary>
+		public Action<eAppState> OnAppStateChanged;
+
+		public eAppState AppState
+		{
+			get { return m_AppState; }
+			set
+			{
+				if (m_AppState == value)
+				{
+					return;
+				}
+				LogService.Log("Main", "AppState " + m_AppState + " -> " + value);
+				m_AppState = value;
+				OnAppStateChanged?.Invoke(value);
+			}
+		}
+
+		public ItemViewer ItemViewer => m_ItemViewer;
+
+		public OnDemandManager OnDemandManager { get; private set; }
+
+		public EventLog EventLog { get; set; } = new EventLog();
+
+		public Stats Stats { get; private set; }
+
+		private void Awake()
+		{
+			ServiceLocator.Instance.RegisterInstance(this);
+			MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenanceStatusChanged;
+		}
+
+		private void Start()
+		{
+			AppState = eAppState.Loading;
+			Services.GameStateManager.Push<State_LoadMainScene>(new State_LoadMainScene.AttachementData { Main = this });
+		}
+
+		private void Update()
+		{
+			OnDemandManager?.Update();
+		}
+
+		private void OnDestroy()
+		{
+			MaintenanceMonitor.MaintenanceStatusChangedEventHandler -= OnMaintenanceStatusChanged;
+			if (Stats != null)
+			{
+				ServiceLocator.Instance.UnregisterInstance(Stats);
+			}
+			ServiceLocator.Instance.UnregisterInstance(this);
+		}
+
+		/// <summary>
+		/// The player's counters for this session, registered as Services.Stats.
+		/// </summary>
+		public void InitStats()
+		{
+			if (Stats == null)
+			{
+				Stats = new Stats();
+				ServiceLocator.Instance.RegisterInstance(Stats);
+			}
+		}
+
+		public void InitOnDemandManager()
+		{
+			if (OnDemandManager == null)
+			{
+				OnDemandManager = new OnDemandManager();
+			}
+		}
+
+		/// <summary>
+		/// Completes once the on-demand placements have loaded.
+		/// </summary>
+		public async UniTask WaitForOnDemandManager()
+		{
+			InitOnDemandManager();
+			await UniTask.WaitUntil(() => OnDemandManager.IsLoaded);
+		}
+
+		/// <summary>
+		/// The front end: the state the game returns to between scenes.
+		/// </summary>
+		public void EnterFrontend()
+		{
+			AppState = eAppState.Frontend;
+			Services.GameStateManager.Push<State_FrontEnd>();
+		}
+
+		/// <summary>
+		/// Leaves the scene the player is in, then calls back (EnterFrontend, mostly).
+		/// </summary>
+		public async UniTask ExitScene(DefaultCallback callback)
+		{
+			AppState = eAppState.Loading;
+			EventLog.Add("ExitScene");
+			await UniTask.Yield();
+			callback?.Invoke();
+		}
+
+		/// <summary>
+		/// The event log as support reports carry it.
+		/// </summary>
+		public string ReportEventLogCallback()
+		{
+			return EventLog.ToString();
+		}
+
+		/// <summary>
+		/// Asks whether to leave the game.
+		/// </summary>
+		public static void ShowExitApplicationDialogue()
+		{
+			ShowExitApplicationDialogue(null, null);
+		}
+
+		/// <summary>
+		/// Asks whether to leave the game: Quit runs onExit, or quits the application when there is
+		/// none; Cancel runs onCancel.
+		/// </summary>
+		public static void ShowExitApplicationDialogue(Action onCancel, Action onExit)
+		{
+			Action lExit = onExit ?? Application.Quit;
+			PopupData lPopup = PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.CancelQuit, LocalisationKeys.Quit, LocalisationKeys.Exit, lExit, onCancel);
+			PopupController.Show(lPopup);
+		}
+
+		/// <summary>
+		/// Sends the game to the background: on Android the activity moves back, elsewhere the
+		/// application quits.
+		/// </summary>
+		public static void ApplicationMinimise()
+		{
+			if (Application.platform == RuntimePlatform.Android)
+			{
+				using (var lPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+				using (AndroidJavaObject lActivity = lPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+				{
+					lActivity.Call<bool>("moveTaskToBack", true);
+				}
+				return;
+			}
+			Application.Quit();
+		}
+
+		private static void OnMaintenanceStatusChanged(bool inMaintenance)
+		{
+			IsInMaintenance = inMaintenance;
+		}
+	}
+}
