@@ -9,12 +9,13 @@ namespace Player
 {
     internal static class Scenes
     {
-        /// <summary>The scene the player loads first.</summary>
-        internal const string First = "JeeQueryTest";
+        /// <summary>The scene the player loads first: the game's, once its start is in the build (007's JeeQueryTest stays a --scene away).</summary>
+        internal static string First => GameScenes.Available ? GameScenes.First : "JeeQueryTest";
 
         internal static void RegisterAll()
         {
             SceneManager.RegisterScene("JeeQueryTest", JeeQueryTestScene);
+            GameScenes.RegisterAll();
         }
 
         /// <summary>007's on-screen runner of JSON query tests, with its input and its tests as the two TextAssets.</summary>
