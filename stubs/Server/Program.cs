@@ -29,6 +29,8 @@ namespace StubServer
             LibChat.LibChatModule.Map(app);
 
             // game web API, CDN files and SmartFox (006): map here
+            Game.GameWebModule.Map(app);
+            SmartFox.SmartFoxServer.Map(app);
             return app;
         }
     }
