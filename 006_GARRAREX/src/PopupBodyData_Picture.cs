@@ -22,7 +22,7 @@ public class PopupBodyData_Picture : PopupComponentData
 	public eImageSourceType ImageSourceType;
 	public string Url;
 	public Texture2D Texture;
-	public WebPImage WebPImage;
+	public WebPImageSO WebPImage;
 	public ShopItem ShopItem;
 	public float ImageScale = 1f;
 	public float ImageAreaPreferredHeight;
