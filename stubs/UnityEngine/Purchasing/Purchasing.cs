@@ -1,7 +1,9 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): products, the configuration builder, and the purchasing manager that
-// joins a store to the game's listener. Billing answers unpaid: the standard store has no billing service (its setup fails
-// as PurchasingUnavailable) and nothing here makes a purchase succeed; only a store's own OnPurchaseSucceeded call (a test's) does.
+// Stand-in for Unity IAP (UnityEngine.Purchasing, a Unity package): the purchasing flow between the game's listener
+// and a store. A store the game registers through its own purchasing module is driven as Unity IAP drives it
+// (initialize, retrieve products, purchase, finish the transaction). With no such store there is no billing here:
+// initialization fails with PurchasingUnavailable, so nothing is ever paid.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -9,71 +11,110 @@ using UnityEngine.Purchasing.Extension;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType
+    {
+        Consumable = 0,
+        NonConsumable = 1,
+        Subscription = 2
+    }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
-
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum PurchaseProcessingResult
+    {
+        Complete = 0,
+        Pending = 1
+    }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled,
-        PaymentDeclined, DuplicateTransaction, Unknown
+        PurchasingUnavailable = 0,
+        ExistingPurchasePending = 1,
+        ProductUnavailable = 2,
+        SignatureInvalid = 3,
+        UserCancelled = 4,
+        PaymentDeclined = 5,
+        DuplicateTransaction = 6,
+        Unknown = 7
     }
 
-    public enum StoreSpecificPurchaseErrorCode { Unknown }
-
-    public enum Result { True, False, Unsupported }
-
-    /// <summary>Store-specific ids of one product: id by store name.</summary>
-    public partial class IDs : IEnumerable<KeyValuePair<string, string>>
+    public enum InitializationFailureReason
     {
-        readonly Dictionary<string, string> m_Dic = new Dictionary<string, string>();
+        PurchasingUnavailable = 0,
+        NoProductsAvailable = 1,
+        AppNotKnown = 2
+    }
 
-        public void Add(string id, params string[] stores)
-        {
-            foreach (string store in stores) m_Dic[store] = id;
-        }
+    public enum AppStore
+    {
+        NotSpecified = 0, GooglePlay = 1, AmazonAppStore = 2, UDP = 3, MacAppStore = 4, AppleAppStore = 5, WinRT = 6, fake = 7
+    }
 
-        public void Add(string id, params object[] stores)
-        {
-            foreach (object store in stores) m_Dic[store.ToString()] = id;
-        }
+    public enum FakeStoreUIMode
+    {
+        Default = 0,
+        StandardUser = 1,
+        DeveloperUser = 2
+    }
 
-        internal string SpecificIDForStore(string store, string defaultValue) => store != null && m_Dic.TryGetValue(store, out string id) ? id : defaultValue;
+    public enum SubscriptionPeriodUnit
+    {
+        Day = 0,
+        Month = 1,
+        Week = 2,
+        Year = 3,
+        NotAvailable = 4
+    }
 
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() => m_Dic.GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => m_Dic.GetEnumerator();
+    public enum GooglePlayProrationMode
+    {
+        UnknownSubscriptionUpgradeDowngradePolicy = 0,
+        ImmediateWithTimeProration = 1,
+        ImmediateAndChargeProratedPrice = 2,
+        ImmediateWithoutProration = 3,
+        Deferred = 4,
+        ImmediateAndChargeFullPrice = 5
+    }
+
+    public enum Result
+    {
+        True = 0,
+        False = 1,
+        Unsupported = 2
+    }
+
+    public partial class PayoutDefinition
+    {
+        public string typeString { get; set; } = "";
+        public string subtype { get; set; } = "";
+        public double quantity { get; set; }
+        public string data { get; set; } = "";
     }
 
     public partial class ProductDefinition
     {
-        public string id { get; private set; }
-        public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
-        public bool enabled { get; private set; } = true;
-
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        public ProductDefinition(string id, string storeSpecificId, ProductType type) : this(id, storeSpecificId, type, true) { }
+        public ProductDefinition(string id, string storeSpecificId, ProductType type, bool enabled)
         {
             this.id = id;
             this.storeSpecificId = storeSpecificId ?? id;
             this.type = type;
+            this.enabled = enabled;
         }
+        public ProductDefinition(string id, ProductType type) : this(id, id, type) { }
 
-        public ProductDefinition(string id, ProductType type) : this(id, null, type) { }
+        public string id { get; }
+        public string storeSpecificId { get; }
+        public ProductType type { get; }
+        public bool enabled { get; }
+        public PayoutDefinition payout => payouts.FirstOrDefault();
+        public IEnumerable<PayoutDefinition> payouts { get; } = new List<PayoutDefinition>();
 
-        public override bool Equals(object obj) => obj is ProductDefinition other && other.id == id;
-        public override int GetHashCode() => id?.GetHashCode() ?? 0;
+        public override bool Equals(object obj) => obj is ProductDefinition p && p.id == id;
+        public override int GetHashCode() => id.GetHashCode();
     }
 
     public partial class ProductMetadata
     {
-        public string localizedPriceString { get; internal set; }
-        public string localizedTitle { get; internal set; }
-        public string localizedDescription { get; internal set; }
-        public string isoCurrencyCode { get; internal set; }
-        public decimal localizedPrice { get; internal set; }
-
+        public ProductMetadata() { }
         public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
         {
             localizedPriceString = priceString;
@@ -83,80 +124,94 @@ namespace UnityEngine.Purchasing
             this.localizedPrice = localizedPrice;
         }
 
-        public ProductMetadata() { }
-    }
-
-    public partial class ProductDescription
-    {
-        public string storeSpecificId { get; private set; }
-        public ProductMetadata metadata { get; private set; }
-        public string receipt { get; private set; }
-        public string transactionId { get; set; }
-        public ProductType type { get; private set; }
-
-        public ProductDescription(string id, ProductMetadata metadata, string receipt, string transactionId, ProductType type)
-        {
-            storeSpecificId = id;
-            this.metadata = metadata;
-            this.receipt = receipt;
-            this.transactionId = transactionId;
-            this.type = type;
-        }
-
-        public ProductDescription(string id, ProductMetadata metadata) : this(id, metadata, null, null, ProductType.Consumable) { }
+        public string localizedPriceString { get; internal set; } = "";
+        public string localizedTitle { get; internal set; } = "";
+        public string localizedDescription { get; internal set; } = "";
+        public string isoCurrencyCode { get; internal set; } = "";
+        public decimal localizedPrice { get; internal set; }
     }
 
     public partial class Product
     {
-        public ProductDefinition definition { get; private set; }
-        public ProductMetadata metadata { get; internal set; }
-        public bool availableToPurchase { get; internal set; }
-        public string transactionID { get; internal set; }
-        public string appleOriginalTransactionID { get; internal set; }
-        public bool appleProductIsRestored { get; internal set; }
-        public string receipt { get; internal set; }
-        public bool hasReceipt => !string.IsNullOrEmpty(receipt);
-
         internal Product(ProductDefinition definition, ProductMetadata metadata)
         {
             this.definition = definition;
             this.metadata = metadata ?? new ProductMetadata();
         }
+
+        public ProductDefinition definition { get; }
+        public ProductMetadata metadata { get; internal set; }
+        public bool availableToPurchase { get; internal set; }
+        public string transactionID { get; internal set; }
+        public string receipt { get; internal set; }
+        public bool hasReceipt => !string.IsNullOrEmpty(receipt);
+        public string appleOriginalTransactionID { get; internal set; }
+        public bool appleProductIsRestored { get; internal set; }
+
+        public override bool Equals(object obj) => obj is Product p && p.definition.Equals(definition);
+        public override int GetHashCode() => definition.GetHashCode();
     }
 
     public partial class ProductCollection
     {
-        readonly List<Product> m_Products = new List<Product>();
+        readonly List<Product> m_Products;
 
-        internal void Add(Product p) => m_Products.Add(p);
-        public Product[] all => m_Products.ToArray();
-        public HashSet<Product> set => new HashSet<Product>(m_Products);
-        public Product WithID(string id) => m_Products.FirstOrDefault(p => p.definition.id == id);
-        public Product WithStoreSpecificID(string id) => m_Products.FirstOrDefault(p => p.definition.storeSpecificId == id);
+        internal ProductCollection(IEnumerable<Product> products)
+        {
+            m_Products = products.ToList();
+            set = new HashSet<Product>(m_Products);
+        }
+
+        public HashSet<Product> set { get; }
+        public Product[] all => set.ToArray();
+        public Product WithID(string id) => set.FirstOrDefault(p => p.definition.id == id);
+        public Product WithStoreSpecificID(string id) => set.FirstOrDefault(p => p.definition.storeSpecificId == id);
+        internal void Add(Product p)
+        {
+            if (set.Add(p)) m_Products.Add(p);
+        }
+    }
+
+    public partial class IDs : IEnumerable<KeyValuePair<string, string>>
+    {
+        readonly Dictionary<string, string> m_Dic = new Dictionary<string, string>();
+
+        public void Add(string id, params string[] stores)
+        {
+            foreach (string s in stores) m_Dic[s] = id;
+        }
+        public void Add(string id, params object[] stores)
+        {
+            foreach (object s in stores) m_Dic[s.ToString()] = id;
+        }
+        internal string SpecificIDForStore(string store, string defaultValue) => m_Dic.TryGetValue(store, out string id) ? id : defaultValue;
+        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() => m_Dic.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public partial class PurchaseEventArgs
     {
-        public Product purchasedProduct { get; private set; }
-
-        internal PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
+        internal PurchaseEventArgs(Product purchasedProduct) { this.purchasedProduct = purchasedProduct; }
+        public Product purchasedProduct { get; }
     }
 
-    public partial class PurchaseFailureDescription
-    {
-        public string productId { get; private set; }
-        public PurchaseFailureReason reason { get; private set; }
-        public string message { get; private set; }
+    public interface IStoreExtension { }
+    public interface IStoreConfiguration { }
 
-        public PurchaseFailureDescription(string productId, PurchaseFailureReason reason, string message)
-        {
-            this.productId = productId;
-            this.reason = reason;
-            this.message = message;
-        }
+    public interface IExtensionProvider
+    {
+        T GetExtension<T>() where T : IStoreExtension;
+    }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(Product product, string payload);
+        void InitiatePurchase(string productId, string payload);
+        void InitiatePurchase(Product product);
+        void InitiatePurchase(string productId);
+        void FetchAdditionalProducts(HashSet<ProductDefinition> additionalProducts, Action successCallback, Action<InitializationFailureReason> failCallback);
+        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreListener
@@ -168,29 +223,30 @@ namespace UnityEngine.Purchasing
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
     }
 
-    public interface IStoreController
+    public interface IDetailedStoreListener : IStoreListener
     {
-        ProductCollection products { get; }
-        void InitiatePurchase(Product product, string payload);
-        void InitiatePurchase(string productId, string payload);
-        void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void FetchAdditionalProducts(HashSet<ProductDefinition> additionalProducts, Action successCallback, Action<InitializationFailureReason> failCallback);
-        void FetchAdditionalProducts(HashSet<ProductDefinition> additionalProducts, Action successCallback, Action<InitializationFailureReason, string> failCallback);
-        void ConfirmPendingPurchase(Product product);
-    }
-
-    public interface IStoreExtension { }
-
-    public interface IExtensionProvider
-    {
-        T GetExtension<T>() where T : IStoreExtension;
+        void OnPurchaseFailed(Product product, PurchaseFailureDescription failureDescription);
     }
 
     public interface IAppleExtensions : IStoreExtension
     {
-        void RestoreTransactions(Action<bool, string> callback);
+        void RefreshAppReceipt(Action<string> successCallback, Action errorCallback);
+        string GetTransactionReceiptForProduct(Product product);
+        void RestoreTransactions(Action<bool> callback);
+        void RegisterPurchaseDeferredListener(Action<Product> callback);
+        void SetApplicationUsername(string applicationUsername);
         Dictionary<string, string> GetIntroductoryPriceDictionary();
+        Dictionary<string, string> GetProductDetails();
+        bool simulateAskToBuy { get; set; }
+        void ContinuePromotionalPurchases();
+        void SetStorePromotionVisibility(Product product, AppleStorePromotionVisibility visible);
+    }
+
+    public enum AppleStorePromotionVisibility
+    {
+        Default = 0,
+        Hide = 1,
+        Show = 2
     }
 
     public interface ITransactionHistoryExtensions : IStoreExtension
@@ -199,283 +255,324 @@ namespace UnityEngine.Purchasing
         StoreSpecificPurchaseErrorCode GetLastStoreSpecificPurchaseErrorCode();
     }
 
-    /// <summary>Collects the modules' stores and the products to sell.</summary>
-    public partial class ConfigurationBuilder : IPurchasingBinder
+    public interface IGooglePlayStoreExtensions : IStoreExtension
     {
-        readonly HashSet<ProductDefinition> m_Products = new HashSet<ProductDefinition>();
-        internal readonly List<KeyValuePair<string, IStore>> m_Stores = new List<KeyValuePair<string, IStore>>();
+        void UpgradeDowngradeSubscription(string oldSku, string newSku);
+        void UpgradeDowngradeSubscription(string oldSku, string newSku, int desiredProrationMode);
+        void UpgradeDowngradeSubscription(string oldSku, string newSku, GooglePlayProrationMode desiredProrationMode);
+        void RestoreTransactions(Action<bool, string> callback);
+        bool IsPurchasedProductDeferred(Product product);
+    }
 
-        public HashSet<ProductDefinition> products => m_Products;
+    public enum StoreSpecificPurchaseErrorCode
+    {
+        SKErrorUnknown = 0, SKErrorClientInvalid = 1, SKErrorPaymentCancelled = 2, SKErrorPaymentInvalid = 3,
+        SKErrorPaymentNotAllowed = 4, SKErrorStoreProductNotAvailable = 5, Unknown = 100
+    }
+
+    /// <summary>The store extensions when there is no store: nothing to restore, no receipts, no failures recorded.</summary>
+    internal sealed class NoStoreExtensions : IAppleExtensions, ITransactionHistoryExtensions, IGooglePlayStoreExtensions
+    {
+        internal PurchaseFailureDescription m_LastFailure;
+
+        public void RefreshAppReceipt(Action<string> successCallback, Action errorCallback) => errorCallback?.Invoke();
+        public string GetTransactionReceiptForProduct(Product product) => "";
+        public void RestoreTransactions(Action<bool> callback) => callback?.Invoke(false);
+        public void RegisterPurchaseDeferredListener(Action<Product> callback) { }
+        public void SetApplicationUsername(string applicationUsername) { }
+        public Dictionary<string, string> GetIntroductoryPriceDictionary() => new Dictionary<string, string>();
+        public Dictionary<string, string> GetProductDetails() => new Dictionary<string, string>();
+        public bool simulateAskToBuy { get; set; }
+        public void ContinuePromotionalPurchases() { }
+        public void SetStorePromotionVisibility(Product product, AppleStorePromotionVisibility visible) { }
+        public PurchaseFailureDescription GetLastPurchaseFailureDescription() => m_LastFailure;
+        public StoreSpecificPurchaseErrorCode GetLastStoreSpecificPurchaseErrorCode() => StoreSpecificPurchaseErrorCode.Unknown;
+        public void UpgradeDowngradeSubscription(string oldSku, string newSku) { }
+        public void UpgradeDowngradeSubscription(string oldSku, string newSku, int desiredProrationMode) { }
+        public void UpgradeDowngradeSubscription(string oldSku, string newSku, GooglePlayProrationMode desiredProrationMode) { }
+        public void RestoreTransactions(Action<bool, string> callback) => callback?.Invoke(false, "no store");
+        public bool IsPurchasedProductDeferred(Product product) => false;
+    }
+
+    public partial class ConfigurationBuilder
+    {
+        readonly PurchasingBinder m_Binder;
+        readonly HashSet<ProductDefinition> m_Products = new HashSet<ProductDefinition>();
+
+        ConfigurationBuilder(PurchasingBinder binder) { m_Binder = binder; }
 
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
         {
-            var builder = new ConfigurationBuilder();
-            first?.Configure(builder);
-            foreach (IPurchasingModule m in rest) m?.Configure(builder);
-            return builder;
+            var binder = new PurchasingBinder();
+            first?.Configure(binder);
+            foreach (IPurchasingModule m in rest) m?.Configure(binder);
+            return new ConfigurationBuilder(binder);
         }
 
-        public ConfigurationBuilder AddProduct(string id, ProductType type) => AddProduct(id, type, null);
+        internal PurchasingBinder Binder => m_Binder;
+        public HashSet<ProductDefinition> products => m_Products;
+        public bool useCatalogProvider { get; set; }
 
+        public T Configure<T>() where T : IStoreConfiguration => m_Binder.Configuration<T>();
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type) => AddProduct(id, type, null);
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            string store = m_Stores.Count > 0 ? m_Stores[0].Key : null;
-            string specific = storeIDs != null ? storeIDs.SpecificIDForStore(store, storeIDs.Select(kv => kv.Value).FirstOrDefault() ?? id) : id;
+            string specific = storeIDs?.SpecificIDForStore(m_Binder.StoreName ?? "", id) ?? id;
+            if (storeIDs != null && specific == id && storeIDs.Any()) specific = storeIDs.First().Value;
             m_Products.Add(new ProductDefinition(id, specific, type));
             return this;
         }
-
         public ConfigurationBuilder AddProducts(IEnumerable<ProductDefinition> products)
         {
             foreach (ProductDefinition p in products) m_Products.Add(p);
             return this;
         }
-
-        public void RegisterStore(string name, IStore store) => m_Stores.Add(new KeyValuePair<string, IStore>(name, store));
     }
 
-    /// <summary>The platform's own store module. There is no billing service here: its store's setup fails.</summary>
-    public partial class StandardPurchasingModule : IPurchasingModule
+    internal sealed class PurchasingBinder : IPurchasingBinder
     {
-        static StandardPurchasingModule s_Instance;
+        readonly Dictionary<Type, IStoreExtension> m_Extensions = new Dictionary<Type, IStoreExtension>();
+        readonly Dictionary<Type, IStoreConfiguration> m_Configurations = new Dictionary<Type, IStoreConfiguration>();
 
-        public static StandardPurchasingModule Instance() => s_Instance ?? (s_Instance = new StandardPurchasingModule());
+        public string StoreName { get; private set; }
+        public IStore Store { get; private set; }
 
-        public void Configure(IPurchasingBinder binder) => binder.RegisterStore("NoBilling", new UnavailableStore());
-
-        sealed class UnavailableStore : IStore
+        public void RegisterStore(string name, IStore store)
         {
-            IStoreCallback m_Callback;
-
-            public void Initialize(IStoreCallback callback) => m_Callback = callback;
-
-            public void RetrieveProducts(ReadOnlyCollection<ProductDefinition> products)
-                => m_Callback?.OnSetupFailed(InitializationFailureReason.PurchasingUnavailable, "no billing service");
-
-            public void Purchase(ProductDefinition product, string developerPayload)
-                => m_Callback?.OnPurchaseFailed(new PurchaseFailureDescription(product.storeSpecificId, PurchaseFailureReason.PurchasingUnavailable, "no billing service"));
-
-            public void FinishTransaction(ProductDefinition product, string transactionId) { }
+            if (Store != null || store == null) return;
+            StoreName = name;
+            Store = store;
         }
+        public void RegisterExtension<T>(T instance) where T : IStoreExtension => m_Extensions[typeof(T)] = instance;
+        public void RegisterConfiguration<T>(T instance) where T : IStoreConfiguration => m_Configurations[typeof(T)] = instance;
+        public T GetExtension<T>() where T : IStoreExtension
+            => m_Extensions.TryGetValue(typeof(T), out IStoreExtension e) ? (T)e : default;
+        public T Configuration<T>() where T : IStoreConfiguration
+            => m_Configurations.TryGetValue(typeof(T), out IStoreConfiguration c) ? (T)c : default;
+        public void SetCatalogProvider(ICatalogProvider provider) { }
+        public void SetCatalogProviderFunction(Action<Action<HashSet<ProductDefinition>>> func) { }
     }
 
-    public static partial class UnityPurchasing
+    public interface ICatalogProvider
     {
-        /// <summary>Starts the first registered store; the listener hears OnInitialized or OnInitializeFailed when the store answers.</summary>
-        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
-        {
-            if (builder.m_Stores.Count == 0)
-            {
-                listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable, "no store registered");
-                return;
-            }
-            var manager = new PurchasingManager(listener, builder.m_Stores[0].Value);
-            manager.Start(builder.products);
-        }
-
-        public static void ClearTransactionLog() { }
+        void FetchProducts(Action<HashSet<ProductDefinition>> callback);
     }
 
-    /// <summary>Joins the store (its callback) to the listener (the controller it is handed).</summary>
-    internal sealed class PurchasingManager : IStoreCallback, IStoreController, IExtensionProvider
+    /// <summary>Drives the registered store for the game's listener, as Unity IAP's controller does.</summary>
+    internal sealed class StoreController : IStoreController, IExtensionProvider, IStoreCallback
     {
         readonly IStoreListener m_Listener;
-        readonly IStore m_Store;
-        readonly ProductCollection m_Products = new ProductCollection();
-        bool m_Initialised;
+        readonly PurchasingBinder m_Binder;
+        readonly NoStoreExtensions m_Defaults = new NoStoreExtensions();
+        readonly ProductCollection m_Products;
+        bool m_Initialized;
         Action m_FetchSuccess;
-        Action<InitializationFailureReason, string> m_FetchFailed;
+        Action<InitializationFailureReason> m_FetchFail;
 
-        internal PurchasingManager(IStoreListener listener, IStore store)
+        internal StoreController(IStoreListener listener, ConfigurationBuilder builder)
         {
             m_Listener = listener;
-            m_Store = store;
+            m_Binder = builder.Binder;
+            m_Products = new ProductCollection(builder.products.Select(d => new Product(d, null)));
         }
 
-        internal void Start(HashSet<ProductDefinition> definitions)
+        internal void Start()
         {
-            foreach (ProductDefinition d in definitions) m_Products.Add(new Product(d, null));
-            m_Store.Initialize(this);
-            m_Store.RetrieveProducts(new ReadOnlyCollection<ProductDefinition>(definitions.ToList()));
+            m_Binder.Store.Initialize(this);
+            m_Binder.Store.RetrieveProducts(new ReadOnlyCollection<ProductDefinition>(m_Products.all.Select(p => p.definition).ToList()));
         }
 
         public ProductCollection products => m_Products;
+        public bool useTransactionLog { get; set; }
 
-        public T GetExtension<T>() where T : IStoreExtension => m_Store is T extension ? extension : default;
-
-        // ---- IStoreCallback ----
-
-        public void OnSetupFailed(InitializationFailureReason reason, string message)
+        public T GetExtension<T>() where T : IStoreExtension
         {
-            if (!m_Initialised)
+            T e = m_Binder.GetExtension<T>();
+            if (e != null) return e;
+            return m_Defaults is T d ? d : default;
+        }
+
+        public void InitiatePurchase(Product product) => InitiatePurchase(product, "");
+        public void InitiatePurchase(string productId) => InitiatePurchase(productId, "");
+        public void InitiatePurchase(string productId, string payload)
+        {
+            Product p = m_Products.WithID(productId);
+            if (p == null)
             {
-                m_Listener.OnInitializeFailed(reason, message);
+                OnPurchaseFailed(new PurchaseFailureDescription(productId, PurchaseFailureReason.ProductUnavailable, "No product has id " + productId));
                 return;
             }
-            Action<InitializationFailureReason, string> failed = m_FetchFailed;
-            m_FetchFailed = null;
-            m_FetchSuccess = null;
-            failed?.Invoke(reason, message);
+            InitiatePurchase(p, payload);
         }
-
-        public void OnProductsRetrieved(List<ProductDescription> products)
-        {
-            foreach (ProductDescription d in products ?? new List<ProductDescription>())
-            {
-                Product p = m_Products.WithStoreSpecificID(d.storeSpecificId);
-                if (p == null) continue;
-                p.metadata = d.metadata ?? p.metadata;
-                p.availableToPurchase = true;
-                if (!string.IsNullOrEmpty(d.receipt))
-                {
-                    p.receipt = d.receipt;
-                    p.transactionID = d.transactionId;
-                }
-            }
-            if (!m_Initialised)
-            {
-                if (!m_Products.all.Any(p => p.availableToPurchase))
-                {
-                    m_Listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable, "no products available");
-                    return;
-                }
-                m_Initialised = true;
-                m_Listener.OnInitialized(this, this);
-                foreach (Product p in m_Products.all.Where(x => x.hasReceipt)) Process(p);
-                return;
-            }
-            Action success = m_FetchSuccess;
-            m_FetchSuccess = null;
-            m_FetchFailed = null;
-            success?.Invoke();
-        }
-
-        public void OnPurchaseSucceeded(string storeSpecificId, string receipt, string transactionIdentifier)
-        {
-            Product p = FindProductById(storeSpecificId);
-            if (p == null) return;
-            p.receipt = receipt;
-            p.transactionID = transactionIdentifier;
-            Process(p);
-        }
-
-        void Process(Product p)
-        {
-            if (m_Listener.ProcessPurchase(new PurchaseEventArgs(p)) == PurchaseProcessingResult.Complete)
-            {
-                m_Store.FinishTransaction(p.definition, p.transactionID);
-            }
-        }
-
-        public void OnPurchaseFailed(PurchaseFailureDescription description)
-        {
-            Product p = FindProductById(description?.productId);
-            m_Listener.OnPurchaseFailed(p, description?.reason ?? PurchaseFailureReason.Unknown);
-        }
-
-        public Product FindProductById(string storeSpecificId) => storeSpecificId == null ? null : m_Products.WithStoreSpecificID(storeSpecificId) ?? m_Products.WithID(storeSpecificId);
-
-        public ProductCollection productCollection => m_Products;
-
-        // ---- IStoreController ----
-
         public void InitiatePurchase(Product product, string payload)
         {
-            if (product == null) return;
-            if (!product.availableToPurchase)
+            if (product == null || !product.availableToPurchase)
             {
-                m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
+                OnPurchaseFailed(new PurchaseFailureDescription(product?.definition.id ?? "", PurchaseFailureReason.ProductUnavailable, "Unavailable product"));
                 return;
             }
-            m_Store.Purchase(product.definition, payload);
+            m_Binder.Store.Purchase(product.definition, payload);
         }
 
-        public void InitiatePurchase(string productId, string payload) => InitiatePurchase(m_Products.WithID(productId), payload);
-        public void InitiatePurchase(Product product) => InitiatePurchase(product, string.Empty);
-        public void InitiatePurchase(string productId) => InitiatePurchase(productId, string.Empty);
-
         public void FetchAdditionalProducts(HashSet<ProductDefinition> additionalProducts, Action successCallback, Action<InitializationFailureReason> failCallback)
-            => FetchAdditionalProducts(additionalProducts, successCallback, (r, m) => failCallback?.Invoke(r));
-
-        public void FetchAdditionalProducts(HashSet<ProductDefinition> additionalProducts, Action successCallback, Action<InitializationFailureReason, string> failCallback)
         {
             foreach (ProductDefinition d in additionalProducts)
             {
                 if (m_Products.WithID(d.id) == null) m_Products.Add(new Product(d, null));
             }
             m_FetchSuccess = successCallback;
-            m_FetchFailed = failCallback;
-            m_Store.RetrieveProducts(new ReadOnlyCollection<ProductDefinition>(additionalProducts.ToList()));
+            m_FetchFail = failCallback;
+            m_Binder.Store.RetrieveProducts(new ReadOnlyCollection<ProductDefinition>(additionalProducts.ToList()));
         }
 
         public void ConfirmPendingPurchase(Product product)
         {
-            if (product != null) m_Store.FinishTransaction(product.definition, product.transactionID);
+            if (product == null) return;
+            m_Binder.Store.FinishTransaction(product.definition, product.transactionID);
+        }
+
+        // ---- IStoreCallback: what the store reports ----
+
+        public void OnSetupFailed(InitializationFailureReason reason) => OnSetupFailed(reason, null);
+        public void OnSetupFailed(InitializationFailureReason reason, string message)
+        {
+            if (m_Initialized)
+            {
+                Action<InitializationFailureReason> fail = m_FetchFail;
+                m_FetchFail = null;
+                m_FetchSuccess = null;
+                fail?.Invoke(reason);
+                return;
+            }
+            if (message != null) m_Listener.OnInitializeFailed(reason, message);
+            else m_Listener.OnInitializeFailed(reason);
+        }
+
+        public void OnProductsRetrieved(List<ProductDescription> products)
+        {
+            foreach (ProductDescription d in products)
+            {
+                Product p = m_Products.WithStoreSpecificID(d.storeSpecificId) ?? m_Products.WithID(d.storeSpecificId);
+                if (p == null) continue;
+                p.metadata = d.metadata;
+                p.availableToPurchase = true;
+                if (!string.IsNullOrEmpty(d.receipt)) p.receipt = d.receipt;
+                if (!string.IsNullOrEmpty(d.transactionId)) p.transactionID = d.transactionId;
+            }
+            if (!m_Initialized)
+            {
+                m_Initialized = true;
+                if (!m_Products.all.Any(p => p.availableToPurchase)) m_Listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
+                else m_Listener.OnInitialized(this, this);
+                return;
+            }
+            Action success = m_FetchSuccess;
+            m_FetchSuccess = null;
+            m_FetchFail = null;
+            success?.Invoke();
+        }
+
+        public void OnPurchaseSucceeded(string storeSpecificId, string receipt, string transactionIdentifier)
+        {
+            Product p = m_Products.WithStoreSpecificID(storeSpecificId);
+            if (p == null) return;
+            p.receipt = receipt;
+            p.transactionID = transactionIdentifier;
+            if (m_Listener.ProcessPurchase(new PurchaseEventArgs(p)) == PurchaseProcessingResult.Complete)
+            {
+                m_Binder.Store.FinishTransaction(p.definition, transactionIdentifier);
+            }
+        }
+
+        public void OnAllPurchasesRetrieved(List<Product> purchasedProducts) { }
+
+        public void OnPurchaseFailed(PurchaseFailureDescription desc)
+        {
+            m_Defaults.m_LastFailure = desc;
+            Product p = m_Products.WithStoreSpecificID(desc.productId) ?? m_Products.WithID(desc.productId);
+            if (m_Listener is IDetailedStoreListener detailed) detailed.OnPurchaseFailed(p, desc);
+            else m_Listener.OnPurchaseFailed(p, desc.reason);
         }
     }
 
-    /// <summary>What a subscription's receipt says. A product without a receipt is not subscribed.</summary>
-    public partial class SubscriptionManager
+    public static partial class UnityPurchasing
     {
-        readonly Product m_Product;
-        readonly string m_IntroJson;
-
-        public SubscriptionManager(Product product, string introJson)
+        /// <summary>Drives the store the game's module registered; with none there is no billing, and initialization fails.</summary>
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            m_Product = product;
-            m_IntroJson = introJson;
+            if (builder.Binder.Store == null)
+            {
+                EngineLoop.Post(() => listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable));
+                return;
+            }
+            var controller = new StoreController(listener, builder);
+            controller.Start();
         }
 
-        public SubscriptionInfo getSubscriptionInfo() => new SubscriptionInfo(m_Product?.definition.storeSpecificId, m_Product != null && m_Product.hasReceipt);
+        public static void ClearTransactionLog() { }
+    }
+
+    public partial class StandardPurchasingModule : AbstractPurchasingModule
+    {
+        static StandardPurchasingModule s_Instance;
+
+        public static StandardPurchasingModule Instance() => s_Instance ?? (s_Instance = new StandardPurchasingModule());
+        public static StandardPurchasingModule Instance(AppStore androidStore) => Instance();
+
+        public AppStore appStore => AppStore.NotSpecified;
+        public bool useFakeStoreAlways { get; set; }
+        public FakeStoreUIMode useFakeStoreUIMode { get; set; }
+
+        /// <summary>Registers no store: there is no platform store here.</summary>
+        public override void Configure() { }
     }
 
     public partial class SubscriptionInfo
     {
         readonly string m_ProductId;
-        readonly bool m_HasReceipt;
-        readonly DateTime m_PurchaseDate;
 
-        public SubscriptionInfo(string productId, bool hasReceipt)
-        {
-            m_ProductId = productId;
-            m_HasReceipt = hasReceipt;
-            m_PurchaseDate = DateTime.UtcNow;
-        }
+        public SubscriptionInfo(string productId) { m_ProductId = productId; }
 
         public string getProductId() => m_ProductId;
-        public DateTime getPurchaseDate() => m_PurchaseDate;
-        public Result isSubscribed() => m_HasReceipt ? Result.True : Result.False;
-        public Result isExpired() => m_HasReceipt ? Result.False : Result.True;
+        public DateTime getPurchaseDate() => DateTime.MinValue;
+        public Result isSubscribed() => Result.False;
+        public Result isExpired() => Result.True;
         public Result isCancelled() => Result.False;
         public Result isFreeTrial() => Result.False;
-        public Result isAutoRenewing() => m_HasReceipt ? Result.True : Result.False;
-        public Result isIntroductoryPricePeriod() => Result.False;
+        public Result isAutoRenewing() => Result.False;
         public TimeSpan getRemainingTime() => TimeSpan.Zero;
-        public DateTime getExpireDate() => m_PurchaseDate;
+        public Result isIntroductoryPricePeriod() => Result.False;
+        public TimeSpan getIntroductoryPricePeriod() => TimeSpan.Zero;
+        public string getIntroductoryPrice() => "not available";
+        public long getIntroductoryPricePeriodCycles() => 0;
+        public DateTime getExpireDate() => DateTime.MinValue;
         public DateTime getCancelDate() => DateTime.MinValue;
         public TimeSpan getFreeTrialPeriod() => TimeSpan.Zero;
         public TimeSpan getSubscriptionPeriod() => TimeSpan.Zero;
-        public string getFreeTrialPeriodString() => string.Empty;
-        public string getSkuDetails() => string.Empty;
-        public string getSubscriptionInfoJsonString() => string.Empty;
-        public string getIntroductoryPrice() => string.Empty;
-        public TimeSpan getIntroductoryPricePeriod() => TimeSpan.Zero;
-        public long getIntroductoryPricePeriodCycles() => 0;
+        public string getFreeTrialPeriodString() => "";
+        public string getSkuDetails() => "";
+        public string getSubscriptionInfoJsonString() => "{}";
+    }
+
+    /// <summary>Reads a product's subscription from its receipt; with no paid receipt here, the subscription is not active.</summary>
+    public partial class SubscriptionManager
+    {
+        readonly Product m_Product;
+
+        public SubscriptionManager(Product product, string intro_json) { m_Product = product; }
+        public SubscriptionManager(string receipt, string id, string intro_json) { m_Product = null; m_Id = id; }
+        readonly string m_Id;
+
+        public SubscriptionInfo getSubscriptionInfo() => new SubscriptionInfo(m_Product?.definition.storeSpecificId ?? m_Id);
+        public void UpdateSubscription(Product newProduct, Product oldProduct, string developerPayload, Action<Product, string> appleStore, Action<string, string> googleStore) { }
+        public static void UpdateSubscriptionInGooglePlayStore(Product oldProduct, Product newProduct, Action<string, string> googlePlayUpdateCallback) { }
+        public static void UpdateSubscriptionInAppleStore(Product newProduct, string developerPayload, Action<Product, string> appleStoreUpdateCallback) { }
     }
 }
 
 namespace UnityEngine.Purchasing.Extension
 {
-    public interface IPurchasingBinder
-    {
-        void RegisterStore(string name, IStore store);
-    }
-
-    public interface IPurchasingModule
-    {
-        void Configure(IPurchasingBinder binder);
-    }
-
     public interface IStore
     {
         void Initialize(IStoreCallback callback);
@@ -487,55 +584,75 @@ namespace UnityEngine.Purchasing.Extension
     public interface IStoreCallback
     {
         ProductCollection products { get; }
+        bool useTransactionLog { get; set; }
+        void OnSetupFailed(InitializationFailureReason reason);
         void OnSetupFailed(InitializationFailureReason reason, string message);
         void OnProductsRetrieved(List<ProductDescription> products);
         void OnPurchaseSucceeded(string storeSpecificId, string receipt, string transactionIdentifier);
+        void OnAllPurchasesRetrieved(List<Product> purchasedProducts);
         void OnPurchaseFailed(PurchaseFailureDescription desc);
-        Product FindProductById(string storeSpecificId);
     }
-}
 
-namespace UnityEngine.Purchasing.MiniJSON
-{
-    /// <summary>Unity IAP's small JSON reader and writer: objects as Dictionary&lt;string, object&gt;, arrays as List&lt;object&gt;, numbers as long or double.</summary>
-    public static class Json
+    public interface IPurchasingBinder
     {
-        public static object Deserialize(string json)
+        void RegisterStore(string name, IStore a);
+        void RegisterExtension<T>(T instance) where T : IStoreExtension;
+        void RegisterConfiguration<T>(T instance) where T : IStoreConfiguration;
+        void SetCatalogProvider(ICatalogProvider provider);
+        void SetCatalogProviderFunction(Action<Action<HashSet<ProductDefinition>>> func);
+    }
+
+    public interface IPurchasingModule
+    {
+        void Configure(IPurchasingBinder binder);
+    }
+
+    public abstract partial class AbstractPurchasingModule : IPurchasingModule
+    {
+        protected IPurchasingBinder m_Binder;
+
+        public void Configure(IPurchasingBinder binder)
         {
-            if (json == null) return null;
-            try
-            {
-                using (System.Text.Json.JsonDocument doc = System.Text.Json.JsonDocument.Parse(json))
-                {
-                    return Convert(doc.RootElement);
-                }
-            }
-            catch (System.Text.Json.JsonException)
-            {
-                return null;
-            }
+            m_Binder = binder;
+            Configure();
         }
 
-        static object Convert(System.Text.Json.JsonElement e)
+        protected void RegisterStore(string name, IStore a) => m_Binder.RegisterStore(name, a);
+        protected void BindExtension<T>(T instance) where T : IStoreExtension => m_Binder.RegisterExtension(instance);
+        protected void BindConfiguration<T>(T instance) where T : IStoreConfiguration => m_Binder.RegisterConfiguration(instance);
+        public abstract void Configure();
+    }
+
+    public partial class ProductDescription
+    {
+        public ProductDescription(string id, ProductMetadata metadata) : this(id, metadata, null, null) { }
+        public ProductDescription(string id, ProductMetadata metadata, string receipt, string transactionId)
         {
-            switch (e.ValueKind)
-            {
-                case System.Text.Json.JsonValueKind.Object:
-                    var d = new Dictionary<string, object>();
-                    foreach (System.Text.Json.JsonProperty p in e.EnumerateObject()) d[p.Name] = Convert(p.Value);
-                    return d;
-                case System.Text.Json.JsonValueKind.Array:
-                    var l = new List<object>();
-                    foreach (System.Text.Json.JsonElement x in e.EnumerateArray()) l.Add(Convert(x));
-                    return l;
-                case System.Text.Json.JsonValueKind.String: return e.GetString();
-                case System.Text.Json.JsonValueKind.Number: return e.TryGetInt64(out long n) ? (object)n : e.GetDouble();
-                case System.Text.Json.JsonValueKind.True: return true;
-                case System.Text.Json.JsonValueKind.False: return false;
-                default: return null;
-            }
+            storeSpecificId = id;
+            this.metadata = metadata;
+            this.receipt = receipt;
+            this.transactionId = transactionId;
+        }
+        public ProductDescription(string id, ProductMetadata metadata, string receipt, string transactionId, ProductType type) : this(id, metadata, receipt, transactionId) { this.type = type; }
+
+        public string storeSpecificId { get; set; }
+        public ProductType type { get; }
+        public ProductMetadata metadata { get; }
+        public string receipt { get; }
+        public string transactionId { get; set; }
+    }
+
+    public partial class PurchaseFailureDescription
+    {
+        public PurchaseFailureDescription(string productId, PurchaseFailureReason reason, string message)
+        {
+            this.productId = productId;
+            this.reason = reason;
+            this.message = message;
         }
 
-        public static string Serialize(object obj) => System.Text.Json.JsonSerializer.Serialize(obj);
+        public string productId { get; }
+        public PurchaseFailureReason reason { get; }
+        public string message { get; }
     }
 }
