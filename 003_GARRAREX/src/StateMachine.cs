@@ -25,12 +25,35 @@ namespace GARRAREX
             Queue,
             CLOSE,
             POP,
-            RELATIVE
+            RELATIVE,
+            // The same meanings under the names the game also writes.
+            Add = DEFAULT,
+            Child = DEFAULT,
+            Additive = Overlay,
+            ABOVE = Overlay,
+            REPLACE = Replace,
+            POP_CURRENT = POP,
+            POP_ALL = POP,
+            CLOSE_OVERLAY = CLOSE
         }
 
         protected readonly List<State> m_Stack = new List<State>();
+        int m_ProcessingDepth;
 
         public int Count => m_Stack.Count;
+
+        public int StateCount => m_Stack.Count;
+
+        /// <summary>
+        /// The stack, bottom first.
+        /// </summary>
+        public IReadOnlyList<State> States => m_Stack;
+
+        /// <summary>
+        /// True while a push, pop or terminate runs, including the states' own enter, exit,
+        /// suspend and resume work inside it.
+        /// </summary>
+        public bool ProcessingActions => m_ProcessingDepth > 0;
 
         /// <summary>
         /// Pushes a new T. A unique T already on the stack is not created again: the states above it
@@ -67,6 +90,13 @@ namespace GARRAREX
         /// </summary>
         public State Push(State lState, object lData = null, PushState lPushState = PushState.DEFAULT)
         {
+            ++m_ProcessingDepth;
+            try { return PushInternal(lState, lData, lPushState); }
+            finally { --m_ProcessingDepth; }
+        }
+
+        private State PushInternal(State lState, object lData, PushState lPushState)
+        {
             State lTop = GetCurrentState<State>();
             if (lTop != null && lTop.Internal == State.InternalState.Active)
             {
@@ -91,6 +121,13 @@ namespace GARRAREX
         /// Exits the top state; the new top resumes unless lResume is false.
         /// </summary>
         public void Pop(object lData = null, bool lResume = true)
+        {
+            ++m_ProcessingDepth;
+            try { PopInternal(lData, lResume); }
+            finally { --m_ProcessingDepth; }
+        }
+
+        private void PopInternal(object lData, bool lResume)
         {
             if (m_Stack.Count == 0)
             {
@@ -120,6 +157,13 @@ namespace GARRAREX
         /// </summary>
         public void PopExact<T>() where T : State
         {
+            ++m_ProcessingDepth;
+            try { PopExactInternal<T>(); }
+            finally { --m_ProcessingDepth; }
+        }
+
+        private void PopExactInternal<T>() where T : State
+        {
             for (int i = m_Stack.Count - 1; i >= 0; --i)
             {
                 if (m_Stack[i] is T)
@@ -144,6 +188,13 @@ namespace GARRAREX
         /// </summary>
         public void PopUntil<T>() where T : State
         {
+            ++m_ProcessingDepth;
+            try { PopUntilInternal<T>(); }
+            finally { --m_ProcessingDepth; }
+        }
+
+        private void PopUntilInternal<T>() where T : State
+        {
             if (GetState<T>() == null)
             {
                 return;
@@ -166,6 +217,13 @@ namespace GARRAREX
         /// </summary>
         public void Terminate()
         {
+            ++m_ProcessingDepth;
+            try { TerminateInternal(); }
+            finally { --m_ProcessingDepth; }
+        }
+
+        private void TerminateInternal()
+        {
             while (m_Stack.Count > 0)
             {
                 Pop(null, false);
@@ -185,6 +243,14 @@ namespace GARRAREX
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// The top state, or null when the stack is empty.
+        /// </summary>
+        public State GetCurrentState()
+        {
+            return GetCurrentState<State>();
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using GARRAREX.Metrics;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.WebService.Session;
+using UsercentricsHelper = States.Login.UsercentricsHelper;
 
 [ServiceImplementation]
 public class ConsentHandler
@@ -81,7 +82,7 @@ public class ConsentHandler
 			}
 			else
 			{
-				GameStateManager.Push<State_Vendors>(stateData, StateMachine.PushState.POP_ALL);
+				Services.GameStateManager.Push<State_Vendors>(stateData, StateMachine.PushState.POP_ALL);
 			}
 		}
 		else
@@ -102,7 +103,7 @@ public class ConsentHandler
 		}
 		else
 		{
-			GameStateManager.PopExact<State_Vendors>();
+			Services.GameStateManager.PopExact<State_Vendors>();
 		}
 
 		if (!string.IsNullOrEmpty(LoadingSpinnerID))

@@ -1,7 +1,7 @@
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Social;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
@@ -116,7 +116,7 @@ public class FriendShared
         if (friend.InviteTime < Time.realtimeSinceStartup)
         {
             friend.InviteTime = Time.realtimeSinceStartup + 30.0f;
-            MessageManager.SendInvite(friend.DratavanID);
+            Services.MessageManager.SendInvite(friend.DratavanID);
 
             return eActionState.Success;
         }
@@ -186,7 +186,7 @@ public class FriendShared
             return eActionState.AlreadySent;
         }
 
-        MessageManager.SendInvite(validFriendList);
+        Services.MessageManager.SendInvite(validFriendList);
         
         return eActionState.Success;
     }
@@ -243,7 +243,7 @@ public class FriendShared
     public static void SendMessage(Friend friend)
     {
         var contact = new List<string>() { friend.DratavanID };
-        GameStateManager.Push<State_MailNewMessage>(contact);
+        Services.GameStateManager.Push<State_MailNewMessage>(contact);
     }
 
     /// <summary>
@@ -263,7 +263,7 @@ public class FriendShared
             return eActionState.LimitHit;
         }
 
-        GameStateManager.Push<State_MailNewMessage>(contacts);
+        Services.GameStateManager.Push<State_MailNewMessage>(contacts);
 
         return eActionState.Success;
     }

@@ -6,7 +6,7 @@ using GARRAREX;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using static GARRAREX.Services;
-using StateMachine = GARRAREX.StateMachine.StateMachine;
+using StateMachine = GARRAREX.StateMachine;
 using UI=GARRAREX.UI;
 
 /// <summary>
@@ -145,7 +145,7 @@ public class State_LoginGDPR : StateWithStateMachine
 					Consents = Consents,
 					DismissCMP = didPressCloseButton =>
 					{
-						ConsentHandler.HandleConsentChanges();
+						Services.ConsentHandler.HandleConsentChanges();
 						OnConsentContinue(didPressCloseButton);
 
 					},

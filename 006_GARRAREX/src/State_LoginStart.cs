@@ -6,8 +6,8 @@ using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
-using GARRAREX.StateMachine;
+using static GARRAREX.Services;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.WebService;
@@ -353,7 +353,7 @@ public class State_LoginStart : StateWithStateMachine
             
             // ConsentHandler has to finish initialising before the accepted consents are recorded
             // and persisted.
-            await ConsentHandler.Initialise(m_StateMachine, true);
+            await Services.ConsentHandler.Initialise(m_StateMachine, true);
 
             GDPRDataHandler.ConsentsAcceptedData[ageConsent.uuid] = true;
             if (GetConsentData("terms", out var terms))

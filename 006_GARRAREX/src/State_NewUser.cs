@@ -6,7 +6,7 @@ using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
 using static GARRAREX.Services;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.Telemetry;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
@@ -152,8 +152,8 @@ public class State_NewUser : StateWithStateMachine
 			case State.Exit:
 				Panel_LoadingScreen.GetOrPush(loadingType: LoadProgress.LoadingType.new_user_exit).UpdatePercent("Loading");
 				LoadCompleteStop();
-				GameStateManager.Pop();
-				SceneLoader.TransitionScene("LoginNew");
+				Services.GameStateManager.Pop();
+				Services.SceneLoader.TransitionScene("LoginNew");
 				break;
 #pragma warning disable CS0618 // Type or member is obsolete
 			case State.Consent:
@@ -194,10 +194,10 @@ public class State_NewUser : StateWithStateMachine
 				// The Completed case does not call LoadCompleteStop. The open timeline event and
 				// timer are handed to LoadNewUserProfile instead.
 				Panel_LoadingScreen.GetOrPush(loadingType: LoadProgress.LoadingType.post_login);
-				GameStateManager.Pop();
+				Services.GameStateManager.Pop();
 				new LoginNewConfirm("completed").Send();
 
-				AvakinHUD.LoadNewUserProfile(m_LoadCompleted, m_ProcessTime).Forget();
+				Services.AvakinHUD.LoadNewUserProfile(m_LoadCompleted, m_ProcessTime).Forget();
 				break;
 		}
 	}
@@ -313,9 +313,9 @@ public class State_NewUser : StateWithStateMachine
 	private static void OnStepAlternativeLogin()
 	{
 		Panel_LoadingScreen.GetOrPush();
-		GameStateManager.Pop();
+		Services.GameStateManager.Pop();
 		LoginBootstrap.ReenableFirstTime();
-		SceneLoader.TransitionScene("LoginNew");
+		Services.SceneLoader.TransitionScene("LoginNew");
 	}
 
 	private void OnRegisterAccountRecoverComplete()

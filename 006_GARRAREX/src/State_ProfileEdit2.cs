@@ -12,7 +12,7 @@ using GARRAREX.Utils.Extensions;
 using System.Text.RegularExpressions;
 using Cysharp.Threading.Tasks;
 using Cysharp.Text;
-using Brivator.OnDemandManager;
+using static Brivator.OnDemandManager;
 using Config = GARRAREX.ConfigurationClasses;
 #if STEAMWORKS_WIN
 using Steamworks;
@@ -1705,7 +1705,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 		PurchaseManager.eGiftable giftable = m_CurrentItem.CanGiftItem();
 		if (giftable == PurchaseManager.eGiftable.YES)
 		{
-			GameStateManager.Push<State_FriendSelector>(new FriendSelectorData(State_FriendSelector.Style.Gift, State_FriendSelector.FilterType.Friends, OnFriendSelected));
+			Services.GameStateManager.Push<State_FriendSelector>(new FriendSelectorData(State_FriendSelector.Style.Gift, State_FriendSelector.FilterType.Friends, OnFriendSelected));
 		}
 		else
 		{

@@ -5,8 +5,8 @@ using GARRAREX.Backend.Server;
 using GARRAREX.BundlesService;
 using GARRAREX.Metrics;
 using GARRAREX.Metrics.Stores;
-using GARRAREX.Services;
-using GARRAREX.StateMachine;
+using static GARRAREX.Services;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
@@ -393,7 +393,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
             {
                 var location = State_Subscription.eEntryLocation.Shop;
                 var data = new State_Subscription.AttachSubscriptionData(location);
-                GameStateManager.Push<State_Subscription>(data);
+                Services.GameStateManager.Push<State_Subscription>(data);
             }
             else
             {

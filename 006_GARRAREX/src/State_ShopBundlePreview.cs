@@ -4,7 +4,8 @@ using Cysharp.Text;
 using EnhancedUI.EnhancedScroller;
 using Google.Protobuf.Collections;
 using JetBrains.Annotations;
-using GARRAREX.Services;
+using GARRAREX;
+using static GARRAREX.Services;
 using GARRAREX.Tech.TalkableData;
 using GARRAREX.UI;
 using GARRAREX.UI.Controllers;
@@ -390,7 +391,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
         // Unsubscribed users are sent to the subscription screen, and no purchase starts.
         if (m_AttachmentData.PreviewItem.Subscription && !User.IsSubscribed)
         {
-            GameStateManager.Push<State_Subscription>(new State_Subscription.AttachSubscriptionData(State_Subscription.eEntryLocation.Shop));
+            Services.GameStateManager.Push<State_Subscription>(new State_Subscription.AttachSubscriptionData(State_Subscription.eEntryLocation.Shop));
             return;
         }
 

@@ -1,10 +1,12 @@
 using System.Collections.Generic;
 using Cysharp.Text;
-using GARRAREX.Services;
+using GARRAREX;
+using static GARRAREX.Services;
 using GARRAREX.Tutorial;
 using GARRAREX.Utils.Extensions;
 using Brivator;
 using UnityEngine;
+using TutorialManager = GARRAREX.Tutorial.TutorialManager;
 
 /// <summary>
 /// The shop front page. It builds one cell per visible category, keeps the new, sale and expiring

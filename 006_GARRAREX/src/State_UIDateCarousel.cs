@@ -1,7 +1,7 @@
 using System;
 using Cysharp.Text;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 
 /// <summary>
@@ -53,6 +53,6 @@ public class State_UIDateCarousel : State
     /// </summary>
     private static void OnCloseAction()
     {
-        GameStateManager.PopExact<State_UIDateCarousel>();
+        Services.GameStateManager.PopExact<State_UIDateCarousel>();
     }
 }

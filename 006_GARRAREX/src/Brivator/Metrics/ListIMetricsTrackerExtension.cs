@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 
 namespace Brivator.Metrics
 {
@@ -22,7 +22,7 @@ namespace Brivator.Metrics
 
             if(allTriggered)
             {
-                GARRAREXMetrics.RecordMetricTriggered(name);
+                GARRAREX.Services.GARRAREXMetrics.RecordMetricTriggered(name);
             }
 
         }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using States.Marketplace;
@@ -127,7 +127,7 @@ namespace Ugc.Marketplace
 				// the status becomes Unlinked.
 				if (data != null)
 				{
-					GameStateManager.Push<State_MarketplaceConsent>(data);
+					Services.GameStateManager.Push<State_MarketplaceConsent>(data);
 				}
 				else
 				{
@@ -274,7 +274,7 @@ namespace Ugc.Marketplace
 				{ConsentStringKeys.TermsText, "ModioUnlinkWarning".Localize()}
 			};
             
-			GameStateManager.Push<State_MarketplaceConsent>(localData);
+			Services.GameStateManager.Push<State_MarketplaceConsent>(localData);
 		}
 
 		private void ShowConfirmationPanel(bool accepted, Action<AccountLinkStatus> onUnlinkedCallback)
@@ -319,7 +319,7 @@ namespace Ugc.Marketplace
 						_linkStatus = AccountLinkStatus.Unlinked;
 						// After an unlink succeeds the wallet balance is reset along with the
 						// status.
-						UgcMarketplaceController.Wallet.ResetBalance();
+						Services.UgcMarketplaceController.Wallet.ResetBalance();
 						
 						new GARRAREX.Metrics.SettingsUnlink("modio").Send();
 						LogService.Log("Marketplace account unlinking successful");

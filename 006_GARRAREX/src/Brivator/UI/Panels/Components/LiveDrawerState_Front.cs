@@ -13,9 +13,8 @@ using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Coroutines;
 using GARRAREX.Metrics;
-using GARRAREX.Services;
-using GARRAREX.Services.Data;
-using GARRAREX.StateMachine;
+using static GARRAREX.Services;
+using static GARRAREX.StateMachine;
 using GARRAREX.Tech.Containers;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
@@ -525,7 +524,7 @@ namespace Brivator.UI.Panels.Components
 					ItemPickerExternalHandler.SetSelected(new List<string>{ data.InitialData.OverrideItems[0].ID });
 				}
 
-				GameStateManager.Push<State_ItemPicker>(data);
+				Services.GameStateManager.Push<State_ItemPicker>(data);
 			}
 		}
 
@@ -546,7 +545,7 @@ namespace Brivator.UI.Panels.Components
 
 		private static void OpenSpaceInfo()
 		{
-			GameStateManager.Push<State_SpaceInfo>();
+			Services.GameStateManager.Push<State_SpaceInfo>();
 		}
 
 		private void OpenEditApartment()
@@ -571,7 +570,7 @@ namespace Brivator.UI.Panels.Components
 			if (!PlayerLocationHandler.IsInDressingRoom())
 			{
 				ContextInteractionManager.ForceMinimise();
-				GameStateManager.Push<State_PhotoMode>();
+				Services.GameStateManager.Push<State_PhotoMode>();
 
 				if (Ref.AvaBeatsManager.Exists)
 				{

@@ -6,7 +6,7 @@ using Cysharp.Text;
 using Homebrew.Panels;
 using GARRAREX;
 using static GARRAREX.Services;
-using GARRAREX.StateMachine;
+using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
 using Brivator.UI.Panels;
 using UnityEngine;
@@ -379,7 +379,7 @@ namespace Smartfox.Networking.Components.UI
             }
             else
             {
-                GameStateManager.Push<T>(gameStateConfig);
+                Services.GameStateManager.Push<T>(gameStateConfig);
                 var activeState = new ActiveGameState(taskRef, closeRef, typeof(T));
                 _activeTasks[activeState.TaskRef] = activeState; //Put an active task
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using GARRAREX;
-using GARRAREX.Services;
+using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
@@ -108,7 +108,7 @@ namespace UI.Overhaul.Panel.Shop
             // Slides up from 500 units below to y 0 over 0.25s, with x pinned at 830.
             // finishedCallback runs only when the tween completes.
             m_PanelParent.anchoredPosition = new Vector2(830f, -500f);
-            SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1.0f, 1.0f);
+            Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1.0f, 1.0f);
             m_PanelParent.DOAnchorPosY(0f, 0.25f)
             .OnComplete(() => { finishedCallback.Invoke(); });
         }
@@ -117,7 +117,7 @@ namespace UI.Overhaul.Panel.Shop
         {
             // The mirror of OnTweenShow: slides from y 0 down to -500.
             m_PanelParent.anchoredPosition = new Vector2(830f, 0f);
-            SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1.0f, 1.0f);
+            Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1.0f, 1.0f);
             m_PanelParent.DOAnchorPosY(-500f, 0.25f)
             .OnComplete(() => { finishedCallback.Invoke(); });
         }
