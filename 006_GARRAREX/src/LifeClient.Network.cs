@@ -120,6 +120,7 @@ public partial class LifeClient : MonoBehaviour
 		m_Connection.SetProcessor("destroy_actors", OnNetActorMessage);
 		m_Connection.SetProcessor("pqa", OnRemoteQueuedActions);
 		m_Connection.SetProcessor("ch", OnChatHistory);
+		m_Connection.SetProcessor("udp", lJsonData => Services.NetworkUDPManager.OnUdpCallback(lJsonData));
 		SetSceneProcessors(m_Connection);
 	}
 

@@ -15,7 +15,8 @@ namespace Norravik.Smartfox.Networking
 	/// are the component's setup, "v" the version the server wants), any other name runs the
 	/// component's processor; an action without "c" goes to the first component that has a
 	/// processor of that name, except the actor's own: "debug_info", "var" (p: "k" key, "v"
-	/// value, "type" "time" for a TimeVariable) and "destroy".
+	/// value, "type" "time" for a TimeVariable), "node_map" (p: "event", "types" mask, "ref"; see
+	/// NetActorNodeMap) and "destroy".
 	/// </summary>
 	public class NetActor : MonoBehaviour, INetActor
 	{
@@ -24,6 +25,7 @@ namespace Norravik.Smartfox.Networking
 		private readonly Dictionary<string, ServerVariable> m_Variables = new Dictionary<string, ServerVariable>();
 		private readonly Dictionary<string, int> m_LastActionIDs = new Dictionary<string, int>();
 		private Dictionary<string, object> m_Resources = new Dictionary<string, object>();
+		private readonly List<(string lEvent, int lTypes, string lRef)> m_NodeMap = new List<(string, int, string)>();
 		private bool m_Running;
 
 		public string ID { get; private set; }
@@ -43,6 +45,9 @@ namespace Norravik.Smartfox.Networking
 		public NetActor CoProxy { get; set; }
 
 		public string DebugInfo { get; private set; }
+
+		/// <summary>What the server wants to hear of this actor: event, mask of actor types, reference.</summary>
+		public IReadOnlyList<(string lEvent, int lTypes, string lRef)> NodeMap => m_NodeMap;
 
 		public ExecutionContext Context { get; } = new ExecutionContext { Mode = new NetActionExecutionMode() };
 
@@ -193,6 +198,14 @@ namespace Norravik.Smartfox.Networking
 						return null;
 					case "var":
 						SetVariable(action.m_Params);
+						return null;
+					case "node_map":
+						if (action.m_Params.GetValidEntry("event", out string nodeEvent) && action.m_Params.GetValidEntry("ref", out string nodeRef))
+						{
+							action.m_Params.GetValidEntry("types", out int types, -1);
+							m_NodeMap.RemoveAll(n => n.lEvent == nodeEvent);
+							m_NodeMap.Add((nodeEvent, types, nodeRef));
+						}
 						return null;
 					case "destroy":
 						NetActorSystem?.DestroyNetActor(ID);
