@@ -5,6 +5,7 @@ using Cysharp.Text;
 using GARRAREX.InputHandler;
 using static GARRAREX.Services;
 using GARRAREX.Tech;
+using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
@@ -142,13 +143,13 @@ namespace UI.Framework
         }
 
         /// <summary>
-        /// The wait ends once the top bar is in MAIN or the area is PLAYING, whichever comes first.
+        /// The wait ends once no top-bar menu is open or the area is PLAYING, whichever comes first.
         /// The lock is applied only if this owner still holds it, so an unlock during the wait
         /// means it is never applied.
         /// </summary>
         private async UniTask TopBarCheck(string lockItem, string owner)
         {
-            await UniTask.WaitWhile(() => TopBarManager.Current != TopBarManager.State.MAIN && Main.AreaState != Main.eAreaState.PLAYING);
+            await UniTask.WaitWhile(() => UIManager.TopBarManager.Current != TopBarManager.Type.None && Main.AreaState != Main.eAreaState.PLAYING);
             if (_lockOwnerMap.TryGetValue(lockItem, out var ownerList) && ownerList.Contains(owner))
             {
                 SetControlLock(lockItem, true);

@@ -13,6 +13,15 @@ using GARRAREX.UI.Components;
 
 namespace GARRAREX.UI.Emoji
 {
+    /// <summary>
+    /// A text after emoji and right-to-left processing, with the emojis found in it.
+    /// </summary>
+    public struct ProcessedText {
+        public string Text;
+        public List<EmojiReplacement> EmojiReplacements;
+        public bool IsRTL;
+    }
+
     public class EmojiText : Text, IOwnableComponent
     {
         public enum eEllipsisMode
@@ -24,12 +33,6 @@ namespace GARRAREX.UI.Emoji
         /// <summary>
         /// EmojiReplacements is null when the text has no emoji.
         /// </summary>
-        public struct ProcessedText {
-            public string Text;
-            public List<EmojiReplacement> EmojiReplacements;
-            public bool IsRTL;
-        }
-
         private struct TextHolder
         {
             public string text;
