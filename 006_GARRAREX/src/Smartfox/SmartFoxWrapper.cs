@@ -37,6 +37,10 @@ public class SmartFoxWrapper : MonoBehaviour
 	public event EventHandler<PrivateMsgEventArgs> OnReceivedPrivateMessage;
 	public event EventHandler<ResponseEventArgs> OnReceivedExtensionResponse;
 	public event EventHandler<DrainingEventArgs> OnDrainingChanged;
+	/// <summary>Variables of a user in the room changed (the changed ones; null values were removed).</summary>
+	public event Action<User, Hashtable> OnUserVariablesUpdate;
+	/// <summary>Variables of the room changed.</summary>
+	public event Action<Room, Hashtable> OnRoomVariablesUpdate;
 
 	/// <summary>The extension that heartbeats ("hb") are sent to; none while null or empty.</summary>
 	public string HeartBeatExtension;
@@ -170,6 +174,8 @@ public class SmartFoxWrapper : MonoBehaviour
 		lClient.OnExtensionResponse = (lData, lType) => OnReceivedExtensionResponse?.Invoke(this, new ResponseEventArgs(lType, lData));
 		lClient.OnAdminMessage = lMessage => m_OnAdminMessageCallback?.Invoke(lMessage);
 		lClient.OnDraining = lIsDraining => OnDrainingChanged?.Invoke(this, new DrainingEventArgs(lIsDraining));
+		lClient.OnUserVariablesUpdate = (lUser, lChanged) => OnUserVariablesUpdate?.Invoke(lUser, lChanged);
+		lClient.OnRoomVariablesUpdate = (lRoom, lChanged) => OnRoomVariablesUpdate?.Invoke(lRoom, lChanged);
 	}
 
 	private void OnClientConnection(bool lSuccess, string lError)

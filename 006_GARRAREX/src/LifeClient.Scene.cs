@@ -1,0 +1,462 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Cysharp.Threading.Tasks;
+using GARRAREX;
+using GARRAREX.Async;
+using GARRAREX.UI.Panels;
+using GARRAREX.Utils.Extensions;
+using Norravik.Smartfox;
+using Smartfox;
+using SmartFoxClientAPI.Data;
+using UnityEngine;
+
+/// <summary>
+/// LifeClient's room: the travel requests and their answers (the processors the scene's server
+/// replies go to), the users of the room and their variables, the avatars' action controllers,
+/// and the timers and screen blends around entering, switching and leaving.
+/// </summary>
+public partial class LifeClient
+{
+	public enum eSceneListResponse
+	{
+		Success,
+		Partial,
+		Failure,
+	}
+
+	public enum eDailyGemMode
+	{
+		ClientSide,
+		ServerSide,
+	}
+
+	public delegate void SceneListCallback(List<Area> lAreas, eSceneListResponse lResponse, Dictionary<string, object> lJsonData, object lObject);
+	public delegate void AreaCallback(Area lArea, bool lSuccess, string lError, string lErrorLocalised, Dictionary<string, object> lJsonData, object lObject);
+	public delegate void CreateNodeChatGroupCallback(ChatGroup lGroup, bool lSuccess);
+
+	/// <summary>Something that must be ready before the scene shows (see SetMessageHandlersSceneReady).</summary>
+	public interface ISceneMessageHandler
+	{
+		IFuture OnSceneReady();
+	}
+
+	/// <summary>Seconds the server has to answer a join before it counts as failed.</summary>
+	public float m_SceneEnterTimeout = 20f;
+
+	/// <summary>Screen blends run; off, BlendScreen calls back at once.</summary>
+	public static bool BlendEnabled = true;
+
+	public Area m_CurrentArea;
+	public Action<LifeUserData> UserDataChangeCallback;
+	public event Action OnSceneRefreshReadyEvent;
+
+	public LiveAvatarContainer LiveAvatar { get; set; }
+	public eDailyGemMode DailyGemMode { get; private set; }
+	public bool ActorsReady { get; set; }
+
+	private readonly LifeGamePlayData m_GamePlayData = new LifeGamePlayData();
+	private readonly Dictionary<string, LifeUserData> m_UserDataCollection = new Dictionary<string, LifeUserData>();
+	private readonly Dictionary<string, ActionController> m_ActionControllerCollection = new Dictionary<string, ActionController>();
+	private readonly Dictionary<string, ActorController> m_ActorControllerCollection = new Dictionary<string, ActorController>();
+	private readonly List<ISceneMessageHandler> m_MessageHandlers = new List<ISceneMessageHandler>();
+	private readonly Dictionary<string, List<ServerVariable>> m_UserVariableBindings = new Dictionary<string, List<ServerVariable>>();
+	private readonly Dictionary<string, Action> m_UserVariableListeners = new Dictionary<string, Action>();
+	private readonly Queue<Dictionary<string, object>> m_PendingActionData = new Queue<Dictionary<string, object>>();
+
+	private Area m_RefreshedArea;
+	private bool m_RefreshScene;
+	private bool m_SceneReady;
+	private int m_DispatchPauses;
+	private bool m_Blending;
+	private Coroutine m_WaitForRefreshCoroutine;
+	private object m_RefreshScenePopup;
+
+	private SceneListCallback m_SceneListCallback;
+	private object m_SceneListCallbackObject;
+	private int m_SceneListExpectedCount = -1;
+
+	private AreaCallback m_SceneEnteredCallback;
+	private object m_SceneEnteredCallbackObject;
+	private Brivator.Timer m_SceneEnteredTimer;
+	private Brivator.Timer m_StateRecievedTimer;
+
+	private Action<object> m_RoomSwitchedCallback;
+	private object m_RoomSwitchedCallbackObject;
+	private Brivator.Timer m_RoomSwitchTimeOut;
+
+	partial void SetSceneProcessors(SmartFoxConnection lConnection)
+	{
+		lConnection.SetProcessor("rr", OnRequestSceneResponse);
+		lConnection.SetProcessor("rf", OnRequestSceneResponse);
+		lConnection.SetProcessor("ri", OnRequestSceneResponse);
+		lConnection.SetProcessor("rrr", OnRequestSceneResponse);
+		lConnection.SetProcessor("ad", OnSceneAreaDataRecieved);
+		lConnection.SetProcessor("rl", OnPotentialSceneDataRecieved);
+		lConnection.SetProcessor("srs", OnSceneRoomSwitched);
+		lConnection.SetProcessor("rk", OnSceneKick);
+		lConnection.SetProcessor("rs", OnSceneRefresh);
+		lConnection.SetProcessor("chg", lJsonData => SFSRequest.Complete(lJsonData));
+	}
+
+	partial void OnSceneStatus(StatusEvent lEvent)
+	{
+		switch (lEvent)
+		{
+			case StatusEvent.ENTERING_SCENE:
+				m_SceneReady = false;
+				ActorsReady = true;
+				RefreshUserData();
+				break;
+			case StatusEvent.DISCONNECTED:
+			case StatusEvent.LEFT_SCENE:
+				m_SceneReady = false;
+				m_UserDataCollection.Clear();
+				SFSRequest.FailAll();
+				break;
+		}
+	}
+
+	partial void OnSceneUserJoined(string lUserId)
+	{
+		if (int.TryParse(lUserId, out int id))
+		{
+			User user = SmartFoxWrapper.CurrentRoom?.GetUser(id);
+			if (user != null)
+				UpdateUserData(user, user.GetVariables());
+		}
+	}
+
+	partial void OnSceneUserLeft(string lSouqaId)
+	{
+		m_UserDataCollection.Remove(lSouqaId);
+		m_ActionControllerCollection.Remove(lSouqaId);
+		if (m_UserVariableBindings.TryGetValue(lSouqaId, out var bindings))
+		{
+			foreach (var binding in bindings)
+				binding.SetValue(null);
+		}
+	}
+
+	partial void GetLiveAvatarTransform(ref Transform lTransform)
+	{
+		if (LiveAvatar != null)
+			lTransform = LiveAvatar.transform;
+	}
+
+	partial void OnSceneRemoteActions(string lSouqaId, LifeAction[] lActions)
+	{
+		if (m_DispatchPauses > 0 || !m_SceneReady)
+		{
+			var data = new Dictionary<string, object> { { "u", lSouqaId }, { "actions", lActions } };
+			m_PendingActionData.Enqueue(data);
+			return;
+		}
+		if (m_ActionControllerCollection.TryGetValue(lSouqaId, out ActionController controller) && controller != null)
+			controller.QueueAction(lActions);
+	}
+
+	/// <summary>Asks the server for areas (see SmartFoxConnection.RequestSceneList); the answer goes to lCallback.</summary>
+	public void RequestSceneList(string lScenePath, string lFilter, int lLimit, int lOffset, SceneListCallback lCallback, object lObject = null, bool lIncludeHidden = false)
+	{
+		m_SceneListCallback = lCallback;
+		m_SceneListCallbackObject = lObject;
+		m_SceneListExpectedCount = -1;
+		m_Connection?.RequestSceneList(lScenePath, lFilter, lLimit, lOffset, lIncludeHidden, Brivator.FriendsManager.FriendSouqaIDs());
+	}
+
+	/// <summary>
+	/// Travels: the connection logs in if it must and sends the join; the answer ("ad", or an
+	/// error) goes to lCallback, or a failure after m_SceneEnterTimeout seconds.
+	/// </summary>
+	public void EnterScene(JoinData lJoinData, AreaCallback lCallback, object lObject = null)
+	{
+		m_SceneEnteredCallback = lCallback;
+		m_SceneEnteredCallbackObject = lObject;
+		if (m_SceneEnteredTimer != null)
+			m_SceneEnteredTimer.Remove();
+		m_SceneEnteredTimer = new Brivator.Timer(m_SceneEnterTimeout, new Brivator.Timer.OnTimeElapsedDelegate(OnSceneEnterTimeout), Brivator.Timer.eMode.TimeDelta);
+		m_SceneEnteredTimer.Start();
+		ClientState = eClientState.EnteringScene;
+		m_Connection.JoinArea(lJoinData, false);
+	}
+
+	public void SetMessageHandler(ISceneMessageHandler lHandler)
+	{
+		if (lHandler != null && !m_MessageHandlers.Contains(lHandler))
+			m_MessageHandlers.Add(lHandler);
+	}
+
+	public void PauseDispatch()
+	{
+		m_DispatchPauses++;
+	}
+
+	public void ResumeDispatch()
+	{
+		if (m_DispatchPauses > 0)
+			m_DispatchPauses--;
+		if (m_DispatchPauses == 0)
+			DispatchActionData();
+	}
+
+	/// <summary>Hands on the other players' actions held while the scene was not ready or dispatch paused.</summary>
+	private void DispatchActionData()
+	{
+		while (m_DispatchPauses == 0 && m_SceneReady && m_PendingActionData.Count > 0)
+		{
+			var data = m_PendingActionData.Dequeue();
+			OnSceneRemoteActions((string)data["u"], (LifeAction[])data["actions"]);
+		}
+	}
+
+	/// <summary>Asks for every player's last actions and every actor of the room.</summary>
+	private void RequestAllActionData()
+	{
+		SmartFoxWrapper.SendXt("me", "naa");
+	}
+
+	private void RequestAllMasterSyncActionData()
+	{
+		SmartFoxWrapper.SendXt("me", "pqa_all");
+	}
+
+	private void RequestInteractionDefs()
+	{
+		SmartFoxWrapper.SendXt("me", "idef");
+	}
+
+	private void GetAreaAuxDataField()
+	{
+		if (m_CurrentArea != null)
+			SmartFoxWrapper.SendXt("me", "aux", new Hashtable { { "id", m_CurrentArea.areaId } });
+	}
+
+	public ActionController GetActionController(string lSouqaId)
+	{
+		return lSouqaId != null && m_ActionControllerCollection.TryGetValue(lSouqaId, out ActionController controller) ? controller : null;
+	}
+
+	public bool TryGetActionController(string lSouqaId, out ActionController lController)
+	{
+		lController = GetActionController(lSouqaId);
+		return lController != null;
+	}
+
+	public ActionController[] GetAllActionControllers()
+	{
+		var controllers = new ActionController[m_ActionControllerCollection.Count];
+		m_ActionControllerCollection.Values.CopyTo(controllers, 0);
+		return controllers;
+	}
+
+	public ActorController GetActorController(string lName)
+	{
+		return lName != null && m_ActorControllerCollection.TryGetValue(lName, out ActorController controller) ? controller : null;
+	}
+
+	public ICollection<ActorController> GetAllActorControllers() => m_ActorControllerCollection.Values;
+
+	/// <summary>The user's avatar in the room; null when they have none here.</summary>
+	public GameObject GetUser(string lSouqaId)
+	{
+		ActionController controller = GetActionController(lSouqaId);
+		return controller != null ? controller.gameObject : null;
+	}
+
+	public LifeUserData GetUserData(string lSouqaId)
+	{
+		return lSouqaId != null && m_UserDataCollection.TryGetValue(lSouqaId, out LifeUserData data) ? data : null;
+	}
+
+	public LifeUserData GetLocalUserData() => GetUserData(Services.User.SouqaID);
+
+	/// <summary>A user variable of a user in the room, as T; lDefault when unset or of another kind.</summary>
+	public T GetUserVar<T>(string lSouqaId, string lKey, T lDefault)
+	{
+		User user = SmartFoxWrapper.CurrentRoom?.GetUser(lSouqaId);
+		if (user == null)
+			return lDefault;
+		var variables = new Dictionary<string, object>();
+		foreach (DictionaryEntry entry in user.GetVariables())
+			variables[entry.Key.ToString()] = entry.Value;
+		variables.GetValidEntry(lKey, out T value, lDefault);
+		return value;
+	}
+
+	/// <summary>A server variable following a user variable of a user in the room.</summary>
+	public ServerVariable CreateUserVariableBinding(string lSouqaId, string lKey)
+	{
+		var binding = new ServerVariable(lKey);
+		if (!m_UserVariableBindings.TryGetValue(lSouqaId, out var bindings))
+			m_UserVariableBindings[lSouqaId] = bindings = new List<ServerVariable>();
+		bindings.Add(binding);
+		User user = SmartFoxWrapper.CurrentRoom?.GetUser(lSouqaId);
+		if (user != null)
+			binding.SetValue(user.GetVariables()[lKey]);
+		return binding;
+	}
+
+	public void DestroyServerVariable(ServerVariable lVariable)
+	{
+		if (lVariable == null)
+			return;
+		foreach (var bindings in m_UserVariableBindings.Values)
+			bindings.Remove(lVariable);
+		lVariable.Dispose();
+	}
+
+	public void RegisterUserVariableListener(string lSouqaId, Action lListener)
+	{
+		m_UserVariableListeners.TryGetValue(lSouqaId, out Action listeners);
+		m_UserVariableListeners[lSouqaId] = listeners + lListener;
+	}
+
+	public void DeregisterUserVariableListener(string lSouqaId, Action lListener)
+	{
+		if (m_UserVariableListeners.TryGetValue(lSouqaId, out Action listeners))
+			m_UserVariableListeners[lSouqaId] = listeners - lListener;
+	}
+
+	/// <summary>The sender's display name: the room's record of them, else the message's "n".</summary>
+	public string ExtractUserName(string lSouqaId, Dictionary<string, object> lData)
+	{
+		LifeUserData data = GetUserData(lSouqaId);
+		if (data != null && !string.IsNullOrEmpty(data.DisplayName))
+			return data.DisplayName;
+		lData.GetValidEntry("n", out string name, lSouqaId);
+		return name;
+	}
+
+	/// <summary>The version of a feature a user's client has ("ft" variable); 0 when unknown.</summary>
+	public int GetUserFeatureVersion(string lSouqaId, string lFeature)
+	{
+		var features = GetUserVar<Dictionary<string, object>>(lSouqaId, "ft", null);
+		if (features == null)
+			return 0;
+		features.GetValidEntry(lFeature, out int version, 0);
+		return version;
+	}
+
+	/// <summary>Reads every user of the room again, as if they had all just changed.</summary>
+	public void TriggerSFSUserChanged()
+	{
+		RefreshUserData();
+	}
+
+	private void RefreshUserData()
+	{
+		Room room = SmartFoxWrapper.CurrentRoom;
+		if (room == null)
+			return;
+		foreach (User user in room.Users)
+			UpdateUserData(user, user.GetVariables());
+	}
+
+	private void UpdateUserData(User lUser, Hashtable lChanged)
+	{
+		string souqaId = lUser.GetName();
+		if (!m_UserDataCollection.TryGetValue(souqaId, out LifeUserData data))
+		{
+			data = new LifeUserData(souqaId);
+			m_UserDataCollection.Add(souqaId, data);
+		}
+		data.Controller = GetActionController(souqaId);
+		data.Update(lUser.GetVariables());
+
+		if (m_UserVariableBindings.TryGetValue(souqaId, out var bindings))
+		{
+			foreach (var binding in bindings)
+			{
+				if (lChanged.ContainsKey(binding.Key))
+					binding.SetValue(lUser.GetVariables()[binding.Key]);
+			}
+		}
+		if (m_UserVariableListeners.TryGetValue(souqaId, out Action listeners))
+			listeners?.Invoke();
+		UserDataChangeCallback?.Invoke(data);
+	}
+
+	private void Start()
+	{
+		Services.SmartFoxWrapper.OnUserVariablesUpdate += UpdateUserData;
+	}
+
+	private void OnDestroy()
+	{
+		if (Services.Ref.SmartFoxWrapper.Exists)
+			Services.SmartFoxWrapper.OnUserVariablesUpdate -= UpdateUserData;
+	}
+
+	private void OnStateTimerExpired(Brivator.Timer lTimer)
+	{
+		lTimer?.Remove();
+		m_StateRecievedTimer = null;
+		// The room's actors should have come by now: ask for them again.
+		if (IsOnline && ClientState != eClientState.InScene)
+			RequestAllActionData();
+	}
+
+	private void TransitionRoomSwitchTimeOut(Brivator.Timer lTimer)
+	{
+		lTimer?.Remove();
+		m_RoomSwitchTimeOut = null;
+		if (ClientState != eClientState.SwitchingRoom)
+			return;
+		LogService.LogError("Hub", "Room Transition: no answer to the room switch");
+		ClientState = eClientState.InScene;
+		m_RoomSwitchedCallback = null;
+		m_RoomSwitchedCallbackObject = null;
+		BlendScreen();
+	}
+
+	private void RefreshScenePopupCallback()
+	{
+		m_RefreshScenePopup = null;
+	}
+
+	private void DismissLoadingScreen()
+	{
+		if (Services.UIManager.IsActive<Panel_LoadingScreen>())
+			Services.UIManager.Pop<Panel_LoadingScreen>();
+	}
+
+	/// <summary>
+	/// Fades the screen in (lFadeIn) or out over lDuration seconds, then calls lOnDone; with blends
+	/// off, lOnDone runs at once.
+	/// </summary>
+	private void BlendScreen(bool lFadeIn = true, float lDuration = 1f, Action lOnDone = null)
+	{
+		if (!BlendEnabled || lDuration <= 0f)
+		{
+			lOnDone?.Invoke();
+			return;
+		}
+		StartCoroutine(Blend(lDuration, lOnDone));
+	}
+
+	private IEnumerator Blend(float lDuration, Action lOnDone)
+	{
+		m_Blending = true;
+		yield return new WaitForSeconds(lDuration);
+		m_Blending = false;
+		lOnDone?.Invoke();
+	}
+
+	private async UniTask WaitForFadeOut()
+	{
+		while (m_Blending)
+			await UniTask.Yield();
+	}
+
+	/// <summary>Leaves the room and the server; the connection reports DISCONNECTED.</summary>
+	public async UniTask Disconnect()
+	{
+		ClientState = eClientState.Offline;
+		m_Connection?.Disconnect();
+		NetActorSystem?.OnDisconnect();
+		m_UserDataCollection.Clear();
+		await UniTask.Yield();
+		OnDisconnected?.Invoke();
+	}
+}
