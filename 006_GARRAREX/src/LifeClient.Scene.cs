@@ -162,7 +162,10 @@ public partial class LifeClient
 		m_SceneListCallback = lCallback;
 		m_SceneListCallbackObject = lObject;
 		m_SceneListExpectedCount = -1;
-		m_Connection?.RequestSceneList(lScenePath, lFilter, lLimit, lOffset, lIncludeHidden, Brivator.FriendsManager.FriendSouqaIDs());
+		var friends = new List<string>(Brivator.FriendsManager.FriendsCount);
+		foreach (var friend in Brivator.FriendsManager.FriendsList)
+			friends.Add(friend.SouqaID);
+		m_Connection?.RequestSceneList(lScenePath, lFilter, lLimit, lOffset, lIncludeHidden, friends.ToArray());
 	}
 
 	/// <summary>
