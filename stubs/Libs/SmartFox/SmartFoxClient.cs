@@ -125,7 +125,7 @@ namespace SmartFoxClientAPI
 
         /// <summary>
         /// Sends an extension request. Once ConfigureHMAC has been called, "h" carries the hex
-        /// HMAC-SHA256 of ext, cmd and the data's JSON joined by '|'.
+        /// HMAC-SHA256 of ext, cmd and the data's JSON ("hd") joined by '|'.
         /// </summary>
         public void SendXtMessage(string lExtension, string lCommand, Hashtable lData, string lType = "json", int lRoomId = -1)
         {
@@ -136,7 +136,12 @@ namespace SmartFoxClientAPI
                 ["room"] = lRoomId == -1 ? activeRoomId : lRoomId,
             };
             if (m_HmacKey != null)
-                message["h"] = Sign(m_HmacKey, lExtension, lCommand, data);
+            {
+                // The signed text travels too ("hd"), so the server checks the very bytes signed.
+                var dataText = data.ToString(Newtonsoft.Json.Formatting.None);
+                message["hd"] = dataText;
+                message["h"] = Sign(m_HmacKey, lExtension, lCommand, dataText);
+            }
             Send(message);
         }
 
@@ -150,10 +155,10 @@ namespace SmartFoxClientAPI
             m_HmacKey = lKey == null ? null : Encoding.UTF8.GetBytes(lKey);
         }
 
-        public static string Sign(byte[] lKey, string lExtension, string lCommand, JToken lData)
+        public static string Sign(byte[] lKey, string lExtension, string lCommand, string lDataText)
         {
             using var hmac = new HMACSHA256(lKey);
-            var text = lExtension + "|" + lCommand + "|" + lData.ToString(Newtonsoft.Json.Formatting.None);
+            var text = lExtension + "|" + lCommand + "|" + lDataText;
             return string.Concat(hmac.ComputeHash(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));
         }
 

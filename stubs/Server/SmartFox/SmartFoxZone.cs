@@ -20,6 +20,11 @@ namespace StubServer.SmartFox
         public JsonObject PlatformData;
         public HashSet<string> Blocked = new();
         public bool Monitored;
+        /// <summary>The player's last queued actions ("pqa"), for whoever asks with "pqa_all".</summary>
+        public JsonArray LastActions;
+        /// <summary>The HMAC key the challenge set up; once a signed request came, every later one must be signed.</summary>
+        public byte[] HmacKey;
+        public bool Signing;
 
         public JsonObject ToJson() => new()
         {
@@ -212,6 +217,8 @@ namespace StubServer.SmartFox
                         }
                         break;
                     case "xt":
+                        if (!SignatureHolds(user, message))
+                            break;
                         Extension(user, (string)message["ext"], (string)message["cmd"], message["data"] as JsonObject ?? new JsonObject());
                         break;
                 }
@@ -226,6 +233,39 @@ namespace StubServer.SmartFox
                     Remove(session.User);
                 session.User = null;
             }
+        }
+
+        /// <summary>The 32-bit finaliser of MurmurHash3: the game's LifeClient.sk.</summary>
+        public static uint Sk(int value)
+        {
+            uint h = unchecked((uint)value);
+            h ^= h >> 16;
+            h = unchecked(h * 0x85ebca6b);
+            h ^= h >> 13;
+            h = unchecked(h * 0xc2b2ae35);
+            h ^= h >> 16;
+            return h;
+        }
+
+        /// <summary>
+        /// "h" is the hex HMAC-SHA256 of ext|cmd|hd under the challenge's key, "hd" the data's JSON
+        /// as signed; a signed request acts on that text. Unsigned requests pass until the first
+        /// signed one; after that an unsigned or wrongly signed one is dropped.
+        /// </summary>
+        private static bool SignatureHolds(SfsUser user, JsonObject message)
+        {
+            var given = (string)message["h"];
+            if (given == null)
+                return !user.Signing;
+            var signed = (string)message["hd"] ?? "";
+            using var hmac = new System.Security.Cryptography.HMACSHA256(user.HmacKey ?? Array.Empty<byte>());
+            var text = (string)message["ext"] + "|" + (string)message["cmd"] + "|" + signed;
+            var expected = Convert.ToHexString(hmac.ComputeHash(System.Text.Encoding.UTF8.GetBytes(text))).ToLowerInvariant();
+            if (expected != given)
+                return false;
+            message["data"] = JsonNode.Parse(signed);
+            user.Signing = true;
+            return true;
         }
 
         private void Login(SmartFoxSession session, JsonObject message)
@@ -250,6 +290,11 @@ namespace StubServer.SmartFox
             m_Users[name] = user;
             session.User = user;
             session.Send(new JsonObject { ["t"] = "loginOK", ["id"] = user.Id, ["name"] = name, ["addr"] = $"sf://{m_Host}:{session.LocalPort}" });
+            // The challenge: the client keys its HMAC with its login signature followed by the
+            // decimal of sk(a) ^ sk(b) (see LifeClient.sk).
+            int a = Random.Shared.Next(1, int.MaxValue), b = Random.Shared.Next(1, int.MaxValue);
+            user.HmacKey = System.Text.Encoding.UTF8.GetBytes((string)message["pwd"] + (Sk(a) ^ Sk(b)));
+            Reply(user, new JsonObject { ["r"] = "chal", ["a"] = a, ["b"] = b, ["o"] = "XOR" });
             if (m_Draining)
                 session.Send(new JsonObject { ["t"] = "draining", ["on"] = true });
         }
@@ -424,6 +469,28 @@ namespace StubServer.SmartFox
                     break;
                 case "na":
                     NetActorActions(user, data);
+                    break;
+                case "pqa":
+                    if (user.Room == null || data["actions"] is not JsonArray queued)
+                        break;
+                    user.LastActions = (JsonArray)queued.DeepClone();
+                    foreach (var member in user.Room.Users.Where(m => m != user))
+                        Reply(member, new JsonObject { ["r"] = "pqa", ["u"] = user.Name, ["actions"] = queued.DeepClone() });
+                    break;
+                case "pqa_all":
+                    if (user.Room == null)
+                        break;
+                    foreach (var member in user.Room.Users.Where(m => m != user && m.LastActions != null))
+                        Reply(user, new JsonObject { ["r"] = "pqa", ["u"] = member.Name, ["actions"] = member.LastActions.DeepClone() });
+                    break;
+                case "idef":
+                    // The stand-in's rooms define no interactions.
+                    Reply(user, new JsonObject { ["r"] = "idef", ["defs"] = new JsonArray() });
+                    break;
+                case "aux":
+                    Reply(user, new JsonObject { ["r"] = "aux", ["id"] = data["id"]?.DeepClone(), ["d"] = new JsonObject() });
+                    break;
+                case "hb":
                     break;
                 case "naa":
                     if (user.Room != null)
