@@ -78,7 +78,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
 
         RefreshUI();
 
-        ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed, true);
+        Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed, true);
     }
 
     protected override void OnResume()
@@ -121,7 +121,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
 
         if (m_Panel != null && m_Panel.gameObject != null)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
             UIManager.Pop(m_Panel, true);
         }
 
@@ -393,7 +393,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
             {
                 var location = State_Subscription.eEntryLocation.Shop;
                 var data = new State_Subscription.AttachSubscriptionData(location);
-                GameStateManager.Push<State_Subscription>(data);
+                Services.GameStateManager.Push<State_Subscription>(data);
             }
             else
             {

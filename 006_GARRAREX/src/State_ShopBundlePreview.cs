@@ -86,7 +86,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
         // Runs after the panel is pushed and wired, because it writes straight to m_Panel.
         RefreshUI();
 
-        ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed);
+        Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed);
 
         CameraManager.SetFrontendDisplayingFullscreenUICamera();
     }
@@ -101,7 +101,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
 
         if (m_Panel != null && m_Panel.gameObject != null)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
             Services.UIManager.Pop(m_Panel);
         }
 
@@ -391,7 +391,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
         // Unsubscribed users are sent to the subscription screen, and no purchase starts.
         if (m_AttachmentData.PreviewItem.Subscription && !User.IsSubscribed)
         {
-            GameStateManager.Push<State_Subscription>(new State_Subscription.AttachSubscriptionData(State_Subscription.eEntryLocation.Shop));
+            Services.GameStateManager.Push<State_Subscription>(new State_Subscription.AttachSubscriptionData(State_Subscription.eEntryLocation.Shop));
             return;
         }
 

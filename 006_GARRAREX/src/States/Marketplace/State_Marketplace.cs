@@ -555,7 +555,7 @@ namespace States.Marketplace
                 if (_panelMarketplace != null)
                 {
                     ItemPickerResizeHelper.OnScreenSizeChanged += _panelMarketplace.OnScreenSizeChanged;
-                    ApplicationBackHandler.RegisterBackDelegate(_panelMarketplace.gameObject, OnBackPressed);
+                    Services.ApplicationBackHandler.RegisterBackDelegate(_panelMarketplace.gameObject, OnBackPressed);
                 }
             }
             else
@@ -565,7 +565,7 @@ namespace States.Marketplace
                 if (_panelMarketplace != null)
                 {
                     ItemPickerResizeHelper.OnScreenSizeChanged -= _panelMarketplace.OnScreenSizeChanged;
-                    ApplicationBackHandler.DeregisterBackDelegate(_panelMarketplace.gameObject);
+                    Services.ApplicationBackHandler.DeregisterBackDelegate(_panelMarketplace.gameObject);
                 }
             }
         }
@@ -970,7 +970,7 @@ namespace States.Marketplace
         {
             
             // No equip prompt during a lightning sale state or for a temporary avatar.
-            if (!GameStateManager.HasState<State_LightningSale>()
+            if (!Services.GameStateManager.HasState<State_LightningSale>()
                 && !_dataHolder.EditableAvakin.IsTempAvakin)
             {   
                 m_EquipPopup = PopupController.Show(PopupDataFactory.GetEquipPrompt(LocalisationKeys.FlashSaleEquipItemMessage, 
@@ -1116,7 +1116,7 @@ namespace States.Marketplace
 
         static void OnReportReady(DataReport reportData)
         {
-            GameStateManager.Push<State_UserReporting>(reportData);
+            Services.GameStateManager.Push<State_UserReporting>(reportData);
         }
 
         #endregion
