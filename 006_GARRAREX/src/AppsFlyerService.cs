@@ -180,7 +180,7 @@ public class AppsFlyerService : MonoBehaviour, IDependsOnServices
     }
     public static bool IsFeatureEnabled()
     {
-        return Configuration.GetValue("AppsFlyerConfig", out AppsFlyerConfig config) && config.SDKEnabled;
+        return Services.Configuration.GetValue("AppsFlyerConfig", out AppsFlyerConfig config) && config.SDKEnabled;
     }
     /// <summary>
     /// Only the Steam module is stopped, but IsRunning goes false, so a later ConfigureAppsFlyer
@@ -216,9 +216,9 @@ public class AppsFlyerService : MonoBehaviour, IDependsOnServices
         AppsFlyer.startSDK();
         AppsFlyerIsRunning = true;
         DebugAssert.Assert(!m_assertStatusChanges, "AppsFlyerIsRunning ON!");
-        if (PushwooshNotificator.PushToken.IsNotNullOrEmpty())
+        if (Services.PushwooshNotificator.PushToken.IsNotNullOrEmpty())
         {
-            SetupUninstallMeasurement(PushwooshNotificator.PushToken);
+            SetupUninstallMeasurement(Services.PushwooshNotificator.PushToken);
         }
         else
         {
@@ -230,7 +230,7 @@ public class AppsFlyerService : MonoBehaviour, IDependsOnServices
         {
             LogService.Log("User has consented to appsflyer");
             DisableSharingFilterForPartners();
-            if (PushwooshNotificator.PushToken.IsNotNullOrEmpty())
+            if (Services.PushwooshNotificator.PushToken.IsNotNullOrEmpty())
             {
                 SetupPushWooshIntegration();
             }

@@ -82,7 +82,7 @@ public class DailyTaskCell : EnhancedScrollerCellView
             
             m_TxtTitle.text = m_Task.Title;
 
-            if (User.DeveloperAccount || User.DebugClient)
+            if (Services.User.DeveloperAccount || Services.User.DebugClient)
             {
                 m_TxtDescription.text = ZString.Concat(m_Task.Description, " ", m_Task.ClientAuthoritative ? "(Client)" : "(Backend)");    
             }

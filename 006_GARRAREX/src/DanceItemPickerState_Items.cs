@@ -134,8 +134,8 @@ public class DanceItemPickerState_Items : DanceItemPickerState_Base
                                               null,
                                               null);
 
-        m_EditableAvakin = EditableAvakin.GenerateSync(FrontendController.FrontEndAvatar.Avakin, User.CurrentConfig.Config);
-        m_EditableAvakin.SetOriginalHolder(User.CurrentConfig);
+        m_EditableAvakin = EditableAvakin.GenerateSync(FrontendController.FrontEndAvatar.Avakin, GARRAREX.Services.User.CurrentConfig.Config);
+        m_EditableAvakin.SetOriginalHolder(GARRAREX.Services.User.CurrentConfig);
 
         m_DataHolder.RefreshCurrentFilterTags();
         m_Folders   = new List<ItemFolder>(m_DataHolder.ItemFolders.Count);
@@ -412,11 +412,11 @@ public class DanceItemPickerState_Items : DanceItemPickerState_Base
         // Get the current animation set
         string lAnimSet     = "";
 
-        for (int i = 0; i < User.CurrentConfig.Root.Animations.Count; i++)
+        for (int i = 0; i < GARRAREX.Services.User.CurrentConfig.Root.Animations.Count; i++)
         {
-            if (User.CurrentConfig.Root.Animations[i].SlotName == "set")
+            if (GARRAREX.Services.User.CurrentConfig.Root.Animations[i].SlotName == "set")
             {
-                lAnimSet    = User.CurrentConfig.Root.Animations[i].BundleName;
+                lAnimSet    = GARRAREX.Services.User.CurrentConfig.Root.Animations[i].BundleName;
                 break;
             }
         }
@@ -508,7 +508,7 @@ public class DanceItemPickerState_Items : DanceItemPickerState_Base
     {
         var lItemBundle = obj.AnimationItem.ItemBundle;
 
-        if (User.IsItemOwned(lItemBundle, false))
+        if (GARRAREX.Services.User.IsItemOwned(lItemBundle, false))
         {
             // This is read before SelectItem replaces m_Selected. It tells whether the same item
             // was clicked again.
@@ -551,9 +551,9 @@ public class DanceItemPickerState_Items : DanceItemPickerState_Base
     private void OnTryAndEquipSuccess(EditableAvakin.SaveResults saveResults)
     {
         // The live avatar is only reset and reloaded when its config differs from the saved one.
-        if (!User.CurrentConfig.Config.Equals(GARRAREX.Services.LifeClient.LiveAvatar.Avakin.m_AvakinConfig))
+        if (!GARRAREX.Services.User.CurrentConfig.Config.Equals(GARRAREX.Services.LifeClient.LiveAvatar.Avakin.m_AvakinConfig))
         {
-            GARRAREX.Services.LifeClient.LiveAvatar.Avakin.SetConfig(User.CurrentConfig.Config.Clone(), false);
+            GARRAREX.Services.LifeClient.LiveAvatar.Avakin.SetConfig(GARRAREX.Services.User.CurrentConfig.Config.Clone(), false);
             GARRAREX.Services.LifeClient.LiveAvatar.Avakin.m_AvakinConfig.SetState(AvakinConfig.VisibilityState.Reset);
             GARRAREX.Services.LifeClient.LiveAvatar.Avakin.ConfigChanged();
             GARRAREX.Services.LifeClient.LiveAvatar.Animation.UpdateCustomDefaultAnimationsFromConfig();
@@ -585,7 +585,7 @@ public class DanceItemPickerState_Items : DanceItemPickerState_Base
 
     private void        OnFavouritePressed()
     {
-        if (m_Selected?.m_Item != null && User.IsItemOwned(m_Selected.m_Item, false))
+        if (m_Selected?.m_Item != null && GARRAREX.Services.User.IsItemOwned(m_Selected.m_Item, false))
         {
             if(DanceRoutineUserSettings.Instance.FavouriteAnimation(m_Selected.m_Item.ID))
             {

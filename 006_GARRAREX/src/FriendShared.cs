@@ -365,10 +365,10 @@ public class FriendShared
             return eActionState.Unable;
         }
 
-        bool isFavourite = User.FavouriteFriends.Contains(friend.DratavanID);
+        bool isFavourite = Services.User.FavouriteFriends.Contains(friend.DratavanID);
 
         // Any false result from UpdateFavourites is reported as LimitHit.
-        if (!User.UpdateFavourites(friend.DratavanID)) //whenever favourites are updated, they get notified in various places (profile panel)
+        if (!Services.User.UpdateFavourites(friend.DratavanID)) //whenever favourites are updated, they get notified in various places (profile panel)
         {
             return eActionState.LimitHit;
         }
@@ -437,7 +437,7 @@ public class FriendShared
                         // UserEntry.Push runs once, and only if any update reported a change.
                         for (int i = 0; i < friends.Count; i++)
                         {
-                            if (User.UpdateFavourites(friends[i].DratavanID, true))
+                            if (Services.User.UpdateFavourites(friends[i].DratavanID, true))
                                 clearFav = true;
                         }
 

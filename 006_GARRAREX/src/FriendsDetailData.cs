@@ -269,7 +269,7 @@ public class FriendsDetailData
         // Bulk-capable actions (invite, message, decline, unfriend) take their selection limit
         // from the Friends config. The handlers pass it on as data.SelectLimit. Single-target
         // actions use 1.
-        Configuration.GetValue<Friends>("Friends", out var friendsConfig);
+        Services.Configuration.GetValue<Friends>("Friends", out var friendsConfig);
 
         switch (action)
         {

@@ -91,7 +91,7 @@ public class LiveDrawerState_DanceItemPicker : StateWithStateMachine
     {
         // Fetch data
         DancePicker lData;
-        Configuration.GetValue("DanceItemPicker", out lData);
+        Services.Configuration.GetValue("DanceItemPicker", out lData);
 
         // Need to wait for ID filters to be ready
         BaseItemPickerDataHolder.OnItemDataFiltered += OnInitialEnter;

@@ -405,7 +405,7 @@ public class Panel_Mail : Panel
 			case State_Mail.eMessageType.Messages:
 				// Reply is offered only when the sender is neither User.SouqaID nor the literal ID
 				// "2".
-				if (data.Message.SenderID != User.SouqaID && data.Message.SenderID != "2")
+				if (data.Message.SenderID != Services.User.SouqaID && data.Message.SenderID != "2")
 				{
 					m_BtnReply.SetActive(true);
 				}

@@ -250,7 +250,7 @@ public class Panel_ShopBillboard : Panel
             // colour is not reset to white.
             if (shopItem.HaveSubscriptionDiscount())
             {
-                m_subscriptionLabel.text = User.GetSubscriptionDiscountDisplay();
+                m_subscriptionLabel.text = Services.User.GetSubscriptionDiscountDisplay();
                 m_subscriptionFlagRoot.SetActive(true);
                 return;
             }

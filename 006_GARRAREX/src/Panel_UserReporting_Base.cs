@@ -93,7 +93,7 @@ public class Panel_UserReporting_Base : Panel
     {
         // Only developer accounts see the score. It is hidden for zero or below, but the text is
         // set either way.
-        if (User.DeveloperAccount)
+        if (GARRAREX.Services.User.DeveloperAccount)
         {
             m_TxtScore.gameObject.SetActive(score > 0);
             m_TxtScore.text = ZString.Format("Total: {0}", score);

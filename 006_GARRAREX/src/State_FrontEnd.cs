@@ -506,7 +506,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		if (Keychain.IsExternalStorageAvailable())
 		{
-			if (LoginHandler.HasValidGARRAREXData) // If no data, now is legacy signup, and we don't want to back that up.
+			if (Services.LoginHandler.HasValidGARRAREXData) // If no data, now is legacy signup, and we don't want to back that up.
 			{
 				yield return BackupGARRAREXTokenCoroutine();
 			}
@@ -550,7 +550,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 					UIManager.Pop(m_NeverAskPopup);
 					m_NeverAskPopup = null;
 				}
-				LoginHandler.SaveGARRAREXTokenToBackup();
+				Services.LoginHandler.SaveGARRAREXTokenToBackup();
 				ExitPermissionsCoroutine();
 			}
 				break;
@@ -670,9 +670,9 @@ public class State_FrontEnd : GameStateWithStateMachine
 		if (!string.IsNullOrEmpty(maintenanceId))
 		{
 			// Unregistering needs the push token. Without one, this waits for the token event.
-			if (!string.IsNullOrEmpty(PushwooshNotificator.PushToken))
+			if (!string.IsNullOrEmpty(Services.PushwooshNotificator.PushToken))
 			{
-				UnregisterMaintenance(maintenanceId, PushwooshNotificator.PushToken);
+				UnregisterMaintenance(maintenanceId, Services.PushwooshNotificator.PushToken);
 			}
 			else
 			{
@@ -958,7 +958,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			return false;
 		}
 
-		if (User.NewAccount || Services.TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
+		if (Services.User.NewAccount || Services.TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
 		{
 			return false;
 		}
@@ -977,7 +977,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		}
 
 		// We never want nuX to triggere before this has appeared
-		if (User.NewAccount || IsFTUETutorialActive())
+		if (Services.User.NewAccount || IsFTUETutorialActive())
 		{
 			LogPopupHandler(FrontEndActions.OnDemandInitial, "Disabled - Tutorial is Active", false);
 			m_FrontEndActionQueue.Remove(FrontEndActions.OnDemandInitial);
@@ -1005,7 +1005,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		}
 
 		// We never want nuX to triggere before this has appeared
-		if (User.NewAccount || IsFTUETutorialActive())
+		if (Services.User.NewAccount || IsFTUETutorialActive())
 		{
 			LogPopupHandler(FrontEndActions.OnDemandAppLaunch, "Disabled - Tutorial is Active", false);
 			m_FrontEndActionQueue.Remove(FrontEndActions.OnDemandAppLaunch);
@@ -1131,7 +1131,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 	private bool CanShowMarketFeed()
 	{
 		// Every refusal also drops MarketFeed from the queue.
-		if (User.NewAccount || !FeedManager.AutoDisplay)
+		if (Services.User.NewAccount || !FeedManager.AutoDisplay)
 		{
 			m_FrontEndActionQueue.Remove(FrontEndActions.MarketFeed);
 			return false;
@@ -1215,7 +1215,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 						else
 						{
 							request.ResponseData.GetValidEntry("user", out Dictionary<string, object> params_);
-							User.ProcessAgeData(params_);
+							Services.User.ProcessAgeData(params_);
 						}
 					}
 
@@ -1488,7 +1488,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 	private static void ShowFTUETodoListNUX(Action onClosed = null)
 	{
 		SpeechData data = new SpeechData(SpeechData.eSpeechType.Generic,
-			User.FTUETodoListTutorialStage == State_FTUETodoList.TutorialStage.None
+			Services.User.FTUETodoListTutorialStage == State_FTUETodoList.TutorialStage.None
 				? LocalisationKeys.FtueTodoNuxBodyNone.Localise()
 				: LocalisationKeys.FtueTodoNuxBodyAccepted.Localise(),
 			"NUX2_Welcome_Tour")
@@ -1496,12 +1496,12 @@ public class State_FrontEnd : GameStateWithStateMachine
 			OnAccept = () =>
 			{
 				UIManager.Pop<Panel_Speech>(true);
-				if (User.FTUETodoListTutorialStage != State_FTUETodoList.TutorialStage.Accepted)
+				if (Services.User.FTUETodoListTutorialStage != State_FTUETodoList.TutorialStage.Accepted)
 				{
-					User.FTUETodoListTutorialStage = State_FTUETodoList.TutorialStage.Accepted;
+					Services.User.FTUETodoListTutorialStage = State_FTUETodoList.TutorialStage.Accepted;
 					// The access session is recorded only on the first move to Accepted.
-					User.FTUETodoLastAccessSession = UserStats.SessionCount;
-					User.UpdateFTUETodoListWebCall();
+					Services.User.FTUETodoLastAccessSession = UserStats.SessionCount;
+					Services.User.UpdateFTUETodoListWebCall();
 				}
 
 				Services.GameStateManager.Push<State_FTUETodoList>(onClosed);
@@ -1510,10 +1510,10 @@ public class State_FrontEnd : GameStateWithStateMachine
 			{
 				onClosed.AttemptInvoke();
 				UIManager.Pop<Panel_Speech>(true);
-				if (User.FTUETodoListTutorialStage != State_FTUETodoList.TutorialStage.Declined)
+				if (Services.User.FTUETodoListTutorialStage != State_FTUETodoList.TutorialStage.Declined)
 				{
-					User.FTUETodoListTutorialStage = State_FTUETodoList.TutorialStage.Declined;
-					User.UpdateFTUETodoListWebCall();
+					Services.User.FTUETodoListTutorialStage = State_FTUETodoList.TutorialStage.Declined;
+					Services.User.UpdateFTUETodoListWebCall();
 				}
 
 				
@@ -1521,7 +1521,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		};
 
 		// Use a different message if it is the first time showing this 
-		if (User.FTUETodoListTutorialStage == State_FTUETodoList.TutorialStage.None)
+		if (Services.User.FTUETodoListTutorialStage == State_FTUETodoList.TutorialStage.None)
 		{
 			data.TitleText = LocalisationKeys.WelcomeToAvakin.Localise();
 		}

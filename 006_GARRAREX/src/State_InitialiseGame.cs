@@ -27,6 +27,7 @@ using UnityEngine;
 using Environment = GARRAREX.WebService.Environment.Environment;
 using Object = UnityEngine.Object;
 using UsercentricsHelper = States.Login.UsercentricsHelper;
+using Configuration = GARRAREX.Configuration;
 
 public class State_InitialiseGame : State_BaseBootup
 {

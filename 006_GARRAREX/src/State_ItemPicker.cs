@@ -300,7 +300,7 @@ public class State_ItemPicker : GameStateWithStateMachine
 		{
 			// Null results are skipped. Unowned items are equipped only when prices are always
 			// shown.
-			if (mItem != null && (m_Setup.InitialData.PriceDisplayType == ItemPickerData.PriceDisplay.Always || User.IsItemOwned(mItem, true)))
+			if (mItem != null && (m_Setup.InitialData.PriceDisplayType == ItemPickerData.PriceDisplay.Always || Services.User.IsItemOwned(mItem, true)))
 			{
 				m_DataHolder.Equip(forceEquip: true, mItem);
 			}
@@ -560,12 +560,12 @@ public class State_ItemPicker : GameStateWithStateMachine
 		return GetItemType(CurrentItem) switch
 		{
 			BaseItemPickerData.PickerType.Avakin => m_DataHolder.IsEquip(CurrentItem), 
-			BaseItemPickerData.PickerType.Animation => User.IsItemOwned(CurrentItem, true), 
-			BaseItemPickerData.PickerType.Furniture => User.IsItemOwned(CurrentItem, true), 
-			BaseItemPickerData.PickerType.Petkin => User.IsItemOwned(CurrentItem, true), 
-			BaseItemPickerData.PickerType.AnimationSet => User.IsItemOwned(CurrentItem, true), 
-			BaseItemPickerData.PickerType.AnimationGroup => User.IsItemOwned(CurrentItem, true), 
-			BaseItemPickerData.PickerType.Golem => User.IsItemOwned(CurrentItem, true), 
+			BaseItemPickerData.PickerType.Animation => Services.User.IsItemOwned(CurrentItem, true), 
+			BaseItemPickerData.PickerType.Furniture => Services.User.IsItemOwned(CurrentItem, true), 
+			BaseItemPickerData.PickerType.Petkin => Services.User.IsItemOwned(CurrentItem, true), 
+			BaseItemPickerData.PickerType.AnimationSet => Services.User.IsItemOwned(CurrentItem, true), 
+			BaseItemPickerData.PickerType.AnimationGroup => Services.User.IsItemOwned(CurrentItem, true), 
+			BaseItemPickerData.PickerType.Golem => Services.User.IsItemOwned(CurrentItem, true), 
 			_ => false, 
 		};
 	}

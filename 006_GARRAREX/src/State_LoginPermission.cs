@@ -82,9 +82,9 @@ public class State_LoginPermission : State_LoginBase
 					m_NeverAskPopup = null;
 				}
 
-				LoginHandler.LoadGARRAREXTokenFromBackup();
+				Services.LoginHandler.LoadGARRAREXTokenFromBackup();
 
-				if (LoginHandler.HasAutoLoginData)
+				if (Services.LoginHandler.HasAutoLoginData)
 				{
 					m_LoginData.NextState = State_Login.LoginData.eLoginState.AutoLogin;
 					m_OwningManager.Pop(null, true);

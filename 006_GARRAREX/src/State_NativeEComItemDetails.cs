@@ -99,7 +99,7 @@ public class State_NativeEComItemDetails : GameState
         Panel.ItemImageURL = BuildItemImageUrl(data.NativeEComShopItem.ImageURL, 405, 540, "FFFFFF");
         Panel.ItemPrice = data.NativeEComShopItem.SalePrice;
 
-        Panel.SetupCheckoutButtons(User.HasLinkedNativeEComAccount);
+        Panel.SetupCheckoutButtons(Services.User.HasLinkedNativeEComAccount);
         Panel.ShowItemInfoButton(data.NativeEComShopItem);
 
         Panel.SelectedColour(data.NativeEComShopItem.Attributes.ActualColor ?? data.NativeEComShopItem.Colour,
@@ -544,7 +544,7 @@ public class State_NativeEComItemDetails : GameState
         
         if (buyableItem.IsAvailable())
         {
-            if (User.HasLinkedNativeEComAccount)
+            if (Services.User.HasLinkedNativeEComAccount)
             {
                 CreateNativeEComOrderForItemWithId(buyableItem.ItemId);
             }
@@ -648,9 +648,9 @@ public class State_NativeEComItemDetails : GameState
             Panel.SetNativeEComLoginButtonLock(true);
 
             await GARRAREX.Services.NativeECom.LinkAccount(accessCode);
-            await User.RefreshNativeEComAccountLinkStatus();
+            await Services.User.RefreshNativeEComAccountLinkStatus();
 
-            if (!User.HasLinkedNativeEComAccount)
+            if (!Services.User.HasLinkedNativeEComAccount)
             {
                 Panel.SetNativeEComLoginButtonLock(false);
 

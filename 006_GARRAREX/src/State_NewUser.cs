@@ -47,7 +47,7 @@ public class State_NewUser : StateWithStateMachine
 		base.OnEnter();
 
 		LoadCompleteStart("Load.Completed", "State_NewUser.Load");
-		Configuration.TryToRevertFrameRate();
+		Services.Configuration.TryToRevertFrameRate();
 
 		UIManager.NotificationManager.Lock(this);
 		HandleConfiguration();
@@ -71,7 +71,7 @@ public class State_NewUser : StateWithStateMachine
 		{
 			// With this flag set the remote order is never read, and the built-in default order is
 			// always used.
-			if (Configuration.HasValue("skip_email_verification"))
+			if (Services.Configuration.HasValue("skip_email_verification"))
 			{
 				InitialiseDefaultStateOrderConfig();
 			}

@@ -70,7 +70,7 @@ public class State_NewUserReward : GameState
 
 		Panel.Init();
 
-		Configuration.GetValue("SignUpReward", out SignUpReward signUpRewardData);
+		Services.Configuration.GetValue("SignUpReward", out SignUpReward signUpRewardData);
 		foreach (SignUpReward.Reward reward in signUpRewardData.rewards)
 		{
 			Panel.AddRewardItem(reward.imageUri, textLabel: Localisation.GetText(reward.textKey));

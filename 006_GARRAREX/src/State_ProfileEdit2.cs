@@ -813,7 +813,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 			data = new ProfileSelectableData<EditableStreamData>(id, "EditStream", Brivator.Localisation.GetText(ZString.Format("Stream_{0}", id)), ProfileShared.StreamSize, 3);
 
 			Config.Profile configData;
-			Configuration.GetValue("Profile", out configData);
+			Services.Configuration.GetValue("Profile", out configData);
 
 			EditableStreamData streamData = new EditableStreamData()
 			{
@@ -911,7 +911,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 	private List<ShopItem> CleanListOfItems(ButtonTypes type, List<ShopItem> items)
 	{
 		Config.Profile configProfile;
-		Configuration.GetValue("Profile", out configProfile);
+		Services.Configuration.GetValue("Profile", out configProfile);
 
 		string[] restricted = null;
 		if (configProfile.RestrictedIds.TryGetValue(type.ToString(), out restricted))
@@ -955,7 +955,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 	private List<ProfileBaseSelectableData> CreateDropDownData(List<ShopItem> mainItemList, string type, CellDataCreator createCellData, string currentSelection, out int snapIndex, int index = 0)
 	{
 		Config.Profile config;
-		Configuration.GetValue("Profile", out config);
+		Services.Configuration.GetValue("Profile", out config);
 
 		int snap = 0;
 		string[] tags = null;

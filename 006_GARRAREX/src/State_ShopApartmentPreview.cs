@@ -93,7 +93,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
             {
                 // Only the owned case is applied here, e.g. after a purchase made while suspended.
                 // The full state is rebuilt only by RefreshUI.
-                if (User.IsItemOwned(m_Data.PreviewItem, false))
+                if (Services.User.IsItemOwned(m_Data.PreviewItem, false))
                 {
                     m_Panel.SetOwned(true);
                     m_Panel.SetBtnPurchaseInteractable(false);
@@ -199,7 +199,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
         m_Panel.SetDescription(item.Description);
         // Locked only when the player is below the item level, e.g. player level 9 with item level
         // 10. At level 10 it is unlocked.
-        var levelLocked = User.XPLevel < item.Level;
+        var levelLocked = Services.User.XPLevel < item.Level;
 
         // Price display precedence is view-only first, then level lock, then the normal price.
         if (m_Data.ViewingOnly)
@@ -218,7 +218,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
         m_Panel.SetDisplayTag(item);
         m_BundleId = BundlesService.IsApartmentInBundle(item.ID);
 
-        bool ownsIt = User.IsItemOwned(item, false);
+        bool ownsIt = Services.User.IsItemOwned(item, false);
         m_Panel.SetOwned(ownsIt);
         // Purchase is enabled only when none of owned, level-locked, view-only or hidden applies.
         m_Panel.SetBtnPurchaseInteractable(!(ownsIt || levelLocked || m_Data.ViewingOnly || item.Hidden));
@@ -389,7 +389,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
         {
             // Subscription items go to the subscription flow for non-subscribers instead of being
             // bought.
-            if (m_Data.PreviewItem.Subscription && !User.IsSubscribed)
+            if (m_Data.PreviewItem.Subscription && !Services.User.IsSubscribed)
             {
                 var location = State_Subscription.eEntryLocation.Shop;
                 var data = new State_Subscription.AttachSubscriptionData(location);

@@ -220,7 +220,7 @@ public class State_ShopBaseItemDetail : State
             if (Apartment.AreaId > 0)
             {
                 Dictionary<string, object> configDictionary;
-                Configuration.GetValue("AreaPurchaseScopes", out configDictionary);
+                Services.Configuration.GetValue("AreaPurchaseScopes", out configDictionary);
 
                 if (configDictionary != null)
                 {

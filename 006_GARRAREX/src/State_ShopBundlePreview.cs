@@ -136,7 +136,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
             {
                 // The bundle may have been bought in a state pushed on top. This only ever marks
                 // it owned and never clears ownership.
-                if (User.IsItemOwned(m_AttachmentData.PreviewItem))
+                if (Services.User.IsItemOwned(m_AttachmentData.PreviewItem))
                 {
                     m_Panel.SetOwned(true);
                     m_Panel.SetBtnPurchaseInteractable(false);
@@ -195,7 +195,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
         m_Panel.SetTitle(m_AttachmentData.PreviewItem.Name);
         // Below the item's level, the lock replaces the price and purchase stays disabled;
         // ownership disables it too.
-        var isLevelLocked = User.XPLevel < m_AttachmentData.PreviewItem.Level;
+        var isLevelLocked = Services.User.XPLevel < m_AttachmentData.PreviewItem.Level;
         if (isLevelLocked)
         {
             m_Panel.SetLevelLocked(m_AttachmentData.PreviewItem);
@@ -205,7 +205,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
             m_Panel.SetPrice(m_AttachmentData.PreviewItem);
         }
 
-        var isOwned = User.IsItemOwned(m_AttachmentData.PreviewItem);
+        var isOwned = Services.User.IsItemOwned(m_AttachmentData.PreviewItem);
 
         m_Panel.SetOwned(isOwned);
         m_Panel.SetBtnPurchaseInteractable(!isOwned && !isLevelLocked);
@@ -389,7 +389,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
         if (m_AttachmentData?.PreviewItem == null) return;
 
         // Unsubscribed users are sent to the subscription screen, and no purchase starts.
-        if (m_AttachmentData.PreviewItem.Subscription && !User.IsSubscribed)
+        if (m_AttachmentData.PreviewItem.Subscription && !Services.User.IsSubscribed)
         {
             Services.GameStateManager.Push<State_Subscription>(new State_Subscription.AttachSubscriptionData(State_Subscription.eEntryLocation.Shop));
             return;

@@ -42,7 +42,7 @@ public class State_TravelOpen : State_TravelBase
   {
     base.AttachData(obj);
     GARRAREX.ConfigurationClasses.Travel travelConfig;
-    Configuration.GetValue<GARRAREX.ConfigurationClasses.Travel>("Travel", out travelConfig);
+    Services.Configuration.GetValue<GARRAREX.ConfigurationClasses.Travel>("Travel", out travelConfig);
     this.m_OpenApartmentsData = travelConfig.OpenApartments;
     // A string in ExtraData is a deeplink path. OnEnter then skips the category tabs and opens
     // that area's apartment list directly.
@@ -241,7 +241,7 @@ public class State_TravelOpen : State_TravelBase
     // Featured, Favourites and History show a blocking popup that their loaded callbacks pop. Top
     // 20 and public apartments only use the spinner.
     this.m_Popup = PopupController.ShowLoading(GARRAREX.LocalisationKeys.PleaseWait.Localise(), GARRAREX.LocalisationKeys.SfsWaitRequestRoomList.Localise());
-    if (Configuration.GetValue<string>("featured_apartments", out string featuredJson))
+    if (Services.Configuration.GetValue<string>("featured_apartments", out string featuredJson))
     {
       // The config value arrives URL-encoded and must be decoded before JSON parsing.
       featuredJson = WebUtility.UrlDecode(featuredJson);

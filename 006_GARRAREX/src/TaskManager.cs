@@ -533,7 +533,7 @@ public static class TaskManager
         if (data == null || data.GetValidEntry("rewards", out Dictionary<string, object> rewards) == false)
             return;
 
-        User.UpdateBalance(rewards);
+        Services.User.UpdateBalance(rewards);
 
         if (rewards.GetValidEntry("xp", out Dictionary<string, object> xp))
         {
@@ -541,14 +541,14 @@ public static class TaskManager
         }
 
         if (rewards.GetValidEntry("items", out string[] inventory))
-            User.UpdateInventoryItems(inventory);
+            Services.User.UpdateInventoryItems(inventory);
     }
 
     private static async UniTask ProcessDeveloperOptions()
     {
-        await User.WaitForProfileToBeLoadedAsync();
+        await Services.User.WaitForProfileToBeLoadedAsync();
 
-        if (User.DeveloperAccount)
+        if (Services.User.DeveloperAccount)
         {
             RegisterActions();
         }

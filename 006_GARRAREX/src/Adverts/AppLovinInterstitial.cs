@@ -162,7 +162,7 @@ namespace Adverts
             }
 
             //Checks if the user is subscribed
-            if (User.IsSubscribed)
+            if (Services.User.IsSubscribed)
             {
                 Debug.Log($"User Is Subscribed, not loading interstitial");
                 return false;
@@ -203,7 +203,7 @@ namespace Adverts
             if (!Services.AdvertManager.IsValidPlatform())
                 return false;
 
-            if (User.IsSubscribed)
+            if (Services.User.IsSubscribed)
             {
                 Debug.Log($"User Is Subscribed, not showing interstitial");
                 return false;
@@ -304,7 +304,7 @@ namespace Adverts
             // CreatedDT is read as seconds after 1970-01-01. With a threshold of 7, an account 6.9
             // days old is new. A threshold of 0 blocks only when the creation time lies after the
             // server time.
-            DateTime dt = (new DateTime(1970, 1, 1)).AddSeconds(User.CreatedDT);
+            DateTime dt = (new DateTime(1970, 1, 1)).AddSeconds(Services.User.CreatedDT);
             double result = (currentServerDT - dt).TotalDays;
             Debug.Log("Account age in days is " + result);
             Debug.Log("Days since account creation config is " + daysSinceAccountCreationThreshold);

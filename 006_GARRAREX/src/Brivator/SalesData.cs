@@ -119,7 +119,7 @@ namespace Brivator
                         if (!shopItem.Hidden)
                         {
                             if (string.IsNullOrEmpty(shopItem.SubcategoryAsString) == false &&
-                                User.IsItemOwned(shopItem) == false)
+                                Services.User.IsItemOwned(shopItem) == false)
                             {
                                 SetSalesTypes(shopItem);
                             }

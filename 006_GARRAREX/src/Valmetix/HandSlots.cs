@@ -181,7 +181,7 @@ namespace Valmetix
 
                 foreach (IItemPickerItem candidate in items)
                 {
-                    if (candidate != null && candidate.ID == id && (allowUnowned || User.IsItemOwned(candidate, true)))
+                    if (candidate != null && candidate.ID == id && (allowUnowned || Services.User.IsItemOwned(candidate, true)))
                     {
                         equipped[slot] = candidate;
                         break;

@@ -320,61 +320,61 @@ namespace Norravik.Graphics
 		void GetRestrictedEntryValues()
 		{
 			// Default settings
-			if (!Configuration.GetValue<bool>("avakin.msaa_enabled", out QualitySettingsConfig.msaaEnabled))
+			if (!Services.Configuration.GetValue<bool>("avakin.msaa_enabled", out QualitySettingsConfig.msaaEnabled))
 			{
 				QualitySettingsConfig.msaaEnabled = true;
 			}
 
-			if (!Configuration.GetValue<int>("avakin.msaa_samples", out QualitySettingsConfig.msaaSamples))
+			if (!Services.Configuration.GetValue<int>("avakin.msaa_samples", out QualitySettingsConfig.msaaSamples))
 			{
 				QualitySettingsConfig.msaaSamples = 4;
 			}
 
-			if (!Configuration.GetValue<int>("avakin.max_shader_lod", out QualitySettingsConfig.maxShaderLOD))
+			if (!Services.Configuration.GetValue<int>("avakin.max_shader_lod", out QualitySettingsConfig.maxShaderLOD))
 			{
 				QualitySettingsConfig.maxShaderLOD = 301;
 			}
 
-			if (!Configuration.GetValue<int>("avakin.max_shininess_level", out QualitySettingsConfig.maxShininessLevel))
+			if (!Services.Configuration.GetValue<int>("avakin.max_shininess_level", out QualitySettingsConfig.maxShininessLevel))
 			{
 				QualitySettingsConfig.maxShininessLevel = 2;
 			}
 
-			if (!Configuration.GetValue<int>("avakin.max_quality_level", out QualitySettingsConfig.maxQualityLevel))
+			if (!Services.Configuration.GetValue<int>("avakin.max_quality_level", out QualitySettingsConfig.maxQualityLevel))
 			{
 				QualitySettingsConfig.maxQualityLevel = 2;
 			}
 
-			if (!Configuration.GetValue<int>("avakin.min_balanced_memory_level", out QualitySettingsConfig.minBalancedMemoryLevel))
+			if (!Services.Configuration.GetValue<int>("avakin.min_balanced_memory_level", out QualitySettingsConfig.minBalancedMemoryLevel))
 			{
 				QualitySettingsConfig.minBalancedMemoryLevel = 3;
 			}
 
-			if (!Configuration.GetValue<int>("avakin.min_balanced_gpu_level", out QualitySettingsConfig.minBalancedGPULevel))
+			if (!Services.Configuration.GetValue<int>("avakin.min_balanced_gpu_level", out QualitySettingsConfig.minBalancedGPULevel))
 			{
 				QualitySettingsConfig.minBalancedGPULevel = 2;
 			}
 
-			if (!Configuration.GetValue<int>("avakin.min_enhanced_memory_level", out QualitySettingsConfig.minEnhancedMemoryLevel))
+			if (!Services.Configuration.GetValue<int>("avakin.min_enhanced_memory_level", out QualitySettingsConfig.minEnhancedMemoryLevel))
 			{
 				QualitySettingsConfig.minEnhancedMemoryLevel = 5;
 			}
 
-			if (!Configuration.GetValue<int>("avakin.min_enhanced_gpu_level", out QualitySettingsConfig.minEnhancedGPULevel))
+			if (!Services.Configuration.GetValue<int>("avakin.min_enhanced_gpu_level", out QualitySettingsConfig.minEnhancedGPULevel))
 			{
 				QualitySettingsConfig.minEnhancedGPULevel = 4;
 			}
 
-			if (!Configuration.GetValue<bool>("avakin.force_max_quality_level", out QualitySettingsConfig.forceMaxQualityLevel))
+			if (!Services.Configuration.GetValue<bool>("avakin.force_max_quality_level", out QualitySettingsConfig.forceMaxQualityLevel))
 			{
 				QualitySettingsConfig.forceMaxQualityLevel = false;
 			}
 
 			// If PowerSaving config is missing, no frame rate cap levels are used (0).
-			Configuration.GetValue<PowerSaving>("PowerSaving", out var PowerSavingConfig); // get all powersaving config data
+			Services.Configuration.GetValue<PowerSaving>("PowerSaving", out var PowerSavingConfig); // get all powersaving config data
 			QualitySettingsConfig.capFramerateLevels =  PowerSavingConfig != null ? PowerSavingConfig.LimitFrameRate.Levels : 0;
 
-			Configuration.GetValue<Dictionary<string, object>>("AvakinGraphics", out var avakinGraphicsConfig);
+			Services.Configuration.GetValue<Dictionary<string, object>>("AvakinGraphics", out var avakinGraphicsConfig);
 			if (avakinGraphicsConfig.GetValidEntry("avakin.avakin_settings_override",
 				out Dictionary<string, object> valmetixSettingsOverrideConfig, null) &&
 				valmetixSettingsOverrideConfig != null)
@@ -480,7 +480,7 @@ namespace Norravik.Graphics
 		/// </summary>
 		public void ProcessBlacklistDevice()
 		{
-			if (!Configuration.GetValue(RestrictedEntryKeys.Blacklist, out Dictionary<string, object> config))
+			if (!Services.Configuration.GetValue(RestrictedEntryKeys.Blacklist, out Dictionary<string, object> config))
 			{
 				LogService.LogWarning("No Blacklist found in Restricted Entry");
 				return;

@@ -750,7 +750,7 @@ namespace States.Marketplace
 	        // Reverts only an unowned current item, only when prices may be shown, and only for a
 	        // different subcategory. A preview in the same subcategory is replaced by the new
 	        // equip.
-	        if (!User.IsItemOwned(currentItem, true) && 
+	        if (!Services.User.IsItemOwned(currentItem, true) && 
 	            _marketplaceDataHolder.PriceDisplayType != ItemPickerData.PriceDisplay.Never && // "HidePrice"
 	            subcat != itemSubcat)
 	        {
@@ -816,7 +816,7 @@ namespace States.Marketplace
 		        if (_marketplaceDataHolder.PriceDisplayType != ItemPickerData.PriceDisplay.Always)
 		        {
 			        // Equip all items in the set when purchasing the max bundle
-			        if (User.IsItemOwned(item, true)
+			        if (Services.User.IsItemOwned(item, true)
 			            || _marketplaceDataHolder.PriceDisplayType == ItemPickerData.PriceDisplay.Never)
 			        {
 				        _marketplaceDataHolder.Equip(true, item);

@@ -342,13 +342,13 @@ namespace UI.Framework
                     // restores the hiding from the seating-node setting.
                     if (lockState)
                     {
-                        NodeManager.HideNodes(false);
-                        NodeManager.SetAllNodesActive(false);
+                        GARRAREX.Services.NodeManager.HideNodes(false);
+                        GARRAREX.Services.NodeManager.SetAllNodesActive(false);
                     }
                     else
                     {
-                        NodeManager.HideNodes(!LifeSettings.ShowSeatingNodes);
-                        NodeManager.SetAllNodesActive(true);
+                        GARRAREX.Services.NodeManager.HideNodes(!LifeSettings.ShowSeatingNodes);
+                        GARRAREX.Services.NodeManager.SetAllNodesActive(true);
                     }
                     break;
                 case AvatarSelect:

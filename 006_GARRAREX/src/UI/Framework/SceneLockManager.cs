@@ -27,8 +27,8 @@ namespace UI.Framework
 
             UILiveHUD.Display(false);
             
-            NodeManager.HideNodes(false);
-            NodeManager.SetAllNodesActive(false);
+            GARRAREX.Services.NodeManager.HideNodes(false);
+            GARRAREX.Services.NodeManager.SetAllNodesActive(false);
 
             LifeClient.StopAvatar();
             LifeClient.LiveAvatar.InputHandler.AllowInput(false, eInputLock.Default);
@@ -55,8 +55,8 @@ namespace UI.Framework
             
             UILiveHUD.Display(true);
             
-            NodeManager.HideNodes(!LifeSettings.ShowSeatingNodes);
-            NodeManager.SetAllNodesActive(true);
+            GARRAREX.Services.NodeManager.HideNodes(!LifeSettings.ShowSeatingNodes);
+            GARRAREX.Services.NodeManager.SetAllNodesActive(true);
             
             LifeClient.LiveAvatar.InputHandler.AllowInput(true, eInputLock.Default);
 

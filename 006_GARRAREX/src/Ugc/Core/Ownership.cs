@@ -114,7 +114,7 @@ namespace Ugc.Core
             // A missing config block or key leaves the feature enabled. A value that is not a bool
             // disables it.
             var dominiisEnabled = true;
-            if (Configuration.GetValue("Avacraft", out Dictionary<string, object> config) &&
+            if (Services.Configuration.GetValue("Avacraft", out Dictionary<string, object> config) &&
                 config.TryGetValue("dominii_enabled", out var dominiiEnabledEntry))
             {
                 dominiisEnabled = dominiiEnabledEntry is bool enabled && enabled;

@@ -248,7 +248,7 @@ namespace GARRAREX.WebService.Session
                 save = true;
             }
             
-            if (!LoginConvertEventSent && PreId != User.UserID)
+            if (!LoginConvertEventSent && PreId != Services.User.UserID)
             {
                 LogService.Log("UpdatePreregisterData - pre_id doesn't match user id - trigger metric", Color.magenta);
                 new LoginConvertPreId().Send();
@@ -257,9 +257,9 @@ namespace GARRAREX.WebService.Session
                 save = true;
             }
 
-            if (UserId == 0 || (UserId != 0 && UserId != User.UserID))
+            if (UserId == 0 || (UserId != 0 && UserId != Services.User.UserID))
             {
-                UserId = User.UserID;
+                UserId = Services.User.UserID;
                 LogService.Log($"UpdatePreregisterData - updated store user id: {UserId}", Color.magenta);
                 save = true;
             }

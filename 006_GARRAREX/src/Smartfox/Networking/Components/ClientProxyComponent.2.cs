@@ -198,10 +198,10 @@ namespace Smartfox.Networking.Components{
 			// Balances and items are separate optional entries, and either one can be applied
 			// without the other.
 			if( lAction.m_Params.GetValidEntry( "balance", out Dictionary<string,object> balances, null ) )
-				User.UpdateBalance( balances );
+				Services.User.UpdateBalance( balances );
 
 			if( lAction.m_Params.GetValidEntry( "items", out string[] items, null ) )
-				User.UpdateInventoryItems( items );
+				Services.User.UpdateInventoryItems( items );
 
 			yield break;
 		}

@@ -304,14 +304,14 @@ namespace Smartfox.Networking.Components
             };
             
             //check if we need to use the adsAgeGate before loading the ad
-            Configuration.GetValue<ConfigurationClasses.AdsAgeGate>("AdsAgeGate", out var gate);
+            Services.Configuration.GetValue<ConfigurationClasses.AdsAgeGate>("AdsAgeGate", out var gate);
             // The gate is considered only while it is enabled and the user has not passed it yet.
             // Reaching either the total session count or the ads session count is enough to show
             // it.
-            if (gate.Enabled && User.AdsAgeGateChecked == false)
+            if (gate.Enabled && Services.User.AdsAgeGateChecked == false)
             {
                 if (UserStats.SessionCount >= gate.show_condition.total_sessions || 
-                    User.GetPastAdsSessionCount() >= gate.show_condition.ads_sessions)
+                    Services.User.GetPastAdsSessionCount() >= gate.show_condition.ads_sessions)
                 {
                     // Shows the age gate instead of the advert. The advert state is not pushed and
                     // the id is not tracked; once the gate finishes it only sends the reload ref

@@ -654,7 +654,7 @@ namespace Smartfox.Networking.Components
 
 			var shopItem = shopItemFuture.Get();
 
-			var configHolder = User.CurrentConfig;
+			var configHolder = Services.User.CurrentConfig;
 			string desiredGender = configHolder.Config.Gender;
 			var livingAvakinController = LifeClient.LiveAvatar.Avakin;
 			AvakinConfig config;
@@ -739,7 +739,7 @@ namespace Smartfox.Networking.Components
 		{
 			// Sorting a copy leaves User.Configs in its order. The matching config with the lowest
 			// RootId wins. When none match, a new default config of that gender is built.
-			List<ConfigHolder> allConfigs = new List<ConfigHolder>(User.Configs);
+			List<ConfigHolder> allConfigs = new List<ConfigHolder>(Services.User.Configs);
 			allConfigs.Sort((x, y) =>
 			{
 				return x.RootId.CompareTo(y.RootId);
@@ -768,9 +768,9 @@ namespace Smartfox.Networking.Components
 			{
 				BaseConfig lOutfitConfig = new BaseConfig();
 				lOutfitConfig.Initialise(outfitID, outfitJWT);
-				User.CurrentConfig.Config.ApplyOutfit(lOutfitConfig);
+				Services.User.CurrentConfig.Config.ApplyOutfit(lOutfitConfig);
 
-				User.UpdateAndSaveConfigsAsync(User.CurrentConfig.Config, User.CurrentConfig).Forget();
+				Services.User.UpdateAndSaveConfigsAsync(Services.User.CurrentConfig.Config, Services.User.CurrentConfig).Forget();
 			}
 
 			yield break;

@@ -349,9 +349,9 @@ namespace Smartfox.Networking.Components
             var tasks = new List<UniTask>
             {
                 LoadProfile(),
-                User.GetOwnedItemListAsync(),
+                Services.User.GetOwnedItemListAsync(),
                 LifeClient.UpdateSfsLoginTokenAsync(),
-                User.LoadRootOutfitConfigsAsync()
+                Services.User.LoadRootOutfitConfigsAsync()
             };
 
             // Progress counts only succeeded tasks. For example, 3 of 4 done shows 75 percent.
@@ -372,10 +372,10 @@ namespace Smartfox.Networking.Components
             }
 
             // Uses the first config after the reload. First() throws if the list is empty.
-            ConfigHolder currentConfig = User.Configs.First();
+            ConfigHolder currentConfig = Services.User.Configs.First();
             if (currentConfig.IsValid)
             {
-                User.UpdateCurrentConfig(currentConfig);
+                Services.User.UpdateCurrentConfig(currentConfig);
 
                 FrontendController.FrontEndAvatar.Avakin.SetConfig(currentConfig.Config, false);
                 // Regeneration is not awaited. The server is notified without waiting for the
@@ -412,7 +412,7 @@ namespace Smartfox.Networking.Components
                         ["user_data"] = profileDictionary
                     };
 
-                    User.LoadProfile(data);
+                    Services.User.LoadProfile(data);
 
                     // The name may have been set earlier in this flow, so listeners are told it
                     // changed.
@@ -446,7 +446,7 @@ namespace Smartfox.Networking.Components
 
             RootConfig rootConfig = new RootConfig(config)
                                     {
-                                        Id = User.CurrentConfig.RootId
+                                        Id = Services.User.CurrentConfig.RootId
                                     };
             Dictionary<string, object> rootDictionary = rootConfig.CreateJsonDictionary();
 
@@ -472,7 +472,7 @@ namespace Smartfox.Networking.Components
             OutfitConfig outfitConfig = new OutfitConfig(config)
                                         {
                                             RootId = rootConfig.Id,
-                                            Id = User.CurrentConfig.OutfitId
+                                            Id = Services.User.CurrentConfig.OutfitId
                                         };
             Dictionary<string, object> outfitDictionary = outfitConfig.CreateJsonDictionary();
 
@@ -502,7 +502,7 @@ namespace Smartfox.Networking.Components
                     "items", inventoryItemIds.ToArray()
                 },
                 {
-                    "user_id", User.UserID
+                    "user_id", Services.User.UserID
                 }
             });
         }

@@ -163,7 +163,7 @@ namespace Smartfox.Networking.Components.UI
 
             if (m_SetupData != null)
             {
-                ConfigHolder holder = User.CurrentConfig;
+                ConfigHolder holder = Services.User.CurrentConfig;
 
                 if (m_RequiresDressingRoom)
                 {
@@ -352,7 +352,7 @@ namespace Smartfox.Networking.Components.UI
 
         private static ItemPickerSetupData GenerateItemPickerSetupData(List<ShopItem> shopList)
         {
-	        var currentConfigHolder = User.CurrentConfig;
+	        var currentConfigHolder = Services.User.CurrentConfig;
 	        // Cloned so later edits to the avatar leave the snapshot used for reverting and change
 	        // checks as it was.
 	        m_InitialConfig = currentConfigHolder.Config.Clone();
@@ -511,7 +511,7 @@ namespace Smartfox.Networking.Components.UI
 
         private static AvakinConfig GetCorrectConfig(string desiredGender)
         {
-            var sortedConfigs = new List<ConfigHolder>(User.Configs);
+            var sortedConfigs = new List<ConfigHolder>(Services.User.Configs);
             // Sorting by RootId makes the pick repeatable: the matching config with the lowest
             // RootId wins. The stored config is returned, not a clone. If none matches, a new
             // config for that gender is built.
@@ -542,7 +542,7 @@ namespace Smartfox.Networking.Components.UI
 	        // to buy are offered.
 	        if (confirmRequirement == ConfirmRequirement.own || confirmRequirement == ConfirmRequirement.offerOwn)
 	        {
-		        if (User.IsItemOwned(lItem))
+		        if (Services.User.IsItemOwned(lItem))
 			        return false;
 	        }
 
@@ -613,7 +613,7 @@ namespace Smartfox.Networking.Components.UI
 
         private bool IsItemOwned()
         {
-            return m_SelectedItem != null && User.IsItemOwned(m_SelectedItem);
+            return m_SelectedItem != null && Services.User.IsItemOwned(m_SelectedItem);
         }
 
         private bool IsItemWorn()

@@ -199,7 +199,7 @@ namespace Smartfox.Networking.Components.UI
 						if( settings.Reward.HasItemList && updateOwnedItems )
 						{
 							// We've awarded a new item so we need to update the list
-							User.GetOwnedItemList();
+							Services.User.GetOwnedItemList();
 						}					
 						
 						panelAwardItem.SetupPanel( panelID, action.m_ID, settings );
@@ -987,7 +987,7 @@ namespace Smartfox.Networking.Components.UI
             // gender is used. For example, for a female player with giftIds ["a","b"], where "a"
             // is male and "b" female, "b" is chosen. Items that fail to load are skipped. If
             // nothing matches, ShopItemId stays null.
-            var isFemale = User.CurrentConfig.Config.IsFemale;
+            var isFemale = Services.User.CurrentConfig.Config.IsFemale;
             foreach (var data in goalsData) {
                 data.GetValidEntry<int>("targetCount", out int giftCount);
 
