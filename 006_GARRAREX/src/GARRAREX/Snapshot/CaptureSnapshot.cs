@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cysharp.Text;
-using DeviceIdentifier;
+using static DeviceIdentifier;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.IAP;
 using GARRAREX.Utils.Extensions;

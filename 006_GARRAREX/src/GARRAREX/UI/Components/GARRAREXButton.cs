@@ -12,7 +12,7 @@ using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static GARRAREX.Dependency.iGARRAREXComponentID;
+using static GARRAREX.iGARRAREXComponentID;
 using static UnityEngine.UI.Button;
 using static GARRAREX.Testing.GARRAREXComponent;
 using UnityEngine.Events;

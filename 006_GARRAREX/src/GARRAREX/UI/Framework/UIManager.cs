@@ -1426,7 +1426,7 @@ namespace GARRAREX.UI.Framework
             if (!DeviceIdentifier.HasInfo())
                 return false;
 
-            if (DeviceIdentifier.Info.AverageLevel < eDeviceLevel.High)
+            if (DeviceIdentifier.Info.AverageLevel < DeviceIdentifier.eDeviceLevel.High)
                 return false;
 
             return Services.QualitySettingsController.Level >= 1;

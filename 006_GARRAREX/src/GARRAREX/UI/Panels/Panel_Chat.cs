@@ -210,7 +210,7 @@ namespace GARRAREX.UI.Panels
             // Re-applying the current mode instantly recomputes the top offset from
             // LifeSettings.ChatPanelSize once the settings state closes. state_name is read only
             // for this event.
-            if (e == GARRAREX.Tech.Utils.BroadcastEvent.OnStatePopEnded && data["state_name"].Equals(nameof(State_MainMenu.State_Settings)))
+            if (e == GARRAREX.Tech.Utils.BroadcastEvent.OnStatePopEnded && data["state_name"].Equals(nameof(State_Settings)))
             {
                 SlidePanel(m_chatMode == eChatMode.Minimise, instant: true, forceMove: true);
             }
