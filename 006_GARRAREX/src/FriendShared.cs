@@ -243,7 +243,7 @@ public class FriendShared
     public static void SendMessage(Friend friend)
     {
         var contact = new List<string>() { friend.DratavanID };
-        GameStateManager.Push<State_MailNewMessage>(contact);
+        Services.GameStateManager.Push<State_MailNewMessage>(contact);
     }
 
     /// <summary>
@@ -263,7 +263,7 @@ public class FriendShared
             return eActionState.LimitHit;
         }
 
-        GameStateManager.Push<State_MailNewMessage>(contacts);
+        Services.GameStateManager.Push<State_MailNewMessage>(contacts);
 
         return eActionState.Success;
     }
@@ -365,10 +365,10 @@ public class FriendShared
             return eActionState.Unable;
         }
 
-        bool isFavourite = User.FavouriteFriends.Contains(friend.DratavanID);
+        bool isFavourite = Services.User.FavouriteFriends.Contains(friend.DratavanID);
 
         // Any false result from UpdateFavourites is reported as LimitHit.
-        if (!User.UpdateFavourites(friend.DratavanID)) //whenever favourites are updated, they get notified in various places (profile panel)
+        if (!Services.User.UpdateFavourites(friend.DratavanID)) //whenever favourites are updated, they get notified in various places (profile panel)
         {
             return eActionState.LimitHit;
         }
@@ -437,7 +437,7 @@ public class FriendShared
                         // UserEntry.Push runs once, and only if any update reported a change.
                         for (int i = 0; i < friends.Count; i++)
                         {
-                            if (User.UpdateFavourites(friends[i].DratavanID, true))
+                            if (Services.User.UpdateFavourites(friends[i].DratavanID, true))
                                 clearFav = true;
                         }
 

@@ -25,6 +25,7 @@ using SRF;
 using UnityEngine;
 using Random = System.Random;
 using TutorialManager = GARRAREX.Tutorial.TutorialManager;
+using Main = GARRAREX.Main;
 
 /// <summary>
 /// Game state for the main menu. It builds a fixed, ordered list of checks and pop-ups and runs
@@ -96,9 +97,9 @@ public class State_FrontEnd : GameStateWithStateMachine
 	/// </summary>
 	public static void PushIfNotExisting()
 	{
-		if (!GameStateManager.HasState<State_FrontEnd>())
+		if (!Services.GameStateManager.HasState<State_FrontEnd>())
 		{
-			GameStateManager.Push<State_FrontEnd>();
+			Services.GameStateManager.Push<State_FrontEnd>();
 		}
 	}
 
@@ -505,7 +506,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		if (Keychain.IsExternalStorageAvailable())
 		{
-			if (LoginHandler.HasValidGARRAREXData) // If no data, now is legacy signup, and we don't want to back that up.
+			if (Services.LoginHandler.HasValidGARRAREXData) // If no data, now is legacy signup, and we don't want to back that up.
 			{
 				yield return BackupGARRAREXTokenCoroutine();
 			}
@@ -549,7 +550,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 					UIManager.Pop(m_NeverAskPopup);
 					m_NeverAskPopup = null;
 				}
-				LoginHandler.SaveGARRAREXTokenToBackup();
+				Services.LoginHandler.SaveGARRAREXTokenToBackup();
 				ExitPermissionsCoroutine();
 			}
 				break;
@@ -669,9 +670,9 @@ public class State_FrontEnd : GameStateWithStateMachine
 		if (!string.IsNullOrEmpty(maintenanceId))
 		{
 			// Unregistering needs the push token. Without one, this waits for the token event.
-			if (!string.IsNullOrEmpty(PushwooshNotificator.PushToken))
+			if (!string.IsNullOrEmpty(Services.PushwooshNotificator.PushToken))
 			{
-				UnregisterMaintenance(maintenanceId, PushwooshNotificator.PushToken);
+				UnregisterMaintenance(maintenanceId, Services.PushwooshNotificator.PushToken);
 			}
 			else
 			{
@@ -771,12 +772,12 @@ public class State_FrontEnd : GameStateWithStateMachine
 		{
 			Reward rewardData = new Reward(response[0]);
 
-			GameStateManager.Push<State_NewUserReward>(rewardData);
+			Services.GameStateManager.Push<State_NewUserReward>(rewardData);
 		}
 
 		yield return null;
 
-		yield return new WaitUntil(() => { return !GameStateManager.HasState<State_NewUserReward>(); });
+		yield return new WaitUntil(() => { return !Services.GameStateManager.HasState<State_NewUserReward>(); });
 	}
 
 	private IEnumerator ProcessStore()
@@ -879,11 +880,11 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		LogPopupHandler(FrontEndActions.DailyTasks, "Processed",true);
 
-		GameStateManager.Push<State_DailyTask>();
+		Services.GameStateManager.Push<State_DailyTask>();
 
 		yield return null;
 
-		yield return new WaitUntil(() => !GameStateManager.HasState<State_DailyTask>());
+		yield return new WaitUntil(() => !Services.GameStateManager.HasState<State_DailyTask>());
 	}
 
 	private bool CanShowDailyTasks()
@@ -899,7 +900,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			return false;
 		}
 
-		if (GameStateManager.HasState<State_BeginTraveling>())
+		if (Services.GameStateManager.HasState<State_BeginTraveling>())
 		{
 			return false;
 		}
@@ -938,11 +939,11 @@ public class State_FrontEnd : GameStateWithStateMachine
 		{
 			LogPopupHandler(FrontEndActions.Changelog, "Processed",true);
 
-			GameStateManager.Push<State_Changelog>();
+			Services.GameStateManager.Push<State_Changelog>();
 
 			yield return null;
 
-			yield return new WaitUntil(() => { return !GameStateManager.HasState<State_Changelog>(); });
+			yield return new WaitUntil(() => { return !Services.GameStateManager.HasState<State_Changelog>(); });
 		}
 		else
 		{
@@ -957,7 +958,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			return false;
 		}
 
-		if (User.NewAccount || Services.TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
+		if (Services.User.NewAccount || Services.TutorialManager.CanTriggerNUX(Tutorial.TutorialManager.TutorialNUX.NUX_Frontend))
 		{
 			return false;
 		}
@@ -976,7 +977,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		}
 
 		// We never want nuX to triggere before this has appeared
-		if (User.NewAccount || IsFTUETutorialActive())
+		if (Services.User.NewAccount || IsFTUETutorialActive())
 		{
 			LogPopupHandler(FrontEndActions.OnDemandInitial, "Disabled - Tutorial is Active", false);
 			m_FrontEndActionQueue.Remove(FrontEndActions.OnDemandInitial);
@@ -984,10 +985,10 @@ public class State_FrontEnd : GameStateWithStateMachine
 		}
 
 		// There is no timeout: the pass waits here until the on-demand manager has loaded.
-		yield return new WaitUntil(() => Main.OnDemandManager.IsLoaded);
+		yield return new WaitUntil(() => Services.Main.OnDemandManager.IsLoaded);
 		FrontendBlockingDeeplinks = false; // We don't want to block this because it is blocking resurrection
 		LogPopupHandler(FrontEndActions.OnDemandInitial, "Processed", true);
-		Main.OnDemandManager.ShowPlacement(OnDemandManager.ePlacement.Initial);
+		Services.Main.OnDemandManager.ShowPlacement(OnDemandManager.ePlacement.Initial);
 
 		yield return new WaitUntil(() => { return !UIManager.IsActive<Panel_OnDemand>(); });
 		// Blocking is restored for the rest of the pass.
@@ -1004,17 +1005,17 @@ public class State_FrontEnd : GameStateWithStateMachine
 		}
 
 		// We never want nuX to triggere before this has appeared
-		if (User.NewAccount || IsFTUETutorialActive())
+		if (Services.User.NewAccount || IsFTUETutorialActive())
 		{
 			LogPopupHandler(FrontEndActions.OnDemandAppLaunch, "Disabled - Tutorial is Active", false);
 			m_FrontEndActionQueue.Remove(FrontEndActions.OnDemandAppLaunch);
 			yield break;
 		}
 
-		yield return new WaitUntil(() => Main.OnDemandManager.IsLoaded); // We want to wait a little extra here, because it can be blocked by a daily display
+		yield return new WaitUntil(() => Services.Main.OnDemandManager.IsLoaded); // We want to wait a little extra here, because it can be blocked by a daily display
 
 		LogPopupHandler(FrontEndActions.OnDemandAppLaunch, "Processed", true);
-		Main.OnDemandManager.ShowPlacement(OnDemandManager.ePlacement.AppLaunch);
+		Services.Main.OnDemandManager.ShowPlacement(OnDemandManager.ePlacement.AppLaunch);
 
 		// Don't need to block, as nothing is following
 		m_FrontEndActionQueue.Remove(FrontEndActions.OnDemandAppLaunch);
@@ -1112,15 +1113,15 @@ public class State_FrontEnd : GameStateWithStateMachine
 		// display turned off anyway.
 		if (FeedManager.Loaded == FeedManager.eLoaded.LOADED) 
 		{
-			if(GameStateManager.GetCurrentState<State_MarketFeed>() == null)
+			if(Services.GameStateManager.GetCurrentState<State_MarketFeed>() == null)
 			{
 				LogPopupHandler(FrontEndActions.MarketFeed, "Show", true);
 				yield return new WaitForSeconds(0.2f);
-				GameStateManager.Push<State_MarketFeed>(new State_MarketFeed.StateData(){m_ShowContinueButton = true, Scope = "frontend"}, GARRAREX.StateMachine.PushState.Overlay);
+				Services.GameStateManager.Push<State_MarketFeed>(new State_MarketFeed.StateData(){m_ShowContinueButton = true, Scope = "frontend"}, GARRAREX.StateMachine.PushState.Overlay);
 			}
 
 			yield return null;
-			yield return new WaitUntil(() => { return GameStateManager.GetCurrentState<State_MarketFeed>() == null; });
+			yield return new WaitUntil(() => { return Services.GameStateManager.GetCurrentState<State_MarketFeed>() == null; });
 		}
 
 		m_FrontEndActionQueue.Remove(FrontEndActions.MarketFeed);
@@ -1130,7 +1131,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 	private bool CanShowMarketFeed()
 	{
 		// Every refusal also drops MarketFeed from the queue.
-		if (User.NewAccount || !FeedManager.AutoDisplay)
+		if (Services.User.NewAccount || !FeedManager.AutoDisplay)
 		{
 			m_FrontEndActionQueue.Remove(FrontEndActions.MarketFeed);
 			return false;
@@ -1214,7 +1215,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 						else
 						{
 							request.ResponseData.GetValidEntry("user", out Dictionary<string, object> params_);
-							User.ProcessAgeData(params_);
+							Services.User.ProcessAgeData(params_);
 						}
 					}
 
@@ -1222,7 +1223,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 					// the wait loop below.
 					GDPRDataHandler.DeletePlayerDOB();
 					GDPRDataHandler.ShowAgeGateAtLogin = false;
-					GameStateManager.PopExact<State_AgeGating>();
+					Services.GameStateManager.PopExact<State_AgeGating>();
 				}
 			}
 		};
@@ -1231,11 +1232,11 @@ public class State_FrontEnd : GameStateWithStateMachine
 		// gone.
 		UIManager.TopBarManager.ToggleVisiblity("age_gating", false);
 
-		GameStateManager.Push<State_AgeGating>(data, GARRAREX.StateMachine.PushState.Exclusive);
+		Services.GameStateManager.Push<State_AgeGating>(data, GARRAREX.StateMachine.PushState.Exclusive);
 
 		yield return null;
 
-		while (GameStateManager.HasState<State_AgeGating>())
+		while (Services.GameStateManager.HasState<State_AgeGating>())
 		{
 			yield return null;
 		}
@@ -1274,11 +1275,11 @@ public class State_FrontEnd : GameStateWithStateMachine
 			yield break;
 		}
 
-		GameStateManager.Push<State_EmailVerificationSettings>(config.Frontend.DisplaySecurityInfo);
+		Services.GameStateManager.Push<State_EmailVerificationSettings>(config.Frontend.DisplaySecurityInfo);
 
 		yield return null;
 
-		yield return new WaitUntil(() => GameStateManager.GetCurrentState<State_EmailVerificationSettings>() == null);
+		yield return new WaitUntil(() => Services.GameStateManager.GetCurrentState<State_EmailVerificationSettings>() == null);
 		
 		// Marked as shown only after the screen has closed.
 		State_EmailVerificationSettings.HasShownEmailVerificationFrontEndScreen();
@@ -1289,7 +1290,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 	{
 		LogPopupHandler(FrontEndActions.ExitLoading, "Processed",  true);
 		yield return new WaitForSeconds(0);
-		if (!GameStateManager.HasState<State_BeginTraveling>()) { Main.ExitLoading(); }
+		if (!Services.GameStateManager.HasState<State_BeginTraveling>()) { Main.ExitLoading(); }
 	}
 
 	private void ProcessAutoProfileTaker()
@@ -1384,7 +1385,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			if (State_FTUETodoList.IsTutorialAvailable())
 			{
 				LogPopupHandler(FrontEndActions.FTUEAutoShow, "Processing", true);
-				GameStateManager.Push<State_FTUETodoList>();
+				Services.GameStateManager.Push<State_FTUETodoList>();
 				ClearFrontEndActionQueue();
 			}
 			else
@@ -1476,18 +1477,18 @@ public class State_FrontEnd : GameStateWithStateMachine
 	// It's messy to add checks this way, however a backup to ensure NUX is not conflicting with another process/panel
 	private static bool CanTodoNUXShowPopup()
 	{
-		return !GameStateManager.HasState<State_FTUETodoList>() &&
-		       !GameStateManager.HasState<State_Settings>() &&
-		       !GameStateManager.HasState<State_MysteryBox>() &&
-		       !GameStateManager.HasState<State_EarnCoins>() &&
-		       !GameStateManager.HasState<State_BuildMachine>() &&
+		return !Services.GameStateManager.HasState<State_FTUETodoList>() &&
+		       !Services.GameStateManager.HasState<State_Settings>() &&
+		       !Services.GameStateManager.HasState<State_MysteryBox>() &&
+		       !Services.GameStateManager.HasState<State_EarnCoins>() &&
+		       !Services.GameStateManager.HasState<State_BuildMachine>() &&
 		       !UIManager.GetActive<Panel_MarketFeed>();
 	}
 
 	private static void ShowFTUETodoListNUX(Action onClosed = null)
 	{
 		SpeechData data = new SpeechData(SpeechData.eSpeechType.Generic,
-			User.FTUETodoListTutorialStage == State_FTUETodoList.TutorialStage.None
+			Services.User.FTUETodoListTutorialStage == State_FTUETodoList.TutorialStage.None
 				? LocalisationKeys.FtueTodoNuxBodyNone.Localise()
 				: LocalisationKeys.FtueTodoNuxBodyAccepted.Localise(),
 			"NUX2_Welcome_Tour")
@@ -1495,24 +1496,24 @@ public class State_FrontEnd : GameStateWithStateMachine
 			OnAccept = () =>
 			{
 				UIManager.Pop<Panel_Speech>(true);
-				if (User.FTUETodoListTutorialStage != State_FTUETodoList.TutorialStage.Accepted)
+				if (Services.User.FTUETodoListTutorialStage != State_FTUETodoList.TutorialStage.Accepted)
 				{
-					User.FTUETodoListTutorialStage = State_FTUETodoList.TutorialStage.Accepted;
+					Services.User.FTUETodoListTutorialStage = State_FTUETodoList.TutorialStage.Accepted;
 					// The access session is recorded only on the first move to Accepted.
-					User.FTUETodoLastAccessSession = UserStats.SessionCount;
-					User.UpdateFTUETodoListWebCall();
+					Services.User.FTUETodoLastAccessSession = UserStats.SessionCount;
+					Services.User.UpdateFTUETodoListWebCall();
 				}
 
-				GameStateManager.Push<State_FTUETodoList>(onClosed);
+				Services.GameStateManager.Push<State_FTUETodoList>(onClosed);
 			},
 			OnDecline = () =>
 			{
 				onClosed.AttemptInvoke();
 				UIManager.Pop<Panel_Speech>(true);
-				if (User.FTUETodoListTutorialStage != State_FTUETodoList.TutorialStage.Declined)
+				if (Services.User.FTUETodoListTutorialStage != State_FTUETodoList.TutorialStage.Declined)
 				{
-					User.FTUETodoListTutorialStage = State_FTUETodoList.TutorialStage.Declined;
-					User.UpdateFTUETodoListWebCall();
+					Services.User.FTUETodoListTutorialStage = State_FTUETodoList.TutorialStage.Declined;
+					Services.User.UpdateFTUETodoListWebCall();
 				}
 
 				
@@ -1520,7 +1521,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		};
 
 		// Use a different message if it is the first time showing this 
-		if (User.FTUETodoListTutorialStage == State_FTUETodoList.TutorialStage.None)
+		if (Services.User.FTUETodoListTutorialStage == State_FTUETodoList.TutorialStage.None)
 		{
 			data.TitleText = LocalisationKeys.WelcomeToAvakin.Localise();
 		}

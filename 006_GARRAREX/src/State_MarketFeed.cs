@@ -13,6 +13,7 @@ using GARRAREX.IAP;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Messages;
+using Main = GARRAREX.Main;
 
 public class State_MarketFeed : GameState
 {
@@ -125,7 +126,7 @@ public class State_MarketFeed : GameState
 
 			Services.SFXManager.PlaySound(SFXManager.eButtonType.DropDown);
 
-			ApplicationBackHandler.RegisterBackDelegate(CurrentPanel.gameObject, OnBackPressed);
+			Services.ApplicationBackHandler.RegisterBackDelegate(CurrentPanel.gameObject, OnBackPressed);
 		}
 		
 		if (Main.AppState == Main.eAppState.Live)
@@ -156,14 +157,14 @@ public class State_MarketFeed : GameState
 			UINavigationHandler.DeregisterDelegate(CurrentPanel, m_PanelInterface.HandleUINavigation);
 			AutoPortraitTaker.TakeAutoPhoto(FrontendController.FrontEndAvatar);
 			UIManager.Pop(CurrentPanel, true);
-			ApplicationBackHandler.DeregisterBackDelegate(CurrentPanel.gameObject);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(CurrentPanel.gameObject);
 		}
 		
 		if (m_PanelSelected != null)
 		{
 			m_PanelSelected.destroyedEvent += DisposeAllImages;
 			UIManager.Pop(m_PanelSelected, true);
-			ApplicationBackHandler.DeregisterBackDelegate(m_PanelSelected.gameObject);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(m_PanelSelected.gameObject);
 		}
 
 		CameraManager.EnableKeyboardControls();
@@ -325,7 +326,7 @@ public class State_MarketFeed : GameState
 	{
 		if (m_PanelSelected != null)
 		{
-			ApplicationBackHandler.DeregisterBackDelegate(m_PanelSelected.gameObject);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(m_PanelSelected.gameObject);
 			UIManager.Pop(m_PanelSelected, false);
 			
 			// Only an entry opened from the list and closed without pressing View reports a close,
@@ -389,7 +390,7 @@ public class State_MarketFeed : GameState
 
 		m_PanelSelected = UIManager.Push<Panel_MarketFeedItem>();
 		m_PanelSelected.Setup(item, OnViewPressed, OnBackPressed);
-		ApplicationBackHandler.RegisterBackDelegate(m_PanelSelected.gameObject, OnBackPressed);
+		Services.ApplicationBackHandler.RegisterBackDelegate(m_PanelSelected.gameObject, OnBackPressed);
 		
 		if (CurrentPanel != null)
 		{
@@ -416,14 +417,14 @@ public class State_MarketFeed : GameState
 				AvaBeatsManager.HideAvaBeatsStationsUI();
 			}
 
-			bool avaShopState = GameStateManager.HasState<State_ShopMaster>();
-			bool smallProductOrPackState = GameStateManager.HasState<State_BuildMachine>();
+			bool avaShopState = Services.GameStateManager.HasState<State_ShopMaster>();
+			bool smallProductOrPackState = Services.GameStateManager.HasState<State_BuildMachine>();
 
 			// Both shop states are removed only when both exist, BuildMachine first.
 			if (avaShopState && smallProductOrPackState)
 			{
-				GameStateManager.PopExact<State_BuildMachine>();
-				GameStateManager.PopExact<State_ShopMaster>();
+				Services.GameStateManager.PopExact<State_BuildMachine>();
+				Services.GameStateManager.PopExact<State_ShopMaster>();
 			}
 
 			m_OwningManager.Pop(null);

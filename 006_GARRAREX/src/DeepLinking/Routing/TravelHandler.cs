@@ -4,6 +4,7 @@ using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.UI;
 using UnityEngine;
+using Main = GARRAREX.Main;
 
 namespace DeepLinking.Routing
 {
@@ -50,9 +51,9 @@ namespace DeepLinking.Routing
             FrontendController.HideFrontendPetkin(false);
 
             // Pops one state when a settings state exists.
-            if (GameStateManager.HasState<State_Settings>())
+            if (Services.GameStateManager.HasState<State_Settings>())
             {
-                GameStateManager.Pop(null);
+                Services.GameStateManager.Pop(null);
             }
 
             if (!string.IsNullOrEmpty(m_SubSection))

@@ -199,7 +199,7 @@ namespace Smartfox.Networking.Components.UI
 						if( settings.Reward.HasItemList && updateOwnedItems )
 						{
 							// We've awarded a new item so we need to update the list
-							User.GetOwnedItemList();
+							Services.User.GetOwnedItemList();
 						}					
 						
 						panelAwardItem.SetupPanel( panelID, action.m_ID, settings );
@@ -325,12 +325,12 @@ namespace Smartfox.Networking.Components.UI
 						{
 							LifeClient.NotifyRemote( dismissPopupRef, null );
 							ClosePanel( panel );
-							ApplicationBackHandler.DeregisterBackDelegate( panel.gameObject );
+							Services.ApplicationBackHandler.DeregisterBackDelegate( panel.gameObject );
 						};
 
 						// The back button routes through m_OnExitAction, so replacing that action
 						// later also changes what back does.
-						ApplicationBackHandler.RegisterBackDelegate( panel.gameObject, () =>
+						Services.ApplicationBackHandler.RegisterBackDelegate( panel.gameObject, () =>
 						{
 							rewardsPanel.m_OnExitAction.AttemptInvoke();
 						}, true );
@@ -713,7 +713,7 @@ namespace Smartfox.Networking.Components.UI
 			// this method. The refs below are read after the wait.
 			await UniTask.WaitUntil( () =>
 			{
-				return GameStateManager.HasState<State_MiniGameTutorial>() == false;
+				return Services.GameStateManager.HasState<State_MiniGameTutorial>() == false;
 			} );
 			
 			action.m_Params.GetValidEntry<string>( "confirm_button_ref", out confirmButtonRef, null );
@@ -932,7 +932,7 @@ namespace Smartfox.Networking.Components.UI
             // This waits for any existing community-goals state to leave, so only one is on the
             // stack at a time. The button refs are read after the wait.
             await UniTask.WaitUntil(() => {
-                return !GameStateManager.HasState<State_MiniGameCommunityGoals>();
+                return !Services.GameStateManager.HasState<State_MiniGameCommunityGoals>();
             });
 
 
@@ -987,7 +987,7 @@ namespace Smartfox.Networking.Components.UI
             // gender is used. For example, for a female player with giftIds ["a","b"], where "a"
             // is male and "b" female, "b" is chosen. Items that fail to load are skipped. If
             // nothing matches, ShopItemId stays null.
-            var isFemale = User.CurrentConfig.Config.IsFemale;
+            var isFemale = Services.User.CurrentConfig.Config.IsFemale;
             foreach (var data in goalsData) {
                 data.GetValidEntry<int>("targetCount", out int giftCount);
 
