@@ -125,7 +125,7 @@ namespace GARRAREX.Automation.Runtime.QueryLanguage
 
       return new Query
       {
-        Type = expression != null ? QueryType.Execute : QueryType.Select,
+        Type = expression != null ? QueryType.Execute : QueryType.Search,
         mNodeFilters = nodeFilters.ToArray(),
         mExecuteExpression = expression,
       };

@@ -1,8 +1,9 @@
 using System;
 using Cysharp.Threading.Tasks;
+using GARRAREX;
 using UnityEngine;
 
-namespace GARRAREX
+namespace Brivator
 {
 	/// <summary>
 	/// Calls back every lInterval seconds on the player loop, from its creation until it is
@@ -17,15 +18,17 @@ namespace GARRAREX
 			RealTime
 		}
 
+		public delegate void OnTimeElapsedDelegate(Timer lTimer);
+
 		private readonly float m_Interval;
-		private readonly Action<Timer> m_Callback;
+		private readonly OnTimeElapsedDelegate m_Callback;
 		private readonly eMode m_Mode;
 		private float m_Elapsed;
 		private bool m_Running;
 		private bool m_Removed;
 		private bool m_Hooked;
 
-		public Timer(float lInterval, Action<Timer> lCallback, eMode lMode = eMode.TimeDelta)
+		public Timer(float lInterval, OnTimeElapsedDelegate lCallback, eMode lMode = eMode.TimeDelta)
 		{
 			m_Interval = lInterval;
 			m_Callback = lCallback;
