@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GARRAREX.Logger;
 using GARRAREX.Snapshot;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

@@ -1,9 +1,7 @@
 using Cysharp.Threading.Tasks;
 using GARRAREX.Async;
-using GARRAREX.Graph;
 using GARRAREX.Metrics;
 using GARRAREX.Utils;
-using GARRAREX.Utils.Highlight;
 using UnityEngine;
 
 namespace GARRAREX

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GARRAREX.AnalyticsLibrary;
 using GARRAREX.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,5 +1,4 @@
 using GARRAREX;
-using GARRAREX.Tracking;
 using GARRAREX.UI.Panels;
 using GARRAREX.UI;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using GARRAREX.Scenes.Loading;
 
 namespace GARRAREX.ConfigurationClasses
 {

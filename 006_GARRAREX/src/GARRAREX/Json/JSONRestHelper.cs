@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GARRAREX.Logger;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 

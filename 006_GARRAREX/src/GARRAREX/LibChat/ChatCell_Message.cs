@@ -1,9 +1,7 @@
 using DG.Tweening;
-using GARRAREX.Tech.Extensions;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
-using GARRAREX.UI.Utility;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

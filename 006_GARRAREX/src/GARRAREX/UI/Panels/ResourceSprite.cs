@@ -1,6 +1,5 @@
 using System;
 using GARRAREX.UI.Components;
-using GARRAREX.Utils.Easy;
 using UnityEngine;
 
 namespace GARRAREX.UI.Panels

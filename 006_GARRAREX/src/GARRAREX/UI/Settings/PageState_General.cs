@@ -1,7 +1,6 @@
 using Valmetix;
 using Norravik.Graphics;
 using GARRAREX.Async;
-using GARRAREX.Config;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Downloading;
 using GARRAREX.Metrics;

@@ -5,7 +5,6 @@ using Norravik.Smartfox.Networking;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using static GARRAREX.Services;
-using GARRAREX.Tech.Life.Client.Root;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 

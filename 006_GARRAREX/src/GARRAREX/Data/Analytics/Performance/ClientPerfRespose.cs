@@ -1,5 +1,4 @@
 using JsonFx.Json;
-using GARRAREX.Utils.Plugins;
 using UnityEngine;
 
 namespace GARRAREX.Data.Analytics.Performance

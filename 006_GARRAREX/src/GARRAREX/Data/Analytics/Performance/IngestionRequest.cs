@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using JsonFx.Json;
-using GARRAREX.EntityComponentSystem.Components;
 using GARRAREX.WebService;
 using Brivator;
 using GARRAREX.Utils.Extensions;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using JsonFx.Json;
-using GARRAREX.EntityComponentSystem.Components;
 
 namespace GARRAREX.Data.Analytics.Performance
 {
