@@ -4,7 +4,7 @@ using BrunoMikoski.DebugTools;
 using Cysharp.Threading.Tasks;
 using DANCE.DataController;
 using DeepLinking.Routing;
-using DeepLinking.Service;
+using static DeepLinking.Service;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.ConfigurationClasses;

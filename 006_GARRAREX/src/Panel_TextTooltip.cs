@@ -6,7 +6,7 @@ using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using System;
-using DeepLinking.Service;
+using static DeepLinking.Service;
 using RectTransformExtensions = GARRAREX.Utils.Extensions.RectTransformExtensions;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
-using DeepLinking.Service;
+using static DeepLinking.Service;
 using FSG.iOSKeychain;
 using Brivator;
 using BrivaTor;

@@ -1,6 +1,6 @@
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
-using DeepLinking.Service;
+using static DeepLinking.Service;
 using LiteDB;
 using GARRAREX;
 using GARRAREX.Caching.V1;

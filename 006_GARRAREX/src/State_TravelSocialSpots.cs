@@ -6,7 +6,7 @@ using Assets.Scripts.UI.Data.TravelManager;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using DeepLinking.Routing;
-using DeepLinking.Service;
+using static DeepLinking.Service;
 using EnhancedUI.EnhancedScroller;
 using Brivator;
 using GARRAREX;

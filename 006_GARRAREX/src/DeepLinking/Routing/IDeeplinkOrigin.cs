@@ -1,4 +1,4 @@
-using Service;
+using static DeepLinking.Service;
 
 namespace DeepLinking.Routing
 {

@@ -20,7 +20,7 @@ using LibChat.API.SimpleEvents;
 using LogLevel = LibChat.Logging.LogLevel;
 using ThirdParty.LibChat.API.Events.EventTypes.Events;
 using LibChat.Extensions;
-using DeepLinking.Service;
+using static DeepLinking.Service;
 using ChatThread = GARRAREX.LibChat.ChatThread;
 using Extensions = GARRAREX.Utils.Extensions.ListExtensions;
 using JsonExtensions = GARRAREX.Utils.Extensions.JsonExtensions;

@@ -7,7 +7,7 @@ using Config;
 using Cysharp.Threading.Tasks;
 using Cysharp.Text;
 using DeepLinking;
-using DeepLinking.Service;
+using static DeepLinking.Service;
 using GARRAREX.Systems;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;

@@ -1,5 +1,5 @@
 using Avakin.Data.Avakin;
-using Service;
+using static DeepLinking.Service;
 using Service.Data.Filters;
 using States.ItemPicker;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Cysharp.Text;
-using DeepLinking.Service;
+using static DeepLinking.Service;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.UI;
