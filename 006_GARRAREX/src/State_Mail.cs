@@ -4,7 +4,7 @@ using System.Linq;
 using Cysharp.Threading.Tasks;
 using Cysharp.Text;
 using DeepLinking;
-using GARRAREX.ApplicationBackHandler;
+using static GARRAREX.ApplicationBackHandler;
 using GARRAREX.WebService;
 using UnityEngine;
 

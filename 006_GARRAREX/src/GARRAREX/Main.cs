@@ -26,6 +26,19 @@ namespace GARRAREX
 			MINIGAME = MiniGame
 		}
 
+		/// <summary>
+		/// What kind of place the player is in: none (front end), their own apartment, someone's
+		/// private one, a public area, or playing a game there.
+		/// </summary>
+		public enum eAreaState
+		{
+			None,
+			Owned,
+			Private,
+			Public,
+			PLAYING
+		}
+
 		public delegate void DefaultCallback();
 
 		/// <summary>
@@ -56,6 +69,8 @@ namespace GARRAREX
 				OnAppStateChanged?.Invoke(value);
 			}
 		}
+
+		public eAreaState AreaState { get; set; } = eAreaState.None;
 
 		public ItemViewer ItemViewer => m_ItemViewer;
 

@@ -14,7 +14,7 @@ using GARRAREX.ImageDownloadService;
 using GARRAREX.Metrics;
 using GARRAREX.Presence;
 using GARRAREX.RemoteConfiguration.Service;
-using GARRAREX.Service;
+using GARRAREX;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;

@@ -13,7 +13,7 @@ namespace GARRAREX.LocalNotification
     /// static field. Initialise must run before any forwarding member, since m_Instance is only
     /// assigned there.
     /// </summary>
-    [Service.ServiceImplementation(Type = typeof(ILocalNotification))]
+    [ServiceImplementation(Type = typeof(ILocalNotification))]
     [DebuggableClass(Path = "Local Notifications")]
     public class LocalNotifications : MonoBehaviour, ILocalNotification
     {

@@ -20,7 +20,7 @@ using GARRAREX.UI.Utilities.ViewSetup;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using Brivator;
-using Services = GARRAREX.UI.Services;
+using Services = GARRAREX.Services;
 
 namespace GARRAREX.Tutorial
 {

@@ -7,7 +7,7 @@ using GARRAREX.Groups;
 using GARRAREX.Utils.Extensions;
 using Brivator;
 using UnityEngine;
-using Services = Lockwood.Services;
+using Services = GARRAREX.Services;
 
 namespace GARRAREX.UserReporting
 {

@@ -15,7 +15,7 @@ using Brivator;
 using Brivator.AreaSettings;
 using Newtonsoft.Json;
 using GARRAREX.Async;
-using GARRAREX.Main;
+using static GARRAREX.Main;
 using static GARRAREX.Services;
 using GARRAREX.UI.FE;
 using GARRAREX.UI.Gameplay;

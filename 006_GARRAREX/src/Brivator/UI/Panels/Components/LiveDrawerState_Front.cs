@@ -23,7 +23,7 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using GARRAREX.WebService.Data;
 using GARRAREX.WebService.WebRequestData;
-using Main;
+using static GARRAREX.Main;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Main = GARRAREX.Main;
