@@ -63,7 +63,23 @@ namespace Player
         {
             GameStateManager manager = ServiceLocator.Instance.GetInstance<GameStateManager>();
             if (manager == null || manager.StateCount == 0) return null;
-            return manager.Dump().Split(" > ");
+            // "A > B [C > D]": split at the top level only, so a state keeps its sub-states.
+            string dump = manager.Dump();
+            var states = new List<string>();
+            int depth = 0, start = 0;
+            for (int i = 0; i < dump.Length; i++)
+            {
+                if (dump[i] == '[') depth++;
+                else if (dump[i] == ']') depth--;
+                else if (depth == 0 && string.CompareOrdinal(dump, i, " > ", 0, 3) == 0)
+                {
+                    states.Add(dump.Substring(start, i - start));
+                    start = i + 3;
+                    i += 2;
+                }
+            }
+            states.Add(dump.Substring(start));
+            return states;
         }
     }
 }
