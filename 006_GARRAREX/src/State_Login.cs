@@ -6,6 +6,8 @@ using GARRAREX;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
+using Telemetry = GARRAREX.Telemetry;
+using WebService = GARRAREX.WebService;
 
 /// <summary>
 /// Top-level login state. It runs each step of the flow on its own state machine and moves between
