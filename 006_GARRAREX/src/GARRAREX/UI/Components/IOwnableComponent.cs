@@ -9,7 +9,5 @@ namespace GARRAREX.UI.Components
 	public interface IOwnableComponent
 	{
 		Component OwnerComponent { get; set; }
-
-		Transform ComponentTransform { get; }
 	}
 }
