@@ -449,8 +449,8 @@ namespace TMPro
         public void ClearMesh() { }
         public void ClearMesh(bool uploadGeometry) { }
         public void SetVertices(Vector3[] vertices) { }
-        public void CalculateLayoutInputHorizontal() { }
-        public void CalculateLayoutInputVertical() { }
+        public virtual void CalculateLayoutInputHorizontal() { }
+        public virtual void CalculateLayoutInputVertical() { }
         public virtual void ComputeMarginSize() { }
         public float GetRenderedValues(bool onlyVisibleCharacters, int axis) => axis == 0 ? renderedWidth : renderedHeight;
         public Vector2 GetRenderedValues() => new Vector2(renderedWidth, renderedHeight);
