@@ -1,4 +1,3 @@
-using GARRAREX.UI.Components;
 using UnityEngine;
 
 namespace EnhancedUI.EnhancedScroller
@@ -8,7 +7,7 @@ namespace EnhancedUI.EnhancedScroller
 	/// that scrolls out of view is kept and handed back for the next data index that asks for a
 	/// cell of the same identifier.
 	/// </summary>
-	public class EnhancedScrollerCellView : MonoBehaviour
+	public partial class EnhancedScrollerCellView : MonoBehaviour
 	{
 		/// <summary>
 		/// Cells with the same identifier are interchangeable when recycled.
@@ -32,12 +31,6 @@ namespace EnhancedUI.EnhancedScroller
 		/// </summary>
 		[System.NonSerialized]
 		public bool active;
-
-		/// <summary>
-		/// The GARRAREX list that asked the scroller for this cell, if any.
-		/// </summary>
-		[System.NonSerialized]
-		public GARRAREXEnhancedScroller ParentScrollList;
 
 		/// <summary>
 		/// Called by EnhancedScroller.RefreshActiveCellViews so a cell can redraw from its data.

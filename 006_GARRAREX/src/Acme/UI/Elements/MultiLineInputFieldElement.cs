@@ -2,11 +2,12 @@ using UnityEngine;
 
 namespace Acme.UI.Elements
 {
+    using GARRAREX.UI.Elements;
     using Cysharp.Text;
-    using Acme.UI.Components;
+    using GARRAREX.UI.Components;
     using Sirenix.OdinInspector;
     using TMPro;
-    using Utils.Extensions;
+    using GARRAREX.Utils.Extensions;
 
     /// <summary>
     /// Multi-line input that can show a "typed/limit" counter beside the text. The counter is
@@ -16,12 +17,12 @@ namespace Acme.UI.Elements
     {
         [BoxGroup("Prefab Setup", centerLabel: true)]
         [SerializeField]
-        protected AcmeTextMeshProUGUI m_TxtCharacterLimit;
+        protected GARRAREXTextMeshProUGUI m_TxtCharacterLimit;
         
         /// <summary>
         /// Toggles the visibility of the character limit.
         /// </summary>
-        [BoxGroup("State Defaults", center: true)]
+        [BoxGroup("State Defaults", centerLabel: true)]
         [SerializeField]
         protected bool m_DisplayCharacterLimit;
 

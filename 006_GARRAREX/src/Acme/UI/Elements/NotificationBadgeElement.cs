@@ -2,8 +2,9 @@ using UnityEngine;
 
 namespace Acme.UI.Elements
 {
-    using Acme.UI.Components;
-    using Acme.UI.Style;
+    using GARRAREX.UI.Elements;
+    using GARRAREX.UI.Components;
+    using GARRAREX.UI.Style;
     using Sirenix.OdinInspector;
     using TMPro;
 
@@ -61,7 +62,7 @@ namespace Acme.UI.Elements
         [BoxGroup("Prefab Setup", centerLabel: true)]
        
         [SerializeField]
-        private AcmeTextMeshProUGUI m_TxtLabel;
+        private GARRAREXTextMeshProUGUI m_TxtLabel;
         
         [BoxGroup("Styles", centerLabel: true)]
         [SerializeField]

@@ -1,8 +1,9 @@
 namespace Acme.UI.Elements
 {
+    using GARRAREX.UI.Elements;
     using UnityEngine;
-    using Acme.Utils.Extensions;
-    using Acme.UI.Components;
+    using GARRAREX.Utils.Extensions;
+    using GARRAREX.UI.Components;
     using System.Collections.Generic;
     using Sirenix.OdinInspector;
     using Sirenix.Serialization;
@@ -27,14 +28,14 @@ namespace Acme.UI.Elements
         
         #region Inspector variables
         
-        [BoxGroup("State Defaults", center: true)]
+        [BoxGroup("State Defaults", centerLabel: true)]
         [SerializeField]
         [Range(0, MaxPageCount)]
         private int m_PageCount = 3;
         
         [BoxGroup("Prefab Setup", centerLabel: true)]
         [SerializeField]
-        private List<AcmeImage> m_ImgDots = new(MaxPageCount);
+        private List<GARRAREXImage> m_ImgDots = new(MaxPageCount);
         
         #endregion
         

@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Acme.UI.Elements
 {
+    using GARRAREX.UI.Elements;
     using System;
     using Sirenix.OdinInspector;
 
@@ -12,7 +13,7 @@ namespace Acme.UI.Elements
         /// <summary>
         /// This value will only be used to represent a % display value.
         /// </summary>
-        [BoxGroup("State Defaults", center: true)]
+        [BoxGroup("State Defaults", centerLabel: true)]
         [SerializeField]
         [Range(0, 1)]
         protected float m_Value = 1;

@@ -2,8 +2,9 @@ using UnityEngine;
 
 namespace Acme.UI.Elements
 {
-    using Acme.UI.Components;
-    using Acme.UI.Style;
+    using GARRAREX.UI.Elements;
+    using GARRAREX.UI.Components;
+    using GARRAREX.UI.Style;
     using Sirenix.OdinInspector;
     using UnityEngine.Events;
 
@@ -62,15 +63,15 @@ namespace Acme.UI.Elements
 
         [BoxGroup("Prefab Setup", centerLabel: true)]
         [SerializeField]
-        private AcmeImage m_ImgBackground;
+        private GARRAREXImage m_ImgBackground;
         
         [BoxGroup("Prefab Setup", centerLabel: true)]
         [SerializeField]
-        private AcmeImage m_ImgFront;
+        private GARRAREXImage m_ImgFront;
         
         [BoxGroup("Prefab Setup", centerLabel: true)]
         [SerializeField]
-        private AcmeButton m_Button;
+        private GARRAREXButton m_Button;
         
         [BoxGroup("Prefab Setup", centerLabel: true)]
         [SerializeField]

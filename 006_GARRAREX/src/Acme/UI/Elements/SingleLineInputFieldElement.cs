@@ -2,9 +2,9 @@ using UnityEngine;
 
 namespace Acme.UI.Elements
 {
-    using Acme.UI.Components;
-    using Acme.UI.Controllers;
-    using Acme.Utils.Extensions;
+    using GARRAREX.UI.Elements;
+    using GARRAREX.UI.Components;
+    using GARRAREX.Utils.Extensions;
     using Sirenix.OdinInspector;
     using TMPro;
     using UnityEngine.Events;
@@ -34,7 +34,7 @@ namespace Acme.UI.Elements
         /// <summary>
         /// Update the default TMPro inputfield options based on the selected preset.
         /// </summary>
-        [BoxGroup("State Defaults", center: true)]
+        [BoxGroup("State Defaults", centerLabel: true)]
         [SerializeField]
         private ePreset m_Preset;
 
@@ -42,11 +42,11 @@ namespace Acme.UI.Elements
         [SerializeField]
         private ContainedButtonElement m_Button;
         
-        [BoxGroup("State Defaults", center: true)]
+        [BoxGroup("State Defaults", centerLabel: true)]
         [SerializeField]
         protected bool m_IconOnLeft;
         
-        [BoxGroup("State Defaults", center: true)]
+        [BoxGroup("State Defaults", centerLabel: true)]
         [SerializeField]
         private bool m_DisableUpdateLayout;
         

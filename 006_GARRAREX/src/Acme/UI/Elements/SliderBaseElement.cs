@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Acme.UI.Elements
 {
-    using Controllers;
+    using GARRAREX.UI.Elements;
     using Sirenix.OdinInspector;
     using UnityEngine.Events;
     using UnityEngine.EventSystems;
@@ -30,18 +30,18 @@ namespace Acme.UI.Elements
 
         #region Inspector Variables
 
-        [BoxGroup("State Defaults", center: true)]
+        [BoxGroup("State Defaults", centerLabel: true)]
         [SerializeField]
         [Range(0, 1)]
         protected float m_Value = 0;
         
         [HideIf("@m_StepCount == 1")]
-        [BoxGroup("State Defaults", center: true)]
+        [BoxGroup("State Defaults", centerLabel: true)]
         [SerializeField]
         [Range(1, 100)]
         protected int m_StepCount = 1;
          
-        [BoxGroup("State Defaults", center: true)]
+        [BoxGroup("State Defaults", centerLabel: true)]
         [SerializeField]
         protected bool m_UseSteps;
 

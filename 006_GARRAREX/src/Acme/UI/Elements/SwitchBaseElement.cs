@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 namespace Acme.UI.Elements
 {
-    using Acme.UI.Controllers;
+    using GARRAREX.UI.Elements;
     using Sirenix.OdinInspector;
 
 
@@ -30,11 +30,11 @@ namespace Acme.UI.Elements
         /// <summary>
         /// If true, the value of this switch will be toggled whenever pressed.
         /// </summary>
-        [BoxGroup("State Defaults", center: true)]
+        [BoxGroup("State Defaults", centerLabel: true)]
         [SerializeField]
         protected bool m_ToggleValueOnButtonClicked = true;
 
-        [BoxGroup("State Defaults", center: true)]
+        [BoxGroup("State Defaults", centerLabel: true)]
         [SerializeField]
         protected bool m_Value;
         

@@ -3,6 +3,7 @@ using DG.Tweening;
 using GARRAREX.UI.Components;
 using UnityEngine;
 using UnityEngine.UI;
+using Acme.UI.Elements;
 
 namespace GARRAREX.UI.Elements
 {

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using GARRAREX.UI.Components;
 using UnityEngine;
+using Acme.UI.Elements;
 
 namespace GARRAREX.UI.Elements
 {

@@ -1,6 +1,7 @@
 using GARRAREX.UI.Components;
 using TMPro;
 using UnityEngine;
+using Acme.UI.Elements;
 
 namespace GARRAREX.UI.Elements
 {

@@ -4,6 +4,7 @@ using GARRAREX.UI.Style;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Acme.UI.Elements;
 
 namespace GARRAREX.UI.Elements
 {

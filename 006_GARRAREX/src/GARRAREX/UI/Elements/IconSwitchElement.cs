@@ -2,6 +2,7 @@ using GARRAREX.UI.Components;
 using GARRAREX.UI.Style;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
+using Acme.UI.Elements;
 
 namespace GARRAREX.UI.Elements
 {

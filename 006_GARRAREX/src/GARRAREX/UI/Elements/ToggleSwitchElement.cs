@@ -1,6 +1,7 @@
 using GARRAREX.UI.Components;
 using UnityEngine;
 using UnityEngine.UI;
+using Acme.UI.Elements;
 
 namespace GARRAREX.UI.Elements
 {

@@ -3,6 +3,7 @@ using GARRAREX.UI.Screens;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Acme.UI.Elements;
 
 namespace GARRAREX.UI.Elements
 {
