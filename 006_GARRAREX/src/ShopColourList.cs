@@ -1,3 +1,4 @@
+using GARRAREX;
 using GARRAREX.UI;
 using System.Collections.Generic;
 using UnityEngine;

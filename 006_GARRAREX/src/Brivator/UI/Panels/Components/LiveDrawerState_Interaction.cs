@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Inventory.Interfaces;
+using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Logging;
