@@ -79,4 +79,13 @@ namespace GARRAREX.UI.Panels
 			}
 		}
 	}
+
+	/// <summary>
+	/// Render-order offsets from a reference panel (PanelRelationships.AddReference): ALL places the
+	/// panel above the reference.
+	/// </summary>
+	public enum ePanelRelationshipType
+	{
+		ALL = 1,
+	}
 }
