@@ -1,7 +1,7 @@
 namespace GARRAREX
 {
 	/// <summary>
-	/// A UI component with its automation id (AUID), which the UI's test hooks report for it.
+	/// A UI component with an automation id (AUID) that test drivers find it by.
 	/// </summary>
 	public interface iGARRAREXComponentID
 	{
