@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.Assertions;
 using Norravik;
 using Norravik.Smartfox.Networking;
+using Norravik.Smartfox.Networking.Components;
 using Norravik.UI.Windows;
 using Smartfox.Networking;
 using Brivator;

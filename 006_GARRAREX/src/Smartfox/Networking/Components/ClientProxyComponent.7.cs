@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Norravik.Smartfox;
 using Norravik.Smartfox.Networking;
+using Norravik.Smartfox.Networking.Components;
 using Cysharp.Text;
 using GARRAREX;
 using GARRAREX.Async;
