@@ -55,11 +55,38 @@ namespace StubServer.SmartFox
             var config = app.Configuration;
             var secret = config["SmartFox:Secret"] ?? DefaultSecret;
             var host = config["SmartFox:Host"] ?? "127.0.0.1";
-            var server = new SmartFoxServer(new SmartFoxZone(secret, host), config.GetValue("SmartFox:Port", 9600), config.GetValue("SmartFox:SslPort", 9599));
+            var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id) };
+            var server = new SmartFoxServer(zone, config.GetValue("SmartFox:Port", 9600), config.GetValue("SmartFox:SslPort", 9599));
             s_Servers.AddOrUpdate(app, server);
             app.Lifetime.ApplicationStarted.Register(server.Start);
             app.Lifetime.ApplicationStopping.Register(server.Stop);
         }
+
+        /// <summary>A player's area as the web API keeps it (header "n" or "name", "scenePath").</summary>
+        private static SfsArea WebArea(WebApplication app, int id)
+        {
+            var module = Game.GameWebModule.Of(app);
+            if (module == null)
+                return null;
+            lock (module.Data.Lock)
+            {
+                if (!module.Data.Areas.TryGetValue(id.ToString(), out var area))
+                    return null;
+                var header = (System.Text.Json.Nodes.JsonObject)area.Header?.DeepClone();
+                return new SfsArea
+                {
+                    Id = id,
+                    Name = Text(header?["name"]) ?? Text(header?["n"]) ?? "area " + id,
+                    ScenePath = Text(header?["scenePath"]),
+                    Owner = area.OwnerId.ToString(),
+                    Header = header,
+                    Layout = area.Layout?.DeepClone(),
+                };
+            }
+        }
+
+        private static string Text(System.Text.Json.Nodes.JsonNode node) =>
+            node is System.Text.Json.Nodes.JsonValue value && value.TryGetValue(out string text) ? text : null;
 
         /// <summary>The SmartFox server mapped on this app.</summary>
         public static SmartFoxServer For(WebApplication app) => s_Servers.TryGetValue(app, out var server) ? server : null;

@@ -41,6 +41,9 @@ namespace StubServer.SmartFox
         public string[] Tags = Array.Empty<string>();
         public bool Hidden;
         public DateTime Created = DateTime.UtcNow;
+        /// <summary>The header and layout the web API keeps for a player's area (null for the zone's own).</summary>
+        public JsonObject Header;
+        public JsonNode Layout;
     }
 
     public sealed class SfsRoom
@@ -82,6 +85,12 @@ namespace StubServer.SmartFox
         private int m_NextUserId = 1;
         private int m_NextRoomId = 1;
         private bool m_Draining;
+
+        /// <summary>
+        /// Where an area the zone does not know is looked up (the web API's players' areas); null
+        /// when it is unknown there too.
+        /// </summary>
+        public Func<int, SfsArea> AreaSource { get; set; }
 
         /// <summary>Users a room index holds before a join by area is sent on to the next index.</summary>
         public int RoomCapacity { get; set; } = 30;
@@ -306,6 +315,26 @@ namespace StubServer.SmartFox
                 m_Users.Remove(user.Name);
         }
 
+        /// <summary>
+        /// The zone's own area, else the web API's (read again each time, so a saved header or
+        /// layout shows; the zone keeps one SfsArea per id, which its rooms point at).
+        /// </summary>
+        private SfsArea FindArea(int id)
+        {
+            if (m_Areas.TryGetValue(id, out var known) && known.Header == null)
+                return known;
+            var fresh = AreaSource?.Invoke(id);
+            if (fresh == null)
+                return known;
+            if (known == null)
+                return m_Areas[id] = fresh;
+            known.Name = fresh.Name;
+            known.ScenePath = fresh.ScenePath;
+            known.Header = fresh.Header;
+            known.Layout = fresh.Layout;
+            return known;
+        }
+
         private SfsRoom CreateRoom(string name, SfsArea area, int roomIndex)
         {
             var room = new SfsRoom { Id = m_NextRoomId++, Name = name, Area = area, RoomIndex = roomIndex };
@@ -504,8 +533,7 @@ namespace StubServer.SmartFox
             IEnumerable<SfsArea> areas = m_Areas.Values.OrderBy(a => a.Id);
             if (data["a"] is JsonArray ids)
             {
-                var wanted = ids.Select(i => (int)i).ToHashSet();
-                areas = areas.Where(a => wanted.Contains(a.Id));
+                areas = ids.Select(i => FindArea((int)i)).Where(a => a != null).ToList();
             }
             else
             {
@@ -529,6 +557,8 @@ namespace StubServer.SmartFox
             ["at"] = new JsonArray(area.Tags.Select(t => (JsonNode)t).ToArray()),
             ["ri"] = roomIndex, ["c"] = m_Rooms.Values.Where(r => r.Area == area).Sum(r => r.Users.Count),
             ["age_ms"] = (long)(DateTime.UtcNow - area.Created).TotalMilliseconds,
+            ["header"] = area.Header?.DeepClone(),
+            ["layout"] = area.Layout?.DeepClone(),
         };
 
         /// <summary>The room of this index, or the next one with space when it is full.</summary>
@@ -548,7 +578,7 @@ namespace StubServer.SmartFox
         {
             SfsArea area = null;
             if (data["id"] != null)
-                area = m_Areas.GetValueOrDefault((int)data["id"]);
+                area = FindArea((int)data["id"]);
             else if (data["at"] is JsonArray tags)
             {
                 var wanted = tags.Select(t => (string)t).ToList();
@@ -568,7 +598,7 @@ namespace StubServer.SmartFox
             SfsRoom room = null;
             if (data["r"] != null)
                 room = m_Rooms.Values.FirstOrDefault(r => r.Name == data["r"].ToString() && r.Area != null);
-            if (room == null && data["id"] != null && m_Areas.TryGetValue((int)data["id"], out var area))
+            if (room == null && data["id"] != null && FindArea((int)data["id"]) is SfsArea area)
                 room = AreaRoom(area, (int?)data["i"] ?? 0);
             if (room == null && data["o"] != null)
                 room = m_Users.GetValueOrDefault((string)data["o"])?.Room;
