@@ -380,6 +380,12 @@ public partial class LifeClient
 		UserDataChangeCallback?.Invoke(data);
 	}
 
+	/// <summary>The client is the game's LifeClient service while it lives.</summary>
+	private void Awake()
+	{
+		ServiceLocator.Instance.RegisterInstance(this);
+	}
+
 	private void Start()
 	{
 		Services.SmartFoxWrapper.OnUserVariablesUpdate += UpdateUserData;
@@ -389,6 +395,8 @@ public partial class LifeClient
 	{
 		if (Services.Ref.SmartFoxWrapper.Exists)
 			Services.SmartFoxWrapper.OnUserVariablesUpdate -= UpdateUserData;
+		m_Connection?.Disconnect();
+		ServiceLocator.Instance.UnregisterInstance(this);
 	}
 
 	private void OnStateTimerExpired(Brivator.Timer lTimer)

@@ -9,6 +9,17 @@ public class NodeManager : MonoBehaviour
 {
 	private bool m_Hidden;
 
+	/// <summary>The scene's node manager is the game's while it lives.</summary>
+	private void Awake()
+	{
+		GARRAREX.ServiceLocator.Instance.RegisterInstance(this);
+	}
+
+	private void OnDestroy()
+	{
+		GARRAREX.ServiceLocator.Instance.UnregisterInstance(this);
+	}
+
 	/// <summary>The scene's active nodes of that kind.</summary>
 	public List<RoomNode> GetNodes(NodeType lType)
 	{

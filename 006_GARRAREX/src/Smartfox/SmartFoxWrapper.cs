@@ -76,15 +76,18 @@ public class SmartFoxWrapper : MonoBehaviour
 		return s_Instance != null ? s_Instance.Client.GetRoom(lRoomId) : null;
 	}
 
+	/// <summary>The wrapper is the game's SmartFox service while it lives.</summary>
 	private void Awake()
 	{
 		s_Instance = this;
+		GARRAREX.ServiceLocator.Instance.RegisterInstance(this);
 	}
 
 	private void OnDestroy()
 	{
 		if (s_Instance == this)
 			s_Instance = null;
+		GARRAREX.ServiceLocator.Instance.UnregisterInstance(this);
 		m_Client?.Disconnect();
 	}
 

@@ -19,6 +19,16 @@ namespace Norravik.Smartfox.Networking.Components
 			Actor = 4,
 		}
 
+		private void Awake()
+		{
+			ServiceLocator.Instance.RegisterInstance(this);
+		}
+
+		private void OnDestroy()
+		{
+			ServiceLocator.Instance.UnregisterInstance(this);
+		}
+
 		/// <summary>The player themself, another player, or an actor of the room.</summary>
 		public static eRestrictedType GetRestrictedTypeFromNetActor(INetActor lActor)
 		{
