@@ -61,7 +61,7 @@ public partial class LifeClient
 	private readonly Dictionary<string, ActorController> m_ActorControllerCollection = new Dictionary<string, ActorController>();
 	private readonly List<ISceneMessageHandler> m_MessageHandlers = new List<ISceneMessageHandler>();
 	private readonly Dictionary<string, List<ServerVariable>> m_UserVariableBindings = new Dictionary<string, List<ServerVariable>>();
-	private readonly Dictionary<string, Action> m_UserVariableListeners = new Dictionary<string, Action>();
+	private readonly Dictionary<string, Action<Hashtable>> m_UserVariableListeners = new Dictionary<string, Action<Hashtable>>();
 	private readonly Queue<Dictionary<string, object>> m_PendingActionData = new Queue<Dictionary<string, object>>();
 
 	private Area m_RefreshedArea;
@@ -309,15 +309,16 @@ public partial class LifeClient
 		lVariable.Dispose();
 	}
 
-	public void RegisterUserVariableListener(string lSouqaId, Action lListener)
+	/// <summary>lListener hears the changed variables of that user.</summary>
+	public void RegisterUserVariableListener(string lSouqaId, Action<Hashtable> lListener)
 	{
-		m_UserVariableListeners.TryGetValue(lSouqaId, out Action listeners);
+		m_UserVariableListeners.TryGetValue(lSouqaId, out Action<Hashtable> listeners);
 		m_UserVariableListeners[lSouqaId] = listeners + lListener;
 	}
 
-	public void DeregisterUserVariableListener(string lSouqaId, Action lListener)
+	public void DeregisterUserVariableListener(string lSouqaId, Action<Hashtable> lListener)
 	{
-		if (m_UserVariableListeners.TryGetValue(lSouqaId, out Action listeners))
+		if (m_UserVariableListeners.TryGetValue(lSouqaId, out Action<Hashtable> listeners))
 			m_UserVariableListeners[lSouqaId] = listeners - lListener;
 	}
 
@@ -375,8 +376,8 @@ public partial class LifeClient
 					binding.SetValue(lUser.GetVariables()[binding.Key]);
 			}
 		}
-		if (m_UserVariableListeners.TryGetValue(souqaId, out Action listeners))
-			listeners?.Invoke();
+		if (m_UserVariableListeners.TryGetValue(souqaId, out Action<Hashtable> listeners))
+			listeners?.Invoke(lChanged);
 		UserDataChangeCallback?.Invoke(data);
 	}
 
