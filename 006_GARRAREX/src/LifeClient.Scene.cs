@@ -472,3 +472,69 @@ public partial class LifeClient
 		OnDisconnected?.Invoke();
 	}
 }
+
+public partial class LifeClient
+{
+	private Action<ActionController> m_NewActionControllerListeners;
+
+	/// <summary>lListener hears of each avatar controller that joins the room from now on.</summary>
+	public void AddNewActionControllerListener(Action<ActionController> lListener)
+	{
+		m_NewActionControllerListeners += lListener;
+	}
+
+	public void RemoveNewActionControllerListener(Action<ActionController> lListener)
+	{
+		m_NewActionControllerListeners -= lListener;
+	}
+
+	/// <summary>An avatar of the room now has its controller (its user's data points at it).</summary>
+	public void RegisterActionController(string lSouqaId, ActionController lController)
+	{
+		if (string.IsNullOrEmpty(lSouqaId) || lController == null)
+			return;
+		lController.SouqaId = lSouqaId;
+		m_ActionControllerCollection[lSouqaId] = lController;
+		if (m_UserDataCollection.TryGetValue(lSouqaId, out LifeUserData data))
+			data.Controller = lController;
+		m_NewActionControllerListeners?.Invoke(lController);
+	}
+
+	/// <summary>The player's own avatar takes its place among the room's controllers.</summary>
+	public void SetActionControllers()
+	{
+		if (LiveAvatar != null && LiveAvatar.Action != null)
+			RegisterActionController(Services.User.SouqaID, LiveAvatar.Action);
+	}
+
+	public void ResumeActionControllers()
+	{
+		foreach (var controller in m_ActionControllerCollection.Values)
+		{
+			if (controller != null)
+				controller.Resume();
+		}
+	}
+
+	/// <summary>The player's avatar stops what it does and what it was to do.</summary>
+	public void StopAvatar()
+	{
+		if (LiveAvatar != null && LiveAvatar.Action != null)
+			LiveAvatar.Action.ResetBehaviour();
+	}
+
+	/// <summary>The user's controller once it exists, or null after lTimeout seconds.</summary>
+	public async UniTask<ActionController> AwaitActionController(string lSouqaId, float lTimeout)
+	{
+		float end = Time.realtimeSinceStartup + lTimeout;
+		ActionController controller;
+		while ((controller = GetActionController(lSouqaId)) == null && Time.realtimeSinceStartup < end)
+			await UniTask.Yield();
+		return controller;
+	}
+
+	public UniTask<ActionController> WaitForActionController(string lSouqaId, float lTimeout)
+	{
+		return AwaitActionController(lSouqaId, lTimeout);
+	}
+}
