@@ -105,10 +105,14 @@ namespace StubServer.SmartFox
             return Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(userName ?? ""))).ToLowerInvariant();
         }
 
+        /// <summary>
+        /// Starts listening. A port already taken (another server on this machine, or another
+        /// in-process host of the tests) is reported and skipped; Port is then -1.
+        /// </summary>
         public void Start()
         {
             var first = Listen(m_Port);
-            Port = ((IPEndPoint)first.LocalEndpoint).Port;
+            Port = first == null ? -1 : ((IPEndPoint)first.LocalEndpoint).Port;
             if (m_SslPort >= 0 && m_SslPort != m_Port)
                 Listen(m_SslPort);
         }
@@ -124,7 +128,15 @@ namespace StubServer.SmartFox
         private TcpListener Listen(int port)
         {
             var listener = new TcpListener(IPAddress.Loopback, port);
-            listener.Start();
+            try
+            {
+                listener.Start();
+            }
+            catch (SocketException e)
+            {
+                Console.Error.WriteLine($"SmartFox: cannot listen on 127.0.0.1:{port}: {e.Message}");
+                return null;
+            }
             m_Listeners.Add(listener);
             _ = AcceptAsync(listener);
             return listener;
