@@ -67,6 +67,7 @@ public partial class LifeClient
 	private Area m_RefreshedArea;
 	private bool m_RefreshScene;
 	private bool m_SceneReady;
+	private bool m_JoinInProgress;
 	private int m_DispatchPauses;
 	private bool m_Blending;
 	private Coroutine m_WaitForRefreshCoroutine;
@@ -105,8 +106,22 @@ public partial class LifeClient
 		{
 			case StatusEvent.ENTERING_SCENE:
 				m_SceneReady = false;
+				m_JoinInProgress = false;
 				ActorsReady = true;
+				m_SceneNavigationMethods.Clear();
 				RefreshUserData();
+				break;
+			case StatusEvent.FAILED_TO_ACQUIRE_TOKEN:
+			case StatusEvent.FAILED_TO_CONNECT:
+			case StatusEvent.LOGIN_FAILED:
+			case StatusEvent.ALREADY_LOGGED_IN:
+			case StatusEvent.CONNECTION_LOST:
+				// A join that the connection's failure ends is reported with the failure's name.
+				if (m_JoinInProgress)
+				{
+					m_JoinInProgress = false;
+					ConnectionEvents.SendFailure(lEvent.ToString().ToLowerInvariant());
+				}
 				break;
 			case StatusEvent.DISCONNECTED:
 			case StatusEvent.LEFT_SCENE:
@@ -181,6 +196,7 @@ public partial class LifeClient
 		m_SceneEnteredTimer = new Brivator.Timer(m_SceneEnterTimeout, new Brivator.Timer.OnTimeElapsedDelegate(OnSceneEnterTimeout), Brivator.Timer.eMode.TimeDelta);
 		m_SceneEnteredTimer.Start();
 		ClientState = eClientState.EnteringScene;
+		m_JoinInProgress = true;
 		m_Connection.JoinArea(lJoinData, false);
 	}
 
