@@ -61,12 +61,13 @@ public partial class LifeClient
 	private readonly Dictionary<string, ActorController> m_ActorControllerCollection = new Dictionary<string, ActorController>();
 	private readonly List<ISceneMessageHandler> m_MessageHandlers = new List<ISceneMessageHandler>();
 	private readonly Dictionary<string, List<ServerVariable>> m_UserVariableBindings = new Dictionary<string, List<ServerVariable>>();
-	private readonly Dictionary<string, Action> m_UserVariableListeners = new Dictionary<string, Action>();
+	private readonly Dictionary<string, Action<Hashtable>> m_UserVariableListeners = new Dictionary<string, Action<Hashtable>>();
 	private readonly Queue<Dictionary<string, object>> m_PendingActionData = new Queue<Dictionary<string, object>>();
 
 	private Area m_RefreshedArea;
 	private bool m_RefreshScene;
 	private bool m_SceneReady;
+	private bool m_JoinInProgress;
 	private int m_DispatchPauses;
 	private bool m_Blending;
 	private Coroutine m_WaitForRefreshCoroutine;
@@ -105,8 +106,22 @@ public partial class LifeClient
 		{
 			case StatusEvent.ENTERING_SCENE:
 				m_SceneReady = false;
+				m_JoinInProgress = false;
 				ActorsReady = true;
+				m_SceneNavigationMethods.Clear();
 				RefreshUserData();
+				break;
+			case StatusEvent.FAILED_TO_ACQUIRE_TOKEN:
+			case StatusEvent.FAILED_TO_CONNECT:
+			case StatusEvent.LOGIN_FAILED:
+			case StatusEvent.ALREADY_LOGGED_IN:
+			case StatusEvent.CONNECTION_LOST:
+				// A join that the connection's failure ends is reported with the failure's name.
+				if (m_JoinInProgress)
+				{
+					m_JoinInProgress = false;
+					ConnectionEvents.SendFailure(lEvent.ToString().ToLowerInvariant());
+				}
 				break;
 			case StatusEvent.DISCONNECTED:
 			case StatusEvent.LEFT_SCENE:
@@ -181,6 +196,7 @@ public partial class LifeClient
 		m_SceneEnteredTimer = new Brivator.Timer(m_SceneEnterTimeout, new Brivator.Timer.OnTimeElapsedDelegate(OnSceneEnterTimeout), Brivator.Timer.eMode.TimeDelta);
 		m_SceneEnteredTimer.Start();
 		ClientState = eClientState.EnteringScene;
+		m_JoinInProgress = true;
 		m_Connection.JoinArea(lJoinData, false);
 	}
 
@@ -309,15 +325,16 @@ public partial class LifeClient
 		lVariable.Dispose();
 	}
 
-	public void RegisterUserVariableListener(string lSouqaId, Action lListener)
+	/// <summary>lListener hears the changed variables of that user.</summary>
+	public void RegisterUserVariableListener(string lSouqaId, Action<Hashtable> lListener)
 	{
-		m_UserVariableListeners.TryGetValue(lSouqaId, out Action listeners);
+		m_UserVariableListeners.TryGetValue(lSouqaId, out Action<Hashtable> listeners);
 		m_UserVariableListeners[lSouqaId] = listeners + lListener;
 	}
 
-	public void DeregisterUserVariableListener(string lSouqaId, Action lListener)
+	public void DeregisterUserVariableListener(string lSouqaId, Action<Hashtable> lListener)
 	{
-		if (m_UserVariableListeners.TryGetValue(lSouqaId, out Action listeners))
+		if (m_UserVariableListeners.TryGetValue(lSouqaId, out Action<Hashtable> listeners))
 			m_UserVariableListeners[lSouqaId] = listeners - lListener;
 	}
 
@@ -375,9 +392,15 @@ public partial class LifeClient
 					binding.SetValue(lUser.GetVariables()[binding.Key]);
 			}
 		}
-		if (m_UserVariableListeners.TryGetValue(souqaId, out Action listeners))
-			listeners?.Invoke();
+		if (m_UserVariableListeners.TryGetValue(souqaId, out Action<Hashtable> listeners))
+			listeners?.Invoke(lChanged);
 		UserDataChangeCallback?.Invoke(data);
+	}
+
+	/// <summary>The client is the game's LifeClient service while it lives.</summary>
+	private void Awake()
+	{
+		ServiceLocator.Instance.RegisterInstance(this);
 	}
 
 	private void Start()
@@ -389,6 +412,8 @@ public partial class LifeClient
 	{
 		if (Services.Ref.SmartFoxWrapper.Exists)
 			Services.SmartFoxWrapper.OnUserVariablesUpdate -= UpdateUserData;
+		m_Connection?.Disconnect();
+		ServiceLocator.Instance.UnregisterInstance(this);
 	}
 
 	private void OnStateTimerExpired(Brivator.Timer lTimer)
@@ -461,5 +486,71 @@ public partial class LifeClient
 		m_UserDataCollection.Clear();
 		await UniTask.Yield();
 		OnDisconnected?.Invoke();
+	}
+}
+
+public partial class LifeClient
+{
+	private Action<ActionController> m_NewActionControllerListeners;
+
+	/// <summary>lListener hears of each avatar controller that joins the room from now on.</summary>
+	public void AddNewActionControllerListener(Action<ActionController> lListener)
+	{
+		m_NewActionControllerListeners += lListener;
+	}
+
+	public void RemoveNewActionControllerListener(Action<ActionController> lListener)
+	{
+		m_NewActionControllerListeners -= lListener;
+	}
+
+	/// <summary>An avatar of the room now has its controller (its user's data points at it).</summary>
+	public void RegisterActionController(string lSouqaId, ActionController lController)
+	{
+		if (string.IsNullOrEmpty(lSouqaId) || lController == null)
+			return;
+		lController.SouqaId = lSouqaId;
+		m_ActionControllerCollection[lSouqaId] = lController;
+		if (m_UserDataCollection.TryGetValue(lSouqaId, out LifeUserData data))
+			data.Controller = lController;
+		m_NewActionControllerListeners?.Invoke(lController);
+	}
+
+	/// <summary>The player's own avatar takes its place among the room's controllers.</summary>
+	public void SetActionControllers()
+	{
+		if (LiveAvatar != null && LiveAvatar.Action != null)
+			RegisterActionController(Services.User.SouqaID, LiveAvatar.Action);
+	}
+
+	public void ResumeActionControllers()
+	{
+		foreach (var controller in m_ActionControllerCollection.Values)
+		{
+			if (controller != null)
+				controller.Resume();
+		}
+	}
+
+	/// <summary>The player's avatar stops what it does and what it was to do.</summary>
+	public void StopAvatar()
+	{
+		if (LiveAvatar != null && LiveAvatar.Action != null)
+			LiveAvatar.Action.ResetBehaviour();
+	}
+
+	/// <summary>The user's controller once it exists, or null after lTimeout seconds.</summary>
+	public async UniTask<ActionController> AwaitActionController(string lSouqaId, float lTimeout)
+	{
+		float end = Time.realtimeSinceStartup + lTimeout;
+		ActionController controller;
+		while ((controller = GetActionController(lSouqaId)) == null && Time.realtimeSinceStartup < end)
+			await UniTask.Yield();
+		return controller;
+	}
+
+	public UniTask<ActionController> WaitForActionController(string lSouqaId, float lTimeout)
+	{
+		return AwaitActionController(lSouqaId, lTimeout);
 	}
 }
