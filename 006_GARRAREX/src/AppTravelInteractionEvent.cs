@@ -11,6 +11,6 @@ public class AppTravelInteractionEvent : BaseInteractionEvent
     public override void Execute()
     {
         // Running the sidebar action walks the live avatar toward this interaction's travel point.
-        LifeClient.LiveAvatar.PathToAppTravel(Interaction, 1);
+        Services.LifeClient.LiveAvatar.PathToAppTravel(Interaction, 1);
     }
 }

@@ -19,7 +19,7 @@ public class CustomerQueueCellView : BaseCellView<Panel_CustomerQueue.CellData>
 
     public override void Setup(Panel_CustomerQueue.CellData lCellData)
     {
-        var userData = LifeClient.GetUserData(lCellData.UserID);
+        var userData = GARRAREX.Services.LifeClient.GetUserData(lCellData.UserID);
 
         // Labels and highlight change only when user data exists; the picture resets either way.
         if (userData != null)

@@ -52,7 +52,7 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 
 	protected override void OnResume()
 	{
-		LifeClient.LiveAvatar.Animation.AnimStateChange += OnAnimateStateChanged;
+		GARRAREX.Services.LifeClient.LiveAvatar.Animation.AnimStateChange += OnAnimateStateChanged;
 		m_View = m_DataHolder.m_BaseView;
 		m_View.SetTitleText(GetFilterTitle());
 		m_View.SetFilterCount(m_FilterRequiredTags.Count);
@@ -70,7 +70,7 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 
 	protected override void OnSuspend()
 	{
-		LifeClient.LiveAvatar.Animation.AnimStateChange -= OnAnimateStateChanged;
+		GARRAREX.Services.LifeClient.LiveAvatar.Animation.AnimStateChange -= OnAnimateStateChanged;
 		if (m_Selected != null)
 		{
 			// Cell views are recycled by the scroller. HandleItemCells rebinds the view when the
@@ -142,7 +142,7 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 
 	private void SelectCurrentAnimation()
 	{
-		string actionAnimationPath = LifeClient.LiveAvatar.Animation.AvakinController.GetActionAnimationPath();
+		string actionAnimationPath = GARRAREX.Services.LifeClient.LiveAvatar.Animation.AvakinController.GetActionAnimationPath();
 		if (!string.IsNullOrEmpty(actionAnimationPath))
 		{
 			// The current selection is kept only if its first animation name still appears in the

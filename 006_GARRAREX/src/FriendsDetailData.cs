@@ -96,10 +96,10 @@ public class FriendsDetailData
     private static bool IsInRestrictedScene()
     {
         if (!Ref.LifeClient.Exists) return false;
-        if (LifeClient.m_CurrentArea == null) return false;
-        if (LifeClient.m_CurrentArea.header == null) return false;
-        if (LifeClient.m_CurrentArea.header.Moderation == null) return false;
-        return LifeClient.m_CurrentArea.header.Moderation.IsRestricted;
+        if (Services.LifeClient.m_CurrentArea == null) return false;
+        if (Services.LifeClient.m_CurrentArea.header == null) return false;
+        if (Services.LifeClient.m_CurrentArea.header.Moderation == null) return false;
+        return Services.LifeClient.m_CurrentArea.header.Moderation.IsRestricted;
     }
 
 

@@ -42,9 +42,9 @@ public class PageState_Privacy : PageState_Scroller
         if (this.privateMessagesOptions != PrivacySettings.eOptions.None)
         {
             LifeSettings.PrivateMessage = privateMessagesOptions;
-            if (LifeClient.ChatSystem.HasUI)
+            if (GARRAREX.Services.LifeClient.ChatSystem.HasUI)
             {
-                LifeClient.ChatSystem.UI.OnPrivateMessageChanged();
+                GARRAREX.Services.LifeClient.ChatSystem.UI.OnPrivateMessageChanged();
             }
         }
 
@@ -52,7 +52,7 @@ public class PageState_Privacy : PageState_Scroller
         if (this.friendRequestOptions != PrivacySettings.eOptions.None)
         {
             User.UserEntry.FriendRequestFrom = friendRequestOptions;
-            var localUserData = LifeClient.GetLocalUserData();
+            var localUserData = GARRAREX.Services.LifeClient.GetLocalUserData();
             if (localUserData != null)
             {
                 localUserData.FriendRequestsFrom = this.friendRequestOptions;

@@ -448,7 +448,7 @@ public class Panel_Mail : Panel
 					else
 					{
 						// Synchronous shop lookup. An unknown item hides both item buttons.
-						var item = Shop.GetItemSync(giftMessage.ItemId);
+						var item = Services.Shop.GetItemSync(giftMessage.ItemId);
 
 						if (item == null)
 						{

@@ -131,7 +131,7 @@ public class State_MarketFeed : GameState
 		
 		if (Main.AppState == Main.eAppState.Live)
 		{
-			LifeClient.StopAvatar();
+			Services.LifeClient.StopAvatar();
 		}
 		
 		CameraManager.DisableKeyboardControls();

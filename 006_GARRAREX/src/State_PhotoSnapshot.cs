@@ -82,7 +82,7 @@ public class State_PhotoSnapshot : State
         }
 		// Kept so RestoreTexture can call RestoreTextures on the same controller. It is cleared
 		// there.
-		m_Controller = LifeClient.LiveAvatar.GetComponent<Brivator.AvakinController>();
+		m_Controller = Services.LifeClient.LiveAvatar.GetComponent<Brivator.AvakinController>();
 		if(m_Controller != null && m_Controller.EnableReduceTexture)
         {
 			m_Controller.ReduceTextures();

@@ -224,15 +224,15 @@ public class State_ProfileEdit2 : StateWithStateMachine
 		ChangeCentralValue(ButtonTypes.Fashion, Brivator.Localisation.GetText(ZString.Format("FriendFinder_Fashion_{0}", User.Details.FaveFashion.ToString())));
 		ChangeCentralValue(ButtonTypes.Hobbies, Brivator.Localisation.GetText(ZString.Format("FriendFinder_Hobbies_{0}", User.Details.FaveHobby.ToString())));
 
-		ShopItem background = Shop.GetItemSync(User.UserEntry.CurrentBackgroundId);
+		ShopItem background = Services.Shop.GetItemSync(User.UserEntry.CurrentBackgroundId);
 		if (background == null)
 		{
-			background = Shop.GetItemSync("DMOmGx7RnhyFqX9p");
+			background = Services.Shop.GetItemSync("DMOmGx7RnhyFqX9p");
 		}
 		ChangeCentralValue(ButtonTypes.Background, background != null ? background.Name : "...");
-		ChangeCentralValue(ButtonTypes.Petkin, Shop.GetItemSync(PetkinUserSettings.GetSavedFavourite()).Name);
+		ChangeCentralValue(ButtonTypes.Petkin, Services.Shop.GetItemSync(PetkinUserSettings.GetSavedFavourite()).Name);
 
-		ShopItem pose = Shop.GetItemSync(User.UserEntry.CurrentPoseId);
+		ShopItem pose = Services.Shop.GetItemSync(User.UserEntry.CurrentPoseId);
 		ChangeCentralValue(ButtonTypes.Pose, pose != null ? pose.Name : Brivator.Localisation.GetText("None"));
 		ChangeCentralValue(ButtonTypes.CollectionStats, Brivator.Localisation.GetText(ZString.Format("Profile_Collection_Stats_{0}", User.UserEntry.VisibleCollectionStats.ToString())));
 		ChangeCentralValue(ButtonTypes.AvakinName, Brivator.Localisation.GetText(ZString.Format("Profile_Avakin_Name_{0}", User.UserEntry.VisibleAvakinName.ToString())));
@@ -514,7 +514,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 	{
 		List<ShopItem> badges = new List<ShopItem>();
 
-		Future<List<ShopItem>> ownedFuture = Shop.GetItemListAsync(true, false, category: "badge");
+		Future<List<ShopItem>> ownedFuture = Services.Shop.GetItemListAsync(true, false, category: "badge");
 		await ownedFuture.ToUniTask(m_Panel);
 		if (ownedFuture.IsSuccess)
 		{
@@ -529,7 +529,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 			badges.Sort(BadgeSortOrder);
 		}
 
-		Future<List<ShopItem>> unownedFuture = Shop.GetItemListAsync(false, true, category: "badge", useCountryPrice: true);
+		Future<List<ShopItem>> unownedFuture = Services.Shop.GetItemListAsync(false, true, category: "badge", useCountryPrice: true);
 		await unownedFuture.ToUniTask(m_Panel);
 		if (unownedFuture.IsSuccess)
 		{
@@ -677,7 +677,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 	{
 		List<ShopItem> bgItems = new List<ShopItem>();
 
-		Future<List<ShopItem>> ownedFuture = Shop.GetItemListAsync(true, false, category: "background", useCountryPrice: true);
+		Future<List<ShopItem>> ownedFuture = Services.Shop.GetItemListAsync(true, false, category: "background", useCountryPrice: true);
 		await ownedFuture.ToUniTask(m_Panel);
 		if (ownedFuture.IsSuccess)
 		{
@@ -692,7 +692,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
             bgItems.Sort(ProfileShared.SortBackgrounds);
 		}
 
-		Future<List<ShopItem>> unownedFuture = Shop.GetItemListAsync(false, true, category: "background", useCountryPrice: true);
+		Future<List<ShopItem>> unownedFuture = Services.Shop.GetItemListAsync(false, true, category: "background", useCountryPrice: true);
 		await unownedFuture.ToUniTask(m_Panel);
 		if (unownedFuture.IsSuccess)
 		{
@@ -755,7 +755,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 
 	private void OnCentralPetkinSelected()
 	{
-		List<ShopItem> petkins = Shop.GetItemListSync(true, true, null, "Petkins");
+		List<ShopItem> petkins = Services.Shop.GetItemListSync(true, true, null, "Petkins");
 		petkins.Sort(ProfileShared.SortItemsByOwned);
 		petkins = CleanListOfItems(ButtonTypes.Petkin, petkins);
 
@@ -866,7 +866,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 
 	private int CreateDropDownsForParentAnims(string subCat, ButtonTypes type, string overrideId = "")
 	{
-		List<ShopItem> animations = Shop.GetItemListSync(true, true, null, "animation", subCat);
+		List<ShopItem> animations = Services.Shop.GetItemListSync(true, true, null, "animation", subCat);
 		animations.Sort(ProfileShared.SortItemsByOwned);
 		animations = CleanListOfItems(type, animations);
 
@@ -1464,7 +1464,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 
 		if (m_CurrentItem != null && m_CurrentItem.ID != currentlyEquipped)
 		{
-			ShopItem item = Shop.GetItemSync(currentlyEquipped);
+			ShopItem item = Services.Shop.GetItemSync(currentlyEquipped);
 
 			switch (m_CurrentCentralSelection)
 			{
@@ -1832,7 +1832,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 
 			}
 
-			var lifeUserData = LifeClient.GetLocalUserData();
+			var lifeUserData = Services.LifeClient.GetLocalUserData();
 			if (lifeUserData != null)
 			{
 				lifeUserData.VisibleSubscriptionInfo = User.UserEntry.VisibleSubscriptionInfo;

@@ -521,7 +521,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
         var tcs = new TaskCompletionSource<bool>();
         // The first attempt asks for up to 20 scenes sorted by "Rating". The retry below drops the
         // sort.
-        LifeClient.RequestSceneList(areaPath, "Rating", 20, 0,
+        Services.LifeClient.RequestSceneList(areaPath, "Rating", 20, 0,
         (_areaList, _response, _jsonData, _lObject) =>
         {
             // An empty list counts as failure, which guarantees the random pick below has at least
@@ -540,7 +540,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
         if (!tcs.Task.Result)
         {
             tcs = new TaskCompletionSource<bool>();
-            LifeClient.RequestSceneList(areaPath, null, 20, 0,
+            Services.LifeClient.RequestSceneList(areaPath, null, 20, 0,
             (_areaList, _response, _jsonData, _lObject) =>
             {
                 bool success = _response == LifeClient.eSceneListResponse.Success && _areaList != null && _areaList.Count > 0;

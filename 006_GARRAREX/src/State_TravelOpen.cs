@@ -445,7 +445,7 @@ public class State_TravelOpen : State_TravelBase
     this.m_CurrentCategory = State_TravelOpen.CategoryType.PublicItems;
     this.m_CurrentFilter = State_TravelOpen.FilterType.Rating;
     List<TravelInfoDataObject> data = new List<TravelInfoDataObject>();
-    IEnumerator<ShopItem> itemEnumerator = Shop.GetAreaShopItemEnumerator();
+    IEnumerator<ShopItem> itemEnumerator = Services.Shop.GetAreaShopItemEnumerator();
     while (itemEnumerator.MoveNext())
     {
       ShopItem current = itemEnumerator.Current;

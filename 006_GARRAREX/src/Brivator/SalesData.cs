@@ -200,7 +200,7 @@ namespace Brivator
                 yield break;
             }
 
-            Future<List<ShopItem>> saleItemsFuture = Shop.GetSaleItemsAsync();
+            Future<List<ShopItem>> saleItemsFuture = Services.Shop.GetSaleItemsAsync();
             yield return saleItemsFuture;
 
             if (!saleItemsFuture.IsSuccess)
@@ -236,7 +236,7 @@ namespace Brivator
             // lookups with either spelling hit.
             AddSaleDataType(lItem.TypeAsString);
 
-            BrandItem brandData = Shop.GetBrandItem(lItem.BrandID);
+            BrandItem brandData = Services.Shop.GetBrandItem(lItem.BrandID);
             if (brandData != null)
             {
                 AddSaleDataType(brandData.Name);
@@ -383,7 +383,7 @@ namespace Brivator
                 CategoryDiscountBanner.Clear();
             }
 
-            Future<List<ShopItem>> items = Shop.GetSaleItemsAsync();
+            Future<List<ShopItem>> items = Services.Shop.GetSaleItemsAsync();
             await items.ToUniTask();
 
             if (items.IsSuccess == false)
@@ -438,7 +438,7 @@ namespace Brivator
 
             m_FutureSaleData = new Dictionary<string, int>();
 
-            Future<List<ShopItem>> itemsFuture = Shop.GetItemListAsync();
+            Future<List<ShopItem>> itemsFuture = Services.Shop.GetItemListAsync();
             await itemsFuture.ToUniTask();
 
             if (itemsFuture.IsSuccess == false)

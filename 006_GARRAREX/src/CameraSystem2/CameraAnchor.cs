@@ -165,7 +165,7 @@ namespace CameraSystem2
 			UpdateAnchorInMotionFlag();
 
 			// running state. used externally to prevent snapping of camera while running
-			if ( Ref.LifeClient.Exists && LifeClient.LiveAvatar && LifeClient.LiveAvatar.IsRunning )
+			if ( Ref.LifeClient.Exists && GARRAREX.Services.LifeClient.LiveAvatar && GARRAREX.Services.LifeClient.LiveAvatar.IsRunning )
 			{
 				m_avatarIsRunning = true;
 			}

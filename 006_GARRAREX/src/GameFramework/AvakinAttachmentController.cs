@@ -134,8 +134,8 @@ namespace GameFramework
             // completion, so PostInitialization's wait always ends and then skips its work.
             try
             {
-                await LifeClient.WaitForActionController(attachmentData.ActorID, 1.0f);
-                _avakinActionController = LifeClient.GetActionController(attachmentData.ActorID);
+                await Services.LifeClient.WaitForActionController(attachmentData.ActorID, 1.0f);
+                _avakinActionController = Services.LifeClient.GetActionController(attachmentData.ActorID);
                 // When NetActorToAttach is null this loop is skipped, and the null check further
                 // down rejects it.
                 while (attachmentData.NetActorToAttach != null &&
@@ -389,7 +389,7 @@ namespace GameFramework
                 }
 
                 string actorId = _currentAttachmentData.AnimationSetParams.ActorUri.Substring(pos);
-                NetActor actor = LifeClient.NetActorSystem.GetActor(actorId);
+                NetActor actor = Services.LifeClient.NetActorSystem.GetActor(actorId);
                 if (actor == null)
                 {
                     LogService.LogError(ZString.Format("Could not find actor with id '{0}'", actorId), null);

@@ -68,7 +68,7 @@ namespace States
                 }
 
                 //stop avatar, utility characters may be moving
-                LifeClient.LiveAvatar.StopImmediate();
+                Services.LifeClient.LiveAvatar.StopImmediate();
 
                 //push panel over dressing room walls
                 Panel = UIManager.Push<Panel_Dialogue>(letterboxStyle:eLetterboxStyle.NONE);

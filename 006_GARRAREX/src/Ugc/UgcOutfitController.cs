@@ -38,7 +38,7 @@ namespace Ugc
             _avakinId = avakinId;
             // May be null when the avakin has no action controller. Commands guarded by CheckReady
             // then log and do nothing.
-            _avakinController = LifeClient.GetActionController(_avakinId)?.AvakinController;
+            _avakinController = Services.LifeClient.GetActionController(_avakinId)?.AvakinController;
         }
 
         public UgcOutfitController(string avakinId, AvakinController avakinController)

@@ -98,7 +98,7 @@ namespace VideoCapture
 			}
 
 			// Hide all action controllers NOT in the visible avakins list
-			var avakins = LifeClient.GetAllActionControllers();
+			var avakins = Services.LifeClient.GetAllActionControllers();
 			// NameToLayer returns -1 for an unknown layer name.
 			_tempLayer = LayerMask.NameToLayer(settings.TempLayer);
 			foreach (var avakin in avakins)
@@ -107,7 +107,7 @@ namespace VideoCapture
 			}
 
 			// Add a listener for future avakins as well
-			LifeClient.AddNewActionControllerListener(SetupActionController);
+			Services.LifeClient.AddNewActionControllerListener(SetupActionController);
 
 			// Change the culling masks so the targeted layers are the only ones visible
 			_targetCamera = CameraManager.GetCurrentActiveUnityCamera();
@@ -129,7 +129,7 @@ namespace VideoCapture
 			ContextInteractionManager.SetLayerCullingMask(_targetCamera.cullingMask);
 
 			// Ensure avatar is hidden
-			LifeClient.StopAvatar();
+			Services.LifeClient.StopAvatar();
 
 			// Add callback so we switch camera if needed
 			CameraManager.OnUnityCameraChangedEvent += CaptureCameraSwitch;
@@ -161,14 +161,14 @@ namespace VideoCapture
 			}
 
 			// Show all hidden avatars and action controllers
-			var avakins = LifeClient.GetAllActionControllers();
+			var avakins = Services.LifeClient.GetAllActionControllers();
 			foreach (var action in avakins)
 			{
 				ResetActionController(action);
 			}
 
 			// Remove listener
-			LifeClient.RemoveNewActionControllerListener(SetupActionController);
+			Services.LifeClient.RemoveNewActionControllerListener(SetupActionController);
 
 			// Restore culling on camera being released
 			_targetCamera.cullingMask = _currentCullingMask;

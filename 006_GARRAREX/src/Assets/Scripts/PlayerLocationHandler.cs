@@ -18,15 +18,15 @@ using Main = GARRAREX.Main;
     /// </summary>
     private void OnApplicationPause(bool pause)
     {
-      if (Services.Ref.LifeClient.Exists && null != LifeClient.LiveAvatar)
+      if (Services.Ref.LifeClient.Exists && null != Services.LifeClient.LiveAvatar)
       {
         if (pause)
         {
-          LifeClient.LiveAvatar.SetInGameWorldState(false);
+          Services.LifeClient.LiveAvatar.SetInGameWorldState(false);
         }
         else if (Services.Ref.UIManager.Exists && null != UIManager.TopBarManager)
         {
-          LifeClient.LiveAvatar.SetInGameWorldState(UIManager.TopBarManager.Current == TopBarManager.Type.None);
+          Services.LifeClient.LiveAvatar.SetInGameWorldState(UIManager.TopBarManager.Current == TopBarManager.Type.None);
         }
       }
     }
@@ -132,7 +132,7 @@ using Main = GARRAREX.Main;
       if (Services.Main.AppState == Main.eAppState.Live
           && (TopBarManager.Type.None == state || TopBarManager.Type.None == previousState))
       {
-        LifeClient.LiveAvatar.SetInGameWorldState(state == TopBarManager.Type.None);
+        Services.LifeClient.LiveAvatar.SetInGameWorldState(state == TopBarManager.Type.None);
       }
     }
   }

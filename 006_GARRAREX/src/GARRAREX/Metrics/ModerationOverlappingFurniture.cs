@@ -93,7 +93,7 @@ namespace GARRAREX.Metrics
         {
             // Set before the area details, which may turn it back to false.
             CanSend = true;
-            SetBasicDetails(User.UserID.ToString(), SessionData.GameSessionID, LifeClient.GetUserVar(User.SouqaID, "psv.room_visit_uuid", string.Empty));
+            SetBasicDetails(User.UserID.ToString(), SessionData.GameSessionID, Services.LifeClient.GetUserVar(User.SouqaID, "psv.room_visit_uuid", string.Empty));
             
             SetAreaDetails(apartment, overlapCount);
         }

@@ -277,7 +277,7 @@ namespace Homebrew.Elements
               {
                 {"colour_value", _hexColour}
               };
-              LifeClient.NotifyRemote(_actionRef, Utils.CreateNotifyServerPayload(ResponseID, PanelRef, null, parameters));
+              Services.LifeClient.NotifyRemote(_actionRef, Utils.CreateNotifyServerPayload(ResponseID, PanelRef, null, parameters));
             }
           }
 

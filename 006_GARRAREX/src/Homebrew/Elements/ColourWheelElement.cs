@@ -160,7 +160,7 @@ namespace Homebrew.Elements
             {
               {"colour_value", hex}
             };
-            LifeClient.NotifyRemote(actionRef, Utils.CreateNotifyServerPayload(elementID, PanelRef, null, parameters));
+            Services.LifeClient.NotifyRemote(actionRef, Utils.CreateNotifyServerPayload(elementID, PanelRef, null, parameters));
           }
         }
       }

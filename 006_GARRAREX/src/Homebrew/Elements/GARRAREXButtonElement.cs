@@ -235,7 +235,7 @@ namespace Homebrew.Elements
                     if (_allowNotifyAction)
                     {
                         GARRAREX.LogService.Log(ZString.Format("Button action with element ID '{0}'", elementID));
-                        LifeClient.NotifyRemote(actionRef, Utils.CreateNotifyServerPayload(elementID, PanelRef));
+                        Services.LifeClient.NotifyRemote(actionRef, Utils.CreateNotifyServerPayload(elementID, PanelRef));
                     }
                 }
             });

@@ -324,7 +324,7 @@ namespace Homebrew.Elements
                     else
                     {
                         LogService.Log(ZString.Format("Button action with element ID '{0}'", elementID));
-                        LifeClient.NotifyRemote(actionRef, Utils.CreateNotifyServerPayload(elementID, PanelRef, null, data));
+                        Services.LifeClient.NotifyRemote(actionRef, Utils.CreateNotifyServerPayload(elementID, PanelRef, null, data));
                     }
                     // Callers receive the stored text, so for empty numeric input this is the
                     // MinValue string, not "".

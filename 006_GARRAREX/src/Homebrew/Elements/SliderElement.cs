@@ -390,7 +390,7 @@ namespace Homebrew.Elements
                     {"slider_norm_value", normValue}
                 };
             
-                LifeClient.NotifyRemote(actionRef, Utils.CreateNotifyServerPayload(elementID, PanelRef, null, argsData));
+                Services.LifeClient.NotifyRemote(actionRef, Utils.CreateNotifyServerPayload(elementID, PanelRef, null, argsData));
             }
             
             // Runs on both paths, after the write and the response.

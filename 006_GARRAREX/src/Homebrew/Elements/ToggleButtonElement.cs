@@ -326,7 +326,7 @@ namespace Homebrew.Elements
                         {"group_id", _toggleGroupID}
                     };
                     // group_id is null when no toggle group ID was configured.
-                    LifeClient.NotifyRemote(actionRef, Utils.CreateNotifyServerPayload(elementID, PanelRef, null, data));
+                    Services.LifeClient.NotifyRemote(actionRef, Utils.CreateNotifyServerPayload(elementID, PanelRef, null, data));
                 }
 
                 _onValueChanged?.Invoke(value);

@@ -410,7 +410,7 @@ namespace Norravik.Graphics
 			// Regenerate Life avakins
 			if (Ref.LifeClient.Exists)
 			{
-				var controllers = LifeClient.GetAllActionControllers();
+				var controllers = Services.LifeClient.GetAllActionControllers();
 				foreach (var controller in controllers)
 				{
 					controller.AvakinController.m_PrevAvakinJson = string.Empty;
@@ -851,7 +851,7 @@ namespace Norravik.Graphics
 
 			if (Ref.LifeClient.Exists)
 			{
-				var controllers = LifeClient.GetAllActionControllers();
+				var controllers = Services.LifeClient.GetAllActionControllers();
 				foreach (var controller in controllers)
 				{
 					controller.AvakinController.m_AvakinConfig.SetState(AvakinConfig.VisibilityState.Reset);

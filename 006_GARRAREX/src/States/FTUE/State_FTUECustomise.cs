@@ -78,8 +78,8 @@ namespace States.FTUE
         {
             base.OnEnter();
             // Stopped before Initialise moves the avatar to the spawn location.
-            LifeClient.LiveAvatar.StopImmediate();
-            RevertConfig = LifeClient.LiveAvatar.Avakin.m_AvakinConfig.Clone();
+            Services.LifeClient.LiveAvatar.StopImmediate();
+            RevertConfig = Services.LifeClient.LiveAvatar.Avakin.m_AvakinConfig.Clone();
             // Fire-and-forget, so OnEnter returns before Panel and EditableAvatar exist; both stay
             // null until Initialise has passed its awaits.
             Initialise().Forget();
@@ -97,8 +97,8 @@ namespace States.FTUE
         private async UniTask Initialise()
         {
             //setup live avatar 
-            LifeClient.LiveAvatar.OverrideConfig = true;
-            EditableAvatar = await EditableAvakin.GenerateAsync(LifeClient.LiveAvatar.Avakin, LifeClient.LiveAvatar.Avakin.m_AvakinConfig);
+            Services.LifeClient.LiveAvatar.OverrideConfig = true;
+            EditableAvatar = await EditableAvakin.GenerateAsync(Services.LifeClient.LiveAvatar.Avakin, Services.LifeClient.LiveAvatar.Avakin.m_AvakinConfig);
 
 
             //push loading transition
@@ -123,8 +123,8 @@ namespace States.FTUE
 
         private void InitialiseAvatarPosition()
         {
-            LifeClient.LiveAvatar.transform.localPosition = StateData.SpawnLocation.Position;
-            LifeClient.LiveAvatar.transform.eulerAngles = StateData.SpawnLocation.Rotation;
+            Services.LifeClient.LiveAvatar.transform.localPosition = StateData.SpawnLocation.Position;
+            Services.LifeClient.LiveAvatar.transform.eulerAngles = StateData.SpawnLocation.Rotation;
         }
 
         private void OnItemDataFiltered()
@@ -314,7 +314,7 @@ namespace States.FTUE
             }
 
             //now get itemId from inventory holding
-            return await Shop.GetItem(itemDetails.ItemId);
+            return await Services.Shop.GetItem(itemDetails.ItemId);
         }
 
         private static void ShowNUXPopup(string message)

@@ -1098,7 +1098,7 @@ namespace States.Marketplace
                 var extraData = new Dictionary<string, object>
                 {
                     { "log", Services.Main.ReportEventLogCallback() },
-                    { "sfs_language", LifeClient.LanguageSelection.Selection },
+                    { "sfs_language", Services.LifeClient.LanguageSelection.Selection },
                     { "avacraft_items", itemIDs },
                     { "item_name", itemName }
                 };

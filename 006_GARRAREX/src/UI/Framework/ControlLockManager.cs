@@ -354,7 +354,7 @@ namespace UI.Framework
                 case AvatarSelect:
                     // The local user's own controller is skipped. Only other avatars have their
                     // collider radius changed.
-                    foreach (var obj in LifeClient.GetAllActionControllers())
+                    foreach (var obj in GARRAREX.Services.LifeClient.GetAllActionControllers())
                     {
                         if (obj.SouqaId != User.SouqaID)
                         {

@@ -30,13 +30,13 @@ namespace UI.Framework
             GARRAREX.Services.NodeManager.HideNodes(false);
             GARRAREX.Services.NodeManager.SetAllNodesActive(false);
 
-            LifeClient.StopAvatar();
-            LifeClient.LiveAvatar.InputHandler.AllowInput(false, eInputLock.Default);
-            LifeClient.PauseDispatch();
+            GARRAREX.Services.LifeClient.StopAvatar();
+            GARRAREX.Services.LifeClient.LiveAvatar.InputHandler.AllowInput(false, eInputLock.Default);
+            GARRAREX.Services.LifeClient.PauseDispatch();
 
             // The handle is kept so that Unlock releases this exact interaction lock.
-            _interactionsLock = LifeClient.LiveAvatar.SetLockInteractions();
-            LifeClient.LiveAvatar.UpdateInteractionLock();
+            _interactionsLock = GARRAREX.Services.LifeClient.LiveAvatar.SetLockInteractions();
+            GARRAREX.Services.LifeClient.LiveAvatar.UpdateInteractionLock();
 
             if (Ref.UIInteractionHUD.Exists && (UIInteractionHUD.CurrentContext == UIInteractionHUD.eContextView.PATHING ||
                                             UIInteractionHUD.CurrentContext == UIInteractionHUD.eContextView.WAITING_RECEIVER ||
@@ -58,11 +58,11 @@ namespace UI.Framework
             GARRAREX.Services.NodeManager.HideNodes(!LifeSettings.ShowSeatingNodes);
             GARRAREX.Services.NodeManager.SetAllNodesActive(true);
             
-            LifeClient.LiveAvatar.InputHandler.AllowInput(true, eInputLock.Default);
+            GARRAREX.Services.LifeClient.LiveAvatar.InputHandler.AllowInput(true, eInputLock.Default);
 
-            LifeClient.LiveAvatar.UnsetLockInteractions(_interactionsLock);
-            LifeClient.LiveAvatar.UpdateInteractionLock();
-            LifeClient.ResumeDispatch();
+            GARRAREX.Services.LifeClient.LiveAvatar.UnsetLockInteractions(_interactionsLock);
+            GARRAREX.Services.LifeClient.LiveAvatar.UpdateInteractionLock();
+            GARRAREX.Services.LifeClient.ResumeDispatch();
 
             CameraManager.CameraController.ShowAllAvakins("TempGroup");
         }

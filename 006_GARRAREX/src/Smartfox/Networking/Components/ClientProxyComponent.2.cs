@@ -417,7 +417,7 @@ namespace Smartfox.Networking.Components{
 					// null.
 					NUXManager.OpenNUX( messages, imageURL, audioURL, miscIconURL, completed => { // completed callback
 						// Notify NUX completed
-						LifeClient.NotifyRemote( completed ? completedSuccessRef : completedFailRef );
+						Services.LifeClient.NotifyRemote( completed ? completedSuccessRef : completedFailRef );
 					}, panelSpeech, additionalImageData );
 				}
 			}, eShowType.HIDE );
@@ -500,7 +500,7 @@ namespace Smartfox.Networking.Components{
 							Services.ApplicationBackHandler.DeregisterBackDelegate( purchasePanel.gameObject );
 
 							// Notify remote of button pressed
-							LifeClient.NotifyRemote( isBuy ? buyRef : cancelRef );
+							Services.LifeClient.NotifyRemote( isBuy ? buyRef : cancelRef );
 
 							UIManager.NetActorController.Pop( actionId, ParentActor.ID );
 						}
@@ -515,7 +515,7 @@ namespace Smartfox.Networking.Components{
 							Services.ApplicationBackHandler.DeregisterBackDelegate( purchasePanel.gameObject );
 
 							// Notify cancel
-							LifeClient.NotifyRemote( cancelRef );
+							Services.LifeClient.NotifyRemote( cancelRef );
 							
 							// Close Panel
 							UIManager.NetActorController.Pop( actionId, ParentActor.ID );
@@ -613,7 +613,7 @@ namespace Smartfox.Networking.Components{
 					m_ButtonText = cancelText,
 					m_Callback = () => {
 						// Notify remote of button pressed
-						LifeClient.NotifyRemote( cancelRef );
+						Services.LifeClient.NotifyRemote( cancelRef );
 					},
 					m_ColorPreset = PopupBottomData_ColoredButton.ColoredButtonData.eColorPreset.Decline
 				};
@@ -646,7 +646,7 @@ namespace Smartfox.Networking.Components{
 					m_ButtonText = okText,
 					m_Callback = () => {
 						// Notify remote of button pressed
-						LifeClient.NotifyRemote( okRef );
+						Services.LifeClient.NotifyRemote( okRef );
 					},
 					m_ColorPreset = PopupBottomData_ColoredButton.ColoredButtonData.eColorPreset.Confirm
 				};
@@ -675,7 +675,7 @@ namespace Smartfox.Networking.Components{
 			if( lAction.m_Params.GetValidEntry( "destroy_ref", out string destroyRef ) ){
 				// Notify remote of destroy
 				data.OnDismissEvent = () => {    
-					LifeClient.NotifyRemote( destroyRef );
+					Services.LifeClient.NotifyRemote( destroyRef );
 				};
 			}
 
@@ -687,12 +687,12 @@ namespace Smartfox.Networking.Components{
 			if( onBackCancel && cancelRef != null ){
 				// if back action set as cancel, then use the cancel action ref
 				data.OnDeviceBackPressedEvent = () =>{
-					LifeClient.NotifyRemote( cancelRef );
+					Services.LifeClient.NotifyRemote( cancelRef );
 				};
 			}else{
 				// Assume back event as being a destroy event
 				data.OnDeviceBackPressedEvent = () =>{
-					LifeClient.NotifyRemote( destroyRef );
+					Services.LifeClient.NotifyRemote( destroyRef );
 				};
 			}
 

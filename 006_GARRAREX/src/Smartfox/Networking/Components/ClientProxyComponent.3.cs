@@ -67,7 +67,7 @@ namespace Smartfox.Networking.Components
                 if (_currentActions.Remove(actionId))
                 {
                     UIManager.NetActorController.Pop(actionId, ParentActor.ID);
-                    LifeClient.NotifyRemote(acceptRef);
+                    Services.LifeClient.NotifyRemote(acceptRef);
                 }
             };
 
@@ -76,7 +76,7 @@ namespace Smartfox.Networking.Components
                 if (_currentActions.Remove(actionId))
                 {
                     UIManager.NetActorController.Pop(actionId, ParentActor.ID);
-                    LifeClient.NotifyRemote(cancelRef);
+                    Services.LifeClient.NotifyRemote(cancelRef);
                 }
             };
 
@@ -132,7 +132,7 @@ namespace Smartfox.Networking.Components
                 // sent by the server. An empty array still shows the panel with no items.
                 foreach (var itemId in itemsToFind)
                 {
-                    var itemFuture = Shop.GetItemAsync(itemId);
+                    var itemFuture = Services.Shop.GetItemAsync(itemId);
                     yield return itemFuture;
                     items.Add(itemFuture.Get());
                 }
@@ -180,7 +180,7 @@ namespace Smartfox.Networking.Components
                                 {
                                     if (_currentActions.Remove(actionId))
                                     {
-                                        LifeClient.NotifyRemote(acceptRef);
+                                        Services.LifeClient.NotifyRemote(acceptRef);
                                         UIManager.NetActorController.Pop(actionId, ParentActor.ID);
                                     }
                                 });
@@ -207,7 +207,7 @@ namespace Smartfox.Networking.Components
                 {
                     UIManager.NetActorController.Pop(actionId, ParentActor.ID);
                     // The entry id comes from whatever the travel panel passes to the event.
-                    LifeClient.NotifyRemote(data.ConfirmRef, new Dictionary<string, object>()
+                    Services.LifeClient.NotifyRemote(data.ConfirmRef, new Dictionary<string, object>()
                     {
                         {"entryID", id },
                     });
@@ -220,7 +220,7 @@ namespace Smartfox.Networking.Components
                 {
                     UIManager.NetActorController.Pop(actionId, ParentActor.ID);
 
-                    LifeClient.NotifyRemote(data.CloseRef);
+                    Services.LifeClient.NotifyRemote(data.CloseRef);
                 }
             };
 
@@ -258,7 +258,7 @@ namespace Smartfox.Networking.Components
                 if (_currentActions.Remove(actionId))
                 {
                     UIManager.NetActorController.Pop(actionId, ParentActor.ID);
-                    LifeClient.NotifyRemote(acceptRef);
+                    Services.LifeClient.NotifyRemote(acceptRef);
                 }
             };
 
@@ -284,23 +284,23 @@ namespace Smartfox.Networking.Components
                 if (_currentActions.Remove(actionId))
                 {
                     UIManager.NetActorController.Pop(actionId, ParentActor.ID);
-                    LifeClient.NotifyRemote(data.CloseRef);
+                    Services.LifeClient.NotifyRemote(data.CloseRef);
                 }
             };
 
             data.OnRewardEvent += () =>
             {
-                LifeClient.NotifyRemote(data.RewardRef);
+                Services.LifeClient.NotifyRemote(data.RewardRef);
             };
 
             data.OnPurchaseEvent += () =>
             {
-                LifeClient.NotifyRemote(data.PurchaseRef);
+                Services.LifeClient.NotifyRemote(data.PurchaseRef);
             };
 
             data.OnReloadEvent += () =>
             {
-                LifeClient.NotifyRemote(data.ReloadRef);
+                Services.LifeClient.NotifyRemote(data.ReloadRef);
             };
             
             //check if we need to use the adsAgeGate before loading the ad
@@ -395,7 +395,7 @@ namespace Smartfox.Networking.Components
                     IsTemporary = isTemporary
                 };
 
-                LifeClient.ChatSystem.OnAddMessage(chatData);
+                Services.LifeClient.ChatSystem.OnAddMessage(chatData);
             }
 
             yield break;
@@ -429,7 +429,7 @@ namespace Smartfox.Networking.Components
                 {
                     UILiveHUD.DrawerController.FrontData.EnableHelpButton(()=>
                     {
-                        LifeClient.NotifyRemoteNoPos(lRef, new Dictionary<string, object>
+                        Services.LifeClient.NotifyRemoteNoPos(lRef, new Dictionary<string, object>
                         {
                             { "sidebar", "help" }
                         });
@@ -464,7 +464,7 @@ namespace Smartfox.Networking.Components
                 {
                     UILiveHUD.DrawerController.FrontData.EnableStatButton(()=>
                     {
-                        LifeClient.NotifyRemoteNoPos(lRef, new Dictionary<string, object>
+                        Services.LifeClient.NotifyRemoteNoPos(lRef, new Dictionary<string, object>
                         {
                             { "sidebar", "stats" }
                         });

@@ -474,13 +474,13 @@ namespace Smartfox.Networking.Components
 		private Vector3 GetCameraPositionRelativeToPlayer()
 		{
 			var unityCam = CameraManager.GetFallbackLiveCameraPhysical().GetUnityCamera();
-			var playerPos = LifeClient.LiveAvatar.transform.position;
+			var playerPos = Services.LifeClient.LiveAvatar.transform.position;
 			return unityCam.transform.position - playerPos;
 		}
 
 		private Vector3 PlayerRelativeToWorldPosition(Vector3 playerRelativePosition)
 		{
-			var playerPos = LifeClient.LiveAvatar.transform.position;
+			var playerPos = Services.LifeClient.LiveAvatar.transform.position;
 			return playerPos + playerRelativePosition;
 		}
 
@@ -646,18 +646,18 @@ namespace Smartfox.Networking.Components
 			if (!lAction.m_Params.GetValidEntry("item_uuid", out string uuid, null))
 			{
 				LogService.LogError($"{nameof(ActionEquipItem)} - Required parameter 'lItemUUID' not found.");
-				LifeClient.NotifyRemoteNoPos(lCompletedFailRef);
+				Services.LifeClient.NotifyRemoteNoPos(lCompletedFailRef);
 				yield break;
 			}
 
-			var shopItemFuture = Shop.GetItemAsync(uuid);
+			var shopItemFuture = Services.Shop.GetItemAsync(uuid);
 			yield return shopItemFuture;
 
 			var shopItem = shopItemFuture.Get();
 
 			var configHolder = Services.User.CurrentConfig;
 			string desiredGender = configHolder.Config.Gender;
-			var livingAvakinController = LifeClient.LiveAvatar.Avakin;
+			var livingAvakinController = Services.LifeClient.LiveAvatar.Avakin;
 			AvakinConfig config;
 			// True means the current config already had the requested gender and was cloned. Only
 			// then is the editable avatar bound back to the current holder.
@@ -679,11 +679,11 @@ namespace Smartfox.Networking.Components
 				{
 					FrontendController.FrontEndAvatar.Avakin
 								.ChangeConfig(editAvakin.ModifiableConfig);
-					LifeClient.NotifyRemoteNoPos(lCompletedSuccessRef);
+					Services.LifeClient.NotifyRemoteNoPos(lCompletedSuccessRef);
 				}
 				else
 				{
-					LifeClient.NotifyRemoteNoPos(lCompletedFailRef);
+					Services.LifeClient.NotifyRemoteNoPos(lCompletedFailRef);
 				}
 			}).Forget();
 		}

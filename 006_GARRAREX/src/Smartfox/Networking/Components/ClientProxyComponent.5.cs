@@ -115,7 +115,7 @@ namespace Smartfox.Networking.Components
 		            }
 
 		            // A missing variable defaults to 0, so it counts as not set.
-		            if ((LifeClient.GetUserVar(User.SouqaID, lTag, 0) != 0) != lTagState)
+		            if ((Services.LifeClient.GetUserVar(User.SouqaID, lTag, 0) != 0) != lTagState)
 		            {
 			            return false;
 		            }
@@ -136,7 +136,7 @@ namespace Smartfox.Networking.Components
                 yield break;
             }
 
-            AnimationController lAnimController            = LifeClient.LiveAvatar.Animation;
+            AnimationController lAnimController            = Services.LifeClient.LiveAvatar.Animation;
             lAction.m_Params.GetValidEntry("action_type", out string actionType, "add");
             // A ref that is already registered is always unsubscribed first, so a repeated "add"
             // replaces the old handler instead of stacking a second one, and the Dictionary.Add
@@ -173,7 +173,7 @@ namespace Smartfox.Networking.Components
                             "cur_anim_set", currentAnimSetName
                         }
                     };
-                    LifeClient.NotifyRemoteNoPos(lRef, lParams);
+                    Services.LifeClient.NotifyRemoteNoPos(lRef, lParams);
                 }
             }
             
@@ -227,7 +227,7 @@ namespace Smartfox.Networking.Components
             }
 
             // look for the items:
-            var future = Shop.GetItemsAsync(itemIDs.ToList());
+            var future = Services.Shop.GetItemsAsync(itemIDs.ToList());
             // The future is polled once per frame until the shop lookup completes.
             while (!future.IsDone)
             {
@@ -235,7 +235,7 @@ namespace Smartfox.Networking.Components
             }
             List<ShopItem> shopItems = future.Get();
 
-            LiveAvatarContainer avatarContainer = LifeClient.LiveAvatar;
+            LiveAvatarContainer avatarContainer = Services.LifeClient.LiveAvatar;
             // The answer goes back as a nop action on callback_ref, carrying only can_purchase.
             avatarContainer.QueueAction(false, new LifeAction
                 {
@@ -275,7 +275,7 @@ namespace Smartfox.Networking.Components
                 this.m_PurchaseHints.Add(hintRef);
             }
 
-            var future = Shop.GetItemsAsync(itemIDs.ToList());
+            var future = Services.Shop.GetItemsAsync(itemIDs.ToList());
             while (!future.IsDone)
             {
                 yield return null;
@@ -338,7 +338,7 @@ namespace Smartfox.Networking.Components
                 // refs.
                 if (names == null || names.Contains(iapOffer.UniqueID)) 
                 {
-                    LifeClient.LiveAvatar.QueueAction(false, 
+                    Services.LifeClient.LiveAvatar.QueueAction(false, 
                         new LifeAction 
                         {
                             m_Action = "nop",
@@ -548,7 +548,7 @@ namespace Smartfox.Networking.Components
                                     item.Dispose();
                                 }
                                 // The server is notified only after all local cleanup is done.
-                                LifeClient.NotifyRemote(finishRef, null);
+                                Services.LifeClient.NotifyRemote(finishRef, null);
                             }
                         }, 
                         WaitingListVariable = waitingUserListVariable, 
@@ -591,7 +591,7 @@ namespace Smartfox.Networking.Components
                                 this._disposableItems.Remove(item);
                                 item.Dispose();
                             }
-                            LifeClient.NotifyRemote(finishRef, null);
+                            Services.LifeClient.NotifyRemote(finishRef, null);
                         }
                     }, WaitingListVariable = waitingUserListVariable, ActiveListVariable = activeUserListVariable});
                 }
@@ -616,10 +616,10 @@ namespace Smartfox.Networking.Components
                         DeclineText = declineText,
                         AcceptText = acceptText,
                         AcceptAction = () => {
-                            LifeClient.NotifyRemote(acceptRef, null);
+                            Services.LifeClient.NotifyRemote(acceptRef, null);
                         }, 
                         DeclineAction = () => {
-                            LifeClient.NotifyRemote(declineRef, null);
+                            Services.LifeClient.NotifyRemote(declineRef, null);
                         }, 
                         ClearAction = () => {
                             // Only ClearAction releases the panel's resources. Accept and decline

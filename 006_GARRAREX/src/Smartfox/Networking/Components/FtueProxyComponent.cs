@@ -118,7 +118,7 @@ namespace Smartfox.Networking.Components
                 OnActionRef = actionRef =>
                 {
                     if (actionRef.IsNotNullOrEmpty())
-                        LifeClient.NotifyRemote(actionRef);
+                        Services.LifeClient.NotifyRemote(actionRef);
                     else
                         DebugAssert.Message("Back Action ref is empty");
                     // Removes the id only after notifying, so an unanswered dialogue is still
@@ -128,7 +128,7 @@ namespace Smartfox.Networking.Components
                 OnSelectAction = (actionRef, responseId) =>
                 {
                     if (responseId.IsNotNullOrEmpty())
-                        LifeClient.NotifyRemote(actionRef, new Dictionary<string, object>
+                        Services.LifeClient.NotifyRemote(actionRef, new Dictionary<string, object>
                         {
                             {
                                 "on_response", responseId
@@ -179,7 +179,7 @@ namespace Smartfox.Networking.Components
                             };
                         }
 
-                        LifeClient.NotifyRemote(actionRef, payload);
+                        Services.LifeClient.NotifyRemote(actionRef, payload);
                         _currentActions.Remove(actionId);
                         // Nulling the captured ref makes a second accept hit the assert instead of
                         // notifying the server twice. After this, back falls through to the null
@@ -194,7 +194,7 @@ namespace Smartfox.Networking.Components
                 OnBackAction = () =>
                 {
                     // Without a dedicated back ref, back reuses the accept ref with no payload.
-                    LifeClient.NotifyRemote(!string.IsNullOrEmpty(backActionRef) ? backActionRef : actionRef);
+                    Services.LifeClient.NotifyRemote(!string.IsNullOrEmpty(backActionRef) ? backActionRef : actionRef);
                     _currentActions.Remove(actionId);
                 }
             };
@@ -225,7 +225,7 @@ namespace Smartfox.Networking.Components
                 {
                     if (!string.IsNullOrEmpty(confirmActionRef))
                     {
-                        LifeClient.NotifyRemote(confirmActionRef, payload);
+                        Services.LifeClient.NotifyRemote(confirmActionRef, payload);
                         confirmActionRef = null;
                     }
                     else
@@ -239,7 +239,7 @@ namespace Smartfox.Networking.Components
                 {
                     if (!string.IsNullOrEmpty(backActionRef))
                     {
-                        LifeClient.NotifyRemote(backActionRef);
+                        Services.LifeClient.NotifyRemote(backActionRef);
                         backActionRef = null;
                     }
                     else
@@ -285,7 +285,7 @@ namespace Smartfox.Networking.Components
                             };
                         }
 
-                        LifeClient.NotifyRemote(acceptActionRef, payload);
+                        Services.LifeClient.NotifyRemote(acceptActionRef, payload);
                         acceptActionRef = null;
                     }
                     else
@@ -299,7 +299,7 @@ namespace Smartfox.Networking.Components
                 {
                     if (!string.IsNullOrEmpty(cancelActionRef))
                     {
-                        LifeClient.NotifyRemote(cancelActionRef);
+                        Services.LifeClient.NotifyRemote(cancelActionRef);
                         cancelActionRef = null;
                     }
                     else
@@ -383,14 +383,14 @@ namespace Smartfox.Networking.Components
                 FrontendController.FrontEndAvatar.Avakin.Regenerate().Forget();
             }
 
-            AutoPortraitTaker.TakeAutoPhoto(LifeClient.LiveAvatar);
+            AutoPortraitTaker.TakeAutoPhoto(Services.LifeClient.LiveAvatar);
             // Clears the override so the live avatar follows the reloaded config again.
-            LifeClient.LiveAvatar.OverrideConfig = false;
+            Services.LifeClient.LiveAvatar.OverrideConfig = false;
 
             // Re-checks the ref, although the early return above already required it.
             if (!string.IsNullOrEmpty(actionRef))
             {
-                LifeClient.NotifyRemote(actionRef);
+                Services.LifeClient.NotifyRemote(actionRef);
             }
             else
             {
@@ -438,7 +438,7 @@ namespace Smartfox.Networking.Components
             // it.
             UIManager.PushSpinner(SPINNER_ID);
 
-            AvakinConfig config = LifeClient.LiveAvatar.Avakin.m_AvakinConfig;
+            AvakinConfig config = Services.LifeClient.LiveAvatar.Avakin.m_AvakinConfig;
             // Lazy query. Item ids are read only at ToArray when the payload is built.
             IEnumerable<string> inventoryItemIds = config.GetDetails()
                                                          .Where(details => details.ItemId.IsNotNullOrEmpty())
@@ -490,7 +490,7 @@ namespace Smartfox.Networking.Components
             outfitDictionary.Remove("type");
             outfitDictionary.Remove("version");
 
-            LifeClient.NotifyRemote(actionRef, new Dictionary<string, object>
+            Services.LifeClient.NotifyRemote(actionRef, new Dictionary<string, object>
             {
                 {
                     "body_config", bodyConfig
@@ -521,7 +521,7 @@ namespace Smartfox.Networking.Components
             // If avatar holder already generated avatars then just return, avoids double generation when returning from customise screen to avatar select
             if (_avatarHolders != null)
             {
-                LifeClient.NotifyRemote(actionRef);
+                Services.LifeClient.NotifyRemote(actionRef);
                 yield break;
             }
 
@@ -556,7 +556,7 @@ namespace Smartfox.Networking.Components
 
             // Sent on both paths, so the server flow continues even when no avatars were
             // generated.
-            LifeClient.NotifyRemote(actionRef);
+            Services.LifeClient.NotifyRemote(actionRef);
         }
 
         #endregion

@@ -142,7 +142,7 @@ public class HomebrewUIProxyComponent : Norravik.Smartfox.Networking.Components.
         }
 
         // Simple completion notification.
-        LifeClient.NotifyRemote(actionRef);
+        Services.LifeClient.NotifyRemote(actionRef);
         yield break;
     }
 
@@ -402,7 +402,7 @@ public class HomebrewUIProxyComponent : Norravik.Smartfox.Networking.Components.
             LogService.LogError("Homebrew 'push_panel' failed to fetch layout definition.");
             // Failures are reported on the same ref the server would receive on close, so it sees
             // a single completion point either way.
-            LifeClient.NotifyRemote(panelActionRef,
+            Services.LifeClient.NotifyRemote(panelActionRef,
                 Utils.CreateNotifyServerPayload(null, panelRef, 
                     "Failed to fetch definition for push panel: " + errorMessage));
             yield break;
@@ -433,7 +433,7 @@ public class HomebrewUIProxyComponent : Norravik.Smartfox.Networking.Components.
                 if (panel == null)
                 {
                     // error callback
-                    LifeClient.NotifyRemote(panelActionRef,
+                    Services.LifeClient.NotifyRemote(panelActionRef,
                         Utils.CreateNotifyServerPayload(null, panelRef, 
                             "Failed to push panel: " + err));
                     LogService.LogError("ActionPushHomebrewPanel: Failed to push panel - " + panelID);
@@ -536,7 +536,7 @@ public class HomebrewUIProxyComponent : Norravik.Smartfox.Networking.Components.
         if (!string.IsNullOrEmpty(errorMessage))
         {
             LogService.LogError("Homebrew 'load_layout' failed to fetch layout definition.");
-            LifeClient.NotifyRemote(panelActionRef,
+            Services.LifeClient.NotifyRemote(panelActionRef,
                 Utils.CreateNotifyServerPayload(null, panelRef, 
                     "Failed to fetch definition for load layout: " + errorMessage));
             yield break;
@@ -567,7 +567,7 @@ public class HomebrewUIProxyComponent : Norravik.Smartfox.Networking.Components.
                 }
                 else
                 {
-                    LifeClient.NotifyRemote(panelActionRef,
+                    Services.LifeClient.NotifyRemote(panelActionRef,
                         Utils.CreateNotifyServerPayload(null, panelRef, 
                             "Failed to load layout: " + err));
                     LogService.LogError("ActionLoadPanelLayout: Failed to load layout - " + panelID);

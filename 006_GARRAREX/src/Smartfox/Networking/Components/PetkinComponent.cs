@@ -83,7 +83,7 @@ namespace Smartfox.Networking.Components {
 
 			if (lJsonData.GetValidEntry("owner", out string inOwner)) {
 				owner = inOwner;
-				_ownerActionController = LifeClient.GetActionController(inOwner);
+				_ownerActionController = Services.LifeClient.GetActionController(inOwner);
 				if (_ownerActionController != null) {
 					_ownerActionController.LinkActor(ParentActor);
 				}
@@ -100,7 +100,7 @@ namespace Smartfox.Networking.Components {
 			}
 
 			// Load full shop item data and check category
-			_petkinItem = await Shop.GetItem(petkinId);
+			_petkinItem = await Services.Shop.GetItem(petkinId);
 			if (_petkinItem == null) {
 				LogService.LogError($"Returned null for shop item with id: {petkinId}");
 				NotifyRemote(actionRef, $"Failed to load shop item with 'petkin_id'");
@@ -247,7 +247,7 @@ namespace Smartfox.Networking.Components {
 						{ "error", error }
 					}
 					: null;
-				LifeClient.NotifyRemote(actionRef, extraPayload);
+				Services.LifeClient.NotifyRemote(actionRef, extraPayload);
 			}
 		}
 

@@ -360,12 +360,12 @@ namespace Smartfox.Networking.Components
         static void SetChatMinMaxButtonEnabled(bool enabled, Panel_Chat.eChatMode defaultChatMode)
         {
             // With no chat system or chat UI, the request is silently skipped.
-            if(LifeClient.ChatSystem == null || LifeClient.ChatSystem.UI == null)
+            if(Services.LifeClient.ChatSystem == null || Services.LifeClient.ChatSystem.UI == null)
             {
                 return;    
             }
             
-            LifeClient.ChatSystem.UI.SetChatMinMaxEnabled(enabled, defaultChatMode);
+            Services.LifeClient.ChatSystem.UI.SetChatMinMaxEnabled(enabled, defaultChatMode);
         }
 
         static void SetHudTopPanelButtonsInteractible(bool interactible)

@@ -60,7 +60,7 @@ namespace Smartfox.Networking.Components
 
             // On either early return _outfitController is left unset. That happens when the id is
             // missing or no action controller is found within WAIT_FOR_AVAKIN_TIMEOUT.
-            var actionController = await LifeClient.AwaitActionController(_avakinID, WAIT_FOR_AVAKIN_TIMEOUT);
+            var actionController = await Services.LifeClient.AwaitActionController(_avakinID, WAIT_FOR_AVAKIN_TIMEOUT);
             if (actionController == null)
             {
                 if (!Brivator.Hub.IsSouqaBot(_avakinID))
@@ -170,7 +170,7 @@ namespace Smartfox.Networking.Components
             // The reply is optional and is only sent when the server passed 'action_ref'.
             if (!string.IsNullOrEmpty(actionRef))
             {
-                LifeClient.NotifyRemote(actionRef, dict);
+                Services.LifeClient.NotifyRemote(actionRef, dict);
             }
         }
 
@@ -283,7 +283,7 @@ namespace Smartfox.Networking.Components
                 var error = "UGC proxy component cannot get details for UGC item: " + shopItemId;
                 LogService.LogError(error);
                 var returnPayload = new System.Collections.Generic.Dictionary<string, object> { { "error", error } };
-                LifeClient.NotifyRemote(actionRef, returnPayload);
+                Services.LifeClient.NotifyRemote(actionRef, returnPayload);
                 yield break;
             }
 
@@ -306,7 +306,7 @@ namespace Smartfox.Networking.Components
                             returnPayload["error"] = error;
                         }
 
-                        LifeClient.NotifyRemote(actionRef, returnPayload);
+                        Services.LifeClient.NotifyRemote(actionRef, returnPayload);
                     }
                 );
         }
@@ -363,11 +363,11 @@ namespace Smartfox.Networking.Components
             if (errorMessage == null)
             {
                 Services.UgcItemController.NotifyRefreshRequired(valmetixId, forceRefresh)
-                    .ContinueWith(() => LifeClient.NotifyRemote(actionRef, returnPayload));
+                    .ContinueWith(() => Services.LifeClient.NotifyRemote(actionRef, returnPayload));
             }
             else
             {
-                LifeClient.NotifyRemote(actionRef, returnPayload);
+                Services.LifeClient.NotifyRemote(actionRef, returnPayload);
             }
         }
         
@@ -423,7 +423,7 @@ namespace Smartfox.Networking.Components
             void OnError(string value)
             {
                 var payload = new System.Collections.Generic.Dictionary<string, object> { { "error", value } };
-                LifeClient.NotifyRemote(completeRef, payload);
+                Services.LifeClient.NotifyRemote(completeRef, payload);
             }
             
             if (!action.m_Params.GetValidEntry("item_id", out string itemId))
@@ -537,7 +537,7 @@ namespace Smartfox.Networking.Components
                     var payload = new System.Collections.Generic.Dictionary<string, object>();
                     // An empty payload signals success. Failures send a payload with an "error"
                     // key instead.
-                    LifeClient.NotifyRemote(completeRef, payload);
+                    Services.LifeClient.NotifyRemote(completeRef, payload);
                     LogService.Log(ZString.Format("UGC proxy component completed thumbnail generation '{0}'", itemId));
                     return;
                 }

@@ -356,14 +356,14 @@ namespace Brivator.UI.Panels.Components
 				UIInteractionHUD.UpdateLiveDrawerFront();
 			}
 
-			if (LifeClient.LiveAvatar != null && LifeClient.LiveAvatar.Avakin != null)
+			if (Services.LifeClient.LiveAvatar != null && Services.LifeClient.LiveAvatar.Avakin != null)
 			{
 				// The current mood is applied at once, because OnMoodChanged only reports later
 				// changes.
-				UpdateMood(LifeClient.LiveAvatar.Avakin.Mood);
+				UpdateMood(Services.LifeClient.LiveAvatar.Avakin.Mood);
                 
-				LifeClient.LiveAvatar.Avakin.OnMoodChanged -= UpdateMood;
-				LifeClient.LiveAvatar.Avakin.OnMoodChanged += UpdateMood;
+				Services.LifeClient.LiveAvatar.Avakin.OnMoodChanged -= UpdateMood;
+				Services.LifeClient.LiveAvatar.Avakin.OnMoodChanged += UpdateMood;
 			}
 			
 			// This repopulates the view after the visibility changes above.
@@ -375,7 +375,7 @@ namespace Brivator.UI.Panels.Components
 			m_Data.OnPressedEvent = null;
 			m_Data.OnBtnCountChanged = null;
 
-			LifeClient.LiveAvatar.Avakin.OnMoodChanged -= UpdateMood;
+			Services.LifeClient.LiveAvatar.Avakin.OnMoodChanged -= UpdateMood;
 			Services.Shop.m_OnApartmentFurnitureListRefreshedEvent -= UpdateInspectApartment;
 		}
 
@@ -668,10 +668,10 @@ namespace Brivator.UI.Panels.Components
 		/// </summary>
 		private static void ExitScene()
 		{
-			if (LifeClient.LiveAvatar != null)
+			if (Services.LifeClient.LiveAvatar != null)
 			{
-				LifeClient.StopAvatar();
-				if (LifeClient.LiveAvatar.IsDiving || UIManager.TopBarManager.IsLocked())
+				Services.LifeClient.StopAvatar();
+				if (Services.LifeClient.LiveAvatar.IsDiving || UIManager.TopBarManager.IsLocked())
 				{
 					return;
 				}

@@ -44,7 +44,7 @@ namespace Smartfox.Networking.Components.UI
 							// handler.
 							onCloseButtonClicked += () =>
 							{
-								LifeClient.NotifyRemote(closeButtonRef);
+								GARRAREX.Services.LifeClient.NotifyRemote(closeButtonRef);
 							
 								//Then close the panel once remote has been notified.
 								ClosePanel(contentsPanel);
@@ -75,7 +75,7 @@ namespace Smartfox.Networking.Components.UI
 						if(!string.IsNullOrWhiteSpace(onPanelDestroyedRef))
 						{
 							contentsPanel.OnPanelDestroyedCallback = () => {
-								LifeClient.NotifyRemote(onPanelDestroyedRef);
+								GARRAREX.Services.LifeClient.NotifyRemote(onPanelDestroyedRef);
 							};
 						}
 						
@@ -459,7 +459,7 @@ namespace Smartfox.Networking.Components.UI
 			{
 				onButtonClicked = () =>
 				{
-					LifeClient.NotifyRemoteNoPos(buttonClickedReference);
+					GARRAREX.Services.LifeClient.NotifyRemoteNoPos(buttonClickedReference);
 				};
 			}
 

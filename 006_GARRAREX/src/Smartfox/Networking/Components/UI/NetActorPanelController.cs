@@ -150,7 +150,7 @@ namespace Smartfox.Networking.Components.UI
                 if (Ref.UIManager.Exists)
                 {
                     UIManager.Pop(_panel);
-                    LifeClient.NotifyRemote(_closeRef);
+                    Services.LifeClient.NotifyRemote(_closeRef);
                 }
             }
         }
@@ -214,7 +214,7 @@ namespace Smartfox.Networking.Components.UI
                     {
                         var generic = methodInfo.MakeGenericMethod(_t);
                         generic.Invoke(GameStateManager, new object[] {null});
-                        LifeClient.NotifyRemote(_closeRef);
+                        Services.LifeClient.NotifyRemote(_closeRef);
                     }
                 }
             }

@@ -194,7 +194,7 @@ namespace Smartfox.Networking.Components.UI
                 {
                     // Prefers the live in-world avatar when it is active; otherwise the frontend
                     // avatar is edited.
-                    var playerAvakin = LifeClient.LiveAvatar != null && LifeClient.LiveAvatar.isActiveAndEnabled ? LifeClient.LiveAvatar.Avakin : FrontendController.FrontEndAvatar.Avakin;
+                    var playerAvakin = Services.LifeClient.LiveAvatar != null && Services.LifeClient.LiveAvatar.isActiveAndEnabled ? Services.LifeClient.LiveAvatar.Avakin : FrontendController.FrontEndAvatar.Avakin;
 
                     m_EditableAvakin = await EditableAvakin.GenerateAsync(playerAvakin, playerAvakin.m_AvakinConfig);
                     m_EditableAvakin.SetOriginalHolder(holder);
@@ -265,7 +265,7 @@ namespace Smartfox.Networking.Components.UI
             {
                 // If the generation of the setup data fails then send back the failure
                 var output = new Dictionary<string, object>() {{"error", "Failed to generate setup data"}};
-                LifeClient.NotifyRemote(m_OnFailureRef, output);
+                Services.LifeClient.NotifyRemote(m_OnFailureRef, output);
             }
         }
 
@@ -320,7 +320,7 @@ namespace Smartfox.Networking.Components.UI
 
             foreach (var shopId in shopIds)
             {
-                var item = await Shop.GetItem(shopId);
+                var item = await Services.Shop.GetItem(shopId);
                 if (item != null)
                 {
 	                // With requirement none every found item is listed, skipping the hidden,
@@ -598,7 +598,7 @@ namespace Smartfox.Networking.Components.UI
 		        {"wears", isWorn}
 	        };
 
-            LifeClient.NotifyRemote(m_OnSuccessRef, output);
+            Services.LifeClient.NotifyRemote(m_OnSuccessRef, output);
 
             callback.AttemptInvoke(true);
 

@@ -90,7 +90,7 @@ namespace Smartfox.Networking.Components.UI
 						{
 							onPanelClosedCallback += ( wasPurchased, storeVisited ) =>
                             {
-                                LifeClient.NotifyRemote( dismissPopupRef, new Dictionary<string, object>
+                                Services.LifeClient.NotifyRemote( dismissPopupRef, new Dictionary<string, object>
                                     {
                                         { "wasPurchased", wasPurchased },
                                         { "storeVisited", storeVisited }
@@ -155,7 +155,7 @@ namespace Smartfox.Networking.Components.UI
 						{
 							panelAwardItem.OnPanelDestroyedCallback = () =>
 							{
-								LifeClient.NotifyRemote( onPanelDestroyedRef );
+								Services.LifeClient.NotifyRemote( onPanelDestroyedRef );
 							};
 						}
 
@@ -225,7 +225,7 @@ namespace Smartfox.Networking.Components.UI
 			// If we couldn't find our badge we need to close out of this panel cleanly
 			if( badge == null )
 			{
-				LifeClient.NotifyRemote( onPanelDestroyedRef );
+				Services.LifeClient.NotifyRemote( onPanelDestroyedRef );
 				return;
 			}
 
@@ -253,7 +253,7 @@ namespace Smartfox.Networking.Components.UI
 						{
 							panelEquipBadge.OnPanelDestroyedCallback = () =>
 							{
-								LifeClient.NotifyRemote( onPanelDestroyedRef );
+								Services.LifeClient.NotifyRemote( onPanelDestroyedRef );
 							};
 						}
 
@@ -323,7 +323,7 @@ namespace Smartfox.Networking.Components.UI
 						// and the back button below behave the same.
 						rewardsPanel.m_OnExitAction = () =>
 						{
-							LifeClient.NotifyRemote( dismissPopupRef, null );
+							Services.LifeClient.NotifyRemote( dismissPopupRef, null );
 							ClosePanel( panel );
 							Services.ApplicationBackHandler.DeregisterBackDelegate( panel.gameObject );
 						};
@@ -438,7 +438,7 @@ namespace Smartfox.Networking.Components.UI
 							// Closing notifies the server before popping the panel.
 							panelClaim.Initialise( null, rewardData, title, () =>
 							{
-								LifeClient.NotifyRemote( dismissPopupRef, null );
+								Services.LifeClient.NotifyRemote( dismissPopupRef, null );
 								ClosePanel( panel );
 							} );
 
@@ -497,7 +497,7 @@ namespace Smartfox.Networking.Components.UI
 								// EnterSelected is read when the panel is destroyed, not when the
 								// settings are built, so the server receives the value held at
 								// that moment.
-								LifeClient.NotifyRemote(onPanelDestroyedRef, new Dictionary<string, object> {
+								Services.LifeClient.NotifyRemote(onPanelDestroyedRef, new Dictionary<string, object> {
 									{"enter_selected", settings.EnterSelected}
 								});
 							};
@@ -603,7 +603,7 @@ namespace Smartfox.Networking.Components.UI
 							{
 								speechPanel.OnPanelDestroyedCallback = () =>
 								{
-									LifeClient.NotifyRemote( onPanelDestroyedRef );
+									Services.LifeClient.NotifyRemote( onPanelDestroyedRef );
 								};
 							}
 
@@ -663,7 +663,7 @@ namespace Smartfox.Networking.Components.UI
 					    {
 						    panel_OnDemand.m_OnInfoCallback = () =>
 						    {
-							    LifeClient.NotifyRemote( infoButtonRef );
+							    Services.LifeClient.NotifyRemote( infoButtonRef );
 						    };
 					    }
 
@@ -671,7 +671,7 @@ namespace Smartfox.Networking.Components.UI
 					    {
 						    panel_OnDemand.m_OnCancelCallback = () =>
 						    {
-							    LifeClient.NotifyRemote( cancelButtonRef );
+							    Services.LifeClient.NotifyRemote( cancelButtonRef );
 						    };
 					    }
 
@@ -679,7 +679,7 @@ namespace Smartfox.Networking.Components.UI
 					    {
 						    panel_OnDemand.OnPanelDestroyedCallback = () =>
 						    {
-							    LifeClient.NotifyRemote( destroyPanelRef );
+							    Services.LifeClient.NotifyRemote( destroyPanelRef );
 						    };
 					    }
 
@@ -724,7 +724,7 @@ namespace Smartfox.Networking.Components.UI
 			{
 				panelData.OnConfirmButtonPressedEvent = () =>
 				{
-					LifeClient.NotifyRemote( confirmButtonRef );
+					Services.LifeClient.NotifyRemote( confirmButtonRef );
 				};
 			}
 
@@ -732,7 +732,7 @@ namespace Smartfox.Networking.Components.UI
 			{
 				panelData.OnCancelButtonPressedEvent = () =>
 				{
-					LifeClient.NotifyRemote( cancelButtonRef );
+					Services.LifeClient.NotifyRemote( cancelButtonRef );
 				};
 			}
 
@@ -740,7 +740,7 @@ namespace Smartfox.Networking.Components.UI
 			{
 				panelData.OnDestroyedCallback = () =>
 				{
-					LifeClient.NotifyRemote( destroyedRef );
+					Services.LifeClient.NotifyRemote( destroyedRef );
 				};
 			}
 
@@ -814,7 +814,7 @@ namespace Smartfox.Networking.Components.UI
 					{
 						buttonCallback += () =>
 						{
-							LifeClient.NotifyRemote( buttonRef );
+							Services.LifeClient.NotifyRemote( buttonRef );
 							ClosePanel( panel );
 						};
 					}
@@ -861,7 +861,7 @@ namespace Smartfox.Networking.Components.UI
 						{
 							buttonCallback = () =>
 							{
-								LifeClient.NotifyRemote( buttonRef2 );
+								Services.LifeClient.NotifyRemote( buttonRef2 );
 								ClosePanel( panel );
 							};
 						}
@@ -898,7 +898,7 @@ namespace Smartfox.Networking.Components.UI
 				ShowCloseButton = showCloseButton,
 				CloseButtonCallback = () =>
 				{
-					LifeClient.NotifyRemote( closeButtonRef );
+					Services.LifeClient.NotifyRemote( closeButtonRef );
 					ClosePanel( panel );
 				},
 				ServerTimeNow = timeNow,
@@ -996,7 +996,7 @@ namespace Smartfox.Networking.Components.UI
                     foreach (var giftId in giftIds) {
                         // Items are fetched one at a time, and the loop stops at the first match,
                         // so later ids are not requested.
-                        var shopItem = await Shop.GetItem(giftId);
+                        var shopItem = await Services.Shop.GetItem(giftId);
                         if (shopItem != null) {
                             var isGiftForFemale = shopItem.Gender == ShopItem.eGender.FEMALE;
                             if (shopItem.Gender == ShopItem.eGender.NONE || isFemale == isGiftForFemale) {
@@ -1032,7 +1032,7 @@ namespace Smartfox.Networking.Components.UI
 			if(allowCloseButton)
             {
                 stateDate.OnCloseButtonPressedCallback = () => {
-					LifeClient.NotifyRemote(closeButtonRef);
+					Services.LifeClient.NotifyRemote(closeButtonRef);
                 };
 				
             }
@@ -1041,7 +1041,7 @@ namespace Smartfox.Networking.Components.UI
 			{
 				stateDate.OnInfoButtonPressedCallback = () =>
 				{
-					LifeClient.NotifyRemote( infoButtonRef );
+					Services.LifeClient.NotifyRemote( infoButtonRef );
 				};
 			}
 			
@@ -1049,7 +1049,7 @@ namespace Smartfox.Networking.Components.UI
 			{
 				stateDate.OnPanelDestroyedCallback = () =>
 				{
-					LifeClient.NotifyRemote( destroyedRef );
+					Services.LifeClient.NotifyRemote( destroyedRef );
 				};
 			}
 			
@@ -1058,7 +1058,7 @@ namespace Smartfox.Networking.Components.UI
             // closeButtonRef. With neither, no confirm callback is set.
             if (!string.IsNullOrWhiteSpace(confirmButtonRef)) {
                 stateDate.OnConfirmButtonPressedCallback = () => {
-					LifeClient.NotifyRemote( confirmButtonRef );
+					Services.LifeClient.NotifyRemote( confirmButtonRef );
 				};
 			} else if (visibleConfirmButton && allowCloseButton)
             {
@@ -1093,7 +1093,7 @@ namespace Smartfox.Networking.Components.UI
             if (string.IsNullOrEmpty(sliderBackgroundUrl))
             {
                 LogService.LogError($"Quick Time Event Slider - 'slider_background' parameter is required but was not provided.");
-                LifeClient.NotifyRemote(actionRef, new Dictionary<string, object>
+                Services.LifeClient.NotifyRemote(actionRef, new Dictionary<string, object>
                 {
                     {"error", "failed to push panel due to invalid 'slider_background'"}
                 });
@@ -1105,7 +1105,7 @@ namespace Smartfox.Networking.Components.UI
 				if(!DateTime.TryParse(timerEndIso, out var dateTime))
 				{
 					LogService.LogError($"Quick Time Event Slider - 'timer_end_iso' was not in the correct format: {timerEndIso}");
-					LifeClient.NotifyRemote(actionRef, new Dictionary<string, object> { 
+					Services.LifeClient.NotifyRemote(actionRef, new Dictionary<string, object> { 
 						{ "error", "failed to push panel due to invalid 'timer_end_iso'" } 
 					});
 					return;
@@ -1146,7 +1146,7 @@ namespace Smartfox.Networking.Components.UI
                             {
                                 // Destruction reports "close" to the same ref that receives
                                 // "stop".
-                                LifeClient.NotifyRemote(actionRef, new Dictionary<string, object>
+                                Services.LifeClient.NotifyRemote(actionRef, new Dictionary<string, object>
                                 {
                                     {"state", "close"}
                                 });
@@ -1158,7 +1158,7 @@ namespace Smartfox.Networking.Components.UI
                             {
                                 // The pointer position is read at the moment Stop is pressed, both
                                 // raw and normalised.
-                                LifeClient.NotifyRemote(actionRef, new Dictionary<string, object>
+                                Services.LifeClient.NotifyRemote(actionRef, new Dictionary<string, object>
                                 {
                                     {"state", "stop"},
                                     {"pointer_pos", qteSliderPanel.pointerPosition},
@@ -1227,7 +1227,7 @@ namespace Smartfox.Networking.Components.UI
 						{
 							countdownTimerPanel.OnPanelDestroyedCallback = () =>
 							{
-								LifeClient.NotifyRemote( actionRef );
+								Services.LifeClient.NotifyRemote( actionRef );
 							};
 						}
 
@@ -1281,7 +1281,7 @@ namespace Smartfox.Networking.Components.UI
 				else
 				{
 					LogService.LogError($"{paramName} was not in the correct format: {timerEndIso}");
-					LifeClient.NotifyRemote(actionRef, new Dictionary<string, object> { 
+					Services.LifeClient.NotifyRemote(actionRef, new Dictionary<string, object> { 
 						{ "error", "failed to push panel due to invalid " + paramName } 
 					});
 				}
