@@ -55,11 +55,38 @@ namespace StubServer.SmartFox
             var config = app.Configuration;
             var secret = config["SmartFox:Secret"] ?? DefaultSecret;
             var host = config["SmartFox:Host"] ?? "127.0.0.1";
-            var server = new SmartFoxServer(new SmartFoxZone(secret, host), config.GetValue("SmartFox:Port", 9600), config.GetValue("SmartFox:SslPort", 9599));
+            var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id) };
+            var server = new SmartFoxServer(zone, config.GetValue("SmartFox:Port", 9600), config.GetValue("SmartFox:SslPort", 9599));
             s_Servers.AddOrUpdate(app, server);
             app.Lifetime.ApplicationStarted.Register(server.Start);
             app.Lifetime.ApplicationStopping.Register(server.Stop);
         }
+
+        /// <summary>A player's area as the web API keeps it (header "n" or "name", "scenePath").</summary>
+        private static SfsArea WebArea(WebApplication app, int id)
+        {
+            var module = Game.GameWebModule.Of(app);
+            if (module == null)
+                return null;
+            lock (module.Data.Lock)
+            {
+                if (!module.Data.Areas.TryGetValue(id.ToString(), out var area))
+                    return null;
+                var header = (System.Text.Json.Nodes.JsonObject)area.Header?.DeepClone();
+                return new SfsArea
+                {
+                    Id = id,
+                    Name = Text(header?["name"]) ?? Text(header?["n"]) ?? "area " + id,
+                    ScenePath = Text(header?["scenePath"]),
+                    Owner = area.OwnerId.ToString(),
+                    Header = header,
+                    Layout = area.Layout?.DeepClone(),
+                };
+            }
+        }
+
+        private static string Text(System.Text.Json.Nodes.JsonNode node) =>
+            node is System.Text.Json.Nodes.JsonValue value && value.TryGetValue(out string text) ? text : null;
 
         /// <summary>The SmartFox server mapped on this app.</summary>
         public static SmartFoxServer For(WebApplication app) => s_Servers.TryGetValue(app, out var server) ? server : null;
@@ -78,10 +105,14 @@ namespace StubServer.SmartFox
             return Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(userName ?? ""))).ToLowerInvariant();
         }
 
+        /// <summary>
+        /// Starts listening. A port already taken (another server on this machine, or another
+        /// in-process host of the tests) is reported and skipped; Port is then -1.
+        /// </summary>
         public void Start()
         {
             var first = Listen(m_Port);
-            Port = ((IPEndPoint)first.LocalEndpoint).Port;
+            Port = first == null ? -1 : ((IPEndPoint)first.LocalEndpoint).Port;
             if (m_SslPort >= 0 && m_SslPort != m_Port)
                 Listen(m_SslPort);
         }
@@ -97,7 +128,15 @@ namespace StubServer.SmartFox
         private TcpListener Listen(int port)
         {
             var listener = new TcpListener(IPAddress.Loopback, port);
-            listener.Start();
+            try
+            {
+                listener.Start();
+            }
+            catch (SocketException e)
+            {
+                Console.Error.WriteLine($"SmartFox: cannot listen on 127.0.0.1:{port}: {e.Message}");
+                return null;
+            }
             m_Listeners.Add(listener);
             _ = AcceptAsync(listener);
             return listener;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace GARRAREX.Testing
 {
 	/// <summary>
-	/// A component's state as remote tests read it.
+	/// A snapshot of a UI component's state that a remote test driver reads as a dictionary.
 	/// </summary>
 	public interface IComponentStatus
 	{

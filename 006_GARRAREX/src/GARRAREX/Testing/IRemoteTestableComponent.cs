@@ -1,7 +1,7 @@
 namespace GARRAREX.Testing
 {
 	/// <summary>
-	/// A UI component that remote tests find by its path under a panel and ask for its status.
+	/// A UI component whose state a remote test driver can read (UIManager.GetComponentStatusByPanel).
 	/// </summary>
 	public interface IRemoteTestableComponent
 	{
