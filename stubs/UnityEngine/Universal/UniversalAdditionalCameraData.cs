@@ -1,12 +1,10 @@
-// Stand-in for the Universal Render Pipeline (UnityEngine.Rendering.Universal): a camera's URP data (base or overlay,
-// its overlay stack, the renderer index), kept on the camera's object; nothing is rendered.
+// Stand-in for the Universal Render Pipeline (UnityEngine.Rendering.Universal): what the game adds to a camera's URP
+// data beside 002's (Rendering/UniversalRenderPipelineAsset.EvleNo.cs): its overlay stack and renderer index.
 using System.Collections.Generic;
 
 namespace UnityEngine.Rendering.Universal
 {
-    /// <summary>The URP settings of one camera (added beside it on first use).</summary>
-    [DisallowMultipleComponent]
-    public partial class UniversalAdditionalCameraData : MonoBehaviour
+    public partial class UniversalAdditionalCameraData
     {
         [SerializeField] List<Camera> m_Cameras = new List<Camera>();
         [SerializeField] int m_RendererIndex = -1;
