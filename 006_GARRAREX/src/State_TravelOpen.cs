@@ -7,12 +7,13 @@ using Assets.Scripts.UI.Data.SpaceInfoRequests;
 using Cysharp.Text;
 using JsonFx.Json;
 using GARRAREX;
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using GARRAREX.Metrics;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.UI.Travel;
 using UnityEngine;
+using ApplicationBackHandler = GARRAREX.ApplicationBackHandler;
 
 public class State_TravelOpen : State_TravelBase
 {
@@ -41,7 +42,7 @@ public class State_TravelOpen : State_TravelBase
   {
     base.AttachData(obj);
     GARRAREX.ConfigurationClasses.Travel travelConfig;
-    Configuration.GetValue<GARRAREX.ConfigurationClasses.Travel>("Travel", out travelConfig);
+    Services.Configuration.GetValue<GARRAREX.ConfigurationClasses.Travel>("Travel", out travelConfig);
     this.m_OpenApartmentsData = travelConfig.OpenApartments;
     // A string in ExtraData is a deeplink path. OnEnter then skips the category tabs and opens
     // that area's apartment list directly.
@@ -90,7 +91,7 @@ public class State_TravelOpen : State_TravelBase
     // gating.
     this.m_Panel.SetActiveCategory(State_TravelOpen.CategoryType.Top20_18Plus, false);
     this.m_Panel.SetEnterOrVerifyButton(true, true);
-    ApplicationBackHandler.RegisterBackDelegate(this.m_Panel.gameObject, new ApplicationBackHandler.OnBackPressedDelegate(this.OnBackPressed));
+    Services.ApplicationBackHandler.RegisterBackDelegate(this.m_Panel.gameObject, new ApplicationBackHandler.OnBackPressedDelegate(this.OnBackPressed));
     NUXManager.OpenNUX(NUXManager.eActiveProgression.Travel_OpenApartments);
     // Ducking is keyed on this instance and is paired with the UnDuck calls in OnExit and
     // OnSuspend.
@@ -103,7 +104,7 @@ public class State_TravelOpen : State_TravelBase
     // Guards against a panel already destroyed before exit.
     if ((UnityEngine.Object) this.m_Panel != (UnityEngine.Object) null)
     {
-      ApplicationBackHandler.DeregisterBackDelegate(this.m_Panel.gameObject);
+      Services.ApplicationBackHandler.DeregisterBackDelegate(this.m_Panel.gameObject);
       UIManager.Pop((Panel) this.m_Panel);
     }
     Services.AudioManager.UnDuckMusicAndAmbient((object) this);
@@ -240,7 +241,7 @@ public class State_TravelOpen : State_TravelBase
     // Featured, Favourites and History show a blocking popup that their loaded callbacks pop. Top
     // 20 and public apartments only use the spinner.
     this.m_Popup = PopupController.ShowLoading(GARRAREX.LocalisationKeys.PleaseWait.Localise(), GARRAREX.LocalisationKeys.SfsWaitRequestRoomList.Localise());
-    if (Configuration.GetValue<string>("featured_apartments", out string featuredJson))
+    if (Services.Configuration.GetValue<string>("featured_apartments", out string featuredJson))
     {
       // The config value arrives URL-encoded and must be decoded before JSON parsing.
       featuredJson = WebUtility.UrlDecode(featuredJson);

@@ -20,6 +20,11 @@ namespace StubServer.SmartFox
         public JsonObject PlatformData;
         public HashSet<string> Blocked = new();
         public bool Monitored;
+        /// <summary>The player's last queued actions ("pqa"), for whoever asks with "pqa_all".</summary>
+        public JsonArray LastActions;
+        /// <summary>The HMAC key the challenge set up; once a signed request came, every later one must be signed.</summary>
+        public byte[] HmacKey;
+        public bool Signing;
 
         public JsonObject ToJson() => new()
         {
@@ -36,6 +41,9 @@ namespace StubServer.SmartFox
         public string[] Tags = Array.Empty<string>();
         public bool Hidden;
         public DateTime Created = DateTime.UtcNow;
+        /// <summary>The header and layout the web API keeps for a player's area (null for the zone's own).</summary>
+        public JsonObject Header;
+        public JsonNode Layout;
     }
 
     public sealed class SfsRoom
@@ -77,6 +85,12 @@ namespace StubServer.SmartFox
         private int m_NextUserId = 1;
         private int m_NextRoomId = 1;
         private bool m_Draining;
+
+        /// <summary>
+        /// Where an area the zone does not know is looked up (the web API's players' areas); null
+        /// when it is unknown there too.
+        /// </summary>
+        public Func<int, SfsArea> AreaSource { get; set; }
 
         /// <summary>Users a room index holds before a join by area is sent on to the next index.</summary>
         public int RoomCapacity { get; set; } = 30;
@@ -212,6 +226,8 @@ namespace StubServer.SmartFox
                         }
                         break;
                     case "xt":
+                        if (!SignatureHolds(user, message))
+                            break;
                         Extension(user, (string)message["ext"], (string)message["cmd"], message["data"] as JsonObject ?? new JsonObject());
                         break;
                 }
@@ -226,6 +242,39 @@ namespace StubServer.SmartFox
                     Remove(session.User);
                 session.User = null;
             }
+        }
+
+        /// <summary>The 32-bit finaliser of MurmurHash3: the game's LifeClient.sk.</summary>
+        public static uint Sk(int value)
+        {
+            uint h = unchecked((uint)value);
+            h ^= h >> 16;
+            h = unchecked(h * 0x85ebca6b);
+            h ^= h >> 13;
+            h = unchecked(h * 0xc2b2ae35);
+            h ^= h >> 16;
+            return h;
+        }
+
+        /// <summary>
+        /// "h" is the hex HMAC-SHA256 of ext|cmd|hd under the challenge's key, "hd" the data's JSON
+        /// as signed; a signed request acts on that text. Unsigned requests pass until the first
+        /// signed one; after that an unsigned or wrongly signed one is dropped.
+        /// </summary>
+        private static bool SignatureHolds(SfsUser user, JsonObject message)
+        {
+            var given = (string)message["h"];
+            if (given == null)
+                return !user.Signing;
+            var signed = (string)message["hd"] ?? "";
+            using var hmac = new System.Security.Cryptography.HMACSHA256(user.HmacKey ?? Array.Empty<byte>());
+            var text = (string)message["ext"] + "|" + (string)message["cmd"] + "|" + signed;
+            var expected = Convert.ToHexString(hmac.ComputeHash(System.Text.Encoding.UTF8.GetBytes(text))).ToLowerInvariant();
+            if (expected != given)
+                return false;
+            message["data"] = JsonNode.Parse(signed);
+            user.Signing = true;
+            return true;
         }
 
         private void Login(SmartFoxSession session, JsonObject message)
@@ -250,6 +299,11 @@ namespace StubServer.SmartFox
             m_Users[name] = user;
             session.User = user;
             session.Send(new JsonObject { ["t"] = "loginOK", ["id"] = user.Id, ["name"] = name, ["addr"] = $"sf://{m_Host}:{session.LocalPort}" });
+            // The challenge: the client keys its HMAC with its login signature followed by the
+            // decimal of sk(a) ^ sk(b) (see LifeClient.sk).
+            int a = Random.Shared.Next(1, int.MaxValue), b = Random.Shared.Next(1, int.MaxValue);
+            user.HmacKey = System.Text.Encoding.UTF8.GetBytes((string)message["pwd"] + (Sk(a) ^ Sk(b)));
+            Reply(user, new JsonObject { ["r"] = "chal", ["a"] = a, ["b"] = b, ["o"] = "XOR" });
             if (m_Draining)
                 session.Send(new JsonObject { ["t"] = "draining", ["on"] = true });
         }
@@ -259,6 +313,26 @@ namespace StubServer.SmartFox
             LeaveRoom(user);
             if (m_Users.TryGetValue(user.Name, out var held) && held == user)
                 m_Users.Remove(user.Name);
+        }
+
+        /// <summary>
+        /// The zone's own area, else the web API's (read again each time, so a saved header or
+        /// layout shows; the zone keeps one SfsArea per id, which its rooms point at).
+        /// </summary>
+        private SfsArea FindArea(int id)
+        {
+            if (m_Areas.TryGetValue(id, out var known) && known.Header == null)
+                return known;
+            var fresh = AreaSource?.Invoke(id);
+            if (fresh == null)
+                return known;
+            if (known == null)
+                return m_Areas[id] = fresh;
+            known.Name = fresh.Name;
+            known.ScenePath = fresh.ScenePath;
+            known.Header = fresh.Header;
+            known.Layout = fresh.Layout;
+            return known;
         }
 
         private SfsRoom CreateRoom(string name, SfsArea area, int roomIndex)
@@ -425,6 +499,28 @@ namespace StubServer.SmartFox
                 case "na":
                     NetActorActions(user, data);
                     break;
+                case "pqa":
+                    if (user.Room == null || data["actions"] is not JsonArray queued)
+                        break;
+                    user.LastActions = (JsonArray)queued.DeepClone();
+                    foreach (var member in user.Room.Users.Where(m => m != user))
+                        Reply(member, new JsonObject { ["r"] = "pqa", ["u"] = user.Name, ["actions"] = queued.DeepClone() });
+                    break;
+                case "pqa_all":
+                    if (user.Room == null)
+                        break;
+                    foreach (var member in user.Room.Users.Where(m => m != user && m.LastActions != null))
+                        Reply(user, new JsonObject { ["r"] = "pqa", ["u"] = member.Name, ["actions"] = member.LastActions.DeepClone() });
+                    break;
+                case "idef":
+                    // The stand-in's rooms define no interactions.
+                    Reply(user, new JsonObject { ["r"] = "idef", ["defs"] = new JsonArray() });
+                    break;
+                case "aux":
+                    Reply(user, new JsonObject { ["r"] = "aux", ["id"] = data["id"]?.DeepClone(), ["d"] = new JsonObject() });
+                    break;
+                case "hb":
+                    break;
                 case "naa":
                     if (user.Room != null)
                         Reply(user, ActorsMessage("create_actors", user.Room, user.Room.Actors.Keys));
@@ -437,8 +533,7 @@ namespace StubServer.SmartFox
             IEnumerable<SfsArea> areas = m_Areas.Values.OrderBy(a => a.Id);
             if (data["a"] is JsonArray ids)
             {
-                var wanted = ids.Select(i => (int)i).ToHashSet();
-                areas = areas.Where(a => wanted.Contains(a.Id));
+                areas = ids.Select(i => FindArea((int)i)).Where(a => a != null).ToList();
             }
             else
             {
@@ -462,6 +557,8 @@ namespace StubServer.SmartFox
             ["at"] = new JsonArray(area.Tags.Select(t => (JsonNode)t).ToArray()),
             ["ri"] = roomIndex, ["c"] = m_Rooms.Values.Where(r => r.Area == area).Sum(r => r.Users.Count),
             ["age_ms"] = (long)(DateTime.UtcNow - area.Created).TotalMilliseconds,
+            ["header"] = area.Header?.DeepClone(),
+            ["layout"] = area.Layout?.DeepClone(),
         };
 
         /// <summary>The room of this index, or the next one with space when it is full.</summary>
@@ -481,7 +578,7 @@ namespace StubServer.SmartFox
         {
             SfsArea area = null;
             if (data["id"] != null)
-                area = m_Areas.GetValueOrDefault((int)data["id"]);
+                area = FindArea((int)data["id"]);
             else if (data["at"] is JsonArray tags)
             {
                 var wanted = tags.Select(t => (string)t).ToList();
@@ -501,7 +598,7 @@ namespace StubServer.SmartFox
             SfsRoom room = null;
             if (data["r"] != null)
                 room = m_Rooms.Values.FirstOrDefault(r => r.Name == data["r"].ToString() && r.Area != null);
-            if (room == null && data["id"] != null && m_Areas.TryGetValue((int)data["id"], out var area))
+            if (room == null && data["id"] != null && FindArea((int)data["id"]) is SfsArea area)
                 room = AreaRoom(area, (int?)data["i"] ?? 0);
             if (room == null && data["o"] != null)
                 room = m_Users.GetValueOrDefault((string)data["o"])?.Room;

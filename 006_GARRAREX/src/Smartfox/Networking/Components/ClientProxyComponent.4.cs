@@ -9,13 +9,14 @@ using UnityEngine;
 using UnityEngine.Assertions;
 using Norravik;
 using Norravik.Smartfox.Networking;
+using Norravik.Smartfox.Networking.Components;
 using Norravik.UI.Windows;
 using Smartfox.Networking;
 using Brivator;
 using Brivator.AreaSettings;
 using Newtonsoft.Json;
 using GARRAREX.Async;
-using GARRAREX.Main;
+using static GARRAREX.Main;
 using static GARRAREX.Services;
 using GARRAREX.UI.FE;
 using GARRAREX.UI.Gameplay;
@@ -654,7 +655,7 @@ namespace Smartfox.Networking.Components
 
 			var shopItem = shopItemFuture.Get();
 
-			var configHolder = User.CurrentConfig;
+			var configHolder = Services.User.CurrentConfig;
 			string desiredGender = configHolder.Config.Gender;
 			var livingAvakinController = LifeClient.LiveAvatar.Avakin;
 			AvakinConfig config;
@@ -739,7 +740,7 @@ namespace Smartfox.Networking.Components
 		{
 			// Sorting a copy leaves User.Configs in its order. The matching config with the lowest
 			// RootId wins. When none match, a new default config of that gender is built.
-			List<ConfigHolder> allConfigs = new List<ConfigHolder>(User.Configs);
+			List<ConfigHolder> allConfigs = new List<ConfigHolder>(Services.User.Configs);
 			allConfigs.Sort((x, y) =>
 			{
 				return x.RootId.CompareTo(y.RootId);
@@ -768,9 +769,9 @@ namespace Smartfox.Networking.Components
 			{
 				BaseConfig lOutfitConfig = new BaseConfig();
 				lOutfitConfig.Initialise(outfitID, outfitJWT);
-				User.CurrentConfig.Config.ApplyOutfit(lOutfitConfig);
+				Services.User.CurrentConfig.Config.ApplyOutfit(lOutfitConfig);
 
-				User.UpdateAndSaveConfigsAsync(User.CurrentConfig.Config, User.CurrentConfig).Forget();
+				Services.User.UpdateAndSaveConfigsAsync(Services.User.CurrentConfig.Config, Services.User.CurrentConfig).Forget();
 			}
 
 			yield break;
@@ -794,7 +795,7 @@ namespace Smartfox.Networking.Components
 								var panelOnDemand = p as Panel_OnDemand;
 								if (panelOnDemand != null)
 								{
-									Main.OnDemandManager.ShowPlacement(placementKey, false, panelOnDemand);
+									Services.Main.OnDemandManager.ShowPlacement(placementKey, false, panelOnDemand);
 									UIManager.NetActorController.Pop(actionId, ParentActor.ID);
 
 									_currentActions.Remove(actionId);

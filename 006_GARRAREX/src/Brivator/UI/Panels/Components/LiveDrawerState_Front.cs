@@ -23,9 +23,10 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using GARRAREX.WebService.Data;
 using GARRAREX.WebService.WebRequestData;
-using Main;
+using static GARRAREX.Main;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using Main = GARRAREX.Main;
 
 namespace Brivator.UI.Panels.Components
 {
