@@ -22,7 +22,7 @@ namespace Acme.UI.Elements
         /// <summary>
         /// Toggles the visibility of the character limit.
         /// </summary>
-        [BoxGroup("State Defaults", centerLabel: true)]
+        [BoxGroup("State Defaults", center: true)]
         [SerializeField]
         protected bool m_DisplayCharacterLimit;
 

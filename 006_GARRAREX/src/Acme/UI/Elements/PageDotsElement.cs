@@ -28,7 +28,7 @@ namespace Acme.UI.Elements
         
         #region Inspector variables
         
-        [BoxGroup("State Defaults", centerLabel: true)]
+        [BoxGroup("State Defaults", center: true)]
         [SerializeField]
         [Range(0, MaxPageCount)]
         private int m_PageCount = 3;

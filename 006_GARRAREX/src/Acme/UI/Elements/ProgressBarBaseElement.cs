@@ -13,7 +13,7 @@ namespace Acme.UI.Elements
         /// <summary>
         /// This value will only be used to represent a % display value.
         /// </summary>
-        [BoxGroup("State Defaults", centerLabel: true)]
+        [BoxGroup("State Defaults", center: true)]
         [SerializeField]
         [Range(0, 1)]
         protected float m_Value = 1;

@@ -34,7 +34,7 @@ namespace Acme.UI.Elements
         /// <summary>
         /// Update the default TMPro inputfield options based on the selected preset.
         /// </summary>
-        [BoxGroup("State Defaults", centerLabel: true)]
+        [BoxGroup("State Defaults", center: true)]
         [SerializeField]
         private ePreset m_Preset;
 
@@ -42,11 +42,11 @@ namespace Acme.UI.Elements
         [SerializeField]
         private ContainedButtonElement m_Button;
         
-        [BoxGroup("State Defaults", centerLabel: true)]
+        [BoxGroup("State Defaults", center: true)]
         [SerializeField]
         protected bool m_IconOnLeft;
         
-        [BoxGroup("State Defaults", centerLabel: true)]
+        [BoxGroup("State Defaults", center: true)]
         [SerializeField]
         private bool m_DisableUpdateLayout;
         

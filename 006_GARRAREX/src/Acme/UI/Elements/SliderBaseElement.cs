@@ -30,18 +30,18 @@ namespace Acme.UI.Elements
 
         #region Inspector Variables
 
-        [BoxGroup("State Defaults", centerLabel: true)]
+        [BoxGroup("State Defaults", center: true)]
         [SerializeField]
         [Range(0, 1)]
         protected float m_Value = 0;
         
         [HideIf("@m_StepCount == 1")]
-        [BoxGroup("State Defaults", centerLabel: true)]
+        [BoxGroup("State Defaults", center: true)]
         [SerializeField]
         [Range(1, 100)]
         protected int m_StepCount = 1;
          
-        [BoxGroup("State Defaults", centerLabel: true)]
+        [BoxGroup("State Defaults", center: true)]
         [SerializeField]
         protected bool m_UseSteps;
 

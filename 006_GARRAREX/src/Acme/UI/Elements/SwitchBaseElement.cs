@@ -30,11 +30,11 @@ namespace Acme.UI.Elements
         /// <summary>
         /// If true, the value of this switch will be toggled whenever pressed.
         /// </summary>
-        [BoxGroup("State Defaults", centerLabel: true)]
+        [BoxGroup("State Defaults", center: true)]
         [SerializeField]
         protected bool m_ToggleValueOnButtonClicked = true;
 
-        [BoxGroup("State Defaults", centerLabel: true)]
+        [BoxGroup("State Defaults", center: true)]
         [SerializeField]
         protected bool m_Value;
         
