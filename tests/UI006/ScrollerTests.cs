@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using EnhancedUI.EnhancedScroller;
+using Norravik.Utils.EnhancedScrollerExtension;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,27 +10,15 @@ namespace Tests.UI006
     [Collection("Engine")]
     public class ScrollerTests
     {
-        class RowCell : EnhancedScrollerCellView
+        static readonly HashSet<EnhancedScrollerCellView> s_SetUp = new HashSet<EnhancedScrollerCellView>();
+
+        /// <summary>A row showing its item's text.</summary>
+        class RowCell : BaseCellView<string>
         {
-        }
-
-        /// <summary>The data provider: rows of 100 units, each cell showing its item's text.</summary>
-        class Rows : IEnhancedScrollerDelegate
-        {
-            public readonly List<string> Items = new List<string>();
-            public readonly HashSet<EnhancedScrollerCellView> Handed = new HashSet<EnhancedScrollerCellView>();
-            public EnhancedScrollerCellView Prefab;
-
-            public int GetNumberOfCells(EnhancedScroller scroller) => Items.Count;
-
-            public float GetCellViewSize(EnhancedScroller scroller, int dataIndex) => 100f;
-
-            public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
+            public override void Setup(string cellData)
             {
-                EnhancedScrollerCellView cell = scroller.GetCellView(Prefab);
-                cell.GetComponentInChildren<Text>(true).text = Items[dataIndex];
-                Handed.Add(cell);
-                return cell;
+                GetComponentInChildren<Text>(true).text = cellData;
+                s_SetUp.Add(this);
             }
         }
 
@@ -60,8 +49,9 @@ namespace Tests.UI006
             row.cellIdentifier = "row";
             new GameObject("Label").AddComponent<Text>().transform.SetParent(prefab.transform);
 
-            var rows = new Rows { Prefab = row };
-            for (int i = 0; i < 5; i++) rows.Items.Add("item " + i);
+            s_SetUp.Clear();
+            var rows = new EnhancedScrollerDataProvider<string>(row, 100f);
+            for (int i = 0; i < 5; i++) rows.DataModel.Add("item " + i);
             scroller.Delegate = rows;
             scroller.ReloadData();
             EngineLoop.Frame(0.02f);
@@ -76,13 +66,13 @@ namespace Tests.UI006
             scroller.ScrollPosition = 400f;
             Assert.Equal(250f, scroller.ScrollPosition);
             Assert.Equal(new[] { "item 2", "item 3", "item 4" }, Shown(scroller));
-            Assert.Equal(3, rows.Handed.Count);
+            Assert.Equal(3, s_SetUp.Count);
 
             // Jumping to the first row and a shorter reload redraw from the data.
             scroller.JumpToDataIndex(0);
             Assert.Equal(0f, scroller.ScrollPosition);
-            rows.Items.RemoveRange(1, 4);
-            rows.Items[0] = "only";
+            rows.DataModel.RemoveRange(1, 4);
+            rows.DataModel[0] = "only";
             scroller.ReloadData(true);
             Assert.Equal(new[] { "only" }, Shown(scroller));
             Assert.DoesNotContain("item 1", PlayerScreen.Print());

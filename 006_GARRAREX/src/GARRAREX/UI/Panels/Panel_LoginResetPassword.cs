@@ -1,3 +1,4 @@
+using Acme.UI.Elements;
 using UnityEngine;
 using UnityEngine.Assertions;
 using DG.Tweening;

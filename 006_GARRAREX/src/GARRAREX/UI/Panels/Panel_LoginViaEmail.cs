@@ -1,5 +1,6 @@
 #region
 
+using Acme.UI.Elements;
 using System;
 using DG.Tweening;
 using GARRAREX.UI.Components;

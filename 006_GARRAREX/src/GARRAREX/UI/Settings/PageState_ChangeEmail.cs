@@ -1,3 +1,4 @@
+using Acme.UI.Elements;
 using System;
 using Cysharp.Threading.Tasks;
 using Brivator;

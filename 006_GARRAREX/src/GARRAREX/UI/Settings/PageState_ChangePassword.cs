@@ -1,3 +1,4 @@
+using Acme.UI.Elements;
 using Cysharp.Threading.Tasks;
 using Brivator;
 using Brivator.Core;

@@ -1,3 +1,4 @@
+using Acme.UI.Elements;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Elements;
 using GARRAREX.UI.Overhaul.Components;
