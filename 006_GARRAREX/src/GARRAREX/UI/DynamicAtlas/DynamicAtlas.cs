@@ -86,7 +86,7 @@ namespace GARRAREX.UI.DynamicAtlas
             return AddImage(sprite, out _, uid);
         }
 
-        public T AddImage(GARRAREX.Graphics.Image image, string uid = null)
+        public T AddImage(GARRAREX.Graphics.WebP.Image image, string uid = null)
         {
             return AddImage(image, out _, uid);
         }
@@ -156,7 +156,7 @@ namespace GARRAREX.UI.DynamicAtlas
             return null;
         }
 
-        public T AddImage(GARRAREX.Graphics.Image image, out TexturePage.eResult result, string uid = null)
+        public T AddImage(GARRAREX.Graphics.WebP.Image image, out TexturePage.eResult result, string uid = null)
         {
             if (string.IsNullOrEmpty(uid))
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GARRAREX.Data.Resources;
 using GARRAREX.Graphics;
+using Image = GARRAREX.Graphics.WebP.Image;
 using Unity.SharpZipLib.Zip;
 using UnityEngine;
 
