@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace GARRAREX.Utils.Extensions
+{
+    public static class VectorExtension
+    {
+        /// <summary>
+        /// Scaling by this keeps x and y and drops z.
+        /// </summary>
+        public static readonly Vector3 Vector3IgnoreZ = new Vector3(1.0f, 1.0f, 0.0f);
+    }
+}
