@@ -1,3 +1,5 @@
+// Stand-in for the EnhancedScroller asset (EnhancedUI) where the game's copy lacks it: written from the game's calls, it lays cells
+// out from its delegate, shows those in view and recycles the rest by cell identifier.
 using System;
 using System.Collections;
 using System.Collections.Generic;
