@@ -8,6 +8,7 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
+using Main = GARRAREX.Main;
 
 // ReSharper disable once CheckNamespace
 
@@ -55,7 +56,7 @@ public class State_NewUserReward : GameState
 		
 		if (Panel != null)
 		{
-			ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject, false);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject, false);
 			UIManager.Pop(Panel, immediate: true);
 			Panel = null;
 		}
@@ -69,7 +70,7 @@ public class State_NewUserReward : GameState
 
 		Panel.Init();
 
-		Configuration.GetValue("SignUpReward", out SignUpReward signUpRewardData);
+		Services.Configuration.GetValue("SignUpReward", out SignUpReward signUpRewardData);
 		foreach (SignUpReward.Reward reward in signUpRewardData.rewards)
 		{
 			Panel.AddRewardItem(reward.imageUri, textLabel: Localisation.GetText(reward.textKey));
@@ -81,7 +82,7 @@ public class State_NewUserReward : GameState
 		Panel.SetGemsText(RewardData.m_Gems.ToString());
 
 		Panel.StartTween();
-		ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressed);
+		Services.ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressed);
 	}
 	
 	private void OnTweenFinished()

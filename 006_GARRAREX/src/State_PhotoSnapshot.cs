@@ -82,7 +82,7 @@ public class State_PhotoSnapshot : State
         }
 		// Kept so RestoreTexture can call RestoreTextures on the same controller. It is cleared
 		// there.
-		m_Controller = LifeClient.LiveAvatar.GetComponent<Brivator.AvakinController>();
+		m_Controller = Services.LifeClient.LiveAvatar.GetComponent<Brivator.AvakinController>();
 		if(m_Controller != null && m_Controller.EnableReduceTexture)
         {
 			m_Controller.ReduceTextures();
@@ -206,7 +206,7 @@ public class State_PhotoSnapshot : State
 
 		UIManager.NotificationManager.Lock(this);
 
-		ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnClosePressed, true);
+		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnClosePressed, true);
 	}
 
 	protected override void OnExit()
@@ -216,7 +216,7 @@ public class State_PhotoSnapshot : State
 		DestroyTexture();
 
 		UIManager.NotificationManager.Unlock(this);
-		ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+		Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
 		CaptureHelper.OnPopupClosedAction = null;
 
 		if (m_GreenScreenEnabled) 	OnGreenScreenPressed(false);

@@ -16,6 +16,7 @@ using static Brivator.OnDemandManager;
 using Config = GARRAREX.ConfigurationClasses;
 #if STEAMWORKS_WIN
 using Steamworks;
+using Main = GARRAREX.Main;
 #endif
 
 public class State_ProfileEdit2 : StateWithStateMachine
@@ -223,15 +224,15 @@ public class State_ProfileEdit2 : StateWithStateMachine
 		ChangeCentralValue(ButtonTypes.Fashion, Brivator.Localisation.GetText(ZString.Format("FriendFinder_Fashion_{0}", User.Details.FaveFashion.ToString())));
 		ChangeCentralValue(ButtonTypes.Hobbies, Brivator.Localisation.GetText(ZString.Format("FriendFinder_Hobbies_{0}", User.Details.FaveHobby.ToString())));
 
-		ShopItem background = Shop.GetItemSync(User.UserEntry.CurrentBackgroundId);
+		ShopItem background = Services.Shop.GetItemSync(User.UserEntry.CurrentBackgroundId);
 		if (background == null)
 		{
-			background = Shop.GetItemSync("DMOmGx7RnhyFqX9p");
+			background = Services.Shop.GetItemSync("DMOmGx7RnhyFqX9p");
 		}
 		ChangeCentralValue(ButtonTypes.Background, background != null ? background.Name : "...");
-		ChangeCentralValue(ButtonTypes.Petkin, Shop.GetItemSync(PetkinUserSettings.GetSavedFavourite()).Name);
+		ChangeCentralValue(ButtonTypes.Petkin, Services.Shop.GetItemSync(PetkinUserSettings.GetSavedFavourite()).Name);
 
-		ShopItem pose = Shop.GetItemSync(User.UserEntry.CurrentPoseId);
+		ShopItem pose = Services.Shop.GetItemSync(User.UserEntry.CurrentPoseId);
 		ChangeCentralValue(ButtonTypes.Pose, pose != null ? pose.Name : Brivator.Localisation.GetText("None"));
 		ChangeCentralValue(ButtonTypes.CollectionStats, Brivator.Localisation.GetText(ZString.Format("Profile_Collection_Stats_{0}", User.UserEntry.VisibleCollectionStats.ToString())));
 		ChangeCentralValue(ButtonTypes.AvakinName, Brivator.Localisation.GetText(ZString.Format("Profile_Avakin_Name_{0}", User.UserEntry.VisibleAvakinName.ToString())));
@@ -513,7 +514,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 	{
 		List<ShopItem> badges = new List<ShopItem>();
 
-		Future<List<ShopItem>> ownedFuture = Shop.GetItemListAsync(true, false, category: "badge");
+		Future<List<ShopItem>> ownedFuture = Services.Shop.GetItemListAsync(true, false, category: "badge");
 		await ownedFuture.ToUniTask(m_Panel);
 		if (ownedFuture.IsSuccess)
 		{
@@ -528,7 +529,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 			badges.Sort(BadgeSortOrder);
 		}
 
-		Future<List<ShopItem>> unownedFuture = Shop.GetItemListAsync(false, true, category: "badge", useCountryPrice: true);
+		Future<List<ShopItem>> unownedFuture = Services.Shop.GetItemListAsync(false, true, category: "badge", useCountryPrice: true);
 		await unownedFuture.ToUniTask(m_Panel);
 		if (unownedFuture.IsSuccess)
 		{
@@ -676,7 +677,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 	{
 		List<ShopItem> bgItems = new List<ShopItem>();
 
-		Future<List<ShopItem>> ownedFuture = Shop.GetItemListAsync(true, false, category: "background", useCountryPrice: true);
+		Future<List<ShopItem>> ownedFuture = Services.Shop.GetItemListAsync(true, false, category: "background", useCountryPrice: true);
 		await ownedFuture.ToUniTask(m_Panel);
 		if (ownedFuture.IsSuccess)
 		{
@@ -691,7 +692,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
             bgItems.Sort(ProfileShared.SortBackgrounds);
 		}
 
-		Future<List<ShopItem>> unownedFuture = Shop.GetItemListAsync(false, true, category: "background", useCountryPrice: true);
+		Future<List<ShopItem>> unownedFuture = Services.Shop.GetItemListAsync(false, true, category: "background", useCountryPrice: true);
 		await unownedFuture.ToUniTask(m_Panel);
 		if (unownedFuture.IsSuccess)
 		{
@@ -754,7 +755,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 
 	private void OnCentralPetkinSelected()
 	{
-		List<ShopItem> petkins = Shop.GetItemListSync(true, true, null, "Petkins");
+		List<ShopItem> petkins = Services.Shop.GetItemListSync(true, true, null, "Petkins");
 		petkins.Sort(ProfileShared.SortItemsByOwned);
 		petkins = CleanListOfItems(ButtonTypes.Petkin, petkins);
 
@@ -812,7 +813,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 			data = new ProfileSelectableData<EditableStreamData>(id, "EditStream", Brivator.Localisation.GetText(ZString.Format("Stream_{0}", id)), ProfileShared.StreamSize, 3);
 
 			Config.Profile configData;
-			Configuration.GetValue("Profile", out configData);
+			Services.Configuration.GetValue("Profile", out configData);
 
 			EditableStreamData streamData = new EditableStreamData()
 			{
@@ -865,7 +866,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 
 	private int CreateDropDownsForParentAnims(string subCat, ButtonTypes type, string overrideId = "")
 	{
-		List<ShopItem> animations = Shop.GetItemListSync(true, true, null, "animation", subCat);
+		List<ShopItem> animations = Services.Shop.GetItemListSync(true, true, null, "animation", subCat);
 		animations.Sort(ProfileShared.SortItemsByOwned);
 		animations = CleanListOfItems(type, animations);
 
@@ -910,7 +911,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 	private List<ShopItem> CleanListOfItems(ButtonTypes type, List<ShopItem> items)
 	{
 		Config.Profile configProfile;
-		Configuration.GetValue("Profile", out configProfile);
+		Services.Configuration.GetValue("Profile", out configProfile);
 
 		string[] restricted = null;
 		if (configProfile.RestrictedIds.TryGetValue(type.ToString(), out restricted))
@@ -954,7 +955,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 	private List<ProfileBaseSelectableData> CreateDropDownData(List<ShopItem> mainItemList, string type, CellDataCreator createCellData, string currentSelection, out int snapIndex, int index = 0)
 	{
 		Config.Profile config;
-		Configuration.GetValue("Profile", out config);
+		Services.Configuration.GetValue("Profile", out config);
 
 		int snap = 0;
 		string[] tags = null;
@@ -1463,7 +1464,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 
 		if (m_CurrentItem != null && m_CurrentItem.ID != currentlyEquipped)
 		{
-			ShopItem item = Shop.GetItemSync(currentlyEquipped);
+			ShopItem item = Services.Shop.GetItemSync(currentlyEquipped);
 
 			switch (m_CurrentCentralSelection)
 			{
@@ -1705,7 +1706,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 		PurchaseManager.eGiftable giftable = m_CurrentItem.CanGiftItem();
 		if (giftable == PurchaseManager.eGiftable.YES)
 		{
-			GameStateManager.Push<State_FriendSelector>(new FriendSelectorData(State_FriendSelector.Style.Gift, State_FriendSelector.FilterType.Friends, OnFriendSelected));
+			Services.GameStateManager.Push<State_FriendSelector>(new FriendSelectorData(State_FriendSelector.Style.Gift, State_FriendSelector.FilterType.Friends, OnFriendSelected));
 		}
 		else
 		{
@@ -1831,7 +1832,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 
 			}
 
-			var lifeUserData = LifeClient.GetLocalUserData();
+			var lifeUserData = Services.LifeClient.GetLocalUserData();
 			if (lifeUserData != null)
 			{
 				lifeUserData.VisibleSubscriptionInfo = User.UserEntry.VisibleSubscriptionInfo;

@@ -6,7 +6,7 @@ using Assets.Scripts.UI.Data.TravelManager;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using DeepLinking.Routing;
-using DeepLinking.Service;
+using static DeepLinking.Service;
 using EnhancedUI.EnhancedScroller;
 using Brivator;
 using GARRAREX;
@@ -1342,7 +1342,7 @@ public class State_TravelSocialSpots : State
                     // popped straight after the deeplink call.
                     LifeClient.LeaveAreaEvent.Set(LifeClient.LeaveAreaEvent.eIntention.travel_fashion);
                     DeepLinkingService.ProcessDeepLinkAsync(deeplinkData.Data.Link, true);
-                    GameStateManager.PopExact<State_Travel>();
+                    Services.GameStateManager.PopExact<State_Travel>();
                 }
                 break;
             }

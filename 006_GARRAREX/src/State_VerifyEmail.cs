@@ -1,7 +1,7 @@
 using System;
 using Brivator;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using GARRAREX.Metrics;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
@@ -11,6 +11,7 @@ using GARRAREX;
 using static GARRAREX.Services;
 using Service = GARRAREX.WebService.Service;
 using StringValidator = Brivator.Core.StringValidator;
+using Main = GARRAREX.Main;
 
 // ReSharper disable once CheckNamespace
 public class State_VerifyEmail : GameState

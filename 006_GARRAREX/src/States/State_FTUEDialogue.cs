@@ -63,12 +63,12 @@ namespace States
                 if (StateData == null)
                 {
                     DebugAssert.Message("StateData is null");
-                    GameStateManager.PopExact<State_FTUEDialogue>();
+                    Services.GameStateManager.PopExact<State_FTUEDialogue>();
                     return;
                 }
 
                 //stop avatar, utility characters may be moving
-                LifeClient.LiveAvatar.StopImmediate();
+                Services.LifeClient.LiveAvatar.StopImmediate();
 
                 //push panel over dressing room walls
                 Panel = UIManager.Push<Panel_Dialogue>(letterboxStyle:eLetterboxStyle.NONE);
@@ -112,7 +112,7 @@ namespace States
                 {
                     //prevents popping out of the state with android back buton 
                     //in case users don't have back button in dressing room
-                    ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressedAction);
+                    Services.ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressedAction);
                 }
             }
 
@@ -123,7 +123,7 @@ namespace States
                 {
                     // Panel stays null if the state exits while OnEnter is still waiting on the
                     // loading screen.
-                    ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
+                    Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
                 }
 
                 // The null check on StateData covers an exit after AttachData received no usable
@@ -139,13 +139,13 @@ namespace States
             private void OnBackPressedAction()
             {
                 StateData.OnActionRef.AttemptInvoke(StateData.BackActionRef);
-                GameStateManager.PopExact<State_FTUEDialogue>();
+                Services.GameStateManager.PopExact<State_FTUEDialogue>();
             }
 
             private void OnConfirmPressedAction()
             {
                 StateData.OnActionRef.AttemptInvoke(StateData.ConfirmActionRef);
-                GameStateManager.PopExact<State_FTUEDialogue>();
+                Services.GameStateManager.PopExact<State_FTUEDialogue>();
             }
 
             private void OnClosePressedAction()
@@ -153,7 +153,7 @@ namespace States
                 // Set before the pop because OnExit reads it to restore the third-person camera.
                 StateData.ExitCameraModeOnClose = true;
                 StateData.OnActionRef.AttemptInvoke(StateData.CloseActionRef);
-                GameStateManager.PopExact<State_FTUEDialogue>();
+                Services.GameStateManager.PopExact<State_FTUEDialogue>();
             }
 
             private void DidRespond(string responseId, bool close)
@@ -161,7 +161,7 @@ namespace States
                 // The response decides whether OnExit restores the third-person camera.
                 StateData.ExitCameraModeOnClose = close;
                 StateData.OnSelectAction.AttemptInvoke(StateData.ResponseActionRef, responseId);
-                GameStateManager.PopExact<State_FTUEDialogue>();
+                Services.GameStateManager.PopExact<State_FTUEDialogue>();
             }
 
             public class AttachSelectData

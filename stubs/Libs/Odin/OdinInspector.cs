@@ -11,11 +11,12 @@ namespace Sirenix.OdinInspector
         public bool CenterLabel { get; }
         public float Order { get; }
 
-        public BoxGroupAttribute(string group, bool showLabel = true, bool centerLabel = false, float order = 0)
+        /// <summary>The game's files write the centring flag both as centerLabel and as center.</summary>
+        public BoxGroupAttribute(string group, bool showLabel = true, bool centerLabel = false, float order = 0, bool center = false)
         {
             GroupID = group;
             ShowLabel = showLabel;
-            CenterLabel = centerLabel;
+            CenterLabel = centerLabel || center;
             Order = order;
         }
     }
@@ -42,4 +43,9 @@ namespace Sirenix.OdinInspector
 
 namespace Sirenix.Serialization
 {
+    /// <summary>Odin's mark for a member its serializer keeps (nothing at run time here; the page-dots element imports the namespace only).</summary>
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public sealed class OdinSerializeAttribute : Attribute
+    {
+    }
 }

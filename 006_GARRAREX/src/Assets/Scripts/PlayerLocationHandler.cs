@@ -6,6 +6,7 @@ namespace Assets.Scripts
   using UnityEngine;
   using System;
   using static GARRAREX.Services;
+using Main = GARRAREX.Main;
 
   public class PlayerLocationHandler : MonoBehaviour
   {
@@ -17,15 +18,15 @@ namespace Assets.Scripts
     /// </summary>
     private void OnApplicationPause(bool pause)
     {
-      if (Services.Ref.LifeClient.Exists && null != LifeClient.LiveAvatar)
+      if (Services.Ref.LifeClient.Exists && null != Services.LifeClient.LiveAvatar)
       {
         if (pause)
         {
-          LifeClient.LiveAvatar.SetInGameWorldState(false);
+          Services.LifeClient.LiveAvatar.SetInGameWorldState(false);
         }
         else if (Services.Ref.UIManager.Exists && null != UIManager.TopBarManager)
         {
-          LifeClient.LiveAvatar.SetInGameWorldState(UIManager.TopBarManager.Current == TopBarManager.Type.None);
+          Services.LifeClient.LiveAvatar.SetInGameWorldState(UIManager.TopBarManager.Current == TopBarManager.Type.None);
         }
       }
     }
@@ -131,7 +132,7 @@ namespace Assets.Scripts
       if (Services.Main.AppState == Main.eAppState.Live
           && (TopBarManager.Type.None == state || TopBarManager.Type.None == previousState))
       {
-        LifeClient.LiveAvatar.SetInGameWorldState(state == TopBarManager.Type.None);
+        Services.LifeClient.LiveAvatar.SetInGameWorldState(state == TopBarManager.Type.None);
       }
     }
   }

@@ -11,7 +11,7 @@ namespace Music.AvaBeats
     using GARRAREX;
     using GARRAREX.ActionFloat;
     using GARRAREX.ConfigurationClasses;
-    using GARRAREX.LocalisationKeys;
+    using static GARRAREX.LocalisationKeys;
     using GARRAREX.Metrics;
     using GARRAREX.Models;
     using GARRAREX.Music;
@@ -21,6 +21,7 @@ namespace Music.AvaBeats
     using UnityEngine;
     using UnityEngine.Networking;
 using StreamingMusicAvaBeats = Audio.StreamingMusicAvaBeats;
+using Main = GARRAREX.Main;
     
     /// <summary>
     /// Drives the room music player: loads the catalog, plays and cues tracks, and keeps visitors

@@ -1,8 +1,9 @@
 namespace Acme.UI.Elements
 {
+    using GARRAREX.UI.Elements;
     using UnityEngine;
-    using Acme.Utils.Extensions;
-    using Acme.UI.Components;
+    using GARRAREX.Utils.Extensions;
+    using GARRAREX.UI.Components;
     using System.Collections.Generic;
     using Sirenix.OdinInspector;
     using Sirenix.Serialization;
@@ -34,7 +35,7 @@ namespace Acme.UI.Elements
         
         [BoxGroup("Prefab Setup", centerLabel: true)]
         [SerializeField]
-        private List<AcmeImage> m_ImgDots = new(MaxPageCount);
+        private List<GARRAREXImage> m_ImgDots = new(MaxPageCount);
         
         #endregion
         

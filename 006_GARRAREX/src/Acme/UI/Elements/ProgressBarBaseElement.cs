@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Acme.UI.Elements
 {
+    using GARRAREX.UI.Elements;
     using System;
     using Sirenix.OdinInspector;
 

@@ -2,9 +2,9 @@ using UnityEngine;
 
 namespace Acme.UI.Elements
 {
-    using Acme.UI.Components;
-    using Acme.UI.Controllers;
-    using Acme.Utils.Extensions;
+    using GARRAREX.UI.Elements;
+    using GARRAREX.UI.Components;
+    using GARRAREX.Utils.Extensions;
     using Sirenix.OdinInspector;
     using TMPro;
     using UnityEngine.Events;

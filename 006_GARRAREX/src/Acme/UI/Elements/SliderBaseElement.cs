@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Acme.UI.Elements
 {
-    using Controllers;
+    using GARRAREX.UI.Elements;
     using Sirenix.OdinInspector;
     using UnityEngine.Events;
     using UnityEngine.EventSystems;

@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 namespace Acme.UI.Elements
 {
-    using Acme.UI.Controllers;
+    using GARRAREX.UI.Elements;
     using Sirenix.OdinInspector;
 
 

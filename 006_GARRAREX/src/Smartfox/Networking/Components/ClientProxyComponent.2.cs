@@ -198,10 +198,10 @@ namespace Smartfox.Networking.Components{
 			// Balances and items are separate optional entries, and either one can be applied
 			// without the other.
 			if( lAction.m_Params.GetValidEntry( "balance", out Dictionary<string,object> balances, null ) )
-				User.UpdateBalance( balances );
+				Services.User.UpdateBalance( balances );
 
 			if( lAction.m_Params.GetValidEntry( "items", out string[] items, null ) )
-				User.UpdateInventoryItems( items );
+				Services.User.UpdateInventoryItems( items );
 
 			yield break;
 		}
@@ -417,7 +417,7 @@ namespace Smartfox.Networking.Components{
 					// null.
 					NUXManager.OpenNUX( messages, imageURL, audioURL, miscIconURL, completed => { // completed callback
 						// Notify NUX completed
-						LifeClient.NotifyRemote( completed ? completedSuccessRef : completedFailRef );
+						Services.LifeClient.NotifyRemote( completed ? completedSuccessRef : completedFailRef );
 					}, panelSpeech, additionalImageData );
 				}
 			}, eShowType.HIDE );
@@ -497,25 +497,25 @@ namespace Smartfox.Networking.Components{
 						// server close notifies the server and pops the panel.
 						if( _currentActions.Remove( actionId ) ){
 							// De-register the callback for the back button
-							ApplicationBackHandler.DeregisterBackDelegate( purchasePanel.gameObject );
+							Services.ApplicationBackHandler.DeregisterBackDelegate( purchasePanel.gameObject );
 
 							// Notify remote of button pressed
-							LifeClient.NotifyRemote( isBuy ? buyRef : cancelRef );
+							Services.LifeClient.NotifyRemote( isBuy ? buyRef : cancelRef );
 
 							UIManager.NetActorController.Pop( actionId, ParentActor.ID );
 						}
 					};
 
 					// Register call back for the back button
-					ApplicationBackHandler.RegisterBackDelegate( purchasePanel.gameObject, () => {
+					Services.ApplicationBackHandler.RegisterBackDelegate( purchasePanel.gameObject, () => {
 						// Guarded by the same removal as the buttons, so pressing back after a
 						// button, or a button after back, sends nothing more.
 						if( _currentActions.Remove( actionId ) ){
 							// De-register the callback for the back button
-							ApplicationBackHandler.DeregisterBackDelegate( purchasePanel.gameObject );
+							Services.ApplicationBackHandler.DeregisterBackDelegate( purchasePanel.gameObject );
 
 							// Notify cancel
-							LifeClient.NotifyRemote( cancelRef );
+							Services.LifeClient.NotifyRemote( cancelRef );
 							
 							// Close Panel
 							UIManager.NetActorController.Pop( actionId, ParentActor.ID );
@@ -613,7 +613,7 @@ namespace Smartfox.Networking.Components{
 					m_ButtonText = cancelText,
 					m_Callback = () => {
 						// Notify remote of button pressed
-						LifeClient.NotifyRemote( cancelRef );
+						Services.LifeClient.NotifyRemote( cancelRef );
 					},
 					m_ColorPreset = PopupBottomData_ColoredButton.ColoredButtonData.eColorPreset.Decline
 				};
@@ -646,7 +646,7 @@ namespace Smartfox.Networking.Components{
 					m_ButtonText = okText,
 					m_Callback = () => {
 						// Notify remote of button pressed
-						LifeClient.NotifyRemote( okRef );
+						Services.LifeClient.NotifyRemote( okRef );
 					},
 					m_ColorPreset = PopupBottomData_ColoredButton.ColoredButtonData.eColorPreset.Confirm
 				};
@@ -675,7 +675,7 @@ namespace Smartfox.Networking.Components{
 			if( lAction.m_Params.GetValidEntry( "destroy_ref", out string destroyRef ) ){
 				// Notify remote of destroy
 				data.OnDismissEvent = () => {    
-					LifeClient.NotifyRemote( destroyRef );
+					Services.LifeClient.NotifyRemote( destroyRef );
 				};
 			}
 
@@ -687,12 +687,12 @@ namespace Smartfox.Networking.Components{
 			if( onBackCancel && cancelRef != null ){
 				// if back action set as cancel, then use the cancel action ref
 				data.OnDeviceBackPressedEvent = () =>{
-					LifeClient.NotifyRemote( cancelRef );
+					Services.LifeClient.NotifyRemote( cancelRef );
 				};
 			}else{
 				// Assume back event as being a destroy event
 				data.OnDeviceBackPressedEvent = () =>{
-					LifeClient.NotifyRemote( destroyRef );
+					Services.LifeClient.NotifyRemote( destroyRef );
 				};
 			}
 

@@ -10,6 +10,7 @@ using GARRAREX.UI.Panels;
 using DG.Tweening;
 using System.Linq;
 using Brivator;
+using Main = GARRAREX.Main;
 
 namespace Smartfox.Networking.Components
 {
@@ -66,7 +67,7 @@ namespace Smartfox.Networking.Components
                 if (_currentActions.Remove(actionId))
                 {
                     UIManager.NetActorController.Pop(actionId, ParentActor.ID);
-                    LifeClient.NotifyRemote(acceptRef);
+                    Services.LifeClient.NotifyRemote(acceptRef);
                 }
             };
 
@@ -75,7 +76,7 @@ namespace Smartfox.Networking.Components
                 if (_currentActions.Remove(actionId))
                 {
                     UIManager.NetActorController.Pop(actionId, ParentActor.ID);
-                    LifeClient.NotifyRemote(cancelRef);
+                    Services.LifeClient.NotifyRemote(cancelRef);
                 }
             };
 
@@ -131,7 +132,7 @@ namespace Smartfox.Networking.Components
                 // sent by the server. An empty array still shows the panel with no items.
                 foreach (var itemId in itemsToFind)
                 {
-                    var itemFuture = Shop.GetItemAsync(itemId);
+                    var itemFuture = Services.Shop.GetItemAsync(itemId);
                     yield return itemFuture;
                     items.Add(itemFuture.Get());
                 }
@@ -179,7 +180,7 @@ namespace Smartfox.Networking.Components
                                 {
                                     if (_currentActions.Remove(actionId))
                                     {
-                                        LifeClient.NotifyRemote(acceptRef);
+                                        Services.LifeClient.NotifyRemote(acceptRef);
                                         UIManager.NetActorController.Pop(actionId, ParentActor.ID);
                                     }
                                 });
@@ -206,7 +207,7 @@ namespace Smartfox.Networking.Components
                 {
                     UIManager.NetActorController.Pop(actionId, ParentActor.ID);
                     // The entry id comes from whatever the travel panel passes to the event.
-                    LifeClient.NotifyRemote(data.ConfirmRef, new Dictionary<string, object>()
+                    Services.LifeClient.NotifyRemote(data.ConfirmRef, new Dictionary<string, object>()
                     {
                         {"entryID", id },
                     });
@@ -219,7 +220,7 @@ namespace Smartfox.Networking.Components
                 {
                     UIManager.NetActorController.Pop(actionId, ParentActor.ID);
 
-                    LifeClient.NotifyRemote(data.CloseRef);
+                    Services.LifeClient.NotifyRemote(data.CloseRef);
                 }
             };
 
@@ -257,7 +258,7 @@ namespace Smartfox.Networking.Components
                 if (_currentActions.Remove(actionId))
                 {
                     UIManager.NetActorController.Pop(actionId, ParentActor.ID);
-                    LifeClient.NotifyRemote(acceptRef);
+                    Services.LifeClient.NotifyRemote(acceptRef);
                 }
             };
 
@@ -283,39 +284,39 @@ namespace Smartfox.Networking.Components
                 if (_currentActions.Remove(actionId))
                 {
                     UIManager.NetActorController.Pop(actionId, ParentActor.ID);
-                    LifeClient.NotifyRemote(data.CloseRef);
+                    Services.LifeClient.NotifyRemote(data.CloseRef);
                 }
             };
 
             data.OnRewardEvent += () =>
             {
-                LifeClient.NotifyRemote(data.RewardRef);
+                Services.LifeClient.NotifyRemote(data.RewardRef);
             };
 
             data.OnPurchaseEvent += () =>
             {
-                LifeClient.NotifyRemote(data.PurchaseRef);
+                Services.LifeClient.NotifyRemote(data.PurchaseRef);
             };
 
             data.OnReloadEvent += () =>
             {
-                LifeClient.NotifyRemote(data.ReloadRef);
+                Services.LifeClient.NotifyRemote(data.ReloadRef);
             };
             
             //check if we need to use the adsAgeGate before loading the ad
-            Configuration.GetValue<ConfigurationClasses.AdsAgeGate>("AdsAgeGate", out var gate);
+            Services.Configuration.GetValue<ConfigurationClasses.AdsAgeGate>("AdsAgeGate", out var gate);
             // The gate is considered only while it is enabled and the user has not passed it yet.
             // Reaching either the total session count or the ads session count is enough to show
             // it.
-            if (gate.Enabled && User.AdsAgeGateChecked == false)
+            if (gate.Enabled && Services.User.AdsAgeGateChecked == false)
             {
                 if (UserStats.SessionCount >= gate.show_condition.total_sessions || 
-                    User.GetPastAdsSessionCount() >= gate.show_condition.ads_sessions)
+                    Services.User.GetPastAdsSessionCount() >= gate.show_condition.ads_sessions)
                 {
                     // Shows the age gate instead of the advert. The advert state is not pushed and
                     // the id is not tracked; once the gate finishes it only sends the reload ref
                     // to the server.
-                    GameStateManager.Push<State_AdsAgeGate>(new System.Action(()=> { data.OnReloadEvent.Invoke(); }));
+                    Services.GameStateManager.Push<State_AdsAgeGate>(new System.Action(()=> { data.OnReloadEvent.Invoke(); }));
                     yield break;
                 }
             }
@@ -394,7 +395,7 @@ namespace Smartfox.Networking.Components
                     IsTemporary = isTemporary
                 };
 
-                LifeClient.ChatSystem.OnAddMessage(chatData);
+                Services.LifeClient.ChatSystem.OnAddMessage(chatData);
             }
 
             yield break;
@@ -428,7 +429,7 @@ namespace Smartfox.Networking.Components
                 {
                     UILiveHUD.DrawerController.FrontData.EnableHelpButton(()=>
                     {
-                        LifeClient.NotifyRemoteNoPos(lRef, new Dictionary<string, object>
+                        Services.LifeClient.NotifyRemoteNoPos(lRef, new Dictionary<string, object>
                         {
                             { "sidebar", "help" }
                         });
@@ -463,7 +464,7 @@ namespace Smartfox.Networking.Components
                 {
                     UILiveHUD.DrawerController.FrontData.EnableStatButton(()=>
                     {
-                        LifeClient.NotifyRemoteNoPos(lRef, new Dictionary<string, object>
+                        Services.LifeClient.NotifyRemoteNoPos(lRef, new Dictionary<string, object>
                         {
                             { "sidebar", "stats" }
                         });

@@ -23,9 +23,10 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using GARRAREX.WebService.Data;
 using GARRAREX.WebService.WebRequestData;
-using Main;
+using static GARRAREX.Main;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using Main = GARRAREX.Main;
 
 namespace Brivator.UI.Panels.Components
 {
@@ -355,14 +356,14 @@ namespace Brivator.UI.Panels.Components
 				UIInteractionHUD.UpdateLiveDrawerFront();
 			}
 
-			if (LifeClient.LiveAvatar != null && LifeClient.LiveAvatar.Avakin != null)
+			if (Services.LifeClient.LiveAvatar != null && Services.LifeClient.LiveAvatar.Avakin != null)
 			{
 				// The current mood is applied at once, because OnMoodChanged only reports later
 				// changes.
-				UpdateMood(LifeClient.LiveAvatar.Avakin.Mood);
+				UpdateMood(Services.LifeClient.LiveAvatar.Avakin.Mood);
                 
-				LifeClient.LiveAvatar.Avakin.OnMoodChanged -= UpdateMood;
-				LifeClient.LiveAvatar.Avakin.OnMoodChanged += UpdateMood;
+				Services.LifeClient.LiveAvatar.Avakin.OnMoodChanged -= UpdateMood;
+				Services.LifeClient.LiveAvatar.Avakin.OnMoodChanged += UpdateMood;
 			}
 			
 			// This repopulates the view after the visibility changes above.
@@ -374,7 +375,7 @@ namespace Brivator.UI.Panels.Components
 			m_Data.OnPressedEvent = null;
 			m_Data.OnBtnCountChanged = null;
 
-			LifeClient.LiveAvatar.Avakin.OnMoodChanged -= UpdateMood;
+			Services.LifeClient.LiveAvatar.Avakin.OnMoodChanged -= UpdateMood;
 			Services.Shop.m_OnApartmentFurnitureListRefreshedEvent -= UpdateInspectApartment;
 		}
 
@@ -524,7 +525,7 @@ namespace Brivator.UI.Panels.Components
 					ItemPickerExternalHandler.SetSelected(new List<string>{ data.InitialData.OverrideItems[0].ID });
 				}
 
-				GameStateManager.Push<State_ItemPicker>(data);
+				Services.GameStateManager.Push<State_ItemPicker>(data);
 			}
 		}
 
@@ -545,7 +546,7 @@ namespace Brivator.UI.Panels.Components
 
 		private static void OpenSpaceInfo()
 		{
-			GameStateManager.Push<State_SpaceInfo>();
+			Services.GameStateManager.Push<State_SpaceInfo>();
 		}
 
 		private void OpenEditApartment()
@@ -570,7 +571,7 @@ namespace Brivator.UI.Panels.Components
 			if (!PlayerLocationHandler.IsInDressingRoom())
 			{
 				ContextInteractionManager.ForceMinimise();
-				GameStateManager.Push<State_PhotoMode>();
+				Services.GameStateManager.Push<State_PhotoMode>();
 
 				if (Ref.AvaBeatsManager.Exists)
 				{
@@ -667,10 +668,10 @@ namespace Brivator.UI.Panels.Components
 		/// </summary>
 		private static void ExitScene()
 		{
-			if (LifeClient.LiveAvatar != null)
+			if (Services.LifeClient.LiveAvatar != null)
 			{
-				LifeClient.StopAvatar();
-				if (LifeClient.LiveAvatar.IsDiving || UIManager.TopBarManager.IsLocked())
+				Services.LifeClient.StopAvatar();
+				if (Services.LifeClient.LiveAvatar.IsDiving || UIManager.TopBarManager.IsLocked())
 				{
 					return;
 				}

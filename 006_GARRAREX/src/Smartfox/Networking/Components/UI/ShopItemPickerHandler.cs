@@ -163,7 +163,7 @@ namespace Smartfox.Networking.Components.UI
 
             if (m_SetupData != null)
             {
-                ConfigHolder holder = User.CurrentConfig;
+                ConfigHolder holder = Services.User.CurrentConfig;
 
                 if (m_RequiresDressingRoom)
                 {
@@ -194,7 +194,7 @@ namespace Smartfox.Networking.Components.UI
                 {
                     // Prefers the live in-world avatar when it is active; otherwise the frontend
                     // avatar is edited.
-                    var playerAvakin = LifeClient.LiveAvatar != null && LifeClient.LiveAvatar.isActiveAndEnabled ? LifeClient.LiveAvatar.Avakin : FrontendController.FrontEndAvatar.Avakin;
+                    var playerAvakin = Services.LifeClient.LiveAvatar != null && Services.LifeClient.LiveAvatar.isActiveAndEnabled ? Services.LifeClient.LiveAvatar.Avakin : FrontendController.FrontEndAvatar.Avakin;
 
                     m_EditableAvakin = await EditableAvakin.GenerateAsync(playerAvakin, playerAvakin.m_AvakinConfig);
                     m_EditableAvakin.SetOriginalHolder(holder);
@@ -259,13 +259,13 @@ namespace Smartfox.Networking.Components.UI
                 if (!m_RequiresDressingRoom)
 	                m_SetupData.OnCameraReady = OnCameraReady;
 
-                GameStateManager.Push<State_ItemPicker>(m_SetupData, PushState.REPLACE);
+                Services.GameStateManager.Push<State_ItemPicker>(m_SetupData, PushState.REPLACE);
             }
             else
             {
                 // If the generation of the setup data fails then send back the failure
                 var output = new Dictionary<string, object>() {{"error", "Failed to generate setup data"}};
-                LifeClient.NotifyRemote(m_OnFailureRef, output);
+                Services.LifeClient.NotifyRemote(m_OnFailureRef, output);
             }
         }
 
@@ -320,7 +320,7 @@ namespace Smartfox.Networking.Components.UI
 
             foreach (var shopId in shopIds)
             {
-                var item = await Shop.GetItem(shopId);
+                var item = await Services.Shop.GetItem(shopId);
                 if (item != null)
                 {
 	                // With requirement none every found item is listed, skipping the hidden,
@@ -352,7 +352,7 @@ namespace Smartfox.Networking.Components.UI
 
         private static ItemPickerSetupData GenerateItemPickerSetupData(List<ShopItem> shopList)
         {
-	        var currentConfigHolder = User.CurrentConfig;
+	        var currentConfigHolder = Services.User.CurrentConfig;
 	        // Cloned so later edits to the avatar leave the snapshot used for reverting and change
 	        // checks as it was.
 	        m_InitialConfig = currentConfigHolder.Config.Clone();
@@ -511,7 +511,7 @@ namespace Smartfox.Networking.Components.UI
 
         private static AvakinConfig GetCorrectConfig(string desiredGender)
         {
-            var sortedConfigs = new List<ConfigHolder>(User.Configs);
+            var sortedConfigs = new List<ConfigHolder>(Services.User.Configs);
             // Sorting by RootId makes the pick repeatable: the matching config with the lowest
             // RootId wins. The stored config is returned, not a clone. If none matches, a new
             // config for that gender is built.
@@ -542,7 +542,7 @@ namespace Smartfox.Networking.Components.UI
 	        // to buy are offered.
 	        if (confirmRequirement == ConfirmRequirement.own || confirmRequirement == ConfirmRequirement.offerOwn)
 	        {
-		        if (User.IsItemOwned(lItem))
+		        if (Services.User.IsItemOwned(lItem))
 			        return false;
 	        }
 
@@ -598,7 +598,7 @@ namespace Smartfox.Networking.Components.UI
 		        {"wears", isWorn}
 	        };
 
-            LifeClient.NotifyRemote(m_OnSuccessRef, output);
+            Services.LifeClient.NotifyRemote(m_OnSuccessRef, output);
 
             callback.AttemptInvoke(true);
 
@@ -613,7 +613,7 @@ namespace Smartfox.Networking.Components.UI
 
         private bool IsItemOwned()
         {
-            return m_SelectedItem != null && User.IsItemOwned(m_SelectedItem);
+            return m_SelectedItem != null && Services.User.IsItemOwned(m_SelectedItem);
         }
 
         private bool IsItemWorn()
