@@ -12,7 +12,7 @@ namespace GARRAREX.WebService.Models.Pipeline {
   /// is written for it.
   /// </summary>
   public sealed class FriendBulk : pb::IMessage<FriendBulk>
-      , scg::IEquatable<FriendBulk> 
+      , global::System.IEquatable<FriendBulk> 
   {
     /// <summary>
     /// One shared parser. Each parse starts from a new, empty FriendBulk made by the factory.
@@ -154,7 +154,7 @@ namespace GARRAREX.WebService.Models.Pipeline {
   /// Carries a friend id, a list of relation values and an optional Bonds.
   /// </summary>
   public sealed class FriendGet : pb::IMessage<FriendGet>
-      , scg::IEquatable<FriendGet> 
+      , global::System.IEquatable<FriendGet> 
   {
     private static readonly pb::MessageParser<FriendGet> _parser = new pb::MessageParser<FriendGet>(() => new FriendGet());
 
@@ -341,7 +341,7 @@ namespace GARRAREX.WebService.Models.Pipeline {
   /// One length-delimited Friend record per entry, all under field 1.
   /// </summary>
   public sealed class FriendList : pb::IMessage<FriendList>
-      , scg::IEquatable<FriendList> 
+      , global::System.IEquatable<FriendList> 
   {
     private static readonly pb::MessageParser<FriendList> _parser = new pb::MessageParser<FriendList>(() => new FriendList());
 
@@ -459,7 +459,7 @@ namespace GARRAREX.WebService.Models.Pipeline {
   /// Bonds at field 100.
   /// </summary>
   public sealed class FriendSet : pb::IMessage<FriendSet>
-      , scg::IEquatable<FriendSet> 
+      , global::System.IEquatable<FriendSet> 
   {
     private static readonly pb::MessageParser<FriendSet> _parser = new pb::MessageParser<FriendSet>(() => new FriendSet());
 

@@ -11,7 +11,7 @@ namespace GARRAREX.WebService.Models.Pipeline {
   /// Lists friends' online state as repeated Online entries under field 1.
   /// </summary>
   public sealed class FriendsState : pb::IMessage<FriendsState>
-      , scg::IEquatable<FriendsState> 
+      , global::System.IEquatable<FriendsState> 
   {
     private static readonly pb::MessageParser<FriendsState> _parser = new pb::MessageParser<FriendsState>(() => new FriendsState());
 
