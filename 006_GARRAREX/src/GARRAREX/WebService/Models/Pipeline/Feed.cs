@@ -10,7 +10,7 @@ namespace GARRAREX.WebService.Models.Pipeline{
   /// page) and at most one payload. The two oneof groups each keep a single boxed value plus a case
   /// marker.
   /// </summary>
-  public sealed class Feed : pb::IMessage<Feed>, pb::IEquatable<Feed>, pb::IDeepCloneable<Feed> {
+  public sealed class Feed : pb::IMessage<Feed>, global::System.IEquatable<Feed>, pb::IDeepCloneable<Feed> {
     private static readonly pb::MessageParser<Feed> _parser = new pb::MessageParser<Feed>(() => new Feed());
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     public static pb::MessageParser<Feed> Parser { get { return _parser; } }
