@@ -36,13 +36,7 @@ namespace Brivator
 
 		public event Action<ICollection<string>> OnInventoryItemsAddedEvent;
 
-		public long UserID { get; private set; }
-		public string SouqaID { get; private set; }
-		public string DratavanID => UserID.ToString();
-		public string CleanSouqaID => SouqaID?.Trim();
 		public string CleanDratavanID => DratavanID.Trim();
-		public string Nickname { get; private set; }
-		public string ProcessedNickname => Nickname;
 		public string EmailAddress { get; private set; }
 		public bool HasPassword { get; private set; }
 		public bool DoesAllowEmailMarketing { get; private set; }
@@ -94,6 +88,7 @@ namespace Brivator
 			SouqaID = souqaId;
 			data.GetValidEntry("username", out string nickname, Nickname);
 			Nickname = nickname;
+			ProcessedNickname = nickname;
 			data.GetValidEntry("email", out string email, EmailAddress);
 			EmailAddress = email;
 			data.GetValidEntry("has_password", out bool hasPassword, !string.IsNullOrEmpty(email));

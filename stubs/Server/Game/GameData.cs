@@ -27,6 +27,10 @@ namespace StubServer.Game
         public long Xp;
         public readonly HashSet<string> Items = new HashSet<string>();
         public readonly HashSet<long> Friends = new HashSet<long>();
+        /// <summary>Friend requests this account sent and the other side has not answered.</summary>
+        public readonly HashSet<long> FriendRequestsSent = new HashSet<long>();
+        public readonly HashSet<long> Blocked = new HashSet<long>();
+        public int SessionCount;
         public readonly Dictionary<string, string> LinkedPlatforms = new Dictionary<string, string>();
         public readonly Dictionary<string, JsonObject> Objects = new Dictionary<string, JsonObject>();
         public readonly List<JsonObject> Messages = new List<JsonObject>();

@@ -170,6 +170,10 @@ namespace StubServer.Game
                 Expires = expires,
             };
             Data.Sessions[id] = session;
+            if (!consentOnly)
+            {
+                account.SessionCount++;
+            }
             return session;
         }
 

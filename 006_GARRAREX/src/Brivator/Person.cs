@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using Cysharp.Threading.Tasks;
+using GARRAREX;
+using GARRAREX.Utils.Extensions;
+using GARRAREX.WebService;
+
+namespace Brivator
+{
+	/// <summary>
+	/// Anyone the game shows: the signed-in player (User) and the others (Friend). Ids and names,
+	/// when the person was last seen, and the profile's choices (mood, favourites, streams).
+	/// </summary>
+	public partial class Person
+	{
+		public enum eMood
+		{
+			None,
+			Surprised,
+			Max,
+		}
+
+		public enum eFaveMusic
+		{
+			None,
+		}
+
+		public enum eFaveFilm
+		{
+			None,
+		}
+
+		public enum eFaveFashion
+		{
+			None,
+		}
+
+		public enum eFaveHobby
+		{
+			None,
+		}
+
+		/// <summary>One stream channel shown on a profile, in Priority order.</summary>
+		public class ProfileStreamDetails
+		{
+			public string Id;
+			public int Priority;
+		}
+
+		public long UserID { get; protected set; }
+		public string SouqaID { get; protected set; }
+		public string DratavanID => UserID.ToString();
+		public string CleanSouqaID => SouqaID?.Trim();
+		public string Nickname { get; protected set; }
+		public string ProcessedNickname { get; protected set; }
+
+		/// <summary>Unix seconds of the last time the person was seen online; 0 when unknown.</summary>
+		public long LastSeen { get; set; }
+
+		public string LastSeenString
+		{
+			get
+			{
+				if (LastSeen <= 0)
+				{
+					return string.Empty;
+				}
+				TimeSpan ago = DateTimeOffset.UtcNow - DateTimeOffset.FromUnixTimeSeconds(LastSeen);
+				if (ago.TotalDays >= 1)
+				{
+					return ((int)ago.TotalDays) + "d";
+				}
+				if (ago.TotalHours >= 1)
+				{
+					return ((int)ago.TotalHours) + "h";
+				}
+				return Math.Max(1, (int)ago.TotalMinutes) + "m";
+			}
+		}
+
+		/// <summary>Takes the name and ids of a profile or friend-list entry.</summary>
+		protected void ReadIdentity(Dictionary<string, object> data)
+		{
+			if (data.GetValidEntry("user_id", out long userId))
+			{
+				UserID = userId;
+			}
+			data.GetValidEntry("souqa_id", out string souqaId, SouqaID ?? UserID.ToString());
+			SouqaID = souqaId;
+			data.GetValidEntry("username", out string nickname, Nickname);
+			Nickname = nickname;
+			data.GetValidEntry("processed_name", out string processed, nickname);
+			ProcessedNickname = processed;
+			if (!string.IsNullOrEmpty(Nickname) && !string.IsNullOrEmpty(SouqaID) && Services.Ref.CachedNameStore.Reference != null)
+			{
+				Services.CachedNameStore.Store(SouqaID, Nickname, ProcessedNickname);
+			}
+		}
+
+		/// <summary>Fills in the name from the name store or else the person's profile, then calls back.</summary>
+		public void GetNickname(Action callback)
+		{
+			if (string.IsNullOrEmpty(Nickname) && Services.Ref.CachedNameStore.Reference != null
+				&& Services.CachedNameStore.TryGet(SouqaID, out string nickname, out string processed))
+			{
+				Nickname = nickname;
+				ProcessedNickname = processed;
+			}
+			if (!string.IsNullOrEmpty(Nickname) || string.IsNullOrEmpty(SouqaID))
+			{
+				callback?.Invoke();
+				return;
+			}
+			LoadNicknameAsync(callback).Forget();
+		}
+
+		async UniTaskVoid LoadNicknameAsync(Action callback)
+		{
+			IWebRequest request = await WebServices.ProfileGet(SouqaID).ToUniTask();
+			if (request.IsSuccess && request.ResponseData != null)
+			{
+				ReadIdentity(request.ResponseData);
+			}
+			callback?.Invoke();
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GARRAREX.WebService
+{
+	public static partial class WebServices
+	{
+		/// <summary>The player's friends, requests both ways and blocked people: {"friends": [{"souqa_id", "username", "state", "online", "last_seen"}]}.</summary>
+		internal static IWebRequest FriendList(bool limitsEnabled, bool hardCapOnLoad)
+		{
+			return Submit("social/1/friend/1/list", new Dictionary<string, object> { { "limits", limitsEnabled }, { "hard_cap_on_load", hardCapOnLoad } });
+		}
+
+		/// <summary>
+		/// One friends action (request, approve, reject, cancel, block, unblock, delete) for these
+		/// people; the answer lists them in their new state as FriendList does.
+		/// </summary>
+		internal static IWebRequest FriendAction(string action, IEnumerable<string> souqaIds)
+		{
+			return Submit("social/1/friend/1/" + action, new Dictionary<string, object> { { "user_ids", souqaIds.ToArray() } });
+		}
+
+		/// <summary>The player's lifetime counters: {"stats": {"session_count", "coins_spent", …}}.</summary>
+		internal static IWebRequest UserStatsGet()
+		{
+			return Submit("profile/1/stats/1/get", null);
+		}
+	}
+}

@@ -1,0 +1,148 @@
+// Stand-in for the game's web API (006_GARRAREX's WebServices): friends (list, requests, blocking) and the player's counters.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace StubServer.Game
+{
+    public sealed partial class GameWebModule
+    {
+        private void RegisterSocialRoutes()
+        {
+            // A person on the friends list travels as {"user_id", "souqa_id", "username", "state"} where state is
+            // friend, pending (the caller asked), request (the caller was asked) or blocked (the caller blocked him).
+            WithSession("social/1/friend/1/list", call => GameReply.Ok(new JsonObject
+            {
+                ["friends"] = new JsonArray(call.Data.Accounts.Values
+                    .Where(other => other != call.Account && RelationOf(call.Account, other) != "none")
+                    .Select(other => (JsonNode)FriendEntry(call.Account, other)).ToArray()),
+            }));
+            foreach (string action in new[] { "request", "approve", "reject", "cancel", "block", "unblock", "delete" })
+            {
+                string name = action;
+                WithSession("social/1/friend/1/" + name, call => FriendAction(call, name));
+            }
+            WithSession("profile/1/stats/1/get", call => GameReply.Ok(new JsonObject
+            {
+                ["stats"] = new JsonObject
+                {
+                    ["session_count"] = call.Account.SessionCount,
+                    ["mail_received"] = call.Account.Messages.Count,
+                    ["mail_sent"] = call.Data.Accounts.Values.Sum(a => a.Messages.Count(m => (long?)m["from"] == call.Account.UserId)),
+                },
+            }));
+        }
+
+        private static string RelationOf(Account account, Account other)
+        {
+            if (account.Blocked.Contains(other.UserId))
+            {
+                return "blocked";
+            }
+            if (account.Friends.Contains(other.UserId))
+            {
+                return "friend";
+            }
+            if (account.FriendRequestsSent.Contains(other.UserId))
+            {
+                return "pending";
+            }
+            return other.FriendRequestsSent.Contains(account.UserId) ? "request" : "none";
+        }
+
+        private static JsonObject FriendEntry(Account account, Account other) => new JsonObject
+        {
+            ["user_id"] = other.UserId,
+            ["souqa_id"] = other.UserId.ToString(),
+            ["username"] = other.Username,
+            ["state"] = RelationOf(account, other),
+        };
+
+        /// <summary>
+        /// One action for each of "user_ids": a request to someone who asked first makes friends; a request to
+        /// someone who blocked the caller is refused (403); an action that does not fit the relation is refused (409).
+        /// </summary>
+        private GameReply FriendAction(GameCall call, string action)
+        {
+            Account me = call.Account;
+            var others = new List<Account>();
+            foreach (JsonNode id in call.Body["user_ids"]?.AsArray() ?? new JsonArray())
+            {
+                if (!long.TryParse(id?.ToString(), out long userId) || userId == me.UserId || !call.Data.Accounts.TryGetValue(userId, out Account other))
+                {
+                    return GameReply.Error(412, "user not found");
+                }
+                others.Add(other);
+            }
+            if (others.Count == 0)
+            {
+                return GameReply.Error(400, "user_ids");
+            }
+            foreach (Account other in others)
+            {
+                string relation = RelationOf(me, other);
+                switch (action)
+                {
+                    case "request":
+                        if (other.Blocked.Contains(me.UserId))
+                        {
+                            return GameReply.Error(403, "requests disabled");
+                        }
+                        if (relation == "request")
+                        {
+                            goto case "approve";
+                        }
+                        if (relation != "none")
+                        {
+                            return GameReply.Error(409, relation);
+                        }
+                        me.FriendRequestsSent.Add(other.UserId);
+                        break;
+                    case "approve":
+                        if (!other.FriendRequestsSent.Remove(me.UserId))
+                        {
+                            return GameReply.Error(409, relation);
+                        }
+                        me.FriendRequestsSent.Remove(other.UserId);
+                        me.Friends.Add(other.UserId);
+                        other.Friends.Add(me.UserId);
+                        break;
+                    case "reject":
+                        if (!other.FriendRequestsSent.Remove(me.UserId))
+                        {
+                            return GameReply.Error(409, relation);
+                        }
+                        break;
+                    case "cancel":
+                        if (!me.FriendRequestsSent.Remove(other.UserId))
+                        {
+                            return GameReply.Error(409, relation);
+                        }
+                        break;
+                    case "delete":
+                        if (!me.Friends.Remove(other.UserId))
+                        {
+                            return GameReply.Error(409, relation);
+                        }
+                        other.Friends.Remove(me.UserId);
+                        break;
+                    case "block":
+                        me.Friends.Remove(other.UserId);
+                        other.Friends.Remove(me.UserId);
+                        me.FriendRequestsSent.Remove(other.UserId);
+                        other.FriendRequestsSent.Remove(me.UserId);
+                        me.Blocked.Add(other.UserId);
+                        break;
+                    case "unblock":
+                        if (!me.Blocked.Remove(other.UserId))
+                        {
+                            return GameReply.Error(409, relation);
+                        }
+                        break;
+                }
+            }
+            return GameReply.Ok(new JsonObject { ["friends"] = new JsonArray(others.Select(o => (JsonNode)FriendEntry(me, o)).ToArray()) });
+        }
+    }
+}
