@@ -1,7 +1,9 @@
-// Stand-in for the game's web API (006_GARRAREX's WebServices): friends (list, requests, blocking) and the player's counters.
+// Stand-in for the game's web API (006_GARRAREX's WebServices): account registration, friends (list, requests,
+// blocking) and the player's counters.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 
 namespace StubServer.Game
@@ -10,6 +12,7 @@ namespace StubServer.Game
     {
         private void RegisterSocialRoutes()
         {
+            Public("auth/1/account/1/register", RegisterAccount);
             // A person on the friends list travels as {"user_id", "souqa_id", "username", "state"} where state is
             // friend, pending (the caller asked), request (the caller was asked) or blocked (the caller blocked him).
             WithSession("social/1/friend/1/list", call => GameReply.Ok(new JsonObject
@@ -32,6 +35,61 @@ namespace StubServer.Game
                     ["mail_sent"] = call.Data.Accounts.Values.Sum(a => a.Messages.Count(m => (long?)m["from"] == call.Account.UserId)),
                 },
             }));
+        }
+
+        /// <summary>
+        /// Makes the account of a pre-registration ({"pre_id", "pre_session"}, used once): named by a username
+        /// signature, or a guest without one; linked to {"platform", "id"} and given {"email", "password"} when sent.
+        /// </summary>
+        private GameReply RegisterAccount(GameCall call)
+        {
+            long preId = call.Long("pre_id");
+            if (!call.Data.PreRegistrations.TryGetValue(preId, out string preSession) || preSession != call.Text("pre_session"))
+            {
+                return GameReply.Error(401, "pre_session invalid");
+            }
+            string username = null;
+            string signature = call.Text("signature");
+            if (signature != null && (!m_SignedUsernames.TryGetValue(signature, out username) || UsernameTaken(username)))
+            {
+                return GameReply.Error(409, "signature invalid");
+            }
+            string platform = call.Text("platform");
+            string platformId = call.Text("id");
+            if (platform != null && (string.IsNullOrEmpty(platformId) || call.Data.FindByPlatform(platform, platformId) != null))
+            {
+                return GameReply.Error(409, "platform account in use");
+            }
+            string email = call.Text("email");
+            if (email != null && call.Data.FindByEmail(email) != null)
+            {
+                return GameReply.Error(409, "email in use");
+            }
+
+            call.Data.PreRegistrations.Remove(preId);
+            if (signature != null)
+            {
+                m_SignedUsernames.Remove(signature);
+            }
+            var account = new Account { UserId = preId, Username = username, Guest = username == null, Email = email };
+            if (email != null && call.Text("password") != null)
+            {
+                account.PasswordSalt = RandomNumberGenerator.GetBytes(16);
+                account.PasswordHash = GameData.HashPassword(call.Text("password"), account.PasswordSalt);
+            }
+            if (platform != null)
+            {
+                account.LinkedPlatforms[platform] = platformId;
+            }
+            account.LoginToken = Convert.ToBase64String(RandomNumberGenerator.GetBytes(24));
+            call.Data.Accounts.Add(account.UserId, account);
+            call.Account = account;
+            return GameReply.Ok(new JsonObject
+            {
+                ["user_id"] = account.UserId,
+                ["login_token"] = account.LoginToken,
+                ["profile"] = ProfileGet(call).Body,
+            });
         }
 
         private static string RelationOf(Account account, Account other)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Brivator;
 
 namespace GARRAREX.WebService
 {
@@ -25,5 +26,30 @@ namespace GARRAREX.WebService
 		{
 			return Submit("profile/1/stats/1/get", null);
 		}
-	}
+
+		/// <summary>
+		/// Makes the account of the pre-registration (its id and pre-session): with a signed username
+		/// and the platform account the player signed in with, or without them as a guest account.
+		/// Answers {"user_id", "login_token", "profile"}.
+		/// </summary>
+		internal static IWebRequest AccountRegister(long preId, string preSession, string usernameSignature, LoginDetails loginDetails)
+		{
+			var parameters = new Dictionary<string, object> { { "pre_id", preId }, { "pre_session", preSession } };
+			if (!string.IsNullOrEmpty(usernameSignature))
+			{
+				parameters["signature"] = usernameSignature;
+			}
+			if (loginDetails != null && !string.IsNullOrEmpty(loginDetails.Type))
+			{
+				parameters["platform"] = loginDetails.Type;
+				parameters["id"] = loginDetails.Id;
+			}
+			if (!string.IsNullOrEmpty(loginDetails?.Email))
+			{
+				parameters["email"] = loginDetails.Email;
+				parameters["password"] = loginDetails.Password;
+			}
+			return Submit("auth/1/account/1/register", parameters, Public_JSON);
+		}
+}
 }
