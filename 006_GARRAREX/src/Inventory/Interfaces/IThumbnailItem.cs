@@ -1,5 +1,4 @@
 using System;
-using GARRAREX.Http;
 using UnityEngine;
 
 namespace Inventory.Interfaces

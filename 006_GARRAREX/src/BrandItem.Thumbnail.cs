@@ -1,0 +1,67 @@
+using System;
+using GARRAREX;
+using GARRAREX.Async;
+using UnityEngine;
+
+/// <summary>
+/// The brand's logo, loaded through the game's resource manager.
+/// </summary>
+public partial class BrandItem
+{
+	private Texture2D m_Thumbnail;
+	private Future<Texture2D> m_ThumbnailFuture;
+	private Action<BrandItem> m_ThumbnailCallbacks;
+
+	public Texture2D Thumbnail => m_Thumbnail;
+
+	public bool IsThumbnailLoaded => m_Thumbnail != null;
+
+	/// <summary>
+	/// Loads the brand's logo once and calls back with this brand when it is there (or failed: Thumbnail stays null).
+	/// </summary>
+	public void LoadThumbnail(Action<BrandItem> callback)
+	{
+		if (m_Thumbnail != null)
+		{
+			callback?.Invoke(this);
+			return;
+		}
+
+		m_ThumbnailCallbacks += callback;
+		if (m_ThumbnailFuture != null)
+		{
+			return;
+		}
+
+		m_ThumbnailFuture = Services.ResourceManager.Get<Texture2D>(GetThumbnailURL(), GetImageOptions(), future =>
+		{
+			if (future != m_ThumbnailFuture)
+			{
+				return;
+			}
+			m_ThumbnailFuture = null;
+			m_Thumbnail = future.IsSuccess ? future.Get() : null;
+			var callbacks = m_ThumbnailCallbacks;
+			m_ThumbnailCallbacks = null;
+			callbacks?.Invoke(this);
+		});
+	}
+
+	/// <summary>
+	/// The owner no longer shows the logo: pending callbacks are dropped and the texture is released.
+	/// </summary>
+	public void UnloadThumbnail(object owner)
+	{
+		m_ThumbnailCallbacks = null;
+		if (m_ThumbnailFuture != null)
+		{
+			m_ThumbnailFuture.AttemptCancel();
+			m_ThumbnailFuture = null;
+		}
+		if (m_Thumbnail != null)
+		{
+			Services.ResourceManager.Release(m_Thumbnail);
+			m_Thumbnail = null;
+		}
+	}
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GARRAREX.Async;
+
+/// <summary>
+/// The shop's queries by ownership (the signed-in user's inventory, through the game's services).
+/// </summary>
+public partial class Shop
+{
+	/// <summary>
+	/// The owned and/or unowned items that pass the filter; hidden items only when asked for.
+	/// </summary>
+	public Future<List<ShopItem>> GetItemsAsync(bool owned, bool unowned, Predicate<ShopItem> filter, bool includeHidden, Action<Future<List<ShopItem>>> callback)
+	{
+		return WhenLoaded(() => m_Items.Values.Where(item => Matches(item, owned, unowned, includeHidden) && (filter == null || filter(item))).ToList(), callback);
+	}
+
+	/// <summary>
+	/// The owned and/or unowned items of a type, category and subcategory (by name; null for any), of a brand,
+	/// with a tag, a name or a bundle name, for a gender; sorted by name, cost or release date when asked.
+	/// Prices are the database's: the stand-in server keeps no prices by country, so useCountryPrice changes none.
+	/// </summary>
+	public List<ShopItem> GetItemListSync(bool owned = true, bool unowned = true, string type = null, string category = null, string subcategory = null,
+		string brandId = null, string tag = null, string name = null, string bundleName = null, string gender = null, string sortBy = null,
+		bool includeHidden = false, bool useCountryPrice = false)
+	{
+		var items = m_Items.Values.Where(item => Matches(item, owned, unowned, includeHidden)
+			&& (type == null || string.Equals(item.TypeAsString, type, StringComparison.OrdinalIgnoreCase))
+			&& (category == null || string.Equals(item.CategoryAsString, category, StringComparison.OrdinalIgnoreCase))
+			&& (subcategory == null || string.Equals(item.SubcategoryAsString, subcategory, StringComparison.OrdinalIgnoreCase))
+			&& (brandId == null || item.BrandID == brandId)
+			&& (tag == null || item.Tags.Contains(ShopItem.DefaultLookupTable?.TagMap?.IndexOf(tag) ?? -1))
+			&& (name == null || (item.Name ?? string.Empty).IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0)
+			&& (bundleName == null || item.BundleName == bundleName)
+			&& (gender == null || string.Equals(item.Gender.ToString(), gender, StringComparison.OrdinalIgnoreCase)));
+
+		switch (sortBy)
+		{
+			case "name":
+				return items.OrderBy(item => item.Name, StringComparer.OrdinalIgnoreCase).ToList();
+			case "cost":
+				return items.OrderBy(item => item.Cost).ToList();
+			case "release":
+				return items.OrderByDescending(item => item.ReleaseDate).ToList();
+			default:
+				return items.ToList();
+		}
+	}
+
+	public Future<List<ShopItem>> GetItemListAsync(bool owned = true, bool unowned = true, string type = null, string category = null, string subcategory = null,
+		string brandId = null, string tag = null, string name = null, string bundleName = null, string gender = null, string sortBy = null,
+		bool includeHidden = false, bool useCountryPrice = false)
+	{
+		return WhenLoaded(() => GetItemListSync(owned, unowned, type, category, subcategory, brandId, tag, name, bundleName, gender, sortBy, includeHidden, useCountryPrice), null);
+	}
+
+	private static bool Matches(ShopItem item, bool owned, bool unowned, bool includeHidden)
+	{
+		bool isOwned = item.IsOwned;
+		return (includeHidden || !item.Hidden) && ((owned && isOwned) || (unowned && !isOwned));
+	}
+}
