@@ -14,7 +14,7 @@ using GARRAREX.Utils.Plugins;
 using GARRAREX.WebService;
 using SmartFoxClientAPI.Data;
 using UnityEngine;
-using Timer = Lockwood.Timer;
+using Timer = Brivator.Timer;
 
 namespace Smartfox {
     //stuff that happen when connection is ready and before it really starts
