@@ -13,7 +13,7 @@ using Inventory.Interfaces;
 using States.ItemPicker;
 
 using ItemSetup = States.ItemPicker.ItemPickerSetupData;
-using ItemData = States.ItemPicker.ItemPickerData;
+using ItemData = ItemPickerData;
 using EditData = State_EditAvakin.EditAvakinStateData;
 
 public class State_EditAvakinFront : State
