@@ -30,8 +30,8 @@ namespace BrunoMikoski.DebugTools
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class DebuggableMethodAttribute : DebuggableAttributeBase { }
 
-    /// <summary>The debug panel's registry: actions by path, and the objects whose [Debuggable…] members it lists.</summary>
-    public static class DebugPanel
+    /// <summary>The debug panel (a prefab the game instantiates) and its registry: actions by path, and the objects whose [Debuggable…] members it lists.</summary>
+    public class DebugPanel : UnityEngine.MonoBehaviour
     {
         static readonly Dictionary<string, Action> s_Actions = new Dictionary<string, Action>();
         static readonly List<object> s_Debuggables = new List<object>();
