@@ -12,7 +12,7 @@ using Brivator;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Data.Resources;
-using GARRAREX.GolemService;
+using static GARRAREX.GolemService;
 using GARRAREX.Metrics;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;

@@ -7,7 +7,7 @@ using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Containers;
 using GARRAREX.GamesFramework;
-using GARRAREX.GolemService;
+using static GARRAREX.GolemService;
 using GARRAREX.Http;
 using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;

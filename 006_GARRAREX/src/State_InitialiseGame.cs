@@ -9,7 +9,7 @@ using GARRAREX.Coroutines;
 using GARRAREX.Data.Resources;
 using GARRAREX.Data.Resources.V1;
 using GARRAREX.Data.Resources.V2;
-using GARRAREX.GolemService;
+using static GARRAREX.GolemService;
 using GARRAREX.Metrics;
 using static GARRAREX.Services;
 using static GARRAREX.StateMachine;

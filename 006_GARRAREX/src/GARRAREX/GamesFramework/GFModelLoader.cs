@@ -10,7 +10,7 @@ using GARRAREX.Data.Resources;
 using GARRAREX.Streaming;
 using GARRAREX.Utils.Extensions;
 using Cysharp.Text;
-using GolemService;
+using static GARRAREX.GolemService;
 using Inventory;
 using Inventory.Interfaces;
 using JsonFx.Json;
