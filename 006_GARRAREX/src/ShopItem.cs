@@ -53,6 +53,15 @@ public sealed partial class ShopItem
 	}
 
 	/// <summary>
+	/// The kind of a tag, read from the upper-case prefix of its name ("SHOPSUBTYPE_…"); NONE for plain tags.
+	/// </summary>
+	public enum eTagType
+	{
+		NONE,
+		SHOPSUBTYPE,
+	}
+
+	/// <summary>
 	/// The names behind the database's indices: an item's Type, Category, Subcategory and Tags are indices into these.
 	/// </summary>
 	public sealed class LookupTable
