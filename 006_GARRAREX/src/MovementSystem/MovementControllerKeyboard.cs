@@ -1,7 +1,6 @@
 using UnityEngine;
 using GARRAREX;
 using GARRAREX.Tech;
-using GARRAREX.Tech.Maths;
 
 
 namespace MovementSystem

@@ -13,7 +13,7 @@ namespace MovementSystem
 		public virtual void Tick(TContext context, float deltaTime) 
 		{ 
 			var nspeed = context.ContextGetNormalisedVelocity();
-			context.ContextGetAnimationAdaptor().SetTargetSpeed(nspeed, emmediateChange: false);
+			context.ContextGetAnimationAdaptor().SetTargetSpeed(nspeed, snap: false);
 		}
 	}
 }

@@ -25,7 +25,7 @@ namespace MovementSystem
 			// 0.6, velocity 0.8 gives 0.5, so the animation speed is 0.5 + 0.7 × 0.5 = 0.85.
 			float normalisedSpeed = Mathf.InverseLerp(context.ContextGetWalkToRunVelocityThreshold(), 1.0f, context.ContextGetNormalisedVelocity());
 			float animSpeed = Mathf.Lerp(runAnimationSpeedMin, runAnimationSpeed, normalisedSpeed);
-			context.ContextGetAnimationAdaptor().SetTargetSpeed(animSpeed, emmediateChange:false);
+			context.ContextGetAnimationAdaptor().SetTargetSpeed(animSpeed, snap: false);
 			context.ContextGetAnimationAdaptor().PlayRunAnimation(animSpeed);
 			m_gaitAchievedRunning = false;
 		}
@@ -42,7 +42,7 @@ namespace MovementSystem
 			// Tick uses the raw normalised velocity: 0.8 gives 0.5 + 0.7 × 0.8 = 1.06. This
 			// replaces the target set by base.Tick.
 			float animSpeed = Mathf.Lerp(runAnimationSpeedMin, runAnimationSpeed, context.ContextGetNormalisedVelocity());
-			context.ContextGetAnimationAdaptor().SetTargetSpeed(animSpeed, emmediateChange: false);
+			context.ContextGetAnimationAdaptor().SetTargetSpeed(animSpeed, snap: false);
 			if (context.ContextGetStrafeActivated())
 			{
 				context.ContextChangeState(nameof(MovementStateStrafe));

@@ -28,7 +28,7 @@ namespace MovementSystem
 			base.Tick(context, deltaTime);
 
 			// Replaces the velocity-based target that base.Tick just set.
-			context.ContextGetAnimationAdaptor().SetTargetSpeed(idleAnimationSpeed, emmediateChange: false);
+			context.ContextGetAnimationAdaptor().SetTargetSpeed(idleAnimationSpeed, snap: false);
 
 			// Strafe wins; a pegged stick goes straight to running, and any other stick input goes
 			// to walking.

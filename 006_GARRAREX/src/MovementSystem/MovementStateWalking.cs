@@ -26,7 +26,7 @@ namespace MovementSystem
 			base.Tick(context, deltaTime);
 
 			float walkAnimSpeed = CalcWalkAnimSpeed(context);
-			context.ContextGetAnimationAdaptor().SetTargetSpeed(walkAnimSpeed, emmediateChange: false);
+			context.ContextGetAnimationAdaptor().SetTargetSpeed(walkAnimSpeed, snap: false);
 
 			if (context.ContextGetStrafeActivated())
 			{
