@@ -3,7 +3,6 @@ using GARRAREX.UI.Components;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static Lockwood;
 
 public class CostController : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Norravik.Utils.EnhancedScrollerExtension;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
-using static Lockwood;
 using static GARRAREX.Services;
 
 public class CustomerQueueCellView : BaseCellView<Panel_CustomerQueue.CellData>

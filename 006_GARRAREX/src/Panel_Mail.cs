@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using EnhancedUI.EnhancedScroller;
 using Brivator;
 using GARRAREX;
-using GARRAREX.Lockwood;
 using GARRAREX.RestrictedEntries;
 using GARRAREX.RewardedSystems;
 using static GARRAREX.Services;

@@ -4,7 +4,6 @@ using DG.Tweening;
 using EnhancedUI.EnhancedScroller;
 using Brivator;
 using GARRAREX;
-using GARRAREX.Lockwood;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

@@ -18,7 +18,7 @@ using GARRAREX.WebService.Responses;
 using Brivator.Metrics;
 using UnityEngine;
 using LocalisationKeys = GARRAREX.LocalisationKeys;
-using Localisation = Lockwood.Localisation;
+using Localisation = Brivator.Localisation;
 
 [DebuggableClass(Path = "Age Verification")]
 public class State_AgeVerification : State

@@ -25,7 +25,6 @@ using GARRAREX.ConfigurationClasses;
 
 using GARRAREX.Metrics;
 
-using Lockwood.AvakinConfig;
 using UnityEngine.UIElements;
 
 public class State_EditAvakinWardrobeSave : State

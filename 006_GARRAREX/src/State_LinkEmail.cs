@@ -3,7 +3,6 @@ using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
 using Brivator;
-using Lockwood.Core;
 
 /// <summary>
 /// Form that links an e-mail and password to the account. The link button is enabled only while

@@ -7,7 +7,6 @@ using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.UserEntryService;
 using GARRAREX.WebService;
-using Lockwood.Person;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lockwood.AreaSettings;
 using GARRAREX;
 using GARRAREX.Extensions;
 using GARRAREX.Tech;

@@ -4,7 +4,6 @@ using GARRAREX.Metrics;
 using GARRAREX.UI.Panels;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Utils.Extensions;
-using Lockwood.Utils;
 
 namespace GARRAREX
 {

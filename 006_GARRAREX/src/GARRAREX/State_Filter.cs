@@ -6,7 +6,6 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.Utils.Hashing;
 using UnityEngine;
-using Lockwood.Utils;
 
 namespace GARRAREX
 {

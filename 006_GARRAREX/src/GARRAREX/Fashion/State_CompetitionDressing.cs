@@ -3,8 +3,6 @@ using Brivator;
 using GARRAREX;
 using GARRAREX.Contests;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Lockwood.ItemPicker;
-using GARRAREX.Lockwood.ItemPicker.Data;
 using System.Collections;
 using System.Collections.Generic;
 using Inventory;

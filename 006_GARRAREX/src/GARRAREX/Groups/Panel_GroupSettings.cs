@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
-using Lockwood.Localisation;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

@@ -8,7 +8,6 @@ using GARRAREX.Metrics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using Lockwood.Localisation;
 using UnityEngine;
 
 namespace GARRAREX.Groups

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GARRAREX.Utils.Extensions;
-using Lockwood.Localisation;
 using UnityEngine;
 
 namespace GARRAREX.Groups

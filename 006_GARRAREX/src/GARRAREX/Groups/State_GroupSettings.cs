@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cysharp.Threading.Tasks;
-using Lockwood.Localisation;
 using UnityEngine;
 
 namespace GARRAREX.Groups

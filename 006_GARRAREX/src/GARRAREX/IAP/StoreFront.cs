@@ -8,7 +8,6 @@ using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using Brivator;
 using Brivator.Metrics;
-using Lockwood.Serialisation;
 using GARRAREX.ConfigurationClasses;
 using UnityEngine;
 using GARRAREX.Utils;
@@ -16,7 +15,6 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine.Events;
 using GARRAREX.UI.Panels;
-using Lockwood.Attributes;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Extension;
 

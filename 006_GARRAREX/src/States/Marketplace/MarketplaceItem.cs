@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Inventory.Interfaces;
 using GARRAREX.Utils.Extensions;
-using Lockwood.Data;
 using Ugc;
 using Ugc.Core;
 using Ugc.Marketplace;

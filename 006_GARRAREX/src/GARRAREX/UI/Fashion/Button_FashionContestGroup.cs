@@ -9,7 +9,6 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.UI.Components;
 using GARRAREX.Audio;
 using GARRAREX.UI.Emoji;
-using Lockwood.Analytics.Enums;
 using GARRAREX.Async;
 
 using GARRAREX.Contests;

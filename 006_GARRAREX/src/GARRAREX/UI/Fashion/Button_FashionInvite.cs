@@ -9,7 +9,6 @@ using GARRAREX.UI.Components;
 using GARRAREX.UI.Emoji;
 using Brivator;
 using GARRAREX.Utils.Extensions;
-using Lockwood.Analytics.Enums;
 
 namespace GARRAREX.UI.Fashion
 {

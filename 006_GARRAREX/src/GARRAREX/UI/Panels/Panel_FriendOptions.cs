@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using BrunoMikoski.AnimationSequencer;
-using Lockwood.Utils;
 using DG.Tweening;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils;

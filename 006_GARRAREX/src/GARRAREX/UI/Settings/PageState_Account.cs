@@ -10,7 +10,6 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using GARRAREX.WebService.Requests;
 using Brivator;
-using Lockwood.Analytics.Metrics;
 using static GARRAREX.Services;
 using UnityEngine;
 

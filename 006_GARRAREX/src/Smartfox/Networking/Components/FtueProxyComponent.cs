@@ -14,7 +14,6 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;
-using Lockwood.AvakinGeneration;
 using LTS.Social;
 using States.FTUE;
 using UnityEngine;

@@ -5,7 +5,6 @@ using Cysharp.Text;
 using GARRAREX;
 using static GARRAREX.StateMachine;
 using GARRAREX.Utils.Extensions;
-using Lockwood.Data;
 using UnityEngine;
 using static GARRAREX.Services;
 using static PopupController;
