@@ -318,7 +318,7 @@ public class DailyTaskCell : EnhancedScrollerCellView
     private void SetTimeRemaining()
     {
         // The cast drops fractional seconds, so 59.9 shows as 59.
-        string time = BuildMachineManager.GetTimeRemainingText((int) m_Task.TimeRemaining);
+        string time = GARRAREX.BuildMachineManager.GetTimeRemainingText((int) m_Task.TimeRemaining);
         m_TxtRefreshTime.text =
             LocalisationKeys.BuildTimeRemaining.LocaliseWithReplacement(LocalisationReplacements.TIME, time);
     }

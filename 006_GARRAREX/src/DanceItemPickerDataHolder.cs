@@ -714,7 +714,7 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
                         value = DanceRoutineUserSettings.Instance.IsFavourite(item.ID);
                         break;
                     case FilterRule.eKey.Levellocked:
-                        value = XPManager.Level < item.Level;
+                        value = Services.XPManager.Level < item.Level;
                         break;
                     case FilterRule.eKey.Affordable:
                         // The value is true when SaleCost exceeds the matching balance, and for

@@ -140,7 +140,7 @@ public class Panel_Mail : Panel
 
 	private void OnEnable()
 	{
-		XPManager.m_XPIncreaseCallback += OnXpIncreaseCallback;
+		Services.XPManager.m_XPIncreaseCallback += OnXpIncreaseCallback;
 	}
 	
 	private void OnDisable()
@@ -148,7 +148,7 @@ public class Panel_Mail : Panel
 		// Only unsubscribes while the XP manager exists. The subscription in OnEnable is
 		// unconditional.
 		if (Ref.XPManager.Exists)
-			XPManager.m_XPIncreaseCallback -= OnXpIncreaseCallback;
+			Services.XPManager.m_XPIncreaseCallback -= OnXpIncreaseCallback;
 	}
 	
 	private void OnXpIncreaseCallback(int xp, bool visible)

@@ -127,7 +127,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		if (Services.Ref.VideoSystem.Exists)
 		{
-			VideoSystem.Mute(false);
+			Services.VideoSystem.Mute(false);
 		}
 
 		MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenanceStatusChanged;

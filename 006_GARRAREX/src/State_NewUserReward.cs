@@ -143,7 +143,7 @@ public class State_NewUserReward : GameState
 		Brivator.User.InventoryChange iChange = Services.User.UpdateInventoryItems(data);
 
 		// Update XP
-		XPManager.HandleXPResponse(data.GetValidEntry("xp", out Dictionary<string, object> xp) ? xp : data);
+		Services.XPManager.HandleXPResponse(data.GetValidEntry("xp", out Dictionary<string, object> xp) ? xp : data);
 
 		return iChange.HasCurrencyChanged() || iChange.HasItems();
 	}

@@ -160,7 +160,7 @@ public class State_PhotoSnapshot : State
 				// again.
 				GARRAREX.Services.XPManager.m_XPIncreaseCallback -= XpIncreaseCallback;
 				GARRAREX.Services.XPManager.m_XPIncreaseCallback += XpIncreaseCallback;
-				GARRAREX.Services.XPManager.AddXP(XPManager.eXPcat.avakinlife_xp_reward_photo);
+				GARRAREX.Services.XPManager.AddXP(GARRAREX.XPManager.eXPcat.avakinlife_xp_reward_photo);
 				m_Panel = UIManager.Push<Panel_PhotoSnapshot_Screenshot>();
 				Panel_PhotoSnapshot_Screenshot panel = (Panel_PhotoSnapshot_Screenshot)m_Panel;
 				panel.OnSaveToDevicePressed = OnSaveToDevicePressed;

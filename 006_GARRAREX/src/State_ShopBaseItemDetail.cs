@@ -196,7 +196,7 @@ public class State_ShopBaseItemDetail : State
         // Marks the previewed item, which can differ from the item passed in.
         ShopUtils.DirtyItems.Add(m_Data.PreviewItem);
 
-        var machine = BuildMachineManager.GetBuildMachineForShop(item);
+        var machine = Services.BuildMachineManager.GetBuildMachineForShop(item);
         // The item is passed only when a machine exists and is set to a different item. Otherwise
         // the build machine opens without data.
         if (machine != null && machine.ItemId != item.ID)

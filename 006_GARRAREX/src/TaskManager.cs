@@ -537,7 +537,7 @@ public static class TaskManager
 
         if (rewards.GetValidEntry("xp", out Dictionary<string, object> xp))
         {
-            XPManager.HandleXPResponse(xp);
+            Services.XPManager.HandleXPResponse(xp);
         }
 
         if (rewards.GetValidEntry("items", out string[] inventory))

@@ -205,6 +205,7 @@ namespace StubServer.Game
 
             RegisterAreaRoutes();
             RegisterGroupRoutes();
+            RegisterProgressRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)

@@ -107,7 +107,7 @@ namespace Smartfox.Networking.Components{
 						// The default XP type keeps xpImageUrl null, while any other id must
 						// resolve to a definition with an icon, or no award is spawned.
 						if( xpId != "avakinlife" ){
-							XPManager.XPDefinition xpDef = XPManager.GetDefinition( xpId );
+							GARRAREX.XPManager.XPDefinition xpDef = GARRAREX.XPManager.GetDefinition( xpId );
 							if( xpDef == null ){
 								LogService.LogError( $"ActionAwardCollect - XP definition not found for id: {xpId}" );
 								// Break leaves the switch, so XPManager.GetXP is not called on
@@ -130,7 +130,7 @@ namespace Smartfox.Networking.Components{
 						effects.SpawnAward( awardAmount, Panel_Effects.eSpawnType.MINIGAME_XP, xpStart, xpEnd );
 					}
 
-					XPManager.GetXP();
+					Services.XPManager.GetXP();
 					break;
 				case "minigame_xp":	// for minigames only
 					// An award of zero or less spawns nothing for minigame XP.

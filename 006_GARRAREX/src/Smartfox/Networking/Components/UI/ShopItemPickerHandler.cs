@@ -461,7 +461,7 @@ namespace Smartfox.Networking.Components.UI
         private static bool ItemPickerCellLockCheck(IItemPickerItem item)
         {
 	        // Items above the player's level are locked; an equal level is allowed.
-	        return item.Level > XPManager.Level;
+	        return item.Level > Services.XPManager.Level;
         }
 
         #endregion

@@ -137,7 +137,7 @@ namespace Smartfox.Networking.Components.UI
 			action.m_Params.GetValidEntry<bool>( "refresh_xp", out var refreshXP, false );
 			if( refreshXP )
 			{
-				await XPManager.GetXPAsync( postFetchDelay: false );
+				await Services.XPManager.GetXPAsync( postFetchDelay: false );
 			}
 
 			action.m_Params.GetValidEntry<bool>( "update_owned_items", out bool updateOwnedItems, false );
@@ -220,7 +220,7 @@ namespace Smartfox.Networking.Components.UI
 
 			// The badge is looked up before any panel is pushed. If it is missing, the server is
 			// told the panel is gone and nothing is shown.
-			var badge = BadgesManager.GetBadgeWithID( badgeId );
+			var badge = Services.BadgesManager.GetBadgeWithID( badgeId );
 
 			// If we couldn't find our badge we need to close out of this panel cleanly
 			if( badge == null )
