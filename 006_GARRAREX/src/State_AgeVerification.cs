@@ -485,7 +485,7 @@ public class State_AgeVerification : State
     
     private static void OnSupportPressed()
     {
-        HelpshiftHandler.ShowHelp(HelpshiftHandler.EntryPoints.AgeVerification);
+        Services.HelpshiftHandler.ShowHelp(HelpshiftHandler.EntryPoints.AgeVerification);
     }
 
     private static List<IAPOffer> GetAgeVoucherPacks()

@@ -567,7 +567,7 @@ public class State_InitialiseGame : State_BaseBootup
     {
 		using (NewEvent("InitialiseHelpshift"))
 		{
-			yield return HelpshiftHandler.InitialiseHelpshift();
+			yield return Services.HelpshiftHandler.InitialiseHelpshift();
 		}
 	}
 
@@ -672,7 +672,7 @@ public class State_InitialiseGame : State_BaseBootup
 				PlayerPrefManager.Set(PlayerPrefKeys.SavedLanguage, lLanguage.ToString());
 			}
 
-			HelpshiftHandler.SetSDKLanguage(lLanguage);
+			Services.HelpshiftHandler.SetSDKLanguage(lLanguage);
 		}
 	}
 

@@ -40,7 +40,7 @@ public class State_LoginResetPassword : GARRAREX.State
 
 		if (HelpshiftHandler != null)
 		{
-			HelpshiftHandler.m_PollNotification += OnHelpshiftPoll;
+			Services.HelpshiftHandler.m_PollNotification += OnHelpshiftPoll;
 			// Polls once straight away so the notification count is shown before the first poll
 			// event.
 			OnHelpshiftPoll();
@@ -62,7 +62,7 @@ public class State_LoginResetPassword : GARRAREX.State
 		if (HelpshiftHandler != null)
 		{
 			// Unsubscribing stops polls from reaching this state after it has exited.
-			HelpshiftHandler.m_PollNotification -= OnHelpshiftPoll;
+			Services.HelpshiftHandler.m_PollNotification -= OnHelpshiftPoll;
 		}
 	}
 
@@ -101,7 +101,7 @@ public class State_LoginResetPassword : GARRAREX.State
 		ResetPasswordRequest().Forget();
 	}
 
-	private static void OpenHelpshiftWebsite() => Application.OpenURL("https://support.helpdesk.example/hc/" + HelpshiftHandler.GetLanguage());
+	private static void OpenHelpshiftWebsite() => Application.OpenURL("https://support.helpdesk.example/hc/" + Services.HelpshiftHandler.GetLanguage());
 
 	/// <summary>
 	/// Warns the player and switches to windowed mode before opening the support site in a browser.
@@ -112,7 +112,7 @@ public class State_LoginResetPassword : GARRAREX.State
 	{
 		if (HelpshiftHandler != null)
 		{
-			m_Panel.SetHelpshiftCount(HelpshiftHandler.GetNotificationCount());
+			m_Panel.SetHelpshiftCount(Services.HelpshiftHandler.GetNotificationCount());
 		}
 	}
 }

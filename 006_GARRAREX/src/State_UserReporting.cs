@@ -449,7 +449,7 @@ public class State_UserReporting : GameStateWithStateMachine
                 // check, then a configured popup, then the normal path.
                 if (StateData.ReportData.EnableHelpshift)
                 {
-                    HelpshiftHandler.ShowHelp(HelpshiftHandler.EntryPoints.UserReporting);
+                    Services.HelpshiftHandler.ShowHelp(HelpshiftHandler.EntryPoints.UserReporting);
                     OnExitAction();
                 }
                 else if (StateData.ReportData.EnableUserReportCheck)

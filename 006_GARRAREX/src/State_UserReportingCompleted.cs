@@ -112,10 +112,10 @@ public class State_UserReportingCompleted : GameState
             var helpshiftTag = link.Replace("helpshift://", "");
             if (string.IsNullOrEmpty(helpshiftTag))
             {
-                HelpshiftHandler.ShowHelp(HelpshiftHandler.EntryPoints.UserReporting);
+                Services.HelpshiftHandler.ShowHelp(HelpshiftHandler.EntryPoints.UserReporting);
                 return;
             }
-            HelpshiftHandler.ShowHelp(HelpshiftHandler.EntryPoints.UserReporting, true, helpshiftTag);
+            Services.HelpshiftHandler.ShowHelp(HelpshiftHandler.EntryPoints.UserReporting, true, helpshiftTag);
         }
     }
 
