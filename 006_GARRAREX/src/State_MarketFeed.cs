@@ -105,7 +105,7 @@ public class State_MarketFeed : GameState
 			m_PanelInterface.OnBackPressed = OnBackPressed;
 			m_PanelInterface.FeedImageLoadEventHandler = OnFeedImageLoad;
 			
-			UINavigationHandler.RegisterDelegate(CurrentPanel, m_PanelInterface.HandleUINavigation);
+			Services.UINavigationHandler.RegisterDelegate(CurrentPanel, m_PanelInterface.HandleUINavigation);
 			
 			// A dirty flag forces a reload even when the feed is already loaded. OnFeedLoaded pops
 			// this spinner.
@@ -154,7 +154,7 @@ public class State_MarketFeed : GameState
         {
 			// Subscribed before the Pop so entry images are released once the panel is destroyed.
 			CurrentPanel.destroyedEvent += DisposeAllImages;
-			UINavigationHandler.DeregisterDelegate(CurrentPanel, m_PanelInterface.HandleUINavigation);
+			Services.UINavigationHandler.DeregisterDelegate(CurrentPanel, m_PanelInterface.HandleUINavigation);
 			AutoPortraitTaker.TakeAutoPhoto(FrontendController.FrontEndAvatar);
 			UIManager.Pop(CurrentPanel, true);
 			Services.ApplicationBackHandler.DeregisterBackDelegate(CurrentPanel.gameObject);
