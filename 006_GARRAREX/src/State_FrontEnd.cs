@@ -361,7 +361,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		// handled deep link, FTUE auto travel or auto show, the FTUE tutorial). In that case the
 		// pass raises no finished event.
 		OnFinishedProcessingFrontEnd.AttemptInvoke();
-		ThemeManager.ChangeAppIcon();
+		Services.ThemeManager.ChangeAppIcon();
 		StopFrontendBlockingDeeplinks();
 	}
 

@@ -210,10 +210,10 @@ namespace GARRAREX.UI.Travel
 				return;
 			}
 
-			if (ThemeManager.CurrentTheme.Scenes.Contains(scenePath))
+			if (Services.ThemeManager.CurrentTheme.Scenes.Contains(scenePath))
 			{
 				m_ImgSeasonal.gameObject.SetActive(true);
-				m_ImgSeasonal.LoadImage(ThemeManager.CurrentTheme.Scenes.IconPath);
+				m_ImgSeasonal.LoadImage(Services.ThemeManager.CurrentTheme.Scenes.IconPath);
 			}
 			else
 			{
