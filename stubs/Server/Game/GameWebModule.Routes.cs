@@ -206,6 +206,7 @@ namespace StubServer.Game
             RegisterAreaRoutes();
             RegisterGroupRoutes();
             RegisterSocialRoutes();
+            RegisterProgressRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
