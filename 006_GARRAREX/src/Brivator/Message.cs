@@ -6,7 +6,7 @@ namespace Brivator
     using GARRAREX.Async;
     using GARRAREX.Models;
     using static GARRAREX.Services;
-    using GARRAREX.UsernameService;
+    using static GARRAREX.UsernameService;
     using GARRAREX.Utils.Extensions;
     using UnityEngine;
     using Cysharp.Text;
