@@ -5,7 +5,7 @@ using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.UserEntryService;
+using static GARRAREX.UserEntryService;
 using GARRAREX.WebService;
 using System.Collections;
 using System.Collections.Generic;

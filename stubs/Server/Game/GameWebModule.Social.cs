@@ -1,5 +1,5 @@
 // Stand-in for the game's web API (006_GARRAREX's WebServices): account registration, friends (list, requests,
-// blocking) and the player's counters.
+// blocking), the player's user entries and counters.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +26,32 @@ namespace StubServer.Game
                 string name = action;
                 WithSession("social/1/friend/1/" + name, call => FriendAction(call, name));
             }
+            // User entries: documents by key ({"entries": {key: document}}); get takes an optional "key".
+            WithSession("profile/1/entries/1/get", call =>
+            {
+                string key = call.Text("key");
+                var entries = new JsonObject();
+                foreach (KeyValuePair<string, JsonNode> entry in call.Account.UserEntries)
+                {
+                    if (key == null || entry.Key == key)
+                    {
+                        entries[entry.Key] = entry.Value?.DeepClone();
+                    }
+                }
+                return GameReply.Ok(new JsonObject { ["entries"] = entries });
+            });
+            WithSession("profile/1/entries/1/set", call =>
+            {
+                if (call.Body["entries"] is not JsonObject entries)
+                {
+                    return GameReply.Error(400, "entries");
+                }
+                foreach (KeyValuePair<string, JsonNode> entry in entries)
+                {
+                    call.Account.UserEntries[entry.Key] = entry.Value?.DeepClone();
+                }
+                return GameReply.Ok();
+            });
             WithSession("profile/1/stats/1/get", call => GameReply.Ok(new JsonObject
             {
                 ["stats"] = new JsonObject

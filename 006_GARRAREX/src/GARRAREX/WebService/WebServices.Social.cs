@@ -51,5 +51,17 @@ namespace GARRAREX.WebService
 			}
 			return Submit("auth/1/account/1/register", parameters, Public_JSON);
 		}
-}
+
+		/// <summary>The player's user entries, or the one of this key: {"entries": {key: document}}.</summary>
+		internal static IWebRequest UserEntriesGet(string key)
+		{
+			return Submit("profile/1/entries/1/get", key == null ? null : new Dictionary<string, object> { { "key", key } });
+		}
+
+		/// <summary>Stores these user entries (key to document) for the player.</summary>
+		internal static IWebRequest UserEntriesSet(Dictionary<string, object> entries)
+		{
+			return Submit("profile/1/entries/1/set", new Dictionary<string, object> { { "entries", entries } });
+		}
+	}
 }
