@@ -26,6 +26,8 @@ public sealed partial class ShopItem : IThumbnailItem
 	/// </summary>
 	public bool IsOwned => Services.Ref.User.Exists && Services.User.IsItemIdOwned(ID);
 
+	public bool IsWishListed => WishListManager.IsWishListItem(this);
+
 	public bool AreFeatureRequirementsMet()
 	{
 		return Requirements == null || Requirements.Features.Count == 0 || Services.Shop.AreFeaturesSupported(Requirements);

@@ -4,7 +4,6 @@ using Brivator;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.WebService;
-using GARRAREX.WebService.MockAPI;
 using Newtonsoft.Json;
 using System;
 using System.Linq;
