@@ -18,7 +18,7 @@ using GARRAREX.WebService.Responses;
 using Brivator.Metrics;
 using UnityEngine;
 using LocalisationKeys = GARRAREX.LocalisationKeys;
-using Localisation = Lockwood.Localisation;
+using Localisation = Brivator.Localisation;
 
 [DebuggableClass(Path = "Age Verification")]
 public class State_AgeVerification : State
@@ -485,7 +485,7 @@ public class State_AgeVerification : State
     
     private static void OnSupportPressed()
     {
-        HelpshiftHandler.ShowHelp(HelpshiftHandler.EntryPoints.AgeVerification);
+        Services.HelpshiftHandler.ShowHelp(HelpshiftHandler.EntryPoints.AgeVerification);
     }
 
     private static List<IAPOffer> GetAgeVoucherPacks()

@@ -205,6 +205,8 @@ namespace StubServer.Game
 
             RegisterAreaRoutes();
             RegisterGroupRoutes();
+            RegisterSocialRoutes();
+            RegisterProgressRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
