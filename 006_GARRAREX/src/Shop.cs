@@ -49,7 +49,7 @@ public partial class Shop : MonoBehaviour
 	/// <summary>
 	/// Features and the highest version of each this client can show; an item that needs another is not shown.
 	/// </summary>
-	public Dictionary<string, int> SupportedFeatureVersions { get; } = new Dictionary<string, int>();
+	public static Dictionary<string, int> SupportedFeatureVersions { get; } = new Dictionary<string, int>();
 
 	/// <summary>
 	/// Reads the downloaded database and calls back with whether it could be read.
@@ -281,7 +281,7 @@ public partial class Shop : MonoBehaviour
 	/// <summary>
 	/// Whether this client supports every feature version the requirements name.
 	/// </summary>
-	public bool AreFeaturesSupported(FeatureRequirements requirements)
+	public static bool AreFeaturesSupported(FeatureRequirements requirements)
 	{
 		foreach (var feature in requirements.Features)
 		{
@@ -291,6 +291,23 @@ public partial class Shop : MonoBehaviour
 			}
 		}
 		return true;
+	}
+
+	/// <summary>
+	/// Whether an item may be offered: not excluded from the shop, shown (or hidden ones allowed) and
+	/// needing no feature this client lacks.
+	/// </summary>
+	public static bool ValidItemToAdd(ShopItem item, bool allowHidden = false)
+	{
+		return item != null && !item.Exclude && (allowHidden || !item.Hidden) && item.AreFeatureRequirementsMet();
+	}
+
+	/// <summary>
+	/// The items on sale now (the sales data marks them).
+	/// </summary>
+	public Future<List<ShopItem>> GetSaleItemsAsync()
+	{
+		return WhenLoaded(() => m_Items.Values.Where(item => item.OnSale).ToList(), null);
 	}
 
 	/// <summary>

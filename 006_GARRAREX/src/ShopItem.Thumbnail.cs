@@ -7,7 +7,7 @@ using Inventory.Interfaces;
 using UnityEngine;
 
 /// <summary>
-/// The shop item's ownership, feature requirements and the thumbnail it loads from the CDN for the owners that
+/// The shop item's ownership, wish-list state and the thumbnail it loads from the CDN for the owners that
 /// ask for it (through the game's services).
 /// </summary>
 public sealed partial class ShopItem : IThumbnailItem
@@ -27,11 +27,6 @@ public sealed partial class ShopItem : IThumbnailItem
 	public bool IsOwned => Services.Ref.User.Exists && Services.User.IsItemIdOwned(ID);
 
 	public bool IsWishListed => WishListManager.IsWishListItem(this);
-
-	public bool AreFeatureRequirementsMet()
-	{
-		return Requirements == null || Requirements.Features.Count == 0 || Services.Shop.AreFeaturesSupported(Requirements);
-	}
 
 	/// <summary>
 	/// The CDN address of the item's thumbnail; the file version keeps an old copy from being read from a cache.

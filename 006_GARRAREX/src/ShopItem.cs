@@ -53,6 +53,17 @@ public sealed partial class ShopItem
 	}
 
 	/// <summary>
+	/// The item types of the database's type table, by name.
+	/// </summary>
+	public enum eType
+	{
+		Avakin,
+		Areas,
+		Virtual,
+		Furniture,
+	}
+
+	/// <summary>
 	/// The kind of a tag, read from the upper-case prefix of its name ("SHOPSUBTYPE_…"); NONE for plain tags.
 	/// </summary>
 	public enum eTagType
@@ -97,5 +108,13 @@ public sealed partial class ShopItem
 	{
 		int index = DefaultLookupTable?.TagMap?.IndexOf(tagName) ?? -1;
 		return index >= 0 && ContainsTag(index);
+	}
+
+	/// <summary>
+	/// Whether this client supports every feature version the item requires.
+	/// </summary>
+	public bool AreFeatureRequirementsMet()
+	{
+		return Requirements == null || Shop.AreFeaturesSupported(Requirements);
 	}
 }

@@ -15,10 +15,10 @@ public sealed class ShopItemIndex
 		SubCategory,
 	}
 
-	public static readonly ShopItemIndex AvakinType = Get("avakin", eType.Type);
-	public static readonly ShopItemIndex AreaType = Get("area", eType.Type);
-	public static readonly ShopItemIndex VirtualType = Get("virtual", eType.Type);
-	public static readonly ShopItemIndex FurnitureType = Get("furniture", eType.Type);
+	public static readonly ShopItemIndex AvakinType = Get(ShopItem.eType.Avakin.ToString(), eType.Type);
+	public static readonly ShopItemIndex AreaType = Get(ShopItem.eType.Areas.ToString(), eType.Type);
+	public static readonly ShopItemIndex VirtualType = Get(ShopItem.eType.Virtual.ToString(), eType.Type);
+	public static readonly ShopItemIndex FurnitureType = Get(ShopItem.eType.Furniture.ToString(), eType.Type);
 
 	public static readonly ShopItemIndex PetkinsCategory = Get("petkins", eType.Category);
 	public static readonly ShopItemIndex BadgeCategory = Get("badge", eType.Category);

@@ -1,5 +1,5 @@
 {
-  "Types": [ "avakin", "area", "virtual", "furniture" ],
+  "Types": [ "Avakin", "Areas", "Virtual", "Furniture" ],
   "Categories": [ "female", "male", "apartment", "badge", "background", "petkins", "animation", "walls", "floors", "wallhanging" ],
   "Subcategories": [ "torso", "legs", "dress", "skin", "pose", "dance", "set", "interaction", "interpose", "tattoos" ],
   "Tags": [ "female", "male", "SHOPSUBTYPE_casual", "SHOPSUBTYPE_formal", "BRANDS_front_row" ],
