@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using Inventory.Interfaces;
+using UnityEngine;
 
 /// <summary>
 /// The game's side of the shop item message (the fields are in ShopItem.g.cs): the names behind its indices,
 /// its tags and gender. ShopItem.Thumbnail.cs holds what needs the game's services.
 /// </summary>
-public sealed partial class ShopItem
+public sealed partial class ShopItem : IInventoryItem, IBundleItem, IColourItem
 {
 	/// <summary>
 	/// Thumbnail sizes the CDN keeps for an item; the name is the folder the thumbnail is read from.
@@ -117,4 +119,14 @@ public sealed partial class ShopItem
 	{
 		return Requirements == null || Shop.AreFeaturesSupported(Requirements);
 	}
+
+	/// <summary>
+	/// The colour the item shows before the player picks one (white when it has no colour settings).
+	/// </summary>
+	public Color32 DefaultColor => ColorParams != null ? ColorParams.DefaultColorAsColor32 : new Color32(255, 255, 255, 255);
+
+	/// <summary>
+	/// Whether the player can choose between colours for this item.
+	/// </summary>
+	public bool HasColorSets => Shop.GetColourList(ColorParams).Count > 1;
 }
