@@ -16,7 +16,8 @@ using UnityEngine;
 /// <remarks>
 /// The database file is one JSON object: "Items" (ShopItem messages in protobuf JSON form), "Brands"
 /// (objects with "ID", "Name" and "Tag"), the lookup names "Types", "Categories", "Subcategories" and "Tags"
-/// (an item's Type, Category, Subcategory and Tags index them), "SkinColourSettings" (a ColorSettings message)
+/// (an item's Type, Category, Subcategory and Tags index them), "BundlePaths" and "BundleExtensions" (its
+/// BundlePath and BundleExtension index them), "SkinColourSettings" (a ColorSettings message)
 /// and "Hierarchy" (objects handed on as raw JSON).
 /// </remarks>
 public partial class Shop : MonoBehaviour
@@ -95,6 +96,8 @@ public partial class Shop : MonoBehaviour
 			CategoryMap = Names(database["Categories"]),
 			SubcategoryMap = Names(database["Subcategories"]),
 			TagMap = Names(database["Tags"]),
+			BundlePathMap = Names(database["BundlePaths"]),
+			BundleExtensionMap = Names(database["BundleExtensions"]),
 		};
 
 		var parser = new JsonParser(JsonParser.Settings.Default.WithIgnoreUnknownFields(true));

@@ -83,6 +83,8 @@ public sealed partial class ShopItem : IInventoryItem, IBundleItem, IColourItem
 		public List<string> CategoryMap = new List<string>();
 		public List<string> SubcategoryMap = new List<string>();
 		public List<string> TagMap = new List<string>();
+		public List<string> BundlePathMap = new List<string>();
+		public List<string> BundleExtensionMap = new List<string>();
 	}
 
 	/// <summary>
@@ -95,6 +97,38 @@ public sealed partial class ShopItem : IInventoryItem, IBundleItem, IColourItem
 	public string CategoryAsString => NameAt(DefaultLookupTable?.CategoryMap, Category);
 
 	public string SubcategoryAsString => NameAt(DefaultLookupTable?.SubcategoryMap, Subcategory);
+
+	/// <summary>
+	/// The folder of the item's bundle under the data address, ending in '/'.
+	/// </summary>
+	public string BundlePathAsString => NameAt(DefaultLookupTable?.BundlePathMap, BundlePath);
+
+	/// <summary>
+	/// The extension of the item's bundle file, with its dot.
+	/// </summary>
+	public string BundleExtensionAsString => NameAt(DefaultLookupTable?.BundleExtensionMap, BundleExtension);
+
+	/// <summary>
+	/// Whether the avatar wears the item (an item of the Avakin type).
+	/// </summary>
+	public bool IsEquipment => TypeAsString == eType.Avakin.ToString();
+
+	/// <summary>
+	/// The avatar slot a worn item goes in: its subcategory.
+	/// </summary>
+	public string SlotName => GetActualSubcategory();
+
+	/// <summary>
+	/// Set where a shop front recommends the item, with its place among the recommended.
+	/// </summary>
+	public bool Recommended { get; set; }
+
+	public int RecommendedIndex { get; set; }
+
+	public string GetActualSubcategory()
+	{
+		return SubcategoryAsString;
+	}
 
 	private static string NameAt(List<string> map, int index)
 	{
