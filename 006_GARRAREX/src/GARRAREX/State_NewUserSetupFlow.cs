@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using AvakinBody.AvakinEnums;
+using static AvakinBody.AvakinEnums;
 using Cysharp.Text;
 using Brivator.Metrics;
 using GARRAREX;
