@@ -1,3 +1,4 @@
+using Brivator;
 using GARRAREX.UI;
 
 /// <summary>ActionController's avatar parts: its name tag, its Avakin and its animations.</summary>

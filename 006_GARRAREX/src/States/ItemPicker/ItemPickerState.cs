@@ -1,0 +1,20 @@
+namespace States.ItemPicker
+{
+	/// <summary>
+	/// What an item picker is open for: it decides which buttons, locks and checks its cells show.
+	/// </summary>
+	public enum ItemPickerState
+	{
+		None,
+		Single,
+		Edit,
+		Inspect,
+		Shop,
+		Fashion,
+		Design,
+		Marketplace,
+		NewAccount,
+		FilteredNoSwitch,
+		FilteredNoSwitchRequirements
+	}
+}
