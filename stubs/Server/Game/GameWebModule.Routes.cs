@@ -205,6 +205,7 @@ namespace StubServer.Game
 
             RegisterAreaRoutes();
             RegisterGroupRoutes();
+            RegisterSocialRoutes();
             RegisterProgressRoutes();
         }
 
