@@ -16,7 +16,8 @@ using UnityEngine;
 /// <remarks>
 /// The database file is one JSON object: "Items" (ShopItem messages in protobuf JSON form), "Brands"
 /// (objects with "ID", "Name" and "Tag"), the lookup names "Types", "Categories", "Subcategories" and "Tags"
-/// (an item's Type, Category, Subcategory and Tags index them), "SkinColourSettings" (a ColorSettings message)
+/// (an item's Type, Category, Subcategory and Tags index them), "BundlePaths" and "BundleExtensions" (its
+/// BundlePath and BundleExtension index them), "SkinColourSettings" (a ColorSettings message)
 /// and "Hierarchy" (objects handed on as raw JSON).
 /// </remarks>
 public partial class Shop : MonoBehaviour
@@ -49,7 +50,7 @@ public partial class Shop : MonoBehaviour
 	/// <summary>
 	/// Features and the highest version of each this client can show; an item that needs another is not shown.
 	/// </summary>
-	public Dictionary<string, int> SupportedFeatureVersions { get; } = new Dictionary<string, int>();
+	public static Dictionary<string, int> SupportedFeatureVersions { get; } = new Dictionary<string, int>();
 
 	/// <summary>
 	/// Reads the downloaded database and calls back with whether it could be read.
@@ -95,6 +96,8 @@ public partial class Shop : MonoBehaviour
 			CategoryMap = Names(database["Categories"]),
 			SubcategoryMap = Names(database["Subcategories"]),
 			TagMap = Names(database["Tags"]),
+			BundlePathMap = Names(database["BundlePaths"]),
+			BundleExtensionMap = Names(database["BundleExtensions"]),
 		};
 
 		var parser = new JsonParser(JsonParser.Settings.Default.WithIgnoreUnknownFields(true));
@@ -281,7 +284,7 @@ public partial class Shop : MonoBehaviour
 	/// <summary>
 	/// Whether this client supports every feature version the requirements name.
 	/// </summary>
-	public bool AreFeaturesSupported(FeatureRequirements requirements)
+	public static bool AreFeaturesSupported(FeatureRequirements requirements)
 	{
 		foreach (var feature in requirements.Features)
 		{
@@ -291,6 +294,23 @@ public partial class Shop : MonoBehaviour
 			}
 		}
 		return true;
+	}
+
+	/// <summary>
+	/// Whether an item may be offered: not excluded from the shop, shown (or hidden ones allowed) and
+	/// needing no feature this client lacks.
+	/// </summary>
+	public static bool ValidItemToAdd(ShopItem item, bool allowHidden = false)
+	{
+		return item != null && !item.Exclude && (allowHidden || !item.Hidden) && item.AreFeatureRequirementsMet();
+	}
+
+	/// <summary>
+	/// The items on sale now (the sales data marks them).
+	/// </summary>
+	public Future<List<ShopItem>> GetSaleItemsAsync()
+	{
+		return WhenLoaded(() => m_Items.Values.Where(item => item.OnSale).ToList(), null);
 	}
 
 	/// <summary>

@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using Inventory.Interfaces;
+using UnityEngine;
 
 /// <summary>
 /// The game's side of the shop item message (the fields are in ShopItem.g.cs): the names behind its indices,
 /// its tags and gender. ShopItem.Thumbnail.cs holds what needs the game's services.
 /// </summary>
-public sealed partial class ShopItem
+public sealed partial class ShopItem : IInventoryItem, IBundleItem, IColourItem
 {
 	/// <summary>
 	/// Thumbnail sizes the CDN keeps for an item; the name is the folder the thumbnail is read from.
@@ -53,6 +55,17 @@ public sealed partial class ShopItem
 	}
 
 	/// <summary>
+	/// The item types of the database's type table, by name.
+	/// </summary>
+	public enum eType
+	{
+		Avakin,
+		Areas,
+		Virtual,
+		Furniture,
+	}
+
+	/// <summary>
 	/// The kind of a tag, read from the upper-case prefix of its name ("SHOPSUBTYPE_…"); NONE for plain tags.
 	/// </summary>
 	public enum eTagType
@@ -70,6 +83,8 @@ public sealed partial class ShopItem
 		public List<string> CategoryMap = new List<string>();
 		public List<string> SubcategoryMap = new List<string>();
 		public List<string> TagMap = new List<string>();
+		public List<string> BundlePathMap = new List<string>();
+		public List<string> BundleExtensionMap = new List<string>();
 	}
 
 	/// <summary>
@@ -82,6 +97,38 @@ public sealed partial class ShopItem
 	public string CategoryAsString => NameAt(DefaultLookupTable?.CategoryMap, Category);
 
 	public string SubcategoryAsString => NameAt(DefaultLookupTable?.SubcategoryMap, Subcategory);
+
+	/// <summary>
+	/// The folder of the item's bundle under the data address, ending in '/'.
+	/// </summary>
+	public string BundlePathAsString => NameAt(DefaultLookupTable?.BundlePathMap, BundlePath);
+
+	/// <summary>
+	/// The extension of the item's bundle file, with its dot.
+	/// </summary>
+	public string BundleExtensionAsString => NameAt(DefaultLookupTable?.BundleExtensionMap, BundleExtension);
+
+	/// <summary>
+	/// Whether the avatar wears the item (an item of the Avakin type).
+	/// </summary>
+	public bool IsEquipment => TypeAsString == eType.Avakin.ToString();
+
+	/// <summary>
+	/// The avatar slot a worn item goes in: its subcategory.
+	/// </summary>
+	public string SlotName => GetActualSubcategory();
+
+	/// <summary>
+	/// Set where a shop front recommends the item, with its place among the recommended.
+	/// </summary>
+	public bool Recommended { get; set; }
+
+	public int RecommendedIndex { get; set; }
+
+	public string GetActualSubcategory()
+	{
+		return SubcategoryAsString;
+	}
 
 	private static string NameAt(List<string> map, int index)
 	{
@@ -98,4 +145,22 @@ public sealed partial class ShopItem
 		int index = DefaultLookupTable?.TagMap?.IndexOf(tagName) ?? -1;
 		return index >= 0 && ContainsTag(index);
 	}
+
+	/// <summary>
+	/// Whether this client supports every feature version the item requires.
+	/// </summary>
+	public bool AreFeatureRequirementsMet()
+	{
+		return Requirements == null || Shop.AreFeaturesSupported(Requirements);
+	}
+
+	/// <summary>
+	/// The colour the item shows before the player picks one (white when it has no colour settings).
+	/// </summary>
+	public Color32 DefaultColor => ColorParams != null ? ColorParams.DefaultColorAsColor32 : new Color32(255, 255, 255, 255);
+
+	/// <summary>
+	/// Whether the player can choose between colours for this item.
+	/// </summary>
+	public bool HasColorSets => Shop.GetColourList(ColorParams).Count > 1;
 }
