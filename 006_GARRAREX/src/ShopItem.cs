@@ -66,6 +66,16 @@ public sealed partial class ShopItem : IInventoryItem, IBundleItem, IColourItem
 	}
 
 	/// <summary>
+	/// What a furniture item can be placed as or on, as its furniture data's flags say.
+	/// </summary>
+	public enum eFurnitureFeature
+	{
+		SurfaceObj,
+		WallItem,
+		FloorItem,
+	}
+
+	/// <summary>
 	/// The kind of a tag, read from the upper-case prefix of its name ("SHOPSUBTYPE_…"); NONE for plain tags.
 	/// </summary>
 	public enum eTagType
@@ -163,4 +173,23 @@ public sealed partial class ShopItem : IInventoryItem, IBundleItem, IColourItem
 	/// Whether the player can choose between colours for this item.
 	/// </summary>
 	public bool HasColorSets => Shop.GetColourList(ColorParams).Count > 1;
+
+	public bool HasFeature(eFurnitureFeature lFurnitureFeature)
+	{
+		if (FurnitureParams == null)
+		{
+			return false;
+		}
+		switch (lFurnitureFeature)
+		{
+			case eFurnitureFeature.SurfaceObj:
+				return FurnitureParams.SurfaceObj;
+			case eFurnitureFeature.WallItem:
+				return FurnitureParams.WallItem;
+			case eFurnitureFeature.FloorItem:
+				return FurnitureParams.FloorItem;
+			default:
+				return false;
+		}
+	}
 }
