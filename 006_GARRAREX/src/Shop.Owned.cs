@@ -60,4 +60,20 @@ public partial class Shop
 		bool isOwned = item.IsOwned;
 		return (includeHidden || !item.Hidden) && ((owned && isOwned) || (unowned && !isOwned));
 	}
+
+	/// <summary>
+	/// The items with these ids that are owned and/or unowned and pass the filter, in the ids' order.
+	/// </summary>
+	public Future<List<ShopItem>> GetItemListByIDsAsync(IEnumerable<string> ids, bool owned, bool unowned, Predicate<ShopItem> filter, bool includeHidden, Action<Future<List<ShopItem>>> callback)
+	{
+		return WhenLoaded(() => ids.Select(GetItemSync).Where(item => item != null && Matches(item, owned, unowned, includeHidden) && (filter == null || filter(item))).ToList(), callback);
+	}
+
+	/// <summary>
+	/// The bundle items that are owned and/or unowned.
+	/// </summary>
+	public Future<List<ShopItem>> GetBundleItemsAsync(bool owned, bool unowned, bool includeHidden)
+	{
+		return WhenLoaded(() => m_Items.Values.Where(item => item.IsBundle && Matches(item, owned, unowned, includeHidden)).ToList(), null);
+	}
 }

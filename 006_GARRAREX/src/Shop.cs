@@ -244,6 +244,30 @@ public partial class Shop : MonoBehaviour
 		return future.Get();
 	}
 
+	/// <summary>
+	/// The items with this tag index.
+	/// </summary>
+	public async UniTask<List<ShopItem>> GetItemsWithTag(int tag)
+	{
+		var future = WhenLoaded(() => m_Items.Values.Where(item => item.ContainsTag(tag)).ToList(), null);
+		await future.ToUniTask();
+		return future.Get();
+	}
+
+	public Future<List<ShopItem>> FindAllAsync(Predicate<ShopItem> predicate)
+	{
+		return WhenLoaded(() => m_Items.Values.Where(item => predicate(item)).ToList(), null);
+	}
+
+	/// <summary>
+	/// Walks the area items (apartments and other spaces) of the database.
+	/// </summary>
+	public IEnumerator<ShopItem> GetAreaShopItemEnumerator()
+	{
+		int areaType = ShopItemIndex.AreaType.Index();
+		return m_Items.Values.Where(item => item.Type == areaType).GetEnumerator();
+	}
+
 	public Future<bool> ContainsAsync(ShopItem item)
 	{
 		return WhenLoaded(() => item != null && m_Items.ContainsKey(item.ID), null);
