@@ -609,15 +609,15 @@ public class State_TravelOpen : State_TravelBase
     if (travelData == null)
       return;
     SpaceInfoDataObject spaceInfoDataObject = travelData.GetAs<SpaceInfoDataObject>();
-    if (FavouritesManager.AlreadyExists(spaceInfoDataObject.OwnerId, spaceInfoDataObject.AreaId))
+    if (GARRAREX.FavouritesManager.AlreadyExists(spaceInfoDataObject.OwnerId, spaceInfoDataObject.AreaId))
     {
-      FavouritesManager.DeleteFavourite(spaceInfoDataObject.OwnerId, spaceInfoDataObject.AreaId);
+      GARRAREX.FavouritesManager.DeleteFavourite(spaceInfoDataObject.OwnerId, spaceInfoDataObject.AreaId);
     }
     else
     {
       int ownerId = spaceInfoDataObject.OwnerId;
       int areaId = spaceInfoDataObject.AreaId;
-      FavouritesManager.AddFavourite(ownerId, areaId);
+      GARRAREX.FavouritesManager.AddFavourite(ownerId, areaId);
     }
     TravelScrollItem cell = this.m_Panel.GetCell((TravelInfoDataObject) spaceInfoDataObject);
     if ((UnityEngine.Object) cell == (UnityEngine.Object) null)

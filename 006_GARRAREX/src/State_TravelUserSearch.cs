@@ -218,7 +218,7 @@ public class State_TravelUserSearch : State
         detailsPanel.LoadImage(spaceData);
         detailsPanel.SetAccessLevel(spaceData.SpaceStatus);
         detailsPanel.SetFavouriteButton(
-            FavouritesManager.AlreadyExists(spaceData.OwnerId, spaceData.AreaId));
+            GARRAREX.FavouritesManager.AlreadyExists(spaceData.OwnerId, spaceData.AreaId));
         detailsPanel.AnimationPanel();
         // Shows whatever rating is already cached, then again when the web service answers.
         // SetRating reads CurrentSelection at that moment, so a late answer shows the rating of
@@ -433,7 +433,7 @@ public class State_TravelUserSearch : State
         {
             // The button and feedback change only when the toggle reports success. The out value
             // gives the new state.
-            if (FavouritesManager.ToggleFavourite(data.Data.OwnerId, data.Data.AreaId, out var added))
+            if (GARRAREX.FavouritesManager.ToggleFavourite(data.Data.OwnerId, data.Data.AreaId, out var added))
             {
                 Panel.DetailsPanel.SetFavouriteButton(added);
                 ShowFeedback(added ? LocalisationKeys.TravelAddFavourite : LocalisationKeys.TravelRemoveFavourite);
