@@ -15,8 +15,15 @@ namespace Brivator
 	{
 		public enum eMood
 		{
-			None,
+			Neutral,
+			Happy,
+			Sad,
+			Ecstatic,
+			Bored,
+			Angry,
+			Sexy,
 			Surprised,
+			/// <summary>The count of moods, not a mood.</summary>
 			Max,
 		}
 
