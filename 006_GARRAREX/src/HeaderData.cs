@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GARRAREX;
-using GARRAREX.Data.DataStructures;
 using GARRAREX.Utils.Extensions;
 using Brivator;
 using Cysharp.Text;

@@ -43,6 +43,35 @@ namespace StubServer.Game
                 }
                 return GameReply.Ok(new JsonObject { ["rating"] = area.Ratings.GetValueOrDefault(call.Account.UserId) });
             });
+            WithSession("area/1/rating/1/set", call =>
+            {
+                if (!call.Data.Areas.TryGetValue(call.Text("area_instance_id") ?? string.Empty, out Area area))
+                {
+                    return GameReply.Error(404, "area not found");
+                }
+                int rating = (int)call.Long("rating", 0);
+                if (rating < 1 || rating > 5)
+                {
+                    return GameReply.Error(400, "rating out of range");
+                }
+                area.Ratings[call.Account.UserId] = rating;
+                return GameReply.Ok(RatingSummary(area));
+            });
+            WithSession("area/1/rating/1/lookup", call =>
+            {
+                if (!call.Data.Areas.TryGetValue(call.Text("area_instance_id") ?? string.Empty, out Area area))
+                {
+                    return GameReply.Error(404, "area not found");
+                }
+                return GameReply.Ok(RatingSummary(area));
+            });
+        }
+
+        /// <summary>An area's mean rating over all players who rated it, and how many did.</summary>
+        private static JsonObject RatingSummary(Area area)
+        {
+            double mean = area.Ratings.Count == 0 ? 0 : area.Ratings.Values.Average();
+            return new JsonObject { ["rating"] = mean, ["count"] = area.Ratings.Count };
         }
 
         private static JsonObject AreaHeader(JsonObject posted, Area area)

@@ -140,6 +140,7 @@ namespace StubServer.Game
                 return GameReply.Ok();
             });
             WithSession("media/1/image/1/upload", call => GameReply.Error(503, "media uploads are not kept"));
+            WithSession("media/1/image/1/delete", call => GameReply.Error(404, "image not found"));
 
             WithSession("reward/1/reward/1/list", call => GameReply.Ok(new JsonObject
             {

@@ -543,6 +543,12 @@ namespace GARRAREX.WebService
 				request => callback?.Invoke(request.ResponseStatus == eResponseStatus.Successful ? request : null));
 		}
 
+		/// <summary>Deletes one of the player's uploaded images.</summary>
+		public static IWebRequest DeleteMedia(string imageId)
+		{
+			return Submit("media/1/image/1/delete", new Dictionary<string, object> { { "image_id", imageId } });
+		}
+
 		#endregion
 
 		#region Messages and rewards
@@ -620,6 +626,18 @@ namespace GARRAREX.WebService
 		public static IWebRequest GetOwnRating(string areaInstanceId)
 		{
 			return Submit("area/1/rating/1/get", new Dictionary<string, object> { { "area_instance_id", areaInstanceId } });
+		}
+
+		/// <summary>Sets the player's rating of an area; the answer holds the area's new "rating" and "count".</summary>
+		public static IWebRequest RateArea(string areaInstanceId, int rating)
+		{
+			return Submit("area/1/rating/1/set", new Dictionary<string, object> { { "area_instance_id", areaInstanceId }, { "rating", rating } });
+		}
+
+		/// <summary>An area's mean rating over all players ("rating") and how many rated it ("count").</summary>
+		public static IWebRequest AreaRatingLookUp(string areaInstanceId)
+		{
+			return Submit("area/1/rating/1/lookup", new Dictionary<string, object> { { "area_instance_id", areaInstanceId } });
 		}
 
 		#endregion

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using GARRAREX;
+using UnityEngine;
+
+/// <summary>
+/// The apartment (area) the player is in: its header, its layout, which of its rooms is shown and
+/// whether it is still loading. The travel flow fills it in (SetZoneData) and listens for
+/// OnFinishedLoading; other systems read AreaId, HeaderData and sceneRoot from it.
+/// </summary>
+public class Apartment : MonoBehaviour
+{
+	public enum eApartmentState
+	{
+		Idle,
+		Loading,
+	}
+
+	/// <summary>Raised once a layout has been applied to the scene.</summary>
+	public event Action OnFinishedLoading;
+
+	/// <summary>Raised when the SmartFox room of the apartment could not be entered.</summary>
+	public event Action OnSFSEntryFailure;
+
+	/// <summary>The root object of the apartment's scene; null while no scene is loaded.</summary>
+	public GameObject sceneRoot;
+
+	private Dictionary<string, object> m_ZoneData;
+
+	public eApartmentState State { get; private set; } = eApartmentState.Idle;
+
+	/// <summary>The area's id; -1 while no area is loaded.</summary>
+	public int AreaId { get; set; } = -1;
+
+	/// <summary>The SmartFox id of the apartment's room.</summary>
+	public string SouqaId { get; set; }
+
+	public HeaderData HeaderData { get; set; }
+
+	/// <summary>The room of the apartment that is shown.</summary>
+	public int RoomIndex { get; private set; }
+
+	/// <summary>The name players see: the owner's name for it, else the shop item's.</summary>
+	public string ApartmentName
+	{
+		get
+		{
+			if (HeaderData == null)
+			{
+				return string.Empty;
+			}
+			if (!string.IsNullOrEmpty(HeaderData.nameOverride))
+			{
+				return HeaderData.nameOverride;
+			}
+			return HeaderData.shopItem != null ? HeaderData.shopItem.Name : string.Empty;
+		}
+	}
+
+	/// <summary>The name of the apartment's scene, without its folders.</summary>
+	public string ShortName
+	{
+		get
+		{
+			string path = HeaderData?.scenePath;
+			if (string.IsNullOrEmpty(path))
+			{
+				return string.Empty;
+			}
+			int slash = path.LastIndexOf('/');
+			return slash < 0 ? path : path.Substring(slash + 1);
+		}
+	}
+
+	public bool ApartmentOwnedByUser()
+	{
+		return HeaderData != null && Services.Ref.User.Exists && HeaderData.ownerId == Services.User.UserID.ToString();
+	}
+
+	public int GetRoomCount()
+	{
+		return HeaderData?.activeRooms == null ? 1 : Math.Max(1, HeaderData.activeRooms.Length);
+	}
+
+	public bool HasOnlyOneRoom()
+	{
+		return GetRoomCount() <= 1;
+	}
+
+	/// <summary>Shows one room of the apartment; an index out of the apartment's rooms is ignored.</summary>
+	public void SetRoom(int roomIndex)
+	{
+		if (roomIndex < 0 || roomIndex >= GetRoomCount())
+		{
+			LogService.LogWarning("Apartment has no room " + roomIndex);
+			return;
+		}
+		RoomIndex = roomIndex;
+	}
+
+	/// <summary>
+	/// Takes the apartment's layout (as the area's "data" holds it), then calls the callback and
+	/// raises OnFinishedLoading.
+	/// </summary>
+	public void SetZoneData(Dictionary<string, object> zoneData, Action callback)
+	{
+		State = eApartmentState.Loading;
+		m_ZoneData = zoneData;
+		State = eApartmentState.Idle;
+		callback?.Invoke();
+		OnFinishedLoading?.Invoke();
+	}
+}

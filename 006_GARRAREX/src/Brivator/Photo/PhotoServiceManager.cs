@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using Cysharp.Threading.Tasks;
+using GARRAREX;
+using GARRAREX.Utils.Extensions;
+using GARRAREX.WebService;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Brivator.Photo
+{
+	/// <summary>
+	/// The picture service: uploads and deletes the player's pictures, keeps the cool-down timers
+	/// between uploads, counts screenshots, releases downloaded pictures and keeps the photo-mode
+	/// hints the scene's actors announce.
+	/// </summary>
+	public class PhotoServiceManager
+	{
+		public enum PicSizeRequested
+		{
+			Default,
+		}
+
+		/// <summary>A cool-down started at Time.realtimeSinceStartup that runs for Interval seconds.</summary>
+		public class PictureTimer
+		{
+			private readonly float m_StartTime;
+
+			public PictureTimer(float interval)
+			{
+				Interval = interval;
+				m_StartTime = Time.realtimeSinceStartup;
+			}
+
+			public float Interval { get; }
+
+			public float TimeSinceStart => Time.realtimeSinceStartup - m_StartTime;
+
+			public bool IsExpired => TimeSinceStart >= Interval;
+		}
+
+		private const string ScreenshotsTakenKey = "PhotoService_ScreenshotsTaken_";
+		private const string ScreenshotsSharedKey = "PhotoService_ScreenshotsShared";
+		private const string ScreenshotsSavedKey = "PhotoService_ScreenshotsSaved";
+
+		private readonly Dictionary<string, PictureTimer> m_TimerLocks = new Dictionary<string, PictureTimer>();
+		private readonly List<string> m_PhotoModeHints = new List<string>();
+
+		/// <summary>The cool-downs still running, by key; expired ones are dropped first.</summary>
+		public Dictionary<string, PictureTimer> TimerLocks
+		{
+			get
+			{
+				List<string> expired = null;
+				foreach (KeyValuePair<string, PictureTimer> pair in m_TimerLocks)
+				{
+					if (pair.Value.IsExpired)
+					{
+						(expired ??= new List<string>()).Add(pair.Key);
+					}
+				}
+				if (expired != null)
+				{
+					foreach (string key in expired)
+					{
+						m_TimerLocks.Remove(key);
+					}
+				}
+				return m_TimerLocks;
+			}
+		}
+
+		/// <summary>Starts (or restarts) a cool-down of interval seconds under key.</summary>
+		public void AddTimer(string key, float interval)
+		{
+			m_TimerLocks[key] = new PictureTimer(interval);
+		}
+
+		/// <summary>The cool-down running under key, or null when there is none.</summary>
+		public PictureTimer GetTimer(string key)
+		{
+			return TimerLocks.TryGetValue(key, out PictureTimer timer) ? timer : null;
+		}
+
+		/// <summary>
+		/// Uploads a picture: asks the server for an upload slot, then puts the PNG there. The
+		/// callback gets whether it worked and the picture's id.
+		/// </summary>
+		public void UploadImage(WebServices.MediaImageType type, Texture2D texture, Action<bool, string> callback)
+		{
+			byte[] raw = texture.EncodeToPNG();
+			WebServices.UploadMedia(type, raw, request =>
+			{
+				if (request == null
+					|| !request.ResponseData.GetValidEntry("image_id", out string imageId)
+					|| !(request.ResponseData.GetValidEntry("url", out string url) || request.ResponseData.GetValidEntry("uri", out url)))
+				{
+					callback?.Invoke(false, null);
+					return;
+				}
+				PutImage(url, raw, imageId, callback).Forget();
+			});
+		}
+
+		private static async UniTaskVoid PutImage(string url, byte[] raw, string imageId, Action<bool, string> callback)
+		{
+			using (UnityWebRequest put = UnityWebRequest.Put(url, raw))
+			{
+				put.SetRequestHeader("Content-Type", "image/png");
+				await put.SendWebRequest();
+				bool success = put.result == UnityWebRequest.Result.Success;
+				callback?.Invoke(success, success ? imageId : null);
+			}
+		}
+
+		/// <summary>
+		/// Deletes one of the player's pictures; the task (and the callback) tell whether the server
+		/// deleted it.
+		/// </summary>
+		public static UniTask<bool> DeleteImage(string imageId, Action<bool> callback = null)
+		{
+			var source = new UniTaskCompletionSource<bool>();
+			IWebRequest request = WebServices.DeleteMedia(imageId);
+			request.OnFinished += lRequest =>
+			{
+				bool success = lRequest.ResponseStatus == eResponseStatus.Successful;
+				if (!success)
+				{
+					LogService.LogWarning("Deleting picture " + imageId + " failed: " + lRequest.ResponseStatus);
+				}
+				callback?.Invoke(success);
+				source.TrySetResult(success);
+			};
+			return source.Task;
+		}
+
+		/// <summary>Frees a picture the service handed out.</summary>
+		public void ReleaseMediaEntry(Texture2D texture)
+		{
+			if (texture != null)
+			{
+				UnityEngine.Object.Destroy(texture);
+			}
+		}
+
+		public void IncrementScreenshotsTakenCount(State_PhotoSnapshot.ePhotoState state)
+		{
+			Increment(ScreenshotsTakenKey + state);
+		}
+
+		public void IncrementScreenshotsSharedCount()
+		{
+			Increment(ScreenshotsSharedKey);
+		}
+
+		public void IncrementScreenshotsSavedCount()
+		{
+			Increment(ScreenshotsSavedKey);
+		}
+
+		private static void Increment(string key)
+		{
+			PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key, 0) + 1);
+		}
+
+		/// <summary>Adds a photo-mode hint an actor of the scene announced; each is kept once.</summary>
+		public void AddPhotoModeHint(string hintRef)
+		{
+			if (!m_PhotoModeHints.Contains(hintRef))
+			{
+				m_PhotoModeHints.Add(hintRef);
+			}
+		}
+
+		public void RemovePhotoModeHint(string hintRef)
+		{
+			m_PhotoModeHints.Remove(hintRef);
+		}
+
+		public void RemovePhotoModeHints(IEnumerable<string> hintRefs)
+		{
+			foreach (string hintRef in hintRefs)
+			{
+				m_PhotoModeHints.Remove(hintRef);
+			}
+		}
+	}
+
+	/// <summary>
+	/// DeleteImage is called both on the type and on Services.PhotoServiceManager; this lets the
+	/// instance call reach the static one.
+	/// </summary>
+	public static class PhotoServiceManagerExtensions
+	{
+		public static UniTask<bool> DeleteImage(this PhotoServiceManager manager, string imageId, Action<bool> callback = null)
+		{
+			return PhotoServiceManager.DeleteImage(imageId, callback);
+		}
+	}
+}
