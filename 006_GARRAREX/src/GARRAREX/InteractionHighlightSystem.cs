@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GARRAREX
+{
+	/// <summary>
+	/// Outlines the objects the player can interact with (the avatars of the FTUE's avatar choice),
+	/// drawn for the camera the camera system hands in.
+	/// </summary>
+	public class InteractionHighlightSystem : MonoBehaviour
+	{
+		private readonly List<GameObject> m_Highlighted = new List<GameObject>();
+		private float m_Thickness = 0.01f;
+		private Camera m_TargetCamera;
+
+		public float Thickness => m_Thickness;
+		public Camera TargetCamera => m_TargetCamera;
+		public IList<GameObject> Highlighted => m_Highlighted;
+
+		public void SetTargetCamera(Camera camera)
+		{
+			m_TargetCamera = camera;
+		}
+
+		public void SetThickness(float thickness)
+		{
+			m_Thickness = thickness;
+		}
+
+		/// <summary>
+		/// Highlights target; with clear, whatever was highlighted before is dropped first. With
+		/// includeChildren, the target's children are highlighted too.
+		/// </summary>
+		public void Apply(GameObject target, bool clear, bool includeChildren)
+		{
+			if (clear)
+			{
+				Clear();
+			}
+			if (target == null)
+			{
+				return;
+			}
+			if (!m_Highlighted.Contains(target))
+			{
+				m_Highlighted.Add(target);
+			}
+			if (includeChildren)
+			{
+				foreach (Transform child in target.GetComponentsInChildren<Transform>(true))
+				{
+					if (child.gameObject != target && !m_Highlighted.Contains(child.gameObject))
+					{
+						m_Highlighted.Add(child.gameObject);
+					}
+				}
+			}
+		}
+
+		public void Clear()
+		{
+			m_Highlighted.Clear();
+		}
+	}
+}

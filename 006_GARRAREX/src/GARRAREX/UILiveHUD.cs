@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GARRAREX
+{
+	/// <summary>
+	/// The HUD shown over a room: the live drawer, the live indicator, the mini-game holder and the
+	/// avatars' name tags, each of which other systems can hide for as long as they hold it.
+	/// </summary>
+	public partial class UILiveHUD : MonoBehaviour
+	{
+		/// <summary>The part of the screen left free between the HUD's edges (panels centre themselves in it).</summary>
+		[SerializeField] private RectTransform m_CentreArea;
+		[SerializeField] private GameObject m_LiveDrawer;
+		[SerializeField] private GameObject m_LiveIndicator;
+		[SerializeField] private GameObject m_NullIndicator;
+
+		private readonly HashSet<object> m_MiniGameHolderHiders = new HashSet<object>();
+		private readonly HashSet<object> m_NameTagHiders = new HashSet<object>();
+		private readonly HashSet<object> m_LiveIndicatorHiders = new HashSet<object>();
+		private readonly HashSet<string> m_LiveDrawerHiders = new HashSet<string>();
+		private bool m_Displayed = true;
+		private bool m_InScene;
+		private bool m_AnimationLocked;
+
+		/// <summary>Raised with the centre area's lower-left and upper-right offsets when they are recomputed.</summary>
+		public event Action<Vector2, Vector2> OnCenterAreaOffsetChanged;
+
+		/// <summary>Raised when the name tags are hidden (true) or shown again (false).</summary>
+		public event Action<bool> OnNameTagsHiddenChanged;
+
+		public bool IsDisplayed => m_Displayed;
+		public bool NameTagsHidden => m_NameTagHiders.Count > 0;
+		public bool AnimationLocked => m_AnimationLocked;
+		public bool InScene => m_InScene;
+
+		/// <summary>The mini-game holder shows while the HUD is displayed and nobody holds it hidden.</summary>
+		public bool ShouldMiniGameHolderVisible => m_Displayed && m_MiniGameHolderHiders.Count == 0;
+
+		public void Display(bool show)
+		{
+			m_Displayed = show;
+			RefreshVisibility();
+		}
+
+		public void DisplayNullIndicator(bool show)
+		{
+			if (m_NullIndicator != null)
+			{
+				m_NullIndicator.SetActive(show);
+			}
+		}
+
+		public void UpdateCentreAreaOffset()
+		{
+			Vector2 min = Vector2.zero;
+			Vector2 max = Vector2.zero;
+			if (m_CentreArea != null)
+			{
+				min = m_CentreArea.offsetMin;
+				max = m_CentreArea.offsetMax;
+			}
+			OnCenterAreaOffsetChanged?.Invoke(min, max);
+		}
+
+		public void ForceHideMiniGameHolder(bool hide, object owner)
+		{
+			SetHeld(m_MiniGameHolderHiders, owner, hide);
+			UpdateCentreAreaOffset();
+		}
+
+		public void ForceHideNameTags(bool hide, object owner)
+		{
+			bool wasHidden = NameTagsHidden;
+			SetHeld(m_NameTagHiders, owner, hide);
+			if (wasHidden != NameTagsHidden)
+			{
+				OnNameTagsHiddenChanged?.Invoke(NameTagsHidden);
+			}
+		}
+
+		/// <summary>The live indicator shows unless some owner holds it hidden.</summary>
+		public void OverrideLiveIndicatorVisibility(bool visible, object owner)
+		{
+			SetHeld(m_LiveIndicatorHiders, owner, !visible);
+			RefreshVisibility();
+		}
+
+		/// <summary>The live drawer shows unless some lock (by name) holds it hidden.</summary>
+		public void OverrideLiveDrawerVisibility(bool visible, string lockName)
+		{
+			SetHeld(m_LiveDrawerHiders, lockName, !visible);
+			RefreshVisibility();
+		}
+
+		public void OnSceneEnter()
+		{
+			m_InScene = true;
+			Display(true);
+			UpdateCentreAreaOffset();
+		}
+
+		private void RefreshVisibility()
+		{
+			if (m_LiveDrawer != null)
+			{
+				m_LiveDrawer.SetActive(m_Displayed && m_LiveDrawerHiders.Count == 0);
+			}
+			if (m_LiveIndicator != null)
+			{
+				m_LiveIndicator.SetActive(m_Displayed && m_LiveIndicatorHiders.Count == 0);
+			}
+		}
+
+		private static void SetHeld<T>(HashSet<T> holders, T owner, bool hold)
+		{
+			if (hold)
+			{
+				holders.Add(owner);
+			}
+			else
+			{
+				holders.Remove(owner);
+			}
+		}
+	}
+}
