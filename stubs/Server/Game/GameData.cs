@@ -106,6 +106,8 @@ namespace StubServer.Game
         public readonly Dictionary<string, JsonObject> Rewards = new Dictionary<string, JsonObject>();
         public readonly Dictionary<string, Area> Areas = new Dictionary<string, Area>();
         public readonly Dictionary<string, Group> Groups = new Dictionary<string, Group>();
+        public readonly List<JsonObject> MarketFeed = new List<JsonObject>();
+        public readonly List<JsonObject> NewsPosts = new List<JsonObject>();
 
         public long NextId() => ++m_NextId;
 
@@ -163,6 +165,14 @@ namespace StubServer.Game
             foreach (KeyValuePair<string, JsonNode> reward in seed["rewards"]?.AsObject() ?? new JsonObject())
             {
                 data.Rewards.Add(reward.Key, reward.Value.DeepClone().AsObject());
+            }
+            foreach (JsonNode node in seed["market_feed"]?.AsArray() ?? new JsonArray())
+            {
+                data.MarketFeed.Add(node.DeepClone().AsObject());
+            }
+            foreach (JsonNode node in seed["news_posts"]?.AsArray() ?? new JsonArray())
+            {
+                data.NewsPosts.Add(node.DeepClone().AsObject());
             }
             foreach (JsonNode node in seed["consents"]?.AsArray() ?? new JsonArray())
             {

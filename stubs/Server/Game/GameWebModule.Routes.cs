@@ -150,6 +150,35 @@ namespace StubServer.Game
                     .ToArray()),
             }));
             WithSession("reward/1/spinner/1/config", call => GameReply.Ok(new JsonObject { ["scope"] = call.Text("scope"), ["enabled"] = false }));
+            // Market feed and news feed: the seed's entries and posts; comments are kept on their post.
+            WithSession("marketing/1/feed/1/get", call => GameReply.Ok(new JsonObject
+            {
+                ["entries"] = new JsonArray(call.Data.MarketFeed.Select(e => (JsonNode)e.DeepClone()).ToArray()),
+            }));
+            WithSession("marketing/1/feed/1/restricted", call => GameReply.Ok(new JsonObject
+            {
+                ["restricted"] = new JsonArray(call.Data.MarketFeed
+                    .Where(e => e["min_xp"] != null && (long)e["min_xp"] > call.Account.Xp)
+                    .Select(e => (JsonNode)(string)e["id"]).ToArray()),
+            }));
+            WithSession("news/1/feed/1/posts", call => GameReply.Ok(new JsonObject
+            {
+                ["posts"] = new JsonArray(call.Data.NewsPosts.Select(p => (JsonNode)p.DeepClone()).ToArray()),
+            }));
+            WithSession("news/1/feed/1/comment", call =>
+            {
+                JsonObject post = call.Data.NewsPosts.FirstOrDefault(p => (string)p["id"] == call.Text("post_id"));
+                if (post == null)
+                {
+                    return GameReply.Error(404, "no such post");
+                }
+                if (!(post["comments"] is JsonArray comments))
+                {
+                    post["comments"] = comments = new JsonArray();
+                }
+                comments.Add(new JsonObject { ["user_id"] = call.Account.UserId, ["text"] = call.Text("text") });
+                return GameReply.Ok();
+            });
             WithSession("fashion/1/contest/1/leaderboard", call => GameReply.Ok(new JsonObject { ["contest_id"] = call.Long("contest_id"), ["entries"] = new JsonArray() }));
             WithSession("av/1/verification/1/face", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
             WithSession("iap/1/subscription/1/claim", call => GameReply.Error(402, "payment not verified"));

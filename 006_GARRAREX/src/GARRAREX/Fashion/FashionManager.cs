@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using Cysharp.Threading.Tasks;
+using GARRAREX.WebService;
+using UnityEngine;
+
+namespace GARRAREX.Fashion
+{
+	/// <summary>
+	/// The fashion feature: whether it is open to the player, the player's fashion XP (its own level
+	/// track beside the main XP), star power, the texts the fashion screens
+	/// share (ranks, times left).
+	/// </summary>
+	public class FashionManager : MonoBehaviour
+	{
+		/// <summary>The custom image cache of the contest entries' photos.</summary>
+		public string CACHE_NAME = "fashion";
+
+		private const string k_XPType = "fashion";
+
+		public enum eBonusType
+		{
+			Unknown,
+			FXP,
+			Coins,
+			Gems,
+			BuildTokens,
+			SuperBuildTokens,
+		}
+
+		/// <summary>Whether fashion is open and, when closed by the level, the level it opens at.</summary>
+		public struct Availability
+		{
+			public bool Enabled;
+			public bool FeatureOff;
+			public int RequiredLevel;
+		}
+
+		/// <summary>The player's fashion XP and the bounds of the level it is in.</summary>
+		public class FashionXPData
+		{
+			public int Level;
+			public int XP;
+			public int LevelXPMin;
+			public int LevelXPMax;
+			public bool ReachedMaxLevel => LevelXPMax <= LevelXPMin;
+		}
+
+		public FashionXPData FXPData { get; private set; } = new FashionXPData();
+		public int StarPower { get; private set; }
+		public bool IsLoading { get; private set; }
+		public bool IsAvailable => IsEnabled().Enabled;
+
+		public event Action OnContestAvailabilityChanged;
+
+		private bool m_RewardWaiting;
+
+		/// <summary>Fashion opens when the configuration switches it on ("fashion_enabled") and the player's level reaches "fashion_min_level".</summary>
+		public static Availability IsEnabled()
+		{
+			Availability availability = new Availability();
+			Services.Configuration.GetValue("fashion_enabled", out bool enabled, true);
+			Services.Configuration.GetValue("fashion_min_level", out availability.RequiredLevel, 0);
+			availability.FeatureOff = !enabled;
+			availability.Enabled = enabled && Services.XPManager.Level >= availability.RequiredLevel;
+			return availability;
+		}
+
+		/// <summary>Explains why fashion is closed.</summary>
+		public void GenerateAvailabilityPopup(Availability availability)
+		{
+			if (availability.Enabled)
+			{
+				return;
+			}
+
+			string body = availability.FeatureOff
+				? LocalisationKeys.FashionFeatureDisabled.Localise()
+				: LocalisationKeys.FashionTierLockInfo.Localise().Replace("<LEVEL>", availability.RequiredLevel.ToString());
+			PopupController.ShowMessage(PopupDataFactory.eButtonType.Confirm, string.Empty, body);
+		}
+
+		/// <summary>Fetches the player's fashion XP ("fashion" in the XP answer) and star power.</summary>
+		public void RegisterXP()
+		{
+			RegisterXPAsync().Forget();
+		}
+
+		private async UniTaskVoid RegisterXPAsync()
+		{
+			IsLoading = true;
+			bool wasAvailable = IsAvailable;
+			IWebRequest request = await WebServices.GetXP().ToUniTask();
+			IsLoading = false;
+			if (request.ResponseStatus != eResponseStatus.Successful || !request.ResponseData.GetValidEntry("xp", out Dictionary<string, object> xp))
+			{
+				return;
+			}
+
+			if (xp.GetValidEntry(k_XPType, out Dictionary<string, object> fashion))
+			{
+				FashionXPData data = new FashionXPData();
+				fashion.GetValidEntry("Xp", out data.XP);
+				fashion.GetValidEntry("Level", out data.Level);
+				fashion.GetValidEntry("LevelXp", out data.LevelXPMin);
+				fashion.GetValidEntry("NextLevelXp", out data.LevelXPMax);
+				fashion.GetValidEntry("StarPower", out int starPower, StarPower);
+				fashion.GetValidEntry("RewardWaiting", out m_RewardWaiting, m_RewardWaiting);
+				FXPData = data;
+				StarPower = starPower;
+			}
+
+			if (wasAvailable != IsAvailable)
+			{
+				OnContestAvailabilityChanged?.Invoke();
+			}
+		}
+
+		/// <summary>Whether a contest reward waits to be collected.</summary>
+		public bool ContestRewardWaiting()
+		{
+			return m_RewardWaiting;
+		}
+
+		/// <summary>"1st", "2nd", "3rd", "4th", … ("11th" to "13th" included); 0 or less: "-".</summary>
+		public string GetRankText(int rank)
+		{
+			if (rank <= 0)
+			{
+				return "-";
+			}
+
+			int lastTwo = rank % 100;
+			string suffix = lastTwo >= 11 && lastTwo <= 13 ? "th"
+				: (rank % 10) == 1 ? "st"
+				: (rank % 10) == 2 ? "nd"
+				: (rank % 10) == 3 ? "rd"
+				: "th";
+			return rank + suffix;
+		}
+
+		/// <summary>The time left as its two largest units ("2d 5h", "3h 10m", "4m 20s"), after state's text when given.</summary>
+		public string GetTime(TimeSpan timeLeft, string state = "")
+		{
+			if (timeLeft < TimeSpan.Zero)
+			{
+				timeLeft = TimeSpan.Zero;
+			}
+
+			string time = timeLeft.TotalDays >= 1 ? string.Format("{0}d {1}h", (int)timeLeft.TotalDays, timeLeft.Hours)
+				: timeLeft.TotalHours >= 1 ? string.Format("{0}h {1}m", (int)timeLeft.TotalHours, timeLeft.Minutes)
+				: string.Format("{0}m {1}s", (int)timeLeft.TotalMinutes, timeLeft.Seconds);
+			return string.IsNullOrEmpty(state) ? time : state + " " + time;
+		}
+	}
+}

@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using System.Threading;
+using Cysharp.Threading.Tasks;
+using UnityEngine;
+
+/// <summary>
+/// One entry of the market feed: an image with its priority, and what pressing it leads to (a coin
+/// pack or a deeplink). The image is loaded on demand and kept while any holder has it locked.
+/// </summary>
+public class FeedItem
+{
+	public enum eImageSize
+	{
+		SIZE_256,
+		SIZE_512,
+	}
+
+	public string ContentfulID;
+	public string CoinpackID;
+	public string DeepLinkURL;
+	public int Priority;
+	public string ImageURL256;
+	public string ImageURL512;
+
+	private Texture2D m_Image;
+	private readonly HashSet<object> m_ImageLocks = new HashSet<object>();
+
+	public Texture2D Image => m_Image;
+
+	/// <summary>Builds the entry from the feed's JSON ("id", "coinpack_id", "deeplink", "priority", "image_256", "image_512").</summary>
+	public FeedItem(Dictionary<string, object> data)
+	{
+		data.GetValidEntry("id", out ContentfulID);
+		data.GetValidEntry("coinpack_id", out CoinpackID);
+		data.GetValidEntry("deeplink", out DeepLinkURL);
+		data.GetValidEntry("priority", out Priority);
+		data.GetValidEntry("image_256", out ImageURL256);
+		data.GetValidEntry("image_512", out ImageURL512);
+	}
+
+	public static string GetImageSizeString(eImageSize size)
+	{
+		return size == eImageSize.SIZE_256 ? "256" : "512";
+	}
+
+	/// <summary>Loads the image of the size the feed manager picked (or the small one); a loaded image is kept.</summary>
+	public async UniTask LoadImageAsync(bool large, CancellationToken cancellationToken)
+	{
+		if (m_Image != null)
+		{
+			return;
+		}
+
+		string url = large && !string.IsNullOrEmpty(ImageURL512) ? ImageURL512 : ImageURL256;
+		if (string.IsNullOrEmpty(url))
+		{
+			return;
+		}
+
+		using (UnityEngine.Networking.UnityWebRequest request = UnityEngine.Networking.UnityWebRequestTexture.GetTexture(url))
+		{
+			await request.SendWebRequest().ToUniTask(cancellationToken: cancellationToken);
+			if (request.result == UnityEngine.Networking.UnityWebRequest.Result.Success)
+			{
+				m_Image = UnityEngine.Networking.DownloadHandlerTexture.GetContent(request);
+			}
+		}
+	}
+
+	public void RegisterImageLock(object holder)
+	{
+		m_ImageLocks.Add(holder);
+	}
+
+	public void ReleaseImageLock(object holder)
+	{
+		m_ImageLocks.Remove(holder);
+	}
+
+	/// <summary>Drops the image unless a holder still has it locked.</summary>
+	public void DisposeImage()
+	{
+		if (m_Image == null || m_ImageLocks.Count > 0)
+		{
+			return;
+		}
+
+		Object.Destroy(m_Image);
+		m_Image = null;
+	}
+}
