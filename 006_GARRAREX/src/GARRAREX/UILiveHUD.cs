@@ -15,6 +15,7 @@ namespace GARRAREX
 		[SerializeField] private GameObject m_LiveDrawer;
 		[SerializeField] private GameObject m_LiveIndicator;
 		[SerializeField] private GameObject m_NullIndicator;
+		[SerializeField] private LiveDrawerController m_DrawerController;
 
 		private readonly HashSet<object> m_MiniGameHolderHiders = new HashSet<object>();
 		private readonly HashSet<object> m_NameTagHiders = new HashSet<object>();
@@ -30,6 +31,7 @@ namespace GARRAREX
 		/// <summary>Raised when the name tags are hidden (true) or shown again (false).</summary>
 		public event Action<bool> OnNameTagsHiddenChanged;
 
+		public LiveDrawerController DrawerController => m_DrawerController;
 		public bool IsDisplayed => m_Displayed;
 		public bool NameTagsHidden => m_NameTagHiders.Count > 0;
 		public bool AnimationLocked => m_AnimationLocked;
