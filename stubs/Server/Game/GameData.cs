@@ -108,6 +108,7 @@ namespace StubServer.Game
         public readonly Dictionary<string, Group> Groups = new Dictionary<string, Group>();
         public readonly List<JsonObject> MarketFeed = new List<JsonObject>();
         public readonly List<JsonObject> NewsPosts = new List<JsonObject>();
+        public readonly List<JsonObject> FashionContests = new List<JsonObject>();
 
         public long NextId() => ++m_NextId;
 
@@ -169,6 +170,10 @@ namespace StubServer.Game
             foreach (JsonNode node in seed["market_feed"]?.AsArray() ?? new JsonArray())
             {
                 data.MarketFeed.Add(node.DeepClone().AsObject());
+            }
+            foreach (JsonNode node in seed["fashion_contests"]?.AsArray() ?? new JsonArray())
+            {
+                data.FashionContests.Add(node.DeepClone().AsObject());
             }
             foreach (JsonNode node in seed["news_posts"]?.AsArray() ?? new JsonArray())
             {

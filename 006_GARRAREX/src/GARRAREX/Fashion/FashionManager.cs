@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
+using GARRAREX.Contests;
 using GARRAREX.WebService;
 using UnityEngine;
 
@@ -54,6 +55,9 @@ namespace GARRAREX.Fashion
 		public event Action OnContestAvailabilityChanged;
 
 		private bool m_RewardWaiting;
+		private readonly List<ContestGroup> m_ContestGroups = new List<ContestGroup>();
+
+		public bool HasContests => m_ContestGroups.Count > 0;
 
 		/// <summary>Fashion opens when the configuration switches it on ("fashion_enabled") and the player's level reaches "fashion_min_level".</summary>
 		public static Availability IsEnabled()
@@ -110,16 +114,101 @@ namespace GARRAREX.Fashion
 				StarPower = starPower;
 			}
 
+			await LoadContestsAsync();
 			if (wasAvailable != IsAvailable)
 			{
 				OnContestAvailabilityChanged?.Invoke();
 			}
 		}
 
+		/// <summary>
+		/// The contest groups ("groups": "id", "title", "description", "image_url", the periods'
+		/// bounds "submit_start", "voting_start", "results_start", "results_end" in unix seconds, and
+		/// their "contests").
+		/// </summary>
+		private async UniTask LoadContestsAsync()
+		{
+			IWebRequest request = await WebServices.FashionContestList().ToUniTask();
+			if (request.ResponseStatus != eResponseStatus.Successful || !request.ResponseData.GetValidEntry("groups", out Dictionary<string, object>[] groups))
+			{
+				return;
+			}
+
+			m_ContestGroups.Clear();
+			foreach (Dictionary<string, object> data in groups)
+			{
+				ContestGroup group = new ContestGroup();
+				data.GetValidEntry("id", out group.Id);
+				data.GetValidEntry("title", out group.Title);
+				data.GetValidEntry("description", out group.Description);
+				data.GetValidEntry("image_url", out group.ImageURL);
+				data.GetValidEntry("submit_start", out long submitStart);
+				data.GetValidEntry("voting_start", out long votingStart);
+				data.GetValidEntry("results_start", out long resultsStart);
+				data.GetValidEntry("results_end", out long resultsEnd);
+				group.SetEventDate(ContestGroup.DateType.Submit, new EventDate(FromUnix(submitStart), FromUnix(votingStart)));
+				group.SetEventDate(ContestGroup.DateType.Voting, new EventDate(FromUnix(votingStart), FromUnix(resultsStart)));
+				group.SetEventDate(ContestGroup.DateType.Results, new EventDate(FromUnix(resultsStart), FromUnix(resultsEnd)));
+				if (data.GetValidEntry("contests", out Dictionary<string, object>[] contests))
+				{
+					foreach (Dictionary<string, object> contest in contests)
+					{
+						group.ContestList.Add(new Contest(contest));
+					}
+				}
+				m_ContestGroups.Add(group);
+			}
+		}
+
+		private static DateTime FromUnix(long seconds)
+		{
+			return DateTimeOffset.FromUnixTimeSeconds(seconds).UtcDateTime;
+		}
+
+		public ContestGroup GetContestGroup(int id)
+		{
+			return m_ContestGroups.Find(group => group.Id == id);
+		}
+
+		/// <summary>Whether any contest group is in its period of that type now.</summary>
+		public bool Available(ContestGroup.DateType type)
+		{
+			return m_ContestGroups.Exists(group => group.ContestEventDate(type) != null && group.ContestEventDate(type).Live());
+		}
+
+		/// <summary>The soonest period of that type still to come; null when none is.</summary>
+		public EventDate Upcoming(ContestGroup.DateType type)
+		{
+			EventDate soonest = null;
+			foreach (ContestGroup group in m_ContestGroups)
+			{
+				EventDate date = group.ContestEventDate(type);
+				if (date != null && date.Upcoming() && (soonest == null || date.StartTime < soonest.StartTime))
+				{
+					soonest = date;
+				}
+			}
+			return soonest;
+		}
+
+		/// <summary>Fetches the player's entry in a contest into its UserEntry; callback hears whether there is one.</summary>
+		public void GetUserContestEntry(Contest contest, Action<bool> callback)
+		{
+			WebServices.FashionContestEntry(contest.ContestID).OnFinished = request =>
+			{
+				bool found = request.ResponseStatus == eResponseStatus.Successful && request.ResponseData.GetValidEntry("entry", out Dictionary<string, object> entry);
+				if (found)
+				{
+					contest.UserEntry = new ContestEntry(entry);
+				}
+				callback?.Invoke(found);
+			};
+		}
+
 		/// <summary>Whether a contest reward waits to be collected.</summary>
 		public bool ContestRewardWaiting()
 		{
-			return m_RewardWaiting;
+			return m_RewardWaiting || m_ContestGroups.Exists(group => group.ContestList.Exists(contest => contest.HasRewardWaiting));
 		}
 
 		/// <summary>"1st", "2nd", "3rd", "4th", … ("11th" to "13th" included); 0 or less: "-".</summary>

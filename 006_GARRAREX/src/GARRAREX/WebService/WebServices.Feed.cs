@@ -16,6 +16,18 @@ namespace GARRAREX.WebService
 			return Submit("marketing/1/feed/1/restricted", null);
 		}
 
+		/// <summary>The fashion contest groups with their contests ("groups").</summary>
+		public static IWebRequest FashionContestList()
+		{
+			return Submit("fashion/1/contest/1/list", null);
+		}
+
+		/// <summary>The player's entry in a contest ("entry"; none when absent).</summary>
+		public static IWebRequest FashionContestEntry(int contestId)
+		{
+			return Submit("fashion/1/contest/1/entry", new Dictionary<string, object> { { "contest_id", contestId } });
+		}
+
 		/// <summary>The news feed's posts ("posts").</summary>
 		public static IWebRequest NewsFeedPosts()
 		{

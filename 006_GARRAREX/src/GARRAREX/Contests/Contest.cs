@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+
+namespace GARRAREX.Contests
+{
+	/// <summary>
+	/// One level of a contest group: its entry fee, the avatars it accepts, its voting and result
+	/// periods, and the player's own entry once made.
+	/// </summary>
+	public class Contest
+	{
+		public int ContestID;
+		public int ContestGroup;
+		public eContestLevel ContestLevel;
+		public string Title;
+		public string Description;
+		public string ImageURL;
+		public int EntryFee;
+		public ShopItem.eGender Gender;
+		public bool AllowHiddenItems;
+		public bool AllowUnClothedAvakins;
+		public EventDate VoteDate;
+		public EventDate ResultDate;
+		public ContestEntry UserEntry;
+		public bool HasRewardWaiting;
+
+		public bool HasEntryData => UserEntry != null;
+
+		/// <summary>
+		/// From the server's contest ("id", "group_id", "level", "title", "description", "image_url",
+		/// "entry_fee", "gender", "allow_hidden_items", "allow_unclothed", "voting_start", "results_start",
+		/// "results_end" as unix seconds, "entry", "reward_waiting").
+		/// </summary>
+		public Contest(Dictionary<string, object> data)
+		{
+			data.GetValidEntry("id", out ContestID);
+			data.GetValidEntry("group_id", out ContestGroup);
+			data.GetValidEntry("level", out int level, (int)eContestLevel.Bronze);
+			ContestLevel = (eContestLevel)level;
+			data.GetValidEntry("title", out Title);
+			data.GetValidEntry("description", out Description);
+			data.GetValidEntry("image_url", out ImageURL);
+			data.GetValidEntry("entry_fee", out EntryFee);
+			data.GetValidEntry("gender", out string gender, ShopItem.eGender.ANY.ToString());
+			Enum.TryParse(gender, true, out Gender);
+			data.GetValidEntry("allow_hidden_items", out AllowHiddenItems);
+			data.GetValidEntry("allow_unclothed", out AllowUnClothedAvakins);
+			data.GetValidEntry("voting_start", out long votingStart);
+			data.GetValidEntry("results_start", out long resultsStart);
+			data.GetValidEntry("results_end", out long resultsEnd);
+			VoteDate = new EventDate(FromUnix(votingStart), FromUnix(resultsStart));
+			ResultDate = new EventDate(FromUnix(resultsStart), FromUnix(resultsEnd));
+			if (data.GetValidEntry("entry", out Dictionary<string, object> entry))
+			{
+				UserEntry = new ContestEntry(entry);
+			}
+			data.GetValidEntry("reward_waiting", out HasRewardWaiting);
+		}
+
+		private static DateTime FromUnix(long seconds)
+		{
+			return DateTimeOffset.FromUnixTimeSeconds(seconds).UtcDateTime;
+		}
+	}
+}
