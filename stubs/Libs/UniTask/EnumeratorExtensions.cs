@@ -85,6 +85,12 @@ namespace Cysharp.Threading.Tasks
             return UniTask.WaitUntil(() => operation.isDone, timing, cancellationToken);
         }
 
+        /// <summary>Awaits the coroutine as ToUniTask runs it.</summary>
+        public static UniTask.Awaiter GetAwaiter(this IEnumerator enumerator)
+        {
+            return enumerator.ToUniTask().GetAwaiter();
+        }
+
         public static UniTask.Awaiter GetAwaiter(this AsyncOperation operation)
         {
             return operation.ToUniTask().GetAwaiter();
