@@ -69,7 +69,7 @@ public class EditApartmentSubState_Paint : EditApartmentSubState
         PaintSystem.Instance.Begin();
 
         //NUX
-        NUXManager.OpenNUX(NUXManager.eActiveProgression.Paint_Apartment);
+        Services.NUXManager.OpenNUX(NUXManager.eActiveProgression.Paint_Apartment);
 
         CameraManager.PushLivePaintCamera();
     }

@@ -192,7 +192,7 @@ public class State_EditAvakinWardrobeSave : State
         // Saving is only enabled while no cooldown lock exists for the outfit key.
         ToggleSaveIcon(!PhotoServiceManager.TimerLocks.ContainsKey(TimerLockKey));
         
-        NUXManager.OpenNUX(NUXManager.eActiveProgression.Outfits_Save);
+        Services.NUXManager.OpenNUX(NUXManager.eActiveProgression.Outfits_Save);
         context.Complete();
     }
 

@@ -430,7 +430,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 	private IEnumerator ProcessDeepLink()
 	{
 		LogPopupHandler(FrontEndActions.DeepLink, "Processed",  true);
-		NUXManager.IncrementBlock(NUXManager.eQueue.ALL);
+		Services.NUXManager.IncrementBlock(NUXManager.eQueue.ALL);
 
 		bool handled = false;
 
@@ -469,7 +469,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		// Matches IncrementBlock above. Nothing in between yields, so the block count is restored
 		// in the same frame.
-		NUXManager.DecrementBlock(NUXManager.eQueue.ALL);
+		Services.NUXManager.DecrementBlock(NUXManager.eQueue.ALL);
 		DeepLinkingService.UnLock(Services.Main);
 		yield break;
 	}
@@ -1334,7 +1334,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		{
 			// The flag is cleared before the NUX opens, so the notice appears only once.
 			Main.SaveSettingsData("password_updated", null);
-			NUXManager.OpenNUX("PasswordResetSignIn");
+			Services.NUXManager.OpenNUX("PasswordResetSignIn");
 		}
 
 		yield break;

@@ -230,7 +230,7 @@ public class State_PetkinTab : GameState
 			if (error == "avapet name is not valid")
 			{
 				m_Panel.SetCensoredName(true);
-				NUXManager.OpenNUX(new string[] { Localisation.GetText("PetkinCensored") });
+				Services.NUXManager.OpenNUX(new string[] { Localisation.GetText("PetkinCensored") });
 			}
 		}
 		else

@@ -524,7 +524,7 @@ public class State_RewardWheel : GameState
             return;
         }
 
-        NUXManager.OpenNUX(new[] { Brivator.Localisation.GetText("RewardSpin_NUX") });
+        Services.NUXManager.OpenNUX(new[] { Brivator.Localisation.GetText("RewardSpin_NUX") });
     }
 
     private void OnBackPressed()

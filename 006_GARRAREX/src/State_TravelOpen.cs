@@ -92,7 +92,7 @@ public class State_TravelOpen : State_TravelBase
     this.m_Panel.SetActiveCategory(State_TravelOpen.CategoryType.Top20_18Plus, false);
     this.m_Panel.SetEnterOrVerifyButton(true, true);
     Services.ApplicationBackHandler.RegisterBackDelegate(this.m_Panel.gameObject, new ApplicationBackHandler.OnBackPressedDelegate(this.OnBackPressed));
-    NUXManager.OpenNUX(NUXManager.eActiveProgression.Travel_OpenApartments);
+    Services.NUXManager.OpenNUX(NUXManager.eActiveProgression.Travel_OpenApartments);
     // Ducking is keyed on this instance and is paired with the UnDuck calls in OnExit and
     // OnSuspend.
     Services.AudioManager.DuckMusicAndAmbient((object) this);

@@ -271,11 +271,11 @@ namespace UI.Framework
                 case Nux:
                     if (lockState)
                     {
-                        NUXManager.IncrementBlock(NUXManager.eQueue.ALL);
+                        GARRAREX.Services.NUXManager.IncrementBlock(NUXManager.eQueue.ALL);
                     }
                     else
                     {
-                        NUXManager.DecrementBlock(NUXManager.eQueue.ALL);
+                        GARRAREX.Services.NUXManager.DecrementBlock(NUXManager.eQueue.ALL);
                     }
                     break;
                 case Toast:

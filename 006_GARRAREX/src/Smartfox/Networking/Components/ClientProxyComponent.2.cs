@@ -415,7 +415,7 @@ namespace Smartfox.Networking.Components{
 				if( panel is Panel_Speech panelSpeech ){
 					// Success and fail refs are optional, so the ref sent on completion can be
 					// null.
-					NUXManager.OpenNUX( messages, imageURL, audioURL, miscIconURL, completed => { // completed callback
+					Services.NUXManager.OpenNUX( messages, imageURL, audioURL, miscIconURL, completed => { // completed callback
 						// Notify NUX completed
 						Services.LifeClient.NotifyRemote( completed ? completedSuccessRef : completedFailRef );
 					}, panelSpeech, additionalImageData );

@@ -353,11 +353,11 @@ namespace Smartfox.Networking.Components.UI
                     //If it's a full screen panel then block the NUX queue until it's destroyed
                     if (testPanel.IsFullScreen)
                     {
-                        NUXManager.IncrementBlock(NUXManager.eQueue.Client);
+                        Services.NUXManager.IncrementBlock(NUXManager.eQueue.Client);
                         // Each full-screen panel adds one block and removes it once when
                         // destroyed, so the Client queue stays blocked until every such panel is
                         // gone.
-                        testPanel.destroyedEvent += (Panel a) => { NUXManager.DecrementBlock(NUXManager.eQueue.Client); };
+                        testPanel.destroyedEvent += (Panel a) => { Services.NUXManager.DecrementBlock(NUXManager.eQueue.Client); };
                     }
                 }
 
