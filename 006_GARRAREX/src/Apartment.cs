@@ -72,6 +72,16 @@ public class Apartment : MonoBehaviour
 		}
 	}
 
+	private void Awake()
+	{
+		ServiceLocator.Instance.RegisterInstance(this);
+	}
+
+	private void OnDestroy()
+	{
+		ServiceLocator.Instance.UnregisterInstance(this);
+	}
+
 	public bool ApartmentOwnedByUser()
 	{
 		return HeaderData != null && Services.Ref.User.Exists && HeaderData.ownerId == Services.User.UserID.ToString();
