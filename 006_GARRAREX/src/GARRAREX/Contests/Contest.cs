@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GARRAREX.Utils.Extensions;
 
 namespace GARRAREX.Contests
 {

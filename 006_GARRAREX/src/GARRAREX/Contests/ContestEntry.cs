@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GARRAREX.Utils.Extensions;
 
 namespace GARRAREX.Contests
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GARRAREX.Utils.Extensions;
 using Cysharp.Threading.Tasks;
 using GARRAREX.Contests;
 using GARRAREX.WebService;
@@ -196,12 +197,13 @@ namespace GARRAREX.Fashion
 		{
 			WebServices.FashionContestEntry(contest.ContestID).OnFinished = request =>
 			{
-				bool found = request.ResponseStatus == eResponseStatus.Successful && request.ResponseData.GetValidEntry("entry", out Dictionary<string, object> entry);
-				if (found)
+				if (request.ResponseStatus == eResponseStatus.Successful && request.ResponseData.GetValidEntry("entry", out Dictionary<string, object> entry))
 				{
 					contest.UserEntry = new ContestEntry(entry);
+					callback?.Invoke(true);
+					return;
 				}
-				callback?.Invoke(found);
+				callback?.Invoke(false);
 			};
 		}
 

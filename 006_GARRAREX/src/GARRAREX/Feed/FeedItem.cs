@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GARRAREX.Utils.Extensions;
 using System.Threading;
 using Cysharp.Threading.Tasks;
 using UnityEngine;

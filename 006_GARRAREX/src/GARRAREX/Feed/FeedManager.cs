@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using GARRAREX;
+using GARRAREX.Utils.Extensions;
 using System.Threading;
 using Cysharp.Threading.Tasks;
 using GARRAREX.WebService;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GARRAREX.Utils.Extensions;
 using Cysharp.Threading.Tasks;
 using GARRAREX.WebService;
 
