@@ -7,7 +7,6 @@ using Firebase.Analytics;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.IntegrationManager;
 using GARRAREX.Utils;
 using Newtonsoft.Json;
 

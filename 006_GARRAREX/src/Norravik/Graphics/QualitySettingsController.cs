@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Coroutines;
-using GARRAREX.LocService;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
