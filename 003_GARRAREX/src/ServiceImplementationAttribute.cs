@@ -11,5 +11,14 @@ namespace GARRAREX
         public string Name { get; set; }
         public Type Type { get; set; }
         public string Category { get; set; }
+        /// <summary>
+        /// False for a fallback (e.g. a null implementation) that gives way to the real one.
+        /// </summary>
+        public bool IsPrimaryServiceImplementation { get; }
+
+        public ServiceImplementationAttribute(bool isPrimaryServiceImplementation = true)
+        {
+            IsPrimaryServiceImplementation = isPrimaryServiceImplementation;
+        }
     }
 }

@@ -7,7 +7,6 @@ using Brivator;
 using Brivator.Metrics;
 using GARRAREX;
 using GARRAREX.Ads;
-using GARRAREX.UI.Widget;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;
