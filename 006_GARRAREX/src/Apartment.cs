@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
+using Cysharp.Threading.Tasks;
 using GARRAREX;
 using UnityEngine;
 
 /// <summary>
 /// The apartment (area) the player is in: its header, its layout, which of its rooms is shown and
-/// whether it is still loading. The travel flow fills it in (SetZoneData) and listens for
-/// OnFinishedLoading; other systems read AreaId, HeaderData and sceneRoot from it.
+/// whether it is still loading. The travel flow fills it in (SetZoneData, OnFinishLoad) and listens
+/// for OnFinishedLoading; other systems read AreaId, HeaderData and sceneRoot from it.
 /// </summary>
 public class Apartment : MonoBehaviour
 {
@@ -16,7 +17,7 @@ public class Apartment : MonoBehaviour
 		Loading,
 	}
 
-	/// <summary>Raised once a layout has been applied to the scene.</summary>
+	/// <summary>Raised when a load ends (OnFinishLoad).</summary>
 	public event Action OnFinishedLoading;
 
 	/// <summary>Raised when the SmartFox room of the apartment could not be entered.</summary>
@@ -24,8 +25,6 @@ public class Apartment : MonoBehaviour
 
 	/// <summary>The root object of the apartment's scene; null while no scene is loaded.</summary>
 	public GameObject sceneRoot;
-
-	private Dictionary<string, object> m_ZoneData;
 
 	public eApartmentState State { get; private set; } = eApartmentState.Idle;
 
@@ -109,15 +108,28 @@ public class Apartment : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Takes the apartment's layout (as the area's "data" holds it), then calls the callback and
-	/// raises OnFinishedLoading.
+	/// Hands the apartment's layout (as the area's "data" holds it) to the file handler, which
+	/// places its objects and then calls the callback.
 	/// </summary>
-	public void SetZoneData(Dictionary<string, object> zoneData, Action callback)
+	public void SetZoneData(Dictionary<string, object> zoneData, ApartmentFileHandler.ApartmentLoadedCallback callback)
 	{
 		State = eApartmentState.Loading;
-		m_ZoneData = zoneData;
+		Services.ApartmentFileHandler.LoadApartmentDataAsync(zoneData, callback).Forget();
+	}
+
+	/// <summary>Ends a load: the apartment is idle again and OnFinishedLoading is raised.</summary>
+	public void OnFinishLoad()
+	{
 		State = eApartmentState.Idle;
-		callback?.Invoke();
 		OnFinishedLoading?.Invoke();
+	}
+
+	/// <summary>Scans the walkable graph of the scene again (after objects moved).</summary>
+	public void RunPathFindingScan()
+	{
+		if (AstarPath.active != null)
+		{
+			AstarPath.active.Scan();
+		}
 	}
 }
