@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GARRAREX.ConfigurationClasses;
 using UnityEngine;
 
 namespace GARRAREX
@@ -15,16 +16,26 @@ namespace GARRAREX
 		private readonly HashSet<string> m_Blacklist = new HashSet<string>();
 		private readonly HashSet<string> m_PermanentBlacklist = new HashSet<string>();
 		private readonly HashSet<string> m_OpenInteractions = new HashSet<string>();
-		private bool m_InterAnimTutorialEnabled;
+		/// <summary>When (Time.realtimeSinceStartup) the last gift went to each player.</summary>
+		private readonly Dictionary<string, float> m_LastGiftTimes = new Dictionary<string, float>();
+		/// <summary>The interaction switches; until LoadConfig reads them, the processor's defaults.</summary>
+		private Interactions m_Config = new Interactions
+		{
+			GiftitingEnabled = true,
+			GitftingCoolDown = 60000,
+			GiftingMaxConcurrent = 1,
+			InteractionEnabled = true,
+			InteractionTutorialEnabled = true,
+		};
 
-		/// <summary>Whether the paired-animation tutorial runs (set from the configuration by LoadConfig).</summary>
-		public bool InterAnimTutorialEnabled => m_InterAnimTutorialEnabled;
+		/// <summary>Whether the paired-animation tutorial runs.</summary>
+		public bool InterAnimTutorialEnabled => m_Config.InteractionTutorialEnabled;
 
 		/// <summary>Whether an interaction sent or received is still waiting for its answer.</summary>
 		public bool HasOpenInteractions => m_OpenInteractions.Count > 0;
 
-		/// <summary>Loads the permanent blacklist kept on the device.</summary>
-		public void LoadConfig()
+		/// <summary>Reads the permanent blacklist kept on the device.</summary>
+		private void LoadBlacklist()
 		{
 			m_PermanentBlacklist.Clear();
 			string saved = PlayerPrefs.GetString(PermanentBlacklistKey, string.Empty);
@@ -71,32 +82,44 @@ namespace GARRAREX
 			}
 		}
 
-		/// <summary>Interactions with a blocked player, or with nobody, are not offered.</summary>
+		/// <summary>Interactions are offered while the configuration allows them, never with a blocked player or with nobody.</summary>
 		public bool AllowedToInteract(string souqaId)
 		{
-			return !string.IsNullOrEmpty(souqaId) && !IsBlacklisted(souqaId);
+			return m_Config.InteractionEnabled && !string.IsNullOrEmpty(souqaId) && !IsBlacklisted(souqaId);
 		}
 
-		/// <summary>A gift can be sent to a player the player may interact with, one at a time.</summary>
+		/// <summary>
+		/// A gift can be sent while gifting is on, to a player who is not blocked, with fewer gifts
+		/// waiting than the configured maximum and the cool-down (milliseconds) passed since the last
+		/// gift to that player.
+		/// </summary>
 		public bool AllowedToGift(string souqaId)
 		{
-			return AllowedToInteract(souqaId) && !m_OpenInteractions.Contains(souqaId);
+			if (!m_Config.GiftitingEnabled || string.IsNullOrEmpty(souqaId) || IsBlacklisted(souqaId))
+			{
+				return false;
+			}
+			if (m_OpenInteractions.Count >= m_Config.GiftingMaxConcurrent || m_OpenInteractions.Contains(souqaId))
+			{
+				return false;
+			}
+			return !m_LastGiftTimes.TryGetValue(souqaId, out float sentAt)
+				|| (Time.realtimeSinceStartup - sentAt) * 1000f >= m_Config.GitftingCoolDown;
 		}
 
-		/// <summary>Marks an interaction with a player as open until it is answered or revoked.</summary>
-		public void OpenInteraction(string souqaId)
+		/// <summary>Marks an interaction with a player as open until it is answered or revoked; a gift starts the cool-down.</summary>
+		public void OpenInteraction(string souqaId, bool gift)
 		{
 			m_OpenInteractions.Add(souqaId);
+			if (gift)
+			{
+				m_LastGiftTimes[souqaId] = Time.realtimeSinceStartup;
+			}
 		}
 
 		public void CloseInteraction(string souqaId)
 		{
 			m_OpenInteractions.Remove(souqaId);
-		}
-
-		public void CloseAllInteractions()
-		{
-			m_OpenInteractions.Clear();
 		}
 
 		private void SavePermanentBlacklist()
