@@ -32,6 +32,7 @@ namespace GARRAREX
 		private string m_OtherUserProcessedName;
 		private bool m_Open;
 		private Action m_CurrentActionRef;
+		private ShopItem m_ChosenInteraction;
 
 		/// <summary>Raised when the view changes or the HUD opens or closes; the live drawer redraws from it.</summary>
 		public event Action<eContextView> OnViewChanged;
@@ -51,6 +52,13 @@ namespace GARRAREX
 		{
 			get { return m_OtherUserProcessedName; }
 			set { m_OtherUserProcessedName = value; }
+		}
+
+		/// <summary>The paired animation chosen to perform with the other player.</summary>
+		public ShopItem ChosenInteraction
+		{
+			get { return m_ChosenInteraction; }
+			set { m_ChosenInteraction = value; }
 		}
 
 		/// <summary>What runs when the current action (walking over, the animation) completes.</summary>
