@@ -9,5 +9,11 @@ namespace GARRAREX.WebService
 		{
 			return Submit("reward/1/spinner/1/config", new Dictionary<string, object> { { "scope", scope.ToString() } });
 		}
+
+		/// <summary>Spins the scope's wheel of that type; the answer holds the prize ("prize_index", "balance_update", "balance") and the wheel that follows.</summary>
+		public static IWebRequest RewardSpinnerClaim(Reward.Wheel.eScope scope, string type)
+		{
+			return Submit("reward/1/spinner/1/claim", new Dictionary<string, object> { { "scope", scope.ToString() }, { "type", type } });
+		}
 	}
 }

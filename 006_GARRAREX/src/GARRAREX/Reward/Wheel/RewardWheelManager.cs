@@ -140,7 +140,7 @@ namespace GARRAREX.Reward.Wheel
 		{
 			// A setup of type none is merged with the bundled dummy wheel config before it is
 			// stored. Storing replaces any setup already held for the scope.
-			if (config.Type == Setup.eType.none)
+			if (config.Type == Setup.eWheelType.none)
 			{
 				var dummyConfig = LoadDummyData();
 				config.MergeConfigs(dummyConfig);
