@@ -26,6 +26,9 @@ public class Apartment : MonoBehaviour
 	/// <summary>The root object of the apartment's scene; null while no scene is loaded.</summary>
 	public GameObject sceneRoot;
 
+	private ApartmentZone[] m_Zones = new ApartmentZone[0];
+	private List<PaintableSurface> m_PaintableSurfaces = new List<PaintableSurface>();
+
 	public eApartmentState State { get; private set; } = eApartmentState.Idle;
 
 	/// <summary>The area's id; -1 while no area is loaded.</summary>
@@ -114,7 +117,39 @@ public class Apartment : MonoBehaviour
 	public void SetZoneData(Dictionary<string, object> zoneData, ApartmentFileHandler.ApartmentLoadedCallback callback)
 	{
 		State = eApartmentState.Loading;
+		if (sceneRoot != null)
+		{
+			m_Zones = sceneRoot.GetComponentsInChildren<ApartmentZone>(true);
+			m_PaintableSurfaces = new List<PaintableSurface>(sceneRoot.GetComponentsInChildren<PaintableSurface>(true));
+		}
+		Services.ApartmentFileHandler.Set(m_Zones, m_PaintableSurfaces);
 		Services.ApartmentFileHandler.LoadApartmentDataAsync(zoneData, callback).Forget();
+	}
+
+	/// <summary>Empties the zones before a fresh layout is placed; destroyObjects removes the placed objects.</summary>
+	public void ClearZoneData(bool destroyObjects)
+	{
+		if (!destroyObjects)
+		{
+			return;
+		}
+		foreach (ApartmentZone zone in m_Zones)
+		{
+			Transform container = zone.ContainerTransform;
+			for (int i = container.childCount - 1; i > -1; --i)
+			{
+				Destroy(container.GetChild(i).gameObject);
+			}
+		}
+	}
+
+	/// <summary>Takes the paint off every surface.</summary>
+	public void ClearPaintableSurfaces()
+	{
+		foreach (PaintableSurface surface in m_PaintableSurfaces)
+		{
+			surface.Set(null, null, Color.white);
+		}
 	}
 
 	/// <summary>Ends a load: the apartment is idle again and OnFinishedLoading is raised.</summary>
