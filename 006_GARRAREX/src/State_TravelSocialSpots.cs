@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.UI.Data;
-using Assets.Scripts.UI.Data.TravelManager;
+using static Assets.Scripts.UI.Data.TravelManager;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using DeepLinking.Routing;
