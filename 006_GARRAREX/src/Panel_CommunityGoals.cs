@@ -14,6 +14,7 @@ using GARRAREX.Utils.Extensions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using GARRAREX.UI;
 
 /// <summary>
 /// The implementation of the Community Goals minigame panel.

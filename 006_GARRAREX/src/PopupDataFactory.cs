@@ -8,6 +8,7 @@ using static GARRAREX.Services;
 using UnityEngine;
 using Brivator;
 using StackTrace = System.Diagnostics.StackTrace;
+using GARRAREX.Utils.Extensions;
 
 
 /// <summary>

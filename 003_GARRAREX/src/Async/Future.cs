@@ -163,6 +163,15 @@ namespace GARRAREX.Async
         {
             return IsSuccess ? m_Value : default(T);
         }
+
+        /// <summary>
+        /// True with the value once resolved; false with default(T) before that or after a failure.
+        /// </summary>
+        public bool TryGet(out T lValue)
+        {
+            lValue = Get();
+            return IsSuccess;
+        }
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ using GARRAREX.Ads;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;
-using Utils;
+using GARRAREX.Utils;
 using WebSocketSharp;
 using static MaxSdkBase;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Utils
+namespace GARRAREX.Utils
 {
     public class AndroidGarbageCollector
     {

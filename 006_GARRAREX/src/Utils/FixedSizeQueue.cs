@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Utils
+namespace GARRAREX.Utils
 {
     public class FixedSizeQueue<T>
     {

@@ -2,7 +2,7 @@ using System;
 using Cysharp.Threading.Tasks;
 using System.Threading;
 
-namespace Utils
+namespace GARRAREX.Utils
 {
 	/// <summary>
 	/// This is useful for async operations that require their own timing. It will wait the

@@ -16,7 +16,7 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils;
+using GARRAREX.Utils;
 
 namespace GARRAREX.Tutorial
 {

@@ -13,7 +13,7 @@ namespace Homebrew.Core
     /// </summary>
     public static class HelperFunctions
     {
-        public static float ParseFloatData(object objectData)
+        public static float ParseFloatData(this object objectData)
         {
             switch (objectData)
             {
@@ -29,7 +29,7 @@ namespace Homebrew.Core
             return objectData is string ? Convert.ToSingle(objectData) : 0;
         }
         
-        public static double ParseDoubleData(object objectData)
+        public static double ParseDoubleData(this object objectData)
         {
             switch (objectData)
             {
@@ -43,7 +43,7 @@ namespace Homebrew.Core
             return objectData is string ? Convert.ToDouble(objectData) : 0;
         }
         
-        public static int ParseIntData(object objectData)
+        public static int ParseIntData(this object objectData)
         {
             switch (objectData)
             {
@@ -59,7 +59,7 @@ namespace Homebrew.Core
             return objectData is string ? Convert.ToInt32(objectData) : 0;
         }
         
-        public static long ParseLongData(object objectData)
+        public static long ParseLongData(this object objectData)
         {
             switch (objectData)
             {
@@ -80,7 +80,7 @@ namespace Homebrew.Core
         /// element. A single double or int is repeated three times, so 2 gives {2, 2, 2}. Any other
         /// boxed type, or null, throws on the unboxing cast.
         /// </summary>
-        public static float[] ParseVectorData(object objectData)
+        public static float[] ParseVectorData(this object objectData)
         {
             List<float> vectorFloats = new List<float>();
             switch (objectData)
@@ -125,7 +125,7 @@ namespace Homebrew.Core
         /// 1 when omitted. Any other string without a comma is black. A non-string must be an int[]
         /// of at least three elements, or the cast or index throws.
         /// </summary>
-        public static Color ParseColorData(object colorData)
+        public static Color ParseColorData(this object colorData)
         {
             switch (colorData)
             {

@@ -10,6 +10,7 @@ using GARRAREX.Async;
 using GARRAREX.Data.Resources;
 using Homebrew.ScriptableObjects;
 using static GARRAREX.Services;
+using GARRAREX.Utils.Extensions;
 
 
 namespace Homebrew.Core
@@ -120,7 +121,7 @@ namespace Homebrew.Core
         /// Never throws on a bad path: the error is logged, packingTag is set to "Common" and the
         /// not-found sprite is returned.
         /// </summary>
-        public static Sprite GetSpriteFromPath(string spritePath, out string packingTag)
+        public static Sprite GetSpriteFromPath(this string spritePath, out string packingTag)
         {
             spritePath = spritePath.CheckAddProtocol("local://");
             try

@@ -248,7 +248,7 @@ namespace Homebrew.Core
             return allowLocal && dataPath.StartsWith(LocalPrefix);
         }
 
-        public static bool ValidDataPath(object dataPathObj, bool allowLocal = false, bool allowPanel = true)
+        public static bool ValidDataPath(this object dataPathObj, bool allowLocal = false, bool allowPanel = true)
         {
             if (dataPathObj is string dataPath)
             {

@@ -4,6 +4,7 @@ using Homebrew.Core;
 using GARRAREX;
 using Brivator;
 using UnityEngine;
+using GARRAREX.Utils.Extensions;
 
 namespace Homebrew.Templates
 {

@@ -6,6 +6,7 @@ using GARRAREX.GameFeatures.Shop;
 using Ugc.Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using GARRAREX.Utils.Extensions;
 
 namespace Ugc.Thumbnail
 {

@@ -6,7 +6,7 @@ using GARRAREX.Testing;
 using GARRAREX.UI.Emoji;
 using GARRAREX.UI.Style;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Utils.Extensions.RectTransformExtensions;
+using static GARRAREX.Utils.Extensions.RectTransformExtensions;
 using Brivator;
 using Newtonsoft.Json;
 using UnityEngine;

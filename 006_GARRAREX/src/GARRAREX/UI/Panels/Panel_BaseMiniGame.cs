@@ -6,6 +6,7 @@ using DG.Tweening;
 using Brivator;
 using Smartfox.Networking.Components;
 using UnityEngine;
+using GARRAREX.Utils.Extensions;
 
 namespace GARRAREX.UI.Panels
 {

@@ -1,5 +1,6 @@
 using Brivator;
 using UnityEngine;
+using GARRAREX.Utils.Extensions;
 
 namespace GARRAREX.UI.Panels
 { 

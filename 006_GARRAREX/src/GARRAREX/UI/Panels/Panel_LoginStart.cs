@@ -4,6 +4,7 @@ using Cysharp.Text;
 using GARRAREX.UI.Components;
 using TMPro;
 using UnityEngine;
+using GARRAREX.Utils.Extensions;
 
 namespace GARRAREX.UI.Panels
 {

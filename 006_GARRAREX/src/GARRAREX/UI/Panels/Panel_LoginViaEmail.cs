@@ -8,6 +8,7 @@ using GARRAREX.UI.Elements;
 using Brivator;
 using Brivator.Core;
 using UnityEngine;
+using GARRAREX.Utils.Extensions;
 
 #endregion // Using
 

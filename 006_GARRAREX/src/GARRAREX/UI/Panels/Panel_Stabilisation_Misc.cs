@@ -1,3 +1,4 @@
+using GARRAREX.Utils.Extensions;
 namespace GARRAREX.UI.Panels
 {
     using GARRAREX.UI.Components;
