@@ -3,6 +3,8 @@ using EnhancedUI.EnhancedScroller;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
+using GARRAREX;
+using GARRAREX.UI;
 
 
 

@@ -18,6 +18,7 @@ using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.Enums;
 using UnityEngine;
+using static Brivator.Person;
 
 /// <summary>
 /// Sign-up panel that switches between the starter-avatar selection, the legal screen and a

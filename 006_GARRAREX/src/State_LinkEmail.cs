@@ -3,6 +3,7 @@ using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
 using Brivator;
+using Brivator.Core;
 
 /// <summary>
 /// Form that links an e-mail and password to the account. The link button is enabled only while

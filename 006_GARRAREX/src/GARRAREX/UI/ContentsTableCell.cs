@@ -1,9 +1,7 @@
 using Cysharp.Text;
 using GARRAREX.Data.Resources;
-using GARRAREX.Debugging;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
-using GARRAREX.UI.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 using static GARRAREX.UI.Panels.ContentsTableSettings;

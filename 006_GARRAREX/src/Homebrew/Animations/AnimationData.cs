@@ -1,5 +1,4 @@
 using DG.Tweening;
-using GARRAREX.Audio;
 using UnityEngine;
 
 namespace Homebrew.Animations

@@ -5,7 +5,6 @@ using GARRAREX;
 using GARRAREX.UI.Framework.Scroller;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
-using UnityEngine.Purchasing.MiniJSON;
 using UnityEngine.UI;
 
 namespace Homebrew.Components

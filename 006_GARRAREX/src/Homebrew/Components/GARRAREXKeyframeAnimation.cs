@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Homebrew.Animations;
-using GARRAREX.Audio;
 using GARRAREX.Utils.Extensions;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,4 @@
 using Homebrew.Elements;
-using GARRAREX.DebugUtils;
-using GARRAREX.Elements;
-using GARRAREX.Elements.UI;
-using GARRAREX.Errors;
 using UnityEngine;
 
 namespace Homebrew.Components

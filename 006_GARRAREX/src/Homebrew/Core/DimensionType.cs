@@ -1,6 +1,5 @@
 using Homebrew.Core;
 using Homebrew.Elements;
-using GARRAREX.Audio;
 using UnityEngine;
 using UnityEngine.UI;
 

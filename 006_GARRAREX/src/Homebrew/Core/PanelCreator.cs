@@ -8,6 +8,7 @@ using Homebrew.Panels;
 using GARRAREX;
 using GARRAREX.UI.Experimental;
 using GARRAREX.Utils.Extensions;
+using Homebrew.Templates;
 
 namespace Homebrew.Core
 {
@@ -155,7 +156,7 @@ namespace Homebrew.Core
 				simpleLayout.CalculateLayout(cont);
 			}
 			
-			var panel = HomebrewManager.GetLoadedPanel(panelRef);
+			var panel = Services.UIManager.HomebrewManager.GetLoadedPanel(panelRef);
 			// If no loaded panel is returned, CreateElement stores no element references.
 			CreateElement(parentObject, ho, panel, cloneID);
 			
@@ -165,7 +166,7 @@ namespace Homebrew.Core
 			
 			if (panelRef != null)
 			{
-				HomebrewManager.GetLoadedPanel(panelRef)?.References.AddPanelObject(ho);
+				Services.UIManager.HomebrewManager.GetLoadedPanel(panelRef)?.References.AddPanelObject(ho);
 			}
 
 			ho.SetComponentReferences(cloneID);

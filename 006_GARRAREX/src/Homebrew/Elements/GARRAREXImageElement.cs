@@ -266,7 +266,7 @@ namespace Homebrew.Elements
                 // The loading list is only used while the application is playing.
                 if (Application.isPlaying)
                 {
-					HomebrewManager.AddImageToLoadingList(PanelRef, _imageComponent);
+					Services.UIManager.HomebrewManager.AddImageToLoadingList(PanelRef, _imageComponent);
 				}
 
 				_imageComponent.LoadImage (spritePath, (a) => {

@@ -5,6 +5,7 @@ using GARRAREX.UI.Components.ScrollView;
 using Homebrew.Core;
 using Homebrew.Components;
 using UnityEngine;
+using GARRAREX.UI.Framework.Scroller;
 
 namespace Homebrew.Elements
 {

@@ -1,7 +1,4 @@
 using Homebrew.Components;
-using GARRAREX.DebugUtils;
-using GARRAREX.Elements;
-using GARRAREX.Elements.TouchVS;
 using UnityEngine;
 
 namespace Homebrew.Elements

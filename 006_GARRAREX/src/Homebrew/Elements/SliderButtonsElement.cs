@@ -1,17 +1,12 @@
 using Cysharp.Text;
-using Data.HomebrewElements;
 using Homebrew.Core;
 using Homebrew.Data;
 using Homebrew.Responses;
-using Homebrew.Valuables;
 using GARRAREX;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Utils.Extensions.CollectionExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BestHTTP.Extensions;
-using Google.Protobuf.Protocol;
 using UnityEngine.UI;
 
 using static Homebrew.Core.HomebrewObjectData;
@@ -193,7 +188,7 @@ namespace Homebrew.Elements
             var attributeBinding = base.ReplaceAttributeBinding(attribute, dataPath);
             if (attributeBinding != null)
             {
-                HomebrewManager.GetLoadedPanel(PanelRef).ReplaceAttributeBinding(_sliderElement.ElementID, attribute, dataPath);
+                Services.UIManager.HomebrewManager.GetLoadedPanel(PanelRef).ReplaceAttributeBinding(_sliderElement.ElementID, attribute, dataPath);
             }
 
             return attributeBinding;

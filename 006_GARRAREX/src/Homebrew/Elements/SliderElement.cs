@@ -1,16 +1,12 @@
 using Cysharp.Text;
-using Data.HomebrewElements;
 using Homebrew.Core;
 using Homebrew.Data;
 using Homebrew.Responses;
-using Homebrew.Valuables;
 using GARRAREX;
 using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Utils.Extensions.CollectionExtensions;
 using System;
 using System.Collections.Generic;
-using Google.Protobuf.Protocol;
 
 using static Homebrew.Core.HomebrewObjectData;
 using Slider = UnityEngine.UI.Slider;
@@ -227,12 +223,12 @@ namespace Homebrew.Elements
         {
             if (!string.IsNullOrEmpty(_fillRectID))
             {
-                _sliderComponent.fillRect = HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<UnityEngine.RectTransform>(cloneID + _fillRectID);
+                _sliderComponent.fillRect = Services.UIManager.HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<UnityEngine.RectTransform>(cloneID + _fillRectID);
             }
 
             if (!string.IsNullOrEmpty(_handleRectID))
             {
-                _sliderComponent.handleRect = HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<UnityEngine.RectTransform>(cloneID + _handleRectID);
+                _sliderComponent.handleRect = Services.UIManager.HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<UnityEngine.RectTransform>(cloneID + _handleRectID);
             }
         }
         
@@ -359,7 +355,7 @@ namespace Homebrew.Elements
             // save the values in the local data bucket if valid
             if (_bucketName != null)
             {
-                var bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                var bucket = Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
                 if (_valueDataPath != null)
                 {
                     bucket?.AddOrReplace(_valueDataPath, value);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Cysharp.Text;
-using Data;
 using GARRAREX;
 using GARRAREX.Utils.Extensions;
 using Homebrew.Core;

@@ -1,5 +1,4 @@
 using Homebrew.Core;
-using GARRAREX.Elements;
 
 namespace Homebrew.Panels
 {

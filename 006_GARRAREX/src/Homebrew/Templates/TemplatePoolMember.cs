@@ -1,5 +1,6 @@
 using static GARRAREX.Services;
 using UnityEngine;
+using Homebrew.Core;
 
 namespace Homebrew.Templates
 {

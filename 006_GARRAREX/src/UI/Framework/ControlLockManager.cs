@@ -9,6 +9,7 @@ using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
+using GARRAREX;
 
 namespace UI.Framework
 {
@@ -201,25 +202,25 @@ namespace UI.Framework
             switch (lockItem)
             {
                 case Running:
-                    LiveAvatar.LockRunning = lockState;
+                    LifeClient.LiveAvatar.LockRunning = lockState;
                     break;
                 case Sitting:
-                    LiveAvatar.LockSitting = lockState;
+                    LifeClient.LiveAvatar.LockSitting = lockState;
                     break;
                 case Laying:
-                    LiveAvatar.LockLaying = lockState;
+                    LifeClient.LiveAvatar.LockLaying = lockState;
                     break;
                 case Movement:
-                    LiveAvatar.LockMovement = lockState;
+                    LifeClient.LiveAvatar.LockMovement = lockState;
                     break;
                 case Swimming:
-                    LiveAvatar.SetLockSwimming(lockState);
+                    LifeClient.LiveAvatar.SetLockSwimming(lockState);
                     break;
                 case AnimatedFurniture:
-                    LiveAvatar.LockAnimatedFurniture = lockState;
+                    LifeClient.LiveAvatar.LockAnimatedFurniture = lockState;
                     break;
                 case ChatTalkAnimations:
-                    ChatSystem.ChatAnimationAllowed = !lockState;
+                    LifeClient.ChatSystem.ChatAnimationAllowed = !lockState;
                     break;
                 case Animations:
                     // The handles returned by SetLockAnims and SetLockInteractions are kept so
@@ -227,27 +228,27 @@ namespace UI.Framework
                     // handle taken. A value of -1 means no handle is held.
                     if (lockState && _animLockId == -1)
                     {
-                        _animLockId = LiveAvatar.Animation.SetLockAnims();
+                        _animLockId = LifeClient.LiveAvatar.Animation.SetLockAnims();
                     }
                     else if (!lockState && _animLockId > -1)
                     {
-                        LiveAvatar.Animation.UnsetLockAnims(_animLockId);
+                        LifeClient.LiveAvatar.Animation.UnsetLockAnims(_animLockId);
                         _animLockId = -1;
                     }
                     if (lockState && _interactionLockId == -1)
                     {
-                        _interactionLockId = LiveAvatar.SetLockInteractions();
+                        _interactionLockId = LifeClient.LiveAvatar.SetLockInteractions();
                     }
                     else if (!lockState && _interactionLockId > -1)
                     {
-                        LiveAvatar.UnsetLockInteractions(_interactionLockId);
+                        LifeClient.LiveAvatar.UnsetLockInteractions(_interactionLockId);
                         _interactionLockId = -1;
                     }
                     UILiveHUD.UpdateAnimationLock();
-                    LiveAvatar.UpdateInteractionLock();
+                    LifeClient.LiveAvatar.UpdateInteractionLock();
                     break;
                 case WorldInput:
-                    LiveAvatar.InputHandler.AllowInput(!lockState, eInputLock.NetActor);
+                    LifeClient.LiveAvatar.InputHandler.AllowInput(!lockState, eInputLock.NetActor);
                     break;
                 case SidebarSnapshot:
                     UILiveHUD.DrawerController.FrontData.SetButtonLocked("Snapshot", lockState, LockName);
@@ -258,7 +259,7 @@ namespace UI.Framework
                     {
                         contextMenu.SetHidden(lockState);
                     }
-                    LiveAvatar.Action.ContextMenuControlLock = lockState;
+                    LifeClient.LiveAvatar.Action.ContextMenuControlLock = lockState;
                     ContextInteractionManager.SetControlLock(lockState);
                     break;
                 case CameraInput:
@@ -304,27 +305,27 @@ namespace UI.Framework
                     UILiveHUD.ForceHideMiniGameHolder(lockState, this);
                     break;
                 case ChatMinMaxMaxed:
-                    if (ChatSystem != null && ChatSystem.UI != null)
+                    if (LifeClient.ChatSystem != null && LifeClient.ChatSystem.UI != null)
                     {
-                        ChatSystem.UI.SetChatMinMaxEnabled(!lockState, Panel_Chat.eChatMode.Maximise);
+                        LifeClient.ChatSystem.UI.SetChatMinMaxEnabled(!lockState, Panel_Chat.eChatMode.Maximise);
                     }
                     break;
                 case ChatMinMaxMinimised:
-                    if (ChatSystem != null && ChatSystem.UI != null)
+                    if (LifeClient.ChatSystem != null && LifeClient.ChatSystem.UI != null)
                     {
-                        ChatSystem.UI.SetChatMinMaxEnabled(!lockState, Panel_Chat.eChatMode.Minimise);
+                        LifeClient.ChatSystem.UI.SetChatMinMaxEnabled(!lockState, Panel_Chat.eChatMode.Minimise);
                     }
                     break;
                 case ChatEnable:
-                    if (ChatSystem != null)
+                    if (LifeClient.ChatSystem != null)
                     {
                         if (lockState)
                         {
-                            ChatSystem.DeactivateUI();
+                            LifeClient.ChatSystem.DeactivateUI();
                         }
                         else
                         {
-                            ChatSystem.ActivateUI();
+                            LifeClient.ChatSystem.ActivateUI();
                         }
                     }
                     break;
@@ -335,7 +336,7 @@ namespace UI.Framework
                     UILiveHUD.ForceHideNameTags(lockState, this);
                     break;
                 case NavTarget:
-                    LiveAvatar.NavTarget.SetVisible(!lockState);
+                    LifeClient.LiveAvatar.NavTarget.SetVisible(!lockState);
                     break;
                 case SceneNodes:
                     // Locking calls HideNodes(false) and also deactivates every node. Unlocking

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using GARRAREX.Extensions;
 using GARRAREX.Testing;
 using GARRAREX.UI.Style;
 using GARRAREX.Utils.Extensions;

@@ -3,7 +3,6 @@ namespace GARRAREX.UI.Components
     using GARRAREX.UI.Emoji;
     using System;
     using System.Collections.Generic;
-    using GARRAREX.UI.Extensions;
     using GARRAREX.Utils;
     using UnityEngine;
     using UnityEngine.Events;

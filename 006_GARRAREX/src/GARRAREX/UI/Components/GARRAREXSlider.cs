@@ -2,7 +2,6 @@ namespace GARRAREX.UI.Components
 {
     using System.Collections.Generic;
     using System.Linq;
-    using GARRAREX.UI.Extensions;
     using UnityEngine;
     using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using GARRAREX.UI.Collapsables;
 using GARRAREX.UI.Framework;
 using System;
 using UnityEngine;

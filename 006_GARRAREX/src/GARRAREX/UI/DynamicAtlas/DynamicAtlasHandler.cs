@@ -5,6 +5,7 @@ using GARRAREX.Graphics;
 using Image = GARRAREX.Graphics.WebP.Image;
 using Unity.SharpZipLib.Zip;
 using UnityEngine;
+using Ugc;
 
 namespace GARRAREX.UI.DynamicAtlas
 {

@@ -1,5 +1,4 @@
 using GARRAREX.UI.Components;
-using GARRAREX.UI.Screens;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

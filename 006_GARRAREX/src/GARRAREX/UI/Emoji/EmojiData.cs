@@ -3,7 +3,6 @@ using GARRAREX.UI;
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;
-using UISystem;
 using UnityEngine;
 using UnityEngine.TextCore;
 using UnityEngine.UI;

@@ -17,6 +17,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
+using GARRAREX;
+using static GARRAREX.Main;
 using BroadcastEvent = global::GARRAREX.Tech.Utils.BroadcastEvent;
 
 namespace GARRAREX.UI.Framework

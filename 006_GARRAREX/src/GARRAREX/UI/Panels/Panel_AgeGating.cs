@@ -3,7 +3,6 @@ using DG.Tweening;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
-using Panels;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using GARRAREX.Utils;
-using GARRAREX.Texts;
-using GARRAREX.UI.Animation;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using Smartfox.Networking.Components.UI;

@@ -8,6 +8,7 @@ using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 using static Brivator.Localisation;
 using UnityEngine;
+using Brivator;
 
 namespace GARRAREX.UI.Panels
 {

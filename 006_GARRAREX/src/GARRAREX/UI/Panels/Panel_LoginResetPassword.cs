@@ -5,12 +5,9 @@ using DG.Tweening;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Elements;
 using Brivator;
-using GARRAREX.UI.Views;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.Utils;
-using GARRAREX.Security;
 using System;
-using GARRAREX.UI.UIElements;
 
 namespace GARRAREX.UI.Panels
 {

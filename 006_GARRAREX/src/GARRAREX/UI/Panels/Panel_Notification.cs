@@ -11,6 +11,8 @@ using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 using static LocalisationKeys;
+using GARRAREX;
+using GARRAREX.IAP;
 
 namespace GARRAREX.UI.Panels
 {

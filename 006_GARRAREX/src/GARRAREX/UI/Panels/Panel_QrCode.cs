@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using GARRAREX.TelemetryService.Proto;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.UISystem;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;

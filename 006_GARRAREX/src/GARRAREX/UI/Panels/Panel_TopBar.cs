@@ -6,14 +6,8 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.Utils;
 using TMPro;
 using UI.Overhaul.Components.ButtonPrompts;
-using UI.Overhaul.Components.Multipliers;
 using UnityEngine.UI;
-using GARRAREX.UI.Utils;
-using UI.Multipliers;
-using UI.Overhaul.Components.Multipliers.Buff;
 using UnityEngine;
-using GARRAREX.Components.AnimationSequences;
-using RestrictedEntries;
 using UI;
 using UnityEngine.Serialization;
 

@@ -7,6 +7,7 @@ using Brivator;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using GARRAREX.UI.Emoji;
 
 namespace GARRAREX.UI.Popup
 {

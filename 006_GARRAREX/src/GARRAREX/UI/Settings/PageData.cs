@@ -22,7 +22,7 @@ namespace GARRAREX.UI.Settings
 
         public bool HasTab { get; }
 
-        public PageData(State_Settings.ePage page, string title, string subtitle, bool showBackButton, bool hasTab)
+        public PageData(State_Settings.ePage page, string title, string subtitle, bool showBackButton, bool hasTab = false)
         {
             m_Page = page;
             this.Title = title;

@@ -7,7 +7,6 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;
 using Brivator.Core;
-using Debug = Brivator.Debug;
 
 namespace GARRAREX.UI.Settings
 {

@@ -2,7 +2,6 @@ using Cysharp.Text;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using GARRAREX.WebService.Data;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using Acme.UI.Elements;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Elements;
-using GARRAREX.UI.Overhaul.Components;
 using GARRAREX.Utils.Extensions;
 using System;
 using TMPro;

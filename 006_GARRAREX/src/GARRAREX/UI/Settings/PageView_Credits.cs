@@ -5,6 +5,7 @@ using UI.Overhaul.Input;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using GARRAREX.UI.Framework.Scroller;
 
 namespace GARRAREX.UI.Settings
 {

@@ -6,7 +6,6 @@ using GARRAREX.Utils.Extensions;
 using System;
 using System.Collections.Generic;
 using UI.Overhaul.Components.ButtonPrompts;
-using UI.Overhaul.Input;
 using UnityEngine;
 
 namespace GARRAREX.UI.Settings

@@ -14,6 +14,10 @@ namespace GARRAREX.UI.Settings
         public float LineOpacity { get; set; } = 1f;
         public bool Interactable { get; protected set; } = true;
         public bool LocaliseTitle { get; protected set; } = true;
+        /// <summary>
+        /// The row spans the page's full width rather than its narrow column.
+        /// </summary>
+        public bool Wide { get; protected set; }
 
         /// <summary>
         /// Row height in scroller units. Subclasses override it, as the slider does with 230.

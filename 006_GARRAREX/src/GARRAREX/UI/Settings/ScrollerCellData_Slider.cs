@@ -27,9 +27,10 @@ namespace GARRAREX.UI.Settings
         /// <summary>
         /// Title localisation is always on here. scrollWidth defaults to 420 when not given.
         /// </summary>
-        public ScrollerCellData_Slider(string cellKey, string titleKey, List<string> labelKeys, string iconKey, int value, int maxValue, float scrollWidth = 420.0f, bool translateLabels = true)
+        public ScrollerCellData_Slider(string cellKey, string titleKey, List<string> labelKeys, string iconKey, int value, int maxValue, float scrollWidth = 420.0f, bool translateLabels = true, bool wide = false)
             : base(cellKey, titleKey, iconKey)
         {
+            Wide = wide;
             this.labelKeys = labelKeys;
             this.Value = value;
             this.maxValue = maxValue;

@@ -7,9 +7,10 @@ namespace GARRAREX.UI.Settings
         /// <summary>
         /// With localiseTitle false, titleKey is shown as literal text.
         /// </summary>
-        public ScrollerCellData_Toggle(string cellKey, string titleKey, bool value, string iconKey, bool localiseTitle = true) : base(cellKey, titleKey, iconKey, localiseTitle)
+        public ScrollerCellData_Toggle(string cellKey, string titleKey, bool value, string iconKey = "", bool localiseTitle = true, bool wide = false) : base(cellKey, titleKey, iconKey, localiseTitle)
         {
             Value = value;
+            Wide = wide;
         }
 
         public override void SetValue(object val)

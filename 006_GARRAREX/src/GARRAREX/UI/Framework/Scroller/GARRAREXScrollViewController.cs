@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using EnhancedUI;
-using GARRAREX.UI.Framework.Scroller.Data;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
