@@ -57,6 +57,20 @@ public static class PopupController
 	/// <summary>
 	/// A message in the newer white style; a protected popup survives UIManager.DestroyAll.
 	/// </summary>
+	/// <summary>
+	/// A message popup in the given theme whose button labels are given rather than taken from the
+	/// button type.
+	/// </summary>
+	public static Panel_Popup ShowMessageNew(PopupDataFactory.eButtonType buttonType, PopupData.Style.eTheme theme, string title, string body,
+		string rightButtonText, Action rightButtonCallback, string leftButtonText, Action leftButtonCallback)
+	{
+		PopupData data = PopupDataFactory.GetMessage(title, body,
+			string.IsNullOrEmpty(rightButtonText) ? PopupDataFactory.GetButtonTextFromType(buttonType, true) : rightButtonText, rightButtonCallback,
+			string.IsNullOrEmpty(leftButtonText) ? PopupDataFactory.GetButtonTextFromType(buttonType, false) : leftButtonText, leftButtonCallback);
+		data.VisualStyle = theme;
+		return Show(data);
+	}
+
 	public static Panel_Popup ShowMessageNew(PopupDataFactory.eButtonType buttonType, string title, string body,
 		Action rightButtonCallback = null, Action leftButtonCallback = null, bool coloredButton = false, bool isProtected = false)
 	{

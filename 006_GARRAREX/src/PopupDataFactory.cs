@@ -1364,7 +1364,7 @@ public class PopupDataFactory
     /// TwoButtonCustom and any unlisted value return empty for both sides. Example: CancelRetry
     /// gives right "Retry" and left Cancel.
     /// </summary>
-    public static string GetButtonTextFromType(eButtonType buttonType, bool right)
+    public static string GetButtonTextFromType(eButtonType buttonType, bool right = false)
     {
         switch (buttonType)
         {

@@ -69,9 +69,9 @@ public class SelectableScrollCell<T> : EnhancedScrollerCellView
                 
                 // When Load returns true, the default picture shows at once. A later download
                 // callback can still replace it.
-                if (ProfileImgManager.Load(this, m_CurrentSouqaId, OnProfilePictureDownloadedCallback, ProfileImgData.eSize.x128))
+                if (GARRAREX.Services.ProfileImgManager.Load(this, m_CurrentSouqaId, OnProfilePictureDownloadedCallback, ProfileImgData.eSize.x128))
                 {
-                    OnProfilePictureDownloadedCallback(m_CurrentSouqaId, ProfileImgManager.GetDefaultPicture());
+                    OnProfilePictureDownloadedCallback(m_CurrentSouqaId, GARRAREX.Services.ProfileImgManager.GetDefaultPicture());
                 }
             }
         }
@@ -122,7 +122,7 @@ public class SelectableScrollCell<T> : EnhancedScrollerCellView
         // A null texture always falls back to the default picture, whichever id it was for.
         if (texture == null)
         {
-            m_ImgPicture.SetTexture(ProfileImgManager.GetDefaultPicture());
+            m_ImgPicture.SetTexture(GARRAREX.Services.ProfileImgManager.GetDefaultPicture());
             m_ImgPicture.gameObject.SetActive(true);
             return;
         }
@@ -141,7 +141,7 @@ public class SelectableScrollCell<T> : EnhancedScrollerCellView
         {
             if (!string.IsNullOrEmpty(m_CurrentSouqaId))
             {
-                ProfileImgManager.Unload(this, m_CurrentSouqaId, OnProfilePictureDownloadedCallback);
+                GARRAREX.Services.ProfileImgManager.Unload(this, m_CurrentSouqaId, OnProfilePictureDownloadedCallback);
                 m_CurrentSouqaId = string.Empty;
             }
 

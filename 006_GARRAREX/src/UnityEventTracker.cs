@@ -18,6 +18,19 @@ public class UnityEventTracker<TEvent> where TEvent : UnityEvent
 		Event.AddListener(call);
 	}
 
+	/// <summary>
+	/// With unique, a call already listening is removed first, so it is never added twice.
+	/// </summary>
+	public void AddListener(UnityAction call, bool unique)
+	{
+		if (unique)
+		{
+			Event.RemoveListener(call);
+		}
+
+		Event.AddListener(call);
+	}
+
 	public void RemoveListener(UnityAction call)
 	{
 		Event.RemoveListener(call);
@@ -48,6 +61,19 @@ public class UnityEventTracker<TEvent, T> where TEvent : UnityEvent<T>
 
 	public void AddListener(UnityAction<T> call)
 	{
+		Event.AddListener(call);
+	}
+
+	/// <summary>
+	/// With unique, a call already listening is removed first, so it is never added twice.
+	/// </summary>
+	public void AddListener(UnityAction<T> call, bool unique)
+	{
+		if (unique)
+		{
+			Event.RemoveListener(call);
+		}
+
 		Event.AddListener(call);
 	}
 

@@ -248,7 +248,7 @@ namespace Brivator
 			return NewMailLiteDB.UnreadCount(mailType == UserMailRecord.MailType.All ? UserMailRecord.MailType.All : mailType);
 		}
 		
-		public void DisplayFeatureDisabledPopup(Action onClosePressed)
+		public void DisplayFeatureDisabledPopup(Action onClosePressed = null)
 		{
 			//Maintenace or error message
 			var popupData = PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.Confirm, string.Empty,

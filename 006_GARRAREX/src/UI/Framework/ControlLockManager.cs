@@ -150,7 +150,7 @@ namespace UI.Framework
         /// </summary>
         private async UniTask TopBarCheck(string lockItem, string owner)
         {
-            await UniTask.WaitWhile(() => UIManager.TopBarManager.Current != TopBarManager.Type.None && Main.AreaState != Main.eAreaState.PLAYING);
+            await UniTask.WaitWhile(() => UIManager.TopBarManager.Current != TopBarManager.Type.None && Services.Main.AreaState != GARRAREX.Main.eAreaState.PLAYING);
             if (_lockOwnerMap.TryGetValue(lockItem, out var ownerList) && ownerList.Contains(owner))
             {
                 SetControlLock(lockItem, true);
@@ -202,25 +202,25 @@ namespace UI.Framework
             switch (lockItem)
             {
                 case Running:
-                    LifeClient.LiveAvatar.LockRunning = lockState;
+                    Services.LifeClient.LiveAvatar.LockRunning = lockState;
                     break;
                 case Sitting:
-                    LifeClient.LiveAvatar.LockSitting = lockState;
+                    Services.LifeClient.LiveAvatar.LockSitting = lockState;
                     break;
                 case Laying:
-                    LifeClient.LiveAvatar.LockLaying = lockState;
+                    Services.LifeClient.LiveAvatar.LockLaying = lockState;
                     break;
                 case Movement:
-                    LifeClient.LiveAvatar.LockMovement = lockState;
+                    Services.LifeClient.LiveAvatar.LockMovement = lockState;
                     break;
                 case Swimming:
-                    LifeClient.LiveAvatar.SetLockSwimming(lockState);
+                    Services.LifeClient.LiveAvatar.SetLockSwimming(lockState);
                     break;
                 case AnimatedFurniture:
-                    LifeClient.LiveAvatar.LockAnimatedFurniture = lockState;
+                    Services.LifeClient.LiveAvatar.LockAnimatedFurniture = lockState;
                     break;
                 case ChatTalkAnimations:
-                    LifeClient.ChatSystem.ChatAnimationAllowed = !lockState;
+                    Services.LifeClient.ChatSystem.ChatAnimationAllowed = !lockState;
                     break;
                 case Animations:
                     // The handles returned by SetLockAnims and SetLockInteractions are kept so
@@ -228,30 +228,30 @@ namespace UI.Framework
                     // handle taken. A value of -1 means no handle is held.
                     if (lockState && _animLockId == -1)
                     {
-                        _animLockId = LifeClient.LiveAvatar.Animation.SetLockAnims();
+                        _animLockId = Services.LifeClient.LiveAvatar.Animation.SetLockAnims();
                     }
                     else if (!lockState && _animLockId > -1)
                     {
-                        LifeClient.LiveAvatar.Animation.UnsetLockAnims(_animLockId);
+                        Services.LifeClient.LiveAvatar.Animation.UnsetLockAnims(_animLockId);
                         _animLockId = -1;
                     }
                     if (lockState && _interactionLockId == -1)
                     {
-                        _interactionLockId = LifeClient.LiveAvatar.SetLockInteractions();
+                        _interactionLockId = Services.LifeClient.LiveAvatar.SetLockInteractions();
                     }
                     else if (!lockState && _interactionLockId > -1)
                     {
-                        LifeClient.LiveAvatar.UnsetLockInteractions(_interactionLockId);
+                        Services.LifeClient.LiveAvatar.UnsetLockInteractions(_interactionLockId);
                         _interactionLockId = -1;
                     }
-                    UILiveHUD.UpdateAnimationLock();
-                    LifeClient.LiveAvatar.UpdateInteractionLock();
+                    Services.UILiveHUD.UpdateAnimationLock();
+                    Services.LifeClient.LiveAvatar.UpdateInteractionLock();
                     break;
                 case WorldInput:
-                    LifeClient.LiveAvatar.InputHandler.AllowInput(!lockState, eInputLock.NetActor);
+                    Services.LifeClient.LiveAvatar.InputHandler.AllowInput(!lockState, eInputLock.NetActor);
                     break;
                 case SidebarSnapshot:
-                    UILiveHUD.DrawerController.FrontData.SetButtonLocked("Snapshot", lockState, LockName);
+                    Services.UILiveHUD.DrawerController.FrontData.SetButtonLocked("Snapshot", lockState, LockName);
                     break;
                 case ContextMenu:
                     var contextMenu = UIManager.Get<Panel_ContextMenu>();
@@ -259,8 +259,8 @@ namespace UI.Framework
                     {
                         contextMenu.SetHidden(lockState);
                     }
-                    LifeClient.LiveAvatar.Action.ContextMenuControlLock = lockState;
-                    ContextInteractionManager.SetControlLock(lockState);
+                    Services.LifeClient.LiveAvatar.Action.ContextMenuControlLock = lockState;
+                    Services.ContextInteractionManager.SetControlLock(lockState);
                     break;
                 case CameraInput:
                     var cameraOrbit = CameraManager.GetFallbackLiveCameraPhysical().GetCameraOrbit();
@@ -293,7 +293,7 @@ namespace UI.Framework
                     Brivator.ChallengeManager.LockChallengePopups = lockState;
                     break;
                 case HudSideButtons:
-                    UILiveHUD.OverrideLiveDrawerVisibility(!lockState, LockName);
+                    Services.UILiveHUD.OverrideLiveDrawerVisibility(!lockState, LockName);
                     break;
                 case HudTopButtons:
                     UIManager.TopBarManager.ToggleAllInteractability(!lockState);
@@ -302,41 +302,41 @@ namespace UI.Framework
                     UIManager.TopBarManager.ToggleVisiblity("top_bar", !lockState);
                     break;
                 case HudMinigame:
-                    UILiveHUD.ForceHideMiniGameHolder(lockState, this);
+                    Services.UILiveHUD.ForceHideMiniGameHolder(lockState, this);
                     break;
                 case ChatMinMaxMaxed:
-                    if (LifeClient.ChatSystem != null && LifeClient.ChatSystem.UI != null)
+                    if (Services.LifeClient.ChatSystem != null && Services.LifeClient.ChatSystem.UI != null)
                     {
-                        LifeClient.ChatSystem.UI.SetChatMinMaxEnabled(!lockState, Panel_Chat.eChatMode.Maximise);
+                        Services.LifeClient.ChatSystem.UI.SetChatMinMaxEnabled(!lockState, Panel_Chat.eChatMode.Maximise);
                     }
                     break;
                 case ChatMinMaxMinimised:
-                    if (LifeClient.ChatSystem != null && LifeClient.ChatSystem.UI != null)
+                    if (Services.LifeClient.ChatSystem != null && Services.LifeClient.ChatSystem.UI != null)
                     {
-                        LifeClient.ChatSystem.UI.SetChatMinMaxEnabled(!lockState, Panel_Chat.eChatMode.Minimise);
+                        Services.LifeClient.ChatSystem.UI.SetChatMinMaxEnabled(!lockState, Panel_Chat.eChatMode.Minimise);
                     }
                     break;
                 case ChatEnable:
-                    if (LifeClient.ChatSystem != null)
+                    if (Services.LifeClient.ChatSystem != null)
                     {
                         if (lockState)
                         {
-                            LifeClient.ChatSystem.DeactivateUI();
+                            Services.LifeClient.ChatSystem.DeactivateUI();
                         }
                         else
                         {
-                            LifeClient.ChatSystem.ActivateUI();
+                            Services.LifeClient.ChatSystem.ActivateUI();
                         }
                     }
                     break;
                 case Minigame:
-                    Main.AppState = lockState ? Main.eAppState.MINIGAME : Main.eAppState.PRELOADING;
+                    Services.Main.AppState = lockState ? GARRAREX.Main.eAppState.MINIGAME : GARRAREX.Main.eAppState.PRELOADING;
                     break;
                 case NameTag:
-                    UILiveHUD.ForceHideNameTags(lockState, this);
+                    Services.UILiveHUD.ForceHideNameTags(lockState, this);
                     break;
                 case NavTarget:
-                    LifeClient.LiveAvatar.NavTarget.SetVisible(!lockState);
+                    Services.LifeClient.LiveAvatar.NavTarget.SetVisible(!lockState);
                     break;
                 case SceneNodes:
                     // Locking calls HideNodes(false) and also deactivates every node. Unlocking
@@ -379,7 +379,7 @@ namespace UI.Framework
                                 // and changes nothing.
                                 if (Enum.TryParse(param, true, out AvakinInteractionEvent.State result))
                                 {
-                                    InteractionManager.SetInteractionLocked(result, lockState, LockName);
+                                    Services.InteractionManager.SetInteractionLocked(result, lockState, LockName);
                                 }
                                 else
                                 {
@@ -387,7 +387,7 @@ namespace UI.Framework
                                 }
                                 break;
                             case SidebarFront:
-                                UILiveHUD.DrawerController.FrontData.SetButtonLocked(param, lockState, LockName);
+                                Services.UILiveHUD.DrawerController.FrontData.SetButtonLocked(param, lockState, LockName);
                                 break;
                             case TopBarButton:
                                 // An unrecognised button name is passed over without a log.
@@ -405,7 +405,7 @@ namespace UI.Framework
                     {
                         if (lockItem.StartsWith("sidebar_front_"))
                         {
-                            UILiveHUD.DrawerController.FrontData.SetButtonLocked(lockItem.Remove(0, 14), lockState, LockName);
+                            Services.UILiveHUD.DrawerController.FrontData.SetButtonLocked(lockItem.Remove(0, 14), lockState, LockName);
                         }
                     }
                     break;

@@ -38,9 +38,9 @@ namespace UI.Framework
             _interactionsLock = GARRAREX.Services.LifeClient.LiveAvatar.SetLockInteractions();
             GARRAREX.Services.LifeClient.LiveAvatar.UpdateInteractionLock();
 
-            if (Ref.UIInteractionHUD.Exists && (UIInteractionHUD.CurrentContext == UIInteractionHUD.eContextView.PATHING ||
-                                            UIInteractionHUD.CurrentContext == UIInteractionHUD.eContextView.WAITING_RECEIVER ||
-                                            UIInteractionHUD.CurrentContext == UIInteractionHUD.eContextView.WAITING_SENDER ))
+            if (Ref.UIInteractionHUD.Exists && (UIInteractionHUD.CurrentContext == GARRAREX.UIInteractionHUD.eContextView.PATHING ||
+                                            UIInteractionHUD.CurrentContext == GARRAREX.UIInteractionHUD.eContextView.WAITING_RECEIVER ||
+                                            UIInteractionHUD.CurrentContext == GARRAREX.UIInteractionHUD.eContextView.WAITING_SENDER ))
             {
                 UIInteractionHUD.OnCancelClick();
             }

@@ -1,9 +1,9 @@
 using DarkTonic.MasterAudio;
-using ForgeNet.UI.Button;
 using GARRAREX.Utils;
 using GARRAREX.Web.Rest.Message;
 using UnityEngine;
 using UnityEngine.UI;
+using GARRAREX.UI.Components;
 
 namespace GARRAREX.UI.Panels
 {

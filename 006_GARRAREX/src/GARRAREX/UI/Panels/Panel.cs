@@ -200,7 +200,7 @@ namespace GARRAREX.UI.Panels
             showingEvent?.Invoke(this, showAnimation);
         }
 
-        public void Hide(bool showAnimation, bool shouldDestroy)
+        public void Hide(bool showAnimation = true, bool shouldDestroy = false)
         {
             LogService.Log($"Toggling Panel [Hide] : {name}");
 

@@ -541,7 +541,7 @@ namespace GARRAREX.UI.Settings
 			switch( val )
 			{
 				case "google":
-					Panel.StartCoroutine( GoogleAccess.LinkAccountCoroutine( AccountLinkingCoroutineCallback ) );
+					Panel.StartCoroutine( Services.GoogleAccess.LinkAccountCoroutine( AccountLinkingCoroutineCallback ) );
 					break;
 
 				case "ios":

@@ -52,7 +52,7 @@ namespace GARRAREX.UI.Settings
             SetInteractability(data.Interactable);
             SetBottomLineOpacity(data.LineOpacity);
         }
-        public virtual void SetTitle(string title, bool LocaliseTitle)
+        public virtual void SetTitle(string title, bool LocaliseTitle = true)
         {
             if (LocaliseTitle)
             {

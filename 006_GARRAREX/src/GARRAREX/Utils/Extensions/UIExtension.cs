@@ -19,6 +19,14 @@ namespace GARRAREX.Utils.Extensions
 		}
 
 		/// <summary>
+		/// Invokes an engine event that may be unset: a null event does nothing.
+		/// </summary>
+		public static void AttemptInvoke(this UnityEngine.Events.UnityEvent unityEvent)
+		{
+			unityEvent?.Invoke();
+		}
+
+		/// <summary>
 		/// Places the object's rect at (x, y) from its anchor with the given size; an object
 		/// without a RectTransform is left as it is.
 		/// </summary>

@@ -31,7 +31,7 @@ namespace UI.Overhaul.Components.ButtonPrompts
         [SerializeField] private bool m_WorkWhenHidden;
 
         private LibraryPrompt         m_Prompt;
-        private Panel                 m_OwningPanel;
+        private GARRAREX.UI.Panels.Panel                 m_OwningPanel;
         private GraphicRaycaster      m_Raycaster;
         private EventSystem           m_EventSystem;
         private RectTransform         m_ParentRectTransform;
@@ -141,13 +141,13 @@ namespace UI.Overhaul.Components.ButtonPrompts
             OnDisplayPromptsChanged(show);
         }
 
-        private Panel GetMyParentPanel()
+        private GARRAREX.UI.Panels.Panel GetMyParentPanel()
         {
             // Starts at this object itself, so a Panel on the same object wins. Returns null if no
             // ancestor has one.
             for (var tranXForm = this.transform ; tranXForm != null; tranXForm = tranXForm.parent)
             {
-                var result = tranXForm.gameObject.GetComponent<Panel>();
+                var result = tranXForm.gameObject.GetComponent<GARRAREX.UI.Panels.Panel>();
                 if( result != null )
                 {
                     return result;
