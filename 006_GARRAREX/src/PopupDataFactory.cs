@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GARRAREX;
-using GARRAREX.Localisation;
-using GARRAREX.LocalisationStore;
 using GARRAREX.UI.Panels;
 using static GARRAREX.Services;
 using UnityEngine;
@@ -950,7 +948,7 @@ public class PopupDataFactory
         IDictionary<string, System.Object> popupParams,
         Action<string, IDictionary<string, object>> lLocalEventHandler = null)
         {
-            UI.Panels.Panel_PurchaseItem panelPurchase = UIManager.Push<UI.Panels.Panel_PurchaseItem>(null, eShowType.SHOW, UI.Panels.eLetterboxStyle.NONE, "");
+            GARRAREX.UI.Panels.Panel_PurchaseItem panelPurchase = UIManager.Push<GARRAREX.UI.Panels.Panel_PurchaseItem>(null, eShowType.SHOW, GARRAREX.UI.Panels.eLetterboxStyle.NONE, "");
 
             int price = 0;
             ShopItem.Types.eCostType costType = ShopItem.Types.eCostType.Free;
@@ -1046,7 +1044,7 @@ public class PopupDataFactory
         IDictionary<string, System.Object> popupParams,
         Action<string, IDictionary<string, object>> lLocalEventHandler = null)
     {
-        UI.Panels.Panel_AwardItem panel = UIManager.Push<UI.Panels.Panel_AwardItem>(null, eShowType.SHOW, UI.Panels.eLetterboxStyle.NONE, "");
+        GARRAREX.UI.Panels.Panel_AwardItem panel = UIManager.Push<GARRAREX.UI.Panels.Panel_AwardItem>(null, eShowType.SHOW, GARRAREX.UI.Panels.eLetterboxStyle.NONE, "");
         panel.Initialise(popupParams);
         return null;
     }

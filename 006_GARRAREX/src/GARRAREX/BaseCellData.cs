@@ -1,3 +1,4 @@
+using System;
 using GARRAREX.UI;
 
 namespace GARRAREX
@@ -14,11 +15,31 @@ namespace GARRAREX
 
 		public float CellSize { get; set; }
 
+		/// <summary>
+		/// Whether the row shows as selected; the cell reads it whenever it is filled.
+		/// </summary>
+		public bool Selected { get; private set; }
+
+		/// <summary>
+		/// Called with this data when its cell is pressed.
+		/// </summary>
+		public Action<BaseCellData> OnPressed;
+
 		public BaseCellData(string id, float cellSize, string cellIdentifier)
 		{
 			Id = id;
 			CellSize = cellSize;
 			CellIdentifier = cellIdentifier;
+		}
+
+		public void SetSelected(bool selected)
+		{
+			Selected = selected;
+		}
+
+		public void TriggerPress()
+		{
+			OnPressed?.Invoke(this);
 		}
 	}
 }

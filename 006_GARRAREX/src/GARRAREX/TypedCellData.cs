@@ -45,5 +45,13 @@ namespace GARRAREX
 		{
 			Data = data;
 		}
+
+		/// <summary>
+		/// What the cell calls when pressed: hands the value to OnPressed.
+		/// </summary>
+		public void TriggerPress()
+		{
+			OnPressed?.Invoke(Data);
+		}
 	}
 }

@@ -586,7 +586,7 @@ namespace Homebrew.Core
             if (templateData.ContainsKey("Height"))
             {
                 HelperFunctions.ParseDimensionData(templateData["Height"], out DimensionType heightType, out float height);
-                if (heightType == DimensionType.Value)
+                if (heightType == DimensionType.FixedValue)
                 {
                     templateSize.y = height;
                 }
@@ -599,7 +599,7 @@ namespace Homebrew.Core
             if (templateData.ContainsKey("Width"))
             {
                 HelperFunctions.ParseDimensionData(templateData["Width"], out DimensionType widthType, out float width);
-                if (widthType == DimensionType.Value)
+                if (widthType == DimensionType.FixedValue)
                 {
                     templateSize.x = width;
                 }

@@ -153,6 +153,8 @@ namespace GARRAREX.UI.Components
 			Sprite,
 			SVG,
 			RawTexture,
+			// The render type an image starts with.
+			Default = Sprite,
 		}
 
 		public enum eSlicedFillMethod

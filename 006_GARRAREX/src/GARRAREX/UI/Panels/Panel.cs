@@ -192,6 +192,27 @@ namespace GARRAREX.UI.Panels
             m_Canvases.Remove(canvas);
         }
 
+        /// <summary>
+        /// The data a server-driven (net actor) panel was opened with; null for other panels.
+        /// </summary>
+        public object StaticData { get; private set; }
+
+        /// <summary>
+        /// The id the panel is tracked by (movement locks, test automation): its type name.
+        /// </summary>
+        public virtual string GetPanelID()
+        {
+            return GetType().Name;
+        }
+
+        /// <summary>
+        /// Keeps the data a net actor opened the panel with; panels that show it read StaticData.
+        /// </summary>
+        public virtual void SetStaticData(object data)
+        {
+            StaticData = data;
+        }
+
         public void Show(bool showAnimation = true)
         {
             LogService.Log($"Toggling Panel : [Show] : {name}");

@@ -27,6 +27,21 @@ namespace GARRAREX.Utils.Extensions
 		}
 
 		/// <summary>
+		/// Runs the action on the next frame, on this behaviour's coroutines (so not at all when
+		/// the behaviour is destroyed first).
+		/// </summary>
+		public static Coroutine ExecuteNextFrame(this MonoBehaviour behaviour, Action action)
+		{
+			return behaviour.StartCoroutine(ExecuteNextFrameRoutine(action));
+		}
+
+		private static System.Collections.IEnumerator ExecuteNextFrameRoutine(Action action)
+		{
+			yield return null;
+			action?.Invoke();
+		}
+
+		/// <summary>
 		/// Places the object's rect at (x, y) from its anchor with the given size; an object
 		/// without a RectTransform is left as it is.
 		/// </summary>

@@ -62,11 +62,11 @@ namespace GARRAREX.UI.Framework.Scroller
             // -1 means no snap. A Top request snaps to 1. Otherwise it snaps to the last item
             // after insertion, for example 50 existing plus 50 new gives 99.
             var snapToIndex = (!scroller.DataRequestHandler.SnapToData) ? -1 :
-                          (startType == GARRAREXScrollDataRequestHandler.DataRequestType.Top ? 1 :
+                          (startType == GARRAREXScrollDataRequestHandler.DataRequestType.StartData ? 1 :
                                 (data.Count + newData.Count - 1));
 
             // Top requests insert before the existing items at index 0; others append at the end.
-            data.InsertItems(startType == GARRAREXScrollDataRequestHandler.DataRequestType.Top ? 0 : data.Count,
+            data.InsertItems(startType == GARRAREXScrollDataRequestHandler.DataRequestType.StartData ? 0 : data.Count,
                 newData, !scroller.DataRequestHandler.SnapToData, snapToIndex);
         }
 
