@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using Cysharp.Text;
 
 using UnityEngine;
+using DG.Tweening;
 
 namespace GARRAREX.UI.Framework.Scroller
 {
