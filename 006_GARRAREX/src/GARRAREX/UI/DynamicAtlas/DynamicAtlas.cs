@@ -37,6 +37,11 @@ namespace GARRAREX.UI.DynamicAtlas
         /// </summary>
         public Vector2? FixedSegmentSize => m_TexturePage.FixedSegmentSize;
 
+        /// <summary>
+        /// The atlas texture the segments are drawn from.
+        /// </summary>
+        public Texture2D Texture => m_TexturePage.TextureHandle;
+
         public Action<DynamicAtlas<T>> OnTextureRenewedEvent;
 
         private readonly string m_AtlasName = "";

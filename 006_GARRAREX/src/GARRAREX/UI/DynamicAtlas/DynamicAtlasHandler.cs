@@ -312,6 +312,25 @@ namespace GARRAREX.UI.DynamicAtlas
 			return m_LoadingTasks.TryGetValue(thumbnailURL, out task);
 		}
 
+		/// <summary>
+		/// The atlas at index across all formats (in the order the formats were first used), or
+		/// null past the last one.
+		/// </summary>
+		public DynamicAtlas<T> GetAtlas(int index)
+		{
+			foreach (List<DynamicAtlas<T>> list in m_AtlasLists.Values)
+			{
+				if (index < list.Count)
+				{
+					return list[index];
+				}
+
+				index -= list.Count;
+			}
+
+			return null;
+		}
+
 		public bool TryGetImageLoadTask(ZipFile zipFile, string url, out ImageLoadTask task)
 		{
 			return m_LoadingTasks.TryGetValue((zipFile, url), out task);
