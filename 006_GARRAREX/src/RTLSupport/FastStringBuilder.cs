@@ -47,6 +47,23 @@ namespace RTLSupport
 			m_Chars[m_Length++] = c;
 		}
 
+		/// <summary>
+		/// Puts the characters into builder in place of what it held.
+		/// </summary>
+		public void CopyTo(StringBuilder builder)
+		{
+			builder.Clear();
+			builder.Append(m_Chars, 0, m_Length);
+		}
+
+		/// <summary>
+		/// Reverses count characters from start, in place.
+		/// </summary>
+		public void Reverse(int start, int count)
+		{
+			System.Array.Reverse(m_Chars, start, count);
+		}
+
 		public override string ToString()
 		{
 			return new string(m_Chars, 0, m_Length);

@@ -5,7 +5,6 @@ using GARRAREX.Graphics;
 using Image = GARRAREX.Graphics.WebP.Image;
 using Unity.SharpZipLib.Zip;
 using UnityEngine;
-using Ugc;
 
 namespace GARRAREX.UI.DynamicAtlas
 {
@@ -566,11 +565,11 @@ namespace GARRAREX.UI.DynamicAtlas
 					OnSegmentAdded(dynamicAtlas, val);
 					return val;
 				}
-				// Any result other than Success or Failed stops the search; only Failed moves on
+				// Any result other than Success or OutOfSpace stops the search; only OutOfSpace moves on
 				// to the next atlas.
 				default:
 					return null;
-				case TexturePage.eResult.Failed:
+				case TexturePage.eResult.OutOfSpace:
 					break;
 				}
 			}

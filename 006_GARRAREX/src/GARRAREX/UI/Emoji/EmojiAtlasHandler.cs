@@ -23,22 +23,11 @@ namespace GARRAREX.UI.Emoji
 		}
 
 		/// <summary>
-		/// The format the emoji images are packaged in for this device, which also names the
-		/// package folder: ETC2 where the GPU reads it (phones), else DXT5 (desktops), else
-		/// uncompressed RGBA32.
+		/// The format the emoji images are decoded to, which also names the package folder. The
+		/// images are held as decoded pixels, so this is uncompressed RGBA32.
 		/// </summary>
 		public static TextureFormat GetTextureFormat()
 		{
-			if (SystemInfo.SupportsTextureFormat(TextureFormat.ETC2_RGBA8))
-			{
-				return TextureFormat.ETC2_RGBA8;
-			}
-
-			if (SystemInfo.SupportsTextureFormat(TextureFormat.DXT5))
-			{
-				return TextureFormat.DXT5;
-			}
-
 			return TextureFormat.RGBA32;
 		}
 

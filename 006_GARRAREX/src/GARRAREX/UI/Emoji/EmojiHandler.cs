@@ -23,6 +23,7 @@ using GARRAREX.Data.Resources;
 using GARRAREX.Utils.Extensions;
 using RTLSupport;
 using TMPro;
+using ZipEntry = ICSharpCode.SharpZipLib.Zip.ZipEntry;
 
 namespace GARRAREX.UI.Emoji
 {
