@@ -406,6 +406,16 @@ namespace GARRAREX
 		public static readonly LocalisationKey NoHostedMessage = new LocalisationKey("NoHostedMessage");
 		public static readonly LocalisationKey None = new LocalisationKey("None");
 		public static readonly LocalisationKey NotAvailable = new LocalisationKey("NotAvailable");
+		public static readonly LocalisationKey NotificationFashion = new LocalisationKey("NotificationFashion");
+		public static readonly LocalisationKey NotificationFriendJoinRoom = new LocalisationKey("NotificationFriendJoinRoom");
+		public static readonly LocalisationKey NotificationFriendOnline = new LocalisationKey("NotificationFriendOnline");
+		public static readonly LocalisationKey NotificationFriendRequestAccepted = new LocalisationKey("NotificationFriendRequestAccepted");
+		public static readonly LocalisationKey NotificationFriendRequestReceived = new LocalisationKey("NotificationFriendRequestReceived");
+		public static readonly LocalisationKey NotificationFriendsOnline = new LocalisationKey("NotificationFriendsOnline");
+		public static readonly LocalisationKey NotificationGift = new LocalisationKey("NotificationGift");
+		public static readonly LocalisationKey NotificationIapReceived = new LocalisationKey("NotificationIapReceived");
+		public static readonly LocalisationKey NotificationInvite = new LocalisationKey("NotificationInvite");
+		public static readonly LocalisationKey NotificationMessage = new LocalisationKey("NotificationMessage");
 		public static readonly LocalisationKey NuxShopCategoryName = new LocalisationKey("NuxShopCategoryName");
 		public static readonly LocalisationKey Ok = new LocalisationKey("Ok");
 		public static readonly LocalisationKey Online = new LocalisationKey("Online");
@@ -414,6 +424,8 @@ namespace GARRAREX
 		public static readonly LocalisationKey Petkin = new LocalisationKey("Petkin");
 		public static readonly LocalisationKey PetkinShopFavouriteText = new LocalisationKey("PetkinShopFavouriteText");
 		public static readonly LocalisationKey PhotoModeErrorWhenSaving = new LocalisationKey("PhotoModeErrorWhenSaving");
+		public static readonly LocalisationKey PhotoModePhotoUploadedKo = new LocalisationKey("PhotoModePhotoUploadedKo");
+		public static readonly LocalisationKey PhotoModePhotoUploadedOk = new LocalisationKey("PhotoModePhotoUploadedOk");
 		public static readonly LocalisationKey PleaseTryAgainLater = new LocalisationKey("PleaseTryAgainLater");
 		public static readonly LocalisationKey PleaseWait = new LocalisationKey("PleaseWait");
 		public static readonly LocalisationKey PreferredChatMulti = new LocalisationKey("PreferredChatMulti");

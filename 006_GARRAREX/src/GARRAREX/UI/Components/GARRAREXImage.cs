@@ -6,11 +6,7 @@ using DG.Tweening;
 using Inventory.Interfaces;
 using GARRAREX.Async;
 using GARRAREX.Data.Resources;
-using GARRAREX.Engine.UI.Extensions;
 using GARRAREX.UI.DynamicAtlas;
-using GARRAREX.UI.Game;
-using GARRAREX.UI.Overhaul;
-using GARRAREX.Utils.Attributes;
 using GARRAREX.Testing;
 using GARRAREX.Utils.Extensions;
 using Newtonsoft.Json;
@@ -335,7 +331,7 @@ namespace GARRAREX.UI.Components
 
 				if (!string.IsNullOrEmpty(Query))
 				{
-					var queryString = this.ParseQueryString();
+					var queryString = GARRAREX.Automation.Runtime.Utils.Extensions.UriExtensions.ParseQueryString(this);
 					if (queryString.TryGetValue("atlas", out var atlasId))
 					{
 						m_AtlasId = atlasId;
@@ -1207,7 +1203,7 @@ namespace GARRAREX.UI.Components
 
 							if (!string.IsNullOrEmpty(settings.DynamicAtlasId))
 							{
-								var atlasHandler = Services.UIManager.DynamicSpriteAtlasManager.GetOrCreateAtlasHandler(settings.DynamicAtlasId, null);
+								var atlasHandler = Services.UIManager.DynamicSpriteAtlasManager.GetOrCreateAtlasHandler(settings.DynamicAtlasId, (Vector2?)null);
 								m_DynamicSpriteLoadTask = atlasHandler.LoadUrl(m_Uri.OriginalString, task =>
 								{
 									if (task.Success)
@@ -1451,7 +1447,7 @@ namespace GARRAREX.UI.Components
 				_item = item;
 				if (!string.IsNullOrEmpty(settings.DynamicAtlasId))
 				{
-					var atlasHandler = Services.UIManager.DynamicSpriteAtlasManager.GetOrCreateAtlasHandler(settings.DynamicAtlasId, null);
+					var atlasHandler = Services.UIManager.DynamicSpriteAtlasManager.GetOrCreateAtlasHandler(settings.DynamicAtlasId, (Vector2?)null);
 					m_DynamicSpriteLoadTask = atlasHandler.LoadItemThumbnail(_item, task =>
 					{
 						if (m_DynamicSpriteLoadTask != null && m_DynamicSpriteLoadTask == task)
@@ -1515,7 +1511,7 @@ namespace GARRAREX.UI.Components
 				m_BrandItem = item;
 				if (!string.IsNullOrEmpty(settings.DynamicAtlasId))
 				{
-					var atlasHandler = Services.UIManager.DynamicSpriteAtlasManager.GetOrCreateAtlasHandler(settings.DynamicAtlasId, null);
+					var atlasHandler = Services.UIManager.DynamicSpriteAtlasManager.GetOrCreateAtlasHandler(settings.DynamicAtlasId, (Vector2?)null);
 					m_DynamicSpriteLoadTask = atlasHandler.LoadItemThumbnail(m_BrandItem, task =>
 					{
 						if (m_DynamicSpriteLoadTask != null && m_DynamicSpriteLoadTask == task)

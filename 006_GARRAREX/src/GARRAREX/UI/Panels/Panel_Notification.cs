@@ -10,9 +10,8 @@ using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
-using static LocalisationKeys;
+using static GARRAREX.LocalisationKeys;
 using GARRAREX;
-using GARRAREX.IAP;
 
 namespace GARRAREX.UI.Panels
 {
@@ -141,7 +140,7 @@ namespace GARRAREX.UI.Panels
             {
                 // Expiring-offer banners take their colour from IAPManager rather than from this
                 // panel's fields.
-                m_Background.color = IAPManager.NotificationColour;
+                m_Background.color = Services.StoreFront.IAPManager.NotificationColour;
             }
             else
             {
