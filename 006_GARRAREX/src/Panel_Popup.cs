@@ -492,6 +492,6 @@ public class Panel_Popup : Panel
 
 	private void Dismiss()
 	{
-		UIManager.Pop(this, immediate: true);
+		UIManager.Pop(this, showAnimation: false);
 	}
 }

@@ -99,7 +99,7 @@ public class SelectableScrollCell<T> : EnhancedScrollerCellView
     {
         if (processedName != null)
         {
-            m_TxtName.SetProcessedText(processedName, username: username);
+            m_TxtName.SetProcessedText(processedName, unprocessedText: username);
         }
         else
         {

@@ -15,6 +15,16 @@ namespace GARRAREX.Utils.Extensions
         }
 
         /// <summary>
+        /// As FromHexString, with the alpha given instead of read.
+        /// </summary>
+        public static Color FromHexString(this string lHex, float lAlpha)
+        {
+            Color lColor = lHex.FromHexString();
+            lColor.a = lAlpha;
+            return lColor;
+        }
+
+        /// <summary>
         /// RRGGBBAA, without '#'.
         /// </summary>
         public static string ToHexString(this Color lColor)

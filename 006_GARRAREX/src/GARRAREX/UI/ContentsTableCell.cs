@@ -77,7 +77,7 @@ namespace GARRAREX.UI
                 SetHeight(cellSettings.TextSettings.Height, m_text.rectTransform);
                 SetPreferredWidth(cellSettings.TextSettings.Width, m_textLayoutElement);
                 m_text.text = cellSettings.TextSettings.Text;
-                m_text.alignment = GARRAREXTextMeshProUGUI.ConvertUnityTextAnchor(cellSettings.TextSettings.TextAnchor);
+                m_text.alignment = GARRAREXTextMeshProUGUI.ConvertUnityTextAnchor((TextAnchor)cellSettings.TextSettings.TextAnchor);
             }
             else if(m_text != null)
             {

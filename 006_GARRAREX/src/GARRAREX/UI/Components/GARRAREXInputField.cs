@@ -74,14 +74,14 @@ namespace GARRAREX.UI.Components
             get { return onValueChanged; }
         }
 
-        private UnityEventTracker<SubmitEvent, string> m_OnEndEditTracker;
-        public UnityEventTracker<SubmitEvent, string> onEndEdit
+        private UnityEventTracker<EndEditEvent, string> m_OnEndEditTracker;
+        public UnityEventTracker<EndEditEvent, string> onEndEdit
         {
             get
             {
                 if(m_OnEndEditTracker == null || !m_OnEndEditTracker.Event.Equals(base.onEndEdit))
                 {
-                    m_OnEndEditTracker = new UnityEventTracker<SubmitEvent, string>(base.onEndEdit);
+                    m_OnEndEditTracker = new UnityEventTracker<EndEditEvent, string>(base.onEndEdit);
                 }
 
                 return m_OnEndEditTracker;
@@ -140,7 +140,7 @@ namespace GARRAREX.UI.Components
             public bool SubmitOnlyOnEnter;
 
             public UnityEventTracker<OnChangeEvent, string> OnValueChanged;
-            public UnityEventTracker<SubmitEvent, string> OnEndEdit;
+            public UnityEventTracker<EndEditEvent, string> OnEndEdit;
 
             public Status(GARRAREXInputField component) : base(component)
             {

@@ -182,7 +182,7 @@ namespace GARRAREX.UI.Components
 
                 // rawString keeps the unprocessed nickname alongside the processed text.
                 if (processedName != null)
-                    m_ProfileName.SetProcessedText(processedName, rawString: nickname);
+                    m_ProfileName.SetProcessedText(processedName, unprocessedText: nickname);
                 else
                     m_ProfileName.text = nickname;
             }

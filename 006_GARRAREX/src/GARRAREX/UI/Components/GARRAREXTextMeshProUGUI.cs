@@ -171,7 +171,7 @@ namespace GARRAREX.UI.Components
 
         #region Public Methods
 
-        public void SetSizeToPreferredSize(bool horizontal, bool vertical)
+        public void SetSizeToPreferredSize(bool horizontal = true, bool vertical = true)
         {
             RectTransform rectTransform = this.rectTransform;
             
@@ -1058,6 +1058,27 @@ namespace GARRAREX.UI.Components
             public bool RightAlignedRTL;
             public Vector2 OverrideMaxExtent;
             public bool ForcedCulling;
+
+            public Status(GARRAREXTextMeshProUGUI component) : base(component)
+            {
+                Text = component.text;
+                DisplayedText = component.RenderingText;
+                LocaliseKey = component.LocalisationKey;
+                LocaliseUpper = component.m_LocaliseUpper;
+                FontSize = component.fontSize;
+                BestFit = component.enableAutoSizing;
+                BestFit_Min = component.fontSizeMin;
+                BestFit_Max = component.fontSizeMax;
+                LineSpacing = component.lineSpacing;
+                RichText = component.richText;
+                TextAlignment = component.alignment;
+                OverflowMode = component.overflowMode;
+                CheckRTL = component.m_CheckRTL;
+                RightAlignedRTL = component.m_RightAlignedRTL;
+                OverrideMaxExtent = component.m_OverrideMaxExtent;
+                ForcedCulling = component.m_ForceCullingReferences != null && component.m_ForceCullingReferences.Count > 0;
+            }
+
             /// <summary>
             /// Enums are written as strings so the dictionary stays readable to the test client.
             /// </summary>

@@ -1240,7 +1240,7 @@ namespace GARRAREX.UI.Emoji
             }
         }
 
-        public void RequestEmojis(TextMeshProUGUI component, HashSet<int> register, HashSet<int> unregister)
+        public void RequestEmojis(TextMeshProUGUI component, HashSet<int> register, HashSet<int> unregister = null)
         {
             if (!IsInitialized || !IsEnabled || component == null)
             {

@@ -2274,7 +2274,7 @@ namespace GARRAREX.UI.Framework
 
         public void PopNotification(Brivator.NotificationData data)
         {
-            NotificationManager.PopNotification(data);
+            NotificationManager.PopNotification(data, true);
         }
 
         public bool HasNotification(string identifier)

@@ -245,7 +245,7 @@ namespace GARRAREX.UI.Panels
                 var usernameData = usernameGet.Get();
                 if (!usernameData.Name.IsNullOrWhiteSpace())
                 {
-                    m_titleLabel.SetProcessedText(usernameData.ProcessedName, null, rawText: usernameData.Name);
+                    m_titleLabel.SetProcessedText(usernameData.ProcessedName, null, unprocessedText: usernameData.Name);
                 }
             }
 

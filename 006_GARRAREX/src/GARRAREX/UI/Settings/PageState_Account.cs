@@ -541,7 +541,7 @@ namespace GARRAREX.UI.Settings
 			switch( val )
 			{
 				case "google":
-					Panel.StartCoroutine( Services.GoogleAccess.LinkAccountCoroutine( AccountLinkingCoroutineCallback ) );
+					Panel.StartCoroutine( Brivator.GoogleAccess.LinkAccountCoroutine( AccountLinkingCoroutineCallback ) );
 					break;
 
 				case "ios":
