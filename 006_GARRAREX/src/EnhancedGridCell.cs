@@ -205,7 +205,7 @@ public class EnhancedGridCell : EnhancedScrollerCellView
         m_Grid.cellSize = data.GetCellSize(currentDataIndex);
         m_Grid.spacing = new Vector2(data.Spacing, data.Spacing);
 
-        if (data.Orientation == EnhancedGridCellData.Alignment.Horizontal)
+        if (data.Orientation == GARRAREXGridScrollData.Alignment.Horizontal)
         {
             m_Grid.startAxis = GridLayoutGroup.Axis.Horizontal;
             m_Grid.constraint = GridLayoutGroup.Constraint.FixedRowCount;

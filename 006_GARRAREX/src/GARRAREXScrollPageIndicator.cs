@@ -16,7 +16,7 @@ public class GARRAREXScrollPageIndicator : MonoBehaviour
     private Sprite     m_Selected          = null;
     private Sprite     m_Deselected        = null;
 
-    private Homebrew.Elements.PagingData m_PagingData = null;
+    private Homebrew.Elements.PagingData m_PagingData;
 
     private HorizontalLayoutGroup m_LayoutGroup;
 

@@ -18,7 +18,6 @@ using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.Enums;
 using UnityEngine;
-using static Brivator.Person;
 
 /// <summary>
 /// Sign-up panel that switches between the starter-avatar selection, the legal screen and a

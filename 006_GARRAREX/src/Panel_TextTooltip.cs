@@ -9,7 +9,6 @@ using System;
 using static DeepLinking.Service;
 using RectTransformExtensions = GARRAREX.Utils.Extensions.RectTransformExtensions;
 using UnityEngine;
-using GARRAREX.ConfigurationClasses;
 
 /// <summary>
 /// Tooltip anchored to a RectTransform. The Spawn overloads push it with the parent as owner and

@@ -113,8 +113,8 @@ namespace Homebrew.Components
                 bool                                 playOnEnable         = false;
                 Dictionary<string, object>           sequenceInitalValues = new Dictionary<string, object>();
 
-                List<AnimationData> animSequences = new List<AnimationData>();
-                List<AnimationData> animTweens    = new List<AnimationData>();
+                List<Animations.AnimationData> animSequences = new List<Animations.AnimationData>();
+                List<Animations.AnimationData> animTweens    = new List<Animations.AnimationData>();
 
                 if (elementAnimation.m_InitialValues.ContainsKey(sequenceData.Key))
                 {
@@ -127,7 +127,7 @@ namespace Homebrew.Components
 
                 for (int i = 0; i < sequenceData.Value.SequenceTweens.Count; i++)
                 {
-                    AnimationData animationData = sequenceData.Value.SequenceTweens[i];
+                    Animations.AnimationData animationData = sequenceData.Value.SequenceTweens[i];
                     if (animationData.SequenceAnimation)
                         animSequences.Add(animationData);
                     else

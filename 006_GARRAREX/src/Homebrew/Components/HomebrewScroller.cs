@@ -230,7 +230,7 @@ namespace Homebrew.Components
         /// </summary>
         private void ApplyCellAttributeBindings(string scrollCellID, string cellRootDataPath)
         {
-            if (panelRef.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(panelRef))
             {
                 LogService.LogError("Homebrew scroller cannot apply cell attribute bindings without panel reference");
                 return;

@@ -129,7 +129,7 @@ namespace Homebrew.Core
 			HomebrewGameObject ho = null;
 			if (Application.isPlaying)
 			{
-				ho =  TemplatePoolManager.GetTemplateObject(templateID, null);
+				ho =  Services.UIManager.TemplatePoolManager.GetTemplateObject(templateID, null);
 			}
 
 			if (ho == null)
@@ -503,7 +503,7 @@ namespace Homebrew.Core
 			
 			if (!string.IsNullOrEmpty(objectData.TemplateID) && Application.isPlaying)
 			{
-				newHomeBrewObject = TemplatePoolManager.GetTemplateObject(objectData.TemplateID, objectData);
+				newHomeBrewObject = Services.UIManager.TemplatePoolManager.GetTemplateObject(objectData.TemplateID, objectData);
 			}
 			
 			if (newHomeBrewObject == null)
@@ -521,7 +521,7 @@ namespace Homebrew.Core
 				if (Application.isPlaying && !templateObject)
 				{
 					// Try spawn from the pool
-					newObject = ObjectPoolManager.Spawn(geType, ref newHomeBrewObject.m_PoolMember);
+					newObject = Services.UIManager.ObjectPoolManager.Spawn(geType, ref newHomeBrewObject.m_PoolMember);
 				}
 
 				if (newObject == null)

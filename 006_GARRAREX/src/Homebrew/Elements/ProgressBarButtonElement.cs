@@ -176,7 +176,7 @@ namespace Homebrew.Elements
                 elementData.Remove("BackColor"); // Make sure no child elements reference this
             }
 
-            _backImageElement = ImageObject(_backImage, backColor, tag: "back");
+            _backImageElement = ImageObject(_backImage, backColor, label: "back");
             
             string foreColor = "#000000";
             if (elementData.ContainsKey("Color"))

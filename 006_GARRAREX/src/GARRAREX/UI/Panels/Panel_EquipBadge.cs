@@ -8,7 +8,6 @@ using GARRAREX.UI.Components;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static Brivator.Person;
 
 namespace GARRAREX.UI.Panels
 {

@@ -99,7 +99,7 @@ namespace GARRAREX.UI.Panels
 
         public void Initialise(string value, int count, Action callback)
         {
-            m_TxtBody.text = Localisation.GetTextWithReplacements("ErrorInitialising", new("<ERROR>", value));
+            m_TxtBody.text = Localisation.GetTextWithReplacements("ErrorInitialising", new System.Collections.Generic.KeyValuePair<string, string>("<ERROR>", value));
             m_BtnNext.SetActive(false);
             m_Callback = callback;
             // A count of 3 still shows retry, and a count of 4 or more hides it.

@@ -59,16 +59,16 @@ namespace GARRAREX.UI.Panels
             if (m_TextDownload == null)
             {
                 var options = default(IDownloader.Options);
-                m_TextDownload = Services.DownloadManager.LoadAsync(url, ref options, OnTextLoaded);
+                m_TextDownload = Services.DownloadManager.LoadAsync(new Uri(url), in options, OnTextLoaded);
             }
         }
         
         private void OnTextLoaded(Future<Download> download)
         {
             string text = null;
-            // Text is used only when the future succeeded and the download reached Done. Anything
+            // Text is used only when the future succeeded and the download reached SUCCESS. Anything
             // else shows the error text.
-            if (download.IsSuccess && download.Get().DownloadState == Download.State.Done)
+            if (download.IsSuccess && download.Get().DownloadState == Download.State.SUCCESS)
             {
                 text = Encoding.UTF8.GetString(download.Get().Data);
             }

@@ -388,7 +388,7 @@ namespace GARRAREX.UI.Panels
             
             var text = AgeGatingMethod == AgeGateType.DateCarousel ? LocalisationKeys.LoginStartAgeReasonHint.Localise() : LocalisationKeys.LoginStartAgeReasonSliderHint.Localise();
             
-            Panel_TextTooltip.Spawn(m_ReasonHintRect, this, text);
+            Panel_TextTooltip.Spawn(m_ReasonHintRect, this, string.Empty, text);
         }
 
         /// <summary>

@@ -140,7 +140,7 @@ namespace GARRAREX.UI.Panels
         
         internal void SetDefaultMaintenanceImage()
         {
-	        WebPImage image = new WebPImage(m_DefaultMaintenanceImage, false, 2);
+	        WebPImage image = new WebPImage(m_DefaultMaintenanceImage);
 	        // The image is applied only when loading succeeds; on failure the current display is
 	        // left as is.
 	        image.LoadImage((result, i) =>

@@ -131,6 +131,14 @@ namespace GARRAREX.Utils.Extensions
 		}
 
 		/// <summary>
+		/// The first element that matches, or default(T).
+		/// </summary>
+		public static T Find<T>(this T[] array, Predicate<T> match)
+		{
+			return array == null ? default(T) : Array.Find(array, match);
+		}
+
+		/// <summary>
 		/// The first element that matches; false with default(T) when none does.
 		/// </summary>
 		public static bool TryGetElement<T>(this T[] array, Predicate<T> match, out T element)

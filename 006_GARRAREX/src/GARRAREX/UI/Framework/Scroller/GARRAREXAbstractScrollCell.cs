@@ -14,7 +14,11 @@ namespace GARRAREX.UI.Framework.Scroller
 
 		private RectTransform m_CachedTransform;
 
-		public string CellIdentifier => string.IsNullOrEmpty(m_CellIdentifier) ? name : m_CellIdentifier;
+		public string CellIdentifier
+		{
+			get => string.IsNullOrEmpty(m_CellIdentifier) ? name : m_CellIdentifier;
+			set => m_CellIdentifier = value;
+		}
 
 		/// <summary>
 		/// The id of this instance: its prefab id and the cell id it was made for.
