@@ -1,4 +1,3 @@
-using GARRAREX.ResourceHandling;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;

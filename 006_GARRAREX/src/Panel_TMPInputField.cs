@@ -7,7 +7,6 @@ using GARRAREX;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
-using GARRAREX.Utils.Enums;
 using GARRAREX.Utils.Extensions;
 
 public class Panel_TMPInputField : Panel

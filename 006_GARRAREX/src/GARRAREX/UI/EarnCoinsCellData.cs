@@ -1,7 +1,6 @@
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Data;
 using GARRAREX.Data.Resources;
-using GARRAREX.Debugging;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using System;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GARRAREX.Analytics;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.UI.Components;
 using UnityEngine;

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core;
 using Homebrew.Data;
 using Homebrew.Components;
 using Homebrew.Core;
-using Homebrew.Utils;
 using GARRAREX;
-using GARRAREX.LifeTech.Framework.Util;
-using GARRAREX.GARRAREXScrollList;
 using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Framework.Scroller;

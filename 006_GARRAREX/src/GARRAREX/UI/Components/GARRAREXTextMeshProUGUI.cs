@@ -911,6 +911,14 @@ namespace GARRAREX.UI.Components
             }
         }
 
+        /// <summary>
+        /// A culled text draws nothing, whatever its canvas says.
+        /// </summary>
+        private void SetForceCulling(bool cull)
+        {
+            canvasRenderer.cull = cull;
+        }
+
         public void UnregisterForcedCulling(object obj)
         {
             if (m_ForceCullingReferences == null)

@@ -8,7 +8,6 @@ using UnityEngine.Serialization;
 using Brivator;
 using RTLSupport;
 using GARRAREX.Graphics;
-using GARRAREX.Systems;
 using GARRAREX.UI.Components;
 
 namespace GARRAREX.UI.Emoji

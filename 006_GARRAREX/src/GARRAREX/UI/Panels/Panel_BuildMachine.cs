@@ -2,7 +2,6 @@ using DG.Tweening;
 using EnhancedUI.EnhancedScroller;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
-using PlayerProfilePanel;
 using System;
 using System.Collections.Generic;
 using GARRAREX.UI;

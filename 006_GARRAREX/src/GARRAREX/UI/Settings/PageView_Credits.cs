@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UI.Overhaul.Components.ButtonPrompts;
-using UI.Overhaul.Input;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using LibChat.Io;
 using UnityEngine;
 
 namespace GARRAREX.UI.Framework.Scroller

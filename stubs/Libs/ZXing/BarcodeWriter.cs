@@ -1,4 +1,4 @@
-// Stand-in for ZXing.Net's Unity build (ZXing.BarcodeWriter, which writes Color32[]): the served package has the generic writer but not the Unity renderer.
+// The Unity build of ZXing.Net's non-generic BarcodeWriter (ZXing.BarcodeWriter, writing Color32[]), which the served package lacks: the generic writer with a Color32 renderer.
 using ZXing.Common;
 using ZXing.Rendering;
 using UnityEngine;
