@@ -10,6 +10,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UserMail.Messages.Reward;
+using Cysharp.Text;
 
 namespace GARRAREX.UI;
 
