@@ -86,7 +86,7 @@ public class Panel_GroupSearchFilter : Panel
 		}
 	}
 
-	public void Initialise(ConfigurationClasses.GroupsConfig config)
+	public void Initialise(GARRAREX.ConfigurationClasses.GroupsConfig config)
 	{
 		// The age-verified row only appears for users who claimed to be age appropriate.
 		m_AgeVerified.SetActive(Services.User.UserClaimedAgeAppropriate);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using EnhancedUI.EnhancedScroller;
 using Brivator;
 using GARRAREX;
-using GARRAREX.RestrictedEntries;
+using static GARRAREX.RestrictedEntries;
 using GARRAREX.RewardedSystems;
 using static GARRAREX.Services;
 using GARRAREX.UI;

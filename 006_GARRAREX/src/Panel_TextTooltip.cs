@@ -1,6 +1,6 @@
 using GARRAREX;
 using GARRAREX.Data.Configuration;
-using GARRAREX.RestrictedEntries;
+using static GARRAREX.RestrictedEntries;
 using static GARRAREX.Services;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

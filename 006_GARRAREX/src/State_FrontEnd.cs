@@ -14,7 +14,7 @@ using BrivaTor.WebService;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Permission;
-using GARRAREX.RestrictedEntries;
+using static GARRAREX.RestrictedEntries;
 using static GARRAREX.Services;
 using GARRAREX.Tutorial;
 using GARRAREX.UI.Panels;

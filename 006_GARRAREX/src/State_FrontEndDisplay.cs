@@ -46,12 +46,12 @@ public class State_FrontEndDisplay : State
 
     ///////////////////////////////////////// CONFIGURATION /////////////////////////////////////////
 
-    ConfigurationClasses.Frontend m_Config = null;
+    GARRAREX.ConfigurationClasses.Frontend m_Config = null;
 
     /// <summary>
     /// Loaded on first use and cached. While the lookup yields null, it is retried on each access.
     /// </summary>
-    ConfigurationClasses.Frontend Config
+    GARRAREX.ConfigurationClasses.Frontend Config
     {
         get
         {
@@ -262,7 +262,7 @@ public class State_FrontEndDisplay : State
         
         EnableNewsFeed();
 
-        ConfigurationClasses.MysteryBox mysteryBoxConfig;
+        GARRAREX.ConfigurationClasses.MysteryBox mysteryBoxConfig;
         Services.Configuration.GetValue("MysteryBox", out mysteryBoxConfig);
         AttemptToToggleCell(ButtonTypes.MysteryBox, mysteryBoxConfig.enabled);
 
@@ -498,7 +498,7 @@ public class State_FrontEndDisplay : State
             return;
         }
 
-        ConfigurationClasses.RewardSpinner liveOps;
+        GARRAREX.ConfigurationClasses.RewardSpinner liveOps;
         Services.Configuration.GetValue("RewardSpinner", out liveOps);
         Reward.Wheel.Setup config = Services.RewardWheelManager.GetConfig(scope);
 
@@ -599,7 +599,7 @@ public class State_FrontEndDisplay : State
 
     static void OnInvitePressed()
     {
-        ConfigurationClasses.InviteFriends referralReward;
+        GARRAREX.ConfigurationClasses.InviteFriends referralReward;
         Services.Configuration.GetValue("InviteFriends", out referralReward);
         // A missing InviteFriends configuration falls back to sharing the referral link.
         if (referralReward != null && referralReward.NewUI)

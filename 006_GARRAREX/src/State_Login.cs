@@ -406,7 +406,7 @@ public class State_Login : StateWithStateMachine
     private void PushWelcomeState()
     {
         // We need to push the new login or old welcome state
-        if (ConfigurationClasses.LoginFlow.GetConfig().ShowNewLogin)
+        if (GARRAREX.ConfigurationClasses.LoginFlow.GetConfig().ShowNewLogin)
         {
             if (m_StateMachine.GetState<State_LoginStart>() == null)
             {
@@ -477,7 +477,7 @@ public class State_Login : StateWithStateMachine
     /// </summary>
     private static void SetupNewUserLoadingData()
     {
-        ConfigurationClasses.SignUpFlow signUpFlow = ConfigurationClasses.SignUpFlow.GetConfig();
+        GARRAREX.ConfigurationClasses.SignUpFlow signUpFlow = GARRAREX.ConfigurationClasses.SignUpFlow.GetConfig();
 
         if (signUpFlow.NewUserLoadingData != null)
         {

@@ -7,7 +7,7 @@ using Inventory.Interfaces;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
-using GARRAREX.RestrictedEntries;
+using static GARRAREX.RestrictedEntries;
 using static GARRAREX.StateMachine;
 using GARRAREX.Tutorial;
 using GARRAREX.UI;

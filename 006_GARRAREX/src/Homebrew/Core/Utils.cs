@@ -233,7 +233,7 @@ namespace Homebrew.Core
             return dataPath.StartsWith(PanelPrefix);
         }
 
-        public static bool ValidDataPath(string dataPath, bool allowLocal = false, bool allowPanel = true)
+        public static bool ValidDataPath(this string dataPath, bool allowLocal = false, bool allowPanel = true)
         {
             if (dataPath.StartsWith(DataBucketPrefix))
             {
@@ -248,7 +248,7 @@ namespace Homebrew.Core
             return allowLocal && dataPath.StartsWith(LocalPrefix);
         }
 
-        public static bool ValidDataPath(object dataPathObj, bool allowLocal = false, bool allowPanel = true)
+        public static bool ValidDataPath(this object dataPathObj, bool allowLocal = false, bool allowPanel = true)
         {
             if (dataPathObj is string dataPath)
             {
@@ -283,7 +283,7 @@ namespace Homebrew.Core
             return isLocal;
         }
 
-        public static string CleanDataPath(string dataPath, string elementID = null, string panelID = null,
+        public static string CleanDataPath(this string dataPath, string elementID = null, string panelID = null,
             int dataPathIndex = -1)
         {
             string cleanDataPath = dataPath.StartsWith(DataBucketPrefix)
@@ -434,7 +434,7 @@ namespace Homebrew.Core
             return CreateDataPath(dataPath, Convert.ToString(index)) + DataPathSep + key;
         }
 
-        public static string PrepareDataPath(string dataPath, Dictionary<string, object> payload)
+        public static string PrepareDataPath(this string dataPath, Dictionary<string, object> payload)
         {
             int startIndex = 0;
             int substituteStart;

@@ -361,7 +361,7 @@ namespace Homebrew.Data
         private static bool ValidDataPath(string dataPath)
         {
             // Paths with a "bucket/" prefix are accepted even when Utils rejects them.
-            return Utils.ValidDataPath(dataPath, false, true) || dataPath.StartsWith("bucket/");
+            return Homebrew.Core.Utils.ValidDataPath(dataPath, false, true) || dataPath.StartsWith("bucket/");
         }
         
         private string StripDataPathPrefix(string dataPath)

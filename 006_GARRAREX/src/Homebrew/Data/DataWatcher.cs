@@ -186,11 +186,11 @@ namespace Homebrew.Data
         /// </summary>
         public object GetEntry(string dataPath)
         {
-            if (string.IsNullOrEmpty(dataPath) || !Utils.ValidDataPath(dataPath, false, false))
+            if (string.IsNullOrEmpty(dataPath) || !Homebrew.Core.Utils.ValidDataPath(dataPath, false, false))
             {
                 return null;
             }
-            return _dataBucket.GetEntry(Utils.CleanDataPath(dataPath));
+            return _dataBucket.GetEntry(Homebrew.Core.Utils.CleanDataPath(dataPath));
         }
         
         /// <summary>

@@ -25,7 +25,7 @@ namespace Homebrew.Data
             // Only empty strings count as invalid; a null name is not equal to "" and passes.
             // IsDatapath is worked out separately from IsValid.
             IsValid = DataBucketName != "" && PanelId != "";
-            IsDatapath = Utils.ValidDataPath(datapath, false, true);
+            IsDatapath = Homebrew.Core.Utils.ValidDataPath(datapath, false, true);
         }
     }
 }

@@ -47,7 +47,7 @@ namespace Homebrew.Elements
                 // Only string values that pass the data-path check become bindings, and they are
                 // all created before SetupElementData runs. Every other value reaches
                 // SetupElementData unchanged.
-                if (dataKeyValuePair.Value is string stringValue && Utils.ValidDataPath(stringValue, true))
+                if (dataKeyValuePair.Value is string stringValue && Homebrew.Core.Utils.ValidDataPath(stringValue, true))
                     CreateAttributeBinding(dataKeyValuePair.Key, stringValue);
             }
             SetupElementData(elementData);

@@ -91,7 +91,7 @@ namespace Homebrew.Elements
             if(elementData.TryGetValue("AdNoPlay", out var adnpObj)) {
                 // A string that is a valid data path is not converted here. Its value arrives
                 // later through OnDataEvent.
-                if(!(adnpObj is string adnpStr) || !Utils.ValidDataPath(adnpStr)) {
+                if(!(adnpObj is string adnpStr) || !Homebrew.Core.Utils.ValidDataPath(adnpStr)) {
                     _doNotPlay = Convert.ToBoolean(adnpObj);
                 }
             }
@@ -99,14 +99,14 @@ namespace Homebrew.Elements
             if(elementData.TryGetValue("Enabled", out var enabledObj))
             {
                 // Same rule as AdNoPlay: a data-path string is left for OnDataEvent to resolve.
-                if(!(enabledObj as string is { } enabledStr) || !Utils.ValidDataPath(enabledStr)) {
+                if(!(enabledObj as string is { } enabledStr) || !Homebrew.Core.Utils.ValidDataPath(enabledStr)) {
                     _enabled = Convert.ToBoolean(elementData["Enabled"]);
                 }
             }
 
             // A data-path Type has no icon yet, so an empty image holds the layout until the Type
             // event arrives.
-            if(Utils.ValidDataPath(_iconType)) {
+            if(Homebrew.Core.Utils.ValidDataPath(_iconType)) {
                 _iconPath = "Common/empty";
             } else {
                 _iconPath = (AbstractMacroButtonElement.ConvertIconType(_iconType) ?? _iconType);

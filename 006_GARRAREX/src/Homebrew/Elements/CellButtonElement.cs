@@ -59,7 +59,7 @@ namespace Homebrew.Elements
         {
             // Only a literal value is converted here. A value that passes ValidDataPath is not
             // read as a bool.
-            if (elementData.ContainsKey("Selected") && !Utils.ValidDataPath(elementData["Selected"], true, true))
+            if (elementData.ContainsKey("Selected") && !Homebrew.Core.Utils.ValidDataPath(elementData["Selected"], true, true))
             {
                 Selected = Convert.ToBoolean(elementData["Selected"]);
             }

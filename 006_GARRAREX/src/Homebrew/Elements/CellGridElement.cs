@@ -117,7 +117,7 @@ namespace Homebrew.Elements
 
             if (elementData.ContainsKey("CellAction"))
             {
-                if (elementData["CellAction"] is string cellActionRef && Utils.ValidDataPath(cellActionRef))
+                if (elementData["CellAction"] is string cellActionRef && Homebrew.Core.Utils.ValidDataPath(cellActionRef))
                 {
                     _cellActionRef = cellActionRef;
                     // Removed so the base parser never receives it; every cell button gets it as
@@ -133,7 +133,7 @@ namespace Homebrew.Elements
 
             if (elementData.ContainsKey("Rows"))
             {
-                if (Utils.ValidDataPath(elementData["Rows"]))
+                if (Homebrew.Core.Utils.ValidDataPath(elementData["Rows"]))
                 {
                     LogService.LogError(
                         "Homebrew cell grid does not support data paths for 'Rows': " + elementData["Rows"]);
@@ -147,7 +147,7 @@ namespace Homebrew.Elements
 
             if (elementData.ContainsKey("Cols"))
             {
-                if (Utils.ValidDataPath(elementData["Cols"]))
+                if (Homebrew.Core.Utils.ValidDataPath(elementData["Cols"]))
                 {
                     LogService.LogError(
                         "Homebrew cell grid does not support data paths for 'Cols': " + elementData["Cols"]);
@@ -160,7 +160,7 @@ namespace Homebrew.Elements
 
             if (elementData.ContainsKey(PageAttribute))
             {
-                if (elementData[PageAttribute] is string pageDataPath && Utils.ValidDataPath(pageDataPath))
+                if (elementData[PageAttribute] is string pageDataPath && Homebrew.Core.Utils.ValidDataPath(pageDataPath))
                 {
                     // The first refresh then waits for the first Page event.
                     _attributeDataPaths.Add(PageAttribute, pageDataPath);
@@ -181,7 +181,7 @@ namespace Homebrew.Elements
 
             if (elementData.ContainsKey("CellMultiSelect"))
             {
-                if (Utils.ValidDataPath(elementData["CellMultiSelect"]))
+                if (Homebrew.Core.Utils.ValidDataPath(elementData["CellMultiSelect"]))
                 {
                     LogService.LogError("Homebrew cell grid does not support data paths for 'CellMultiSelect': " +
                                         elementData["CellMultiSelect"]);
@@ -195,7 +195,7 @@ namespace Homebrew.Elements
             // A non-string value is skipped silently and the default "image" key stays.
             if (elementData.ContainsKey("CellImageKey") && elementData["CellImageKey"] is string cellImageKey)
             {
-                if (Utils.ValidDataPath(cellImageKey))
+                if (Homebrew.Core.Utils.ValidDataPath(cellImageKey))
                 {
                     LogService.LogError("Homebrew cell grid does not support data paths for 'CellImageKey': " +
                                         elementData["CellImageKey"]);
@@ -208,7 +208,7 @@ namespace Homebrew.Elements
 
             if (elementData.ContainsKey("CellSelectedKey") && elementData["CellSelectedKey"] is string cellSelectedKey)
             {
-                if (Utils.ValidDataPath(cellSelectedKey))
+                if (Homebrew.Core.Utils.ValidDataPath(cellSelectedKey))
                 {
                     LogService.LogError("Homebrew cell grid does not support data paths for 'CellSelectedKey': " +
                                         elementData["CellSelectedKey"]);
@@ -221,7 +221,7 @@ namespace Homebrew.Elements
 
             if (elementData.ContainsKey("CellEnabledKey") && elementData["CellEnabledKey"] is string cellEnabledKey)
             {
-                if (Utils.ValidDataPath(cellEnabledKey))
+                if (Homebrew.Core.Utils.ValidDataPath(cellEnabledKey))
                 {
                     LogService.LogError("Homebrew cell grid does not support data paths for 'CellEnabledKey': " +
                                         elementData["CellEnabledKey"]);
@@ -234,7 +234,7 @@ namespace Homebrew.Elements
 
             if (elementData.ContainsKey("CellLoadingKey") && elementData["CellLoadingKey"] is string cellLoadingKey)
             {
-                if (Utils.ValidDataPath(cellLoadingKey))
+                if (Homebrew.Core.Utils.ValidDataPath(cellLoadingKey))
                 {
                     LogService.LogError("Homebrew cell grid does not support data paths for 'CellLoadingKey': " +
                                         elementData["CellLoadingKey"]);
@@ -248,7 +248,7 @@ namespace Homebrew.Elements
             if (elementData.ContainsKey("CellCornerImageEnabledKey") &&
                 elementData["CellCornerImageEnabledKey"] is string cellCornerImageEnabledKey)
             {
-                if (Utils.ValidDataPath(cellCornerImageEnabledKey))
+                if (Homebrew.Core.Utils.ValidDataPath(cellCornerImageEnabledKey))
                 {
                     LogService.LogError("Homebrew cell grid does not support data paths for 'CellCornerImageEnabledKey': " +
                                         elementData["CellCornerImageEnabledKey"]);
@@ -263,10 +263,10 @@ namespace Homebrew.Elements
             // error is logged.
             if (elementData.TryGetValue(RootDataPathAttribute, out object value))
             {
-                if (value is string rootDataPath && Utils.ValidDataPath(rootDataPath))
+                if (value is string rootDataPath && Homebrew.Core.Utils.ValidDataPath(rootDataPath))
                 {
                     requiresDataBucket = true;
-                    _arrayDataPathRoot = Utils.CleanDataPath(rootDataPath);
+                    _arrayDataPathRoot = Homebrew.Core.Utils.CleanDataPath(rootDataPath);
                     // Bound to the array's count path, so the RootDataPath event carries the item
                     // count, not the items.
                     AttributeBinding arrayCountAttributeBinding = new AttributeBinding(

@@ -114,7 +114,7 @@ namespace Homebrew.Elements
                     // and Interactable set the same flag, so whichever is enumerated last wins.
                     case "Enabled":
                         string enabledDataPath = elementData["Enabled"] as string;
-                        if (enabledDataPath != null && Utils.ValidDataPath(enabledDataPath, true, true))
+                        if (enabledDataPath != null && Homebrew.Core.Utils.ValidDataPath(enabledDataPath, true, true))
                         {
                             // Interactable state bound to data
                         }
@@ -125,7 +125,7 @@ namespace Homebrew.Elements
                         break;
                     case "Interactable":
                         string interactableDataPath = elementData["Interactable"] as string;
-                        if (interactableDataPath != null && Utils.ValidDataPath(interactableDataPath, true, true))
+                        if (interactableDataPath != null && Homebrew.Core.Utils.ValidDataPath(interactableDataPath, true, true))
                         {
                             // Interactable state bound to data
                         }

@@ -93,9 +93,9 @@ namespace Homebrew.Elements
         {
             if (elementData.TryGetValue("Input", out var dataPathObj))
             {
-                if (dataPathObj is string str && Utils.ValidDataPath(str))
+                if (dataPathObj is string str && Homebrew.Core.Utils.ValidDataPath(str))
                 {
-                    _inputDataPath = Utils.CleanDataPath(str);
+                    _inputDataPath = Homebrew.Core.Utils.CleanDataPath(str);
                     _bucketName = Utils.FetchPanelBucketName(PanelRef);
                 }
             }
@@ -144,7 +144,7 @@ namespace Homebrew.Elements
                 {
                     // A data-path value is left for OnDataEvent to deliver rather than converted
                     // here.
-                    if (!Utils.ValidDataPath(elementData["CharacterLimit"]))
+                    if (!Homebrew.Core.Utils.ValidDataPath(elementData["CharacterLimit"]))
                         CharacterLimit = Convert.ToInt32(elementData["CharacterLimit"]);
                 }
                 else if (key == "Transition")

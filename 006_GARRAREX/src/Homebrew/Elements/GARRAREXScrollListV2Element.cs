@@ -77,7 +77,7 @@ namespace Homebrew.Elements
                 // Only string values are considered, so numbers, arrays and nested dictionaries
                 // never produce bindings.
                 string path = kvp.Value as string;
-                if (path != null && Utils.ValidDataPath(path, true, true))
+                if (path != null && Homebrew.Core.Utils.ValidDataPath(path, true, true))
                 {
                     // The root and list keys bind to the array's count rather than the array
                     // itself. Every binding made here passes RootDataPath as its second argument.

@@ -61,7 +61,7 @@ namespace Homebrew.Elements
                         // A data-path value is skipped, which leaves Config unset. The local
                         // user's ID gives a Self config with no ID, and any other ID gives a User
                         // config for that ID.
-                        if (!Utils.ValidDataPath(userId))
+                        if (!Homebrew.Core.Utils.ValidDataPath(userId))
                             Config = userId == GARRAREX.Services.User.SouqaID
                                     ? new ConfigData(ConfigData.eConfigType.Self, null)
                                     : new ConfigData(ConfigData.eConfigType.User, userId);

@@ -95,7 +95,7 @@ namespace Homebrew.Elements
             {
                 // A data-path value is skipped. A non-string value or an unknown name is logged
                 // and leaves the fill method unchanged.
-                if (!Utils.ValidDataPath(fillMethodObj))
+                if (!Homebrew.Core.Utils.ValidDataPath(fillMethodObj))
                 {
                     if (fillMethodObj is string fillMethodData &&
                         Enum.TryParse(fillMethodData, out GARRAREXImage.eSlicedFillMethod fillMethod))
@@ -118,7 +118,7 @@ namespace Homebrew.Elements
             {
                 if(fillImageData is string fillImage)
                 {
-                    if (Utils.ValidDataPath(fillImage))
+                    if (Homebrew.Core.Utils.ValidDataPath(fillImage))
                         LogService.LogError(ZString.Format("Homebrew progress bar button '{0}' does not support data paths for 'FillImage'", ElementID));
                     else
                         _fillImage = fillImage;
@@ -129,7 +129,7 @@ namespace Homebrew.Elements
             {
                 if (backImageData is string backImage)
                 {
-                    if (Utils.ValidDataPath(backImage))
+                    if (Homebrew.Core.Utils.ValidDataPath(backImage))
                         LogService.LogError(ZString.Format("Homebrew progress bar button '{0}' does not support data paths for 'BackImage'", ElementID));
                     else
                         _backImage = backImage;
@@ -142,12 +142,12 @@ namespace Homebrew.Elements
             }
 
             // Data-path values are skipped, so the default of true is kept.
-            if (elementData.TryGetValue("ShowCount", out var showCountData) && !Utils.ValidDataPath(showCountData))
+            if (elementData.TryGetValue("ShowCount", out var showCountData) && !Homebrew.Core.Utils.ValidDataPath(showCountData))
             {
                 _showCount = Convert.ToBoolean(showCountData);
             }
 
-            if (elementData.TryGetValue("ShowLabel", out var showLabelData) && !Utils.ValidDataPath(showLabelData))
+            if (elementData.TryGetValue("ShowLabel", out var showLabelData) && !Homebrew.Core.Utils.ValidDataPath(showLabelData))
             {
                 _showLabel = Convert.ToBoolean(showLabelData);
             }
@@ -155,7 +155,7 @@ namespace Homebrew.Elements
             // A non-string label or a data-path label leaves the label unset.
             if (elementData.TryGetValue("Label", out var labelData))
             {
-                if (labelData is string labelString && !Utils.ValidDataPath(labelString))
+                if (labelData is string labelString && !Homebrew.Core.Utils.ValidDataPath(labelString))
                 {
                     _label = labelString;
                 }

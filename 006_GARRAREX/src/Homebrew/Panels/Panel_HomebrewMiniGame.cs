@@ -489,7 +489,7 @@ namespace Homebrew.Panels
 
         public void Bind(string elementID, string dataPath)
         {
-            var processedDataPath = Utils.CleanDataPath(dataPath, null, PanelID);
+            var processedDataPath = Homebrew.Core.Utils.CleanDataPath(dataPath, null, PanelID);
             _dataMonitor.Rebind(elementID, processedDataPath);
         }
         

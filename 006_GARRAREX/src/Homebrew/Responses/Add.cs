@@ -42,11 +42,11 @@ namespace Homebrew.Responses
             for (var i = 0; i < args.Length; i += 2)
             {
                 // Make sure data path is valid...
-                if (Utils.ValidDataPath(args[i], false))
+                if (Homebrew.Core.Utils.ValidDataPath(args[i], false))
                 {
                     // Only the panel ID is resolved here. The element ID and index are resolved on
                     // each run in Execute.
-                    string cleanDataPath = Utils.CleanDataPath(args[i], null, panelID, -1);
+                    string cleanDataPath = Homebrew.Core.Utils.CleanDataPath(args[i], null, panelID, -1);
                     // Parsed with the current culture; a non-numeric amount throws FormatException
                     // in the constructor.
                     float value = Convert.ToSingle(args[i + 1]);
@@ -89,7 +89,7 @@ namespace Homebrew.Responses
                     {
                         foreach (KeyValuePair<string, float> pair in _dataPathValues)
                         {
-                            string cleanDataPath = Utils.CleanDataPath(pair.Key, elementID, null, dataPathIndex);
+                            string cleanDataPath = Homebrew.Core.Utils.CleanDataPath(pair.Key, elementID, null, dataPathIndex);
 
                             object current = thisBucket.GetEntry(cleanDataPath);
 

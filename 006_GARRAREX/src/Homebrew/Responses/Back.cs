@@ -41,7 +41,7 @@ namespace Homebrew.Responses
                 foreach (string panelRef in _panelIDs)
                 {
                     // Arguments may refer to payload values, so they are resolved on every run.
-                    string panelID = Utils.PrepareDataPath(panelRef, payload);
+                    string panelID = Homebrew.Core.Utils.PrepareDataPath(panelRef, payload);
 
                     // "active" targets whichever panel is current when the response runs.
                     if (panelID == "active")

@@ -36,9 +36,9 @@ namespace Homebrew.Responses
 
             for (var i = 0; i < args.Length; i += 2)
             {
-                if (Utils.ValidDataPath(args[i], false))
+                if (Homebrew.Core.Utils.ValidDataPath(args[i], false))
                 {
-                    string cleanDataPath = Utils.CleanDataPath(args[i], null, panelID, -1);
+                    string cleanDataPath = Homebrew.Core.Utils.CleanDataPath(args[i], null, panelID, -1);
                     // Keyed by the second argument of each pair, so repeating a key throws
                     // ArgumentException.
                     _bindings.Add(args[i + 1], cleanDataPath);
@@ -71,7 +71,7 @@ namespace Homebrew.Responses
                     {
                         // The element ID and data path index are filled in per run; the panel ID
                         // was fixed in the constructor.
-                        string cleanDataPath = Utils.CleanDataPath(pair.Value, elementID, null, dataPathIndex);
+                        string cleanDataPath = Homebrew.Core.Utils.CleanDataPath(pair.Value, elementID, null, dataPathIndex);
 
                         // Works on any loaded panel, not only the active one.
                         panel.Bind(pair.Key, cleanDataPath);

@@ -37,7 +37,7 @@ namespace Homebrew.Responses
                 foreach (string panelRef in _panelIDs)
                 {
                     // Unlike Back, "active" gets no special handling here.
-                    string panelID = Utils.PrepareDataPath(panelRef, payload);
+                    string panelID = Homebrew.Core.Utils.PrepareDataPath(panelRef, payload);
 
                     string panelReference = Utils.CreatePanelRef(_bucketName, panelID);
 

@@ -70,9 +70,9 @@ namespace Homebrew.Responses
                         string value = _keyValuePairs[i + 1];
 
 
-                        if (Utils.ValidDataPath(value))
+                        if (Homebrew.Core.Utils.ValidDataPath(value))
                         {
-                            string dataPath = Utils.PrepareDataPath(Utils.CleanDataPath(value, elementID, null, dataPathIndex), payload);
+                            string dataPath = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(value, elementID, null, dataPathIndex), payload);
                             // A data path with no valid entry leaves its key out of the event
                             // rather than sending null.
                             if (bucket.FindValidEntry(dataPath, out object outValue))

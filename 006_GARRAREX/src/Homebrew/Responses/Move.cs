@@ -37,10 +37,10 @@ namespace Homebrew.Responses
                 int j = i + 1;
                 // Both sides must be data paths; one bad pair makes the whole response invalid, so
                 // no pair runs.
-                if (Utils.ValidDataPath(args[i]) && Utils.ValidDataPath(args[j]))
+                if (Homebrew.Core.Utils.ValidDataPath(args[i]) && Homebrew.Core.Utils.ValidDataPath(args[j]))
                 {
-                    string dataPath1 = Utils.CleanDataPath(args[i], null, panelID);
-                    string dataPath2 = Utils.CleanDataPath(args[j], null, panelID);
+                    string dataPath1 = Homebrew.Core.Utils.CleanDataPath(args[i], null, panelID);
+                    string dataPath2 = Homebrew.Core.Utils.CleanDataPath(args[j], null, panelID);
                     // A repeated source path keeps only its last target.
                     _dataPaths[dataPath1] = dataPath2;
                 }
@@ -72,8 +72,8 @@ namespace Homebrew.Responses
                     {
                         // Paths are cleaned again with the element ID and index and prepared
                         // against the payload on every run, so they can differ per call.
-                        string dataPath1 = Utils.PrepareDataPath(Utils.CleanDataPath(dataPath.Key, elementID, null, dataPathIndex), payload);
-                        string dataPath2 = Utils.PrepareDataPath(Utils.CleanDataPath(dataPath.Value, elementID, null, dataPathIndex), payload);
+                        string dataPath1 = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(dataPath.Key, elementID, null, dataPathIndex), payload);
+                        string dataPath2 = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(dataPath.Value, elementID, null, dataPathIndex), payload);
                         bucket.Move(dataPath1, dataPath2, _isStrict);
                     }
 

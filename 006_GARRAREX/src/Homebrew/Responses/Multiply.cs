@@ -36,9 +36,9 @@ namespace Homebrew.Responses
             _valid = true;
             for (int i = 0; i < args.Length; i += 2)
             {
-                if (Utils.ValidDataPath(args[i]))
+                if (Homebrew.Core.Utils.ValidDataPath(args[i]))
                 {
-                    string dataPath = Utils.CleanDataPath(args[i], null, panelID);
+                    string dataPath = Homebrew.Core.Utils.CleanDataPath(args[i], null, panelID);
                     // Convert.ToSingle parses with the current culture and throws FormatException
                     // on non-numeric text, during construction.
                     float multiplicator = Convert.ToSingle(args[i + 1]);
@@ -77,7 +77,7 @@ namespace Homebrew.Responses
                     {
                         foreach (KeyValuePair<string, float> dataPath in _dataPathValues)
                         {
-                            string source = Utils.CleanDataPath(dataPath.Key, elementID, null, dataPathIndex);
+                            string source = Homebrew.Core.Utils.CleanDataPath(dataPath.Key, elementID, null, dataPathIndex);
                             object value = bucket.GetEntry(source);
                             // A missing entry counts as 0, so it is created holding 0 whatever the
                             // factor.

@@ -54,10 +54,10 @@ namespace Homebrew.Responses
                 {
                     foreach (KeyValuePair<string, object> value in _keyValues)
                     {
-                        if (value.Value is string stringValue && Utils.ValidDataPath(stringValue))
+                        if (value.Value is string stringValue && Homebrew.Core.Utils.ValidDataPath(stringValue))
                         {
                             // Unlike Metric, the path is cleaned with this panel's ID.
-                            string dataPath = Utils.PrepareDataPath(Utils.CleanDataPath(stringValue, elementID, _panelID, dataPathIndex), payload);
+                            string dataPath = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(stringValue, elementID, _panelID, dataPathIndex), payload);
                             // The lookup result is ignored, so the key is written even when no
                             // valid entry is found.
                             bucket.FindValidEntry(dataPath, out object outValue);

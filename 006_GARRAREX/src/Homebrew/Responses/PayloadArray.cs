@@ -31,7 +31,7 @@ namespace Homebrew.Responses
                 _valid = true;
 
                 string panelID = Utils.FetchPanelID(panelRef);
-                _arrayDataPathRoot = Utils.CleanDataPath(args[0], null, panelID);
+                _arrayDataPathRoot = Homebrew.Core.Utils.CleanDataPath(args[0], null, panelID);
                 for (int i = 1; i < args.Length; i++)
                 {
                     _keys.Add(args[i]);
@@ -58,7 +58,7 @@ namespace Homebrew.Responses
                 }
                 else
                 {
-                    string dataPath = Utils.PrepareDataPath(Utils.CleanDataPath(_arrayDataPathRoot, elementID, null, dataPathIndex), payload);
+                    string dataPath = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(_arrayDataPathRoot, elementID, null, dataPathIndex), payload);
                     // A missing array is an error, which stops the chain in Process and is
                     // reported to the server.
                     if (bucket.HasArray(dataPath))

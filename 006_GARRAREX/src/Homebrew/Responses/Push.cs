@@ -45,7 +45,7 @@ namespace Homebrew.Responses
                 {
                     // Ids may hold payload references, so they are resolved on every call rather
                     // than once at construction.
-                    var newPanelID = Utils.PrepareDataPath(id, payload);
+                    var newPanelID = Homebrew.Core.Utils.PrepareDataPath(id, payload);
                     var newPanelRef = Utils.CreatePanelRef(_bucketName, newPanelID);
                     if (HomebrewManager.PushPanelStack(newPanelRef))
                     {

@@ -35,11 +35,11 @@ namespace Homebrew.Responses
             // collected. An empty list is valid and removes nothing.
             foreach (var key in args)
             {
-                if (Utils.ValidDataPath(key))
+                if (Homebrew.Core.Utils.ValidDataPath(key))
                 {
                     // Only the panel id is applied here. The element id, index and payload differ
                     // per call and are applied in Execute.
-                    var dataPath = Utils.CleanDataPath(key, dataPathPanelID: panelID);
+                    var dataPath = Homebrew.Core.Utils.CleanDataPath(key, dataPathPanelID: panelID);
                     _dataPaths.Add(dataPath);
                 }
                 else
@@ -67,7 +67,7 @@ namespace Homebrew.Responses
                         // Each stored path is cleaned again with the triggering element and index,
                         // then payload values are substituted. This lets one handler serve many
                         // elements.
-                        var path = Utils.PrepareDataPath(Utils.CleanDataPath(dataPath, elementID, dataPathIndex: dataPathIndex), payload);
+                        var path = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(dataPath, elementID, dataPathIndex: dataPathIndex), payload);
                         bucket.Remove(path);
                     }
 

@@ -39,7 +39,7 @@ namespace Homebrew.Responses
                 _attribute = args[1];
                 _dataPath = args[2];
 
-                if (!Utils.ValidDataPath(_dataPath))
+                if (!Homebrew.Core.Utils.ValidDataPath(_dataPath))
                 {
                     _valid = false;
                 }
@@ -73,7 +73,7 @@ namespace Homebrew.Responses
                         // The new path is resolved now with the triggering element, owning panel
                         // id, index and payload. The binding therefore receives a concrete path,
                         // not a template.
-                        var dataPath = Utils.PrepareDataPath(Utils.CleanDataPath(_dataPath, elementID, _panelID, dataPathIndex), payload);
+                        var dataPath = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(_dataPath, elementID, _panelID, dataPathIndex), payload);
                         // A false result is reported as the target element not being found.
                         if (panel.ReplaceAttributeBinding(_elementID, _attribute, dataPath))
                         {

@@ -45,8 +45,8 @@ namespace Homebrew.Responses
 
                 int b = a + 1;
 
-                _valid = Utils.ValidDataPath(args[a]);
-                var dataPath = _valid ? Utils.CleanDataPath(args[a], dataPathPanelID: panelID) : null;
+                _valid = Homebrew.Core.Utils.ValidDataPath(args[a]);
+                var dataPath = _valid ? Homebrew.Core.Utils.CleanDataPath(args[a], dataPathPanelID: panelID) : null;
                 // A value starting with "{" is kept as raw text and looked up in the payload at
                 // Execute. Every other value is converted once, here.
                 var path = args[b].StartsWith("{")
@@ -82,7 +82,7 @@ namespace Homebrew.Responses
                 {
                     foreach (var pathValue in _pathValues)
                     {
-                        var path = Utils.PrepareDataPath(Utils.CleanDataPath(pathValue.DataPath, elementID, dataPathIndex: dataPathIndex), payload);
+                        var path = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(pathValue.DataPath, elementID, dataPathIndex: dataPathIndex), payload);
 
                         object obj;
                         if (pathValue.Value is string pathString && pathString.StartsWith("{"))

@@ -28,9 +28,9 @@ namespace Homebrew.Responses
             var args = Utils.SplitArgs(_response);
             // Requires an array path plus at least one key/value pair, so the argument count must
             // be odd and at least 3. For example, set_array(items,selected,false) has 3 arguments.
-            if (_response.StartsWith("set_array") && args.Length > 2 && args.Length % 2 == 1 && Utils.ValidDataPath(args[0]))
+            if (_response.StartsWith("set_array") && args.Length > 2 && args.Length % 2 == 1 && Homebrew.Core.Utils.ValidDataPath(args[0]))
             {
-                _sourceDataPath = Utils.CleanDataPath(args[0], dataPathPanelID: _panelID);
+                _sourceDataPath = Homebrew.Core.Utils.CleanDataPath(args[0], dataPathPanelID: _panelID);
                 for (var a = 1; a < args.Length; a += 2)
                 {
                     // Values are converted once, at construction. A repeated key throws from
@@ -55,7 +55,7 @@ namespace Homebrew.Responses
                 }
                 else
                 {
-                    var sourceArrayDataPath = Utils.PrepareDataPath(Utils.CleanDataPath(_sourceDataPath, elementID, dataPathIndex: dataPathIndex), payload);
+                    var sourceArrayDataPath = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(_sourceDataPath, elementID, dataPathIndex: dataPathIndex), payload);
 
                     // The item count is read from the array's own count entry. If that entry is
                     // missing, an error is logged but Error stays null.

@@ -91,7 +91,7 @@ namespace Homebrew.Responses
                         {
                             // Only the element id and index are substituted into this path. The
                             // payload is not applied to it.
-                            var path = Utils.CleanDataPath(_textDatapath, elementID, dataPathIndex: dataPathIndex);
+                            var path = Homebrew.Core.Utils.CleanDataPath(_textDatapath, elementID, dataPathIndex: dataPathIndex);
                             var result = bucket.GetEntry(path);
                             if (result != null)
                             {

@@ -29,14 +29,14 @@ namespace Homebrew.Responses
             // leaves _valid false, and every Execute then logs an error and returns it.
             if (_response.StartsWith("str_length") && args.Length == 2)
             {
-                if (!Utils.ValidDataPath(args[0]) || !Utils.ValidDataPath(args[1]))
+                if (!Homebrew.Core.Utils.ValidDataPath(args[0]) || !Homebrew.Core.Utils.ValidDataPath(args[1]))
                 {
                     LogService.LogError(ZString.Format("Homebrew response invalid str_length '{0}' expects data paths for arguments", _response));
                     return;
                 }
 
-                _inputDataPath = Utils.CleanDataPath(args[0]);
-                _resultDataPath = Utils.CleanDataPath(args[1]);
+                _inputDataPath = Homebrew.Core.Utils.CleanDataPath(args[0]);
+                _resultDataPath = Homebrew.Core.Utils.CleanDataPath(args[1]);
                 _valid = true;
             }
         }

@@ -49,7 +49,7 @@ namespace Ugc.Dynamic
                 // other string is stored as it is, and non-string values are ignored.
                 if (itemTemplateId is string dataPathTemplateId)
                 {
-                    if (Utils.ValidDataPath(dataPathTemplateId))
+                    if (Homebrew.Core.Utils.ValidDataPath(dataPathTemplateId))
                     {
                         _attributeBindings.Add(new AttributeBinding(dataPathTemplateId, TemplateAttribute, OnChange, TemplateAttribute));
                     }

@@ -37,7 +37,7 @@ namespace Ugc.Dynamic
             {
                 if (textureId is string dataPathTextureId)
                 {
-                    if (Utils.ValidDataPath(dataPathTextureId))
+                    if (Homebrew.Core.Utils.ValidDataPath(dataPathTextureId))
                     {
                         attributeBindings.Add(new AttributeBinding(dataPathTextureId, TextureAttribute, OnChange, TextureAttribute));
                         _dataPathTracker.Track(dataPathTextureId);
@@ -88,7 +88,7 @@ namespace Ugc.Dynamic
             {
                 if (colourTintRaw is string colourTintDataPath)
                 {
-                    if (Utils.ValidDataPath(colourTintDataPath))
+                    if (Homebrew.Core.Utils.ValidDataPath(colourTintDataPath))
                     {
                         attributeBindings.Add(new AttributeBinding(colourTintDataPath, ColourTintAttribute, OnChange, ColourTintAttribute));
                         _dataPathTracker.Track(colourTintDataPath);
@@ -127,7 +127,7 @@ namespace Ugc.Dynamic
                     target.Add(attribute, doubleValue);
                     break;
 
-                case string dataPath when Utils.ValidDataPath(dataPath):
+                case string dataPath when Homebrew.Core.Utils.ValidDataPath(dataPath):
                     attributeBindings.Add(new AttributeBinding(dataPath, attribute, OnChange, contextId));
                     _dataPathTracker.Track(dataPath);
                     break;
@@ -254,14 +254,14 @@ namespace Ugc.Dynamic
             {
                 // Keys are cleaned with Utils.CleanDataPath, so Track and Found match only when
                 // both see the same cleaned form.
-                var cleanDataPath = Utils.CleanDataPath(dataPath);
+                var cleanDataPath = Homebrew.Core.Utils.CleanDataPath(dataPath);
                 _dataPathTrackers.TryAdd(cleanDataPath, new Tracker());
                 _dataPathTrackers[cleanDataPath].Track();
             }
 
             public bool Found(string dataPath)
             {
-                var cleanDataPath = Utils.CleanDataPath(dataPath);
+                var cleanDataPath = Homebrew.Core.Utils.CleanDataPath(dataPath);
                 if (_dataPathTrackers.TryGetValue(cleanDataPath, out var tracker) && tracker.Found())
                 {
                     tracker.Reset();

@@ -13,7 +13,7 @@ using UI.Multipliers;
 using UI.Overhaul.Components.Multipliers.Buff;
 using UnityEngine;
 using GARRAREX.Components.AnimationSequences;
-using RestrictedEntries;
+using static GARRAREX.RestrictedEntries;
 using UI;
 using UnityEngine.Serialization;
 

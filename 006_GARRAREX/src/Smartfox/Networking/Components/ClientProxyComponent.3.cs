@@ -304,7 +304,7 @@ namespace Smartfox.Networking.Components
             };
             
             //check if we need to use the adsAgeGate before loading the ad
-            Services.Configuration.GetValue<ConfigurationClasses.AdsAgeGate>("AdsAgeGate", out var gate);
+            Services.Configuration.GetValue<GARRAREX.ConfigurationClasses.AdsAgeGate>("AdsAgeGate", out var gate);
             // The gate is considered only while it is enabled and the user has not passed it yet.
             // Reaching either the total session count or the ads session count is enough to show
             // it.
