@@ -126,6 +126,7 @@ namespace Brivator
 				iTunesID = itunes;
 			}
 			UpdateBalance(data);
+			LoadAccount(data);
 			m_OwnedItemIds.Clear();
 			if (data.GetValidEntry("items", out string[] items))
 			{
@@ -147,10 +148,12 @@ namespace Brivator
 			if (data.GetValidEntry("coins", out long coins))
 			{
 				Coins = coins;
+				Currency.Update(Wallet.CoinsKey, (int)coins);
 			}
 			if (data.GetValidEntry("gems", out long gems))
 			{
 				Gems = gems;
+				Currency.Update(Wallet.GemsKey, (int)gems);
 			}
 		}
 

@@ -1,32 +1,29 @@
 using System;
+using GARRAREX.WebService;
 
 namespace GARRAREX
 {
 	/// <summary>
-	/// Watches the web service's answers for maintenance: a 503 (Service Unavailable) puts the game
-	/// in maintenance, the next answer that gets through takes it out again. Listeners hear each
-	/// change once, with the new status.
+	/// Follows the servers' availability answers (ws/1/availability): the game is in maintenance
+	/// while neither login nor registration is open. Listeners hear each change once, with the new
+	/// status.
 	/// </summary>
 	public static class MaintenanceMonitor
 	{
-		/// <summary>Service Unavailable: the servers are down for maintenance.</summary>
-		const int k_ServiceUnavailable = 503;
-
 		public static event Action<bool> MaintenanceStatusChangedEventHandler;
 
 		public static bool IsInMaintenance { get; private set; }
 
-		/// <summary>Takes the status code of a finished web request.</summary>
-		public static void ReportStatusCode(int statusCode)
+		/// <summary>Takes a finished availability request; an answer that did not come through changes nothing.</summary>
+		public static void ReportAvailability(IWebRequest request)
 		{
-			if (statusCode == k_ServiceUnavailable)
+			if (request == null || !request.IsSuccess || request.ResponseData == null)
 			{
-				SetMaintenance(true);
+				return;
 			}
-			else if (statusCode >= 200 && statusCode < 500)
-			{
-				SetMaintenance(false);
-			}
+			var login = new WebServices.AvailabilityData(WebServices.MaintenanceType.Login, request.ResponseData, 0);
+			var register = new WebServices.AvailabilityData(WebServices.MaintenanceType.Register, request.ResponseData, 0);
+			SetMaintenance(!login.Available && !register.Available);
 		}
 
 		public static void SetMaintenance(bool inMaintenance)

@@ -230,7 +230,6 @@ namespace GARRAREX.WebService
 			}
 
 			ResponseStatus = successful ? eResponseStatus.Successful : eResponseStatus.Failed;
-			MaintenanceMonitor.ReportStatusCode(StatusCode);
 			if (!successful)
 			{
 				string message = ZString.Format("WebRequest {0} failed: {1} {2}", API, StatusCode, ResponseText);

@@ -156,11 +156,13 @@ namespace GARRAREX.WebService
 		/// </summary>
 		public static IWebRequest ServiceAvailability(bool emulateLoginMaintenance, bool emulateRegisterMaintenance)
 		{
-			return Submit("ws/1/availability/1/get", new Dictionary<string, object>
+			var request = new WebRequest("ws/1/availability/1/get", new Dictionary<string, object>
 			{
 				{ "emulate_login_maintenance", emulateLoginMaintenance },
 				{ "emulate_register_maintenance", emulateRegisterMaintenance },
 			}, Public_JSON);
+			request.OnResponse += MaintenanceMonitor.ReportAvailability;
+			return SubmitRequest(request);
 		}
 
 		/// <summary>A pre-registration id and session for a device without an account.</summary>
