@@ -34,12 +34,12 @@ namespace GARRAREX
             s_Verbose = true;
         }
 
-        public static void Log(object message, object context = null, object extra = null)
+        public static void Log(object message, object context = null, object color = null)
         {
             Write(LogType.Log, null, message, context);
         }
 
-        public static void Log(string tag, string message, object context = null, object extra = null)
+        public static void Log(string tag, string message, object context = null, object color = null)
         {
             Write(LogType.Log, tag, message, context);
         }

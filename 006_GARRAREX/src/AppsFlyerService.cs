@@ -130,18 +130,18 @@ public class AppsFlyerService : MonoBehaviour, IDependsOnServices
     private void Setup()
     {
         LogService.Log("Calling Setup");
-        AppsFlyer.initSDK(DevKey, AppID);
+        AppsFlyerSDK.AppsFlyer.initSDK(DevKey, AppID);
         LogService.Log("AppsFlyer.initSDK");
         
         // The SDK holds its launch reporting until a customer user ID is supplied.
-        AppsFlyer.waitForCustomerUserId(true);
+        AppsFlyerSDK.AppsFlyer.waitForCustomerUserId(true);
         LogService.Log("AppsFlyer.waitForCustomerUserId");
 
-        AppsFlyer.OnDeepLinkReceived += OnDeepLinkReceived;
+        AppsFlyerSDK.AppsFlyer.OnDeepLinkReceived += OnDeepLinkReceived;
 
-        AppsFlyer.enableTCFDataCollection(true);
+        AppsFlyerSDK.AppsFlyer.enableTCFDataCollection(true);
         LogService.Log("AppsFlyer.enableTCFDataCollection(true)");
-        AppsFlyer.setIsDebug(UsingSandbox);
+        AppsFlyerSDK.AppsFlyer.setIsDebug(UsingSandbox);
         LogService.Log($"Set Is Debug {UsingSandbox}");
         DebugAssert.Assert(!UsingSandbox,
             "AppsFlyer is telling the world UsingSandbox mode but does setIsDebug(false) ");
@@ -202,7 +202,7 @@ public class AppsFlyerService : MonoBehaviour, IDependsOnServices
 
     public void ConfigureAppsFlyer(bool isGDPR, bool allowsDataUsage, bool allowsAdsPersonalisation)
     {
-        AppsFlyer.setConsentData(isGDPR
+        AppsFlyerSDK.AppsFlyer.setConsentData(isGDPR
             ? AppsFlyerConsent.ForGDPRUser(allowsDataUsage, allowsAdsPersonalisation)
             : AppsFlyerConsent.ForNonGDPRUser());
         // Consent data is refreshed on every call, but startSDK runs only when the SDK is not
@@ -213,7 +213,7 @@ public class AppsFlyerService : MonoBehaviour, IDependsOnServices
             return;
         }
 
-        AppsFlyer.startSDK();
+        AppsFlyerSDK.AppsFlyer.startSDK();
         AppsFlyerIsRunning = true;
         DebugAssert.Assert(!m_assertStatusChanges, "AppsFlyerIsRunning ON!");
         if (Services.PushwooshNotificator.PushToken.IsNotNullOrEmpty())
@@ -337,7 +337,7 @@ public class AppsFlyerService : MonoBehaviour, IDependsOnServices
     {
         // Always treats the user as a GDPR user, with one flag for both data usage and ad
         // personalisation.
-        AppsFlyer.setConsentData(AppsFlyerConsent.ForGDPRUser(hasConsented, hasConsented));
+        AppsFlyerSDK.AppsFlyer.setConsentData(AppsFlyerConsent.ForGDPRUser(hasConsented, hasConsented));
     }
 
     private void SetupPushWooshIntegration()
@@ -352,7 +352,7 @@ public class AppsFlyerService : MonoBehaviour, IDependsOnServices
             Dictionary<string, string>  pushWooshData = new Dictionary<string, string>();
             pushWooshData.Add("pushwoosh_hwid", hwid);
             pushWooshData.Add("pushwoosh_user_id", pwUserId);
-            AppsFlyer.setAdditionalData(pushWooshData);
+            AppsFlyerSDK.AppsFlyer.setAdditionalData(pushWooshData);
             LogService.Log("SetupPushWooshIntegration setAdditionalData");
         }
     }

@@ -11,7 +11,7 @@ using GARRAREX.HTTP;
 using GARRAREX.StorageProviders;
 using UnityEngine.Events;
 
-
+namespace GARRAREX;
 
 public partial class Benchmark : MonoBehaviour, IOnServiceRegistered
 {

@@ -15,7 +15,9 @@ using States;
 using States.ItemPicker;
 using UnityEngine;
 
-// ReSharper disable once CheckNamespace
+namespace GARRAREX;
+
+// The third part of GARRAREX.Benchmark (with GARRAREX/Benchmark.cs and Benchmark.2.cs).
 public partial class Benchmark : MonoBehaviour, IOnServiceRegistered
 {
     private void TestDisableChat()
@@ -411,7 +413,7 @@ public partial class Benchmark : MonoBehaviour, IOnServiceRegistered
                 TutorialCardsData = new List<MiniGameTutorialCardUI.Settings>(),
                 ModelConfigID = "ChickenGameTutor",
                 ModelConfigType = ConfigData.eConfigType.Preset,
-                ModelMood = eMood.Happy,
+                ModelMood = Person.eMood.Happy,
                 ModelAnimationPath = "action_wave/wave_action"
             };
 

@@ -20,7 +20,7 @@ using GARRAREX.Tutorial;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using Brivator.Localisation;
+using static Brivator.Localisation;
 using SRF;
 using UnityEngine;
 using Random = System.Random;
@@ -813,7 +813,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 	private IEnumerator ProcessSubscriptionCheck()
 	{
-		if (!SubscriptionSettings.Enabled)
+		if (!RestrictedEntries.SubscriptionSettings.Enabled)
 		{
 			m_FrontEndActionQueue.Remove(FrontEndActions.SubscriptionCheck);
 			yield break;
@@ -1500,7 +1500,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 				{
 					Services.User.FTUETodoListTutorialStage = State_FTUETodoList.TutorialStage.Accepted;
 					// The access session is recorded only on the first move to Accepted.
-					Services.User.FTUETodoLastAccessSession = UserStats.SessionCount;
+					Services.User.FTUETodoLastAccessSession = Services.UserStats.SessionCount;
 					Services.User.UpdateFTUETodoListWebCall();
 				}
 

@@ -786,7 +786,7 @@ public class State_InitialiseGame : State_BaseBootup
 					if (Uri.TryCreate(cdnUri, UriKind.Absolute, out var uriResult) && uriResult.Scheme == Uri.UriSchemeHttps)
 					{
 						Globals.CDN_URL_LIVE = cdnUri;
-						AvakinApi.SetAssetURL();
+						Services.AvakinApi.SetAssetURL();
 					}
 					else
 					{
@@ -832,7 +832,7 @@ public class State_InitialiseGame : State_BaseBootup
 		{
 			yield return Services.ShaderLibrary.Initialise();
 			
-			AvakinApi.Initialize();
+			Services.AvakinApi.Initialize();
 		}
 	}
 
@@ -984,7 +984,7 @@ public class State_InitialiseGame : State_BaseBootup
 	{
 		using (NewEvent("LoadWho"))
 		{
-			IFuture request = AvakinApi.AvakinGenerator.PreLoadWho();
+			IFuture request = Services.AvakinApi.AvakinGenerator.PreLoadWho();
 			yield return request;
 
 			// Unlike the localisation load, this request is made once. After the popup closes, the
@@ -1004,7 +1004,7 @@ public class State_InitialiseGame : State_BaseBootup
 	{
 		using (var timeline = NewEvent("LoadWhoBasic"))
 		{
-			yield return AvakinApi.AvakinGenerator.PreLoadStaticLoDModel();
+			yield return Services.AvakinApi.AvakinGenerator.PreLoadStaticLoDModel();
 		}
 	}
 
@@ -1012,7 +1012,7 @@ public class State_InitialiseGame : State_BaseBootup
 	{
 		using (var timeline = NewEvent("LoadWhoCustom"))
 		{
-			yield return AvakinApi.AvakinGenerator.PreLoadAnimatedLoDModel();
+			yield return Services.AvakinApi.AvakinGenerator.PreLoadAnimatedLoDModel();
 		}
 	}
 
@@ -1020,7 +1020,7 @@ public class State_InitialiseGame : State_BaseBootup
 	{
 		using (var timeline = NewEvent("LoadDefaultConfigs"))
 		{
-			DefaultAvakinData.LoadConfiguration();
+			Services.DefaultAvakinData.LoadConfiguration();
 		}
 	}
 
@@ -1028,7 +1028,7 @@ public class State_InitialiseGame : State_BaseBootup
 	{
 		using (NewEvent("LoadBaseCharacterAnimations"))
 		{
-			var lAnimationBundle = global::Brivator.Avakin.AnimationCache.LoadAnimationBundle(AnimationStore.GetDefaultAnimPath(), false, true);
+			var lAnimationBundle = global::Brivator.Avakin.AnimationCache.LoadAnimationBundle(Services.AnimationStore.GetDefaultAnimPath(), false, true);
 			// Polled every frame. A bundle that fails only raises the assert below, and the boot
 			// continues.
 			while (!lAnimationBundle.GetValue().HavePendingLoadsFinished())

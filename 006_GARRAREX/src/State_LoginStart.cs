@@ -245,7 +245,7 @@ public class State_LoginStart : StateWithStateMachine
     {
         if (availabilityData.TimeInMaintenance != null)
         {
-            TimeSpan timeInMaintenance = availabilityData.TimeInMaintenance.Value;
+            TimeSpan timeInMaintenance = TimeSpan.FromSeconds(availabilityData.TimeInMaintenance.Value);
             // The remaining time is the server's duration minus the time since the data was
             // stamped. For example, 01:00:00 stamped 600 s ago leaves 00:50:00.
             TimeSpan timePassed = TimeSpan.FromSeconds(Time.realtimeSinceStartup - availabilityData.TimeStamp);

@@ -1,3 +1,4 @@
+using GARRAREX;
 using GARRAREX.UI.Panels;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -582,7 +582,7 @@ namespace Adverts
             Debug.Log("TriggerAppsFlyerAdRevenueMetric with values " + additionalParams.GetJsonString());
             // Revenue is passed on with the currency code USD.
             AFAdRevenueData data = new(adInfo.NetworkName, MediationNetwork.ApplovinMax, "USD", adInfo.Revenue);
-            AppsFlyer.logAdRevenue(data, additionalParams);
+            AppsFlyerSDK.AppsFlyer.logAdRevenue(data, additionalParams);
         }
         public string GetAppLovinNetwork()
         {

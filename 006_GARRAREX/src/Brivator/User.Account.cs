@@ -184,7 +184,8 @@ namespace Brivator
 			return true;
 		}
 
-		public eLoginOption GetNumberOfLinkedAccounts()
+		/// <summary>The linked sign-in methods as a bitmask of eLoginOption.</summary>
+		public int GetNumberOfLinkedAccounts()
 		{
 			eLoginOption options = eLoginOption.None;
 			if (HasPassword)
@@ -211,11 +212,11 @@ namespace Brivator
 			{
 				options |= eLoginOption.Steam;
 			}
-			return options;
+			return (int)options;
 		}
 
 		/// <summary>The account can be signed into again: an e-mail with a password, or a linked account.</summary>
-		public bool HasLoginOption() => GetNumberOfLinkedAccounts() != eLoginOption.None;
+		public bool HasLoginOption() => GetNumberOfLinkedAccounts() != 0;
 
 		/// <summary>
 		/// Whether the item is the player's. Only the items the server lists as his count when

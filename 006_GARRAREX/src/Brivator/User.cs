@@ -49,7 +49,7 @@ namespace Brivator
 		public bool NewAccount { get; set; }
 		public bool LoggedIn { get; set; }
 		public bool DeveloperAccount { get; private set; }
-		public bool DebugClient { get; private set; }
+		public bool DebugClient { get; set; }
 		public bool MonitorUser { get; private set; }
 		public string FriendCode { get; private set; }
 		public string ShareID => SouqaID;

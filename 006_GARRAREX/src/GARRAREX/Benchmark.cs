@@ -15,6 +15,19 @@ namespace GARRAREX
 {
     public partial class Benchmark : MonoBehaviour, IOnServiceRegistered
     {
+        /// <summary>The LOD the debug panel forces on shop models (LKWDUIModel reads it).</summary>
+        public int m_CurrentLOD;
+
+        /// <summary>The debug actions follow the app state from the time the service is registered.</summary>
+        public void OnRegisteredOnServiceLocator(ServiceLocator serviceLocator)
+        {
+            if (Services.Ref.Main.Exists)
+            {
+                Services.Main.OnAppStateChanged += OnAppStateChanged;
+                OnAppStateChanged(Services.Main.AppState);
+            }
+        }
+
         /// <summary>
         /// Registers the debug-panel actions for the given app state. The shared block at the top
         /// is added on every call, and only Frontend and Live add more. Any other state gets only

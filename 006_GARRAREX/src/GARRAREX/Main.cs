@@ -23,7 +23,11 @@ namespace GARRAREX
 			Edit,
 			PhotoMode,
 			MiniGame,
-			MINIGAME = MiniGame
+			Apartment,
+			MINIGAME = MiniGame,
+			preloaderCompleted = Loading,
+			frontend = Frontend,
+			InFrontend = Frontend,
 		}
 
 		/// <summary>

@@ -45,7 +45,7 @@ namespace GARRAREX
             Services.CameraManager.DisableKeyboardControls();
             Services.PromptManager.DisableButtonPrompts(this);
             
-            new ClientNavigation(ClientNavigation.eSource.email_verification, backState: true).Send();
+            new ClientNavigation(ClientNavigation.eSource.email_verification, enter: true).Send();
             
             if (Services.Main.AppState == Main.eAppState.Frontend)
             {
@@ -61,7 +61,7 @@ namespace GARRAREX
             // Panel.
             Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
             
-            new ClientNavigation(ClientNavigation.eSource.email_verification, backState: false).Send();
+            new ClientNavigation(ClientNavigation.eSource.email_verification, enter: false).Send();
             
             // Shown again on every exit, although OnEnter only hides it in the Frontend app state.
             Services.UIManager.TopBarManager.ToggleVisiblity("EmailVerificationSettings", true);
@@ -200,7 +200,7 @@ namespace GARRAREX
             if (!Services.MessageManager.FeatureEnabled)
                 return false;
             
-            return DateTimeExtensions.TotalSeconds(WebService.WebServices.ServerTime) > Services.User.Details.EmailVerificationUILastShownTimestamp + config.AutoShowFrequency;
+            return Brivator.Utils.DateTimeExtensions.TotalSeconds(WebService.WebServices.ServerTime) > Services.User.Details.EmailVerificationUILastShownTimestamp + config.AutoShowFrequency;
         }
 
         public static void HasShownEmailVerificationFrontEndScreen()

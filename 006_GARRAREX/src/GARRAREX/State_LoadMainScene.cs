@@ -809,7 +809,7 @@ namespace GARRAREX
                 {
                     m_AttachementData.Main.MovePlayerControllerToDressingRoom(true);
 
-                    if (m_AttachementData.Main.AppState == State.eAppState.InFrontend)
+                    if (m_AttachementData.Main.AppState == Main.eAppState.InFrontend)
                     {
                         isReadyForFrontend = true;
                     }

@@ -12,7 +12,7 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using MobileAdvertsUnity;
 using Cysharp.Threading.Tasks;
-using ShopItem.Types;
+using static ShopItem.Types;
 using UnityEngine;
 using GARRAREX.IAP;
 using Adverts;

@@ -48,6 +48,26 @@ namespace FyberPlugin
         internal static void Fail(string description) => RequestFail?.Invoke(new RequestError(description));
     }
 
+    public class Location
+    {
+        public double Long;
+        public double Lat;
+    }
+
+    /// <summary>What the app tells Fyber about its player; kept as given.</summary>
+    public static class User
+    {
+        public static bool? GdprConsent { get; private set; }
+        public static string AppVersion { get; private set; }
+        public static bool? Iap { get; private set; }
+        public static Location Location { get; private set; }
+
+        public static void SetGdprConsent(bool consent) => GdprConsent = consent;
+        public static void SetAppVersion(string version) => AppVersion = version;
+        public static void SetIap(bool iap) => Iap = iap;
+        public static void SetLocation(Location location) => Location = location;
+    }
+
     public class Settings
     {
         public string AppId { get; internal set; }

@@ -24,7 +24,7 @@ namespace DeepLinking.Routing
         public IEnumerator EnterCoroutine()
         {
             // Init and Loading abort without opening the url.
-            switch (Main.AppState)
+            switch (Services.Main.AppState)
             {
                 case Main.eAppState.Init:
                 case Main.eAppState.Loading:

@@ -160,12 +160,12 @@ namespace GARRAREX.Metrics
                 return eLocation.frontend;
             }
 
-            eAppState appState = Services.Main.AppState;
+            Main.eAppState appState = Services.Main.AppState;
 
             switch (appState)
             {
-                case eAppState.preloaderCompleted:
-                case eAppState.frontend:
+                case Main.eAppState.preloaderCompleted:
+                case Main.eAppState.frontend:
                     return eLocation.frontend;
                 // Every app state other than preloaderCompleted and frontend counts as in_scene.
                 default:

@@ -9,7 +9,7 @@ namespace GARRAREX.WebService
 		/// <summary>
 		/// Login or registration availability from the availability answer:
 		/// {"login": {"available", "message", "time_in_maintenance", "timestamp"}, "register": {...}}.
-		/// AppliedJitter is the random delay (seconds) the client waits before it retries.
+		/// AppliedJitter is the random delay (seconds) the client waits before it retries (the previous answer's, 0 at first).
 		/// </summary>
 		public struct AvailabilityData
 		{
@@ -22,10 +22,10 @@ namespace GARRAREX.WebService
 			public long TimeStamp;
 			public int AppliedJitter;
 
-			public AvailabilityData(MaintenanceType type, Dictionary<string, object> responseData, int appliedJitter)
+			public AvailabilityData(MaintenanceType type, Dictionary<string, object> responseData, int? appliedJitter)
 			{
 				Type = type;
-				AppliedJitter = appliedJitter;
+				AppliedJitter = appliedJitter ?? 0;
 				Available = true;
 				Message = string.Empty;
 				TimeInMaintenance = null;

@@ -64,11 +64,19 @@ namespace GARRAREX.WebService
 			return errors;
 		}
 
-		/// <summary>Logs the failure (route, status and errors) and returns the first error.</summary>
-		public static string LogResponseError(this IWebRequest request)
+		/// <summary>Logs the failure (route, status and errors), on the channel when one is given, and returns the first error.</summary>
+		public static string LogResponseError(this IWebRequest request, string channel = null)
 		{
 			string error = request.ExtractFirstResponseError();
-			LogService.LogError(ZString.Format("{0} failed - Status: {1} - Code: {2} - Errors: {3}", request.API, request.ResponseStatus, request.StatusCode, request.ExtractResponseErrors()));
+			string message = ZString.Format("{0} failed - Status: {1} - Code: {2} - Errors: {3}", request.API, request.ResponseStatus, request.StatusCode, request.ExtractResponseErrors());
+			if (channel != null)
+			{
+				LogService.LogError(channel, message);
+			}
+			else
+			{
+				LogService.LogError(message);
+			}
 			return error;
 		}
 	}
