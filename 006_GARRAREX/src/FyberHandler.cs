@@ -190,7 +190,7 @@ public class FyberHandler : IConditionalService
                     ;
 
                 // Optional, add any custom parameter here
-                m_OfferWallRequester.AddParameter("pub0", WebService.WebServices.Session.SessionToken);
+                m_OfferWallRequester.AddParameter("pub0", GARRAREX.WebService.WebServices.Session.SessionToken);
                 m_OfferWallRequester.AddParameter("pub1", instanceId);
             }
 
@@ -206,7 +206,7 @@ public class FyberHandler : IConditionalService
             new UserOfferwallOpened()
                 .set_placement_id(placementId)
                 .set_provider("fyber")
-                .set_session_id(WebService.WebServices.Session.SessionToken)
+                .set_session_id(GARRAREX.WebService.WebServices.Session.SessionToken)
                 .set_instance_id(instanceId)
                 .Send()
                 ;

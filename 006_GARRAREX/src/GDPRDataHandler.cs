@@ -48,7 +48,7 @@ public class GDPRDataHandler {
     /// UserHasConsented and HasInitialised change only when this response has status 451.
     /// </summary>
     public static async UniTask GetConsents() {
-        var webRequest = WebService.WebServices.GetCurrentConsents();
+        var webRequest = GARRAREX.WebService.WebServices.GetCurrentConsents();
         await WebRequestExtension.ToUniTask(webRequest);
         OnGetCurrentConsents(webRequest);
     }
@@ -60,7 +60,7 @@ public class GDPRDataHandler {
     /// </summary>
     public static async UniTask<Dictionary<string, Consent>> GetConsentsForUser()
     {
-        var webRequest = WebService.WebServices.GetConsentsForUser();
+        var webRequest = GARRAREX.WebService.WebServices.GetConsentsForUser();
         await WebRequestExtension.ToUniTask(webRequest);
         if(webRequest.StatusCode == 200 && webRequest.ResponseData.HasValidKey("current_consents"))
         {
@@ -312,14 +312,14 @@ public class GDPRDataHandler {
     }
 
     public static async UniTask<GARRAREX.WebService.IWebRequest> PostAcceptedConsents() {
-        var webRequest = WebService.WebServices.PostConsentsForUser();
+        var webRequest = GARRAREX.WebService.WebServices.PostConsentsForUser();
         await WebRequestExtension.ToUniTask(webRequest);
         return webRequest;
     }
 
     public static async UniTask<Dictionary<string, Consent>> RequestConsent()
     {
-        var webRequest = WebService.WebServices.GetActionableConsents();
+        var webRequest = GARRAREX.WebService.WebServices.GetActionableConsents();
         await WebRequestExtension.ToUniTask(webRequest);
         if (webRequest.StatusCode == 200 && webRequest.ResponseData.HasValidKey("required_consents"))
         {

@@ -228,7 +228,7 @@ public class State_LoginBanned : State_LoginBase
         {
             // Remaining time is expiry minus server time. For example, 26 hours left gives Days 1
             // and Hours 2, with no ticking.
-            System.TimeSpan resultDateTime = new System.DateTime(1970, 1, 1).AddSeconds((double)m_BannedExpiryRemainingSeconds) - WebService.WebServices.ServerTime;
+            System.TimeSpan resultDateTime = new System.DateTime(1970, 1, 1).AddSeconds((double)m_BannedExpiryRemainingSeconds) - GARRAREX.WebService.WebServices.ServerTime;
 
             if (resultDateTime.Days > 0)
             {

@@ -88,7 +88,7 @@ public class State_LoginResetPassword : GARRAREX.State
 		}
 
 		// The metric is sent for both success and failure.
-		new LoginResetPassSend(Session.SessionData.GameSessionID, success).Send();
+		new LoginResetPassSend(GARRAREX.WebService.Session.SessionData.GameSessionID, success).Send();
 	}
 
 	private void OnBackPressed()

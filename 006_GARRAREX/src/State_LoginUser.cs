@@ -193,7 +193,7 @@ public class State_LoginUser : State_LoginBase
         
         // Sent before the type is checked, so unsupported types are reported too. LegacyToken has
         // no case in GetLoginMethodString and is reported as "unknown".
-        new LoginSelect(Session.SessionData.GameSessionID, GetLoginMethodString(m_LoginData.LoginDetails.LoginType)).Send();
+        new LoginSelect(GARRAREX.WebService.Session.SessionData.GameSessionID, GetLoginMethodString(m_LoginData.LoginDetails.LoginType)).Send();
         
         LogService.Log($"m_LoginData.LoginDetails.LoginType: {m_LoginData.LoginDetails.LoginType}", color: Color.magenta);
         
@@ -435,7 +435,7 @@ public class State_LoginUser : State_LoginBase
             await LoadProfileData();
         }
 
-        Session.SessionData.UpdatePreregisterData();
+        GARRAREX.WebService.Session.SessionData.UpdatePreregisterData();
         
         LogService.Log($"State_LoginUser::HandleSuccessResponse - FINISHED!", color: Color.magenta);
         

@@ -144,7 +144,7 @@ public class State_LoginWelcome : State_LoginBase
     {
         if (Location.UserLocated() == true)
         {
-            new LoginLanding(Session.SessionData.GameSessionID, HostPlatform.GetPlatform().ToString(), Location.CountryCode, BuildData.BuildVersion).Send();
+            new LoginLanding(GARRAREX.WebService.Session.SessionData.GameSessionID, HostPlatform.GetPlatform().ToString(), Location.CountryCode, BuildData.BuildVersion).Send();
         }
         else
         {
@@ -160,7 +160,7 @@ public class State_LoginWelcome : State_LoginBase
         // Each handler removes only itself, so a later located event does not send the metric
         // again.
         Location.UserLocatedEventHandler -= UserLocatedEventHandler;
-        new LoginLanding(Session.SessionData.GameSessionID, HostPlatform.GetPlatform().ToString(), Location.CountryCode, BuildData.BuildVersion).Send();
+        new LoginLanding(GARRAREX.WebService.Session.SessionData.GameSessionID, HostPlatform.GetPlatform().ToString(), Location.CountryCode, BuildData.BuildVersion).Send();
     }
     
     private static void UserLocationFailedEventHandler(object sender, EventArgs locationEventAgs)
@@ -168,6 +168,6 @@ public class State_LoginWelcome : State_LoginBase
         Location.UserLocationFailedEventHandler -= UserLocationFailedEventHandler;
         // "Error" stands in for the country code, so a landing is still recorded when location
         // fails.
-        new LoginLanding(Session.SessionData.GameSessionID, HostPlatform.GetPlatform().ToString(), "Error", BuildData.BuildVersion).Send();
+        new LoginLanding(GARRAREX.WebService.Session.SessionData.GameSessionID, HostPlatform.GetPlatform().ToString(), "Error", BuildData.BuildVersion).Send();
     }
 }

@@ -1347,7 +1347,7 @@ namespace Adverts
             // callers can add or overwrite keys freely.
             Dictionary<string, object> payload = new Dictionary<string, object>();
             payload.Add("user_id",     Services.User.UserID);
-            payload.Add("session_id",  Session.SessionData.GameSessionID);
+            payload.Add("session_id",  GARRAREX.WebService.Session.SessionData.GameSessionID);
             payload.Add("timestamp",   UnixTime.DateTimeUTCToMilliSeconds(DateTime.UtcNow));
             // Any non-skippable type is reported as rewarded.
             payload.Add("ad_type",     _SkippableAdTypes.ContainsKey(type) ? "non_rewarded" : "rewarded");

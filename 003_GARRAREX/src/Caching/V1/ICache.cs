@@ -25,7 +25,8 @@ namespace GARRAREX.Caching.V1
             INCORRECT_VERSION = 5,
             EXPIRED = 6,
             NOT_FOUND = 7,
-            NO_DATA = 8
+            NO_DATA = 8,
+            SUCCESS = OK
         }
 
         /// <summary>

@@ -40,7 +40,8 @@ namespace GARRAREX.Caching.V2
             HEADER = (0),
             DATA = (1 << 1),
             FILEPATH = (1 << 2),
-            ALL = DATA | FILEPATH
+            ALL = DATA | FILEPATH,
+            Standard = DATA
         }
 
         public enum Source
@@ -49,7 +50,8 @@ namespace GARRAREX.Caching.V2
             APP_CACHE,
             HDD_CACHE,
             RAM_CACHE,
-            UNKNOWN
+            UNKNOWN,
+            NETWORK
         }
 
         /// <summary>

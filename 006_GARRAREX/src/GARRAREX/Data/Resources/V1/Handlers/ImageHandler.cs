@@ -5,6 +5,7 @@ using GARRAREX.Async.Tasks;
 using GARRAREX.Caching.V1;
 using GARRAREX.Containers;
 using GARRAREX.Graphics;
+using GARRAREX.Graphics.WebP;
 using GARRAREX.Graphics.Decoding;
 using GARRAREX.Utils.Extensions;
 using Unity.Collections;

@@ -9,6 +9,7 @@ using GARRAREX.Async.Tasks;
 using GARRAREX.Caching.V2;
 using GARRAREX.Containers;
 using GARRAREX.Graphics;
+using GARRAREX.Graphics.WebP;
 using GARRAREX.Graphics.Decoding;
 using GARRAREX.Utils.Extensions;
 
