@@ -385,13 +385,13 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		// While bonus data exists the item stays queued, so every pass offers the bonus whenever
 		// IsDailyBonusAvailable allows it.
-		if (Main.BonusData != null)
+		if (Services.Main.BonusData != null)
 		{
-			if (Main.IsDailyBonusAvailable())
+			if (Services.Main.IsDailyBonusAvailable())
 			{
 				bool waitForFinish = false;
 
-				Main.ShowDailyBonus(() =>
+				Services.Main.ShowDailyBonus(() =>
 				{
 					waitForFinish = true;
 				});
@@ -445,7 +445,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 				FeedManager.AutoDisplay = false;
 				if (!DeepLinkingService.DeepLinkURL.Contains("avakinlife://area/"))
 				{
-					Main.ExitLoading();
+					Services.Main.ExitLoading();
 				}
 				StopFrontendBlockingDeeplinks();
 			}
@@ -463,7 +463,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 			FrontendController.LoadScene((status) =>
 			{
-				Main.MovePlayerControllerToDressingRoom();
+				Services.Main.MovePlayerControllerToDressingRoom();
 			});
 		}
 
@@ -1085,7 +1085,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		// turned off, so later passes skip it.
 		if (CanShowMarketFeed() && FeedManager.CanLoad)
 		{
-			FeedManager.LoadConfiguration(Main.UserData).Forget();
+			FeedManager.LoadConfiguration(Services.Main.UserData).Forget();
 		}
 		else
 		{
@@ -1290,7 +1290,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 	{
 		LogPopupHandler(FrontEndActions.ExitLoading, "Processed",  true);
 		yield return new WaitForSeconds(0);
-		if (!Services.GameStateManager.HasState<State_BeginTraveling>()) { Main.ExitLoading(); }
+		if (!Services.GameStateManager.HasState<State_BeginTraveling>()) { Services.Main.ExitLoading(); }
 	}
 
 	private void ProcessAutoProfileTaker()
@@ -1328,7 +1328,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 	{
 		m_FrontEndActionQueue.Remove(FrontEndActions.PasswordReset);
 
-		var settings = Main.Settings();
+		var settings = Services.Main.Settings();
 
 		if (settings != null && settings.Count > 0 && settings.GetValidEntry("password_updated", out bool passwordSuccess, false) && passwordSuccess)
 		{

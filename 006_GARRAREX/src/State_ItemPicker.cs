@@ -234,7 +234,7 @@ public class State_ItemPicker : GameStateWithStateMachine
 		{
 			if (state)
 			{
-				Main.LockHUB(this, true);
+				Services.Main.LockHUB(this, true);
 			}
 			else
 			{

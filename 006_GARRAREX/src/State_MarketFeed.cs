@@ -112,7 +112,7 @@ public class State_MarketFeed : GameState
 			if (FeedManager.Loaded == FeedManager.eLoaded.NOT_LOADED || Main.IsDataDirty("MarketFeed"))
 			{
 				UIManager.PushSpinner("RefreshFeed", Localisation.GetText("MarketFeedLoading"), null);
-				FeedManager.LoadConfiguration(Main.UserData, OnFeedLoaded).Forget();
+				FeedManager.LoadConfiguration(Services.Main.UserData, OnFeedLoaded).Forget();
 			}
 			else if (FeedManager.Loaded == FeedManager.eLoaded.LOADING)
 			{

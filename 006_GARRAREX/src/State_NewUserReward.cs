@@ -40,7 +40,7 @@ public class State_NewUserReward : GameState
 			return;
 		}
 
-		Main.LockHUB(this, true);
+		Services.Main.LockHUB(this, true);
 		UIManager.TopBarManager.ToggleVisiblity(IdKey, false);
 		
 		new LoginNewWelcomeGift("enter").Send();

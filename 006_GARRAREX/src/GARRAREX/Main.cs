@@ -11,7 +11,7 @@ namespace GARRAREX
 	/// game is doing (AppState), the on-demand placements, the item viewer and the session's event
 	/// log.
 	/// </summary>
-	public class Main : MonoBehaviour
+	public partial class Main : MonoBehaviour
 	{
 		public enum eAppState
 		{

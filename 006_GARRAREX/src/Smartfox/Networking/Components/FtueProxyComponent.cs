@@ -534,7 +534,7 @@ namespace Smartfox.Networking.Components
 
                 // The container is parented under the actor objects root so the candidate avatars
                 // live with the other actors.
-                _avatarContainer.transform.SetParent(Main.GetActorObjectsRoot());
+                _avatarContainer.transform.SetParent(Services.Main.GetActorObjectsRoot());
                 _avatarHolders = new List<AvatarHolder>(configs.Length);
 
                 foreach (Dictionary<string, object> config in configs)
