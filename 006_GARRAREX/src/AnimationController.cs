@@ -21,11 +21,107 @@ public class AnimationController : MonoBehaviour
 
 	public event OnAnimationSetChanged AnimationSetChanged;
 
+	/// <summary>One pushed animation set: the set, its priority and its place in the push order.</summary>
+	private class AnimationSetEntry
+	{
+		public int Id;
+		public string AnimSet;
+		public int Priority;
+	}
+
 	private eAnimState m_AnimState = eAnimState.Idle;
+	private bool m_IsSwimming;
+	private readonly List<AnimationSetEntry> m_AnimationSets = new List<AnimationSetEntry>();
+	private int m_NextAnimationSetId;
+
+	/// <summary>Told the new locomotion state when it changes.</summary>
+	public event Action<eAnimState> AnimStateChange;
+
+	public event Action<bool> IsSwimmingChanged;
+
+	/// <summary>The set in use: the highest priority pushed, the latest of equals; null with none.</summary>
+	public string m_CurrentAnimSet;
+
+	[SerializeField] private Transform m_HeadBone;
+
+	public Transform HeadBone => m_HeadBone != null ? m_HeadBone : transform;
 
 	public eAnimState AnimState
 	{
 		get { return m_AnimState; }
-		set { m_AnimState = value; }
+		set { SetAnimationState(value); }
+	}
+
+	public bool IsSwimming
+	{
+		get { return m_IsSwimming; }
+		set
+		{
+			if (m_IsSwimming == value)
+			{
+				return;
+			}
+			m_IsSwimming = value;
+			IsSwimmingChanged?.Invoke(value);
+		}
+	}
+
+	/// <summary>Sets the locomotion state; listeners hear a change unless notify is false.</summary>
+	public void SetAnimationState(eAnimState state, bool notify = true)
+	{
+		if (m_AnimState == state)
+		{
+			return;
+		}
+		m_AnimState = state;
+		if (notify)
+		{
+			AnimStateChange?.Invoke(state);
+		}
+	}
+
+	public void IdleAnimation(float blendTime, float offsetTime = 0f)
+	{
+		SetAnimationState(eAnimState.Idle);
+	}
+
+	public void WalkAnimation(float blendTime, float offsetTime = 0f)
+	{
+		SetAnimationState(eAnimState.Walk);
+	}
+
+	/// <summary>Adds an animation set with its priority; the id it returns takes it out again (PopAnimationSet).</summary>
+	public int PushAnimationSet(string animSet, int priority)
+	{
+		int id = ++m_NextAnimationSetId;
+		m_AnimationSets.Add(new AnimationSetEntry { Id = id, AnimSet = animSet, Priority = priority });
+		UpdateCurrentAnimationSet();
+		return id;
+	}
+
+	public void PopAnimationSet(int id)
+	{
+		if (m_AnimationSets.RemoveAll(entry => entry.Id == id) > 0)
+		{
+			UpdateCurrentAnimationSet();
+		}
+	}
+
+	private void UpdateCurrentAnimationSet()
+	{
+		AnimationSetEntry top = null;
+		foreach (AnimationSetEntry entry in m_AnimationSets)
+		{
+			if (top == null || entry.Priority >= top.Priority)
+			{
+				top = entry;
+			}
+		}
+		string previous = m_CurrentAnimSet;
+		m_CurrentAnimSet = top?.AnimSet;
+		if (previous != m_CurrentAnimSet)
+		{
+			AnimationSetChanged?.Invoke(previous, m_CurrentAnimSet);
+		}
 	}
 }

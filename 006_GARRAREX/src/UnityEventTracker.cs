@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine.Events;
 
 /// <summary>
@@ -8,6 +9,9 @@ public class UnityEventTracker<TEvent> where TEvent : UnityEvent
 {
 	public TEvent Event { get; }
 
+	/// <summary>The listeners added through the tracker and not removed since.</summary>
+	private readonly List<UnityAction> m_Calls = new List<UnityAction>();
+
 	public UnityEventTracker(TEvent unityEvent)
 	{
 		Event = unityEvent;
@@ -16,16 +20,32 @@ public class UnityEventTracker<TEvent> where TEvent : UnityEvent
 	public void AddListener(UnityAction call)
 	{
 		Event.AddListener(call);
+		m_Calls.Add(call);
 	}
 
 	public void RemoveListener(UnityAction call)
 	{
 		Event.RemoveListener(call);
+		m_Calls.Remove(call);
 	}
 
 	public void RemoveAllListeners()
 	{
 		Event.RemoveAllListeners();
+		m_Calls.Clear();
+	}
+
+	/// <summary>The listeners set in the inspector and those added at run time.</summary>
+	public int GetTotalEventCount() => Event.GetPersistentEventCount() + m_Calls.Count;
+
+	/// <summary>The listener counts, for the UI test tools' description of a component.</summary>
+	public Dictionary<string, object> GetStatusDictionary()
+	{
+		return new Dictionary<string, object>
+		{
+			{ "persistent", Event.GetPersistentEventCount() },
+			{ "runtime", m_Calls.Count },
+		};
 	}
 
 	public void Invoke()
@@ -41,6 +61,9 @@ public class UnityEventTracker<TEvent, T> where TEvent : UnityEvent<T>
 {
 	public TEvent Event { get; }
 
+	/// <summary>The listeners added through the tracker and not removed since.</summary>
+	private readonly List<UnityAction<T>> m_Calls = new List<UnityAction<T>>();
+
 	public UnityEventTracker(TEvent unityEvent)
 	{
 		Event = unityEvent;
@@ -49,16 +72,32 @@ public class UnityEventTracker<TEvent, T> where TEvent : UnityEvent<T>
 	public void AddListener(UnityAction<T> call)
 	{
 		Event.AddListener(call);
+		m_Calls.Add(call);
 	}
 
 	public void RemoveListener(UnityAction<T> call)
 	{
 		Event.RemoveListener(call);
+		m_Calls.Remove(call);
 	}
 
 	public void RemoveAllListeners()
 	{
 		Event.RemoveAllListeners();
+		m_Calls.Clear();
+	}
+
+	/// <summary>The listeners set in the inspector and those added at run time.</summary>
+	public int GetTotalEventCount() => Event.GetPersistentEventCount() + m_Calls.Count;
+
+	/// <summary>The listener counts, for the UI test tools' description of a component.</summary>
+	public Dictionary<string, object> GetStatusDictionary()
+	{
+		return new Dictionary<string, object>
+		{
+			{ "persistent", Event.GetPersistentEventCount() },
+			{ "runtime", m_Calls.Count },
+		};
 	}
 
 	public void Invoke(T value)
