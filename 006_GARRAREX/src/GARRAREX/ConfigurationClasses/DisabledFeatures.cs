@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace GARRAREX.ConfigurationClasses
 {
-    [GARRAREX.ServiceHandler.Utility.ConfigurationItemProcessor(typeof(Utility.DisabledFeaturesProcessor))]
+    [ConfigurationItemProcessor(typeof(Utility.DisabledFeaturesProcessor))]
     public class DisabledFeatures
     {
         public bool rate_panel_feature;

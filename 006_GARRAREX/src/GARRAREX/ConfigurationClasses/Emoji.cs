@@ -1,6 +1,3 @@
-using GARRAREX.ServiceHandler.Interface;
-using GARRAREX.ServiceHandler.Utility;
-
 namespace GARRAREX.ConfigurationClasses
 {
     [ConfigurationItemProcessor(typeof(Utility.EmojiProcessor))]

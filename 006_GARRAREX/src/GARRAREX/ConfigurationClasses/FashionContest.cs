@@ -1,6 +1,6 @@
 namespace GARRAREX.ConfigurationClasses
 {
-    [GARRAREX.ServiceHandler.Utility.ConfigurationItemProcessor(typeof(Utility.FashionContestProcessor))]
+    [ConfigurationItemProcessor(typeof(Utility.FashionContestProcessor))]
     public class FashionContest
     {
         public string rawData;

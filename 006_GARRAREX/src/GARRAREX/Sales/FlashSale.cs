@@ -98,16 +98,16 @@ namespace GARRAREX.Sales
             if (webRequest.WasSuccessful)
             {
                 // For PostIAP the raw response goes to the store front before it is parsed here.
-                if (webRequest.Response != null && scope == eScope.PostIAP)
+                if (webRequest.ResponseText != null && scope == eScope.PostIAP)
                 {
-                    await Services.StoreFront.BundleSequenceReadyToBeProcessed(webRequest.Response);
+                    await Services.StoreFront.BundleSequenceReadyToBeProcessed(webRequest.ResponseText);
                 }
                 
-                LogService.Log(webRequest.Response);
+                LogService.Log(webRequest.ResponseText);
                 
                 try
                 {
-                    flashSaleData = JsonUtility.FromJson<FlashSaleData>(webRequest.Response);
+                    flashSaleData = JsonUtility.FromJson<FlashSaleData>(webRequest.ResponseText);
                 }
                 catch (Exception ex)
                 {
