@@ -1153,7 +1153,7 @@ namespace GARRAREX.Data.Resources.V1
 			{
 				var mipWidth = width >> i;
 				var mipHeight = height >> i;
-				Graphics.CopyTexture(m_MissingTextureImage, 0, i, 0, 0, mipWidth, mipHeight, tempArray, 0, i, 0, 0);
+				UnityEngine.Graphics.CopyTexture(m_MissingTextureImage, 0, i, 0, 0, mipWidth, mipHeight, tempArray, 0, i, 0, 0);
 			}
 
 			// 2) Copy Texture2DArray back to Texture2D
@@ -1163,7 +1163,7 @@ namespace GARRAREX.Data.Resources.V1
 			{
 				var mipWidth = width >> i;
 				var mipHeight = height >> i;
-				Graphics.CopyTexture(tempArray, 0, i, 0, 0, mipWidth, mipHeight, newTexture, 0, i, 0, 0);
+				UnityEngine.Graphics.CopyTexture(tempArray, 0, i, 0, 0, mipWidth, mipHeight, newTexture, 0, i, 0, 0);
 			}
 			// The intermediate array is a Unity object, so it has to be destroyed explicitly to
 			// free it.

@@ -1410,7 +1410,7 @@ namespace GARRAREX.Data.Resources.V2
                 int w = m_MissingTextureImage.width >> mip;
                 int h = m_MissingTextureImage.height >> mip;
 
-                Graphics.CopyTexture(m_MissingTextureImage, 0, mip, 0, 0, w, h, textureArray, 0, mip, 0, 0);
+                UnityEngine.Graphics.CopyTexture(m_MissingTextureImage, 0, mip, 0, 0, w, h, textureArray, 0, mip, 0, 0);
             }
 
             // Now copy the mipmaps from intermediate texture array to the target 2d texture.
@@ -1419,7 +1419,7 @@ namespace GARRAREX.Data.Resources.V2
                 int w = m_MissingTextureImage.width >> mip;
                 int h = m_MissingTextureImage.height >> mip;
 
-                Graphics.CopyTexture(textureArray, 0, mip, 0, 0, w, h, texture, 0, mip, 0, 0);
+                UnityEngine.Graphics.CopyTexture(textureArray, 0, mip, 0, 0, w, h, texture, 0, mip, 0, 0);
             }
 
             // Free the intermediate texture array.
