@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
+using GARRAREX.ConfigurationClasses;
 using GARRAREX.Utils.Extensions;
 using Brivator;
 using Newtonsoft.Json;

@@ -12,6 +12,36 @@ using UnityEngine;
 [ServiceImplementation]
 public class PushwooshNotificator : MonoBehaviour
 {
+    /// <summary>
+    /// A push notification's payload (its JSON): the custom data its sender attached, under
+    /// "userdata" (or "u"), as an object or as JSON text; empty when there is none.
+    /// </summary>
+    private class Payload
+    {
+        public readonly Dictionary<string, object> m_UserData = new Dictionary<string, object>();
+
+        public Payload(string payloadText)
+        {
+            Dictionary<string, object> payload = string.IsNullOrEmpty(payloadText) ? null : payloadText.GetJsonData();
+            if (payload == null)
+            {
+                return;
+            }
+            if (!payload.TryGetValue("userdata", out object userData))
+            {
+                payload.TryGetValue("u", out userData);
+            }
+            if (userData is Dictionary<string, object> data)
+            {
+                m_UserData = data;
+            }
+            else if (userData is string text && text.GetJsonData() is Dictionary<string, object> parsed)
+            {
+                m_UserData = parsed;
+            }
+        }
+    }
+
     private const string OWNED_APARTMENT = "owned_apartments";
     private const string OWNED_FURNITURE = "owned_furniture";
     private const string OWNED_MALE = "owned_male_clothes";

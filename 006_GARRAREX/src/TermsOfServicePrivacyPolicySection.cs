@@ -137,7 +137,7 @@ public class TermsOfServicePrivacyPolicySection : MonoBehaviour, IPointerDownHan
 
     private async UniTask<bool> GetLegalTextForHyperlinkId(string hyperlinkId)
     {
-        IWebRequest webReq = await WebServices.GetCurrentConsents().UniTask;
+        IWebRequest webReq = await WebServices.GetCurrentConsents().ToUniTask();
 
         // Only status 451 is read as carrying consent data; any other status, 200 included,
         // returns false.

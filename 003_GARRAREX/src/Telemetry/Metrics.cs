@@ -259,7 +259,7 @@ namespace GARRAREX.Telemetry
         }
     }
 
-    internal sealed class DisposableAction : IDisposable
+    public sealed class DisposableAction : IDisposable
     {
         private Action m_Action;
 

@@ -1,5 +1,6 @@
 using System;
 using GARRAREX.Containers;
+using GARRAREX.Telemetry;
 using GARRAREX.Utils;
 
 namespace GARRAREX.Profiling
