@@ -1080,9 +1080,9 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		// When the feed cannot be shown or loaded, MarketFeed is dropped and auto display is
 		// turned off, so later passes skip it.
-		if (CanShowMarketFeed() && FeedManager.CanLoad)
+		if (CanShowMarketFeed() && Services.FeedManager.CanLoad)
 		{
-			FeedManager.LoadConfiguration(Services.Main.UserData).Forget();
+			Services.FeedManager.LoadConfiguration(Services.Main.UserData).Forget();
 		}
 		else
 		{
@@ -1108,7 +1108,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		// A feed still loading at this point is not waited for. The item is removed and auto
 		// display turned off anyway.
-		if (FeedManager.Loaded == FeedManager.eLoaded.LOADED) 
+		if (Services.FeedManager.Loaded == FeedManager.eLoaded.LOADED) 
 		{
 			if(Services.GameStateManager.GetCurrentState<State_MarketFeed>() == null)
 			{
@@ -1330,7 +1330,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		if (settings != null && settings.Count > 0 && settings.GetValidEntry("password_updated", out bool passwordSuccess, false) && passwordSuccess)
 		{
 			// The flag is cleared before the NUX opens, so the notice appears only once.
-			Main.SaveSettingsData("password_updated", null);
+			Services.Main.SaveSettingsData("password_updated", null);
 			Services.NUXManager.OpenNUX("PasswordResetSignIn");
 		}
 

@@ -11,7 +11,6 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;
 using Utils;
-using WebSocketSharp;
 using static MaxSdkBase;
 
 namespace Adverts

@@ -5,8 +5,6 @@ using System.Collections.Specialized;
 using System.Text;
 using GARRAREX;
 using GARRAREX.Utils.Extensions;
-using WebSocketSharp;
-using static WebSocketSharp.Ext;
 
 namespace DeepLinking.Routing
 {
@@ -123,7 +121,7 @@ namespace DeepLinking.Routing
             {
                 var metricsJson =
                     PlayerPrefManager.GetString(PlayerPrefKeys.NativeEComAttemptedPurchaseMetricsKey);
-                if (!string.IsNullOrEmpty(metricsJson) && DictionaryExtension.GetJsonData(metricsJson, out var data))
+                if (!string.IsNullOrEmpty(metricsJson) && DictionaryExtension.TryGetJsonData(metricsJson, out var data))
                 {
                     return data;
                 }

@@ -1,4 +1,3 @@
-using Apartment = global::Apartment;
 
 namespace GARRAREX.Metrics
 {

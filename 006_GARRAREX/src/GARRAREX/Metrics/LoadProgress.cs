@@ -6,7 +6,6 @@ using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using GARRAREX.WebService.Session;
-using PlayerPrefKeys = global::PlayerPrefKeys;
 
 namespace GARRAREX.Metrics
 {

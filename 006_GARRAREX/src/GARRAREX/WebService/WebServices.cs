@@ -242,15 +242,16 @@ namespace GARRAREX.WebService
 		/// <summary>The profile fields a player sets himself; null fields are left as they are.</summary>
 		public class ProfileSetData
 		{
-			public string DateOfBirth { get; set; }
+			/// <summary>Unix seconds.</summary>
+			public long? DateOfBirth { get; set; }
 			public int? ClaimedAge { get; set; }
 
 			internal Dictionary<string, object> ToDictionary()
 			{
 				var data = new Dictionary<string, object>();
-				if (DateOfBirth != null)
+				if (DateOfBirth.HasValue)
 				{
-					data["dob"] = DateOfBirth;
+					data["dob"] = DateOfBirth.Value;
 				}
 				if (ClaimedAge.HasValue)
 				{
