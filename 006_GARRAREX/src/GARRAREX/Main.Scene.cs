@@ -23,6 +23,9 @@ namespace GARRAREX
 		/// <summary>Told after the player's avatar went to the dressing room.</summary>
 		public static event Action MovedPlayerToDressingRoomEventHandler;
 
+		/// <summary>Told the player's user entries once the profile load has read them.</summary>
+		public static Action<Dictionary<string, object>> OnProfileUserEntriesLoadedEvent;
+
 		/// <summary>Told when the live scene's objects are shown (true) or put away (false).</summary>
 		public event Action<bool> OnLiveSceneEnabled;
 
