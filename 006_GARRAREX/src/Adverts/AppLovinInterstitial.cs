@@ -432,7 +432,7 @@ namespace Adverts
             AdvertManager.AdvertCrumb("AppLovin::ShowInterstitial " + adUnitId, LogType.Log);
 
             MaxSdkUnityEditor.ShowInterstitial(adUnitId);
-            MetricsManager.Create<InterstitialAdvert.InterstitialAdvertVideoStarted>().Send();
+            MetricsManager.Create<GARRAREX.Metrics.InterstitialAdvert.InterstitialAdvertVideoStarted>().Send();
 
             // Showing must be set before ShowInterstitial returns, because ShowSceneInterstitial
             // waits while AdIsShowing is true.
@@ -475,7 +475,7 @@ namespace Adverts
             // Interstitial ad is ready for you to show. MaxSdk.IsInterstitialReady(adUnitId) now returns 'true'
             AdvertManager.AdvertCrumb(MethodBase.GetCurrentMethod().Name + ":" + UnityEngine.UDP.Common.MiniJson.JsonEncode(adInfo), LogType.Log);
             Debug.Log($"AppLovin::OnInterstitialLoadedEvent");
-            MetricsManager.Create<InterstitialAdvert.InterstitialAdvertVideoAvailable>().Send();
+            MetricsManager.Create<GARRAREX.Metrics.InterstitialAdvert.InterstitialAdvertVideoAvailable>().Send();
             m_AppLovinNetwork = adInfo.NetworkName;
 
         }
@@ -493,7 +493,7 @@ namespace Adverts
             // The displayed and hidden events both notify the observer with FINISHED.
             _adManagerObserver.NotifyAdSuccess(adInfo, Advert.eAdState.FINISHED);
             Debug.Log($"AppLovin::OnInterstitialDisplayedEvent" + UnityEngine.UDP.Common.MiniJson.JsonEncode(adInfo));
-            MetricsManager.Create<InterstitialAdvert.InterstitialAdvertVideoFinished>().Send();
+            MetricsManager.Create<GARRAREX.Metrics.InterstitialAdvert.InterstitialAdvertVideoFinished>().Send();
         }
 
         void OnInterstitialAdFailedToDisplayEvent(string adUnitId, MaxSdkBase.ErrorInfo errorInfo, MaxSdkBase.AdInfo adInfo)
