@@ -152,7 +152,7 @@ public class State_Login : StateWithStateMachine
     /// Falls back to the current loading screen when none is passed. If neither a loading screen
     /// nor a spinner is showing, it only asserts.
     /// </summary>
-    public static void SetLoadingPercentage(float percent, string reason, Panel_LoadingScreen loadingScreen)
+    public static void SetLoadingPercentage(float percent, string reason, Panel_LoadingScreen loadingScreen = null)
     {
         if (loadingScreen == null)
         {

@@ -150,7 +150,7 @@ public class State_NewUser : StateWithStateMachine
 				StateFailed();
 				break;
 			case State.Exit:
-				Panel_LoadingScreen.GetOrPush(loadingType: LoadProgress.LoadingType.new_user_exit).UpdatePercent("Loading");
+				Panel_LoadingScreen.GetOrPush(type: LoadProgress.LoadingType.new_user_exit).UpdatePercent("Loading");
 				LoadCompleteStop();
 				Services.GameStateManager.Pop();
 				Services.SceneLoader.TransitionScene("LoginNew");
@@ -193,7 +193,7 @@ public class State_NewUser : StateWithStateMachine
 			case State.Completed:
 				// The Completed case does not call LoadCompleteStop. The open timeline event and
 				// timer are handed to LoadNewUserProfile instead.
-				Panel_LoadingScreen.GetOrPush(loadingType: LoadProgress.LoadingType.post_login);
+				Panel_LoadingScreen.GetOrPush(type: LoadProgress.LoadingType.post_login);
 				Services.GameStateManager.Pop();
 				new LoginNewConfirm("completed").Send();
 

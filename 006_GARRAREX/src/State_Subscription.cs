@@ -140,7 +140,7 @@ public class State_Subscription : GameStateWithStateMachine
 		{
 			// The navigation "off" metric is sent only when a panel was pushed, pairing it with
 			// the "on" metric from OnEnter.
-			new ClientNavigation(ClientNavigation.eSource.subscription_store, on: false).Send();
+			new ClientNavigation(ClientNavigation.eSource.subscription_store, enter: false).Send();
 			Services.UIManager.Pop(m_Panel);
 			m_Panel = null;
 		}

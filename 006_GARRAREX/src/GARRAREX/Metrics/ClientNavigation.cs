@@ -116,7 +116,7 @@ namespace GARRAREX.Metrics
             parameters["location"] = value.ToString();
         }
 
-        public ClientNavigation(eSource source, bool enter) : base("client_navigation")
+        public ClientNavigation(eSource source, bool enter = true) : base("client_navigation")
         {
             // Push before building, so the path sent on enter already includes the new source.
             if (enter)
