@@ -51,8 +51,8 @@ namespace GARRAREX.Caching.V2
             }
 
             var nestedCaches = new List<ICache>();
-            // V2 has no APPCache: its disk tiers are HDDCaches, and one shared by several stacks
-            // gets its manifest read only once.
+            // V2's APPCache is an HDDCache too, so every disk tier is matched below; one shared by
+            // several stacks gets its manifest read only once.
             var alreadyCheckedUnnestedCaches = new HashSet<ICache>();
 
             // Manifests are loaded only for caches registered at this moment; APPCache instances

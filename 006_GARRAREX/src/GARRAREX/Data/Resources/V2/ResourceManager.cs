@@ -559,7 +559,7 @@ namespace GARRAREX.Data.Resources.V2
                 : lURL;
             
             var cache = lResourceHandler.GetCache(bucketKey);
-            cache?.Delete(cacheKey);
+            cache?.Delete(CacheKeyExtensions.HashKey(cacheKey));
         }
 
         /// <summary>
@@ -801,7 +801,7 @@ namespace GARRAREX.Data.Resources.V2
             // lend its ETag to the download below.
             ICache.ReadResult cacheResult = cache.Read(
                 lResourceRequest.m_CacheKey,
-                ref cacheReadOptions);
+                cacheReadOptions);
 
             //  Check Cache
             //  Return Cached Resource
@@ -856,7 +856,7 @@ namespace GARRAREX.Data.Resources.V2
                     }
                 }
 
-                lResourceRequest.m_AsyncLoadHandle = downloadManager.LoadAsync(lResourceRequest.m_URL, ref downloadOptions, null);
+                lResourceRequest.m_AsyncLoadHandle = downloadManager.LoadAsync(lResourceRequest.m_URL, downloadOptions, null);
 
                 //  Update Resource Request
                 lResourceRequest.m_State = ResourceRequest.State.LOADING;
@@ -1008,7 +1008,7 @@ namespace GARRAREX.Data.Resources.V2
                         }
 
                         byte[] downloadedData = lResourceRequest.m_AsyncLoadHandle.Get().Data;
-                        cache.Write(lResourceRequest.m_CacheKey, ref cacheDataWriteOptions, ref downloadedData);
+                        cache.Write(lResourceRequest.m_CacheKey, cacheDataWriteOptions, downloadedData);
                     }
 
                     //  Jump to Building
@@ -1138,7 +1138,7 @@ namespace GARRAREX.Data.Resources.V2
                     }
 
                     byte[] noData = null;
-                    cache.Write(lResourceRequest.m_CacheKey, ref cacheWriteOptions, ref noData);
+                    cache.Write(lResourceRequest.m_CacheKey, cacheWriteOptions, noData);
                     
                     // This read sets neither CRC nor version, unlike the first read. If the entry
                     // has left the cache in the meantime, the request fails.
@@ -1147,7 +1147,7 @@ namespace GARRAREX.Data.Resources.V2
                     
                     ICache.ReadResult cacheResult = cache.Read(
                         lResourceRequest.m_CacheKey,
-                        ref readOptions);
+                        readOptions);
 
                     if (cacheResult.Status == ICache.StatusCode.Success)
                     {

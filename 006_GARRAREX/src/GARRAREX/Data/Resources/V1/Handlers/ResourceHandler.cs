@@ -138,7 +138,7 @@ namespace GARRAREX.Data.Resources.V1.Handlers
                 lOptions.ETag = lETag;
             }
 
-            lFuture = Services.DownloadManager.LoadAsync(lResourceRequest.m_URL, ref lOptions, null);
+            lFuture = Services.DownloadManager.LoadAsync(lResourceRequest.m_URL, lOptions, null);
             
             lResourceRequest.m_AsyncLoadHandle = lFuture;
             return lFuture;

@@ -70,7 +70,7 @@ namespace GARRAREX.Data.Resources.V2.Handlers
                 var lCache = GetCache(lResourceRequest.m_Options.Cache);
 
                 var lReadOptions = ICache.ReadOptions.Default().SetMode(ICache.ReadMode.ONLY_RESOURCE);
-                var lReadData = lCache.Read(lResourceRequest.m_CacheKey, ref lReadOptions);
+                var lReadData = lCache.Read(lResourceRequest.m_CacheKey, lReadOptions);
                 // A cache miss fails the request at once with a reason. There is no fallback to
                 // the raw bytes, and m_Resource is left as it was.
                 if (lReadData.Status != ICache.StatusCode.Success)
