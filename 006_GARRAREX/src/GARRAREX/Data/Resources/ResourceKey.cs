@@ -29,6 +29,10 @@ namespace GARRAREX.Data.Resources
 			return lOther is ResourceKey lKey && Equals(lKey);
 		}
 
+		public static bool operator ==(ResourceKey lLeft, ResourceKey lRight) => lLeft.Equals(lRight);
+
+		public static bool operator !=(ResourceKey lLeft, ResourceKey lRight) => !lLeft.Equals(lRight);
+
 		public override int GetHashCode()
 		{
 			return HashCode.Combine(URL, Type, Version);
