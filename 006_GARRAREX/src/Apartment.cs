@@ -9,7 +9,7 @@ using UnityEngine;
 /// whether it is still loading. The travel flow fills it in (SetZoneData, OnFinishLoad) and listens
 /// for OnFinishedLoading; other systems read AreaId, HeaderData and sceneRoot from it.
 /// </summary>
-public class Apartment : MonoBehaviour
+public partial class Apartment : MonoBehaviour
 {
 	public enum eApartmentState
 	{

@@ -1,3 +1,4 @@
+using GARRAREX;
 using UnityEngine;
 
 /// <summary>
@@ -8,6 +9,9 @@ public class ApartmentZone : MonoBehaviour
 {
 	[SerializeField] private int m_RoomIndex;
 	[SerializeField] private Transform m_Container;
+	[SerializeField] private int m_Capacity = 50;
+	/// <summary>The zone's floor area, shown while placing; its collider is what objects are placed on.</summary>
+	public GameObject m_HighlightZone;
 
 	/// <summary>The parent of the objects placed in the zone.</summary>
 	public Transform ContainerTransform => m_Container != null ? m_Container : transform;
@@ -20,5 +24,49 @@ public class ApartmentZone : MonoBehaviour
 	public int GetRoomIndex()
 	{
 		return m_RoomIndex;
+	}
+
+	/// <summary>How many objects the zone holds at most.</summary>
+	public int Capacity => m_Capacity;
+
+	/// <summary>How many objects are placed in the zone.</summary>
+	public int ObjectCount
+	{
+		get
+		{
+			int count = 0;
+			Transform container = ContainerTransform;
+			for (int i = 0; i < container.childCount; ++i)
+			{
+				if (container.GetChild(i).GetComponent<PlacementObject>() != null)
+				{
+					++count;
+				}
+			}
+			return count;
+		}
+	}
+
+	/// <summary>The share of the room's capacity this zone's objects take.</summary>
+	public float GetZoneCurrentBudgetPercent()
+	{
+		int capacity = 0;
+		foreach (ApartmentZone zone in Services.Apartment.GetRoomZones(m_RoomIndex))
+		{
+			capacity += zone.Capacity;
+		}
+		return capacity <= 0 ? 0f : (float)ObjectCount / capacity;
+	}
+
+	/// <summary>Puts the object in the zone; false (and nothing changed) when the zone is full.</summary>
+	public bool AddObject(PlacementObject placementObject)
+	{
+		if (placementObject.transform.parent != ContainerTransform && ObjectCount >= m_Capacity)
+		{
+			return false;
+		}
+		placementObject.transform.SetParent(ContainerTransform, true);
+		placementObject.m_PlacementZone = this;
+		return true;
 	}
 }

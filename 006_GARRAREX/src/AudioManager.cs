@@ -293,6 +293,8 @@ public class AudioManager : MonoBehaviour
     }
 
     public const float UNITY_SILENCE = -80.0f;
+    /// <summary>The quietest level the faders use: dBToGain gives silence here.</summary>
+    public const float MIN_DB = -DB_TO_LIN_TABLE_OFFSET + 0.7f;
 
     private const string SCENE_MULTITRACK_MUSIC_SETUP = "SceneMultiMusicSetup";
     private const string SCENE_MULTITRACK_MUSIC = "SceneMultiMusic";
