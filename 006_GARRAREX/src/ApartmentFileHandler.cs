@@ -278,7 +278,7 @@ public class ApartmentFileHandler : MonoBehaviour
 
         m_LoadedCallback = apartmentLoadedCallback;
 
-        IWebRequest request = WebServices.AreaGet(Services.Apartment.AreaId, userId);
+        IWebRequest request = WebServices.AreaGet(Services.Apartment.AreaId.ToString(), userId);
         request.OnFinished += LoadApartmentCallback;
     }
 

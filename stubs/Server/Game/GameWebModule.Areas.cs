@@ -24,7 +24,10 @@ namespace StubServer.Game
                 {
                     return GameReply.Error(404, "area not found");
                 }
-                return GameReply.Ok(new JsonObject { ["area"] = area.Header.DeepClone(), ["layout"] = area.Layout?.DeepClone() });
+                // The apartment loader reads {"areas": [header fields and "data": the saved layout]}.
+                JsonObject entry = area.Header.DeepClone().AsObject();
+                entry["data"] = area.Layout?.DeepClone() ?? new JsonObject();
+                return GameReply.Ok(new JsonObject { ["areas"] = new JsonArray(entry) });
             });
             WithSession("area/1/header/1/get", call =>
             {

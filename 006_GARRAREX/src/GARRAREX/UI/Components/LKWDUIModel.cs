@@ -6,7 +6,7 @@ using Cysharp.Text;
 using Homebrew.Elements;
 using JsonFx.Json;
 using Brivator;
-using Brivator.Petkin;
+using static Brivator.Petkin;
 using Brivator.Utils;
 using GARRAREX.Async;
 using GARRAREX.Data;
