@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using Brivator.AreaSettings;
+using UnityEngine.SceneManagement;
 using GARRAREX;
 using UnityEngine;
 using eAreaAccessLevel = GARRAREX.WebService.WebServices.eAreaAccessLevel;
@@ -411,5 +414,22 @@ public partial class Apartment
 	public void SaveEdits()
 	{
 		Services.ApartmentFileHandler.SaveUserObjects(m_Zones, m_PaintableSurfaces, true, m_UnownedItems);
+	}
+
+	/// <summary>
+	/// Loads the area's scene beside the running ones; its first root becomes sceneRoot and is
+	/// handed to callback (null when the scene has no root).
+	/// </summary>
+	public void LoadScene(AreaAssetDef assetDef, Action<GameObject> callback)
+	{
+		StartCoroutine(LoadSceneRoutine(System.IO.Path.GetFileNameWithoutExtension(assetDef.ScenePath ?? string.Empty), callback));
+	}
+
+	private IEnumerator LoadSceneRoutine(string sceneName, Action<GameObject> callback)
+	{
+		yield return SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
+		GameObject[] roots = SceneManager.GetSceneByName(sceneName).GetRootGameObjects();
+		sceneRoot = roots.Length > 0 ? roots[0] : null;
+		callback?.Invoke(sceneRoot);
 	}
 }

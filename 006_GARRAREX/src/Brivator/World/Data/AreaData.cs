@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using Brivator.World._3Dto2DReg;
 using Brivator.World.Json;
 using Brivator.AreaSettings;
 using GARRAREX.WebService;

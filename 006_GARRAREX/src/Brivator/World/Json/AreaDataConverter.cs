@@ -6,6 +6,9 @@ using Brivator.World.Data;
 
 namespace Brivator.World.Json
 {
+    // The protobuf AreaData of the global namespace would otherwise be found first.
+    using AreaData = Brivator.World.Data.AreaData;
+
     /// <summary>
     /// Each JSON key is looked up in a table that maps it either to a static reader or, for the
     /// header object, to a nested table of readers.

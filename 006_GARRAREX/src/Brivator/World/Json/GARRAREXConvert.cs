@@ -5,6 +5,9 @@ using Newtonsoft.Json;
 
 namespace Brivator.World.Json
 {
+    // The protobuf AreaData of the global namespace would otherwise be found first.
+    using AreaData = Brivator.World.Data.AreaData;
+
     public static class GARRAREXConvert
     {
         /// <summary>
