@@ -4,6 +4,7 @@ using GARRAREX;
 using GARRAREX.Localisation;
 using GARRAREX.LocalisationStore;
 using GARRAREX.UI.Panels;
+using GARRAREX.Utils.Extensions;
 using static GARRAREX.Services;
 using UnityEngine;
 using Brivator;

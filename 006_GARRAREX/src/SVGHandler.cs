@@ -28,7 +28,7 @@ public class SVGHandler
 	}
 
 	private eState                  m_State         = eState.INITIAL;
-	private BrivatorModel           m_Mesh;
+	private LockwoodModel           m_Mesh;
 	private Vector3                 m_TargetBoxScale= Vector3.one;
 	private SVGSO                   m_LocalResource;
 	private Vector2                 m_SourceAspect  = Vector2.one;
@@ -48,7 +48,7 @@ public class SVGHandler
 		get { return m_LocalResource; }
 	}
 
-	public BrivatorModel Mesh 
+	public LockwoodModel Mesh 
 	{
 		get { return m_Mesh; }
 	}
@@ -115,10 +115,10 @@ public class SVGHandler
 		{
 			try
 			{
-				using (BrivatorBundle bundle = BrivatorBundle.CreateFromMemory(lResourceRequest))
+				using (LockwoodBundle bundle = LockwoodBundle.CreateFromMemory(lResourceRequest))
 				{
-					BrivatorModel   model = null;
-					BrivatorBundleFile file = GetBundleFile(bundle);
+					LockwoodModel   model = null;
+					LockwoodBundleFile file = GetBundleFile(bundle);
 
 					if (file != null)
 					{
@@ -139,7 +139,7 @@ public class SVGHandler
 
 						using (NativeMemoryStream mem = new NativeMemoryStream(file.DataPtr, file.Size))
 						{
-							model           = new BrivatorModel();
+							model           = new LockwoodModel();
 							model.LoadModel(mem);
 							m_Mesh          = model;
 							m_State         = eState.READY;
@@ -178,13 +178,13 @@ public class SVGHandler
 	/// <summary>
 	/// With no name given, the file named "model" is used.
 	/// </summary>
-	private static BrivatorBundleFile GetBundleFile(BrivatorBundle bundle, string bundleFileName = null)
+	private static LockwoodBundleFile GetBundleFile(LockwoodBundle bundle, string bundleFileName = null)
 	{
-		BrivatorBundleFile result = null;
+		LockwoodBundleFile result = null;
 
 		if (bundleFileName == null)
 		{
-			BrivatorBundleFile file = bundle.FindFile("model");
+			LockwoodBundleFile file = bundle.FindFile("model");
 			if (file != null)
 			{
 				result = file;

@@ -10,6 +10,7 @@ using static GARRAREX.Services;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
+using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;
 using UnityEngine;

@@ -6,6 +6,7 @@ using GARRAREX.Dependency;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
+using GARRAREX.Utils.Extensions;
   
 namespace Brivator
 {

@@ -111,6 +111,7 @@ public class LockwoodBundleFile
 	public string Name { get; }
 	public IntPtr DataPtr { get; }
 	public int Size { get; }
+	public string[] Tags => m_Tags;
 
 	public LockwoodBundleFile(string name, string[] tags, IntPtr dataPtr, int size)
 	{

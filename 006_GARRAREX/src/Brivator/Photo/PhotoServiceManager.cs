@@ -163,6 +163,66 @@ namespace Brivator.Photo
 			PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key, 0) + 1);
 		}
 
+		/// <summary>
+		/// Loads the pictures with these ids (uploaded images, WebP); the callback gets each id
+		/// with its texture, or null when it could not be loaded. owner is the object that shows
+		/// them (a destroyed owner no longer hears of them).
+		/// </summary>
+		public static void GetImages(List<string> imageIds, PicSizeRequested size, object owner, Action<string, Texture2D> callback)
+		{
+			foreach (string imageId in imageIds)
+			{
+				if (string.IsNullOrEmpty(imageId))
+				{
+					callback?.Invoke(imageId, null);
+					continue;
+				}
+				WebPImage image = new WebPImage(global::Globals.ImageContentURL(imageId));
+				image.LoadImage((success, loaded) =>
+				{
+					if (owner is UnityEngine.Object unityOwner && unityOwner == null)
+					{
+						return;
+					}
+					callback?.Invoke(imageId, success ? loaded.Texture : null);
+				});
+			}
+		}
+
+		/// <summary>Loads each space's snapshot (its header's snapshotUuid), as GetImages does.</summary>
+		public static void GetSpaceSnapshots(List<HeaderData> headers, PicSizeRequested size, object owner, Action<HeaderData, Texture2D> callback)
+		{
+			foreach (HeaderData header in headers)
+			{
+				GetImages(new List<string> { header?.snapshotUuid }, size, owner, (id, texture) => callback?.Invoke(header, texture));
+			}
+		}
+
+		/// <summary>Loads each area's snapshot (its header's snapshotUuid), as GetImages does.</summary>
+		public static void GetSpaceSnapshots(List<Area> areas, PicSizeRequested size, object owner, Action<Area, Texture2D> callback)
+		{
+			foreach (Area area in areas)
+			{
+				GetImages(new List<string> { area?.header?.snapshotUuid }, size, owner, (id, texture) => callback?.Invoke(area, texture));
+			}
+		}
+
+		/// <summary>
+		/// Tells the actors that announced photo-mode hints that the player used photo mode: one
+		/// "nop" action per hint, carrying the hint as its m_Ref (as purchase hints are answered).
+		/// </summary>
+		public void TriggerPhotoModeHintRefs()
+		{
+			if (!Services.Ref.LifeClient.Exists || Services.LifeClient.LiveAvatar == null)
+			{
+				return;
+			}
+			foreach (string hintRef in m_PhotoModeHints)
+			{
+				Services.LifeClient.LiveAvatar.QueueAction(false, new LifeAction { m_Action = "nop", m_Ref = hintRef });
+			}
+		}
+
 		/// <summary>Adds a photo-mode hint an actor of the scene announced; each is kept once.</summary>
 		public void AddPhotoModeHint(string hintRef)
 		{
@@ -187,14 +247,29 @@ namespace Brivator.Photo
 	}
 
 	/// <summary>
-	/// DeleteImage is called both on the type and on Services.PhotoServiceManager; this lets the
-	/// instance call reach the static one.
+	/// DeleteImage, GetImages and GetSpaceSnapshots are called both on the type and on
+	/// Services.PhotoServiceManager; these let the instance calls reach the static ones.
 	/// </summary>
 	public static class PhotoServiceManagerExtensions
 	{
 		public static UniTask<bool> DeleteImage(this PhotoServiceManager manager, string imageId, Action<bool> callback = null)
 		{
 			return PhotoServiceManager.DeleteImage(imageId, callback);
+		}
+
+		public static void GetImages(this PhotoServiceManager manager, List<string> imageIds, PhotoServiceManager.PicSizeRequested size, object owner, Action<string, Texture2D> callback)
+		{
+			PhotoServiceManager.GetImages(imageIds, size, owner, callback);
+		}
+
+		public static void GetSpaceSnapshots(this PhotoServiceManager manager, List<HeaderData> headers, PhotoServiceManager.PicSizeRequested size, object owner, Action<HeaderData, Texture2D> callback)
+		{
+			PhotoServiceManager.GetSpaceSnapshots(headers, size, owner, callback);
+		}
+
+		public static void GetSpaceSnapshots(this PhotoServiceManager manager, List<Area> areas, PhotoServiceManager.PicSizeRequested size, object owner, Action<Area, Texture2D> callback)
+		{
+			PhotoServiceManager.GetSpaceSnapshots(areas, size, owner, callback);
 		}
 	}
 }

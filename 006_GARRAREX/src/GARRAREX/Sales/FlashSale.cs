@@ -68,8 +68,8 @@ namespace GARRAREX.Sales
             // the request go ahead, so only an explicit false for this scope suppresses it.
             bool missingConditions =
                 !Services.Configuration.GetValue("FlashSale", out Dictionary<string, object> flashSalesDict) ||
-                !flashSalesDict.GetValidEntry("scope", out Dictionary<string, object> testConditionsDict, seed: null) ||
-                !testConditionsDict.GetValidEntry(scope.ToString(), out shouldTest, seed: false);
+                !flashSalesDict.GetValidEntry("scope", out Dictionary<string, object> testConditionsDict, defaultValue: null) ||
+                !testConditionsDict.GetValidEntry(scope.ToString(), out shouldTest, defaultValue: false);
             if (missingConditions || shouldTest)
             {
                 Process(scope).Forget();

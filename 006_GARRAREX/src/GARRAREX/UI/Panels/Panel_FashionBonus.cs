@@ -250,7 +250,7 @@ namespace GARRAREX.UI.Panels
             
             seq.Play();
 
-            m_PrizeList[index].transform.GetGameObject("Text_Picked").SetActive(true);
+            m_PrizeList[index].transform.FindGameObject("Text_Picked").SetActive(true);
             
             // Continue appears only after the reveal has played; ContinueActive reports this.
             yield return new WaitForSeconds(0.5f);

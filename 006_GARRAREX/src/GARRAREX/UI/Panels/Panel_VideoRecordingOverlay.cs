@@ -62,11 +62,11 @@ namespace GARRAREX.UI.Panels
 
         void OnEnable()
         {
-            m_VideoRecCloseButton = gameObject.transform.GetGameObject("ButtonCenter");
+            m_VideoRecCloseButton = gameObject.transform.FindGameObject("ButtonCenter");
             // Get all RecordButtons
-            m_RecButton = gameObject.transform.GetGameObject("ButtonRoot/ButtonRecord");
-            m_StopButton = gameObject.transform.GetGameObject("ButtonRoot/ButtonStop");
-            m_PlayButton = gameObject.transform.GetGameObject("ButtonRoot/ButtonPlay");
+            m_RecButton = gameObject.transform.FindGameObject("ButtonRoot/ButtonRecord");
+            m_StopButton = gameObject.transform.FindGameObject("ButtonRoot/ButtonStop");
+            m_PlayButton = gameObject.transform.FindGameObject("ButtonRoot/ButtonPlay");
             m_ScreenRecorderiOS = (ScreenRecorderiOS)FindObjectOfType(typeof(ScreenRecorderiOS));
             if ((bool)!m_ScreenRecorderiOS)
             {
@@ -75,7 +75,7 @@ namespace GARRAREX.UI.Panels
 
             // Must be fetched before the SetButtonState call below, which toggles it without a
             // null check.
-            m_PlaySpinWaitButton = gameObject.transform.GetGameObject("ButtonRoot/ButtonPlaySpinWait");
+            m_PlaySpinWaitButton = gameObject.transform.FindGameObject("ButtonRoot/ButtonPlaySpinWait");
 
             SetButtonState(VideoRecordButtonState.Record);
             m_VideoRecCloseButton.SetActive(false);

@@ -8,6 +8,7 @@ using Homebrew.Data;
 
 using GARRAREX;
 using GARRAREX.UI.Panels;
+using GARRAREX.Utils.Extensions;
 
 namespace Smartfox.Networking.Components
 {
