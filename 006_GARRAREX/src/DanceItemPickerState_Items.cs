@@ -5,7 +5,6 @@ using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using static GARRAREX.Services;
 using GARRAREX.UI;
-using GARRAREX.UI.Window;
 using GARRAREX.Utils.Extensions;
 using Inventory.Interfaces;
 using Brivator;

@@ -1,6 +1,5 @@
 using System;
 using GARRAREX;
-using GARRAREX.Exceptions;
 using static GARRAREX.Services;
 using GARRAREX.Ui.ItemPicker;
 using GARRAREX.Metrics;

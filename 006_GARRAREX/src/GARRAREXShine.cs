@@ -1,6 +1,5 @@
 using DG.Tweening;
 using GARRAREX;
-using GARRAREX.Ui.Components;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 using System;

@@ -1,6 +1,5 @@
 using System.Collections;
 using GARRAREX;
-using GARRAREX.Ui.Components;
 using GARRAREX.UI.Components;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Cysharp.Text;
-using GameManagement.Audio;
-using GameManagement.Enum;
-using GameManagement.Skybox;
 using GARRAREX;
-using GARRAREX.ICCS;
+using static Brivator.Person;
 using GARRAREX.Logger;
 using static GARRAREX.Services;
 using GARRAREX.Social.GARRAREXSteam;

@@ -4,7 +4,6 @@ using GARRAREX;
 using GARRAREX.Backend.Server;
 using GARRAREX.BundlesService;
 using GARRAREX.Metrics;
-using GARRAREX.Metrics.Stores;
 using static GARRAREX.Services;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI;

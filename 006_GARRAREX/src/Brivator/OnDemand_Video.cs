@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using TMPro;
-using GARRAREX.Dependency;
+using GARRAREX;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;

@@ -101,6 +101,12 @@ namespace GARRAREX.Async.Tasks
                 get { return m_Arg1; }
             }
 
+            /// <summary>The task's one argument (Arg1).</summary>
+            public A1 Arg
+            {
+                get { return m_Arg1; }
+            }
+
             public bool IsCancelled
             {
                 get { return m_Future.IsCancelled; }

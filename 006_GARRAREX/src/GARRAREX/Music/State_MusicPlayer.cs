@@ -4,7 +4,7 @@ using Cysharp.Text;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using UnityEngine;
-using Localisation = GARRAREX.Globalisation.Localisation;
+using Localisation = Brivator.Localisation;
 
 namespace GARRAREX.Music
 {

@@ -2,7 +2,7 @@ using EnhancedUI.EnhancedScroller;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
-using Localisation = GARRAREX.Globalisation.Localisation;
+using Localisation = Brivator.Localisation;
 
 namespace GARRAREX.Music
 {

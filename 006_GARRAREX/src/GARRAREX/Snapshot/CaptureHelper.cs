@@ -8,7 +8,6 @@ using GARRAREX.Utils.Extensions;
 using Brivator.Resource;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using Unisap.JsonModels;
 using UnityEngine;
  
 namespace GARRAREX.Snapshot

@@ -1008,8 +1008,8 @@ using Main = GARRAREX.Main;
                 //Start the radio flow
                 Services.GameStateManager.Push<State_MusicPlayer>(
 	                Services.Apartment.ApartmentOwnedByUser()
-		                ? State_MusicPlayer.eUserStatus.Host
-		                : State_MusicPlayer.eUserStatus.Client);
+		                ? State_MusicPlayer.eUserStatus.Owner
+		                : State_MusicPlayer.eUserStatus.Viewer);
             }
         }
         

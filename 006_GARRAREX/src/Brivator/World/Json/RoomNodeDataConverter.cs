@@ -1,4 +1,3 @@
-using GARRAREX.Memory.Pooling;
 using Brivator.World.Data;
 using Newtonsoft.Json;
 using System;

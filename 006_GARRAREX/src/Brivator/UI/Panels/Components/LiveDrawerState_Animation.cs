@@ -8,7 +8,6 @@ using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
-using AnimationItem = GARRAREX.SOPS.AnimationItem;
 
 namespace Brivator.UI.Panels.Components
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Norravik.UIHelpers;
-using Norravik.UIHelpers.Buttons;
 using GARRAREX;
 using static GARRAREX.Services;
 using GARRAREX.UI;

@@ -1,5 +1,6 @@
 using System;
 using GARRAREX;
+using static Brivator.Person;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.UI;
 using UnityEngine;

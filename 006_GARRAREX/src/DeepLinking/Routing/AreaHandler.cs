@@ -1,0 +1,57 @@
+using System;
+using GARRAREX;
+
+namespace DeepLinking.Routing
+{
+	/// <summary>
+	/// Links to a space: avakinlife://area/&lt;area id&gt;[/&lt;room index&gt;]. FromDeeplink turns
+	/// such a link into the data to travel there; GenerateBranchLink shares the link of the space
+	/// the player is in.
+	/// </summary>
+	public static class AreaHandler
+	{
+		public const string Route = "area";
+		private const string Scheme = "avakinlife";
+
+		/// <summary>The link of a space (and room, when not the first).</summary>
+		public static string CreateLink(int areaId, int roomIndex)
+		{
+			return roomIndex > 0
+				? string.Concat(Scheme, "://", Route, "/", areaId.ToString(), "/", roomIndex.ToString())
+				: string.Concat(Scheme, "://", Route, "/", areaId.ToString());
+		}
+
+		/// <summary>The travel data of a space link, or null when url is not one.</summary>
+		public static State_BeginTraveling.SceneJoinData FromDeeplink(string url)
+		{
+			if (string.IsNullOrEmpty(url) || !Uri.TryCreate(url, UriKind.Absolute, out Uri uri)
+				|| !string.Equals(uri.Scheme, Scheme, StringComparison.OrdinalIgnoreCase)
+				|| !string.Equals(uri.Host, Route, StringComparison.OrdinalIgnoreCase))
+			{
+				return null;
+			}
+			string[] segments = uri.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+			if (segments.Length == 0 || !int.TryParse(segments[0], out int areaId) || areaId < 0)
+			{
+				return null;
+			}
+			int roomIndex = 0;
+			if (segments.Length > 1 && (!int.TryParse(segments[1], out roomIndex) || roomIndex < 0))
+			{
+				return null;
+			}
+			return new State_BeginTraveling.SceneJoinData { AreaId = areaId, RoomIndex = roomIndex };
+		}
+
+		/// <summary>Shares the link of the space (and room) the player is in.</summary>
+		public static void GenerateBranchLink()
+		{
+			Apartment apartment = Services.Apartment;
+			if (apartment == null || apartment.AreaId < 0)
+			{
+				return;
+			}
+			Brivator.Sharing.ShareLink(apartment.ApartmentName, CreateLink(apartment.AreaId, apartment.RoomIndex));
+		}
+	}
+}
