@@ -861,6 +861,10 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
         Item_QuickShop,
         Item_Favourite,
         Item_Unfavourite,
+        State_FavouriteItem,
+        State_FavouriteItem_Remove,
+        State_Items_AddToFavourite,
+        State_Items_RemoveFromFavourite,
     }
 
     private const string METRICS_PREFIX = "DanceItemPicker_{0}";

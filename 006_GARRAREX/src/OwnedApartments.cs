@@ -54,7 +54,7 @@ public static class OwnedApartments
         // The filter runs lazily inside the loop, so a header added for one shop item already
         // counts when later items with the same ID are checked.
         var ownedShopItems = Shop.GetAreaShopItemEnumerable()
-            .Where((x) => x.AreaParams != null && x.AreaParams.SpaceType == EntityGuids.Space.ePrivateAreaType.Apartment && User.IsItemOwned(x) && !owned.Any((y) => y.shopItem.ID == x.ID));
+            .Where((x) => x.AreaParams != null && x.AreaParams.SpaceType == AreaData.Types.eSpaceType.User && User.IsItemOwned(x) && !owned.Any((y) => y.shopItem.ID == x.ID));
 
         foreach (var shopItem in ownedShopItems)
         {
@@ -172,7 +172,7 @@ public static class OwnedApartments
                     var header = HeaderData.CreateHeaderData(areaHeader);
                     // Only apartment space types are kept. Other owned areas are left out of the
                     // cache.
-                    if (header.shopItem != null && header.shopItem.AreaParams != null && header.shopItem.AreaParams.SpaceType == EntityGuids.Space.ePrivateAreaType.Apartment)
+                    if (header.shopItem != null && header.shopItem.AreaParams != null && header.shopItem.AreaParams.SpaceType == AreaData.Types.eSpaceType.User)
                     {
                         apartments.Add(header);
                     }
