@@ -70,7 +70,7 @@ public class DanceItemPickerCellData_Folder : DanceItemPickerCellData_Base
     /// </summary>
     public static readonly Vector2 s_CellSize = new Vector2(200, 88);
 
-    public DanceItemPickerCellData_Folder(string title, int index, bool collapsible, bool enabled, bool icon)
+    public DanceItemPickerCellData_Folder(string title, int index, bool collapsible = true, bool enabled = true, bool icon = false)
     {
         CellText = title;
         GridCellSize = s_CellSize;

@@ -160,11 +160,11 @@ public class DanceItemPickerCellView_Item : EnhancedScrollerCellView
         }
     }
 
-    public void SetBorderVisibility(bool lVisible)
+    public void SetBorderVisibility(bool visible)
     {
-        if (m_Border != null && m_Border.gameObject.activeSelf != lVisible)
+        if (m_Border != null && m_Border.gameObject.activeSelf != visible)
         {
-            m_Border.gameObject.SetActive(lVisible);
+            m_Border.gameObject.SetActive(visible);
         }
     }
 

@@ -3,6 +3,7 @@ using EnhancedUI.EnhancedScroller;
 using Google.Protobuf.Collections;
 using Inventory.Interfaces;
 using GARRAREX;
+using GARRAREX.UI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -138,7 +139,7 @@ public class DanceItemPickerState_Filter : DanceItemPickerState_Base
 		Dictionary<string, object> currentFilters = m_DataHolder.GetCurrentFilters();
 		if (currentFilters != null)
 		{
-			RepeatedField<string> tagMap = ShopItem.DefaultLookupTable.TagMap;
+			var tagMap = ShopItem.DefaultLookupTable.TagMap;
 			foreach (KeyValuePair<string, object> item in currentFilters)
 			{
 				// Only string-array filters become folders. Tag names missing from the tag map are

@@ -249,7 +249,7 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 		// COUNT 3.
 		int num = Mathf.Min(m_FilterRequiredTags.Count, 2);
 		string[] array = new string[num];
-		Google.Protobuf.Collections.RepeatedField<string> tagMap = ShopItem.DefaultLookupTable.TagMap;
+		var tagMap = ShopItem.DefaultLookupTable.TagMap;
 		for (int i = 0; i < num; i++)
 		{
 			array[i] = m_DataHolder.GetTagLocalisation(m_FilterRequiredTags[i]);
@@ -277,7 +277,7 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 		bool flag2 = DanceRoutineUserSettings.Instance.IsFavourite(itemBundle.ID);
 		if (!m_SearchId.IsNullOrWhiteSpace())
 		{
-			int areaId = Apartment.AreaId;
+			int areaId = GARRAREX.Services.Apartment.AreaId;
 			new AnimationSearchActions(m_SearchId, itemBundle.ID, flag2, flag ? "use" : "purchase", areaId).SetCategorySelected(itemBundle.SubcategoryAsString).Send();
 		}
 		if (flag)
@@ -417,7 +417,7 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 
 	private void SendSearchTelemetryMessage(bool filtersOpened = false)
 	{
-		Google.Protobuf.Collections.RepeatedField<string> tagMap = ShopItem.DefaultLookupTable.TagMap;
+		var tagMap = ShopItem.DefaultLookupTable.TagMap;
 		string text = "";
 		for (int i = 0; i < m_FilterRequiredTags.Count; i++)
 		{
@@ -435,7 +435,7 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 		}
 		// A new id is created per search. Item clicks only send telemetry while this id is set.
 		m_SearchId = Guid.NewGuid().ToString();
-		int areaId = Apartment.AreaId;
+		int areaId = GARRAREX.Services.Apartment.AreaId;
 		AnimationSearchFunctions animationSearchFunctions = new AnimationSearchFunctions(m_SearchId, m_SearchText, filtersOpened, _items.Count, areaId);
 		if (m_FilterRequiredTags.Count > 0)
 		{

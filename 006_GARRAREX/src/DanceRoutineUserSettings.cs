@@ -94,7 +94,7 @@ public class DanceRoutineUserSettings
             return null;
         }
 
-        jwtParts[1].GetJsonData(out data);
+        jwtParts[1].TryGetJsonData(out data);
 
         return data;
     }

@@ -573,7 +573,7 @@ public abstract class EditApartmentSubState : State
 		Services.Apartment.EnableSceneMeshCollider(Properties.EnableThumbsticks && !m_SubStateData.m_LegacyCameraMode ? true : true);
 		Services.Apartment.EnablePaintableSurfaceCollider(Properties.EnablePaintingCollider);
 		Services.Apartment.EnableWallHangingCollider(Properties.EnableWallhangingCollider);
-		Apartment.EnableFurnitureRenderers(Properties.EnableFurnitureRenderers);
+		Services.Apartment.EnableFurnitureRenderers(Properties.EnableFurnitureRenderers);
 		Services.Main.m_UserObjectsContainer.SetActive(Properties.ShowUserObjects);
 
 		EnableDefaultLayout(false);

@@ -188,7 +188,7 @@ public class EditApartmentSubState_Paint : EditApartmentSubState
 
         if (item != null)
         {
-            m_ColourList = Services.Shop.GetColourList(item.ColorParams);
+            m_ColourList = Shop.GetColourList(item.ColorParams);
 
             // IndexOf gives -1 for a colour not in the list, so no cell index matches and no cell
             // is highlighted.

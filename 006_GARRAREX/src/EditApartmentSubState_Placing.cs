@@ -60,7 +60,7 @@ public class EditApartmentSubState_Placing : EditApartmentSubState
         PlacementSystem.Instance.m_ToggleCameraModeEvent = ToggleCameraMode;
         PlacementSystem.Instance.FailedPlacement = FailedPlacement;
 
-        m_PetkinCount = PetkinManager.GetPetkinSpawnCount(Apartment.RoomIndex);
+        m_PetkinCount = PetkinManager.GetPetkinSpawnCount(Services.Apartment.RoomIndex);
 
         EnterCategory();
 
@@ -132,10 +132,10 @@ public class EditApartmentSubState_Placing : EditApartmentSubState
             // shows or hides the wall-hanging category. 0 to 4 nodes rebuilds, but 3 to 5 does
             // not.
             GenerateCategoryList();
-            RefreshCategoryScroller();
+            RefreshCategoryScroller(false);
         }
 
-        m_PetkinCount = PetkinManager.GetPetkinSpawnCount(Apartment.RoomIndex);
+        m_PetkinCount = PetkinManager.GetPetkinSpawnCount(Services.Apartment.RoomIndex);
     }
 
     protected void EnableSelectionLayout(bool state)
@@ -292,7 +292,7 @@ public class EditApartmentSubState_Placing : EditApartmentSubState
 
     private void OnDeleteItem()
     {
-        var delete = new SpacesDeleteFurniture(Apartment.ShortName, Apartment.AreaId);
+        var delete = new SpacesDeleteFurniture(Services.Apartment.ShortName, Services.Apartment.AreaId);
         // The shop item is read before the object is destroyed. The metric is still sent without a
         // name when nothing is held.
         var item = PlacementSystem.Instance.GetPlacementObject()?.GetShopItem();
@@ -411,12 +411,12 @@ public class EditApartmentSubState_Placing : EditApartmentSubState
 
     private void RefreshPetkinCategoryLabel()
     {
-        if (m_PetkinCount == PetkinManager.GetPetkinSpawnCount(Apartment.RoomIndex))
+        if (m_PetkinCount == PetkinManager.GetPetkinSpawnCount(Services.Apartment.RoomIndex))
         {
             return;
         }
 
-        m_PetkinCount = PetkinManager.GetPetkinSpawnCount(Apartment.RoomIndex);
+        m_PetkinCount = PetkinManager.GetPetkinSpawnCount(Services.Apartment.RoomIndex);
         // Only the first petkin category cell is relabelled.
         for (var i = 0; i < m_SubStateData.m_CategoryScrollerCellData.Count; i++)
         {

@@ -54,7 +54,7 @@ public class LightingVisualiser : MonoBehaviour
 	private void RemoveVisualiser()
 	{
 		// Looks the root up by name first, so a root the field no longer holds is still destroyed.
-		var existingRoot = Apartment.sceneRoot.transform.Find(GameObjectName);
+		var existingRoot = GARRAREX.Services.Apartment.sceneRoot.transform.Find(GameObjectName);
 		if (existingRoot != null)
 		{
 			root = existingRoot.gameObject;
@@ -75,7 +75,7 @@ public class LightingVisualiser : MonoBehaviour
 			return;
 		}
 
-		var sceneRoot = Apartment.sceneRoot;
+		var sceneRoot = GARRAREX.Services.Apartment.sceneRoot;
 		root = new GameObject(GameObjectName);
 		root.transform.SetParent(sceneRoot.transform);
 

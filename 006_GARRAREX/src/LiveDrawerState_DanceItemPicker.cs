@@ -162,8 +162,8 @@ public class LiveDrawerState_DanceItemPicker : StateWithStateMachine
         Services.LifeClient.LiveAvatar.Action.m_ActionPostProcessCallback += OnActionPostprocess;
         Services.LifeClient.LiveAvatar.OnInteractionEvent -= OnInteractionEvent;
         Services.LifeClient.LiveAvatar.OnInteractionEvent += OnInteractionEvent;
-        UILiveHUD.DrawerController.OnBeginTranslateEvent -= OnSliderTranslate;
-        UILiveHUD.DrawerController.OnBeginTranslateEvent += OnSliderTranslate;
+        Services.UILiveHUD.DrawerController.OnBeginTranslateEvent -= OnSliderTranslate;
+        Services.UILiveHUD.DrawerController.OnBeginTranslateEvent += OnSliderTranslate;
 
         var lLiveDrawer = UIManager.GetActive<Panel_LiveDrawer>();
         if (lLiveDrawer != null)
@@ -186,7 +186,7 @@ public class LiveDrawerState_DanceItemPicker : StateWithStateMachine
         Services.LifeClient.LiveAvatar.Action.m_ActionPreProcessCallback -= OnActionPreprocess;
         Services.LifeClient.LiveAvatar.Action.m_ActionPostProcessCallback -= OnActionPostprocess;
         Services.LifeClient.LiveAvatar.OnInteractionEvent -= OnInteractionEvent;
-        UILiveHUD.DrawerController.OnBeginTranslateEvent -= OnSliderTranslate;
+        Services.UILiveHUD.DrawerController.OnBeginTranslateEvent -= OnSliderTranslate;
         
         var lLiveDrawer = UIManager.GetActive<Panel_LiveDrawer>();
         if (lLiveDrawer != null)
@@ -246,7 +246,7 @@ public class LiveDrawerState_DanceItemPicker : StateWithStateMachine
 
     private void ToggleCounterPanels(bool lShow)
     {
-        UILiveHUD.ForceHideMiniGameHolder(!lShow, this);
+        Services.UILiveHUD.ForceHideMiniGameHolder(!lShow, this);
     }
 
     private void OnClearSelection()
@@ -322,9 +322,9 @@ public class LiveDrawerState_DanceItemPicker : StateWithStateMachine
             return false;
         }
 
-        UILiveHUD.DrawerController.FrontData.SetAnimationInteractable(false);
-        UILiveHUD.DrawerController.PopExact(LiveDrawerController.ePage.Animation, LiveDrawerController.eExpandState.Hidden);
-        UILiveHUD.DrawerController.PopExact(LiveDrawerController.ePage.DanceItemPicker, LiveDrawerController.eExpandState.Hidden);
+        Services.UILiveHUD.DrawerController.FrontData.SetAnimationInteractable(false);
+        Services.UILiveHUD.DrawerController.PopExact(LiveDrawerController.ePage.Animation, LiveDrawerController.eExpandState.Hidden);
+        Services.UILiveHUD.DrawerController.PopExact(LiveDrawerController.ePage.DanceItemPicker, LiveDrawerController.eExpandState.Hidden);
         return true;
     }
 

@@ -153,31 +153,31 @@ public class LiveDrawerView_DanceItemPicker : LiveDrawerView
     private static Color s_FilterHighlightColour = new Color( 0f, 1f, 150.0f / 255.0f );
 
     #region Top Area
-    public void ToggleTopArea( bool enable )
+    public void ToggleTopArea( bool visible )
     {
         // The guard stops the scroller inset being rewritten when the state has not changed.
-        if( enable != m_TopArea.activeSelf )
+        if( visible != m_TopArea.activeSelf )
         {
-            m_TopArea.gameObject.SetActive( enable );
+            m_TopArea.gameObject.SetActive( visible );
             // The top inset is 8 with the area hidden and 8 + 150 = 158 with it shown, so the list
             // starts below the top area.
-            m_RTScroller.offsetMax = new Vector2( 0, -8f + ( enable ? -TOP_BUTTON_HEIGHT : 0f ) );
+            m_RTScroller.offsetMax = new Vector2( 0, -8f + ( visible ? -TOP_BUTTON_HEIGHT : 0f ) );
         }
     }
 
-    public void ShowTopText( bool enable )
+    public void ShowTopText( bool visible )
     {
-        if( m_TxtTopArea.gameObject.activeSelf != enable )
+        if( m_TxtTopArea.gameObject.activeSelf != visible )
         {
-            m_TxtTopArea.gameObject.SetActive( enable );
+            m_TxtTopArea.gameObject.SetActive( visible );
         }
     }
 
-    public void ShowTopButton( bool enable )
+    public void ShowTopButton( bool visible )
     {
-        if( m_TopButton.activeSelf != enable )
+        if( m_TopButton.activeSelf != visible )
         {
-            m_TopButton.SetActive( enable );
+            m_TopButton.SetActive( visible );
         }
     }
 
@@ -201,11 +201,11 @@ public class LiveDrawerView_DanceItemPicker : LiveDrawerView
     }
 
     #region Favourite Button
-    public void ToggleFavouriteButton( bool enable, bool isFavourite )
+    public void ToggleFavouriteButton( bool visible, bool isFavourite = false )
     {
-        m_BtnFavourite.gameObject.SetActive( enable );
+        m_BtnFavourite.gameObject.SetActive( visible );
 
-        if( enable )
+        if( visible )
         {
             // The label names the action a press will take, so an item already favourited shows
             // the "off" text.
@@ -258,7 +258,7 @@ public class LiveDrawerView_DanceItemPicker : LiveDrawerView
     /// <summary>
     /// Used to refresh the scroller. If wanted to keep position, the scroller should ReloadKeepPosition instead of relaoding.
     /// </summary>
-    public void PopulateScroller( int count, bool keepPos )
+    public void PopulateScroller( int count, bool keepPos = false )
     {
         if( keepPos )
         {
@@ -304,15 +304,16 @@ public class LiveDrawerView_DanceItemPicker : LiveDrawerView
         m_Scroller.EnhancedScrollerComponent.ScrollPosition = pos;
     }
 
-    public void ScrollerJumpToData( int index, float offset )
+    public void ScrollerJumpToData( int index, float offset = 0f )
     {
         // Uses the same grid-to-linear mapping as GetOffset. The offset arrives in pixels, so an
         // offset of 200 with an 800 rect passes 0.25.
         int linearIndex = m_Scroller.GetGridCellIndex( index );
         m_Scroller.JumpToData
         (
-            dataIndex: linearIndex,
-            scrollerOffset: offset / m_Scroller.EnhancedScrollerComponent.ScrollRectSize // Enhanced Scroller uses a % of rect size for some reason...
+            linearIndex,
+            offset / m_Scroller.EnhancedScrollerComponent.ScrollRectSize, // Enhanced Scroller uses a % of rect size for some reason...
+            0f
         );
     }
 

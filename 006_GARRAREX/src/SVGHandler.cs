@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Globalization;
+using GARRAREX;
 using GARRAREX.Core;
 using GARRAREX.Streaming;
 using GARRAREX.Data.Resources;

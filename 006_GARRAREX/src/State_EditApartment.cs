@@ -93,7 +93,7 @@ public class State_EditApartment : GameStateWithStateMachine
 		States.ItemPicker.BaseItemPickerDataHolder.OnItemDataBeginFiltering -= this.PushSpinner;
 		States.ItemPicker.BaseItemPickerDataHolder.OnItemDataFiltered -= this.OnInitialFilter;
 		Services.Main.m_UserObjectsContainer.SetActive(true);
-		Apartment.EnableFurnitureRenderers(true, false);
+		Services.Apartment.EnableFurnitureRenderers(true, false);
 		if (this.m_Panel != null)
 		{
 			Services.UIManager.Pop(this.m_Panel, true);

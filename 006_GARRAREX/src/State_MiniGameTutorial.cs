@@ -2,6 +2,8 @@ using Cysharp.Text;
 using GARRAREX;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
+using static GARRAREX.Services;
+using Localisation = Brivator.Localisation;
 using Smartfox.Networking.Components;
 using System;
 using UnityEngine;
@@ -41,7 +43,7 @@ public class State_MiniGameTutorial : GameState
             m_Data.OnStateSetupCallback.AttemptInvoke(m_Data.PanelId, new UIMiniGameProxyComponent.StateNetworkData() { StateRef = this });
 
             // Back goes down the same cancel path as the close and cancel buttons.
-            ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, HandleOnCloseButtonPressed, false);
+            Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, HandleOnCloseButtonPressed, false);
             m_Panel.OnConfirmButtonPressedEvent += HandleOnConfirmButtonPressed;
             m_Panel.OnCancelButtonPressedEvent += HandleOnCloseButtonPressed;
             m_Panel.OnCloseButtonPressedEvent += HandleOnCloseButtonPressed;
@@ -57,7 +59,7 @@ public class State_MiniGameTutorial : GameState
             m_Panel.OnConfirmButtonPressedEvent -= HandleOnConfirmButtonPressed;
             m_Panel.OnCancelButtonPressedEvent -= HandleOnCloseButtonPressed;
             m_Panel.OnCloseButtonPressedEvent -= HandleOnCloseButtonPressed;
-            ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
             UIManager.Pop(m_Panel, true);
         }
         m_Panel = null;

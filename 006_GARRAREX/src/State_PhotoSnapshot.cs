@@ -353,7 +353,7 @@ public class State_PhotoSnapshot : State
 		{
 			UIManager.PushSpinner("profile_upload", "");
 
-			ProfilePictureServiceManager.UploadProfilePicture(m_Screenshot, OnProfileUploadCompleted);
+			Services.ProfilePictureServiceManager.UploadProfilePicture(m_Screenshot, OnProfileUploadCompleted);
 		}
 		else
 		{
@@ -367,7 +367,7 @@ public class State_PhotoSnapshot : State
 
 		if (success)
 		{
-			AutoPortraitTaker.LastPhotoId = string.Empty;
+			Services.AutoPortraitTaker.LastPhotoId = string.Empty;
 			UIManager.ShowFeedback(Brivator.Localisation.GetText("Feedback_PhotoProfile"));
 
 			OnClosePressed();

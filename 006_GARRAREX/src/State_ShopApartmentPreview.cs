@@ -222,7 +222,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
         // Purchase is enabled only when none of owned, level-locked, view-only or hidden applies.
         m_Panel.SetBtnPurchaseInteractable(!(ownsIt || levelLocked || m_Data.ViewingOnly || item.Hidden));
 
-        if (WishListManager.IsFeatureEnabled)
+        if (Services.WishListManager.IsFeatureEnabled)
         {
             m_Panel.SetWishList(!ownsIt && !item.Hidden && !item.IsBundle, item.IsWishListed);
         }
@@ -465,15 +465,15 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
         bool inList = item.IsWishListed;
 
         // Adding is blocked at the wishlist limit. Removing is always allowed.
-        if (!inList && WishListManager.ReachedLimit)
+        if (!inList && Services.WishListManager.ReachedLimit)
         {
             Panel_TextTooltip.Spawn(m_Panel.BtnWishListRectT, m_Panel, string.Empty, Localisation.GetText("Wishlist_ReachLimit_Tooltip"));
         }
         else
         {
-            WishListManager.SetupMetricsData("apartment_preview", m_Data.MetricSource);
+            Services.WishListManager.SetupMetricsData("apartment_preview", m_Data.MetricSource);
 
-            var success = inList ? WishListManager.RemoveItem(item) : WishListManager.AddItem(item);
+            var success = inList ? Services.WishListManager.RemoveItem(item) : Services.WishListManager.AddItem(item);
             if (success)
             {
                 // The panel flips only when the manager reports success, so a failed add or remove

@@ -171,7 +171,7 @@ namespace Audio
         private bool SceneUrl(string path, string audioUrl, bool looping, float volume)
         {
             // Scene audio is accepted only while the apartment exists and is idle.
-            if (Apartment == null || Apartment.State != Apartment.eApartmentState.Idle)
+            if (Services.Apartment == null || Services.Apartment.State != Apartment.eApartmentState.Idle)
             {
                 LogService.LogError("SFX Manager scene audio ignored during non-idle state: " + audioUrl);
                 return false;
@@ -179,7 +179,7 @@ namespace Audio
             
             // The path is relative to the scene root and may name nested children. For example,
             // "Audio/ava-me" finds "ava-me" under "Audio".
-            var gameObjectTransform = Apartment.sceneRoot.transform.Find(path);
+            var gameObjectTransform = Services.Apartment.sceneRoot.transform.Find(path);
             if (!gameObjectTransform)
             {
                 LogService.LogError("SFX Manager scene audio cannot find game object: " + path);

@@ -126,7 +126,7 @@ namespace VideoCapture
 			_targetCamera.cullingMask = _targetCamera.cullingMask | _defaultCullingMask;
 
 			// StopCapture resets this to -1, which has every bit set, so all layers count.
-			ContextInteractionManager.SetLayerCullingMask(_targetCamera.cullingMask);
+			Services.ContextInteractionManager.SetLayerCullingMask(_targetCamera.cullingMask);
 
 			// Ensure avatar is hidden
 			Services.LifeClient.StopAvatar();
@@ -173,7 +173,7 @@ namespace VideoCapture
 			// Restore culling on camera being released
 			_targetCamera.cullingMask = _currentCullingMask;
 
-			ContextInteractionManager.SetLayerCullingMask(-1);
+			Services.ContextInteractionManager.SetLayerCullingMask(-1);
 
 			// Stop listening for camera switch
 			CameraManager.OnUnityCameraChangedEvent -= CaptureCameraSwitch;

@@ -5,7 +5,6 @@ using Cysharp.Text;
 using GARRAREX.Permission;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using Brivator.Resource;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts;
 using Assets.Scripts.UI;
-using static Brivator.Person;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using DeepLinking.Routing;
@@ -350,7 +349,7 @@ namespace Brivator.UI.Panels.Components
 
 			if (Ref.UIInteractionHUD.Exists)
 			{
-				UIInteractionHUD.UpdateLiveDrawerFront();
+				Services.UIInteractionHUD.UpdateLiveDrawerFront();
 			}
 
 			if (Services.LifeClient.LiveAvatar != null && Services.LifeClient.LiveAvatar.Avakin != null)
@@ -551,9 +550,9 @@ namespace Brivator.UI.Panels.Components
 			// Edit mode is refused while blending is enabled; the press only logs an error.
 			if (!LifeClient.BlendEnabled)
 			{
-				UILiveHUD.Display(false);
-				ContextInteractionManager.ForceMinimise();
-				UILiveHUD.DisplayNullIndicator(false);
+				Services.UILiveHUD.Display(false);
+				Services.ContextInteractionManager.ForceMinimise();
+				Services.UILiveHUD.DisplayNullIndicator(false);
 				Services.Main.TransitionToEditMode();
 			}
 			else
@@ -567,7 +566,7 @@ namespace Brivator.UI.Panels.Components
 			// Presses inside the dressing room are ignored.
 			if (!PlayerLocationHandler.IsInDressingRoom())
 			{
-				ContextInteractionManager.ForceMinimise();
+				Services.ContextInteractionManager.ForceMinimise();
 				Services.GameStateManager.Push<State_PhotoMode>();
 
 				if (Ref.AvaBeatsManager.Exists)

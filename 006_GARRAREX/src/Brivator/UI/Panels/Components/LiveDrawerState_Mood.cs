@@ -1,6 +1,5 @@
 using System;
 using GARRAREX;
-using static Brivator.Person;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.UI;
 using UnityEngine;
