@@ -36,7 +36,7 @@ public class DanceRoutineUserSettings
         GARRAREX.WebService.IWebRequest request = GARRAREX.WebService.WebServices.GetObjects(GARRAREX.WebService.WebServices.Type.AnimationSequence);
         await request.ToUniTask();
 
-        if (request.ResponseStatus != GARRAREX.WebService.BaseRequest.ResponseCode.SUCCESS)
+        if (request.ResponseStatus != GARRAREX.WebService.eResponseStatus.Successful)
         {
             LogService.LogError("Avakin", $"{nameof(LoadAnimationSequencesAsync)} - Unable to get Animation Sequences");
         }

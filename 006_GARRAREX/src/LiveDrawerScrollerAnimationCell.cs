@@ -1,12 +1,8 @@
 using UnityEngine;
-using GARRAREX.Avakin.DataProviders;
 using static GARRAREX.Services;
 using TMPro;
-using GARRAREX.UI.Buttons;
-using GARRAREX.Tech.Editor;
 using GARRAREX.UI.Components;
 using UnityEngine.Serialization;
-using GARRAREX.Assets;
 
 /// <summary>
 /// Row for one dance. While selected it shows play/pause icons and a progress ring, driven by

@@ -83,7 +83,7 @@ public static class OwnedApartments
     {
         if (!User.IsItemOwned(shopItem)) throw new Exception("ShopItem [id:" + shopItem.ID + "] \"" + shopItem.Name + "\" is not owned by player " + User.UserID + ". No area data saved.");
 
-        var data = HeaderData.GetDefaultApartmentData(shopItem, 0, User.UserID);
+        var data = HeaderData.GetDefaultApartmentData(shopItem, 0, User);
         var request = WebServices.AreaCreate(data);
 
         await request.Task;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 using UnityEngine;
 using UnityEngine.UI;
@@ -367,7 +368,7 @@ public class State_PhotoSnapshot : State
 
 		if (success)
 		{
-			Services.AutoPortraitTaker.LastPhotoId = string.Empty;
+			GARRAREX.AutoPortraitTaker.LastPhotoId = string.Empty;
 			UIManager.ShowFeedback(Brivator.Localisation.GetText("Feedback_PhotoProfile"));
 
 			OnClosePressed();

@@ -95,7 +95,7 @@ public class State_ProfileInfoApartments : State_ProfileInfoBase<Panel_ProfileIn
                     callback.AttemptInvoke(this);
                 });
 
-                IWebRequest request = WebServices.GetOwnRating(m_Header.areaInstanceId);
+                IWebRequest request = WebServices.GetOwnRating(m_Header.areaInstanceId.ToString());
                 // The increment travels with the request so OnMyRatingRetrieved can signal the
                 // task on every status.
                 request.AdditionalData = new System.Action(() =>
@@ -414,7 +414,7 @@ public class State_ProfileInfoApartments : State_ProfileInfoBase<Panel_ProfileIn
         m_Panel.BtnFavourite.SetInteractable(true);
 
         PlayerPrefs.SetInt(PlayerPrefKeys.ApartmentRating + "_" + m_CurrentSelection.Item.Id, rating);
-        ApartmentRating.RateApartment(m_CurrentSelection.Header.areaInstanceId, rating);
+        Services.ApartmentRating.RateApartment(m_CurrentSelection.Header.areaInstanceId, rating);
     }
 
     private void OnVisitPressed()

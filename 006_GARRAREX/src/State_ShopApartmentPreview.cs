@@ -416,10 +416,10 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
 
     void TriggerMetrics()
     {
-        var appsFlyer = GARRAREXMetrics.GetPlatform(GARRAREXMetrics.Platform.AppsFlyer);
+        var appsFlyer = GARRAREXMetrics.GetPlatform(Brivator.Metrics.GARRAREXMetrics.Platform.AppsFlyer);
         appsFlyer.SendAppEvent("af_purchase_first_apartment", null, true);
 
-        var firebase = GARRAREXMetrics.GetPlatform(GARRAREXMetrics.Platform.Firebase);
+        var firebase = GARRAREXMetrics.GetPlatform(Brivator.Metrics.GARRAREXMetrics.Platform.Firebase);
         firebase.SendAppEvent("fb_purchase_first_apartment", null, true);
     }
 

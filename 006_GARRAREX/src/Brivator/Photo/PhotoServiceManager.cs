@@ -168,7 +168,7 @@ namespace Brivator.Photo
 		/// with its texture, or null when it could not be loaded. owner is the object that shows
 		/// them (a destroyed owner no longer hears of them).
 		/// </summary>
-		public static void GetImages(List<string> imageIds, PicSizeRequested size, object owner, Action<string, Texture2D> callback)
+		public void GetImages(List<string> imageIds, PicSizeRequested size, object owner, Action<string, Texture2D> callback)
 		{
 			foreach (string imageId in imageIds)
 			{
@@ -190,7 +190,7 @@ namespace Brivator.Photo
 		}
 
 		/// <summary>Loads each space's snapshot (its header's snapshotUuid), as GetImages does.</summary>
-		public static void GetSpaceSnapshots(List<HeaderData> headers, PicSizeRequested size, object owner, Action<HeaderData, Texture2D> callback)
+		public void GetSpaceSnapshots(List<HeaderData> headers, PicSizeRequested size, object owner, Action<HeaderData, Texture2D> callback)
 		{
 			foreach (HeaderData header in headers)
 			{
@@ -199,7 +199,7 @@ namespace Brivator.Photo
 		}
 
 		/// <summary>Loads each area's snapshot (its header's snapshotUuid), as GetImages does.</summary>
-		public static void GetSpaceSnapshots(List<Area> areas, PicSizeRequested size, object owner, Action<Area, Texture2D> callback)
+		public void GetSpaceSnapshots(List<Area> areas, PicSizeRequested size, object owner, Action<Area, Texture2D> callback)
 		{
 			foreach (Area area in areas)
 			{
@@ -247,29 +247,14 @@ namespace Brivator.Photo
 	}
 
 	/// <summary>
-	/// DeleteImage, GetImages and GetSpaceSnapshots are called both on the type and on
-	/// Services.PhotoServiceManager; these let the instance calls reach the static ones.
+	/// DeleteImage is called both on the type and on Services.PhotoServiceManager; this lets the
+	/// instance call reach the static one.
 	/// </summary>
 	public static class PhotoServiceManagerExtensions
 	{
 		public static UniTask<bool> DeleteImage(this PhotoServiceManager manager, string imageId, Action<bool> callback = null)
 		{
 			return PhotoServiceManager.DeleteImage(imageId, callback);
-		}
-
-		public static void GetImages(this PhotoServiceManager manager, List<string> imageIds, PhotoServiceManager.PicSizeRequested size, object owner, Action<string, Texture2D> callback)
-		{
-			PhotoServiceManager.GetImages(imageIds, size, owner, callback);
-		}
-
-		public static void GetSpaceSnapshots(this PhotoServiceManager manager, List<HeaderData> headers, PhotoServiceManager.PicSizeRequested size, object owner, Action<HeaderData, Texture2D> callback)
-		{
-			PhotoServiceManager.GetSpaceSnapshots(headers, size, owner, callback);
-		}
-
-		public static void GetSpaceSnapshots(this PhotoServiceManager manager, List<Area> areas, PhotoServiceManager.PicSizeRequested size, object owner, Action<Area, Texture2D> callback)
-		{
-			PhotoServiceManager.GetSpaceSnapshots(areas, size, owner, callback);
 		}
 	}
 }

@@ -17,6 +17,9 @@ using Homebrew.Components;
 
 namespace Homebrew.Panels
 {
+    // The global Utils namespace would otherwise be found before Homebrew.Core.Utils.
+    using Utils = Homebrew.Core.Utils;
+
     /// <summary>
     /// Server-defined mini-game panel. It is not unique, so several can be open at once.
     /// </summary>

@@ -9,7 +9,6 @@ namespace Music.AvaBeats
     using Audio;
     using JetBrains.Annotations;
     using GARRAREX;
-    using GARRAREX.ActionFloat;
     using GARRAREX.ConfigurationClasses;
     using static GARRAREX.LocalisationKeys;
     using GARRAREX.Metrics;
@@ -135,7 +134,7 @@ using Main = GARRAREX.Main;
 	                        stationID = _mCurrentStreamPlaylist.id,
                             streamPos = streamPos,
                             sender = Services.User.SouqaID,
-                            timestamp = WebService.WebServices.ServerTime.Ticks,
+                            timestamp = GARRAREX.WebService.WebServices.ServerTime.Ticks,
                             repeat = IsRepeatEnabled,
                             shuffleSeed = _mShuffleSeed,
                             volume = Volume

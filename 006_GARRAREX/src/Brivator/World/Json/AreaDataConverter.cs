@@ -13,7 +13,7 @@ namespace Brivator.World.Json
     /// Each JSON key is looked up in a table that maps it either to a static reader or, for the
     /// header object, to a nested table of readers.
     /// </summary>
-    public class AreaDataConverter : JumpTableJsonConverter<AreaData, AreaDataConverter.TempData>
+    public partial class AreaDataConverter : JumpTableJsonConverter<AreaData, AreaDataConverter.TempData>
     {
         /// <summary>
         /// Holds values needed only while one object is being read. The asset JSON is parked here

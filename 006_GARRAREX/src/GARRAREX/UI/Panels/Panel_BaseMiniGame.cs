@@ -215,7 +215,7 @@ namespace GARRAREX.UI.Panels
 					yield return null;
 				}
 
-				InternalHide(immediately: false, removePanel: true, null);
+				InternalHide(showAnimation: true, shouldDestroy: true, null);
 			}
 		}
 

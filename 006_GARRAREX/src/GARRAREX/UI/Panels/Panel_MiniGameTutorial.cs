@@ -237,7 +237,7 @@ namespace GARRAREX.UI.Panels
 		/// Only changes the stored texts, so the buttons update on the next RefreshUI. Settings
 		/// must already be set.
 		/// </summary>
-		public void OverrideButtonsText(string confirmText, string cancelText)
+		public void OverrideButtonsText(string confirmText, string cancelText = null)
 		{
 			m_Settings.ConfirmButtonText = confirmText;
 			m_Settings.CancelButtonText = cancelText;
