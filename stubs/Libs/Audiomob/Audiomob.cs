@@ -36,9 +36,9 @@ namespace Audiomob
     public class AdSequence
     {
         public string AdUnitId { get; }
-        public IReadOnlyList<string> AdIds { get; }
+        public string[] AdIds { get; }
 
-        public AdSequence(string adUnitId, IReadOnlyList<string> adIds)
+        public AdSequence(string adUnitId, string[] adIds)
         {
             AdUnitId = adUnitId;
             AdIds = adIds ?? new string[0];

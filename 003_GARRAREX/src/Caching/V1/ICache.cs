@@ -18,6 +18,7 @@ namespace GARRAREX.Caching.V1
         public enum StatusCode
         {
             OK = 0,
+            NO_ERROR = OK,
             CRC_FAILED = 1,
             PERMISSION_FAILED = 2,
             IO_EXCEPTION = 3,
