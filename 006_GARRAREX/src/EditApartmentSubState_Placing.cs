@@ -1,7 +1,6 @@
 using System;
 using GARRAREX;
 using static GARRAREX.Services;
-using GARRAREX.Ui.ItemPicker;
 using GARRAREX.Metrics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;

@@ -1,6 +1,5 @@
 using Devices;
 using GARRAREX;
-using GARRAREX.Ui;
 using GARRAREX.UI.Components;
 using MovementSystem;
 using UnityEngine;
