@@ -540,7 +540,7 @@ public class ApartmentFileHandler : MonoBehaviour
 
                         if (surfaceEntryRoot.GetValidEntry("color", out string colorCode))
                         {
-                            Color lTint = GARRAREXTools.ParseColor(colorCode);
+                            Color lTint = GARRAREXTools.ParseColor(colorCode, 0);
                             paintableSurface.m_Tint = lTint;
                         }
 
@@ -672,7 +672,7 @@ public class ApartmentFileHandler : MonoBehaviour
                 Color lColor = Color.white;
                 if (lData.GetValidEntry("color", out lColourData))
                 {
-                    lColor = GARRAREXTools.ParseColor(lColourData);
+                    lColor = GARRAREXTools.ParseColor(lColourData, 0);
                 }
 
                 if (lData.GetValidEntry("bundlename", out lBundleName))

@@ -3,7 +3,6 @@ using GARRAREX;
 using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.Utils;
 using GARRAREX.Utils.Extensions;
 using Brivator.UI.Panels;
 using Brivator.UI.Panels.Components;

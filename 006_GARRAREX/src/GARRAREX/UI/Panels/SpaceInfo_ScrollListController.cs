@@ -1,3 +1,4 @@
+using Brivator;
 using Cysharp.Text;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;

@@ -644,7 +644,8 @@ namespace Brivator.UI.Panels.Components
 					}
 				}
 
-				var popup = PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.Confirm, null, Localisation.GetText(error), null, null, true).SetSizeToSmall();
+				var popup = PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.Confirm, null, Localisation.GetText(error), null, null, true);
+				popup.SetSizeToSmall();
 				popup.VisualStyle = PopupData.Style.eTheme.White;
 				popup.TopData = null;
 				popup.AutoDismiss = true;
