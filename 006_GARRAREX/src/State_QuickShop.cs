@@ -59,14 +59,14 @@ public class State_QuickShop : GameState
 		m_Panel.OnGift = OnGift;
 		m_Panel.OnClose = Close;
 		m_Panel.Initialise(m_Data);
-		ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Close);
+		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Close);
 	}
 
 	protected override void OnExit()
 	{
 		if (m_Panel != null)
 		{
-			ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject, false);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject, false);
 			UIManager.Pop(m_Panel, true);
 			m_Panel = null;
 		}
@@ -99,7 +99,7 @@ public class State_QuickShop : GameState
 			OnPurchase();
 			return;
 		}
-		GameStateManager.Push<State_FriendSelector>(new FriendSelectorData(State_FriendSelector.Style.Gift, State_FriendSelector.FilterType.Friends, (List<Friend> friends) =>
+		Services.GameStateManager.Push<State_FriendSelector>(new FriendSelectorData(State_FriendSelector.Style.Gift, State_FriendSelector.FilterType.Friends, (List<Friend> friends) =>
 		{
 			// Only one friend is gifted; no or several selected friends are ignored.
 			if (friends == null || friends.Count != 1)

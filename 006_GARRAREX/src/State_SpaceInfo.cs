@@ -27,7 +27,7 @@ public class State_SpaceInfo : GameState
 
 		m_Panel = UIManager.Push<Panel_SpaceInfo>();
 		m_Panel.OnBtnPressedEvent_Dismiss = Close;
-		m_Panel.Setup(Main.AreaState);
+		m_Panel.Setup(Services.Main.AreaState);
 
 		SpaceInfo_SummaryInfoController summary = m_Panel.SummaryInfoController;
 		summary.SetCategory(header.category ?? string.Empty);
@@ -36,14 +36,14 @@ public class State_SpaceInfo : GameState
 		summary.SetCountry(header.languagePref ?? string.Empty);
 		summary.SetVisitCount(header.visits);
 
-		ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Close);
+		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Close);
 	}
 
 	protected override void OnExit()
 	{
 		if (m_Panel != null)
 		{
-			ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject, false);
+			Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject, false);
 			UIManager.Pop(m_Panel, true);
 			m_Panel = null;
 		}
