@@ -20,10 +20,15 @@ namespace GARRAREX.Audio
 	{
 		private UnityWebRequest m_Request;
 
-		public string error => m_Request?.error;
+		public string error => m_Request != null ? m_Request.error : "no request";
 
+		/// <summary>Starts the fetch; with no address nothing is fetched and the stream is ready and errored at once.</summary>
 		public UWRAudioStream(string url, AudioType audioType)
 		{
+			if (string.IsNullOrEmpty(url))
+			{
+				return;
+			}
 			m_Request = UnityWebRequestMultimedia.GetAudioClip(url, audioType);
 			((DownloadHandlerAudioClip)m_Request.downloadHandler).streamAudio = true;
 			m_Request.SendWebRequest();
@@ -31,7 +36,7 @@ namespace GARRAREX.Audio
 
 		public bool IsReady()
 		{
-			return m_Request != null && m_Request.isDone;
+			return m_Request == null || m_Request.isDone;
 		}
 
 		/// <summary>Whether the fetch failed (a bad address fails at once).</summary>
