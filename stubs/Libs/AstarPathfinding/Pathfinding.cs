@@ -45,8 +45,13 @@ namespace Pathfinding
         public NavGraph Graph { get; internal set; }
         internal readonly List<GraphNode> m_Connections = new List<GraphNode>();
 
-        public void GetConnections(Action<GraphNode> action)
+        /// <summary>
+        /// The node's connections that match connectionFilter (which of outgoing and incoming ones
+        /// to list). A grid node's connections go both ways, so any filter but 0 lists them all.
+        /// </summary>
+        public void GetConnections(Action<GraphNode> action, int connectionFilter = ~0)
         {
+            if (connectionFilter == 0) return;
             foreach (GraphNode n in m_Connections) action(n);
         }
     }
