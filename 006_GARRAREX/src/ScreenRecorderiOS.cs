@@ -2,46 +2,75 @@ using GARRAREX;
 using UnityEngine;
 
 /// <summary>
-/// The iOS screen recorder's side in the game: the recording overlay's buttons arrive here as
-/// "record", "stop" and "play" and move the recorder between idle, recording and playing back
-/// the last recording (which needs one to have been made).
+/// The iOS screen recorder (ReplayKit on the device). The recording overlay's buttons arrive as
+/// "record", "stop" and "play" and move it between idle, recording and playing back the last
+/// recording (which needs one to have been made); recording state reaches the game through the
+/// base class. Only an iPhone player can record.
 /// </summary>
-public class ScreenRecorderiOS : MonoBehaviour
+public class ScreenRecorderiOS : ScreenRecordingBaseClass
 {
-	public enum eState
+	private static ScreenRecorderiOS s_Instance;
+	private bool m_HasRecording;
+	private bool m_Playing;
+
+	protected override void Awake()
 	{
-		Idle,
-		Recording,
-		Playing
+		base.Awake();
+		s_Instance = this;
 	}
 
-	public static eState State { get; private set; } = eState.Idle;
-	public static bool HasRecording { get; private set; }
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		if (s_Instance == this)
+		{
+			s_Instance = null;
+		}
+	}
+
+	public override bool DeviceIsCapableOfRecordingVideo()
+	{
+		return Application.platform == RuntimePlatform.IPhonePlayer && VideoRecordingEnabledForDevice(false);
+	}
+
+	public override bool EnabledForPlatform()
+	{
+		return Application.platform == RuntimePlatform.IPhonePlayer;
+	}
 
 	public static void RecordOverlayCallback(string command)
+	{
+		if (s_Instance == null)
+		{
+			LogService.LogWarning("ScreenRecorderiOS: no recorder for overlay command " + command);
+			return;
+		}
+		s_Instance.OnOverlayCommand(command);
+	}
+
+	private void OnOverlayCommand(string command)
 	{
 		switch (command)
 		{
 			case "record":
-				State = eState.Recording;
+				m_Playing = false;
+				IsRecording = true;
 				break;
 			case "stop":
-				if (State == eState.Recording)
+				if (IsRecording)
 				{
-					HasRecording = true;
+					m_HasRecording = true;
 				}
-				State = eState.Idle;
+				IsRecording = false;
+				m_Playing = false;
 				break;
 			case "play":
-				if (HasRecording)
-				{
-					State = eState.Playing;
-				}
+				m_Playing = m_HasRecording && !IsRecording;
 				break;
 			default:
 				LogService.LogWarning("ScreenRecorderiOS: unknown overlay command " + command);
 				return;
 		}
-		LogService.Log("ScreenRecorderiOS: " + command + " -> " + State);
+		LogService.Log("ScreenRecorderiOS: " + command + (IsRecording ? " -> recording" : m_Playing ? " -> playing" : " -> idle"));
 	}
 }
