@@ -395,7 +395,7 @@ namespace GARRAREX.UI.Panels
 
 			// Setup initial Picker Data
 			var initialData = new ItemPickerData(ShopItem.eType.Avakin.ToString());
-			initialData.ChangeGender(m_AvatarConfig.Gender.Contains(ShopItem.eGender.female.ToString()) ? ShopItem.eGender.female : ShopItem.eGender.male);
+			initialData.ChangeGender(m_AvatarConfig.Gender.Contains("female") ? ShopItem.eGender.female : ShopItem.eGender.male);
             // Clears any selection left from an earlier picker session, so Next with nothing
             // chosen just closes.
             _cachedItem = null;
