@@ -7,7 +7,7 @@ using Inventory.Interfaces;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
-using GARRAREX.RestrictedEntries;
+using static GARRAREX.RestrictedEntries;
 using static GARRAREX.StateMachine;
 using GARRAREX.Tutorial;
 using GARRAREX.UI;
@@ -841,7 +841,7 @@ public class State_Shop : State {
             FilterData.Add(new ToggleFilterData(State_Filter.NewFilterId, "Shop_Filters_New", NewIcon, m_ShopSettings.New));
         }
 
-        if (m_ShopFilters.Contains(State_Filter.SubscriptionId) && ShopUtils.HasVIPItems(m_AttachedData.DbTypesName) && SubscriptionSettings.AllowFeature()) {
+        if (m_ShopFilters.Contains(State_Filter.SubscriptionId) && ShopUtils.HasVIPItems(m_AttachedData.DbTypesName) && RestrictedEntries.SubscriptionSettings.AllowFeature()) {
             FilterData.Add(new ToggleFilterData(State_Filter.SubscriptionId, "Shop_Filters_Subscription", SubscriptionIconAddress, m_ShopSettings.Subscription));
         }
 

@@ -11,7 +11,7 @@ namespace GARRAREX
 	/// game is doing (AppState), the on-demand placements, the item viewer and the session's event
 	/// log.
 	/// </summary>
-	public class Main : MonoBehaviour
+	public partial class Main : MonoBehaviour
 	{
 		public enum eAppState
 		{
@@ -23,7 +23,11 @@ namespace GARRAREX
 			Edit,
 			PhotoMode,
 			MiniGame,
-			MINIGAME = MiniGame
+			Apartment,
+			MINIGAME = MiniGame,
+			preloaderCompleted = Loading,
+			frontend = Frontend,
+			InFrontend = Frontend,
 		}
 
 		/// <summary>
