@@ -183,6 +183,15 @@ public partial class LifeClient
 		m_Connection?.RequestSceneList(lScenePath, lFilter, lLimit, lOffset, lIncludeHidden, friends.ToArray());
 	}
 
+	/// <summary>Asks the server for the areas with these ids; the answer goes to lCallback (Partial when some are missing).</summary>
+	public void RequestSceneDetails(int[] lAreaIds, SceneListCallback lCallback, object lObject = null)
+	{
+		m_SceneListCallback = lCallback;
+		m_SceneListCallbackObject = lObject;
+		m_SceneListExpectedCount = lAreaIds.Length;
+		m_Connection?.RequestSceneDetails(lAreaIds, false);
+	}
+
 	/// <summary>
 	/// Travels: the connection logs in if it must and sends the join; the answer ("ad", or an
 	/// error) goes to lCallback, or a failure after m_SceneEnterTimeout seconds.

@@ -1437,7 +1437,7 @@ public class State_TravelSocialSpots : State
             var spaceJoinData = new State_BeginTraveling.SceneJoinData()
             {
                 AreaId = spaceInfo.AreaId,
-                OwnerId = spaceInfo.OwnerId,
+                OwnerId = spaceInfo.OwnerId > 0 ? spaceInfo.OwnerId.ToString() : null,
                 SpaceType = spaceInfo.SpaceType,
                 TravelIntentContext = TravelStateToTravelContext(StateData.State),
                 ActiveTravelUIState = StateData.State

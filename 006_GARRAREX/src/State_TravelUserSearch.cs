@@ -462,7 +462,7 @@ public class State_TravelUserSearch : State
             State_BeginTraveling.PushNew(new State_BeginTraveling.SceneJoinData
             {
                 AreaId = spaceInfo.AreaId,
-                OwnerId = spaceInfo.OwnerId,
+                OwnerId = spaceInfo.OwnerId > 0 ? spaceInfo.OwnerId.ToString() : null,
                 SpaceType = spaceInfo.SpaceType,
                 TravelIntentContext = TravelIntentUtils.Context.travel_menu_search_apartments,
             });

@@ -32,6 +32,18 @@ namespace GARRAREX
 			}
 		}
 
+		/// <summary>The ids of the favourite spaces, in the order they were added.</summary>
+		public static IEnumerable<int> FavouriteAreaIds
+		{
+			get
+			{
+				foreach (KeyValuePair<int, int> favourite in s_Favourites)
+				{
+					yield return favourite.Value;
+				}
+			}
+		}
+
 		public static bool AlreadyExists(int ownerId, int areaId)
 		{
 			return s_Favourites.Contains(new KeyValuePair<int, int>(ownerId, areaId));
