@@ -510,12 +510,12 @@ namespace CameraSystem2
 				var promptManager = GARRAREX.Services.PromptManager;
 				GARRAREX.DebugAssert.Assert(promptManager != null, "Prompt manager is not initialized.");
 				
-				Prompt promptCameraRight = promptManager.GetPrompt(PromptManager.PromptType.Rotate_Camera_Right);
-				Prompt promptCameraLeft = promptManager.GetPrompt(PromptManager.PromptType.Rotate_Camera_Left);
-				Prompt promptZoomIn = promptManager.GetPrompt(PromptManager.PromptType.Zoom_In);
-				Prompt promptZoomOut = promptManager.GetPrompt(PromptManager.PromptType.Zoom_Out);
-				Prompt promptTiltUp = promptManager.GetPrompt(PromptManager.PromptType.Tilt_Camera_Up);
-				Prompt promptTiltDown = promptManager.GetPrompt(PromptManager.PromptType.Tilt_Camera_Down);
+				LibraryPrompt promptCameraRight = promptManager.GetPrompt(PromptManager.PromptType.Rotate_Camera_Right);
+				LibraryPrompt promptCameraLeft = promptManager.GetPrompt(PromptManager.PromptType.Rotate_Camera_Left);
+				LibraryPrompt promptZoomIn = promptManager.GetPrompt(PromptManager.PromptType.Zoom_In);
+				LibraryPrompt promptZoomOut = promptManager.GetPrompt(PromptManager.PromptType.Zoom_Out);
+				LibraryPrompt promptTiltUp = promptManager.GetPrompt(PromptManager.PromptType.Tilt_Camera_Up);
+				LibraryPrompt promptTiltDown = promptManager.GetPrompt(PromptManager.PromptType.Tilt_Camera_Down);
 				
 				// Key deltas build up until the next input tick pushes them, so keys held within
 				// one tick add together.
@@ -1528,12 +1528,12 @@ namespace CameraSystem2
 			var promptManager = GARRAREX.Services.PromptManager;
 			GARRAREX.DebugAssert.Assert(promptManager != null, "Prompt manager is not initialized.");
 			
-			Prompt promptCameraLeft = promptManager.GetPrompt(PromptManager.PromptType.Rotate_Camera_Left);
-			Prompt promptCameraRight = promptManager.GetPrompt(PromptManager.PromptType.Rotate_Camera_Right);
-			Prompt promptTiltUp = promptManager.GetPrompt(PromptManager.PromptType.Tilt_Camera_Up);
-			Prompt promptTiltDown = promptManager.GetPrompt(PromptManager.PromptType.Tilt_Camera_Down);
-			Prompt promptZoomIn = promptManager.GetPrompt(PromptManager.PromptType.Zoom_In);
-			Prompt promptZoomOut = promptManager.GetPrompt(PromptManager.PromptType.Zoom_Out);
+			LibraryPrompt promptCameraLeft = promptManager.GetPrompt(PromptManager.PromptType.Rotate_Camera_Left);
+			LibraryPrompt promptCameraRight = promptManager.GetPrompt(PromptManager.PromptType.Rotate_Camera_Right);
+			LibraryPrompt promptTiltUp = promptManager.GetPrompt(PromptManager.PromptType.Tilt_Camera_Up);
+			LibraryPrompt promptTiltDown = promptManager.GetPrompt(PromptManager.PromptType.Tilt_Camera_Down);
+			LibraryPrompt promptZoomIn = promptManager.GetPrompt(PromptManager.PromptType.Zoom_In);
+			LibraryPrompt promptZoomOut = promptManager.GetPrompt(PromptManager.PromptType.Zoom_Out);
 			
 			GARRAREX.Services.CameraManager.RegisterCameraKey(promptCameraLeft.Key);
 			GARRAREX.Services.CameraManager.RegisterCameraKey(promptCameraRight.Key);

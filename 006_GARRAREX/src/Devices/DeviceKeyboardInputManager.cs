@@ -38,6 +38,12 @@ namespace Devices
 			d = s_Keys[DeviceKeyboardActions.PlayerRotateRight];
 		}
 
+		/// <summary>The key bound to the action; false when it has none.</summary>
+		public static bool TryGetKey(DeviceKeyboardActions action, out KeyCode key)
+		{
+			return s_Keys.TryGetValue(action, out key);
+		}
+
 		/// <summary>
 		/// True only on the frame the action's key goes down, so a held key acts once.
 		/// </summary>
