@@ -533,6 +533,25 @@ namespace Cysharp.Threading.Tasks
 
         public static void Forget(this Task task) => UniTaskScheduler.Observe(task);
 
+        /// <summary>A coroutine that waits (a frame at a time) for the task; its fault goes to exceptionHandler, else is thrown.</summary>
+        public static System.Collections.IEnumerator ToCoroutine(this UniTask task, Action<Exception> exceptionHandler = null)
+        {
+            UniTask.Awaiter awaiter = task.GetAwaiter();
+            while (!awaiter.IsCompleted) yield return null;
+            try { awaiter.GetResult(); }
+            catch (Exception e) when (exceptionHandler != null) { exceptionHandler(e); }
+        }
+
+        public static System.Collections.IEnumerator ToCoroutine<T>(this UniTask<T> task, Action<T> resultHandler = null, Action<Exception> exceptionHandler = null)
+        {
+            UniTask<T>.Awaiter awaiter = task.GetAwaiter();
+            while (!awaiter.IsCompleted) yield return null;
+            T result;
+            try { result = awaiter.GetResult(); }
+            catch (Exception e) when (exceptionHandler != null) { exceptionHandler(e); yield break; }
+            resultHandler?.Invoke(result);
+        }
+
         public static async UniTask<bool> SuppressCancellationThrow(this UniTask task)
         {
             try
