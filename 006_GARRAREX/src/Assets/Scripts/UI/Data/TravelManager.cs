@@ -48,7 +48,7 @@ namespace Assets.Scripts.UI.Data
 		public void DismissTravel(bool animate)
 		{
 			CancelCurrentRequest();
-			Services.GameStateManager.PopExact<State_TravelFront>();
+			Services.GameStateManager.PopExact<State_Travel>();
 		}
 
 		/// <summary>The spaces with these ids, in the zone's order; none found is NoAreasFound.</summary>
