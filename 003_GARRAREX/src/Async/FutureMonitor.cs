@@ -12,7 +12,7 @@ namespace GARRAREX.Async
     /// </summary>
     public class FutureMonitor : MonoBehaviour
     {
-        public static Future WaitFor(Condition lCondition, Action<Future> lCallback, long lTimeoutMs = -1L, Func<bool> lAbort = null, string lAbortReason = null)
+        public static Future WaitFor(Condition lCondition, Action<Future> lCallback = null, long lTimeoutMs = -1L, Func<bool> lAbort = null, string lAbortReason = null)
         {
             Future lFuture = Future.Create(lCallback);
             CoroutineService.StartCoroutine(Watch(lFuture, lCondition, lTimeoutMs, lAbort, lAbortReason));

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using GARRAREX;
-using GARRAREX.Extensions;
 using GARRAREX.Tech;
 using static GARRAREX.Main;
 using ReallySimpleLocalization;
-using Social;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -336,7 +334,7 @@ public sealed class CameraBase : MonoBehaviour, ICameraBase
 		m_currentPitch = eulerAngles.x;
 		m_currentRoll = eulerAngles.z;
 		m_physicalCamera = GARRAREX.Services.CameraManager.GetPhysicalCamera(m_physicalCameraName);
-		GARRAREX.Services.CameraManager.EnablePhysicalCamera(m_physicalCameraName, enabled: false);
+		GARRAREX.Services.CameraManager.EnablePhysicalCamera(m_physicalCameraName, yes: false);
 		GARRAREX.Services.CameraManager.SetCameraForGivenType(m_cameraType, m_name);
 		GARRAREX.Services.UIManager.OnOrientationChanged += OnOrientationScreenSizeChanged;
 		GARRAREX.Services.UIManager.OnScreenSizeChanged += OnOrientationScreenSizeChanged;
@@ -372,7 +370,7 @@ public sealed class CameraBase : MonoBehaviour, ICameraBase
 	{
 		if (m_physicalCamera != null)
 		{
-			GARRAREX.Services.CameraManager.EnablePhysicalCamera(m_physicalCameraName, enabled: true);
+			GARRAREX.Services.CameraManager.EnablePhysicalCamera(m_physicalCameraName, yes: true);
 		}
 		GARRAREX.Services.CameraManager.SetCameraWithInputFocus(m_cameraType);
 		m_FalloffTime = 2f;
@@ -395,7 +393,7 @@ public sealed class CameraBase : MonoBehaviour, ICameraBase
 	{
 		if (m_physicalCamera != null && GARRAREX.Services.Ref.CameraManager.Exists)
 		{
-			GARRAREX.Services.CameraManager.EnablePhysicalCamera(m_physicalCameraName, enabled: false);
+			GARRAREX.Services.CameraManager.EnablePhysicalCamera(m_physicalCameraName, yes: false);
 		}
 	}
 
@@ -859,7 +857,7 @@ public sealed class CameraBase : MonoBehaviour, ICameraBase
 		CameraPhysical physicalCamera = m_physicalCamera;
 		if (physicalCamera != null)
 		{
-			GARRAREX.Services.CameraManager.EnablePhysicalCamera(physicalCamera.Name, enabled: false);
+			GARRAREX.Services.CameraManager.EnablePhysicalCamera(physicalCamera.Name, yes: false);
 		}
 		m_physicalCamera = GARRAREX.Services.CameraManager.GetPhysicalCamera(camName);
 		m_physicalCameraName = camName;
@@ -1017,7 +1015,7 @@ public sealed class CameraBase : MonoBehaviour, ICameraBase
 		return (m_cameraBaseTransform.position - m_lookAtTransform.position).magnitude;
 	}
 
-	public void SetNextBrainBlendIsImmediate(bool yes)
+	public void SetNextBrainBlendIsImmediate(bool yes = true)
 	{
 		CameraPhysical physicalCamera = GetPhysicalCamera();
 		if ((bool)physicalCamera)

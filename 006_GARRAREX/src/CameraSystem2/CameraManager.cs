@@ -5,7 +5,6 @@ using Cysharp.Text;
 using Brivator;
 using Brivator.Core.Camera.CameraSystem;
 using GARRAREX;
-using GARRAREX.AppsFlyer;
 using GARRAREX.Events;
 using GARRAREX.InputHandler;
 using GARRAREX.UI;

@@ -184,7 +184,7 @@ namespace CameraSystem2
 		/// the style changes. Every cut resets it to ease-in-out, so "immediate" lasts for a single
 		/// transition.
 		/// </summary>
-		public void SetNextBrainBlendIsImmediate(bool yes) 
+		public void SetNextBrainBlendIsImmediate(bool yes = true) 
 		{
 			// set the blend between cameras to be immediate
 			CinemachineBlendDefinition defaultBlendDefinition = m_cinemachineBrain.m_DefaultBlend;

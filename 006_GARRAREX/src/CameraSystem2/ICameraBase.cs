@@ -94,7 +94,7 @@ namespace CameraSystem2
 		Vector3 GetTripodPosition();
 		Vector3 GetLookAtPosition();
 		float CalculateDistanceFromAnchorToCamera();
-		void SetNextBrainBlendIsImmediate(bool yes);
+		void SetNextBrainBlendIsImmediate(bool yes = true);
 		CameraModeManager GetModeManager();
 	}
 }

@@ -15,7 +15,7 @@ namespace Brivator.Metrics
 		/// <summary>
 		/// Sends the event; false when it was not sent.
 		/// </summary>
-		bool SendAppEvent(string name, Dictionary<string, string> metaData, bool oneShot = false);
+		bool SendAppEvent(string name, Dictionary<string, string> metaData = null, bool oneShot = false);
 
 		void TrackPurchase(Dictionary<object, object> args);
 	}

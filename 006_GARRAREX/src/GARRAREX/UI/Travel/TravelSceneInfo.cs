@@ -301,7 +301,7 @@ namespace GARRAREX.UI.Travel
             }
             
             HeaderData = spaceData.HeaderData;
-            OwnerId    = spaceData.OwnerId;
+            OwnerId    = spaceData.OwnerId > 0 ? spaceData.OwnerId.ToString() : null;
             
             if (!string.IsNullOrEmpty(HeaderData.snapshotUuid))
             {

@@ -438,7 +438,7 @@ namespace Smartfox.Networking.Components
             // Only NORMAL mode blocks the action queue. It waits until the regenerate callback
             // fires or ADD_OUTFIT_TIMEOUT passes. Example: started at Time.time 10.0, it gives up
             // after 14.0.
-            if (context.Mode == eNetActionExecutionMode.NORMAL)
+            if (context.Mode.Value == eNetActionExecutionMode.NORMAL)
             {
                 float lTimeout = Time.time + ADD_OUTFIT_TIMEOUT;
                 yield return new WaitUntil(() => lWaitForFinish || Time.time > lTimeout);
@@ -502,7 +502,7 @@ namespace Smartfox.Networking.Components
                 if (!lAction.m_ServedFromPersisent)
                     ActionController.AvakinController.ClearGenerateTransitionAnimation();
 
-                if (context.Mode == eNetActionExecutionMode.NORMAL)
+                if (context.Mode.Value == eNetActionExecutionMode.NORMAL)
                 {
                     float lTimeout = Time.time + REMOVE_OUTFIT_TIMEOUT;
                     yield return new WaitUntil(() => lWaitForFinish || Time.time > lTimeout);
@@ -783,7 +783,7 @@ namespace Smartfox.Networking.Components
 
             // While fast-forwarding, the effect is instant and the particle is dropped, so
             // catching up plays no animation.
-            if (context.Mode == eNetActionExecutionMode.FASTFORWARD)
+            if (context.Mode.Value == eNetActionExecutionMode.FASTFORWARD)
             {
                 effect = "Instant";
                 p = null;
@@ -830,7 +830,7 @@ namespace Smartfox.Networking.Components
                 }
             }
 
-            if (context.Mode == eNetActionExecutionMode.FASTFORWARD)
+            if (context.Mode.Value == eNetActionExecutionMode.FASTFORWARD)
             {
                 effect = "Instant";
                 p = null;
@@ -977,7 +977,7 @@ namespace Smartfox.Networking.Components
         {
             // Particles are skipped while fast-forwarding, before the controller check, so replay
             // logs no errors.
-            if (context.Mode == eNetActionExecutionMode.FASTFORWARD)
+            if (context.Mode.Value == eNetActionExecutionMode.FASTFORWARD)
                 yield break;
 
             if (ActionController == null)

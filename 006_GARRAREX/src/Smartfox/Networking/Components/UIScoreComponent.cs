@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Norravik.Smartfox;
 using Norravik.Smartfox.Networking;
 using GARRAREX;
+using Norravik.Smartfox.Networking.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;

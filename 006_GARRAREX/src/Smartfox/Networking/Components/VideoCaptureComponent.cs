@@ -5,6 +5,7 @@ namespace Smartfox.Networking.Components
     using System.Collections.Generic;
     using Norravik.Smartfox;
     using Norravik.Smartfox.Networking;
+    using Norravik.Smartfox.Networking.Components;
     using GARRAREX.Utils.Extensions;
     using UnityEngine;
 

@@ -5,7 +5,6 @@ using Inventory.Interfaces;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Logging;
 using GARRAREX.Metrics;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI;
