@@ -97,6 +97,8 @@ public partial class LifeClient
 		lConnection.SetProcessor("srs", OnSceneRoomSwitched);
 		lConnection.SetProcessor("rk", OnSceneKick);
 		lConnection.SetProcessor("rs", OnSceneRefresh);
+		lConnection.SetProcessor("io", OnInteractionOfferedReceived);
+		lConnection.SetProcessor("if", OnInteractionFinalisedReceived);
 		lConnection.SetProcessor("chg", lJsonData => SFSRequest.Complete(lJsonData));
 	}
 

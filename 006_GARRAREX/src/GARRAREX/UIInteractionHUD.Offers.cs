@@ -37,5 +37,32 @@ namespace GARRAREX
 					break;
 			}
 		}
+
+		/// <summary>The other player's action controller; null when they are not in the room.</summary>
+		public ActionController OtherUserController => string.IsNullOrEmpty(m_OtherUserSouqaId) ? null : Services.LifeClient.GetActionController(m_OtherUserSouqaId);
+
+		/// <summary>Accepts the offer the other player sent, if there is one.</summary>
+		public void AcceptInteractionOffer(LifeClient.eInteractionResponseReason reason)
+		{
+			RespondToOffer(LifeClient.eInteractionResponse.ACCEPT, reason);
+		}
+
+		/// <summary>Declines the offer the other player sent, if there is one.</summary>
+		public void DeclineInteractionOffer(LifeClient.eInteractionResponseReason reason)
+		{
+			RespondToOffer(LifeClient.eInteractionResponse.DECLINE, reason);
+		}
+
+		private void RespondToOffer(LifeClient.eInteractionResponse response, LifeClient.eInteractionResponseReason reason)
+		{
+			foreach (LifeClient.InteractionOfferedArgs offer in Services.InteractionManager.ReceivedInteractions.Values)
+			{
+				if (offer.senderSouqaID == m_OtherUserSouqaId)
+				{
+					Services.InteractionManager.Respond(offer, response, reason);
+					return;
+				}
+			}
+		}
 	}
 }
