@@ -144,7 +144,7 @@ namespace Smartfox {
                 return users;
 
             // Dictionary.Add throws if two users in the room report the same id.
-            foreach (User user in room.Users) {
+            foreach (SmartFoxClientAPI.Data.User user in room.Users) {
                 var id = user.GetId();
                 users.Add(id, new ServerUser {
                     id    = id,
@@ -186,6 +186,11 @@ namespace Smartfox {
             m_TokenRequest.OnFinished += OnLoginToken;
 
             State = SfsState.TOKEN_REQUESTED;
+        }
+
+        /// <summary>A fresh login token (after the account changed, e.g. its age was verified), for the next login.</summary>
+        public void SetLoginToken(string lToken) {
+            m_LoginToken = lToken;
         }
 
         public void OnLoginToken(IWebRequest lWebRequest) {
@@ -511,9 +516,7 @@ namespace Smartfox {
 
                 // The timer is restarted for every send. Any callback still pending from an
                 // earlier send is replaced without being called.
-                m_PlatformDataTimer = new Timer(PLATFORM_DATA_TIMEOUT) {
-                    OnTimeElapsed = OnPlatformDataTimeout,
-                };
+                m_PlatformDataTimer = new Timer(PLATFORM_DATA_TIMEOUT, OnPlatformDataTimeout);
                 m_PlatformDataTimer.Start();
                 m_OnPlatformDataAction = lCallback;
 
@@ -897,8 +900,8 @@ namespace Smartfox {
                 data.Add("r", lTargetGame.m_RoomID);
             }
 
-            if (lTargetGame.m_OwnerSouqaID != null) {
-                data.Add("o", lTargetGame.m_OwnerSouqaID);
+            if (lTargetGame.m_OwnerDratavanID != null) {
+                data.Add("o", lTargetGame.m_OwnerDratavanID);
             }
 
             if (!string.IsNullOrEmpty(lTargetGame.m_Requester)) {
