@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Norravik.Actions;
-using Norravik.Effects;
+using Effects;
 using Norravik.NetActors;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
