@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Inventory.Interfaces;
 
 /// <summary>
 /// What an item picker shows: which kind of item, which ownership, which tags an item must,
@@ -50,6 +51,23 @@ public class BaseItemPickerData
 		{
 			return Tags.Contains(tag);
 		}
+
+		/// <summary>True when the item carries at least one of the tags.</summary>
+		public bool Any(IItemPickerItem item)
+		{
+			return Tags.Exists(tag => item.ContainsTag(ShopItem.DefaultLookupTable.TagMap.IndexOf(tag)));
+		}
+
+		/// <summary>True when the item carries every one of the tags.</summary>
+		public bool All(IItemPickerItem item)
+		{
+			return Tags.TrueForAll(tag => item.ContainsTag(ShopItem.DefaultLookupTable.TagMap.IndexOf(tag)));
+		}
+
+		public override string ToString()
+		{
+			return string.Join(",", Tags);
+		}
 	}
 
 	public OwnedState OwnershipCheck = OwnedState.Owned;
@@ -74,4 +92,61 @@ public class BaseItemPickerData
 
 	/// <summary>An item carrying one of these tags is left out.</summary>
 	public TagList ExcludeTags;
+
+	/// <summary>Only the items of the avatar's gender (or of any gender) are shown.</summary>
+	public ShopItem.eGender CurrentGender { get; private set; } = ShopItem.eGender.NONE;
+
+	/// <summary>When not null, only the items with these ids are shown (an empty list shows none).</summary>
+	public List<string> SpecificItems;
+
+	/// <summary>Native e-commerce items are shown whatever the ownership filter says.</summary>
+	public bool AlwaysShowNativeEComItems;
+
+	public bool IncludeUgcItems;
+
+	/// <summary>Set when the filter changed in a way the hash can't see, so the items are filtered again.</summary>
+	public bool IsDirty;
+
+	/// <summary>The hash of the filter the items were last filtered with.</summary>
+	public int FilterHash;
+
+	/// <summary>When not empty, these are shown instead of the route's items.</summary>
+	public List<IItemPickerItem> OverrideItems { get; private set; } = new List<IItemPickerItem>();
+
+	public bool HasOverrideItems => OverrideItems.Count > 0;
+
+	public void ChangeGender(ShopItem.eGender gender)
+	{
+		CurrentGender = gender;
+	}
+
+	public void AddOverrideItem(IItemPickerItem item)
+	{
+		OverrideItems.Add(item);
+	}
+
+	public void AddOverrideItems(IEnumerable<IItemPickerItem> items)
+	{
+		OverrideItems.AddRange(items);
+	}
+
+	/// <summary>A hash of every setting the item list is filtered by.</summary>
+	public int GenerateHash()
+	{
+		var hash = new HashCode();
+		hash.Add(CurrentGender);
+		hash.Add(OwnershipCheck);
+		hash.Add(AllowLevelLockedItems);
+		hash.Add(AllowHiddenItems);
+		hash.Add(IgnoreHiddenForOwnershipCheck);
+		hash.Add(AlwaysShowNativeEComItems);
+		hash.Add(IncludeUgcItems);
+		hash.Add(RequiredTags?.ToString());
+		hash.Add(TabRequiredTags?.ToString());
+		hash.Add(AlwaysIncludeTags?.ToString());
+		hash.Add(RestrictedTags?.ToString());
+		hash.Add(ExcludeTags?.ToString());
+		hash.Add(SpecificItems == null ? null : string.Join(",", SpecificItems));
+		return hash.ToHashCode();
+	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Inventory.Interfaces;
 
 /// <summary>
 /// The data of one item picker page: its id, the route of categories down to the one shown,
@@ -85,9 +86,141 @@ public class ItemPickerData : BaseItemPickerData
 
 	public string NoItemsText;
 
+	public State_ItemPicker.TitleState TitleState = State_ItemPicker.TitleState.Back;
+
+	/// <summary>Shown as the title instead of the category's text when set.</summary>
+	public string OverrideTitle;
+
+	public bool HasOverrideTitle => !string.IsNullOrEmpty(OverrideTitle);
+
+	/// <summary>A one-shot data is dropped from the holder when the picker backs out of it.</summary>
+	public bool IsOneShot;
+
+	public string NextButtonIcon;
+
+	/// <summary>Categories with these ids are not listed.</summary>
+	public List<string> DisabledCategoryIds;
+
+	/// <summary>When not empty, only items of these brands are shown.</summary>
+	public List<string> BrandIDs = new List<string>();
+
+	/// <summary>Set when the selection was made from outside the picker, so the picker keeps it.</summary>
+	public bool SelectedSetExternally;
+
+	/// <summary>With this, pressing an equipped item equips it again rather than taking it off.</summary>
+	public bool AlwaysTryAndSelect;
+
+	public States.Marketplace.MarketplaceState.VideoState VideoState = States.Marketplace.MarketplaceState.VideoState.Disabled;
+
+	/// <summary>The equipped item of each slot, by the item's actual subcategory.</summary>
+	public Dictionary<string, IItemPickerItem> Equipped { get; private set; } = new Dictionary<string, IItemPickerItem>();
+
+	/// <summary>The items picked most recently, newest first.</summary>
+	public List<IItemPickerItem> RecentItems { get; private set; } = new List<IItemPickerItem>();
+
+	/// <summary>What the route's categories are handed (the avatar's gender string, e.g. "female01").</summary>
+	public object ExtraInfo { get; private set; }
+
 	public ItemPickerData(string id)
 	{
 		Id = id;
+	}
+
+	/// <summary>The last category of the route, or null when the route is empty.</summary>
+	public ItemPickerCategory GetLast()
+	{
+		return Route.Count > 0 ? Route[Route.Count - 1] : null;
+	}
+
+	/// <summary>Goes one category back up the route; an empty route stays empty.</summary>
+	public void PopLast()
+	{
+		if (Route.Count > 0)
+		{
+			Route.RemoveAt(Route.Count - 1);
+		}
+	}
+
+	public bool IsInRoute(ItemPickerCategory category)
+	{
+		return Route.Contains(category);
+	}
+
+	/// <summary>Takes a copy of another route, so popping one leaves the other as it is.</summary>
+	public void CloneRoute(List<ItemPickerCategory> route)
+	{
+		Route = new List<ItemPickerCategory>(route);
+	}
+
+	/// <summary>Hands the extra info to every category of the route and to their children.</summary>
+	public void UpdateExtraInfo(object extraInfo)
+	{
+		ExtraInfo = extraInfo;
+		foreach (ItemPickerCategory category in Route)
+		{
+			category.SetExtraData(extraInfo);
+			if (category.ChildrenCategories != null)
+			{
+				foreach (ItemPickerCategory child in category.ChildrenCategories)
+				{
+					child.SetExtraData(extraInfo);
+				}
+			}
+		}
+	}
+
+	/// <summary>Equips the item in its slot, taking off what was there.</summary>
+	public void Equip(IItemPickerItem item)
+	{
+		Equipped[item.GetActualSubcategory()] = item;
+	}
+
+	/// <summary>Takes the item off when it is the one in its slot.</summary>
+	public void Unequip(IItemPickerItem item)
+	{
+		string key = item.GetActualSubcategory();
+		if (Equipped.TryGetValue(key, out IItemPickerItem equipped) && equipped != null && equipped.ID == item.ID)
+		{
+			Equipped.Remove(key);
+		}
+	}
+
+	public void UnequipAll()
+	{
+		Equipped.Clear();
+	}
+
+	/// <summary>Puts the item first among the recent ones, once.</summary>
+	public void AddRecent(IItemPickerItem item)
+	{
+		RecentItems.Remove(item);
+		RecentItems.Insert(0, item);
+	}
+
+	/// <summary>Adds the brand to the filter, or takes it out when it is there.</summary>
+	public void ToggleBrand(string brand)
+	{
+		if (!BrandIDs.Remove(brand))
+		{
+			BrandIDs.Add(brand);
+		}
+	}
+
+	public void ClearBrands()
+	{
+		BrandIDs.Clear();
+	}
+
+	/// <summary>Takes over the equipped and recent items of the data shown before this one.</summary>
+	public void PassItemData(ItemPickerData previous)
+	{
+		if (previous == null || previous == this)
+		{
+			return;
+		}
+
+		Equipped = new Dictionary<string, IItemPickerItem>(previous.Equipped);
+		RecentItems = new List<IItemPickerItem>(previous.RecentItems);
 	}
 
 	/// <summary>Goes one category further down the route.</summary>

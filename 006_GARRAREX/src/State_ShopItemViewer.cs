@@ -2203,6 +2203,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 	#region Data
 
 	private const string IdKey = "State_ShopItemViewer";
+	private AttachmentData jkj => m_Data;
 	/// <summary>
 	/// Shared across instances and kept after exit. Each popup button path clears it again.
 	/// </summary>

@@ -45,7 +45,7 @@ public class TagItemPickerCategory : ItemPickerCategory
     {
     }
 
-    public TagItemPickerCategory(string id, string tag, string[] excludeTags) : base(CategoryType.Tag)
+    public TagItemPickerCategory(string id, string tag, string[] excludeTags = null) : base(CategoryType.Tag)
     {
         Id = id;
         Key = tag;
