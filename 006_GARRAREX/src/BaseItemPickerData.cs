@@ -93,8 +93,8 @@ public class BaseItemPickerData
 	/// <summary>An item carrying one of these tags is left out.</summary>
 	public TagList ExcludeTags;
 
-	/// <summary>Only the items of the avatar's gender (or of any gender) are shown.</summary>
-	public ShopItem.eGender CurrentGender { get; private set; } = ShopItem.eGender.NONE;
+	/// <summary>Only the items of this gender are shown; ANY (until ChangeGender) shows all.</summary>
+	public ShopItem.eGender CurrentGender { get; private set; } = ShopItem.eGender.ANY;
 
 	/// <summary>When not null, only the items with these ids are shown (an empty list shows none).</summary>
 	public List<string> SpecificItems;

@@ -484,7 +484,7 @@ public class State_ItemPickerEditor : GameStateWithStateMachine
         m_CurrentListData = new List<BaseCellData>();
 
 		// Only the tags of items the picker currently holds.
-		List<Inventory.Interfaces.IItemPickerItem> items = ItemPickerExternalHandler.DataHolder.GetItems(returnAll: true, addContainers: false);
+		List<Inventory.Interfaces.IItemPickerItem> items = ItemPickerExternalHandler.DataHolder.GetItems(true, false);
 		m_Panel.StartCoroutine( GetTagMap(items, (tagMap) =>
 		{
         	MakeDropdown(tagMap, onPressed); 

@@ -17,4 +17,13 @@ namespace States.ItemPicker
 		FilteredNoSwitch,
 		FilteredNoSwitchRequirements
 	}
+
+	public static class ItemPickerStateExtension
+	{
+		/// <summary>The style's name as the metrics send it.</summary>
+		public static string GetString(this ItemPickerState state)
+		{
+			return state.ToString();
+		}
+	}
 }

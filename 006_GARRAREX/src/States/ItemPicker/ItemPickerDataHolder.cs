@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using GARRAREX.UI.Panels;
+using Inventory.Interfaces;
+using States.ItemPicker;
+using UnityEngine;
+
+/// <summary>
+/// The data holder of State_ItemPicker: what the picker is open for (its style), the avatar it
+/// dresses, the panel it shows in, and the checks and callbacks the opener handed in.
+/// </summary>
+public class ItemPickerDataHolder : BaseItemPickerDataHolder
+{
+	public ItemPickerState Style { get; private set; }
+
+	/// <summary>A panel to show in instead of a new Panel_ItemPicker, or null.</summary>
+	public Panel_ItemPicker PanelOverride;
+
+	/// <summary>True when the player may leave with no prompt.</summary>
+	public Func<bool> OnAttemptLeave;
+
+	public Action OnExtraReturnAction;
+
+	public EditableAvakin EditableAvakin { get; private set; }
+
+	public Camera Camera { get; private set; }
+
+	public Func<IItemPickerItem, bool> ItemLockCheck { get; private set; }
+
+	public Func<IItemPickerItem, string> ItemOverlayCheck { get; private set; }
+
+	public Func<ItemPickerCategory, bool> CategoryLockCheck { get; private set; }
+
+	public Func<ItemPickerCategory, string> CategoryOverlayCheck { get; private set; }
+
+	public Action<ItemPickerCategory> CategoryPressed { get; private set; }
+
+	/// <summary>How the current data shows prices; Default while there is none.</summary>
+	public ItemPickerData.PriceDisplay PriceDisplayType => GetCurrent()?.PriceDisplayType ?? ItemPickerData.PriceDisplay.Default;
+
+	public ItemPickerDataHolder(ItemPickerState style, Action<IItemPickerItem, List<string>> itemCallback) : base(itemCallback)
+	{
+		Style = style;
+	}
+
+	public void SetEditableAvakin(EditableAvakin avakin)
+	{
+		EditableAvakin = avakin;
+	}
+
+	public void SetCamera(Camera camera)
+	{
+		Camera = camera;
+	}
+
+	public void AddItemLockCheck(Func<IItemPickerItem, bool> check)
+	{
+		ItemLockCheck = check;
+	}
+
+	public void AddItemOverlayCheck(Func<IItemPickerItem, string> check)
+	{
+		ItemOverlayCheck = check;
+	}
+
+	public void AddCategoryLockCheck(Func<ItemPickerCategory, bool> check)
+	{
+		CategoryLockCheck = check;
+	}
+
+	public void AddCategoryOverlayCheck(Func<ItemPickerCategory, string> check)
+	{
+		CategoryOverlayCheck = check;
+	}
+
+	public void AddCategoryPressed(Action<ItemPickerCategory> pressed)
+	{
+		CategoryPressed = pressed;
+	}
+}
