@@ -104,6 +104,15 @@ public class PurchaseManager : MonoBehaviour
 		}
 	}
 	
+	/// <summary>Whether an item may be bought for a friend, and if not, why.</summary>
+	public enum eGiftable
+	{
+		YES,
+		DISALLOWED,
+		NOT_PURCHASABLE,
+		LEVEL_LOCKED
+	}
+
 	public enum ePurchaseState
 	{
 		None = 0,

@@ -2144,6 +2144,7 @@ public sealed partial class ShopItem : pb::IMessage<ShopItem>
       [pbr::OriginalName("COINS")] Coins = 1,
       [pbr::OriginalName("GEMS")] Gems = 2,
       [pbr::OriginalName("CROWNS")] Crowns = 3,
+      [pbr::OriginalName("NONE")] None = 4,
     }
 
   }

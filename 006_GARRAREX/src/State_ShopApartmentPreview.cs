@@ -239,7 +239,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
         {
             m_Panel.SetBtnGiftInteractable(false);
         }
-        else if (item.CanGiftItem() == PurchaseManager.EResult.Success)
+        else if (item.CanGiftItem() == PurchaseManager.eGiftable.YES)
         {
             m_Panel.SetBtnGiftInteractable(true);
         }

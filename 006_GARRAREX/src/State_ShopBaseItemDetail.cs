@@ -135,7 +135,7 @@ public class State_ShopBaseItemDetail : State
             return false;
         }
 
-        if (item.CanGiftItem() == PurchaseManager.EResult.Success)
+        if (item.CanGiftItem() == PurchaseManager.eGiftable.YES)
         {
             // The friend list callback captures the item and scope, so the gift uses the values
             // current when the button was pressed.

@@ -331,7 +331,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 	{
 		// Only giftable subscription or subscriber-discount items ask for confirmation first.
 		// Every other case opens the gift options directly.
-		if (jkj.PreviewItem.CanGiftItem() == PurchaseItem.ePurchaseAbleState.Purchasable)
+		if (jkj.PreviewItem.CanGiftItem() == PurchaseManager.eGiftable.YES)
 		{
 			if (jkj.PreviewItem.HaveSubscriptionDiscount() || jkj.PreviewItem.Subscription)
 			{
@@ -1200,8 +1200,8 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 			m_Panel.SetTimeLimit(item);
 			m_Panel.SetPurchaseInfo(item);
 			m_Panel.SetBalanceOverride(item);
-			m_Panel.SetHiddenInfo(item.Hidden || ((item.CostType == CostTypes.None) && !item.IsBodyMorphItem));
-			m_Panel.SetGift(item.CanGiftItem() == PurchaseItem.ePurchaseAbleState.Purchasable
+			m_Panel.SetHiddenInfo(item.Hidden || ((item.CostType == ShopItem.Types.eCostType.None) && !item.IsBodyMorphItem));
+			m_Panel.SetGift(item.CanGiftItem() == PurchaseManager.eGiftable.YES
 				? Panel_ShopItemViewer.eButtonDisplayState.Active
 				: Panel_ShopItemViewer.eButtonDisplayState.Disabled);
 			SetupOwnership(item);

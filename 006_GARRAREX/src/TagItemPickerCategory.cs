@@ -246,6 +246,21 @@ public class TagItemPickerCategory : ItemPickerCategory
     }
 
     /// <summary>
+    /// A gender-locked child is dropped (null) unless the data's gender is its own or any.
+    /// </summary>
+    private static ItemPickerCategory ProcessTagCategory(ItemPickerData data, TagItemPickerCategory category)
+    {
+        switch (category.IsGenderLocked)
+        {
+            case State.Male when data.CurrentGender != ShopItem.eGender.MALE && data.CurrentGender != ShopItem.eGender.ANY:
+            case State.Female when data.CurrentGender != ShopItem.eGender.FEMALE && data.CurrentGender != ShopItem.eGender.ANY:
+                return null;
+            default:
+                return category;
+        }
+    }
+
+    /// <summary>
     /// Only with HasAltIcon and a string ExtraData of "female01" or "male01" is the path prefixed.
     /// For example, Key "hats" becomes "f_hats" or "m_hats". Any other value, including a
     /// non-string ExtraData, gives Key.

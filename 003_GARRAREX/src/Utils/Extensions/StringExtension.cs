@@ -48,6 +48,12 @@ namespace GARRAREX.Utils.Extensions
             return string.IsNullOrEmpty(value);
         }
 
+        /// <summary>True for a null collection or one with no elements.</summary>
+        public static bool IsNullOrEmpty<T>(this ICollection<T> collection)
+        {
+            return collection == null || collection.Count == 0;
+        }
+
         public static bool IsNotNullOrEmpty(this string value)
         {
             return !string.IsNullOrEmpty(value);

@@ -329,7 +329,7 @@ namespace States.ItemPicker
 						// as unowned items.
 						if (User.IsItemOwned(itemPickerItem, ignoreHiddenForOwnership))
 						{
-							if (alwaysShowNativeEComItems && (itemPickerItem as ShopItem)?.IsNativeEComItem() == true)
+							if (alwaysShowNativeEComItems && (itemPickerItem as ShopItem)?.IsNativeEComProduct() == true)
 							{
 								return !allowHiddenItems && itemPickerItem.Hidden;
 							}
@@ -409,7 +409,7 @@ namespace States.ItemPicker
 					predicates.Add(LevelLockFilter);
 				}
 				
-				if (ShopUtils.CurrentFilters[ShopUtils.ActiveShopId].CurrencyFilter != ShopItem.eCostType.NONE)
+				if (ShopUtils.CurrentFilters[ShopUtils.ActiveShopId].CurrencyFilter != ShopItem.Types.eCostType.None)
 				{
 					bool CostTypeTypeFilter(IItemPickerItem iItem)
 					{

@@ -229,7 +229,7 @@ namespace GARRAREX.UI.Panels
 
                         // The caller decides whether the gift button is visible. It is faded
                         // unless gifting is Enabled for the item.
-                        ToggleGift(data.AllowGifting, item.CanGiftItem() == global::ShopItem.Giftable.Enabled);
+                        ToggleGift(data.AllowGifting, item.CanGiftItem() == PurchaseManager.eGiftable.YES);
                     }
                     else
                     {
