@@ -147,6 +147,13 @@ public partial class Shop : MonoBehaviour
 			BrandIDToItemCount[old.BrandID]--;
 		}
 		m_Items[item.ID] = item;
+		if (item.AnimationParams != null)
+		{
+			foreach (AnimationItem animationItem in item.AnimationParams.AnimationItems)
+			{
+				animationItem.ItemBundle = item;
+			}
+		}
 		if (!string.IsNullOrEmpty(item.BundleName))
 		{
 			m_ItemsByBundleName[item.BundleName] = item;
