@@ -21,7 +21,7 @@ namespace Inventory
 				return null;
 			}
 
-			if (Utils.IsUgcItem(itemId))
+			if (Ugc.Core.Utils.IsUgcItem(itemId))
 			{
 				return await Services.UgcItemController.GetItem(itemId);
 			}

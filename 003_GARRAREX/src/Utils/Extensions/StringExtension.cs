@@ -14,6 +14,13 @@ namespace GARRAREX.Utils.Extensions
             return long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : 0;
         }
 
+        /// <summary>Parses a decimal integer; an empty or malformed text gives the default.</summary>
+        public static int ToInt32(this string value, int defaultValue = 0)
+        {
+            int result;
+            return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
+        }
+
         /// <summary>
         /// An ordinal prefix test, free of culture rules; a null text or prefix gives false.
         /// </summary>

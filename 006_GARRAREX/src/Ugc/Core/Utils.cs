@@ -73,7 +73,7 @@ namespace Ugc.Core
         }
 
 
-        public static bool IsUgcItem(string itemId)
+        public static bool IsUgcItem(this string itemId)
         {
             // A null id gives false instead of throwing.
             return itemId?.StartsWith("ugc_") == true;

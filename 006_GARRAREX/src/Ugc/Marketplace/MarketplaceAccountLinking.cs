@@ -7,6 +7,7 @@ using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using States.Marketplace;
+using Ugc.Shared;
 
 namespace Ugc.Marketplace
 {
@@ -169,8 +170,8 @@ namespace Ugc.Marketplace
 					}
 					else
 					{
-						PopupController.ShowMessage(PopupDataFactory.eButtonType.Continue, "ActionNotCompleteTitle".Localize(), 
-							"ActionNotCompleteMessage".Localize());
+						PopupController.ShowMessage(PopupDataFactory.eButtonType.Continue, "ActionNotCompleteTitle".Localise(), 
+							"ActionNotCompleteMessage".Localise());
 						_linkStatus = AccountLinkStatus.Unlinked;
 						LogService.LogError($"Marketplace account failed to link: {webRequest.StatusCode}");
 					}
@@ -198,7 +199,7 @@ namespace Ugc.Marketplace
 
 			if (data == null)
 			{
-				PopupController.ShowMessage(PopupDataFactory.eButtonType.Confirm, "", "MarketplaceError".Localize());
+				PopupController.ShowMessage(PopupDataFactory.eButtonType.Confirm, "", "MarketplaceError".Localise());
 				return null;
 			}
 
@@ -234,7 +235,7 @@ namespace Ugc.Marketplace
 
 			var localData = new Dictionary<string, object>
 			{
-				{UiState.StringKeys.PanelText, "ConsentReject".Localize()},
+				{UiState.StringKeys.PanelText, "ConsentReject".Localise()},
 				{ConsentStringKeys.ContinueAction, new State_MarketplaceConsent.ContinueActionDelegate(OnLinkConsentContinue)},
 				{ConsentStringKeys.ActionCallback, onLinkedCallback},
 				{ConsentStringKeys.TermsText, termsText},
@@ -268,10 +269,10 @@ namespace Ugc.Marketplace
 				{UiState.StringKeys.PanelText, ""},
 				{ConsentStringKeys.ContinueAction, new State_MarketplaceConsent.ContinueActionDelegate(ShowConfirmationPanel)},
 				{ConsentStringKeys.ActionCallback, onUnlinkedCallback},
-				{ConsentStringKeys.TitleKey, "ModioUnlinkTitle".Localize()},
-				{ConsentStringKeys.AcceptText, "ModioUnlinkConfirmButton".Localize()},
+				{ConsentStringKeys.TitleKey, "ModioUnlinkTitle".Localise()},
+				{ConsentStringKeys.AcceptText, "ModioUnlinkConfirmButton".Localise()},
 				{ConsentStringKeys.RejectText, ""},
-				{ConsentStringKeys.TermsText, "ModioUnlinkWarning".Localize()}
+				{ConsentStringKeys.TermsText, "ModioUnlinkWarning".Localise()}
 			};
             
 			Services.GameStateManager.Push<State_MarketplaceConsent>(localData);
@@ -282,7 +283,7 @@ namespace Ugc.Marketplace
 			if (accepted)
 			{
 				var popup = PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.CancelOK, null,
-					"ModioUnlinkConfirmation".Localize(), 
+					"ModioUnlinkConfirmation".Localise(), 
 					() => OnUnlinkConsentContinue(true, onUnlinkedCallback),
 					() => OnUnlinkConsentContinue(false, onUnlinkedCallback), true);
                 
@@ -328,7 +329,7 @@ namespace Ugc.Marketplace
 					{
 						// A failed unlink leaves the status as it was, so the callback still sees
 						// Linked.
-						PopupController.ShowMessage(PopupDataFactory.eButtonType.Continue, "ActionNotCompleteTitle".Localize(), "ActionNotCompleteMessage".Localize());
+						PopupController.ShowMessage(PopupDataFactory.eButtonType.Continue, "ActionNotCompleteTitle".Localise(), "ActionNotCompleteMessage".Localise());
 						LogService.LogError($"Marketplace account failed to unlink: {webRequest}");
 					}
 
