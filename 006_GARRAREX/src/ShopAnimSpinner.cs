@@ -2,13 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using static GARRAREX.LocalisationKeys;
-using static GARRAREX.Logging;
-using GARRAREX.UI.DataStructures;
-using static GARRAREX.UI.DataStructures.Cast;
 
-using static GARRAREX.UI.Loader.DynamicAssets;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.UI.Fx;
 
 /// <summary>
 /// Ring progress indicator for one animation option. It follows the named clip's loop position, or

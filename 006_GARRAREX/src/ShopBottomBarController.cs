@@ -4,13 +4,8 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 using static GARRAREX.LocalisationKeys;
-using static GARRAREX.Logging;
-using GARRAREX.UI.DataStructures;
-using static GARRAREX.UI.DataStructures.Cast;
 
-using static GARRAREX.UI.Loader.DynamicAssets;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.UI.Fx;
 using GARRAREX;
 
 /// <summary>

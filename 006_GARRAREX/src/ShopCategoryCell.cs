@@ -5,16 +5,9 @@ using EnhancedUI.EnhancedScroller;
 
 using Cysharp.Text;
 
-using GARRAREX.UI.Loader;
 using static GARRAREX.LocalisationKeys;
 using GARRAREX.Graphics;
-using static GARRAREX.Logging;
-using GARRAREX.UI.DataStructures;
-using static GARRAREX.UI.DataStructures.Cast;
 
-using static GARRAREX.UI.Loader.DynamicAssets;
-using GARRAREX.UI.Fx;
-using GARRAREX.Tools;
 
 /// <summary>
 /// Scroller cell for a category row. Layer 0 is a main category and other layers are
@@ -112,7 +105,7 @@ public class ShopCategoryCell : EnhancedScrollerCellView
     private void SetDiscountBanner()
     {
         // For example, a discount of 40 puts "<b>40%</b>" in place of <SALE>.
-        m_TxtSale.text = Shop.Sale.SalesUpToPercentage.LocaliseWithReplacement("<SALE>", ZString.Format("<b>{0}%</b>", m_Data.HigherSaleDiscount));
+        m_TxtSale.text = GARRAREX.LocalisationKeys.Shop.Sale.SalesUpToPercentage.LocaliseWithReplacement("<SALE>", ZString.Format("<b>{0}%</b>", m_Data.HigherSaleDiscount));
 
         // The width is decided once per cell instance, even when the cell is reinitialised.
         if (!m_ResizeSaleBanner)

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using GARRAREX;
-using static GARRAREX.Logging;
 using GARRAREX.UI.Panels;
-using static GARRAREX.UI.Loader.DynamicAssets;
 using UnityEngine;
 
 /// <summary>
@@ -44,7 +42,7 @@ public class ShopClaimData : BaseClaimData
         if (shopItem.BundleItems == null || shopItem.BundleItems.Count == 0) return;
         for (int i = 0; i < shopItem.BundleItems.Count; i++)
         {
-            ShopItem item = GetItemSync(Items[0].BundleItems[i]);
+            ShopItem item = GARRAREX.Services.Shop.GetItemSync(Items[0].BundleItems[i]);
             if (item != null)
             {
                 Items.Add(item);

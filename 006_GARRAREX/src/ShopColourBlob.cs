@@ -5,15 +5,9 @@ using EnhancedUI.EnhancedScroller;
 
 using Cysharp.Text;
 
-using GARRAREX.UI.Loader;
 using static GARRAREX.LocalisationKeys;
 using GARRAREX.Graphics;
-using static GARRAREX.Logging;
-using GARRAREX.UI.DataStructures;
-using static GARRAREX.UI.DataStructures.Cast;
 
-using static GARRAREX.UI.Loader.DynamicAssets;
-using GARRAREX.UI.Fx;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 

@@ -1,14 +1,11 @@
 using UnityEngine;
 using Cysharp.Text;
-using GARRAREX.UI.DataStructures;
 using static GARRAREX.LocalisationKeys.Shop;
-using static GARRAREX.Logging;
 using GARRAREX;
 using GARRAREX.Graphics;
-using GARRAREX.Tools;
-using GARRAREX.UI.Fx;
-using static GARRAREX.UI.Loader.DynamicAssets;
 using GARRAREX.Utils;
+using GARRAREX.Utils.Extensions;
+using static GARRAREX.Services;
 using System;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

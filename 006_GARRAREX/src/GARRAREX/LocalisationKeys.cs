@@ -503,7 +503,10 @@ namespace GARRAREX
 		/// </summary>
 		public static class Shop
 		{
-			public static readonly LocalisationKey SalesUpToPercentage = new LocalisationKey("Shop_SalesUpToPercentage");
+			public static class Sale
+			{
+				public static readonly LocalisationKey SalesUpToPercentage = new LocalisationKey("Shop_SalesUpToPercentage");
+			}
 		}
 	}
 }

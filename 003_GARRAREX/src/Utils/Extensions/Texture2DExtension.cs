@@ -7,6 +7,12 @@ namespace GARRAREX.Utils.Extensions
 {
     public static class Texture2DExtension
     {
+        /// <summary>Width over height.</summary>
+        public static float AspectRatio(this Texture2D texture)
+        {
+            return texture.height == 0 ? 0f : (float)texture.width / texture.height;
+        }
+
         /// <summary>
         /// Bytes of a texture of that size and format: block formats round up to whole blocks
         /// (4x4, or the ASTC block); with lMipChain every level down to 1x1 is added.
