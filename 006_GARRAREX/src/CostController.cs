@@ -3,6 +3,7 @@ using GARRAREX.UI.Components;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Brivator;
 
 public class CostController : MonoBehaviour
 {

@@ -9,6 +9,7 @@ using GARRAREX.UI;
 
 using System;
 using System.Collections.Generic;
+using GARRAREX;
 
 public class Panel_BundleStorefront : Panel
 {

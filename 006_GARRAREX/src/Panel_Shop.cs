@@ -14,6 +14,7 @@ using UnityEngine.UI;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using UnityEngine.Serialization;
+using GARRAREX;
 
 
 /// <summary>

@@ -11,6 +11,8 @@ using GARRAREX.Utils;
 using Brivator;
 using UnityEngine;
 using UnityEngine.UI;
+using GARRAREX.ConfigurationClasses;
+using GARRAREX.UI.Framework.Scroller;
 
 /// <summary>
 /// One ShopFrontendGroup per CategoryId holds that category's cells. The panel stays transparent

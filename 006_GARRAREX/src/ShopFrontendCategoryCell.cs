@@ -63,14 +63,14 @@ public class ShopFrontendCategoryCell : MonoBehaviour
         m_CellARF.enabled = m_Data.IsTopRow;
         // Badges refresh whenever the expiring-offer count changes; this is unsubscribed in
         // OnDestroy.
-        IAPManager.OnExpiringOffersCountChanged += OnExpiryNotificationCountChanged;
+        Services.StoreFront.IAPManager.OnExpiringOffersCountChanged += OnExpiryNotificationCountChanged;
 
         return m_TxtTitle;
     }
 
     private void OnDestroy()
     {
-        IAPManager.OnExpiringOffersCountChanged -= OnExpiryNotificationCountChanged;
+        Services.StoreFront.IAPManager.OnExpiringOffersCountChanged -= OnExpiryNotificationCountChanged;
     }
 
     private void OnImgMainLoaded(bool succeeded)

@@ -4,6 +4,7 @@ using GARRAREX.Sales;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using UnityEngine;
+using Brivator;
 
 /// <summary>
 /// Game state for the flash-sale screen. It routes item purchases through State_QuickShop and

@@ -16,6 +16,7 @@ using GARRAREX.Utils.Extensions;
 using Brivator;
 using NativeTemplatesPlugin.TemplateUtils;
 using UnityEngine;
+using GARRAREX.BundlesService;
 
 /// <summary>
 /// Previews one bundle item and shows its resolved contents either as a horizontal strip beside the

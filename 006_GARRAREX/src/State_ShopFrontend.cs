@@ -6,6 +6,8 @@ using GARRAREX.Tutorial;
 using GARRAREX.Utils.Extensions;
 using Brivator;
 using UnityEngine;
+using GARRAREX.BundlesService;
+using GARRAREX.ConfigurationClasses;
 using TutorialManager = GARRAREX.Tutorial.TutorialManager;
 
 /// <summary>

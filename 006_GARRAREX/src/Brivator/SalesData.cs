@@ -10,6 +10,7 @@ using UnityEngine;
 using System.Linq;
 using System;
 using Cysharp.Threading.Tasks;
+using GARRAREX.WebService;
 
 
 namespace Brivator

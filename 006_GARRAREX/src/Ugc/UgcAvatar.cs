@@ -7,6 +7,7 @@ using static GARRAREX.Services;
 using Brivator;
 using Unity.Collections;
 using UnityEngine;
+using GARRAREX;
 
 namespace Ugc
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
+using Brivator;
 
 namespace GARRAREX.Groups
 {

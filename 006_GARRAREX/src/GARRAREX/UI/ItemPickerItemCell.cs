@@ -11,6 +11,7 @@ using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
+using States.ItemPicker;
 
 namespace GARRAREX.UI
 {

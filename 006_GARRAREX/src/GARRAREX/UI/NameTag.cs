@@ -10,6 +10,7 @@ using GARRAREX.Utils.Extensions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Brivator;
 using ZString = Cysharp.Text.ZString;
 
 namespace GARRAREX.UI

@@ -2,6 +2,7 @@ using System;
 using GARRAREX.Brivator;
 using GARRAREX.UI.Components;
 using UnityEngine;
+using Brivator;
 
 namespace GARRAREX.UI
 {

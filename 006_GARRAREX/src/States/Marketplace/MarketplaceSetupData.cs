@@ -2,6 +2,7 @@ using Avakin.Data.Avakin;
 using static DeepLinking.Service;
 using Service.Data.Filters;
 using States.ItemPicker;
+using DeepLinking;
 
 namespace States.Marketplace
 {

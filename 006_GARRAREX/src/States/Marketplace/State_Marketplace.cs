@@ -21,6 +21,7 @@ using Ugc.Marketplace;
 using UI.Overhaul.Panel.Marketplace;
 using UI.Overhaul.Panel.Shop;
 using UnityEngine;
+using Brivator;
 using UgcMarketplaceController = Ugc.Marketplace.UgcMarketplaceController;
 
 namespace States.Marketplace

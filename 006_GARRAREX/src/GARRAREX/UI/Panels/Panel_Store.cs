@@ -12,6 +12,7 @@ using Brivator;
 using LogicClient.Protos;
 using UnityEngine;
 using UnityEngine.UI;
+using GARRAREX.UI.Framework.Scroller;
 
 
 namespace GARRAREX.UI.Panels
