@@ -9,7 +9,7 @@ using GARRAREX.UI;
 
 using System;
 using System.Collections.Generic;
-using GARRAREX;
+using UINavigationAction = GARRAREX.UINavigationAction;
 
 public class Panel_BundleStorefront : Panel
 {

@@ -14,7 +14,7 @@ using UnityEngine.UI;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using UnityEngine.Serialization;
-using GARRAREX;
+using UINavigationAction = GARRAREX.UINavigationAction;
 
 
 /// <summary>
@@ -306,14 +306,14 @@ public class Panel_Shop : Panel
                 // velocity is always applied.
                 if (verticalScrollbar == null || !(verticalScrollbar.value >= 1))
                 {
-                    ItemScroller.EnhancedScrollerComponent.Velocity = UINavigationHandler.VelocityUp;
+                    ItemScroller.EnhancedScrollerComponent.Velocity = GARRAREX.UINavigationHandler.VelocityUp;
                 }
                 break;
             case UINavigationAction.Down:
                 var verticalScrollbar2 = ItemScroller.EnhancedScrollerComponent.ScrollRect.verticalScrollbar;
                 if (verticalScrollbar2 == null || !(verticalScrollbar2.value <= 0))
                 {
-                    ItemScroller.EnhancedScrollerComponent.Velocity = UINavigationHandler.VelocityDown;
+                    ItemScroller.EnhancedScrollerComponent.Velocity = GARRAREX.UINavigationHandler.VelocityDown;
                 }
                 break;
         }

@@ -23,7 +23,6 @@ using static GARRAREX.Configuration;
 using static GARRAREX.LocalisationKeys;
 using GARRAREX.UI.Components;
 using Brivator;
-using WebSocketSharp;
 using static ShopUtils;
 
 public static class ShopUtils
@@ -51,9 +50,9 @@ public static class ShopUtils
 	public static readonly string CategoryIDFurniture = "Furniture";
 	public static readonly string CategoryIDNew = "New";
 	public static readonly string CategoryIDSales = "Sales";
-	public static readonly string CategoryIDWishlist = "Wishlist";
+	public const string CategoryIDWishlist = "Wishlist";
 	public static readonly string CategoryIDBrands = "Brands";
-	public static readonly string CategoryIDBundles = "Bundles";
+	public const string CategoryIDBundles = "Bundles";
 	public static readonly string CategoryIDSubscription = "Subscription";
 	public static readonly string CategoryIDAvacoins = "Avacoins";
 	public static readonly string CategoryIDGolemLocal = "Local";

@@ -7,7 +7,6 @@ using static GARRAREX.Services;
 using Brivator;
 using Unity.Collections;
 using UnityEngine;
-using GARRAREX;
 
 namespace Ugc
 {

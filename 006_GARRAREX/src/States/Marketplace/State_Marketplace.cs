@@ -21,8 +21,8 @@ using Ugc.Marketplace;
 using UI.Overhaul.Panel.Marketplace;
 using UI.Overhaul.Panel.Shop;
 using UnityEngine;
-using Brivator;
 using UgcMarketplaceController = Ugc.Marketplace.UgcMarketplaceController;
+using Localisation = Brivator.Localisation;
 
 namespace States.Marketplace
 {

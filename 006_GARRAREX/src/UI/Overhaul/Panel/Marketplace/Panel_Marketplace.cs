@@ -20,7 +20,7 @@ namespace UI.Overhaul.Panel.Marketplace
     /// <summary>
     /// Panel for the marketplace within the item picker
     /// </summary>
-    public class Panel_Marketplace : Panel
+    public class Panel_Marketplace : GARRAREX.UI.Panels.Panel
     {
         #region Fields
 #pragma warning disable

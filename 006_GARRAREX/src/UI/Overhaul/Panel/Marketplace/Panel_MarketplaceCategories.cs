@@ -13,7 +13,7 @@ namespace UI.Overhaul.Panel.Marketplace
     /// <summary>
     /// This is the panel where the top level categories are presented to the player.
     /// </summary>
-    public class Panel_MarketplaceCategories : Panel
+    public class Panel_MarketplaceCategories : GARRAREX.UI.Panels.Panel
     {
         #region Fields
 

@@ -16,7 +16,7 @@ namespace UI.Overhaul.Panel.Marketplace
     /// Shows the consent text in a scroller, one cell per chunk, with accept, reject and back
     /// actions.
     /// </summary>
-    public class Panel_MarketplaceConsent : Panel, IEnhancedScrollerDelegate
+    public class Panel_MarketplaceConsent : GARRAREX.UI.Panels.Panel, IEnhancedScrollerDelegate
     {
         #region Constants
         private const string CornerPath = "Login/PolaroidCorners";

@@ -20,7 +20,7 @@ namespace UI.Overhaul.Panel.Marketplace
     /// Shows one marketplace listing: its name, date, description, colours, style, owner, price,
     /// gender and category icons, and thumbnail.
     /// </summary>
-    public class Panel_MarketplaceDetails : Panel
+    public class Panel_MarketplaceDetails : GARRAREX.UI.Panels.Panel
     {
         #region fields -- view --
 

@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace UI.Overhaul.Panel.Marketplace
 {
-    public class Panel_MarketplaceFilters : Panel
+    public class Panel_MarketplaceFilters : GARRAREX.UI.Panels.Panel
     {
         // Influences on the size of the header depending on the text within
         private const float MinHeaderWidth = 448f;
