@@ -5,7 +5,6 @@ using GARRAREX.Data.Resources;
 using GARRAREX.IAP;
 using static GARRAREX.Services;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.Framework.iState;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using System;

@@ -8,7 +8,6 @@ using UnityEngine;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Logic;
 using GARRAREX.Metrics;
 using GARRAREX.Sales;
 using static GARRAREX.StateMachine;
@@ -18,7 +17,6 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;
 using Brivator.Metrics;
-using PetSimulatorContent;
 
 [ServiceImplementation]
 public class PurchaseManager : MonoBehaviour

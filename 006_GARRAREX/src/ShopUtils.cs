@@ -1,6 +1,5 @@
 using GARRAREX;
 using GARRAREX.BundlesService;
-using GARRAREX.DynamicSales;
 using GARRAREX.UI;
 using GARRAREX.Async;
 using GARRAREX.Utils;

@@ -10,9 +10,6 @@ using GARRAREX;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
-using GARRAREX.UI.ScatteredTextures;
-using GARRAREX.Utils.AnimationSequencer;
-using GARRAREX.Utils.Demeter;
 using GARRAREX.Utils.Extensions;
 
 /// <summary>

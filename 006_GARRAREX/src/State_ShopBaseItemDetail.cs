@@ -1,5 +1,4 @@
 using GARRAREX;
-using GARRAREX.Backend.Server;
 using static GARRAREX.Services;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI;
@@ -9,7 +8,6 @@ using Brivator;
 using System.Collections.Generic;
 using UnityEngine;
 using Cinemachine;
-using GARRAREX.Backend.Server.SSO;
 using System.Linq;
 using System;
 using Cysharp.Text;

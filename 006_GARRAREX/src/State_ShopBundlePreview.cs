@@ -6,15 +6,10 @@ using Google.Protobuf.Collections;
 using JetBrains.Annotations;
 using GARRAREX;
 using static GARRAREX.Services;
-using GARRAREX.Tech.TalkableData;
 using GARRAREX.UI;
-using GARRAREX.UI.Controllers;
-using GARRAREX.UI.Controllers.TopBar;
 using GARRAREX.UI.Panels;
-using GARRAREX.UI.PopupPanels;
 using GARRAREX.Utils.Extensions;
 using Brivator;
-using NativeTemplatesPlugin.TemplateUtils;
 using UnityEngine;
 using GARRAREX.BundlesService;
 

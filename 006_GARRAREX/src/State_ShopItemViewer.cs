@@ -12,7 +12,6 @@ using UnityEngine;
 using Temp;
 using Inventory.Interfaces;
 using AvakinBody;
-using BestHTTP.JSON;
 using GARRAREX;
 using GARRAREX.Async.Tasks;
 using GARRAREX.BundlesService;

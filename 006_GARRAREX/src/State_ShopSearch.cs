@@ -4,7 +4,6 @@ using System.Linq;
 using DG.Tweening;
 using Cysharp.Text;
 using Inventory.Interfaces;
-using Kingdoms.States.ItemPicker;
 using UnityEngine;
 using UnityEngine.Pool;
 using GARRAREX;

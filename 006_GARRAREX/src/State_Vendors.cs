@@ -4,12 +4,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
-using GARRAREX.LegalText;
 using static GARRAREX.LocalisationKeys;
 using GARRAREX.Metrics;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using CalbeRel;
 
 // ReSharper disable once CheckNamespace
 public class State_Vendors : GameState

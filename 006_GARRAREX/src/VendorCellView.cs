@@ -1,9 +1,7 @@
 using EnhancedUI.EnhancedScroller;
 using GARRAREX.Data;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.Controllers;
 using GARRAREX.UI.Elements;
-using GARRAREX.UI.StateMachineBehaviours;
 using GARRAREX.Utils.Extensions;
 using ListData.Extensions;
 using States.Login;

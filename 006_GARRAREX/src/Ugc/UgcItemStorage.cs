@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using GARRAREX.Containers;
-using GARRAREX.Singleton;
 
 using Ugc.Core;
 using Ugc.Utils;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GARRAREX.Simulation.Components;
 using UnityEngine.Purchasing;
 using GARRAREX.Utils.Extensions;
 #if GARRAREX_TECH

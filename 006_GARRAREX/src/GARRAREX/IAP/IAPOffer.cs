@@ -8,7 +8,6 @@ using Cysharp.Threading.Tasks;
 using JetBrains.Annotations;
 using Brivator;
 using GARRAREX.UI;
-using GARRAREX.UI.Dialog;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;

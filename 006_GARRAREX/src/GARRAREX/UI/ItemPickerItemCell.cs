@@ -1,6 +1,5 @@
 using System;
 using Cysharp.Text;
-using GARRAREX.Localization;
 using GARRAREX.UI.Components;
 using Brivator;
 using Newtonsoft.Json;

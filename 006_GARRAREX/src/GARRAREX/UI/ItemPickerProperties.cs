@@ -1,6 +1,5 @@
 using System;
 using Inventory.Interfaces;
-using GARRAREX.Localization;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.States.ItemPicker;
 using GARRAREX.UI.States.ItemPickerItem;

@@ -3,7 +3,6 @@ using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using Cysharp.Text;
 using GARRAREX.Groups;
-using GARRAREX.Brivator;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Emoji;
 using GARRAREX.Utils.Extensions;

@@ -1,5 +1,4 @@
 using System;
-using GARRAREX.Brivator;
 using GARRAREX.UI.Components;
 using UnityEngine;
 using Brivator;

@@ -1,6 +1,5 @@
 using System;
 using Brivator;
-using GARRAREX.Analytics;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Tutorial;
 using GARRAREX.UI.Components;

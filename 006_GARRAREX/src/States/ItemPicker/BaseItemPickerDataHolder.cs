@@ -1,4 +1,3 @@
-using Avakin_Common.Api;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using Inventory;

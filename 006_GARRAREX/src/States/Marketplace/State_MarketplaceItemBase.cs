@@ -4,7 +4,6 @@ using System.Linq;
 using AvakinBody;
 using Castle.Core.Internal;
 using Common;
-using Configs;
 using Configuration;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
@@ -14,7 +13,6 @@ using Inventory.Interfaces;
 using GARRAREX;
 using GARRAREX.Avakin;
 using static GARRAREX.Services;
-using GARRAREX.Tech.Analytics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
@@ -23,7 +21,6 @@ using States.ItemPicker;
 using Ugc.Core;
 using Ugc.Marketplace;
 using UI.Overhaul.Utilities;
-using Utility;
 using Object = UnityEngine.Object;
 
 namespace States.Marketplace

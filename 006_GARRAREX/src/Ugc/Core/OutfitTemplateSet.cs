@@ -3,7 +3,6 @@ using Cysharp.Text;
 using GARRAREX;
 using GARRAREX.Data.Resources;
 using GARRAREX.Extensions;
-using GARRAREX.System;
 using GARRAREX.Types;
 using UnityEngine;
 

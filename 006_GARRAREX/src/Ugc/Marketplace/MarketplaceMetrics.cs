@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GARRAREX.GameFeatures.Shop;
 using GARRAREX.Metrics;
 using static GARRAREX.Services;
 using States.Marketplace;

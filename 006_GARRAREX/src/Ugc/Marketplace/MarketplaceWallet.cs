@@ -5,7 +5,6 @@ using GARRAREX;
 using GARRAREX.States.Menu;
 using GARRAREX.UI.Panels;
 using GARRAREX.WebService;
-using Nomnom.Pilot;
 
 namespace Ugc.Marketplace
 {

@@ -2,7 +2,6 @@ using Cysharp.Threading.Tasks;
 using Inventory.Interfaces;
 using Brivator;
 using GARRAREX.Containers;
-using GARRAREX.GameFeatures.Shop;
 using Ugc.Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;

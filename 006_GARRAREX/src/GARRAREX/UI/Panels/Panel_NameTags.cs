@@ -5,7 +5,6 @@ using GARRAREX.Containers;
 using GARRAREX.UI.Views;
 using UnityEngine;
 using GARRAREX.Utils.Extensions;
-using UI.DrawList;
 using UnityEngine.UI;
 
 namespace GARRAREX.UI.Panels

@@ -9,7 +9,6 @@ using GARRAREX.IAP;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 using Brivator;
-using LogicClient.Protos;
 using UnityEngine;
 using UnityEngine.UI;
 using GARRAREX.UI.Framework.Scroller;

@@ -13,7 +13,6 @@ using UI.Overhaul.Panel.Shop;
 using Ugc.Marketplace;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Util;
 
 namespace UI.Overhaul.Panel.Marketplace
 {

@@ -12,7 +12,6 @@ using GARRAREX.Utils.Extensions;
 using LockwoodAssets;
 using UnityEngine;
 using UnityEngine.UI;
-using Util;
 
 namespace UI.Overhaul.Panel.Marketplace
 {
