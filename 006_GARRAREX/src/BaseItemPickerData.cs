@@ -120,6 +120,12 @@ public class BaseItemPickerData
 		CurrentGender = gender;
 	}
 
+	/// <summary>A list of its own, empty, for a copy of this data.</summary>
+	protected void ResetOverrideItems()
+	{
+		OverrideItems = new List<IItemPickerItem>();
+	}
+
 	public void AddOverrideItem(IItemPickerItem item)
 	{
 		OverrideItems.Add(item);

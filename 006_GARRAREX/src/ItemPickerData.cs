@@ -126,6 +126,21 @@ public class ItemPickerData : BaseItemPickerData
 		Id = id;
 	}
 
+	/// <summary>
+	/// A new data of this id with this one's filters and settings, an empty route and no override
+	/// items; the equipped and recent items are shared.
+	/// </summary>
+	public ItemPickerData Clone(string id)
+	{
+		var clone = (ItemPickerData)MemberwiseClone();
+		clone.Id = id;
+		clone.Route = new List<ItemPickerCategory>();
+		clone.ResetOverrideItems();
+		clone.BrandIDs = new List<string>(BrandIDs);
+		clone.FilterHash = 0;
+		return clone;
+	}
+
 	/// <summary>The last category of the route, or null when the route is empty.</summary>
 	public ItemPickerCategory GetLast()
 	{

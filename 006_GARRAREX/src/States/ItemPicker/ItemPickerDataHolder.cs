@@ -43,6 +43,19 @@ public class ItemPickerDataHolder : BaseItemPickerDataHolder
 		Style = style;
 	}
 
+	/// <summary>
+	/// After a data was dropped, the one shown next is marked dirty, so it is filtered again rather
+	/// than taken as it was.
+	/// </summary>
+	public void DirtyNextData(ItemPickerData removed)
+	{
+		ItemPickerData next = GetCurrent();
+		if (next != null && next != removed)
+		{
+			next.IsDirty = true;
+		}
+	}
+
 	public void SetEditableAvakin(EditableAvakin avakin)
 	{
 		EditableAvakin = avakin;
