@@ -10,6 +10,7 @@ using Cysharp.Threading.Tasks;
 using GARRAREX.WebService;
 using Cysharp.Text;
 using Material = Ugc.Core.Material;
+using DominiiItemType = Ugc.Core.ItemType;
 
 namespace Ugc
 {

@@ -18,6 +18,8 @@ namespace GARRAREX.Caching.V1
         public enum StatusCode
         {
             OK = 0,
+            /// <summary>OK, under the name the game also reads.</summary>
+            Success = OK,
             CRC_FAILED = 1,
             PERMISSION_FAILED = 2,
             IO_EXCEPTION = 3,

@@ -411,6 +411,8 @@ namespace GARRAREX.Caching.V2
         public enum StatusCode
         {
             OK,
+            /// <summary>OK, under the name the game also reads.</summary>
+            Success = OK,
             CRC_FAILED,
             PERMISSION_FAILED,
             IO_EXCEPTION,

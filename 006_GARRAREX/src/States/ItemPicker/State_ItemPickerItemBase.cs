@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using CameraSystem2;
 using GARRAREX;
 using GARRAREX.UI.Panels;
+using GARRAREX.UI;
 using Inventory.Interfaces;
 
 /// <summary>

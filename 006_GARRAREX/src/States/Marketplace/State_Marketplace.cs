@@ -22,6 +22,7 @@ using UI.Overhaul.Panel.Marketplace;
 using UI.Overhaul.Panel.Shop;
 using UnityEngine;
 using UgcMarketplaceController = Ugc.Marketplace.UgcMarketplaceController;
+using States.ItemPicker;
 using Localisation = Brivator.Localisation;
 
 namespace States.Marketplace

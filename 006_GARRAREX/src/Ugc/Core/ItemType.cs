@@ -5,6 +5,9 @@ namespace Ugc.Core
     /// </summary>
     public enum ItemType
     {
-        OUTFIT
+        OUTFIT,
+
+        /// <summary>The same kind, as the ownership service (DominiiItemType) names it.</summary>
+        Material = OUTFIT
     }
 }

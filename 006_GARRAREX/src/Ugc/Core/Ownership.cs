@@ -6,6 +6,7 @@ using GARRAREX;
 using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
+using DominiiItemType = Ugc.Core.ItemType;
 
 namespace Ugc.Core
 {
