@@ -315,6 +315,12 @@ public partial class Shop : MonoBehaviour
 	/// <summary>
 	/// Whether this client supports every feature version the requirements name.
 	/// </summary>
+	/// <summary>Whether this client shows body-morph items: the "BodyMorph" feature has a supported version.</summary>
+	public static bool IsBodyMorphFeatureEnabled()
+	{
+		return SupportedFeatureVersions.TryGetValue("BodyMorph", out int version) && version > 0;
+	}
+
 	public static bool AreFeaturesSupported(FeatureRequirements requirements)
 	{
 		foreach (var feature in requirements.Features)

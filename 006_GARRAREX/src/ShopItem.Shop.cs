@@ -144,6 +144,9 @@ public sealed partial class ShopItem
 		return HasNativeEComProductUri(out _);
 	}
 
+	/// <summary>A beauty item (make-up and the like): one exported under the beauty category tag.</summary>
+	public bool IsBeautyItem => ContainsTagName("FEATURE_Export_Category_beauty");
+
 	/// <summary>True while the thumbnail is asked for and not yet there (nor failed).</summary>
 	public bool IsThumbnailLoading => m_ThumbnailFuture != null && m_ThumbnailFuture.IsPending;
 }
