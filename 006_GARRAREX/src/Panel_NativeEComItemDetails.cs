@@ -1,3 +1,4 @@
+using States.Shop.External;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -27,7 +27,9 @@ public class Panel_ShopItemViewer : Panel
         Active,
         Inactive,
         ToolTip,
-        Hidden
+        Hidden,
+        /// <summary>Greyed out but pressable, so a press can say why: ToolTip by the name the viewer also uses.</summary>
+        Disabled = ToolTip
     }
 
     #region View Elements
