@@ -243,6 +243,23 @@ public class State_Store : GameStateWithStateMachine
         }
     }
 
+    /// <summary>
+    /// The store opens only once its coin packs are set up with the platform's store; otherwise the
+    /// player is told it is unavailable (or still loading) and the state leaves at once.
+    /// </summary>
+    private bool OnInitialise()
+    {
+        if (Services.StoreFront.IsCoinPacksInitialised())
+        {
+            return true;
+        }
+
+        string body = Brivator.Localisation.GetText(Services.StoreFront.IsInitialising() ? "Store_Loading" : "Store_Unavailable");
+        PopupController.Show(PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.OK, LocalisationKeys.Error.Localise(), body));
+        m_OwningManager.PopExact<State_Store>();
+        return false;
+    }
+
     private void OnStoreFailed()
     {
         m_OwningManager.PopExact<State_Store>();

@@ -230,6 +230,23 @@ public class State_Subscription : GameStateWithStateMachine
 		}
 	}
 
+	/// <summary>
+	/// The subscriptions open only once they are set up with the platform's store; otherwise the
+	/// player is told they are unavailable (or still loading) and the state leaves at once.
+	/// </summary>
+	private bool OnInitialise()
+	{
+		if (Services.StoreFront.IsSubscriptionsInitialised())
+		{
+			return true;
+		}
+
+		string body = Localisation.GetText(Services.StoreFront.IsInitialising() ? "Store_Loading" : "Store_Unavailable");
+		PopupController.Show(PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.OK, LocalisationKeys.Error.Localise(), body));
+		m_OwningManager.PopExact<State_Subscription>();
+		return false;
+	}
+
 	private void OnStoreFailed()
 	{
 		m_OwningManager.PopExact<State_Subscription>();
