@@ -1,6 +1,5 @@
 using System;
 using Cysharp.Text;
-using GARRAREX.Localization;
 using GARRAREX.UI.Components;
 using Brivator;
 using Newtonsoft.Json;
@@ -11,6 +10,7 @@ using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
+using States.ItemPicker;
 
 namespace GARRAREX.UI
 {

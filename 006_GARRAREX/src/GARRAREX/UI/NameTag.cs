@@ -3,13 +3,13 @@ using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using Cysharp.Text;
 using GARRAREX.Groups;
-using GARRAREX.Brivator;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Emoji;
 using GARRAREX.Utils.Extensions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Brivator;
 using ZString = Cysharp.Text.ZString;
 
 namespace GARRAREX.UI

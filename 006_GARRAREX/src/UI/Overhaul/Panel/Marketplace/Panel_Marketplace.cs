@@ -13,14 +13,13 @@ using UI.Overhaul.Panel.Shop;
 using Ugc.Marketplace;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Util;
 
 namespace UI.Overhaul.Panel.Marketplace
 {
     /// <summary>
     /// Panel for the marketplace within the item picker
     /// </summary>
-    public class Panel_Marketplace : Panel
+    public class Panel_Marketplace : GARRAREX.UI.Panels.Panel
     {
         #region Fields
 #pragma warning disable
