@@ -459,7 +459,7 @@ namespace Brivator
                 lTextureSize = m_MaxTextureSize;
             }
 
-            Request request = new Request(lUserID, lGameObject, lPriority, lPrevConfigJson, lNextConfigJson, lTextureSize, lDynamicTextureScale, lMipmapBias, resType, lCurrentIntegrationData, Future<AvakinIntegrationData>.Create(lFinishedCallback), llightProbeUsage, lShininess, (flags & IAvatarGenerator.GenerationFlags.PbrFullSkinSize) > 0, (flags & IAvatarGenerator.GenerationFlags.BodyMorphs) == 0, (flags & IAvatarGenerator.GenerationFlags.HighResNonPbr) > 0, (flags & IAvatarGenerator.GenerationFlags.PrimaryAvatar) > 0);
+            Request request = new Request(lUserID, lGameObject, lPriority, lPrevConfigJson, lNextConfigJson, lTextureSize, lDynamicTextureScale, lMipmapBias, resType, lCurrentIntegrationData, Future<AvakinIntegrationData>.Create(lFinishedCallback), llightProbeUsage, lShininess, (flags & IAvatarGenerator.GenerationFlags.UseFullPbrTextureSize) > 0, (flags & IAvatarGenerator.GenerationFlags.BodyMorphs) == 0, (flags & IAvatarGenerator.GenerationFlags.HighResNonPBR) > 0, (flags & IAvatarGenerator.GenerationFlags.PrimaryAvatar) > 0);
             QueueRequest(request);
 
             return request.m_AsyncResult;

@@ -343,7 +343,7 @@ namespace Brivator
             // Bit test on the update flags. Meshes are swapped only when the flag is set and the
             // patch has a list. The old meshes are destroyed before the new list is taken, and an
             // empty patch list still replaces them.
-            if ((lUpdateFlags & AvakinUpdateFlags.Meshes) > 0 &&
+            if ((lUpdateFlags & AvakinUpdateFlags.MODEL) > 0 &&
                 lPatchIntegrationData.m_Meshes != null)
             {
                 if (m_Meshes != null)
@@ -360,7 +360,7 @@ namespace Brivator
 
             // Same swap rule as meshes. An empty array still replaces and destroys the current
             // materials.
-            if ((lUpdateFlags & AvakinUpdateFlags.Materials) > 0 &&
+            if ((lUpdateFlags & AvakinUpdateFlags.MATERIALS) > 0 &&
                 lPatchIntegrationData.m_Materials != null)
             {
                 AvakinGenerator_V1.DebugLog(AvakinGenerator_V1.EnableIntegratePrint, "Have new materials");
@@ -384,7 +384,7 @@ namespace Brivator
             // without a normal or detail map clears those slots. This path relies on
             // TextureStreamingSystem being set and has no Object.Destroy fallback like the
             // collection's Destroy.
-            if ((lUpdateFlags & AvakinUpdateFlags.SkinSuite) > 0)
+            if ((lUpdateFlags & AvakinUpdateFlags.SKIN_TEXTURE) > 0)
             {
                 var skinTextureStream = m_TextureCollection.m_SkinTexture;
                 // Ignore Lint:
@@ -422,7 +422,7 @@ namespace Brivator
                 m_TextureCollection.m_SkinDetailTexture = lPatchIntegrationData.m_TextureCollection.m_SkinDetailTexture;
             }
 
-            if ((lUpdateFlags & AvakinUpdateFlags.DynamicTextures) > 0)
+            if ((lUpdateFlags & AvakinUpdateFlags.DYNAMIC_TEXTURES) > 0)
             {
                 // Every current dynamic stream is released, not only those missing from the patch.
                 // The list is then rebuilt from the patch in the same order, with null entries
@@ -496,7 +496,7 @@ namespace Brivator
             // Compressed eye images are swapped only when the patch supplies a list, and the old
             // buffers are disposed first. The eye texture itself is always replaced once the flag
             // is set, so a patch with no eye texture leaves the slot empty.
-            if ((lUpdateFlags & AvakinUpdateFlags.Eyes) > 0)
+            if ((lUpdateFlags & AvakinUpdateFlags.EYE_TEXTURE) > 0)
             {
                 if (lPatchIntegrationData.m_EyeCompressedImages != null)
                 {
@@ -525,7 +525,7 @@ namespace Brivator
             }
 
             // Same rules as the eye block: buffers only when the patch has a list, texture always.
-            if ((lUpdateFlags & AvakinUpdateFlags.Eyebrows) > 0)
+            if ((lUpdateFlags & AvakinUpdateFlags.EYEBROW_TEXTURE) > 0)
             {
                 if (lPatchIntegrationData.m_EyebrowCompressedImages != null)
                 {
@@ -554,7 +554,7 @@ namespace Brivator
             }
 
             // Same rules as the eye block: buffers only when the patch has a list, texture always.
-            if ((lUpdateFlags & AvakinUpdateFlags.Mouth) > 0)
+            if ((lUpdateFlags & AvakinUpdateFlags.MOUTH_TEXTURE) > 0)
             {
                 if (lPatchIntegrationData.m_MouthCompressedImages != null)
                 {

@@ -7,9 +7,17 @@ namespace Brivator
 	{
 		public string Id { get; private set; }
 
+		/// <summary>The avakin's body and outfit, once loaded.</summary>
+		public ConfigHolder Holder { get; private set; }
+
 		public DefaultAvakin(string id)
 		{
 			Id = id;
+		}
+
+		public DefaultAvakin(string id, ConfigHolder holder) : this(id)
+		{
+			Holder = holder;
 		}
 	}
 }

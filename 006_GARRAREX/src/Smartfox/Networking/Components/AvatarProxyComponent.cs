@@ -792,7 +792,7 @@ namespace Smartfox.Networking.Components
             // Set before hiding so OnDestroy can show the player again if the component goes away
             // mid-effect.
             _hasHiddenPlayer = true;
-            ActionController.AvakinController.Hide(forceHide, effect, duration, easeType, particlePoofParams: p, hideNametag: hideNametag, giveControlBack: true).Forget();
+            ActionController.AvakinController.Hide(forceHide, effect, duration, easeType, particlePoofParams: p, hideNameTag: hideNametag, giveControlBack: true).Forget();
 
             LogService.Log("Avatar proxy has hidden the player");
             yield break;
