@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using Brivator;
-using Brivator.Avakin.Customisation;
 using GARRAREX.Metrics;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GARRAREX.Avakin.DataProviders;
 using static GARRAREX.Services;
 using TMPro;
 using GARRAREX.UI.Buttons;

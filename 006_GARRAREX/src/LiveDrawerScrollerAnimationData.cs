@@ -1,5 +1,4 @@
 using System;
-using GARRAREX.Avakin.DataProviders;
 using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using GARRAREX.Avakin.DataProviders;
 using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;

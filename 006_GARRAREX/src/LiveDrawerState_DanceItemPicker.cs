@@ -1,4 +1,3 @@
-using GARRAREX.Avakin.StateMachine.ItemPicker;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX;
 using static GARRAREX.Services;

@@ -26,6 +26,7 @@ using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
 
 using UnityEngine.UIElements;
+using static Brivator.AvakinConfig;
 
 public class State_EditAvakinWardrobeSave : State
 {

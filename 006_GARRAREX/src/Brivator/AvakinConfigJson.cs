@@ -22,7 +22,6 @@ namespace Brivator
 		public const string KEY_HEADSCALE = "headscale";
 		public const string KEY_HIDDEN_UNDERWEAR = "hidden_underwear";
 		public const string KEY_MORPHING_BODY = "morphingbody";
-		public const string KEY_FACE_DETAILS = "FaceDetails";
 		public const string KEY_LEGACY_CONFIG = "config";
 		public const string KEY_LEGACY_COLOURS = "colors";
 		public const string KEY_LEGACY_COLOUR = "color";
@@ -149,11 +148,11 @@ namespace Brivator
 			Character = GetString(json, KEY_CHARACTER) ?? FEMALE_CHARACTER;
 			ReadProperties(json);
 
-			if (json.TryGetValue(KEY_FACE_DETAILS, out object faceDetails) && faceDetails is IEnumerable entries && !(faceDetails is string))
+			if (json.TryGetValue(AvatarBodyPartsDefine.OriginalJsonKey, out object faceDetails) && faceDetails is IEnumerable entries && !(faceDetails is string))
 			{
 				foreach (object entry in entries)
 				{
-					ItemDetails details = Brivator.ItemDetails.FromJson(entry as Dictionary<string, object>);
+					ItemDetails details = global::ItemDetails.FromJson(entry as Dictionary<string, object>);
 					if (details != null)
 					{
 						ItemDetails[details.SlotName] = details;
@@ -177,8 +176,8 @@ namespace Brivator
 			{
 				foreach (object entry in colourList)
 				{
-					if (entry is Dictionary<string, object> colourEntry && GetString(colourEntry, Brivator.ItemDetails.KEY_SLOT) is string slot
-						&& Brivator.ItemDetails.TryParseColour(GetString(colourEntry, KEY_LEGACY_COLOUR), out Color colour))
+					if (entry is Dictionary<string, object> colourEntry && GetString(colourEntry, global::ItemDetails.KEY_SLOT) is string slot
+						&& global::ItemDetails.TryParseColour(GetString(colourEntry, KEY_LEGACY_COLOUR), out Color colour))
 					{
 						TryGetDetails(slot).Color = colour;
 					}
@@ -186,8 +185,8 @@ namespace Brivator
 			}
 			foreach (KeyValuePair<string, object> pair in json)
 			{
-				if (pair.Key.Length > KEY_LEGACY_DETAILS_SUFFIX.Length && pair.Key.EndsWith(KEY_LEGACY_DETAILS_SUFFIX, StringComparison.Ordinal) && pair.Key != KEY_FACE_DETAILS
-					&& Brivator.ItemDetails.TryParseVector4(pair.Value as string, out Vector4 placement))
+				if (pair.Key.Length > KEY_LEGACY_DETAILS_SUFFIX.Length && pair.Key.EndsWith(KEY_LEGACY_DETAILS_SUFFIX, StringComparison.Ordinal) && pair.Key != AvatarBodyPartsDefine.OriginalJsonKey
+					&& global::ItemDetails.TryParseVector4(pair.Value as string, out Vector4 placement))
 				{
 					TryGetDetails(pair.Key.Substring(0, pair.Key.Length - KEY_LEGACY_DETAILS_SUFFIX.Length)).SetDetails(placement);
 				}
@@ -200,7 +199,7 @@ namespace Brivator
 			{
 				return;
 			}
-			if (Brivator.ItemDetails.TryParseVector4(GetString(json, KEY_HEADSCALE), out Vector4 scale))
+			if (global::ItemDetails.TryParseVector4(GetString(json, KEY_HEADSCALE), out Vector4 scale))
 			{
 				HeadScale = new Vector3(scale.x, scale.y, scale.z);
 			}
@@ -263,15 +262,16 @@ namespace Brivator
 		}
 
 		/// <summary>
-		/// The config as JSON text. visibleOnly leaves out the items hidden by the visibility state;
-		/// withDetails writes each item's placement.
+		/// The config as JSON text, in the rows the plugin builds from (ItemDetails.ToJson).
+		/// visibleOnly leaves out the items hidden by the visibility state; withDetails writes each
+		/// item's placement.
 		/// </summary>
 		public string CreateJson(bool visibleOnly, bool withDetails)
 		{
 			return CreateJsonDictionary(visibleOnly, withDetails).GetJsonString();
 		}
 
-		public Dictionary<string, object> CreateJsonDictionary(bool visibleOnly, bool withDetails)
+		private Dictionary<string, object> CreateJsonDictionary(bool visibleOnly, bool withDetails)
 		{
 			var json = new Dictionary<string, object>
 			{
@@ -292,10 +292,10 @@ namespace Brivator
 				}
 				if (item.HasItem || item.HasColour)
 				{
-					details.Add(item.ToJson(withDetails));
+					details.Add(item.ToJson(withDetails, true));
 				}
 			}
-			json[KEY_FACE_DETAILS] = details;
+			json[AvatarBodyPartsDefine.OriginalJsonKey] = details;
 			return json;
 		}
 

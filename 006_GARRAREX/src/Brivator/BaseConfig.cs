@@ -141,7 +141,7 @@ namespace Brivator
 			{
 				json[pair.Key] = pair.Value;
 			}
-			json[AvakinConfigJson.KEY_FACE_DETAILS] = Items.Where(x => x.HasItem || x.HasColour).Select(x => (object)x.ToJson(true)).ToList();
+			json[AvatarBodyPartsDefine.OriginalJsonKey] = Items.Where(x => x.HasItem || x.HasColour).Select(x => (object)x.ToJson(true)).ToList();
 			return json;
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GARRAREX;
+using GARRAREX.Async;
 using Inventory.Interfaces;
 using UnityEngine;
 

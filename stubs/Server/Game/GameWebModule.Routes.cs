@@ -55,7 +55,7 @@ namespace StubServer.Game
                 return GameReply.Ok(new JsonObject { ["linked"] = true });
             });
             WithSession("auth/1/helpshift/1/qrcode", call => GameReply.Ok(new JsonObject { ["qrcode"] = "helpshift:" + call.Account.UserId }));
-            WithSession("ws/1/sift/1/validate", call => GameReply.Ok(new JsonObject { ["text"] = call.Text("text") }));
+            WithSession("ws/1/sift/1/validate", call => GameReply.Ok(new JsonObject { ["text"] = call.Text("text"), ["valid"] = true }));
             WithSession("ws/1/branch/1/lookup", call => GameReply.Error(404, "link not found"));
             WithSession("push/1/device/1/register", call => GameReply.Ok());
             WithSession("push/1/preferences/1/get", call => GameReply.Ok(new JsonObject { ["preferences"] = call.Account.PushPreferences.DeepClone() }));

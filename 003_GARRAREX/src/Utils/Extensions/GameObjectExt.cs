@@ -122,6 +122,16 @@ namespace GARRAREX.Utils.Extensions
             Vector3 lScale = lTransform.localScale;
             lTransform.localScale = new Vector3(x ?? lScale.x, y ?? lScale.y, z ?? lScale.z);
         }
+
+        /// <summary>
+        /// Puts the transform back at its parent's origin: no offset, no rotation, unit scale.
+        /// </summary>
+        public static void LocalReset(this Transform lTransform)
+        {
+            lTransform.localPosition = Vector3.zero;
+            lTransform.localRotation = Quaternion.identity;
+            lTransform.localScale = Vector3.one;
+        }
     }
 
     /// <summary>

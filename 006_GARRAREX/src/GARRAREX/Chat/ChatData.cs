@@ -5,7 +5,6 @@ namespace GARRAREX.Chat
     
     using UnityEngine;
 
-    using Valmetix = Avakin.Protocol.Proto;
 
     /// <summary>
     /// One chat line as shown in the UI: sender, text, colour, optional private or system details,

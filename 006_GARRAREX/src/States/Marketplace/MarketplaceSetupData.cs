@@ -1,4 +1,3 @@
-using Avakin.Data.Avakin;
 using static DeepLinking.Service;
 using Service.Data.Filters;
 using States.ItemPicker;

@@ -1,5 +1,4 @@
 using Attributes;
-using Avakin.Utilities;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using GARRAREX.Async;
