@@ -27,6 +27,7 @@ using GARRAREX.Metrics;
 
 using UnityEngine.UIElements;
 using static Brivator.AvakinConfig;
+using static GARRAREX.Services;
 
 public class State_EditAvakinWardrobeSave : State
 {

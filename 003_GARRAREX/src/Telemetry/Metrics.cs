@@ -117,9 +117,22 @@ namespace GARRAREX.Telemetry
     /// </summary>
     public sealed class Meter : Metric
     {
-        private readonly SMA m_Rate = SMA.OneMinuteSMA(true);
+        private readonly SMA m_Rate;
         private readonly AtomicLong m_LastTick = new AtomicLong(UnixTime.NowUTCMilliSeconds());
         private long m_Count;
+
+        public Meter()
+        {
+            m_Rate = SMA.OneMinuteSMA(true);
+        }
+
+        /// <summary>
+        /// A meter whose rate averages over lWindowTicks one-second ticks.
+        /// </summary>
+        public Meter(int lWindowTicks)
+        {
+            m_Rate = SMA.WindowSMA(lWindowTicks, true);
+        }
 
         public override string Type => "meter";
 

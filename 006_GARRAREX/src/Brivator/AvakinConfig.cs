@@ -141,6 +141,25 @@ namespace Brivator
 			Json.HiddenUnderwear = outfit.HiddenUnderwear;
 		}
 
+		/// <summary>True when the config wears the look: the same item in each outfit slot, nothing more.</summary>
+		public bool DoesOutfitMatch(OutfitConfig look)
+		{
+			if (look == null || look.Gender != Gender)
+			{
+				return false;
+			}
+			foreach (string slot in AvakinConfigJson.OutfitSlots)
+			{
+				ItemDetails worn = Json.ItemDetails.TryGetValue(slot, out ItemDetails details) && details.HasItem ? details : null;
+				ItemDetails saved = look.Items.Find(x => x.SlotName == slot && x.HasItem);
+				if ((worn == null) != (saved == null) || worn != null && (worn.ItemId != saved.ItemId || worn.BundleName != saved.BundleName))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
 		/// <summary>Hides the excluded slots for the outfit's photo, then calls onReady.</summary>
 		public void GetReadyForOutfitPhoto(IEnumerable<string> excludedSlots, Action onReady)
 		{

@@ -26,6 +26,7 @@ using GARRAREX.Utils.Extensions;
 using Cysharp.Text;
 using GARRAREX.Core;
 using System.Runtime.InteropServices;
+using Material = UnityEngine.Material;
 
 namespace Brivator
 {

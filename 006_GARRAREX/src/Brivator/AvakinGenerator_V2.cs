@@ -10,7 +10,6 @@ using BrunoMikoski.DebugTools;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using JetBrains.Annotations;
-using LibChat.Precense;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Async.Tasks;
@@ -28,6 +27,8 @@ using UnityEngine.Networking;
 using UnityEngine.Rendering;
 using Ugc.Core;
 using Object = UnityEngine.Object;
+using Material = UnityEngine.Material;
+using Valmetix;
 
 namespace Brivator
 {

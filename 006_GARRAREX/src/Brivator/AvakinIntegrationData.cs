@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GARRAREX.Containers;
+using GARRAREX.Streaming;
 using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
@@ -59,7 +60,7 @@ namespace Brivator
             /// Yields the skin, normal and detail streams in that order, skipping null slots, then
             /// every dynamic entry including nulls. Callers must check each item.
             /// </summary>
-            public IEnumerator<TextureStream> GetTextureStreamEnumerator()
+            public IEnumerable<TextureStream> GetTextureStreamEnumerator()
             {
                 if (m_SkinTexture != null)
                 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using System.Threading.Channels;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
@@ -41,6 +42,8 @@ namespace Brivator
             /// CalculateScore, Normal and Detail textures are reduced before Diffuse, and Diffuse
             /// before Primary.
             /// </summary>
+            /// <summary>Reduced first (dynamic textures).</summary>
+            None     = 0,
             Primary  = 4 | 1,
             Diffuse  = 2 | 1,
             Normal   = 0 | 1,

@@ -13,6 +13,7 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Newtonsoft.Json;
 using UnityEngine;
+using UsernameService = GARRAREX.UsernameService;
 
 namespace Brivator
 {

@@ -605,7 +605,7 @@ namespace Valmetix
         private static List<Dictionary<string, object>> Rows(Dictionary<string, object> json)
         {
             List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
-            object value;
+            object value = null;
             var items = json == null || !json.TryGetValue(AvatarBodyPartsDefine.OriginalJsonKey, out value) ? null : value as System.Collections.IEnumerable;
             if (items != null && !(value is string))
                 foreach (object row in items)

@@ -31,6 +31,14 @@ namespace GARRAREX.Telemetry.Utils
             return new SMA(60, lIncludeCurrent);
         }
 
+        /// <summary>
+        /// A window of lWindowTicks one-second ticks.
+        /// </summary>
+        public static SMA WindowSMA(int lWindowTicks, bool lIncludeCurrent)
+        {
+            return new SMA(Math.Max(1, lWindowTicks), lIncludeCurrent);
+        }
+
         public void Update(long lValue)
         {
             Interlocked.Add(ref m_Current, lValue);

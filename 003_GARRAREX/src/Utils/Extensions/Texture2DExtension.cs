@@ -11,18 +11,18 @@ namespace GARRAREX.Utils.Extensions
         /// Bytes of a texture of that size and format: block formats round up to whole blocks
         /// (4x4, or the ASTC block); with lMipChain every level down to 1x1 is added.
         /// </summary>
-        public static long GetSizeInBytes(int lWidth, int lHeight, TextureFormat lFormat, bool lMipChain = false)
+        public static int GetSizeInBytes(int lWidth, int lHeight, TextureFormat lFormat, bool lMipChain = false)
         {
-            long lTotal = 0;
+            int lTotal = 0;
             int lLevels = lMipChain ? GetMipmapCount(lWidth, lHeight) : 1;
             for (int i = 0; i < lLevels; i++)
             {
-                lTotal += GetLevelSize(Math.Max(1, lWidth >> i), Math.Max(1, lHeight >> i), lFormat);
+                lTotal += (int)GetLevelSize(Math.Max(1, lWidth >> i), Math.Max(1, lHeight >> i), lFormat);
             }
             return lTotal;
         }
 
-        public static long GetSizeInBytes(this Texture2D lTexture)
+        public static int GetSizeInBytes(this Texture2D lTexture)
         {
             return GetSizeInBytes(lTexture.width, lTexture.height, lTexture.format, lTexture.mipmapCount > 1);
         }

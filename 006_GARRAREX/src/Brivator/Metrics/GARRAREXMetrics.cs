@@ -9,6 +9,7 @@ using GARRAREX.Async;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Utils;
 using Newtonsoft.Json;
+using UserEntryService = GARRAREX.UserEntryService;
 
 namespace Brivator.Metrics
 {
