@@ -27,7 +27,6 @@ using GARRAREX.Metrics;
 
 using UnityEngine.UIElements;
 using static Brivator.AvakinConfig;
-using static GARRAREX.Services;
 
 public class State_EditAvakinWardrobeSave : State
 {
@@ -104,7 +103,7 @@ public class State_EditAvakinWardrobeSave : State
 
     private IEnumerator OnEnterCoroutine(UnityCoroutineTask.Context context)
     {
-        m_Panel = UIManager.Push<Panel_EditAvakinWardrobeSave>();
+        m_Panel = Services.UIManager.Push<Panel_EditAvakinWardrobeSave>();
         m_Panel.OnBackPressed = OnBackPressed;
         m_Panel.OnSavePressed = OnSavePressed;
         m_Panel.OnOptionPressed = SwitchState;
@@ -192,7 +191,7 @@ public class State_EditAvakinWardrobeSave : State
         }
         
         // Saving is only enabled while no cooldown lock exists for the outfit key.
-        ToggleSaveIcon(!PhotoServiceManager.TimerLocks.ContainsKey(TimerLockKey));
+        ToggleSaveIcon(!Services.PhotoServiceManager.TimerLocks.ContainsKey(TimerLockKey));
         
         Services.NUXManager.OpenNUX(NUXManager.eActiveProgression.Outfits_Save);
         context.Complete();
@@ -218,7 +217,7 @@ public class State_EditAvakinWardrobeSave : State
             }
             
             ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
-            UIManager.Pop(m_Panel);
+            Services.UIManager.Pop(m_Panel);
             m_Panel = null;
         }
     }
@@ -375,7 +374,7 @@ public class State_EditAvakinWardrobeSave : State
     /// </summary>
     private IEnumerator UpdateCoroutine()
     {
-        var timer = PhotoServiceManager.GetTimer(TimerLockKey);
+        var timer = Services.PhotoServiceManager.GetTimer(TimerLockKey);
         if (timer != null)
         {
             m_CurrentSaveKey = "Wardrobe_WhileSaving";
@@ -419,7 +418,7 @@ public class State_EditAvakinWardrobeSave : State
                 m_UsernameOk = true;
                 // An empty field falls back to the localised default outfit name.
                 m_CurrentConfig.Name = !string.IsNullOrEmpty(m_Panel.InputText) ? m_Panel.InputText : LocalisationKeys.WardrobeDefaultOutfit.Localise();
-                ToggleSaveIcon(!PhotoServiceManager.TimerLocks.ContainsKey(TimerLockKey));
+                ToggleSaveIcon(!Services.PhotoServiceManager.TimerLocks.ContainsKey(TimerLockKey));
                 
                 // One id is shared by every per-item event, so the events from a single rename can
                 // be grouped.
@@ -431,14 +430,14 @@ public class State_EditAvakinWardrobeSave : State
                 
                 break;
             default:
-                ToggleSaveIcon(!PhotoServiceManager.TimerLocks.ContainsKey(TimerLockKey));
+                ToggleSaveIcon(!Services.PhotoServiceManager.TimerLocks.ContainsKey(TimerLockKey));
                 break;
         }
     }
 
     private void OnSavePressed()
     {
-        Configuration.GetValue("ObjectLimitEntry", out ObjectLimitEntry objectLimit);
+        Services.Configuration.GetValue("ObjectLimitEntry", out ObjectLimitEntry objectLimit);
         objectLimit ??= new ObjectLimitEntry();
         
         // Only new looks are capped. Each gender may hold half the configured total, e.g. looks =
@@ -449,7 +448,7 @@ public class State_EditAvakinWardrobeSave : State
         }
           
         ToggleSaveIcon(false);
-        UIManager.PushSpinner("SavingWardrobe");
+        Services.UIManager.PushSpinner("SavingWardrobe");
 
         // Photographs a clone of the entry config with the chosen slots hidden, leaving the entry
         // config untouched.
@@ -681,7 +680,7 @@ public class State_EditAvakinWardrobeSave : State
     
     private void UploadImage(Texture2D texture, OutfitConfig outfit)
     {
-        PhotoServiceManager.UploadImage(WebServices.MediaImageType.outfit_snapshot, texture,
+        Services.PhotoServiceManager.UploadImage(WebServices.MediaImageType.outfit_snapshot, texture,
             (success, imageId) => OnImageUploaded(success, imageId, outfit, texture));
     }
 
@@ -697,7 +696,7 @@ public class State_EditAvakinWardrobeSave : State
         else
         {
             LogService.LogError("Was unable to upload image to image services");
-            UIManager.PopSpinner("SavingWardrobe");
+            Services.UIManager.PopSpinner("SavingWardrobe");
             SpawnErrorDialog("OutfitSaveImageFail");
         }
 
@@ -734,7 +733,7 @@ public class State_EditAvakinWardrobeSave : State
                 User.UpdateLook(outfit);
             }
 
-            PhotoServiceManager.AddTimer(TimerLockKey, Hub.GetPictureServiceCooldownTime("OutfitPictureSuccess"));
+            Services.PhotoServiceManager.AddTimer(TimerLockKey, Hub.GetPictureServiceCooldownTime("OutfitPictureSuccess"));
 
             m_Data.Editable.RevertAvakin(false);
             m_Data.Editable.Reset();
@@ -754,17 +753,17 @@ public class State_EditAvakinWardrobeSave : State
         
         // Reached on both branches. The image-failure path pops the spinner itself in
         // OnImageUploaded.
-        UIManager.PopSpinner("SavingWardrobe");
+        Services.UIManager.PopSpinner("SavingWardrobe");
     }
 
     private static void SpawnErrorDialog(string key)
     {
-        var infoPanel = UIManager.Push<Panel_Info>();
+        var infoPanel = Services.UIManager.Push<Panel_Info>();
         infoPanel.Setup(key);
         infoPanel.transform.SetAsLastSibling();
         
         // Any failure also starts a cooldown, using the OutfitPictureFail duration.
-        PhotoServiceManager.AddTimer(TimerLockKey, Hub.GetPictureServiceCooldownTime("OutfitPictureFail"));
+        Services.PhotoServiceManager.AddTimer(TimerLockKey, Hub.GetPictureServiceCooldownTime("OutfitPictureFail"));
     }
 
     #endregion Snapshot Functions
