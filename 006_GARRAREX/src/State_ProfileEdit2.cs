@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.WebService;

@@ -52,6 +52,31 @@ namespace Brivator
 		{
 			public string Id;
 			public int Priority;
+			public bool Visible = true;
+			public bool CanBeToggled = true;
+
+			/// <summary>Reads one entry of the "profile_stream_details" map (or the configuration's defaults).</summary>
+			public void Deserialise(string id, Dictionary<string, object> data)
+			{
+				Id = id;
+				if (data == null)
+				{
+					return;
+				}
+				data.GetValidEntry("priority", out Priority, Priority);
+				data.GetValidEntry("visible", out Visible, Visible);
+				data.GetValidEntry("can_be_toggled", out CanBeToggled, CanBeToggled);
+			}
+
+			public void ToggleVisible(bool visible)
+			{
+				Visible = visible;
+			}
+
+			public void SetPriority(int priority)
+			{
+				Priority = priority;
+			}
 		}
 
 		public long UserID { get; protected set; }

@@ -210,7 +210,7 @@ namespace GARRAREX.UI.Panels
             this.m_BtnEditStream.ToggleHighlight(state);
             this.m_BtnEditStream.ToggleButton(!state);
         }
-        public void ToggleProfilePicture(bool state)
+        public void ToggleProfilePicture(bool state = true)
         {
             this.m_BtnProfilePicture.SetActive(state);
         }
