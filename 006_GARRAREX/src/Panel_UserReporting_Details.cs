@@ -2,6 +2,7 @@ using System;
 using GARRAREX;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Data;
+using GARRAREX.UI.Emoji;
 using GARRAREX.Utils.Extensions;
 using TMPro;
 using UnityEngine;

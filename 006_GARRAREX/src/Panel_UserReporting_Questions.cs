@@ -6,6 +6,7 @@ using GARRAREX;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Data;
+using GARRAREX.UI.Emoji;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.UserReporting;
 using TMPro;

@@ -17,7 +17,14 @@ namespace GARRAREX.UI.Popup
 			PopupDataFactory.IconType icon = PopupDataFactory.IconType.None;
 			if (data.BodyData is PopupBodyData_Message message)
 			{
-				SetMainText(message.Text);
+				if (message.ProcessedText.HasValue)
+				{
+					m_TxtMain.SetProcessedText(message.ProcessedText.Value);
+				}
+				else
+				{
+					SetMainText(message.Text);
+				}
 			}
 			else if (data.BodyData is PopupBodyData_MessageWithIcon messageWithIcon)
 			{
