@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using Brivator;
+using Cysharp.Text;
+using GARRAREX.UI.Components;
+using UnityEngine;
+using static GARRAREX.Services;
+
+/// <summary>
+/// One of the mail screen's right-hand panels, shown for one kind of selection (a message, a gift,
+/// an invite, several mails, none). It keeps the selected mail and can show its sender and date on
+/// its top bar.
+/// </summary>
+public class MessageBasePanel : MonoBehaviour
+{
+	[SerializeField] private State_Mail.eMessageType m_Type;
+
+	[Header("Top Bar")]
+	[SerializeField] private GARRAREXTextMeshProUGUI m_TxtSender;
+	[SerializeField] private GARRAREXImage m_ImgSender;
+	[SerializeField] private GARRAREXTextMeshProUGUI m_TxtDate;
+
+	protected MessageCellBaseData m_Data;
+	protected List<MessageCellBaseData> m_Multi;
+
+	private Friend m_Sender;
+
+	public State_Mail.eMessageType Type
+	{
+		get { return m_Type; }
+	}
+
+	public virtual void Initialise(MessageCellBaseData data, List<MessageCellBaseData> multi = null)
+	{
+		m_Data = data;
+		m_Multi = multi;
+	}
+
+	/// <summary>
+	/// The sender's name and picture, and when the mail was sent.
+	/// </summary>
+	protected void SetupTopBar()
+	{
+		if (m_Data == null || m_Data.Message == null)
+		{
+			return;
+		}
+
+		string senderId = m_Data.Message.SenderID;
+		if (m_TxtDate != null)
+		{
+			m_TxtDate.text = GARRAREX.Utils.UnixTime.DateTimeSeed.AddMilliseconds(m_Data.Message.SentDate).ToString(Localisation.DateFormat);
+		}
+		if (m_ImgSender != null)
+		{
+			m_ImgSender.LoadImage(ZString.Format("user://{0}", senderId));
+		}
+		if (m_TxtSender != null)
+		{
+			m_Sender = FriendsManager.GetPerson(senderId) ?? new Friend(senderId);
+			Friend sender = m_Sender;
+			m_TxtSender.text = sender.Nickname ?? "...";
+			sender.GetNickname(() =>
+			{
+				if (m_Sender == sender)
+				{
+					m_TxtSender.text = sender.Nickname ?? string.Empty;
+				}
+			});
+		}
+	}
+}
