@@ -1,4 +1,3 @@
-using LibChat.MessageBodies.Conversations;
 using UnityEngine;
 
 /// <summary>

@@ -15,6 +15,7 @@ using States.ItemPicker;
 using ItemSetup = States.ItemPicker.ItemPickerSetupData;
 using ItemData = ItemPickerData;
 using EditData = State_EditAvakin.EditAvakinStateData;
+using Metrics = Brivator.Metrics;
 
 public class State_EditAvakinFront : State
 {

@@ -11,6 +11,7 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using UI.PanelStyles;
+using Metrics = GARRAREX.Metrics;
 
 /// <summary>
 /// Lets the player pick an interaction for the avatar in SouqaID. It checks balances and outfit

@@ -8,6 +8,7 @@ using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using Telemetry = GARRAREX.Telemetry;
 using WebService = GARRAREX.WebService;
+using Metrics = GARRAREX.Metrics;
 
 /// <summary>
 /// Top-level login state. It runs each step of the flow on its own state machine and moves between

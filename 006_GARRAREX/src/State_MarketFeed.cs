@@ -14,6 +14,7 @@ using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Messages;
 using Main = GARRAREX.Main;
+using Metrics = GARRAREX.Metrics;
 
 public class State_MarketFeed : GameState
 {

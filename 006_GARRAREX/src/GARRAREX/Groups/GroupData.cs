@@ -69,14 +69,18 @@ namespace GARRAREX.Groups
             REQUESTINVITE, // open but requires approval to join
             PRIVATE, // invite only
             LOCKED, // banned from group
-            NONE
+            NONE,
+            INVITE_ONLY = PRIVATE,
+            PENDING = REQUESTINVITE,
+            CLOSED = LOCKED
         };
 
         public enum AgeVerifiedState
         {
             RESTRICTED,
             UNRESTRICTED,
-            NONE
+            NONE,
+            VERIFIED = RESTRICTED
         }
 
         public enum InviteResponse
@@ -106,6 +110,9 @@ namespace GARRAREX.Groups
             JoinRequest, // Failed to fetch join request list
             InviteRequest, // Failed to fetch invite request list
             MetaData, // Failed to update meta data - private groups
+            ReceivedJoinAdd,
+            TransferJoinAccept,
+            TransferJoinReject,
         };
 
         #endregion
@@ -514,7 +521,7 @@ namespace GARRAREX.Groups
             Services.UIManager.PopSpinner(nameof(GroupManager));
 
             var error = GroupManager.ValidateRequest(request, out string errorCode, false);
-            if (error != GroupManager.RequestError.NONE)
+            if (error != GroupManager.RequestError.None)
             {
                 SetErrorMessage(ZString.Format
                     ("Error: Failed to Get Join Request List - {0} - {1}", error, errorCode));
@@ -567,7 +574,7 @@ namespace GARRAREX.Groups
 
             // Handle the error
             var error = GroupManager.ValidateRequest(request, out string errorCode, true);
-            if (error != GroupManager.RequestError.NONE)
+            if (error != GroupManager.RequestError.None)
             {
                 (string debugMessage, string llmsg) = GroupManager.GroupErrorCode(errorCode, request.StatusCode);
                 SetErrorMessage(Services.User.DebugClient
@@ -604,7 +611,7 @@ namespace GARRAREX.Groups
 
             // Handle the error
             var error = GroupManager.ValidateRequest(request, out string errorCode, true);
-            if (error != GroupManager.RequestError.NONE)
+            if (error != GroupManager.RequestError.None)
             {
                 (string debugMessage, string llmsg) = GroupManager.GroupErrorCode(errorCode, request.StatusCode);
                 SetErrorMessage(Services.User.DebugClient
@@ -664,7 +671,7 @@ namespace GARRAREX.Groups
             Services.UIManager.PopSpinner(nameof(GroupData));
 
             var error = GroupManager.ValidateRequest(request, out string errorCode);
-            if (error != GroupManager.RequestError.NONE)
+            if (error != GroupManager.RequestError.None)
             {
                 CurrentAction = eUpdateAction.None;
                 (string debugMessage, string llmsg) = GroupManager.GroupErrorCode(errorCode, request.StatusCode);
@@ -738,7 +745,7 @@ namespace GARRAREX.Groups
             await request.ToUniTask();
 
             var error = GroupManager.ValidateRequest(request, out string errorCode, true);
-            if (error != GroupManager.RequestError.NONE)
+            if (error != GroupManager.RequestError.None)
             {
                 (string debugMessage, string llmsg) = GroupManager.GroupErrorCode(errorCode, request.StatusCode);
                 SetErrorMessage(Services.User.DebugClient
@@ -788,7 +795,7 @@ namespace GARRAREX.Groups
             Services.UIManager.PopSpinner(nameof(GroupData));
 
             var error = GroupManager.ValidateRequest(request, out string errorCode, true);
-            if (error == GroupManager.RequestError.NONE)
+            if (error == GroupManager.RequestError.None)
             {
                 return RevokeInviteCompleted();
             }
@@ -834,7 +841,7 @@ namespace GARRAREX.Groups
             Services.UIManager.PopSpinner(nameof(GroupData));
 
             var error = GroupManager.ValidateRequest(request, out string errorCode);
-            if (error == GroupManager.RequestError.NONE)
+            if (error == GroupManager.RequestError.None)
             {
                 return ProcessSentInviteResponse(request.ResponseData);
             }
@@ -857,7 +864,7 @@ namespace GARRAREX.Groups
             Services.UIManager.PopSpinner(nameof(GroupData));
 
             var error = GroupManager.ValidateRequest(request, out string errorCode);
-            if (error == GroupManager.RequestError.NONE)
+            if (error == GroupManager.RequestError.None)
             {
                 return ProcessSentInviteResponse(request.ResponseData);
             }
@@ -1020,7 +1027,7 @@ namespace GARRAREX.Groups
 
             // Handle the error
             var error = GroupManager.ValidateRequest(request, out string errorCode, true);
-            if (error != GroupManager.RequestError.NONE)
+            if (error != GroupManager.RequestError.None)
             {
                 (string debugMessage, string llmsg) = GroupManager.GroupErrorCode(errorCode, request.StatusCode);
                 SetErrorMessage(Services.User.DebugClient
@@ -1093,7 +1100,7 @@ namespace GARRAREX.Groups
             Services.UIManager.PopSpinner(nameof(GroupData));
 
             var error = GroupManager.ValidateRequest(request, out string errorCode);
-            if (error != GroupManager.RequestError.NONE)
+            if (error != GroupManager.RequestError.None)
             {
                 CurrentAction = eUpdateAction.None;
                 (string debugMessage, string llmsg) = GroupManager.GroupErrorCode(errorCode, request.StatusCode);
@@ -1178,7 +1185,7 @@ namespace GARRAREX.Groups
             await request.ToUniTask();
 
             var error = GroupManager.ValidateRequest(request, out string errorCode);
-            if (error != GroupManager.RequestError.NONE)
+            if (error != GroupManager.RequestError.None)
             {
                 (string debugMessage, string llmsg) = GroupManager.GroupErrorCode(errorCode, request.StatusCode);
                 SetErrorMessage(Services.User.DebugClient
@@ -1291,7 +1298,7 @@ namespace GARRAREX.Groups
 
             // Handle the error
             var error = GroupManager.ValidateRequest(request, out string errorCode);
-            if (error != GroupManager.RequestError.NONE)
+            if (error != GroupManager.RequestError.None)
             {
                 (string debugMessage, string llmsg) = GroupManager.GroupErrorCode(errorCode, request.StatusCode);
 
@@ -1510,7 +1517,7 @@ namespace GARRAREX.Groups
 
             // Handle the error
             var error = GroupManager.ValidateRequest(request, out string errorCode, true);
-            if (error != GroupManager.RequestError.NONE)
+            if (error != GroupManager.RequestError.None)
             {
                 (string debugMessage, string llmsg) = GroupManager.GroupErrorCode(errorCode, request.StatusCode);
                 SetErrorMessage(Services.User.DebugClient
@@ -1594,7 +1601,7 @@ namespace GARRAREX.Groups
 
             // Handle the error
             var error = GroupManager.ValidateRequest(request, out string errorCode, true);
-            if (error == GroupManager.RequestError.NONE)
+            if (error == GroupManager.RequestError.None)
             {
                 return RemoveDone();
             }

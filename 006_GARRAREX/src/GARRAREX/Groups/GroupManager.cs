@@ -1711,7 +1711,14 @@ namespace GARRAREX.Groups
             Kicked,
             Locked,
             Pending,
-            Request
+            Request,
+            Create,
+            ReceivedAdd,
+            ReceivedRemove,
+            Join = JoinGroup,
+            JoinedGroup = JoinGroup,
+            Leave = LeaveGroup,
+            LeftGroup = LeaveGroup
         }
 
         /// <summary>
