@@ -55,6 +55,11 @@ namespace GARRAREX.UI
 				SelectLimit = selectLimit;
 			}
 
+			public Data(eAction action, LocalisationKey text, Sprite icon, int selectLimit)
+				: this(action, text.Localise(), icon, selectLimit)
+			{
+			}
+
 			public Data SetCallback(Action<Data> callback)
 			{
 				m_Callback = callback;

@@ -32,7 +32,9 @@ namespace GARRAREX.UI
 			Disable,
 			None,
 			Partial,
-			All
+			All,
+			Positive = All,
+			Negative = None
 		}
 
 		State m_State = State.None;
