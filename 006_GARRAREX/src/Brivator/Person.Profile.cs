@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using GARRAREX.Utils.Extensions;
+
+namespace Brivator
+{
+	public partial class Person
+	{
+		/// <summary>
+		/// One part of a person's profile that a profile request can ask for (WebServices.GetProfile
+		/// with ProfileGetConfig.Widgets): its name in the request, and how it reads its part of the
+		/// answer.
+		/// </summary>
+		public abstract class ProfileWidget
+		{
+			/// <summary>The part's name in a profile request.</summary>
+			public abstract string WidgetName { get; }
+
+			/// <summary>True once the part was read from the server.</summary>
+			public bool Loaded { get; protected set; }
+
+			/// <summary>Reads the part from a profile answer; missing entries keep their values.</summary>
+			public abstract void Load(Dictionary<string, object> data);
+		}
+
+		/// <summary>The person's XP and level.</summary>
+		public class ExpWidget : ProfileWidget
+		{
+			public override string WidgetName => "xp";
+
+			public long Xp { get; private set; }
+			public int Level { get; private set; }
+
+			public override void Load(Dictionary<string, object> data)
+			{
+				if (data == null)
+				{
+					return;
+				}
+				// The XP answer: {"avakinlife": {"Xp", "Level", …}}; a profile carries the XP alone.
+				if (data.GetValidEntry("avakinlife", out Dictionary<string, object> main) && main != null)
+				{
+					main.GetValidEntry("Xp", out long xp, Xp);
+					main.GetValidEntry("Level", out int level, Level);
+					Xp = xp;
+					Level = level;
+					Loaded = true;
+				}
+				else if (data.GetValidEntry("xp", out long xp))
+				{
+					Xp = xp;
+					data.GetValidEntry("level", out int level, Level);
+					Level = level;
+					Loaded = true;
+				}
+			}
+		}
+
+		/// <summary>Where the person is from, how long he has been a member, his friends, likes and visits.</summary>
+		public class ProfileData : ProfileWidget
+		{
+			public override string WidgetName => "profile";
+
+			/// <summary>The country's eFlagNames name; "NONE" when not set.</summary>
+			public string Location { get; set; } = eFlagNames.NONE.ToString();
+			public int Hits { get; private set; }
+			public int Likes { get; set; }
+			/// <summary>Unix seconds of the registration; 0 when unknown.</summary>
+			public long DateRegistered { get; private set; }
+			public int FriendCount { get; private set; }
+
+			public override void Load(Dictionary<string, object> data)
+			{
+				if (data == null)
+				{
+					return;
+				}
+				data.GetValidEntry("location", out string location, Location);
+				Location = string.IsNullOrEmpty(location) ? eFlagNames.NONE.ToString() : location;
+				data.GetValidEntry("hits", out int hits, Hits);
+				Hits = hits;
+				data.GetValidEntry("likes", out int likes, Likes);
+				Likes = likes;
+				data.GetValidEntry("created", out long created, DateRegistered);
+				DateRegistered = created;
+				if (data.TryGetValue("friends", out object friends) && friends is System.Collections.ICollection list)
+				{
+					FriendCount = list.Count;
+				}
+				else
+				{
+					data.GetValidEntry("friend_count", out int count, FriendCount);
+					FriendCount = count;
+				}
+				Loaded = true;
+			}
+		}
+
+		/// <summary>The person's mood and favourites.</summary>
+		public class DetailsData : ProfileWidget
+		{
+			public override string WidgetName => "details";
+
+			public eMood Mood { get; set; } = eMood.Neutral;
+			public eFaveMusic FaveMusic { get; set; }
+			public eFaveFilm FaveFilm { get; set; }
+			public eFaveFashion FaveFashion { get; set; }
+			public eFaveHobby FaveHobby { get; set; }
+			/// <summary>Unix seconds of the last time the e-mail verification prompt showed.</summary>
+			public long EmailVerificationUILastShownTimestamp { get; set; }
+
+			public override void Load(Dictionary<string, object> data)
+			{
+				if (data == null)
+				{
+					return;
+				}
+				Mood = Read("mood", Mood);
+				FaveMusic = Read("favourite_music", FaveMusic);
+				FaveFilm = Read("favourite_film", FaveFilm);
+				FaveFashion = Read("favourite_fashion", FaveFashion);
+				FaveHobby = Read("favourite_hobby", FaveHobby);
+				data.GetValidEntry("email_verification_ui_shown", out long shown, EmailVerificationUILastShownTimestamp);
+				EmailVerificationUILastShownTimestamp = shown;
+				Loaded = true;
+
+				T Read<T>(string key, T current) where T : struct, Enum
+				{
+					return data.GetValidEntry(key, out string name) && Enum.TryParse(name, true, out T value) ? value : current;
+				}
+			}
+		}
+
+		/// <summary>How many apartments, clothes and petkins the person owns.</summary>
+		public class CollectionData : ProfileWidget
+		{
+			public override string WidgetName => "collection";
+
+			public int Apartments { get; private set; }
+			public int Clothes { get; private set; }
+			public int Petkins { get; private set; }
+
+			/// <summary>True after a purchase changed what the person owns, until the counts are read again.</summary>
+			public bool IsDirty { get; private set; }
+
+			public void SetDirty()
+			{
+				IsDirty = true;
+			}
+
+			public override void Load(Dictionary<string, object> data)
+			{
+				if (data == null)
+				{
+					return;
+				}
+				if (!data.GetValidEntry("collection", out Dictionary<string, object> counts) || counts == null)
+				{
+					counts = data;
+				}
+				counts.GetValidEntry("apartments", out int apartments, Apartments);
+				counts.GetValidEntry("clothes", out int clothes, Clothes);
+				counts.GetValidEntry("petkins", out int petkins, Petkins);
+				Apartments = apartments;
+				Clothes = clothes;
+				Petkins = petkins;
+				IsDirty = false;
+				Loaded = true;
+			}
+		}
+
+		public ProfileData Profile { get; } = new ProfileData();
+		public DetailsData Details { get; } = new DetailsData();
+		public CollectionData Collection { get; } = new CollectionData();
+		public ExpWidget Exp { get; } = new ExpWidget();
+
+		public int XPLevel => Exp.Level;
+
+		/// <summary>The badge the person shows on his name tag and profile.</summary>
+		public string SelectedBadgeId { get; set; }
+
+		/// <summary>The outfit the person wears now; null until it is known.</summary>
+		public ConfigHolder CurrentConfig { get; protected set; }
+
+		/// <summary>Reads every part of a profile answer.</summary>
+		public void LoadProfileWidgets(Dictionary<string, object> data)
+		{
+			Profile.Load(data);
+			Details.Load(data);
+			Collection.Load(data);
+			Exp.Load(data);
+			if (data != null && data.GetValidEntry("selected_badge", out string badge))
+			{
+				SelectedBadgeId = badge;
+			}
+		}
+	}
+}
