@@ -94,6 +94,9 @@ namespace Brivator
 			IsFavourited = favourite;
 			data.GetValidEntry("avakin_count", out int avakins, AvakinCount);
 			AvakinCount = avakins;
+			data.GetValidEntry("liked", out bool liked, LikedByUser);
+			LikedByUser = liked;
+			LoadProfileWidgets(data);
 			LoadedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
 

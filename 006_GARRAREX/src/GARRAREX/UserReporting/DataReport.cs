@@ -26,6 +26,7 @@ namespace GARRAREX.UserReporting
 		public enum eReportLocation
 		{
 			message,
+			profile,
 			inscene_csm,
 			welcome_info,
 			marketplace,
