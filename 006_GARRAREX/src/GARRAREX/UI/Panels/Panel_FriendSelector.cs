@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using State;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
