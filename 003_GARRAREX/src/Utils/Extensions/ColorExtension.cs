@@ -9,6 +9,14 @@ namespace GARRAREX.Utils.Extensions
         /// A colour from hex text, with or without '#': RGB, RGBA, RRGGBB or RRGGBBAA. Text that
         /// is not a colour gives white.
         /// </summary>
+        /// <summary>
+        /// An opaque colour from a packed 0xRRGGBB value (as the chat sends a sender's colour).
+        /// </summary>
+        public static Color IntToColor(this int lValue)
+        {
+            return new Color32((byte)(lValue >> 16), (byte)(lValue >> 8), (byte)lValue, 255);
+        }
+
         public static Color FromHexString(this string lHex)
         {
             return TryParseHex(lHex, out Color lColor) ? lColor : Color.white;

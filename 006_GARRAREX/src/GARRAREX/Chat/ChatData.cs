@@ -1,11 +1,10 @@
 namespace GARRAREX.Chat
 {
     using UI.Data;
+    using UI.Emoji;
     using Utils.Extensions;
     
     using UnityEngine;
-
-    using Valmetix = Avakin.Protocol.Proto;
 
     /// <summary>
     /// One chat line as shown in the UI: sender, text, colour, optional private or system details,

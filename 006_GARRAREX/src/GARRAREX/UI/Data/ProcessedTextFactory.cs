@@ -62,7 +62,7 @@ namespace GARRAREX.UI.Data
         /// RTL conversion runs first, and emojis are then found in the converted string, the one
         /// that gets rendered.
         /// </summary>
-        public static ProcessedText GetProcessedText(string input, bool checkRTL, bool richText)
+        public static ProcessedText GetProcessedText(string input, bool checkRTL = true, bool richText = false)
         {
             var text = new ProcessedText() { Text = input, IsRTL = false };
 
