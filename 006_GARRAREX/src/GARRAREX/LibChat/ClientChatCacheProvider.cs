@@ -329,6 +329,16 @@ namespace GARRAREX.LibChat
             await cs.Task;
         }
 
+        public override long GetUsedSize()
+        {
+            return _service != null ? _service.UsedSize : 0;
+        }
+
+        public override long GetTotalSize()
+        {
+            return _service != null ? _service.TotalSize : 0;
+        }
+
         IEnumerator DeleteThread(string threadId)
         {
             // Each delete waits for the previous one to finish, so the three run in order.
