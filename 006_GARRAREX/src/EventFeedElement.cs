@@ -9,6 +9,7 @@ using TMPro;
 using GARRAREX.UI.Panels;
 using GARRAREX.Metrics;
 using GARRAREX.WebService;
+using GARRAREX;
 
 public class EventFeedElement : FeedElement
 {

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using GARRAREX.UI.Data;
 using UnityEngine;
+using GARRAREX.UI.Emoji;
 
 /// <summary>
 /// Static friend actions used by several panels. Most start a spinner and hand the callback to

@@ -6,6 +6,7 @@ using GARRAREX.Utils.Extensions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using GARRAREX;
 
 public class NewsFeedCommentBottomBar : MonoBehaviour
 {

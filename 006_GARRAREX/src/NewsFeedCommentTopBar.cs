@@ -2,6 +2,7 @@ using GARRAREX.UI.Components;
 using GARRAREX.UI.Overhaul.Components;
 using UnityEngine;
 using UnityEngine.UI;
+using GARRAREX;
 
 public class NewsFeedCommentTopBar : NewsFeedTopBar
 {

@@ -7,6 +7,7 @@ using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
+using Language = Brivator.Localisation.Language;
 
 namespace GARRAREX.Groups
 {

@@ -1,7 +1,7 @@
 using GARRAREX;
 using GARRAREX.Analytics;
 using GARRAREX.Utils.Extensions;
-using static State_Groups;
+using static GARRAREX.Groups.State_Groups;
 
 namespace GARRAREX.Groups
 {

@@ -10,6 +10,7 @@ using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using eHowItWorks = Panel_HelpScreen.eHowItWorks;
+using GARRAREX.ConfigurationClasses;
 
 namespace GARRAREX.Groups
 {

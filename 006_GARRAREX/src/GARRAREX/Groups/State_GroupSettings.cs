@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
+using Language = Brivator.Localisation.Language;
 
 namespace GARRAREX.Groups
 {

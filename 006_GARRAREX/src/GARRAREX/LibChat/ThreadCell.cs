@@ -14,6 +14,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using LibChat.API;
 using Newtonsoft.Json.Linq;
+using GARRAREX.UI.Emoji;
 
 namespace GARRAREX.LibChat
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GARRAREX.Groups;
+using GARRAREX.ConfigurationClasses;
 
 namespace GARRAREX.WebService
 {

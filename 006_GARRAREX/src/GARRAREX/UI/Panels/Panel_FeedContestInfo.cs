@@ -13,6 +13,7 @@ using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Localisation = Brivator.Localisation;
 
 namespace GARRAREX.UI.Panels
 {    

@@ -10,6 +10,7 @@ using GARRAREX.WebService.Responses;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Localisation = Brivator.Localisation;
 
 namespace GARRAREX.UI.Panels
 {    
