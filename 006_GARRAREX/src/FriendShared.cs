@@ -1,6 +1,5 @@
 using GARRAREX;
 using static GARRAREX.Services;
-using GARRAREX.Social;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;

@@ -4,7 +4,6 @@ using TMPro;
 using UnityEngine;
 using Cysharp.Text;
 using EnhancedUI.EnhancedScroller;
-using GARRAREX.UI.Extensions;
 using GARRAREX.WebService;
 
 namespace GARRAREX.Groups
@@ -49,7 +48,7 @@ namespace GARRAREX.Groups
             // Check if Today
             if (today == date)
             {
-                return Brivator.Localisation.GetText(LocalisationKeys.Today);
+                return LocalisationKeys.Today.Localise();
             }
             
             // Check if Yesterday

@@ -1063,7 +1063,7 @@ namespace GARRAREX.Groups
 
         #region Refresh Data
 
-        public async UniTask<bool> RefreshGroupData(bool force)
+        public async UniTask<bool> RefreshGroupData(bool force = false)
         {
             // Returns true without a request when the refresh interval has not passed and force is
             // false.
@@ -1659,7 +1659,7 @@ namespace GARRAREX.Groups
         #region Reporting
 
         /// <summary>This function simply returns from config if group reporting is enabled</summary>
-        public bool IsReportingEnabled(bool allowOwner)
+        public bool IsReportingEnabled(bool allowOwner = true)
         {
             Services.Configuration.GetValue("UserReporting_UGC", out GARRAREX.ConfigurationClasses.UserReporting configData);
             // Missing config disables reporting. With allowOwner false, the owner cannot report

@@ -127,7 +127,7 @@ namespace GARRAREX.Groups
         /// <summary>
         /// Stores the given validity flag as is, without validating, and resets the icon to Edit.
         /// </summary>
-        public void SetInputValue(string value, bool isValid)
+        public void SetInputValue(string value, bool isValid = true)
         {
             InputValue = value;
             IsInputValid = isValid;

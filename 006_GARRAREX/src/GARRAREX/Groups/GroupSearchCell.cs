@@ -190,9 +190,9 @@ namespace GARRAREX.Groups
             }
             
             // For example, 12 members with a capacity of 50 gives "12/50".
-            m_TxtMemberCount.text = ZString.Format(format: "{0}/{1}",
-                arg0: Data.Group.MemberCount,
-                arg1: Data.Group.MemberCapacity);
+            m_TxtMemberCount.text = ZString.Format("{0}/{1}",
+                Data.Group.MemberCount,
+                Data.Group.MemberCapacity);
         }
 
         private void SetLanguage()
@@ -237,7 +237,7 @@ namespace GARRAREX.Groups
 
         public void OnRecommendedPressed()
         {
-            Panel_TextTooltip.Spawn(m_Recommended, null, null, LocalisationKeys.GroupsRecommendedToolTip, callback: null);
+            Panel_TextTooltip.Spawn(m_Recommended, null, null, LocalisationKeys.GroupsRecommendedToolTip, closeAction: null);
         }
 
         public void OnViewPressed()

@@ -115,7 +115,7 @@ namespace GARRAREX.Groups
         /// </summary>
         private void OnChatUpdateListener(eEventUpdate eventUpdate)
         {
-            if (this.Internal != global::State.InternalState.Active)
+            if (this.Internal != GARRAREX.State.InternalState.Active)
             {
               this.RefreshUI = true;
             }
@@ -134,7 +134,7 @@ namespace GARRAREX.Groups
         /// </summary>
         private void OnChannelStatusChange(ChatClient.ChannelStatus status)
         {
-            if (status != ChatClient.ChannelStatus.Joined)
+            if (status != global::ChatClient.ChannelStatus.Joined)
               return;
             this.ChatClient.OnChannelStatusChange -= OnChannelStatusChange;
             this.LoadChatData().Forget();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using EnhancedUI.EnhancedScroller;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Globals;
 using GARRAREX.Metrics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;

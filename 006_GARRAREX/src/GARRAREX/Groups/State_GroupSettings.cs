@@ -37,7 +37,7 @@ namespace GARRAREX.Groups
 			m_Panel.OnLocationAction = OnLocationAction;
 			m_Panel.OnInterestAction = OnInterestAction;
 			m_Panel.OnPrivacyAction = OnPrivacyAction;
-			m_Panel.SetSaveInteractable(can: false);
+			m_Panel.SetSaveInteractable(false);
 			SaveData = new GroupData(Data.GroupData);
 			Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnCancelAction);
 		}
@@ -126,7 +126,7 @@ namespace GARRAREX.Groups
 
 		private void OnLanguageAction()
 		{
-			List<BaseData> selectionData = GroupData.GenerateLanguageData(SaveData.Language, m_Panel.FlagData, allowNone: false);
+			List<BaseData> selectionData = GroupData.GenerateLanguageData(SaveData.Language, m_Panel.FlagData, includeNone: false);
 			m_PanelSelection = Services.UIManager.Push<Panel_GroupSelection>();
 			m_PanelSelection.SetTitle(LocalisationKeys.GroupsSelectGroupLanguage);
 			m_PanelSelection.Initialise(selectionData, OnLanguageSelected);
@@ -145,7 +145,7 @@ namespace GARRAREX.Groups
 
 		private void OnLocationAction()
 		{
-			List<BaseData> selectionData = GroupData.GenerateLocationData(SaveData.Location, m_Panel.FlagData, allowNone: false);
+			List<BaseData> selectionData = GroupData.GenerateLocationData(SaveData.Location, m_Panel.FlagData, includeNone: false);
 			m_PanelSelection = Services.UIManager.Push<Panel_GroupSelection>();
 			m_PanelSelection.SetTitle(LocalisationKeys.GroupsSelectGroupLocation);
 			m_PanelSelection.Initialise(selectionData, OnLocationSelected);
@@ -168,7 +168,7 @@ namespace GARRAREX.Groups
 			// are passed separately from the one being replaced.
 			eInterests interest = SaveData.Interests[index];
 			list.AddRange(SaveData.Interests.Where((eInterests t, int i) => i != index));
-			List<BaseData> selectionData = GroupData.GenerateInterestData(interest, list, allowNone: false);
+			List<BaseData> selectionData = GroupData.GenerateInterestData(interest, list, includeNone: false);
 			m_PanelSelection = Services.UIManager.Push<Panel_GroupSelection>();
 			m_PanelSelection.SetTitle(LocalisationKeys.GroupsSelectGroupInterest);
 			// The closure captures index, so the choice is written back to the same slot.

@@ -759,8 +759,8 @@ namespace GARRAREX.WebService
 		public static IWebRequest GroupDisband(string groupId) => Submit("grp/1/group/1/disband", new Dictionary<string, object> { { "clan_id", groupId } });
 		public static IWebRequest RefreshGroupData(string groupId) => Submit("grp/1/group/1/get", new Dictionary<string, object> { { "clan_id", groupId } });
 		public static IWebRequest GroupMemberList(string groupId) => Submit("grp/1/member/1/list", new Dictionary<string, object> { { "clan_id", groupId } });
-		public static IWebRequest GroupMemberKick(string userId, string groupId) => Submit("grp/1/member/1/kick", new Dictionary<string, object> { { "user_id", userId }, { "clan_id", groupId } });
-		public static IWebRequest GroupTransferOwnership(string userId, string groupId) => Submit("grp/1/member/1/transfer", new Dictionary<string, object> { { "user_id", userId }, { "clan_id", groupId } });
+		public static IWebRequest GroupMemberKick(long userId, string groupId) => Submit("grp/1/member/1/kick", new Dictionary<string, object> { { "user_id", userId.ToString() }, { "clan_id", groupId } });
+		public static IWebRequest GroupTransferOwnership(long userId, string groupId) => Submit("grp/1/member/1/transfer", new Dictionary<string, object> { { "user_id", userId.ToString() }, { "clan_id", groupId } });
 		public static IWebRequest GroupJoinRequestSend(string groupId) => Submit("grp/1/join_request/1/send", new Dictionary<string, object> { { "clan_id", groupId } });
 		public static IWebRequest GroupJoinRequestCancel(string joinRequestId) => Submit("grp/1/join_request/1/cancel", new Dictionary<string, object> { { "join_request_id", joinRequestId } });
 		public static IWebRequest GroupJoinRequestApprove(string joinRequestId) => Submit("grp/1/join_request/1/approve", new Dictionary<string, object> { { "join_request_id", joinRequestId } });
@@ -774,7 +774,7 @@ namespace GARRAREX.WebService
 		public static IWebRequest GroupRevokeSentInvite(string token) => Submit("grp/1/invite/1/revoke", new Dictionary<string, object> { { "token", token } });
 		public static IWebRequest RefreshInviteData(string token) => Submit("grp/1/invite/1/get", new Dictionary<string, object> { { "token", token } });
 		public static IWebRequest GroupSendInviteViaFriendCode(string groupId, string friendCode) => Submit("grp/1/invite/1/send", new Dictionary<string, object> { { "clan_id", groupId }, { "friend_code", friendCode } });
-		public static IWebRequest GroupSendInviteViaUserId(string groupId, IEnumerable<string> userIds) => Submit("grp/1/invite/1/send", new Dictionary<string, object> { { "clan_id", groupId }, { "user_ids", new List<string>(userIds).ToArray() } });
+		public static IWebRequest GroupSendInviteViaUserId(string groupId, IEnumerable<long> userIds) => Submit("grp/1/invite/1/send", new Dictionary<string, object> { { "clan_id", groupId }, { "user_ids", new List<long>(userIds).ConvertAll(id => id.ToString()).ToArray() } });
 
 		#endregion
 	}
