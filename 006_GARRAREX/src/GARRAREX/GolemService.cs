@@ -3,7 +3,7 @@ namespace GARRAREX
 	/// <summary>
 	/// The service of golem objects (the games framework's loaded models).
 	/// </summary>
-	public class GolemService
+	public partial class GolemService
 	{
 		/// <summary>
 		/// Whether golem bundles are kept in the disk cache; set from the remote configuration's

@@ -15,6 +15,7 @@ using Inventory;
 using Inventory.Interfaces;
 using JsonFx.Json;
 using UnityEngine;
+using Valmetix;
 using Object = UnityEngine.Object;
 
 namespace GARRAREX.GamesFramework

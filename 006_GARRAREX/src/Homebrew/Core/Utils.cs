@@ -54,7 +54,7 @@ namespace Homebrew.Core
             return sb.ToString();
         }
 
-        public static string FetchPanelID(string panelRef)
+        public static string FetchPanelID(this string panelRef)
         {
             // Split always yields at least one part, so a ref without '#' returns the whole string
             // as the ID.
@@ -66,7 +66,7 @@ namespace Homebrew.Core
             return "";
         }
 
-        public static string FetchPanelBucketName(string panelRef)
+        public static string FetchPanelBucketName(this string panelRef)
         {
             // A ref without '#' returns the whole string as the bucket name.
             string[] parts = panelRef.Split('#');
@@ -126,7 +126,7 @@ namespace Homebrew.Core
         /// "f(a, g(b,c))" gives ["a","g(b,c)"]. Bracketing is an on/off flag, not a depth, so the
         /// first inner closing bracket ends the protection. Empty brackets give one empty argument.
         /// </summary>
-        public static string[] SplitArgs(string str, Brackets brackets = Brackets.Parenthesis, bool argsRequired = true)
+        public static string[] SplitArgs(this string str, Brackets brackets = Brackets.Parenthesis, bool argsRequired = true)
         {
             char start, end;
             if (brackets == Brackets.Square || brackets == Brackets.SquareOrNone)
@@ -213,17 +213,17 @@ namespace Homebrew.Core
             return args.ToArray();
         }
 
-        public static string[] SplitArgs(string str, bool argsRequired)
+        public static string[] SplitArgs(this string str, bool argsRequired)
         {
             return SplitArgs(str, Brackets.Parenthesis, argsRequired);
         }
 
-        public static bool ValidWildcardPath(string dataPath)
+        public static bool ValidWildcardPath(this string dataPath)
         {
             return dataPath.EndsWith(DataPathWildcard);
         }
 
-        public static bool ValidLocalPath(string dataPath)
+        public static bool ValidLocalPath(this string dataPath)
         {
             return dataPath.StartsWith(LocalPrefix);
         }
@@ -233,7 +233,7 @@ namespace Homebrew.Core
             return dataPath.StartsWith(PanelPrefix);
         }
 
-        public static bool ValidDataPath(string dataPath, bool allowLocal = false, bool allowPanel = true)
+        public static bool ValidDataPath(this string dataPath, bool allowLocal = false, bool allowPanel = true)
         {
             if (dataPath.StartsWith(DataBucketPrefix))
             {
@@ -248,7 +248,7 @@ namespace Homebrew.Core
             return allowLocal && dataPath.StartsWith(LocalPrefix);
         }
 
-        public static bool ValidDataPath(object dataPathObj, bool allowLocal = false, bool allowPanel = true)
+        public static bool ValidDataPath(this object dataPathObj, bool allowLocal = false, bool allowPanel = true)
         {
             if (dataPathObj is string dataPath)
             {
@@ -283,7 +283,7 @@ namespace Homebrew.Core
             return isLocal;
         }
 
-        public static string CleanDataPath(string dataPath, string elementID = null, string panelID = null,
+        public static string CleanDataPath(this string dataPath, string elementID = null, string panelID = null,
             int dataPathIndex = -1)
         {
             string cleanDataPath = dataPath.StartsWith(DataBucketPrefix)
@@ -434,7 +434,7 @@ namespace Homebrew.Core
             return CreateDataPath(dataPath, Convert.ToString(index)) + DataPathSep + key;
         }
 
-        public static string PrepareDataPath(string dataPath, Dictionary<string, object> payload)
+        public static string PrepareDataPath(this string dataPath, Dictionary<string, object> payload)
         {
             int startIndex = 0;
             int substituteStart;
@@ -494,7 +494,7 @@ namespace Homebrew.Core
         /// "3" becomes 3f. Unparseable text is logged and also returns null. strValue must be
         /// non-empty.
         /// </summary>
-        public static object ConvertStringValue(string strValue)
+        public static object ConvertStringValue(this string strValue)
         {
             switch (strValue)
             {
@@ -536,7 +536,7 @@ namespace Homebrew.Core
         /// "$_element", and "$panel" always is. String.Replace with a null elementID or panelID
         /// removes the token. elementID must be non-null when "$_element" occurs.
         /// </summary>
-        public static object ApplySubstitutes(object value, string elementID, string panelID, int dataPathIndex)
+        public static object ApplySubstitutes(this object value, string elementID, string panelID, int dataPathIndex)
         {
             if (value is string strValue)
             {
@@ -586,7 +586,7 @@ namespace Homebrew.Core
             if (templateData.ContainsKey("Height"))
             {
                 HelperFunctions.ParseDimensionData(templateData["Height"], out DimensionType heightType, out float height);
-                if (heightType == DimensionType.Value)
+                if (heightType == DimensionType.FixedValue)
                 {
                     templateSize.y = height;
                 }
@@ -599,7 +599,7 @@ namespace Homebrew.Core
             if (templateData.ContainsKey("Width"))
             {
                 HelperFunctions.ParseDimensionData(templateData["Width"], out DimensionType widthType, out float width);
-                if (widthType == DimensionType.Value)
+                if (widthType == DimensionType.FixedValue)
                 {
                     templateSize.x = width;
                 }

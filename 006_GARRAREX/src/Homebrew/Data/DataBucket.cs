@@ -7,6 +7,7 @@ using GARRAREX.Utils.Extensions;
 
 namespace Homebrew.Data
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Stores nested dictionaries and lists as flat slash-separated keys. An array is stored as one
     /// key per element plus a separate count key, and the array operations below depend on that

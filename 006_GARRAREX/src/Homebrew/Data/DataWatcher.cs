@@ -6,6 +6,7 @@ using GARRAREX;
 
 namespace Homebrew.Data
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Like DataMonitor, but without elements, local bindings or temporary groups. Bindings are
     /// keyed by data path only. There is no Initialise step, so Init is sent as soon as a binding

@@ -2,6 +2,7 @@ using Homebrew.Core;
 
 namespace Homebrew.Data
 {
+    using Utils = Homebrew.Core.Utils;
     public class HomebrewPanelInfo
     {
         public readonly string DataBucketName;

@@ -6,6 +6,7 @@ using Homebrew.Data;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Handles "add(path, amount, ...)", which adds each amount to a numeric entry in the panel's
     /// data bucket.

@@ -6,6 +6,7 @@ using GARRAREX;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     public class Back : IPanelResponse
     {
         private readonly string _bucketName;

@@ -6,6 +6,7 @@ using GARRAREX;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Handles "bind(path, key, ...)", which binds each key to a data path on the loaded panel.
     /// </summary>

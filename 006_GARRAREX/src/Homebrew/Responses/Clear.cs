@@ -5,6 +5,7 @@ using static GARRAREX.Services;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     public class Clear : IPanelResponse
     {
         private readonly string[] _groupIds;

@@ -5,6 +5,7 @@ using GARRAREX;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     public class Close : IPanelResponse
     {
         private readonly string _bucketName;

@@ -8,6 +8,7 @@ using GARRAREX.Utils.Extensions;
 
 namespace Homebrew.Responses
 {
+	using Utils = Homebrew.Core.Utils;
 	/// <summary>
 	/// Parses one test written as cmd[arg1][arg2]. The command is the text before the first '[' and
 	/// must be one of ValidCommands. Each arg is a data path, a payload key in braces, or a literal

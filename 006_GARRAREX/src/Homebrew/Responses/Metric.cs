@@ -8,6 +8,7 @@ using static GARRAREX.Services;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Sends an analytics event named by the first argument; the remaining arguments are key/value
     /// pairs whose values are literals or bucket data paths.

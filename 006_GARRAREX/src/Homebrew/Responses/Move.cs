@@ -6,6 +6,7 @@ using Homebrew.Data;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Moves bucket values from each source data path to its paired target; the strict variant
     /// passes isStrict through to DataBucket.Move.

@@ -7,6 +7,7 @@ using Homebrew.Data;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Multiplies numeric bucket entries by constant factors given as data path/factor pairs.
     /// </summary>

@@ -5,6 +5,7 @@ using Homebrew.Core;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// The only response here that sets NotifyServer; the server is contacted later by
     /// ProcessPanelResponse, and only when an action ref exists.

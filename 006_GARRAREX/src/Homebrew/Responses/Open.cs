@@ -5,6 +5,7 @@ using Homebrew.Core;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Opens panels in the owning panel's bucket, one per argument.
     /// </summary>

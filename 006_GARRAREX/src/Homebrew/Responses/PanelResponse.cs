@@ -8,6 +8,7 @@ using Homebrew.Panels;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Runs response chains: parses response text into IPanelResponse objects, expands named
     /// response lists and reports the outcome.

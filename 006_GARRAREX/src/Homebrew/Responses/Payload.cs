@@ -6,6 +6,7 @@ using Cysharp.Text;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Writes literal values or bucket values into the outgoing payload under the given keys; later
     /// responses in the chain see the same dictionary.

@@ -6,6 +6,7 @@ using Homebrew.Data;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Puts what ArrayFetch returns for a bucket array and the given field keys into the payload.
     /// </summary>

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /* pop_all(id) */
     public class PopAll : IPanelResponse
     {

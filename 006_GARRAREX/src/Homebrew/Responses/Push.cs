@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Pushes one or more panels onto the panel stack. Every panel goes into the data bucket of the
     /// panel that owns this response.

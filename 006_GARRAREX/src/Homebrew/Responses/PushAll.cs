@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /* push_all(id) */
     public class PushAll : IPanelResponse
     {

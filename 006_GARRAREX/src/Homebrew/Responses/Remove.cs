@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Deletes entries from the data bucket of the owning panel, one for each listed data path.
     /// </summary>

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Deletes keys from the payload dictionary passed to Execute. It does not delete them from the
     /// data bucket.

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Rebinds one attribute of one element in the owning panel to a different data path.
     /// </summary>

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Writes one or more path/value pairs into the data bucket of the owning panel.
     /// </summary>

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Sets the same key/value fields on every item of an array held in the owning panel's bucket.
     /// </summary>

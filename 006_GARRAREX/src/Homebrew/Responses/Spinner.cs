@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Starts or stops a keyed spinner on the owning panel. On start it can show text read from the
     /// bucket.

@@ -7,6 +7,7 @@ using GARRAREX.UI.Panels;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Stores the length of the text at one panel data path into another path in the same panel's
     /// data bucket.

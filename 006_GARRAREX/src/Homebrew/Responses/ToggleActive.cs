@@ -8,6 +8,7 @@ using GARRAREX.UI.Panels;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Flips the active state of each named element on the panel that owns this response.
     /// </summary>
