@@ -248,6 +248,7 @@ namespace StubServer.Game
             RegisterGroupRoutes();
             RegisterSocialRoutes();
             RegisterProgressRoutes();
+            RegisterChallengeRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)

@@ -37,12 +37,12 @@ namespace Homebrew.Data
             _panelID = panelID;
 
             // An existing bucket of that name is reused and never registered a second time.
-            if (createDataBucket && !HomebrewManager.DataBucketController.HasBucket(dataBucketName))
+            if (createDataBucket && !GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.HasBucket(dataBucketName))
             {
-                HomebrewManager.DataBucketController.RegisterBucket(dataBucketName);
+                GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.RegisterBucket(dataBucketName);
             }
 
-            _dataBucket = HomebrewManager.DataBucketController.GetBucket(dataBucketName);
+            _dataBucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(dataBucketName);
             if (_dataBucket != null)
             {
                 // These handlers are removed only in Destroy. A monitor dropped without Destroy

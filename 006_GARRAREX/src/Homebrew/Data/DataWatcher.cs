@@ -32,12 +32,12 @@ namespace Homebrew.Data
             this._id = id;
             DataBucketName = dataBucketName;
 
-            if (createDataBucket && !HomebrewManager.DataBucketController.HasBucket(dataBucketName))
+            if (createDataBucket && !GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.HasBucket(dataBucketName))
             {
-                HomebrewManager.DataBucketController.RegisterBucket(dataBucketName);
+                GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.RegisterBucket(dataBucketName);
             }
 
-            this._dataBucket = HomebrewManager.DataBucketController.GetBucket(dataBucketName);
+            this._dataBucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(dataBucketName);
             if (this._dataBucket != null)
             {
                 this._dataBucket.DataAdded += new EventHandler<DataEventArgs>(this.OnDataAdded);

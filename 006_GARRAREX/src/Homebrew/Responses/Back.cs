@@ -47,11 +47,11 @@ namespace Homebrew.Responses
                     // "active" targets whichever panel is current when the response runs.
                     if (panelID == "active")
                     {
-                        panelID = HomebrewManager.GetCurrentPanelID();
+                        panelID = GARRAREX.Services.UIManager.HomebrewManager.GetCurrentPanelID();
                     }
 
                     string panelReference = Utils.CreatePanelRef(_bucketName, panelID);
-                    Panel_HomebrewMiniGame backPanel = HomebrewManager.GetActivePanel(panelReference);
+                    Panel_HomebrewMiniGame backPanel = GARRAREX.Services.UIManager.HomebrewManager.GetActivePanel(panelReference);
 
                     // Each panel is handled on its own, and later ones still run after a failure.
                     // Only the last error message is returned.

@@ -57,7 +57,7 @@ namespace Homebrew.Responses
 
             if (_valid)
             {
-                Panel_HomebrewMiniGame panel = HomebrewManager.GetLoadedPanel(_panelRef);
+                Panel_HomebrewMiniGame panel = GARRAREX.Services.UIManager.HomebrewManager.GetLoadedPanel(_panelRef);
 
                 if (panel == null)
                 {

@@ -22,7 +22,7 @@ namespace Homebrew.Responses
         public ResponseResult Execute(Dictionary<string, object> payload, string elementID, int dataPathIndex)
         {
             // Reports no error and never notifies the server.
-            HomebrewManager.ClearPanelStack(_groupIds);
+            GARRAREX.Services.UIManager.HomebrewManager.ClearPanelStack(_groupIds);
             GARRAREX.LogService.Log(ZString.Format("Homebrew response clear panel by element '{0}'", elementID));
 
             return new ResponseResult {NotifyServer = false};

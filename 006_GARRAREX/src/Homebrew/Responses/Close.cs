@@ -44,7 +44,7 @@ namespace Homebrew.Responses
 
                     // A null result means the panel could not be hidden. Each panel is tried in
                     // turn, and only the last error is kept.
-                    string closedPanelID = HomebrewManager.HidePanel(panelReference);
+                    string closedPanelID = GARRAREX.Services.UIManager.HomebrewManager.HidePanel(panelReference);
                     
                     // Close Panel
                     if (closedPanelID != null)

@@ -11,7 +11,7 @@ namespace Homebrew.Responses
             string error = null;
 
             // No panel reference comes from the response; HidePanel picks the panel to close.
-            string closedPanelID = HomebrewManager.HidePanel(string.Empty);
+            string closedPanelID = GARRAREX.Services.UIManager.HomebrewManager.HidePanel(string.Empty);
 
             if (closedPanelID != null)
             {

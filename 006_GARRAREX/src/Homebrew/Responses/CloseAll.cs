@@ -9,7 +9,7 @@ namespace Homebrew.Responses
         public ResponseResult Execute(Dictionary<string, object> payload, string elementID, int dataPathIndex)
         {
             // false selects closing without animation; CloseAllAnimate passes true.
-            HomebrewManager.HideAllPanels(false);
+            GARRAREX.Services.UIManager.HomebrewManager.HideAllPanels(false);
             LogService.Log(ZString.Format("Homebrew response closed all panels by element '{0}'", elementID));
 
             // Always notifies the server and never reports an error.

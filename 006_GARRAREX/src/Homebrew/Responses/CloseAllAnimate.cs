@@ -9,7 +9,7 @@ namespace Homebrew.Responses
         public ResponseResult Execute(Dictionary<string, object> payload, string elementID, int dataPathIndex)
         {
             // true selects animated closing; CloseAll passes false.
-            HomebrewManager.HideAllPanels(true);
+            GARRAREX.Services.UIManager.HomebrewManager.HideAllPanels(true);
 
             LogService.Log(ZString.Format("Homebrew response closed all panels and animate by element '{0}'", elementID));
 

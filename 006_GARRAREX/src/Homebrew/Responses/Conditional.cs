@@ -76,7 +76,7 @@ namespace Homebrew.Responses
 			bool conditionsResult = true;
 			if (_valid)
 			{
-				DataBucket dataBucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+				DataBucket dataBucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 				if (dataBucket == null)
 				{
 					error = ZString.Format("Homebrew response couldn't perform '{0}' response by element '{1}' as panel data bucket '{2}' was not found", _responseType, elementID, _bucketName);

@@ -62,7 +62,7 @@ namespace Homebrew.Responses
 			
 			if (_valid)
 			{
-				DataBucket dataBucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+				DataBucket dataBucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 				if (dataBucket == null)
 				{
 					error = ZString.Format("Homebrew response couldn't perform copy response by element '{0}' as panel data bucket '{1}' was not found", elementID, _bucketName);

@@ -41,7 +41,7 @@ namespace Homebrew.Responses
 			//If there are values, then add them to the response payload.
 			if (_message.Length > 1)
 			{
-				DataBucket dataBucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+				DataBucket dataBucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 				if (dataBucket == null)
 				{
 					error = ZString.Format("Homebrew response couldn't perform debug response by element '{0}' as panel data bucket '{1}' was not found", elementID, _bucketName);

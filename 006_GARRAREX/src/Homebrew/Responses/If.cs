@@ -87,7 +87,7 @@ namespace Homebrew.Responses
 			string error = null;
 			if (_valid)
 			{
-				DataBucket dataBucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+				DataBucket dataBucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 				if (dataBucket == null)
 				{
 					error = ZString.Format("Homebrew response couldn't perform 'if' response by element '{0}' as panel data bucket '{1}' was not found", elementID, _bucketName);

@@ -80,7 +80,7 @@ namespace Homebrew.Responses
 				{
 					if (!string.IsNullOrEmpty(_textDatapath))
 					{
-						DataBucket dataBucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+						DataBucket dataBucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 						if (dataBucket == null)
 						{
 							error = ZString.Format("Homebrew response couldn't perform loading_screen response by element '{0}' as panel data bucket '{1}' was not found", elementID, _bucketName);

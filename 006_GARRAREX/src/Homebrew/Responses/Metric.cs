@@ -51,7 +51,7 @@ namespace Homebrew.Responses
 
             if (_valid)
             {
-                DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 
                 if (bucket == null)
                 {

@@ -61,14 +61,14 @@ namespace Homebrew.Responses
             if (_valid)
             {
                 // The loaded panel is checked before the bucket; either one missing is an error.
-                if (HomebrewManager.GetLoadedPanel(_panelRef) == null)
+                if (GARRAREX.Services.UIManager.HomebrewManager.GetLoadedPanel(_panelRef) == null)
                 {
                     error = ZString.Format("Homebrew response couldn't perform multiply response by element '{0}' as panel '{1}' was not found", elementID, _panelRef);
                     LogService.LogError(error);
                 }
                 else
                 {
-                    DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                    DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
                     if (bucket == null)
                     {
                         error = ZString.Format("Homebrew response couldn't perform copy response by element '{0}' as panel data bucket '{1}' was not found", elementID, _bucketName);

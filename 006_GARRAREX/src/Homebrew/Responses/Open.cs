@@ -39,7 +39,7 @@ namespace Homebrew.Responses
                     // Each ID is prepared against the payload at run time before the panel ref is
                     // built.
                     string panelIDToOpen = Utils.PrepareDataPath(panelID, payload);
-                    if(HomebrewManager.OpenPanel(Utils.CreatePanelRef(_bucketName, panelIDToOpen)))
+                    if(GARRAREX.Services.UIManager.HomebrewManager.OpenPanel(Utils.CreatePanelRef(_bucketName, panelIDToOpen)))
                     {
                         LogService.Log(ZString.Format("Homebrew response opened panel '{0}' by element '{1}'", panelID, elementID));
                     }

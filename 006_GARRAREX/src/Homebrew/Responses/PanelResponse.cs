@@ -71,7 +71,7 @@ namespace Homebrew.Responses
 
             // Looked up once; only prefixed responses use it, to read the panel's stored response
             // lists.
-            Panel_HomebrewMiniGame panel = HomebrewManager.GetLoadedPanel(panelRef);
+            Panel_HomebrewMiniGame panel = GARRAREX.Services.UIManager.HomebrewManager.GetLoadedPanel(panelRef);
             ResponseAction responseAction = ResponseAction.Continue;
             foreach (string response in responses)
             {

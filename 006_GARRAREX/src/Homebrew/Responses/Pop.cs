@@ -13,7 +13,7 @@ namespace Homebrew.Responses
     {
         public ResponseResult Execute(Dictionary<string, object> payload, string elementID, int dataPathIndex)
         {
-            Panel_HomebrewMiniGame panel = HomebrewManager.PopPanelStack();
+            Panel_HomebrewMiniGame panel = GARRAREX.Services.UIManager.HomebrewManager.PopPanelStack();
             if (panel != null)
             {
                 LogService.Log(ZString.Format("Homebrew response pop panel '{0}' by element '{1}'", panel.PanelID, elementID));

@@ -44,7 +44,7 @@ namespace Homebrew.Responses
 
             if (_isValid)
             {
-                if (HomebrewManager.PopPanelStackGroup(_groupId))
+                if (GARRAREX.Services.UIManager.HomebrewManager.PopPanelStackGroup(_groupId))
                 {
                     LogService.Log(ZString.Format("Homebrew response pop all panels with group ID '{0}' by element '{1}'",
                         _groupId, elementID));

@@ -48,7 +48,7 @@ namespace Homebrew.Responses
                     // than once at construction.
                     var newPanelID = Utils.PrepareDataPath(id, payload);
                     var newPanelRef = Utils.CreatePanelRef(_bucketName, newPanelID);
-                    if (HomebrewManager.PushPanelStack(newPanelRef))
+                    if (GARRAREX.Services.UIManager.HomebrewManager.PushPanelStack(newPanelRef))
                     {
                         LogService.Log(ZString.Format("Homebrew response push panel '{0}' by element '{1}'",
                             newPanelID, elementID));

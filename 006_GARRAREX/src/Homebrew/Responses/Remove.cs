@@ -55,7 +55,7 @@ namespace Homebrew.Responses
             string error = null;
             if (_valid)
             {
-                DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
                 if (bucket == null)
                 {
                     error = ZString.Format("Homebrew response couldn't perform remove response by element '{0}' as panel data bucket '{1}' was not found", elementID, _bucketName);

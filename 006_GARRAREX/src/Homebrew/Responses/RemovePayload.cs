@@ -40,7 +40,7 @@ namespace Homebrew.Responses
             {
                 // The bucket is only checked for existence. A missing bucket aborts with an error
                 // even though nothing in the bucket is changed.
-                var bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                var bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
                 if (bucket == null)
                 {
                     error = ZString.Format("Homebrew response couldn't perform rem_payload response by element '{0}' as panel data bucket '{1}' was not found", elementID, _bucketName);

@@ -53,7 +53,7 @@ namespace Homebrew.Responses
             if (_valid)
             {
                 // The bucket must exist even though only the panel binding is changed.
-                DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
                 if (bucket == null)
                 {
                     error = ZString.Format("Homebrew response couldn't perform replace data path by element '{0}' as panel data bucket '{1}' was not found", elementID, _bucketName);
@@ -63,7 +63,7 @@ namespace Homebrew.Responses
                 {
                     // The panel is looked up by its full reference, so both the bucket name and
                     // the id must match a loaded panel.
-                    var panel = HomebrewManager.GetLoadedPanel(_panelRef);
+                    var panel = GARRAREX.Services.UIManager.HomebrewManager.GetLoadedPanel(_panelRef);
                     if (panel == null)
                     {
                         error = ZString.Format("Homebrew response couldn't perform replace_data_path response by element '{0}' as panel '{1}' was not found", elementID, Utils.FetchPanelID(_panelRef));

@@ -55,7 +55,7 @@ namespace Homebrew.Responses
             string error = null;
             if (_valid)
             {
-                var panel = HomebrewManager.GetLoadedPanel(_panelRef);
+                var panel = GARRAREX.Services.UIManager.HomebrewManager.GetLoadedPanel(_panelRef);
                 if (panel == null)
                 {
                     error = ZString.Format("Homebrew response couldn't perform set_active response by element '{0}' as panel '{1}' was not found", elementID, Utils.FetchPanelID(_panelRef));

@@ -67,7 +67,7 @@ namespace Homebrew.Responses
             string error = null;
             if (_valid)
             {
-                var panel = HomebrewManager.GetLoadedPanel(_panelRef);
+                var panel = GARRAREX.Services.UIManager.HomebrewManager.GetLoadedPanel(_panelRef);
                 if (panel == null)
                 {
                     error = ZString.Format("Homebrew response couldn't perform add response by element '{0}' as panel '{1}' was not found", elementID, _panelRef);
@@ -79,7 +79,7 @@ namespace Homebrew.Responses
                     string text = "";
                     if (_textDatapath != null)
                     {
-                        var bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                        var bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 
                         // A missing bucket sets Error, but the spinner is still pushed with empty
                         // text.

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using GARRAREX.Utils.Extensions;
+
+namespace Brivator
+{
+	/// <summary>
+	/// One project's challenges ("AvakinLife", "Global"), in tiers; the server sends them as
+	/// { "project", "tiers": [ { "challenges": [ { "name", "completed" } ] } ] }.
+	/// </summary>
+	public class ChallengeData
+	{
+		public string ProjectName { get; }
+		public List<ChallengeTier> ChallengeTierList { get; } = new List<ChallengeTier>();
+
+		public ChallengeData(string projectName, Dictionary<string, object> data)
+		{
+			ProjectName = projectName;
+			if (data.GetValidEntry("tiers", out Dictionary<string, object>[] tiers))
+			{
+				foreach (Dictionary<string, object> tier in tiers)
+				{
+					ChallengeTierList.Add(new ChallengeTier(tier));
+				}
+			}
+		}
+	}
+
+	public class ChallengeTier
+	{
+		public List<Challenge> Challenges { get; } = new List<Challenge>();
+
+		public ChallengeTier(Dictionary<string, object> data)
+		{
+			if (data.GetValidEntry("challenges", out Dictionary<string, object>[] challenges))
+			{
+				foreach (Dictionary<string, object> challenge in challenges)
+				{
+					if (challenge.GetValidEntry("name", out string name))
+					{
+						challenge.GetValidEntry("completed", out bool completed, false);
+						Challenges.Add(new Challenge(name, completed));
+					}
+				}
+			}
+		}
+	}
+
+	public class Challenge
+	{
+		public string Name { get; }
+		public bool Completed { get; set; }
+
+		public Challenge(string name, bool completed)
+		{
+			Name = name;
+			Completed = completed;
+		}
+	}
+}
