@@ -10,6 +10,16 @@ namespace GARRAREX.Contests
 	/// </summary>
 	public class Contest
 	{
+		/// <summary>
+		/// The avatars a contest accepts.
+		/// </summary>
+		public enum eGender
+		{
+			Male,
+			Female,
+			Any
+		}
+
 		public int ContestID;
 		public int ContestGroup;
 		public eContestLevel ContestLevel;
@@ -17,20 +27,29 @@ namespace GARRAREX.Contests
 		public string Description;
 		public string ImageURL;
 		public int EntryFee;
-		public ShopItem.eGender Gender;
+		public eGender Gender;
 		public bool AllowHiddenItems;
 		public bool AllowUnClothedAvakins;
 		public EventDate VoteDate;
 		public EventDate ResultDate;
 		public ContestEntry UserEntry;
 		public bool HasRewardWaiting;
+		public List<ContestBackdrop> BackDrops = new List<ContestBackdrop>();
+		public List<string> RestrictedTags = new List<string>();
+		public List<string> ExcludedTags = new List<string>();
+		public List<string> DisabledIds = new List<string>();
+		public List<ContestPrerequisite> RequirementList = new List<ContestPrerequisite>();
+		public ContestPrize Prize;
+		public ContestReward RewardData;
 
 		public bool HasEntryData => UserEntry != null;
+		public bool HasRequirements => RequirementList.Count > 0;
 
 		/// <summary>
 		/// From the server's contest ("id", "group_id", "level", "title", "description", "image_url",
 		/// "entry_fee", "gender", "allow_hidden_items", "allow_unclothed", "voting_start", "results_start",
-		/// "results_end" as unix seconds, "entry", "reward_waiting").
+		/// "results_end" as unix seconds, "entry", "reward_waiting", "backdrops", "restricted_tags",
+		/// "excluded_tags", "disabled_category_ids", "requirements", "prize", "reward").
 		/// </summary>
 		public Contest(Dictionary<string, object> data)
 		{
@@ -42,7 +61,7 @@ namespace GARRAREX.Contests
 			data.GetValidEntry("description", out Description);
 			data.GetValidEntry("image_url", out ImageURL);
 			data.GetValidEntry("entry_fee", out EntryFee);
-			data.GetValidEntry("gender", out string gender, ShopItem.eGender.ANY.ToString());
+			data.GetValidEntry("gender", out string gender, eGender.Any.ToString());
 			Enum.TryParse(gender, true, out Gender);
 			data.GetValidEntry("allow_hidden_items", out AllowHiddenItems);
 			data.GetValidEntry("allow_unclothed", out AllowUnClothedAvakins);
@@ -56,6 +75,40 @@ namespace GARRAREX.Contests
 				UserEntry = new ContestEntry(entry);
 			}
 			data.GetValidEntry("reward_waiting", out HasRewardWaiting);
+			if (data.GetValidEntry("backdrops", out Dictionary<string, object>[] backdrops))
+			{
+				foreach (Dictionary<string, object> backdrop in backdrops)
+				{
+					BackDrops.Add(new ContestBackdrop(backdrop));
+				}
+			}
+			if (data.GetValidEntry("restricted_tags", out string[] restrictedTags))
+			{
+				RestrictedTags.AddRange(restrictedTags);
+			}
+			if (data.GetValidEntry("excluded_tags", out string[] excludedTags))
+			{
+				ExcludedTags.AddRange(excludedTags);
+			}
+			if (data.GetValidEntry("disabled_category_ids", out string[] disabledIds))
+			{
+				DisabledIds.AddRange(disabledIds);
+			}
+			if (data.GetValidEntry("requirements", out Dictionary<string, object>[] requirements))
+			{
+				foreach (Dictionary<string, object> requirement in requirements)
+				{
+					RequirementList.Add(new ContestPrerequisite(requirement));
+				}
+			}
+			if (data.GetValidEntry("prize", out Dictionary<string, object> prize))
+			{
+				Prize = new ContestPrize(prize);
+			}
+			if (data.GetValidEntry("reward", out Dictionary<string, object> reward))
+			{
+				RewardData = new ContestReward(reward);
+			}
 		}
 
 		private static DateTime FromUnix(long seconds)
