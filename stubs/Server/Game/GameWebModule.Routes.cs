@@ -249,6 +249,7 @@ namespace StubServer.Game
             RegisterSocialRoutes();
             RegisterProgressRoutes();
             RegisterChallengeRoutes();
+            RegisterFashionRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GARRAREX.Reward.Wheel;
 using GARRAREX.Shop;
 using GARRAREX.Utils.Extensions;
 using Cysharp.Text;

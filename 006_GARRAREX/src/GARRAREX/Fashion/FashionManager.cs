@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GARRAREX.Utils.Extensions;
 using Cysharp.Threading.Tasks;
+using Brivator;
 using GARRAREX.Contests;
 using GARRAREX.WebService;
 using UnityEngine;
@@ -46,6 +47,28 @@ namespace GARRAREX.Fashion
 			public int LevelXPMin;
 			public int LevelXPMax;
 			public bool ReachedMaxLevel => LevelXPMax <= LevelXPMin;
+
+			/// <summary>How far through its level the XP is, 0 to 1 (1 at the top level).</summary>
+			public float XPFill => ReachedMaxLevel ? 1f : Mathf.Clamp01((float)(XP - LevelXPMin) / (LevelXPMax - LevelXPMin));
+		}
+
+		/// <summary>The player's voting progress ("voting": "percentage" towards the vote bonus, 0 to 1 or more, and "bonus_available").</summary>
+		public class FashionVotingData
+		{
+			public float Percentage;
+			public bool BonusAvailable;
+		}
+
+		/// <summary>The vote bonus on offer ("vote_bonus": "available", "end" in unix seconds, 0 for no end).</summary>
+		public class FashionVoteBonusData
+		{
+			public bool Available;
+			public DateTime End;
+
+			public bool IsBonusAvailable()
+			{
+				return Available && (End == DateTime.MinValue || WebServices.ServerTime < End);
+			}
 		}
 
 		public FashionXPData FXPData { get; private set; } = new FashionXPData();
@@ -53,7 +76,16 @@ namespace GARRAREX.Fashion
 		public bool IsLoading { get; private set; }
 		public bool IsAvailable => IsEnabled().Enabled;
 
+		public FashionVotingData VotingData { get; private set; } = new FashionVotingData();
+		public FashionVoteBonusData VoteBonusData { get; private set; }
+		public FeaturedEntry _FeaturedEntry { get; private set; }
+
 		public event Action OnContestAvailabilityChanged;
+
+		/// <summary>While a contest's outfit is being made: thirty and five minutes before its submissions close, and when they have.</summary>
+		public event Action<State_CompetitionDressing.TimerState> OnTimerTick;
+
+		private Coroutine m_ContestTimeout;
 
 		private bool m_RewardWaiting;
 		private readonly List<ContestGroup> m_ContestGroups = new List<ContestGroup>();
@@ -135,6 +167,24 @@ namespace GARRAREX.Fashion
 				return;
 			}
 
+			if (request.ResponseData.GetValidEntry("voting", out Dictionary<string, object> voting))
+			{
+				FashionVotingData votingData = new FashionVotingData();
+				voting.GetValidEntry("percentage", out votingData.Percentage);
+				voting.GetValidEntry("bonus_available", out votingData.BonusAvailable);
+				VotingData = votingData;
+			}
+			VoteBonusData = null;
+			if (request.ResponseData.GetValidEntry("vote_bonus", out Dictionary<string, object> voteBonus))
+			{
+				FashionVoteBonusData bonusData = new FashionVoteBonusData();
+				voteBonus.GetValidEntry("available", out bonusData.Available);
+				voteBonus.GetValidEntry("end", out long end);
+				bonusData.End = end > 0 ? FromUnix(end) : DateTime.MinValue;
+				VoteBonusData = bonusData;
+			}
+			_FeaturedEntry = request.ResponseData.GetValidEntry("featured", out Dictionary<string, object> featured) ? new FeaturedEntry(featured) : null;
+
 			m_ContestGroups.Clear();
 			foreach (Dictionary<string, object> data in groups)
 			{
@@ -204,6 +254,118 @@ namespace GARRAREX.Fashion
 					return;
 				}
 				callback?.Invoke(false);
+			};
+		}
+
+		/// <summary>
+		/// Starts the countdown of the contest's submissions (they close when its voting starts):
+		/// OnTimerTick hears thirty and five minutes before, and the close. A countdown already
+		/// running is replaced.
+		/// </summary>
+		public void BeginContestTimeout(Contest contest)
+		{
+			StopContestTimeout();
+			m_ContestTimeout = StartCoroutine(ContestTimeout(contest.VoteDate));
+		}
+
+		public void StopContestTimeout()
+		{
+			if (m_ContestTimeout != null)
+			{
+				StopCoroutine(m_ContestTimeout);
+				m_ContestTimeout = null;
+			}
+		}
+
+		private System.Collections.IEnumerator ContestTimeout(EventDate voteDate)
+		{
+			State_CompetitionDressing.TimerState told = State_CompetitionDressing.TimerState.None;
+			while (true)
+			{
+				TimeSpan left = voteDate.Upcoming() ? voteDate.TimeLeft() : TimeSpan.Zero;
+				State_CompetitionDressing.TimerState state = left <= TimeSpan.Zero ? State_CompetitionDressing.TimerState.Finished
+					: left.TotalMinutes <= 5 ? State_CompetitionDressing.TimerState.FiveMinutes
+					: left.TotalMinutes <= 30 ? State_CompetitionDressing.TimerState.ThirtyMinutes
+					: State_CompetitionDressing.TimerState.None;
+				if (state != told)
+				{
+					told = state;
+					OnTimerTick?.Invoke(state);
+				}
+				if (state == State_CompetitionDressing.TimerState.Finished)
+				{
+					m_ContestTimeout = null;
+					yield break;
+				}
+				yield return new WaitForSeconds(1f);
+			}
+		}
+
+		/// <summary>
+		/// Has the server check an outfit for a contest ("valid", the "invalid_items", the
+		/// "failures" and each requirement's "satisfied"), updates the contest's requirements and
+		/// tells the callback whether the outfit may enter, which items may not and why.
+		/// </summary>
+		public IWebRequest ValidatePrerequisites(int contestId, List<string> items, Action<bool, string[], List<FailedRequirements>> callback)
+		{
+			IWebRequest request = WebServices.FashionContestValidate(contestId, items);
+			request.OnFinished = finished =>
+			{
+				if (finished.ResponseStatus != eResponseStatus.Successful)
+				{
+					callback?.Invoke(false, null, null);
+					return;
+				}
+
+				Contest contest = null;
+				foreach (ContestGroup group in m_ContestGroups)
+				{
+					contest = contest ?? group.ContestList.Find(c => c.ContestID == contestId);
+				}
+				if (contest != null && finished.ResponseData.GetValidEntry("requirements", out Dictionary<string, object>[] requirements))
+				{
+					foreach (Dictionary<string, object> requirement in requirements)
+					{
+						requirement.GetValidEntry("id", out string id);
+						ContestPrerequisite prerequisite = contest.RequirementList.Find(r => r.ID == id);
+						if (prerequisite != null)
+						{
+							requirement.GetValidEntry("satisfied", out prerequisite.Satisfied);
+						}
+					}
+				}
+
+				finished.ResponseData.GetValidEntry("valid", out bool valid);
+				finished.ResponseData.GetValidEntry("invalid_items", out string[] invalidItems);
+				List<FailedRequirements> failures = null;
+				if (finished.ResponseData.GetValidEntry("failures", out Dictionary<string, object>[] failureData))
+				{
+					failures = new List<FailedRequirements>();
+					foreach (Dictionary<string, object> failure in failureData)
+					{
+						failures.Add(new FailedRequirements(failure));
+					}
+				}
+				callback?.Invoke(valid, invalidItems, failures);
+			};
+			return request;
+		}
+
+		/// <summary>
+		/// Claims a fashion reward sent by mail (its signature vouches for it); the balances and
+		/// fashion XP are fetched again once it is given.
+		/// </summary>
+		public static void RedeemFashionReward(GameReward reward)
+		{
+			WebServices.FashionRewardRedeem(reward.Signature).OnFinished = request =>
+			{
+				if (request.ResponseStatus != eResponseStatus.Successful)
+				{
+					LogService.LogError("FashionManager failed to redeem reward: " + request.ExtractResponseErrors());
+					return;
+				}
+				Services.User.UpdateInventoryItems(request.ResponseData);
+				Services.FashionManager.RegisterXP();
 			};
 		}
 
