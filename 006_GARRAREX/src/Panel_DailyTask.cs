@@ -56,6 +56,17 @@ public class Panel_DailyTask : Panel
         m_Scroller.CellHandling = CellHandling;
     }
 
+    /// <summary>
+    /// Fades the task list to the alpha (0 hides it while the tasks are fetched again, 1 shows it)
+    /// and calls onComplete when done. The list takes no touches while faded out.
+    /// </summary>
+    public void FadeScroller(float alpha, Action onComplete = null)
+    {
+        m_ScrollFader.DOKill();
+        m_ScrollFader.blocksRaycasts = alpha > 0f;
+        m_ScrollFader.DOFade(alpha, 0.25f).OnComplete(() => onComplete.AttemptInvoke());
+    }
+
     public void Reload(List<iEnhancedScrollerCellInformation> data)
     {
         m_Scroller.ScrollData<GARRAREXSingleScrollData>().AddCellInformation(data);

@@ -84,6 +84,33 @@ namespace GARRAREX.Utils.Extensions
             return lDictionary.GetValidEntry(lKey, out lValue, lDefault);
         }
 
+        /// <summary>
+        /// A Color from a hex text ("#RRGGBB" or "#RRGGBBAA"); lValue is left as it was when the
+        /// entry is missing or not a colour.
+        /// </summary>
+        public static bool GetValidColor(this IDictionary<string, object> lDictionary, string lKey, ref Color lValue)
+        {
+            if (!lDictionary.GetValidEntry(lKey, out Color lRead))
+            {
+                return false;
+            }
+            lValue = lRead;
+            return true;
+        }
+
+        /// <summary>
+        /// A Vector4 from [x, y, z, w] or {x, y, z, w}; lValue is left as it was otherwise.
+        /// </summary>
+        public static bool GetValidVector4(this IDictionary<string, object> lDictionary, string lKey, ref Vector4 lValue)
+        {
+            if (lDictionary == null || !lDictionary.TryGetValue(lKey, out object lEntry) || lEntry == null || !TryReadFloats(lEntry, 4, out float[] lFloats))
+            {
+                return false;
+            }
+            lValue = new Vector4(lFloats[0], lFloats[1], lFloats[2], lFloats[3]);
+            return true;
+        }
+
         public static bool GetValidFloatArray(this IDictionary<string, object> lDictionary, string lKey, out float[] lValue)
         {
             return lDictionary.GetValidEntry(lKey, out lValue);
@@ -225,12 +252,12 @@ namespace GARRAREX.Utils.Extensions
         }
 
         /// <summary>
-        /// The first lCount numbers of [x, y, z] or of {x, y, z}.
+        /// The first lCount numbers of [x, y, z, w] or of {x, y, z, w}.
         /// </summary>
         private static bool TryReadFloats(object lEntry, int lCount, out float[] lFloats)
         {
             lFloats = new float[lCount];
-            string[] lNames = { "x", "y", "z" };
+            string[] lNames = { "x", "y", "z", "w" };
             var lDictionary = lEntry as IDictionary<string, object>;
             var lList = lDictionary == null ? lEntry as IList : null;
             if (lDictionary == null && (lList == null || lList.Count < lCount))

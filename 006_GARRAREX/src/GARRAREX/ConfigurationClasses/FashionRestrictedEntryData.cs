@@ -9,7 +9,8 @@ namespace GARRAREX.ConfigurationClasses
 	/// The "FashionContest" configuration: the outfit each gender starts a contest in (slot to
 	/// item, "female_default_setup" and "male_default_setup") and the rules an outfit of a contest
 	/// that does not allow unclothed avatars must meet ("outfit_rules"), and the fashion level each
-	/// contest tier opens at ("tier_locks": tier name to { "fashion_level" }).
+	/// contest tier opens at ("tier_locks": tier name to { "fashion_level" }). With
+	/// "alternative_vote", voting shows no winner: the pick is always celebrated.
 	/// </summary>
 	public class FashionRestrictedEntryData
 	{
@@ -17,11 +18,13 @@ namespace GARRAREX.ConfigurationClasses
 		public Dictionary<string, string> MaleDefaultSetup = new Dictionary<string, string>();
 		public FashionBasicOutfitRules OutfitRules = new FashionBasicOutfitRules();
 		public Dictionary<eContestLevel, FashionTierLocking> TierLocks = new Dictionary<eContestLevel, FashionTierLocking>();
+		public bool AlternativeVote;
 
 		public void Deserialise(Dictionary<string, object> data)
 		{
 			FemaleDefaultSetup = ReadSetup(data, "female_default_setup");
 			MaleDefaultSetup = ReadSetup(data, "male_default_setup");
+			data.GetValidEntry("alternative_vote", out AlternativeVote);
 			OutfitRules = new FashionBasicOutfitRules();
 			if (data.GetValidEntry("outfit_rules", out Dictionary<string, object> rules))
 			{

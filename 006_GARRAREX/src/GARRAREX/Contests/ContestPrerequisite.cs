@@ -5,13 +5,16 @@ namespace GARRAREX.Contests
 {
 	/// <summary>
 	/// One rule an outfit must meet to enter a contest ("id", "title" and "description" as
-	/// localisation keys). Satisfied follows the server's last validation of the outfit.
+	/// localisation keys), and the item picker that shows what meets it ("item_picker", as
+	/// "category|Tops/brand|Name/item|a,b/tag|t1,t2"). Satisfied follows the server's last
+	/// validation of the outfit.
 	/// </summary>
 	public class ContestPrerequisite
 	{
 		public string ID;
 		public string Title;
 		public string Description;
+		public string ItemPicker;
 		public bool Satisfied;
 
 		public ContestPrerequisite(Dictionary<string, object> data)
@@ -19,6 +22,7 @@ namespace GARRAREX.Contests
 			data.GetValidEntry("id", out ID);
 			data.GetValidEntry("title", out Title);
 			data.GetValidEntry("description", out Description);
+			data.GetValidEntry("item_picker", out ItemPicker, string.Empty);
 			data.GetValidEntry("satisfied", out Satisfied);
 		}
 	}

@@ -8,7 +8,6 @@ namespace GARRAREX.UI
     using TMPro;
     using UnityEngine;
     using UnityEngine.UI;
-    using Components = GARRAREX.UI.Components;
     using Object = UnityEngine.Object;
 
     public class Panel_Tutorial : GARRAREX.UI.Panels.Panel

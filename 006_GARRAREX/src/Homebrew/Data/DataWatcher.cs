@@ -105,12 +105,12 @@ namespace Homebrew.Data
         }
 
         /// <summary>
-        /// Only AttributeType.Data bindings are looked up; bindings of any other type are ignored.
+        /// Only AttributeType.Bucket bindings are looked up; bindings of any other type are ignored.
         /// List.Remove drops only the first equal entry, and an emptied list stays under its path.
         /// </summary>
         public void RemoveAttributeBinding(AttributeBinding attributeBinding)
         {
-            if (attributeBinding.Type == AttributeType.Data)
+            if (attributeBinding.Type == AttributeType.Bucket)
             {
                 string dataPath = attributeBinding.DataPath;
                 if (_dataPathAttributeBindings.TryGetValue(dataPath, out List<AttributeBinding> attributeBindings))

@@ -109,7 +109,7 @@ namespace Homebrew.Responses
 			{
 				NotifyServer = error != null,
 				Error = error,
-				Action = conditionsResult == _isContinue ? ResponseAction.Default : ResponseAction.Stop
+				Action = conditionsResult == _isContinue ? ResponseAction.Continue : ResponseAction.Abort
 			};
 		}
 	}

@@ -40,7 +40,7 @@ namespace Homebrew.Responses
                 {
                     // Only the panel id is applied here. The element id, index and payload differ
                     // per call and are applied in Execute.
-                    var dataPath = Utils.CleanDataPath(key, dataPathPanelID: panelID);
+                    var dataPath = Utils.CleanDataPath(key, panelID: panelID);
                     _dataPaths.Add(dataPath);
                 }
                 else

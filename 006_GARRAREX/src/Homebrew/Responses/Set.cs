@@ -47,7 +47,7 @@ namespace Homebrew.Responses
                 int b = a + 1;
 
                 _valid = Utils.ValidDataPath(args[a]);
-                var dataPath = _valid ? Utils.CleanDataPath(args[a], dataPathPanelID: panelID) : null;
+                var dataPath = _valid ? Utils.CleanDataPath(args[a], panelID: panelID) : null;
                 // A value starting with "{" is kept as raw text and looked up in the payload at
                 // Execute. Every other value is converted once, here.
                 var path = args[b].StartsWith("{")

@@ -31,7 +31,7 @@ namespace Homebrew.Responses
             // be odd and at least 3. For example, set_array(items,selected,false) has 3 arguments.
             if (_response.StartsWith("set_array") && args.Length > 2 && args.Length % 2 == 1 && Utils.ValidDataPath(args[0]))
             {
-                _sourceDataPath = Utils.CleanDataPath(args[0], dataPathPanelID: _panelID);
+                _sourceDataPath = Utils.CleanDataPath(args[0], panelID: _panelID);
                 for (var a = 1; a < args.Length; a += 2)
                 {
                     // Values are converted once, at construction. A repeated key throws from

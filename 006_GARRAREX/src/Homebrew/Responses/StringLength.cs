@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Cysharp.Text;
 using Homebrew.Core;
 using Homebrew.Data;
+using GARRAREX;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 

@@ -3,6 +3,7 @@ using Cysharp.Text;
 using Homebrew.Core;
 using Homebrew.Data;
 using Homebrew.Panels;
+using GARRAREX;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 

@@ -138,9 +138,9 @@ namespace GARRAREX.Reward.Wheel
 
 		public void SetConfig(eScope scope, Setup config)
 		{
-			// A setup of type none is merged with the bundled dummy wheel config before it is
+			// A setup of type Dummy is merged with the bundled dummy wheel config before it is
 			// stored. Storing replaces any setup already held for the scope.
-			if (config.Type == Setup.eWheelType.none)
+			if (config.Type == Setup.eWheelType.Dummy)
 			{
 				var dummyConfig = LoadDummyData();
 				config.MergeConfigs(dummyConfig);

@@ -9,13 +9,14 @@ namespace GARRAREX.Reward.Wheel
 	/// <summary>
 	/// One reward wheel as the server describes it for a scope: how it is paid for (free, an advert,
 	/// coins), its segments, texts and colours, when it may be spun again, and the bonus of the last
-	/// spin. A wheel of type none carries only its timing; the bundled dummy wheel fills in the rest.
+	/// spin. A wheel of type Dummy (the server's "none", shown waiting with its values hidden)
+	/// carries only its timing; the bundled dummy wheel fills in the rest.
 	/// </summary>
 	public class Setup
 	{
 		public enum eWheelType
 		{
-			none,
+			Dummy,
 			Free,
 			Advert,
 			Coins,
@@ -67,7 +68,7 @@ namespace GARRAREX.Reward.Wheel
 				return;
 			}
 
-			Type = data.GetValidEntry("type", out string type) && Enum.TryParse(type, true, out eWheelType wheelType) ? wheelType : eWheelType.none;
+			Type = data.GetValidEntry("type", out string type) && Enum.TryParse(type, true, out eWheelType wheelType) ? wheelType : eWheelType.Dummy;
 			if (data.GetValidEntry("expiration", out long expiration) && expiration > 0)
 			{
 				Expiration = DateTimeOffset.FromUnixTimeSeconds(expiration).UtcDateTime;
@@ -140,7 +141,7 @@ namespace GARRAREX.Reward.Wheel
 		/// </summary>
 		public bool ClaimReward(Action<eConfigResponseState> callback)
 		{
-			if (!HasSetup || Type == eWheelType.none)
+			if (!HasSetup || Type == eWheelType.Dummy)
 			{
 				return false;
 			}

@@ -2,6 +2,7 @@ using DG.Tweening;
 using GARRAREX.Telemetry;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
+using SRF;
 using System;
 using System.Collections;
 using TMPro;
