@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GARRAREX.Reward.Wheel;
 using GARRAREX.Utils.Extensions;
 
 namespace GARRAREX.Contests

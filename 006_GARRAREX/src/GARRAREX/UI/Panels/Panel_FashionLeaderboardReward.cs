@@ -4,7 +4,6 @@ using Brivator;
 using GARRAREX.Contests;
 using GARRAREX.Fashion;
 using GARRAREX.UI.Components;
-using GARRAREX.Reward.Wheel;
 using GARRAREX.Utils.Extensions;
 using System.Collections;
 using System.Collections.Generic;
