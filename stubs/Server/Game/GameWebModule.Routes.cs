@@ -249,6 +249,8 @@ namespace StubServer.Game
             RegisterSocialRoutes();
             RegisterProgressRoutes();
             RegisterPetkinRoutes();
+            RegisterChallengeRoutes();
+            RegisterFashionRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Pushes one or more panels onto the panel stack. Every panel goes into the data bucket of the
     /// panel that owns this response.
@@ -47,7 +48,7 @@ namespace Homebrew.Responses
                     // than once at construction.
                     var newPanelID = Homebrew.Core.Utils.PrepareDataPath(id, payload);
                     var newPanelRef = Utils.CreatePanelRef(_bucketName, newPanelID);
-                    if (HomebrewManager.PushPanelStack(newPanelRef))
+                    if (GARRAREX.Services.UIManager.HomebrewManager.PushPanelStack(newPanelRef))
                     {
                         LogService.Log(ZString.Format("Homebrew response push panel '{0}' by element '{1}'",
                             newPanelID, elementID));

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Writes one or more path/value pairs into the data bucket of the owning panel.
     /// </summary>
@@ -46,7 +47,7 @@ namespace Homebrew.Responses
                 int b = a + 1;
 
                 _valid = Homebrew.Core.Utils.ValidDataPath(args[a]);
-                var dataPath = _valid ? Homebrew.Core.Utils.CleanDataPath(args[a], dataPathPanelID: panelID) : null;
+                var dataPath = _valid ? Homebrew.Core.Utils.CleanDataPath(args[a], panelID: panelID) : null;
                 // A value starting with "{" is kept as raw text and looked up in the payload at
                 // Execute. Every other value is converted once, here.
                 var path = args[b].StartsWith("{")
@@ -72,7 +73,7 @@ namespace Homebrew.Responses
             string error = null;
             if (_valid)
             {
-                DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
                 if (bucket == null)
                 {
                     error = ZString.Format("Homebrew response couldn't perform set response by element '{0}' as panel data bucket '{1}' was not found", elementID, _bucketName);
