@@ -23,6 +23,19 @@ public class UnityEventTracker<TEvent> where TEvent : UnityEvent
 		m_Calls.Add(call);
 	}
 
+	/// <summary>
+	/// With unique, a call already listening is removed first, so it is never added twice.
+	/// </summary>
+	public void AddListener(UnityAction call, bool unique)
+	{
+		if (unique)
+		{
+			Event.RemoveListener(call);
+		}
+
+		Event.AddListener(call);
+	}
+
 	public void RemoveListener(UnityAction call)
 	{
 		Event.RemoveListener(call);
@@ -73,6 +86,19 @@ public class UnityEventTracker<TEvent, T> where TEvent : UnityEvent<T>
 	{
 		Event.AddListener(call);
 		m_Calls.Add(call);
+	}
+
+	/// <summary>
+	/// With unique, a call already listening is removed first, so it is never added twice.
+	/// </summary>
+	public void AddListener(UnityAction<T> call, bool unique)
+	{
+		if (unique)
+		{
+			Event.RemoveListener(call);
+		}
+
+		Event.AddListener(call);
 	}
 
 	public void RemoveListener(UnityAction<T> call)

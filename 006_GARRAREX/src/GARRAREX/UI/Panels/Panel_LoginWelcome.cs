@@ -1,4 +1,3 @@
-using Attributes;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using GARRAREX.Async;
