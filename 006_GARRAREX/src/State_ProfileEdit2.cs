@@ -1069,7 +1069,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 	#region Update Central Values
 	private void OnProfilePicturePressed()
 	{
-		if (AutoPortraitTaker.LastPhotoId == User.CurrentConfig.RootId)
+		if (GARRAREX.AutoPortraitTaker.LastPhotoId == User.CurrentConfig.RootId)
 		{
 			PopupData message = PopupDataFactory.GetMessage(
 			PopupDataFactory.eButtonType.Continue,
@@ -1103,7 +1103,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 		UIManager.PushSpinner(m_Panel.gameObject, "", null);
 		Services.SFXManager.PlaySound(SFXManager.eButtonType.CameraShutter, 1f, 1f);
 
-		if (Services.Main.AppState != Main.eAppState.Frontend)
+		if (Services.Main.AppState != GARRAREX.Main.eAppState.Frontend)
 		{
 			Services.NodeManager.HideNodes(false);
 			Services.NodeManager.SetAllNodesActive(false);
@@ -1121,11 +1121,11 @@ public class State_ProfileEdit2 : StateWithStateMachine
 		if (newPortrait != null)
 		{
 			m_PictureChanged = true;
-			AutoPortraitTaker.LastPhotoId = User.CurrentConfig.RootId;
+			GARRAREX.AutoPortraitTaker.LastPhotoId = User.CurrentConfig.RootId;
 			m_Panel.LoadProfilePicture(User.CleanSouqaID);
 		}
 
-		if (Services.Main.AppState != Main.eAppState.Frontend)
+		if (Services.Main.AppState != GARRAREX.Main.eAppState.Frontend)
 		{
 			Services.NodeManager.HideNodes(!LifeSettings.ShowSeatingNodes);
 			Services.NodeManager.SetAllNodesActive(true);
@@ -1160,8 +1160,8 @@ public class State_ProfileEdit2 : StateWithStateMachine
 			                        m_Panel,
 			                        item.Name,
 			                        item.Description,
-			                        actionTxt: action,
-			                        actionCallback: item.DeepLink
+			                        buttonLabel: action,
+			                        deepLink: item.DeepLink
 			                       );
 		}
 	}

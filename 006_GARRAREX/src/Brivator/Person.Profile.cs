@@ -101,11 +101,38 @@ namespace Brivator
 		{
 			public override string WidgetName => "details";
 
-			public eMood Mood { get; set; } = eMood.Neutral;
-			public eFaveMusic FaveMusic { get; set; }
-			public eFaveFilm FaveFilm { get; set; }
-			public eFaveFashion FaveFashion { get; set; }
-			public eFaveHobby FaveHobby { get; set; }
+			private eMood m_Mood = eMood.Neutral;
+			private eFaveMusic m_FaveMusic;
+			private eFaveFilm m_FaveFilm;
+			private eFaveFashion m_FaveFashion;
+			private eFaveHobby m_FaveHobby;
+			private bool m_Changed;
+
+			public eMood Mood { get => m_Mood; set => Change(ref m_Mood, value); }
+			public eFaveMusic FaveMusic { get => m_FaveMusic; set => Change(ref m_FaveMusic, value); }
+			public eFaveFilm FaveFilm { get => m_FaveFilm; set => Change(ref m_FaveFilm, value); }
+			public eFaveFashion FaveFashion { get => m_FaveFashion; set => Change(ref m_FaveFashion, value); }
+			public eFaveHobby FaveHobby { get => m_FaveHobby; set => Change(ref m_FaveHobby, value); }
+
+			private void Change<T>(ref T field, T value) where T : struct, Enum
+			{
+				if (!field.Equals(value))
+				{
+					field = value;
+					m_Changed = true;
+				}
+			}
+
+			/// <summary>
+			/// True when the player changed a detail since the last call (the edit screen then
+			/// refreshes the profile); the changes are taken as applied.
+			/// </summary>
+			public bool ApplyChanges()
+			{
+				bool changed = m_Changed;
+				m_Changed = false;
+				return changed;
+			}
 			/// <summary>Unix seconds of the last time the e-mail verification prompt showed.</summary>
 			public long EmailVerificationUILastShownTimestamp { get; set; }
 
@@ -115,11 +142,11 @@ namespace Brivator
 				{
 					return;
 				}
-				Mood = Read("mood", Mood);
-				FaveMusic = Read("favourite_music", FaveMusic);
-				FaveFilm = Read("favourite_film", FaveFilm);
-				FaveFashion = Read("favourite_fashion", FaveFashion);
-				FaveHobby = Read("favourite_hobby", FaveHobby);
+				m_Mood = Read("mood", m_Mood);
+				m_FaveMusic = Read("favourite_music", m_FaveMusic);
+				m_FaveFilm = Read("favourite_film", m_FaveFilm);
+				m_FaveFashion = Read("favourite_fashion", m_FaveFashion);
+				m_FaveHobby = Read("favourite_hobby", m_FaveHobby);
 				data.GetValidEntry("email_verification_ui_shown", out long shown, EmailVerificationUILastShownTimestamp);
 				EmailVerificationUILastShownTimestamp = shown;
 				Loaded = true;

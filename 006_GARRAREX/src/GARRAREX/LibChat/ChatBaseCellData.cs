@@ -11,5 +11,19 @@ namespace GARRAREX.LibChat
         {
             Tsn = tsn;
         }
+
+        /// <summary>
+        /// The cell showing this data was pressed; data with a press action overrides it.
+        /// </summary>
+        public virtual void TriggerPress()
+        {
+        }
+
+        /// <summary>
+        /// The cell showing this data was pressed twice.
+        /// </summary>
+        public virtual void TriggerDoublePress()
+        {
+        }
     }
 }

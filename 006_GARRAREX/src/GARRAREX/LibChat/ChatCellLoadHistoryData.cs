@@ -14,7 +14,7 @@ namespace GARRAREX.LibChat
         public Action<long> OnLoadHistory { get; set; }
         public long LoadTsn { get; set; }
             
-        public ChatCellLoadHistoryData(string id, long tsn) : base(id, CellHeight, CellId, tsn)
+        public ChatCellLoadHistoryData(string id, long tsn = 0) : base(id, CellHeight, CellId, tsn)
         {}
     }
 }

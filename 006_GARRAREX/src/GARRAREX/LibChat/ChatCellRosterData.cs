@@ -21,8 +21,8 @@ namespace GARRAREX.LibChat
 
         public ChatMember Member { get; }
         public ChatMember AdminWhoAddedTheUser { get; }
-        public API.AuthLevel From { get; }
-        public API.AuthLevel To { get; }
+        public global::LibChat.API.AuthLevel From { get; }
+        public global::LibChat.API.AuthLevel To { get; }
         
         /// <summary>
         /// Leaves AdminWhoAddedTheUser null and From and To at their defaults.
@@ -52,7 +52,7 @@ namespace GARRAREX.LibChat
         /// overload that needs no defaulted parameters. Pass from or to explicitly to reach this
         /// one.
         /// </summary>
-        public ChatCellRosterData(string id, long tsn, float cellHeight, ChatMember user, RosterChangeType rosterChangeType, float chatWidth, API.AuthLevel from = default(API.AuthLevel), API.AuthLevel to = default(API.AuthLevel))
+        public ChatCellRosterData(string id, long tsn, float cellHeight, ChatMember user, RosterChangeType rosterChangeType, float chatWidth, global::LibChat.API.AuthLevel from = default(global::LibChat.API.AuthLevel), global::LibChat.API.AuthLevel to = default(global::LibChat.API.AuthLevel))
             : base(id, cellHeight, CellId, tsn)
         {
             Member = user;
