@@ -1,6 +1,5 @@
 using GARRAREX;
 using static GARRAREX.Services;
-using GARRAREX.Social;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
@@ -11,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using GARRAREX.UI.Data;
 using UnityEngine;
+using GARRAREX.UI.Emoji;
 
 /// <summary>
 /// Static friend actions used by several panels. Most start a spinner and hand the callback to

@@ -6,6 +6,7 @@ using GARRAREX;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Handles "bind(path, key, ...)", which binds each key to a data path on the loaded panel.
     /// </summary>
@@ -56,7 +57,7 @@ namespace Homebrew.Responses
 
             if (_valid)
             {
-                Panel_HomebrewMiniGame panel = HomebrewManager.GetLoadedPanel(_panelRef);
+                Panel_HomebrewMiniGame panel = GARRAREX.Services.UIManager.HomebrewManager.GetLoadedPanel(_panelRef);
 
                 if (panel == null)
                 {

@@ -8,6 +8,7 @@ using static GARRAREX.Services;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Sends an analytics event named by the first argument; the remaining arguments are key/value
     /// pairs whose values are literals or bucket data paths.
@@ -50,7 +51,7 @@ namespace Homebrew.Responses
 
             if (_valid)
             {
-                DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 
                 if (bucket == null)
                 {

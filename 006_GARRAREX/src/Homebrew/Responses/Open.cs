@@ -5,6 +5,7 @@ using Homebrew.Core;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Opens panels in the owning panel's bucket, one per argument.
     /// </summary>
@@ -38,7 +39,7 @@ namespace Homebrew.Responses
                     // Each ID is prepared against the payload at run time before the panel ref is
                     // built.
                     string panelIDToOpen = Homebrew.Core.Utils.PrepareDataPath(panelID, payload);
-                    if(HomebrewManager.OpenPanel(Utils.CreatePanelRef(_bucketName, panelIDToOpen)))
+                    if(GARRAREX.Services.UIManager.HomebrewManager.OpenPanel(Homebrew.Core.Utils.CreatePanelRef(_bucketName, panelIDToOpen)))
                     {
                         LogService.Log(ZString.Format("Homebrew response opened panel '{0}' by element '{1}'", panelID, elementID));
                     }

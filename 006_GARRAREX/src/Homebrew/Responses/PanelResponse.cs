@@ -8,6 +8,7 @@ using Homebrew.Panels;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Runs response chains: parses response text into IPanelResponse objects, expands named
     /// response lists and reports the outcome.
@@ -70,7 +71,7 @@ namespace Homebrew.Responses
 
             // Looked up once; only prefixed responses use it, to read the panel's stored response
             // lists.
-            Panel_HomebrewMiniGame panel = HomebrewManager.GetLoadedPanel(panelRef);
+            Panel_HomebrewMiniGame panel = GARRAREX.Services.UIManager.HomebrewManager.GetLoadedPanel(panelRef);
             ResponseAction responseAction = ResponseAction.Continue;
             foreach (string response in responses)
             {

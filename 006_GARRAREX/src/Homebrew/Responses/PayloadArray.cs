@@ -6,6 +6,7 @@ using Homebrew.Data;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Puts what ArrayFetch returns for a bucket array and the given field keys into the payload.
     /// </summary>
@@ -49,7 +50,7 @@ namespace Homebrew.Responses
 
             if (_valid)
             {
-                DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 
                 if (bucket == null)
                 {

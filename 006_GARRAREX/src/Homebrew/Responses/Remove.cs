@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Deletes entries from the data bucket of the owning panel, one for each listed data path.
     /// </summary>
@@ -39,7 +40,7 @@ namespace Homebrew.Responses
                 {
                     // Only the panel id is applied here. The element id, index and payload differ
                     // per call and are applied in Execute.
-                    var dataPath = Homebrew.Core.Utils.CleanDataPath(key, dataPathPanelID: panelID);
+                    var dataPath = Homebrew.Core.Utils.CleanDataPath(key, panelID: panelID);
                     _dataPaths.Add(dataPath);
                 }
                 else
@@ -54,7 +55,7 @@ namespace Homebrew.Responses
             string error = null;
             if (_valid)
             {
-                DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
                 if (bucket == null)
                 {
                     error = ZString.Format("Homebrew response couldn't perform remove response by element '{0}' as panel data bucket '{1}' was not found", elementID, _bucketName);

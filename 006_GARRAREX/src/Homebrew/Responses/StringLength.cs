@@ -2,11 +2,13 @@ using System.Collections.Generic;
 using Cysharp.Text;
 using Homebrew.Core;
 using Homebrew.Data;
+using GARRAREX;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Stores the length of the text at one panel data path into another path in the same panel's
     /// data bucket.

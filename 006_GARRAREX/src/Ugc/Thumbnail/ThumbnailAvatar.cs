@@ -2,10 +2,10 @@ using Cysharp.Threading.Tasks;
 using Inventory.Interfaces;
 using Brivator;
 using GARRAREX.Containers;
-using GARRAREX.GameFeatures.Shop;
 using Ugc.Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using GARRAREX.Utils.Extensions;
 
 namespace Ugc.Thumbnail
 {

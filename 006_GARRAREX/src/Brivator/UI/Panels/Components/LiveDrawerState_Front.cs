@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.LifeApplet.QualityOfLifeSuite;
 using Assets.Scripts;
-using Assets.Scripts.Async;
 using Assets.Scripts.UI;
-using Norravik.UIHelpers;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using DeepLinking.Routing;
@@ -22,7 +19,6 @@ using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using GARRAREX.WebService.Data;
-using GARRAREX.WebService.WebRequestData;
 using static GARRAREX.Main;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -353,7 +349,7 @@ namespace Brivator.UI.Panels.Components
 
 			if (Ref.UIInteractionHUD.Exists)
 			{
-				UIInteractionHUD.UpdateLiveDrawerFront();
+				Services.UIInteractionHUD.UpdateLiveDrawerFront();
 			}
 
 			if (Services.LifeClient.LiveAvatar != null && Services.LifeClient.LiveAvatar.Avakin != null)
@@ -554,9 +550,9 @@ namespace Brivator.UI.Panels.Components
 			// Edit mode is refused while blending is enabled; the press only logs an error.
 			if (!LifeClient.BlendEnabled)
 			{
-				UILiveHUD.Display(false);
-				ContextInteractionManager.ForceMinimise();
-				UILiveHUD.DisplayNullIndicator(false);
+				Services.UILiveHUD.Display(false);
+				Services.ContextInteractionManager.ForceMinimise();
+				Services.UILiveHUD.DisplayNullIndicator(false);
 				Services.Main.TransitionToEditMode();
 			}
 			else
@@ -570,7 +566,7 @@ namespace Brivator.UI.Panels.Components
 			// Presses inside the dressing room are ignored.
 			if (!PlayerLocationHandler.IsInDressingRoom())
 			{
-				ContextInteractionManager.ForceMinimise();
+				Services.ContextInteractionManager.ForceMinimise();
 				Services.GameStateManager.Push<State_PhotoMode>();
 
 				if (Ref.AvaBeatsManager.Exists)
@@ -648,7 +644,8 @@ namespace Brivator.UI.Panels.Components
 					}
 				}
 
-				var popup = PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.Confirm, null, Localisation.GetText(error), null, null, true).SetSizeToSmall();
+				var popup = PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.Confirm, null, Localisation.GetText(error), null, null, true);
+				popup.SetSizeToSmall();
 				popup.VisualStyle = PopupData.Style.eTheme.White;
 				popup.TopData = null;
 				popup.AutoDismiss = true;

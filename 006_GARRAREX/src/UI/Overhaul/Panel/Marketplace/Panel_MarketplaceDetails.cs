@@ -12,7 +12,6 @@ using GARRAREX.Utils.Extensions;
 using LockwoodAssets;
 using UnityEngine;
 using UnityEngine.UI;
-using Util;
 
 namespace UI.Overhaul.Panel.Marketplace
 {
@@ -20,7 +19,7 @@ namespace UI.Overhaul.Panel.Marketplace
     /// Shows one marketplace listing: its name, date, description, colours, style, owner, price,
     /// gender and category icons, and thumbnail.
     /// </summary>
-    public class Panel_MarketplaceDetails : Panel
+    public class Panel_MarketplaceDetails : GARRAREX.UI.Panels.Panel
     {
         #region fields -- view --
 
