@@ -5,6 +5,7 @@ using Cysharp.Threading.Tasks;
 using Cysharp.Text;
 using DeepLinking;
 using static GARRAREX.ApplicationBackHandler;
+using GARRAREX;
 using GARRAREX.WebService;
 using UnityEngine;
 

@@ -20,8 +20,6 @@ namespace Brivator
 		/// <summary>Saved looks: outfits that belong to no avatar.</summary>
 		public List<OutfitConfig> LookConfigs { get; } = new List<OutfitConfig>();
 
-		public ConfigHolder CurrentConfig { get; private set; }
-
 		public int AvakinCount => Configs.Count;
 
 		public ShopItem.eGender CurrentConfigGender => CurrentConfig?.Config != null && CurrentConfig.Config.IsFemale ? ShopItem.eGender.FEMALE : ShopItem.eGender.MALE;

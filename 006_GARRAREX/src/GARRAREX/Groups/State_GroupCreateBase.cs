@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ConfigurationClasses.Model.Groups;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX.ConfigurationClasses;

@@ -1,4 +1,3 @@
-using ConfigurationClasses.Model.Groups;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
