@@ -21,6 +21,17 @@ namespace Brivator
 		{
 		}
 
+		/// <summary>The body's animations: its items whose bundle is an animation bundle.</summary>
+		public List<AnimationDetails> Animations
+		{
+			get
+			{
+				return Items.Where(details => details.HasItem && AnimationDetails.IsAnimationBundle(details.BundleName))
+					.Select(details => new AnimationDetails(details.SlotName) { ItemId = details.ItemId, BundleName = details.BundleName })
+					.ToList();
+			}
+		}
+
 		/// <summary>Root slots count as body items; every other slot belongs to the outfit.</summary>
 		public static bool ValidateRootSlot(string slot)
 		{
