@@ -14,7 +14,8 @@ namespace GARRAREX
             None,
             Active,
             Suspended,
-            Paused
+            Paused,
+            READY = Active
         }
 
         string m_Id;

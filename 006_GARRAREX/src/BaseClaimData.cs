@@ -69,4 +69,6 @@ public abstract class BaseClaimData
     public Shadow ShadowType { get; set; } = Shadow.None;
     public AudioClip AudioClip { get; set; }
     public bool AudioClipDestroyOnFinished { get; set; }
+    /// <summary>Set once the award panel has shown the reward (it no longer counts towards the amounts).</summary>
+    public bool Claimed { get; set; }
 }

@@ -71,7 +71,9 @@ public class SFXManager : MonoBehaviour
         DailyBonusSlide,
         DailyBonusBundle,
         DailyBonusSingle,
-        OnDemandOffers
+        OnDemandOffers,
+        Minimise,
+        Maximise
     }
     
     /// <summary>

@@ -65,6 +65,18 @@ namespace GARRAREX.Async
             Settle(eState.SUCCESS, null);
         }
 
+        /// <summary>Succeeds with a value of any type: a typed future takes it as its own (null as default).</summary>
+        public virtual void ResolveUntyped(object lValue)
+        {
+            Complete();
+        }
+
+        /// <summary>Blocks the calling thread until the future is settled (for one settled off this thread).</summary>
+        public void Wait()
+        {
+            System.Threading.SpinWait.SpinUntil(() => IsDone);
+        }
+
         public void Reject(Exception lException)
         {
             Settle(eState.FAILURE, lException);
@@ -154,6 +166,11 @@ namespace GARRAREX.Async
         public void Resolve(T lValue)
         {
             Settle(eState.SUCCESS, null, () => m_Value = lValue);
+        }
+
+        public override void ResolveUntyped(object lValue)
+        {
+            Resolve(lValue is T lTyped ? lTyped : default(T));
         }
 
         /// <summary>

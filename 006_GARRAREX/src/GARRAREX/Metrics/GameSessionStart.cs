@@ -18,7 +18,11 @@ namespace GARRAREX.Metrics
 			None = -1,
 			FreshInstall,
 			PreSession,
-			LastLogin
+			LastLogin,
+			/// <summary>A session of an account registered in it.</summary>
+			NewRegister,
+			UsePreId = PreSession,
+			RequestNewUserId = FreshInstall,
 		}
 
 		/// <summary>

@@ -10,7 +10,8 @@ namespace GARRAREX.Data.Resources
 		{
 			FULL,
 			HALF,
-			QUARTER
+			QUARTER,
+			HALF_SIZE = HALF,
 		}
 
 		public enum ColorRange

@@ -43,7 +43,7 @@ namespace GARRAREX.UI.Panels
             base.OnDestroy();
             
             // Deregistration only happens while the back handler still exists.
-            if (Services.ApplicationBackHandler.Exists)
+            if (Services.Ref.ApplicationBackHandler.Exists)
             {
                 Services.ApplicationBackHandler.DeregisterBackDelegate(gameObject, false);
             }

@@ -26,7 +26,7 @@ namespace GARRAREX.UI.Panels
         {
             base.OnDestroy();
             
-            if (Services.ApplicationBackHandler.Exists)
+            if (Services.Ref.ApplicationBackHandler.Exists)
             {
                 Services.ApplicationBackHandler.DeregisterBackDelegate(gameObject, false);
             }
