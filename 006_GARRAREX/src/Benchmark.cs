@@ -413,7 +413,7 @@ public partial class Benchmark : MonoBehaviour, IOnServiceRegistered
                 TutorialCardsData = new List<MiniGameTutorialCardUI.Settings>(),
                 ModelConfigID = "ChickenGameTutor",
                 ModelConfigType = ConfigData.eConfigType.Preset,
-                ModelMood = Person.eMood.Happy,
+                ModelMood = eMood.Happy,
                 ModelAnimationPath = "action_wave/wave_action"
             };
 

@@ -29,7 +29,7 @@ namespace Brivator
 
 			public override string WidgetName => "user_entries";
 
-			public Dictionary<string, UserEntryService.UserEntryFavourite> Favourites { get; } = new Dictionary<string, UserEntryService.UserEntryFavourite>();
+			public Dictionary<string, GARRAREX.UserEntryService.UserEntryFavourite> Favourites { get; } = new Dictionary<string, GARRAREX.UserEntryService.UserEntryFavourite>();
 
 			public List<ProfileStreamDetails> StreamDetails { get; private set; } = new List<ProfileStreamDetails>();
 
@@ -117,7 +117,7 @@ namespace Brivator
 						m_Entries[key] = entry;
 						if (entry.GetValidEntry("type", out string type) && entry.GetValidEntry("ids", out string[] ids))
 						{
-							Favourites[key] = new UserEntryService.UserEntryFavourite(type, ids);
+							Favourites[key] = new GARRAREX.UserEntryService.UserEntryFavourite(type, ids);
 						}
 					}
 				}
@@ -135,7 +135,7 @@ namespace Brivator
 			}
 
 			/// <summary>Puts a favourites list in place of the one under its key.</summary>
-			public void ReplaceFavourites(string key, UserEntryService.UserEntryFavourite favourites)
+			public void ReplaceFavourites(string key, GARRAREX.UserEntryService.UserEntryFavourite favourites)
 			{
 				Favourites[key] = favourites;
 				m_Entries[key] = new Dictionary<string, object> { { "type", favourites.Type }, { "ids", favourites.Ids } };
@@ -166,7 +166,7 @@ namespace Brivator
 				}
 				foreach (string key in m_Modified)
 				{
-					Services.UserEntry.Set(key, UserEntryService.Options.Default, new Dictionary<string, object>(Entry(key)));
+					Services.UserEntry.Set(key, GARRAREX.UserEntryService.Options.Default, new Dictionary<string, object>(Entry(key)));
 				}
 				m_Modified.Clear();
 				return true;

@@ -252,7 +252,7 @@ namespace GARRAREX
             else
             {
                 /* Second pick. Already picked this one. Lets just play another animation on this avakin. */
-                m_Panel.PlayNewAnimationWithMood(GetRandomAnimationForAvakin(m_SelectedAvakin), Person.eMood.Happy);
+                m_Panel.PlayNewAnimationWithMood(GetRandomAnimationForAvakin(m_SelectedAvakin), eMood.Happy);
             }
 
             // The editable avatar and the selection are updated on every path, including a repeat
