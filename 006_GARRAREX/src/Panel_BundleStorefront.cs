@@ -9,6 +9,7 @@ using GARRAREX.UI;
 
 using System;
 using System.Collections.Generic;
+using UINavigationAction = GARRAREX.UINavigationAction;
 
 public class Panel_BundleStorefront : Panel
 {

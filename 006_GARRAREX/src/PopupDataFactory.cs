@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GARRAREX;
 using GARRAREX.UI.Panels;
+using GARRAREX.Utils.Extensions;
 using static GARRAREX.Services;
 using UnityEngine;
 using Brivator;

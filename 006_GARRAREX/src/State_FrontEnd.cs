@@ -6,21 +6,18 @@ using Cysharp.Threading.Tasks;
 using static DeepLinking.Service;
 using FSG.iOSKeychain;
 using Brivator;
-using BrivaTor;
-using BrivaTor.GDPR;
-using BrivaTor.OnDemandAPI;
-using BrivaTor.UI;
-using BrivaTor.WebService;
+using Brivator.GDPR;
+using Brivator.UI;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Permission;
-using GARRAREX.RestrictedEntries;
+using static GARRAREX.RestrictedEntries;
 using static GARRAREX.Services;
 using GARRAREX.Tutorial;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using Brivator.Localisation;
+using static Brivator.Localisation;
 using SRF;
 using UnityEngine;
 using Random = System.Random;
@@ -385,13 +382,13 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		// While bonus data exists the item stays queued, so every pass offers the bonus whenever
 		// IsDailyBonusAvailable allows it.
-		if (Main.BonusData != null)
+		if (Services.Main.BonusData != null)
 		{
-			if (Main.IsDailyBonusAvailable())
+			if (Services.Main.IsDailyBonusAvailable())
 			{
 				bool waitForFinish = false;
 
-				Main.ShowDailyBonus(() =>
+				Services.Main.ShowDailyBonus(() =>
 				{
 					waitForFinish = true;
 				});
@@ -445,7 +442,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 				FeedManager.AutoDisplay = false;
 				if (!DeepLinkingService.DeepLinkURL.Contains("avakinlife://area/"))
 				{
-					Main.ExitLoading();
+					Services.Main.ExitLoading();
 				}
 				StopFrontendBlockingDeeplinks();
 			}
@@ -463,7 +460,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 			FrontendController.LoadScene((status) =>
 			{
-				Main.MovePlayerControllerToDressingRoom();
+				Services.Main.MovePlayerControllerToDressingRoom();
 			});
 		}
 
@@ -813,7 +810,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 	private IEnumerator ProcessSubscriptionCheck()
 	{
-		if (!SubscriptionSettings.Enabled)
+		if (!RestrictedEntries.SubscriptionSettings.Enabled)
 		{
 			m_FrontEndActionQueue.Remove(FrontEndActions.SubscriptionCheck);
 			yield break;
@@ -1083,9 +1080,9 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		// When the feed cannot be shown or loaded, MarketFeed is dropped and auto display is
 		// turned off, so later passes skip it.
-		if (CanShowMarketFeed() && FeedManager.CanLoad)
+		if (CanShowMarketFeed() && Services.FeedManager.CanLoad)
 		{
-			FeedManager.LoadConfiguration(Main.UserData).Forget();
+			Services.FeedManager.LoadConfiguration(Services.Main.UserData).Forget();
 		}
 		else
 		{
@@ -1111,7 +1108,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 		// A feed still loading at this point is not waited for. The item is removed and auto
 		// display turned off anyway.
-		if (FeedManager.Loaded == FeedManager.eLoaded.LOADED) 
+		if (Services.FeedManager.Loaded == FeedManager.eLoaded.LOADED) 
 		{
 			if(Services.GameStateManager.GetCurrentState<State_MarketFeed>() == null)
 			{
@@ -1290,7 +1287,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 	{
 		LogPopupHandler(FrontEndActions.ExitLoading, "Processed",  true);
 		yield return new WaitForSeconds(0);
-		if (!Services.GameStateManager.HasState<State_BeginTraveling>()) { Main.ExitLoading(); }
+		if (!Services.GameStateManager.HasState<State_BeginTraveling>()) { Services.Main.ExitLoading(); }
 	}
 
 	private void ProcessAutoProfileTaker()
@@ -1328,12 +1325,12 @@ public class State_FrontEnd : GameStateWithStateMachine
 	{
 		m_FrontEndActionQueue.Remove(FrontEndActions.PasswordReset);
 
-		var settings = Main.Settings();
+		var settings = Services.Main.Settings();
 
 		if (settings != null && settings.Count > 0 && settings.GetValidEntry("password_updated", out bool passwordSuccess, false) && passwordSuccess)
 		{
 			// The flag is cleared before the NUX opens, so the notice appears only once.
-			Main.SaveSettingsData("password_updated", null);
+			Services.Main.SaveSettingsData("password_updated", null);
 			Services.NUXManager.OpenNUX("PasswordResetSignIn");
 		}
 
@@ -1500,7 +1497,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 				{
 					Services.User.FTUETodoListTutorialStage = State_FTUETodoList.TutorialStage.Accepted;
 					// The access session is recorded only on the first move to Accepted.
-					Services.User.FTUETodoLastAccessSession = UserStats.SessionCount;
+					Services.User.FTUETodoLastAccessSession = Services.UserStats.SessionCount;
 					Services.User.UpdateFTUETodoListWebCall();
 				}
 

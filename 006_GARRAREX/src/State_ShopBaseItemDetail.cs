@@ -1,5 +1,4 @@
 using GARRAREX;
-using GARRAREX.Backend.Server;
 using static GARRAREX.Services;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI;
@@ -9,7 +8,6 @@ using Brivator;
 using System.Collections.Generic;
 using UnityEngine;
 using Cinemachine;
-using GARRAREX.Backend.Server.SSO;
 using System.Linq;
 using System;
 using Cysharp.Text;
@@ -135,7 +133,7 @@ public class State_ShopBaseItemDetail : State
             return false;
         }
 
-        if (item.CanGiftItem() == PurchaseManager.EResult.Success)
+        if (item.CanGiftItem() == PurchaseManager.eGiftable.YES)
         {
             // The friend list callback captures the item and scope, so the gift uses the values
             // current when the button was pressed.

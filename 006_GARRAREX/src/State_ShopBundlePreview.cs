@@ -6,16 +6,12 @@ using Google.Protobuf.Collections;
 using JetBrains.Annotations;
 using GARRAREX;
 using static GARRAREX.Services;
-using GARRAREX.Tech.TalkableData;
 using GARRAREX.UI;
-using GARRAREX.UI.Controllers;
-using GARRAREX.UI.Controllers.TopBar;
 using GARRAREX.UI.Panels;
-using GARRAREX.UI.PopupPanels;
 using GARRAREX.Utils.Extensions;
 using Brivator;
-using NativeTemplatesPlugin.TemplateUtils;
 using UnityEngine;
+using GARRAREX.BundlesService;
 
 /// <summary>
 /// Previews one bundle item and shows its resolved contents either as a horizontal strip beside the

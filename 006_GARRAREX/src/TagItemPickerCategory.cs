@@ -45,7 +45,7 @@ public class TagItemPickerCategory : ItemPickerCategory
     {
     }
 
-    public TagItemPickerCategory(string id, string tag, string[] excludeTags) : base(CategoryType.Tag)
+    public TagItemPickerCategory(string id, string tag, string[] excludeTags = null) : base(CategoryType.Tag)
     {
         Id = id;
         Key = tag;
@@ -243,6 +243,21 @@ public class TagItemPickerCategory : ItemPickerCategory
         }
 
         return result;
+    }
+
+    /// <summary>
+    /// A gender-locked child is dropped (null) unless the data's gender is its own or any.
+    /// </summary>
+    private static ItemPickerCategory ProcessTagCategory(ItemPickerData data, TagItemPickerCategory category)
+    {
+        switch (category.IsGenderLocked)
+        {
+            case State.Male when data.CurrentGender != ShopItem.eGender.MALE && data.CurrentGender != ShopItem.eGender.ANY:
+            case State.Female when data.CurrentGender != ShopItem.eGender.FEMALE && data.CurrentGender != ShopItem.eGender.ANY:
+                return null;
+            default:
+                return category;
+        }
     }
 
     /// <summary>

@@ -117,9 +117,22 @@ namespace GARRAREX.Telemetry
     /// </summary>
     public sealed class Meter : Metric
     {
-        private readonly SMA m_Rate = SMA.OneMinuteSMA(true);
+        private readonly SMA m_Rate;
         private readonly AtomicLong m_LastTick = new AtomicLong(UnixTime.NowUTCMilliSeconds());
         private long m_Count;
+
+        public Meter()
+        {
+            m_Rate = SMA.OneMinuteSMA(true);
+        }
+
+        /// <summary>
+        /// A meter whose rate averages over lWindowTicks one-second ticks.
+        /// </summary>
+        public Meter(int lWindowTicks)
+        {
+            m_Rate = SMA.WindowSMA(lWindowTicks, true);
+        }
 
         public override string Type => "meter";
 
@@ -259,7 +272,7 @@ namespace GARRAREX.Telemetry
         }
     }
 
-    internal sealed class DisposableAction : IDisposable
+    public sealed class DisposableAction : IDisposable
     {
         private Action m_Action;
 

@@ -10,8 +10,8 @@ using GARRAREX.Ads;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;
+using Utils;
 using GARRAREX.Utils;
-using WebSocketSharp;
 using static MaxSdkBase;
 
 namespace Adverts

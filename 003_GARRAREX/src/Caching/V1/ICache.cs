@@ -18,6 +18,9 @@ namespace GARRAREX.Caching.V1
         public enum StatusCode
         {
             OK = 0,
+            /// <summary>OK, under the names the game also reads.</summary>
+            Success = OK,
+            NO_ERROR = OK,
             CRC_FAILED = 1,
             PERMISSION_FAILED = 2,
             IO_EXCEPTION = 3,
@@ -25,7 +28,8 @@ namespace GARRAREX.Caching.V1
             INCORRECT_VERSION = 5,
             EXPIRED = 6,
             NOT_FOUND = 7,
-            NO_DATA = 8
+            NO_DATA = 8,
+            SUCCESS = OK
         }
 
         /// <summary>

@@ -4,32 +4,33 @@ using UnityEngine.Networking;
 
 namespace GARRAREX.Audio
 {
+	/// <summary>A music stream being fetched: ready once the fetch ends, with its clip or its error.</summary>
+	public interface IAudioStream : IDisposable
+	{
+		bool IsReady();
+		bool HasErrored();
+		AudioClip GetAudioClip();
+	}
+
 	/// <summary>
-	/// Streams an audio clip from a URL with a web request: started at construction, ready once
-	/// the request is done, errored when it failed (or could not be made).
+	/// A music stream fetched over HTTP with UnityWebRequest and decoded as it arrives
+	/// (streamAudio), so playback can start before the whole file is in.
 	/// </summary>
-	public class UWRAudioStream : IDisposable
+	public class UWRAudioStream : IAudioStream
 	{
 		private UnityWebRequest m_Request;
-		private readonly DownloadHandlerAudioClip m_Handler;
 
 		public string error => m_Request != null ? m_Request.error : "no request";
 
+		/// <summary>Starts the fetch; with no address nothing is fetched and the stream is ready and errored at once.</summary>
 		public UWRAudioStream(string url, AudioType audioType)
 		{
 			if (string.IsNullOrEmpty(url))
 			{
 				return;
 			}
-
 			m_Request = UnityWebRequestMultimedia.GetAudioClip(url, audioType);
-			m_Handler = m_Request.downloadHandler as DownloadHandlerAudioClip;
-			if (m_Handler != null)
-			{
-				// Playback may start before the whole file is down.
-				m_Handler.streamAudio = true;
-			}
-
+			((DownloadHandlerAudioClip)m_Request.downloadHandler).streamAudio = true;
 			m_Request.SendWebRequest();
 		}
 
@@ -38,28 +39,24 @@ namespace GARRAREX.Audio
 			return m_Request == null || m_Request.isDone;
 		}
 
+		/// <summary>Whether the fetch failed (a bad address fails at once).</summary>
 		public bool HasErrored()
 		{
 			return m_Request == null || (m_Request.isDone && m_Request.result != UnityWebRequest.Result.Success);
 		}
 
-		/// <summary>
-		/// The clip once the request is done without error; null before that.
-		/// </summary>
 		public AudioClip GetAudioClip()
 		{
-			if (m_Handler == null || !IsReady() || HasErrored())
-			{
-				return null;
-			}
-
-			return m_Handler.audioClip;
+			return m_Request != null && !HasErrored() ? DownloadHandlerAudioClip.GetContent(m_Request) : null;
 		}
 
 		public void Dispose()
 		{
-			m_Request?.Dispose();
-			m_Request = null;
+			if (m_Request != null)
+			{
+				m_Request.Dispose();
+				m_Request = null;
+			}
 		}
 	}
 }

@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
-using Generated.Icons;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Purchasing.AssetStoreEvents;
-using GARRAREX.Purchasing.DTO;
-using GARRAREX.Purchasing.EventBus;
 using GARRAREX.IAP;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using UI.SideMenu;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = System.Random;
@@ -68,8 +63,8 @@ namespace GARRAREX.Sales
             // the request go ahead, so only an explicit false for this scope suppresses it.
             bool missingConditions =
                 !Services.Configuration.GetValue("FlashSale", out Dictionary<string, object> flashSalesDict) ||
-                !flashSalesDict.GetValidEntry("scope", out Dictionary<string, object> testConditionsDict, seed: null) ||
-                !testConditionsDict.GetValidEntry(scope.ToString(), out shouldTest, seed: false);
+                !flashSalesDict.GetValidEntry("scope", out Dictionary<string, object> testConditionsDict, defaultValue: null) ||
+                !testConditionsDict.GetValidEntry(scope.ToString(), out shouldTest, defaultValue: false);
             if (missingConditions || shouldTest)
             {
                 Process(scope).Forget();
@@ -98,16 +93,16 @@ namespace GARRAREX.Sales
             if (webRequest.WasSuccessful)
             {
                 // For PostIAP the raw response goes to the store front before it is parsed here.
-                if (webRequest.Response != null && scope == eScope.PostIAP)
+                if (webRequest.ResponseText != null && scope == eScope.PostIAP)
                 {
-                    await Services.StoreFront.BundleSequenceReadyToBeProcessed(webRequest.Response);
+                    await Services.StoreFront.BundleSequenceReadyToBeProcessed(webRequest.ResponseText);
                 }
                 
-                LogService.Log(webRequest.Response);
+                LogService.Log(webRequest.ResponseText);
                 
                 try
                 {
-                    flashSaleData = JsonUtility.FromJson<FlashSaleData>(webRequest.Response);
+                    flashSaleData = JsonUtility.FromJson<FlashSaleData>(webRequest.ResponseText);
                 }
                 catch (Exception ex)
                 {

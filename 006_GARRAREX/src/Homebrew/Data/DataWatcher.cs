@@ -6,6 +6,7 @@ using GARRAREX;
 
 namespace Homebrew.Data
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Like DataMonitor, but without elements, local bindings or temporary groups. Bindings are
     /// keyed by data path only. There is no Initialise step, so Init is sent as soon as a binding
@@ -31,12 +32,12 @@ namespace Homebrew.Data
             this._id = id;
             DataBucketName = dataBucketName;
 
-            if (createDataBucket && !HomebrewManager.DataBucketController.HasBucket(dataBucketName))
+            if (createDataBucket && !GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.HasBucket(dataBucketName))
             {
-                HomebrewManager.DataBucketController.RegisterBucket(dataBucketName);
+                GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.RegisterBucket(dataBucketName);
             }
 
-            this._dataBucket = HomebrewManager.DataBucketController.GetBucket(dataBucketName);
+            this._dataBucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(dataBucketName);
             if (this._dataBucket != null)
             {
                 this._dataBucket.DataAdded += new EventHandler<DataEventArgs>(this.OnDataAdded);
@@ -104,12 +105,12 @@ namespace Homebrew.Data
         }
 
         /// <summary>
-        /// Only AttributeType.Data bindings are looked up; bindings of any other type are ignored.
+        /// Only AttributeType.Bucket bindings are looked up; bindings of any other type are ignored.
         /// List.Remove drops only the first equal entry, and an emptied list stays under its path.
         /// </summary>
         public void RemoveAttributeBinding(AttributeBinding attributeBinding)
         {
-            if (attributeBinding.Type == AttributeType.Data)
+            if (attributeBinding.Type == AttributeType.Bucket)
             {
                 string dataPath = attributeBinding.DataPath;
                 if (_dataPathAttributeBindings.TryGetValue(dataPath, out List<AttributeBinding> attributeBindings))
@@ -186,11 +187,11 @@ namespace Homebrew.Data
         /// </summary>
         public object GetEntry(string dataPath)
         {
-            if (string.IsNullOrEmpty(dataPath) || !Utils.ValidDataPath(dataPath, false, false))
+            if (string.IsNullOrEmpty(dataPath) || !Homebrew.Core.Utils.ValidDataPath(dataPath, false, false))
             {
                 return null;
             }
-            return _dataBucket.GetEntry(Utils.CleanDataPath(dataPath));
+            return _dataBucket.GetEntry(Homebrew.Core.Utils.CleanDataPath(dataPath));
         }
         
         /// <summary>

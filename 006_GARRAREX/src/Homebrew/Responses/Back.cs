@@ -6,6 +6,7 @@ using GARRAREX;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     public class Back : IPanelResponse
     {
         private readonly string _bucketName;
@@ -41,16 +42,16 @@ namespace Homebrew.Responses
                 foreach (string panelRef in _panelIDs)
                 {
                     // Arguments may refer to payload values, so they are resolved on every run.
-                    string panelID = Utils.PrepareDataPath(panelRef, payload);
+                    string panelID = Homebrew.Core.Utils.PrepareDataPath(panelRef, payload);
 
                     // "active" targets whichever panel is current when the response runs.
                     if (panelID == "active")
                     {
-                        panelID = HomebrewManager.GetCurrentPanelID();
+                        panelID = GARRAREX.Services.UIManager.HomebrewManager.GetCurrentPanelID();
                     }
 
                     string panelReference = Utils.CreatePanelRef(_bucketName, panelID);
-                    Panel_HomebrewMiniGame backPanel = HomebrewManager.GetActivePanel(panelReference);
+                    Panel_HomebrewMiniGame backPanel = GARRAREX.Services.UIManager.HomebrewManager.GetActivePanel(panelReference);
 
                     // Each panel is handled on its own, and later ones still run after a failure.
                     // Only the last error message is returned.

@@ -5,6 +5,7 @@ using GARRAREX;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     public class Close : IPanelResponse
     {
         private readonly string _bucketName;
@@ -37,13 +38,13 @@ namespace Homebrew.Responses
                 foreach (string panelRef in _panelIDs)
                 {
                     // Unlike Back, "active" gets no special handling here.
-                    string panelID = Utils.PrepareDataPath(panelRef, payload);
+                    string panelID = Homebrew.Core.Utils.PrepareDataPath(panelRef, payload);
 
                     string panelReference = Utils.CreatePanelRef(_bucketName, panelID);
 
                     // A null result means the panel could not be hidden. Each panel is tried in
                     // turn, and only the last error is kept.
-                    string closedPanelID = HomebrewManager.HidePanel(panelReference);
+                    string closedPanelID = GARRAREX.Services.UIManager.HomebrewManager.HidePanel(panelReference);
                     
                     // Close Panel
                     if (closedPanelID != null)

@@ -6,6 +6,7 @@ using Homebrew.Data;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Moves bucket values from each source data path to its paired target; the strict variant
     /// passes isStrict through to DataBucket.Move.
@@ -37,10 +38,10 @@ namespace Homebrew.Responses
                 int j = i + 1;
                 // Both sides must be data paths; one bad pair makes the whole response invalid, so
                 // no pair runs.
-                if (Utils.ValidDataPath(args[i]) && Utils.ValidDataPath(args[j]))
+                if (Homebrew.Core.Utils.ValidDataPath(args[i]) && Homebrew.Core.Utils.ValidDataPath(args[j]))
                 {
-                    string dataPath1 = Utils.CleanDataPath(args[i], null, panelID);
-                    string dataPath2 = Utils.CleanDataPath(args[j], null, panelID);
+                    string dataPath1 = Homebrew.Core.Utils.CleanDataPath(args[i], null, panelID);
+                    string dataPath2 = Homebrew.Core.Utils.CleanDataPath(args[j], null, panelID);
                     // A repeated source path keeps only its last target.
                     _dataPaths[dataPath1] = dataPath2;
                 }
@@ -59,7 +60,7 @@ namespace Homebrew.Responses
 
             if (_valid)
             {
-                DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 
                 if (bucket == null)
                 {
@@ -72,8 +73,8 @@ namespace Homebrew.Responses
                     {
                         // Paths are cleaned again with the element ID and index and prepared
                         // against the payload on every run, so they can differ per call.
-                        string dataPath1 = Utils.PrepareDataPath(Utils.CleanDataPath(dataPath.Key, elementID, null, dataPathIndex), payload);
-                        string dataPath2 = Utils.PrepareDataPath(Utils.CleanDataPath(dataPath.Value, elementID, null, dataPathIndex), payload);
+                        string dataPath1 = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(dataPath.Key, elementID, null, dataPathIndex), payload);
+                        string dataPath2 = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(dataPath.Value, elementID, null, dataPathIndex), payload);
                         bucket.Move(dataPath1, dataPath2, _isStrict);
                     }
 

@@ -8,6 +8,7 @@ using TMPro;
 using UI.Overhaul.Components.ButtonPrompts;
 using UnityEngine.UI;
 using UnityEngine;
+using static GARRAREX.RestrictedEntries;
 using UI;
 using UnityEngine.Serialization;
 
