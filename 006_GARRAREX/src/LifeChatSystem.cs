@@ -43,6 +43,14 @@ public class LifeChatSystem
 
 	public string PrivateUserID { get; private set; }
 
+	/// <summary>The chat panel when it is open; null otherwise.</summary>
+	public GARRAREX.UI.Panels.Panel_Chat UI => Services.UIManager != null ? Services.UIManager.Get<GARRAREX.UI.Panels.Panel_Chat>() : null;
+
+	public bool HasUI => UI != null;
+
+	/// <summary>Whether the user is in the room, so a private chat with them can go on.</summary>
+	public bool HasChatUser(string lUserID) => lUserID != null && Services.LifeClient.GetUserData(lUserID) != null;
+
 	public Color ChatColour { get; private set; } = Color.white;
 
 	/// <summary>The lines since the room was entered.</summary>
