@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Utils.Extensions;
@@ -6,10 +7,27 @@ using GARRAREX.Utils.Extensions;
 /// What the client knows of a user in the room, read from their SmartFox user variables: "dn"
 /// display name, "lvl" level, "badge" selected badge, "sub" subscription tier, "subv" whether it
 /// is shown, "pm" and "fr" who may message them or befriend them (PrivacySettings options),
-/// "bot". HasChanged is set by each Update that changed something.
+/// "bot", "mod" moderator, "mood". HasChanged tells which of them the last Update changed.
 /// </summary>
 public class LifeUserData
 {
+	/// <summary>The values an Update can change, for HasChanged.</summary>
+	[Flags]
+	public enum eUserDataBitMask
+	{
+		None = 0,
+		DisplayName = 1 << 0,
+		Level = 1 << 1,
+		Badge = 1 << 2,
+		Subscription = 1 << 3,
+		PrivateMessages = 1 << 4,
+		FriendRequestFrom = 1 << 5,
+		Bot = 1 << 6,
+		Moderator = 1 << 7,
+		Mood = 1 << 8,
+		All = ~0
+	}
+
 	public readonly string SouqaId;
 	public string DisplayName;
 	public int Level;
@@ -19,17 +37,33 @@ public class LifeUserData
 	public PrivacySettings.eOptions PrivateMessages = PrivacySettings.eOptions.Everyone;
 	public PrivacySettings.eOptions FriendRequestsFrom = PrivacySettings.eOptions.Everyone;
 	public bool IsBot;
-	public bool HasChanged;
+	/// <summary>Non-zero for a moderator.</summary>
+	public int Moderator;
+	/// <summary>The mood the user shows (set locally as soon as the player picks one).</summary>
+	public int MoodState;
+	/// <summary>The avatar is being changed (e.g. in the editor) and should not be interacted with.</summary>
+	public bool AvakinBusy;
+
+	private eUserDataBitMask m_Changed;
 
 	/// <summary>The avatar's controller in the room, once it has one.</summary>
 	public ActionController Controller;
 
-	public bool Bot => IsBot;
+	public string SouqaID => SouqaId;
+
+	/// <summary>1 for a bot, else 0.</summary>
+	public int Bot => IsBot ? 1 : 0;
 
 	public LifeUserData(string lSouqaId)
 	{
 		SouqaId = lSouqaId;
 		DisplayName = lSouqaId;
+	}
+
+	/// <summary>Whether the last Update changed any of these values.</summary>
+	public bool HasChanged(eUserDataBitMask lMask = eUserDataBitMask.All)
+	{
+		return (m_Changed & lMask) != 0;
 	}
 
 	/// <summary>Takes the variables that are set; the others keep their values.</summary>
@@ -38,19 +72,29 @@ public class LifeUserData
 		if (lVariables == null)
 			return;
 
-		var before = (DisplayName, Level, SelectedBadgeId, SubscriptionTier, VisibleSubscriptionInfo, PrivateMessages, FriendRequestsFrom, IsBot);
+		m_Changed = eUserDataBitMask.None;
 		if (lVariables["dn"] is string name && name.Length > 0)
-			DisplayName = name;
-		Level = Read(lVariables, "lvl", Level);
+			Set(ref DisplayName, name, eUserDataBitMask.DisplayName);
+		Set(ref Level, Read(lVariables, "lvl", Level), eUserDataBitMask.Level);
 		if (lVariables["badge"] != null)
-			SelectedBadgeId = lVariables["badge"].ToString();
-		SubscriptionTier = Read(lVariables, "sub", SubscriptionTier);
-		VisibleSubscriptionInfo = Read(lVariables, "subv", VisibleSubscriptionInfo ? 1 : 0) != 0;
-		PrivateMessages = (PrivacySettings.eOptions)Read(lVariables, "pm", (int)PrivateMessages);
-		FriendRequestsFrom = (PrivacySettings.eOptions)Read(lVariables, "fr", (int)FriendRequestsFrom);
+			Set(ref SelectedBadgeId, lVariables["badge"].ToString(), eUserDataBitMask.Badge);
+		Set(ref SubscriptionTier, Read(lVariables, "sub", SubscriptionTier), eUserDataBitMask.Subscription);
+		Set(ref VisibleSubscriptionInfo, Read(lVariables, "subv", VisibleSubscriptionInfo ? 1 : 0) != 0, eUserDataBitMask.Subscription);
+		Set(ref PrivateMessages, (PrivacySettings.eOptions)Read(lVariables, "pm", (int)PrivateMessages), eUserDataBitMask.PrivateMessages);
+		Set(ref FriendRequestsFrom, (PrivacySettings.eOptions)Read(lVariables, "fr", (int)FriendRequestsFrom), eUserDataBitMask.FriendRequestFrom);
 		if (lVariables["bot"] is bool bot)
-			IsBot = bot;
-		HasChanged = before != (DisplayName, Level, SelectedBadgeId, SubscriptionTier, VisibleSubscriptionInfo, PrivateMessages, FriendRequestsFrom, IsBot);
+			Set(ref IsBot, bot, eUserDataBitMask.Bot);
+		Set(ref Moderator, Read(lVariables, "mod", Moderator), eUserDataBitMask.Moderator);
+		Set(ref MoodState, Read(lVariables, "mood", MoodState), eUserDataBitMask.Mood);
+	}
+
+	private void Set<T>(ref T lField, T lValue, eUserDataBitMask lBit)
+	{
+		if (!Equals(lField, lValue))
+		{
+			lField = lValue;
+			m_Changed |= lBit;
+		}
 	}
 
 	private static int Read(Hashtable lVariables, string lKey, int lDefault)

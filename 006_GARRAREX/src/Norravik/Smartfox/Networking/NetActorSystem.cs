@@ -64,6 +64,32 @@ namespace Norravik.Smartfox.Networking
 				actor.Pause(lPaused);
 		}
 
+		public void Pause()
+		{
+			PauseActors(true);
+		}
+
+		public void Resume()
+		{
+			PauseActors(false);
+		}
+
+		/// <summary>Makes an actor from a definition of the zone's form ("actor_id", "actions", "preload"); null without an id.</summary>
+		public NetActor CreateNetActor(Dictionary<string, object> lActorDef)
+		{
+			if (lActorDef == null || !lActorDef.GetValidEntry("actor_id", out string actorID))
+				return null;
+			TakeActorData(lActorDef, true);
+			return GetActor(actorID);
+		}
+
+		/// <summary>Waits until the actor exists (or the system stops).</summary>
+		public System.Collections.IEnumerator WaitForActor(string lID)
+		{
+			while (GetActor(lID) == null && Mode == SystemMode.Active)
+				yield return null;
+		}
+
 		public NetActor GetActor(string lID)
 		{
 			return lID != null && m_Actors.TryGetValue(lID, out NetActor actor) ? actor : null;
