@@ -32,7 +32,9 @@ namespace CameraSystem2
         WallHanging,
         SignUp,
         SimpleCinema,
-        endEnum
+        endEnum,
+        /// <summary>No mode set yet; after endEnum so the mode count stays the same.</summary>
+        Unassigned
     }
 
     public enum eCameraSystemState

@@ -36,6 +36,11 @@ namespace GARRAREX
 		public readonly bool enabled;
 		/// <summary>The item's picture: its folder (imgDir) and file (img); no picture without a folder.</summary>
 		public readonly WebPImage image;
+		/// <summary>The picture's address (folder and file); null without one.</summary>
+		public readonly string imageUrl;
+
+		/// <summary>Whether the picker offers it ("pick").</summary>
+		public bool pickable => enabled;
 
 		/// <summary>Gifts and animations go to the other player through the server; mini-game items are only picked.</summary>
 		public bool CreatesServerInteraction => type != Type.MiniGameItem;
@@ -79,7 +84,8 @@ namespace GARRAREX
 			if (data.GetValidEntry("imgDir", out string imageDirectory) && !string.IsNullOrEmpty(imageDirectory))
 			{
 				data.GetValidEntry("img", out string imageFile, string.Empty);
-				image = new WebPImage(imageDirectory + imageFile);
+				imageUrl = imageDirectory + imageFile;
+				image = new WebPImage(imageUrl);
 			}
 		}
 	}

@@ -31,13 +31,16 @@ public class EnterRoomEventArgs : EventArgs
 {
 	public readonly int RoomID;
 	public readonly int NewUserID;
+	/// <summary>The SmartFox name (SouqaID) of the user who came in.</summary>
+	public readonly string NewUserName;
 	public readonly Room Room;
 
-	public EnterRoomEventArgs(int lRoomID, int lNewUserID, Room lRoom)
+	public EnterRoomEventArgs(int lRoomID, int lNewUserID, Room lRoom, string lNewUserName = null)
 	{
 		RoomID = lRoomID;
 		NewUserID = lNewUserID;
 		Room = lRoom;
+		NewUserName = lNewUserName;
 	}
 }
 

@@ -168,9 +168,9 @@ public class SmartFoxWrapper : MonoBehaviour
 		lClient.OnConnection = OnClientConnection;
 		lClient.OnConnectionLost = OnClientConnectionLost;
 		lClient.OnLogin = OnClientLogin;
-		lClient.OnJoinRoom = lRoom => OnEnterRoom?.Invoke(this, new EnterRoomEventArgs(lRoom.GetId(), ID, lRoom));
+		lClient.OnJoinRoom = lRoom => OnEnterRoom?.Invoke(this, new EnterRoomEventArgs(lRoom.GetId(), ID, lRoom, lClient.myUserName));
 		lClient.OnJoinRoomError = lError => m_OnError?.Invoke(eSFSError.JoinFailed, lError);
-		lClient.OnUserEnterRoom = (lRoomId, lUser) => OnEnterRoom?.Invoke(this, new EnterRoomEventArgs(lRoomId, lUser.GetId(), lClient.GetRoom(lRoomId)));
+		lClient.OnUserEnterRoom = (lRoomId, lUser) => OnEnterRoom?.Invoke(this, new EnterRoomEventArgs(lRoomId, lUser.GetId(), lClient.GetRoom(lRoomId), lUser.GetName()));
 		lClient.OnUserLeaveRoom = (lRoomId, lUserId, lName) => OnLeaveRoom?.Invoke(this, new LeaveRoomEventArgs(lRoomId, lUserId, lName));
 		lClient.OnPublicMessage = (lMessage, lSender, lRoomId) => OnReceivedMessage?.Invoke(this, new StringEventArgs(lMessage, lSender, lRoomId));
 		lClient.OnPrivateMessage = (lMessage, lSender, lRoomId, lUserId) => OnReceivedPrivateMessage?.Invoke(this, new PrivateMsgEventArgs(lMessage, lSender, lRoomId));
