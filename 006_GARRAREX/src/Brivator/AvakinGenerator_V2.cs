@@ -10,7 +10,6 @@ using BrunoMikoski.DebugTools;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using JetBrains.Annotations;
-using LibChat.Precense;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Async.Tasks;
@@ -28,6 +27,8 @@ using UnityEngine.Networking;
 using UnityEngine.Rendering;
 using Ugc.Core;
 using Object = UnityEngine.Object;
+using Material = UnityEngine.Material;
+using Valmetix;
 
 namespace Brivator
 {
@@ -459,7 +460,7 @@ namespace Brivator
                 lTextureSize = m_MaxTextureSize;
             }
 
-            Request request = new Request(lUserID, lGameObject, lPriority, lPrevConfigJson, lNextConfigJson, lTextureSize, lDynamicTextureScale, lMipmapBias, resType, lCurrentIntegrationData, Future<AvakinIntegrationData>.Create(lFinishedCallback), llightProbeUsage, lShininess, (flags & IAvatarGenerator.GenerationFlags.PbrFullSkinSize) > 0, (flags & IAvatarGenerator.GenerationFlags.BodyMorphs) == 0, (flags & IAvatarGenerator.GenerationFlags.HighResNonPbr) > 0, (flags & IAvatarGenerator.GenerationFlags.PrimaryAvatar) > 0);
+            Request request = new Request(lUserID, lGameObject, lPriority, lPrevConfigJson, lNextConfigJson, lTextureSize, lDynamicTextureScale, lMipmapBias, resType, lCurrentIntegrationData, Future<AvakinIntegrationData>.Create(lFinishedCallback), llightProbeUsage, lShininess, (flags & IAvatarGenerator.GenerationFlags.UseFullPbrTextureSize) > 0, (flags & IAvatarGenerator.GenerationFlags.BodyMorphs) == 0, (flags & IAvatarGenerator.GenerationFlags.HighResNonPBR) > 0, (flags & IAvatarGenerator.GenerationFlags.PrimaryAvatar) > 0);
             QueueRequest(request);
 
             return request.m_AsyncResult;

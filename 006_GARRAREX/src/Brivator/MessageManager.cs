@@ -13,6 +13,7 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Newtonsoft.Json;
 using UnityEngine;
+using UsernameService = GARRAREX.UsernameService;
 
 namespace Brivator
 {
@@ -248,7 +249,7 @@ namespace Brivator
 			return NewMailLiteDB.UnreadCount(mailType == UserMailRecord.MailType.All ? UserMailRecord.MailType.All : mailType);
 		}
 		
-		public void DisplayFeatureDisabledPopup(Action onClosePressed)
+		public void DisplayFeatureDisabledPopup(Action onClosePressed = null)
 		{
 			//Maintenace or error message
 			var popupData = PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.Confirm, string.Empty,

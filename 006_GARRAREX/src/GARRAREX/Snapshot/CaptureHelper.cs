@@ -5,10 +5,8 @@ using Cysharp.Text;
 using GARRAREX.Permission;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using Brivator.Resource;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using Unisap.JsonModels;
 using UnityEngine;
  
 namespace GARRAREX.Snapshot

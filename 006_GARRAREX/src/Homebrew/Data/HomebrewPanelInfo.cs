@@ -2,6 +2,7 @@ using Homebrew.Core;
 
 namespace Homebrew.Data
 {
+    using Utils = Homebrew.Core.Utils;
     public class HomebrewPanelInfo
     {
         public readonly string DataBucketName;
@@ -25,7 +26,7 @@ namespace Homebrew.Data
             // Only empty strings count as invalid; a null name is not equal to "" and passes.
             // IsDatapath is worked out separately from IsValid.
             IsValid = DataBucketName != "" && PanelId != "";
-            IsDatapath = Utils.ValidDataPath(datapath, false, true);
+            IsDatapath = Homebrew.Core.Utils.ValidDataPath(datapath, false, true);
         }
     }
 }

@@ -17,6 +17,9 @@ using Homebrew.Components;
 
 namespace Homebrew.Panels
 {
+    // The global Utils namespace would otherwise be found before Homebrew.Core.Utils.
+    using Utils = Homebrew.Core.Utils;
+
     /// <summary>
     /// Server-defined mini-game panel. It is not unique, so several can be open at once.
     /// </summary>
@@ -489,7 +492,7 @@ namespace Homebrew.Panels
 
         public void Bind(string elementID, string dataPath)
         {
-            var processedDataPath = Utils.CleanDataPath(dataPath, null, PanelID);
+            var processedDataPath = Homebrew.Core.Utils.CleanDataPath(dataPath, null, PanelID);
             _dataMonitor.Rebind(elementID, processedDataPath);
         }
         

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /* pop_all(id) */
     public class PopAll : IPanelResponse
     {
@@ -43,7 +44,7 @@ namespace Homebrew.Responses
 
             if (_isValid)
             {
-                if (HomebrewManager.PopPanelStackGroup(_groupId))
+                if (GARRAREX.Services.UIManager.HomebrewManager.PopPanelStackGroup(_groupId))
                 {
                     LogService.Log(ZString.Format("Homebrew response pop all panels with group ID '{0}' by element '{1}'",
                         _groupId, elementID));

@@ -23,6 +23,7 @@ using GARRAREX.Data.Resources;
 using GARRAREX.Utils.Extensions;
 using RTLSupport;
 using TMPro;
+using ZipEntry = ICSharpCode.SharpZipLib.Zip.ZipEntry;
 
 namespace GARRAREX.UI.Emoji
 {
@@ -1239,7 +1240,7 @@ namespace GARRAREX.UI.Emoji
             }
         }
 
-        public void RequestEmojis(TextMeshProUGUI component, HashSet<int> register, HashSet<int> unregister)
+        public void RequestEmojis(TextMeshProUGUI component, HashSet<int> register, HashSet<int> unregister = null)
         {
             if (!IsInitialized || !IsEnabled || component == null)
             {
