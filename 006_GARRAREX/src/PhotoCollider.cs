@@ -1,3 +1,4 @@
+using Brivator;
 using UnityEngine;
 
 /// <summary>
@@ -7,4 +8,16 @@ using UnityEngine;
 public class PhotoCollider : MonoBehaviour
 {
 	public AvakinController Controller { get; set; }
+
+	/// <summary>The photo collider of an avatar's photo-mode capsule (made on first use).</summary>
+	public static PhotoCollider Of(Collider collider, AvakinController controller)
+	{
+		PhotoCollider photoCollider = collider.GetComponent<PhotoCollider>();
+		if (photoCollider == null)
+		{
+			photoCollider = collider.gameObject.AddComponent<PhotoCollider>();
+		}
+		photoCollider.Controller = controller;
+		return photoCollider;
+	}
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GARRAREX;
+using static GARRAREX.GolemService;
 using Temp;
 using UnityEngine;
 

@@ -391,7 +391,7 @@ public class State_ShopApartmentPreview : State_ShopBaseItemDetail
             if (m_Data.PreviewItem.Subscription && !Services.User.IsSubscribed)
             {
                 var location = State_Subscription.eEntryLocation.Shop;
-                var data = new State_Subscription.AttachSubscriptionData(location);
+                var data = new State_Subscription.AttachSubscriptionData(location, null);
                 Services.GameStateManager.Push<State_Subscription>(data);
             }
             else

@@ -478,7 +478,7 @@ public class PhotoModeHelper : MonoBehaviour, ICameraScreenDragListener
                     
                     if (newPhotoCollider != null)
                     {
-                        m_ActorList.Add(newPhotoCollider);
+                        m_ActorList.Add(PhotoCollider.Of(newPhotoCollider, controller.AvakinController));
                         
                         // With the photo collider on and the normal one off, tap raycasts land on
                         // the photo collider the actor list stores.
