@@ -362,7 +362,7 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
                 // appears in the current animation path. Only tags that are also current filter
                 // tags are kept, in that item's tag order, so usedTags[0] is scored by TAG_1,
                 // usedTags[1] by TAG_2, and so on.
-                var animationPath = LifeClient.LiveAvatar.Avakin.GetActionAnimationPath();
+                var animationPath = Services.LifeClient.LiveAvatar.Avakin.GetActionAnimationPath();
 
                 if (!string.IsNullOrEmpty(animationPath))
                 {
