@@ -1,6 +1,5 @@
 using DG.Tweening;
 using GARRAREX;
-using GARRAREX.Camera;
 using GARRAREX.Data.Resources;
 using GARRAREX.IAP;
 using static GARRAREX.Services;

@@ -12,7 +12,6 @@ using GARRAREX.Metrics;
 using GARRAREX.Sales;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
-using GARRAREX.UI.State.SubMachine;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;

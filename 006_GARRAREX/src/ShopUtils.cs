@@ -16,7 +16,6 @@ using Cysharp.Threading.Tasks;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
-using GARRAREX.UI.Utils;
 using Color = UnityEngine.Color;
 using static GARRAREX.Configuration;
 using static GARRAREX.LocalisationKeys;

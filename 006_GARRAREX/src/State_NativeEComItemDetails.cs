@@ -19,6 +19,7 @@ using UnityEngine;
 
 using static GARRAREX.NativeEComOrder;
 using NativeECom = States.Shop.External.NativeECom;
+using Task = System.Threading.Tasks.Task;
 
 /// <summary>
 /// Item details screen: the shopper picks a colour and size variant, sees its price and stock, then

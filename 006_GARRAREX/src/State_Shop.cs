@@ -841,7 +841,7 @@ public class State_Shop : State {
             FilterData.Add(new ToggleFilterData(State_Filter.NewFilterId, "Shop_Filters_New", NewIcon, m_ShopSettings.New));
         }
 
-        if (m_ShopFilters.Contains(State_Filter.SubscriptionId) && ShopUtils.HasVIPItems(m_AttachedData.DbTypesName) && SubscriptionSettings.AllowFeature()) {
+        if (m_ShopFilters.Contains(State_Filter.SubscriptionId) && ShopUtils.HasVIPItems(m_AttachedData.DbTypesName) && GARRAREX.RestrictedEntries.SubscriptionSettings.AllowFeature()) {
             FilterData.Add(new ToggleFilterData(State_Filter.SubscriptionId, "Shop_Filters_Subscription", SubscriptionIconAddress, m_ShopSettings.Subscription));
         }
 

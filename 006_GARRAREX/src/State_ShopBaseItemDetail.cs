@@ -102,10 +102,10 @@ public class State_ShopBaseItemDetail : State
                 eventValue.Add("af_currency", "Crowns");
 
 
-                var appsFlyer = GARRAREXMetrics.GetPlatform(GARRAREXMetrics.Platform.AppsFlyer);
+                var appsFlyer = GARRAREXMetrics.GetPlatform(Brivator.Metrics.GARRAREXMetrics.Platform.AppsFlyer);
                 appsFlyer.SendAppEvent("af_spent_credits", eventValue , false);
 
-                var firebase = GARRAREXMetrics.GetPlatform(GARRAREXMetrics.Platform.Firebase);
+                var firebase = GARRAREXMetrics.GetPlatform(Brivator.Metrics.GARRAREXMetrics.Platform.Firebase);
                 firebase.SendAppEvent("spent_credits", eventValue, false);
             }
 
@@ -215,7 +215,7 @@ public class State_ShopBaseItemDetail : State
         // Only Petkins items inside an area with a positive ID can override the attached scope.
         if (item.Category == ShopItemIndex.PetkinsCategory.Index())
         {
-            if (Apartment.AreaId > 0)
+            if (Services.Apartment.AreaId > 0)
             {
                 Dictionary<string, object> configDictionary;
                 Services.Configuration.GetValue("AreaPurchaseScopes", out configDictionary);
@@ -223,7 +223,7 @@ public class State_ShopBaseItemDetail : State
                 if (configDictionary != null)
                 {
                     // The config key is the area ID as text, e.g. area 42 looks up "42".
-                    var entryReferenceKey = Apartment.AreaId.ToString();
+                    var entryReferenceKey = Services.Apartment.AreaId.ToString();
                     if (configDictionary.GetValidEntry(entryReferenceKey, out string scopeValue))
                     {
                         try

@@ -171,11 +171,11 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
         // OnPurchasePressed always buys a one-item list, so the first item is the bundle. Metrics
         // count the raw BundleItems ids, including any the shop could not resolve.
         var bundle = items[0];
-        BundlesService.BundleMetrics.RecordEvent(BundlesService.BundleMetrics.Purchased, BundlesService.BundleMetrics.GetPriceBanding(bundle.Cost), m_ShowGridBundle ? "grid" : "main", bundle.BundleItems.Count);
-        BundlesService.BundleMetrics.RecordEvent(BundlesService.BundleMetrics.SelectedBeforePurchase, BundlesService.BundleMetrics.SelectionCountBeforePurchase.ToString(), BundlesService.BundleMetrics.SelectionPosition.ToString());
-        new GARRAREX.Metrics.ShopBundlesPurchased(BundlesService.BundleMetrics.GetPriceBanding(bundle.Cost), m_ShowGridBundle, bundle.ID, bundle.Cost).SetItemsIncluded(bundle.BundleItems.Count).SetSource("Store_Bundles").Send();
+        BundleMetrics.RecordEvent(BundleMetrics.Purchased, BundleMetrics.GetPriceBanding(bundle.Cost), m_ShowGridBundle ? "grid" : "main", bundle.BundleItems.Count);
+        BundleMetrics.RecordEvent(BundleMetrics.SelectedBeforePurchase, BundleMetrics.SelectionCountBeforePurchase.ToString(), BundleMetrics.SelectionPosition.ToString());
+        new GARRAREX.Metrics.ShopBundlesPurchased(BundleMetrics.GetPriceBanding(bundle.Cost), m_ShowGridBundle, bundle.ID, bundle.Cost).SetItemsIncluded(bundle.BundleItems.Count).SetSource("Store_Bundles").Send();
         // Restarts the selection count once a purchase has been reported.
-        BundlesService.BundleMetrics.SelectionCountBeforePurchase = 0;
+        BundleMetrics.SelectionCountBeforePurchase = 0;
 
         m_Panel.SetOwned(true);
         m_Panel.SetBtnPurchaseInteractable(false);
@@ -366,7 +366,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
 
     void PreviewItems(int idx)
     {
-        BundlesService.BundleMetrics.RecordEvent(BundlesService.BundleMetrics.ItemPressed, idx.ToString(), m_ShowGridBundle ? "grid" : "main");
+        BundleMetrics.RecordEvent(BundleMetrics.ItemPressed, idx.ToString(), m_ShowGridBundle ? "grid" : "main");
         // Passes the whole list with the index so the preview can move between the bundle's items.
         var data = new State_ItemPreview.StateData(idx, m_BundledItems)
         {
@@ -397,7 +397,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
             new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_AttachmentData.MetricData).Send();
         }
 
-        BundlesService.BundleMetrics.RecordEvent(BundlesService.BundleMetrics.PurchasedPressed, BundlesService.BundleMetrics.GetPriceBanding(m_AttachmentData.PreviewItem.Cost), m_ShowGridBundle ? "grid" : "main");
+        BundleMetrics.RecordEvent(BundleMetrics.PurchasedPressed, BundleMetrics.GetPriceBanding(m_AttachmentData.PreviewItem.Cost), m_ShowGridBundle ? "grid" : "main");
 
         PurchaseItems(new List<ShopItem> { m_AttachmentData.PreviewItem }, GetPurchaseScope(m_AttachmentData.PreviewItem));
     }
@@ -447,7 +447,7 @@ public class State_ShopBundlePreview : State_ShopBaseItemDetail
     void OnToggleViewPressed()
     {
         // Recorded before the flip, so "to_grid" names the view being opened.
-        BundlesService.BundleMetrics.RecordEvent(BundlesService.BundleMetrics.ToggleView, m_ShowGridBundle ? "to_main" : "to_grid", m_BundledItems.Count.ToString());
+        BundleMetrics.RecordEvent(BundleMetrics.ToggleView, m_ShowGridBundle ? "to_main" : "to_grid", m_BundledItems.Count.ToString());
         m_ShowGridBundle = !m_ShowGridBundle;
         // The scroll position resets on a view switch, unlike after a purchase or resume.
         ToggleGridView(false);

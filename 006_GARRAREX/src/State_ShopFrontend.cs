@@ -202,7 +202,7 @@ public class State_ShopFrontend : GARRAREX.State
         ShopFrontendCategoryData data = m_FrontendCategoryData.Find((ShopFrontendCategoryData entry) => entry.ID.Contains(ShopUtils.CategoryIDBundles, System.StringComparison.OrdinalIgnoreCase));
         if (data != null)
         {
-            await ShopUtils.ProcessBundleItemsStatusAsync(BundlesService.BundlesService.BundleData);
+            await ShopUtils.ProcessBundleItemsStatusAsync(BundlesService.BundleData);
             bool isNew = ShopUtils.NewBundleItemsAvailable;
             bool isSale = ShopUtils.SaleBundleItemsAvailable;
 

@@ -1,8 +1,6 @@
 using System;
 using Inventory.Interfaces;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.States.ItemPicker;
-using GARRAREX.UI.States.ItemPickerItem;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using static EAConstants;
