@@ -107,8 +107,8 @@ public class BaseItemPickerData
 	/// <summary>Set when the filter changed in a way the hash can't see, so the items are filtered again.</summary>
 	public bool IsDirty;
 
-	/// <summary>The hash of the filter the items were last filtered with.</summary>
-	public int FilterHash;
+	/// <summary>The hash of the filter the items were last filtered with (8 hex digits), or null.</summary>
+	public string FilterHash;
 
 	/// <summary>When not empty, these are shown instead of the route's items.</summary>
 	public List<IItemPickerItem> OverrideItems { get; private set; } = new List<IItemPickerItem>();
@@ -136,8 +136,8 @@ public class BaseItemPickerData
 		OverrideItems.AddRange(items);
 	}
 
-	/// <summary>A hash of every setting the item list is filtered by.</summary>
-	public int GenerateHash()
+	/// <summary>A hash of every setting the item list is filtered by, as 8 hex digits.</summary>
+	public string GenerateHash()
 	{
 		var hash = new HashCode();
 		hash.Add(CurrentGender);
@@ -153,6 +153,6 @@ public class BaseItemPickerData
 		hash.Add(RestrictedTags?.ToString());
 		hash.Add(ExcludeTags?.ToString());
 		hash.Add(SpecificItems == null ? null : string.Join(",", SpecificItems));
-		return hash.ToHashCode();
+		return hash.ToHashCode().ToString("x8");
 	}
 }

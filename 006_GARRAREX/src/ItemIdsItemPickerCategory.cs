@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using Inventory.Interfaces;
 
 /// <summary>
-/// A category of the items whose ids it holds, kept in the order of the given items.
+/// A category of the items whose ids it holds, in the order of its ids (a search's ranking, the
+/// newest purchase first), which the picker's sort keeps.
 /// </summary>
 public class ItemIdsItemPickerCategory : ItemPickerCategory
 {
@@ -15,6 +16,7 @@ public class ItemIdsItemPickerCategory : ItemPickerCategory
 	public ItemIdsItemPickerCategory(List<string> itemIds) : base(CategoryType.Item)
 	{
 		ItemIds = itemIds ?? new List<string>();
+		OverrideSort = true;
 	}
 
 	public override List<IItemPickerItem> FilterItems(List<IItemPickerItem> items)
@@ -25,10 +27,15 @@ public class ItemIdsItemPickerCategory : ItemPickerCategory
 			return result;
 		}
 
-		var ids = new HashSet<string>(ItemIds);
+		var byId = new Dictionary<string, IItemPickerItem>(items.Count);
 		foreach (IItemPickerItem item in items)
 		{
-			if (ids.Contains(item.ID))
+			byId[item.ID] = item;
+		}
+
+		foreach (string id in ItemIds)
+		{
+			if (byId.TryGetValue(id, out IItemPickerItem item) && !result.Contains(item))
 			{
 				result.Add(item);
 			}

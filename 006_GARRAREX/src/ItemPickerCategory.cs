@@ -38,6 +38,9 @@ public class ItemPickerCategory : ItemPickerCategoryData
 	/// <summary>The items the picker filtered into this category, set by the data holder.</summary>
 	public List<IItemPickerItem> Items { get; set; }
 
+	/// <summary>The category's items keep their own order rather than the picker's sort.</summary>
+	public bool OverrideSort { get; set; }
+
 	/// <summary>Whatever the picker hands the category, such as the avatar's gender.</summary>
 	public object ExtraData { get; private set; }
 

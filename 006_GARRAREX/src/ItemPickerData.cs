@@ -137,7 +137,7 @@ public class ItemPickerData : BaseItemPickerData
 		clone.Route = new List<ItemPickerCategory>();
 		clone.ResetOverrideItems();
 		clone.BrandIDs = new List<string>(BrandIDs);
-		clone.FilterHash = 0;
+		clone.FilterHash = null;
 		return clone;
 	}
 

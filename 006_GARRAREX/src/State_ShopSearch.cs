@@ -7,7 +7,6 @@ using Inventory.Interfaces;
 using UnityEngine;
 using UnityEngine.Pool;
 using GARRAREX;
-using GARRAREX.States.ItemPicker;
 using States.ItemPicker;
 using LocalisationKeys = GARRAREX.LocalisationKeys;
 using Object = UnityEngine.Object;

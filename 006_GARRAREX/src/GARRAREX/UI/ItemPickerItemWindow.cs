@@ -218,7 +218,7 @@ namespace GARRAREX.UI
             m_PurchaseButton.Initialise(CheckMask(ItemPickerData.ButtonTypes.Purchase) ? item : null, onPurchase: false);
         }
 
-        public void UpdateZoomState(bool zoomIn)
+        public void UpdateZoomState(bool zoomIn = true)
         {
             var state = CheckMask(ItemPickerData.ButtonTypes.Zoom);
             // A true zoomIn shows the zoom-in button and a false one shows zoom-out. Both stay

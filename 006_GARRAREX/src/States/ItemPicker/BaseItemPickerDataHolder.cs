@@ -4,7 +4,6 @@ using Inventory;
 using Inventory.Interfaces;
 using JetBrains.Annotations;
 using GARRAREX;
-using GARRAREX.Extensions.Initializer.Utils;
 using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using Avakin.Data.Avakin;
 using static DeepLinking.Service;
-using Service.Data.Filters;
 using States.ItemPicker;
 using DeepLinking;
 

@@ -5,7 +5,6 @@ using Inventory;
 using Inventory.Interfaces;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Environment.Resources.Avatars;
 using GARRAREX.Metrics;
 using static GARRAREX.Services;
 using static GARRAREX.StateMachine;

@@ -4,7 +4,6 @@ using System.Linq;
 using AvakinBody;
 using Castle.Core.Internal;
 using Common;
-using Configuration;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;

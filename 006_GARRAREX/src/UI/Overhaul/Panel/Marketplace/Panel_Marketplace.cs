@@ -164,7 +164,7 @@ namespace UI.Overhaul.Panel.Marketplace
         /// Will toggle the details information button on or off as needed.
         /// </summary>
         /// <param name="state"></param>
-        public void ToggleDetailsInfoBtn(bool state)
+        public void ToggleDetailsInfoBtn(bool state = true)
         {
             m_BtnInfo.SetActive(state);
         }
@@ -336,7 +336,7 @@ namespace UI.Overhaul.Panel.Marketplace
             m_FilterCountText.text = count.ToString();
         }
 
-        public void ToggleSortFilter(bool state)
+        public void ToggleSortFilter(bool state = true)
         {
             // Sort and filter are always shown or hidden together.
             m_BtnSort.SetActive(state);
