@@ -231,6 +231,23 @@ public partial class Shop : MonoBehaviour
 		return WhenLoaded(() => GetItemByBundleNameSync(bundleName), null);
 	}
 
+	/// <summary>
+	/// The animation of the item whose bundle name ends with the suffix (such as "_initiate" or
+	/// "_receive" for the two sides of a paired animation), else the item's first; null without one.
+	/// </summary>
+	public Future<AnimationItem> GetAnimationItemAsync(string itemId, string suffix)
+	{
+		return WhenLoaded(() =>
+		{
+			var animations = GetItemSync(itemId)?.AnimationParams?.AnimationItems;
+			if (animations == null || animations.Count == 0)
+			{
+				return null;
+			}
+			return animations.FirstOrDefault(animation => !string.IsNullOrEmpty(suffix) && animation.BundleName.EndsWith(suffix, StringComparison.Ordinal)) ?? animations[0];
+		}, null);
+	}
+
 	public Future<List<ShopItem>> GetAllItemsAsync()
 	{
 		return WhenLoaded(() => m_Items.Values.ToList(), null);

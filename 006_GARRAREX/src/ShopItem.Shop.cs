@@ -144,6 +144,9 @@ public sealed partial class ShopItem
 		return HasNativeEComProductUri(out _);
 	}
 
+	/// <summary>The bundle's file: its name with the database's extension for it (none when it has none).</summary>
+	public string FileName => string.IsNullOrEmpty(BundleExtensionAsString) ? BundleName : BundleName + BundleExtensionAsString;
+
 	/// <summary>A beauty item (make-up and the like): one exported under the beauty category tag.</summary>
 	public bool IsBeautyItem => ContainsTagName("FEATURE_Export_Category_beauty");
 

@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using GARRAREX.Async;
+
 namespace GARRAREX
 {
 	/// <summary>
@@ -14,6 +18,34 @@ namespace GARRAREX
 		public string GetDefaultAnimPath()
 		{
 			return DefaultAnimPath;
+		}
+
+		/// <summary>
+		/// The animations of the player's animation items of this subcategory (by name), handed to
+		/// the callback once the shop has them.
+		/// </summary>
+		public Future<List<AnimationItem>> GetOwnedAnimationsBySubCategoryAsync(string subcategory, Action<Future<List<AnimationItem>>> callback)
+		{
+			var result = Future<List<AnimationItem>>.Create(callback);
+			Services.Shop.GetItemsAsync(true, false,
+				item => item.AnimationParams != null && string.Equals(item.SubcategoryAsString, subcategory, StringComparison.Ordinal),
+				true,
+				future =>
+				{
+					if (!future.IsSuccess)
+					{
+						result.Reject(future.GetFailure());
+						return;
+					}
+
+					var animations = new List<AnimationItem>();
+					foreach (ShopItem item in future.Get())
+					{
+						animations.AddRange(item.AnimationParams.AnimationItems);
+					}
+					result.Resolve(animations);
+				});
+			return result;
 		}
 	}
 }
