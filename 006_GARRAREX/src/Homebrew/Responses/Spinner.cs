@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Starts or stops a keyed spinner on the owning panel. On start it can show text read from the
     /// bucket.
@@ -66,7 +67,7 @@ namespace Homebrew.Responses
             string error = null;
             if (_valid)
             {
-                var panel = HomebrewManager.GetLoadedPanel(_panelRef);
+                var panel = GARRAREX.Services.UIManager.HomebrewManager.GetLoadedPanel(_panelRef);
                 if (panel == null)
                 {
                     error = ZString.Format("Homebrew response couldn't perform add response by element '{0}' as panel '{1}' was not found", elementID, _panelRef);
@@ -78,7 +79,7 @@ namespace Homebrew.Responses
                     string text = "";
                     if (_textDatapath != null)
                     {
-                        var bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                        var bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 
                         // A missing bucket sets Error, but the spinner is still pushed with empty
                         // text.
@@ -91,7 +92,7 @@ namespace Homebrew.Responses
                         {
                             // Only the element id and index are substituted into this path. The
                             // payload is not applied to it.
-                            var path = Utils.CleanDataPath(_textDatapath, elementID, dataPathIndex: dataPathIndex);
+                            var path = Homebrew.Core.Utils.CleanDataPath(_textDatapath, elementID, dataPathIndex: dataPathIndex);
                             var result = bucket.GetEntry(path);
                             if (result != null)
                             {

@@ -1,4 +1,3 @@
-using Avakin.Data.Avakin;
 using static DeepLinking.Service;
 using States.ItemPicker;
 using DeepLinking;

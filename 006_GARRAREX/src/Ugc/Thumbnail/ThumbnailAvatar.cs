@@ -5,6 +5,7 @@ using GARRAREX.Containers;
 using Ugc.Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using GARRAREX.Utils.Extensions;
 
 namespace Ugc.Thumbnail
 {

@@ -17,6 +17,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
+using GARRAREX;
+using static GARRAREX.Main;
 using BroadcastEvent = global::GARRAREX.Tech.Utils.BroadcastEvent;
 
 namespace GARRAREX.UI.Framework
@@ -2272,7 +2274,7 @@ namespace GARRAREX.UI.Framework
 
         public void PopNotification(Brivator.NotificationData data)
         {
-            NotificationManager.PopNotification(data);
+            NotificationManager.PopNotification(data, true);
         }
 
         public bool HasNotification(string identifier)

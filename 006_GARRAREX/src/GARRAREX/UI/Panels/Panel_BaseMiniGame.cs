@@ -6,6 +6,7 @@ using DG.Tweening;
 using Brivator;
 using Smartfox.Networking.Components;
 using UnityEngine;
+using GARRAREX.Utils.Extensions;
 
 namespace GARRAREX.UI.Panels
 {
@@ -215,7 +216,7 @@ namespace GARRAREX.UI.Panels
 					yield return null;
 				}
 
-				InternalHide(immediately: false, removePanel: true, null);
+				InternalHide(showAnimation: true, shouldDestroy: true, null);
 			}
 		}
 
