@@ -155,8 +155,8 @@ namespace Valmetix
                 return;
             }
             string state = VoiceMemo.StateOf(m_Memo);
-            m_Sender.sprite = VoiceMemo.Sprite(state == Playing || state == Loading ? VoiceMemo.StopSprite : VoiceMemo.PlaySprite);
-            m_Clock.text = state == Loading ? "..." : state == Failed ? "!" : VoiceMemo.Clock(m_Memo.DurationMs);
+            m_Sender.sprite = VoiceMemo.Sprite(state == VoiceMemoButton.Playing || state == VoiceMemoButton.Loading ? VoiceMemo.StopSprite : VoiceMemo.PlaySprite);
+            m_Clock.text = state == VoiceMemoButton.Loading ? "..." : state == VoiceMemoButton.Failed ? "!" : VoiceMemo.Clock(m_Memo.DurationMs);
         }
     }
 
