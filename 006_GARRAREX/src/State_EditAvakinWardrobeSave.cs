@@ -111,7 +111,7 @@ public class State_EditAvakinWardrobeSave : State
 
         
         //Register Back Key
-        ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed);
+        Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed);
 
         // Hides the editable avatar while the mannequin is shown. OnExit turns it back on.
         m_Data.Editable.Controller.gameObject.SetActive(false);
@@ -216,7 +216,7 @@ public class State_EditAvakinWardrobeSave : State
                 this.m_TimerRoutine = null;
             }
             
-            ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
             Services.UIManager.Pop(m_Panel);
             m_Panel = null;
         }
@@ -442,7 +442,7 @@ public class State_EditAvakinWardrobeSave : State
         
         // Only new looks are capped. Each gender may hold half the configured total, e.g. looks =
         // 40 allows 20 per gender. Updating an existing look is never blocked.
-        if (string.IsNullOrEmpty(this.m_CurrentConfig.Id) && User.GetLooksForGender(this.m_Data.Editable.ModifiableConfig.Gender).Count >= objectLimit.looks / 2)
+        if (string.IsNullOrEmpty(this.m_CurrentConfig.Id) && Services.User.GetLooksForGender(this.m_Data.Editable.ModifiableConfig.Gender).Count >= objectLimit.looks / 2)
         {
             return;
         }
@@ -726,11 +726,11 @@ public class State_EditAvakinWardrobeSave : State
         {
             if (isNew)
             {
-                User.AddLook(outfit);
+                Services.User.AddLook(outfit);
             }
             else
             {
-                User.UpdateLook(outfit);
+                Services.User.UpdateLook(outfit);
             }
 
             Services.PhotoServiceManager.AddTimer(TimerLockKey, Hub.GetPictureServiceCooldownTime("OutfitPictureSuccess"));

@@ -149,6 +149,20 @@ namespace GARRAREX.Utils.Extensions
             lRect.offsetMax = new Vector2(-lRight, lRect.offsetMax.y);
         }
 
+        /// <summary>
+        /// Puts the rect under lParent (keeping local values) and stretches it over the parent's
+        /// whole rect: anchors at the corners, no offsets, pivot in the middle.
+        /// </summary>
+        public static void SetAndStretchToParentSize(this RectTransform lRect, Transform lParent)
+        {
+            lRect.SetParent(lParent, false);
+            lRect.anchorMin = Vector2.zero;
+            lRect.anchorMax = Vector2.one;
+            lRect.pivot = new Vector2(0.5f, 0.5f);
+            lRect.offsetMin = Vector2.zero;
+            lRect.offsetMax = Vector2.zero;
+        }
+
         public static void SetTop(this RectTransform lRect, float lTop)
         {
             lRect.offsetMax = new Vector2(lRect.offsetMax.x, -lTop);
