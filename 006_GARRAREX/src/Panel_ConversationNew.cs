@@ -34,7 +34,9 @@ public class Panel_ConversationNew : Panel
         Hide,
         Edit,
         Validating,
-        FailedValidation
+        FailedValidation,
+        Good = Edit,
+        Bad = FailedValidation
     }
     
     //// CONSTS
@@ -163,7 +165,7 @@ public class Panel_ConversationNew : Panel
         m_BtnComplete.SetInteractable(visible);
     }
     
-    public void SetUserCount(int count, bool friends)
+    public void SetUserCount(int count, bool friends = true)
     {
         m_TxtUserCount.text = friends 
             ? Localisation.GetTextWithReplacements("Chat_FriendsCount", new KeyValuePair<string, string>("<COUNT>", count.ToString()))

@@ -3,6 +3,7 @@ using System.Text.RegularExpressions;
 using DG.Tweening;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
+using GARRAREX.WebService;
 using static GARRAREX.WebService.WebServices;
 using Brivator;
 using TMPro;
@@ -161,7 +162,7 @@ public class UsernameComponent : MonoBehaviour
     
     private void SetButtonStates(bool enable)
     {
-        OnStateChanged.AttemptInvoke(enable);
+        OnStateChanged.AttemptInvoke(enable, !enable);
     }
 
     private void GetSuggestedUsername()

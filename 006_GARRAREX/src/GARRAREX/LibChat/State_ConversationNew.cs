@@ -3,17 +3,12 @@ using System.Linq;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using LibChat.API;
-using LifeClub;
-using GARRAREX.Model;
-using GARRAREX.Net;
 using GARRAREX.UI;
 using GARRAREX.UI.Data;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;
-using LockwoodChat;
-using Storage.Character;
 using UnityEngine;
 
 namespace GARRAREX.LibChat

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Valmetix;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.UISystem;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
