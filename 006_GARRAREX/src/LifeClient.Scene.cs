@@ -97,6 +97,8 @@ public partial class LifeClient
 		lConnection.SetProcessor("srs", OnSceneRoomSwitched);
 		lConnection.SetProcessor("rk", OnSceneKick);
 		lConnection.SetProcessor("rs", OnSceneRefresh);
+		lConnection.SetProcessor("io", OnInteractionOfferedReceived);
+		lConnection.SetProcessor("if", OnInteractionFinalisedReceived);
 		lConnection.SetProcessor("chg", lJsonData => SFSRequest.Complete(lJsonData));
 	}
 
@@ -181,6 +183,15 @@ public partial class LifeClient
 		foreach (var friend in Brivator.FriendsManager.FriendsList)
 			friends.Add(friend.SouqaID);
 		m_Connection?.RequestSceneList(lScenePath, lFilter, lLimit, lOffset, lIncludeHidden, friends.ToArray());
+	}
+
+	/// <summary>Asks the server for the areas with these ids; the answer goes to lCallback (Partial when some are missing).</summary>
+	public void RequestSceneDetails(int[] lAreaIds, SceneListCallback lCallback, object lObject = null)
+	{
+		m_SceneListCallback = lCallback;
+		m_SceneListCallbackObject = lObject;
+		m_SceneListExpectedCount = lAreaIds.Length;
+		m_Connection?.RequestSceneDetails(lAreaIds, false);
 	}
 
 	/// <summary>

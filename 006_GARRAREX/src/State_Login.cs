@@ -153,7 +153,7 @@ public class State_Login : StateWithStateMachine
     /// Falls back to the current loading screen when none is passed. If neither a loading screen
     /// nor a spinner is showing, it only asserts.
     /// </summary>
-    public static void SetLoadingPercentage(float percent, string reason, Panel_LoadingScreen loadingScreen)
+    public static void SetLoadingPercentage(float percent, string reason, Panel_LoadingScreen loadingScreen = null)
     {
         if (loadingScreen == null)
         {
@@ -407,7 +407,7 @@ public class State_Login : StateWithStateMachine
     private void PushWelcomeState()
     {
         // We need to push the new login or old welcome state
-        if (ConfigurationClasses.LoginFlow.GetConfig().ShowNewLogin)
+        if (GARRAREX.ConfigurationClasses.LoginFlow.GetConfig().ShowNewLogin)
         {
             if (m_StateMachine.GetState<State_LoginStart>() == null)
             {
@@ -478,7 +478,7 @@ public class State_Login : StateWithStateMachine
     /// </summary>
     private static void SetupNewUserLoadingData()
     {
-        ConfigurationClasses.SignUpFlow signUpFlow = ConfigurationClasses.SignUpFlow.GetConfig();
+        GARRAREX.ConfigurationClasses.SignUpFlow signUpFlow = GARRAREX.ConfigurationClasses.SignUpFlow.GetConfig();
 
         if (signUpFlow.NewUserLoadingData != null)
         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 using UnityEngine;
 using UnityEngine.UI;
@@ -353,7 +354,7 @@ public class State_PhotoSnapshot : State
 		{
 			UIManager.PushSpinner("profile_upload", "");
 
-			ProfilePictureServiceManager.UploadProfilePicture(m_Screenshot, OnProfileUploadCompleted);
+			Services.ProfilePictureServiceManager.UploadProfilePicture(m_Screenshot, OnProfileUploadCompleted);
 		}
 		else
 		{
@@ -367,7 +368,7 @@ public class State_PhotoSnapshot : State
 
 		if (success)
 		{
-			AutoPortraitTaker.LastPhotoId = string.Empty;
+			GARRAREX.AutoPortraitTaker.LastPhotoId = string.Empty;
 			UIManager.ShowFeedback(Brivator.Localisation.GetText("Feedback_PhotoProfile"));
 
 			OnClosePressed();

@@ -4,9 +4,7 @@ using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.IAP;
-using GARRAREX.KonvertedRewards;
 using GARRAREX.Metrics;
-using GARRAREX.ShopItems;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
@@ -243,6 +241,23 @@ public class State_Store : GameStateWithStateMachine
         {
             Services.HelpshiftHandler.ShowHelp(HelpshiftHandler.EntryPoints.IAPStore, true);
         }
+    }
+
+    /// <summary>
+    /// The store opens only once its coin packs are set up with the platform's store; otherwise the
+    /// player is told it is unavailable (or still loading) and the state leaves at once.
+    /// </summary>
+    private bool OnInitialise()
+    {
+        if (Services.StoreFront.IsCoinPacksInitialised())
+        {
+            return true;
+        }
+
+        string body = Brivator.Localisation.GetText(Services.StoreFront.IsInitialising() ? "Store_Loading" : "Store_Unavailable");
+        PopupController.Show(PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.OK, LocalisationKeys.Error.Localise(), body));
+        m_OwningManager.PopExact<State_Store>();
+        return false;
     }
 
     private void OnStoreFailed()

@@ -11,7 +11,7 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;
 using Utils;
-using WebSocketSharp;
+using GARRAREX.Utils;
 using static MaxSdkBase;
 
 namespace Adverts

@@ -156,11 +156,13 @@ namespace GARRAREX.WebService
 		/// </summary>
 		public static IWebRequest ServiceAvailability(bool emulateLoginMaintenance, bool emulateRegisterMaintenance)
 		{
-			return Submit("ws/1/availability/1/get", new Dictionary<string, object>
+			var request = new WebRequest("ws/1/availability/1/get", new Dictionary<string, object>
 			{
 				{ "emulate_login_maintenance", emulateLoginMaintenance },
 				{ "emulate_register_maintenance", emulateRegisterMaintenance },
 			}, Public_JSON);
+			request.OnResponse += MaintenanceMonitor.ReportAvailability;
+			return SubmitRequest(request);
 		}
 
 		/// <summary>A pre-registration id and session for a device without an account.</summary>
@@ -240,15 +242,16 @@ namespace GARRAREX.WebService
 		/// <summary>The profile fields a player sets himself; null fields are left as they are.</summary>
 		public class ProfileSetData
 		{
-			public string DateOfBirth { get; set; }
+			/// <summary>Unix seconds.</summary>
+			public long? DateOfBirth { get; set; }
 			public int? ClaimedAge { get; set; }
 
 			internal Dictionary<string, object> ToDictionary()
 			{
 				var data = new Dictionary<string, object>();
-				if (DateOfBirth != null)
+				if (DateOfBirth.HasValue)
 				{
-					data["dob"] = DateOfBirth;
+					data["dob"] = DateOfBirth.Value;
 				}
 				if (ClaimedAge.HasValue)
 				{

@@ -7,6 +7,7 @@ using GARRAREX.Utils.Extensions;
 
 namespace Homebrew.Data
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Stores nested dictionaries and lists as flat slash-separated keys. An array is stored as one
     /// key per element plus a separate count key, and the array operations below depend on that
@@ -361,7 +362,7 @@ namespace Homebrew.Data
         private static bool ValidDataPath(string dataPath)
         {
             // Paths with a "bucket/" prefix are accepted even when Utils rejects them.
-            return Utils.ValidDataPath(dataPath, false, true) || dataPath.StartsWith("bucket/");
+            return Homebrew.Core.Utils.ValidDataPath(dataPath, false, true) || dataPath.StartsWith("bucket/");
         }
         
         private string StripDataPathPrefix(string dataPath)

@@ -6,6 +6,7 @@ using Homebrew.Data;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Puts what ArrayFetch returns for a bucket array and the given field keys into the payload.
     /// </summary>
@@ -31,7 +32,7 @@ namespace Homebrew.Responses
                 _valid = true;
 
                 string panelID = Utils.FetchPanelID(panelRef);
-                _arrayDataPathRoot = Utils.CleanDataPath(args[0], null, panelID);
+                _arrayDataPathRoot = Homebrew.Core.Utils.CleanDataPath(args[0], null, panelID);
                 for (int i = 1; i < args.Length; i++)
                 {
                     _keys.Add(args[i]);
@@ -49,7 +50,7 @@ namespace Homebrew.Responses
 
             if (_valid)
             {
-                DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 
                 if (bucket == null)
                 {
@@ -58,7 +59,7 @@ namespace Homebrew.Responses
                 }
                 else
                 {
-                    string dataPath = Utils.PrepareDataPath(Utils.CleanDataPath(_arrayDataPathRoot, elementID, null, dataPathIndex), payload);
+                    string dataPath = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(_arrayDataPathRoot, elementID, null, dataPathIndex), payload);
                     // A missing array is an error, which stops the chain in Process and is
                     // reported to the server.
                     if (bucket.HasArray(dataPath))

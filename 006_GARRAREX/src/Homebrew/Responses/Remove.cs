@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Deletes entries from the data bucket of the owning panel, one for each listed data path.
     /// </summary>
@@ -35,11 +36,11 @@ namespace Homebrew.Responses
             // collected. An empty list is valid and removes nothing.
             foreach (var key in args)
             {
-                if (Utils.ValidDataPath(key))
+                if (Homebrew.Core.Utils.ValidDataPath(key))
                 {
                     // Only the panel id is applied here. The element id, index and payload differ
                     // per call and are applied in Execute.
-                    var dataPath = Utils.CleanDataPath(key, dataPathPanelID: panelID);
+                    var dataPath = Homebrew.Core.Utils.CleanDataPath(key, panelID: panelID);
                     _dataPaths.Add(dataPath);
                 }
                 else
@@ -54,7 +55,7 @@ namespace Homebrew.Responses
             string error = null;
             if (_valid)
             {
-                DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
                 if (bucket == null)
                 {
                     error = ZString.Format("Homebrew response couldn't perform remove response by element '{0}' as panel data bucket '{1}' was not found", elementID, _bucketName);
@@ -67,7 +68,7 @@ namespace Homebrew.Responses
                         // Each stored path is cleaned again with the triggering element and index,
                         // then payload values are substituted. This lets one handler serve many
                         // elements.
-                        var path = Utils.PrepareDataPath(Utils.CleanDataPath(dataPath, elementID, dataPathIndex: dataPathIndex), payload);
+                        var path = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(dataPath, elementID, dataPathIndex: dataPathIndex), payload);
                         bucket.Remove(path);
                     }
 

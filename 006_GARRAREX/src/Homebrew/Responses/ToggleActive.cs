@@ -3,11 +3,13 @@ using Cysharp.Text;
 using Homebrew.Core;
 using Homebrew.Data;
 using Homebrew.Panels;
+using GARRAREX;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Flips the active state of each named element on the panel that owns this response.
     /// </summary>

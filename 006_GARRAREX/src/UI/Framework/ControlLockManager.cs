@@ -9,6 +9,7 @@ using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
+using GARRAREX;
 
 namespace UI.Framework
 {
@@ -149,7 +150,7 @@ namespace UI.Framework
         /// </summary>
         private async UniTask TopBarCheck(string lockItem, string owner)
         {
-            await UniTask.WaitWhile(() => UIManager.TopBarManager.Current != TopBarManager.Type.None && Main.AreaState != Main.eAreaState.PLAYING);
+            await UniTask.WaitWhile(() => UIManager.TopBarManager.Current != TopBarManager.Type.None && Services.Main.AreaState != GARRAREX.Main.eAreaState.PLAYING);
             if (_lockOwnerMap.TryGetValue(lockItem, out var ownerList) && ownerList.Contains(owner))
             {
                 SetControlLock(lockItem, true);
@@ -201,25 +202,25 @@ namespace UI.Framework
             switch (lockItem)
             {
                 case Running:
-                    LiveAvatar.LockRunning = lockState;
+                    Services.LifeClient.LiveAvatar.LockRunning = lockState;
                     break;
                 case Sitting:
-                    LiveAvatar.LockSitting = lockState;
+                    Services.LifeClient.LiveAvatar.LockSitting = lockState;
                     break;
                 case Laying:
-                    LiveAvatar.LockLaying = lockState;
+                    Services.LifeClient.LiveAvatar.LockLaying = lockState;
                     break;
                 case Movement:
-                    LiveAvatar.LockMovement = lockState;
+                    Services.LifeClient.LiveAvatar.LockMovement = lockState;
                     break;
                 case Swimming:
-                    LiveAvatar.SetLockSwimming(lockState);
+                    Services.LifeClient.LiveAvatar.SetLockSwimming(lockState);
                     break;
                 case AnimatedFurniture:
-                    LiveAvatar.LockAnimatedFurniture = lockState;
+                    Services.LifeClient.LiveAvatar.LockAnimatedFurniture = lockState;
                     break;
                 case ChatTalkAnimations:
-                    ChatSystem.ChatAnimationAllowed = !lockState;
+                    Services.LifeClient.ChatSystem.ChatAnimationAllowed = !lockState;
                     break;
                 case Animations:
                     // The handles returned by SetLockAnims and SetLockInteractions are kept so
@@ -227,30 +228,30 @@ namespace UI.Framework
                     // handle taken. A value of -1 means no handle is held.
                     if (lockState && _animLockId == -1)
                     {
-                        _animLockId = LiveAvatar.Animation.SetLockAnims();
+                        _animLockId = Services.LifeClient.LiveAvatar.Animation.SetLockAnims();
                     }
                     else if (!lockState && _animLockId > -1)
                     {
-                        LiveAvatar.Animation.UnsetLockAnims(_animLockId);
+                        Services.LifeClient.LiveAvatar.Animation.UnsetLockAnims(_animLockId);
                         _animLockId = -1;
                     }
                     if (lockState && _interactionLockId == -1)
                     {
-                        _interactionLockId = LiveAvatar.SetLockInteractions();
+                        _interactionLockId = Services.LifeClient.LiveAvatar.SetLockInteractions();
                     }
                     else if (!lockState && _interactionLockId > -1)
                     {
-                        LiveAvatar.UnsetLockInteractions(_interactionLockId);
+                        Services.LifeClient.LiveAvatar.UnsetLockInteractions(_interactionLockId);
                         _interactionLockId = -1;
                     }
-                    UILiveHUD.UpdateAnimationLock();
-                    LiveAvatar.UpdateInteractionLock();
+                    Services.UILiveHUD.UpdateAnimationLock();
+                    Services.LifeClient.LiveAvatar.UpdateInteractionLock();
                     break;
                 case WorldInput:
-                    LiveAvatar.InputHandler.AllowInput(!lockState, eInputLock.NetActor);
+                    Services.LifeClient.LiveAvatar.InputHandler.AllowInput(!lockState, eInputLock.NetActor);
                     break;
                 case SidebarSnapshot:
-                    UILiveHUD.DrawerController.FrontData.SetButtonLocked("Snapshot", lockState, LockName);
+                    Services.UILiveHUD.DrawerController.FrontData.SetButtonLocked("Snapshot", lockState, LockName);
                     break;
                 case ContextMenu:
                     var contextMenu = UIManager.Get<Panel_ContextMenu>();
@@ -258,8 +259,8 @@ namespace UI.Framework
                     {
                         contextMenu.SetHidden(lockState);
                     }
-                    LiveAvatar.Action.ContextMenuControlLock = lockState;
-                    ContextInteractionManager.SetControlLock(lockState);
+                    Services.LifeClient.LiveAvatar.Action.ContextMenuControlLock = lockState;
+                    Services.ContextInteractionManager.SetControlLock(lockState);
                     break;
                 case CameraInput:
                     var cameraOrbit = CameraManager.GetFallbackLiveCameraPhysical().GetCameraOrbit();
@@ -292,7 +293,7 @@ namespace UI.Framework
                     Brivator.ChallengeManager.LockChallengePopups = lockState;
                     break;
                 case HudSideButtons:
-                    UILiveHUD.OverrideLiveDrawerVisibility(!lockState, LockName);
+                    Services.UILiveHUD.OverrideLiveDrawerVisibility(!lockState, LockName);
                     break;
                 case HudTopButtons:
                     UIManager.TopBarManager.ToggleAllInteractability(!lockState);
@@ -301,41 +302,41 @@ namespace UI.Framework
                     UIManager.TopBarManager.ToggleVisiblity("top_bar", !lockState);
                     break;
                 case HudMinigame:
-                    UILiveHUD.ForceHideMiniGameHolder(lockState, this);
+                    Services.UILiveHUD.ForceHideMiniGameHolder(lockState, this);
                     break;
                 case ChatMinMaxMaxed:
-                    if (ChatSystem != null && ChatSystem.UI != null)
+                    if (Services.LifeClient.ChatSystem != null && Services.LifeClient.ChatSystem.UI != null)
                     {
-                        ChatSystem.UI.SetChatMinMaxEnabled(!lockState, Panel_Chat.eChatMode.Maximise);
+                        Services.LifeClient.ChatSystem.UI.SetChatMinMaxEnabled(!lockState, Panel_Chat.eChatMode.Maximise);
                     }
                     break;
                 case ChatMinMaxMinimised:
-                    if (ChatSystem != null && ChatSystem.UI != null)
+                    if (Services.LifeClient.ChatSystem != null && Services.LifeClient.ChatSystem.UI != null)
                     {
-                        ChatSystem.UI.SetChatMinMaxEnabled(!lockState, Panel_Chat.eChatMode.Minimise);
+                        Services.LifeClient.ChatSystem.UI.SetChatMinMaxEnabled(!lockState, Panel_Chat.eChatMode.Minimise);
                     }
                     break;
                 case ChatEnable:
-                    if (ChatSystem != null)
+                    if (Services.LifeClient.ChatSystem != null)
                     {
                         if (lockState)
                         {
-                            ChatSystem.DeactivateUI();
+                            Services.LifeClient.ChatSystem.DeactivateUI();
                         }
                         else
                         {
-                            ChatSystem.ActivateUI();
+                            Services.LifeClient.ChatSystem.ActivateUI();
                         }
                     }
                     break;
                 case Minigame:
-                    Main.AppState = lockState ? Main.eAppState.MINIGAME : Main.eAppState.PRELOADING;
+                    Services.Main.AppState = lockState ? GARRAREX.Main.eAppState.MINIGAME : GARRAREX.Main.eAppState.PRELOADING;
                     break;
                 case NameTag:
-                    UILiveHUD.ForceHideNameTags(lockState, this);
+                    Services.UILiveHUD.ForceHideNameTags(lockState, this);
                     break;
                 case NavTarget:
-                    LiveAvatar.NavTarget.SetVisible(!lockState);
+                    Services.LifeClient.LiveAvatar.NavTarget.SetVisible(!lockState);
                     break;
                 case SceneNodes:
                     // Locking calls HideNodes(false) and also deactivates every node. Unlocking
@@ -378,7 +379,7 @@ namespace UI.Framework
                                 // and changes nothing.
                                 if (Enum.TryParse(param, true, out AvakinInteractionEvent.State result))
                                 {
-                                    InteractionManager.SetInteractionLocked(result, lockState, LockName);
+                                    Services.InteractionManager.SetInteractionLocked(result, lockState, LockName);
                                 }
                                 else
                                 {
@@ -386,7 +387,7 @@ namespace UI.Framework
                                 }
                                 break;
                             case SidebarFront:
-                                UILiveHUD.DrawerController.FrontData.SetButtonLocked(param, lockState, LockName);
+                                Services.UILiveHUD.DrawerController.FrontData.SetButtonLocked(param, lockState, LockName);
                                 break;
                             case TopBarButton:
                                 // An unrecognised button name is passed over without a log.
@@ -404,7 +405,7 @@ namespace UI.Framework
                     {
                         if (lockItem.StartsWith("sidebar_front_"))
                         {
-                            UILiveHUD.DrawerController.FrontData.SetButtonLocked(lockItem.Remove(0, 14), lockState, LockName);
+                            Services.UILiveHUD.DrawerController.FrontData.SetButtonLocked(lockItem.Remove(0, 14), lockState, LockName);
                         }
                     }
                     break;

@@ -311,6 +311,25 @@ namespace GARRAREX.UI.DynamicAtlas
 			return m_LoadingTasks.TryGetValue(thumbnailURL, out task);
 		}
 
+		/// <summary>
+		/// The atlas at index across all formats (in the order the formats were first used), or
+		/// null past the last one.
+		/// </summary>
+		public DynamicAtlas<T> GetAtlas(int index)
+		{
+			foreach (List<DynamicAtlas<T>> list in m_AtlasLists.Values)
+			{
+				if (index < list.Count)
+				{
+					return list[index];
+				}
+
+				index -= list.Count;
+			}
+
+			return null;
+		}
+
 		public bool TryGetImageLoadTask(ZipFile zipFile, string url, out ImageLoadTask task)
 		{
 			return m_LoadingTasks.TryGetValue((zipFile, url), out task);
@@ -546,11 +565,11 @@ namespace GARRAREX.UI.DynamicAtlas
 					OnSegmentAdded(dynamicAtlas, val);
 					return val;
 				}
-				// Any result other than Success or Failed stops the search; only Failed moves on
+				// Any result other than Success or OutOfSpace stops the search; only OutOfSpace moves on
 				// to the next atlas.
 				default:
 					return null;
-				case TexturePage.eResult.Failed:
+				case TexturePage.eResult.OutOfSpace:
 					break;
 				}
 			}
