@@ -16,6 +16,7 @@ using static GARRAREX.UI.Popup.PopupDataFactory;
 using static Brivator.Localisation;
 using GARRAREX.WebService;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Cysharp.Text;
 
 public class State_DailyBonus : GameState

@@ -5,6 +5,8 @@ using System.Linq;
 using System.Text;
 using Cysharp.Text;
 using JsonFx.Json;
+using JsonReader = JsonFx.Json.JsonReader;
+using JsonWriter = JsonFx.Json.JsonWriter;
 using LiteDB;
 using GARRAREX.Async;
 using GARRAREX.ConfigurationClasses;

@@ -27,6 +27,14 @@ namespace GARRAREX.Utils.Extensions
             return lChild != null ? lChild.gameObject : null;
         }
 
+        /// <summary>
+        /// FindGameObject under the name some callers use.
+        /// </summary>
+        public static GameObject GetGameObject(this Transform lParent, string lPath)
+        {
+            return lParent.FindGameObject(lPath);
+        }
+
         public static GameObject FindGameObject(this GameObject lParent, string lPath)
         {
             return lParent != null ? lParent.transform.FindGameObject(lPath) : null;

@@ -393,7 +393,7 @@ namespace GARRAREX.Fashion
             m_State = state;
             if (m_State == State.Customise)
             {
-                CameraBase camera = (CameraBase)Services.CameraManager.GetCamera(CameraSystem2.eCameraType.Frontend);
+                CameraSystem2.CameraBase camera = (CameraSystem2.CameraBase)Services.CameraManager.GetCamera(CameraSystem2.eCameraType.Frontend);
                 camera.SetRollClamped(0f);
                 m_Controller.StopActionAnimation();
                 m_Controller.ChangeMood(eMood.None);
@@ -1359,7 +1359,7 @@ namespace GARRAREX.Fashion
             Services.UIManager.Pop(m_Loading, true);
             m_Loading = null;
 
-            CameraBase camera = (CameraBase)Services.CameraManager.GetCamera(CameraSystem2.eCameraType.Frontend);
+            CameraSystem2.CameraBase camera = (CameraSystem2.CameraBase)Services.CameraManager.GetCamera(CameraSystem2.eCameraType.Frontend);
             camera.SetRollClamped(0f);
         }
     }
