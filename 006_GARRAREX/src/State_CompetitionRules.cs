@@ -73,7 +73,7 @@ public class State_CompetitionRules : State
 	/// </summary>
 	private void ProcessRequest()
 	{
-		if (m_Data.CurrentRequest != null && m_Data.CurrentRequest.IsDone() == false)
+		if (m_Data.CurrentRequest != null && m_Data.CurrentRequest.IsDone == false)
 		{
 			m_Panel.ToggleLoading(true);
 

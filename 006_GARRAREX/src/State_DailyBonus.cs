@@ -262,7 +262,7 @@ public class State_DailyBonus : GameState
             // Adding a delay, effectively counting how many times the download has been attempted.
             await Task.Delay(1000 * attemptNumber);
 
-            IWebRequest req = await WebServices.GetBalance().Task;
+            IWebRequest req = await WebServices.GetBalance().ToUniTask();
 
             Services.User.UpdateBalance(req.ResponseData);
             attemptNumber++;

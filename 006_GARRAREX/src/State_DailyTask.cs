@@ -288,7 +288,7 @@ public class State_DailyTask : GameStateWithStateMachine
                     // Rewards fly from the claim button. If the cell is not on screen they start
                     // at the panel origin.
                     spawnPos = cell.BtnClaim.position;
-                    cell.UpdateValues();
+                    cell.UpdateValues(true);
                 }
 
                 if (m_Effects == null)

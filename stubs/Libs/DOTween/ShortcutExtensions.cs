@@ -122,6 +122,12 @@ namespace DG.Tweening
         public static Tweener DOFade(this Material target, float endValue, float duration)
             => DOTweenModuleUI.DOFade((Object)target, endValue, duration);
 
+        public static TweenerCore<Color, Color, ColorOptions> DOColor(this Material target, Color endValue, string property, float duration)
+            => MaterialColor(target, endValue, property, duration);
+
+        public static TweenerCore<Color, Color, ColorOptions> DOColor(this Material target, Color endValue, int propertyID, float duration)
+            => MaterialColor(target, endValue, propertyID, duration);
+
         public static TweenerCore<float, float, FloatOptions> DOFloat(this Material target, float endValue, string property, float duration)
             => MaterialFloat(target, endValue, property, duration);
 
@@ -141,6 +147,17 @@ namespace DG.Tweening
             float local = 0f;
             return Targeted(DOTween.To(
                 () => get != null ? (float)get.Invoke(target, new[] { property }) : local,
+                x => { local = x; set?.Invoke(target, new[] { property, (object)x }); },
+                endValue, duration), target);
+        }
+
+        static TweenerCore<Color, Color, ColorOptions> MaterialColor(Material target, Color endValue, object property, float duration)
+        {
+            var get = Member.Method(target, "GetColor", property.GetType());
+            var set = Member.Method(target, "SetColor", property.GetType(), typeof(Color));
+            Color local = Color.white;
+            return Targeted(DOTween.To(
+                () => get != null ? (Color)get.Invoke(target, new[] { property }) : local,
                 x => { local = x; set?.Invoke(target, new[] { property, (object)x }); },
                 endValue, duration), target);
         }

@@ -3,14 +3,12 @@ using GARRAREX.Utils.Extensions;
 
 namespace GARRAREX.Contests
 {
-	/// <summary>A player's entry in a contest: its photo and the score the votes gave it.</summary>
-	public class ContestEntry
+	/// <summary>
+	/// A player's entry in a contest: its photo and the score the votes gave it (a leaderboard
+	/// entry with no place yet).
+	/// </summary>
+	public class ContestEntry : LeaderboardEntry
 	{
-		public long EntryID;
-		public long UserID;
-		public string ImageUUID;
-		public int Score;
-
 		/// <summary>From the server's entry ("entry_id", "user_id", "image_uuid", "score").</summary>
 		public ContestEntry(Dictionary<string, object> data)
 		{
