@@ -201,6 +201,9 @@ namespace Brivator
 		public CollectionData Collection { get; } = new CollectionData();
 		public ExpWidget Exp { get; } = new ExpWidget();
 
+		/// <summary>The person's user entries as his profile shows them.</summary>
+		public GARRAREX.UserEntries UserEntry { get; } = new GARRAREX.UserEntries();
+
 		public int XPLevel => Exp.Level;
 
 		/// <summary>The badge the person shows on his name tag and profile.</summary>
@@ -216,6 +219,7 @@ namespace Brivator
 			Details.Load(data);
 			Collection.Load(data);
 			Exp.Load(data);
+			UserEntry.Load(data);
 			if (data != null && data.GetValidEntry("selected_badge", out string badge))
 			{
 				SelectedBadgeId = badge;

@@ -6,7 +6,7 @@ namespace GARRAREX
 	/// A player's user entries as a profile screen reads them: their favourite lists by entry key
 	/// ("favourite_apartments", "favourite_dances", …).
 	/// </summary>
-	public class UserEntries
+	public partial class UserEntries
 	{
 		public Dictionary<string, UserEntryService.UserEntryFavourite> Favourites { get; } = new Dictionary<string, UserEntryService.UserEntryFavourite>();
 	}
