@@ -10,9 +10,6 @@ using GARRAREX;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
-using GARRAREX.UI.ScatteredTextures;
-using GARRAREX.Utils.AnimationSequencer;
-using GARRAREX.Utils.Demeter;
 using GARRAREX.Utils.Extensions;
 
 /// <summary>
@@ -484,7 +481,7 @@ public class State_ItemPickerEditor : GameStateWithStateMachine
         m_CurrentListData = new List<BaseCellData>();
 
 		// Only the tags of items the picker currently holds.
-		List<Inventory.Interfaces.IItemPickerItem> items = ItemPickerExternalHandler.DataHolder.GetItems(returnAll: true, addContainers: false);
+		List<Inventory.Interfaces.IItemPickerItem> items = ItemPickerExternalHandler.DataHolder.GetItems(true, false);
 		m_Panel.StartCoroutine( GetTagMap(items, (tagMap) =>
 		{
         	MakeDropdown(tagMap, onPressed); 
