@@ -1,5 +1,4 @@
 using static DeepLinking.Service;
-using Service.Data.Filters;
 using States.ItemPicker;
 using DeepLinking;
 
