@@ -25,10 +25,7 @@ namespace Brivator
 				idle,
 				walk,
 				run,
-				lay,
-				sit,
-				happy,
-				sad
+				lay
 			}
 
 			public eAnimState m_Name;
