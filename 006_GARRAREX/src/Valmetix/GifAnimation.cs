@@ -79,8 +79,9 @@ namespace Valmetix
 			{
 				return Read(data, maxPixels);
 			}
-			catch (IndexOutOfRangeException)
+			catch (Exception exception) when (exception is IndexOutOfRangeException || exception is ArgumentException)
 			{
+				// The file ends before its blocks do.
 				return null;
 			}
 		}
