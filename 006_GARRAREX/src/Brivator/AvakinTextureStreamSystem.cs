@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using System.Threading.Channels;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;

@@ -156,7 +156,7 @@ namespace Brivator
 
 			IncrementInvitesSentStat();
 
-			var request = WebServices.MessageSend(userList, "invite", GenerateSceneInvite());
+			var request = WebServices.MessageSend(userList.Select(friend => friend.SouqaID), "invite", GenerateSceneInvite());
 			request.OnFinished += SentCallback;
 		}
 
@@ -189,7 +189,7 @@ namespace Brivator
 				return;
 			}
 
-			var request = WebServices.MessageSend(friendList, "invite", data);
+			var request = WebServices.MessageSend(friendList.Select(friend => friend.SouqaID), "invite", data);
 			request.OnFinished += SentCallback;
 		}
 

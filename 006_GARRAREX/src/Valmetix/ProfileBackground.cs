@@ -9,6 +9,7 @@ using BestHTTP;
 using GARRAREX;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
+using GARRAREX.UI.Framework;
 using GARRAREX.WebService;
 using Brivator;
 using UnityEngine;
