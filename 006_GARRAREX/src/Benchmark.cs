@@ -15,7 +15,9 @@ using States;
 using States.ItemPicker;
 using UnityEngine;
 
-// ReSharper disable once CheckNamespace
+namespace GARRAREX;
+
+// The third part of GARRAREX.Benchmark (with GARRAREX/Benchmark.cs and Benchmark.2.cs).
 public partial class Benchmark : MonoBehaviour, IOnServiceRegistered
 {
     private void TestDisableChat()

@@ -10,10 +10,8 @@ using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Metrics;
 using GARRAREX.UI.Panels;
-using GARRAREX.UI.Panels.GroomingLounge;
 using GARRAREX.Utils.Extensions;
 using States;
-using States.DecorationPicker;
 using States.ItemPicker;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -573,7 +571,7 @@ public abstract class EditApartmentSubState : State
 		Services.Apartment.EnableSceneMeshCollider(Properties.EnableThumbsticks && !m_SubStateData.m_LegacyCameraMode ? true : true);
 		Services.Apartment.EnablePaintableSurfaceCollider(Properties.EnablePaintingCollider);
 		Services.Apartment.EnableWallHangingCollider(Properties.EnableWallhangingCollider);
-		Apartment.EnableFurnitureRenderers(Properties.EnableFurnitureRenderers);
+		Services.Apartment.EnableFurnitureRenderers(Properties.EnableFurnitureRenderers);
 		Services.Main.m_UserObjectsContainer.SetActive(Properties.ShowUserObjects);
 
 		EnableDefaultLayout(false);

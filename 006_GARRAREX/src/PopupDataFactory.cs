@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using GARRAREX;
-using GARRAREX.Localisation;
-using GARRAREX.LocalisationStore;
 using GARRAREX.UI.Panels;
+using GARRAREX.Utils.Extensions;
 using static GARRAREX.Services;
 using UnityEngine;
 using Brivator;
 using StackTrace = System.Diagnostics.StackTrace;
+using GARRAREX.Utils.Extensions;
 
 
 /// <summary>
@@ -949,7 +949,7 @@ public class PopupDataFactory
         IDictionary<string, System.Object> popupParams,
         Action<string, IDictionary<string, object>> lLocalEventHandler = null)
         {
-            UI.Panels.Panel_PurchaseItem panelPurchase = UIManager.Push<UI.Panels.Panel_PurchaseItem>(null, eShowType.SHOW, UI.Panels.eLetterboxStyle.NONE, "");
+            GARRAREX.UI.Panels.Panel_PurchaseItem panelPurchase = UIManager.Push<GARRAREX.UI.Panels.Panel_PurchaseItem>(null, eShowType.SHOW, GARRAREX.UI.Panels.eLetterboxStyle.NONE, "");
 
             int price = 0;
             ShopItem.Types.eCostType costType = ShopItem.Types.eCostType.Free;
@@ -1045,7 +1045,7 @@ public class PopupDataFactory
         IDictionary<string, System.Object> popupParams,
         Action<string, IDictionary<string, object>> lLocalEventHandler = null)
     {
-        UI.Panels.Panel_AwardItem panel = UIManager.Push<UI.Panels.Panel_AwardItem>(null, eShowType.SHOW, UI.Panels.eLetterboxStyle.NONE, "");
+        GARRAREX.UI.Panels.Panel_AwardItem panel = UIManager.Push<GARRAREX.UI.Panels.Panel_AwardItem>(null, eShowType.SHOW, GARRAREX.UI.Panels.eLetterboxStyle.NONE, "");
         panel.Initialise(popupParams);
         return null;
     }
@@ -1363,7 +1363,7 @@ public class PopupDataFactory
     /// TwoButtonCustom and any unlisted value return empty for both sides. Example: CancelRetry
     /// gives right "Retry" and left Cancel.
     /// </summary>
-    public static string GetButtonTextFromType(eButtonType buttonType, bool right)
+    public static string GetButtonTextFromType(eButtonType buttonType, bool right = false)
     {
         switch (buttonType)
         {

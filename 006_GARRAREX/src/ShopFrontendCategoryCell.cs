@@ -1,14 +1,11 @@
 using UnityEngine;
 using Cysharp.Text;
-using GARRAREX.UI.DataStructures;
 using static GARRAREX.LocalisationKeys.Shop;
-using static GARRAREX.Logging;
 using GARRAREX;
 using GARRAREX.Graphics;
-using GARRAREX.Tools;
-using GARRAREX.UI.Fx;
-using static GARRAREX.UI.Loader.DynamicAssets;
 using GARRAREX.Utils;
+using GARRAREX.Utils.Extensions;
+using static GARRAREX.Services;
 using System;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -66,14 +63,14 @@ public class ShopFrontendCategoryCell : MonoBehaviour
         m_CellARF.enabled = m_Data.IsTopRow;
         // Badges refresh whenever the expiring-offer count changes; this is unsubscribed in
         // OnDestroy.
-        IAPManager.OnExpiringOffersCountChanged += OnExpiryNotificationCountChanged;
+        Services.StoreFront.IAPManager.OnExpiringOffersCountChanged += OnExpiryNotificationCountChanged;
 
         return m_TxtTitle;
     }
 
     private void OnDestroy()
     {
-        IAPManager.OnExpiringOffersCountChanged -= OnExpiryNotificationCountChanged;
+        Services.StoreFront.IAPManager.OnExpiringOffersCountChanged -= OnExpiryNotificationCountChanged;
     }
 
     private void OnImgMainLoaded(bool succeeded)

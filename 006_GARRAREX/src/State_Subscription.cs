@@ -140,7 +140,7 @@ public class State_Subscription : GameStateWithStateMachine
 		{
 			// The navigation "off" metric is sent only when a panel was pushed, pairing it with
 			// the "on" metric from OnEnter.
-			new ClientNavigation(ClientNavigation.eSource.subscription_store, on: false).Send();
+			new ClientNavigation(ClientNavigation.eSource.subscription_store, enter: false).Send();
 			Services.UIManager.Pop(m_Panel);
 			m_Panel = null;
 		}
@@ -228,6 +228,23 @@ public class State_Subscription : GameStateWithStateMachine
 		{
 			Services.HelpshiftHandler.ShowHelp(HelpshiftHandler.EntryPoints.Subscription, m_HelpshiftBannerUrl);
 		}
+	}
+
+	/// <summary>
+	/// The subscriptions open only once they are set up with the platform's store; otherwise the
+	/// player is told they are unavailable (or still loading) and the state leaves at once.
+	/// </summary>
+	private bool OnInitialise()
+	{
+		if (Services.StoreFront.IsSubscriptionsInitialised())
+		{
+			return true;
+		}
+
+		string body = Localisation.GetText(Services.StoreFront.IsInitialising() ? "Store_Loading" : "Store_Unavailable");
+		PopupController.Show(PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.OK, LocalisationKeys.Error.Localise(), body));
+		m_OwningManager.PopExact<State_Subscription>();
+		return false;
 	}
 
 	private void OnStoreFailed()

@@ -2,10 +2,11 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using TMPro;
-using GARRAREX.Dependency;
+using GARRAREX;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
+using GARRAREX.Utils.Extensions;
   
 namespace Brivator
 {

@@ -248,6 +248,9 @@ namespace StubServer.Game
             RegisterGroupRoutes();
             RegisterSocialRoutes();
             RegisterProgressRoutes();
+            RegisterPetkinRoutes();
+            RegisterChallengeRoutes();
+            RegisterFashionRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)

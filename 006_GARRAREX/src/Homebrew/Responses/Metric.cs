@@ -8,6 +8,7 @@ using static GARRAREX.Services;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Sends an analytics event named by the first argument; the remaining arguments are key/value
     /// pairs whose values are literals or bucket data paths.
@@ -50,7 +51,7 @@ namespace Homebrew.Responses
 
             if (_valid)
             {
-                DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
 
                 if (bucket == null)
                 {
@@ -70,9 +71,9 @@ namespace Homebrew.Responses
                         string value = _keyValuePairs[i + 1];
 
 
-                        if (Utils.ValidDataPath(value))
+                        if (Homebrew.Core.Utils.ValidDataPath(value))
                         {
-                            string dataPath = Utils.PrepareDataPath(Utils.CleanDataPath(value, elementID, null, dataPathIndex), payload);
+                            string dataPath = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(value, elementID, null, dataPathIndex), payload);
                             // A data path with no valid entry leaves its key out of the event
                             // rather than sending null.
                             if (bucket.FindValidEntry(dataPath, out object outValue))

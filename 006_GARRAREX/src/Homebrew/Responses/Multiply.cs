@@ -7,6 +7,7 @@ using Homebrew.Data;
 
 namespace Homebrew.Responses
 {
+    using Utils = Homebrew.Core.Utils;
     /// <summary>
     /// Multiplies numeric bucket entries by constant factors given as data path/factor pairs.
     /// </summary>
@@ -36,9 +37,9 @@ namespace Homebrew.Responses
             _valid = true;
             for (int i = 0; i < args.Length; i += 2)
             {
-                if (Utils.ValidDataPath(args[i]))
+                if (Homebrew.Core.Utils.ValidDataPath(args[i]))
                 {
-                    string dataPath = Utils.CleanDataPath(args[i], null, panelID);
+                    string dataPath = Homebrew.Core.Utils.CleanDataPath(args[i], null, panelID);
                     // Convert.ToSingle parses with the current culture and throws FormatException
                     // on non-numeric text, during construction.
                     float multiplicator = Convert.ToSingle(args[i + 1]);
@@ -60,14 +61,14 @@ namespace Homebrew.Responses
             if (_valid)
             {
                 // The loaded panel is checked before the bucket; either one missing is an error.
-                if (HomebrewManager.GetLoadedPanel(_panelRef) == null)
+                if (GARRAREX.Services.UIManager.HomebrewManager.GetLoadedPanel(_panelRef) == null)
                 {
                     error = ZString.Format("Homebrew response couldn't perform multiply response by element '{0}' as panel '{1}' was not found", elementID, _panelRef);
                     LogService.LogError(error);
                 }
                 else
                 {
-                    DataBucket bucket = HomebrewManager.DataBucketController.GetBucket(_bucketName);
+                    DataBucket bucket = GARRAREX.Services.UIManager.HomebrewManager.DataBucketController.GetBucket(_bucketName);
                     if (bucket == null)
                     {
                         error = ZString.Format("Homebrew response couldn't perform copy response by element '{0}' as panel data bucket '{1}' was not found", elementID, _bucketName);
@@ -77,7 +78,7 @@ namespace Homebrew.Responses
                     {
                         foreach (KeyValuePair<string, float> dataPath in _dataPathValues)
                         {
-                            string source = Utils.CleanDataPath(dataPath.Key, elementID, null, dataPathIndex);
+                            string source = Homebrew.Core.Utils.CleanDataPath(dataPath.Key, elementID, null, dataPathIndex);
                             object value = bucket.GetEntry(source);
                             // A missing entry counts as 0, so it is created holding 0 whatever the
                             // factor.

@@ -1,6 +1,7 @@
 using static DeepLinking.Service;
 using Service.Data.Filters;
 using States.ItemPicker;
+using DeepLinking;
 
 namespace States.Marketplace
 {
