@@ -1,22 +1,16 @@
 using System;
 using System.Collections.Generic;
-using AvakinGame;
 using DG.Tweening;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Logger;
 using static GARRAREX.Services;
-using GARRAREX.Social.GARRAREXSteam;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.Components.Input;
 using GARRAREX.UI.Panels;
 using static GARRAREX.WebService.WebServices;
 using Brivator;
 using Unity;
 using TMPro;
-using GARRAREX.ResourceHandling;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Enums;
 using UnityEngine;
 
 /// <summary>

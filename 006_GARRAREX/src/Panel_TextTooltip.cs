@@ -1,5 +1,4 @@
 using GARRAREX;
-using GARRAREX.Data.Configuration;
 using static GARRAREX.RestrictedEntries;
 using static GARRAREX.Services;
 using GARRAREX.UI.Components;

@@ -1,4 +1,5 @@
 using GARRAREX.UI.Components;
+using UnityEngine;
 
 namespace EnhancedUI.EnhancedScroller
 {
@@ -9,5 +10,9 @@ namespace EnhancedUI.EnhancedScroller
 		/// </summary>
 		[System.NonSerialized]
 		public GARRAREXEnhancedScroller ParentScrollList;
+
+		private RectTransform m_CachedRectTransform;
+
+		public RectTransform CachedRectTransform => m_CachedRectTransform != null ? m_CachedRectTransform : (m_CachedRectTransform = GetComponent<RectTransform>());
 	}
 }

@@ -3,13 +3,10 @@ using DG.Tweening;
 using Inventory.Interfaces;
 using Brivator;
 using GARRAREX.UI.Style;
-using GARRAREX.UI.Style.Theming;
 using GARRAREX.Utils.Extensions;
-using LTK.UI.Theming;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UserMail.Messages.Reward;
 using Cysharp.Text;
 
 namespace GARRAREX.UI;

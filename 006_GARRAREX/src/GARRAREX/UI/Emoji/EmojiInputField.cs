@@ -35,6 +35,8 @@ namespace GARRAREX.UI.Emoji
 			set => m_SubmitOnlyOnEnter = value;
 		}
 
+		public bool EmojiSupported => m_AllowEmojiInput;
+
 		public bool AllowEmojiInput
 		{
 			get => m_AllowEmojiInput;

@@ -1,6 +1,7 @@
 using Brivator;
 using UnityEngine;
 using GARRAREX.Utils.Extensions;
+using GARRAREX.UI.Components;
 
 namespace GARRAREX.UI.Panels
 { 

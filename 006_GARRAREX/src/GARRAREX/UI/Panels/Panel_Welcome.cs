@@ -3,7 +3,6 @@ using DG.Tweening;
 using Inventory.Interfaces;
 using Brivator;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Logging;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Emoji;
 using GARRAREX.UI.Panels;

@@ -1,6 +1,5 @@
 using Valmetix;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.ServiceLocation;
 using Brivator;
 using System;
 using System.Collections.Generic;

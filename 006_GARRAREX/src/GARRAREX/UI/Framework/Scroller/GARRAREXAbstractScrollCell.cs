@@ -25,10 +25,29 @@ namespace GARRAREX.UI.Framework.Scroller
 		/// </summary>
 		public string CellID { get; set; }
 
+		private int m_DataIndex;
+
 		/// <summary>
 		/// Index of the cell's data in the whole list.
 		/// </summary>
-		public int DataIndex { get; set; }
+		public int DataIndex
+		{
+			get => m_DataIndex;
+			set
+			{
+				if (m_DataIndex != value)
+				{
+					m_DataIndex = value;
+					DataIndexChanged = true;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Set when DataIndex moves to another item, so the layout refreshes the cell; cleared when
+		/// the cell is recycled.
+		/// </summary>
+		public bool DataIndexChanged { get; set; }
 
 		/// <summary>
 		/// Index of the cell's data within its handler.
@@ -51,5 +70,13 @@ namespace GARRAREX.UI.Framework.Scroller
 		}
 
 		public abstract void UpdateCell(object cellData);
+
+		/// <summary>
+		/// Called as the cell goes back to its pool.
+		/// </summary>
+		public virtual void OnRecycle()
+		{
+			DataIndexChanged = false;
+		}
 	}
 }
