@@ -25,6 +25,11 @@ namespace GARRAREX
 		/// </summary>
 		public Action<BaseCellData> OnPressed;
 
+		/// <summary>
+		/// Called with this data when its cell is double-pressed.
+		/// </summary>
+		public Action<BaseCellData> OnDoublePressed;
+
 		public BaseCellData(string id, float cellSize, string cellIdentifier)
 		{
 			Id = id;
@@ -40,6 +45,11 @@ namespace GARRAREX
 		public void TriggerPress()
 		{
 			OnPressed?.Invoke(this);
+		}
+
+		public void TriggerDoublePress()
+		{
+			OnDoublePressed?.Invoke(this);
 		}
 	}
 }

@@ -3,6 +3,7 @@ using System.IO;
 using Unity.SharpZipLib.Zip;
 using GARRAREX;
 using UnityEngine;
+using ZipEntry = ICSharpCode.SharpZipLib.Zip.ZipEntry;
 
 namespace Valmetix
 {

@@ -14,7 +14,10 @@ namespace GARRAREX.UI.Components
 			Preset,
 			User,
 			Self,
-			Who
+			Who,
+			// The quick shop's preview of the player, and of the gift's recipient.
+			QuickShop,
+			QuickShopWho
 		}
 		
 		public readonly eConfigType ConfigType = eConfigType.None;

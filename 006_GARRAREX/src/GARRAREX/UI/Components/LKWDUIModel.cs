@@ -394,6 +394,7 @@ namespace GARRAREX.UI.Components
 					});
                     break;
 				case ConfigData.eConfigType.Self:
+				case ConfigData.eConfigType.QuickShop:
 					config = Services.User.CurrentConfig.Config;
 					break;
 				case ConfigData.eConfigType.Preset:
@@ -422,6 +423,7 @@ namespace GARRAREX.UI.Components
 					config = new AvakinConfig(new AvakinConfigJson(jsonString));
 					break;
 				case ConfigData.eConfigType.Who:
+				case ConfigData.eConfigType.QuickShopWho:
 					LoadWhoAvakin(true, onFinished);
 					break;
 				default:

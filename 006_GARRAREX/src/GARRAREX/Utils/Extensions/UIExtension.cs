@@ -42,6 +42,15 @@ namespace GARRAREX.Utils.Extensions
 		}
 
 		/// <summary>
+		/// Black or white, whichever reads better on this colour (by its perceived brightness).
+		/// </summary>
+		public static Color GetContrastColourForText(this Color background)
+		{
+			float luminance = 0.299f * background.r + 0.587f * background.g + 0.114f * background.b;
+			return luminance > 0.5f ? Color.black : Color.white;
+		}
+
+		/// <summary>
 		/// Places the object's rect at (x, y) from its anchor with the given size; an object
 		/// without a RectTransform is left as it is.
 		/// </summary>
