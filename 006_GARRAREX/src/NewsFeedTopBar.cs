@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Text;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.Overhaul.Components;
 using GARRAREX.WebService;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using Ugc.Marketplace;
 using Ugc.Shared;
-using UI.Overhaul.Panel.Generic;
 using UI.Overhaul.Panel.Marketplace;
 using GARRAREX;
 using GARRAREX.UI;

@@ -6,11 +6,7 @@ using Norravik.Utils.EnhancedScrollerExtension;
 using Cysharp.Text;
 using EnhancedUI.EnhancedScroller;
 using JsonFx.Json;
-using GARRAREX.Managers;
-using GARRAREX.UI.Components;
-using GARRAREX.UI.Overhaul.Components;
 using GARRAREX.Utils.Extensions;
-using UnityEngine;
 using UnityEngine.UI;
 
 namespace GARRAREX.UI.Panels

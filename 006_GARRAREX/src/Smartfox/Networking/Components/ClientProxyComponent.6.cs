@@ -318,7 +318,7 @@ namespace Smartfox.Networking.Components
 								// text.
 								careerWorkRotaPanel.SetupPanel
 								(
-									new Panel_CareerWorkRota.CareerWorkRotaPanelData
+									new Panel_CareerWorkRota.CareerWorkRotaPanelSettings
 									{
 										TitleText = titleText,
 										UsernameText = usernameText,
