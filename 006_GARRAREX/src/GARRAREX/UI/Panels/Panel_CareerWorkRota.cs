@@ -6,7 +6,9 @@ using Norravik.Utils.EnhancedScrollerExtension;
 using Cysharp.Text;
 using EnhancedUI.EnhancedScroller;
 using JsonFx.Json;
+using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
+using UnityEngine;
 using UnityEngine.UI;
 
 namespace GARRAREX.UI.Panels
