@@ -15,7 +15,8 @@ namespace GARRAREX
             Active,
             Suspended,
             Paused,
-            READY = Active
+            READY = Active,
+            Entered = Active
         }
 
         string m_Id;

@@ -308,9 +308,9 @@ public class State_FrontEndDisplay : State
         DailyBonus.DailyBonusData.OnRefreshAction += EnableDailyBonus;
         EnableDailyBonus();
 
-        Reward.Wheel.Setup.OnRefreshAction -= EnableRewardSpinner;
-        Reward.Wheel.Setup.OnRefreshAction += EnableRewardSpinner;
-        EnableRewardSpinner(Reward.Wheel.eScope.Login);
+        GARRAREX.Reward.Wheel.Setup.OnRefreshAction -= EnableRewardSpinner;
+        GARRAREX.Reward.Wheel.Setup.OnRefreshAction += EnableRewardSpinner;
+        EnableRewardSpinner(GARRAREX.Reward.Wheel.eScope.Login);
 
         TaskManager.OnDailyTasksChanged -= EnableDailyTasks;
         TaskManager.OnDailyTasksChanged += EnableDailyTasks;
@@ -363,7 +363,7 @@ public class State_FrontEndDisplay : State
     {
         Services.BuildMachineManager.MachineChanged -= OnBuildChanged;
         DailyBonus.DailyBonusData.OnRefreshAction -= EnableDailyBonus;
-        Reward.Wheel.Setup.OnRefreshAction -= EnableRewardSpinner;
+        GARRAREX.Reward.Wheel.Setup.OnRefreshAction -= EnableRewardSpinner;
         TaskManager.OnDailyTasksChanged -= EnableDailyTasks;
         FriendsManager.OnOnlineCountChanged -= FrontendController.SpawnUsers;
         Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject, false);
@@ -489,18 +489,18 @@ public class State_FrontEndDisplay : State
         }
     }
 
-    void EnableRewardSpinner(Reward.Wheel.eScope scope)
+    void EnableRewardSpinner(GARRAREX.Reward.Wheel.eScope scope)
     {
         // Only the login wheel drives the front-end button. Refreshes for other scopes are
         // ignored.
-        if (scope != Reward.Wheel.eScope.Login)
+        if (scope != GARRAREX.Reward.Wheel.eScope.Login)
         {
             return;
         }
 
         GARRAREX.ConfigurationClasses.RewardSpinner liveOps;
         Services.Configuration.GetValue("RewardSpinner", out liveOps);
-        Reward.Wheel.Setup config = Services.RewardWheelManager.GetConfig(scope);
+        GARRAREX.Reward.Wheel.Setup config = Services.RewardWheelManager.GetConfig(scope);
 
         // The button needs a setup or an expiration, plus the front-end flag in the RewardSpinner
         // configuration.
@@ -658,12 +658,12 @@ public class State_FrontEndDisplay : State
     static void OnRewardSpinnerPressed()
     {
         //This will push the reward wheel on top of the frontend
-        Reward.Wheel.Setup config = Services.RewardWheelManager.GetConfig(Reward.Wheel.eScope.Login);
+        GARRAREX.Reward.Wheel.Setup config = Services.RewardWheelManager.GetConfig(GARRAREX.Reward.Wheel.eScope.Login);
         // The config is checked again on press, since it may have changed after the button was
         // shown. If it is no longer set up, the press does nothing.
         if (config != null && (config.HasSetup || config.Expiration != null))
         {
-            Services.GameStateManager.Push<State_RewardWheel>(new State_RewardWheel.AttachSpinnerData(Reward.Wheel.eScope.Login, Reward.Wheel.RewardWheelMetrics.eLocation.FrontendButton));
+            Services.GameStateManager.Push<State_RewardWheel>(new State_RewardWheel.AttachSpinnerData(GARRAREX.Reward.Wheel.eScope.Login, GARRAREX.Reward.Wheel.RewardWheelMetrics.eLocation.FrontendButton));
         }
     }
 

@@ -10,7 +10,6 @@ using GARRAREX.Ads;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;
-using Utils;
 using GARRAREX.Utils;
 using static MaxSdkBase;
 

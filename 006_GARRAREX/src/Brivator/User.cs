@@ -24,8 +24,9 @@ namespace Brivator
 			public long Crowns;
 			public long NormalBoostTokens;
 			public long SuperBoostTokens;
-			public bool HasCurrencyChanged;
-			public bool HasItems => ItemIDs != null && ItemIDs.Length > 0;
+			public bool CurrencyChanged;
+			public bool HasCurrencyChanged() => CurrencyChanged;
+			public bool HasItems() => ItemIDs != null && ItemIDs.Length > 0;
 		}
 
 		readonly HashSet<string> m_OwnedItemIds = new HashSet<string>();
@@ -182,8 +183,8 @@ namespace Brivator
 			UpdateBalance(data);
 			change.Coins = Coins;
 			change.Gems = Gems;
-			change.HasCurrencyChanged = coins != Coins || gems != Gems;
-			if (change.HasItems)
+			change.CurrencyChanged = coins != Coins || gems != Gems;
+			if (change.HasItems())
 			{
 				OnInventoryItemsAddedEvent?.Invoke(added);
 			}

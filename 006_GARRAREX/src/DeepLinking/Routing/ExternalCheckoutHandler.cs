@@ -5,6 +5,8 @@ using System.Collections.Specialized;
 using System.Text;
 using GARRAREX;
 using GARRAREX.Utils.Extensions;
+using WebSocketSharp;
+using static WebSocketSharp.Ext;
 
 namespace DeepLinking.Routing
 {
@@ -42,7 +44,7 @@ namespace DeepLinking.Routing
             checkoutEvent = null;
             checkoutOutcome = null;
             metricData = null;
-            if (url.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(url))
             {
                 return false;
             }
