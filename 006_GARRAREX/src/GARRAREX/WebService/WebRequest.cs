@@ -46,6 +46,8 @@ namespace GARRAREX.WebService
 		public string ResponseText { get; private set; }
 		public Dictionary<string, List<string>> ResponseHeaders { get; private set; } = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
 		public object AdditionalData { get; set; }
+		/// <summary>The HTTP request of the latest attempt (null before the first).</summary>
+		public HTTPRequest HTTPRequest { get; private set; }
 		public Action<IWebRequest> OnFinished { get; set; }
 		/// <summary>Runs on the answer before OnFinished (the layer's own reading of it, e.g. a new session).</summary>
 		internal Action<WebRequest> OnResponse;
@@ -132,6 +134,7 @@ namespace GARRAREX.WebService
 			ResponseStatus = eResponseStatus.Pending;
 
 			var request = new HTTPRequest(BuildUri(), m_Method == eHTTPMethod.GET ? HTTPMethods.Get : ToMethod(m_Method), OnHTTPResponse);
+			HTTPRequest = request;
 			request.Timeout = TimeSpan.FromSeconds(WebServices.RequestTimeoutSeconds);
 			InjectSystemHeaders(request);
 			foreach (KeyValuePair<string, string> header in m_Headers)
