@@ -33,7 +33,8 @@ public partial class LifeClient
 	/// <summary>
 	/// An offer from another player, from the server's "io": "o" offer id, "u" sender, "t"
 	/// document type, "d" the document, "w" wrapped (a gift not yet opened), "p" prompt, "ti"
-	/// inbox title, "av"/"rv" the accept and reject verbs, "ca"/"cr" whether each is allowed.
+	/// inbox title, "av"/"rv" the accept and reject verbs, "ca"/"cr" whether each is allowed,
+	/// "e"/"tim"/"tsf" the error toast with its picture and sound.
 	/// </summary>
 	public class InteractionOfferedArgs : EventArgs
 	{
@@ -47,6 +48,11 @@ public partial class LifeClient
 		public string rejectVerb;
 		public bool canAccept = true;
 		public bool canReject = true;
+		public InteractionDocument.Type type;
+		/// <summary>The toast to show if the offer can no longer be answered, with its picture and sound.</summary>
+		public string errorToast;
+		public string toastImg;
+		public string toastSFX;
 
 		public InteractionOfferedArgs(Dictionary<string, object> json)
 		{
@@ -54,7 +60,8 @@ public partial class LifeClient
 			json.GetValidEntry("u", out senderSouqaID);
 			json.GetValidEntry("t", out int type, 0);
 			json.GetValidEntry("d", out Dictionary<string, object> document);
-			interactionDoc = new InteractionDocument((InteractionDocument.Type)type, document);
+			this.type = (InteractionDocument.Type)type;
+			interactionDoc = new InteractionDocument(this.type, document);
 			json.GetValidEntry("w", out wrapped, false);
 			json.GetValidEntry("p", out prompt);
 			json.GetValidEntry("ti", out inboxTitle);
@@ -62,6 +69,9 @@ public partial class LifeClient
 			json.GetValidEntry("rv", out rejectVerb);
 			json.GetValidEntry("ca", out canAccept, true);
 			json.GetValidEntry("cr", out canReject, true);
+			json.GetValidEntry("e", out errorToast);
+			json.GetValidEntry("tim", out toastImg);
+			json.GetValidEntry("tsf", out toastSFX);
 		}
 	}
 

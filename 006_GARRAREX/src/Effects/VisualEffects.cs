@@ -1,5 +1,6 @@
 using System;
 using Cysharp.Threading.Tasks;
+using GARRAREX;
 using UnityEngine;
 
 namespace Effects

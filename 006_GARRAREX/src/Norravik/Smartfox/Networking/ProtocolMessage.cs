@@ -15,9 +15,10 @@ namespace Norravik.Smartfox.Networking
 			m_Values.Add(value);
 		}
 
-		public void AddString(string value)
+		/// <summary>Adds the value as text (an id given as a number goes as its digits).</summary>
+		public void AddString(object value)
 		{
-			m_Values.Add(value);
+			m_Values.Add(value?.ToString());
 		}
 
 		public object[] ToArray()
