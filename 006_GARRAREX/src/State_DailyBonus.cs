@@ -16,6 +16,7 @@ using static GARRAREX.UI.Popup.PopupDataFactory;
 using static Brivator.Localisation;
 using GARRAREX.WebService;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Cysharp.Text;
 
 public class State_DailyBonus : GameState
@@ -261,7 +262,7 @@ public class State_DailyBonus : GameState
             // Adding a delay, effectively counting how many times the download has been attempted.
             await Task.Delay(1000 * attemptNumber);
 
-            IWebRequest req = await WebServices.GetBalance().Task;
+            IWebRequest req = await WebServices.GetBalance().ToUniTask();
 
             Services.User.UpdateBalance(req.ResponseData);
             attemptNumber++;

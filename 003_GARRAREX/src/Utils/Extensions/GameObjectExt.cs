@@ -27,6 +27,14 @@ namespace GARRAREX.Utils.Extensions
             return lChild != null ? lChild.gameObject : null;
         }
 
+        /// <summary>
+        /// FindGameObject under the name some callers use.
+        /// </summary>
+        public static GameObject GetGameObject(this Transform lParent, string lPath)
+        {
+            return lParent.FindGameObject(lPath);
+        }
+
         public static GameObject FindGameObject(this GameObject lParent, string lPath)
         {
             return lParent != null ? lParent.transform.FindGameObject(lPath) : null;
@@ -147,6 +155,20 @@ namespace GARRAREX.Utils.Extensions
         public static void SetRight(this RectTransform lRect, float lRight)
         {
             lRect.offsetMax = new Vector2(-lRight, lRect.offsetMax.y);
+        }
+
+        /// <summary>
+        /// Puts the rect under lParent (keeping local values) and stretches it over the parent's
+        /// whole rect: anchors at the corners, no offsets, pivot in the middle.
+        /// </summary>
+        public static void SetAndStretchToParentSize(this RectTransform lRect, Transform lParent)
+        {
+            lRect.SetParent(lParent, false);
+            lRect.anchorMin = Vector2.zero;
+            lRect.anchorMax = Vector2.one;
+            lRect.pivot = new Vector2(0.5f, 0.5f);
+            lRect.offsetMin = Vector2.zero;
+            lRect.offsetMax = Vector2.zero;
         }
 
         public static void SetTop(this RectTransform lRect, float lTop)
