@@ -10,7 +10,8 @@ using UnityEngine.Rendering;
 /// LoadModel reads it from a little-endian stream: a "L3D1" tag, the nodes (name, parent
 /// index, local position, rotation and scale), the materials (name, shader name, diffuse
 /// texture name, float properties) and the meshes (name, node index, material index, LoD
-/// level, then each vertex channel as a count followed by its values).
+/// level, then each vertex channel as a count followed by its values), and optionally its meta
+/// data as one JSON object text after the meshes.
 /// </summary>
 public class LockwoodModel
 {
@@ -71,6 +72,7 @@ public class LockwoodModel
 	private const string k_Tag = "L3D1";
 
 	private LockwoodNode[] m_Nodes = new LockwoodNode[0];
+	private Dictionary<string, object> m_MetaData = new Dictionary<string, object>();
 
 	public LockwoodMesh[] Meshes;
 
@@ -171,9 +173,16 @@ public class LockwoodModel
 					lMeshes[i] = lMesh;
 				}
 
+				Dictionary<string, object> lMetaData = null;
+				if (lReader.BaseStream.Position < lReader.BaseStream.Length)
+				{
+					lMetaData = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(lReader.ReadString());
+				}
+
 				m_Nodes = lNodes;
 				Materials = lMaterials;
 				Meshes = lMeshes;
+				m_MetaData = lMetaData ?? new Dictionary<string, object>();
 				return true;
 			}
 		}
@@ -246,34 +255,8 @@ public class LockwoodModel
 	{
 		Transform[] lBones = CopyRigToUnity(lRoot);
 
-		lMaterials = new Material[Materials != null ? Materials.Length : 0];
-		for (int i = 0; i < lMaterials.Length; ++i)
-		{
-			LockwoodMaterial lSource = Materials[i];
-			Shader lShader = null;
-			if (lSource.shaderName != null && lShaders != null)
-			{
-				lShaders.TryGetValue(lSource.shaderName, out lShader);
-			}
-			Material lMaterial = new Material(lShader != null ? lShader : Shader.Find(lSource.shaderName ?? string.Empty));
-			lMaterial.name = lSource.name;
-			Texture2D lTexture;
-			if (lSource.diffuseTextureName != null && lTextures != null && lTextures.TryGetValue(lSource.diffuseTextureName, out lTexture))
-			{
-				lMaterial.mainTexture = lTexture;
-			}
-			if (lSource.properties != null)
-			{
-				foreach (LockwoodMaterial.Property lProperty in lSource.properties)
-				{
-					if (lProperty.values != null && lProperty.values.Length > 0)
-					{
-						lMaterial.SetFloat(lProperty.name, lProperty.values[0].x);
-					}
-				}
-			}
-			lMaterials[i] = lMaterial;
-		}
+		lMaterials = null;
+		UpdateMaterials(lTextures, lShaders, ref lMaterials);
 
 		lMeshes = new List<Mesh>();
 		if (Meshes == null)
@@ -324,6 +307,71 @@ public class LockwoodModel
 				lRenderer.lightProbeUsage = lLightProbeUsage;
 			}
 		}
+	}
+
+	/// <summary>
+	/// Brings lMaterials in step with the model's materials: one per model material (made when
+	/// missing), each with the shader named (from lShaders, else by name), the diffuse texture
+	/// named (from lTextures) and the float properties.
+	/// </summary>
+	public void UpdateMaterials(Dictionary<string, Texture2D> lTextures, Dictionary<string, Shader> lShaders, ref Material[] lMaterials)
+	{
+		int lCount = Materials != null ? Materials.Length : 0;
+		if (lMaterials == null || lMaterials.Length != lCount)
+		{
+			Material[] lResized = new Material[lCount];
+			if (lMaterials != null)
+			{
+				Array.Copy(lMaterials, lResized, Math.Min(lMaterials.Length, lCount));
+			}
+			lMaterials = lResized;
+		}
+
+		for (int i = 0; i < lCount; ++i)
+		{
+			LockwoodMaterial lSource = Materials[i];
+			Shader lShader = null;
+			if (lSource.shaderName != null && lShaders != null)
+			{
+				lShaders.TryGetValue(lSource.shaderName, out lShader);
+			}
+			if (lShader == null)
+			{
+				lShader = Shader.Find(lSource.shaderName ?? string.Empty);
+			}
+			Material lMaterial = lMaterials[i];
+			if (lMaterial == null)
+			{
+				lMaterial = new Material(lShader);
+				lMaterials[i] = lMaterial;
+			}
+			else
+			{
+				lMaterial.shader = lShader;
+			}
+			lMaterial.name = lSource.name;
+			Texture2D lTexture;
+			if (lSource.diffuseTextureName != null && lTextures != null && lTextures.TryGetValue(lSource.diffuseTextureName, out lTexture))
+			{
+				lMaterial.mainTexture = lTexture;
+			}
+			if (lSource.properties != null)
+			{
+				foreach (LockwoodMaterial.Property lProperty in lSource.properties)
+				{
+					if (lProperty.values != null && lProperty.values.Length > 0)
+					{
+						lMaterial.SetFloat(lProperty.name, lProperty.values[0].x);
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>The model's meta data (empty when the model carries none).</summary>
+	public Dictionary<string, object> GetMetaData()
+	{
+		return m_MetaData;
 	}
 
 	private static Bounds MeshBounds(Vector3[] lVertices)
