@@ -266,16 +266,7 @@ public class LockwoodModel
 
 		foreach (LockwoodMesh lSource in Meshes)
 		{
-			Mesh lMesh = new Mesh { name = lSource.name };
-			lMesh.vertices = lSource.vertices;
-			if (lSource.normals != null && lSource.normals.Length > 0) lMesh.normals = lSource.normals;
-			if (lSource.tangents != null && lSource.tangents.Length > 0) lMesh.tangents = lSource.tangents;
-			if (lSource.colors32 != null && lSource.colors32.Length > 0) lMesh.colors32 = lSource.colors32;
-			if (lSource.uv != null && lSource.uv.Length > 0) lMesh.uv = lSource.uv;
-			if (lSource.uv2 != null && lSource.uv2.Length > 0) lMesh.uv2 = lSource.uv2;
-			if (lSource.uv3 != null && lSource.uv3.Length > 0) lMesh.uv3 = lSource.uv3;
-			if (lSource.uv4 != null && lSource.uv4.Length > 0) lMesh.uv4 = lSource.uv4;
-			lMesh.triangles = lSource.triangles;
+			Mesh lMesh = ToMesh(lSource);
 			lMeshes.Add(lMesh);
 
 			GameObject lObject = new GameObject(lSource.name);
@@ -368,10 +359,129 @@ public class LockwoodModel
 		}
 	}
 
+	public IEnumerable<string> GetMaterialNames()
+	{
+		if (Materials == null)
+		{
+			yield break;
+		}
+		foreach (LockwoodMaterial lMaterial in Materials)
+		{
+			yield return lMaterial.name;
+		}
+	}
+
+	public IEnumerable<string> GetMeshNames()
+	{
+		if (Meshes == null)
+		{
+			yield break;
+		}
+		foreach (LockwoodMesh lMesh in Meshes)
+		{
+			yield return lMesh.name;
+		}
+	}
+
+	/// <summary>A material for the model material named lName (null when there is none).</summary>
+	public Material GenerateUnityMaterial(string lName, Dictionary<string, Texture2D> lTextures)
+	{
+		int lIndex = Materials != null ? Array.FindIndex(Materials, m => m.name == lName) : -1;
+		if (lIndex < 0)
+		{
+			return null;
+		}
+		Material[] lMaterials = new Material[Materials.Length];
+		UpdateMaterials(lTextures, null, ref lMaterials);
+		return lMaterials[lIndex];
+	}
+
+	/// <summary>A mesh of the model mesh named lName, unskinned (null when there is none).</summary>
+	public Mesh GenerateUnityMesh(string lName)
+	{
+		LockwoodMesh lSource = Meshes != null ? Array.Find(Meshes, m => m.name == lName) : null;
+		return lSource != null ? ToMesh(lSource) : null;
+	}
+
+	/// <summary>
+	/// Builds the rig under lRoot and a renderer per model mesh with the meshes and materials
+	/// given by name (a mesh or material missing from them is left out).
+	/// </summary>
+	public void IntegrateToUnity(Transform lRoot, Dictionary<string, Texture2D> lTextures, Dictionary<string, Material> lMaterials, Dictionary<string, Mesh> lMeshes)
+	{
+		CopyRigToUnity(lRoot);
+		if (Meshes == null)
+		{
+			return;
+		}
+		foreach (LockwoodMesh lSource in Meshes)
+		{
+			if (lSource.name == null || !lMeshes.TryGetValue(lSource.name, out Mesh lMesh))
+			{
+				continue;
+			}
+			GameObject lObject = new GameObject(lSource.name);
+			lObject.transform.SetParent(lRoot, false);
+			lObject.AddComponent<MeshFilter>().sharedMesh = lMesh;
+			MeshRenderer lRenderer = lObject.AddComponent<MeshRenderer>();
+			string lMaterialName = lSource.materialIndex >= 0 && Materials != null && lSource.materialIndex < Materials.Length ? Materials[lSource.materialIndex].name : null;
+			if (lMaterialName != null && lMaterials.TryGetValue(lMaterialName, out Material lMaterial))
+			{
+				lRenderer.sharedMaterial = lMaterial;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Adds the model's flat shape (its meshes' x and y, from 0 to 1) to a UI vertex helper,
+	/// stretched by lScale from the drawing rectangle's corner and tinted lColour.
+	/// </summary>
+	public void PopulateVertexHelper(UnityEngine.UI.VertexHelper lHelper, Vector3 lScale, Vector4 lDrawingDimensions, Color lColour)
+	{
+		if (Meshes == null)
+		{
+			return;
+		}
+		foreach (LockwoodMesh lSource in Meshes)
+		{
+			if (lSource.vertices == null || lSource.triangles == null)
+			{
+				continue;
+			}
+			int lStart = lHelper.currentVertCount;
+			for (int i = 0; i < lSource.vertices.Length; ++i)
+			{
+				Vector3 v = lSource.vertices[i];
+				Vector2 uv = lSource.uv != null && i < lSource.uv.Length ? lSource.uv[i] : new Vector2(v.x, v.y);
+				Color lVertexColour = lSource.colors32 != null && i < lSource.colors32.Length ? (Color)lSource.colors32[i] * lColour : lColour;
+				lHelper.AddVert(new Vector3(lDrawingDimensions.x + v.x * lScale.x, lDrawingDimensions.y + v.y * lScale.y, 0f), lVertexColour, uv);
+			}
+			for (int t = 0; t + 2 < lSource.triangles.Length; t += 3)
+			{
+				lHelper.AddTriangle(lStart + lSource.triangles[t], lStart + lSource.triangles[t + 1], lStart + lSource.triangles[t + 2]);
+			}
+		}
+	}
+
 	/// <summary>The model's meta data (empty when the model carries none).</summary>
 	public Dictionary<string, object> GetMetaData()
 	{
 		return m_MetaData;
+	}
+
+	private static Mesh ToMesh(LockwoodMesh lSource)
+	{
+		Mesh lMesh = new Mesh { name = lSource.name };
+		lMesh.vertices = lSource.vertices;
+		if (lSource.normals != null && lSource.normals.Length > 0) lMesh.normals = lSource.normals;
+		if (lSource.tangents != null && lSource.tangents.Length > 0) lMesh.tangents = lSource.tangents;
+		if (lSource.colors32 != null && lSource.colors32.Length > 0) lMesh.colors32 = lSource.colors32;
+		if (lSource.uv != null && lSource.uv.Length > 0) lMesh.uv = lSource.uv;
+		if (lSource.uv2 != null && lSource.uv2.Length > 0) lMesh.uv2 = lSource.uv2;
+		if (lSource.uv3 != null && lSource.uv3.Length > 0) lMesh.uv3 = lSource.uv3;
+		if (lSource.uv4 != null && lSource.uv4.Length > 0) lMesh.uv4 = lSource.uv4;
+		lMesh.triangles = lSource.triangles;
+		return lMesh;
 	}
 
 	private static Bounds MeshBounds(Vector3[] lVertices)

@@ -164,6 +164,31 @@ namespace Brivator.Photo
 		}
 
 		/// <summary>
+		/// Crops a picture to fill an area of the given size without stretching: the image's uv
+		/// rectangle keeps the middle of the texture at the area's aspect (a wide picture in a
+		/// square loses its sides, a tall one its top and bottom).
+		/// </summary>
+		public static void FitTextureUsingCroppedUV(GARRAREX.UI.Components.GARRAREXImage image, Texture2D texture, Vector2 size)
+		{
+			if (image == null || texture == null || texture.height <= 0 || size.x <= 0f || size.y <= 0f)
+			{
+				return;
+			}
+			float textureAspect = (float)texture.width / texture.height;
+			float areaAspect = size.x / size.y;
+			if (textureAspect > areaAspect)
+			{
+				float width = areaAspect / textureAspect;
+				image.uvRect = new Rect((1f - width) * 0.5f, 0f, width, 1f);
+			}
+			else
+			{
+				float height = textureAspect / areaAspect;
+				image.uvRect = new Rect(0f, (1f - height) * 0.5f, 1f, height);
+			}
+		}
+
+		/// <summary>
 		/// Loads the pictures with these ids (uploaded images, WebP); the callback gets each id
 		/// with its texture, or null when it could not be loaded. owner is the object that shows
 		/// them (a destroyed owner no longer hears of them).
