@@ -12,7 +12,6 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;
-using LockwoodChat;
 using Storage.Character;
 using UnityEngine;
 

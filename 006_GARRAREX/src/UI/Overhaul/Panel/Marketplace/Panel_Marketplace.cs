@@ -7,7 +7,6 @@ using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using LockwoodAssets;
 using TMPro;
 using UI.Overhaul.Panel.Shop;
 using Ugc.Marketplace;

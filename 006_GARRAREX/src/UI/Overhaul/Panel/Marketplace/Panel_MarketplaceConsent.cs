@@ -6,7 +6,6 @@ using GARRAREX.Downloading;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using LockwoodAssets;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -9,7 +9,6 @@ using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using LockwoodAssets;
 using UnityEngine;
 using UnityEngine.UI;
 

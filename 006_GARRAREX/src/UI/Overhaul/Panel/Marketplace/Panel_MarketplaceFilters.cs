@@ -3,7 +3,6 @@ using DG.Tweening;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using LockwoodAssets;
 using UnityEngine;
 
 namespace UI.Overhaul.Panel.Marketplace
