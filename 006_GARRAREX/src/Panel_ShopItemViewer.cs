@@ -433,7 +433,7 @@ public class Panel_ShopItemViewer : Panel
         m_BtnMood.SetActive(state);
     }
 
-    public void SetMoodIcon(Brivator.Person.eMood mood)
+    public void SetMoodIcon(Brivator.eMood mood)
     {
         m_ImgMood.SetSprite(m_SpriteCollection.GetSprite(mood.ToString()));
     }

@@ -26,6 +26,7 @@ public partial class Shop : MonoBehaviour
 
 	private readonly Dictionary<string, ShopItem> m_Items = new Dictionary<string, ShopItem>();
 	private readonly Dictionary<string, ShopItem> m_ItemsByBundleName = new Dictionary<string, ShopItem>();
+	private readonly Dictionary<string, ShopItem> m_ItemsByAreaPath = new Dictionary<string, ShopItem>();
 	private readonly List<Action> m_WaitingForDatabase = new List<Action>();
 	private bool m_Loaded;
 	private bool m_Failed;
@@ -84,6 +85,7 @@ public partial class Shop : MonoBehaviour
 	{
 		m_Items.Clear();
 		m_ItemsByBundleName.Clear();
+		m_ItemsByAreaPath.Clear();
 		BrandIDToBrandItem.Clear();
 		BrandNameToBrandID.Clear();
 		BrandTagToBrandID.Clear();
@@ -147,6 +149,11 @@ public partial class Shop : MonoBehaviour
 			BrandIDToItemCount[old.BrandID]--;
 		}
 		m_Items[item.ID] = item;
+		if (item.AreaParams != null)
+		{
+			item.AreaParams.AreaPath = item.BundlePathAsString + item.BundleName;
+			m_ItemsByAreaPath[item.AreaParams.AreaPath] = item;
+		}
 		if (item.AnimationParams != null)
 		{
 			foreach (AnimationItem animationItem in item.AnimationParams.AnimationItems)
@@ -224,6 +231,12 @@ public partial class Shop : MonoBehaviour
 	public ShopItem GetItemByBundleNameSync(string bundleName)
 	{
 		return bundleName != null && m_ItemsByBundleName.TryGetValue(bundleName, out var item) ? item : null;
+	}
+
+	/// <summary>The area item whose scene is at this path, or null.</summary>
+	public ShopItem GetItemByAreaPathSync(string areaPath)
+	{
+		return areaPath != null && m_ItemsByAreaPath.TryGetValue(areaPath, out var item) ? item : null;
 	}
 
 	public Future<ShopItem> GetItemByBundleNameAsync(string bundleName)

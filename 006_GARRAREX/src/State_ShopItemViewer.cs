@@ -18,7 +18,6 @@ using GARRAREX.BundlesService;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using States.Shop.External;
-using static Brivator.Person;
 
 public class State_ShopItemViewer : State_ShopBaseItemDetail
 {

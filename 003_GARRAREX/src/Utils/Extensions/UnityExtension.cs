@@ -4,6 +4,12 @@ namespace GARRAREX.Utils.Extensions
 {
     public static class UnityExtension
     {
+        /// <summary>The width of a RectTransform's rect; 0 for a plain Transform.</summary>
+        public static float Width(this Transform transform)
+        {
+            return transform is RectTransform rectTransform ? rectTransform.rect.width : 0f;
+        }
+
         /// <summary>
         /// The eight corners of the box in world space.
         /// </summary>
