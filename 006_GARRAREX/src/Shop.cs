@@ -305,6 +305,12 @@ public partial class Shop : MonoBehaviour
 		return m_Items.Values.Where(item => item.Type == areaType).GetEnumerator();
 	}
 
+	/// <summary>Whether the database has an item with this id.</summary>
+	public Future<bool> ContainsAsync(string id)
+	{
+		return WhenLoaded(() => id != null && m_Items.ContainsKey(id), null);
+	}
+
 	public Future<bool> ContainsAsync(ShopItem item)
 	{
 		return WhenLoaded(() => item != null && m_Items.ContainsKey(item.ID), null);

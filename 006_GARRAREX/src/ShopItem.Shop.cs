@@ -147,6 +147,18 @@ public sealed partial class ShopItem
 	/// <summary>The bundle's file: its name with the database's extension for it (none when it has none).</summary>
 	public string FileName => string.IsNullOrEmpty(BundleExtensionAsString) ? BundleName : BundleName + BundleExtensionAsString;
 
+	/// <summary>Whether the item carries the tag of this name.</summary>
+	public bool ContainsTag(string tagName)
+	{
+		return ContainsTagName(tagName);
+	}
+
+	/// <summary>An apartment or other space.</summary>
+	public bool IsAreaItem()
+	{
+		return Type == ShopItemIndex.AreaType.Index();
+	}
+
 	/// <summary>A beauty item (make-up and the like): one exported under the beauty category tag.</summary>
 	public bool IsBeautyItem => ContainsTagName("FEATURE_Export_Category_beauty");
 

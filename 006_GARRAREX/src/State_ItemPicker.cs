@@ -238,7 +238,7 @@ public class State_ItemPicker : GameStateWithStateMachine
 			}
 			else
 			{
-				Main.UnLockHUB(this, false);
+				Services.Main.UnLockHUB(this, false);
 			}
 		}
 	}

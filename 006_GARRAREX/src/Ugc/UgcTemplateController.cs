@@ -164,7 +164,7 @@ namespace Ugc
 		{
 			(string url, eWebRequestType type) = WebServices.CreateGolemRequestDetails("glm/1/ugc_templates/1");
 
-			var request = new WebRequest(url, null, type);
+			var request = new WebRequest(url, (Dictionary<string, object>)null, type);
 			WebServices.SubmitRequest(request, WebServices.eRequestChannel.Ugc);
 
 			return request;

@@ -243,7 +243,7 @@ namespace DeepLinking.Routing
         private static bool PreRouteActions()
         {
             // Early Out if current app state is loading
-            switch (Main.AppState)
+            switch (Services.Main.AppState)
             {
                 case Main.eAppState.Init:
                 case Main.eAppState.Loading:

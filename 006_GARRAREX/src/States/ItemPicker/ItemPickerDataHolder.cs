@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GARRAREX.UI.Panels;
 using Inventory.Interfaces;
 using States.ItemPicker;
-using UnityEngine;
 
 /// <summary>
 /// The data holder of State_ItemPicker: what the picker is open for (its style), the avatar it
@@ -23,7 +22,7 @@ public class ItemPickerDataHolder : BaseItemPickerDataHolder
 
 	public EditableAvakin EditableAvakin { get; private set; }
 
-	public Camera Camera { get; private set; }
+	public CameraSystem2.ICameraBase Camera { get; private set; }
 
 	public Func<IItemPickerItem, bool> ItemLockCheck { get; private set; }
 
@@ -61,7 +60,7 @@ public class ItemPickerDataHolder : BaseItemPickerDataHolder
 		EditableAvakin = avakin;
 	}
 
-	public void SetCamera(Camera camera)
+	public void SetCamera(CameraSystem2.ICameraBase camera)
 	{
 		Camera = camera;
 	}
