@@ -351,6 +351,65 @@ public partial class Shop : MonoBehaviour
 	/// <summary>
 	/// Whether this client supports every feature version the requirements name.
 	/// </summary>
+	/// <summary>How many items of each kind the player owns, as the user profile reports them.</summary>
+	public class OwnedItemCounts
+	{
+		public int FemaleClothes;
+		public int MaleClothes;
+		public int Furniture;
+		public int FloorWalls;
+		public int Apartments;
+		public int Animations;
+		public int Petkins;
+	}
+
+	/// <summary>Counts the player's owned items by kind; clothes by the gender they are made for.</summary>
+	public OwnedItemCounts CountOwnedItems()
+	{
+		var counts = new OwnedItemCounts();
+		foreach (ShopItem item in m_Items.Values)
+		{
+			if (!Services.User.IsItemIdOwned(item.ID))
+			{
+				continue;
+			}
+
+			if (item.Type == ShopItemIndex.AreaType.Index())
+			{
+				counts.Apartments++;
+			}
+			else if (item.Category == ShopItemIndex.WallsCategory.Index() || item.Category == ShopItemIndex.FloorsCategory.Index())
+			{
+				counts.FloorWalls++;
+			}
+			else if (item.Type == ShopItemIndex.FurnitureType.Index())
+			{
+				counts.Furniture++;
+			}
+			else if (item.Category == ShopItemIndex.AnimationCategory.Index())
+			{
+				counts.Animations++;
+			}
+			else if (item.Category == ShopItemIndex.PetkinsCategory.Index())
+			{
+				counts.Petkins++;
+			}
+			else if (item.IsEquipment)
+			{
+				if (item.Gender == ShopItem.eGender.FEMALE)
+				{
+					counts.FemaleClothes++;
+				}
+				else if (item.Gender == ShopItem.eGender.MALE)
+				{
+					counts.MaleClothes++;
+				}
+			}
+		}
+
+		return counts;
+	}
+
 	/// <summary>Whether this client shows body-morph items: the "BodyMorph" feature has a supported version.</summary>
 	public static bool IsBodyMorphFeatureEnabled()
 	{

@@ -9,6 +9,23 @@ namespace GARRAREX.Utils.Extensions
 {
     public static class DictionaryExtension
     {
+        /// <summary>True when every key is present with a value that is not null.</summary>
+        public static bool HasValidKeys(this IDictionary<string, object> lDictionary, params string[] keys)
+        {
+            if (lDictionary == null)
+            {
+                return false;
+            }
+            foreach (string key in keys)
+            {
+                if (!lDictionary.TryGetValue(key, out object value) || value == null)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
         /// <summary>
         /// Reads the entry as a T: a value of another number type or a numeric text is converted,
         /// an enum comes from its name or number, an array or list becomes an array of T's element
