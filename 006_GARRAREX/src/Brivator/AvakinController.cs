@@ -4,6 +4,7 @@ using System.Linq;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.Async;
+using Inventory;
 using Inventory.Interfaces;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rendering.CommandBuffer, CommandBufferPool (URP) and Graphics.ExecuteCommandBuffer: the buffer records its copies and blits and runs them when executed; between Texture2Ds the pixels are copied (a blit's material draws nothing here), render textures keep no pixels.
+// Stand-in for UnityEngine.Rendering.CommandBuffer, CommandBufferPool (URP), Graphics.ExecuteCommandBuffer and Graphics.Blit: the buffer records its copies and blits and runs them when executed; between Texture2Ds the pixels are copied (a blit's material draws nothing here), render textures keep no pixels.
 using System;
 using System.Collections.Generic;
 
@@ -60,5 +60,10 @@ namespace UnityEngine
     public static partial class Graphics
     {
         public static void ExecuteCommandBuffer(Rendering.CommandBuffer buffer) => buffer.Execute();
+
+        /// <summary>Draws source into dest; render textures keep no pixels here, so nothing is drawn.</summary>
+        public static void Blit(Texture source, RenderTexture dest)
+        {
+        }
     }
 }
