@@ -14,6 +14,10 @@ public class FeedItem
 	{
 		SIZE_256,
 		SIZE_512,
+		// The market feed's layout sizes: how many items share a row (one, two or three).
+		Large,
+		Medium,
+		Small,
 	}
 
 	public string ContentfulID;

@@ -4,7 +4,7 @@ using UnityEngine;
 using EnhancedUI.EnhancedScroller;
 using JetBrains.Annotations;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.DeepLinking.Routing;
+using DeepLinking.Routing;
 using GARRAREX.Metrics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;

@@ -4,7 +4,7 @@ using EnhancedUI.EnhancedScroller;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GARRAREX.DeepLinking.Routing;
+using DeepLinking.Routing;
 using GARRAREX.Metrics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;

@@ -1,6 +1,6 @@
 using Cysharp.Threading.Tasks;
 using Cysharp.Text;
-using GARRAREX.DeepLinking.Routing;
+using DeepLinking.Routing;
 using GARRAREX.Metrics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
