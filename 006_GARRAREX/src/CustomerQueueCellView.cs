@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Brivator;
 using Norravik.Utils.EnhancedScrollerExtension;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

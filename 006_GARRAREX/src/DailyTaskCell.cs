@@ -268,14 +268,14 @@ public class DailyTaskCell : EnhancedScrollerCellView
             {
                 m_ImgComplete.gameObject.SetActive(true);
                 m_ImgCancelled.gameObject.SetActive(false);
-                m_TxtRefreshTime.text = Localisation.GetText(LocalisationKeys.MyTask_TaskClaimed);
+                m_TxtRefreshTime.text = LocalisationKeys.MyTask_TaskClaimed.Localise();
                 animImage = m_ImgComplete;
             }
             else
             {
                 m_ImgComplete.gameObject.SetActive(false);
                 m_ImgCancelled.gameObject.SetActive(true);
-                m_TxtRefreshTime.text = Localisation.GetText(LocalisationKeys.MyTask_TaskCancelled);
+                m_TxtRefreshTime.text = LocalisationKeys.MyTask_TaskCancelled.Localise();
                 animImage = m_ImgCancelled;
             }
 

@@ -5,4 +5,11 @@ using GARRAREX;
 /// </summary>
 public class State_Instruction : State
 {
+	protected override void OnEnter()
+	{
+	}
+
+	protected override void OnExit()
+	{
+	}
 }

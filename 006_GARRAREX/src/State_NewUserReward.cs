@@ -51,7 +51,7 @@ public class State_NewUserReward : GameState
 
 	protected override void OnExit()
 	{
-		Main.UnLockHUB(this, false);
+		Services.Main.UnLockHUB(this, false);
 		UIManager.TopBarManager.ToggleVisiblity(IdKey, true);
 		
 		if (Panel != null)

@@ -5,6 +5,7 @@ using GARRAREX.Contests;
 using GARRAREX.ConfigurationClasses;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Inventory;
 using Inventory.Data;
 using Inventory.Interfaces;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Cysharp.Text;
 using GARRAREX;
+using Homebrew.Core;
 using WebSocketSharp;
 
 namespace Homebrew.Responses

@@ -8,10 +8,10 @@ using UnityEngine;
 namespace GARRAREX.UI.Panels
 {
 	/// <summary>
-	/// The tutorial's customise screen over the item picker: the step's info text ("info_text",
+	/// The tutorial's item picker screen: the item picker with the step's info text ("info_text",
 	/// with "step_count" after it) and an information box, faded in once the picker is ready.
 	/// </summary>
-	public class Panel_FTUECustomise : Panel
+	public class Panel_FTUECustomise : Panel_ItemPicker
 	{
 		private const string MissingText = "MISSING TEXT";
 		private const string InfoKey = "info_text";
