@@ -38,7 +38,7 @@ public class State_LoginResetPassword : GARRAREX.State
 		m_Panel.OnSubmitPressed = OnSubmitPressed;
 		UIManager.NotificationManager.Lock(m_Panel);
 
-		if (HelpshiftHandler != null)
+		if (Services.HelpshiftHandler != null)
 		{
 			Services.HelpshiftHandler.m_PollNotification += OnHelpshiftPoll;
 			// Polls once straight away so the notification count is shown before the first poll
@@ -59,7 +59,7 @@ public class State_LoginResetPassword : GARRAREX.State
 			Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
 		}
 
-		if (HelpshiftHandler != null)
+		if (Services.HelpshiftHandler != null)
 		{
 			// Unsubscribing stops polls from reaching this state after it has exited.
 			Services.HelpshiftHandler.m_PollNotification -= OnHelpshiftPoll;
@@ -110,7 +110,7 @@ public class State_LoginResetPassword : GARRAREX.State
 
 	private void OnHelpshiftPoll()
 	{
-		if (HelpshiftHandler != null)
+		if (Services.HelpshiftHandler != null)
 		{
 			m_Panel.SetHelpshiftCount(Services.HelpshiftHandler.GetNotificationCount());
 		}

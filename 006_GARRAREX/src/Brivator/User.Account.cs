@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
+using Inventory.Interfaces;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 
@@ -220,9 +221,11 @@ namespace Brivator
 
 		/// <summary>
 		/// Whether the item is the player's. Only the items the server lists as his count when
-		/// placedOnly is set; otherwise an item every player has (a default item) counts too.
+		/// placedOnly is set; otherwise an item every player has (a default item) counts too. The
+		/// server lists the items a tutorial gave and those he may preview with the owned ones, so
+		/// includeTutorialItems and allowPreview add nothing to that list.
 		/// </summary>
-		public bool IsItemOwned(ShopItem item, bool placedOnly = false)
+		public bool IsItemOwned(IItemPickerItem item, bool placedOnly = false, bool allowPreview = false, bool includeTutorialItems = false)
 		{
 			if (item == null)
 			{
