@@ -28,6 +28,12 @@ namespace GARRAREX
 
 		public event Action<ItemViewerState> OnItemViewerStateChangedEvent;
 
+		/// <summary>Told the information of each item put on the stage.</summary>
+		public event Action<Temp.ItemInformation> OnItemChangedEvent;
+
+		/// <summary>Plays the net actor sequences of the item on the stage (the one among the stage's objects).</summary>
+		public NetActorSequencePlayer NetActorSequencePlayer => GetComponentInChildren<NetActorSequencePlayer>(true);
+
 		public GameObject WallPreviewModel => m_WallPreviewModel;
 		public GameObject FloorPreviewModel => m_FloorPreviewModel;
 		public GameObject Item => m_Item;
@@ -44,6 +50,7 @@ namespace GARRAREX
 				item.transform.SetParent(transform, false);
 			}
 			SetState(ItemViewerState.Active);
+			OnItemChangedEvent?.Invoke(item.GetComponent<Temp.ItemInformation>());
 		}
 
 		/// <summary>Gives the item back its own scale.</summary>
