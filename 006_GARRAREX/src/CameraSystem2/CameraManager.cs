@@ -3,7 +3,6 @@ using EvleNo;
 using Cinemachine;
 using Cysharp.Text;
 using Brivator;
-using Brivator.Core.Camera.CameraSystem;
 using GARRAREX;
 using GARRAREX.Events;
 using GARRAREX.InputHandler;

@@ -1,3 +1,4 @@
+using GARRAREX;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 namespace MovementSystem

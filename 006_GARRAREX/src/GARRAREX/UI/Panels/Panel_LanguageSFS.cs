@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening;
 using EnhancedUI.EnhancedScroller;
 using GARRAREX.UI.Components;
@@ -171,7 +172,7 @@ namespace GARRAREX.UI.Panels
         {
             if (language.isoCode == "hi")
             {
-                return Localisation.ChangeHindiGlyph(language.locaName);
+                return Brivator.Localisation.ChangeHindiGlyph(language.locaName);
             }
 
             return language.locaName;

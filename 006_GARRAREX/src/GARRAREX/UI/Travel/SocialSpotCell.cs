@@ -400,7 +400,7 @@ namespace GARRAREX.UI.Travel
 			// Shows a loading state while the snapshot request is pending.
 			m_ImgThumbnail.Dispose(true, true, true, true, true, true);
 			m_ImgThumbnail.SetLoadingState(true);
-			PhotoServiceManager.GetSpaceSnapshots(new List<Area>() { area }, Brivator.Photo.PhotoServiceManager.PicSizeRequested.Default, this, (data, texture) =>
+			Services.PhotoServiceManager.GetSpaceSnapshots(new List<Area>() { area }, Brivator.Photo.PhotoServiceManager.PicSizeRequested.Default, this, (data, texture) =>
 			{
 				if (texture != null)
 				{
@@ -441,7 +441,7 @@ namespace GARRAREX.UI.Travel
 		{
 			if (m_Thumbnail != null)
 			{
-				PhotoServiceManager.ReleaseMediaEntry(m_Thumbnail);
+				Services.PhotoServiceManager.ReleaseMediaEntry(m_Thumbnail);
 				m_Thumbnail = null;
 			}
 		}

@@ -4,7 +4,6 @@ using Norravik.Smartfox.Networking;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.Utils.Extensions;
-using Brivator.Core.Camera.CameraSystem;
 using UnityEngine;
 
 namespace Smartfox.Networking.Components

@@ -728,7 +728,7 @@ namespace Smartfox.Networking.Components{
 
 			UIManager.NetActorController.PushPanel<Panel_InteractionInbox>( actionId, ParentActor.ID, ( panel ) =>{
 				if( panel is Panel_InteractionInbox panelInstance ){
-					InteractionManager.ShowInbox( panelInstance );
+					Services.InteractionManager.ShowInbox( panelInstance );
 
 					// and remove this action reference immediately because there is no
 					// interactions with the notifications inbox

@@ -310,7 +310,7 @@ namespace Smartfox.Networking.Components
             // it.
             if (gate.Enabled && Services.User.AdsAgeGateChecked == false)
             {
-                if (UserStats.SessionCount >= gate.show_condition.total_sessions || 
+                if (Services.UserStats.SessionCount >= gate.show_condition.total_sessions || 
                     Services.User.GetPastAdsSessionCount() >= gate.show_condition.ads_sessions)
                 {
                     // Shows the age gate instead of the advert. The advert state is not pushed and
@@ -425,9 +425,9 @@ namespace Smartfox.Networking.Components
             if (lAction.m_Params.GetValidEntry<string>("ref", out string lRef))
             {
                 // With no drawer controller the button and the tracked flag stay unchanged.
-                if (UILiveHUD.DrawerController != null)
+                if (Services.UILiveHUD.DrawerController != null)
                 {
-                    UILiveHUD.DrawerController.FrontData.EnableHelpButton(()=>
+                    Services.UILiveHUD.DrawerController.FrontData.EnableHelpButton(()=>
                     {
                         Services.LifeClient.NotifyRemoteNoPos(lRef, new Dictionary<string, object>
                         {
@@ -445,9 +445,9 @@ namespace Smartfox.Networking.Components
         [NetActionProcessor("client_disable_help")]
         IEnumerator ActionDisableHelp(ExecutionContext context, LifeAction __)
         {
-            if (UILiveHUD.DrawerController != null)
+            if (Services.UILiveHUD.DrawerController != null)
             {
-                UILiveHUD.DrawerController.FrontData.DisableHelpButton();
+                Services.UILiveHUD.DrawerController.FrontData.DisableHelpButton();
                 // Cleared only when the drawer controller exists, matching the enable path.
                 m_EnabledHelpButton = false;
             }
@@ -460,9 +460,9 @@ namespace Smartfox.Networking.Components
         {
             if (lAction.m_Params.GetValidEntry<string>("ref", out string lRef))
             {
-                if (UILiveHUD.DrawerController != null)
+                if (Services.UILiveHUD.DrawerController != null)
                 {
-                    UILiveHUD.DrawerController.FrontData.EnableStatButton(()=>
+                    Services.UILiveHUD.DrawerController.FrontData.EnableStatButton(()=>
                     {
                         Services.LifeClient.NotifyRemoteNoPos(lRef, new Dictionary<string, object>
                         {
@@ -480,9 +480,9 @@ namespace Smartfox.Networking.Components
         [NetActionProcessor("client_disable_stats")]
         IEnumerator ActionDisableStats(ExecutionContext context, LifeAction __)
         {
-            if (UILiveHUD.DrawerController != null)
+            if (Services.UILiveHUD.DrawerController != null)
             {
-                UILiveHUD.DrawerController.FrontData.DisableStatButton();
+                Services.UILiveHUD.DrawerController.FrontData.DisableStatButton();
                 m_EnabledStatsButton = false;
             }
 

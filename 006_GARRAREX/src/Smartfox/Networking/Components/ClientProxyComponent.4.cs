@@ -24,7 +24,6 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.UI.SelfieModePanels;
-using GARRAREX.Avatar;
 using GARRAREX.CMS;
 using GARRAREX.Settings.Configs;
 

@@ -6,13 +6,12 @@ using Norravik.Smartfox.Networking;
 using Norravik.Smartfox.Networking.Components;
 using Cysharp.Text;
 using GARRAREX;
+using static GARRAREX.Services;
 using GARRAREX.Async;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UI.PanelStyles;
 using UI.Panels;
-using UI.StateMachine;
-using UI.StateMachine.States;
 using UnityEngine;
 
 namespace Smartfox.Networking.Components

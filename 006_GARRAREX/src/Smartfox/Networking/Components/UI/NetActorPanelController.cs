@@ -180,7 +180,7 @@ namespace Smartfox.Networking.Components.UI
                 if (methodInfo != null)
                 {
                     var generic = methodInfo.MakeGenericMethod(_t);
-                    generic.Invoke(GameStateManager, new object[] {_gameStateConfig, null});
+                    generic.Invoke(Services.GameStateManager, new object[] {_gameStateConfig, null});
                     _onPush?.Invoke();
                     // The state counts as active whatever Push did, since its result is not
                     // checked.
@@ -213,7 +213,7 @@ namespace Smartfox.Networking.Components.UI
                     if (methodInfo != null)
                     {
                         var generic = methodInfo.MakeGenericMethod(_t);
-                        generic.Invoke(GameStateManager, new object[] {null});
+                        generic.Invoke(Services.GameStateManager, new object[] {null});
                         Services.LifeClient.NotifyRemote(_closeRef);
                     }
                 }
@@ -293,11 +293,11 @@ namespace Smartfox.Networking.Components.UI
         }
 
         public void PushPanel<T>(int actionId, string netActorId, Action<Panel> onPush = null,
-            eShowType showType = eShowType.SHOW, eLetterboxStyle letterboxStyle = eLetterboxStyle.NONE,
+            eShowType ePanelShowType = eShowType.SHOW, eLetterboxStyle _letterboxStyle = eLetterboxStyle.NONE,
             string closeRef = null, string panelRef = null) where T : Panel
         {
             var taskRef = CreateTaskRef(actionId, netActorId);
-            PushPanel<T>(taskRef, onPush, showType, letterboxStyle, closeRef, panelRef);
+            PushPanel<T>(taskRef, onPush, ePanelShowType, _letterboxStyle, closeRef, panelRef);
         }
 
         public void PushPanel<T>(string taskRef, Action<Panel> onPush = null,
@@ -369,18 +369,18 @@ namespace Smartfox.Networking.Components.UI
         }
 
         public void PushGameState<T>(int actionId, string netActorId, object gameStateConfig, Action onPush = null,
-            string closeRef = null) where T : State, new()
+            string onCompleteActionRef = null) where T : State, new()
         {
             var taskRef = CreateTaskRef(actionId, netActorId);
             if (CheckBlocking(typeof(T)))
             {
-                _pendingTasks.Add(new PendingGameState(typeof(T), taskRef, closeRef, gameStateConfig, onPush));
+                _pendingTasks.Add(new PendingGameState(typeof(T), taskRef, onCompleteActionRef, gameStateConfig, onPush));
                 StartMonitoring().Forget();
             }
             else
             {
                 Services.GameStateManager.Push<T>(gameStateConfig);
-                var activeState = new ActiveGameState(taskRef, closeRef, typeof(T));
+                var activeState = new ActiveGameState(taskRef, onCompleteActionRef, typeof(T));
                 _activeTasks[activeState.TaskRef] = activeState; //Put an active task
 
                 onPush?.Invoke();
