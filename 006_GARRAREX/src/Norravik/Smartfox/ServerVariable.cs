@@ -63,6 +63,12 @@ namespace Norravik.Smartfox
 			}
 		}
 
+		/// <summary>The value as an int; 0 when unset or not a number.</summary>
+		public int GetInt()
+		{
+			return (int)GetLong();
+		}
+
 		public void Dispose()
 		{
 			m_Disposed = true;
