@@ -59,7 +59,7 @@ namespace MovementSystem
             return angle >= 0 ? angle : angle + 360;
         }
         
-        public static float ClampNearZero(float value, float epsilon)
+        public static float ClampNearZero(float value, float epsilon = 0.005f)
         {
             return Mathf.Abs(value) >= epsilon ? value : 0f;
         }
