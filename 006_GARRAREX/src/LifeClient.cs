@@ -345,7 +345,7 @@ public partial class LifeClient : MonoBehaviour
 		}
 
 		m_GamePlayData.m_Requester = Services.User.SouqaID;
-		if (m_CurrentArea.header.accessLevel != ApartmentHeaderData.AccessPermssions.Private || m_CurrentArea.IsOwned())
+		if (m_CurrentArea.header.accessLevel != GARRAREX.WebService.WebServices.eAreaAccessLevel.Private || m_CurrentArea.IsOwned())
 		{
 			Brivator.Hub.SetGamePlayData(m_GamePlayData.ToWebServicesJSON());
 		}
@@ -396,7 +396,7 @@ public partial class LifeClient : MonoBehaviour
 		else
 		{
 			LogService.Log("Hub", "Room Transition: OnSceneRoomSwitched");
-			if (m_CurrentArea.header.accessLevel != ApartmentHeaderData.AccessPermssions.Private || m_CurrentArea.IsOwned())
+			if (m_CurrentArea.header.accessLevel != GARRAREX.WebService.WebServices.eAreaAccessLevel.Private || m_CurrentArea.IsOwned())
 			{
 				Brivator.Hub.SetGamePlayData(m_GamePlayData.ToWebServicesJSON());
 			}
