@@ -62,6 +62,9 @@ namespace Cysharp.Threading.Tasks
 
         public Awaiter GetAwaiter() => new Awaiter(AsTaskOrCompleted);
 
+        /// <summary>A task that can be awaited more than once; a Task-backed one already can.</summary>
+        public UniTask Preserve() => this;
+
         public Task AsTask() => AsTaskOrCompleted;
 
         public UniTask<AsyncUnit> AsAsyncUnitUniTask() => new UniTask<AsyncUnit>(AsTaskOrCompleted.ContinueWith(t => { t.GetAwaiter().GetResult(); return AsyncUnit.Default; }, TaskContinuationOptions.ExecuteSynchronously));
@@ -149,6 +152,9 @@ namespace Cysharp.Threading.Tasks
         public UniTaskStatus Status => UniTask.ToStatus(AsTaskOrDefault);
 
         public Awaiter GetAwaiter() => new Awaiter(AsTaskOrDefault);
+
+        /// <summary>A task that can be awaited more than once; a Task-backed one already can.</summary>
+        public UniTask<T> Preserve() => this;
 
         public Task<T> AsTask() => AsTaskOrDefault;
 
