@@ -4,8 +4,8 @@ namespace GARRAREX.Utils.Extensions
 {
 	public static class TransformSearchExtension
 	{
-		/// <summary>The first transform below this one (any depth, breadth first) with that name; null when none has it.</summary>
-		public static Transform FindChildDeep(this Transform root, string name)
+		/// <summary>The first object below this one (any depth, breadth first) with that name; null when none has it.</summary>
+		public static GameObject FindChildDeep(this Transform root, string name)
 		{
 			if (root == null)
 			{
@@ -21,7 +21,7 @@ namespace GARRAREX.Utils.Extensions
 					Transform child = current.GetChild(i);
 					if (child.name == name)
 					{
-						return child;
+						return child.gameObject;
 					}
 					queue.Enqueue(child);
 				}

@@ -5,10 +5,11 @@ using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.Snapshot;
 using GARRAREX.Utils.Extensions;
-using NativeShare;
+using static NativeShare;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 

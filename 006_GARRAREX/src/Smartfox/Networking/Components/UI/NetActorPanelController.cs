@@ -441,6 +441,26 @@ namespace Smartfox.Networking.Components.UI
         /// Push and Pop must build the same key from the same pair. For example, netActorId "npc7"
         /// and actionId 3 give "npc7_3".
         /// </summary>
+        /// <summary>Pops the task opened for this action, whichever actor opened it.</summary>
+        public void RemovePanel(int actionId)
+        {
+            string suffix = ZString.Concat("_", actionId);
+            foreach (string taskRef in new List<string>(_activeTasks.Keys))
+            {
+                if (taskRef.EndsWith(suffix, StringComparison.Ordinal))
+                {
+                    Pop(taskRef);
+                    return;
+                }
+            }
+        }
+
+        /// <summary>The game state on top of the stack.</summary>
+        public State GetActiveState()
+        {
+            return Services.GameStateManager.GetCurrentState<State>();
+        }
+
         private static string CreateTaskRef(int actionId, string netActorId)
         {
             return ZString.Concat(netActorId, "_", actionId);
