@@ -28,21 +28,6 @@ namespace Norravik.Smartfox.Networking.Components
 
 		public string Identifier => GetType().GetCustomAttribute<NetActorComponentAttribute>()?.Identifier;
 
-		/// <summary>
-		/// Sends an event for this component's actor to the server (extension "me", command "pe"):
-		/// the request it answers ("r"), the actor ("a") and the message's values ("m").
-		/// </summary>
-		protected void PostEvent(int requestId, ProtocolMessage message)
-		{
-			var data = new Hashtable
-			{
-				{ "r", requestId },
-				{ "a", ParentActor != null ? ParentActor.ID : null },
-				{ "m", message.ToArray() }
-			};
-			GARRAREX.Services.SmartFoxWrapper.SendXt("me", "pe", data);
-		}
-
 		public bool IsInitialized { get; private set; }
 
 		protected virtual IEnumerator Initialize(Dictionary<string, object> lJsonData, ExecutionContext context)
