@@ -17,6 +17,17 @@ using UnityEngine;
 /// </summary>
 public class State_ProfileInfoApartments : State_ProfileInfoBase<Panel_ProfileInfoApartments>
 {
+    /// <summary>The apartments shown for another player's profile; kept in step with the favourites.</summary>
+    public class ItemData
+    {
+        public readonly List<ItemOwnedStatus> Items;
+
+        public ItemData(IEnumerable<ItemOwnedStatus> items = null)
+        {
+            Items = items != null ? new List<ItemOwnedStatus>(items) : new List<ItemOwnedStatus>();
+        }
+    }
+
     public class AttachmentData
     {
 		public readonly string UserID;

@@ -70,6 +70,19 @@ namespace GARRAREX.UI.Panels
 		[SerializeField] private GARRAREXTextMeshProUGUI m_TxtVisitCount = null;
 		[SerializeField] private GARRAREXTextMeshProUGUI m_TxtGuestCount = null;
 
+		// Space actions (the owner's and visitor's rows of the space info panel). Any of these may be
+		// left unset on a prefab that has no such row; SetItemActive skips the missing ones.
+		[Header("Space Actions")]
+		[SerializeField] private GameObject m_LeaveEntry = null;
+		[SerializeField] private GameObject m_TeleportEntry = null;
+		[SerializeField] private GameObject m_WeatherEntry = null;
+		[SerializeField] private GameObject m_FastTrackEntranceEntry = null;
+		[SerializeField] private GameObject m_AgeVerificationEntry = null;
+		[SerializeField] private GameObject m_AgeVerificationVerifiedMark = null;
+		[SerializeField] private GameObject m_AgeVerificationVerifyButton = null;
+		[SerializeField] private GameObject m_RatePanelEntry = null;
+		[SerializeField] private GameObject m_ReportEntry = null;
+
 		public System.Action OnBtnPressedEvent_Language;
 		public System.Action<bool> OnBtnPressedEvent_PrivacyType;
 		public System.Action<bool> OnBtnPressedEvent_Category;
@@ -134,6 +147,33 @@ namespace GARRAREX.UI.Panels
 
 			m_StatsSingle.SetActive(statSingle);
 			m_StatsDouble.SetActive(statDouble);
+		}
+
+		/// <summary>
+		/// Shows or hides the space-action rows. Every row is named on each call (no defaults, so this
+		/// never competes with the settings overload above). When the age verification row shows,
+		/// ageVerificationEntryVerified picks between its verified mark and its verify button.
+		/// </summary>
+		public void SetItemActive(bool leaveEntryActive, bool teleportEntryActive, bool weatherEntryActive, bool fastTrackEntranceEntryActive,
+			bool ageVerificationEntryActive, bool ageVerificationEntryVerified, bool ratePanelEntryActive, bool reportEntry)
+		{
+			SetRowActive(m_LeaveEntry, leaveEntryActive);
+			SetRowActive(m_TeleportEntry, teleportEntryActive);
+			SetRowActive(m_WeatherEntry, weatherEntryActive);
+			SetRowActive(m_FastTrackEntranceEntry, fastTrackEntranceEntryActive);
+			SetRowActive(m_AgeVerificationEntry, ageVerificationEntryActive);
+			SetRowActive(m_AgeVerificationVerifiedMark, ageVerificationEntryActive && ageVerificationEntryVerified);
+			SetRowActive(m_AgeVerificationVerifyButton, ageVerificationEntryActive && !ageVerificationEntryVerified);
+			SetRowActive(m_RatePanelEntry, ratePanelEntryActive);
+			SetRowActive(m_ReportEntry, reportEntry);
+		}
+
+		private static void SetRowActive(GameObject row, bool active)
+		{
+			if (row != null)
+			{
+				row.SetActive(active);
+			}
 		}
 
 		public void SetThrobberActive(bool active)
