@@ -127,7 +127,7 @@ namespace GARRAREX.UI.Panels
 		/// Every argument defaults to false, so any row left out of a call is hidden. Pass the full
 		/// set of wanted rows on each call.
 		/// </summary>
-		public void SetItemActive(bool language = false, bool privacy = false, bool category = false, bool subCategory = false, bool ageRange = false, bool ageVerified = false, bool statSingle = false, bool statDouble = false)
+		public void SetSettingsItemActive(bool language = false, bool privacy = false, bool category = false, bool subCategory = false, bool ageRange = false, bool ageVerified = false, bool statSingle = false, bool statDouble = false)
 		{
 			m_Country.SetActive(language);
 			m_PrivacyType.SetActive(privacy);
@@ -150,8 +150,8 @@ namespace GARRAREX.UI.Panels
 		}
 
 		/// <summary>
-		/// Shows or hides the space-action rows. Every row is named on each call (no defaults, so this
-		/// never competes with the settings overload above). When the age verification row shows,
+		/// Shows or hides the space-action rows; the settings rows have SetSettingsItemActive (it had this
+		/// name once, but it has no caller and the panel names these rows). When the age verification row shows,
 		/// ageVerificationEntryVerified picks between its verified mark and its verify button.
 		/// </summary>
 		public void SetItemActive(bool leaveEntryActive, bool teleportEntryActive, bool weatherEntryActive, bool fastTrackEntranceEntryActive,
