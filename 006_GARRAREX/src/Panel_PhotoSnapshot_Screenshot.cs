@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using GARRAREX;
-using GARRAREX.UI.Overhaul.Components;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;

@@ -1,6 +1,5 @@
 using System;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.Overhaul.Components;
 using TMPro;
 using UnityEngine;
 using GARRAREX;

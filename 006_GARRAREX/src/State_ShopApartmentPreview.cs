@@ -1,7 +1,6 @@
 using Cysharp.Text;
 using Brivator;
 using GARRAREX;
-using GARRAREX.Backend.Server;
 using GARRAREX.BundlesService;
 using GARRAREX.Metrics;
 using static GARRAREX.Services;

@@ -12,7 +12,6 @@ namespace Music.AvaBeats
     using GARRAREX.ConfigurationClasses;
     using static GARRAREX.LocalisationKeys;
     using GARRAREX.Metrics;
-    using GARRAREX.Models;
     using GARRAREX.Music;
     using static GARRAREX.Services;
     using GARRAREX.Utils.Extensions;

@@ -5,7 +5,6 @@ using EnhancedUI.EnhancedScroller;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Fashion;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Utils.Inheritors;
 using States.ItemPicker;
 using UnityEngine;
 using UnityEngine.UI;

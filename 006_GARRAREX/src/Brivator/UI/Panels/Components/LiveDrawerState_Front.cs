@@ -18,7 +18,6 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using GARRAREX.WebService.Data;
 using static GARRAREX.Main;
 using UnityEngine;
 using Object = UnityEngine.Object;
