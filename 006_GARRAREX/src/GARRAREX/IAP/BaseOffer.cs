@@ -14,7 +14,8 @@ namespace GARRAREX.IAP
             Free,
             Mask,
             Small,
-            Subscription
+            Subscription,
+            Medium
         }
 
         protected const string DefaultTag = "base_packs";

@@ -1200,6 +1200,7 @@ namespace GARRAREX.IAP
         public enum ePurchaseStatus
         {
             Available,              // Offer available to be purchased
+            CanPurchaseItem = Available,
             NotAvailable,           // Offer is not available
             NotCorrectUser,         // Offer was purchased with a different user
             NotCorrectDevice,       // Offer was purchased on an incorrect device

@@ -776,6 +776,7 @@ namespace GARRAREX.UI.Panels
                     maskEntryPrefab.Setup(offer as IAPOffer, OnStoreButtonClicked, null);
                     break;
 
+                case BaseOffer.PrefabType.Medium:
                 case BaseOffer.PrefabType.Small:
                     StoreButton smallEntryPrefab = Instantiate(m_SmallIAPPrefab, container);
                     smallEntryPrefab.Setup(offer as IAPOffer, OnStoreButtonClicked, null);
