@@ -11,6 +11,13 @@ using UnityEngine;
 /// </summary>
 public sealed partial class ShopItem
 {
+	/// <summary>The item categories an outfit can have, by their place in the database's category list.</summary>
+	public enum eItemCategory
+	{
+		OUTFIT_FEMALE,
+		OUTFIT_MALE
+	}
+
 	public const string LocaKeySale = "Shop_Sale";
 
 	public const string LocaKeyNew = "Shop_New";

@@ -7,6 +7,8 @@ using static GARRAREX.Services;
 using Brivator;
 using Unity.Collections;
 using UnityEngine;
+using LogService = GARRAREX.LogService;
+using ServiceImplementation = GARRAREX.ServiceImplementationAttribute;
 
 namespace Ugc
 {

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Cysharp.Text;
 using GARRAREX;
 using GARRAREX.Data.Resources;
-using GARRAREX.Extensions;
-using GARRAREX.Types;
 using UnityEngine;
 
 namespace Ugc.Core

@@ -2,7 +2,6 @@ using System;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
-using GARRAREX.States.Menu;
 using GARRAREX.UI.Panels;
 using GARRAREX.WebService;
 
