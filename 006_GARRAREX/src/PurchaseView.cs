@@ -41,6 +41,12 @@ public class PurchaseView : MonoBehaviour
         set => m_TxtItemName.text = value;
     }
 
+    /// <summary>Shows the bar again after HidePurchaseView; each part is then set for the item.</summary>
+    public void ShowPurchaseView()
+    {
+        gameObject.SetActive(true);
+    }
+
     public void HidePurchaseView()
     {
         HidePurchaseInfo();

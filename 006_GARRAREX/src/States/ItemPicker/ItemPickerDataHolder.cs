@@ -55,6 +55,38 @@ public class ItemPickerDataHolder : BaseItemPickerDataHolder
 		}
 	}
 
+	/// <summary>
+	/// Puts the item on in its slot; without forceEquip, pressing the one worn takes it off instead.
+	/// </summary>
+	public void Equip(bool forceEquip, IItemPickerItem item)
+	{
+		if (item == null)
+		{
+			return;
+		}
+
+		if (!forceEquip && IsEquip(item))
+		{
+			GetCurrent().Unequip(item);
+			return;
+		}
+
+		GetCurrent().Equip(item);
+	}
+
+	/// <summary>True when the item is the one worn in its slot.</summary>
+	public bool IsEquip(IItemPickerItem item)
+	{
+		return item != null
+		       && GetCurrent().Equipped.TryGetValue(item.GetActualSubcategory(), out IItemPickerItem equipped)
+		       && equipped != null && equipped.ID == item.ID;
+	}
+
+	public void ResetEquipList()
+	{
+		GetCurrent()?.UnequipAll();
+	}
+
 	public void SetEditableAvakin(EditableAvakin avakin)
 	{
 		EditableAvakin = avakin;
