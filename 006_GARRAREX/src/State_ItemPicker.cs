@@ -26,7 +26,10 @@ public class State_ItemPicker : GameStateWithStateMachine
 		Back,
 		BackAndInfo,
 		Exit,
-		ExitAndInfo
+		ExitAndInfo,
+		// The names the marketplace also uses.
+		Normal = None,
+		Backout = Back
 	}
 
 	private const string IdKey = "State_ItemPicker";

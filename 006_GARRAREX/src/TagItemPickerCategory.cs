@@ -16,7 +16,8 @@ public class TagItemPickerCategory : ItemPickerCategory
     {
         None,
         Male,
-        Female
+        Female,
+        Neither = None
     }
 
     /// <summary>

@@ -24,7 +24,10 @@ namespace GARRAREX.UI.Panels
 			None,
 			Confirm,
 			Leaving,
-			VIP
+			VIP,
+			// The names the marketplace also uses.
+			Purchase = Confirm,
+			PurchaseWarning = Leaving
 		}
 		
 		[SerializeField] protected RectTransform m_ConfirmPanel = null;
