@@ -9,8 +9,8 @@ using GARRAREX.Utils.Extensions;
 public class ItemPickerCategoryData
 {
 	/// <summary>
-	/// The numbers are those of the "Type" entry: the marketplace's fallback tree gives 0 to its root,
-	/// 2 to "all" and 3 to its tag categories.
+	/// The numbers are those of the "Type" entry: the marketplace's fallback tree gives 0 to its root
+	/// (keyed by an item type, "Avakin"), 2 to "all" and 3 to its tag categories.
 	/// </summary>
 	public enum CategoryType
 	{
@@ -129,7 +129,6 @@ public class ItemPickerCategoryData
 	{
 		switch (type)
 		{
-			case CategoryType.Type:
 			case CategoryType.Tag:
 				return new TagItemPickerCategory(type);
 			case CategoryType.AllTag:
