@@ -126,7 +126,7 @@ public class ShopCategoryCell : EnhancedScrollerCellView
         }
     }
 
-    public void ToggleExpandable(bool expandable)
+    public void ToggleExpandable(bool expandable = true)
     {
         m_ArrowTrans.gameObject.SetActive(expandable);
     }

@@ -37,7 +37,7 @@ public class State_Subscription : GameStateWithStateMachine
 
 		public eEntryLocation EntryLocation { get; }
 
-		public AttachSubscriptionData(eEntryLocation entryLocation, Action<bool> onExit)
+		public AttachSubscriptionData(eEntryLocation entryLocation, Action<bool> onExit = null)
 		{
 			EntryLocation = entryLocation;
 			OnExit = onExit;

@@ -7,14 +7,12 @@ using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using Brivator;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Store;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.Purchasing;
 using static GARRAREX.ConfigurationClasses.IAPTagsConfig;
-using static GARRAREX.Store.StoreItem;
 
 namespace GARRAREX.IAP
 {

@@ -13,7 +13,6 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using static GARRAREX.Store.StoreItem;
 
 namespace GARRAREX.IAP
 {

@@ -20,7 +20,7 @@ namespace Ugc.Core
         public ColorSettings ColorParams => _outfitTemplateSet.ColorParams;
         public int ItemExcludes { get; set; }
         public bool IsEquipment => true;
-        public Catalog.Core.ShopItem.eGender Gender => _outfitTemplateSet.Gender;
+        public global::ShopItem.eGender Gender => _outfitTemplateSet.Gender;
         public string SlotName => _outfitTemplateSet.SlotName;
 
         public UgcOutfitItem(string id, string name, List<Material> materials, TemplateVariant templateVariant, bool isLoadThumbnail = true)
