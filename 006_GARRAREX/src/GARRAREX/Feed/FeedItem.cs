@@ -13,6 +13,9 @@ public class FeedItem
 	/// <summary>How much of the feed the entry's cell takes: one large, two medium or three small a row.</summary>
 	public enum eImageSize
 	{
+		SIZE_256,
+		SIZE_512,
+		// The market feed's layout sizes: how many items share a row (one, two or three).
 		Large,
 		Medium,
 		Small,
