@@ -4,7 +4,6 @@ using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
-using GARRAREX.Photos;
 using static GARRAREX.Services;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI;

@@ -38,6 +38,16 @@ namespace Brivator
 
 		public bool IsRunning => m_Running && !m_Removed;
 
+		public bool IsPlaying => IsRunning;
+
+		/// <summary>Seconds between calls.</summary>
+		public float Interval => m_Interval;
+
+		/// <summary>Seconds counted since the last call (or the start); Interval - Count is the time left.</summary>
+		public float Count => m_Elapsed;
+
+		public float TimeSinceStart => m_Elapsed;
+
 		public void Start()
 		{
 			if (m_Removed)

@@ -10,7 +10,6 @@ using DG.Tweening;
 using Data;
 using Inventory.Interfaces;
 using GARRAREX;
-using GARRAREX.Avakin;
 using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
