@@ -40,6 +40,9 @@ namespace Brivator
 
 		public bool IsFemale => Json.IsFemale;
 
+		/// <summary>The avakin's name.</summary>
+		public string Name => Json.Name;
+
 		public AvakinConfig Clone()
 		{
 			return new AvakinConfig(Json.Clone()) { CurrentState = CurrentState, RequiresCleaning = RequiresCleaning };

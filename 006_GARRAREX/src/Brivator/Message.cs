@@ -199,7 +199,7 @@ namespace Brivator
                     switch (grw.Scope)
                     {
                         case GameReward.RewardScope.fashion:
-                            FashionManager.RedeemFashionReward(grw);
+                            GARRAREX.Fashion.FashionManager.RedeemFashionReward(grw);
                             break;
                         
                         default:
