@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static GARRAREX.Utils.Extensions.GameObjectExtension;
+using static GARRAREX.Utils.Extensions.GameObjectExt;
 
 namespace GARRAREX.UI
 {

@@ -8,7 +8,6 @@ using GARRAREX.UI.Components;
 using GARRAREX.UI.Controllers;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using GARRAREX.WebService.Responses;
 using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;

@@ -5,8 +5,6 @@ using GARRAREX.Metrics;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using GARRAREX.WebService.Requests;
-using GARRAREX.WebService.Responses;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -144,7 +142,7 @@ namespace GARRAREX.UI.Panels
 
             // The button needs a link to follow and the event open at server time. Otherwise the
             // scroll area grows from 472 to 610 to fill the space.
-            if ((m_Data.HasDeepLink || m_Data.HasExternalLink) && m_Data.GetState(WebServices.ServerTime) == ContestState.Open)
+            if ((m_Data.HasDeepLink || m_Data.HasExternalLink) && m_Data.GetState(WebServices.ServerTime) == EventData.State.InProgress)
             {
                 m_BtnGo.SetActive(true);
                 m_ScrollParentRect.sizeDelta = new Vector2(m_ScrollParentRect.sizeDelta.x, 472);
