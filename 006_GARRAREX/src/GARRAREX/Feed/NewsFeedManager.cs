@@ -21,6 +21,9 @@ public class NewsFeedManager
 	/// <summary>The id of the post the player has open.</summary>
 	public string CurrentPostId { get; set; }
 
+	/// <summary>The posts as the server sent them, newest first.</summary>
+	public IReadOnlyList<Dictionary<string, object>> Posts => m_Posts;
+
 	public bool HasPosts()
 	{
 		return IsNewsFeedEnabled && m_Posts.Count > 0;
