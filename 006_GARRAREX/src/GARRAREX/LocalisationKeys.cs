@@ -5,7 +5,7 @@ namespace GARRAREX
 	/// localisation file (Brivator.Localisation); where the code also reads the key by its text, the
 	/// text with its underscores ("ApartmentInfoWidget_Favourite") is the key.
 	/// </summary>
-	public static class LocalisationKeys
+	public static partial class LocalisationKeys
 	{
 		public static readonly LocalisationKey Accept = new LocalisationKey("Accept");
 		public static readonly LocalisationKey AccountNotCreated = new LocalisationKey("AccountNotCreated");
