@@ -7,7 +7,6 @@ using GARRAREX.UI.Panels;
 using GARRAREX.UI.Popup;
 using GARRAREX.Utils;
 using UnityEngine;
-using WordSearch;
 using static MetricsManager;
 using GARRAREX.Metrics.DailyBonus;
 using GARRAREX.Utils.Extensions;

@@ -216,6 +216,12 @@ namespace GARRAREX.Fashion
 			return DateTimeOffset.FromUnixTimeSeconds(seconds).UtcDateTime;
 		}
 
+		/// <summary>The contest groups whose period of that type is open now, in the server's order.</summary>
+		public List<ContestGroup> GetLiveContestGroups(ContestGroup.DateType type)
+		{
+			return m_ContestGroups.FindAll(group => group.ContestEventDate(type) != null && group.ContestEventDate(type).Live());
+		}
+
 		public ContestGroup GetContestGroup(int id)
 		{
 			return m_ContestGroups.Find(group => group.Id == id);

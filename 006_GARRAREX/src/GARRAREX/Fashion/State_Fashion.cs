@@ -1,0 +1,95 @@
+using GARRAREX.UI.Panels;
+
+namespace GARRAREX.Fashion
+{
+	/// <summary>
+	/// The fashion hub: its front panel, and from there the contests open for entries. It checks
+	/// fashion is open to the player first (else explains why and leaves). Pushed from the front
+	/// end, or by a fashion deep link (a DeepLinkObject; "Group" with a group id opens that group's
+	/// contests at once).
+	/// </summary>
+	public class State_Fashion : State
+	{
+		private Panel_FashionFront m_Panel;
+		private DeepLinkObject m_DeepLink;
+
+		public State_Fashion()
+		{
+			Id = GetType().Name;
+		}
+
+		public override void AttachData(object obj)
+		{
+			m_DeepLink = obj as DeepLinkObject;
+		}
+
+		protected override void OnEnter()
+		{
+			FashionManager.Availability availability = FashionManager.IsEnabled();
+			if (!availability.Enabled)
+			{
+				Services.FashionManager.GenerateAvailabilityPopup(availability);
+				m_OwningManager.Pop(null, true);
+				return;
+			}
+
+			m_Panel = Services.UIManager.Push<Panel_FashionFront>();
+			m_Panel.OnExitAction = Exit;
+			m_Panel.OnCompetitionAction = OpenCompetitions;
+			Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Exit);
+
+			if (m_DeepLink != null)
+			{
+				if (m_DeepLink.Type == "Group" && m_DeepLink.Data is int groupId)
+				{
+					m_OwningManager.Push<State_FashionCompetitionFront>(new FashionData(Exit, groupId));
+				}
+				else
+				{
+					LogService.LogWarning("State_Fashion: deep link page not opened here: " + m_DeepLink.Type);
+				}
+				m_DeepLink = null;
+			}
+		}
+
+		protected override void OnExit()
+		{
+			if (m_Panel != null)
+			{
+				Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
+				Services.UIManager.Pop(m_Panel);
+				m_Panel = null;
+			}
+		}
+
+		protected override void OnSuspend()
+		{
+			if (m_Panel != null)
+			{
+				m_Panel.Hide(false, false);
+			}
+		}
+
+		protected override void OnResume()
+		{
+			if (m_Panel != null)
+			{
+				m_Panel.Show(false);
+			}
+		}
+
+		private void OpenCompetitions()
+		{
+			m_OwningManager.Push<State_FashionCompetitionFront>(new FashionData(Exit, null));
+		}
+
+		/// <summary>
+		/// Leaves fashion altogether, from whichever of its states is on top.
+		/// </summary>
+		private void Exit()
+		{
+			m_OwningManager.PopUntil<State_Fashion>();
+			m_OwningManager.Pop(null, true);
+		}
+	}
+}
