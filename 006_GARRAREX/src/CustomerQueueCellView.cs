@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Brivator;
 using Norravik.Utils.EnhancedScrollerExtension;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
@@ -30,7 +29,7 @@ public class CustomerQueueCellView : BaseCellView<Panel_CustomerQueue.CellData>
             m_UsernameLabel.text = userData.DisplayName;
             m_UsernameLabel.color = color;
 
-            m_StatusLabel.text = Localisation.GetText(lCellData.StatusKey);
+            m_StatusLabel.text = Brivator.Localisation.GetText(lCellData.StatusKey);
             m_StatusLabel.color = color;
 
             m_HighlightImage.enabled = lCellData.IsHighlightedCell;

@@ -657,27 +657,27 @@ namespace GARRAREX.Tutorial
                 {
                         if (inventoryChange.Crowns > 0)
                         {
-                                rewards.Add(new CurrencyClaimData("crowns", inventoryChange.Crowns));
+                                rewards.Add(new CurrencyClaimData("crowns", (int)inventoryChange.Crowns));
                         }
                         
                         if (inventoryChange.Coins > 0)
                         {
-                                rewards.Add(new CurrencyClaimData("coins", inventoryChange.Coins));
+                                rewards.Add(new CurrencyClaimData("coins", (int)inventoryChange.Coins));
                         }
 		
                         if (inventoryChange.Gems > 0)
                         {
-                                rewards.Add(new CurrencyClaimData("gems", inventoryChange.Gems));
+                                rewards.Add(new CurrencyClaimData("gems", (int)inventoryChange.Gems));
                         }
 
                         if (inventoryChange.SuperBoostTokens > 0)
                         {
-                                rewards.Add(new CurrencyClaimData("bmachine_super", inventoryChange.SuperBoostTokens));
+                                rewards.Add(new CurrencyClaimData("bmachine_super", (int)inventoryChange.SuperBoostTokens));
                         }
 
                         if (inventoryChange.NormalBoostTokens > 0)
                         {
-                                rewards.Add(new CurrencyClaimData("bmachine_normal", inventoryChange.NormalBoostTokens));
+                                rewards.Add(new CurrencyClaimData("bmachine_normal", (int)inventoryChange.NormalBoostTokens));
                         }
                 }
 

@@ -1,3 +1,5 @@
+// GARRAREX.Tutorial is named Tutorial by files outside GARRAREX that do not import it (Tutorial.TutorialManager).
+global using Tutorial = GARRAREX.Tutorial;
 using System;
 using System.Collections.Generic;
 using System.Linq;
