@@ -914,7 +914,7 @@ namespace GARRAREX.Fashion
                                             await itemFuture.ToUniTask();
                                             ShopItem item = itemFuture.Get();
                                             
-                                            if (item != null && item.ItemExcludes != ItemCategories.None &&
+                                            if (item != null && item.ItemExcludes != (int)ItemCategories.None &&
                                                 EquipmentManager.IsItemExcluded(detail, item.ItemExcludes))
                                             {
                                                 continue;
