@@ -23,6 +23,18 @@ using UINavigationAction = GARRAREX.UINavigationAction;
 /// </summary>
 public class Panel_Shop : Panel
 {
+    /// <summary>Runs the action after the delay (seconds), while the panel is active.</summary>
+    public void ExecuteAfterDelay(float delay, Action action)
+    {
+        StartCoroutine(ExecuteAfterDelayRoutine(delay, action));
+    }
+
+    private static System.Collections.IEnumerator ExecuteAfterDelayRoutine(float delay, Action action)
+    {
+        yield return new WaitForSeconds(delay);
+        action.AttemptInvoke();
+    }
+
     public Sprite SortAToZIconPathSprite;
     public Sprite SortZToAIconPathSprite;
     public Sprite SortHighToLowIconPathSprite;

@@ -51,7 +51,9 @@ public class PurchaseManager : MonoBehaviour
 		DanceItemPicker_Filter,
 		Profile,
 		Profile_Edit,
-		ClientProxy
+		ClientProxy,
+		/// <summary>Shop, under the name the shop's states also use.</summary>
+		ShopShop = Shop
 	};
 
 	public struct MetricData

@@ -32,6 +32,9 @@ public class PurchaseView : MonoBehaviour
     [SerializeField] private GARRAREXImage m_ImgWishList;
 
     public GARRAREXButton m_BtnBuild;
+
+    /// <summary>Where tooltips about the wish list point.</summary>
+    public RectTransform BtnWishListRectT => (RectTransform)m_BtnWishList.transform;
     public RectTransform m_RTGift;
     public GARRAREXImage m_ImgBundle;
 

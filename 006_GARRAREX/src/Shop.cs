@@ -299,6 +299,13 @@ public partial class Shop : MonoBehaviour
 	/// <summary>
 	/// Walks the area items (apartments and other spaces) of the database.
 	/// </summary>
+	/// <summary>The area items (apartments and other spaces) of the game's shop database.</summary>
+	public static IEnumerable<ShopItem> GetAreaShopItemEnumerable()
+	{
+		int areaType = ShopItemIndex.AreaType.Index();
+		return Services.Shop.m_Items.Values.Where(item => item.Type == areaType);
+	}
+
 	public IEnumerator<ShopItem> GetAreaShopItemEnumerator()
 	{
 		int areaType = ShopItemIndex.AreaType.Index();

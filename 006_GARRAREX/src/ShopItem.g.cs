@@ -5820,6 +5820,7 @@ public sealed partial class AreaData : pb::IMessage<AreaData>
     public enum eSpaceType {
       [pbr::OriginalName("USER")] User = 0,
       [pbr::OriginalName("PUBLIC")] Public = 1,
+      [pbr::OriginalName("FREE")] Free = 2,
     }
 
   }

@@ -14,6 +14,12 @@ namespace GARRAREX.Utils.Extensions
             return long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : 0;
         }
 
+        /// <summary>Logs the text as an error.</summary>
+        public static void LogError(this string message)
+        {
+            LogService.LogError(message);
+        }
+
         /// <summary>Parses a decimal integer; an empty or malformed text gives the default.</summary>
         public static int ToInt32(this string value, int defaultValue = 0)
         {

@@ -19,6 +19,16 @@ namespace States.Shop.External
         {
             OrderDeliveryAddress = address;
         }
+
+        public void Lock()
+        {
+            IsLocked = true;
+        }
+
+        public void Unlock()
+        {
+            IsLocked = false;
+        }
     }
 
     /// <summary>One saved card of the review screen's card list.</summary>
