@@ -212,6 +212,24 @@ namespace Brivator
 		/// <summary>The outfit the person wears now; null until it is known.</summary>
 		public ConfigHolder CurrentConfig { get; protected set; }
 
+		/// <summary>
+		/// The player's avakin of a body ("male01", "female01"): the one with the lowest root id;
+		/// without one, a fresh avakin of that body when useDefaultOnError, else null.
+		/// </summary>
+		public static AvakinConfig GetValidGenderConfigOrDefault(string gender, bool useDefaultOnError)
+		{
+			List<ConfigHolder> configs = new List<ConfigHolder>(GARRAREX.Services.User.Configs);
+			configs.Sort((x, y) => string.CompareOrdinal(x.RootId, y.RootId));
+			for (int i = 0; i < configs.Count; i++)
+			{
+				if (configs[i].Config != null && configs[i].Config.Gender == gender)
+				{
+					return configs[i].Config;
+				}
+			}
+			return useDefaultOnError ? new AvakinConfig(new AvakinConfigJson(gender)) : null;
+		}
+
 		/// <summary>Reads every part of a profile answer.</summary>
 		public void LoadProfileWidgets(Dictionary<string, object> data)
 		{
