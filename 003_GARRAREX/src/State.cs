@@ -14,7 +14,9 @@ namespace GARRAREX
             None,
             Active,
             Suspended,
-            Paused
+            Paused,
+            READY = Active,
+            Entered = Active
         }
 
         string m_Id;

@@ -10,7 +10,8 @@ using UnityEngine.Rendering;
 /// LoadModel reads it from a little-endian stream: a "L3D1" tag, the nodes (name, parent
 /// index, local position, rotation and scale), the materials (name, shader name, diffuse
 /// texture name, float properties) and the meshes (name, node index, material index, LoD
-/// level, then each vertex channel as a count followed by its values).
+/// level, then each vertex channel as a count followed by its values), and optionally its meta
+/// data as one JSON object text after the meshes.
 /// </summary>
 public class LockwoodModel
 {
@@ -71,6 +72,7 @@ public class LockwoodModel
 	private const string k_Tag = "L3D1";
 
 	private LockwoodNode[] m_Nodes = new LockwoodNode[0];
+	private Dictionary<string, object> m_MetaData = new Dictionary<string, object>();
 
 	public LockwoodMesh[] Meshes;
 
@@ -171,9 +173,16 @@ public class LockwoodModel
 					lMeshes[i] = lMesh;
 				}
 
+				Dictionary<string, object> lMetaData = null;
+				if (lReader.BaseStream.Position < lReader.BaseStream.Length)
+				{
+					lMetaData = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(lReader.ReadString());
+				}
+
 				m_Nodes = lNodes;
 				Materials = lMaterials;
 				Meshes = lMeshes;
+				m_MetaData = lMetaData ?? new Dictionary<string, object>();
 				return true;
 			}
 		}
@@ -246,34 +255,8 @@ public class LockwoodModel
 	{
 		Transform[] lBones = CopyRigToUnity(lRoot);
 
-		lMaterials = new Material[Materials != null ? Materials.Length : 0];
-		for (int i = 0; i < lMaterials.Length; ++i)
-		{
-			LockwoodMaterial lSource = Materials[i];
-			Shader lShader = null;
-			if (lSource.shaderName != null && lShaders != null)
-			{
-				lShaders.TryGetValue(lSource.shaderName, out lShader);
-			}
-			Material lMaterial = new Material(lShader != null ? lShader : Shader.Find(lSource.shaderName ?? string.Empty));
-			lMaterial.name = lSource.name;
-			Texture2D lTexture;
-			if (lSource.diffuseTextureName != null && lTextures != null && lTextures.TryGetValue(lSource.diffuseTextureName, out lTexture))
-			{
-				lMaterial.mainTexture = lTexture;
-			}
-			if (lSource.properties != null)
-			{
-				foreach (LockwoodMaterial.Property lProperty in lSource.properties)
-				{
-					if (lProperty.values != null && lProperty.values.Length > 0)
-					{
-						lMaterial.SetFloat(lProperty.name, lProperty.values[0].x);
-					}
-				}
-			}
-			lMaterials[i] = lMaterial;
-		}
+		lMaterials = null;
+		UpdateMaterials(lTextures, lShaders, ref lMaterials);
 
 		lMeshes = new List<Mesh>();
 		if (Meshes == null)
@@ -283,16 +266,7 @@ public class LockwoodModel
 
 		foreach (LockwoodMesh lSource in Meshes)
 		{
-			Mesh lMesh = new Mesh { name = lSource.name };
-			lMesh.vertices = lSource.vertices;
-			if (lSource.normals != null && lSource.normals.Length > 0) lMesh.normals = lSource.normals;
-			if (lSource.tangents != null && lSource.tangents.Length > 0) lMesh.tangents = lSource.tangents;
-			if (lSource.colors32 != null && lSource.colors32.Length > 0) lMesh.colors32 = lSource.colors32;
-			if (lSource.uv != null && lSource.uv.Length > 0) lMesh.uv = lSource.uv;
-			if (lSource.uv2 != null && lSource.uv2.Length > 0) lMesh.uv2 = lSource.uv2;
-			if (lSource.uv3 != null && lSource.uv3.Length > 0) lMesh.uv3 = lSource.uv3;
-			if (lSource.uv4 != null && lSource.uv4.Length > 0) lMesh.uv4 = lSource.uv4;
-			lMesh.triangles = lSource.triangles;
+			Mesh lMesh = ToMesh(lSource);
 			lMeshes.Add(lMesh);
 
 			GameObject lObject = new GameObject(lSource.name);
@@ -324,6 +298,190 @@ public class LockwoodModel
 				lRenderer.lightProbeUsage = lLightProbeUsage;
 			}
 		}
+	}
+
+	/// <summary>
+	/// Brings lMaterials in step with the model's materials: one per model material (made when
+	/// missing), each with the shader named (from lShaders, else by name), the diffuse texture
+	/// named (from lTextures) and the float properties.
+	/// </summary>
+	public void UpdateMaterials(Dictionary<string, Texture2D> lTextures, Dictionary<string, Shader> lShaders, ref Material[] lMaterials)
+	{
+		int lCount = Materials != null ? Materials.Length : 0;
+		if (lMaterials == null || lMaterials.Length != lCount)
+		{
+			Material[] lResized = new Material[lCount];
+			if (lMaterials != null)
+			{
+				Array.Copy(lMaterials, lResized, Math.Min(lMaterials.Length, lCount));
+			}
+			lMaterials = lResized;
+		}
+
+		for (int i = 0; i < lCount; ++i)
+		{
+			LockwoodMaterial lSource = Materials[i];
+			Shader lShader = null;
+			if (lSource.shaderName != null && lShaders != null)
+			{
+				lShaders.TryGetValue(lSource.shaderName, out lShader);
+			}
+			if (lShader == null)
+			{
+				lShader = Shader.Find(lSource.shaderName ?? string.Empty);
+			}
+			Material lMaterial = lMaterials[i];
+			if (lMaterial == null)
+			{
+				lMaterial = new Material(lShader);
+				lMaterials[i] = lMaterial;
+			}
+			else
+			{
+				lMaterial.shader = lShader;
+			}
+			lMaterial.name = lSource.name;
+			Texture2D lTexture;
+			if (lSource.diffuseTextureName != null && lTextures != null && lTextures.TryGetValue(lSource.diffuseTextureName, out lTexture))
+			{
+				lMaterial.mainTexture = lTexture;
+			}
+			if (lSource.properties != null)
+			{
+				foreach (LockwoodMaterial.Property lProperty in lSource.properties)
+				{
+					if (lProperty.values != null && lProperty.values.Length > 0)
+					{
+						lMaterial.SetFloat(lProperty.name, lProperty.values[0].x);
+					}
+				}
+			}
+		}
+	}
+
+	public IEnumerable<string> GetMaterialNames()
+	{
+		if (Materials == null)
+		{
+			yield break;
+		}
+		foreach (LockwoodMaterial lMaterial in Materials)
+		{
+			yield return lMaterial.name;
+		}
+	}
+
+	public IEnumerable<string> GetMeshNames()
+	{
+		if (Meshes == null)
+		{
+			yield break;
+		}
+		foreach (LockwoodMesh lMesh in Meshes)
+		{
+			yield return lMesh.name;
+		}
+	}
+
+	/// <summary>A material for the model material named lName (null when there is none).</summary>
+	public Material GenerateUnityMaterial(string lName, Dictionary<string, Texture2D> lTextures)
+	{
+		int lIndex = Materials != null ? Array.FindIndex(Materials, m => m.name == lName) : -1;
+		if (lIndex < 0)
+		{
+			return null;
+		}
+		Material[] lMaterials = new Material[Materials.Length];
+		UpdateMaterials(lTextures, null, ref lMaterials);
+		return lMaterials[lIndex];
+	}
+
+	/// <summary>A mesh of the model mesh named lName, unskinned (null when there is none).</summary>
+	public Mesh GenerateUnityMesh(string lName)
+	{
+		LockwoodMesh lSource = Meshes != null ? Array.Find(Meshes, m => m.name == lName) : null;
+		return lSource != null ? ToMesh(lSource) : null;
+	}
+
+	/// <summary>
+	/// Builds the rig under lRoot and a renderer per model mesh with the meshes and materials
+	/// given by name (a mesh or material missing from them is left out).
+	/// </summary>
+	public void IntegrateToUnity(Transform lRoot, Dictionary<string, Texture2D> lTextures, Dictionary<string, Material> lMaterials, Dictionary<string, Mesh> lMeshes)
+	{
+		CopyRigToUnity(lRoot);
+		if (Meshes == null)
+		{
+			return;
+		}
+		foreach (LockwoodMesh lSource in Meshes)
+		{
+			if (lSource.name == null || !lMeshes.TryGetValue(lSource.name, out Mesh lMesh))
+			{
+				continue;
+			}
+			GameObject lObject = new GameObject(lSource.name);
+			lObject.transform.SetParent(lRoot, false);
+			lObject.AddComponent<MeshFilter>().sharedMesh = lMesh;
+			MeshRenderer lRenderer = lObject.AddComponent<MeshRenderer>();
+			string lMaterialName = lSource.materialIndex >= 0 && Materials != null && lSource.materialIndex < Materials.Length ? Materials[lSource.materialIndex].name : null;
+			if (lMaterialName != null && lMaterials.TryGetValue(lMaterialName, out Material lMaterial))
+			{
+				lRenderer.sharedMaterial = lMaterial;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Adds the model's flat shape (its meshes' x and y, from 0 to 1) to a UI vertex helper,
+	/// stretched by lScale from the drawing rectangle's corner and tinted lColour.
+	/// </summary>
+	public void PopulateVertexHelper(UnityEngine.UI.VertexHelper lHelper, Vector3 lScale, Vector4 lDrawingDimensions, Color lColour)
+	{
+		if (Meshes == null)
+		{
+			return;
+		}
+		foreach (LockwoodMesh lSource in Meshes)
+		{
+			if (lSource.vertices == null || lSource.triangles == null)
+			{
+				continue;
+			}
+			int lStart = lHelper.currentVertCount;
+			for (int i = 0; i < lSource.vertices.Length; ++i)
+			{
+				Vector3 v = lSource.vertices[i];
+				Vector2 uv = lSource.uv != null && i < lSource.uv.Length ? lSource.uv[i] : new Vector2(v.x, v.y);
+				Color lVertexColour = lSource.colors32 != null && i < lSource.colors32.Length ? (Color)lSource.colors32[i] * lColour : lColour;
+				lHelper.AddVert(new Vector3(lDrawingDimensions.x + v.x * lScale.x, lDrawingDimensions.y + v.y * lScale.y, 0f), lVertexColour, uv);
+			}
+			for (int t = 0; t + 2 < lSource.triangles.Length; t += 3)
+			{
+				lHelper.AddTriangle(lStart + lSource.triangles[t], lStart + lSource.triangles[t + 1], lStart + lSource.triangles[t + 2]);
+			}
+		}
+	}
+
+	/// <summary>The model's meta data (empty when the model carries none).</summary>
+	public Dictionary<string, object> GetMetaData()
+	{
+		return m_MetaData;
+	}
+
+	private static Mesh ToMesh(LockwoodMesh lSource)
+	{
+		Mesh lMesh = new Mesh { name = lSource.name };
+		lMesh.vertices = lSource.vertices;
+		if (lSource.normals != null && lSource.normals.Length > 0) lMesh.normals = lSource.normals;
+		if (lSource.tangents != null && lSource.tangents.Length > 0) lMesh.tangents = lSource.tangents;
+		if (lSource.colors32 != null && lSource.colors32.Length > 0) lMesh.colors32 = lSource.colors32;
+		if (lSource.uv != null && lSource.uv.Length > 0) lMesh.uv = lSource.uv;
+		if (lSource.uv2 != null && lSource.uv2.Length > 0) lMesh.uv2 = lSource.uv2;
+		if (lSource.uv3 != null && lSource.uv3.Length > 0) lMesh.uv3 = lSource.uv3;
+		if (lSource.uv4 != null && lSource.uv4.Length > 0) lMesh.uv4 = lSource.uv4;
+		lMesh.triangles = lSource.triangles;
+		return lMesh;
 	}
 
 	private static Bounds MeshBounds(Vector3[] lVertices)

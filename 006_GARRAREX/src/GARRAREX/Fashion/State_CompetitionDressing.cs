@@ -5,6 +5,7 @@ using GARRAREX.Contests;
 using GARRAREX.ConfigurationClasses;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Inventory;
 using Inventory.Data;
 using Inventory.Interfaces;
@@ -393,7 +394,7 @@ namespace GARRAREX.Fashion
             m_State = state;
             if (m_State == State.Customise)
             {
-                CameraBase camera = (CameraBase)Services.CameraManager.GetCamera(CameraSystem2.eCameraType.Frontend);
+                CameraSystem2.CameraBase camera = (CameraSystem2.CameraBase)Services.CameraManager.GetCamera(CameraSystem2.eCameraType.Frontend);
                 camera.SetRollClamped(0f);
                 m_Controller.StopActionAnimation();
                 m_Controller.ChangeMood(eMood.None);
@@ -1359,7 +1360,7 @@ namespace GARRAREX.Fashion
             Services.UIManager.Pop(m_Loading, true);
             m_Loading = null;
 
-            CameraBase camera = (CameraBase)Services.CameraManager.GetCamera(CameraSystem2.eCameraType.Frontend);
+            CameraSystem2.CameraBase camera = (CameraSystem2.CameraBase)Services.CameraManager.GetCamera(CameraSystem2.eCameraType.Frontend);
             camera.SetRollClamped(0f);
         }
     }

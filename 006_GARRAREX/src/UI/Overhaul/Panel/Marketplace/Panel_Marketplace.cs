@@ -7,7 +7,6 @@ using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using LockwoodAssets;
 using TMPro;
 using UI.Overhaul.Panel.Shop;
 using Ugc.Marketplace;
@@ -164,7 +163,7 @@ namespace UI.Overhaul.Panel.Marketplace
         /// Will toggle the details information button on or off as needed.
         /// </summary>
         /// <param name="state"></param>
-        public void ToggleDetailsInfoBtn(bool state)
+        public void ToggleDetailsInfoBtn(bool state = true)
         {
             m_BtnInfo.SetActive(state);
         }
@@ -336,7 +335,7 @@ namespace UI.Overhaul.Panel.Marketplace
             m_FilterCountText.text = count.ToString();
         }
 
-        public void ToggleSortFilter(bool state)
+        public void ToggleSortFilter(bool state = true)
         {
             // Sort and filter are always shown or hidden together.
             m_BtnSort.SetActive(state);
