@@ -26,6 +26,7 @@ public partial class Shop : MonoBehaviour
 
 	private readonly Dictionary<string, ShopItem> m_Items = new Dictionary<string, ShopItem>();
 	private readonly Dictionary<string, ShopItem> m_ItemsByBundleName = new Dictionary<string, ShopItem>();
+	private readonly Dictionary<string, ShopItem> m_ItemsByAreaPath = new Dictionary<string, ShopItem>();
 	private readonly List<Action> m_WaitingForDatabase = new List<Action>();
 	private bool m_Loaded;
 	private bool m_Failed;
@@ -84,6 +85,7 @@ public partial class Shop : MonoBehaviour
 	{
 		m_Items.Clear();
 		m_ItemsByBundleName.Clear();
+		m_ItemsByAreaPath.Clear();
 		BrandIDToBrandItem.Clear();
 		BrandNameToBrandID.Clear();
 		BrandTagToBrandID.Clear();
@@ -147,6 +149,11 @@ public partial class Shop : MonoBehaviour
 			BrandIDToItemCount[old.BrandID]--;
 		}
 		m_Items[item.ID] = item;
+		if (item.AreaParams != null)
+		{
+			item.AreaParams.AreaPath = item.BundlePathAsString + item.BundleName;
+			m_ItemsByAreaPath[item.AreaParams.AreaPath] = item;
+		}
 		if (item.AnimationParams != null)
 		{
 			foreach (AnimationItem animationItem in item.AnimationParams.AnimationItems)
@@ -226,6 +233,12 @@ public partial class Shop : MonoBehaviour
 		return bundleName != null && m_ItemsByBundleName.TryGetValue(bundleName, out var item) ? item : null;
 	}
 
+	/// <summary>The area item whose scene is at this path, or null.</summary>
+	public ShopItem GetItemByAreaPathSync(string areaPath)
+	{
+		return areaPath != null && m_ItemsByAreaPath.TryGetValue(areaPath, out var item) ? item : null;
+	}
+
 	public Future<ShopItem> GetItemByBundleNameAsync(string bundleName)
 	{
 		return WhenLoaded(() => GetItemByBundleNameSync(bundleName), null);
@@ -292,6 +305,12 @@ public partial class Shop : MonoBehaviour
 		return m_Items.Values.Where(item => item.Type == areaType).GetEnumerator();
 	}
 
+	/// <summary>Whether the database has an item with this id.</summary>
+	public Future<bool> ContainsAsync(string id)
+	{
+		return WhenLoaded(() => id != null && m_Items.ContainsKey(id), null);
+	}
+
 	public Future<bool> ContainsAsync(ShopItem item)
 	{
 		return WhenLoaded(() => item != null && m_Items.ContainsKey(item.ID), null);
@@ -332,6 +351,65 @@ public partial class Shop : MonoBehaviour
 	/// <summary>
 	/// Whether this client supports every feature version the requirements name.
 	/// </summary>
+	/// <summary>How many items of each kind the player owns, as the user profile reports them.</summary>
+	public class OwnedItemCounts
+	{
+		public int FemaleClothes;
+		public int MaleClothes;
+		public int Furniture;
+		public int FloorWalls;
+		public int Apartments;
+		public int Animations;
+		public int Petkins;
+	}
+
+	/// <summary>Counts the player's owned items by kind; clothes by the gender they are made for.</summary>
+	public OwnedItemCounts CountOwnedItems()
+	{
+		var counts = new OwnedItemCounts();
+		foreach (ShopItem item in m_Items.Values)
+		{
+			if (!Services.User.IsItemIdOwned(item.ID))
+			{
+				continue;
+			}
+
+			if (item.Type == ShopItemIndex.AreaType.Index())
+			{
+				counts.Apartments++;
+			}
+			else if (item.Category == ShopItemIndex.WallsCategory.Index() || item.Category == ShopItemIndex.FloorsCategory.Index())
+			{
+				counts.FloorWalls++;
+			}
+			else if (item.Type == ShopItemIndex.FurnitureType.Index())
+			{
+				counts.Furniture++;
+			}
+			else if (item.Category == ShopItemIndex.AnimationCategory.Index())
+			{
+				counts.Animations++;
+			}
+			else if (item.Category == ShopItemIndex.PetkinsCategory.Index())
+			{
+				counts.Petkins++;
+			}
+			else if (item.IsEquipment)
+			{
+				if (item.Gender == ShopItem.eGender.FEMALE)
+				{
+					counts.FemaleClothes++;
+				}
+				else if (item.Gender == ShopItem.eGender.MALE)
+				{
+					counts.MaleClothes++;
+				}
+			}
+		}
+
+		return counts;
+	}
+
 	/// <summary>Whether this client shows body-morph items: the "BodyMorph" feature has a supported version.</summary>
 	public static bool IsBodyMorphFeatureEnabled()
 	{
