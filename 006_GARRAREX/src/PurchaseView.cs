@@ -32,6 +32,9 @@ public class PurchaseView : MonoBehaviour
     [SerializeField] private GARRAREXImage m_ImgWishList;
 
     public GARRAREXButton m_BtnBuild;
+
+    /// <summary>Where tooltips about the wish list point.</summary>
+    public RectTransform BtnWishListRectT => (RectTransform)m_BtnWishList.transform;
     public RectTransform m_RTGift;
     public GARRAREXImage m_ImgBundle;
 
@@ -39,6 +42,12 @@ public class PurchaseView : MonoBehaviour
     {
         get => m_TxtItemName.text;
         set => m_TxtItemName.text = value;
+    }
+
+    /// <summary>Shows the bar again after HidePurchaseView; each part is then set for the item.</summary>
+    public void ShowPurchaseView()
+    {
+        gameObject.SetActive(true);
     }
 
     public void HidePurchaseView()

@@ -5,6 +5,7 @@ using GARRAREX.Contests;
 using GARRAREX.ConfigurationClasses;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Inventory;
 using Inventory.Data;
 using Inventory.Interfaces;
@@ -913,7 +914,7 @@ namespace GARRAREX.Fashion
                                             await itemFuture.ToUniTask();
                                             ShopItem item = itemFuture.Get();
                                             
-                                            if (item != null && item.ItemExcludes != ItemCategories.None &&
+                                            if (item != null && item.ItemExcludes != (int)ItemCategories.None &&
                                                 EquipmentManager.IsItemExcluded(detail, item.ItemExcludes))
                                             {
                                                 continue;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GARRAREX.UI.Panels;
 using Inventory.Interfaces;
 using States.ItemPicker;
-using UnityEngine;
 
 /// <summary>
 /// The data holder of State_ItemPicker: what the picker is open for (its style), the avatar it
@@ -23,7 +22,7 @@ public class ItemPickerDataHolder : BaseItemPickerDataHolder
 
 	public EditableAvakin EditableAvakin { get; private set; }
 
-	public Camera Camera { get; private set; }
+	public CameraSystem2.ICameraBase Camera { get; private set; }
 
 	public Func<IItemPickerItem, bool> ItemLockCheck { get; private set; }
 
@@ -56,12 +55,44 @@ public class ItemPickerDataHolder : BaseItemPickerDataHolder
 		}
 	}
 
+	/// <summary>
+	/// Puts the item on in its slot; without forceEquip, pressing the one worn takes it off instead.
+	/// </summary>
+	public void Equip(bool forceEquip, IItemPickerItem item)
+	{
+		if (item == null)
+		{
+			return;
+		}
+
+		if (!forceEquip && IsEquip(item))
+		{
+			GetCurrent().Unequip(item);
+			return;
+		}
+
+		GetCurrent().Equip(item);
+	}
+
+	/// <summary>True when the item is the one worn in its slot.</summary>
+	public bool IsEquip(IItemPickerItem item)
+	{
+		return item != null
+		       && GetCurrent().Equipped.TryGetValue(item.GetActualSubcategory(), out IItemPickerItem equipped)
+		       && equipped != null && equipped.ID == item.ID;
+	}
+
+	public void ResetEquipList()
+	{
+		GetCurrent()?.UnequipAll();
+	}
+
 	public void SetEditableAvakin(EditableAvakin avakin)
 	{
 		EditableAvakin = avakin;
 	}
 
-	public void SetCamera(Camera camera)
+	public void SetCamera(CameraSystem2.ICameraBase camera)
 	{
 		Camera = camera;
 	}
