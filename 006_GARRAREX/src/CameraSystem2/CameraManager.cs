@@ -33,8 +33,8 @@ namespace CameraSystem2
         {
             get
             {
-                if (Services.UIManager.ControlLockManager.IsLocked(Constants.ControlLockIDs.WorldInput)) return false;
-                if (Services.UIManager.ControlLockManager.IsLocked(Constants.ControlLockIDs.Movement)) return false;
+                if (Services.UIManager.ControlLockManager.IsLocked(UI.Framework.ControlLockManager.WorldInput)) return false;
+                if (Services.UIManager.ControlLockManager.IsLocked(UI.Framework.ControlLockManager.Movement)) return false;
                 if (Services.UIManager.TopBarManager.SocialButtonExpanded) return false;
                 return m_KeyControlsEnabled;
             }
