@@ -1,5 +1,6 @@
 using Brivator;
 using GARRAREX;
+using Norravik.Smartfox.Networking.Components;
 using System;
 using System.Threading;
 using Cysharp.Text;
