@@ -296,16 +296,6 @@ public partial class Shop : MonoBehaviour
 		return WhenLoaded(() => m_Items.Values.Where(item => predicate(item)).ToList(), null);
 	}
 
-	/// <summary>
-	/// Walks the area items (apartments and other spaces) of the database.
-	/// </summary>
-	/// <summary>The area items (apartments and other spaces) of the game's shop database.</summary>
-	public static IEnumerable<ShopItem> GetAreaShopItemEnumerable()
-	{
-		int areaType = ShopItemIndex.AreaType.Index();
-		return Services.Shop.m_Items.Values.Where(item => item.Type == areaType);
-	}
-
 	public IEnumerator<ShopItem> GetAreaShopItemEnumerator()
 	{
 		int areaType = ShopItemIndex.AreaType.Index();
@@ -368,53 +358,6 @@ public partial class Shop : MonoBehaviour
 		public int Apartments;
 		public int Animations;
 		public int Petkins;
-	}
-
-	/// <summary>Counts the player's owned items by kind; clothes by the gender they are made for.</summary>
-	public OwnedItemCounts CountOwnedItems()
-	{
-		var counts = new OwnedItemCounts();
-		foreach (ShopItem item in m_Items.Values)
-		{
-			if (!Services.User.IsItemIdOwned(item.ID))
-			{
-				continue;
-			}
-
-			if (item.Type == ShopItemIndex.AreaType.Index())
-			{
-				counts.Apartments++;
-			}
-			else if (item.Category == ShopItemIndex.WallsCategory.Index() || item.Category == ShopItemIndex.FloorsCategory.Index())
-			{
-				counts.FloorWalls++;
-			}
-			else if (item.Type == ShopItemIndex.FurnitureType.Index())
-			{
-				counts.Furniture++;
-			}
-			else if (item.Category == ShopItemIndex.AnimationCategory.Index())
-			{
-				counts.Animations++;
-			}
-			else if (item.Category == ShopItemIndex.PetkinsCategory.Index())
-			{
-				counts.Petkins++;
-			}
-			else if (item.IsEquipment)
-			{
-				if (item.Gender == ShopItem.eGender.FEMALE)
-				{
-					counts.FemaleClothes++;
-				}
-				else if (item.Gender == ShopItem.eGender.MALE)
-				{
-					counts.MaleClothes++;
-				}
-			}
-		}
-
-		return counts;
 	}
 
 	/// <summary>Whether this client shows body-morph items: the "BodyMorph" feature has a supported version.</summary>
