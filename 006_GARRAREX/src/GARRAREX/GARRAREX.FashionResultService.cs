@@ -72,7 +72,7 @@ namespace GARRAREX
 		}
 
 		[SQLite.TableAttribute("FashionLeaderboardCache")]
-		public class FashionLeaderboardEntry : SQLiteCommand.IColumnReadable, SQLiteCommand.IColumnWriteable
+		public class FashionLeaderboardEntry : IColumnReadable, IColumnWriteable
 		{
 			#region LiteDB fields
 

@@ -21,7 +21,7 @@ namespace GARRAREX
 	/// column (SQLite), in Unix seconds.
 	/// </summary>
 	public abstract class ReaderService<TEntry, TRequest> : IOnServiceRegistered, IOnServiceUnregistered
-		where TEntry : SQLiteCommand.IColumnReadable, SQLiteCommand.IColumnWriteable, new()
+		where TEntry : IColumnReadable, IColumnWriteable, new()
 	{
 		public enum DatabaseType
 		{

@@ -22,6 +22,8 @@ namespace StubServer.Game
         public long Created = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         public JsonObject UserEntries = new JsonObject();
         public long EmailChangedAt;
+        public string FriendCode;
+        public long FriendCodeResetAt;
         public long Coins;
         public long Gems;
         public long Xp;

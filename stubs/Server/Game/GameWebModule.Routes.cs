@@ -46,6 +46,7 @@ namespace StubServer.Game
             }));
             WithSession("profile/1/profile/1/get", ProfileGet);
             WithSession("profile/1/profile/1/set", ProfileSet);
+            WithSession("profile/1/friendcode/1/get", FriendCodeGet);
             WithSession("profile/1/username/1/update", UpdateUsername);
             WithSession("auth/1/discord/1/code", call => GameReply.Ok(new JsonObject { ["code"] = "D" + call.Account.UserId }));
             WithSession("auth/1/planetplay/1/check", call => GameReply.Ok(new JsonObject { ["linked"] = call.Account.LinkedPlatforms.ContainsKey("planetplay") }));
@@ -451,7 +452,7 @@ namespace StubServer.Game
                 profile["guest"] = account.Guest;
                 profile["has_password"] = account.PasswordHash != null;
                 profile["created"] = account.Created;
-                profile["friend_code"] = "F" + account.UserId;
+                profile["friend_code"] = FriendCode(account);
                 profile["linked"] = new JsonObject(account.LinkedPlatforms.Select(p => new KeyValuePair<string, JsonNode>(p.Key, p.Value)));
                 profile["user_entries"] = account.UserEntries.DeepClone();
                 profile["allow_email_marketing"] = account.AllowEmailMarketing;
@@ -460,6 +461,27 @@ namespace StubServer.Game
                 profile["dev_server"] = false;
             }
             return GameReply.Ok(profile);
+        }
+
+        /// <summary>Friend codes may be reset once a day.</summary>
+        private const long FriendCodeResetSeconds = 24 * 60 * 60;
+
+        private static string FriendCode(Account account) => account.FriendCode ??= "F" + account.UserId;
+
+        private GameReply FriendCodeGet(GameCall call)
+        {
+            Account account = call.Account;
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (call.Body["reset"] is JsonValue reset && reset.TryGetValue(out bool doReset) && doReset)
+            {
+                if (now < account.FriendCodeResetAt)
+                {
+                    return GameReply.Error(425, "friend code reset not yet allowed");
+                }
+                account.FriendCode = "F" + account.UserId + "-" + Convert.ToHexString(RandomNumberGenerator.GetBytes(3));
+                account.FriendCodeResetAt = now + FriendCodeResetSeconds;
+            }
+            return GameReply.Ok(new JsonObject { ["friend_code"] = FriendCode(account), ["reset_time"] = account.FriendCodeResetAt });
         }
 
         private static readonly string[] s_ProfileTexts = { "location", "mood", "favourite_music", "favourite_film", "favourite_fashion", "favourite_hobby" };

@@ -27,6 +27,8 @@ namespace GARRAREX.Caching.V2
             NONE = (0 << 0),
             DATA = (1 << 1),
             META_ONLY = (0),
+            /// <summary>Rewrites only the header (ETag, expiry) of the entry already held.</summary>
+            OverrideHeaderOnly = META_ONLY,
         }
 
         /// <summary>
@@ -41,7 +43,9 @@ namespace GARRAREX.Caching.V2
             DATA = (1 << 1),
             FILEPATH = (1 << 2),
             ALL = DATA | FILEPATH,
-            Standard = DATA
+            Standard = DATA,
+            /// <summary>The resource's data alone, without its file path.</summary>
+            ONLY_RESOURCE = DATA
         }
 
         public enum Source
@@ -51,7 +55,14 @@ namespace GARRAREX.Caching.V2
             HDD_CACHE,
             RAM_CACHE,
             UNKNOWN,
-            NETWORK
+            NETWORK,
+            /// <summary>The game's names for the same sources: the app's bundled cache, the disk, memory.</summary>
+            APP = APP_CACHE,
+            PERSISTENT = HDD_CACHE,
+            VOLATILE = RAM_CACHE,
+            /// <summary>Held in the persistent store.</summary>
+            INDB = HDD_CACHE,
+            None = NONE
         }
 
         /// <summary>
@@ -424,6 +435,9 @@ namespace GARRAREX.Caching.V2
             NOT_FOUND,
             NO_DATA,
             NO_PERSISTENT_FILEPATH,
+            /// <summary>The entry is there but stale (past its max age) or of another version; its ETag still serves.</summary>
+            CacheMetadataFailMaxAgeExpiry = EXPIRED,
+            CacheMetadataFailVersionMismatch = INCORRECT_VERSION,
         }
 
         /// <summary>

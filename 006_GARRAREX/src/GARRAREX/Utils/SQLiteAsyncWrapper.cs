@@ -12,7 +12,7 @@ namespace GARRAREX.Utils
 	/// Each public call queues its work as a task on the main thread and returns that task as its
 	/// future at once. Every database step runs under the connection's SyncObject lock.
 	/// </summary>
-	public class SQLiteAsyncWrapper<T> : IDisposable where T : SQLiteCommand.IColumnReadable, SQLiteCommand.IColumnWriteable, new()
+	public class SQLiteAsyncWrapper<T> : IDisposable where T : IColumnReadable, IColumnWriteable, new()
 	{
 		private readonly SQLiteConnection m_DB;
 		private string m_TableName;
@@ -121,7 +121,7 @@ namespace GARRAREX.Utils
 		
 		private int ExecuteCommandInternal(string lQuery)
 		{
-			lock(this.m_DB.SyncObject)
+			lock(this.m_DB.SyncObject())
 			{
 				return m_DB.Execute(lQuery);
 			}
@@ -131,7 +131,7 @@ namespace GARRAREX.Utils
 		{
 			int total = 0;
 			int count = lQueries.Count;
-			lock (this.m_DB.SyncObject)
+			lock (this.m_DB.SyncObject())
 			{
 				for (int i = 0; i < count; i++)
 				{
@@ -178,7 +178,7 @@ namespace GARRAREX.Utils
 			
 			// Only a Busy error retries, after a one-second sleep that keeps the lock held. Any
 			// other SQLiteException is logged, and -1 is returned.
-			lock(this.m_DB.SyncObject)
+			lock(this.m_DB.SyncObject())
 			{
 				bool ExecuteQuery = false;
 				do
@@ -212,7 +212,7 @@ namespace GARRAREX.Utils
 
 		private int DeleteEntry(string key, string tableId, string overrideTable = null)
 		{
-			lock(this.m_DB.SyncObject)
+			lock(this.m_DB.SyncObject())
 			{
 				overrideTable ??= m_TableName;
 				// Table and column names are formatted into the SQL text and only the key is
@@ -223,7 +223,7 @@ namespace GARRAREX.Utils
 
 		private IEnumerable<T> ExecuteReaderInternalCommand(SQLiteCommand lCommand)
 		{
-			lock(this.m_DB.SyncObject)
+			lock(this.m_DB.SyncObject())
 			{
 				return lCommand.ExecuteColumnReadQuery<T>(m_DB.GetMapping(typeof(T)));
 			}
@@ -243,7 +243,7 @@ namespace GARRAREX.Utils
 
 		private T FindOneInternalCommand(SQLiteCommand lCommand)
 		{
-			lock(this.m_DB.SyncObject)
+			lock(this.m_DB.SyncObject())
 			{
 				IEnumerator<T> iter = lCommand.ExecuteColumnReadQuery<T>(m_DB.GetMapping(typeof(T))).GetEnumerator();
 				// Only the first row is returned.
@@ -261,7 +261,7 @@ namespace GARRAREX.Utils
 
 		private List<T> FindInternalCommand(SQLiteCommand lCommand)
 		{
-			lock(this.m_DB.SyncObject)
+			lock(this.m_DB.SyncObject())
 			{
 				// Copying into a list reads every row while the lock is held.
 				return new List<T>(lCommand.ExecuteColumnReadQuery<T>(m_DB.GetMapping(typeof(T))));
@@ -270,7 +270,7 @@ namespace GARRAREX.Utils
 
 		private int DeleteLTInternal(string lKey, long lValue)
 		{
-			lock(this.m_DB.SyncObject)
+			lock(this.m_DB.SyncObject())
 			{
 				// Removes rows whose lKey column is below lValue. lKey goes into the SQL text
 				// unbound.
@@ -280,7 +280,7 @@ namespace GARRAREX.Utils
 
 		private int InvalidateInternal(string lKey, string lValue)
 		{
-			lock(this.m_DB.SyncObject)
+			lock(this.m_DB.SyncObject())
 			{
 				return m_DB.Execute(ZString.Format("delete from {0} where {1} in ?", m_TableName, lKey), lValue);
 			}
@@ -288,7 +288,7 @@ namespace GARRAREX.Utils
 
 		private int ClearInternal()
 		{
-			lock(this.m_DB.SyncObject)
+			lock(this.m_DB.SyncObject())
 			{
 				return m_DB.Execute(ZString.Format("delete from {0}", m_TableName));
 			}
@@ -302,7 +302,7 @@ namespace GARRAREX.Utils
 		{
 			int tempVersion = 0;
 			
-			lock(this.m_DB.SyncObject)
+			lock(this.m_DB.SyncObject())
 			{
 				// Check if version table exists
 				if(!String.IsNullOrEmpty(m_DB.ExecuteScalar<string>("SELECT name FROM sqlite_master WHERE type='table' AND name='DBVersion';")))

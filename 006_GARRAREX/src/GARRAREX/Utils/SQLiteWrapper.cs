@@ -8,7 +8,7 @@ namespace GARRAREX.Utils
 	/// Synchronous counterpart of SQLiteAsyncWrapper: calls run on the caller's thread, and
 	/// database work runs under the connection's SyncObject lock.
 	/// </summary>
-	public class SQLiteWrapper<T> where T : SQLiteCommand.IColumnReadable, SQLiteCommand.IColumnWriteable, new()
+	public class SQLiteWrapper<T> where T : IColumnReadable, IColumnWriteable, new()
 	{
 		private readonly SQLiteConnection m_DB;
 		private string m_TableName;
@@ -32,7 +32,7 @@ namespace GARRAREX.Utils
 		
 		public List<T> Find(string lQuery, params object[] lArgs)
 		{
-			lock(this.m_DB.SyncObject)
+			lock(this.m_DB.SyncObject())
 			{
 				SQLiteCommand command = this.m_DB.CreateCommand(lQuery, lArgs);
 			
@@ -72,7 +72,7 @@ namespace GARRAREX.Utils
 			
 			int numberOfRows = -1;
 
-			lock(this.m_DB.SyncObject)
+			lock(this.m_DB.SyncObject())
 			{
 				bool ExecuteQuery = false;
 				do

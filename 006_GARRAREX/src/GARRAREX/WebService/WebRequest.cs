@@ -133,6 +133,16 @@ namespace GARRAREX.WebService
 			m_Attempts++;
 			ResponseStatus = eResponseStatus.Pending;
 
+			if (WebServices.TryGetMockAPIFunction(API, out MockAPIFunction mock))
+			{
+				// A registered mock answers at once, without the network.
+				StatusCode = mock.StatusCode;
+				ResponseData = mock.Respond(m_Parameters ?? new Dictionary<string, object>()) ?? new Dictionary<string, object>();
+				ResponseStatus = StatusCode >= 200 && StatusCode < 300 ? eResponseStatus.Successful : eResponseStatus.Failed;
+				Finish();
+				return;
+			}
+
 			var request = new HTTPRequest(BuildUri(), m_Method == eHTTPMethod.GET ? HTTPMethods.Get : ToMethod(m_Method), OnHTTPResponse);
 			HTTPRequest = request;
 			request.Timeout = TimeSpan.FromSeconds(WebServices.RequestTimeoutSeconds);

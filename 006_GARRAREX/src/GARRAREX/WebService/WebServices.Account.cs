@@ -53,5 +53,11 @@ namespace GARRAREX.WebService
 		{
 			return Submit("profile/1/profile/1/set", new Dictionary<string, object> { { field, value } });
 		}
+
+		/// <summary>The player's friend code and the Unix time ("reset_time") from which it may be reset; reset asks for a new code.</summary>
+		public static IWebRequest FriendCodeGet(bool reset)
+		{
+			return Submit("profile/1/friendcode/1/get", new Dictionary<string, object> { { "reset", reset } });
+		}
 	}
 }

@@ -15,5 +15,11 @@ namespace GARRAREX.WebService
 		{
 			return Submit("reward/1/spinner/1/claim", new Dictionary<string, object> { { "scope", scope.ToString() }, { "type", type } });
 		}
+
+		/// <summary>The player's daily bonus weeks: which day is today and the state of each day's reward.</summary>
+		public static IWebRequest DailyBonusGet()
+		{
+			return Submit("reward/1/dailybonus/1/get", null);
+		}
 	}
 }

@@ -12,6 +12,8 @@ namespace GARRAREX.Data.Resources
 			HALF,
 			QUARTER,
 			HALF_SIZE = HALF,
+			FULL_SIZE = FULL,
+			QUARTER_SIZE = QUARTER,
 		}
 
 		public enum ColorRange

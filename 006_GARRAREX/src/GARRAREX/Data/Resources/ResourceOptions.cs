@@ -22,6 +22,8 @@ namespace GARRAREX.Data.Resources {
             /// </summary>
             CACHE = 1 << 1,
             CDN = 1 << 2,
+            /// <summary>Checks the cached copy against the CDN (its ETag) before using it.</summary>
+            VALIDATE_CACHE = 1 << 3,
 
             DEFAULT = CACHE | CDN
         };
@@ -42,6 +44,24 @@ namespace GARRAREX.Data.Resources {
             BLOCK_ON_CONNECTION_ISSUE = 1 << 1,
             BLOCK_ON_MISSING_FROM_CDN = 1 << 2,
             SUPPRESS_MISSING_IMAGE_REPORT = 1 << 3,
+            /// <summary>A 404 waits and asks again instead of failing.</summary>
+            RECOVER_FROM_NOT_FOUND = 1 << 4,
+            /// <summary>No warning event when the fallback image stands in.</summary>
+            DISABLE_FALLBACK_IMAGE_WARNING = 1 << 5,
+            /// <summary>A missing network waits for it instead of failing.</summary>
+            RECOVER_FROM_NO_NETWORK = 1 << 6,
+            /// <summary>Server down time (503) retries after a wait.</summary>
+            DOWN_TIME_RETRY = 1 << 7,
+            /// <summary>A failed download retries.</summary>
+            DOWNLOAD_RETRY = 1 << 8,
+            /// <summary>A connection time-out retries.</summary>
+            CONNECTION_TIMEOUT = 1 << 9,
+            /// <summary>The avatar generator's URL chain: set on every link of the chain.</summary>
+            SHOULD = 1 << 10,
+            /// <summary>The avatar generator's URL chain: a link that other links follow.</summary>
+            RANDOM = 1 << 11,
+            /// <summary>The avatar generator's URL chain: the last link, whose answer is written.</summary>
+            WRITE = 1 << 12,
 
             /// <summary>
             /// SILENT and CRITIAL both keep BLOCK_ON_CONNECTION_ISSUE and each add one more flag.

@@ -687,10 +687,10 @@ namespace GARRAREX.Data.Resources.V1
 			if (lResourceRequest.m_CacheReadHandle.IsDone)
 			{
 				// check if read was successful
-				if (lResourceRequest.m_CacheReadHandle.IsSuccess && lResourceRequest.m_CacheReadHandle.Get().Error == ICache.StatusCode.SUCCESS)
+				if (lResourceRequest.m_CacheReadHandle.IsSuccess && lResourceRequest.m_CacheReadHandle.Get().Item1 == ICache.StatusCode.SUCCESS)
 				{
 					// store succesful cache read data to raw memory
-					lResourceRequest.m_RawData = lResourceRequest.m_CacheReadHandle.Get().Data;
+					lResourceRequest.m_RawData = lResourceRequest.m_CacheReadHandle.Get().Item2;
 
 					//transition to build
 					lResourceRequest.m_State = ResourceRequest.State.PENDING_BUILD;
@@ -752,10 +752,10 @@ namespace GARRAREX.Data.Resources.V1
 			{
 				// A null ETag makes the handler load without a conditional check.
 				string lETag = null;
-				if (lResourceRequest.m_CacheCheckHandle.IsSuccess && lResourceRequest.m_CacheCheckHandle.Get().Error == ICache.StatusCode.SUCCESS)
+				if (lResourceRequest.m_CacheCheckHandle.IsSuccess && lResourceRequest.m_CacheCheckHandle.Get().Item1 == ICache.StatusCode.SUCCESS)
 				{
-					if (lResourceRequest.m_CacheCheckHandle.Get().Header != null)
-						lETag = lResourceRequest.m_CacheCheckHandle.Get().Header.m_ETag;
+					if (lResourceRequest.m_CacheCheckHandle.Get().Item2 != null)
+						lETag = lResourceRequest.m_CacheCheckHandle.Get().Item2.m_ETag;
 					else
 						LogService.LogError("cached item {etag} was null");
 				}
@@ -975,10 +975,10 @@ namespace GARRAREX.Data.Resources.V1
 			if (lResourceRequest.m_CacheReadHandle.IsDone)
 			{
 				// check if read was successful
-				if (lResourceRequest.m_CacheReadHandle.IsSuccess && lResourceRequest.m_CacheReadHandle.Get().Error == ICache.StatusCode.SUCCESS)
+				if (lResourceRequest.m_CacheReadHandle.IsSuccess && lResourceRequest.m_CacheReadHandle.Get().Item1 == ICache.StatusCode.SUCCESS)
 				{
 					// store successful cache read data to raw memory
-					lResourceRequest.m_RawData = lResourceRequest.m_CacheReadHandle.Get().Data;
+					lResourceRequest.m_RawData = lResourceRequest.m_CacheReadHandle.Get().Item2;
 
 					//transition to build
 					lResourceRequest.m_State = ResourceRequest.State.PENDING_BUILD;
