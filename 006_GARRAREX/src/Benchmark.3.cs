@@ -6,6 +6,8 @@ using Cysharp.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
+namespace GARRAREX;
+
 public partial class Benchmark : MonoBehaviour, IOnServiceRegistered
 {
     private static Stopwatch m_swHandle = null;

@@ -57,14 +57,14 @@ namespace GARRAREX
             // The promote and sale actions are fire-and-forget. Forget does not wait, so a failure
             // goes to UniTask's unhandled-exception handler and not to the panel.
             DebugPanel.AddAction("Shop Items/Promote Items (Front Row)",
-                                 () => PromoteItems(FrontRowBrand.Index()).Forget());
-            DebugPanel.AddAction("Shop Items/Promote Items (Crowns)", () => PromoteItems(CrownTag.Index()).Forget());
-            DebugPanel.AddAction("Shop Items/Promote Items (Coins)", () => PromoteItems(CoinsTag.Index()).Forget());
-            DebugPanel.AddAction("Shop Items/Promote Items (Gems)", () => PromoteItems(GemsTag.Index()).Forget());
-            DebugPanel.AddAction("Shop Items/Promote Items (RESET)", () => PromoteItemsReset().Forget());
+                                 () => EnablePromoteFrontRowBrand(FrontRowBrand.Index()).Forget());
+            DebugPanel.AddAction("Shop Items/Promote Items (Crowns)", () => EnablePromoteFrontRowBrand(CrownTag.Index()).Forget());
+            DebugPanel.AddAction("Shop Items/Promote Items (Coins)", () => EnablePromoteFrontRowBrand(CoinsTag.Index()).Forget());
+            DebugPanel.AddAction("Shop Items/Promote Items (Gems)", () => EnablePromoteFrontRowBrand(GemsTag.Index()).Forget());
+            DebugPanel.AddAction("Shop Items/Promote Items (RESET)", () => DisablePromoteFrontRowBrand().Forget());
 
-            DebugPanel.AddAction("Shop Items/Sale items", () => SaleItems().Forget());
-            DebugPanel.AddAction("Shop Items/Sale items (RESET)", () => ResetSaleItems().Forget());
+            DebugPanel.AddAction("Shop Items/Sale items", () => FetchSales().Forget());
+            DebugPanel.AddAction("Shop Items/Sale items (RESET)", () => DisableSales().Forget());
 
             DebugPanel.AddAction("Music/Show Music Player (Owner)", () => ShowMusicPlayer(true));
             DebugPanel.AddAction("Music/Show Music Player (Viewer)", () => ShowMusicPlayer(false));

@@ -53,10 +53,12 @@ namespace GARRAREX
 			return m_Cache.TryGetValue(key, out entry);
 		}
 
-		public void Set(string key, Options options, Dictionary<string, object> document)
+		/// <summary>Sets the entry in the cache for the next Push; callback gets true once it is set.</summary>
+		public void Set(string key, Options options, Dictionary<string, object> document, Action<bool> callback = null)
 		{
 			m_Cache[key] = new UserEntry(key, document);
 			m_Modified.Add(key);
+			callback?.Invoke(true);
 		}
 
 		/// <summary>Reads every entry from the server into the cache; entries set and not pushed yet stay as set.</summary>
