@@ -7,5 +7,10 @@ namespace GARRAREX.Utils
     /// </summary>
     public class KeyValueEnumerableDictionary<TKey, TValue> : Dictionary<TKey, TValue>
     {
+        /// <summary>The key's value; default when the key is not there.</summary>
+        public TValue Get(TKey key)
+        {
+            return TryGetValue(key, out TValue value) ? value : default;
+        }
     }
 }

@@ -39,6 +39,19 @@ namespace GARRAREX
 			return WebServices.SubmitRequest(new WebRequest(PingCheckRoute, new Dictionary<string, object>(), eWebRequestType.RawJSONContent | eWebRequestType.Microservice));
 		}
 
+		/// <summary>The player's own restricted entries (from his profile), over the restricted level.</summary>
+		public void LoadUserRestrictedEntries(Dictionary<string, object> lEntries)
+		{
+			if (lEntries == null)
+			{
+				return;
+			}
+			foreach (KeyValuePair<string, object> lPair in lEntries)
+			{
+				Override(lPair.Key, ValueOverrideLevel.RESTRICTED, lPair.Value);
+			}
+		}
+
 		private IWebRequest RequestRestrictedEntries(Dictionary<string, object> lParameters)
 		{
 			var lRequest = new WebRequest(RestrictedEntriesRoute, lParameters, eWebRequestType.RawJSONContent | eWebRequestType.Microservice);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using GARRAREX.DailyBonus;
 using GARRAREX.WebService;
@@ -56,6 +57,30 @@ namespace GARRAREX
 		public bool IsDailyBonusAvailable()
 		{
 			return BonusData != null && BonusData.BonusAvailable;
+		}
+
+		/// <summary>
+		/// Once the main scene is loaded: checks every minute whether the server's day (UTC) has
+		/// turned, and then loads the new day's daily bonus.
+		/// </summary>
+		public void InitTimerUpdate()
+		{
+			StartCoroutine(DayTimerUpdate());
+		}
+
+		IEnumerator DayTimerUpdate()
+		{
+			var wait = new WaitForSecondsRealtime(60f);
+			DateTime day = WebServices.ServerTime.Date;
+			while (true)
+			{
+				yield return wait;
+				if (WebServices.ServerTime.Date != day)
+				{
+					day = WebServices.ServerTime.Date;
+					LoadDailyBonus();
+				}
+			}
 		}
 
 		/// <summary>Pushes the daily bonus state over the current one; onClose runs when it closes.</summary>

@@ -185,7 +185,7 @@ namespace GARRAREX
 		}
 
 		/// <summary>Counts the seconds of play into Stats ("PlayTime") while the game runs.</summary>
-		public void InitTimerUpdate()
+		public void InitInternalStatsTimerUpdate()
 		{
 			StartCoroutine(InternalStatsTimerUpdate());
 		}

@@ -6,7 +6,6 @@ using GARRAREX.Telemetry;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using GARRAREX.WebService.ResponseData;
 using Smartfox;
 using System;
 using System.Collections.Generic;
@@ -1102,12 +1101,12 @@ namespace GARRAREX
 
         private static void LoadRewardSpinner()
         {
-            IWebRequest request = WebServices.RewardSpinnerConfig(Wheel.eScope.Login);
+            IWebRequest request = WebServices.RewardSpinnerConfig(Reward.Wheel.eScope.Login);
 
             // When no request is returned, the spinner is not set up.
             if (request != null)
             {
-                request.OnFinished = Wheel.Setup.ProcessWebRequest;
+                request.OnFinished = Reward.Wheel.Setup.ProcessWebRequest;
             }
         }
     }

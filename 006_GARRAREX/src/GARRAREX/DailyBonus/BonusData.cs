@@ -23,6 +23,7 @@ namespace GARRAREX.DailyBonus
 			Premium = 3,		//use has to pay for it payment on the day it was scheduled for
 			Video = 4,
 			LockedRaised = 5,
+			Expired = 6,		//its day has passed unclaimed
 		};
 
 		private Balance						m_Balance;

@@ -110,8 +110,31 @@ namespace GARRAREX.Presence
 		public string CurrentCachedClientVersion()
 		{
 			string cached = PlayerPrefs.GetString(ClientVersionKey, string.Empty);
+			s_LaunchCachedVersion ??= cached;
 			PlayerPrefs.SetString(ClientVersionKey, Application.version);
 			return cached;
+		}
+
+		/// <summary>The client version the install ran before this launch, kept at the first read.</summary>
+		static string s_LaunchCachedVersion;
+
+		/// <summary>True when this launch runs another version than the install ran before (not on a new install).</summary>
+		public static bool HasUpdatedThisLaunch()
+		{
+			string previous = s_LaunchCachedVersion ?? PlayerPrefs.GetString(ClientVersionKey, string.Empty);
+			return !string.IsNullOrEmpty(previous) && previous != Application.version;
+		}
+
+		/// <summary>Opens the settings on the terms of service.</summary>
+		public static void ShowTermsOfService()
+		{
+			Services.GameStateManager.Push<State_Settings>(State_Settings.ePage.LegalText_TermsAndConditions);
+		}
+
+		/// <summary>Opens the settings on the privacy policy.</summary>
+		public static void ShowPrivacyPolicy()
+		{
+			Services.GameStateManager.Push<State_Settings>(State_Settings.ePage.LegalText_PrivacyPolicy);
 		}
 	}
 }

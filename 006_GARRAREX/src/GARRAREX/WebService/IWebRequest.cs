@@ -20,6 +20,7 @@ namespace GARRAREX.WebService
 		Completed = Successful,
 		Complete = Successful,
 		STATUS_OK = Successful,
+		NoError = Successful,
 		STATUS_CODE_OK = Successful,
 		PassedComplete = Successful,
 		Succeeded = Successful,

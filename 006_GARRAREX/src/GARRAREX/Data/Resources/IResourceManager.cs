@@ -40,6 +40,15 @@ namespace GARRAREX.Data.Resources
         Future<TResource> Get<TResource>(string url, ResourceOptions options = null,
             Action<Future<TResource>> callback = null);
 
+        /// <summary>
+        /// Loads the resource ahead of its use so that it sits in the cache; the future tells when
+        /// it is there.
+        /// </summary>
+        Future<TResource> PreCache<TResource>(string url, ResourceOptions options = null)
+        {
+            return Get<TResource>(url, options);
+        }
+
         bool Release<TResource>(TResource resource) where TResource : class;
 
         void Unload<TResource>(TResource resource) where TResource : class;
