@@ -104,6 +104,8 @@ namespace StubServer.Game
         public readonly Dictionary<string, CatalogueItem> Catalogue = new Dictionary<string, CatalogueItem>();
         public readonly List<JsonObject> Bundles = new List<JsonObject>();
         public readonly List<JsonObject> DailyTasks = new List<JsonObject>();
+        /// <summary>Player reports (report/1/report/1/submit), newest last.</summary>
+        public readonly List<JsonObject> Reports = new List<JsonObject>();
         public readonly List<string> RequiredConsents = new List<string>();
         public readonly Dictionary<string, JsonObject> Rewards = new Dictionary<string, JsonObject>();
         public readonly Dictionary<string, Area> Areas = new Dictionary<string, Area>();

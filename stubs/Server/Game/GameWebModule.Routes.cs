@@ -47,6 +47,8 @@ namespace StubServer.Game
             WithSession("profile/1/profile/1/get", ProfileGet);
             WithSession("profile/1/profile/1/set", ProfileSet);
             WithSession("profile/1/friendcode/1/get", FriendCodeGet);
+            WithSession("report/1/report/1/check", ReportCheck);
+            WithSession("report/1/report/1/submit", ReportSubmit);
             WithSession("profile/1/username/1/update", UpdateUsername);
             WithSession("auth/1/discord/1/code", call => GameReply.Ok(new JsonObject { ["code"] = "D" + call.Account.UserId }));
             WithSession("auth/1/planetplay/1/check", call => GameReply.Ok(new JsonObject { ["linked"] = call.Account.LinkedPlatforms.ContainsKey("planetplay") }));
@@ -461,6 +463,39 @@ namespace StubServer.Game
                 profile["dev_server"] = false;
             }
             return GameReply.Ok(profile);
+        }
+
+        private GameReply ReportCheck(GameCall call)
+        {
+            string reported = call.Text("reported_user_id");
+            var open = new JsonObject();
+            int quantity = 0;
+            foreach (JsonObject report in call.Data.Reports)
+            {
+                if ((long)report["reporter"] != call.Account.UserId)
+                {
+                    continue;
+                }
+                quantity++;
+                if ((string)report["reported_user_id"] == reported && report["behaviour"] is JsonValue behaviour)
+                {
+                    open[(string)behaviour] = true;
+                }
+            }
+            return GameReply.Ok(new JsonObject { ["report_quantity"] = quantity, ["open_issues"] = open });
+        }
+
+        private GameReply ReportSubmit(GameCall call)
+        {
+            if (string.IsNullOrEmpty(call.Text("reported_user_id")))
+            {
+                return GameReply.Error(400, "reported_user_id missing");
+            }
+            JsonObject report = call.Body.DeepClone().AsObject();
+            report["reporter"] = call.Account.UserId;
+            report["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            call.Data.Reports.Add(report);
+            return GameReply.Ok();
         }
 
         /// <summary>Friend codes may be reset once a day.</summary>
