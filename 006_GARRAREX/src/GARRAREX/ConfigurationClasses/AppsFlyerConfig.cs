@@ -4,5 +4,7 @@ namespace GARRAREX.ConfigurationClasses
     public class AppsFlyerConfig
     {
         public bool SDKEnabled;
+        /// <summary>Whether the game's metric events also go to AppsFlyer (with the SDK enabled).</summary>
+        public bool MetricTrackingEnabled;
     }
 }
