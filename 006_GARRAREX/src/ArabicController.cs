@@ -2,7 +2,6 @@ using DG.Tweening;
 using GARRAREX;
 using UnityEngine;
 using UnityEngine.UI;
-using GARRAREX.SocialVerbFramework;
 using static GARRAREX.Services;
 
 public class ArabicController : MonoBehaviour

@@ -2,13 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using GARRAREX;
 using GARRAREX.Async;
-using GARRAREX.Async.TaskImpl;
-using GARRAREX.Collections;
 using BrunoMikoski.DebugPanel;
 using GARRAREX.Core;
 using GARRAREX.Downloading;
-using GARRAREX.HTTP;
-using GARRAREX.StorageProviders;
 using UnityEngine.Events;
 
 namespace GARRAREX;

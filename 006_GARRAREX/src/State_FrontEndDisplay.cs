@@ -304,8 +304,8 @@ public class State_FrontEndDisplay : State
         // button while that button shows.
         TaskManager.FeatureHidden = State_FTUETodoList.ShowFrontendButton;
 
-        DailyBonus.DailyBonusData.OnRefreshAction -= EnableDailyBonus;
-        DailyBonus.DailyBonusData.OnRefreshAction += EnableDailyBonus;
+        GARRAREX.DailyBonus.DailyBonusData.OnRefreshAction -= EnableDailyBonus;
+        GARRAREX.DailyBonus.DailyBonusData.OnRefreshAction += EnableDailyBonus;
         EnableDailyBonus();
 
         GARRAREX.Reward.Wheel.Setup.OnRefreshAction -= EnableRewardSpinner;
@@ -362,7 +362,7 @@ public class State_FrontEndDisplay : State
     private void Cleanup()
     {
         Services.BuildMachineManager.MachineChanged -= OnBuildChanged;
-        DailyBonus.DailyBonusData.OnRefreshAction -= EnableDailyBonus;
+        GARRAREX.DailyBonus.DailyBonusData.OnRefreshAction -= EnableDailyBonus;
         GARRAREX.Reward.Wheel.Setup.OnRefreshAction -= EnableRewardSpinner;
         TaskManager.OnDailyTasksChanged -= EnableDailyTasks;
         FriendsManager.OnOnlineCountChanged -= FrontendController.SpawnUsers;

@@ -17,7 +17,6 @@ using BrunoMikoski.DebugTools;
 using Ugc.Core;
 using GARRAREX;
 using GARRAREX.Async;
-using GARRAREX.Collections;
 using static GARRAREX.Configuration;
 using GARRAREX.Containers;
 using GARRAREX.Data.Resources;

@@ -84,10 +84,9 @@ namespace Brivator
 		}
 
 		/// <summary>True when the player's balances cover all the items at their current prices.</summary>
-		public static bool HasBalance(List<ShopItem> items)
+		public bool HasBalance(List<ShopItem> items)
 		{
-			User user = Services.User;
-			if (user == null || items == null)
+			if (items == null)
 			{
 				return false;
 			}
@@ -104,7 +103,7 @@ namespace Brivator
 					gems += item.SaleCost;
 				}
 			}
-			return user.Coins >= coins && user.Gems >= gems;
+			return Coins >= coins && Gems >= gems;
 		}
 
 		/// <summary>Reads the referral and complete-your-profile challenges ("challenges" user entry).</summary>

@@ -5,7 +5,6 @@ using JetBrains.Annotations;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Utils.Models;
 using Brivator;
 using UnityEngine;
 using UnityEngine.Events;

@@ -5,7 +5,6 @@ using Inventory.Interfaces;
 using Brivator;
 using GARRAREX;
 using GARRAREX.Async;
-using GARRAREX.Collections;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
