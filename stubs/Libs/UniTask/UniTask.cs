@@ -539,6 +539,9 @@ namespace Cysharp.Threading.Tasks
 
         public static void Forget(this Task task) => UniTaskScheduler.Observe(task);
 
+        /// <summary>The task, ended with OperationCanceledException once the token is cancelled (UniTask's older name of AttachExternalCancellation).</summary>
+        public static UniTask WithCancellation(this UniTask task, CancellationToken cancellationToken) => task.AttachExternalCancellation(cancellationToken);
+
         /// <summary>A coroutine that waits (a frame at a time) for the task; its fault goes to exceptionHandler, else is thrown.</summary>
         public static System.Collections.IEnumerator ToCoroutine(this UniTask task, Action<Exception> exceptionHandler = null)
         {

@@ -119,7 +119,7 @@ namespace GARRAREX.Presence
 		static string s_LaunchCachedVersion;
 
 		/// <summary>True when this launch runs another version than the install ran before (not on a new install).</summary>
-		public static bool HasUpdatedThisLaunch()
+		public bool HasUpdatedThisLaunch()
 		{
 			string previous = s_LaunchCachedVersion ?? PlayerPrefs.GetString(ClientVersionKey, string.Empty);
 			return !string.IsNullOrEmpty(previous) && previous != Application.version;
