@@ -4,7 +4,7 @@ namespace GARRAREX
 	/// Takes the player's round profile portrait. LastPhotoId is the id of the avakin whose
 	/// portrait was taken last: while it is the current one, no new portrait is needed.
 	/// </summary>
-	public class AutoPortraitTaker
+	public partial class AutoPortraitTaker
 	{
 		public static string LastPhotoId = string.Empty;
 	}
