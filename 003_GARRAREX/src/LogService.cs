@@ -83,6 +83,15 @@ namespace GARRAREX
             Crumb(type == LogType.Log ? crumb : type + ": " + crumb);
         }
 
+        /// <summary>
+        /// An advert's crumb: logged under the "Adverts" tag at its log type, and kept for crash
+        /// reports like every logged line.
+        /// </summary>
+        public static void AdvertCrumbs(string crumb, LogType type = LogType.Log)
+        {
+            Write(type, "Adverts", crumb, null);
+        }
+
         private static void Write(LogType type, string tag, object message, object context)
         {
             string text = message == null ? tag : (tag == null ? message.ToString() : "[" + tag + "] " + message);
