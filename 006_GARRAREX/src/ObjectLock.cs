@@ -26,6 +26,8 @@ public class ObjectLock
 
 	public int Count => Objects.Count;
 
+	public bool IsLocked => Objects.Count > 0;
+
 	public void AddObject(object lObject)
 	{
 		Objects.Add(lObject);

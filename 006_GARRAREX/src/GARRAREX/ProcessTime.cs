@@ -12,7 +12,7 @@ namespace GARRAREX
 	{
 		readonly Stopwatch m_Stopwatch = new Stopwatch();
 
-		public string Key { get; }
+		public string Key { get; private set; }
 
 		public bool IsStopped { get; private set; }
 
@@ -39,6 +39,12 @@ namespace GARRAREX
 			{
 				m_Stopwatch.Start();
 			}
+		}
+
+		/// <summary>Names the measure once what it measures is known (the log line of Stop carries it).</summary>
+		public void SetKey(string key)
+		{
+			Key = key;
 		}
 
 		public void Stop()

@@ -4,6 +4,7 @@ using GARRAREX.Metrics;
 using GARRAREX.UI.Panels;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Utils.Extensions;
+using Brivator.Utils;
 
 namespace GARRAREX
 {

@@ -56,6 +56,11 @@ namespace GARRAREX.Utils.Extensions
             return string.IsNullOrWhiteSpace(value);
         }
 
+        public static bool IsNotNullOrWhiteSpace(this string value)
+        {
+            return !string.IsNullOrWhiteSpace(value);
+        }
+
         public static bool IsNullOrEmpty(this string value)
         {
             return string.IsNullOrEmpty(value);
