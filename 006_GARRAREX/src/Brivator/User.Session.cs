@@ -106,6 +106,12 @@ namespace Brivator
 			return Coins >= coins && Gems >= gems;
 		}
 
+		/// <summary>Adds items the player was given (a reward's "items") to what he owns.</summary>
+		public InventoryChange UpdateInventoryItems(string[] items)
+		{
+			return UpdateInventoryItems(new Dictionary<string, object> { { "items", items } });
+		}
+
 		/// <summary>Reads the referral and complete-your-profile challenges ("challenges" user entry).</summary>
 		public void LoadChallengeState()
 		{

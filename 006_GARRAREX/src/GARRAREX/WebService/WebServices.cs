@@ -115,6 +115,12 @@ namespace GARRAREX.WebService
 			return new WebRequest(endpoint, paramText, requestType, httpMethod);
 		}
 
+		/// <summary>A request whose body is the object written as JSON (its public fields).</summary>
+		public static IWebRequest CreateRequest(string endpoint, object body, eWebRequestType requestType, eHTTPMethod httpMethod = eHTTPMethod.POST)
+		{
+			return new WebRequest(endpoint, global::JsonFx.Json.JsonWriter.Serialize(body), requestType, httpMethod);
+		}
+
 		/// <summary>Sends a request made by CreateRequest or new WebRequest, once; hands it back.</summary>
 		public static IWebRequest SubmitRequest(IWebRequest request, eRequestChannel channel = eRequestChannel.Default)
 		{
