@@ -17,6 +17,33 @@ namespace GARRAREX.Utils.Extensions
         /// Bytes of a texture of that size and format: block formats round up to whole blocks
         /// (4x4, or the ASTC block); with lMipChain every level down to 1x1 is added.
         /// </summary>
+        /// <summary>True when both sides are powers of two (what compression and mipmaps want).</summary>
+        public static bool IsPowerOfTwo(this Texture2D texture)
+        {
+            return Mathf.IsPowerOfTwo(texture.width) && Mathf.IsPowerOfTwo(texture.height);
+        }
+
+        /// <summary>
+        /// Fills the texture with the mask stretched over it, each pixel tinted by the colour
+        /// (mask times colour), and applies it.
+        /// </summary>
+        public static void MultiplyMaskColor(this Texture2D texture, Color color, Texture2D mask)
+        {
+            int width = texture.width;
+            int height = texture.height;
+            var pixels = new Color[width * height];
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    Color maskPixel = mask != null ? mask.GetPixelBilinear((x + 0.5f) / width, (y + 0.5f) / height) : Color.white;
+                    pixels[y * width + x] = maskPixel * color;
+                }
+            }
+            texture.SetPixels(pixels);
+            texture.Apply(true);
+        }
+
         public static int GetSizeInBytes(int lWidth, int lHeight, TextureFormat lFormat, bool lMipChain = false)
         {
             int lTotal = 0;
