@@ -17,6 +17,29 @@ namespace DeepLinking
 	/// </summary>
 	public class Service : MonoBehaviour
 	{
+		/// <summary>
+		/// Adds each name=value pair of the query ("?a=1&amp;b=2", the "?" optional) to the
+		/// collection, both sides URL-decoded with the encoding; a name without "=" gets a null value.
+		/// </summary>
+		public static void ParseQueryString(string query, System.Text.Encoding encoding, System.Collections.Specialized.NameValueCollection result)
+		{
+			if (string.IsNullOrEmpty(query))
+			{
+				return;
+			}
+			foreach (string pair in query.TrimStart('?').Split('&'))
+			{
+				if (pair.Length == 0)
+				{
+					continue;
+				}
+				int equals = pair.IndexOf('=');
+				string name = equals < 0 ? pair : pair.Substring(0, equals);
+				string value = equals < 0 ? null : pair.Substring(equals + 1);
+				result.Add(System.Web.HttpUtility.UrlDecode(name, encoding), value == null ? null : System.Web.HttpUtility.UrlDecode(value, encoding));
+			}
+		}
+
 		public enum eOrigin
 		{
 			None,
