@@ -1,5 +1,6 @@
 using System.Text;
 using Cysharp.Threading.Tasks;
+using GARRAREX.Music;
 using GARRAREX.UI.Panels;
 using UnityEngine;
 
@@ -37,6 +38,12 @@ namespace GARRAREX
 				}
 			}
 			return builder.ToString();
+		}
+
+		/// <summary>Opens the music player as the apartment's owner would see it, or as a visitor.</summary>
+		private void ShowMusicPlayer(bool owner)
+		{
+			Services.GameStateManager.Push<State_MusicPlayer>(owner ? State_MusicPlayer.eUserStatus.Owner : State_MusicPlayer.eUserStatus.Viewer);
 		}
 
 		/// <summary>Fades the screen out and back in over a second each.</summary>
