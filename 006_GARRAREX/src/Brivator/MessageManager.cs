@@ -14,6 +14,7 @@ using GARRAREX.WebService;
 using Newtonsoft.Json;
 using UnityEngine;
 using UsernameService = GARRAREX.UsernameService;
+using Presence = GARRAREX.Presence;
 
 namespace Brivator
 {

@@ -102,6 +102,12 @@ public class FeedItem
 		onLoaded?.Invoke(this);
 	}
 
+	/// <summary>The size as the feed's JSON names it ("large", "medium", "small"), for the metrics.</summary>
+	public static string GetImageSizeString(eImageSize size)
+	{
+		return size.ToString().ToLowerInvariant();
+	}
+
 	public void RegisterImageLock(object holder)
 	{
 		m_ImageLocks.Add(holder);

@@ -1185,10 +1185,10 @@ namespace GARRAREX.LibChat
             }
             LogService.Log("Chat", "Deleting Message");
             var result = await Thread.DeleteMessage((ulong)data.Tsn);
-            // Only EmSouqaError is shown to the user; any other error ends silently here.
+            // Only Error.Error is shown to the user; any other error ends silently here.
             if (result.Error != global::Chat.Api.Error.None)
             {
-                if (result.Error == global::Chat.Api.Error.EmSouqaError)
+                if (result.Error == global::Chat.Api.Error.Error)
                 {
                     FriendShared.DisplayPopup(PopupDataFactory.eButtonType.OK,
                         LocalisationKeys.ChatErrorDeleteMsg.Localise());

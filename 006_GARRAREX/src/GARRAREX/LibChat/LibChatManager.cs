@@ -568,7 +568,7 @@ namespace GARRAREX.LibChat
         {
             var lRequest = new Envelope
             {
-                Chat = new Chat
+                Chat = new GARRAREX.WebService.Models.Pipeline.Chat
                 {
                     Payload = ByteString.CopyFrom( lChatPacket ) 
                     
