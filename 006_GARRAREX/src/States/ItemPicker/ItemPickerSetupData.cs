@@ -23,7 +23,8 @@ namespace States.ItemPicker
 		/// <summary>The avatar being edited; when null, PopulateEditableAvakin makes it from AvakinController and ConfigHolder.</summary>
 		public EditableAvakin EditableAvakin;
 		public AvakinController AvakinController;
-		public ConfigHolder ConfigHolder;
+		/// <summary>The config the avatar is dressed in; when null, the controller's own.</summary>
+		public AvakinConfig ConfigHolder;
 
 		public ICameraBase Camera;
 		/// <summary>Snap the camera to the first focus instead of tweening.</summary>
@@ -55,12 +56,12 @@ namespace States.ItemPicker
 		public Action<EditableAvakin> OnPopulateEditableAvakin;
 
 		/// <summary>
-		/// Makes EditableAvakin from AvakinController, dressed in ConfigHolder's config (or the
+		/// Makes EditableAvakin from AvakinController, dressed in ConfigHolder (or the
 		/// controller's own when there is none), and hands it to OnPopulateEditableAvakin.
 		/// </summary>
 		public async UniTask PopulateEditableAvakin()
 		{
-			AvakinConfig config = ConfigHolder != null ? ConfigHolder.Config : AvakinController?.m_AvakinConfig;
+			AvakinConfig config = ConfigHolder ?? AvakinController?.m_AvakinConfig;
 			EditableAvakin = await EditableAvakin.GenerateAsync(AvakinController, config);
 			OnPopulateEditableAvakin?.Invoke(EditableAvakin);
 		}
