@@ -32,6 +32,8 @@ public class LifeChatSystem
 
 	private readonly HashSet<string> m_MutedUsers = new HashSet<string>();
 	private readonly List<ChatData> m_Conversation = new List<ChatData>();
+	private readonly Dictionary<eConversation, LifeConversation> m_LifeConversations = new Dictionary<eConversation, LifeConversation>();
+	private ChatUser m_PrivateUser;
 
 	/// <summary>The room's chat seating is set up (true until a scene says otherwise).</summary>
 	public bool SeatingNodeCompleted { get; set; } = true;
@@ -42,6 +44,9 @@ public class LifeChatSystem
 	public bool IsFirstTime { get; set; } = true;
 
 	public string PrivateUserID { get; private set; }
+
+	/// <summary>The user of the private conversation; null when there is none.</summary>
+	public ChatUser PrivateUser => m_PrivateUser;
 
 	/// <summary>The chat panel when it is open; null otherwise.</summary>
 	public GARRAREX.UI.Panels.Panel_Chat UI => Services.UIManager != null ? Services.UIManager.Get<GARRAREX.UI.Panels.Panel_Chat>() : null;
@@ -71,11 +76,33 @@ public class LifeChatSystem
 	public void SetPrivateUser(string lUserID)
 	{
 		PrivateUserID = lUserID;
+		if (lUserID == null)
+		{
+			m_PrivateUser = null;
+			return;
+		}
+		if (m_PrivateUser == null || m_PrivateUser.userID != lUserID)
+		{
+			LifeUserData data = Services.LifeClient.GetUserData(lUserID);
+			m_PrivateUser = new ChatUser(lUserID, data != null ? data.DisplayName : lUserID);
+		}
 	}
 
 	public void ResetPrivateUser()
 	{
 		PrivateUserID = null;
+		m_PrivateUser = null;
+	}
+
+	/// <summary>The conversation of that kind (made the first time it is asked for); its lines are the ones added since.</summary>
+	public LifeConversation GetLifeConversation(eConversation lType)
+	{
+		if (!m_LifeConversations.TryGetValue(lType, out LifeConversation conversation))
+		{
+			conversation = new LifeConversation(lType);
+			m_LifeConversations[lType] = conversation;
+		}
+		return conversation;
 	}
 
 	public void SetChatColour(Color lColour)
@@ -98,7 +125,10 @@ public class LifeChatSystem
 	public void ResetConversation()
 	{
 		m_Conversation.Clear();
+		foreach (LifeConversation conversation in m_LifeConversations.Values)
+			conversation.ClearMessages();
 		PrivateUserID = null;
+		m_PrivateUser = null;
 		IsFirstTime = true;
 	}
 
@@ -107,6 +137,11 @@ public class LifeChatSystem
 		if (lChatData == null)
 			return;
 		m_Conversation.Add(lChatData);
+		eConversation type = lChatData.ChatType == eChatType.Private ? eConversation.PRIVATE : eConversation.PUBLIC;
+		if (m_LifeConversations.TryGetValue(type, out LifeConversation conversation))
+			conversation.AddMessage(lChatData);
+		if (type == eConversation.PRIVATE && m_PrivateUser != null && lChatData.UserID == m_PrivateUser.userID)
+			m_PrivateUser.privateMessage++;
 		MessageAdded?.Invoke(lChatData);
 	}
 
@@ -139,7 +174,7 @@ public class LifeChatSystem
 	public void OnUserLeft(string lUserID)
 	{
 		if (lUserID != null && lUserID == PrivateUserID)
-			PrivateUserID = null;
+			ResetPrivateUser();
 	}
 
 	private static Dictionary<string, object> Unpack(string lPacked)

@@ -100,6 +100,7 @@ public partial class LifeClient
 		lConnection.SetProcessor("io", OnInteractionOfferedReceived);
 		lConnection.SetProcessor("if", OnInteractionFinalisedReceived);
 		lConnection.SetProcessor("chg", lJsonData => SFSRequest.Complete(lJsonData));
+		lConnection.SetProcessor("crx", OnChatReactions);
 	}
 
 	partial void OnSceneStatus(StatusEvent lEvent)

@@ -413,8 +413,8 @@ namespace Brivator
 			await ScaleTo(0f, effect, duration);
 		}
 
-		/// <summary>Shows the avakin again, growing it with the effect; finalAngle turns it to that yaw.</summary>
-		public async UniTask Show(string effect = "Scale", float duration = 1f, string easeType = null, ParticleManager.ParticleSpawnParams particleParams = null, float? finalAngle = null, bool showNameTag = true, bool giveControlBack = false)
+		/// <summary>Shows the avakin again, growing it with the effect; finalAngle turns it to that yaw. hideNameTag: the name tag follows the avakin, as in Hide.</summary>
+		public async UniTask Show(string effect = "Scale", float duration = 1f, string easeType = null, ParticleManager.ParticleSpawnParams particleParams = null, float? finalAngle = null, bool hideNameTag = true, bool giveControlBack = false)
 		{
 			Hidden = false;
 			if (finalAngle.HasValue)
