@@ -71,6 +71,12 @@ namespace GARRAREX.Utils.Extensions
             return lDictionary.GetValidEntry(lKey, out T lValue, lDefault) ? lValue : lDefault;
         }
 
+        /// <summary>As GetTypedValueOrDefault.</summary>
+        public static T GetTypedValue<T>(this IDictionary<string, object> lDictionary, string lKey, T lDefault = default(T))
+        {
+            return lDictionary.GetTypedValueOrDefault(lKey, lDefault);
+        }
+
         public static bool GetValidVector2(this IDictionary<string, object> lDictionary, string lKey, ref Vector2 lValue)
         {
             if (!lDictionary.GetValidEntry(lKey, out Vector2 lRead))
