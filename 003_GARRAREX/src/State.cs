@@ -16,7 +16,16 @@ namespace GARRAREX
             Suspended,
             Paused,
             READY = Active,
-            Entered = Active
+            Entered = Active,
+            // The game's other names for the same phases: running and resumed read Active, and a
+            // state inside its OnEnter still reads None (see Enter).
+            Ready = Active,
+            IS_RUNNING = Active,
+            Resumed = Active,
+            Entering = None,
+            // Phases of a request the user started; no state here enters them.
+            Request = Paused + 1,
+            Wait
         }
 
         string m_Id;

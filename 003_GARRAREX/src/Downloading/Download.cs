@@ -24,7 +24,31 @@ namespace GARRAREX.Downloading
 			NOT_PERMITTED,			// User is not authorized to access the file
 			SERVER_ERROR,			// Server could not process request
 			CONNECTION_ERROR,		// Server offline, network down, host not found, timeout
-			UNKNOWN_ERROR			// Some other error occurred.  Check status code.
+			UNKNOWN_ERROR,			// Some other error occurred.  Check status code.
+
+			// The resource managers' names for the same outcomes (V1, V2, and the panels'); the
+			// three below them no downloader here produces.
+			ERROR_HTTP_STATUS_NOT_FOUND = NOT_FOUND,
+			ERROR_HTTP_STATUS_SERVER_ERROR = SERVER_ERROR,
+			ERROR_HTTP_STATUS_OTHER = NOT_PERMITTED,
+			ERROR_CONNECTION_ERROR = CONNECTION_ERROR,
+			ERROR_UNHANDLED_EXCEPTION = UNKNOWN_ERROR,
+			RESULT_NOT_MODIFIED = NOT_MODIFIED,
+			Success_Downloaded = SUCCESS,
+			Success_Cached = NOT_MODIFIED,
+			Error_AssetNotFound = NOT_FOUND,
+			Error_InvalidStatusCode = NOT_PERMITTED,
+			Error_HttpException = SERVER_ERROR,
+			Error_FileMalformed = CRC_MISMATCH,
+			Error_ConnectionException = CONNECTION_ERROR,
+			Error_UnknownException = UNKNOWN_ERROR,
+			Loaded = SUCCESS,
+			Succeeded = SUCCESS,
+			ERROR_BAD_URL = UNKNOWN_ERROR + 1,
+			ERROR_DNS_FAILED,
+			ERROR_NETWORK_UNAVAILABLE,
+			Error_UnityException,
+			Error_ConnectionTimeout
 		}
 
 		private Uri m_URI;

@@ -35,6 +35,10 @@ namespace GARRAREX.LibChat
             ThreadCell,
             IsTyping,
             TemporaryMessageUpdate,
+            // The cells' names: the thread's last message, its members and the cell's last-message line.
+            lastMsg = Thread,
+            Members = Roster,
+            LastMesageData = ThreadCell,
         }
         public enum eOpenThread {
             Success,
@@ -42,6 +46,8 @@ namespace GARRAREX.LibChat
             Delete,
             Failed,
             NotValid,
+            // The conversation screen's name for an open that went through.
+            Empty = Success,
         }
         public enum eChatUpdate {
             Full,

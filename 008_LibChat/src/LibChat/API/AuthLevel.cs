@@ -6,6 +6,17 @@ namespace LibChat.API
     public enum AuthLevel
     {
         User,
-        Owner
+        Owner,
+        /// <summary>
+        /// No rights in the thread: a role change to it takes a member's rights away.
+        /// </summary>
+        NoAccess,
+
+        // The game's names for the same levels; the thread's owner is what its screens call admin.
+        Admin = Owner,
+        AUTH_USER = User,
+        AUTH_ADMIN = Owner,
+        OWNER = Owner,
+        NONE = NoAccess
     }
 }

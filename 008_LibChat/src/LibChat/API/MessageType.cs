@@ -15,6 +15,10 @@ namespace LibChat.API
         Skip,
         Delayed,
         AuthChange,
-        TemporaryPost
+        TemporaryPost,
+        // Control messages: a nickname change, typing status and a read cursor.
+        Nick,
+        TypingStatus,
+        Cursor
     }
 }
