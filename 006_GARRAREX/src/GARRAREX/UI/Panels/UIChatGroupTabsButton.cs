@@ -11,8 +11,12 @@ namespace GARRAREX.UI.Panels
 	{
 		[SerializeField] private Button m_Button = null;
 		[SerializeField] private GameObject m_Selected = null;
+		[SerializeField] private Image m_Icon = null;
+		[SerializeField] private GameObject m_UnreadBadge = null;
+		[SerializeField] private Text m_TxtUnread = null;
 
 		private bool m_SelectedGroup;
+		private int m_UnreadCount;
 
 		/// <summary>The conversation the tab opens; null for the members tab.</summary>
 		public LifeConversation conversation { get; set; }
@@ -26,6 +30,27 @@ namespace GARRAREX.UI.Panels
 				if (m_Selected != null)
 				{
 					m_Selected.SetActive(value);
+				}
+			}
+		}
+
+		/// <summary>The tab's icon, which the title bar shows for the open tab.</summary>
+		public Sprite imageIcon => m_Icon != null ? m_Icon.sprite : null;
+
+		/// <summary>Lines not yet read; the badge shows while there are any.</summary>
+		public int unreadCount
+		{
+			get { return m_UnreadCount; }
+			set
+			{
+				m_UnreadCount = value;
+				if (m_UnreadBadge != null)
+				{
+					m_UnreadBadge.SetActive(value > 0);
+				}
+				if (m_TxtUnread != null)
+				{
+					m_TxtUnread.text = value.ToString();
 				}
 			}
 		}
