@@ -8,7 +8,6 @@ using GARRAREX.Metrics;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using GARRAREX.WebService.API.Auth;
 using GARRAREX.WebService.Session;
 using UnityEngine.TextCore.LowLevel;
 

@@ -8,7 +8,6 @@ using GARRAREX.UI.Panels;
 using GARRAREX.UI;
 using TMPro;
 using GARRAREX;
-using GARRAREX.API;
 using GARRAREX.Utils;
 using Cysharp.Text;
 using GARRAREX.Files;

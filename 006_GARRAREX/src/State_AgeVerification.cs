@@ -14,7 +14,6 @@ using GARRAREX.UI.Data;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using GARRAREX.WebService.Responses;
 using Brivator.Metrics;
 using UnityEngine;
 using LocalisationKeys = GARRAREX.LocalisationKeys;

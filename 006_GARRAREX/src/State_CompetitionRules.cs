@@ -1,6 +1,5 @@
 using GARRAREX;
 using GARRAREX.Contests;
-using GARRAREX.Model;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI.Panels;
 using GARRAREX.WebService;

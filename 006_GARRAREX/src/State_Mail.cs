@@ -9,7 +9,6 @@ using GARRAREX;
 using GARRAREX.WebService;
 using UnityEngine;
 
-using GARRAREX.Messaging;
 using GARRAREX.Metrics;
 using GARRAREX.UserReporting;
 using GARRAREX.Usermail;

@@ -12,7 +12,6 @@ using System.Linq;
 using GARRAREX.IAP;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
-using GARRAREX.Messages;
 using Main = GARRAREX.Main;
 using Metrics = GARRAREX.Metrics;
 
@@ -69,7 +68,7 @@ public class State_MarketFeed : GameState
 		m_JustSelected = false;
 		m_LoadCount = 0;
 		//testing
-		m_UseV2 = FeedManager.UseV2;
+		m_UseV2 = Services.FeedManager.UseV2;
 		if (m_UseV2)
 		{
 			m_UseV2 = false;
@@ -110,12 +109,12 @@ public class State_MarketFeed : GameState
 			
 			// A dirty flag forces a reload even when the feed is already loaded. OnFeedLoaded pops
 			// this spinner.
-			if (FeedManager.Loaded == FeedManager.eLoaded.NOT_LOADED || Main.IsDataDirty("MarketFeed"))
+			if (Services.FeedManager.Loaded == FeedManager.eLoaded.NOT_LOADED || Services.Main.IsDataDirty("MarketFeed"))
 			{
 				UIManager.PushSpinner("RefreshFeed", Localisation.GetText("MarketFeedLoading"), null);
-				FeedManager.LoadConfiguration(Services.Main.UserData, OnFeedLoaded).Forget();
+				Services.FeedManager.LoadConfiguration(Services.Main.UserData, OnFeedLoaded).Forget();
 			}
-			else if (FeedManager.Loaded == FeedManager.eLoaded.LOADING)
+			else if (Services.FeedManager.Loaded == FeedManager.eLoaded.LOADING)
 			{
 				// Runs on the panel, so the wait stops if the panel is destroyed first.
 				CurrentPanel.StartCoroutine(WaitForFeedToLoad());
@@ -130,7 +129,7 @@ public class State_MarketFeed : GameState
 			Services.ApplicationBackHandler.RegisterBackDelegate(CurrentPanel.gameObject, OnBackPressed);
 		}
 		
-		if (Main.AppState == Main.eAppState.Live)
+		if (Services.Main.AppState == Main.eAppState.Live)
 		{
 			Services.LifeClient.StopAvatar();
 		}
@@ -156,7 +155,7 @@ public class State_MarketFeed : GameState
 			// Subscribed before the Pop so entry images are released once the panel is destroyed.
 			CurrentPanel.destroyedEvent += DisposeAllImages;
 			Services.UINavigationHandler.DeregisterDelegate(CurrentPanel, m_PanelInterface.HandleUINavigation);
-			AutoPortraitTaker.TakeAutoPhoto(FrontendController.FrontEndAvatar);
+			Services.AutoPortraitTaker.TakeAutoPhoto(FrontendController.FrontEndAvatar);
 			UIManager.Pop(CurrentPanel, true);
 			Services.ApplicationBackHandler.DeregisterBackDelegate(CurrentPanel.gameObject);
 		}
@@ -202,7 +201,7 @@ public class State_MarketFeed : GameState
 	{
 		if (Ref.FeedManager.Exists)
         {
-			List<FeedItem> feedItemList = FeedManager.NewsList;
+			List<FeedItem> feedItemList = Services.FeedManager.NewsList;
 			if (feedItemList != null)
 			{
 				for (int i = 0; i < feedItemList.Count; ++i)
@@ -220,13 +219,13 @@ public class State_MarketFeed : GameState
 
 	private static List<FeedItem> GetMarketFeedEntries()
 	{
-		if (FeedManager.NewsCount == 0)
+		if (Services.FeedManager.NewsCount == 0)
 		{
 			return new List<FeedItem>();
 		}
 
 		// A copy, so the filtering below leaves FeedManager.NewsList untouched.
-		List<FeedItem> marketFeedEntries = new List<FeedItem>(FeedManager.NewsList);
+		List<FeedItem> marketFeedEntries = new List<FeedItem>(Services.FeedManager.NewsList);
 
 		marketFeedEntries.RemoveAll(RemoveIAPEntry);
 		// Age check entries are dropped only when the check should not be shown. Store offer
@@ -312,7 +311,7 @@ public class State_MarketFeed : GameState
 		UIManager.PopSpinner("RefreshFeed");
 		// Any state other than LOADED counts as failure: an error popup is shown and the state is
 		// left.
-		if (FeedManager.Loaded == FeedManager.eLoaded.LOADED)
+		if (Services.FeedManager.Loaded == FeedManager.eLoaded.LOADED)
 		{
 			m_PanelInterface.PopuplateScroller(GetMarketFeedEntries());
 		}
@@ -438,7 +437,7 @@ public class State_MarketFeed : GameState
 	{
 		// The wait ends at the first status at or above LOADED, so NOT_LOADED and LOADING must
 		// stay numerically below LOADED.
-		while ((int)FeedManager.Loaded < (int)FeedManager.eLoaded.LOADED)
+		while ((int)Services.FeedManager.Loaded < (int)FeedManager.eLoaded.LOADED)
 		{
 			yield return null;
 		}

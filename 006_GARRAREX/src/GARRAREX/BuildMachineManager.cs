@@ -16,6 +16,9 @@ namespace GARRAREX
 	{
 		private readonly List<BuildMachine> m_Machines = new List<BuildMachine>();
 
+		/// <summary>The player's machines, in the order the server lists them.</summary>
+		public IReadOnlyList<BuildMachine> Machines => m_Machines;
+
 		/// <summary>True while a machine has finished building and waits to be collected.</summary>
 		public event Action<bool> MachineChanged;
 

@@ -11,9 +11,7 @@ using GARRAREX.LibChat.Payload;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using GARRAREX.WebService.Models.Pipeline;
-using GARRAREX.Utils.Serialisers;
 using Newtonsoft.Json.Linq;
-using DeviceTools;
 using LibChat;
 using LibChat.API;
 using LibChat.API.SimpleEvents;
@@ -23,7 +21,6 @@ using LibChat.Extensions;
 using static DeepLinking.Service;
 using ChatThread = GARRAREX.LibChat.ChatThread;
 using Extensions = GARRAREX.Utils.Extensions.ListExtensions;
-using JsonExtensions = GARRAREX.Utils.Extensions.JsonExtensions;
 
 namespace GARRAREX.LibChat
 {  

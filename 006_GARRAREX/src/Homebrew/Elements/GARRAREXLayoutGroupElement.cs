@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.Components.ScrollView;
 using Homebrew.Components;
 using Homebrew.Core;
 using Homebrew.Data;

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using GARRAREX.Chat;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.Localisation;
 using GARRAREX.UI;
 using GARRAREX.UI.Data;
 using System;
@@ -174,7 +173,7 @@ namespace GARRAREX.UI.Panels
             offsetMax.y = Services.UIManager.ReferenceResolution.y;
             m_rectTransform.offsetMax = offsetMax;
 
-            global::Main.WindowSizeChangedEventHandler.AddListener(OnWindowSizeChanged);
+            Main.WindowSizeChangedEventHandler.AddListener(OnWindowSizeChanged);
 
             m_titlePanel.gameObject.SetActive(true);
 

@@ -1,6 +1,5 @@
 using Cinemachine;
 using DG.Tweening;
-using GARRAREX.Client.Entities;
 using GARRAREX.UI.Animations;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Data;

@@ -8,7 +8,6 @@ using GARRAREX.UI;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using GARRAREX.WebService.Requests;
 using Brivator;
 using static GARRAREX.Services;
 using UnityEngine;
