@@ -102,13 +102,6 @@ public class State_ProfileEdit2 : StateWithStateMachine
 		public Action<string, ProfileEditStreamCell> OnVisibilityPressed;
 	}
 
-	public class DropDownData<T>
-	{
-		public string Id = string.Empty;
-		public int Index;
-		public T Data;
-	}
-
 	public enum ChangeAvailability { None, Loading, Success, Fail }
 
 	private GARRAREX.UI.Panels.Panel_ProfileEdit2 m_Panel;

@@ -8,7 +8,7 @@ namespace GARRAREX.Contests
 	/// One contest theme, run at several levels (its ContestList), with its three periods: entries
 	/// are submitted, then voted on, then the results are shown.
 	/// </summary>
-	public class ContestGroup
+	public class ContestGroup : BaseFeedData
 	{
 		public enum DateType
 		{
@@ -27,7 +27,6 @@ namespace GARRAREX.Contests
 			Finished,
 		}
 
-		public int Id;
 		public string Title;
 		public string Description;
 		public string ImageURL;
@@ -35,7 +34,18 @@ namespace GARRAREX.Contests
 
 		private readonly Dictionary<DateType, EventDate> m_Dates = new Dictionary<DateType, EventDate>();
 
-		public int GroupId => Id;
+		private int m_GroupId;
+
+		/// <summary>The group's number; the feed knows the group by it as text (Id).</summary>
+		public int GroupId
+		{
+			get { return m_GroupId; }
+			set
+			{
+				m_GroupId = value;
+				Id = value.ToString();
+			}
+		}
 
 		public void SetEventDate(DateType type, EventDate date)
 		{
@@ -47,6 +57,20 @@ namespace GARRAREX.Contests
 		{
 			m_Dates.TryGetValue(type, out EventDate date);
 			return date;
+		}
+
+		/// <summary>
+		/// Where the period of that type stands at that time; a group without the period reads as
+		/// ended.
+		/// </summary>
+		public EventData.State GetState(DateType type, DateTime now)
+		{
+			EventDate date = ContestEventDate(type);
+			if (date == null || now >= date.EndTime)
+			{
+				return EventData.State.Ended;
+			}
+			return now < date.StartTime ? EventData.State.Upcoming : EventData.State.InProgress;
 		}
 
 		public eState GetState()

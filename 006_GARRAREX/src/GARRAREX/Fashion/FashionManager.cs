@@ -189,7 +189,8 @@ namespace GARRAREX.Fashion
 			foreach (Dictionary<string, object> data in groups)
 			{
 				ContestGroup group = new ContestGroup();
-				data.GetValidEntry("id", out group.Id);
+				data.GetValidEntry("id", out int groupId);
+				group.GroupId = groupId;
 				data.GetValidEntry("title", out group.Title);
 				data.GetValidEntry("description", out group.Description);
 				data.GetValidEntry("image_url", out group.ImageURL);
@@ -224,7 +225,7 @@ namespace GARRAREX.Fashion
 
 		public ContestGroup GetContestGroup(int id)
 		{
-			return m_ContestGroups.Find(group => group.Id == id);
+			return m_ContestGroups.Find(group => group.GroupId == id);
 		}
 
 		/// <summary>Whether any contest group is in its period of that type now.</summary>

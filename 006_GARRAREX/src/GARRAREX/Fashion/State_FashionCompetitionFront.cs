@@ -43,7 +43,7 @@ namespace GARRAREX.Fashion
 			m_Index = 0;
 			if (m_Data != null && m_Data.Data is int groupId)
 			{
-				m_Index = System.Math.Max(0, m_Groups.FindIndex(group => group.Id == groupId));
+				m_Index = System.Math.Max(0, m_Groups.FindIndex(group => group.GroupId == groupId));
 			}
 
 			m_Panel = Services.UIManager.Push<Panel_FashionCompetitionFront>();

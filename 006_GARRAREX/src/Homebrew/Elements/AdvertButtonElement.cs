@@ -403,14 +403,14 @@ namespace Homebrew.Elements
 				    // only once per load.
 				    if (_adLoadRequested)
 				    {
-					    Metrics.CustomAdvert.CustomAdvertVideoAvailable.Send(_placementName, _rewardedType);
+					    GARRAREX.Metrics.CustomAdvert.CustomAdvertVideoAvailable.Send(_placementName, _rewardedType);
 					    _adLoadRequested = false;
 				    }
 				    break;
 			    case Advert.eAdState.PLAYING:
 				    if (_adRequested)
 				    {
-					    Metrics.CustomAdvert.CustomAdvertVideoStarted.Send(_placementName, _rewardedType);
+					    GARRAREX.Metrics.CustomAdvert.CustomAdvertVideoStarted.Send(_placementName, _rewardedType);
 				    }
 				    break;
 			    case Advert.eAdState.REWARD:
@@ -423,7 +423,7 @@ namespace Homebrew.Elements
 					    {
 						    ["ad_state"] = "REWARDED"
 					    });
-					    Metrics.CustomAdvert.CustomAdvertVideoRewarded.Send(_placementName, _rewardedType, 1);
+					    GARRAREX.Metrics.CustomAdvert.CustomAdvertVideoRewarded.Send(_placementName, _rewardedType, 1);
 				    }
 				    break;
 			    case Advert.eAdState.FINISHED:
@@ -441,7 +441,7 @@ namespace Homebrew.Elements
 						    LoadAd();
 					    }
 
-					    Metrics.CustomAdvert.CustomAdvertVideoFinished.Send(_placementName, _rewardedType);
+					    GARRAREX.Metrics.CustomAdvert.CustomAdvertVideoFinished.Send(_placementName, _rewardedType);
 				    }
 				    break;
 		    }

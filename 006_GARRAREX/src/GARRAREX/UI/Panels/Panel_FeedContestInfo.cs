@@ -118,7 +118,7 @@ namespace GARRAREX.UI.Panels
 
             // The submit window state at server time decides the Go button. The scroll area is 472
             // tall with the button and 610 without it.
-            if (m_Data.GetState(ContestGroup.DateType.Submit, WebServices.ServerTime) == ContestState.Open)
+            if ((ContestState)m_Data.GetState(ContestGroup.DateType.Submit, WebServices.ServerTime) == ContestState.Open)
             {
                 m_BtnGo.SetActive(true);
                 m_ScrollParentRect.sizeDelta = new Vector2(m_ScrollParentRect.sizeDelta.x, 472);
