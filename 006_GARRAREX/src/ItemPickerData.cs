@@ -49,6 +49,7 @@ public class ItemPickerData : BaseItemPickerData
 		Dressuponly = 1 << 25,
 		Feature_Banner = 1 << 26,
 		CloseSearchBar = 1 << 27,
+		Search = 1 << 28,
 		ALL = ~0
 	}
 

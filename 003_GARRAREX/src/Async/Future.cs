@@ -83,6 +83,20 @@ namespace GARRAREX.Async
         }
 
         /// <summary>
+        /// Settles the future as a finished task ended: cancelled, rejected with the task's first
+        /// failure, or completed.
+        /// </summary>
+        public void SetFromTask(System.Threading.Tasks.Task lTask)
+        {
+            if (lTask.IsCanceled)
+                AttemptCancel();
+            else if (lTask.IsFaulted)
+                Reject(lTask.Exception.InnerException ?? lTask.Exception);
+            else
+                Complete();
+        }
+
+        /// <summary>
         /// Cancels a pending future; a settled one stays as it is and this returns false.
         /// </summary>
         public bool AttemptCancel()
@@ -171,6 +185,17 @@ namespace GARRAREX.Async
         public override void ResolveUntyped(object lValue)
         {
             Resolve(lValue is T lTyped ? lTyped : default(T));
+        }
+
+        /// <summary>
+        /// As Future.SetFromTask, resolving with the task's result when it ran to completion.
+        /// </summary>
+        public void SetFromTask(System.Threading.Tasks.Task<T> lTask)
+        {
+            if (lTask.IsCanceled || lTask.IsFaulted)
+                base.SetFromTask(lTask);
+            else
+                Resolve(lTask.Result);
         }
 
         /// <summary>

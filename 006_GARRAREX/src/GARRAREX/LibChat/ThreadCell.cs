@@ -268,7 +268,7 @@ namespace GARRAREX.LibChat
             if (lastMessage != null)
             {
                 //Lets get last messages user info
-                m_ChatMember = ChatManager.GetOrCreateMember(lastMessage.User);
+                m_ChatMember = Services.LibChatManager.ChatManager.GetOrCreateMember(lastMessage.User);
                 if (string.IsNullOrEmpty(m_ChatMember.UserName))
                 {
                     SetLastMessage("...");

@@ -395,6 +395,11 @@ namespace GARRAREX.WebService
 			public string Signature { get; set; }
 			public bool Taken { get; set; }
 			public bool Profane { get; set; }
+			/// <summary>
+			/// Time.realtimeSinceStartup after which a suggested name is stale ("expires_in" seconds
+			/// from when it arrived); a name without it does not go stale.
+			/// </summary>
+			public float EpirationTime { get; set; } = float.MaxValue;
 			public string Name => Username;
 
 			public bool Validate()
@@ -415,6 +420,10 @@ namespace GARRAREX.WebService
 				username.Signature = signature;
 				username.Taken = taken;
 				username.Profane = profane;
+				if (data.GetValidEntry("expires_in", out float expiresIn))
+				{
+					username.EpirationTime = UnityEngine.Time.realtimeSinceStartup + expiresIn;
+				}
 				return username;
 			}
 		}

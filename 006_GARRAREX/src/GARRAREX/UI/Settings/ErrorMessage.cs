@@ -5,6 +5,12 @@ namespace GARRAREX.UI.Settings
     /// </summary>
     public class ErrorMessage
     {
+        /// <summary>Kinds of error whose number a message shows.</summary>
+        public enum eType
+        {
+            CouldNotDecodeRecordName,
+        }
+
         public int Priority { get; private set; }
         public string MainText { get; private set; }
 
