@@ -1,4 +1,5 @@
 using GARRAREX;
+using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using static GARRAREX.Services;
 

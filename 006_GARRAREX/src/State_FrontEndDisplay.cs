@@ -9,6 +9,7 @@ using GARRAREX.UI.Panels;
 using GARRAREX.UI.Settings;
 
 using Brivator;
+using Brivator.Metrics;
 using GARRAREX.Fashion;
 using static GARRAREX.StateMachine;
 using GARRAREX.Utils.Extensions;

@@ -16,6 +16,7 @@ using GARRAREX;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;
+using Brivator.Metrics;
 using UnityEngine;
 
 namespace GARRAREX.Groups

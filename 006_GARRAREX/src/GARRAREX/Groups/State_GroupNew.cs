@@ -10,8 +10,6 @@ using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using Panel_OnDemand = GARRAREX.UI.Panels.Panel_OnDemand;
-using eRewardImage = Panel_Gacha.eRewardImage;
-using eHowItWorks = Panel_HelpScreen.eHowItWorks;
 
 namespace GARRAREX.Groups
 {

@@ -9,7 +9,6 @@ using GARRAREX.Metrics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using eHowItWorks = Panel_HelpScreen.eHowItWorks;
 using GARRAREX.ConfigurationClasses;
 
 namespace GARRAREX.Groups
