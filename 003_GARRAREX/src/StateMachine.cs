@@ -118,9 +118,11 @@ namespace GARRAREX
         }
 
         /// <summary>
-        /// Exits the top state; the new top resumes unless lResume is false.
+        /// Exits the top state; the new top resumes unless lResume is false. States have no exit
+        /// transition here, so every pop is at once and can't be refused: immediate, immediately
+        /// and forceCancel (the callers' ways to ask for that) change nothing.
         /// </summary>
-        public void Pop(object lData = null, bool lResume = true)
+        public void Pop(object lData = null, bool lResume = true, bool immediate = false, bool forceCancel = false, bool immediately = false)
         {
             ++m_ProcessingDepth;
             try { PopInternal(lData, lResume); }

@@ -11,6 +11,7 @@ using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
+using static State_ProfileEdit2;
 
 /// <summary>
 /// Staff editor that wraps a child item picker and rebuilds it whenever categories, tag filters or

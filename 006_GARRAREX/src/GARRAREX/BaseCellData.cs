@@ -42,7 +42,7 @@ namespace GARRAREX
 			Selected = selected;
 		}
 
-		public void TriggerPress()
+		public virtual void TriggerPress()
 		{
 			OnPressed?.Invoke(this);
 		}

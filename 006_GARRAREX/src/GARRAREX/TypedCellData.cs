@@ -9,36 +9,26 @@ namespace GARRAREX
 	/// (a row height for one-per-row lists, a cell size and column span for grids) and the callback
 	/// the cell calls with the value when pressed.
 	/// </summary>
-	public class TypedCellData<T> : iSingleCellInformation, iGridCellInformation
+	public class TypedCellData<T> : BaseCellData, iGridCellInformation
 	{
-		public string Id { get; }
-
-		public string CellIdentifier { get; }
-
-		public float CellSize { get; set; }
-
 		public Vector2 GridCellSize { get; set; }
 
 		public int GridSpan { get; set; } = 1;
 
 		public T Data { get; private set; }
 
-		public Action<T> OnPressed;
+		public new Action<T> OnPressed;
 
 		public TypedCellData(string id, float cellSize, string cellIdentifier)
+			: base(id, cellSize, cellIdentifier)
 		{
-			Id = id;
-			CellSize = cellSize;
-			CellIdentifier = cellIdentifier;
 		}
 
 		public TypedCellData(string id, Vector2 gridCellSize, int gridSpan, string cellIdentifier)
+			: base(id, gridCellSize.y, cellIdentifier)
 		{
-			Id = id;
 			GridCellSize = gridCellSize;
 			GridSpan = gridSpan;
-			CellSize = gridCellSize.y;
-			CellIdentifier = cellIdentifier;
 		}
 
 		public void SetData(T data)
@@ -47,10 +37,12 @@ namespace GARRAREX
 		}
 
 		/// <summary>
-		/// What the cell calls when pressed: hands the value to OnPressed.
+		/// What the cell calls when pressed: hands the value to OnPressed (and this data to the
+		/// base's OnPressed, for cells that hold it as BaseCellData).
 		/// </summary>
-		public void TriggerPress()
+		public override void TriggerPress()
 		{
+			base.TriggerPress();
 			OnPressed?.Invoke(Data);
 		}
 	}

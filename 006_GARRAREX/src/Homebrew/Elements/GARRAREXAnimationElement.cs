@@ -205,9 +205,9 @@ namespace Homebrew.Elements
         /// exactly, because Enum.Parse is case-sensitive here. A two-component TargetValue gets z =
         /// 0, for example "10,20" gives (10, 20, 0).
         /// </summary>
-        private AnimationData ParseAnimationData(Dictionary<string, object> animDict)
+        private Animations.AnimationData ParseAnimationData(Dictionary<string, object> animDict)
         {
-            var animData = new AnimationData();
+            var animData = new Animations.AnimationData();
             
             if (animDict.ContainsKey("Sound"))
             {
