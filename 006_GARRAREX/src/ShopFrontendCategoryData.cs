@@ -41,6 +41,16 @@ public class ShopFrontendCategoryData
 
 	public HasExpiringOffersDelegate ExpiringOffersLookupCallback { get; }
 
+	/// <summary>
+	/// Where the V2 front end places this tile; null on the original front end.
+	/// </summary>
+	public GARRAREX.ConfigurationClasses.ShopFrontendLayout.CategoryEntry EntryData { get; private set; }
+
+	public void SetEntryData(GARRAREX.ConfigurationClasses.ShopFrontendLayout.CategoryEntry entryData)
+	{
+		EntryData = entryData;
+	}
+
 	public bool HasExpiringOffers()
 	{
 		return ExpiringOffersLookupCallback();

@@ -48,6 +48,19 @@ namespace GARRAREX
 		}
 
 		/// <summary>
+		/// Registers a handler that takes the registration's enableBack with each press.
+		/// </summary>
+		public void RegisterBackDelegate(GameObject owner, Action<bool> onBack, bool enableBack = false)
+		{
+			if (onBack == null)
+			{
+				return;
+			}
+
+			RegisterBackDelegate(owner, () => onBack(enableBack), enableBack);
+		}
+
+		/// <summary>
 		/// Removes owner's registration; the rest are re-sorted unless reorder is false (an object
 		/// going away mid-teardown).
 		/// </summary>

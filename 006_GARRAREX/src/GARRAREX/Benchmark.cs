@@ -114,9 +114,9 @@ namespace GARRAREX
 
                     DebugPanel.AddAction("Shop Items/Availability Times", () => StartCoroutine(AvailabilityCoroutine()));
 
-                    DebugPanel.AddAction("Shop/ShopV2/Reset Local Data", ShopFrontendLayout.ClearData);
-                    DebugPanel.AddAction("Shop/ShopV2/Disable Shop", ShopFrontendLayout.DisableV2ShopFronted);
-                    DebugPanel.AddAction("Shop/ShopV2/Request Restricted Entry", ShopFrontendLayout.RequestRestrictedEntry);
+                    DebugPanel.AddAction("Shop/ShopV2/Reset Local Data", ConfigurationClasses.ShopFrontendLayout.ClearData);
+                    DebugPanel.AddAction("Shop/ShopV2/Disable Shop", ConfigurationClasses.ShopFrontendLayout.DisableV2ShopFronted);
+                    DebugPanel.AddAction("Shop/ShopV2/Request Restricted Entry", ConfigurationClasses.ShopFrontendLayout.RequestRestrictedEntry);
 
                     // These five actions are registered again in the Live branch. In Live, the
                     // radio and video ones sit under Developer/ instead of their own paths.

@@ -1,5 +1,5 @@
 namespace GARRAREX.ConfigurationClasses {
-    public class ShopFrontendLayout {
+    public partial class ShopFrontendLayout {
         /// <summary>
         /// Fallback widths, used only when the configured value is negative.
         /// </summary>

@@ -434,6 +434,29 @@ namespace GARRAREX.IAP
             OnClaimFreeIAPAsync(item, scope).Forget();
         }
 
+        /// <summary>
+        /// A free pack is still granted by the server: its signature goes through the store's
+        /// validation, and only a full grant shows the award; any other answer shows the error.
+        /// </summary>
+        private async UniTaskVoid OnClaimFreeIAPAsync(IAPOffer item, eMetricScope scope)
+        {
+            Services.UIManager.PushSpinner(gameObject);
+            Dictionary<string, object> extraData = new Dictionary<string, object> { { "scope", scope.ToString() }, { "free", true } };
+            IWebRequest lRequest = WebServices.IAPValidateProduct(WebServices.PurchasePlatform(), item.ProductID, string.Empty, item.Signature, extraData);
+            await lRequest.UniTask;
+            Services.UIManager.PopSpinner(gameObject);
+
+            ValidateRequest(lRequest, out ePurchaseError purchaseError);
+            if (purchaseError != ePurchaseError.None)
+            {
+                DisplayPurchaseError(purchaseError, lRequest.StatusCode);
+                return;
+            }
+
+            Services.User.UpdateInventoryItems(lRequest.ResponseData);
+            DisplayPurchaseComplete(IAPOffer.GenerateStoreGoody(false, lRequest.ResponseData), true);
+        }
+
         public void DisplayPurchaseComplete(StoreGoody storeGoody, bool freePack = false)
         {
             if (storeGoody == null)
