@@ -53,7 +53,7 @@ public class WishListManager
 	/// </summary>
 	public bool OnSaleItemsAvailable => m_Items.Any(item => item.ShouldShowOnSale);
 
-	public static bool IsWishListItem(ShopItem item)
+	public static bool IsWishListItem(Inventory.Interfaces.IItemPickerItem item)
 	{
 		var manager = Services.Ref.WishListManager.Exists ? Services.WishListManager : null;
 		return manager != null && item != null && manager.m_ItemIds.Contains(item.ID);

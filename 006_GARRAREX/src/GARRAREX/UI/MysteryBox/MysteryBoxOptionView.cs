@@ -114,7 +114,7 @@ namespace GARRAREX.UI.MysteryBox
             m_TxtButton.text = text;
         }
         
-        public void TweenIn(float optionPosX, float tweenFromPosX, float duration)
+        public void TweenIn(float optionPosX, float tweenFromPosX, float duration = 0.3f)
         {
             if (m_IsTweeningOut)
             {

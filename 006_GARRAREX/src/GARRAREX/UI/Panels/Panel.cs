@@ -213,17 +213,29 @@ namespace GARRAREX.UI.Panels
             StaticData = data;
         }
 
-        public void Show(bool showAnimation = true)
+        /// <summary>
+        /// immediately and noAnimation (the callers' other names for it) show without animation.
+        /// </summary>
+        public void Show(bool showAnimation = true, bool immediately = false, bool noAnimation = false)
         {
             LogService.Log($"Toggling Panel : [Show] : {name}");
+            showAnimation = showAnimation && !immediately && !noAnimation;
 
             // Show only raises the event, so with no subscriber nothing is shown.
             showingEvent?.Invoke(this, showAnimation);
         }
 
-        public void Hide(bool showAnimation = true, bool shouldDestroy = false)
+        /// <summary>
+        /// The callers' other names: animation, transition and bDoAnim false or immediately and
+        /// instant true hide without animation; destroy is shouldDestroy. The panel's attachments
+        /// (an item picker's category bar among them) hide with it whatever hideCats says.
+        /// </summary>
+        public void Hide(bool showAnimation = true, bool shouldDestroy = false, bool immediately = false, bool hideCats = true,
+            bool animation = true, bool destroy = false, bool transition = true, bool instant = false, bool bDoAnim = true)
         {
             LogService.Log($"Toggling Panel [Hide] : {name}");
+            showAnimation = showAnimation && animation && transition && bDoAnim && !immediately && !instant;
+            shouldDestroy = shouldDestroy || destroy;
 
             // A subscriber to hidingEvent takes over and is expected to call InternalHide itself;
             // with no subscriber the panel hides directly. The event arguments are ordered destroy
@@ -671,7 +683,7 @@ namespace GARRAREX.UI.Panels
             }
         }
 
-        protected void LockSizeZ(bool l)
+        protected void LockSizeZ(bool l = true)
         {
             m_LockSizeZ = l;
         }
