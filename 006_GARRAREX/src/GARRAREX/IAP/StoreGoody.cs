@@ -38,6 +38,16 @@ namespace GARRAREX.IAP
             giveOutCraftCoins = 7
         }
 
+        /// <summary>
+        /// The grants the debug menu builds, as their "type" values: an item bought gives out its
+        /// items, a bonus to the inventory its xp.
+        /// </summary>
+        public enum eType
+        {
+            ItemBought = (int)eGiveType.giveOutItem,
+            BonusInventory = (int)eGiveType.giveOutXp
+        }
+
         private enum eModificator
         {
             NONE, //no need to define, but we know we don't do anything should we encounter this value
@@ -390,7 +400,7 @@ namespace GARRAREX.IAP
         /// plain items together, then each badge. A null settingsCurrency is replaced with an empty
         /// message so the currency screens still build.
         /// </summary>
-        public List<BaseClaimData> GenerateAwardData(BaseClaimData.RewardUI settingsCurrency, bool includeXp, bool isSubscription = false, string backgroundURL = "")
+        public List<BaseClaimData> GenerateAwardData(BaseClaimData.RewardUI settingsCurrency = null, bool includeXp = true, bool isSubscription = false, string backgroundURL = "")
         {
             List<BaseClaimData> awardData = new List<BaseClaimData>();
             // A background URL switches the screens to a white background colour and white
