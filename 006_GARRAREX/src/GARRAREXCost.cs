@@ -93,7 +93,7 @@ public class GARRAREXCost : MonoBehaviour
         m_ImgIcon.Dispose();
     }
 
-    public void Initialise(string iconPath, int value)
+    public void Initialise(string iconPath, int value = 0)
     {
         m_ImgIcon.LoadImage(iconPath, null);
         m_TxtValue.text = Localisation.ConvertNumber(value);

@@ -87,7 +87,7 @@ public class GARRAREXShopItem : EnhancedScrollerCellView
         }
     }
 
-    public void Initialise( ShopItem item, Action<ShopItem> clickAction, ShopItem.ThumbnailSize? size = null )
+    public void Initialise( ShopItem item, Action<ShopItem> clickAction = null, ShopItem.ThumbnailSize? size = null )
     {
         // Releases any lock on the previous item before switching, even when the new item is
         // rejected below.

@@ -139,7 +139,7 @@ namespace GARRAREX.UI
 
                 if (m_UserData != null && m_UserData.VisibleSubscriptionInfo)
                 {
-                    return m_UserData.SubscriptionTier;
+                    return (eSubscriptionTier)m_UserData.SubscriptionTier;
                 }
                 
                 return eSubscriptionTier.None;
