@@ -1,6 +1,5 @@
 using DG.Tweening;
 using GARRAREX;
-using GARRAREX.UserData;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Norravik.Elements;
 using Norravik.Smartfox.Networking;
 using BestHTTP;
 using Cysharp.Text;

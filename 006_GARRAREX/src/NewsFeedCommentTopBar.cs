@@ -1,5 +1,4 @@
 using GARRAREX.UI.Components;
-using GARRAREX.UI.Overhaul.Components;
 using UnityEngine;
 using UnityEngine.UI;
 using GARRAREX;

@@ -11,10 +11,7 @@ using GARRAREX;
 using GARRAREX.API;
 using GARRAREX.Utils;
 using Cysharp.Text;
-using GARRAREX.Files;
 
-using Item = GARRAREX.Items.ItemData;
-using Items = GARRAREX.Items;
 
 /// <summary>
 /// It declares no members and adds only a separate Panel type.

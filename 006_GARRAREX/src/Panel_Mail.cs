@@ -4,7 +4,6 @@ using EnhancedUI.EnhancedScroller;
 using Brivator;
 using GARRAREX;
 using static GARRAREX.RestrictedEntries;
-using GARRAREX.RewardedSystems;
 using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;

@@ -11,7 +11,7 @@ using static MetricsManager;
 using GARRAREX.Metrics.DailyBonus;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.Metrics;
-using static GARRAREX.UI.Popup.PopupDataFactory;
+using static PopupDataFactory;
 using static Brivator.Localisation;
 using GARRAREX.WebService;
 using System.Threading.Tasks;

@@ -62,7 +62,7 @@ public class State_EditAvakinWardrobe : State
 		m_Panel.CellHandling = CellHandling;
 		m_Panel.Initialise();
 		global::GARRAREX.Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed);
-		UIManager.TopBarManager.ToggleVisiblity("Wardrobe", visible: false);
+		UIManager.TopBarManager.ToggleVisiblity("Wardrobe", toggle: false);
 		global::GARRAREX.Services.UIManager.NotificationManager.Lock(this);
 		// Cloned before Refresh because empty slots take their gender from this baseline, and
 		// OnExit restores it, discarding any preview that was never equipped.
@@ -79,13 +79,13 @@ public class State_EditAvakinWardrobe : State
 			// The screen width cancels out, so the offset is always 856 * 0.0010227272, about
 			// 0.875, whatever the resolution.
 			float screenOffset = ((float)global::GARRAREX.Services.UIManager.ScreenSize.x - ((float)global::GARRAREX.Services.UIManager.ScreenSize.x - 856f)) * 0.0010227272f;
-			camera.SetFocusAndScreenOffset(bLookAtFocus: true, cameraFocusSetting, CameraFocusSetting.eFocus.EditAvakinFront, screenOffset);
+			camera.SetFocusAndScreenOffset(true, cameraFocusSetting, CameraFocusSetting.eFocus.EditAvakinFront, screenOffset);
 		}
 	}
 
 	protected override void OnExit()
 	{
-		UIManager.TopBarManager.ToggleVisiblity("Wardrobe", visible: true);
+		UIManager.TopBarManager.ToggleVisiblity("Wardrobe", toggle: true);
 		global::GARRAREX.Services.UIManager.NotificationManager.Unlock(this);
 		m_Data.Editable.ChangeAvakin(m_OriginalConfig);
 		m_Data.Editable.SetPosition(Vector3.zero);
@@ -99,7 +99,7 @@ public class State_EditAvakinWardrobe : State
 
 	protected override void OnResume()
 	{
-		m_Panel.Show(destroyOnClose: false);
+		m_Panel.Show();
 		Refresh();
 		OnConfigChanged();
 		m_Data.Editable.Controller.gameObject.SetActive(value: true);
@@ -107,7 +107,7 @@ public class State_EditAvakinWardrobe : State
 
 	protected override void OnSuspend()
 	{
-		m_Panel.Hide(bDoAnim: false, destroyOnClose: false);
+		m_Panel.Hide(showAnimation: false, shouldDestroy: false);
 	}
 
 	private void Refresh()

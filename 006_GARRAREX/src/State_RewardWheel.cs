@@ -1,6 +1,5 @@
 using System;
 using Adverts;
-using AudioSystem.AudioChannel;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;

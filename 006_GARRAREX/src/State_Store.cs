@@ -9,7 +9,6 @@ using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using Brivator;
-using Ugc.Marketplace.Utilities;
 using Unity;
 using UnityEngine;
 using UnityEngine.Serialization;

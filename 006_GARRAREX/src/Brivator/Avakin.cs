@@ -11,7 +11,7 @@ namespace Brivator
 	/// CDN root of the avakin assets and the named generation settings (texture size, shininess)
 	/// that creators choose by name.
 	/// </summary>
-	public static class Avakin
+	public static partial class Avakin
 	{
 		/// <summary>One named set of generation settings.</summary>
 		public class AvakinSetting

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using GARRAREX;
 using GARRAREX.Async;
 using Inventory.Interfaces;
+using ItemCategory;
 using UnityEngine;
 
 namespace Brivator

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GARRAREX;
-using GARRAREX.Social.LibChat;
 
 namespace Brivator
 {

@@ -6,7 +6,6 @@ using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.LocalisationV2;
 using Brivator.Metrics;
 using GARRAREX.Usermail;
 using GARRAREX.Utils.Extensions;

@@ -7,7 +7,6 @@ using BestHTTP;
 using CameraSystem2;
 using GARRAREX;
 using SmartFoxClientAPI.Data;
-using DratavanGames;
 using UnityEngine;
 
 namespace Valmetix

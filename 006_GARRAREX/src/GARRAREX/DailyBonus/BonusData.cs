@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GARRAREX.Shop;
 using GARRAREX.Utils.Extensions;
 using Cysharp.Text;
 

@@ -20,7 +20,6 @@ using GARRAREX.UI.Panels;
 using GARRAREX.WebService;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
-using ItemPicker;
 using States.ItemPicker;
 using UnityEngine.Serialization;
 using GARRAREX.Metrics;

@@ -4,7 +4,6 @@ using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using EnhancedUI.EnhancedScroller;
 using LibChat.API;
-using LibChat.Core;
 using Brivator;
 using GARRAREX.Async;
 using GARRAREX.LibChat;

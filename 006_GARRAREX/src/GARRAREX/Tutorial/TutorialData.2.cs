@@ -3,12 +3,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Config;
 using Cysharp.Threading.Tasks;
 using Cysharp.Text;
 using DeepLinking;
 using static DeepLinking.Service;
-using GARRAREX.Systems;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Panels;

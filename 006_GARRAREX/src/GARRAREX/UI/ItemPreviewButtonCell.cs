@@ -2,7 +2,7 @@ using System;
 using EnhancedUI.EnhancedScroller;
 using UnityEngine;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.States.ItemPicker;
+using States.ItemPicker;
 using GARRAREX.Utils.Extensions;
 
 namespace GARRAREX.UI

@@ -8,7 +8,6 @@ using Brivator;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using GARRAREX.WebService.RequestExtenions;
 using GARRAREX.Utils;
 using States.Login;
 using UnityEngine;

@@ -564,8 +564,8 @@ namespace Homebrew.Elements
                         RefreshCellButtons(previousCount);
                     }
 
-                    // Listeners also hear about a Clear event, even when nothing else changed.
-                    if (refreshButtons || previousPage != _finalPage || dataEvent == DataEvent.Clear)
+                    // Listeners also hear about a Removed event, even when nothing else changed.
+                    if (refreshButtons || previousPage != _finalPage || dataEvent == DataEvent.Removed)
                     {
                         _onPageChange?.Invoke();
                     }

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GARRAREX.Tech.Messages.Core;
 using GARRAREX.UI.Panels;
 using static GARRAREX.Services;
-using GARRAREX.Tech.Enums;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Google.Protobuf.Collections;
-using GARRAREX.Platform.Information;
 using UnityEngine;
 
 namespace Inventory.Interfaces

@@ -8,7 +8,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using GARRAREX.Inventory;
 using JetBrains.Annotations;
-using GARRAREX.UI.States;
 using System;
 using States.ItemPicker;
 using GARRAREX.Utils;

@@ -18,7 +18,6 @@ using Brivator;
 using States.ItemPicker;
 using Ugc.Core;
 using Ugc.Marketplace;
-using UI.Overhaul.Utilities;
 using Object = UnityEngine.Object;
 
 namespace States.Marketplace

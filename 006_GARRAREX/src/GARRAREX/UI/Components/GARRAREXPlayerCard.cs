@@ -1,7 +1,6 @@
 namespace GARRAREX.UI.Components
 {
     using System;
-    using GARRAREX.UI.Emoji.Extensions;
     using GARRAREX.UI.Panels;
     using GARRAREX.Utils.Extensions;
     using Brivator;

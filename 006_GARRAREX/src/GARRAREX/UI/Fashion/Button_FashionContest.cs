@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using GARRAREX.UI.Components;
 using GARRAREX.Async;
-using GARRAREX.UI.Components.CEF.Browser;
 using GARRAREX.Contests;
 using GARRAREX.Utils.Extensions;
 using Brivator;

@@ -1,6 +1,5 @@
 using EnhancedUI.EnhancedScroller;
 using Brivator;
-using GARRAREX.Assets;
 using GARRAREX.Async;
 using GARRAREX.Contests;
 using GARRAREX.UI.Components;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DarkTonic.MasterAudio;
 using GARRAREX.UI.Panels;
-using GARRAREX.Web.Rest.Message;
 
 namespace GARRAREX.UI.Panels
 {

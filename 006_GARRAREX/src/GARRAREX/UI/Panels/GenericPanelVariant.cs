@@ -1,6 +1,5 @@
 using DarkTonic.MasterAudio;
 using GARRAREX.Utils;
-using GARRAREX.Web.Rest.Message;
 using UnityEngine;
 using UnityEngine.UI;
 using GARRAREX.UI.Components;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using DarkTonic.MasterAudio;
 using GARRAREX.UI.Panels;
-using GARRAREX.Web.Rest.Message;
 
 namespace GARRAREX.UI.Panels
 {

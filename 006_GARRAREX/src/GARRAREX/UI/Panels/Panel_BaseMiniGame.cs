@@ -191,14 +191,14 @@ namespace GARRAREX.UI.Panels
 			{
 				if(!IsDestroying)
 				{
-					Hide(immediately: false, m_destroyOnGameModeActive);
+					Hide(showAnimation: true, m_destroyOnGameModeActive);
 				}
 			}
 			else
 			{
 				if (!IsVisible)
 				{
-					Show(immediately: false);
+					Show(showAnimation: true);
 				}
 			}
 		}

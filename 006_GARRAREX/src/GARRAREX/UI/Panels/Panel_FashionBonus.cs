@@ -6,7 +6,6 @@ using GARRAREX.Fashion;
 using GARRAREX.UI.Components;
 using Cysharp.Text;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Utils.Inheritors;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using GARRAREX.UI.Components;
 using GARRAREX.UI.Fashion;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Utils.Inheritors;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using CE = DG.Tweening.TweenCallback;

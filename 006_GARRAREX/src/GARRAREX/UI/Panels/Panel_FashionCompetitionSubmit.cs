@@ -3,7 +3,6 @@ using GARRAREX.Contests;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Fashion;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Utils.Inheritors;
 using UnityEngine;
 using UnityEngine.UI;
 

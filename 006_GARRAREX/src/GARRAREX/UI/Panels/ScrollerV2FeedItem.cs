@@ -1,4 +1,3 @@
-using Norravik.Utils.EasyScroller;
 using Norravik.Utils.EnhancedScrollerExtension;
 using BrunoMikoski.DebugPanel;
 

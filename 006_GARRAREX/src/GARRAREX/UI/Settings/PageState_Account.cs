@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX.Metrics;
-using GARRAREX.Platforms.Activities;
 using GARRAREX.UI;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;

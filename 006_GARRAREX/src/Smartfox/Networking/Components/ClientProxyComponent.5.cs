@@ -25,7 +25,6 @@ using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.UI.Panels.CustomPanels;
 using GARRAREX.UI.Panels.CustomPanels.DailyReward;
-using GARRAREX.UI.Tutorial;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Collections.Generic;
 using GARRAREX.Utils.Extensions;

@@ -11,7 +11,6 @@ using GARRAREX.Async;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using UI.PanelStyles;
-using UI.Panels;
 using UnityEngine;
 
 namespace Smartfox.Networking.Components
