@@ -5,6 +5,7 @@ namespace Valmetix
     using System.Collections.Generic;
     using GARRAREX.Chat;
     using GARRAREX.UI.Data;
+    using GARRAREX.UI.Emoji;
     using Brivator;
     using TMPro;
     using UnityEngine;

@@ -130,7 +130,7 @@ namespace GARRAREX.UI.Panels
                     // substituted into the title.
                     Brivator.Localisation.RemoveReplacement("<NAME>");
                     // The processed username is preferred; the raw username is the fallback.
-                    GARRAREX.UI.Data.ProcessedText text = UI.Data.ProcessedTextFactory.GetProcessedTextWithReplacements(Brivator.Localisation.GetText("Fashion_Featured_Title"), new System.Collections.Generic.KeyValuePair<string, string>("<NAME>", m_Entry.ProcessedUsername ?? m_Entry.Username));
+                    GARRAREX.UI.Emoji.ProcessedText text = UI.Data.ProcessedTextFactory.GetProcessedTextWithReplacements(Brivator.Localisation.GetText("Fashion_Featured_Title"), new System.Collections.Generic.KeyValuePair<string, string>("<NAME>", m_Entry.ProcessedUsername ?? m_Entry.Username));
                     m_TextTitle.SetProcessedText(text);
                     break;
                 case FeaturedEntry.eLoaded.Profile:

@@ -151,7 +151,7 @@ namespace GARRAREX.UI.Panels
 				return this;
 			}
 
-			public FeedbackData SetAnimationSettings(float fadeInDuration, float fadeOutDuration, float moveDuration)
+			public FeedbackData SetAnimationSettings(float fadeInDuration, float fadeOutDuration, float moveDuration = 2.5f)
 			{
 				Animation = new AnimationSettings(fadeInDuration, fadeOutDuration, moveDuration);
 				return this;

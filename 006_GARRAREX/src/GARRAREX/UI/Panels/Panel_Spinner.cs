@@ -128,7 +128,7 @@ namespace GARRAREX.UI.Panels
 
                 if (processedText != null)
                 {
-                    m_Text.SetProcessedText(processedText, localisedText: text);
+                    m_Text.SetProcessedText(processedText, unprocessedText: text);
                 }
                 else
                 {
