@@ -1871,6 +1871,28 @@ namespace GARRAREX.UI.Framework
             return panel;
         }
 
+        /// <summary>
+        /// Pushes the panel of that id (its type name, see PanelID) and hands it to onShown once
+        /// it is up. An id that names no panel is logged, and onShown is not called.
+        /// </summary>
+        public void ShowFullPanelAsync(string panelId, Action<Panel> onShown)
+        {
+            Type panelType = Array.Find(typeof(UIManager).Assembly.GetTypes(),
+                t => t.Name == panelId && typeof(Panel).IsAssignableFrom(t) && !t.IsAbstract);
+            if (panelType == null)
+            {
+                LogService.LogError(ZString.Format("ShowFullPanelAsync: no panel {0}", panelId));
+                return;
+            }
+
+            var push = typeof(UIManager).GetMethod(nameof(Push)).MakeGenericMethod(panelType);
+            Panel panel = (Panel)push.Invoke(this, new object[] { null, eShowType.SHOW, eLetterboxStyle.NONE, "", false });
+            if (panel != null)
+            {
+                onShown.AttemptInvoke(panel);
+            }
+        }
+
         public void SetPanelVisibility(Panel panel, PanelRelationships relationships = null, eShowType showType = eShowType.SHOW, eLetterboxStyle letterboxStyle = eLetterboxStyle.NONE)
         {
             // DEAL WITH RELATIONSHIPS

@@ -326,17 +326,17 @@ namespace Smartfox.Networking.Components
 										CareerHeaderText = string.IsNullOrEmpty(careerHeaderText) ? "Your Human Career level:" : careerHeaderText,
 										CareerTitleText = careerTitleText,
 										CareerLevelText = careerLevelText,
-										CurrentLevelStartingXp = currentLevelStartingXp == 0 ? 2000 : currentLevelStartingXp,
-										CurrentXp = currentXp == 0 ? 140 : currentXp,
-										NextLevelXpRequired = nextLevelXpRequired == 0 ? 5000 : nextLevelXpRequired,
+										CurrentLevelStartingXP = currentLevelStartingXp == 0 ? 2000 : currentLevelStartingXp,
+										CurrentXP = currentXp == 0 ? 140 : currentXp,
+										NextLevelXPRequired = nextLevelXpRequired == 0 ? 5000 : nextLevelXpRequired,
 										GradientColours = gradientColours.Count >= 2 ? gradientColours : 
 											new List<Color> { "#3E89D9".FromHexString(), "#0A5CC2".FromHexString() },
 										LevelProgressionFillColour = levelProgressionFillColour,
-										IsMaxLevel = isMaxLevel,
-										BadgeLevelSprite = badgeImg.Texture,
+										isMaxLevel = isMaxLevel,
+										BadgeImg = badgeImg.Texture,
 										RotaIcon = rotaIcon.Texture,
 										WaitingListText = waitingUserListTitle,
-										CancelAction = () =>
+										FinishAction = () =>
 										{
 											// Remove succeeds only while the action is listed, so
 											// finish_ref is sent and the panel popped at most
