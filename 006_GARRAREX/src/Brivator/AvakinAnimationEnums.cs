@@ -19,4 +19,11 @@ namespace Brivator
 		PLAYING,
 		FINISHED
 	}
+
+	/// <summary>Whether the avakin's action animation is running now.</summary>
+	public enum eAnimationPlayerState
+	{
+		Stopped,
+		Playing
+	}
 }

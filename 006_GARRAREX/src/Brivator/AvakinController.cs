@@ -541,6 +541,15 @@ namespace Brivator
 			return state;
 		}
 
+		/// <summary>Playing while the current action's clip runs.</summary>
+		public eAnimationPlayerState GetActionAnimationState()
+		{
+			Animation animation = GetAnimation;
+			return animation != null && !string.IsNullOrEmpty(m_ActionAnimationPath) && animation.IsPlaying(m_ActionAnimationPath)
+				? eAnimationPlayerState.Playing
+				: eAnimationPlayerState.Stopped;
+		}
+
 		public void StopActionAnimation()
 		{
 			Animation animation = GetAnimation;
@@ -633,6 +642,8 @@ namespace Brivator
 		{
 			m_ExpressionsEnabled = enabled;
 		}
+
+		public eMood Mood => m_Mood;
 
 		public void ChangeMood(eMood mood)
 		{

@@ -22,7 +22,8 @@ namespace GARRAREX.Graphics
 		{
 			NotLoaded,
 			LoadSucceeded,
-			LoadFailed
+			LoadFailed,
+			Loaded = LoadSucceeded
 		}
 
 		public struct DirtyState
@@ -59,6 +60,23 @@ namespace GARRAREX.Graphics
 		public bool IsActive { get; set; }
 
 		public eLoadState LoadState { get; internal set; } = eLoadState.NotLoaded;
+
+		/// <summary>Changes wait for the page to apply them.</summary>
+		public bool IsDirty => m_Dirty.Any;
+
+		/// <summary>The region as a fraction of the page's texture; empty while the segment has no page.</summary>
+		public Rect UVMapping
+		{
+			get
+			{
+				Texture2D lTexture = TexturePage?.TextureHandle;
+				if (lTexture == null || lTexture.width == 0 || lTexture.height == 0)
+				{
+					return Rect.zero;
+				}
+				return new Rect(Region.x / lTexture.width, Region.y / lTexture.height, Region.width / lTexture.width, Region.height / lTexture.height);
+			}
+		}
 
 		internal void ApplyChanges()
 		{

@@ -218,8 +218,8 @@ namespace GARRAREX.UI.Framework
 
 		public void ClearNotificationsByTag(Brivator.NotificationData.eTag tag)
 		{
-			// NONE is the untagged value, so clearing by it is refused.
-			if (tag == Brivator.NotificationData.eTag.NONE)
+			// None is the untagged value, so clearing by it is refused.
+			if (tag == Brivator.NotificationData.eTag.None)
 			{
 				return;
 			}

@@ -66,7 +66,7 @@ namespace Brivator.UI.Panels.Components
             m_Data.m_CellData.Clear();
             for (int i = m_StopHideSelf ? 1 : 0; i < actors.Count; i++)
             {
-                LiveDrawerScrollerHideAvakinData cell = new LiveDrawerScrollerHideAvakinData(actors[i].Controller.SouqaID, GetUserName(actors[i].Controller.SouqaID), OnToggleAvakin);
+                LiveDrawerScrollerHideAvakinData cell = new LiveDrawerScrollerHideAvakinData(actors[i].Controller.DratavanID, GetUserName(actors[i].Controller.DratavanID), OnToggleAvakin);
                 m_Data.m_CellData.Add(cell);
             }
 
@@ -170,8 +170,8 @@ namespace Brivator.UI.Panels.Components
             var actors = PhotoModeHelper.Instance.GetActorList();
             var value = true;
             
-            // Actors are matched by SouqaID, and an ID with no match changes nothing.
-            var avatarController = actors.Find(user => user.Controller.SouqaID == data.Id);
+            // Actors are matched by DratavanID, and an ID with no match changes nothing.
+            var avatarController = actors.Find(user => user.Controller.DratavanID == data.Id);
             
             if (avatarController != null)
             {
