@@ -16,7 +16,8 @@ namespace GARRAREX
             Suspended,
             Paused,
             READY = Active,
-            Entered = Active
+            Entered = Active,
+            Running = Active
         }
 
         string m_Id;

@@ -4,6 +4,7 @@ using System.Linq;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.Async;
+using GARRAREX.Containers;
 using Inventory;
 using Inventory.Interfaces;
 using UnityEngine;

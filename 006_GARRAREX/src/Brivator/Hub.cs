@@ -108,13 +108,32 @@ namespace Brivator
 			}
 		}
 
+		/// <summary>False once ImmediateDeviceDateTimeCheck found the device clock too far from the server's.</summary>
+		public static bool m_DeviceTimeValid = true;
+		/// <summary>False when the login stopped on an invalid device clock.</summary>
+		public static bool m_LoginDeviceTimeValid = true;
+
 		/// <summary>Warns when the device clock is more than five minutes from the server's.</summary>
 		public static void ImmediateDeviceDateTimeCheck()
 		{
+			m_DeviceTimeValid = true;
 			if (PerfMetrics.HasServerTime && Math.Abs((DateTime.UtcNow - WebServices.ServerTime).TotalMinutes) > 5)
 			{
+				m_DeviceTimeValid = false;
 				LogService.LogWarning("Device clock differs from the server's: " + DateTime.UtcNow + " / " + WebServices.ServerTime);
 			}
+		}
+
+		/// <summary>Whether the no-IDFA popup may show (the configuration's "NO_IDFA"; off when it is absent).</summary>
+		public static bool Get_NoIDFA_PopUpEnabled()
+		{
+			return Services.Configuration.GetValue<GARRAREX.ConfigurationClasses.NO_IDFA>("NO_IDFA", out var config) && config.Enabled;
+		}
+
+		/// <summary>How many sessions the no-IDFA popup shows in at most (3 unless the configuration says).</summary>
+		public static int Get_NoIDFA_PopUpMaxCount()
+		{
+			return Services.Configuration.GetValue<GARRAREX.ConfigurationClasses.NO_IDFA>("NO_IDFA", out var config) ? config.PopupCount : new GARRAREX.ConfigurationClasses.NO_IDFA().PopupCount;
 		}
 
 		/// <summary>Refreshes the balances.</summary>

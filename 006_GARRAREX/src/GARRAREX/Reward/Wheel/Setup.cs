@@ -29,8 +29,10 @@ namespace GARRAREX.Reward.Wheel
 			REFRESH,
 		}
 
-		/// <summary>Heard when a scope's wheel has been fetched again.</summary>
+		/// <summary>Heard when a scope's wheel has been fetched again (the wheel's own state).</summary>
 		public static Action<eScope> OnInternalRefreshAction;
+		/// <summary>Heard after OnInternalRefreshAction by the other screens that show the wheel (the front end's button).</summary>
+		public static Action<eScope> OnRefreshAction;
 
 		public eScope Scope { get; }
 		public eWheelType Type { get; private set; }
@@ -184,6 +186,7 @@ namespace GARRAREX.Reward.Wheel
 			}
 
 			OnInternalRefreshAction?.Invoke(scope);
+			OnRefreshAction?.Invoke(scope);
 		}
 	}
 }

@@ -142,13 +142,13 @@ namespace Smartfox.Networking.Components
 						currItem.GetThumbnail(this, (pIthumbnail) => {
 							if(pIthumbnail?.Thumbnail is Texture2D tex2D)
 							{
-								// Keyed by SouqaID, so each reward item id must appear only once
+								// Keyed by the item ID, so each reward item id must appear only once
 								// in rewardItems.
-								rewardItemThumbs.Add(pIthumbnail.SouqaID, tex2D);
+								rewardItemThumbs.Add(pIthumbnail.ID, tex2D);
 							}
 							else
 							{
-								LogService.LogError($"UIPanelLevelUp - Failed to find thumbnail using souqaId='{pIthumbnail.SouqaID}'");
+								LogService.LogError($"UIPanelLevelUp - Failed to find thumbnail using souqaId='{pIthumbnail.ID}'");
 							}
 						}, ShopItem.ThumbnailSize.REGULAR);
 					}
