@@ -57,7 +57,7 @@ public class State_NewUserReward : GameState
 		if (Panel != null)
 		{
 			Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject, false);
-			UIManager.Pop(Panel, immediate: true);
+			UIManager.Pop(Panel, showAnimation: false);
 			Panel = null;
 		}
 	}

@@ -204,7 +204,7 @@ public class State_RewardWheel : GameState
                 lLoadingTransition.OnCompleted = () =>
                 {
                     _panel = UIManager.Push<Panel_RewardSpinner>(showType: eShowType.SHOW,
-                                                                 letterType: eLetterboxStyle.NONE);
+                                                                 letterboxStyle: eLetterboxStyle.NONE);
                     _panel.Initialise(_data);
                     _panel.onStartAction = OnStartAction;
                     _panel.onCompleteAction = OnCompleteAction;
@@ -227,7 +227,7 @@ public class State_RewardWheel : GameState
             else
             {
                 _panel = UIManager.Push<Panel_RewardSpinner>(showType: eShowType.SHOW,
-                                                             letterType: eLetterboxStyle.NONE);
+                                                             letterboxStyle: eLetterboxStyle.NONE);
                 _panel.Initialise(_data);
                 _panel.onStartAction = OnStartAction;
                 _panel.onCompleteAction = OnCompleteAction;
@@ -411,7 +411,7 @@ public class State_RewardWheel : GameState
         }
 
         var lAwardPanel = UIManager.Push<Panel_AwardItem>(showType: eShowType.SHOW,
-                                                          letterType: eLetterboxStyle.NONE);
+                                                          letterboxStyle: eLetterboxStyle.NONE);
 
         BaseClaimData.RewardUI lMessageUI = new BaseClaimData.RewardUI
             { MessageText = _data.LocaRewardMessage };

@@ -639,9 +639,14 @@ namespace Brivator
 			m_InteractableItemActionPlaying = playing;
 		}
 
-		public void SetEnableExpressions(bool enabled)
+		/// <summary>Turns the face's expressions on or off; resetExpression also puts the mood back to none.</summary>
+		public void SetEnableExpressions(bool enabled, bool resetExpression = false)
 		{
 			m_ExpressionsEnabled = enabled;
+			if (resetExpression)
+			{
+				m_Mood = eMood.None;
+			}
 		}
 
 		public eMood Mood => m_Mood;
@@ -665,15 +670,18 @@ namespace Brivator
 			return result;
 		}
 
-		/// <summary>Switches the standing behaviour (idle, walk, ...); snapIntoPlace skips the blend.</summary>
-		public void ChangeBehaviour(string behaviour, bool snapIntoPlace = false)
+		/// <summary>
+		/// Switches the standing behaviour (idle, walk, ...); snapIntoPlace skips the blend. A
+		/// blendTime of zero or more is this change's blend time, whatever snapIntoPlace says.
+		/// </summary>
+		public void ChangeBehaviour(string behaviour, bool snapIntoPlace = false, float blendTime = -1f)
 		{
 			m_Behaviour = behaviour;
 			string clipName = string.IsNullOrEmpty(m_BehaviourBundle) ? behaviour : m_BehaviourBundle + "/" + behaviour;
 			Animation animation = GetAnimation;
 			if (animation != null && animation[clipName] != null)
 			{
-				animation.CrossFade(clipName, snapIntoPlace ? 0f : m_BehaviourBlendTime);
+				animation.CrossFade(clipName, blendTime >= 0f ? blendTime : snapIntoPlace ? 0f : m_BehaviourBlendTime);
 			}
 		}
 

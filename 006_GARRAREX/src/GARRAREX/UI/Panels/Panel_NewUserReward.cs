@@ -121,10 +121,10 @@ namespace GARRAREX.UI.Panels
             m_BtnContinue.alpha = 0;
         }
 
-        public void AddRewardItem(string path, string text)
+        public void AddRewardItem(string path, string textLabel)
         {
             NewUserRewardItem rewardItem = Instantiate(m_RewardItemPrefab, m_RTRewardsParent);
-            rewardItem.Init(path, text, ROTATITON_SPEED, BOUNCE_DURATION);
+            rewardItem.Init(path, textLabel, ROTATITON_SPEED, BOUNCE_DURATION);
 
             // The new item is moved one place earlier among its siblings, so whichever child was
             // last before it stays last.
