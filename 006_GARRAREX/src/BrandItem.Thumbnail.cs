@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using GARRAREX;
 using GARRAREX.Async;
 using UnityEngine;
@@ -11,6 +12,7 @@ public partial class BrandItem
 	private Texture2D m_Thumbnail;
 	private Future<Texture2D> m_ThumbnailFuture;
 	private Action<BrandItem> m_ThumbnailCallbacks;
+	private readonly HashSet<object> m_ThumbnailOwners = new HashSet<object>();
 
 	public Texture2D Thumbnail => m_Thumbnail;
 
@@ -18,9 +20,15 @@ public partial class BrandItem
 
 	/// <summary>
 	/// Loads the brand's logo once and calls back with this brand when it is there (or failed: Thumbnail stays null).
+	/// The owner (if given) holds the logo until it calls UnloadThumbnail.
 	/// </summary>
-	public void LoadThumbnail(Action<BrandItem> callback)
+	public void LoadThumbnail(Action<BrandItem> callback, object owner = null)
 	{
+		if (owner != null)
+		{
+			m_ThumbnailOwners.Add(owner);
+		}
+
 		if (m_Thumbnail != null)
 		{
 			callback?.Invoke(this);
@@ -48,10 +56,17 @@ public partial class BrandItem
 	}
 
 	/// <summary>
-	/// The owner no longer shows the logo: pending callbacks are dropped and the texture is released.
+	/// The owner no longer shows the logo; once no owner holds it, pending callbacks are dropped and
+	/// the texture is released.
 	/// </summary>
 	public void UnloadThumbnail(object owner)
 	{
+		m_ThumbnailOwners.Remove(owner);
+		if (m_ThumbnailOwners.Count > 0)
+		{
+			return;
+		}
+
 		m_ThumbnailCallbacks = null;
 		if (m_ThumbnailFuture != null)
 		{

@@ -79,7 +79,7 @@ public class SVGHandler
 		m_FileVersion   = (ushort)Mathf.Abs(fileVersion);
 	}
 
-	public void Load(Action<SVGHandler> callback)
+	public void Load(Action<SVGHandler> callback = null)
 	{
 		// The callback is added before the state check, so callers that arrive while LOADING are
 		// queued and fire together.

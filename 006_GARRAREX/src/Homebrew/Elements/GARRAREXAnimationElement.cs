@@ -12,6 +12,8 @@ using UnityEngine;
 
 namespace Homebrew.Elements
 {
+    using AnimationData = Homebrew.Animations.AnimationData;
+
     /// <summary>
     /// Holds named animation sequences and per-sequence initial values parsed from data. The bound
     /// AnimationComponent reads them through Setup(this).

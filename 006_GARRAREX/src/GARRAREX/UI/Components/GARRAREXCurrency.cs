@@ -227,7 +227,7 @@ public class GARRAREXCurrency : MonoBehaviour
     #endregion
 
     #region API
-    public void SetBalance(string key, int amount, bool instant)
+    public void SetBalance(string key, int amount, bool instant = false)
     {
         if (InvalidList)
             return;
@@ -242,7 +242,7 @@ public class GARRAREXCurrency : MonoBehaviour
         }
     }
 
-    public void UpdateBalance(bool instant)
+    public void UpdateBalance(bool instant = false)
     {
         if (InvalidList)
             return;
