@@ -6,7 +6,6 @@ using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.LocalisationV2;
 using Brivator.Metrics;
 using GARRAREX.Usermail;
 using GARRAREX.Utils.Extensions;
@@ -14,6 +13,7 @@ using GARRAREX.WebService;
 using Newtonsoft.Json;
 using UnityEngine;
 using UsernameService = GARRAREX.UsernameService;
+using Presence = GARRAREX.Presence;
 
 namespace Brivator
 {

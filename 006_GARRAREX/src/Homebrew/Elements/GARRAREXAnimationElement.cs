@@ -12,6 +12,8 @@ using UnityEngine;
 
 namespace Homebrew.Elements
 {
+    using AnimationData = Homebrew.Animations.AnimationData;
+
     /// <summary>
     /// Holds named animation sequences and per-sequence initial values parsed from data. The bound
     /// AnimationComponent reads them through Setup(this).
@@ -205,9 +207,9 @@ namespace Homebrew.Elements
         /// exactly, because Enum.Parse is case-sensitive here. A two-component TargetValue gets z =
         /// 0, for example "10,20" gives (10, 20, 0).
         /// </summary>
-        private AnimationData ParseAnimationData(Dictionary<string, object> animDict)
+        private Animations.AnimationData ParseAnimationData(Dictionary<string, object> animDict)
         {
-            var animData = new AnimationData();
+            var animData = new Animations.AnimationData();
             
             if (animDict.ContainsKey("Sound"))
             {
