@@ -12,7 +12,6 @@ using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;
 using Brivator.Constants;
-using Brivator.FRESG;
 using Brivator.Metrics;
 using UnityEngine;
 

@@ -10,7 +10,6 @@ using static GARRAREX.StateMachine;
 using GARRAREX.Telemetry;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
-using GARRAREX.UI.Signup;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;

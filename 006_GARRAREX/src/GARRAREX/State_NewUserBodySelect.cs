@@ -5,9 +5,7 @@ using GARRAREX.ConfigurationClasses;
 using GARRAREX.Metrics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
-using GARRAREX.UI.Panels.Password;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Utils.Highlight;
 using PotLid.EventSystems;
 using UnityEngine;
 
