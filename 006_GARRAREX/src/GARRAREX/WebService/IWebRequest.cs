@@ -61,7 +61,7 @@ namespace GARRAREX.WebService
 	/// response has been read. ResponseData is the JSON object of the body (empty when the body is
 	/// not a JSON object).
 	/// </summary>
-	public interface IWebRequest : IEnumerator
+	public partial interface IWebRequest : IEnumerator
 	{
 		string API { get; }
 		eResponseStatus ResponseStatus { get; }
@@ -78,5 +78,8 @@ namespace GARRAREX.WebService
 		Task Task { get; }
 
 		void AddHeader(string name, string value);
+
+		/// <summary>IsSuccess, under the name the sales code reads.</summary>
+		bool WasSuccessful => IsSuccess;
 	}
 }
