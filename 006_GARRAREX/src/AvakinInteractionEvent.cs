@@ -6,7 +6,6 @@ using Inventory;
 using Inventory.Interfaces;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
-using GARRAREX.ContextInteractionWidget;
 using static GARRAREX.StateMachine;
 using GARRAREX.UserReporting;
 using Brivator;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using GARRAREX.Editor;
 using UnityEngine;
 using UnityEngine.Rendering;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GARRAREX;
 using GARRAREX.Tech;
 using static GARRAREX.Main;
-using ReallySimpleLocalization;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -10,7 +10,6 @@ using GARRAREX.ConfigurationClasses;
 using GARRAREX.Telemetry;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Utils.Plugins;
 using GARRAREX.WebService;
 using SmartFoxClientAPI.Data;
 using UnityEngine;

@@ -4,7 +4,6 @@ using GARRAREX.UI.Components;
 using UnityEngine;
 using EnhancedUI.EnhancedScroller;
 using GARRAREX.Data.Resources;
-using GARRAREX.UI.Components.Animations;
 using GARRAREX.UI.Emoji;
 using GARRAREX.Utils.Extensions;
 

@@ -6,7 +6,6 @@ using GARRAREX.UI.Panels;
 using Brivator;
 using UnityEngine;
 using System.Collections.Generic;
-using GARRAREX.Inventory;
 using JetBrains.Annotations;
 using GARRAREX.UI.States;
 using System;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AvakinBody;
 using Castle.Core.Internal;
-using Common;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;

@@ -3,7 +3,6 @@ using UnityEngine;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
-using Brivator.Events;
 
 
 /// <summary>

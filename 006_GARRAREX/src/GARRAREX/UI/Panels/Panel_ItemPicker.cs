@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using GARRAREX.UI.Animations;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils.Extensions;
 using Valmetix;

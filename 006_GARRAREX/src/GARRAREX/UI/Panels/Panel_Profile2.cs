@@ -1,7 +1,6 @@
 using Cinemachine;
 using DG.Tweening;
 using GARRAREX.Client.Entities;
-using GARRAREX.UI.Animations;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Data;
 using GARRAREX.UI.Elements;

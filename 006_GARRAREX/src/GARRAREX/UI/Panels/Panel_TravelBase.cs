@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Assets.Scripts.UI.Data;
 using Brivator.Photo;
-using GARRAREX.Common;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Travel;
 using GARRAREX.Utils.Extensions;

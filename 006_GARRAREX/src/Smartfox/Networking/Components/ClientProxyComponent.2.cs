@@ -6,19 +6,12 @@ using Norravik.Smartfox.Networking.Components;
 using Cysharp.Text;
 using Brivator;
 using GARRAREX;
-using GARRAREX.GameCameras;
 using GARRAREX.Graphics;
 using static GARRAREX.Services;
-using GARRAREX.SingleplayerStates;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.Components.Decorators;
 using GARRAREX.UI.Panels;
-using GARRAREX.UI.Panels.CashShop;
-using GARRAREX.UnityUI;
-using GARRAREX.UnityUI.Touchpads;
 using GARRAREX.Utils.Extensions;
 using Pathfinding;
-using UI.Timers;
 using UnityEngine;
 
 namespace Smartfox.Networking.Components{

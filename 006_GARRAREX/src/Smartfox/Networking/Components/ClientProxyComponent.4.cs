@@ -10,7 +10,6 @@ using UnityEngine.Assertions;
 using Norravik;
 using Norravik.Smartfox.Networking;
 using Norravik.Smartfox.Networking.Components;
-using Norravik.UI.Windows;
 using Smartfox.Networking;
 using Brivator;
 using Brivator.AreaSettings;
@@ -18,14 +17,9 @@ using Newtonsoft.Json;
 using GARRAREX.Async;
 using static GARRAREX.Main;
 using static GARRAREX.Services;
-using GARRAREX.UI.FE;
-using GARRAREX.UI.Gameplay;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.UI.SelfieModePanels;
-using GARRAREX.CMS;
-using GARRAREX.Settings.Configs;
 
 namespace Smartfox.Networking.Components
 {

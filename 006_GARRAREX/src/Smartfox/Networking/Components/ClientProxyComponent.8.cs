@@ -11,7 +11,6 @@ using Cysharp.Text;
 using Inventory.Interfaces;
 using GARRAREX;
 using GARRAREX.Fashion;
-using GARRAREX.Inventory;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;

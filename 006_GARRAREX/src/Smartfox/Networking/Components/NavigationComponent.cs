@@ -5,10 +5,8 @@ using Norravik.Smartfox.Networking;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
-using GARRAREX.Entities;
 using GARRAREX.Utils.Extensions;
 using Pathfinding;
-using Smartfox.Components;
 using UnityEngine;
 
 namespace Smartfox.Networking.Components

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 using Norravik;
 using Norravik.Smartfox.Networking;
 using Norravik.Smartfox.Networking.Components;
-using Norravik.Smartfox.Networking.Vehicles;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using NWF.CloudServices;
 using Smartfox.Networking.Components.UI;
 using UnityEngine;
 

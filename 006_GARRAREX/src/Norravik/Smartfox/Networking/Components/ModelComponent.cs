@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Norravik.Actions;
 using Effects;
-using Norravik.NetActors;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
@@ -11,7 +9,6 @@ using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Containers;
 using GARRAREX.GamesFramework;
-using GARRAREX.NodeManagement.Nodes;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using AvakinGARRAREXWrapper.Utils.Extensions;
 using Cinemachine;
 using CameraSystem2;
 using Cysharp.Text;
@@ -8,9 +7,7 @@ using Cysharp.Threading.Tasks;
 using Inventory.Interfaces;
 using GARRAREX;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Utils.Strings;
 using Brivator;
-using Packets.Protobuf;
 using States.ItemPicker;
 using UnityEngine;
 

@@ -4,20 +4,15 @@ using Cysharp.Threading.Tasks;
 using Cysharp.Threading.Tasks.Linq;
 using Cysharp.Text;
 using GARRAREX;
-using GARRAREX.BuddyList;
 using GARRAREX.DailyBonus;
 using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using GARRAREX.WebService.WebRequests;
-using GARRAREX.WebService.WebRequests.Sign;
-using GARRAREX.WebService.WebRequests.SignLegacy;
 using Brivator;
 using States;
 using UI.Overhaul.Panel.CountdownTimer;
-using UI.Overhaul.Panel.QuickTimeEvents;
 using UnityEngine;
 
 // ReSharper disable once CheckNamespace
