@@ -73,6 +73,33 @@ public class LifeChatSystem
 			PrivateMessageSubmit?.Invoke(lMessage, lUserName);
 	}
 
+	/// <summary>Sends the line to the conversation the player is in: the private one when there is a partner, else the room.</summary>
+	public void SubmitMessage(string lMessage)
+	{
+		if (m_PrivateUser != null)
+			SubmitPrivateMessage(lMessage, m_PrivateUser.userName);
+		else
+			SubmitPublicMessage(lMessage);
+	}
+
+	/// <summary>False while a lock keeps the chat closed (ControlLockManager's chat lock).</summary>
+	public bool UIActive { get; private set; } = true;
+
+	/// <summary>Closes the chat and keeps it closed until ActivateUI.</summary>
+	public void DeactivateUI()
+	{
+		UIActive = false;
+		if (UI != null)
+			UI.gameObject.SetActive(false);
+	}
+
+	public void ActivateUI()
+	{
+		UIActive = true;
+		if (UI != null)
+			UI.gameObject.SetActive(true);
+	}
+
 	public void SetPrivateUser(string lUserID)
 	{
 		PrivateUserID = lUserID;

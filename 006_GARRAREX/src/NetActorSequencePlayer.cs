@@ -17,7 +17,6 @@ using System.Linq;
 using UnityEngine;
 using AssetBundle = UnityEngine.AssetBundle;
 using AssetBundleRequest = GARRAREX.GolemService.AssetBundleRequest;
-using WebResponse = GARRAREX.Http.WebResponse;
 using GFModelLoader = GARRAREX.GamesFramework.GFModelLoader;
 
 /// <summary>

@@ -54,6 +54,9 @@ public class State_InteractionSelection : GameState
         public string CurrencyBottom = "gems";
     }
 
+    /// <summary>The item the player chose, kept for the net actor that asked.</summary>
+    public InteractionDocument SelectedItem { get; set; }
+
     private struct FlagDef
     {
         public string IconUrl;

@@ -18,6 +18,14 @@ namespace GARRAREX.Utils.Extensions
             return lObject.GetOrAddComponent<T>();
         }
 
+        /// <summary>A copy of lPrefab as a child of lParent (kept at its local placement), named lName.</summary>
+        public static GameObject InstantiateAsChild(this GameObject lParent, GameObject lPrefab, string lName)
+        {
+            GameObject lChild = Object.Instantiate(lPrefab, lParent.transform, false);
+            lChild.name = lName;
+            return lChild;
+        }
+
         /// <summary>
         /// The child at lPath ("A/B") below lParent, or null.
         /// </summary>
