@@ -232,6 +232,7 @@ namespace Norravik.Smartfox.Networking
 					return null;
 				}
 				var added = LoadComponent(componentId);
+				added.DataVersion = version;
 				return added.IsInitialized ? null : added.RunInitialize(action.m_Params, Context);
 			}
 

@@ -30,6 +30,9 @@ namespace Norravik.Smartfox.Networking.Components
 
 		public bool IsInitialized { get; private set; }
 
+		/// <summary>The version of the component's data the server sent with "add" ("v"; 1 when it names none).</summary>
+		public int DataVersion { get; internal set; } = 1;
+
 		protected virtual IEnumerator Initialize(Dictionary<string, object> lJsonData, ExecutionContext context)
 		{
 			yield break;
