@@ -4,6 +4,7 @@ using System.Linq;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.Async;
+using GARRAREX.Containers;
 using Inventory;
 using Inventory.Interfaces;
 using UnityEngine;
@@ -541,6 +542,15 @@ namespace Brivator
 			return state;
 		}
 
+		/// <summary>Playing while the current action's clip runs.</summary>
+		public eAnimationPlayerState GetActionAnimationState()
+		{
+			Animation animation = GetAnimation;
+			return animation != null && !string.IsNullOrEmpty(m_ActionAnimationPath) && animation.IsPlaying(m_ActionAnimationPath)
+				? eAnimationPlayerState.Playing
+				: eAnimationPlayerState.Stopped;
+		}
+
 		public void StopActionAnimation()
 		{
 			Animation animation = GetAnimation;
@@ -629,10 +639,17 @@ namespace Brivator
 			m_InteractableItemActionPlaying = playing;
 		}
 
-		public void SetEnableExpressions(bool enabled)
+		/// <summary>Turns the face's expressions on or off; resetExpression also puts the mood back to none.</summary>
+		public void SetEnableExpressions(bool enabled, bool resetExpression = false)
 		{
 			m_ExpressionsEnabled = enabled;
+			if (resetExpression)
+			{
+				m_Mood = eMood.None;
+			}
 		}
+
+		public eMood Mood => m_Mood;
 
 		public void ChangeMood(eMood mood)
 		{
@@ -653,15 +670,18 @@ namespace Brivator
 			return result;
 		}
 
-		/// <summary>Switches the standing behaviour (idle, walk, ...); snapIntoPlace skips the blend.</summary>
-		public void ChangeBehaviour(string behaviour, bool snapIntoPlace = false)
+		/// <summary>
+		/// Switches the standing behaviour (idle, walk, ...); snapIntoPlace skips the blend. A
+		/// blendTime of zero or more is this change's blend time, whatever snapIntoPlace says.
+		/// </summary>
+		public void ChangeBehaviour(string behaviour, bool snapIntoPlace = false, float blendTime = -1f)
 		{
 			m_Behaviour = behaviour;
 			string clipName = string.IsNullOrEmpty(m_BehaviourBundle) ? behaviour : m_BehaviourBundle + "/" + behaviour;
 			Animation animation = GetAnimation;
 			if (animation != null && animation[clipName] != null)
 			{
-				animation.CrossFade(clipName, snapIntoPlace ? 0f : m_BehaviourBlendTime);
+				animation.CrossFade(clipName, blendTime >= 0f ? blendTime : snapIntoPlace ? 0f : m_BehaviourBlendTime);
 			}
 		}
 

@@ -7,7 +7,6 @@ using Brivator;
 using UnityEngine;
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using GARRAREX.UI.States;
 using System;
 using States.ItemPicker;
 using GARRAREX.Utils;

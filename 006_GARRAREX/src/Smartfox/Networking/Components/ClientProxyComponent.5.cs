@@ -19,7 +19,6 @@ using GARRAREX.Network;
 using static GARRAREX.Services;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
-using GARRAREX.UI.Tutorial;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Collections.Generic;
 using GARRAREX.Utils.Extensions;
