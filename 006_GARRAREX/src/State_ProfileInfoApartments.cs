@@ -2,6 +2,7 @@ using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Metrics;
 using static GARRAREX.StateMachine;
+using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;

@@ -196,7 +196,36 @@ namespace Brivator
 			}
 		}
 
+		/// <summary>
+		/// The look another person wears, as his profile gives it: the avatar ("root") and its
+		/// outfit ("outfit"). The player's own is his CurrentConfig.
+		/// </summary>
+		public class AvakinsData : ProfileWidget
+		{
+			public override string WidgetName => "avakins";
+
+			/// <summary>Null until the part was read with both halves.</summary>
+			public ConfigHolder CurrentConfig { get; private set; }
+
+			public override void Load(Dictionary<string, object> data)
+			{
+				if (data.GetValidEntry("root", out Dictionary<string, object> rootData) && data.GetValidEntry("outfit", out Dictionary<string, object> outfitData))
+				{
+					var root = new RootConfig();
+					root.Deserialise(rootData);
+					var outfit = new OutfitConfig();
+					outfit.Deserialise(outfitData);
+					CurrentConfig = new ConfigHolder(root, outfit);
+				}
+				Loaded = true;
+			}
+		}
+
 		public ProfileData Profile { get; } = new ProfileData();
+		public AvakinsData Avakins { get; } = new AvakinsData();
+
+		/// <summary>The country the person's profile names (Profile.Location).</summary>
+		public string Location => Profile.Location;
 		public DetailsData Details { get; } = new DetailsData();
 		public CollectionData Collection { get; } = new CollectionData();
 		public ExpWidget Exp { get; } = new ExpWidget();
