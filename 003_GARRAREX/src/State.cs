@@ -25,7 +25,8 @@ namespace GARRAREX
             Entering = None,
             // Phases of a request the user started; no state here enters them.
             Request = Paused + 1,
-            Wait
+            Wait,
+            Running = Active
         }
 
         string m_Id;

@@ -10,10 +10,7 @@ using TMPro;
 using GARRAREX;
 using GARRAREX.Utils;
 using Cysharp.Text;
-using GARRAREX.Files;
 
-using Item = GARRAREX.Items.ItemData;
-using Items = GARRAREX.Items;
 
 /// <summary>
 /// It declares no members and adds only a separate Panel type.
