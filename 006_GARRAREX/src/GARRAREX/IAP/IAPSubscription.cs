@@ -312,6 +312,24 @@ namespace GARRAREX.IAP
         /// </summary>
         public override bool IsValid => ItemProduct != null && Tier != eSubscriptionTier.Invalid;
 
+        /// <summary>
+        /// One pack of the subscription products answer: its tier level, its "data" block of
+        /// display data (name, images, button colours, the card's detail rows) and its grants.
+        /// No card image or detail colour is remapped, so the pack's own values are used.
+        /// </summary>
+        public SubscriptionOffer(Dictionary<string, object> data) : base(data)
+        {
+            Tag = SubscriptionTag;
+            m_ImageCardURLMap = new Dictionary<string, string>();
+            m_DetailColorMap = new Dictionary<Brivator.eSubscriptionTier, string>();
+
+            if (data.GetValidEntry("provider_pack_tier_level", out int tier)) { Tier = (Brivator.eSubscriptionTier) tier; }
+            TierName = Tier.ToString();
+
+            if (data.GetValidEntry("data", out Dictionary<string, object> displayData)) { ProcessDisplayData(displayData); }
+            ProcessGrants(data);
+        }
+
         public void SteamOverrideSignature(IAPOffer offer)
         {
             if (offer == null) { return; }
