@@ -183,6 +183,14 @@ namespace GARRAREX.Utils.Extensions
             return lData;
         }
 
+        /// <summary>
+        /// Whether the text is a JSON object (a message's payload rather than plain text).
+        /// </summary>
+        public static bool JSONCheck(this string lText)
+        {
+            return !string.IsNullOrWhiteSpace(lText) && lText.TrimStart().StartsWith("{", StringComparison.Ordinal) && lText.GetJsonData() != null;
+        }
+
         public static string GetJsonString(this IDictionary<string, object> lDictionary)
         {
             return JsonWriter.Serialize(lDictionary);

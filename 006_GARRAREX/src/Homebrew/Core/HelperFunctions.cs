@@ -164,7 +164,7 @@ namespace Homebrew.Core
         /// {"a": "1", "b": "2"}, with the values kept as strings. Parts without exactly one '=' are
         /// skipped, and a repeated key throws from Add. Any other type gives an empty dictionary.
         /// </summary>
-        public static Dictionary<string, object> ParseKeyValuePair(object paramObject)
+        public static Dictionary<string, object> ParseKeyValuePair(this object paramObject)
         {
             Dictionary<string, object> parameters = new();
             
