@@ -17,7 +17,16 @@ namespace GARRAREX
             Paused,
             READY = Active,
             Entered = Active,
-            Running = Active
+            // The game's other names for the same phases: running and resumed read Active, and a
+            // state inside its OnEnter still reads None (see Enter).
+            Ready = Active,
+            Running = Active,
+            IS_RUNNING = Active,
+            Resumed = Active,
+            Entering = None,
+            // Phases of a request the user started; no state here enters them.
+            Request = Paused + 1,
+            Wait
         }
 
         string m_Id;

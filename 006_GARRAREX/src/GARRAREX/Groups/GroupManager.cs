@@ -10,14 +10,13 @@ using GARRAREX.Async;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Groups.Chat;
 using GARRAREX.IAP;
-using GARRAREX.ImageDownloadService;
 using GARRAREX.Metrics;
 using GARRAREX.Presence;
-using GARRAREX.RemoteConfiguration.Service;
 using GARRAREX;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;
+using Brivator.Metrics;
 using UnityEngine;
 
 namespace GARRAREX.Groups
