@@ -190,9 +190,12 @@ namespace GARRAREX.UI
 
 		/// <summary>
 		/// The bar shows only while no caller has asked to hide it; each caller asks under its own id.
+		/// Without a value the caller hides it; visible and isVisible are the callers' other names
+		/// for toggle.
 		/// </summary>
-		public void ToggleVisiblity(string id, bool toggle)
+		public void ToggleVisiblity(string id, bool toggle = false, bool? visible = null, bool? isVisible = null)
 		{
+			toggle = visible ?? isVisible ?? toggle;
 			if (toggle)
 			{
 				m_HiddenBy.Remove(id);
