@@ -1,4 +1,3 @@
-using Norravik.Elements;
 using Norravik.Smartfox.Networking;
 using BestHTTP;
 using Cysharp.Text;
@@ -8,10 +7,8 @@ using GARRAREX.Async;
 using GARRAREX.Containers;
 using GARRAREX.GamesFramework;
 using static GARRAREX.GolemService;
-using GARRAREX.Http;
 using static GARRAREX.Services;
 using GARRAREX.Utils.Extensions;
-using GARRAREX.Website;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +16,6 @@ using System.Linq;
 using UnityEngine;
 using AssetBundle = UnityEngine.AssetBundle;
 using AssetBundleRequest = GARRAREX.GolemService.AssetBundleRequest;
-using WebResponse = GARRAREX.Http.WebResponse;
 using GFModelLoader = GARRAREX.GamesFramework.GFModelLoader;
 
 /// <summary>

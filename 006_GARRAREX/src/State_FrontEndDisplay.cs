@@ -9,6 +9,7 @@ using GARRAREX.UI.Panels;
 using GARRAREX.UI.Settings;
 
 using Brivator;
+using Brivator.Metrics;
 using GARRAREX.Fashion;
 using static GARRAREX.StateMachine;
 using GARRAREX.Utils.Extensions;
@@ -304,8 +305,8 @@ public class State_FrontEndDisplay : State
         // button while that button shows.
         TaskManager.FeatureHidden = State_FTUETodoList.ShowFrontendButton;
 
-        DailyBonus.DailyBonusData.OnRefreshAction -= EnableDailyBonus;
-        DailyBonus.DailyBonusData.OnRefreshAction += EnableDailyBonus;
+        GARRAREX.DailyBonus.DailyBonusData.OnRefreshAction -= EnableDailyBonus;
+        GARRAREX.DailyBonus.DailyBonusData.OnRefreshAction += EnableDailyBonus;
         EnableDailyBonus();
 
         GARRAREX.Reward.Wheel.Setup.OnRefreshAction -= EnableRewardSpinner;
@@ -362,7 +363,7 @@ public class State_FrontEndDisplay : State
     private void Cleanup()
     {
         Services.BuildMachineManager.MachineChanged -= OnBuildChanged;
-        DailyBonus.DailyBonusData.OnRefreshAction -= EnableDailyBonus;
+        GARRAREX.DailyBonus.DailyBonusData.OnRefreshAction -= EnableDailyBonus;
         GARRAREX.Reward.Wheel.Setup.OnRefreshAction -= EnableRewardSpinner;
         TaskManager.OnDailyTasksChanged -= EnableDailyTasks;
         FriendsManager.OnOnlineCountChanged -= FrontendController.SpawnUsers;

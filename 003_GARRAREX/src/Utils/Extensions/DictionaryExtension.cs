@@ -71,6 +71,12 @@ namespace GARRAREX.Utils.Extensions
             return lDictionary.GetValidEntry(lKey, out T lValue, lDefault) ? lValue : lDefault;
         }
 
+        /// <summary>As GetTypedValueOrDefault.</summary>
+        public static T GetTypedValue<T>(this IDictionary<string, object> lDictionary, string lKey, T lDefault = default(T))
+        {
+            return lDictionary.GetTypedValueOrDefault(lKey, lDefault);
+        }
+
         public static bool GetValidVector2(this IDictionary<string, object> lDictionary, string lKey, ref Vector2 lValue)
         {
             if (!lDictionary.GetValidEntry(lKey, out Vector2 lRead))
@@ -181,6 +187,14 @@ namespace GARRAREX.Utils.Extensions
         {
             lJson.TryGetJsonData(out Dictionary<string, object> lData);
             return lData;
+        }
+
+        /// <summary>
+        /// Whether the text is a JSON object (a message's payload rather than plain text).
+        /// </summary>
+        public static bool JSONCheck(this string lText)
+        {
+            return !string.IsNullOrWhiteSpace(lText) && lText.TrimStart().StartsWith("{", StringComparison.Ordinal) && lText.GetJsonData() != null;
         }
 
         public static string GetJsonString(this IDictionary<string, object> lDictionary)

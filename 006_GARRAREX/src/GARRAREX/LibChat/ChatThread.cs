@@ -35,6 +35,10 @@ namespace GARRAREX.LibChat
             ThreadCell,
             IsTyping,
             TemporaryMessageUpdate,
+            // The cells' names: the thread's last message, its members and the cell's last-message line.
+            lastMsg = Thread,
+            Members = Roster,
+            LastMesageData = ThreadCell,
         }
         public enum eOpenThread {
             Success,
@@ -42,6 +46,8 @@ namespace GARRAREX.LibChat
             Delete,
             Failed,
             NotValid,
+            // The conversation screen's name for an open that went through.
+            Empty = Success,
         }
         public enum eChatUpdate {
             Full,
@@ -1185,10 +1191,10 @@ namespace GARRAREX.LibChat
             }
             LogService.Log("Chat", "Deleting Message");
             var result = await Thread.DeleteMessage((ulong)data.Tsn);
-            // Only EmSouqaError is shown to the user; any other error ends silently here.
+            // Only Error.Error is shown to the user; any other error ends silently here.
             if (result.Error != global::Chat.Api.Error.None)
             {
-                if (result.Error == global::Chat.Api.Error.EmSouqaError)
+                if (result.Error == global::Chat.Api.Error.Error)
                 {
                     FriendShared.DisplayPopup(PopupDataFactory.eButtonType.OK,
                         LocalisationKeys.ChatErrorDeleteMsg.Localise());

@@ -115,6 +115,12 @@ namespace GARRAREX.WebService
 			return new WebRequest(endpoint, paramText, requestType, httpMethod);
 		}
 
+		/// <summary>A request whose body is the object written as JSON (its public fields).</summary>
+		public static IWebRequest CreateRequest(string endpoint, object body, eWebRequestType requestType, eHTTPMethod httpMethod = eHTTPMethod.POST)
+		{
+			return new WebRequest(endpoint, global::JsonFx.Json.JsonWriter.Serialize(body), requestType, httpMethod);
+		}
+
 		/// <summary>Sends a request made by CreateRequest or new WebRequest, once; hands it back.</summary>
 		public static IWebRequest SubmitRequest(IWebRequest request, eRequestChannel channel = eRequestChannel.Default)
 		{
@@ -395,6 +401,11 @@ namespace GARRAREX.WebService
 			public string Signature { get; set; }
 			public bool Taken { get; set; }
 			public bool Profane { get; set; }
+			/// <summary>
+			/// Time.realtimeSinceStartup after which a suggested name is stale ("expires_in" seconds
+			/// from when it arrived); a name without it does not go stale.
+			/// </summary>
+			public float EpirationTime { get; set; } = float.MaxValue;
 			public string Name => Username;
 
 			public bool Validate()
@@ -415,6 +426,10 @@ namespace GARRAREX.WebService
 				username.Signature = signature;
 				username.Taken = taken;
 				username.Profane = profane;
+				if (data.GetValidEntry("expires_in", out float expiresIn))
+				{
+					username.EpirationTime = UnityEngine.Time.realtimeSinceStartup + expiresIn;
+				}
 				return username;
 			}
 		}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AvakinBody;
 using Castle.Core.Internal;
-using Common;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
@@ -18,7 +17,6 @@ using Brivator;
 using States.ItemPicker;
 using Ugc.Core;
 using Ugc.Marketplace;
-using UI.Overhaul.Utilities;
 using Object = UnityEngine.Object;
 
 namespace States.Marketplace
