@@ -109,7 +109,7 @@ public class State_MarketFeed : GameState
 			
 			// A dirty flag forces a reload even when the feed is already loaded. OnFeedLoaded pops
 			// this spinner.
-			if (Services.FeedManager.Loaded == FeedManager.eLoaded.NOT_LOADED || Services.Main.IsDataDirty("MarketFeed"))
+			if (Services.FeedManager.Loaded == FeedManager.eLoaded.NOT_LOADED || Main.IsDataDirty("MarketFeed"))
 			{
 				UIManager.PushSpinner("RefreshFeed", Localisation.GetText("MarketFeedLoading"), null);
 				Services.FeedManager.LoadConfiguration(Services.Main.UserData, OnFeedLoaded).Forget();

@@ -343,7 +343,7 @@ namespace GARRAREX.LibChat
 		}
 
 		/// <summary>The member for a chat user, made (white, named by his user id) the first time.</summary>
-		public ChatMember GetOrCreateMember(ChatUser user)
+		public ChatMember GetOrCreateMember(global::LibChat.API.ChatUser user)
 		{
 			ChatMember member = GetMember(user.Id);
 			if (member == null)

@@ -1,3 +1,4 @@
+using GARRAREX.UI.Framework.Scroller;
 using Norravik.Utils.EnhancedScrollerExtension;
 using BrunoMikoski.DebugPanel;
 

@@ -12,7 +12,16 @@ namespace GARRAREX.UI.Panels
 		private Color m_UserColour = Color.white;
 		private bool m_Dirty;
 
-		public Color UserColour => m_UserColour;
+		/// <summary>Set from outside (a restored colour), it keeps whether the player picked.</summary>
+		public Color UserColour
+		{
+			get { return m_UserColour; }
+			set
+			{
+				m_UserColour = value;
+				m_Dirty = true;
+			}
+		}
 		public bool Selected { get; private set; }
 
 		public void SetDefaultColour(Color colour)
