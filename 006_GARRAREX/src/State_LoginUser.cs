@@ -4,14 +4,12 @@ using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using FSG.iOSKeychain;
 using GARRAREX;
-using GARRAREX.Constants;
 using GARRAREX.Metrics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;
-using Brivator.Constants;
 using Brivator.Metrics;
 using UnityEngine;
 
