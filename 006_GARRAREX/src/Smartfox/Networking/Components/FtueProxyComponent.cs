@@ -380,7 +380,7 @@ namespace Smartfox.Networking.Components
                 FrontendController.FrontEndAvatar.Avakin.Regenerate().Forget();
             }
 
-            AutoPortraitTaker.TakeAutoPhoto(Services.LifeClient.LiveAvatar);
+            GARRAREX.Services.AutoPortraitTaker.TakeAutoPhoto(Services.LifeClient.LiveAvatar);
             // Clears the override so the live avatar follows the reloaded config again.
             Services.LifeClient.LiveAvatar.OverrideConfig = false;
 

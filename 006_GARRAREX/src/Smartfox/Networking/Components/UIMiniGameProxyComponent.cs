@@ -98,7 +98,7 @@ namespace Smartfox.Networking.Components
             {
                 // Must use the same lock name that was used to hide the drawer, or this override
                 // is not released.
-                UILiveHUD.OverrideLiveDrawerVisibility(true, SidebarLockName);
+                GARRAREX.Services.UILiveHUD.OverrideLiveDrawerVisibility(true, SidebarLockName);
                 m_hasDisabledSideButtons = false;
             }
             if (m_hasDisabledTopButtons)
@@ -278,7 +278,7 @@ namespace Smartfox.Networking.Components
                 {
                     m_hasDisabledSideButtons = true;
                 }
-                UILiveHUD.OverrideLiveDrawerVisibility(enabled, SidebarLockName);
+                GARRAREX.Services.UILiveHUD.OverrideLiveDrawerVisibility(enabled, SidebarLockName);
             }
             yield break;
         }
