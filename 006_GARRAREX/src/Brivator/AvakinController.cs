@@ -645,15 +645,23 @@ namespace Brivator
 			m_ExpressionsEnabled = enabled;
 			if (resetExpression)
 			{
-				m_Mood = eMood.None;
+				ChangeMood(eMood.None);
 			}
 		}
 
 		public eMood Mood => m_Mood;
 
+		/// <summary>Heard with the new mood each time ChangeMood changes it.</summary>
+		public event Action<eMood> OnMoodChanged;
+
 		public void ChangeMood(eMood mood)
 		{
+			bool changed = m_Mood != mood;
 			m_Mood = mood;
+			if (changed)
+			{
+				OnMoodChanged?.Invoke(mood);
+			}
 		}
 
 		/// <summary>Takes the behaviour set (idle, walk, ...) of the animation bundle at path.</summary>

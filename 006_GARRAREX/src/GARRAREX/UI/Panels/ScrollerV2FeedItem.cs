@@ -1,5 +1,6 @@
 using Norravik.Utils.EnhancedScrollerExtension;
 using BrunoMikoski.DebugPanel;
+using GARRAREX.UI.Framework.Scroller;
 
 namespace GARRAREX.UI.Panels
 {
