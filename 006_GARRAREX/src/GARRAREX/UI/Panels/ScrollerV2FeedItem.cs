@@ -1,6 +1,7 @@
 using GARRAREX.UI.Framework.Scroller;
 using Norravik.Utils.EnhancedScrollerExtension;
 using BrunoMikoski.DebugPanel;
+using GARRAREX.UI.Framework.Scroller;
 
 namespace GARRAREX.UI.Panels
 {
