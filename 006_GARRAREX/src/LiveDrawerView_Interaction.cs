@@ -2,6 +2,7 @@ using EnhancedUI.EnhancedScroller;
 using GARRAREX.UI;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Data;
+using GARRAREX.UI.Emoji;
 using GARRAREX.Utils.Extensions;
 using Brivator.UI.Panels;
 using Brivator.UI.Panels.Components;
@@ -133,9 +134,9 @@ public class LiveDrawerView_Interaction : LiveDrawerView
     #endregion Toggle
 
     #region Information
-    public void ToggleInfo( bool state )
+    public void ToggleInfo( bool isActive )
     {
-        m_Information.SetActive( state );
+        m_Information.SetActive( isActive );
     }
 
     public void ShowInfo( ProcessedText text, string buttonText )
@@ -148,9 +149,9 @@ public class LiveDrawerView_Interaction : LiveDrawerView
     #endregion Information
 
     #region Accept
-    public void ToggleAccept( bool state )
+    public void ToggleAccept( bool isActive )
     {
-        m_Accept.SetActive( state );
+        m_Accept.SetActive( isActive );
     }
 
     public void ShowAccept( ProcessedText text, string positive, string negative )
@@ -174,11 +175,11 @@ public class LiveDrawerView_Interaction : LiveDrawerView
     #endregion Add Button
 
     #region Ignore Button
-    public void ToggleIgnore( bool state, string text )
+    public void ToggleIgnore( bool isActive, string text )
     {
         // Turning on replaces the single ignore button with the prompt text and the session and
         // always choices; turning off restores the single button.
-        if( state )
+        if( isActive )
         {
             m_BtnIgnore.SetActive( false );
             m_TxtIgnore.text = text;

@@ -390,7 +390,7 @@ namespace Smartfox.Networking.Components
                     }
                 }
 
-                var chatData = new Chat.ChatData(string.Empty, string.Empty, message, colour, Chat.eChatType.System, "")
+                var chatData = new GARRAREX.Chat.ChatData(string.Empty, string.Empty, message, colour, GARRAREX.Chat.eChatType.System, "")
                 {
                     IsTemporary = isTemporary
                 };

@@ -9,6 +9,7 @@ using GARRAREX.Metrics;
 using static GARRAREX.StateMachine;
 using GARRAREX.UI;
 using GARRAREX.UI.Data;
+using GARRAREX.UI.Emoji;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
