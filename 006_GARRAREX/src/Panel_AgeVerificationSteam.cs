@@ -1,6 +1,5 @@
 using System;
 using Castle.Core.Internal;
-using GARRAREX.Analytics;
 
 using UnityEngine;
 using GARRAREX.UI.Panels;

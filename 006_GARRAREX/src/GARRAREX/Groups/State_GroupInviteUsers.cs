@@ -1,5 +1,4 @@
 using GARRAREX;
-using GARRAREX.Analytics;
 using GARRAREX.Utils.Extensions;
 using static GARRAREX.Groups.State_Groups;
 

@@ -6,7 +6,6 @@ using Brivator;
 using static GARRAREX.Services;
 using System;
 using System.Collections.Generic;
-using Brivator.Analytics;
 using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using static GARRAREX.LocalisationKeys;
