@@ -10,7 +10,6 @@ using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Brivator;
-using Brivator.FRESG;
 using Brivator.Metrics;
 using UnityEngine;
 
