@@ -5,6 +5,7 @@ using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils;
 using GARRAREX.WebService;
+using Brivator.Utils;
 
 // ReSharper disable once CheckNamespace
 public class State_PetkinTab : GameState

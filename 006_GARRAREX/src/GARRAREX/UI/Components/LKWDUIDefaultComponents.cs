@@ -11,7 +11,7 @@ namespace GARRAREX.UI.Components {
         /// </summary>
         /// <param name="inputField">The source component that exists in scene</param>
         /// <param name="textViewportPadding">Whether to apply padding to the text viewport or not</param>
-        public static GameObject CreateLKWDTMPInputField(LKWDTMPInputField inputField, bool textViewportPadding = true) {
+        public static GameObject CreateLKWDTMPInputField(this LKWDTMPInputField inputField, bool textViewportPadding = true) {
             GameObject image = inputField.gameObject;
             GARRAREXImage inputFieldImage = image.AddComponent<GARRAREXImage>();
             inputFieldImage.LoadImage("local://Common/roundcorner_12pt_full");
