@@ -55,9 +55,6 @@ public static class PopupController
 	}
 
 	/// <summary>
-	/// A message in the newer white style; a protected popup survives UIManager.DestroyAll.
-	/// </summary>
-	/// <summary>
 	/// A message popup in the given theme whose button labels are given rather than taken from the
 	/// button type.
 	/// </summary>
@@ -71,6 +68,9 @@ public static class PopupController
 		return Show(data);
 	}
 
+	/// <summary>
+	/// A message in the newer white style; a protected popup survives UIManager.DestroyAll.
+	/// </summary>
 	public static Panel_Popup ShowMessageNew(PopupDataFactory.eButtonType buttonType, string title, string body,
 		Action rightButtonCallback = null, Action leftButtonCallback = null, bool coloredButton = false, bool isProtected = false)
 	{

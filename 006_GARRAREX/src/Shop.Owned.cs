@@ -77,9 +77,6 @@ public partial class Shop
 		return WhenLoaded(() => m_Items.Values.Where(item => item.IsBundle && Matches(item, owned, unowned, includeHidden)).ToList(), null);
 	}
 
-	/// <summary>
-	/// Walks the area items (apartments and other spaces) of the database.
-	/// </summary>
 	/// <summary>The area items (apartments and other spaces) of the game's shop database.</summary>
 	public static IEnumerable<ShopItem> GetAreaShopItemEnumerable()
 	{

@@ -296,6 +296,9 @@ public partial class Shop : MonoBehaviour
 		return WhenLoaded(() => m_Items.Values.Where(item => predicate(item)).ToList(), null);
 	}
 
+	/// <summary>
+	/// Walks the area items (apartments and other spaces) of the database.
+	/// </summary>
 	public IEnumerator<ShopItem> GetAreaShopItemEnumerator()
 	{
 		int areaType = ShopItemIndex.AreaType.Index();
@@ -345,9 +348,6 @@ public partial class Shop : MonoBehaviour
 		m_OnApartmentFurnitureListRefreshedEvent?.Invoke(ApartmentFurnitureList);
 	}
 
-	/// <summary>
-	/// Whether this client supports every feature version the requirements name.
-	/// </summary>
 	/// <summary>How many items of each kind the player owns, as the user profile reports them.</summary>
 	public class OwnedItemCounts
 	{
@@ -366,6 +366,9 @@ public partial class Shop : MonoBehaviour
 		return SupportedFeatureVersions.TryGetValue("BodyMorph", out int version) && version > 0;
 	}
 
+	/// <summary>
+	/// Whether this client supports every feature version the requirements name.
+	/// </summary>
 	public static bool AreFeaturesSupported(FeatureRequirements requirements)
 	{
 		foreach (var feature in requirements.Features)

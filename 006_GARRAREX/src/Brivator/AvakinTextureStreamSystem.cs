@@ -33,14 +33,14 @@ namespace Brivator
             Failed
         }
     
+        /// <summary>
+        /// Every value includes bit 1, and Normal and Detail share the value 1. Through
+        /// CalculateScore, Normal and Detail textures are reduced before Diffuse, and Diffuse
+        /// before Primary.
+        /// </summary>
         [Flags]
         public enum TexturePriority
         {
-            /// <summary>
-            /// Every value includes bit 1, and Normal and Detail share the value 1. Through
-            /// CalculateScore, Normal and Detail textures are reduced before Diffuse, and Diffuse
-            /// before Primary.
-            /// </summary>
             /// <summary>Reduced first (dynamic textures).</summary>
             None     = 0,
             Primary  = 4 | 1,

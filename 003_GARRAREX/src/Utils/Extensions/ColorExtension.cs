@@ -6,10 +6,6 @@ namespace GARRAREX.Utils.Extensions
     public static class ColorExtension
     {
         /// <summary>
-        /// A colour from hex text, with or without '#': RGB, RGBA, RRGGBB or RRGGBBAA. Text that
-        /// is not a colour gives white.
-        /// </summary>
-        /// <summary>
         /// An opaque colour from a packed 0xRRGGBB value (as the chat sends a sender's colour).
         /// </summary>
         public static Color IntToColor(this int lValue)
@@ -17,6 +13,10 @@ namespace GARRAREX.Utils.Extensions
             return new Color32((byte)(lValue >> 16), (byte)(lValue >> 8), (byte)lValue, 255);
         }
 
+        /// <summary>
+        /// A colour from hex text, with or without '#': RGB, RGBA, RRGGBB or RRGGBBAA. Text that
+        /// is not a colour gives white.
+        /// </summary>
         public static Color FromHexString(this string lHex)
         {
             return TryParseHex(lHex, out Color lColor) ? lColor : Color.white;

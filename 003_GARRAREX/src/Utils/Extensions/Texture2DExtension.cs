@@ -13,10 +13,6 @@ namespace GARRAREX.Utils.Extensions
             return texture.height == 0 ? 0f : (float)texture.width / texture.height;
         }
 
-        /// <summary>
-        /// Bytes of a texture of that size and format: block formats round up to whole blocks
-        /// (4x4, or the ASTC block); with lMipChain every level down to 1x1 is added.
-        /// </summary>
         /// <summary>True when both sides are powers of two (what compression and mipmaps want).</summary>
         public static bool IsPowerOfTwo(this Texture2D texture)
         {
@@ -44,6 +40,10 @@ namespace GARRAREX.Utils.Extensions
             texture.Apply(true);
         }
 
+        /// <summary>
+        /// Bytes of a texture of that size and format: block formats round up to whole blocks
+        /// (4x4, or the ASTC block); with lMipChain every level down to 1x1 is added.
+        /// </summary>
         public static int GetSizeInBytes(int lWidth, int lHeight, TextureFormat lFormat, bool lMipChain = false)
         {
             int lTotal = 0;

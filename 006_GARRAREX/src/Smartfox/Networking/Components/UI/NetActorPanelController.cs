@@ -437,10 +437,6 @@ namespace Smartfox.Networking.Components.UI
             return panel;
         }
 
-        /// <summary>
-        /// Push and Pop must build the same key from the same pair. For example, netActorId "npc7"
-        /// and actionId 3 give "npc7_3".
-        /// </summary>
         /// <summary>Pops the task opened for this action, whichever actor opened it.</summary>
         public void RemovePanel(int actionId)
         {
@@ -461,6 +457,10 @@ namespace Smartfox.Networking.Components.UI
             return Services.GameStateManager.GetCurrentState<State>();
         }
 
+        /// <summary>
+        /// Push and Pop must build the same key from the same pair. For example, netActorId "npc7"
+        /// and actionId 3 give "npc7_3".
+        /// </summary>
         private static string CreateTaskRef(int actionId, string netActorId)
         {
             return ZString.Concat(netActorId, "_", actionId);
