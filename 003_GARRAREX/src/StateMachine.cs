@@ -120,12 +120,13 @@ namespace GARRAREX
         /// <summary>
         /// Exits the top state; the new top resumes unless lResume is false. States have no exit
         /// transition here, so every pop is at once and can't be refused: immediate, immediately
-        /// and forceCancel (the callers' ways to ask for that) change nothing.
+        /// and forceCancel (the callers' ways to ask for that) change nothing. pushedData is another
+        /// name callers give lData.
         /// </summary>
-        public void Pop(object lData = null, bool lResume = true, bool immediate = false, bool forceCancel = false, bool immediately = false)
+        public void Pop(object lData = null, bool lResume = true, bool immediate = false, bool forceCancel = false, bool immediately = false, object pushedData = null)
         {
             ++m_ProcessingDepth;
-            try { PopInternal(lData, lResume); }
+            try { PopInternal(lData ?? pushedData, lResume); }
             finally { --m_ProcessingDepth; }
         }
 

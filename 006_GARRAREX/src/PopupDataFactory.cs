@@ -48,19 +48,24 @@ public class PopupDataFactory
     /// <summary>
     /// Labels come from GetButtonTextFromType. For a single-button type such as OK only the right
     /// label is non-empty, so one button is built and its callback also becomes the back-press
-    /// action.
+    /// action. autoDismiss and dismissWithInputOrTimer both set AutoDismiss: the popup closes on a
+    /// press.
     /// </summary>
     public static PopupData GetMessage(eButtonType buttonType, 
-        string title, 
-        string body, 
+        string title = null, 
+        string message = null, 
         Action rightButtonCallback = null,
         Action leftButtonCallback = null,
-        bool coloredButton = false)
+        bool coloredButton = false,
+        bool autoDismiss = true,
+        bool dismissWithInputOrTimer = false)
     {
-        return GetMessage(title, body, 
+        PopupData popupData = GetMessage(title, message, 
             GetButtonTextFromType(buttonType, true), rightButtonCallback, 
             GetButtonTextFromType(buttonType, false), leftButtonCallback,
             coloredButton);
+        popupData.AutoDismiss = autoDismiss || dismissWithInputOrTimer;
+        return popupData;
     }
     
     public static PopupData GetMessage(eButtonType buttonType, 
@@ -76,7 +81,8 @@ public class PopupDataFactory
     /// <summary>
     /// Core text popup at SmallSize. In the plain style, the tick and cross icons are set only for
     /// non-empty labels. In the coloured style, a button is created only when its text is non-null
-    /// and non-empty.
+    /// and non-empty. centerTextReferences is taken for the callers that ask for it: the message
+    /// view lays out its text alone, so it changes nothing here.
     /// </summary>
     public static PopupData GetMessage(string title, 
         string body, 
@@ -84,7 +90,8 @@ public class PopupDataFactory
         Action rightButtonCallback = null,
         string leftButtonText = null,
         Action leftButtonCallback = null,
-        bool coloredButton = false)
+        bool coloredButton = false,
+        bool centerTextReferences = true)
     {
         PopupData popupData = new PopupData();
         popupData.PreferedWidth = PopupData.SmallSize.x;
@@ -161,7 +168,8 @@ public class PopupDataFactory
     }
 
     /// <summary>
-    /// Both keys are localised before delegating to the string overload.
+    /// Both keys are localised before delegating to the string overload; autoDismiss sets
+    /// AutoDismiss.
     /// </summary>
     public static PopupData GetMessage(string title,
         string body,
@@ -169,10 +177,13 @@ public class PopupDataFactory
         Action rightButtonCallback = null, 
         LocalisationKey leftButtonText = default,
         Action leftButtonCallback = null, 
-        bool coloredButton = false)
+        bool coloredButton = false,
+        bool autoDismiss = true)
     {
-        return GetMessage(title, body, rightButtonText.Localise(), rightButtonCallback, 
+        PopupData popupData = GetMessage(title, body, rightButtonText.Localise(), rightButtonCallback, 
             leftButtonText.Localise(), leftButtonCallback, coloredButton);
+        popupData.AutoDismiss = autoDismiss;
+        return popupData;
     }
 
     /// <summary>
@@ -722,7 +733,7 @@ public class PopupDataFactory
         string leftActionKey;
         data.GetValidEntry(bindingAddress, out leftActionKey);
         UnityEngine.Events.UnityAction unityAction =
-            GARRAREX.Experimental.DataConverterStore.Decode(typeof(UnityEngine.Events.UnityAction), leftActionKey, lLocalEventHandler)
+            global::Experimental.DataConverterStore.Decode(typeof(UnityEngine.Events.UnityAction), leftActionKey, lLocalEventHandler)
                 as UnityEngine.Events.UnityAction;
         // Wrapping turns the UnityAction into the System.Action the popup callbacks take.
         // unityAction is only dereferenced when this lambda is invoked, not when it is built.

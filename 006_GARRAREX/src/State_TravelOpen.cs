@@ -55,7 +55,7 @@ public class State_TravelOpen : State_TravelBase
 
   protected override void OnEnter()
   {
-    this.m_Panel = UIManager.Push<Panel_TravelOpen>(show: eShowType.SHOW, letterboxStyle: eLetterboxStyle.NONE, panelSubName: "");
+    this.m_Panel = UIManager.Push<Panel_TravelOpen>(showType: eShowType.SHOW, letterboxStyle: eLetterboxStyle.NONE, panelRef: "");
     this.m_Panel.OnBackPressed = new System.Action(this.OnBackPressed);
     this.m_Panel.OnEnterPressed = new System.Action(this.OnEnterPressed);
     this.m_Panel.OnVerifyAgePressed = new System.Action(this.OnVerifyAgePressed);

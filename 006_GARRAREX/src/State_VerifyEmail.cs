@@ -165,7 +165,7 @@ public class State_VerifyEmail : GameState
         // Don't allow the player to try and change the email if its invalid
         if (Panel.NewEmailSection.Email.IsNotNullOrEmpty() && NewEmailValid)
         {
-            Services.UIManager.PushSpinner(spinnerMessage: "UpdatingEmail");
+            Services.UIManager.PushSpinner(key: "UpdatingEmail");
             Hub.UpdateEmailAddress(Panel.NewEmailSection.Email.Trim(), OnRequestFinishedCallback);
         }
         else if (HasToggledMarketingOptIn)
@@ -175,7 +175,7 @@ public class State_VerifyEmail : GameState
             if (await UpdateMarketingPreferences(marketingPreference: Panel.ToggleSwitchSection.ToggleEnabled))
             {
                 TriggerMetric("change");
-                Services.UIManager.ShowFeedback(feedbackMessage: Localisation.GetText("Feedback_MarketingOptInChanged"));
+                Services.UIManager.ShowFeedback(text: Localisation.GetText("Feedback_MarketingOptInChanged"));
             }
             DismissPopup();
         }
@@ -191,7 +191,7 @@ public class State_VerifyEmail : GameState
     private async void OnRequestFinishedCallback(bool success, IWebRequest request)
     {
         // remove the loading spinner
-        Services.UIManager.PopSpinner(spinnerMessage: "UpdatingEmail");
+        Services.UIManager.PopSpinner(key: "UpdatingEmail");
 
         if (success)
         {

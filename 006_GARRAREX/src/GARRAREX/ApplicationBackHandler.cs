@@ -19,6 +19,7 @@ namespace GARRAREX
 			public GameObject Owner;
 			public OnBackPressedDelegate OnBack;
 			public bool EnableBack;
+			public bool DismissPopUps;
 			public int Sequence;
 		}
 
@@ -34,9 +35,10 @@ namespace GARRAREX
 
 		/// <summary>
 		/// Registers onBack for owner, replacing an earlier registration of the same object.
-		/// enableBack is kept with the registration.
+		/// enableBack and dismissPopUps are kept with the registration; a press goes to the top-most
+		/// registration either way (a popup registers itself, so it is closed first).
 		/// </summary>
-		public void RegisterBackDelegate(GameObject owner, OnBackPressedDelegate onBack, bool enableBack = false)
+		public void RegisterBackDelegate(GameObject owner, OnBackPressedDelegate onBack, bool enableBack = false, bool dismissPopUps = true)
 		{
 			if (owner == null || onBack == null)
 			{
@@ -44,20 +46,20 @@ namespace GARRAREX
 			}
 
 			m_Registrations.RemoveAll(r => r.Owner == owner);
-			m_Registrations.Add(new Registration { Owner = owner, OnBack = onBack, EnableBack = enableBack, Sequence = ++m_Sequence });
+			m_Registrations.Add(new Registration { Owner = owner, OnBack = onBack, EnableBack = enableBack, DismissPopUps = dismissPopUps, Sequence = ++m_Sequence });
 		}
 
 		/// <summary>
 		/// Registers a handler that takes the registration's enableBack with each press.
 		/// </summary>
-		public void RegisterBackDelegate(GameObject owner, Action<bool> onBack, bool enableBack = false)
+		public void RegisterBackDelegate(GameObject owner, Action<bool> onBack, bool enableBack = false, bool dismissPopUps = true)
 		{
 			if (onBack == null)
 			{
 				return;
 			}
 
-			RegisterBackDelegate(owner, () => onBack(enableBack), enableBack);
+			RegisterBackDelegate(owner, () => onBack(enableBack), enableBack, dismissPopUps);
 		}
 
 		/// <summary>

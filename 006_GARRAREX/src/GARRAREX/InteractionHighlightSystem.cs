@@ -12,6 +12,12 @@ namespace GARRAREX
 		private readonly List<GameObject> m_Highlighted = new List<GameObject>();
 		private float m_Thickness = 0.01f;
 		private Camera m_TargetCamera;
+		/// <summary>
+		/// When a timed highlight goes; below 0 while the highlight stays.
+		/// </summary>
+		private float m_ClearAt = -1f;
+
+		private const float k_TimedHighlightSeconds = 3f;
 
 		public float Thickness => m_Thickness;
 		public Camera TargetCamera => m_TargetCamera;
@@ -33,6 +39,7 @@ namespace GARRAREX
 		/// </summary>
 		public void Apply(GameObject target, bool clear, bool includeChildren)
 		{
+			m_ClearAt = -1f;
 			if (clear)
 			{
 				Clear();
@@ -57,9 +64,28 @@ namespace GARRAREX
 			}
 		}
 
+		/// <summary>
+		/// Highlights target alone; unless indefinitely, the highlight goes after
+		/// k_TimedHighlightSeconds.
+		/// </summary>
+		public void Apply(GameObject target, bool indefinitely)
+		{
+			Apply(target, true, false);
+			m_ClearAt = indefinitely ? -1f : Time.time + k_TimedHighlightSeconds;
+		}
+
 		public void Clear()
 		{
+			m_ClearAt = -1f;
 			m_Highlighted.Clear();
+		}
+
+		private void Update()
+		{
+			if (m_ClearAt >= 0f && Time.time >= m_ClearAt)
+			{
+				Clear();
+			}
 		}
 	}
 }

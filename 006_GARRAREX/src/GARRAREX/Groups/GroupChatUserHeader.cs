@@ -143,7 +143,7 @@ namespace GARRAREX.Groups
             {
                 if (Data.Person.ProcessedNickname != null)
                 {
-                    m_TxtUserName.SetProcessedText(Data.Person.ProcessedNickname,originalText:Data.Person.Nickname);
+                    m_TxtUserName.SetProcessedText(Data.Person.ProcessedNickname,unprocessedText:Data.Person.Nickname);
                 }
                 else
                 {

@@ -134,7 +134,7 @@ namespace GARRAREX.Groups
             // touchable nickname. Otherwise the raw name is shown as it is.
             if (processedName != null)
             {
-                m_TxtName.SetProcessedText(processedName, touchableNicknames: username);
+                m_TxtName.SetProcessedText(processedName, unprocessedText: username);
                 return;
             }
             

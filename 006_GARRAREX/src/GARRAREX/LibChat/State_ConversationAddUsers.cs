@@ -422,7 +422,7 @@ namespace GARRAREX.LibChat
                         new PopupBottomData_ColoredButton.ColoredButtonData(LocalisationKeys.Continue.Localise(), PopupBottomData_ColoredButton.ColoredButtonData.eColorPreset.Confirm, () => {
                             OnUpdateAction.AttemptInvoke();
                             m_OwningManager.PopExact<State_ConversationAddUsers>();
-                        }, autoClose: true, closeOverCurrentPopup: false, 0f)
+                        }, startupDelay: 0f)
                     }
                 }
             });

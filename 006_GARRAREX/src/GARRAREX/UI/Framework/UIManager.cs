@@ -1925,23 +1925,27 @@ namespace GARRAREX.UI.Framework
         }
 
         /// <summary>
-        /// Removes the Panel instance or pops the Panel from the stack.
+        /// Removes the Panel instance or pops the Panel from the stack. popInstantly and immediate
+        /// pop without the closing animation; forceCancel changes nothing, as a panel can't refuse
+        /// to close.
         /// </summary>
-        public void Pop<T>(bool showAnimation = true) where T : Panel
+        public void Pop<T>(bool showAnimation = true, bool popInstantly = false, bool immediate = false, bool forceCancel = false) where T : Panel
         {
             // Pops the newest instance of exactly T.
             Panel panel = Get<T>();
             if (panel != null)
             {
                 LogService.Log(ZString.Format("Popping Panel of type : {0}", typeof(T).Name));
-                Pop(panel, showAnimation);
+                Pop(panel, showAnimation && !popInstantly && !immediate);
             }
         }
 
-        public void Pop(Panel panel, bool showAnimation = true)
+        public void Pop(Panel panel, bool showAnimation = true, bool immediate = false, bool forceCancel = false)
         {
             if (panel == null)
                 return;
+
+            showAnimation = showAnimation && !immediate;
 
             LogService.Log(ZString.Format("Popping Panel : {0}", panel.name));
             
@@ -2398,7 +2402,7 @@ namespace GARRAREX.UI.Framework
                                 Vector2 offset,
                                 float fadeInDuration,
                                 float fadeOutDuration,
-                                float moveDuration)
+                                float moveDuration = 2.5f)
         {
             if (string.IsNullOrEmpty(text))
                 return;

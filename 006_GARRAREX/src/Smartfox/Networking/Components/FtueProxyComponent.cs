@@ -338,7 +338,7 @@ namespace Smartfox.Networking.Components
 
             if (showLoading)
             {
-                loadingScreen = Panel_LoadingScreen.GetOrPush(loadingType: LoadProgress.LoadingType.new_user_refresh);
+                loadingScreen = Panel_LoadingScreen.GetOrPush(type: LoadProgress.LoadingType.new_user_refresh);
                 loadingScreen.UpdatePercent(0);
             }
 

@@ -29,7 +29,7 @@ namespace Smartfox.Networking.Components.UI
 		/// </summary>
 		private static void ClosePanel(Panel panel)
 		{			
-			UIManager.Pop(item: panel, instant: true);
+			UIManager.Pop(panel, showAnimation: false);
 		}
 
 		/// <summary>
@@ -110,7 +110,7 @@ namespace Smartfox.Networking.Components.UI
 						onPanelAddedCallback?.Invoke( actionID, panel_OnDemand );
 					}
 				},
-				showType: eShowType.HIDE
+				ePanelShowType: eShowType.HIDE
 			);
 		}
 
@@ -201,7 +201,7 @@ namespace Smartfox.Networking.Components.UI
 						onPanelAddedCallback.Invoke( actionID, panelAwardItem );
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 
@@ -287,7 +287,7 @@ namespace Smartfox.Networking.Components.UI
 						onPanelAddedCallback.Invoke( actionID, panelEquipBadge );
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 
@@ -404,7 +404,7 @@ namespace Smartfox.Networking.Components.UI
 						}
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 
@@ -440,7 +440,7 @@ namespace Smartfox.Networking.Components.UI
 							onPanelAddedCallback?.Invoke( actionID, panelClaim );
 						}
 					},
-					showType: eShowType.SHOW
+					ePanelShowType: eShowType.SHOW
 				);
 			}
 			else
@@ -502,7 +502,7 @@ namespace Smartfox.Networking.Components.UI
 						onPanelAddedCallback?.Invoke( actionID, panelRequirements );
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 		
@@ -611,7 +611,7 @@ namespace Smartfox.Networking.Components.UI
 						} );
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 
@@ -681,7 +681,7 @@ namespace Smartfox.Networking.Components.UI
 					    onPanelAddedCallback?.Invoke( actionID, panel_OnDemand );
 				    }
 			    },
-			    showType: eShowType.SHOW
+			    ePanelShowType: eShowType.SHOW
 			);
 		}
 
@@ -1166,7 +1166,7 @@ namespace Smartfox.Networking.Components.UI
 						onPanelAddedCallback?.Invoke( actionID, qteSliderPanel );
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 
@@ -1230,7 +1230,7 @@ namespace Smartfox.Networking.Components.UI
 						onPanelAddedCallback?.Invoke(actionID, countdownTimerPanel);
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 
