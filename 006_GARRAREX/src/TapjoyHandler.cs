@@ -7,7 +7,6 @@ using GARRAREX;
 using GARRAREX.Metrics;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using GARRAREX.WebService.Data.Models.Route.AD;
 using States.Login;
 using TapjoyUnity;
 using Unity.Usercentrics;

@@ -49,6 +49,9 @@ namespace Adverts
       PLACEMENT_NOT_AVAILABLE
     }
 
+    /// <summary>Told every state an advert of any kind reaches (the custom adverts pass theirs on here).</summary>
+    public static Action<eAdState> GlobalAdvertStateEventHandler = delegate { };
+
     public eAdType Type;
     public string PlacementID;
     [SerializeField] private eAdState m_State = eAdState.UNLOADED;

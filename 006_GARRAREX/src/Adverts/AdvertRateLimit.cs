@@ -6,7 +6,6 @@ using GARRAREX.Models.Playground.Templates.AdTokens;
 using GARRAREX.Playground;
 using GARRAREX.Playground.Microservice;
 using static GARRAREX.Services;
-using GARRAREX.Utils.TimerUtils;
 using GARRAREX.WebService;
 using NSubsystem;
 using UnityEngine;

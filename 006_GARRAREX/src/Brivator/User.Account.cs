@@ -51,8 +51,8 @@ namespace Brivator
 		public List<string> FavouriteFriends { get; set; } = new List<string>();
 		public int FriendCount => FriendsManager.FriendsCount;
 
-		/// <summary>Unix seconds of the account's creation.</summary>
-		public long RegisteredDT => CreatedDT;
+		/// <summary>When the account was made (UTC); null while it is not known.</summary>
+		public DateTime? RegisteredDT => CreatedDT > 0 ? DateTimeOffset.FromUnixTimeSeconds(CreatedDT).UtcDateTime : (DateTime?)null;
 		/// <summary>Unix seconds of the previous visit, before this session's login.</summary>
 		public long LastAccessedDT { get; private set; }
 		public float SupportIndex { get; private set; }

@@ -91,6 +91,7 @@ namespace GARRAREX
       public static ServiceReference<Configuration> Configuration;
       public static ServiceReference<ConsentHandler> ConsentHandler;
       public static ServiceReference<ContextInteractionManager> ContextInteractionManager;
+      public static ServiceReference<DataStore> DataStore;
       public static ServiceReference<DebugInformation> DebugInformation;
       public static ServiceReference<DeepLinking.Service> DeepLinkingService;
       public static ServiceReference<DefaultAvakinData> DefaultAvakinData;
@@ -159,6 +160,7 @@ namespace GARRAREX
       /// what the interface declares.
       /// </summary>
       public static ServiceReference<GARRAREX.Data.Resources.IResourceManager> ResourceManager;
+      public static ServiceReference<GARRAREX.WebService.RestClient> RestClient;
       public static ServiceReference<RewardNodeManager> RewardNodeManager;
       public static ServiceReference<GARRAREX.Reward.Wheel.RewardWheelManager> RewardWheelManager;
       public static ServiceReference<SFXManager> SFXManager;
@@ -259,6 +261,7 @@ namespace GARRAREX
     public static Configuration Configuration => Ref.Configuration.Reference;
     public static ConsentHandler ConsentHandler => Ref.ConsentHandler.Reference;
     public static ContextInteractionManager ContextInteractionManager => Ref.ContextInteractionManager.Reference;
+    public static DataStore DataStore => Ref.DataStore.Reference;
     public static DebugInformation DebugInformation => Ref.DebugInformation.Reference;
     public static DeepLinking.Service DeepLinkingService => Ref.DeepLinkingService.Reference;
     public static DefaultAvakinData DefaultAvakinData => Ref.DefaultAvakinData.Reference;
@@ -332,6 +335,7 @@ namespace GARRAREX
     /// Ref.ResourceManager.
     /// </summary>
     public static GARRAREX.Data.Resources.IResourceManager ResourceManager => Ref.ResourceManager.Reference;
+    public static GARRAREX.WebService.RestClient RestClient => Ref.RestClient.Reference;
     public static RewardNodeManager RewardNodeManager => Ref.RewardNodeManager.Reference;
     public static GARRAREX.Reward.Wheel.RewardWheelManager RewardWheelManager => Ref.RewardWheelManager.Reference;
     public static SFXManager SFXManager => Ref.SFXManager.Reference;

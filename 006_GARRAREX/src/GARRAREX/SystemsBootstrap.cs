@@ -280,6 +280,8 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(m_sceneAdvertisementService);
 			ServiceLocator.Instance.RegisterInstance(new AppleAccess());
 			ServiceLocator.Instance.RegisterInstance(new Adverts.AdvertRateLimit());
+			ServiceLocator.Instance.RegisterInstance(new DataStore());
+			ServiceLocator.Instance.RegisterInstance(new GARRAREX.WebService.RestClient());
 			ServiceLocator.Instance.RegisterInstance(new GARRAREX.GamesFramework.GFModelLoader());
 			ServiceLocator.Instance.RegisterInstance(new GolemService());
 			ServiceLocator.Instance.RegisterInstance(new GARRAREX.Graphics.ShaderLibrary());
@@ -383,6 +385,8 @@ namespace GARRAREX
 			ServiceLocator.Instance.UnregisterInstance(m_sceneAdvertisementService);
 			ServiceLocator.Instance.UnregisterInstance<AppleAccess>();
 			ServiceLocator.Instance.UnregisterInstance<Adverts.AdvertRateLimit>();
+			ServiceLocator.Instance.UnregisterInstance<DataStore>();
+			ServiceLocator.Instance.UnregisterInstance<GARRAREX.WebService.RestClient>();
 			ServiceLocator.Instance.UnregisterInstance<Configuration>();
 			ServiceLocator.Instance.UnregisterInstance<GARRAREX.GamesFramework.GFModelLoader>();
 			ServiceLocator.Instance.UnregisterInstance<GolemService>();

@@ -10,15 +10,11 @@ using GARRAREX.Metrics;
 using GARRAREX.UI.CustomAdvert;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using MobileAdvertsUnity;
 using Cysharp.Threading.Tasks;
 using static ShopItem.Types;
 using UnityEngine;
 using GARRAREX.IAP;
 using Adverts;
-using GARRAREX.UI.TopBars;
-using GARRAREX.UI.Animation.Commands;
-using GARRAREX.UI.Animation;
 
 namespace States
 {

@@ -127,7 +127,7 @@ namespace Valmetix
             LifeChatSystem chat = Services.LifeClient?.ChatSystem;
             if (chat == null || !chat.HasUI) return null;
             if (!string.IsNullOrEmpty(chat.PrivateUserID)) return "user_" + chat.PrivateUserID;
-            return chat.UI.currentConversation == LifeChatController.ChatState.World_Chat ? "" : null;
+            return chat.UI.currentConversation == LifeChatSystem.eConversation.PUBLIC ? "" : null;
         }
 
         /// <summary>A sprite by its atlas path, cached.</summary>

@@ -39,6 +39,29 @@ public class MaxSdkBase
         public string CreativeIdentifier { get; internal set; } = string.Empty;
         public double Revenue { get; internal set; }
 
+        internal AdInfo()
+        {
+        }
+
+        /// <summary>Read from the SDK's dictionary: adUnitId, adFormat, networkName, networkPlacement, placement, creativeId, revenue.</summary>
+        public AdInfo(IDictionary<string, object> adInfoDictionary)
+        {
+            AdUnitIdentifier = Text(adInfoDictionary, "adUnitId");
+            AdFormat = Text(adInfoDictionary, "adFormat");
+            NetworkName = Text(adInfoDictionary, "networkName");
+            NetworkPlacement = Text(adInfoDictionary, "networkPlacement");
+            Placement = Text(adInfoDictionary, "placement");
+            CreativeIdentifier = Text(adInfoDictionary, "creativeId");
+            Revenue = double.TryParse(Text(adInfoDictionary, "revenue"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double revenue) ? revenue : -1;
+        }
+
+        internal static string Text(IDictionary<string, object> dictionary, string key)
+        {
+            return dictionary != null && dictionary.TryGetValue(key, out object value) && value != null
+                ? System.Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture)
+                : string.Empty;
+        }
+
         public override string ToString() => "[AdInfo adUnitIdentifier: " + AdUnitIdentifier + ", adFormat: " + AdFormat + ", networkName: " + NetworkName + ", placement: " + Placement + ", revenue: " + Revenue + "]";
     }
 
@@ -51,6 +74,21 @@ public class MaxSdkBase
         public string AdLoadFailureInfo { get; internal set; } = string.Empty;
         public long LatencyMillis { get; internal set; }
         public WaterfallInfo WaterfallInfo { get; internal set; }
+
+        internal ErrorInfo()
+        {
+        }
+
+        /// <summary>Read from the SDK's dictionary: errorCode, errorMessage, mediatedNetworkErrorCode, mediatedNetworkErrorMessage, adLoadFailureInfo, latencyMillis.</summary>
+        public ErrorInfo(IDictionary<string, object> errorInfoDictionary)
+        {
+            Code = int.TryParse(AdInfo.Text(errorInfoDictionary, "errorCode"), out int code) ? (ErrorCode)code : ErrorCode.Unspecified;
+            Message = AdInfo.Text(errorInfoDictionary, "errorMessage");
+            MediatedNetworkErrorCode = int.TryParse(AdInfo.Text(errorInfoDictionary, "mediatedNetworkErrorCode"), out int networkCode) ? networkCode : 0;
+            MediatedNetworkErrorMessage = AdInfo.Text(errorInfoDictionary, "mediatedNetworkErrorMessage");
+            AdLoadFailureInfo = AdInfo.Text(errorInfoDictionary, "adLoadFailureInfo");
+            LatencyMillis = long.TryParse(AdInfo.Text(errorInfoDictionary, "latencyMillis"), out long latency) ? latency : 0;
+        }
 
         public override string ToString() => "[ErrorInfo code: " + Code + ", message: " + Message + "]";
     }

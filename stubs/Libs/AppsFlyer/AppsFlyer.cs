@@ -152,4 +152,10 @@ public class AppsflyerSteamModule
         IsStarted = false;
         AppsFlyerSDK.AppsFlyer.Sent.Add(new KeyValuePair<string, object>("steam.stop", AppId));
     }
+
+    /// <summary>Recorded in Sent as ("steam.event", (name, parameters)).</summary>
+    public void LogEvent(string name, Dictionary<string, object> eventParams)
+    {
+        AppsFlyerSDK.AppsFlyer.Sent.Add(new KeyValuePair<string, object>("steam.event", new KeyValuePair<string, Dictionary<string, object>>(name, eventParams)));
+    }
 }

@@ -68,6 +68,14 @@ namespace FyberPlugin
         public static void SetLocation(Location location) => Location = location;
     }
 
+    /// <summary>The SDK's own logging; only whether it is on is kept.</summary>
+    public static class FyberLogger
+    {
+        public static bool LoggingEnabled { get; private set; }
+
+        public static void EnableLogging(bool enable) => LoggingEnabled = enable;
+    }
+
     public class Settings
     {
         public string AppId { get; internal set; }

@@ -8,7 +8,7 @@ using GARRAREX.WebService;
 #region FlashSaleData
 namespace GARRAREX.Sales
 {
-	public class FlashSaleData
+	public partial class FlashSaleData
 	{
 		public const string JsonKey = "recommendations";
 

@@ -146,6 +146,7 @@ namespace States.Login
             usercentrics,
             appsflyer,
             appsflyer_marketing,
+            appsflyer_ad_partner_sharing,
             iAd
         }
 
