@@ -20,7 +20,7 @@ public static class DatabaseMetaDataReflection
 		descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData, new pbr::FileDescriptor[] { },
 			new pbr::GeneratedClrTypeInfo(null, null, new pbr::GeneratedClrTypeInfo[]
 			{
-				new pbr::GeneratedClrTypeInfo(null, null, null, null, null),
+				null,
 				new pbr::GeneratedClrTypeInfo(typeof(global::DatabaseConfig), global::DatabaseConfig.Parser, new[] { "MainImageIndex" }, null, null, null, null),
 			}));
 	}

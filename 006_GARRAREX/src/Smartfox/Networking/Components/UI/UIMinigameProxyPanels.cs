@@ -95,11 +95,11 @@ namespace Smartfox.Networking.Components.UI
 						
 						var panel_OnDemand = Services.Main.OnDemandManager.ShowInsufficientPlacement
 						(
-							price: price,
-							currency: costType,
-							onPanelClosedCallback: onPanelClosedCallback,
+							purchasePrice: price,
+							costType: costType,
+							onDismissCallback: onPanelClosedCallback,
 							force: force,
-							panelOnDemand: panelOnDemand
+							panelOverride: panelOnDemand
 						);
 
 						// When the on-demand manager returns no panel, the caller's callback is
@@ -639,11 +639,11 @@ namespace Smartfox.Networking.Components.UI
 				    {
 					    var panel_OnDemand = Services.Main.OnDemandManager.ShowMinigameInfo
 					    (
-						    message: messageText,
-						    backgroundImagePath: backgroundUrl,
-						    thumbnailImagePath: thumbnailUrl,
-						    buttonText: buttonText, forceMiniGameCategory: false,
-						    panelOnDemand: panelOnDemand
+						    title: messageText,
+						    backgroundUrl: backgroundUrl,
+						    thumbnailUrl: thumbnailUrl,
+						    buttonText: buttonText, force: false,
+						    panelOverride: panelOnDemand
 					    );
 
 					    if( panel_OnDemand == null )
