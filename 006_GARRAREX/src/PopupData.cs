@@ -118,22 +118,26 @@ public partial class PopupData
 	/// </summary>
 	public Action DismissPanelEvent;
 
-	public void SetSizeToExtraSmall()
+	/// <summary>The size setters hand the data back, so a factory's popup can be sized in the same expression.</summary>
+	public PopupData SetSizeToExtraSmall()
 	{
 		PreferedWidth = ExtraSmallSize.x;
 		PreferedHeight = ExtraSmallSize.y;
+		return this;
 	}
 
-	public void SetSizeToSmall()
+	public PopupData SetSizeToSmall()
 	{
 		PreferedWidth = SmallSize.x;
 		PreferedHeight = SmallSize.y;
+		return this;
 	}
 
-	public void SetSizeToLarge()
+	public PopupData SetSizeToLarge()
 	{
 		PreferedWidth = LargeSize.x;
 		PreferedHeight = LargeSize.y;
+		return this;
 	}
 
 	/// <summary>
