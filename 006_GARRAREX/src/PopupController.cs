@@ -18,11 +18,9 @@ public static class PopupController
 			return null;
 		}
 
-		// Pushed hidden, so the views are built from the data before the show animation starts. A
-		// panel given in PanelOverride is already up and is set up as it is.
-		Panel_Popup panel = data.PanelOverride != null
-			? data.PanelOverride
-			: GARRAREX.Services.UIManager.Push<Panel_Popup>(null, eShowType.HIDE);
+		// Pushed hidden, so the views are built from the data before the show animation starts.
+		// A panel the data already names was pushed hidden by its owner.
+		Panel_Popup panel = data.PanelOverride != null ? data.PanelOverride : GARRAREX.Services.UIManager.Push<Panel_Popup>(null, eShowType.HIDE);
 		if (panel == null)
 		{
 			return null;

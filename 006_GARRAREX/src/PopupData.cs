@@ -118,21 +118,19 @@ public partial class PopupData
 	/// </summary>
 	public Action DismissPanelEvent;
 
-	/// <summary>The size setters hand the data back, so a factory's popup can be sized in the same expression.</summary>
-	public PopupData SetSizeToExtraSmall()
+	public void SetSizeToExtraSmall()
 	{
 		PreferedWidth = ExtraSmallSize.x;
 		PreferedHeight = ExtraSmallSize.y;
-		return this;
 	}
 
-	public PopupData SetSizeToSmall()
+	public void SetSizeToSmall()
 	{
 		PreferedWidth = SmallSize.x;
 		PreferedHeight = SmallSize.y;
-		return this;
 	}
 
+	/// <summary>Sizes the popup large; gives back this data so a caller may chain it.</summary>
 	public PopupData SetSizeToLarge()
 	{
 		PreferedWidth = LargeSize.x;

@@ -16,15 +16,20 @@ namespace GARRAREX
 	/// <summary>
 	/// The debug panel's actions for the front end (sales, shop availability, reviews, alerts,
 	/// textures, the radio, video recording) and for the live game (locks, audio adverts, the
-	/// welcome message). Each runs one thing of the game and logs what it did.
+	/// welcome message, the frame benchmark). Each runs one thing of the game and logs what it did.
 	/// </summary>
 	public partial class Benchmark
 	{
+		/// <summary>How long "Developer/Benchmark" measures frames for.</summary>
+		const float k_BenchmarkSeconds = 5f;
+
 		/// <summary>How long a local flash sale lasts.</summary>
 		const int k_LocalFlashSaleSeconds = 300;
 
 		/// <summary>The owner of the locks the lock actions set.</summary>
 		const string k_DebugLockOwner = "Benchmark";
+
+		Coroutine m_BenchmarkCoroutine;
 
 		/// <summary>Shows the achievement popup as a completed challenge would.</summary>
 		private void ShowAchievementPopup()
@@ -157,12 +162,40 @@ namespace GARRAREX
 		}
 
 		/// <summary>
-		/// Measures the frame rate for a few seconds now and in every scene entered from now on
-		/// (BenchmarkCamera); pressed again, the measurement starts over.
+		/// Switches on the scene's benchmark camera when it has one, and measures the frame rate
+		/// for a few seconds and logs it; pressed again, the measurement starts over.
 		/// </summary>
 		private void ActivateBenchmark()
 		{
-			BenchmarkCamera.GetOrCreate().Activate();
+			if (BenchmarkCamera.Instance != null)
+			{
+				BenchmarkCamera.Instance.Activate();
+			}
+			if (m_BenchmarkCoroutine != null)
+			{
+				StopCoroutine(m_BenchmarkCoroutine);
+			}
+			m_BenchmarkCoroutine = StartCoroutine(BenchmarkCoroutine());
+		}
+
+		private IEnumerator BenchmarkCoroutine()
+		{
+			int frames = 0;
+			float elapsed = 0f;
+			float slowest = 0f;
+			float fastest = float.MaxValue;
+			while (elapsed < k_BenchmarkSeconds)
+			{
+				yield return null;
+				float delta = Time.unscaledDeltaTime;
+				elapsed += delta;
+				++frames;
+				slowest = Mathf.Max(slowest, delta);
+				fastest = Mathf.Min(fastest, delta);
+			}
+			m_BenchmarkCoroutine = null;
+			LogService.Log(string.Format("Benchmark: {0} frames in {1:F1} s, {2:F1} fps, frame {3:F1} - {4:F1} ms",
+				frames, elapsed, frames / Mathf.Max(elapsed, 0.0001f), fastest * 1000f, slowest * 1000f));
 		}
 
 		/// <summary>Logs the loaded textures, largest first, with their sizes.</summary>

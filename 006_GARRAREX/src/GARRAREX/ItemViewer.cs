@@ -16,8 +16,8 @@ namespace GARRAREX
 			Active,
 		}
 
-		[SerializeField] private SurfacePreviewModel m_WallPreviewModel;
-		[SerializeField] private SurfacePreviewModel m_FloorPreviewModel;
+		[SerializeField] private GameObject m_WallPreviewModel;
+		[SerializeField] private GameObject m_FloorPreviewModel;
 		[SerializeField] private Transform m_Floor;
 		[SerializeField] private Transform m_Grid;
 
@@ -34,8 +34,8 @@ namespace GARRAREX
 		/// <summary>Plays the net actor sequences of the item on the stage (the one among the stage's objects).</summary>
 		public NetActorSequencePlayer NetActorSequencePlayer => GetComponentInChildren<NetActorSequencePlayer>(true);
 
-		public SurfacePreviewModel WallPreviewModel => m_WallPreviewModel;
-		public SurfacePreviewModel FloorPreviewModel => m_FloorPreviewModel;
+		public GameObject WallPreviewModel => m_WallPreviewModel;
+		public GameObject FloorPreviewModel => m_FloorPreviewModel;
 		public GameObject Item => m_Item;
 		public ItemViewerState State => m_State;
 
