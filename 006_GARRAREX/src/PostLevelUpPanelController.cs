@@ -3,7 +3,8 @@ using GARRAREX.UI.Panels;
 using UnityEngine;
 
 /// <summary>
-/// What follows the level-up panel: the app rating prompt (Panel_AppRate), until the player has
+/// What follows the level-up panel: the app rating prompt (Panel_AppRate), while the
+/// configuration asks for ratings ("AppRate", User.AppRatingsEntries) and until the player has
 /// rated or declined it on this device. "Later" asks again after the next level up. Rating goes
 /// to the app store's review, which this build has no store for, so it is only logged.
 /// </summary>
@@ -14,10 +15,10 @@ public static class PostLevelUpPanelController
 
 	public static bool AppRateAnswered => PlayerPrefs.GetInt(k_AppRateAnsweredKey, 0) == 1;
 
-	/// <summary>Shows the rating prompt unless it was answered already.</summary>
+	/// <summary>Shows the rating prompt when the configuration asks for ratings, unless it was answered already.</summary>
 	public static void PushState()
 	{
-		if (!AppRateAnswered)
+		if (!AppRateAnswered && Services.User.AppRatingsEntries is { Count: > 0 })
 		{
 			ShowAppRate();
 		}
