@@ -65,6 +65,20 @@ namespace GARRAREX
         }
 
         /// <summary>
+        /// Log and LogError for the callers that name their source file (the path of the file on
+        /// the machine it was built on); the log keeps only the message.
+        /// </summary>
+        public static void Log(object message, string file)
+        {
+            Write(LogType.Log, null, message, null);
+        }
+
+        public static void LogError(object message, string file)
+        {
+            Write(LogType.Error, null, message, null);
+        }
+
+        /// <summary>
         /// The last crumbs, oldest first.
         /// </summary>
         public static string[] GetCrumbs()

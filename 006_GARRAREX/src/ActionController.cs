@@ -25,6 +25,10 @@ public partial class ActionController : MonoBehaviour, INetActor
 	private LifeAction m_Current;
 	private Coroutine m_Running;
 	private Color m_CustomColor = Color.white;
+	private PathfindingController m_Pathfinder;
+
+	/// <summary>Below this height an avatar is out of the scene (it is parked at -10000).</summary>
+	private const float OFF_SCENE_HEIGHT = -5000f;
 
 	public Transform Transform => transform;
 
@@ -38,6 +42,33 @@ public partial class ActionController : MonoBehaviour, INetActor
 	public bool IsPaused { get; private set; }
 
 	public bool HasPendingActions => m_Current != null || m_Queue.Count > 0;
+
+	/// <summary>Told each action as it starts.</summary>
+	public Action<LifeAction> m_ActionPreProcessCallback;
+
+	/// <summary>Told each action once it has ended.</summary>
+	public Action<LifeAction> m_ActionPostProcessCallback;
+
+	/// <summary>Set while a screen keeps the player from opening the avatar's context menu.</summary>
+	public bool ContextMenuControlLock { get; set; }
+
+	/// <summary>The path finder that walks the avatar (on the avatar's object).</summary>
+	public PathfindingController Pathfinder
+	{
+		get
+		{
+			if (m_Pathfinder == null)
+			{
+				m_Pathfinder = GetComponent<PathfindingController>();
+				if (m_Pathfinder == null)
+					m_Pathfinder = gameObject.AddComponent<PathfindingController>();
+			}
+			return m_Pathfinder;
+		}
+	}
+
+	/// <summary>True while the avatar is parked out of the scene (see LiveAvatarContainer.MoveOffScene).</summary>
+	public bool IsOffScene => transform.position.y <= OFF_SCENE_HEIGHT;
 
 	public void SetActionHandler(string lAction, Func<LifeAction, IEnumerator> lHandler)
 	{
@@ -155,9 +186,14 @@ public partial class ActionController : MonoBehaviour, INetActor
 
 		m_Current = m_Queue.First.Value;
 		m_Queue.RemoveFirst();
+		m_ActionPreProcessCallback?.Invoke(m_Current);
 		IEnumerator routine = Run(m_Current);
 		if (routine == null)
+		{
+			LifeAction done = m_Current;
 			m_Current = null;
+			m_ActionPostProcessCallback?.Invoke(done);
+		}
 		else
 			m_Running = StartCoroutine(RunAndFinish(routine));
 	}
@@ -165,8 +201,11 @@ public partial class ActionController : MonoBehaviour, INetActor
 	private IEnumerator RunAndFinish(IEnumerator lRoutine)
 	{
 		yield return lRoutine;
+		LifeAction done = m_Current;
 		m_Running = null;
 		m_Current = null;
+		if (done != null)
+			m_ActionPostProcessCallback?.Invoke(done);
 	}
 
 	private void StopCurrent()

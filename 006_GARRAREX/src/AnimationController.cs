@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Plays an avakin's animations: its locomotion state and the animation set it uses.
 /// </summary>
-public class AnimationController : MonoBehaviour
+public partial class AnimationController : MonoBehaviour
 {
 	public enum eAnimState
 	{
@@ -33,6 +33,8 @@ public class AnimationController : MonoBehaviour
 	private bool m_IsSwimming;
 	private readonly List<AnimationSetEntry> m_AnimationSets = new List<AnimationSetEntry>();
 	private int m_NextAnimationSetId;
+	private readonly HashSet<int> m_AnimLocks = new HashSet<int>();
+	private int m_NextAnimLockId;
 
 	/// <summary>Told the new locomotion state when it changes.</summary>
 	public event Action<eAnimState> AnimStateChange;
@@ -88,6 +90,27 @@ public class AnimationController : MonoBehaviour
 	public void WalkAnimation(float blendTime, float offsetTime = 0f)
 	{
 		SetAnimationState(eAnimState.Walk);
+	}
+
+	public void RunAnimation(float blendTime, float offsetTime = 0f)
+	{
+		SetAnimationState(eAnimState.Run);
+	}
+
+	/// <summary>True while anybody holds an animation lock (the player may not change the avatar's animation).</summary>
+	public bool LockAnims => m_AnimLocks.Count > 0;
+
+	/// <summary>Takes a lock on the avatar's animations; the id it returns gives it back (UnsetLockAnims).</summary>
+	public int SetLockAnims()
+	{
+		int id = m_NextAnimLockId++;
+		m_AnimLocks.Add(id);
+		return id;
+	}
+
+	public void UnsetLockAnims(int lockId)
+	{
+		m_AnimLocks.Remove(lockId);
 	}
 
 	/// <summary>Adds an animation set with its priority; the id it returns takes it out again (PopAnimationSet).</summary>

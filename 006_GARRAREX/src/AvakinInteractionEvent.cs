@@ -123,11 +123,11 @@ public class AvakinInteractionEvent : BaseInteractionEvent
         string path = item.BundlePathAsString;
         // The type and category comparisons ignore case. The thumbnail path is built differently
         // for areas, for animations, and for everything else.
-        if (item.TypeAsString.Equals(ShopItem.Type.Areas.ToString(), StringComparison.InvariantCultureIgnoreCase))
+        if (item.TypeAsString.Equals(ShopItem.eType.Areas.ToString(), StringComparison.InvariantCultureIgnoreCase))
         {
             path = ZString.Format("{0}/{1}/{2}/", item.TypeAsString, item.CategoryAsString, item.SubcategoryAsString);
         }
-        else if (item.CategoryAsString.Equals(ShopItem.Category.animation.ToString(),
+        else if (item.CategoryAsString.Equals(ShopItemIndex.AnimationCategory.Name,
 
         StringComparison.InvariantCultureIgnoreCase))
         {
@@ -144,7 +144,7 @@ public class AvakinInteractionEvent : BaseInteractionEvent
     public static List<InteractionDocument> GetInteractionItems()
     {
         List<InteractionDocument> items = new List<InteractionDocument>();
-        List<ShopItem> animationItems = Services.Shop.GetItemListSync(true, false, null, ShopItem.Category.animation.ToString(), "interaction", null, null, null,
+        List<ShopItem> animationItems = Services.Shop.GetItemListSync(true, false, null, ShopItemIndex.AnimationCategory.Name, "interaction", null, null, null,
                                      null, null, null, false, false);
         for (int i = 0; i < animationItems.Count; i++)
         {

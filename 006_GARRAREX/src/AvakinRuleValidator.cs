@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Brivator;
 using GARRAREX;
 using GARRAREX.Async;
+using Inventory.Interfaces;
 using JsonFx.Json;
 using Newtonsoft.Json;
 
@@ -48,7 +49,7 @@ public static class AvakinRuleValidator
 	}
 
 	/// <summary>The item as a rule reads it: its id, name and tags.</summary>
-	public static Dictionary<string, object> ItemToRuleReadyJson(ShopItem item)
+	public static Dictionary<string, object> ItemToRuleReadyJson(IItemPickerItem item)
 	{
 		if (item == null)
 		{

@@ -87,6 +87,28 @@ public class EditableAvakin
 		await controller.Regenerate();
 	}
 
+	/// <summary>
+	/// Shows config on controller's avakin and, with storeConfig, saves it as the holder's config;
+	/// false when that save fails.
+	/// </summary>
+	public static async UniTask<bool> ChangeAvakinConfig(AvakinController controller, AvakinConfig config, bool storeConfig, ConfigHolder holder)
+	{
+		await ChangeAvakinConfig(controller, config);
+		if (!storeConfig)
+		{
+			return true;
+		}
+		if (holder == null)
+		{
+			return false;
+		}
+		if (config.Equals(holder.Config))
+		{
+			return true;
+		}
+		return await Services.User.UpdateAndSaveConfigsAsync(config.Clone(), holder);
+	}
+
 	public string AvakinName
 	{
 		get { return ModifiableConfig.Json.Name; }

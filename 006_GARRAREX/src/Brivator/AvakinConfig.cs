@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cysharp.Threading.Tasks;
 using UnityEngine;
 
 namespace Brivator
@@ -142,6 +143,41 @@ namespace Brivator
 				}
 			}
 			Json.HiddenUnderwear = outfit.HiddenUnderwear;
+		}
+
+		/// <summary>The outfit's items in the outfit slots; a slot the outfit leaves empty is emptied.</summary>
+		public void ApplyOutfit(BaseConfig outfit)
+		{
+			foreach (string slot in AvakinConfigJson.OutfitSlots)
+			{
+				ItemDetails item = outfit.Items.Find(x => x.SlotName == slot);
+				if (item != null && (item.HasItem || item.HasColour))
+				{
+					Json.ItemDetails[slot] = item.Clone();
+				}
+				else
+				{
+					Json.ItemDetails.Remove(slot);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Puts the default item back in each slot holding a player-made (UGC) item the player no
+		/// longer owns; true when any slot changed.
+		/// </summary>
+		public UniTask<bool> RemoveUnownedItems()
+		{
+			bool removed = false;
+			foreach (ItemDetails details in Json.ItemDetails.Values.ToList())
+			{
+				if (details.HasItemId && Ugc.Core.Utils.IsUgcItem(details.ItemId) && !GARRAREX.Services.User.IsItemIdOwned(details.ItemId))
+				{
+					RevertToDefault(details.SlotName);
+					removed = true;
+				}
+			}
+			return new UniTask<bool>(removed);
 		}
 
 		/// <summary>True when the config wears the look: the same item in each outfit slot, nothing more.</summary>

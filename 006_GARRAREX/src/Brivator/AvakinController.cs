@@ -283,9 +283,9 @@ namespace Brivator
 			return Push(outfit, regenerate, applyExclusions);
 		}
 
-		public async UniTask<OutfitStackItem> PushOutfit(string id, IEnumerable<string> femaleItems, IEnumerable<string> maleItems, int priority, bool regenerate = false)
+		public async UniTask<OutfitStackItem> PushOutfit(string id, IEnumerable<string> female, IEnumerable<string> male, int priority, bool regenerate = false)
 		{
-			OutfitStackItem item = await OutfitStackItem.FromItemIds(id, femaleItems ?? Enumerable.Empty<string>(), maleItems ?? Enumerable.Empty<string>(), priority);
+			OutfitStackItem item = await OutfitStackItem.FromItemIds(id, female ?? Enumerable.Empty<string>(), male ?? Enumerable.Empty<string>(), priority);
 			return await Push(item, regenerate, true);
 		}
 

@@ -4,7 +4,6 @@ namespace Brivator
     using System.Collections.Generic;
     using GARRAREX;
     using GARRAREX.Async;
-    using GARRAREX.Models;
     using static GARRAREX.Services;
     using static GARRAREX.UsernameService;
     using GARRAREX.Utils.Extensions;

@@ -8,7 +8,7 @@ namespace GARRAREX
 	/// scales it to fit given bounds and back, centres it on the stage, and lays the floor and grid
 	/// under it. The wall and floor preview models are what furniture is shown against.
 	/// </summary>
-	public class ItemViewer : MonoBehaviour
+	public partial class ItemViewer : MonoBehaviour
 	{
 		public enum ItemViewerState
 		{

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Inventory.Interfaces;
 
 namespace GARRAREX
 {
@@ -32,7 +33,7 @@ namespace GARRAREX
 		private string m_OtherUserProcessedName;
 		private bool m_Open;
 		private Action m_CurrentActionRef;
-		private ShopItem m_ChosenInteraction;
+		private IAnimationItem m_ChosenInteraction;
 
 		/// <summary>Raised when the view changes or the HUD opens or closes; the live drawer redraws from it.</summary>
 		public event Action<eContextView> OnViewChanged;
@@ -55,7 +56,7 @@ namespace GARRAREX
 		}
 
 		/// <summary>The paired animation chosen to perform with the other player.</summary>
-		public ShopItem ChosenInteraction
+		public IAnimationItem ChosenInteraction
 		{
 			get { return m_ChosenInteraction; }
 			set { m_ChosenInteraction = value; }

@@ -321,8 +321,14 @@ namespace Ugc
             return _ownedItemIds.Contains(itemId) || _forSaleItemIds.Contains(itemId);
         }
 
-        public async UniTask NotifyRefreshRequired(string avakinId = null, bool forceRefresh = false)
+        public async UniTask NotifyRefreshRequired(string avakinId = null, bool forceRefresh = false, bool isPublicItemRefreshRequired = false)
         {
+            // The items for sale (the public ones) are fetched with the owned ones, so a change to
+            // them flags the same refresh whoever's avakin changed.
+            if (isPublicItemRefreshRequired)
+            {
+                _isRefreshRequired = true;
+            }
             // A null avakinId counts as the current user. Without forceRefresh this only marks the
             // data stale for the next RefreshItems call.
             if (avakinId?.Equals(Services.User.SouqaID) ?? true)

@@ -412,6 +412,24 @@ namespace GARRAREX.Caching.V1
             return lHandle;
         }
 
+        /// <summary>
+        /// Exists, Read and ReadHeader with the default read options (expiration checked, nothing else).
+        /// </summary>
+        public Future<bool> Exists(string lKey)
+        {
+            return Exists(lKey, ReadOptions.Default());
+        }
+
+        public Future<Pair<StatusCode, byte[]>> Read(string lKey)
+        {
+            return Read(lKey, ReadOptions.Default());
+        }
+
+        public Future<Pair<StatusCode, EntryHeader>> ReadHeader(string lKey)
+        {
+            return ReadHeader(lKey, ReadOptions.Default());
+        }
+
         public Future<StatusCode> Write(string lKey, WriteOptions lOptions, byte[] lValue)
         {
             var lHash = m_HashFunction(lKey);

@@ -4,8 +4,8 @@ using System.Runtime.InteropServices;
 namespace GARRAREX.Graphics.WebP
 {
     /// <summary>
-    /// libwebp's decoder (Debian's libwebp7, libwebp.so.7), bound with P/Invoke. The structures
-    /// follow decode.h of decoder ABI 0x0209.
+    /// libwebp's decoder and simple encoders (Debian's libwebp7, libwebp.so.7), bound with
+    /// P/Invoke. The structures follow decode.h of decoder ABI 0x0209.
     /// </summary>
     public static class NativeBindings
     {
@@ -23,6 +23,25 @@ namespace GARRAREX.Graphics.WebP
 
         [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
         public static extern int WebPGetDecoderVersion();
+
+        /// <summary>
+        /// libwebp's simple lossy encoders (encode.h): rows top first, stride in bytes, quality
+        /// 0–100. The output is allocated by the library (free it with WebPFree); 0 on failure.
+        /// </summary>
+        [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
+        public static extern UIntPtr WebPEncodeRGB(IntPtr rgb, int width, int height, int stride, float qualityFactor, out IntPtr output);
+
+        [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
+        public static extern UIntPtr WebPEncodeBGR(IntPtr bgr, int width, int height, int stride, float qualityFactor, out IntPtr output);
+
+        [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
+        public static extern UIntPtr WebPEncodeRGBA(IntPtr rgba, int width, int height, int stride, float qualityFactor, out IntPtr output);
+
+        [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
+        public static extern UIntPtr WebPEncodeBGRA(IntPtr bgra, int width, int height, int stride, float qualityFactor, out IntPtr output);
+
+        [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
+        public static extern void WebPFree(IntPtr ptr);
 
         /// <summary>
         /// Fills the config with defaults; 0 means the library's ABI does not match.

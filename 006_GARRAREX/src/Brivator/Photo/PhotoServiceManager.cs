@@ -134,6 +134,16 @@ namespace Brivator.Photo
 			return source.Task;
 		}
 
+		/// <summary>
+		/// As the static DeleteImage, for the callers that reach it through the service
+		/// (Services.PhotoServiceManager): a call on the type takes the static one, a call on the
+		/// instance this one.
+		/// </summary>
+		public UniTask<bool> DeleteImage(string imageId)
+		{
+			return DeleteImage(imageId, null);
+		}
+
 		/// <summary>Frees a picture the service handed out.</summary>
 		public void ReleaseMediaEntry(Texture2D texture)
 		{
@@ -268,18 +278,6 @@ namespace Brivator.Photo
 			{
 				m_PhotoModeHints.Remove(hintRef);
 			}
-		}
-	}
-
-	/// <summary>
-	/// DeleteImage is called both on the type and on Services.PhotoServiceManager; this lets the
-	/// instance call reach the static one.
-	/// </summary>
-	public static class PhotoServiceManagerExtensions
-	{
-		public static UniTask<bool> DeleteImage(this PhotoServiceManager manager, string imageId, Action<bool> callback = null)
-		{
-			return PhotoServiceManager.DeleteImage(imageId, callback);
 		}
 	}
 }

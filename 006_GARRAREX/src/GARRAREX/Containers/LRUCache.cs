@@ -49,6 +49,25 @@ namespace GARRAREX.Containers
 		}
 
 		/// <summary>
+		/// As a dictionary's: reading counts as use and throws for a missing key; writing is Add.
+		/// </summary>
+		public V this[K lKey]
+		{
+			get
+			{
+				if (!TryGetValue(lKey, out V lValue))
+				{
+					throw new KeyNotFoundException("LRUCache has no entry " + lKey);
+				}
+				return lValue;
+			}
+			set
+			{
+				Add(lKey, value);
+			}
+		}
+
+		/// <summary>
 		/// The value under the key, or default when there is none.
 		/// </summary>
 		public V Get(K lKey)

@@ -74,7 +74,7 @@ namespace GARRAREX.WebService
 		Action<IWebRequest> OnFinished { get; set; }
 		bool IsDone { get; }
 		bool IsSuccess { get; }
-		UniTask UniTask { get; }
+		UniTask<IWebRequest> UniTask { get; }
 		Task Task { get; }
 
 		void AddHeader(string name, string value);

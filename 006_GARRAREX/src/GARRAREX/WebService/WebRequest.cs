@@ -55,7 +55,7 @@ namespace GARRAREX.WebService
 		public bool IsSuccess => IsDone && ResponseStatus == eResponseStatus.Successful;
 		public eWebRequestType RequestType => m_Type;
 		public bool IsSubmitted => m_Attempts > 0;
-		public UniTask UniTask => new UniTask(m_Completion.Task);
+		public UniTask<IWebRequest> UniTask => new UniTask<IWebRequest>(m_Completion.Task);
 		public Task Task => m_Completion.Task;
 
 		public WebRequest(string endpoint, Dictionary<string, object> parameters, eWebRequestType type, eHTTPMethod method = eHTTPMethod.POST)

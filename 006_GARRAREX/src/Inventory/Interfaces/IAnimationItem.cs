@@ -9,6 +9,6 @@ namespace Inventory.Interfaces
         /// GetRuleSetCount(lAction) - 1.
         /// </summary>
         int GetRuleSetCount(ActionRuleSet.Types.eAction lAction);
-        string GetRuleSetID(ActionRuleSet.Types.eAction lAction, int lIdx);
+        string GetRuleSetID(ActionRuleSet.Types.eAction lAction, int lIdx = 0);
     }
 }

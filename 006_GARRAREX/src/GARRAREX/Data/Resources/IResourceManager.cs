@@ -41,6 +41,34 @@ namespace GARRAREX.Data.Resources
             Action<Future<TResource>> callback = null);
 
         /// <summary>
+        /// An image: with image options the resource is a texture.
+        /// </summary>
+        Future<UnityEngine.Texture2D> Get(string url, ImageOptions options, Action<Future<UnityEngine.Texture2D>> callback = null)
+        {
+            return Get<UnityEngine.Texture2D>(url, options, callback);
+        }
+
+        /// <summary>
+        /// As Get, with a context the returned future carries to the callback. Cancelling the
+        /// returned future leaves the load going but hears no more of it.
+        /// </summary>
+        Future<TResource, TContext> Get<TResource, TContext>(string url, ResourceOptions options,
+            Action<Future<TResource, TContext>> callback, TContext context)
+        {
+            Future<TResource, TContext> result = Future<TResource, TContext>.Create(callback, context);
+            Get<TResource>(url, options, request =>
+            {
+                if (request.IsSuccess)
+                    result.Resolve(request.Get());
+                else if (request.IsFailure)
+                    result.Reject(request.GetFailure());
+                else
+                    result.AttemptCancel();
+            });
+            return result;
+        }
+
+        /// <summary>
         /// Loads the resource ahead of its use so that it sits in the cache; the future tells when
         /// it is there.
         /// </summary>
