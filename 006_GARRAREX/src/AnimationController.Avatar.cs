@@ -38,7 +38,7 @@ public partial class AnimationController
 			return;
 		AnimationDetails setAnim = avakin.m_AvakinConfig != null ? avakin.m_AvakinConfig.TryGetAnimation("set") : null;
 		avakin.LoadBehaviourBundle(setAnim != null && setAnim.HasAnimation ? setAnim.BundleName : Services.AnimationStore.GetDefaultAnimPath());
-		avakin.ChangeBehaviour("idle");
+		ShowIdleOfSet(avakin);
 	}
 
 	/// <summary>Back to the default animation set, whatever the config's set is.</summary>
@@ -48,6 +48,13 @@ public partial class AnimationController
 		if (avakin == null)
 			return;
 		avakin.LoadBehaviourBundle(Services.AnimationStore.GetDefaultAnimPath());
-		avakin.ChangeBehaviour("idle");
+		ShowIdleOfSet(avakin);
+	}
+
+	/// <summary>A standing avakin shows the new set's idle at once; a moving one takes the set at its next change.</summary>
+	private void ShowIdleOfSet(AvakinController avakin)
+	{
+		if (AnimState == eAnimState.Idle)
+			avakin.ChangeBehaviour("idle");
 	}
 }
