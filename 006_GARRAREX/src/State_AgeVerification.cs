@@ -4,9 +4,7 @@ using BrunoMikoski.DebugTools;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
-using GARRAREX.Extensions;
 using GARRAREX.IAP;
-using GARRAREX.Localisation;
 using GARRAREX.Metrics;
 using static GARRAREX.Services;
 using static GARRAREX.StateMachine;
@@ -438,7 +436,7 @@ public class State_AgeVerification : State
             if (VerificationData.RequiresPayment())
             {
                 Services.StoreFront.PurchaseEventHandler += OnIAPCompleted;
-                Services.StoreFront.PurchaseProduct(offer, IAP.StoreFront.eMetricScope.AgeVerification);
+                Services.StoreFront.PurchaseProduct(offer, GARRAREX.IAP.StoreFront.eMetricScope.AgeVerification);
             }
             else
             {
