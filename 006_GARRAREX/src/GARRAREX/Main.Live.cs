@@ -45,6 +45,7 @@ namespace GARRAREX
 				if (lRequest.IsSuccess && lRequest.ResponseData != null)
 				{
 					BonusData = new DailyBonusData(lRequest.ResponseData);
+					DailyBonusData.OnRefreshAction?.Invoke();
 				}
 				else
 				{
