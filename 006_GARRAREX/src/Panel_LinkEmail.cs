@@ -77,9 +77,9 @@ public class Panel_LinkEmail : Panel_AnimatedPopInBase
 	/// Only colours change here. Panel_VerifyEmail's colours are reused so the two popups match,
 	/// and nothing is made non-interactable.
 	/// </summary>
-	public void SetLinkEmailAccount(bool interactable)
+	public void SetLinkEmailAccount(bool enable)
 	{
-		_ButtonImage.color = interactable ? Panel_VerifyEmail.ButtonEnabled : Panel_VerifyEmail.ButtonDisabled;
-		_ButtonText.color = interactable ? Panel_VerifyEmail.TextEnabled : Panel_VerifyEmail.TextDisabled;
+		_ButtonImage.color = enable ? Panel_VerifyEmail.ButtonEnabled : Panel_VerifyEmail.ButtonDisabled;
+		_ButtonText.color = enable ? Panel_VerifyEmail.TextEnabled : Panel_VerifyEmail.TextDisabled;
 	}
 }

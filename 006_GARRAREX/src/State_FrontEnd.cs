@@ -639,7 +639,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		}
 		else
 		{
-			Permission.PermissionProvider.Instance.RequestPermission(PermissionResponse, m_ShownExplain, Permission.PermissionProvider.ePermission.WRITE_EXTERNAL_STORAGE);
+			PermissionProvider.Instance.RequestPermission(PermissionResponse, m_ShownExplain, PermissionProvider.ePermission.WRITE_EXTERNAL_STORAGE);
 		}
 	}
 

@@ -13,7 +13,6 @@ using Brivator.Metrics;
 using GARRAREX.Fashion;
 using static GARRAREX.StateMachine;
 using GARRAREX.Utils.Extensions;
-using Boosters;
 
 using Cysharp.Text;
 
@@ -696,7 +695,7 @@ public class State_FrontEndDisplay : State
 
     static void OnGroupsPressed()
     {
-        Services.GameStateManager.Push<Groups.State_Groups>();
+        Services.GameStateManager.Push<GARRAREX.Groups.State_Groups>();
     }
 
     void OnUpdatePressed()

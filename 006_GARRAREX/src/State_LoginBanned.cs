@@ -167,7 +167,7 @@ public class State_LoginBanned : State_LoginBase
         if (m_BannedPopup == null || m_BannedExpiryRemainingSeconds == null)
         { return; }
 
-        var messageView = m_BannedPopup.BodyView as Popup.PopupBodyView_Message;
+        var messageView = m_BannedPopup.BodyView as GARRAREX.UI.Popup.PopupBodyView_Message;
         if (messageView == null)
         {
             return;

@@ -9,7 +9,6 @@ using GARRAREX.WebService;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using static GARRAREX.Services;
-using Service = GARRAREX.WebService.Service;
 using StringValidator = Brivator.Core.StringValidator;
 using Main = GARRAREX.Main;
 
@@ -281,6 +280,6 @@ public class State_VerifyEmail : GameState
     /// </summary>
     private void TriggerMetric(string action)
     {
-        new LoginExistingEmailAlreadyLinked(doesAllowEmailMarketing: Services.User.DoesAllowEmailMarketing, action: action).Send();
+        new LoginExistingEmailAlreadyLinked(Services.User.DoesAllowEmailMarketing, action).Send();
     }
 }

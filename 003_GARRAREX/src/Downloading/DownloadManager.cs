@@ -184,6 +184,14 @@ namespace GARRAREX.Downloading
 			return LoadAsync(uri, in options, callback);
 		}
 
+		/// <summary>
+		/// As LoadAsync(url, default, callback), for callers that hand in an OnDownloadLoaded.
+		/// </summary>
+		public Future<Download> LoadAsync(string url, OnDownloadLoaded onLoaded)
+		{
+			return LoadAsync(url, default, onLoaded != null ? new Action<Future<Download>>(onLoaded) : null);
+		}
+
 		public void GenerateStat(string lProtocol)
 		{
 			IDownloader downloader = null;

@@ -5,7 +5,7 @@ namespace Brivator
 {
 	/// <summary>
 	/// One project's challenges ("AvakinLife", "Global"), in tiers; the server sends them as
-	/// { "project", "tiers": [ { "challenges": [ { "name", "completed" } ] } ] }.
+	/// { "project", "tiers": [ { "challenges": [ { "name", "completed", "stat", "target" } ] } ] }.
 	/// </summary>
 	public class ChallengeData
 	{
@@ -38,7 +38,9 @@ namespace Brivator
 					if (challenge.GetValidEntry("name", out string name))
 					{
 						challenge.GetValidEntry("completed", out bool completed, false);
-						Challenges.Add(new Challenge(name, completed));
+						challenge.GetValidEntry("stat", out string stat, null);
+						challenge.GetValidEntry("target", out int target, 0);
+						Challenges.Add(new Challenge(name, completed) { Stat = stat, Target = target });
 					}
 				}
 			}
@@ -49,6 +51,10 @@ namespace Brivator
 	{
 		public string Name { get; }
 		public bool Completed { get; set; }
+		/// <summary>The Stats key the challenge counts ("stat"); null when the server gave none.</summary>
+		public string Stat { get; set; }
+		/// <summary>The count that completes the challenge ("target"); 0 when the server gave none.</summary>
+		public int Target { get; set; }
 
 		public Challenge(string name, bool completed)
 		{

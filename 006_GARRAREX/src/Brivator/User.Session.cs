@@ -54,7 +54,7 @@ namespace Brivator
 		public CollectionData Apartments => Collection;
 
 		/// <summary>The country the player's traffic comes from (what the adverts get as geo IP).</summary>
-		public string CounytyCode => Location.CountryCode;
+		public string CounytyCode => Brivator.Location.CountryCode;
 
 		/// <summary>How many items the signed-in player owns in each shop category.</summary>
 		public static Dictionary<string, int> CategoryCounts => CountOwnedItems(item => item.CategoryAsString);

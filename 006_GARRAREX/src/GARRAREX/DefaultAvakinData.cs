@@ -6,7 +6,7 @@ namespace GARRAREX
 	/// <summary>
 	/// The default avakins a new player picks from at sign-up, female and male apart.
 	/// </summary>
-	public class DefaultAvakinData
+	public partial class DefaultAvakinData
 	{
 		public List<DefaultAvakin> SignupFemaleAvakins { get; private set; } = new List<DefaultAvakin>();
 

@@ -6,7 +6,6 @@ using GARRAREX.Metrics;
 using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
-using PotLid.EventSystems;
 using UnityEngine;
 
 namespace GARRAREX

@@ -378,7 +378,7 @@ namespace GARRAREX
             return StateMapping[currentIndex];
         }
 
-        public static void SetCameraMode(CameraFocusSetting.eFocus focus, bool cameraOffset)
+        public static void SetCameraMode(CameraFocusSetting.eFocus focus, bool cameraOffset = false)
         {
             // Focus goes to whichever exclusive camera is active, but the avatar-size offset
             // always goes to the SignUp camera, together with ForceRefreshOffset.

@@ -6,7 +6,7 @@ namespace GARRAREX
 	/// The player's counters for the session (Services.Stats, made by Main.InitStats): plain counts
 	/// that grow, and sets of distinct values that count their members.
 	/// </summary>
-	public class Stats
+	public partial class Stats
 	{
 		public enum eKeys
 		{

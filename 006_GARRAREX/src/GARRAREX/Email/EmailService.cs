@@ -33,9 +33,9 @@ namespace Email
 		}
 
 		/// <summary>The localisation key of an e-mail error text; unknown errors get the generic key.</summary>
-		public string GetLocalisationKeyForEmailError(string error)
+		public LocalisationKey GetLocalisationKeyForEmailError(string error)
 		{
-			return error != null && s_ErrorKeys.TryGetValue(error, out string key) ? key : "EmailError_Generic";
+			return new LocalisationKey(error != null && s_ErrorKeys.TryGetValue(error, out string key) ? key : "EmailError_Generic");
 		}
 	}
 }

@@ -10,7 +10,6 @@ using GARRAREX.Utils.Extensions;
 using JsonFx.Json;
 using Cysharp.Threading.Tasks;
 using GARRAREX.UI.Panels;
-using BestHTTP.Extensions;
 
 namespace GARRAREX.IAP
 {

@@ -82,6 +82,21 @@ namespace Norravik.Graphics
 			}
 		}
 
+		/// <summary>
+		/// What the enhanced tier keeps in focus: the front end's avatar once attached.
+		/// </summary>
+		public Transform FocusTarget { get; private set; }
+
+		/// <summary>
+		/// Focuses the enhanced tier on the front end's avatar when the tier is on in this scene
+		/// and the avatar is there; otherwise nothing is in focus.
+		/// </summary>
+		public void AttemptAttachFocusTarget()
+		{
+			LiveAvatarContainer lAvatar = FrontendController.FrontEndAvatar;
+			FocusTarget = ActiveInScene && lAvatar != null ? lAvatar.transform : null;
+		}
+
 		void Apply()
 		{
 			bool lAllowed = m_CurrentScene == null || m_AllowedScenes.Count == 0 || m_AllowedScenes.Contains(m_CurrentScene);

@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UI.Overhaul.Panel.FTUE;
-using UI.Overhaul.Panel.Popup.Data;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

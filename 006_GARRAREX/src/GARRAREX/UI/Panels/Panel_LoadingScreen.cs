@@ -493,7 +493,7 @@ namespace GARRAREX.UI.Panels
 			loadEvent.Progress((int)percent);
 		}
 
-		public void UpdatePercent(string locaKey, float percent)
+		public void UpdatePercent(string locaKey, float percent = 0f)
 		{
 			this.SetText(Brivator.Localisation.GetText(locaKey));
 			this.UpdatePercent(percent);

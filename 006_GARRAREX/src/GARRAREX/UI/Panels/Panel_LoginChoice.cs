@@ -152,7 +152,7 @@ namespace GARRAREX.UI.Panels
 			this.m_LeftForwards = left;
 		}
 
-		public void AnimationShow(Action callback)
+		public void AnimationShow(Action callback = null)
 		{
 			this.OnTweenShow(callback);
 		}
