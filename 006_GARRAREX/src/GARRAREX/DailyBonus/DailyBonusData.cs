@@ -123,7 +123,8 @@ namespace GARRAREX.DailyBonus
 		}
 
 		/// <summary>
-		/// Claims a day of this week (CurrentBonus when bonus is null). onResult hears the reward, its
+		/// Claims a day of this week (CurrentBonus when bonus is null). The answer carries the reward
+		/// ("balance_update", "items") and the "balance" after it. onResult hears the reward, its
 		/// items' shop data fetched, or null on failure with true when the weeks are out of date (the
 		/// server's 409) and should be fetched again.
 		/// </summary>
@@ -153,8 +154,7 @@ namespace GARRAREX.DailyBonus
 			bonus.Status = BonusData.eStatus.Claimed;
 			bonus.SetAvailable(false);
 
-			request.ResponseData.GetValidEntry("reward", out Dictionary<string, object> rewardData, new Dictionary<string, object>());
-			DailyBonusReward reward = new DailyBonusReward(rewardData);
+			DailyBonusReward reward = new DailyBonusReward(request.ResponseData);
 			if (request.ResponseData.GetValidEntry("balance", out Dictionary<string, object> balance))
 			{
 				Services.User.UpdateBalance(balance);

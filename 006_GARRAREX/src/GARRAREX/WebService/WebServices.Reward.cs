@@ -22,7 +22,7 @@ namespace GARRAREX.WebService
 			return Submit("reward/1/dailybonus/1/get", null);
 		}
 
-		/// <summary>Claims a day of this week's daily bonus; the answer holds the "reward" ("balance_update", "items") and the "balance" after it.</summary>
+		/// <summary>Claims a day of this week's daily bonus; the answer holds the reward ("balance_update", "items") and the "balance" after it.</summary>
 		public static IWebRequest DailyBonusClaim(int week, int day)
 		{
 			return Submit("reward/1/dailybonus/1/claim", new Dictionary<string, object> { { "week", week }, { "day", day } });
