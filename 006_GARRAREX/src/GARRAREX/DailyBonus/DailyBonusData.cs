@@ -161,7 +161,7 @@ namespace GARRAREX.DailyBonus
 			}
 			if (reward.HasItemList)
 			{
-				Services.User.UpdateInventoryItems(new Dictionary<string, object> { { "items", reward.ItemList.ToArray() } });
+				Services.User.UpdateInventoryItems(reward.ItemList.ToArray());
 			}
 			await reward.Initalise();
 
