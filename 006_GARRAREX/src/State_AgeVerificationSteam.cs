@@ -39,7 +39,10 @@ public class State_AgeVerificationSteam : State
 
 	private AgeAttachData Data { get; set; }
 
+	/// <summary>Null while the player's profile has given no verification status.</summary>
 	private AgeVerificationData VerificationData => Services.User.AgeVerificationData;
+
+	private AgeVerificationData.eStatus CurrentStatus => VerificationData != null ? VerificationData.GetCurrentStatus() : AgeVerificationData.eStatus.Unknown;
 
 	/// <summary>True while the QR code is up and the player may be verifying on his phone.</summary>
 	private bool AwaitingPhone { get; set; }
@@ -95,16 +98,19 @@ public class State_AgeVerificationSteam : State
 	/// </summary>
 	private async UniTask RefreshStatus()
 	{
-		Services.UIManager.PushSpinner(Id);
-		await VerificationData.ProcessData();
-		Services.UIManager.PopSpinner(Id);
+		if (VerificationData != null)
+		{
+			Services.UIManager.PushSpinner(Id);
+			await VerificationData.ProcessData();
+			Services.UIManager.PopSpinner(Id);
+		}
 
 		if (m_Panel == null)
 		{
 			return;
 		}
 
-		ShowStatus(VerificationData.GetCurrentStatus());
+		ShowStatus(CurrentStatus);
 	}
 
 	private void ShowStatus(AgeVerificationData.eStatus status)
@@ -166,6 +172,11 @@ public class State_AgeVerificationSteam : State
 	/// </summary>
 	private async UniTask ShowVerificationCode()
 	{
+		if (VerificationData == null)
+		{
+			return;
+		}
+
 		if (!VerificationData.HasIdentificationURL)
 		{
 			Services.UIManager.PushSpinner(Id);
@@ -234,7 +245,7 @@ public class State_AgeVerificationSteam : State
 
 	private void OnBackPressed()
 	{
-		ShowStatus(VerificationData.GetCurrentStatus());
+		ShowStatus(CurrentStatus);
 	}
 
 	private void OnPurchasePressed()
