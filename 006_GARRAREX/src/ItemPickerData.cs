@@ -127,6 +127,16 @@ public class ItemPickerData : BaseItemPickerData
 		Id = id;
 	}
 
+	/// <summary>A page of exactly these items, for an avatar of that gender.</summary>
+	public ItemPickerData(string id, bool isFemale, IEnumerable<ShopItem> items) : this(id)
+	{
+		ChangeGender(isFemale ? ShopItem.eGender.FEMALE : ShopItem.eGender.MALE);
+		if (items != null)
+		{
+			AddOverrideItems(items);
+		}
+	}
+
 	/// <summary>
 	/// A new data of this id with this one's filters and settings, an empty route and no override
 	/// items; the equipped and recent items are shared.

@@ -68,6 +68,7 @@ namespace GARRAREX.UI.Panels
         private GameObject m_RawReward;
         private GARRAREXTextMeshProUGUI m_TxtPageTwoTitle;
         private GARRAREXTextMeshProUGUI m_TxtPageTwoSubTitle;
+        private List<ShopItem> m_RegisteredItems;
 
         protected override void Awake()
         {
@@ -279,6 +280,48 @@ namespace GARRAREX.UI.Panels
             m_Starburst.DOLocalRotate(new Vector3(0f, 0f, -360f), 2f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1);
 
             m_onPanelClosed = onPanelClosed;
+        }
+
+        /// <summary>
+        /// The shop items a net actor registered for this level-up; the ones whose thumbnail is
+        /// loaded join the rewards when the panel's data is set.
+        /// </summary>
+        public void SetItems(global::Smartfox.Networking.Components.RegisterItemComponent registerItems)
+        {
+            m_RegisteredItems = registerItems != null ? registerItems.Items : null;
+        }
+
+        /// <summary>
+        /// A net actor opens the panel with a PanelLevelUpData.
+        /// </summary>
+        public override void SetStaticData(object data)
+        {
+            base.SetStaticData(data);
+            if (!(data is PanelLevelUpData levelUp))
+            {
+                return;
+            }
+
+            List<RewardItem> rewards = new List<RewardItem>();
+            if (levelUp.m_Rewards != null)
+            {
+                rewards.AddRange(levelUp.m_Rewards);
+            }
+            if (m_RegisteredItems != null)
+            {
+                foreach (ShopItem item in m_RegisteredItems)
+                {
+                    if (item.IsThumbnailLoaded)
+                    {
+                        rewards.Add(new RewardItem(item.Thumbnail, 0));
+                    }
+                }
+            }
+
+            Setup(levelUp.m_LeftTitleText, levelUp.m_SubTitleText, levelUp.m_BodyText, levelUp.m_PageTwoTitle, levelUp.m_PageTwoSubTitle,
+                levelUp.m_LevelText, levelUp.m_BackgroundImg, levelUp.m_CharacterImg, null, rewards.ToArray(), null,
+                levelUp.m_TitleColour, levelUp.m_PageTwoTitleColour, levelUp.m_LevelPosOffset, levelUp.m_LevelTextSize,
+                levelUp.m_BadgeImage, levelUp.m_LevelSurroundOffset, levelUp.m_LevelSurroundScale, levelUp.m_DropShadow, levelUp.m_RewardsBorder);
         }
 
         protected override void OnBeforeShow(bool showAnimation)

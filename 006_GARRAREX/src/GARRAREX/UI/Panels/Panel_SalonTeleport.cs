@@ -85,6 +85,41 @@ public class Panel_SalonTeleport : DialogPanel
         }
     }
 
+    /// <summary>
+    /// A net actor opens the panel with a PanelSalonTeleportData: accept and decline tell the
+    /// actor's refs.
+    /// </summary>
+    public override void SetStaticData(object data)
+    {
+        base.SetStaticData(data);
+        if (data is PanelSalonTeleportData salonData)
+        {
+            SetupPanel(new SalonTeleportPanelSettings
+            {
+                UserID = salonData.UserID,
+                TitleText = salonData.TitleText,
+                PlayerCardUsername = salonData.PlayerCardUsername,
+                PlayerCardCareerTitle = salonData.PlayerCardCareerTitle,
+                InfoText = salonData.InfoText,
+                DeclineText = salonData.DeclineText,
+                AcceptText = salonData.AcceptText,
+                AcceptAction = () => NotifyRef(salonData.AcceptRef),
+                DeclineAction = () => NotifyRef(salonData.DeclineRef),
+                ClearAction = () => { },
+                StartTimeVariable = salonData.StartTimeVariable,
+                ServerTimeNow = salonData.ServerTimeNow,
+            });
+        }
+    }
+
+    private static void NotifyRef(string lRef)
+    {
+        if (!string.IsNullOrEmpty(lRef))
+        {
+            Services.LifeClient.NotifyRemote(lRef);
+        }
+    }
+
     private IEnumerator TimeRemainingCoroutine()
     {
         WaitForSeconds lYield = new WaitForSeconds(1);

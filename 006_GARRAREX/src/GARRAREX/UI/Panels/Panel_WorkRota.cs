@@ -146,6 +146,36 @@ namespace GARRAREX.UI.Panels
             OnServerVariableChange();
         } 
 
+        /// <summary>
+        /// A net actor opens the panel with a PanelWorkRotaData: finishing tells its finish ref.
+        /// </summary>
+        public override void SetStaticData(object data)
+        {
+            base.SetStaticData(data);
+            if (data is PanelWorkRotaData rotaData)
+            {
+                SetupPanel(new WorkRotaPanelSettings
+                {
+                    TitleText = rotaData.TitleText,
+                    UsernameText = rotaData.UsernameText,
+                    RoleText = rotaData.RoleText,
+                    StatusText = rotaData.StatusText,
+                    WaitingListText = rotaData.WaitingListText,
+                    FinishAction = () =>
+                    {
+                        if (!string.IsNullOrEmpty(rotaData.FinishRef))
+                        {
+                            Services.LifeClient.NotifyRemote(rotaData.FinishRef);
+                        }
+                    },
+                    ServerTimeNow = rotaData.ServerTimeNow,
+                    StartTimeVariable = rotaData.StartTimeVariable,
+                    ActiveListVariable = rotaData.ActiveListVariable,
+                    WaitingListVariable = rotaData.WaitingListVariable,
+                });
+            }
+        }
+
         public void OnAcceptPressed()
         {
             Services.UIManager.Pop(this);
