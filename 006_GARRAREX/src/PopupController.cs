@@ -19,7 +19,8 @@ public static class PopupController
 		}
 
 		// Pushed hidden, so the views are built from the data before the show animation starts.
-		Panel_Popup panel = GARRAREX.Services.UIManager.Push<Panel_Popup>(null, eShowType.HIDE);
+		// A panel the data already names was pushed hidden by its owner.
+		Panel_Popup panel = data.PanelOverride != null ? data.PanelOverride : GARRAREX.Services.UIManager.Push<Panel_Popup>(null, eShowType.HIDE);
 		if (panel == null)
 		{
 			return null;

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Everything Panel_Popup shows: the top, body and bottom sections (each names its view), the size,
 /// the visual style, the show and hide tweens and the callbacks for back, dismiss and close.
 /// </summary>
-public class PopupData
+public partial class PopupData
 {
 	/// <summary>
 	/// A visual theme of the popup: its colours, rounded corners and whether a background shows

@@ -46,6 +46,12 @@ namespace GARRAREX.UI.Panels
 
             public Action FinishAction;
             public Action HideAction;
+            /// <summary>Runs when the player goes from the rota to the task manager.</summary>
+            public Action OpenTaskManagerAction;
+
+            /// <summary>The time the settings were made, in Unix seconds, and the server's start time of the shift.</summary>
+            public long ServerTimeNow;
+            public TimeVariable StartTimeVariable;
 
             public ServerVariable ActiveListVariable;
             public ServerVariable WaitingListVariable;

@@ -85,6 +85,38 @@ namespace GARRAREX.UI.Panels
     private const int MAX_ACTIVE = 4;
     private const int MAX_TOTAL = 8;
 
+    private string m_CharacterUUID;
+    private string m_ActionId;
+
+    /// <summary>
+    /// Told when the player closes the queue (close button or back), with the player's user ID.
+    /// </summary>
+    public Action<string> OnFinished;
+
+    public string DialogTitle
+    {
+      get => m_titleText.text;
+      set => m_titleText.text = value;
+    }
+
+    public string UserText
+    {
+      get => m_TxtUsernameTitle.text;
+      set => m_TxtUsernameTitle.text = value;
+    }
+
+    public string StatusText
+    {
+      get => m_TxtStatusTitle.text;
+      set => m_TxtStatusTitle.text = value;
+    }
+
+    public string WaitingUserListTitle
+    {
+      get => m_TxtWaitingTitle.text;
+      set => m_TxtWaitingTitle.text = value;
+    }
+
     #region Panel
 
     public override eBackgroundFaderType BackgroundFaderType => eBackgroundFaderType.Black;
@@ -131,6 +163,18 @@ namespace GARRAREX.UI.Panels
 
         OnServerVariableChange();
       }
+    }
+
+    /// <summary>The net actor whose queue this is.</summary>
+    public void SetCharacterUUID(string characterUUID)
+    {
+      m_CharacterUUID = characterUUID;
+    }
+
+    /// <summary>The script action that opened the panel.</summary>
+    public void SetActionId(string actionId)
+    {
+      m_ActionId = actionId;
     }
 
     protected override void OnBeforeShow(bool showAnimation)
@@ -246,6 +290,7 @@ namespace GARRAREX.UI.Panels
       {
         m_currentSettings.FinishAction();
       }
+      OnFinished?.Invoke(Services.User.SouqaID);
 
       base.OnBackPressed(visible);
     }
@@ -270,6 +315,7 @@ namespace GARRAREX.UI.Panels
       {
         m_currentSettings.FinishAction();
       }
+      OnFinished?.Invoke(Services.User.SouqaID);
       
       Services.UIManager.Pop(this, true);
     }
