@@ -44,6 +44,12 @@ public static class GARRAREXTools
         return new Color( f * (float)r, f * (float)g, f * (float)b );
     }
 
+    // Parses an RRGGBB color from the start of the string; a leading '#' is skipped.
+    static public Color ParseColor (string text)
+    {
+        return ParseColor( text, text.Length > 0 && text [0] == '#' ? 1 : 0 );
+    }
+
     // Encodes the RGB part of a color as a hex string.
     static public string EncodeColor(Color c ) { return GARRAREXMath.DecimalToHex( GARRAREXMath.ColorToInt( c ) >> 8 & 0xFFFFFF ); }
 }

@@ -13,7 +13,7 @@ namespace Brivator
 	/// name and character, the items of its slots and its other properties (head scale, body
 	/// morph, underwear flag). Its JSON is the config form of AvakinConfigJson.
 	/// </summary>
-	public abstract class BaseConfig
+	public class BaseConfig
 	{
 		public const string KEY_ID = "id";
 		public const string KEY_JWT = "jwt";
@@ -31,7 +31,7 @@ namespace Brivator
 		/// <summary>Config keys other than the items, kept as read.</summary>
 		public Dictionary<string, object> Properties { get; private set; } = new Dictionary<string, object>();
 
-		protected BaseConfig()
+		public BaseConfig()
 		{
 		}
 

@@ -14,6 +14,7 @@ using GARRAREX.WebService;
 using SmartFoxClientAPI.Data;
 using UnityEngine;
 using Timer = Brivator.Timer;
+using Utils = Brivator.Utils;
 
 namespace Smartfox {
     //stuff that happen when connection is ready and before it really starts

@@ -67,5 +67,25 @@ namespace VideoCapture
 			SaveResultCallback = saveResultCallback;
 			GallerySaveCallback = gallerySaveCallback;
 		}
+
+		/// <summary>
+		/// The bitrate mode alone: a fixed bitrate, where the mode asks for one, is the default.
+		/// </summary>
+		public VideoCaptureSettings(
+			string owner,
+			HashSet<string> visibleAvakins,
+			string tempLayer,
+			string[] visibleLayers,
+			bool allAvakinsVisible,
+			ResolutionMode resolutionMode,
+			Vector2? captureResolution,
+			BitrateMode bitrateMode,
+			bool enableAudioCapture,
+			Action<bool, string, string> saveResultCallback,
+			Action<bool, string> gallerySaveCallback)
+			: this(owner, visibleAvakins, tempLayer, visibleLayers, allAvakinsVisible, resolutionMode, captureResolution,
+				bitrateMode, DEFAULT_BIT_RATE, enableAudioCapture, saveResultCallback, gallerySaveCallback)
+		{
+		}
 	}
 }

@@ -29,7 +29,7 @@ namespace DeepLinking.Routing
             
             // Init and Loading abort without opening travel. In Edit and Live, these panels are
             // closed first.
-            switch (Main.AppState)
+            switch (Services.Main.AppState)
             {
                 case Main.eAppState.Init:
                 case Main.eAppState.Loading:

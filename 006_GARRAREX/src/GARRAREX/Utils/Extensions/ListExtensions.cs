@@ -14,6 +14,15 @@ namespace GARRAREX.Utils.Extensions
 		}
 
 		/// <summary>
+		/// An array cannot shrink in place: this returns a copy without the matching elements and
+		/// leaves the array itself as it is.
+		/// </summary>
+		public static T[] RemoveIf<T>(this T[] array, Predicate<T> match)
+		{
+			return Array.FindAll(array, x => !match(x));
+		}
+
+		/// <summary>
 		/// Removes the last element; an empty list is left as it is.
 		/// </summary>
 		public static void RemoveLast<T>(this List<T> list)

@@ -493,7 +493,7 @@ namespace Smartfox.Networking.Components
         IEnumerator ActionSetCameraView(ExecutionContext context, LifeAction action)
         {
             // Waits until photo mode has ended before touching the camera.
-            while (Main.AppState == Main.eAppState.PhotoMode)
+            while (Services.Main.AppState == Main.eAppState.PhotoMode)
             {
                 yield return null;
             }

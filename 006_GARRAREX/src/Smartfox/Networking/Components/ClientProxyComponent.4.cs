@@ -132,7 +132,7 @@ namespace Smartfox.Networking.Components
 			}
 			else
 			{
-				lTransform = Apartment.sceneRoot.transform.Find(lPath);
+				lTransform = Services.Apartment.sceneRoot.transform.Find(lPath);
 			}
 
 			if (lTransform == null)

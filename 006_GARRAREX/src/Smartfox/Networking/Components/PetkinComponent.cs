@@ -11,6 +11,7 @@ using GARRAREX.Utils.Extensions;
 using Brivator.PetkinV2;
 using Norravik.Smartfox.Networking;
 using Norravik.Smartfox.Networking.Components;
+using Effects;
 
 namespace Smartfox.Networking.Components {
 	[global::Norravik.Smartfox.Networking.NetActorComponent("petkin")]

@@ -9,6 +9,7 @@ using Homebrew.Data;
 using Homebrew.Responses;
 using GARRAREX;
 using GARRAREX.Utils.Extensions;
+using Brivator.UI.Panels;
 using Brivator.UI.Panels.Components;
 using UnityEngine;
 

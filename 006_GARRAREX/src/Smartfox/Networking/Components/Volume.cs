@@ -13,6 +13,6 @@ namespace Smartfox.Networking.Components
     {
         public abstract int Overlap(Vector3    lPosition, float     lScaleFactor, Collider[] lCollisionResults, int  lCollisionMask);
         public abstract void DrawGizmo(Vector3 lPosition, Color     lColor);
-        public abstract bool Contains(Vector3  lPosition, float     lScaleFactor);
+        public abstract bool Contains(Vector3  lPosition, float     lScaleFactor = 1.0f);
     }
 }

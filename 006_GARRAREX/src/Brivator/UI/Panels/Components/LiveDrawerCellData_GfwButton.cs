@@ -170,7 +170,7 @@ namespace Brivator.UI.Panels.Components
             }
         }
 
-        public void SetVisible(bool visible) {
+        public void SetVisible(bool visible = true) {
             m_Visible = visible;
         }
 
@@ -186,11 +186,11 @@ namespace Brivator.UI.Panels.Components
             OnPressedEvent = null;
         }
         
-        public void SetInteractable(bool interactable) {
+        public void SetInteractable(bool interactable = true) {
             m_Interactable = interactable;
         }
 
-        public void SetAnimate(bool animate) {
+        public void SetAnimate(bool animate = true) {
             m_Animate = animate;
         }
 

@@ -195,7 +195,7 @@ namespace Norravik.Smartfox.Networking.Components
 				string resourceURL = ParentActor.GetResourceURL(assetPath);
 				if (resourceURL != null)
 				{
-					m_GFModelLoadRequest = Services.GFModelLoader.LoadFromURL(modelName, resourceURL, null, cacheModel: true);
+					m_GFModelLoadRequest = Services.GFModelLoader.LoadFromURL(modelName, resourceURL, null);
 					while (!m_GFModelLoadRequest.IsDone)
 					{
 						yield return null;

@@ -40,13 +40,13 @@ namespace Norravik.Smartfox.Networking.Components
 		}
 
 		/// <summary>Whether the actor maps the event for any of these kinds of actor.</summary>
-		public static bool CanProcess(NetActor lActor, string lEvent, int lTypes)
+		public bool CanProcess(NetActor lActor, string lEvent, int lTypes)
 		{
 			return Find(lActor, lEvent, lTypes) != null;
 		}
 
 		/// <summary>Notifies the server of the event when the actor maps it for these kinds; true when sent.</summary>
-		public static bool Process(NetActor lActor, string lEvent, int lTypes)
+		public bool Process(NetActor lActor, string lEvent, int lTypes)
 		{
 			string reference = Find(lActor, lEvent, lTypes);
 			if (reference == null)

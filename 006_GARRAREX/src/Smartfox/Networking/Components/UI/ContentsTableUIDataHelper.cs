@@ -30,7 +30,7 @@ namespace Smartfox.Networking.Components.UI
 
 			int actionID = action.m_ID;
 
-			NetActorController.PushPanel<Panel_ContentsTable>(actionID, actorID, panel =>
+			UIManager.NetActorController.PushPanel<Panel_ContentsTable>(actionID, actorID, panel =>
 				{
 					Panel_ContentsTable contentsPanel = panel as Panel_ContentsTable;
 					if(contentsPanel != null)
