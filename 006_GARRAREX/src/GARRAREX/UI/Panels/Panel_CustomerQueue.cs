@@ -86,7 +86,7 @@ namespace GARRAREX.UI.Panels
     private const int MAX_TOTAL = 8;
 
     private string m_CharacterUUID;
-    private string m_ActionId;
+    private int m_ActionId;
 
     /// <summary>
     /// Told when the player closes the queue (close button or back), with the player's user ID.
@@ -172,7 +172,7 @@ namespace GARRAREX.UI.Panels
     }
 
     /// <summary>The script action that opened the panel.</summary>
-    public void SetActionId(string actionId)
+    public void SetActionId(int actionId)
     {
       m_ActionId = actionId;
     }

@@ -361,7 +361,7 @@ namespace Smartfox.Networking.Components
         }
 
         private readonly HashSet<int> _currentActions = new HashSet<int>();
-        private readonly HashSet<IDisposable> _disposableItems = new HashSet<IDisposable>();
+        private readonly List<IDisposable> _disposableItems = new List<IDisposable>();
         private readonly HashSet<string> _controlLockOwners = new HashSet<string>();
         private Vector3 m_OriginalCameraPosition = Vector3.zero;
         private readonly List<string> m_PurchaseHints = new List<string>();
