@@ -200,6 +200,28 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>
+        /// A vector tween from one value on its axes: the axes the tween moves (those whose end
+        /// differs from where the target is, as with DOScaleX) start at fromValue, the others stay;
+        /// when no axis moves, every axis starts at fromValue.
+        /// </summary>
+        public static TweenerCore<Vector3, Vector3, VectorOptions> From(this TweenerCore<Vector3, Vector3, VectorOptions> t, float fromValue, bool setImmediately = true, bool isRelative = false)
+        {
+            if (t == null)
+            {
+                return t;
+            }
+            Vector3 current = t.getter();
+            Vector3 end = t.endValue;
+            Vector3 from = new Vector3(fromValue, fromValue, fromValue);
+            if (end != current)
+            {
+                from = new Vector3(end.x != current.x ? fromValue : current.x, end.y != current.y ? fromValue : current.y, end.z != current.z ? fromValue : current.z);
+            }
+            t.SetFromValue(from, isRelative);
+            return t;
+        }
+
         public static Sequence Append(this Sequence s, Tween t)
         {
             s?.Append(t);
