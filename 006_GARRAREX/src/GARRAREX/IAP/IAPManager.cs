@@ -446,7 +446,7 @@ namespace GARRAREX.IAP
                 for (int index = 0; index < ondemandsData.Length; index++)
                 {
                     OnDemandData data = new OnDemandData(ondemandsData[index]);
-                    if (data.IsValid && data.Category == OnDemandData.eOnDemandCategory.ShopOffer && OnDemandHasIAPPack(data.CustomDict))
+                    if (data.IsValid && data.Category == OnDemandData.eCategory.IAPv2 && OnDemandHasIAPPack(data.CustomDict))
                     {
                         m_PopupData.Add(data);
                     }

@@ -29,5 +29,23 @@ namespace GARRAREX.WebService
 			}
 			return Submit("shop/1/item/1/purchase", parameters);
 		}
+
+		/// <summary>
+		/// Asks what it costs in crowns to make up the coins an item lacks: the reply carries
+		/// "crowns", "coins" and the "signature" that PurchaseItem's convertSignature takes.
+		/// </summary>
+		public static IWebRequest GetCurrencyConvertQuote(ShopItem item, int coinCost, string recipientSouqaId)
+		{
+			var parameters = new Dictionary<string, object>
+			{
+				{ "item_id", item.ID },
+				{ "coins", coinCost },
+			};
+			if (!string.IsNullOrEmpty(recipientSouqaId))
+			{
+				parameters["recipient"] = recipientSouqaId;
+			}
+			return Submit("shop/1/currency/1/convert_quote", parameters);
+		}
 	}
 }
