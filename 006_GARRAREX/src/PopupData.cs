@@ -130,10 +130,12 @@ public class PopupData
 		PreferedHeight = SmallSize.y;
 	}
 
-	public void SetSizeToLarge()
+	/// <summary>Sizes the popup large; gives back this data so a caller may chain it.</summary>
+	public PopupData SetSizeToLarge()
 	{
 		PreferedWidth = LargeSize.x;
 		PreferedHeight = LargeSize.y;
+		return this;
 	}
 
 	/// <summary>

@@ -226,6 +226,23 @@ public class PurchaseManager : MonoBehaviour
 		AttemptPurchase(currentItems, friendGift, callback, areYouSureTab);
 	}
 
+	/// <summary>
+	/// The form the net actions call by name: confirm asks "are you sure" first.
+	/// </summary>
+	public void AttemptPurchase(List<ShopItem> items, Friend friend, OnItemPurchased onPurchaseCallback, bool confirm, eScope scope, string scopeID)
+	{
+		AttemptPurchase(items, friend, onPurchaseCallback, confirm, scope, scopeID, null);
+	}
+
+	/// <summary>
+	/// The form the item picker calls once the player has confirmed on its buy panel (so no "are
+	/// you sure"); scopePath, the scene path of a gated space, is the scope id.
+	/// </summary>
+	public void AttemptPurchase(List<ShopItem> items, Friend friend, OnItemPurchased callback, eScope scope, string scopePath)
+	{
+		AttemptPurchase(items, friend, callback, false, scope, scopePath, null);
+	}
+
 	public void AttemptPurchase(List<ShopItem> currentItems, Friend friendGift, OnItemPurchased callback, bool areYouSureTab)
 	{
 		// Rejected while another purchase is running, or for a null or empty list. The callback

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GARRAREX;
 using GARRAREX.Async;
 
 /// <summary>
@@ -129,5 +130,47 @@ public partial class Shop
 		}
 
 		return counts;
+	}
+
+	/// <summary>
+	/// For a subscriber, shows the subscription items (free to subscribers) that the database
+	/// hides from everyone else: those hidden with no other reason than the subscription.
+	/// </summary>
+	public void ShowFreeSubscriptionItems()
+	{
+		if (!Services.User.IsSubscribed)
+		{
+			return;
+		}
+
+		foreach (ShopItem item in m_Items.Values)
+		{
+			if (item.Subscription && item.Hidden
+			    && (string.IsNullOrEmpty(item.HiddenReason) || item.HiddenReason.Equals("subscription", StringComparison.OrdinalIgnoreCase)))
+			{
+				item.Hidden = false;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Rebuilds the list of the shop items of the furniture placed in the area (its layout's
+	/// furniture ids, each once), once the database has them; the list's listeners hear of it.
+	/// </summary>
+	public System.Collections.IEnumerator RefreshApartmentFurnitureList(Area area)
+	{
+		List<string> ids = area?.furnitureList?.Distinct().ToList() ?? new List<string>();
+		Future<List<ShopItem>> request = GetItemsAsync(ids);
+		while (!request.IsDone)
+		{
+			yield return null;
+		}
+
+		ApartmentFurnitureList.Clear();
+		if (request.IsSuccess)
+		{
+			ApartmentFurnitureList.AddRange(request.Get());
+		}
+		m_OnApartmentFurnitureListRefreshedEvent?.Invoke(ApartmentFurnitureList);
 	}
 }

@@ -228,7 +228,7 @@ namespace GARRAREX.IAP
             m_RefreshDataTime = WebServices.ServerTime;
         }
 
-        public async UniTask RequestStoreFront(bool showSpinner)
+        public async UniTask RequestStoreFront(bool showSpinner = false)
         {
             float launchTime = Time.timeSinceLevelLoad;
             LogService.Log(DebugPage, "[IAP_TIME] RequestStoreFront: START", Color.yellow);
