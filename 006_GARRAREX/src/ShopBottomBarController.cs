@@ -7,6 +7,7 @@ using static GARRAREX.LocalisationKeys;
 
 using GARRAREX.Utils.Extensions;
 using GARRAREX;
+using GARRAREX.UI;
 
 /// <summary>
 /// Each Show* method goes through Reset first, so nothing from the previous mode stays visible.

@@ -40,7 +40,7 @@ namespace GARRAREX.UI
 		/// Expands or collapses the bar; clear empties the text. Instant has no meaning without
 		/// animation here: the size changes at once.
 		/// </summary>
-		public void SetState(bool expanded, bool clear, bool instant)
+		public void SetState(bool expanded, bool clear = false, bool instant = false)
 		{
 			if (clear && m_Input != null)
 			{
