@@ -97,7 +97,7 @@ public partial class Shop : MonoBehaviour
 			TypeMap = Names(database["Types"]),
 			CategoryMap = Names(database["Categories"]),
 			SubcategoryMap = Names(database["Subcategories"]),
-			TagMap = Names(database["Tags"]),
+			TagMap = { Names(database["Tags"]) },
 			BundlePathMap = Names(database["BundlePaths"]),
 			BundleExtensionMap = Names(database["BundleExtensions"]),
 		};

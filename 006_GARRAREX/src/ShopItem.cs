@@ -92,7 +92,8 @@ public sealed partial class ShopItem : IInventoryItem, IBundleItem, IColourItem
 		public List<string> TypeMap = new List<string>();
 		public List<string> CategoryMap = new List<string>();
 		public List<string> SubcategoryMap = new List<string>();
-		public List<string> TagMap = new List<string>();
+		/// <summary>A repeated field, as the database message holds it.</summary>
+		public Google.Protobuf.Collections.RepeatedField<string> TagMap = new Google.Protobuf.Collections.RepeatedField<string>();
 		public List<string> BundlePathMap = new List<string>();
 		public List<string> BundleExtensionMap = new List<string>();
 	}

@@ -72,7 +72,7 @@ public sealed class ShopItemIndex
 	public int Index()
 	{
 		var table = ShopItem.DefaultLookupTable;
-		List<string> map = null;
+		IList<string> map = null;
 		switch (Type)
 		{
 			case eType.Tag:
@@ -88,7 +88,18 @@ public sealed class ShopItemIndex
 				map = table?.SubcategoryMap;
 				break;
 		}
-		return map == null ? -1 : map.FindIndex(entry => string.Equals(entry, Name, StringComparison.OrdinalIgnoreCase));
+		if (map == null)
+		{
+			return -1;
+		}
+		for (int i = 0; i < map.Count; i++)
+		{
+			if (string.Equals(map[i], Name, StringComparison.OrdinalIgnoreCase))
+			{
+				return i;
+			}
+		}
+		return -1;
 	}
 
 	/// <summary>
@@ -96,7 +107,7 @@ public sealed class ShopItemIndex
 	/// </summary>
 	public static void CacheTagTypes()
 	{
-		var tags = ShopItem.DefaultLookupTable?.TagMap ?? new List<string>();
+		IList<string> tags = (IList<string>)ShopItem.DefaultLookupTable?.TagMap ?? new List<string>();
 		var types = new ShopItem.eTagType[tags.Count];
 		for (int i = 0; i < tags.Count; i++)
 		{

@@ -9,6 +9,7 @@ using GARRAREX.BundlesService;
 using GARRAREX.Metrics;
 using static GARRAREX.Services;
 using GARRAREX.UI.Panels;
+using States.ItemPicker;
 using UnityEngine;
 using Main = GARRAREX.Main;
 

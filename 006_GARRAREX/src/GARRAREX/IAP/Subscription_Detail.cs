@@ -18,14 +18,14 @@ namespace GARRAREX.IAP
             // A disabled detail is shown struck through at half opacity.
             m_Text.fontStyle = detail.Disabled ? FontStyles.Strikethrough : FontStyles.Normal;
             m_CanvasGroup.alpha = detail.Disabled ? 0.5f : 1f;
-            m_Icon.LoadImage(detail.IconURL, settings: new GARRAREXImage.ImageSettings(updateAscRatio: true, isPng: true));
+            m_Icon.LoadImage(detail.IconURL, settings: new GARRAREXImage.ImageSettings());
             m_Icon.color = detail.IconColor;
         }
 
         public void OnDestroy()
         {
             // The cell's loaded image, texture and sprite are released when it is destroyed.
-            m_Icon.Dispose(destroy: true, destroyMask: true, destroyTexture: true, resetImageObject: true, resetSprite: true, resetTexture: true);
+            m_Icon.Dispose();
         }
     }
 }
