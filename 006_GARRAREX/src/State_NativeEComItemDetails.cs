@@ -694,7 +694,7 @@ public class State_NativeEComItemDetails : GameState
 
             // (1) We need an up to date NativeEComAccount in order to provide the ship_to_id.
             // (2) We need an up to date NativeEComOrder so that we can verify that the order details are correct.
-            if (await GARRAREX.Services.NativeECom.HandleNativeEComAccountDetails() != eNativeEComRequestOutcome.Success)
+            if (await GARRAREX.Services.NativeECom.HandleNativeEComAccountDetails() != NativeEComAccount.VerificationIssues.None)
             {
                 Panel.SetNativeEComLoginButtonLock(false);
                 return;

@@ -207,6 +207,27 @@ namespace GARRAREX.Utils.Extensions
             return JsonWriter.Serialize(lValue);
         }
 
+        /// <summary>
+        /// The dictionary as JSON; false (and null) when there is none or it can't be written.
+        /// </summary>
+        public static bool GetJsonString(this IDictionary<string, object> lDictionary, out string lJson)
+        {
+            lJson = null;
+            if (lDictionary == null)
+            {
+                return false;
+            }
+            try
+            {
+                lJson = JsonWriter.Serialize(lDictionary);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            return !string.IsNullOrEmpty(lJson);
+        }
+
         private static bool TryConvert(object lEntry, Type lType, out object lValue)
         {
             lValue = null;
