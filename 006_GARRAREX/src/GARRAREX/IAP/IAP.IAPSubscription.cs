@@ -562,7 +562,7 @@ namespace GARRAREX.IAP
         }
         #region Reward
 
-        public GARRAREX.Async.Future ProcessSubscribedClaimRewards(SubscribedOffer subscribedOffer, bool firstTime)
+        public GARRAREX.Async.Future ProcessSubscribedClaimRewards(SubscribedOffer subscribedOffer = null, bool firstTime = false)
         {
             // With no offer given, the first active subscribed offer is used. If there is none,
             // null is returned and no panel opens.

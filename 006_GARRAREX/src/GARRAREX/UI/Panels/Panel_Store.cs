@@ -543,10 +543,10 @@ namespace GARRAREX.UI.Panels
             m_DebugTxt03.gameObject.SetActive(!string.IsNullOrEmpty(receiptString));
         }
 
-        public void SetExpirationTime(string message, bool visible)
+        public void SetExpirationTime(string message, bool debug = false)
         {
             m_ExpirationTxt.text = message;
-            m_ExpirationTxt.gameObject.SetActive(visible);
+            m_ExpirationTxt.gameObject.SetActive(debug);
         }
 
         public void ShowRefreshOption()
