@@ -482,7 +482,7 @@ namespace States.Marketplace
                 _panelMarketplace.UpdateAvakinCount(ZString.Format("{0}/{1}", m_CurrentIndex + 1, User.AvakinCount));
                 _panelMarketplace.ToggleArrows(hasMultipleAvakins, hasMultipleAvakins);
                 
-                Services.Main.OnDemandManager.ShowPlacement(OnDemandManager.ePlacement.EditAvakinLaunch, false);
+                Services.Main.OnDemandManager.ShowPlacement(Brivator.OnDemandManager.ePlacement.EditAvakinLaunch, false);
             
                 MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenance;
                 _panelMarketplace.Show(true);

@@ -6,7 +6,6 @@ using Castle.Core.Internal;
 using Cysharp.Text;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
-using Data;
 using Inventory.Interfaces;
 using GARRAREX;
 using static GARRAREX.Services;

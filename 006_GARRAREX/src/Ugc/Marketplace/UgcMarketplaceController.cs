@@ -254,7 +254,7 @@ namespace Ugc.Marketplace
         /// Request and parsing run on the thread pool, and results are handed back on the main
         /// thread. On a failed request the previous cached list and total are kept.
         /// </summary>
-        public async UniTask<List<MarketplaceItem>> FetchItems(List<string> tags, SortState sortState, int itemPageLimit, int itemPageOffset, MarketplaceItem currentItem)
+        public async UniTask<List<MarketplaceItem>> FetchItems(List<string> tags, SortState sortState, int itemPageLimit, int itemPageOffset, MarketplaceItem currentItem = null)
         {
             await UniTask.SwitchToThreadPool();
             var responseDict = await FetchMarketplaceItems(tags, sortState, itemPageLimit, itemPageOffset);

@@ -10,7 +10,7 @@ namespace UI.Overhaul.Panel.Marketplace
 		private int		m_ItemCost;
 		private string	m_ItemCostType;
 
-		public void Initialise(string costType, int cost, State state, Pos pos)
+		public void Initialise(string costType, int cost, State state, Pos pos = Pos.Center)
 		{
 			m_ItemCostType	= costType;
 			m_ItemCost		= cost;
