@@ -3,7 +3,6 @@ using GARRAREX.Data;
 using GARRAREX.UI.Components;
 using GARRAREX.UI.Elements;
 using GARRAREX.Utils.Extensions;
-using ListData.Extensions;
 using States.Login;
 using TMPro;
 using UnityEngine;

@@ -70,7 +70,7 @@ namespace Acme.UI.Elements
         /// </summary>
         /// <param name="value"></param>
         /// <param name="invokeCallback"></param>
-        public void SetValue(bool value, bool invokeCallback)
+        public void SetValue(bool value, bool invokeCallback = false)
         {
             m_Value = value;
             SetDirty();
