@@ -72,12 +72,17 @@ namespace GARRAREX.UI
 				}
 				Color colour = m_Colours[i];
 				m_Swatches[i].gameObject.SetActive(true);
-				m_Swatches[i].Setup(colour, m_CurrentColour.HasValue && (Color32)m_CurrentColour.Value == m_Colours[i], OnSwatchPressed);
+				m_Swatches[i].Setup(colour, m_CurrentColour.HasValue && SameColour(m_CurrentColour.Value, m_Colours[i]), OnSwatchPressed);
 			}
 			for (int i = m_Colours.Count; i < m_Swatches.Count; i++)
 			{
 				m_Swatches[i].gameObject.SetActive(false);
 			}
+		}
+
+		private static bool SameColour(Color32 a, Color32 b)
+		{
+			return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a;
 		}
 	}
 }
