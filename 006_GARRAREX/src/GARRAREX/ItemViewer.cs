@@ -78,8 +78,9 @@ namespace GARRAREX
 		}
 
 		/// <summary>
-		/// Builds a golem item through the stage's sequence player (which frames the sequences it
-		/// plays), then puts the model on the stage; the callback gets no bundle.
+		/// Builds a golem item through the stage's sequence player: a golem with preview sequences
+		/// is framed by the player as it plays them, a plain model is put on the stage here; the
+		/// callback gets no bundle.
 		/// </summary>
 		public void ShowGolemItem(ShopItem item, bool enterFromLeft, Action<IInventoryItem, GameObject, AssetBundle> callback)
 		{
@@ -97,14 +98,17 @@ namespace GARRAREX
 				{
 					return;
 				}
-				if (m_Item != model)
+				// A golem with preview sequences is framed by the player as each sequence plays;
+				// a plain model is put on the stage here.
+				if (player.SequenceInfos.Count == 0)
 				{
 					AssignItem(model, true);
 					m_OwnsItem = true;
 					RecentreItem();
+					GenerateVertexAlphaFloor(null);
 					AlignGrid();
+					Enter(enterFromLeft);
 				}
-				Enter(enterFromLeft);
 				callback?.Invoke(item, model, null);
 			});
 		}
