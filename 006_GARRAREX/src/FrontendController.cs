@@ -84,6 +84,18 @@ public static class FrontendController
 	}
 
 	/// <summary>
+	/// Loads a dressing room named by its bundle path (as a contest backdrop gives it), placed where
+	/// the bundle puts it; the core front-end scene when the path is empty.
+	/// </summary>
+	public static void LoadScene(string dressingRoomPath, Action<eSceneLoadStatus> callback, bool activate = true)
+	{
+		DressingRoomData dressingRoom = string.IsNullOrEmpty(dressingRoomPath)
+			? null
+			: new DressingRoomData(dressingRoomPath, GARRAREX.Data.Resources.ResourceOptions.ANY_VERSION, Vector3.zero, Vector3.zero);
+		LoadScene(dressingRoom, callback, activate);
+	}
+
+	/// <summary>
 	/// Loads the dressing room bundle (its main asset is the scene's root), places it as the data
 	/// says and attaches it; null when there is no dressing room to load.
 	/// </summary>

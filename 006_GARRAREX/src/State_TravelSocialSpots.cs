@@ -115,9 +115,9 @@ public class State_TravelSocialSpots : State
             return;
         }
         
-        UIManager.TopBarManager.ToggleVisiblity(Id, false);
+        Services.UIManager.TopBarManager.ToggleVisiblity(Id, false);
         
-        Panel = UIManager.Push<Panel_TravelSocialSpots>();
+        Panel = Services.UIManager.Push<Panel_TravelSocialSpots>();
         Panel.OnBackPressed = OnBackPressed;
         Panel.OnLanguagePressed = OnLanguagePressed;
         Panel.OnCellCreated = OnCellCreated;
@@ -154,39 +154,39 @@ public class State_TravelSocialSpots : State
         
         ProcessOnDemandPlacement();
         
-        ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressed);
+        Services.ApplicationBackHandler.RegisterBackDelegate(Panel.gameObject, OnBackPressed);
         
-        AudioManager.DuckMusicAndAmbient(this);
+        Services.AudioManager.DuckMusicAndAmbient(this);
     }
     
 
     protected override void OnExit()
     {
-        UIManager.TopBarManager.ToggleVisiblity(Id, true);
+        Services.UIManager.TopBarManager.ToggleVisiblity(Id, true);
         
         // Panel is null when OnEnter backed out before pushing it.
         if (Panel != null)
         {
-            ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
-            UIManager.Pop(Panel, true);
+            Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
+            Services.UIManager.Pop(Panel, true);
         }
         
-        AudioManager.UnDuckMusicAndAmbient(this);
+        Services.AudioManager.UnDuckMusicAndAmbient(this);
     }
 
     protected override void OnResume()
     {
         Panel?.Show();
         OnResumeRefreshPanel();
-        UIManager.TopBarManager.ToggleVisiblity(Id, false);
-        AudioManager.DuckMusicAndAmbient(this);
+        Services.UIManager.TopBarManager.ToggleVisiblity(Id, false);
+        Services.AudioManager.DuckMusicAndAmbient(this);
     }
 
     protected override void OnSuspend()
     {
         Panel?.Hide();
-        UIManager.TopBarManager.ToggleVisiblity(Id, true);
-        AudioManager.UnDuckMusicAndAmbient(this);
+        Services.UIManager.TopBarManager.ToggleVisiblity(Id, true);
+        Services.AudioManager.UnDuckMusicAndAmbient(this);
     }
     
     #endregion
@@ -416,7 +416,7 @@ public class State_TravelSocialSpots : State
         {
             case SocialSpotCell spotCell:
             {
-                bool isDeveloper = User.DeveloperAccount;
+                bool isDeveloper = Services.User.DeveloperAccount;
                 TravelSpotBase temp = CellData[index];
                 switch (temp)
                 {
@@ -649,7 +649,7 @@ public class State_TravelSocialSpots : State
         TravelSpotBase currentSelection = CurrentSelection;
         // The button is refreshed on resume only once the user is age verified and the selection
         // is a TravelSpotData.
-        if (currentSelection != null && currentSelection is TravelSpotData && User.IsAgeVerified)
+        if (currentSelection != null && currentSelection is TravelSpotData && Services.User.IsAgeVerified)
         { 
             TravelSpotData travelSpotData = CurrentSelection as TravelSpotData;
             if (travelSpotData != null)
@@ -668,7 +668,7 @@ public class State_TravelSocialSpots : State
             // Enter / Verify button
             bool restricted = spotData.Data.HeaderData.Gating.HasAgeGating;
             bool displaySetting = AgeVerificationData.ShouldDisplay();
-            bool verified = User.IsAgeVerified;
+            bool verified = Services.User.IsAgeVerified;
 
             // No gating, or a verified user, shows Enter. Gated and unverified shows the verify
             // button when display is off, and hides the button when display is on. Spots without
@@ -685,7 +685,7 @@ public class State_TravelSocialSpots : State
     
     private void UpdateLanguage()
     {
-        LifeLanguages language = LifeClient.LanguageSelection;
+        LifeLanguages language = Services.LifeClient.LanguageSelection;
         // Only the first selected language is shown. If it is not in the list, SelectedLanguage
         // keeps its previous value.
         string selection = language.Selection != null && language.Selection.Length > 0 ? language.Selection[0] : null;
@@ -720,7 +720,7 @@ public class State_TravelSocialSpots : State
         
         PanelRelationships relationships = new();
         relationships.AddOwners(Panel);
-        Panel_LanguageSFS languagePanel = UIManager.Push<Panel_LanguageSFS>(relationships);
+        Panel_LanguageSFS languagePanel = Services.UIManager.Push<Panel_LanguageSFS>(relationships);
         // The label is refreshed when the language panel closes.
         languagePanel.OnClose = UpdateLanguage;
     }
@@ -983,7 +983,7 @@ public class State_TravelSocialSpots : State
         }
 
         // Extras for Developer
-        if (User.DeveloperAccount)
+        if (Services.User.DeveloperAccount)
         {
             if (areaInfo.ScenePath.ToLower().Contains(searchString))
             {
@@ -1014,7 +1014,7 @@ public class State_TravelSocialSpots : State
         }
 
         // Extras for Developer
-        if (User.DeveloperAccount)
+        if (Services.User.DeveloperAccount)
         {
             if (areaInfo.Link.ToLower().Contains(searchString))
             {
@@ -1062,7 +1062,7 @@ public class State_TravelSocialSpots : State
 
         PanelRelationships relationships = new();
         relationships.AddOwners(Panel);
-        Panel_Sorting panel = UIManager.Push<Panel_Sorting>(relationships, eShowType.HIDE);
+        Panel_Sorting panel = Services.UIManager.Push<Panel_Sorting>(relationships, eShowType.HIDE);
         panel.SetStartPositionAndBottomLeft(new Vector2(330, -900));
         panel.Initialise(data);
         panel.SetCurrentSort(SortingData.GetSortType(SortType));
@@ -1341,7 +1341,7 @@ public class State_TravelSocialSpots : State
                     // The leave intention is set before the deeplink runs, and the travel state is
                     // popped straight after the deeplink call.
                     LifeClient.LeaveAreaEvent.Set(LifeClient.LeaveAreaEvent.eIntention.travel_fashion);
-                    DeepLinkingService.ProcessDeepLinkAsync(deeplinkData.Data.Link, true);
+                    Services.DeepLinkingService.ProcessDeepLinkAsync(deeplinkData.Data.Link, true);
                     Services.GameStateManager.PopExact<State_Travel>();
                 }
                 break;
@@ -1352,7 +1352,7 @@ public class State_TravelSocialSpots : State
     public static void OnAgeVerifyPressed()
     {
         bool displaySetting = AgeVerificationData.ShouldDisplay();
-        if (!User.IsAgeVerified && displaySetting)
+        if (!Services.User.IsAgeVerified && displaySetting)
         {
             AgeVerificationHandler.DeeplinkStartAgeVerification();
         }
@@ -1392,9 +1392,9 @@ public class State_TravelSocialSpots : State
     private void OnBackPressed()
     {
         // A pending travel web request is cancelled before leaving.
-        if (TravelManager.WebRequestActive)
+        if (Services.TravelManager.WebRequestActive)
         {
-            TravelManager.CancelCurrentRequest();
+            Services.TravelManager.CancelCurrentRequest();
         }
         
         StateData.OnBackPressed.AttemptInvoke();
@@ -1486,7 +1486,7 @@ public class State_TravelSocialSpots : State
     {
         bool hasAgeRestriction = spaceData.HeaderData.Gating.HasAgeGating;
         bool displaySetting = AgeVerificationData.ShouldDisplay();
-        bool playerAge = User.IsAgeVerified;
+        bool playerAge = Services.User.IsAgeVerified;
 
         // Unverified users are blocked from age-gated spaces. When display is allowed they get the
         // verify prompt; otherwise they get a plain OK message. Both paths send the prompt metric
@@ -1528,7 +1528,7 @@ public class State_TravelSocialSpots : State
             FashionManager.Availability availability = FashionManager.IsEnabled();
             if (!availability.Enabled)
             {
-                FashionManager.GenerateAvailabilityPopup(availability);
+                Services.FashionManager.GenerateAvailabilityPopup(availability);
                 return false;
             }   
         }

@@ -35,6 +35,15 @@ public class WebPImage
 		Options.SetPreCache(lPreCache);
 	}
 
+	/// <summary>
+	/// By URL, decoded no larger than lMaxSize allows.
+	/// </summary>
+	public WebPImage(string lUrl, bool lPreCache, WebPImageManager.MaxWebPSize lMaxSize)
+		: this(lUrl, lPreCache)
+	{
+		Options.SetScaleHint(WebPImageManager.GetScaleHint(lMaxSize));
+	}
+
 	public WebPImage(WebPImageSO lLocalFile)
 	{
 		m_LocalFile = lLocalFile;

@@ -312,11 +312,16 @@ namespace Brivator {
          }
       }
 
-      public bool ShowPlacement(ePlacement type, bool force = false, Panel_OnDemand panelOverride = null) {
-         return ShowPlacement(type.ToString(), force, panelOverride);
+      /// <summary>
+      /// With display false the placement is checked and recorded (seen list, cooldown) but its
+      /// panel is not pushed. With validateHasItems false an IAPv2 placement is not checked for its
+      /// coin pack in the store.
+      /// </summary>
+      public bool ShowPlacement(ePlacement type, bool force = false, Panel_OnDemand panelOverride = null, bool display = true, bool validateHasItems = true) {
+         return ShowPlacement(type.ToString(), force, panelOverride, display, validateHasItems);
       }
 
-      public bool ShowPlacement(string key, bool force = false, Panel_OnDemand panelOverride = null) {
+      public bool ShowPlacement(string key, bool force = false, Panel_OnDemand panelOverride = null, bool display = true, bool validateHasItems = true) {
          LogService.Log(ZString.Format("OnDemandManager - ShowPlacement - attempting to show {0}", key));
          var placement = ePlacement.None;
          // IsDefined is case-sensitive, so a key that is not an exact enum name stays None. It can
@@ -325,7 +330,7 @@ namespace Brivator {
             placement = (ePlacement)Enum.Parse(typeof(ePlacement), key, true);
          }
          
-         if (!CanShowPlacement(key)) {
+         if (!CanShowPlacement(key, validateHasItems)) {
             return false;
          }
          var data = GetData[key][0];
@@ -345,7 +350,9 @@ namespace Brivator {
          if (data.Category == OnDemandData.eCategory.IAPMulti) {
             panelOverride = Services.UIManager.Get<Panel_OnDemand>();
          }
-         PushPanel(data, force, panelOverride);
+         if (display) {
+            PushPanel(data, force, panelOverride);
+         }
          return true;
       }
 
@@ -808,7 +815,7 @@ namespace Brivator {
          return CanShowPlacement(placement.ToString());
       }
 
-      private bool CanShowPlacement(string key) {
+      private bool CanShowPlacement(string key, bool validateHasItems = true) {
          var placement = ePlacement.None;
          if (Enum.IsDefined(typeof(ePlacement), key)) {
             placement = (ePlacement)Enum.Parse(typeof(ePlacement), key, true);
@@ -872,7 +879,7 @@ namespace Brivator {
             }
          }
 
-         if (onDemandData.Category == OnDemandData.eCategory.IAPv2) {
+         if (validateHasItems && onDemandData.Category == OnDemandData.eCategory.IAPv2) {
             if (onDemandData.CustomDict == null || onDemandData.CustomDict.Count == 0) {
                return false;
             }

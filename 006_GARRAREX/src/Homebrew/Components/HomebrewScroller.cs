@@ -442,7 +442,7 @@ namespace Homebrew.Components
         {
             base.ScrollCellRefresh(activeHandlerCell);
 
-            if (activeHandlerCell.CurrentState != GARRAREXScrollController.HandlerCellStatus.Detached)
+            if (activeHandlerCell.CurrentState != GARRAREXHandlerCell.HandlerCellState.Recycled)
             {
                 switch(activeHandlerCell.m_Cell)
                 {

@@ -248,6 +248,26 @@ namespace Homebrew.Core
             return allowLocal && dataPath.StartsWith(LocalPrefix);
         }
 
+        /// <summary>
+        /// ValidDataPath with two more checks: unless multiple, a wildcard path (one naming several
+        /// entries) is refused; with arrayOnly the path must name an array itself, so one ending in
+        /// a separator, a wildcard or the array count is refused.
+        /// </summary>
+        public static bool ValidDataPath(this string dataPath, bool multiple, bool arrayOnly, bool allowLocal = false, bool allowPanel = true)
+        {
+            if (!ValidDataPath(dataPath, allowLocal, allowPanel))
+            {
+                return false;
+            }
+
+            if (!multiple && dataPath.ValidWildcardPath())
+            {
+                return false;
+            }
+
+            return !arrayOnly || !(dataPath.EndsWith(DataPathSep) || dataPath.EndsWith(DataPathWildcard) || dataPath.EndsWith(DataPathArrayCount));
+        }
+
         public static bool ValidDataPath(this object dataPathObj, bool allowLocal = false, bool allowPanel = true)
         {
             if (dataPathObj is string dataPath)

@@ -174,7 +174,7 @@ namespace GARRAREX.UI.Panels
         /// <summary>
         /// Reload comes first, so index refers to the new data.
         /// </summary>
-        public void ReloadToIndex(List<iEnhancedScrollerCellInformation> data, int index, float offset)
+        public void ReloadToIndex(List<iEnhancedScrollerCellInformation> data, int index, float offset = 0f)
         {
             Reload(data);
             m_SideBarScroller.JumpToData(index, offset);
