@@ -33,23 +33,29 @@ public static class InsufficientFunds
 
 	/// <summary>
 	/// Tells the player the cost can't be met. Where the store may be used, the popup offers it:
-	/// yes opens it (onDemandDismiss runs when it closes), no runs onPopupDismiss; the answer is then
-	/// true, as the store may come up. Otherwise only the message shows and the answer is false.
+	/// yes tells onPopupDismiss true and opens the store (onDemandDismiss hears, when it closes,
+	/// whether something was bought and that the store was visited), no tells onPopupDismiss false;
+	/// the answer is then true, as the store may come up. Otherwise only the message shows
+	/// (onPopupDismiss hears false when it closes) and the answer is false.
 	/// </summary>
-	public static bool Show(int cost, ShopItem.Types.eCostType costType, Action onDemandDismiss = null, Action onPopupDismiss = null)
+	public static bool Show(int cost, ShopItem.Types.eCostType costType, Action<bool, bool> onDemandDismiss = null, Action<bool> onPopupDismiss = null)
 	{
 		string title = LocalisationKeys.InsufficientFunds.Localise();
 		string body = Brivator.Localisation.GetText(ZString.Format("InsufficientFunds_{0}", costType));
 
 		if (Services.User.IAPIsDisabled())
 		{
-			PopupController.Show(PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.OK, title, body, onPopupDismiss));
+			PopupController.Show(PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.OK, title, body, () => onPopupDismiss?.Invoke(false)));
 			return false;
 		}
 
 		PopupController.Show(PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.NoYes, title, body,
-			() => Services.GameStateManager.Push<State_Store>(new State_Store.AttachStoreData(StoreOpenFrom, _ => onDemandDismiss?.Invoke())),
-			onPopupDismiss));
+			() =>
+			{
+				onPopupDismiss?.Invoke(true);
+				Services.GameStateManager.Push<State_Store>(new State_Store.AttachStoreData(StoreOpenFrom, purchased => onDemandDismiss?.Invoke(purchased, true)));
+			},
+			() => onPopupDismiss?.Invoke(false)));
 		return true;
 	}
 }

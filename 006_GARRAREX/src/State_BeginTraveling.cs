@@ -50,7 +50,7 @@ public class State_BeginTraveling : GARRAREX.GameState
         public string SFSAddress = null;
         public string Requester = null;
         public string OwnerId = null;
-        public AreaData.Types.eSpaceType SpaceType = AreaData.Types.eSpaceType.Free;
+        public AreaData.Types.eSpaceType SpaceType = global::AreaData.Types.eSpaceType.Free;
         public bool IgnoreInSceneCheck = false;
         public bool IgnoreInterstitial = false;
         public bool StartInEditMode = false;

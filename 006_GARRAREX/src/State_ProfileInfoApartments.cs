@@ -374,7 +374,7 @@ public class State_ProfileInfoApartments : State_ProfileInfoBase<Panel_ProfileIn
     {
         // Access needs a header whose access level is not None. On the viewer's own profile, any
         // known header is enough to visit.
-        bool hasAccess = m_CurrentSelection.Header != null && m_CurrentSelection.Header.accessLevel != HeaderData.AccessLevel.None;
+        bool hasAccess = m_CurrentSelection.Header != null && m_CurrentSelection.Header.accessLevel != WebServices.eAreaAccessLevel.None;
         bool loggedIn = m_CurrentSelection.Header != null && m_AttachedData.UserID == Services.User.SouqaID;
         m_Panel.UpdateVisitButton(hasAccess || loggedIn);
         m_Panel.UpdateStarBar(hasAccess);

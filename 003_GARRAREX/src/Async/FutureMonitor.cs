@@ -24,6 +24,11 @@ namespace GARRAREX.Async
             return WaitFor(lCondition, lCallback == null ? (Action<Future>)null : _ => lCallback(), lTimeoutMs, lAbort, lAbortReason);
         }
 
+        public static Future WaitFor(Func<bool> lCondition)
+        {
+            return WaitFor(new Condition(lCondition), (Action<Future>)null);
+        }
+
         public static Future WaitFor(Func<bool> lCondition, Func<bool> lAbort, string lAbortReason)
         {
             return WaitFor(new Condition(lCondition), (Action<Future>)null, -1L, lAbort, lAbortReason);

@@ -387,7 +387,7 @@ namespace Adverts
             }
         }
 
-        public IEnumerator ShowSceneInterstitial(bool enteringScene)
+        public IEnumerator ShowSceneInterstitial(bool enteringScene = true)
         {
             Debug.Log("AppLovin::ShowSceneInterstitial");
             if (CanShowInterstitial())

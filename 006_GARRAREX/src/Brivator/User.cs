@@ -43,7 +43,7 @@ namespace Brivator
 		public bool DoesAllowEmailMarketing { get; private set; }
 		public string Locale { get; set; } = "en-GB";
 		public long CreatedDT { get; private set; }
-		public long XP { get; private set; }
+		public int XP { get; private set; }
 		public long Coins { get; private set; }
 		public long Gems { get; private set; }
 		public bool ProfileLoaded { get; private set; }
@@ -98,7 +98,7 @@ namespace Brivator
 			DoesAllowEmailMarketing = marketing;
 			data.GetValidEntry("created", out long created);
 			CreatedDT = created;
-			data.GetValidEntry("xp", out long xp);
+			data.GetValidEntry("xp", out int xp);
 			XP = xp;
 			data.GetValidEntry("friend_code", out string friendCode);
 			FriendCode = friendCode;

@@ -190,7 +190,7 @@ namespace CameraSystem2
 			return m_mimicTransform;
 		}
 
-		public bool SetMimicLookAt( Transform lookAtTransform, Transform neckTransform, bool forceImmediateIfEnabled )
+		public bool SetMimicLookAt( Transform lookAtTransform, Transform neckTransform, bool forceImmediateIfEnabled = false )
 		{
 			if( !m_hasMimic )
 			{

@@ -99,6 +99,7 @@ namespace GARRAREX
 		private void Update()
 		{
 			OnDemandManager?.Update();
+			CheckWindowSize();
 		}
 
 		private void OnDestroy()

@@ -41,7 +41,7 @@ namespace GARRAREX.Groups
             // Shows "..." until the nickname arrives, then redraws through OnNameRetrieved.
             if (string.IsNullOrEmpty(m_Data.Person.Nickname))
             {
-                SetName(text: "...");
+                SetName("...");
                 m_Data.Person.GetNickname(OnNameRetrieved);
             }
             else

@@ -122,7 +122,7 @@ namespace GARRAREX.Groups
 		{
 			// A result of another type leaves the filter as it was, but the apply indicator is
 			// still refreshed.
-			if (selected.Result is Language result)
+			if (selected.Result is Localisation.Language result)
 			{
 				SearchFilter.Language = result;
 				m_Panel.SetLanguage(result);

@@ -65,6 +65,22 @@ namespace GARRAREX.UI
 			}
 		}
 
+		/// <summary>
+		/// Forgets every kept picture but the player's own (on entering a scene, whose players are
+		/// others); one asked for again is fetched anew. Owners still waiting keep waiting.
+		/// </summary>
+		public void Unload()
+		{
+			string souqaId = Services.User?.CleanSouqaID;
+			Texture2D own = null;
+			bool hasOwn = !string.IsNullOrEmpty(souqaId) && m_Pictures.TryGetValue(souqaId, out own);
+			m_Pictures.Clear();
+			if (hasOwn)
+			{
+				m_Pictures[souqaId] = own;
+			}
+		}
+
 		/// <summary>Keeps the player's new picture and hands it to whoever waits for it.</summary>
 		public void UpdateUserProfile(Texture2D picture)
 		{

@@ -59,6 +59,8 @@ namespace GARRAREX.WebService
 			Public,
 			Friends_Only,
 			Private,
+			/// <summary>No access level known: the area can't be visited.</summary>
+			None,
 		}
 
 		public enum eAgeRestrictionTier

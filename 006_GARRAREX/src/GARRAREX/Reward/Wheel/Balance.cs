@@ -4,7 +4,7 @@ using GARRAREX.Utils.Extensions;
 namespace GARRAREX
 {
 	/// <summary>Amounts of each currency a reward shows, costs or gives ("coins", "gems", "crowns", "build_machine_normal", "build_machine_super").</summary>
-	public class Balance
+	public partial class Balance
 	{
 		public int Coins { get; }
 		public int Gems { get; }

@@ -4,6 +4,7 @@ namespace GARRAREX.UI.Components
     using GARRAREX.UI.Panels;
     using GARRAREX.Utils.Extensions;
     using Brivator;
+    using Metrics = Brivator.Metrics;
     using UnityEngine;
 
     /// <summary>

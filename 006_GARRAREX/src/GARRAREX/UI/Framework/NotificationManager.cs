@@ -117,7 +117,7 @@ namespace GARRAREX.UI.Framework
 			}
 		}
 
-		public void PopNotification(Brivator.NotificationData.eNotificationType type, bool pushNext)
+		public void PopNotification(Brivator.NotificationData.eNotificationType type, bool pushNext = true)
 		{
 			if (m_Schedules.Count > 0)
 			{

@@ -5,7 +5,6 @@ using DG.Tweening;
 using GARRAREX.Contests;
 using GARRAREX.Metrics;
 using GARRAREX.UI.Components;
-using GARRAREX.UI.Controllers;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using Newtonsoft.Json.Linq;
