@@ -42,6 +42,35 @@ namespace StubServer.Game
                     ["requirements"] = requirements,
                 });
             });
+            // {"contest_id", "items", "image" (base64 PNG)} -> {"entry": {"entry_id", "user_id", "image_uuid", "score"}}; the
+            // entry is kept as the player's entry in that contest (one each: a second is refused, 409). The image is not kept.
+            WithSession("fashion/1/contest/1/submit", call =>
+            {
+                long contestId = call.Long("contest_id");
+                if (!call.Data.FashionContests.SelectMany(group => group["contests"]?.AsArray() ?? new JsonArray())
+                        .OfType<JsonObject>().Any(c => (long?)c["id"] == contestId))
+                {
+                    return GameReply.Error(404, "contest not found");
+                }
+                if (string.IsNullOrEmpty(call.Text("image")))
+                {
+                    return GameReply.Error(400, "image missing");
+                }
+                string key = "fashion_entry_" + contestId;
+                if (call.Account.Objects.ContainsKey(key))
+                {
+                    return GameReply.Error(409, "already entered");
+                }
+                var entry = new JsonObject
+                {
+                    ["entry_id"] = call.Data.NextId(),
+                    ["user_id"] = call.Account.UserId,
+                    ["image_uuid"] = System.Guid.NewGuid().ToString("N"),
+                    ["score"] = 0,
+                };
+                call.Account.Objects[key] = entry;
+                return GameReply.Ok(new JsonObject { ["entry"] = entry.DeepClone() });
+            });
             // {"signature"} -> the new balances; a signature is claimed once (409 after). The stand-in sends no fashion
             // reward mail, so any signature it is given names no reward and gives nothing.
             WithSession("fashion/1/reward/1/redeem", call =>

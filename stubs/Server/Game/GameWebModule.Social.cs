@@ -26,6 +26,8 @@ namespace StubServer.Game
                 string name = action;
                 WithSession("social/1/friend/1/" + name, call => FriendAction(call, name));
             }
+            // The person whose friend code this is ({"friend_code"}, dashes and case aside): {"friend": entry}.
+            WithSession("social/1/friend/1/find_code", FindByFriendCode);
             // User entries: documents by key ({"entries": {key: document}}); get takes an optional "key".
             WithSession("profile/1/entries/1/get", call =>
             {
@@ -142,6 +144,23 @@ namespace StubServer.Game
             ["username"] = other.Username,
             ["state"] = RelationOf(account, other),
         };
+
+        private GameReply FindByFriendCode(GameCall call)
+        {
+            string code = Normalised(call.Text("friend_code"));
+            if (string.IsNullOrEmpty(code))
+            {
+                return GameReply.Error(400, "friend_code");
+            }
+            Account other = call.Data.Accounts.Values.FirstOrDefault(a => Normalised(FriendCode(a)) == code);
+            if (other == null)
+            {
+                return GameReply.Error(412, "user not found");
+            }
+            return GameReply.Ok(new JsonObject { ["friend"] = FriendEntry(call.Account, other) });
+
+            static string Normalised(string friendCode) => friendCode?.Replace("-", string.Empty).ToUpperInvariant();
+        }
 
         /// <summary>
         /// One action for each of "user_ids": a request to someone who asked first makes friends; a request to

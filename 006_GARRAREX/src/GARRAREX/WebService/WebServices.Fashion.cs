@@ -10,6 +10,17 @@ namespace GARRAREX.WebService
 			return Submit("fashion/1/contest/1/validate", new Dictionary<string, object> { { "contest_id", contestId }, { "items", items.ToArray() } });
 		}
 
+		/// <summary>Enters an outfit and its photo (PNG) into a contest; the answer holds the player's "entry".</summary>
+		public static IWebRequest FashionContestSubmit(int contestId, List<string> items, byte[] image)
+		{
+			return Submit("fashion/1/contest/1/submit", new Dictionary<string, object>
+			{
+				{ "contest_id", contestId },
+				{ "items", (items ?? new List<string>()).ToArray() },
+				{ "image", System.Convert.ToBase64String(image) }
+			});
+		}
+
 		/// <summary>Claims a signed fashion reward; the answer holds what was given and the new balances.</summary>
 		public static IWebRequest FashionRewardRedeem(string signature)
 		{

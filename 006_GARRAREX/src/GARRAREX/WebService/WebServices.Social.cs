@@ -21,6 +21,12 @@ namespace GARRAREX.WebService
 			return Submit("social/1/friend/1/" + action, new Dictionary<string, object> { { "user_ids", souqaIds.ToArray() } });
 		}
 
+		/// <summary>The person a friend code belongs to: {"friend": {"souqa_id", "username", "state"}}, as FriendList lists him.</summary>
+		internal static IWebRequest FriendFindByCode(string friendCode)
+		{
+			return Submit("social/1/friend/1/find_code", new Dictionary<string, object> { { "friend_code", friendCode } });
+		}
+
 		/// <summary>The player's lifetime counters: {"stats": {"session_count", "coins_spent", …}}.</summary>
 		internal static IWebRequest UserStatsGet()
 		{

@@ -5,7 +5,6 @@ using DG.Tweening;
 using GARRAREX.UI.Components;
 using GARRAREX.Utils;
 using GARRAREX.Utils.Extensions;
-using State_FriendOptions = global::State_FriendOptions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
