@@ -16,7 +16,7 @@ namespace Brivator
 	/// The component on an avakin's root object: it builds the avakin from its config and reports
 	/// how far the build got.
 	/// </summary>
-	public class AvakinController : MonoBehaviour
+	public partial class AvakinController : MonoBehaviour
 	{
 		public enum eAvatarType
 		{
