@@ -1,6 +1,6 @@
 // Stand-in for the game's web API (006_GARRAREX's WebServices): the data it answers from, kept in memory and seeded
 // from Data/seed.json: accounts with their balances, items, objects, messages and friends; sessions and
-// pre-registrations; the shop catalogue and bundles; areas, groups and daily tasks.
+// pre-registrations; the shop catalogue and bundles; areas, groups, daily tasks, the daily bonus weeks and Golem items.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,6 +40,10 @@ namespace StubServer.Game
         public readonly Dictionary<string, int> TaskProgress = new Dictionary<string, int>();
         public readonly HashSet<string> TasksClaimed = new HashSet<string>();
         public readonly HashSet<string> Consents = new HashSet<string>();
+        /// <summary>The day (days since the Unix epoch, UTC) the player's daily bonus run began; -1 before the first look.</summary>
+        public long DailyBonusStart = -1;
+        /// <summary>The days of the current daily bonus run (0 is its first) whose reward was claimed.</summary>
+        public readonly HashSet<int> DailyBonusClaimed = new HashSet<int>();
         public JsonObject Lock;
         public string DateOfBirth;
         public int? ClaimedAge;
@@ -89,8 +93,10 @@ namespace StubServer.Game
         public long OwnerId;
         public JsonObject Data;
         public readonly List<long> Members = new List<long>();
-        public readonly Dictionary<string, long> JoinRequests = new Dictionary<string, long>();
-        public readonly Dictionary<string, long> Invites = new Dictionary<string, long>();
+        /// <summary>Pending join requests by id, as they travel: {"id", "clan_id", "user_id", "status", "sent_at"}.</summary>
+        public readonly Dictionary<string, JsonObject> JoinRequests = new Dictionary<string, JsonObject>();
+        /// <summary>Pending invitations by token, as they travel: {"id", "clan_id", "sender_id", "receiver_id", "sent_at"}.</summary>
+        public readonly Dictionary<string, JsonObject> Invites = new Dictionary<string, JsonObject>();
     }
 
     public sealed class GameData
@@ -113,6 +119,10 @@ namespace StubServer.Game
         public readonly List<JsonObject> MarketFeed = new List<JsonObject>();
         public readonly List<JsonObject> NewsPosts = new List<JsonObject>();
         public readonly List<JsonObject> FashionContests = new List<JsonObject>();
+        /// <summary>The daily bonus weeks: each {"days": [{"coins", "gems", "items": [item id]}]} (seed "daily_bonus").</summary>
+        public readonly List<JsonObject> DailyBonusWeeks = new List<JsonObject>();
+        /// <summary>The Golem (UGC) items by id, in the form GolemService reads (seed "golem_items").</summary>
+        public readonly Dictionary<string, JsonObject> GolemItems = new Dictionary<string, JsonObject>();
 
         public long NextId() => ++m_NextId;
 
@@ -182,6 +192,16 @@ namespace StubServer.Game
             foreach (JsonNode node in seed["news_posts"]?.AsArray() ?? new JsonArray())
             {
                 data.NewsPosts.Add(node.DeepClone().AsObject());
+            }
+            foreach (JsonNode node in seed["daily_bonus"]?.AsArray() ?? new JsonArray())
+            {
+                data.DailyBonusWeeks.Add(node.DeepClone().AsObject());
+            }
+            foreach (KeyValuePair<string, JsonNode> item in seed["golem_items"]?.AsObject() ?? new JsonObject())
+            {
+                JsonObject golem = item.Value.DeepClone().AsObject();
+                golem["id"] = item.Key;
+                data.GolemItems.Add(item.Key, golem);
             }
             foreach (JsonNode node in seed["consents"]?.AsArray() ?? new JsonArray())
             {

@@ -40,6 +40,9 @@ namespace StubServer.Game
             }));
         }
 
+        /// <summary>The level the account's XP reaches (the SmartFox zone shows it as the "lvl" user variable).</summary>
+        public int LevelOf(Account account) => (int)XpTable["levels"][LevelIndex(account.Xp)]["level"];
+
         /// <summary>The index in the level table of the last level the XP reaches.</summary>
         private int LevelIndex(long xp)
         {

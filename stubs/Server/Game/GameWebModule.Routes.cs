@@ -91,6 +91,8 @@ namespace StubServer.Game
             WithSession("iap/1/subscription/1/reprocess", call => GameReply.Ok(new JsonObject { ["subscriptions"] = new JsonArray() }));
             WithSession("iap/1/subscription/1/validate", call => GameReply.Error(402, "payment not verified"));
             WithSession("steam/1/steam/1/init_purchase", call => GameReply.Error(402, "payment not verified"));
+            // No purchase is ever verified here, so there is none to refund.
+            WithSession("steam/1/steam/1/generate_refund_token", call => GameReply.Error(404, "no purchase to refund"));
             WithSession("av/1/verification/1/start", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
             WithSession("av/1/verification/1/status", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
 
@@ -254,6 +256,9 @@ namespace StubServer.Game
             RegisterPetkinRoutes();
             RegisterChallengeRoutes();
             RegisterFashionRoutes();
+            RegisterDailyBonusRoutes();
+            RegisterGolemRoutes();
+            RegisterGroupInviteRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)

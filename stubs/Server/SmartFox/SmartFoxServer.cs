@@ -55,14 +55,14 @@ namespace StubServer.SmartFox
             var config = app.Configuration;
             var secret = config["SmartFox:Secret"] ?? DefaultSecret;
             var host = config["SmartFox:Host"] ?? "127.0.0.1";
-            var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id) };
+            var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id), UserSource = name => WebUser(app, name) };
             var server = new SmartFoxServer(zone, config.GetValue("SmartFox:Port", 9600), config.GetValue("SmartFox:SslPort", 9599));
             s_Servers.AddOrUpdate(app, server);
             app.Lifetime.ApplicationStarted.Register(server.Start);
             app.Lifetime.ApplicationStopping.Register(server.Stop);
         }
 
-        /// <summary>A player's area as the web API keeps it (header "n" or "name", "scenePath").</summary>
+        /// <summary>A player's area as the web API keeps it ("n" or "name", the scene "h"."scene" or "scenePath").</summary>
         private static SfsArea WebArea(WebApplication app, int id)
         {
             var module = Game.GameWebModule.Of(app);
@@ -77,10 +77,31 @@ namespace StubServer.SmartFox
                 {
                     Id = id,
                     Name = Text(header?["name"]) ?? Text(header?["n"]) ?? "area " + id,
-                    ScenePath = Text(header?["scenePath"]),
+                    ScenePath = Text(header?["h"]?["scene"]) ?? Text(header?["scenePath"]),
                     Owner = area.OwnerId.ToString(),
                     Header = header,
                     Layout = area.Layout?.DeepClone(),
+                };
+            }
+        }
+
+        /// <summary>
+        /// A player's user variables as the web API's account gives them ("dn" name, "lvl" level;
+        /// no subscription, not a moderator); null when the user id is not an account.
+        /// </summary>
+        private static JsonObject WebUser(WebApplication app, string souqaId)
+        {
+            var module = Game.GameWebModule.Of(app);
+            if (module == null || !long.TryParse(souqaId, out var userId))
+                return null;
+            lock (module.Data.Lock)
+            {
+                if (!module.Data.Accounts.TryGetValue(userId, out var account))
+                    return null;
+                return new JsonObject
+                {
+                    ["dn"] = account.Username ?? souqaId, ["lvl"] = module.LevelOf(account),
+                    ["sub"] = 0, ["subv"] = 0, ["mod"] = 0, ["mood"] = 0,
                 };
             }
         }

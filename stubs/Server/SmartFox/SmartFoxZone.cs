@@ -59,6 +59,8 @@ namespace StubServer.SmartFox
         public Dictionary<string, List<JsonObject>> Actors = new();
         public Dictionary<string, JsonNode> ChatGroups = new();
         public int LastActionId;
+        /// <summary>The NetActor events ("pe") sent in the room, oldest first.</summary>
+        public List<JsonObject> Events = new();
 
         public JsonObject ToJson(bool withUsers)
         {
@@ -69,7 +71,7 @@ namespace StubServer.SmartFox
         }
     }
 
-    public sealed class SmartFoxZone
+    public sealed partial class SmartFoxZone
     {
         public const string ZoneName = "Life";
         public const int HistoryLength = 30;
@@ -295,7 +297,7 @@ namespace StubServer.SmartFox
                 return;
             }
 
-            var user = new SfsUser { Id = m_NextUserId++, Name = name, Session = session };
+            var user = new SfsUser { Id = m_NextUserId++, Name = name, Session = session, Variables = InitialVariables(name) };
             m_Users[name] = user;
             session.User = user;
             session.Send(new JsonObject { ["t"] = "loginOK", ["id"] = user.Id, ["name"] = name, ["addr"] = $"sf://{m_Host}:{session.LocalPort}" });
@@ -311,6 +313,7 @@ namespace StubServer.SmartFox
         private void Remove(SfsUser user)
         {
             LeaveRoom(user);
+            DropOffers(user);
             if (m_Users.TryGetValue(user.Name, out var held) && held == user)
                 m_Users.Remove(user.Name);
         }
@@ -445,6 +448,9 @@ namespace StubServer.SmartFox
             {
                 case "pld":
                     user.PlatformData = (JsonObject)data.DeepClone();
+                    // The client's feature versions are read by the others from its "ft" variable.
+                    if (data["ft"] is JsonObject features)
+                        SetVariables(user, new JsonObject { ["ft"] = features.DeepClone() });
                     Reply(user, new JsonObject { ["r"] = "pld" });
                     break;
                 case "":
@@ -525,6 +531,24 @@ namespace StubServer.SmartFox
                     if (user.Room != null)
                         Reply(user, ActorsMessage("create_actors", user.Room, user.Room.Actors.Keys));
                     break;
+                case "pe":
+                    ActorEvent(user, data);
+                    break;
+                case "is":
+                    Offer(user, data);
+                    break;
+                case "ir":
+                    AnswerOffer(user, data);
+                    break;
+                case "ru":
+                    AreaUpdated(user, data);
+                    break;
+                case "tu":
+                    TransitionUser(user, data);
+                    break;
+                case "le":
+                    LeaveRoom(user);
+                    break;
             }
         }
 
@@ -551,15 +575,27 @@ namespace StubServer.SmartFox
             Reply(user, new JsonObject { ["r"] = "rl", ["sc"] = scenes, ["ec"] = 0 });
         }
 
-        private JsonObject AreaJson(SfsArea area, int roomIndex) => new()
+        /// <summary>
+        /// An area as the client reads it (Area.GenerateAreaFromSmartFox, HeaderData.CreateHeaderData):
+        /// "t" its access (a player's as the web API keeps it, "public" for the zone's own), "h" its
+        /// header fields with "scene" its scene path, "layout", and the zone's counts.
+        /// </summary>
+        private JsonObject AreaJson(SfsArea area, int roomIndex)
         {
-            ["id"] = area.Id, ["n"] = area.Name, ["s"] = area.ScenePath, ["o"] = area.Owner,
-            ["at"] = new JsonArray(area.Tags.Select(t => (JsonNode)t).ToArray()),
-            ["ri"] = roomIndex, ["c"] = m_Rooms.Values.Where(r => r.Area == area).Sum(r => r.Users.Count),
-            ["age_ms"] = (long)(DateTime.UtcNow - area.Created).TotalMilliseconds,
-            ["header"] = area.Header?.DeepClone(),
-            ["layout"] = area.Layout?.DeepClone(),
-        };
+            var header = area.Header?["h"] is JsonObject saved ? (JsonObject)saved.DeepClone() : new JsonObject();
+            if (header["scene"] == null && area.ScenePath != null)
+                header["scene"] = area.ScenePath;
+            var access = area.Header?["t"] is JsonValue value && value.TryGetValue(out string text) ? text : "public";
+            return new JsonObject
+            {
+                ["id"] = area.Id, ["n"] = area.Name, ["s"] = area.ScenePath, ["o"] = area.Owner, ["t"] = access,
+                ["at"] = new JsonArray(area.Tags.Select(t => (JsonNode)t).ToArray()),
+                ["ri"] = roomIndex, ["c"] = m_Rooms.Values.Where(r => r.Area == area).Sum(r => r.Users.Count),
+                ["age_ms"] = (long)(DateTime.UtcNow - area.Created).TotalMilliseconds,
+                ["h"] = header,
+                ["layout"] = area.Layout?.DeepClone(),
+            };
+        }
 
         /// <summary>The room of this index, or the next one with space when it is full.</summary>
         private SfsRoom OpenRoom(SfsArea area, int roomIndex, out bool rerouted)
@@ -624,6 +660,9 @@ namespace StubServer.SmartFox
             areaData["re"] = "local";
             areaData["daily_gems_mode"] = "client";
             Reply(user, areaData);
+            var reactions = (JsonObject)ChatReactions.DeepClone();
+            reactions["r"] = "crx";
+            Reply(user, reactions);
         }
 
         private void Kick(SfsUser user, string targetName, string displayName)
