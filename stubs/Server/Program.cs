@@ -27,6 +27,8 @@ namespace StubServer
 
             // LibChat backend (008_LibChat's server): maps its WebSocket here
             LibChat.LibChatModule.Map(app);
+            // the game's message socket (LibChat over pipeline envelopes): needs the web API's sessions
+            LibChat.PipelineModule.Map(app);
 
             // game web API, CDN files and SmartFox (006): map here
             Game.GameWebModule.Map(app);

@@ -156,6 +156,21 @@ namespace StubServer.Game
             }
         }
 
+        /// <summary>The player whose open session this token names (the message socket checks its callers with it).</summary>
+        public bool TryReadSession(string token, out long userId)
+        {
+            lock (Data.Lock)
+            {
+                if (Jwt.TryRead(token, out userId, out string sessionId) && Data.Sessions.TryGetValue(sessionId, out GameSession session)
+                    && session.UserId == userId && session.Expires > DateTime.UtcNow && !sessionId.StartsWith("consent-", StringComparison.Ordinal))
+                {
+                    return true;
+                }
+                userId = 0;
+                return false;
+            }
+        }
+
         /// <summary>Opens a session; a consent-only one serves just the consent routes.</summary>
         public GameSession OpenSession(Account account, bool consentOnly = false)
         {
