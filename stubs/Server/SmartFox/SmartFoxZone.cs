@@ -1,7 +1,8 @@
 // Stand-in for the game's SmartFox zone "Life" and its "me" and "chat" extensions: users, rooms (one a
 // room index of an area), public and private messages, room and user variables, the join, scene-list,
 // room-switch, kick, block and platform-data requests, chat history, node chat groups and the
-// room's NetActors with the actions pushed to them (kept, and replayed to whoever joins), all in memory (see SmartFoxServer.cs for the transport).
+// room's NetActors with the actions pushed to them (kept, and replayed to whoever joins), all in memory (see SmartFoxServer.cs for the transport;
+// offers, actor events, area refreshes, transitions, leaving, chat reactions and user variables are in SmartFoxZone.Requests.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
