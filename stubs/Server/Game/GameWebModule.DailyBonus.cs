@@ -21,8 +21,8 @@ namespace StubServer.Game
         private void RegisterDailyBonusRoutes()
         {
             WithSession("reward/1/dailybonus/1/get", call => GameReply.Ok(DailyBonus(call.Data, call.Account)));
-            // Claims today's reward: {"balance_update", "items"} as DailyBonusReward reads them, the new "balance",
-            // and the bonus after it under "dailybonus".
+            // Claims today's reward ({"week", "day"} name it): {"balance_update", "items"} as DailyBonusReward reads them,
+            // the new "balance", and the bonus after it under "dailybonus"; 409 when it is claimed or not today's.
             WithSession("reward/1/dailybonus/1/claim", call =>
             {
                 List<JsonObject> days = DailyBonusDays(call.Data);
@@ -35,13 +35,20 @@ namespace StubServer.Game
                 {
                     return GameReply.Error(409, "already claimed");
                 }
-                JsonObject day = days[today];
-                long coins = (long?)day["coins"] ?? 0;
-                long gems = (long?)day["gems"] ?? 0;
+                // The game names the day it claims ({"week", "day"} as the weeks showed it); another day than today's
+                // means its weeks are out of date.
+                (int week, int day) = DailyBonusWeekAndDay(call.Data, today);
+                if ((call.Body["week"] != null && call.Long("week") != week) || (call.Body["day"] != null && call.Long("day") != day))
+                {
+                    return GameReply.Error(409, "not the bonus of today");
+                }
+                JsonObject reward = days[today];
+                long coins = (long?)reward["coins"] ?? 0;
+                long gems = (long?)reward["gems"] ?? 0;
                 call.Account.Coins += coins;
                 call.Account.Gems += gems;
                 var items = new JsonArray();
-                foreach (JsonNode item in day["items"]?.AsArray() ?? new JsonArray())
+                foreach (JsonNode item in reward["items"]?.AsArray() ?? new JsonArray())
                 {
                     call.Account.Items.Add((string)item);
                     items.Add(new JsonObject { ["unique_id"] = (string)item });
@@ -60,6 +67,23 @@ namespace StubServer.Game
         /// <summary>Every day of the run, the weeks one after another.</summary>
         private static List<JsonObject> DailyBonusDays(GameData data) =>
             data.DailyBonusWeeks.SelectMany(w => (w["days"]?.AsArray() ?? new JsonArray()).OfType<JsonObject>()).ToList();
+
+        /// <summary>The week of a day of the run, and the day within that week.</summary>
+        private static (int Week, int Day) DailyBonusWeekAndDay(GameData data, int dayOfRun)
+        {
+            int week = 0;
+            foreach (JsonObject definition in data.DailyBonusWeeks)
+            {
+                int count = definition["days"]?.AsArray().Count ?? 0;
+                if (dayOfRun < count)
+                {
+                    return (week, dayOfRun);
+                }
+                dayOfRun -= count;
+                week++;
+            }
+            return (-1, -1);
+        }
 
         /// <summary>Today's day in the player's run (a new run begins after its last day); -1 when there are no days.</summary>
         private static int DailyBonusToday(Account account, int dayCount)
