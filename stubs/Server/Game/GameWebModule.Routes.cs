@@ -76,6 +76,8 @@ namespace StubServer.Game
             // Shop, balances and purchases.
             WithSession("shop/1/balance/1/get", call => GameReply.Ok(Balance(call.Account)));
             WithSession("shop/1/item/1/purchase", Purchase);
+            // Accounts hold no crowns here, so no coins are ever made up with them.
+            WithSession("shop/1/currency/1/convert_quote", call => GameReply.Error(404, "no conversion offered"));
             WithSession("shop/1/bundleshop/1/list", call => GameReply.Ok(new JsonObject
             {
                 ["client_bundle"] = new JsonObject { ["bundles"] = new JsonArray(call.Data.Bundles.Select(b => (JsonNode)b.DeepClone()).ToArray()) },
