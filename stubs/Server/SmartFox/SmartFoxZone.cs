@@ -579,13 +579,16 @@ namespace StubServer.SmartFox
         /// <summary>
         /// An area as the client reads it (Area.GenerateAreaFromSmartFox, HeaderData.CreateHeaderData):
         /// "t" its access (a player's as the web API keeps it, "public" for the zone's own), "h" its
-        /// header fields with "scene" its scene path, "layout", and the zone's counts.
+        /// header fields with "scene" its scene path and "shop_item_id" its shop item, "layout", and the zone's counts.
         /// </summary>
         private JsonObject AreaJson(SfsArea area, int roomIndex)
         {
             var header = area.Header?["h"] is JsonObject saved ? (JsonObject)saved.DeepClone() : new JsonObject();
             if (header["scene"] == null && area.ScenePath != null)
                 header["scene"] = area.ScenePath;
+            // The apartment's shop item (the game saves it as the area's "item_id") names its scene.
+            if (header["shop_item_id"] == null && area.Header?["item_id"] is JsonValue item)
+                header["shop_item_id"] = item.DeepClone();
             var access = area.Header?["t"] is JsonValue value && value.TryGetValue(out string text) ? text : "public";
             return new JsonObject
             {
