@@ -1,5 +1,6 @@
 // Stand-in for the game's web API (006_GARRAREX's WebServices): fashion contest outfit checks (against the player's
-// items and the contest's requirements, from the seed's fashion_contests) and signed fashion rewards sent by mail.
+// items and the contest's requirements, from the seed's fashion_contests), the player's contest entries and signed
+// fashion rewards sent by mail.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -41,6 +42,37 @@ namespace StubServer.Game
                     ["failures"] = failures,
                     ["requirements"] = requirements,
                 });
+            });
+            // {"contest_id", "items", "image" (base64 PNG)} -> {"entry": {"entry_id", "user_id", "image_uuid", "score",
+            // "contest_id", "items"}}, kept as the player's entry of that contest (one each; 409 for a second). The
+            // photo itself is not kept, only a uuid for it.
+            WithSession("fashion/1/contest/1/submit", call =>
+            {
+                long contestId = call.Long("contest_id");
+                bool known = call.Data.FashionContests
+                    .SelectMany(group => group["contests"]?.AsArray() ?? new JsonArray())
+                    .OfType<JsonObject>()
+                    .Any(c => (long?)c["id"] == contestId);
+                if (!known)
+                {
+                    return GameReply.Error(404, "contest not found");
+                }
+                string key = "fashion_entry_" + contestId;
+                if (call.Account.Objects.ContainsKey(key))
+                {
+                    return GameReply.Error(409, "already entered");
+                }
+                var entry = new JsonObject
+                {
+                    ["entry_id"] = call.Data.NextId(),
+                    ["user_id"] = call.Account.UserId,
+                    ["image_uuid"] = System.Guid.NewGuid().ToString("N"),
+                    ["score"] = 0,
+                    ["contest_id"] = contestId,
+                    ["items"] = call.Body["items"]?.DeepClone() ?? new JsonArray(),
+                };
+                call.Account.Objects[key] = entry;
+                return GameReply.Ok(new JsonObject { ["entry"] = entry.DeepClone() });
             });
             // {"signature"} -> the new balances; a signature is claimed once (409 after). The stand-in sends no fashion
             // reward mail, so any signature it is given names no reward and gives nothing.

@@ -76,6 +76,13 @@ namespace StubServer.Game
             // Shop, balances and purchases.
             WithSession("shop/1/balance/1/get", call => GameReply.Ok(Balance(call.Account)));
             WithSession("shop/1/item/1/purchase", Purchase);
+            // No special offers (lightning sales) run here: {"data": {"sales": []}}.
+            WithSession("shop/1/offer/1/special", call => GameReply.Ok(new JsonObject { ["data"] = new JsonObject { ["sales"] = new JsonArray() } }));
+            // Advert tokens for each rewarded advert: no advert is ever served here.
+            foreach (string reward in new[] { "coins", "mysterybox", "buildtime", "dailycoins", "inscene" })
+            {
+                WithSession("playground/1/adtoken/1/" + reward, call => GameReply.Ok(new JsonObject { ["serve"] = false }));
+            }
             // Accounts hold no crowns here, so no coins are ever made up with them.
             WithSession("shop/1/currency/1/convert_quote", call => GameReply.Error(404, "no conversion offered"));
             WithSession("shop/1/bundleshop/1/list", call => GameReply.Ok(new JsonObject
