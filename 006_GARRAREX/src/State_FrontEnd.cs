@@ -595,7 +595,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			LocalisationKeys.Settings.Localise(),
 			() =>
 			{
-				Permission.PermissionProvider.Instance.ShowSettingsAndWait(RequestPermissions);
+				PermissionProvider.Instance.ShowSettingsAndWait(RequestPermissions);
 			}, LocalisationKeys.Cancel.Localise(),
 			() =>
 			{
