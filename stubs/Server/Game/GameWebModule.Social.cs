@@ -21,18 +21,6 @@ namespace StubServer.Game
                     .Where(other => other != call.Account && RelationOf(call.Account, other) != "none")
                     .Select(other => (JsonNode)FriendEntry(call.Account, other)).ToArray()),
             }));
-            // The person a friend code belongs to, as the friends list shows him (404 for no one, 409 for the caller's own).
-            WithSession("social/1/friend/1/find_code", call =>
-            {
-                string code = call.Text("friend_code");
-                Account other = string.IsNullOrEmpty(code) ? null
-                    : call.Data.Accounts.Values.FirstOrDefault(a => string.Equals(FriendCode(a), code, StringComparison.OrdinalIgnoreCase));
-                if (other == null)
-                {
-                    return GameReply.Error(404, "friend code not found");
-                }
-                return other == call.Account ? GameReply.Error(409, "own friend code") : GameReply.Ok(new JsonObject { ["friend"] = FriendEntry(call.Account, other) });
-            });
             foreach (string action in new[] { "request", "approve", "reject", "cancel", "block", "unblock", "delete" })
             {
                 string name = action;
