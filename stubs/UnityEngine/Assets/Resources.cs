@@ -181,7 +181,7 @@ namespace UnityEngine
         {
             lock (s_Folders)
             {
-                return s_Folders.Concat(new[] { Path.Combine(Application.dataPath, "Resources") }).ToArray();
+                return s_Folders.Concat(new[] { Path.Combine(Application.dataPath, "Resources"), Path.Combine(AppContext.BaseDirectory, "Resources") }).ToArray();
             }
         }
 
@@ -211,15 +211,20 @@ namespace UnityEngine
             Object asset;
             string file = FindFile(path);
             string name = Path.GetFileName(path);
-            if (file != null && (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object)))
+            Type named = systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject) ? ComponentNamed(name) : null;
+            if (file != null && file.EndsWith(".asset") && systemTypeInstance != typeof(TextAsset))
+            {
+                asset = LoadAssetFile(file, name);
+            }
+            else if (file != null && (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object)))
             {
                 asset = new TextAsset(File.ReadAllBytes(file)) { name = name };
             }
             else
             {
-                asset = Placeholder.Create(systemTypeInstance, name);
+                asset = Placeholder.Create(named ?? systemTypeInstance, name);
             }
-            if (asset is Component c) asset = systemTypeInstance == typeof(GameObject) ? (Object)c.gameObject : c;
+            if (asset is Component c) asset = systemTypeInstance == typeof(GameObject) || named != null ? (Object)c.gameObject : c;
             lock (s_Loaded) s_Loaded[key] = asset;
             return asset;
         }

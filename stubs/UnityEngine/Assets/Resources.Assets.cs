@@ -1,0 +1,49 @@
+// Stand-in for the Unity engine (UnityEngine.CoreModule): how Resources finds a ScriptableObject asset that the
+// program ships as data (a `.asset` file holding JSON: "m_Script", the type's full name, and its serialized
+// fields), and the blank prefab for an untyped load whose name is the name of a component type.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static partial class Resources
+    {
+        static readonly Dictionary<string, Type> s_ComponentsByName = new Dictionary<string, Type>();
+
+        /// <summary>A `.asset` file: the ScriptableObject its "m_Script" names, with the file's fields.</summary>
+        static Object LoadAssetFile(string file, string name)
+        {
+            string json = File.ReadAllText(file);
+            string typeName = JsonUtility.FromJson<AssetHeader>(json).m_Script;
+            Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName, false)).FirstOrDefault(t => t != null);
+            if (type == null) throw new InvalidOperationException("Resources: no type " + typeName + " for " + file);
+            ScriptableObject so = ScriptableObject.CreateInstance(type);
+            JsonUtility.FromJsonOverwrite(json, so);
+            so.name = name;
+            return so;
+        }
+
+        /// <summary>An untyped load of a missing prefab: the component type of that name, if one (and only one) has it.</summary>
+        static Type ComponentNamed(string name)
+        {
+            lock (s_ComponentsByName)
+            {
+                if (s_ComponentsByName.TryGetValue(name, out Type known)) return known;
+                Type[] hits = AppDomain.CurrentDomain.GetAssemblies()
+                    .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+                    .Where(t => t.Name == name && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType).ToArray();
+                Type type = hits.Length == 1 ? hits[0] : null;
+                s_ComponentsByName[name] = type;
+                return type;
+            }
+        }
+
+        [Serializable]
+        class AssetHeader
+        {
+            public string m_Script;
+        }
+    }
+}
