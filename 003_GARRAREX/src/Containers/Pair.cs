@@ -3,6 +3,7 @@ namespace GARRAREX.Containers
     /// <summary>
     /// Two values carried together.
     /// </summary>
+    [System.Serializable]
     public class Pair<T1, T2>
     {
         public T1 Item1;

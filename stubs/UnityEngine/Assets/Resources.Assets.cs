@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.CoreModule): how Resources finds a ScriptableObject asset that the
 // program ships as data (a `.asset` file holding JSON: "m_Script", the type's full name, and its serialized
-// fields), and the blank prefab for an untyped load whose name is the name of a component type.
+// fields), a prefab shipped as its hierarchy (a `.prefab` file holding JSON: "name", "components" by full type
+// name, "children"), and the blank prefab for an untyped load whose name is the name of a component type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +24,41 @@ namespace UnityEngine
             JsonUtility.FromJsonOverwrite(json, so);
             so.name = name;
             return so;
+        }
+
+        /// <summary>A `.prefab` file: its objects, each with its components (serialized fields blank) and children.</summary>
+        static GameObject LoadPrefabFile(string file, string name)
+        {
+            GameObject root = PrefabNode(System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(file)), null);
+            root.name = name;
+            return root;
+        }
+
+        static GameObject PrefabNode(System.Text.Json.Nodes.JsonNode node, Transform parent)
+        {
+            GameObject go = GameObject.CreateAsset((string)node["name"] ?? "GameObject");
+            if (parent != null) go.transform.SetParent(parent, false);
+            var added = new List<Component>();
+            var fields = new List<string>();
+            foreach (System.Text.Json.Nodes.JsonNode component in node["components"]?.AsArray() ?? new System.Text.Json.Nodes.JsonArray())
+            {
+                // A component is its type's full name, or {"type": name, "fields": {serialized field values}}.
+                string typeName = component is System.Text.Json.Nodes.JsonObject o ? (string)o["type"] : (string)component;
+                Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName, false)).FirstOrDefault(t => t != null);
+                if (type == null) throw new InvalidOperationException("Resources: no type " + typeName + " in a prefab");
+                added.Add(go.GetComponent(type) ?? go.AddComponent(type));
+                fields.Add(component is System.Text.Json.Nodes.JsonObject f ? f["fields"]?.ToJsonString() : null);
+            }
+            foreach (System.Text.Json.Nodes.JsonNode child in node["children"]?.AsArray() ?? new System.Text.Json.Nodes.JsonArray())
+            {
+                PrefabNode(child, go.transform);
+            }
+            for (int i = 0; i < added.Count; i++)
+            {
+                JsonUtility.FromJsonOverwrite(fields[i], added[i]);
+                Placeholder.Fill(added[i]);
+            }
+            return go;
         }
 
         /// <summary>An untyped load of a missing prefab: the component type of that name, if one (and only one) has it.</summary>

@@ -216,6 +216,11 @@ namespace UnityEngine
             {
                 asset = LoadAssetFile(file, name);
             }
+            else if (file != null && file.EndsWith(".prefab") && systemTypeInstance != typeof(TextAsset))
+            {
+                GameObject prefab = LoadPrefabFile(file, name);
+                asset = systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject) ? prefab : (Object)prefab.GetComponent(systemTypeInstance);
+            }
             else if (file != null && (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object)))
             {
                 asset = new TextAsset(File.ReadAllBytes(file)) { name = name };
