@@ -33,11 +33,13 @@ namespace GARRAREX.Async.Tasks
         }
 
         /// <summary>
-        /// Queues Execute on the player loop.
+        /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
         public void ExecuteOnMainThread()
         {
-            PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
+            // On the main thread the task runs at once, so a caller may wait on its future there.
+            if (PlayerLoopHelper.IsMainThread) Execute();
+            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
         }
     }
 
@@ -68,11 +70,13 @@ namespace GARRAREX.Async.Tasks
         }
 
         /// <summary>
-        /// Queues Execute on the player loop.
+        /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
         public void ExecuteOnMainThread()
         {
-            PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
+            // On the main thread the task runs at once, so a caller may wait on its future there.
+            if (PlayerLoopHelper.IsMainThread) Execute();
+            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
         }
     }
 
@@ -105,11 +109,13 @@ namespace GARRAREX.Async.Tasks
         }
 
         /// <summary>
-        /// Queues Execute on the player loop.
+        /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
         public void ExecuteOnMainThread()
         {
-            PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
+            // On the main thread the task runs at once, so a caller may wait on its future there.
+            if (PlayerLoopHelper.IsMainThread) Execute();
+            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
         }
     }
 
@@ -144,11 +150,13 @@ namespace GARRAREX.Async.Tasks
         }
 
         /// <summary>
-        /// Queues Execute on the player loop.
+        /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
         public void ExecuteOnMainThread()
         {
-            PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
+            // On the main thread the task runs at once, so a caller may wait on its future there.
+            if (PlayerLoopHelper.IsMainThread) Execute();
+            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
         }
     }
 
@@ -183,11 +191,13 @@ namespace GARRAREX.Async.Tasks
         }
 
         /// <summary>
-        /// Queues Execute on the player loop.
+        /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
         public void ExecuteOnMainThread()
         {
-            PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
+            // On the main thread the task runs at once, so a caller may wait on its future there.
+            if (PlayerLoopHelper.IsMainThread) Execute();
+            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
         }
     }
 
@@ -220,11 +230,13 @@ namespace GARRAREX.Async.Tasks
         }
 
         /// <summary>
-        /// Queues Execute on the player loop.
+        /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
         public void ExecuteOnMainThread()
         {
-            PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
+            // On the main thread the task runs at once, so a caller may wait on its future there.
+            if (PlayerLoopHelper.IsMainThread) Execute();
+            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
         }
     }
 
@@ -259,11 +271,13 @@ namespace GARRAREX.Async.Tasks
         }
 
         /// <summary>
-        /// Queues Execute on the player loop.
+        /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
         public void ExecuteOnMainThread()
         {
-            PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
+            // On the main thread the task runs at once, so a caller may wait on its future there.
+            if (PlayerLoopHelper.IsMainThread) Execute();
+            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
         }
     }
 
@@ -300,11 +314,13 @@ namespace GARRAREX.Async.Tasks
         }
 
         /// <summary>
-        /// Queues Execute on the player loop.
+        /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
         public void ExecuteOnMainThread()
         {
-            PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
+            // On the main thread the task runs at once, so a caller may wait on its future there.
+            if (PlayerLoopHelper.IsMainThread) Execute();
+            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
         }
     }
 
@@ -343,11 +359,13 @@ namespace GARRAREX.Async.Tasks
         }
 
         /// <summary>
-        /// Queues Execute on the player loop.
+        /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
         public void ExecuteOnMainThread()
         {
-            PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
+            // On the main thread the task runs at once, so a caller may wait on its future there.
+            if (PlayerLoopHelper.IsMainThread) Execute();
+            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
         }
     }
 }

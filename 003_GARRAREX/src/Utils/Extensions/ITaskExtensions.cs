@@ -7,11 +7,13 @@ namespace GARRAREX.Utils.Extensions
     public static class ITaskExtensions
     {
         /// <summary>
-        /// Queues the task's Execute on the player loop.
+        /// Runs the task now on the main thread, else queues its Execute on the player loop.
         /// </summary>
         public static void ExecuteOnMainThread(this ITask lTask)
         {
-            PlayerLoopHelper.Post(PlayerLoopTiming.Update, lTask.Execute);
+            // On the main thread the task runs at once, so a caller may wait on its future there.
+            if (PlayerLoopHelper.IsMainThread) lTask.Execute();
+            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, lTask.Execute);
         }
 
         /// <summary>
