@@ -1,12 +1,15 @@
-namespace Ugc.Marketplace.Errors
+namespace Ugc.Marketplace
 {
-	/// <summary>
-	/// The codes shown in the marketplace's error texts (the "&lt;ERROR&gt;" of ErrorInitialising)
-	/// when a text it needs could not be had.
-	/// </summary>
-	public enum TextErrors
-	{
-		None = 0,
-		MarketplaceConsentTextNull = 1,
-	}
+    /// <summary>
+    /// The marketplace's error codes, as shown to the player in an error message (its number).
+    /// </summary>
+    public static class Errors
+    {
+        /// <summary>Text the marketplace could not get from its service.</summary>
+        public enum TextErrors
+        {
+            /// <summary>The consent text came back empty.</summary>
+            MarketplaceConsentTextNull = 1
+        }
+    }
 }
