@@ -16,7 +16,7 @@ namespace GARRAREX
 	/// loads a shop item's bundle onto the stage; ShowGolemItem builds a golem item through the
 	/// sequence player.
 	/// </summary>
-	public class ItemViewer : MonoBehaviour
+	public partial class ItemViewer : MonoBehaviour
 	{
 		public enum ItemViewerState
 		{
