@@ -1,6 +1,5 @@
 // Stand-in for the game's web API (006_GARRAREX's WebServices): fashion contest outfit checks (against the player's
-// items and the contest's requirements, from the seed's fashion_contests), the player's contest entries and signed
-// fashion rewards sent by mail.
+// items and the contest's requirements, from the seed's fashion_contests) and signed fashion rewards sent by mail.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -43,19 +42,19 @@ namespace StubServer.Game
                     ["requirements"] = requirements,
                 });
             });
-            // {"contest_id", "items", "image" (base64 PNG)} -> {"entry": {"entry_id", "user_id", "image_uuid", "score",
-            // "contest_id", "items"}}, kept as the player's entry of that contest (one each; 409 for a second). The
-            // photo itself is not kept, only a uuid for it.
+            // {"contest_id", "items", "image" (base64 PNG)} -> {"entry": {"entry_id", "user_id", "image_uuid", "score"}}; the
+            // entry is kept as the player's entry in that contest (one each: a second is refused, 409). The image is not kept.
             WithSession("fashion/1/contest/1/submit", call =>
             {
                 long contestId = call.Long("contest_id");
-                bool known = call.Data.FashionContests
-                    .SelectMany(group => group["contests"]?.AsArray() ?? new JsonArray())
-                    .OfType<JsonObject>()
-                    .Any(c => (long?)c["id"] == contestId);
-                if (!known)
+                if (!call.Data.FashionContests.SelectMany(group => group["contests"]?.AsArray() ?? new JsonArray())
+                        .OfType<JsonObject>().Any(c => (long?)c["id"] == contestId))
                 {
                     return GameReply.Error(404, "contest not found");
+                }
+                if (string.IsNullOrEmpty(call.Text("image")))
+                {
+                    return GameReply.Error(400, "image missing");
                 }
                 string key = "fashion_entry_" + contestId;
                 if (call.Account.Objects.ContainsKey(key))
@@ -68,8 +67,6 @@ namespace StubServer.Game
                     ["user_id"] = call.Account.UserId,
                     ["image_uuid"] = System.Guid.NewGuid().ToString("N"),
                     ["score"] = 0,
-                    ["contest_id"] = contestId,
-                    ["items"] = call.Body["items"]?.DeepClone() ?? new JsonArray(),
                 };
                 call.Account.Objects[key] = entry;
                 return GameReply.Ok(new JsonObject { ["entry"] = entry.DeepClone() });

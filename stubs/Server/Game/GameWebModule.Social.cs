@@ -21,23 +21,13 @@ namespace StubServer.Game
                     .Where(other => other != call.Account && RelationOf(call.Account, other) != "none")
                     .Select(other => (JsonNode)FriendEntry(call.Account, other)).ToArray()),
             }));
-            // The person a friend code belongs to, as the friends list shows him (404 for no one, 409 for the caller's own).
-            WithSession("social/1/friend/1/find_code", call =>
-            {
-                string code = call.Text("friend_code");
-                Account other = string.IsNullOrEmpty(code) ? null
-                    : call.Data.Accounts.Values.FirstOrDefault(a => string.Equals(FriendCode(a), code, StringComparison.OrdinalIgnoreCase));
-                if (other == null)
-                {
-                    return GameReply.Error(404, "friend code not found");
-                }
-                return other == call.Account ? GameReply.Error(409, "own friend code") : GameReply.Ok(new JsonObject { ["friend"] = FriendEntry(call.Account, other) });
-            });
             foreach (string action in new[] { "request", "approve", "reject", "cancel", "block", "unblock", "delete" })
             {
                 string name = action;
                 WithSession("social/1/friend/1/" + name, call => FriendAction(call, name));
             }
+            // The person whose friend code this is ({"friend_code"}, dashes and case aside): {"friend": entry}.
+            WithSession("social/1/friend/1/find_code", FindByFriendCode);
             // User entries: documents by key ({"entries": {key: document}}); get takes an optional "key".
             WithSession("profile/1/entries/1/get", call =>
             {
@@ -154,6 +144,23 @@ namespace StubServer.Game
             ["username"] = other.Username,
             ["state"] = RelationOf(account, other),
         };
+
+        private GameReply FindByFriendCode(GameCall call)
+        {
+            string code = Normalised(call.Text("friend_code"));
+            if (string.IsNullOrEmpty(code))
+            {
+                return GameReply.Error(400, "friend_code");
+            }
+            Account other = call.Data.Accounts.Values.FirstOrDefault(a => Normalised(FriendCode(a)) == code);
+            if (other == null)
+            {
+                return GameReply.Error(412, "user not found");
+            }
+            return GameReply.Ok(new JsonObject { ["friend"] = FriendEntry(call.Account, other) });
+
+            static string Normalised(string friendCode) => friendCode?.Replace("-", string.Empty).ToUpperInvariant();
+        }
 
         /// <summary>
         /// One action for each of "user_ids": a request to someone who asked first makes friends; a request to
