@@ -11,6 +11,7 @@ using Brivator.UI;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Permission;
+using Permission = GARRAREX.Permission;
 using static GARRAREX.RestrictedEntries;
 using static GARRAREX.Services;
 using GARRAREX.Tutorial;
@@ -639,7 +640,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 		}
 		else
 		{
-			PermissionProvider.Instance.RequestPermission(PermissionResponse, m_ShownExplain, PermissionProvider.ePermission.WRITE_EXTERNAL_STORAGE);
+			Permission.PermissionProvider.Instance.RequestPermission(PermissionResponse, m_ShownExplain, Permission.PermissionProvider.ePermission.WRITE_EXTERNAL_STORAGE);
 		}
 	}
 
