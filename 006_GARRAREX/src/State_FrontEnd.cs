@@ -11,6 +11,7 @@ using Brivator.UI;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
 using GARRAREX.Permission;
+using Permission = GARRAREX.Permission;
 using static GARRAREX.RestrictedEntries;
 using static GARRAREX.Services;
 using GARRAREX.Tutorial;
