@@ -29,7 +29,7 @@ namespace Smartfox.Networking.Components.UI
 		/// </summary>
 		private static void ClosePanel(Panel panel)
 		{			
-			UIManager.Pop(item: panel, instant: true);
+			UIManager.Pop(panel, showAnimation: false);
 		}
 
 		/// <summary>
@@ -95,11 +95,11 @@ namespace Smartfox.Networking.Components.UI
 						
 						var panel_OnDemand = Services.Main.OnDemandManager.ShowInsufficientPlacement
 						(
-							price: price,
-							currency: costType,
-							onPanelClosedCallback: onPanelClosedCallback,
+							purchasePrice: price,
+							costType: costType,
+							onDismissCallback: onPanelClosedCallback,
 							force: force,
-							panelOnDemand: panelOnDemand
+							panelOverride: panelOnDemand
 						);
 
 						// When the on-demand manager returns no panel, the caller's callback is
@@ -110,7 +110,7 @@ namespace Smartfox.Networking.Components.UI
 						onPanelAddedCallback?.Invoke( actionID, panel_OnDemand );
 					}
 				},
-				showType: eShowType.HIDE
+				ePanelShowType: eShowType.HIDE
 			);
 		}
 
@@ -201,7 +201,7 @@ namespace Smartfox.Networking.Components.UI
 						onPanelAddedCallback.Invoke( actionID, panelAwardItem );
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 
@@ -287,7 +287,7 @@ namespace Smartfox.Networking.Components.UI
 						onPanelAddedCallback.Invoke( actionID, panelEquipBadge );
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 
@@ -404,7 +404,7 @@ namespace Smartfox.Networking.Components.UI
 						}
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 
@@ -440,7 +440,7 @@ namespace Smartfox.Networking.Components.UI
 							onPanelAddedCallback?.Invoke( actionID, panelClaim );
 						}
 					},
-					showType: eShowType.SHOW
+					ePanelShowType: eShowType.SHOW
 				);
 			}
 			else
@@ -502,7 +502,7 @@ namespace Smartfox.Networking.Components.UI
 						onPanelAddedCallback?.Invoke( actionID, panelRequirements );
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 		
@@ -611,7 +611,7 @@ namespace Smartfox.Networking.Components.UI
 						} );
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 
@@ -639,11 +639,11 @@ namespace Smartfox.Networking.Components.UI
 				    {
 					    var panel_OnDemand = Services.Main.OnDemandManager.ShowMinigameInfo
 					    (
-						    message: messageText,
-						    backgroundImagePath: backgroundUrl,
-						    thumbnailImagePath: thumbnailUrl,
-						    buttonText: buttonText, forceMiniGameCategory: false,
-						    panelOnDemand: panelOnDemand
+						    title: messageText,
+						    backgroundUrl: backgroundUrl,
+						    thumbnailUrl: thumbnailUrl,
+						    buttonText: buttonText, force: false,
+						    panelOverride: panelOnDemand
 					    );
 
 					    if( panel_OnDemand == null )
@@ -681,7 +681,7 @@ namespace Smartfox.Networking.Components.UI
 					    onPanelAddedCallback?.Invoke( actionID, panel_OnDemand );
 				    }
 			    },
-			    showType: eShowType.SHOW
+			    ePanelShowType: eShowType.SHOW
 			);
 		}
 
@@ -1166,7 +1166,7 @@ namespace Smartfox.Networking.Components.UI
 						onPanelAddedCallback?.Invoke( actionID, qteSliderPanel );
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 
@@ -1230,7 +1230,7 @@ namespace Smartfox.Networking.Components.UI
 						onPanelAddedCallback?.Invoke(actionID, countdownTimerPanel);
 					}
 				},
-				showType: eShowType.SHOW
+				ePanelShowType: eShowType.SHOW
 			);
 		}
 
