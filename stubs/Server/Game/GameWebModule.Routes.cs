@@ -76,6 +76,15 @@ namespace StubServer.Game
             // Shop, balances and purchases.
             WithSession("shop/1/balance/1/get", call => GameReply.Ok(Balance(call.Account)));
             WithSession("shop/1/item/1/purchase", Purchase);
+            // No special offers (lightning sales) run here: {"data": {"sales": []}}.
+            WithSession("shop/1/offer/1/special", call => GameReply.Ok(new JsonObject { ["data"] = new JsonObject { ["sales"] = new JsonArray() } }));
+            // Advert tokens for each rewarded advert: no advert is ever served here.
+            foreach (string reward in new[] { "coins", "mysterybox", "buildtime", "dailycoins", "inscene" })
+            {
+                WithSession("playground/1/adtoken/1/" + reward, call => GameReply.Ok(new JsonObject { ["serve"] = false }));
+            }
+            // Accounts hold no crowns here, so no coins are ever made up with them.
+            WithSession("shop/1/currency/1/convert_quote", call => GameReply.Error(404, "no conversion offered"));
             WithSession("shop/1/bundleshop/1/list", call => GameReply.Ok(new JsonObject
             {
                 ["client_bundle"] = new JsonObject { ["bundles"] = new JsonArray(call.Data.Bundles.Select(b => (JsonNode)b.DeepClone()).ToArray()) },
@@ -91,6 +100,8 @@ namespace StubServer.Game
             WithSession("iap/1/subscription/1/reprocess", call => GameReply.Ok(new JsonObject { ["subscriptions"] = new JsonArray() }));
             WithSession("iap/1/subscription/1/validate", call => GameReply.Error(402, "payment not verified"));
             WithSession("steam/1/steam/1/init_purchase", call => GameReply.Error(402, "payment not verified"));
+            // No purchase is ever verified here, so there is none to refund.
+            WithSession("steam/1/steam/1/generate_refund_token", call => GameReply.Error(404, "no purchase to refund"));
             WithSession("av/1/verification/1/start", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
             WithSession("av/1/verification/1/status", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
 
@@ -254,6 +265,9 @@ namespace StubServer.Game
             RegisterPetkinRoutes();
             RegisterChallengeRoutes();
             RegisterFashionRoutes();
+            RegisterDailyBonusRoutes();
+            RegisterGolemRoutes();
+            RegisterGroupInviteRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
