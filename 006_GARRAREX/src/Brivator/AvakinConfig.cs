@@ -10,7 +10,7 @@ namespace Brivator
 	/// An avakin's whole config (body and outfit) as the game edits and generates it, with the
 	/// visibility state that decides which of its items are shown.
 	/// </summary>
-	public partial class AvakinConfig
+	public class AvakinConfig
 	{
 		public enum VisibilityState
 		{
