@@ -76,9 +76,9 @@ public partial class LifeClient
 	}
 
 	/// <summary>
-	/// How an offer ended, from the server's "if": "o" offer id, "r" result, "t" document type,
-	/// "ri" the item a wrapped gift revealed, "e" the error toast, "ti"/"ts" its picture and
-	/// sound.
+	/// How an offer ended, from the server's "if": "o" offer id, "res" result ("r" holds the
+	/// command), "t" document type, "ri" the item a wrapped gift revealed, "e" the error toast,
+	/// "ti"/"ts" its picture and sound.
 	/// </summary>
 	public class InteractionFinalisedArgs : EventArgs
 	{
@@ -93,7 +93,7 @@ public partial class LifeClient
 		public InteractionFinalisedArgs(Dictionary<string, object> json)
 		{
 			json.GetValidEntry("o", out offerID);
-			json.GetValidEntry("r", out int lResult, (int)eInteractionResult.FAILURE);
+			json.GetValidEntry("res", out int lResult, (int)eInteractionResult.FAILURE);
 			result = (eInteractionResult)lResult;
 			json.GetValidEntry("t", out int lType, 0);
 			type = (InteractionDocument.Type)lType;
