@@ -1,9 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.CoreModule): how Resources finds a ScriptableObject asset that the
 // program ships as data (a `.asset` file holding JSON: "m_Script", the type's full name, and its serialized
 // fields), a prefab shipped as its hierarchy (a `.prefab` file holding JSON: "name", "components" by full type
-// name, "children", and "onClick": {"component", "method"}, a button's listener on the nearest such component
-// at or above it; a serialized field left empty refers to the object below named as the field without "m_"),
-// and the blank prefab for an untyped load whose name is the name of a component type.
+// name, "children"), and the blank prefab for an untyped load whose name is the name of a component type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,15 +49,6 @@ namespace UnityEngine
                 added.Add(go.GetComponent(type) ?? go.AddComponent(type));
                 fields.Add(component is System.Text.Json.Nodes.JsonObject f ? f["fields"]?.ToJsonString() : null);
             }
-            if (node["onClick"] is System.Text.Json.Nodes.JsonObject click)
-            {
-                string typeName = (string)click["component"];
-                Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName, false)).FirstOrDefault(t => t != null);
-                Component target = type == null ? null : go.GetComponentInParent(type);
-                if (target == null) throw new InvalidOperationException("Resources: no " + typeName + " above " + go.name + " in a prefab");
-                UI.Button button = go.GetComponent<UI.Button>() ?? go.AddComponent<UI.Button>();
-                button.onClick.AddPersistentCall(target, (string)click["method"]);
-            }
             foreach (System.Text.Json.Nodes.JsonNode child in node["children"]?.AsArray() ?? new System.Text.Json.Nodes.JsonArray())
             {
                 PrefabNode(child, go.transform);
@@ -67,30 +56,9 @@ namespace UnityEngine
             for (int i = 0; i < added.Count; i++)
             {
                 JsonUtility.FromJsonOverwrite(fields[i], added[i]);
-                ReferToNamedChildren(added[i]);
                 Placeholder.Fill(added[i]);
             }
             return go;
-        }
-
-        /// <summary>Each empty serialized field of an object type takes the object below named as the field (without "m_").</summary>
-        static void ReferToNamedChildren(Component component)
-        {
-            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
-            for (Type x = component.GetType(); x != null && x.Assembly != typeof(Object).Assembly; x = x.BaseType)
-            {
-                foreach (System.Reflection.FieldInfo f in x.GetFields(flags))
-                {
-                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
-                    bool isObject = f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType);
-                    if (!isObject || (f.GetValue(component) is Object existing && existing != null)) continue;
-                    string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
-                    Transform found = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name && t != component.transform);
-                    if (found == null) continue;
-                    object value = f.FieldType == typeof(GameObject) ? found.gameObject : (object)found.GetComponent(f.FieldType);
-                    if (value != null) f.SetValue(component, value);
-                }
-            }
         }
 
         /// <summary>An untyped load of a missing prefab: the component type of that name, if one (and only one) has it.</summary>

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityAction; listeners set in a view (persistent
-// calls: a target object and a method without arguments) are called first, then the listeners added in code, in order.
+// Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityAction; listeners added in code are
+// called in order (there are no listeners set in the editor here).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -34,37 +34,10 @@ namespace UnityEngine.Events
     public abstract partial class UnityEventBase
     {
         [NonSerialized] internal readonly List<Delegate> m_Listeners = new List<Delegate>();
-        [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
-        /// <summary>A listener set in a view: the method of that name on the target, called without arguments.</summary>
-        [Serializable]
-        internal class PersistentCall
-        {
-            public Object m_Target;
-            public string m_MethodName;
-        }
-
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
-        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].m_Target;
-        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].m_MethodName;
-
-        internal void AddPersistentCall(Object target, string methodName) => m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName });
-
-        protected void InvokePersistentCalls()
-        {
-            foreach (PersistentCall call in m_PersistentCalls.ToArray())
-            {
-                if (call.m_Target == null) continue;
-                try
-                {
-                    GetValidMethodInfo(call.m_Target, call.m_MethodName, Type.EmptyTypes)?.Invoke(call.m_Target, null);
-                }
-                catch (TargetInvocationException e)
-                {
-                    Debug.LogException(e.InnerException);
-                }
-            }
-        }
+        public int GetPersistentEventCount() => 0;
+        public Object GetPersistentTarget(int index) => null;
+        public string GetPersistentMethodName(int index) => "";
         public void SetPersistentListenerState(int index, UnityEventCallState state) { }
         public UnityEventCallState GetPersistentListenerState(int index) => UnityEventCallState.RuntimeOnly;
 
@@ -98,7 +71,6 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            InvokePersistentCalls();
             foreach (Delegate d in m_Listeners.ToArray())
             {
                 try

@@ -337,8 +337,6 @@ namespace UnityEngine.UI
             {
                 if (!(c is Selectable) && !(c is IPointerClickHandler)) return false;
                 var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, clickCount = 1, pointerPress = c.gameObject, eligibleForClick = true };
-                // The pointer is over the object clicked, as the event system's raycast would find it.
-                data.pointerCurrentRaycast = data.pointerPressRaycast = new RaycastResult { gameObject = c.gameObject };
                 ExecuteEvents.Execute(c.gameObject, data, ExecuteEvents.pointerDownHandler);
                 ExecuteEvents.Execute(c.gameObject, data, ExecuteEvents.pointerUpHandler);
                 ExecuteEvents.Execute(c.gameObject, data, ExecuteEvents.pointerClickHandler);
