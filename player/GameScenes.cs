@@ -37,6 +37,12 @@ namespace Player
             if (s_Systems != null) return;
             s_Systems = Root("Systems", "GARRAREX.SystemsBootstrap");
             Object.DontDestroyOnLoad(s_Systems);
+            // The scene's SFXManager names a clip for each sound; the clips are missing, so each loads blank.
+            SFXManager sfx = s_Systems.GetComponentInChildren<SFXManager>(true);
+            if (sfx != null && sfx.AudioPaths.Count == 0)
+            {
+                foreach (SFXManager.eButtonType sound in Enum.GetValues(typeof(SFXManager.eButtonType))) sfx.AudioPaths.Add("Audio/SFX/" + sound);
+            }
         }
 
         /// <summary>A root with the component of that type, its serialized fields filled before it wakes.</summary>

@@ -56,9 +56,49 @@ namespace UnityEngine
             for (int i = 0; i < added.Count; i++)
             {
                 JsonUtility.FromJsonOverwrite(fields[i], added[i]);
+                LinkFields(added[i]);
                 Placeholder.Fill(added[i]);
             }
             return go;
+        }
+
+        /// <summary>
+        /// A serialized field that the file leaves empty takes the object below of the field's name without m_ (as the
+        /// placeholder names it); an event's listener set in the file by type and method name takes the nearest such
+        /// component at or above.
+        /// </summary>
+        static void LinkFields(Component component)
+        {
+            const System.Reflection.BindingFlags Declared = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+            for (Type x = component.GetType(); x != null && x != typeof(MonoBehaviour) && x != typeof(Behaviour) && x != typeof(Component); x = x.BaseType)
+            {
+                foreach (System.Reflection.FieldInfo f in x.GetFields(Declared))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
+                    object value = f.GetValue(component);
+                    if (value is Events.UnityEventBase e)
+                    {
+                        foreach (Events.PersistentCall call in e.m_PersistentCalls.m_Calls)
+                        {
+                            if (call.m_Target != null || string.IsNullOrEmpty(call.m_TargetAssemblyTypeName)) continue;
+                            Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(call.m_TargetAssemblyTypeName, false)).FirstOrDefault(t => t != null);
+                            for (Transform t = component.transform; t != null && type != null && call.m_Target == null; t = t.parent)
+                            {
+                                call.m_Target = t.GetComponent(type);
+                            }
+                        }
+                    }
+                    else if ((value == null || (value is Object o && o == null)) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
+                    {
+                        string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
+                        Transform found = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name);
+                        if (found == null) continue;
+                        Object linked = f.FieldType == typeof(GameObject) ? found.gameObject : found.GetComponent(f.FieldType);
+                        if (linked != null) f.SetValue(component, linked);
+                    }
+                }
+            }
         }
 
         /// <summary>An untyped load of a missing prefab: the component type of that name, if one (and only one) has it.</summary>

@@ -1,7 +1,9 @@
-// Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityAction; listeners added in code are
-// called in order (there are no listeners set in the editor here).
+// Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityAction; the listeners set in the editor
+// (m_PersistentCalls: a target object and a method name, given a prefab's data) are called first, then those added
+// in code, in order. A persistent method takes no argument or the event's arguments.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine.Events
@@ -34,10 +36,11 @@ namespace UnityEngine.Events
     public abstract partial class UnityEventBase
     {
         [NonSerialized] internal readonly List<Delegate> m_Listeners = new List<Delegate>();
+        [SerializeField] internal PersistentCallGroup m_PersistentCalls = new PersistentCallGroup();
 
-        public int GetPersistentEventCount() => 0;
-        public Object GetPersistentTarget(int index) => null;
-        public string GetPersistentMethodName(int index) => "";
+        public int GetPersistentEventCount() => m_PersistentCalls.m_Calls.Count;
+        public Object GetPersistentTarget(int index) => m_PersistentCalls.m_Calls[index].m_Target;
+        public string GetPersistentMethodName(int index) => m_PersistentCalls.m_Calls[index].m_MethodName;
         public void SetPersistentListenerState(int index, UnityEventCallState state) { }
         public UnityEventCallState GetPersistentListenerState(int index) => UnityEventCallState.RuntimeOnly;
 
@@ -55,6 +58,26 @@ namespace UnityEngine.Events
         }
 
 
+        /// <summary>Calls each persistent listener's method on its target, with the event's arguments if it takes them.</summary>
+        protected void InvokePersistent(params object[] args)
+        {
+            foreach (PersistentCall call in m_PersistentCalls.m_Calls)
+            {
+                if (call.m_Target == null || string.IsNullOrEmpty(call.m_MethodName)) continue;
+                MethodInfo method = call.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .FirstOrDefault(m => m.Name == call.m_MethodName && (m.GetParameters().Length == 0 || m.GetParameters().Length == args.Length));
+                if (method == null) continue;
+                try
+                {
+                    method.Invoke(call.m_Target, method.GetParameters().Length == 0 ? null : args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException);
+                }
+            }
+        }
+
         public static MethodInfo GetValidMethodInfo(object obj, string functionName, Type[] argumentTypes)
             => obj?.GetType().GetMethod(functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, argumentTypes, null);
 
@@ -71,6 +94,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (Delegate d in m_Listeners.ToArray())
             {
                 try
@@ -95,6 +119,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistent(arg0);
             foreach (Delegate d in m_Listeners.ToArray())
             {
                 try
@@ -119,6 +144,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1)
         {
+            InvokePersistent(arg0, arg1);
             foreach (Delegate d in m_Listeners.ToArray())
             {
                 try
@@ -143,6 +169,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1, T2 arg2)
         {
+            InvokePersistent(arg0, arg1, arg2);
             foreach (Delegate d in m_Listeners.ToArray())
             {
                 try
@@ -167,6 +194,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
         {
+            InvokePersistent(arg0, arg1, arg2, arg3);
             foreach (Delegate d in m_Listeners.ToArray())
             {
                 try
@@ -179,5 +207,22 @@ namespace UnityEngine.Events
                 }
             }
         }
+    }
+
+    /// <summary>The listeners set in the editor.</summary>
+    [Serializable]
+    internal class PersistentCallGroup
+    {
+        [SerializeField] internal List<PersistentCall> m_Calls = new List<PersistentCall>();
+    }
+
+    /// <summary>One listener set in the editor: the method of that name on the target (a prefab binds the target by
+    /// m_TargetAssemblyTypeName to the nearest such component at or above the event's object).</summary>
+    [Serializable]
+    internal class PersistentCall
+    {
+        [SerializeField] internal Object m_Target;
+        [SerializeField] internal string m_TargetAssemblyTypeName;
+        [SerializeField] internal string m_MethodName;
     }
 }

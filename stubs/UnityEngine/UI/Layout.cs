@@ -336,7 +336,10 @@ namespace UnityEngine.UI
             PlayerScreen.AddClicker(c =>
             {
                 if (!(c is Selectable) && !(c is IPointerClickHandler)) return false;
-                var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, clickCount = 1, pointerPress = c.gameObject, eligibleForClick = true };
+                // The pointer rests on what a raycast would hit: the control's target graphic, else the control.
+                GameObject hit = c is Selectable s && s.targetGraphic != null ? s.targetGraphic.gameObject : c.gameObject;
+                var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, clickCount = 1, pointerPress = c.gameObject, eligibleForClick = true,
+                    pointerCurrentRaycast = new RaycastResult { gameObject = hit } };
                 ExecuteEvents.Execute(c.gameObject, data, ExecuteEvents.pointerDownHandler);
                 ExecuteEvents.Execute(c.gameObject, data, ExecuteEvents.pointerUpHandler);
                 ExecuteEvents.Execute(c.gameObject, data, ExecuteEvents.pointerClickHandler);
