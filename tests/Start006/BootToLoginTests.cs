@@ -8,8 +8,9 @@ namespace Tests.Start006
 {
     /// <summary>
     /// The game's start as a person runs it: the player (its own program) loads the first scene and
-    /// the game boots through State_Bootup and State_InitialiseGame to the login screen, or, with no
-    /// server to answer, to the boot error screen with its retry button.
+    /// the game boots through State_Bootup and State_InitialiseGame to the login screen, logs in there
+    /// by e-mail and loads the main scene, or, with no server to answer, stops on the boot error screen
+    /// with its retry button.
     /// </summary>
     [Collection("Boot")]
     public class BootToLoginTests
@@ -50,6 +51,25 @@ namespace Tests.Start006
                 Assert.Contains("game states: State_Bootup > State_Login [State_LoginWelcome]", screen);
                 Assert.Contains("Panel_LoginWelcome", screen);
                 Assert.DoesNotContain("Panel_BootupError", screen);
+            }
+            finally
+            {
+                await server.StopAsync();
+            }
+        }
+
+        [Fact]
+        public async Task LogsInByEmailAndLoadsTheMainScene()
+        {
+            var server = StubServer.ServerHost.Build(new[] { "--urls", "http://127.0.0.1:5080", "--SmartFox:Port=0", "--SmartFox:SslPort=-1" });
+            await server.StartAsync();
+            try
+            {
+                string screen = RunPlayer("wait 10s\nclick Log In\nwait 2s\nclick Email\nwait 2s\n"
+                    + "type EmailInputField/InputField player@example.com\ntype PasswordInputField/InputField password1\n"
+                    + "click SubmitButton\nwait 10s\nscreen\nquit\n");
+                Assert.Contains("=== screen: scene 'Main'", screen);
+                Assert.Contains("game states: State_Bootup > State_LoadMainScene", screen);
             }
             finally
             {
