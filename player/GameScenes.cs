@@ -1,8 +1,8 @@
 // The game's scenes (006): LoginNew, SignupNew and Main, with the roots their code expects. The systems
 // bootstrap (SystemsBootstrap with its scene objects) is made with the first of them and kept across scene
-// loads; each scene adds its own MonoBehaviour (LoginBootstrap, NewUserBootstrap, Main). Serialized fields get
-// blank placeholders, as the engine gives a scene's missing assets. A class of the game's start that is not in
-// the build yet leaves its root empty, with a warning.
+// loads; each scene adds its own MonoBehaviour (LoginBootstrap, NewUserBootstrap, Main; Main also the game's
+// LifeClient, PetkinApi and NUXManager). Serialized fields get blank placeholders, as the engine gives a scene's
+// missing assets. A class of the game's start that is not in the build yet leaves its root empty, with a warning.
 using System;
 using System.Collections.Generic;
 using GARRAREX;
@@ -27,7 +27,7 @@ namespace Player
         {
             SceneManager.RegisterScene("LoginNew", () => { Systems(); Root("LoginBootstrap", "GARRAREX.LoginBootstrap"); });
             SceneManager.RegisterScene("SignupNew", () => { Systems(); Root("NewUserBootstrap", "GARRAREX.NewUserBootstrap"); });
-            SceneManager.RegisterScene("Main", () => { Systems(); Root("Main", "GARRAREX.Main"); });
+            SceneManager.RegisterScene("Main", () => { Systems(); Root("LifeClient", "LifeClient"); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
             PlayerScreen.GameStateStack = GameStates;
         }
 
@@ -37,6 +37,12 @@ namespace Player
             if (s_Systems != null) return;
             s_Systems = Root("Systems", "GARRAREX.SystemsBootstrap");
             Object.DontDestroyOnLoad(s_Systems);
+            // The scene's SFXManager names a clip for each sound; the clips are missing, so each loads blank.
+            SFXManager sfx = s_Systems.GetComponentInChildren<SFXManager>(true);
+            if (sfx != null && sfx.AudioPaths.Count == 0)
+            {
+                foreach (SFXManager.eButtonType sound in Enum.GetValues(typeof(SFXManager.eButtonType))) sfx.AudioPaths.Add("Audio/SFX/" + sound);
+            }
         }
 
         /// <summary>A root with the component of that type, its serialized fields filled before it wakes.</summary>
