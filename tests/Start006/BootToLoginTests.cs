@@ -9,8 +9,8 @@ namespace Tests.Start006
     /// <summary>
     /// The game's start as a person runs it: the player (its own program) loads the first scene and
     /// the game boots through State_Bootup and State_InitialiseGame to the login screen, logs in there
-    /// by e-mail and loads the main scene, or, with no server to answer, stops on the boot error screen
-    /// with its retry button.
+    /// by e-mail and loads the main scene, or, with no server to answer, stops on the boot error screen,
+    /// whose Retry (a click typed into the player) runs the failed step again.
     /// </summary>
     [Collection("Boot")]
     public class BootToLoginTests
@@ -78,11 +78,13 @@ namespace Tests.Start006
         }
 
         [Fact]
-        public void WithoutTheServerTheBootStopsOnItsErrorScreen()
+        public void WithoutTheServerTheBootStopsOnItsErrorScreenAndRetryTriesAgain()
         {
-            string screen = RunPlayer("wait 10s\nscreen\nquit\n");
+            string screen = RunPlayer("wait 10s\nscreen\nclick BtnRetry\nwait 3s\nscreen\nquit\n");
             Assert.Contains("State_InitialiseGame > State_BootupError", screen);
-            Assert.Contains("Panel_BootupError(Clone)/BtnRetry", screen);
+            Assert.Contains("PingCheck: failed (1)", screen);
+            Assert.Contains("clicked UGUI(Clone)/Canvas/Panel_BootupError(Clone)/BtnRetry", screen);
+            Assert.Contains("PingCheck: failed (2)", screen);
         }
     }
 }
