@@ -210,6 +210,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(new Brivator.User());
 			ServiceLocator.Instance.RegisterInstance(new UserEntryService());
 			ServiceLocator.Instance.RegisterInstance(new InteractionManager());
+			ServiceLocator.Instance.RegisterInstance(new TravelHistory());
 
 			// The user agent is set before the download, cache and metrics services are created,
 			// so any HTTP request they start already carries the OS class, OS version and build
