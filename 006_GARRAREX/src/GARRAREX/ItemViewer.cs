@@ -16,7 +16,7 @@ namespace GARRAREX
 	/// loads a shop item's bundle onto the stage; ShowGolemItem builds a golem item through the
 	/// sequence player.
 	/// </summary>
-	public partial class ItemViewer : MonoBehaviour
+	public class ItemViewer : MonoBehaviour
 	{
 		public enum ItemViewerState
 		{
@@ -206,16 +206,16 @@ namespace GARRAREX
 			}
 		}
 
-		/// <summary>Scales the item evenly so that it fills the bounds' largest side.</summary>
-		public void ScaleToFitBoundsGolem(Bounds bounds)
+		/// <summary>Scales the item evenly so that it fills the bounds' largest side (no bounds: unchanged).</summary>
+		public void ScaleToFitBoundsGolem(Bounds? bounds)
 		{
-			if (m_Item == null)
+			if (m_Item == null || !bounds.HasValue)
 			{
 				return;
 			}
 			Vector3 size = GetItemBounds().size;
 			float largest = Mathf.Max(size.x, Mathf.Max(size.y, size.z));
-			float target = Mathf.Max(bounds.size.x, Mathf.Max(bounds.size.y, bounds.size.z));
+			float target = Mathf.Max(bounds.Value.size.x, Mathf.Max(bounds.Value.size.y, bounds.Value.size.z));
 			if (largest > 0f && target > 0f)
 			{
 				m_Item.transform.localScale = m_Item.transform.localScale * (target / largest);
@@ -234,16 +234,17 @@ namespace GARRAREX
 			m_Item.transform.position += offset;
 		}
 
-		/// <summary>Sizes the floor under the item to the bounds' footprint.</summary>
-		public void GenerateVertexAlphaFloor(Bounds bounds)
+		/// <summary>Sizes the floor under the item to the bounds' footprint (no bounds: the item's own).</summary>
+		public void GenerateVertexAlphaFloor(Bounds? bounds)
 		{
-			if (m_Floor == null)
+			if (m_Floor == null || (!bounds.HasValue && m_Item == null))
 			{
 				return;
 			}
+			Bounds footprint = bounds ?? GetItemBounds();
 			m_Floor.gameObject.SetActive(true);
 			m_Floor.position = transform.position;
-			m_Floor.localScale = new Vector3(bounds.size.x, 1f, bounds.size.z);
+			m_Floor.localScale = new Vector3(footprint.size.x, 1f, footprint.size.z);
 		}
 
 		/// <summary>Puts the grid at the base of the item.</summary>

@@ -18,7 +18,7 @@ namespace UnityEngine
         {
             string json = File.ReadAllText(file);
             string typeName = JsonUtility.FromJson<AssetHeader>(json).m_Script;
-            Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName, false)).FirstOrDefault(t => t != null);
+            Type type = TypeNamed(typeName);
             if (type == null) throw new InvalidOperationException("Resources: no type " + typeName + " for " + file);
             ScriptableObject so = ScriptableObject.CreateInstance(type);
             JsonUtility.FromJsonOverwrite(json, so);
@@ -44,7 +44,7 @@ namespace UnityEngine
             {
                 // A component is its type's full name, or {"type": name, "fields": {serialized field values}}.
                 string typeName = component is System.Text.Json.Nodes.JsonObject o ? (string)o["type"] : (string)component;
-                Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName, false)).FirstOrDefault(t => t != null);
+                Type type = TypeNamed(typeName);
                 if (type == null) throw new InvalidOperationException("Resources: no type " + typeName + " in a prefab");
                 added.Add(go.GetComponent(type) ?? go.AddComponent(type));
                 fields.Add(component is System.Text.Json.Nodes.JsonObject f ? f["fields"]?.ToJsonString() : null);
@@ -82,7 +82,7 @@ namespace UnityEngine
                         foreach (Events.PersistentCall call in e.m_PersistentCalls.m_Calls)
                         {
                             if (call.m_Target != null || string.IsNullOrEmpty(call.m_TargetAssemblyTypeName)) continue;
-                            Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(call.m_TargetAssemblyTypeName, false)).FirstOrDefault(t => t != null);
+                            Type type = TypeNamed(call.m_TargetAssemblyTypeName);
                             for (Transform t = component.transform; t != null && type != null && call.m_Target == null; t = t.parent)
                             {
                                 call.m_Target = t.GetComponent(type);
@@ -100,6 +100,9 @@ namespace UnityEngine
                 }
             }
         }
+
+        /// <summary>The type of that full name in the program's assemblies, or null.</summary>
+        static Type TypeNamed(string fullName) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(fullName, false)).FirstOrDefault(t => t != null);
 
         /// <summary>An untyped load of a missing prefab: the component type of that name, if one (and only one) has it.</summary>
         static Type ComponentNamed(string name)

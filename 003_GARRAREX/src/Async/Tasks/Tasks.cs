@@ -1,5 +1,4 @@
 using System;
-using Cysharp.Threading.Tasks;
 using GARRAREX.Async.Tasks.Hidden;
 
 namespace GARRAREX.Async.Tasks
@@ -35,12 +34,7 @@ namespace GARRAREX.Async.Tasks
         /// <summary>
         /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
-        public void ExecuteOnMainThread()
-        {
-            // On the main thread the task runs at once, so a caller may wait on its future there.
-            if (PlayerLoopHelper.IsMainThread) Execute();
-            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
-        }
+        public void ExecuteOnMainThread() => Utils.Extensions.ITaskExtensions.ExecuteOnMainThread(this);
     }
 
     public class ActionTask<A1> : ActionTaskBase
@@ -72,12 +66,7 @@ namespace GARRAREX.Async.Tasks
         /// <summary>
         /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
-        public void ExecuteOnMainThread()
-        {
-            // On the main thread the task runs at once, so a caller may wait on its future there.
-            if (PlayerLoopHelper.IsMainThread) Execute();
-            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
-        }
+        public void ExecuteOnMainThread() => Utils.Extensions.ITaskExtensions.ExecuteOnMainThread(this);
     }
 
     public class ActionTask<A1, A2> : ActionTaskBase
@@ -111,12 +100,7 @@ namespace GARRAREX.Async.Tasks
         /// <summary>
         /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
-        public void ExecuteOnMainThread()
-        {
-            // On the main thread the task runs at once, so a caller may wait on its future there.
-            if (PlayerLoopHelper.IsMainThread) Execute();
-            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
-        }
+        public void ExecuteOnMainThread() => Utils.Extensions.ITaskExtensions.ExecuteOnMainThread(this);
     }
 
     public class ActionTask<A1, A2, A3> : ActionTaskBase
@@ -152,12 +136,7 @@ namespace GARRAREX.Async.Tasks
         /// <summary>
         /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
-        public void ExecuteOnMainThread()
-        {
-            // On the main thread the task runs at once, so a caller may wait on its future there.
-            if (PlayerLoopHelper.IsMainThread) Execute();
-            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
-        }
+        public void ExecuteOnMainThread() => Utils.Extensions.ITaskExtensions.ExecuteOnMainThread(this);
     }
 
     /// <summary>
@@ -193,12 +172,7 @@ namespace GARRAREX.Async.Tasks
         /// <summary>
         /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
-        public void ExecuteOnMainThread()
-        {
-            // On the main thread the task runs at once, so a caller may wait on its future there.
-            if (PlayerLoopHelper.IsMainThread) Execute();
-            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
-        }
+        public void ExecuteOnMainThread() => Utils.Extensions.ITaskExtensions.ExecuteOnMainThread(this);
     }
 
     public class FuncTask<A1, R> : FuncTaskBase<R>
@@ -232,12 +206,7 @@ namespace GARRAREX.Async.Tasks
         /// <summary>
         /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
-        public void ExecuteOnMainThread()
-        {
-            // On the main thread the task runs at once, so a caller may wait on its future there.
-            if (PlayerLoopHelper.IsMainThread) Execute();
-            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
-        }
+        public void ExecuteOnMainThread() => Utils.Extensions.ITaskExtensions.ExecuteOnMainThread(this);
     }
 
     public class FuncTask<A1, A2, R> : FuncTaskBase<R>
@@ -273,12 +242,7 @@ namespace GARRAREX.Async.Tasks
         /// <summary>
         /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
-        public void ExecuteOnMainThread()
-        {
-            // On the main thread the task runs at once, so a caller may wait on its future there.
-            if (PlayerLoopHelper.IsMainThread) Execute();
-            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
-        }
+        public void ExecuteOnMainThread() => Utils.Extensions.ITaskExtensions.ExecuteOnMainThread(this);
     }
 
     public class FuncTask<A1, A2, A3, R> : FuncTaskBase<R>
@@ -316,12 +280,7 @@ namespace GARRAREX.Async.Tasks
         /// <summary>
         /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
-        public void ExecuteOnMainThread()
-        {
-            // On the main thread the task runs at once, so a caller may wait on its future there.
-            if (PlayerLoopHelper.IsMainThread) Execute();
-            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
-        }
+        public void ExecuteOnMainThread() => Utils.Extensions.ITaskExtensions.ExecuteOnMainThread(this);
     }
 
     public class FuncTask<A1, A2, A3, A4, R> : FuncTaskBase<R>
@@ -361,11 +320,6 @@ namespace GARRAREX.Async.Tasks
         /// <summary>
         /// Runs Execute now on the main thread, else queues it on the player loop.
         /// </summary>
-        public void ExecuteOnMainThread()
-        {
-            // On the main thread the task runs at once, so a caller may wait on its future there.
-            if (PlayerLoopHelper.IsMainThread) Execute();
-            else PlayerLoopHelper.Post(PlayerLoopTiming.Update, Execute);
-        }
+        public void ExecuteOnMainThread() => Utils.Extensions.ITaskExtensions.ExecuteOnMainThread(this);
     }
 }
