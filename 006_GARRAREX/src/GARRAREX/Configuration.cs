@@ -410,7 +410,9 @@ namespace GARRAREX
 			{
 				lJson = lProcessor.BeforeDeserialize(lJson);
 			}
-			object lInstance = JsonReader.Deserialize(lJson, lType);
+			// A class that keeps its settings in private [SerializeField] fields is read by Unity's rules.
+			bool lUnityFields = Array.Exists(lType.GetFields(BindingFlags.Instance | BindingFlags.NonPublic), lField => lField.IsDefined(typeof(SerializeField), true));
+			object lInstance = lUnityFields ? JsonUtility.FromJson(lJson, lType) : JsonReader.Deserialize(lJson, lType);
 			if (lProcessor != null && lInstance != null)
 			{
 				lProcessor.PostDeserialize(lInstance);

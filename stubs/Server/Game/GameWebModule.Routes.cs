@@ -126,6 +126,12 @@ namespace StubServer.Game
             });
             WithSession("task/1/daily/1/claim", ClaimTask);
 
+            // Player-made (UGC) items owned, by owner: no player here has made or bought any.
+            WithSession("ugc/ownership/api/get_ownerships/user", call => GameReply.Ok(new JsonObject
+            {
+                ["payload"] = new JsonObject((call.Body["owner_ids"]?.AsArray() ?? new JsonArray()).Select(o => KeyValuePair.Create((string)o, (JsonNode)new JsonArray()))),
+            }));
+
             // Stored objects (avatars, outfits, looks).
             WithSession("obj/1/object/1/add", call => GameReply.Ok(StoreObject(call.Account, null, call.Text("type"), call.Body["data"])));
             WithSession("obj/1/object/1/update", call => call.Account.Objects.ContainsKey(call.Text("id") ?? string.Empty)

@@ -60,6 +60,7 @@ namespace StubServer.Game
 
             app.MapGet("/cdn/{**path}", (string path) => module.ServeFile(path));
             app.Map("/{service}/{version:int}/{**rest}", context => module.HandleAsync(context));
+            app.Map("/ugc/{**rest}", context => module.HandleAsync(context));
             return module;
         }
 
