@@ -1,4 +1,4 @@
-// The game's scenes (006): LoginNew, SignupNew and Main, with the roots their code expects. The systems
+// The game's scenes (006): LoginNew, SignupNew, Main and Frontend, with the roots their code expects. The systems
 // bootstrap (SystemsBootstrap with its scene objects) is made with the first of them and kept across scene
 // loads; each scene adds its own MonoBehaviour (LoginBootstrap, NewUserBootstrap, Main; Main also the game's
 // LifeClient, PetkinApi and NUXManager). Serialized fields get blank placeholders, as the engine gives a scene's
@@ -28,6 +28,13 @@ namespace Player
             SceneManager.RegisterScene("LoginNew", () => { Systems(); Root("LoginBootstrap", "GARRAREX.LoginBootstrap"); });
             SceneManager.RegisterScene("SignupNew", () => { Systems(); Root("NewUserBootstrap", "GARRAREX.NewUserBootstrap"); });
             SceneManager.RegisterScene("Main", () => { Systems(); Root("LifeClient", "LifeClient"); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
+            // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses.
+            SceneManager.RegisterScene("Frontend", () =>
+            {
+                GameObject avatar = Root("Avatar", "LiveAvatarContainer");
+                Root("Avakin", "Brivator.AvakinController").transform.SetParent(avatar.transform, false);
+                avatar.transform.SetParent(Root("Frontend", "FrontendScene").transform, false);
+            });
             PlayerScreen.GameStateStack = GameStates;
         }
 

@@ -28,6 +28,9 @@ public static class FrontendController
 
 	static readonly List<GameObject> s_FrontendUsers = new List<GameObject>();
 
+	/// <summary>True while the core front-end scene is loading (it comes in the next frame).</summary>
+	static bool s_SceneLoading;
+
 	public static FrontendScene Scene { get; private set; }
 
 	public static LiveAvatarContainer FrontEndAvatar { get; private set; }
@@ -52,11 +55,27 @@ public static class FrontendController
 			FrontendScene found = UnityEngine.Object.FindObjectOfType(typeof(FrontendScene), true) as FrontendScene;
 			if (found == null)
 			{
-				SceneManager.LoadScene(k_FrontendSceneName, LoadSceneMode.Additive);
-				found = UnityEngine.Object.FindObjectOfType(typeof(FrontendScene), true) as FrontendScene;
+				// A scene loads in the next frame: its root is looked for once the load completes.
+				AsyncOperation load = SceneManager.LoadSceneAsync(k_FrontendSceneName, LoadSceneMode.Additive);
+				if (load != null)
+				{
+					s_SceneLoading = true;
+					load.completed += _ =>
+					{
+						s_SceneLoading = false;
+						AttachScene(UnityEngine.Object.FindObjectOfType(typeof(FrontendScene), true) as FrontendScene);
+						ShowScene(callback, activate);
+					};
+					return;
+				}
 			}
 			AttachScene(found);
 		}
+		ShowScene(callback, activate);
+	}
+
+	static void ShowScene(Action<eSceneLoadStatus> callback, bool activate)
+	{
 		if (Scene != null)
 		{
 			ToggleSceneObject(activate);
@@ -150,7 +169,7 @@ public static class FrontendController
 	/// <summary>Dresses the front-end avatar in the player's current config; the callback hears each stage.</summary>
 	public static void GenerateAvakin(Action<AvakinController.eStateProgress, GameObject> callback)
 	{
-		if (FrontEndAvatar == null)
+		if (FrontEndAvatar == null && !s_SceneLoading)
 		{
 			return;
 		}
@@ -159,6 +178,12 @@ public static class FrontendController
 
 	static async UniTaskVoid GenerateAvakinAsync(Action<AvakinController.eStateProgress, GameObject> callback)
 	{
+		// A scene still loading brings the avatar with it.
+		await UniTask.WaitWhile(() => s_SceneLoading);
+		if (FrontEndAvatar == null)
+		{
+			return;
+		}
 		AvakinController avakin = FrontEndAvatar.Avakin;
 		avakin.SetConfig(Services.User.CurrentConfig.Config, false);
 		await avakin.Regenerate();

@@ -87,6 +87,7 @@ namespace GARRAREX
 		private void Awake()
 		{
 			ServiceLocator.Instance.RegisterInstance(this);
+			ServiceLocator.Instance.RegisterInstance(new Groups.GroupManager());
 			MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenanceStatusChanged;
 		}
 
@@ -109,6 +110,7 @@ namespace GARRAREX
 			{
 				ServiceLocator.Instance.UnregisterInstance(Stats);
 			}
+			ServiceLocator.Instance.UnregisterInstance(Services.GroupManager);
 			ServiceLocator.Instance.UnregisterInstance(this);
 		}
 
