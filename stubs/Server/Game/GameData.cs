@@ -147,6 +147,10 @@ namespace StubServer.Game
                 {
                     account.Items.Add((string)item);
                 }
+                foreach (JsonNode stored in node["objects"]?.AsArray() ?? new JsonArray())
+                {
+                    account.Objects.Add((string)stored["id"], stored.DeepClone().AsObject());
+                }
                 foreach (JsonNode friend in node["friends"]?.AsArray() ?? new JsonArray())
                 {
                     account.Friends.Add((long)friend);
