@@ -66,10 +66,14 @@ namespace GARRAREX
 			return m_ActorObjectsRoot;
 		}
 
-		/// <summary>Puts the player's avatar in the front end's dressing room; the live scene's objects are put away.</summary>
+		/// <summary>
+		/// Puts the player's avatar in the front end's dressing room, so the game is in the front end;
+		/// the live scene's objects are put away.
+		/// </summary>
 		public void MovePlayerControllerToDressingRoom(bool showDressingRoom = true)
 		{
 			IsPlayerInDressingRoom = true;
+			AppState = eAppState.Frontend;
 			SetLiveObjectsEnabled(false);
 			if (showDressingRoom)
 			{
