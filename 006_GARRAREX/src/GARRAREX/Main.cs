@@ -88,6 +88,8 @@ namespace GARRAREX
 		{
 			ServiceLocator.Instance.RegisterInstance(this);
 			ServiceLocator.Instance.RegisterInstance(new Groups.GroupManager());
+			ServiceLocator.Instance.RegisterInstance(new AutoPortraitTaker());
+			ServiceLocator.Instance.RegisterInstance(gameObject.AddComponent<Tutorial.TutorialManager>());
 			MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenanceStatusChanged;
 		}
 
@@ -111,6 +113,8 @@ namespace GARRAREX
 				ServiceLocator.Instance.UnregisterInstance(Stats);
 			}
 			ServiceLocator.Instance.UnregisterInstance(Services.GroupManager);
+			ServiceLocator.Instance.UnregisterInstance(Services.AutoPortraitTaker);
+			ServiceLocator.Instance.UnregisterInstance(Services.TutorialManager);
 			ServiceLocator.Instance.UnregisterInstance(this);
 		}
 

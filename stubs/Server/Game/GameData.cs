@@ -1,5 +1,5 @@
 // Stand-in for the game's web API (006_GARRAREX's WebServices): the data it answers from, kept in memory and seeded
-// from Data/seed.json: accounts with their balances, items, objects, messages and friends; sessions and
+// from Data/seed.json: accounts with their balances, items, objects, rewards already awarded, messages and friends; sessions and
 // pre-registrations; the shop catalogue and bundles; areas, groups, daily tasks, the daily bonus weeks and Golem items.
 using System;
 using System.Collections.Generic;
@@ -150,6 +150,10 @@ namespace StubServer.Game
                 foreach (JsonNode stored in node["objects"]?.AsArray() ?? new JsonArray())
                 {
                     account.Objects.Add((string)stored["id"], stored.DeepClone().AsObject());
+                }
+                foreach (JsonNode reward in node["awarded_rewards"]?.AsArray() ?? new JsonArray())
+                {
+                    account.AwardedRewards.Add((string)reward);
                 }
                 foreach (JsonNode friend in node["friends"]?.AsArray() ?? new JsonArray())
                 {
