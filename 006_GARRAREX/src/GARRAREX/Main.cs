@@ -90,6 +90,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(new Groups.GroupManager());
 			ServiceLocator.Instance.RegisterInstance(new AutoPortraitTaker());
 			ServiceLocator.Instance.RegisterInstance(gameObject.AddComponent<Tutorial.TutorialManager>());
+			ServiceLocator.Instance.RegisterInstance(new FeedManager());
 			MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenanceStatusChanged;
 		}
 
@@ -115,6 +116,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.UnregisterInstance(Services.GroupManager);
 			ServiceLocator.Instance.UnregisterInstance(Services.AutoPortraitTaker);
 			ServiceLocator.Instance.UnregisterInstance(Services.TutorialManager);
+			ServiceLocator.Instance.UnregisterInstance(Services.FeedManager);
 			ServiceLocator.Instance.UnregisterInstance(this);
 		}
 
