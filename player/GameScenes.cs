@@ -28,12 +28,28 @@ namespace Player
             SceneManager.RegisterScene("LoginNew", () => { Systems(); Root("LoginBootstrap", "GARRAREX.LoginBootstrap"); });
             SceneManager.RegisterScene("SignupNew", () => { Systems(); Root("NewUserBootstrap", "GARRAREX.NewUserBootstrap"); });
             SceneManager.RegisterScene("Main", () => { Systems(); Root("LifeClient", "LifeClient"); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
-            // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses.
+            // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses and animates.
+            // Its camera: an anchor holding the camera of type Frontend with its front-end mode, and the Unity camera that mode
+            // takes (CAM_U_FRONTEND).
             SceneManager.RegisterScene("Frontend", () =>
             {
+                GameObject scene = Root("Frontend", "FrontendScene");
                 GameObject avatar = Root("Avatar", "LiveAvatarContainer");
-                Root("Avakin", "Brivator.AvakinController").transform.SetParent(avatar.transform, false);
-                avatar.transform.SetParent(Root("Frontend", "FrontendScene").transform, false);
+                GameObject avakin = Root("Avakin", "Brivator.AvakinController");
+                Placeholder.Fill(avakin.AddComponent(Find("AnimationController")));
+                avakin.transform.SetParent(avatar.transform, false);
+                avatar.transform.SetParent(scene.transform, false);
+                GameObject anchor = Root("FrontendCameraAnchor", "CameraSystem2.CameraAnchor");
+                GameObject camera = Root("FrontendCamera", "CameraSystem2.CameraBase");
+                Component cameraBase = camera.GetComponent(Find("CameraSystem2.CameraBase"));
+                Set(cameraBase, "m_name", "FrontendCamera");
+                Set(cameraBase, "m_cameraType", "Frontend");
+                Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeFrontend")));
+                camera.transform.SetParent(anchor.transform, false);
+                anchor.transform.SetParent(scene.transform, false);
+                GameObject lens = Root("CAM_U_FRONTEND", "CameraSystem2.CameraPhysical");
+                Set(lens.GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_FRONTEND");
+                lens.transform.SetParent(scene.transform, false);
             });
             PlayerScreen.GameStateStack = GameStates;
         }
@@ -70,6 +86,14 @@ namespace Player
         }
 
         static Type Find(string typeName) => s_Game.GetType(typeName, false);
+
+        /// <summary>Sets a field as a scene gives it its serialized value (an enum field by its name).</summary>
+        static void Set(Component c, string field, object value)
+        {
+            if (c == null) return;
+            System.Reflection.FieldInfo info = c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            info?.SetValue(c, info.FieldType.IsEnum ? Enum.Parse(info.FieldType, (string)value) : value);
+        }
 
         /// <summary>The game's state stack as the screen lists it, sub-states in brackets.</summary>
         static IEnumerable<string> GameStates()
