@@ -91,6 +91,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(new AutoPortraitTaker());
 			ServiceLocator.Instance.RegisterInstance(gameObject.AddComponent<Tutorial.TutorialManager>());
 			ServiceLocator.Instance.RegisterInstance(new FeedManager());
+			ServiceLocator.Instance.RegisterInstance(new NewsFeedManager());
 			MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenanceStatusChanged;
 		}
 
@@ -117,6 +118,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.UnregisterInstance(Services.AutoPortraitTaker);
 			ServiceLocator.Instance.UnregisterInstance(Services.TutorialManager);
 			ServiceLocator.Instance.UnregisterInstance(Services.FeedManager);
+			ServiceLocator.Instance.UnregisterInstance(Services.NewsFeedManager);
 			ServiceLocator.Instance.UnregisterInstance(this);
 		}
 
