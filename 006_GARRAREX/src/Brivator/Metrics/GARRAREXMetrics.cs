@@ -48,7 +48,7 @@ namespace Brivator.Metrics
 		private readonly Dictionary<Platform, IMetricsTracker> Trackers = new ();
 		private readonly List<IMetricsTracker> TrackerList = new ();
 		
-		public Type[] DependsOnServices => new[] { typeof(UserEntryService) };
+		public Type[] DependsOnServices => new[] { typeof(UserEntryService), typeof(GARRAREX.Configuration) };
 
 		private string PlayerPrefsKeyPrefix = "ua_metrics_";
 
