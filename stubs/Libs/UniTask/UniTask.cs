@@ -99,6 +99,16 @@ namespace Cysharp.Threading.Tasks
 
         public override string ToString() => Status.ToString();
 
+        /// <summary>
+        /// Runs an await's continuation on the thread that completes the task, as UniTask does: the player loop for
+        /// the frame-based waits. (An await on the loop would otherwise go to the thread pool, as the loop's
+        /// SynchronizationContext keeps the Task from running it inline.)
+        /// </summary>
+        internal static void ContinueOnCompletingThread(Task task, Action continuation)
+        {
+            task.ContinueWith(_ => continuation(), CancellationToken.None, TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default);
+        }
+
         internal static UniTaskStatus ToStatus(Task task)
         {
             if (task.IsCanceled)
@@ -125,9 +135,9 @@ namespace Cysharp.Threading.Tasks
 
             public void GetResult() => m_Task.GetAwaiter().GetResult();
 
-            public void OnCompleted(Action continuation) => m_Task.ConfigureAwait(false).GetAwaiter().OnCompleted(continuation);
+            public void OnCompleted(Action continuation) => UniTask.ContinueOnCompletingThread(m_Task, continuation);
 
-            public void UnsafeOnCompleted(Action continuation) => m_Task.ConfigureAwait(false).GetAwaiter().UnsafeOnCompleted(continuation);
+            public void UnsafeOnCompleted(Action continuation) => UniTask.ContinueOnCompletingThread(m_Task, continuation);
         }
     }
 
@@ -196,9 +206,9 @@ namespace Cysharp.Threading.Tasks
 
             public T GetResult() => m_Task.GetAwaiter().GetResult();
 
-            public void OnCompleted(Action continuation) => m_Task.ConfigureAwait(false).GetAwaiter().OnCompleted(continuation);
+            public void OnCompleted(Action continuation) => UniTask.ContinueOnCompletingThread(m_Task, continuation);
 
-            public void UnsafeOnCompleted(Action continuation) => m_Task.ConfigureAwait(false).GetAwaiter().UnsafeOnCompleted(continuation);
+            public void UnsafeOnCompleted(Action continuation) => UniTask.ContinueOnCompletingThread(m_Task, continuation);
         }
     }
 
