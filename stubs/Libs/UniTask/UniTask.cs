@@ -106,7 +106,17 @@ namespace Cysharp.Threading.Tasks
         /// </summary>
         internal static void ContinueOnCompletingThread(Task task, Action continuation)
         {
-            task.ContinueWith(_ => continuation(), CancellationToken.None, TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default);
+            task.ContinueWith(_ =>
+            {
+                try
+                {
+                    continuation();
+                }
+                catch (Exception exception)
+                {
+                    UniTaskScheduler.PublishUnobservedTaskException(exception);
+                }
+            }, CancellationToken.None, TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default);
         }
 
         internal static UniTaskStatus ToStatus(Task task)
