@@ -251,31 +251,19 @@ namespace Brivator
 			}
 		}
 
-		/// <summary>The texture's size, its mip count (a full chain, as the generators make their textures) and format.</summary>
-		public static void AvakinGenerator_GetTextureDimensions(TextureType type, out int width, out int height, out int mipCount, out int format)
+		public static void AvakinGenerator_GetTextureDimensions(TextureType type, out int width, out int height, out int sidesPerPixel, out int format)
 		{
 			lock (m_Lock)
 			{
 				Vector2Int size = m_TextureSizes.TryGetValue(type, out Vector2Int found) ? found : new Vector2Int(DEFAULT_TEXTURE_SIZE, DEFAULT_TEXTURE_SIZE);
 				width = size.x;
 				height = size.y;
-				mipCount = GARRAREX.Utils.Extensions.Texture2DExtension.GetMipmapCount(width, height);
+				sidesPerPixel = BYTES_PER_PIXEL;
 				format = (int)LockwoodTextureFormat.LWTEX_RGBA_8888_WHOLE;
 			}
 		}
 
-		/// <summary>The bytes of mipCount levels, the first width x height and each next one half as wide and high.</summary>
-		public static int AvakinGenerator_GetTextureSizeInBytes(int width, int height, int mipCount, int format)
-		{
-			int total = 0;
-			for (int i = 0; i < Math.Max(1, mipCount); ++i)
-			{
-				total += GetLevelSizeInBytes(Math.Max(1, width >> i), Math.Max(1, height >> i), format);
-			}
-			return total;
-		}
-
-		private static int GetLevelSizeInBytes(int width, int height, int format)
+		public static int AvakinGenerator_GetTextureSizeInBytes(int width, int height, int sidesPerPixel, int format)
 		{
 			switch ((LockwoodTextureFormat)format)
 			{
@@ -287,7 +275,7 @@ namespace Brivator
 					// 4 bits per pixel, at least 8x8.
 					return Math.Max(width, 8) * Math.Max(height, 8) / 2;
 				default:
-					return width * height * BYTES_PER_PIXEL;
+					return width * height * sidesPerPixel;
 			}
 		}
 
@@ -316,8 +304,8 @@ namespace Brivator
 			{
 				return;
 			}
-			AvakinGenerator_GetTextureDimensions(type, out int width, out int height, out int mipCount, out int format);
-			int size = AvakinGenerator_GetTextureSizeInBytes(width, height, mipCount, format);
+			AvakinGenerator_GetTextureDimensions(type, out int width, out int height, out int sidesPerPixel, out int format);
+			int size = AvakinGenerator_GetTextureSizeInBytes(width, height, sidesPerPixel, format);
 			byte[] row = new byte[Math.Min(size, width * BYTES_PER_PIXEL)];
 			for (int i = 0; i < row.Length; i += BYTES_PER_PIXEL)
 			{
