@@ -263,7 +263,18 @@ namespace Brivator
 			}
 		}
 
+		/// <summary>The bytes of the texture with its whole mip chain, as the texture streams take it.</summary>
 		public static int AvakinGenerator_GetTextureSizeInBytes(int width, int height, int sidesPerPixel, int format)
+		{
+			int total = 0;
+			for (int level = 0; level < GARRAREX.Utils.Extensions.Texture2DExtension.GetMipmapCount(width, height); level++)
+			{
+				total += GetLevelSizeInBytes(Math.Max(1, width >> level), Math.Max(1, height >> level), sidesPerPixel, format);
+			}
+			return total;
+		}
+
+		static int GetLevelSizeInBytes(int width, int height, int sidesPerPixel, int format)
 		{
 			switch ((LockwoodTextureFormat)format)
 			{
