@@ -9,7 +9,7 @@ namespace Tests.Start006
     /// <summary>
     /// The game's start as a person runs it: the player (its own program) loads the first scene and
     /// the game boots through State_Bootup and State_InitialiseGame to the login screen, logs in there
-    /// by e-mail and loads the main scene, or, with no server to answer, stops on the boot error screen,
+    /// by e-mail and loads the main scene into the front end, or, with no server to answer, stops on the boot error screen,
     /// whose Retry (a click typed into the player) runs the failed step again.
     /// </summary>
     [Collection("Boot")]
@@ -67,9 +67,9 @@ namespace Tests.Start006
             {
                 string screen = RunPlayer("wait 10s\nclick Log In\nwait 2s\nclick Email\nwait 2s\n"
                     + "type EmailInputField/InputField player@example.com\ntype PasswordInputField/InputField password1\n"
-                    + "click SubmitButton\nwait 10s\nscreen\nquit\n");
+                    + "click SubmitButton\nwait 25s\nscreen\nquit\n");
                 Assert.Contains("=== screen: scene 'Main'", screen);
-                Assert.Contains("game states: State_Bootup > State_LoadMainScene", screen);
+                Assert.Contains("game states: State_Bootup > State_FrontEnd", screen);
             }
             finally
             {
