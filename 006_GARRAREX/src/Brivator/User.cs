@@ -42,7 +42,7 @@ namespace Brivator
 		public bool HasPassword { get; private set; }
 		public bool DoesAllowEmailMarketing { get; private set; }
 		public string Locale { get; set; } = "en-GB";
-		public long CreatedDT { get; private set; }
+		public int CreatedDT { get; private set; }
 		public int XP { get; private set; }
 		public long Coins { get; private set; }
 		public long Gems { get; private set; }
@@ -96,7 +96,7 @@ namespace Brivator
 			HasPassword = hasPassword;
 			data.GetValidEntry("allow_email_marketing", out bool marketing);
 			DoesAllowEmailMarketing = marketing;
-			data.GetValidEntry("created", out long created);
+			data.GetValidEntry("created", out int created);
 			CreatedDT = created;
 			data.GetValidEntry("xp", out int xp);
 			XP = xp;
