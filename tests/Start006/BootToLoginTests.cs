@@ -67,7 +67,7 @@ namespace Tests.Start006
             {
                 string screen = RunPlayer("wait 10s\nclick Log In\nwait 2s\nclick Email\nwait 2s\n"
                     + "type EmailInputField/InputField player@example.com\ntype PasswordInputField/InputField password1\n"
-                    + "click SubmitButton\nwait 25s\nscreen\nquit\n");
+                    + "click SubmitButton\nwait 15s\nscreen\nquit\n");
                 Assert.Contains("=== screen: scene 'Main'", screen);
                 Assert.Contains("game states: State_Bootup > State_FrontEnd", screen);
             }
