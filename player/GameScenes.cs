@@ -1,8 +1,9 @@
 // The game's scenes (006): LoginNew, SignupNew and Main, with the roots their code expects. The systems
 // bootstrap (SystemsBootstrap with its scene objects) is made with the first of them and kept across scene
 // loads; each scene adds its own MonoBehaviour (LoginBootstrap, NewUserBootstrap, Main; Main also the game's
-// LifeClient, PetkinApi and NUXManager). Serialized fields get blank placeholders, as the engine gives a scene's
-// missing assets. A class of the game's start that is not in the build yet leaves its root empty, with a warning.
+// SmartFoxWrapper, LifeClient, Apartment, ApartmentFileHandler, PetkinApi and NUXManager). Serialized fields
+// get blank placeholders, as the engine gives a scene's missing assets. A class of the game's start that is
+// not in the build yet leaves its root empty, with a warning.
 using System;
 using System.Collections.Generic;
 using GARRAREX;
@@ -27,7 +28,7 @@ namespace Player
         {
             SceneManager.RegisterScene("LoginNew", () => { Systems(); Root("LoginBootstrap", "GARRAREX.LoginBootstrap"); });
             SceneManager.RegisterScene("SignupNew", () => { Systems(); Root("NewUserBootstrap", "GARRAREX.NewUserBootstrap"); });
-            SceneManager.RegisterScene("Main", () => { Systems(); Root("LifeClient", "LifeClient"); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
+            SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
             PlayerScreen.GameStateStack = GameStates;
         }
 

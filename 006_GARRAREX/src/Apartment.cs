@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
+using Brivator.AreaSettings;
 using UnityEngine;
 
 /// <summary>
@@ -150,6 +151,23 @@ public partial class Apartment : MonoBehaviour
 		{
 			surface.Set(null, null, Color.white);
 		}
+	}
+
+	/// <summary>
+	/// The outcome of a join: an area entered is loaded (its header, its scene, then its layout;
+	/// OnFinishedLoading follows), a join that failed raises OnSFSEntryFailure.
+	/// </summary>
+	public void EnterArea(Area area, bool success)
+	{
+		if (!success || area == null)
+		{
+			OnSFSEntryFailure?.Invoke();
+			return;
+		}
+		State = eApartmentState.Loading;
+		AreaId = area.areaId;
+		HeaderData = area.header;
+		LoadScene(AreaAssetDef.FromScenePath(area.header?.scenePath, null), root => SetZoneData(area.layoutDict ?? new Dictionary<string, object>(), OnFinishLoad));
 	}
 
 	/// <summary>Ends a load: the apartment is idle again and OnFinishedLoading is raised.</summary>

@@ -114,6 +114,17 @@ public class ApartmentFileHandler : MonoBehaviour
     bool m_ForceSaveReload = false;
 
 
+    /// <summary>The handler is the game's ApartmentFileHandler service while it lives (as Apartment is).</summary>
+    private void Awake()
+    {
+        ServiceLocator.Instance.RegisterInstance(this);
+    }
+
+    private void OnDestroy()
+    {
+        ServiceLocator.Instance.UnregisterInstance(this);
+    }
+
     public void Set(ApartmentZone[] lZones, List<PaintableSurface> lPaintableSurfaces)
     {
         m_ApartmentZones = lZones;

@@ -197,11 +197,17 @@ public partial class LifeClient
 
 	/// <summary>
 	/// Travels: the connection logs in if it must and sends the join; the answer ("ad", or an
-	/// error) goes to lCallback, or a failure after m_SceneEnterTimeout seconds.
+	/// error) goes to lCallback, or a failure after m_SceneEnterTimeout seconds; then the
+	/// apartment loads the area entered (Apartment.EnterArea).
 	/// </summary>
 	public void EnterScene(JoinData lJoinData, AreaCallback lCallback, object lObject = null)
 	{
-		m_SceneEnteredCallback = lCallback;
+		// The traveller hears first; then the apartment loads the area entered, or reports the failure.
+		m_SceneEnteredCallback = (lArea, lSuccess, lError, lErrorLocalised, lJsonData, lCallbackObject) =>
+		{
+			lCallback?.Invoke(lArea, lSuccess, lError, lErrorLocalised, lJsonData, lCallbackObject);
+			Services.Apartment.EnterArea(lArea, lSuccess);
+		};
 		m_SceneEnteredCallbackObject = lObject;
 		if (m_SceneEnteredTimer != null)
 			m_SceneEnteredTimer.Remove();
