@@ -28,7 +28,9 @@ namespace Player
         {
             SceneManager.RegisterScene("LoginNew", () => { Systems(); Root("LoginBootstrap", "GARRAREX.LoginBootstrap"); });
             SceneManager.RegisterScene("SignupNew", () => { Systems(); Root("NewUserBootstrap", "GARRAREX.NewUserBootstrap"); });
-            SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
+            SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
+            // The areas the server stand-in offers (public/plaza, public/beach): their art is missing, so each scene is one blank root.
+            foreach (string area in new[] { "plaza", "beach" }) SceneManager.RegisterScene(area, () => new GameObject(area));
             PlayerScreen.GameStateStack = GameStates;
         }
 
@@ -61,6 +63,40 @@ namespace Player
             Placeholder.Fill(c);
             go.SetActive(true);
             return go;
+        }
+
+        /// <summary>
+        /// The room's camera rig (Root/CameraSystem2): the live camera's physical camera under CamerasUnity, and its
+        /// anchor holding the live camera with the modes the room uses (none while loading, third person in the room).
+        /// </summary>
+        static void LiveCamera()
+        {
+            var system = new GameObject("CameraSystem2");
+            system.transform.SetParent(new GameObject("Root").transform, false);
+            var unity = new GameObject("CamerasUnity");
+            unity.transform.SetParent(system.transform, false);
+            Child(unity, "CAM_U_LIVE", "CameraSystem2.CameraPhysical", "m_name", "CAM_U_LIVE");
+            GameObject anchor = Child(system, "CAM_ANCHOR_LIVE", "CameraSystem2.CameraAnchor", "m_name", "CAM_ANCHOR_LIVE");
+            GameObject live = Child(anchor, "CAM_LIVE", "CameraSystem2.CameraBase", "m_name", "CAM_LIVE");
+            Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_physicalCameraName", "CAM_U_LIVE");
+            Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_cameraType", Enum.Parse(Find("CameraSystem2.eCameraType"), "Live"));
+            foreach (string mode in new[] { "CameraSystem2.CameraModeNothing", "CameraSystem2.CameraModeThirdPerson" }) Placeholder.Fill(live.AddComponent(Find(mode)));
+        }
+
+        /// <summary>A child with the component of that type, its serialized fields filled and one of them set.</summary>
+        static GameObject Child(GameObject parent, string name, string typeName, string field, object value)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            Component c = go.AddComponent(Find(typeName));
+            Placeholder.Fill(c);
+            Set(c, field, value);
+            return go;
+        }
+
+        static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
         }
 
         static Type Find(string typeName) => s_Game.GetType(typeName, false);

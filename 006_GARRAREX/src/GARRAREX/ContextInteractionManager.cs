@@ -33,6 +33,17 @@ namespace GARRAREX
 		public bool HasFocus => m_HasFocus;
 		public int LayerCullingMask => m_LayerCullingMask;
 
+		/// <summary>The manager is the game's ContextInteractionManager service while it lives.</summary>
+		private void Awake()
+		{
+			ServiceLocator.Instance.RegisterInstance(this);
+		}
+
+		private void OnDestroy()
+		{
+			ServiceLocator.Instance.UnregisterInstance(this);
+		}
+
 		/// <summary>
 		/// Locks the menu while a control lock holds (ControlLockManager's ContextMenu lock); a lock
 		/// also drops the current focus.
