@@ -14,7 +14,7 @@ namespace Player
 {
     public static class Program
     {
-        const string Usage = "usage: dotnet run --project player [-- [--root DIR] [--scene NAME] [--quiet]]";
+        const string Usage = "usage: dotnet run --project player [-- [--root DIR] [--scene NAME] [--deeplink URL] [--quiet]]";
 
         public static int Main(string[] args)
         {
@@ -28,6 +28,9 @@ namespace Player
                         break;
                     case "--scene" when i + 1 < args.Length:
                         scene = args[++i];
+                        break;
+                    case "--deeplink" when i + 1 < args.Length:
+                        Application.absoluteURL = args[++i];
                         break;
                     case "--quiet":
                         UnityEngine.Debug.PrintExceptionStackTraces = false;

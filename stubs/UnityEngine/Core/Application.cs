@@ -124,7 +124,8 @@ namespace UnityEngine
         public static string identifier { get; set; } = "com.program.player";
         public static string buildGUID => "00000000000000000000000000000000";
         public static string cloudProjectId => "";
-        public static string absoluteURL => "";
+        /// <summary>The link the player was launched with (the player's --deeplink), then the last link activated; empty when none.</summary>
+        public static string absoluteURL { get; set; } = "";
         public static bool genuine => true;
         public static bool genuineCheckAvailable => false;
         public static ApplicationInstallMode installMode => ApplicationInstallMode.DeveloperBuild;
@@ -173,7 +174,11 @@ namespace UnityEngine
         public static void RaiseLowMemory() => lowMemory?.Invoke();
 
         /// <summary>Raises the deep-link event (the player's "deeplink URL" command).</summary>
-        public static void RaiseDeepLink(string url) => deepLinkActivated?.Invoke(url);
+        public static void RaiseDeepLink(string url)
+        {
+            absoluteURL = url;
+            deepLinkActivated?.Invoke(url);
+        }
 
         public static bool CanStreamedLevelBeLoaded(string levelName) => SceneManagement.SceneManager.IsRegistered(levelName);
         public static bool HasUserAuthorization(UserAuthorization mode) => false;

@@ -1,24 +1,58 @@
 using System;
+using System.Collections;
 using GARRAREX;
+using GARRAREX.Metrics;
 
 namespace DeepLinking.Routing
 {
 	/// <summary>
-	/// Links to a space: avakinlife://area/&lt;area id&gt;[/&lt;room index&gt;]. FromDeeplink turns
-	/// such a link into the data to travel there; GenerateBranchLink shares the link of the space
-	/// the player is in.
+	/// Links to a space: avakinlife://area/&lt;area id&gt;[/&lt;room index&gt;]. As the "area" route it
+	/// travels there (State_BeginTraveling); FromDeeplink turns such a link into the data to travel
+	/// there; GenerateBranchLink shares the link of the space the player is in.
 	/// </summary>
-	public static class AreaHandler
+	public class AreaHandler : IRouteHandler
 	{
-		public const string Route = "area";
+		public const string AreaRoute = "area";
 		private const string Scheme = "avakinlife";
+
+		private State_BeginTraveling.SceneJoinData m_JoinData;
+
+		public string Route => AreaRoute;
+
+		public bool LoadParametersofURL(string[] lPathSegments, string url)
+		{
+			m_JoinData = FromDeeplink(url);
+			return m_JoinData != null;
+		}
+
+		/// <summary>Travels to the linked space; while the game is still loading the link is dropped.</summary>
+		public IEnumerator EnterCoroutine()
+		{
+			yield return null;
+
+			switch (Services.Main.AppState)
+			{
+				case Main.eAppState.Init:
+				case Main.eAppState.Loading:
+					LogService.LogError("Trying to JoinGame While Loading is not possible");
+					yield break;
+			}
+
+			m_JoinData.TravelIntentContext = TravelIntentUtils.Context.deep_link;
+			State_BeginTraveling.PushNew(m_JoinData);
+		}
+
+		public void Reset()
+		{
+			m_JoinData = null;
+		}
 
 		/// <summary>The link of a space (and room, when not the first).</summary>
 		public static string CreateLink(int areaId, int roomIndex)
 		{
 			return roomIndex > 0
-				? string.Concat(Scheme, "://", Route, "/", areaId.ToString(), "/", roomIndex.ToString())
-				: string.Concat(Scheme, "://", Route, "/", areaId.ToString());
+				? string.Concat(Scheme, "://", AreaRoute, "/", areaId.ToString(), "/", roomIndex.ToString())
+				: string.Concat(Scheme, "://", AreaRoute, "/", areaId.ToString());
 		}
 
 		/// <summary>The travel data of a space link, or null when url is not one.</summary>
@@ -26,7 +60,7 @@ namespace DeepLinking.Routing
 		{
 			if (string.IsNullOrEmpty(url) || !Uri.TryCreate(url, UriKind.Absolute, out Uri uri)
 				|| !string.Equals(uri.Scheme, Scheme, StringComparison.OrdinalIgnoreCase)
-				|| !string.Equals(uri.Host, Route, StringComparison.OrdinalIgnoreCase))
+				|| !string.Equals(uri.Host, AreaRoute, StringComparison.OrdinalIgnoreCase))
 			{
 				return null;
 			}
