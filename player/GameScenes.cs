@@ -28,7 +28,7 @@ namespace Player
         {
             SceneManager.RegisterScene("LoginNew", () => { Systems(); Root("LoginBootstrap", "GARRAREX.LoginBootstrap"); });
             SceneManager.RegisterScene("SignupNew", () => { Systems(); Root("NewUserBootstrap", "GARRAREX.NewUserBootstrap"); });
-            SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
+            SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
             // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses.
             SceneManager.RegisterScene("Frontend", () =>
             {
@@ -74,7 +74,8 @@ namespace Player
 
         /// <summary>
         /// The room's camera rig (Root/CameraSystem2): the live camera's physical camera under CamerasUnity, and its
-        /// anchor holding the live camera with the modes the room uses (none while loading, third person in the room).
+        /// anchor holding the live camera with the modes the room uses (none while loading, third person in the room,
+        /// through a free-look virtual camera).
         /// </summary>
         static void LiveCamera()
         {
@@ -87,7 +88,21 @@ namespace Player
             GameObject live = Child(anchor, "CAM_LIVE", "CameraSystem2.CameraBase", "m_name", "CAM_LIVE");
             Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_physicalCameraName", "CAM_U_LIVE");
             Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_cameraType", Enum.Parse(Find("CameraSystem2.eCameraType"), "Live"));
-            foreach (string mode in new[] { "CameraSystem2.CameraModeNothing", "CameraSystem2.CameraModeThirdPerson" }) Placeholder.Fill(live.AddComponent(Find(mode)));
+            Placeholder.Fill(live.AddComponent(Find("CameraSystem2.CameraModeNothing")));
+            // The third-person mode looks through a free-look virtual camera: its three rigs each aim with a composer.
+            var freeLook = new GameObject("CAM_V_LIVE_THIRDPERSON");
+            freeLook.transform.SetParent(live.transform, false);
+            freeLook.AddComponent<Cinemachine.CinemachineFreeLook>();
+            foreach (string rig in new[] { "TopRig", "MiddleRig", "BottomRig" })
+            {
+                var go = new GameObject(rig);
+                go.transform.SetParent(freeLook.transform, false);
+                go.AddComponent<Cinemachine.CinemachineVirtualCamera>();
+                go.AddComponent<Cinemachine.CinemachineComposer>();
+            }
+            Component thirdPerson = live.AddComponent(Find("CameraSystem2.CameraModeThirdPerson"));
+            Set(thirdPerson, "m_virtualCamera", freeLook.AddComponent(Find("CameraSystem2.CameraVirtual")));
+            Placeholder.Fill(thirdPerson);
         }
 
         /// <summary>A child with the component of that type, its serialized fields filled and one of them set.</summary>

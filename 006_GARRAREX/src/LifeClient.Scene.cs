@@ -522,12 +522,18 @@ public partial class LifeClient
 		m_NewActionControllerListeners -= lListener;
 	}
 
-	/// <summary>An avatar of the room now has its controller (its user's data points at it).</summary>
+	/// <summary>An avatar of the room now has its controller (its user's data points at it) and its name tag.</summary>
 	public void RegisterActionController(string lSouqaId, ActionController lController)
 	{
 		if (string.IsNullOrEmpty(lSouqaId) || lController == null)
 			return;
 		lController.SouqaId = lSouqaId;
+		// Each avatar of the room carries its name tag (on the name tags panel, opened with the first).
+		if (lController.NameTag == null)
+		{
+			Panel_NameTags nameTags = Services.UIManager.Get<Panel_NameTags>() ?? Services.UIManager.Push<Panel_NameTags>(null, eShowType.SHOW, eLetterboxStyle.NONE, string.Empty, false);
+			lController.NameTag = nameTags.CreateNameTag(lSouqaId, lController.NickName, lController.transform, false, lController.ProcessedNickName);
+		}
 		m_ActionControllerCollection[lSouqaId] = lController;
 		if (m_UserDataCollection.TryGetValue(lSouqaId, out LifeUserData data))
 			data.Controller = lController;

@@ -90,7 +90,7 @@ public class LiveAvatarContainer : MonoBehaviour
 	public void Initialise()
 	{
 		Avakin = GetComponentInChildren<AvakinController>(true);
-		Animation = GetComponentInChildren<AnimationController>(true);
+		Animation = GetComponentInChildren<AnimationController>(true) ?? gameObject.AddComponent<AnimationController>();
 		Action = gameObject.GetOrAddComponent<ActionController>();
 		PathFinder = gameObject.GetOrAddComponent<PathfindingController>();
 		InputHandler = gameObject.GetOrAddComponent<AvatarInputHandler>();

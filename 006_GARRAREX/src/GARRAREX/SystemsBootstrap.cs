@@ -210,6 +210,8 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(new Brivator.User());
 			ServiceLocator.Instance.RegisterInstance(new UserEntryService());
 			ServiceLocator.Instance.RegisterInstance(new InteractionManager());
+			ServiceLocator.Instance.RegisterInstance(new InteractionSyncManager());
+			ServiceLocator.Instance.RegisterInstance(new RewardNodeManager());
 			ServiceLocator.Instance.RegisterInstance(new TravelHistory());
 
 			// The user agent is set before the download, cache and metrics services are created,

@@ -111,6 +111,8 @@ namespace GARRAREX.Tutorial
         
         public void Awake()
         {
+            // The manager is the game's TutorialManager service while it lives.
+            ServiceLocator.Instance.RegisterInstance(this);
             Initialise().Forget();
         }
 
@@ -149,6 +151,7 @@ namespace GARRAREX.Tutorial
         
         public void OnDestroy()
         {
+            ServiceLocator.Instance.UnregisterInstance(this);
             Services.Broadcaster.Unregister(StatePushReceiver);
             Services.Broadcaster.Unregister(StatePopReceiver);
             
