@@ -123,11 +123,13 @@ namespace Player
 
         static Type Find(string typeName) => s_Game.GetType(typeName, false);
 
-        /// <summary>The game's state stack as the screen lists it, sub-states in brackets.</summary>
+        /// <summary>The game's state stack as the screen lists it, sub-states in brackets; with none, the app state.</summary>
         static IEnumerable<string> GameStates()
         {
             GameStateManager manager = ServiceLocator.Instance.GetInstance<GameStateManager>();
-            if (manager == null || manager.StateCount == 0) return null;
+            if (manager == null) return null;
+            // In a room the game keeps no state on the stack: its app state says where the player is.
+            if (manager.StateCount == 0) return ServiceLocator.Instance.GetInstance<Main>() is Main main ? new[] { "none (app state " + main.AppState + ")" } : null;
             // "A > B [C > D]": split at the top level only, so a state keeps its sub-states.
             string dump = manager.Dump();
             var states = new List<string>();

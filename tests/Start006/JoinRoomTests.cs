@@ -1,0 +1,73 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Start006
+{
+    /// <summary>
+    /// Travel as a person starts it: the player (its own program), launched with a link to a space
+    /// (avakinlife://area/1, as the OS hands one in), logs in by e-mail; the front end takes the link
+    /// and State_BeginTraveling connects to the server stand-in's SmartFox zone (port 9600/9599, as the
+    /// game's restricted entries name it), logs in with the web API's signature, joins the area's room
+    /// and loads it, and the screen shows the room.
+    /// </summary>
+    [Collection("Boot")]
+    public class JoinRoomTests
+    {
+        /// <summary>Runs the player with these commands and arguments in a fresh data folder and gives back what it printed.</summary>
+        static string RunPlayer(string commands, string arguments)
+        {
+            string root = Path.Combine(Path.GetTempPath(), "join-test-" + Guid.NewGuid().ToString("N"));
+            var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Player.dll")}\" --root \"{root}\" {arguments}")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = AppContext.BaseDirectory,
+            };
+            using (Process player = Process.Start(start))
+            {
+                Task<string> output = player.StandardOutput.ReadToEndAsync();
+                Task<string> errors = player.StandardError.ReadToEndAsync();
+                player.StandardInput.Write(commands);
+                player.StandardInput.Close();
+                if (!player.WaitForExit(150000))
+                {
+                    player.Kill(true);
+                }
+                return output.Result + errors.Result;
+            }
+        }
+
+        const string LogIn = "wait 10s\nclick Log In\nwait 2s\nclick Email\nwait 2s\n"
+            + "type EmailInputField/InputField player@example.com\ntype PasswordInputField/InputField password1\nclick SubmitButton\n";
+
+        [Fact]
+        public async Task ALinkToASpaceJoinsItsRoomAfterLoginAndTheScreenShowsTheRoom()
+        {
+            var server = StubServer.ServerHost.Build(new[] { "--urls", "http://127.0.0.1:5080" });
+            await server.StartAsync();
+            try
+            {
+                string output = RunPlayer(LogIn + "wait 25s\nscreen\nquit\n", "--deeplink avakinlife://area/1");
+                // The way there: the front end took the link, the connection logged in to the zone and the room was entered.
+                Assert.Contains("State_BeginTraveling OnEnter", output);
+                Assert.Contains("[SFS] Logged in to Social Zone.", output);
+                Assert.Contains("SmartFox status ENTERING_SCENE", output);
+                Assert.Contains("ProcessTime State_BeginTraveling - 1:", output);
+                // The screen in the room: no travel or front-end state left, the player's name tag over their avatar, the room's chat.
+                string screen = output.Substring(output.LastIndexOf("=== screen: scene 'Main'", StringComparison.Ordinal));
+                Assert.Contains("game states: none (app state Live)", screen);
+                Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", screen);
+                Assert.Contains("@UGUI(Clone)/Canvas/Panel_Chat(Clone)/chatControls/InputField", screen);
+                Assert.DoesNotContain("Panel_LoadingScreen", screen);
+            }
+            finally
+            {
+                await server.StopAsync();
+            }
+        }
+    }
+}
