@@ -101,7 +101,10 @@ namespace Player
                 go.AddComponent<Cinemachine.CinemachineComposer>();
             }
             Component thirdPerson = live.AddComponent(Find("CameraSystem2.CameraModeThirdPerson"));
-            Set(thirdPerson, "m_virtualCamera", freeLook.AddComponent(Find("CameraSystem2.CameraVirtual")));
+            Component virtualCamera = freeLook.AddComponent(Find("CameraSystem2.CameraVirtual"));
+            Placeholder.Fill(virtualCamera);
+            Set(virtualCamera, "m_name", "CAM_V_LIVE_THIRDPERSON");
+            Set(thirdPerson, "m_virtualCamera", virtualCamera);
             Placeholder.Fill(thirdPerson);
         }
 

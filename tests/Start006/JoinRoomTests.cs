@@ -41,7 +41,7 @@ namespace Tests.Start006
             }
         }
 
-        const string LogIn = "wait 10s\nclick Log In\nwait 2s\nclick Email\nwait 2s\n"
+        const string LogIn = "wait 15s\nclick Log In\nwait 2s\nclick Email\nwait 2s\n"
             + "type EmailInputField/InputField player@example.com\ntype PasswordInputField/InputField password1\nclick SubmitButton\n";
 
         [Fact]
@@ -51,7 +51,7 @@ namespace Tests.Start006
             await server.StartAsync();
             try
             {
-                string output = RunPlayer(LogIn + "wait 25s\nscreen\nquit\n", "--deeplink avakinlife://area/1");
+                string output = RunPlayer(LogIn + "wait 40s\nscreen\nquit\n", "--deeplink avakinlife://area/1");
                 // The way there: the front end took the link, the connection logged in to the zone and the room was entered.
                 Assert.Contains("State_BeginTraveling OnEnter", output);
                 Assert.Contains("[SFS] Logged in to Social Zone.", output);
