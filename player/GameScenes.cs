@@ -1,9 +1,10 @@
-// The game's scenes (006): LoginNew, SignupNew, Main and Frontend, with the roots their code expects. The systems
-// bootstrap (SystemsBootstrap with its scene objects) is made with the first of them and kept across scene
-// loads; each scene adds its own MonoBehaviour (LoginBootstrap, NewUserBootstrap, Main; Main also the game's
-// SmartFoxWrapper, LifeClient, Apartment, ApartmentFileHandler, PetkinApi and NUXManager). Serialized fields
-// get blank placeholders, as the engine gives a scene's missing assets. A class of the game's start that is
-// not in the build yet leaves its root empty, with a warning.
+// The game's scenes (006): LoginNew, SignupNew, Main and Frontend, with the roots their code expects, and the
+// areas' scenes (blank). The systems bootstrap (SystemsBootstrap with its scene objects) is made with the first of
+// them and kept across scene loads; each scene adds its own MonoBehaviour (LoginBootstrap, NewUserBootstrap, Main;
+// Main also the game's SmartFoxWrapper, LifeClient, Apartment, ApartmentFileHandler, ContextInteractionManager,
+// TutorialManager, the live camera rig, PetkinApi and NUXManager). Serialized fields get blank placeholders, as
+// the engine gives a scene's missing assets. A class of the game's start that is not in the build yet leaves its
+// root empty, with a warning.
 using System;
 using System.Collections.Generic;
 using GARRAREX;
@@ -29,12 +30,28 @@ namespace Player
             SceneManager.RegisterScene("LoginNew", () => { Systems(); Root("LoginBootstrap", "GARRAREX.LoginBootstrap"); });
             SceneManager.RegisterScene("SignupNew", () => { Systems(); Root("NewUserBootstrap", "GARRAREX.NewUserBootstrap"); });
             SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
-            // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses.
+            // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses and animates.
+            // Its camera: an anchor holding the camera of type Frontend with its front-end mode, and the Unity camera that mode
+            // takes (CAM_U_FRONTEND).
             SceneManager.RegisterScene("Frontend", () =>
             {
+                GameObject scene = Root("Frontend", "FrontendScene");
                 GameObject avatar = Root("Avatar", "LiveAvatarContainer");
-                Root("Avakin", "Brivator.AvakinController").transform.SetParent(avatar.transform, false);
-                avatar.transform.SetParent(Root("Frontend", "FrontendScene").transform, false);
+                GameObject avakin = Root("Avakin", "Brivator.AvakinController");
+                Placeholder.Fill(avakin.AddComponent(Find("AnimationController")));
+                avakin.transform.SetParent(avatar.transform, false);
+                avatar.transform.SetParent(scene.transform, false);
+                GameObject anchor = Root("FrontendCameraAnchor", "CameraSystem2.CameraAnchor");
+                GameObject camera = Root("FrontendCamera", "CameraSystem2.CameraBase");
+                Component cameraBase = camera.GetComponent(Find("CameraSystem2.CameraBase"));
+                Set(cameraBase, "m_name", "FrontendCamera");
+                Set(cameraBase, "m_cameraType", "Frontend");
+                Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeFrontend")));
+                camera.transform.SetParent(anchor.transform, false);
+                anchor.transform.SetParent(scene.transform, false);
+                GameObject lens = Root("CAM_U_FRONTEND", "CameraSystem2.CameraPhysical");
+                Set(lens.GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_FRONTEND");
+                lens.transform.SetParent(scene.transform, false);
             });
             // The areas the server stand-in offers (public/plaza, public/beach): their art is missing, so each scene is one blank root.
             foreach (string area in new[] { "plaza", "beach" }) SceneManager.RegisterScene(area, () => new GameObject(area));
@@ -87,7 +104,7 @@ namespace Player
             GameObject anchor = Child(system, "CAM_ANCHOR_LIVE", "CameraSystem2.CameraAnchor", "m_name", "CAM_ANCHOR_LIVE");
             GameObject live = Child(anchor, "CAM_LIVE", "CameraSystem2.CameraBase", "m_name", "CAM_LIVE");
             Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_physicalCameraName", "CAM_U_LIVE");
-            Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_cameraType", Enum.Parse(Find("CameraSystem2.eCameraType"), "Live"));
+            Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_cameraType", "Live");
             Placeholder.Fill(live.AddComponent(Find("CameraSystem2.CameraModeNothing")));
             // The third-person mode looks through a free-look virtual camera: its three rigs each aim with a composer.
             var freeLook = new GameObject("CAM_V_LIVE_THIRDPERSON");
@@ -119,12 +136,15 @@ namespace Player
             return go;
         }
 
-        static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-        }
-
         static Type Find(string typeName) => s_Game.GetType(typeName, false);
+
+        /// <summary>Sets a field as a scene gives it its serialized value (an enum field by its name).</summary>
+        static void Set(Component c, string field, object value)
+        {
+            if (c == null) return;
+            System.Reflection.FieldInfo info = c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            info?.SetValue(c, info.FieldType.IsEnum ? Enum.Parse(info.FieldType, (string)value) : value);
+        }
 
         /// <summary>The game's state stack as the screen lists it, sub-states in brackets; with none, the app state.</summary>
         static IEnumerable<string> GameStates()

@@ -88,6 +88,10 @@ namespace GARRAREX
 		{
 			ServiceLocator.Instance.RegisterInstance(this);
 			ServiceLocator.Instance.RegisterInstance(new Groups.GroupManager());
+			ServiceLocator.Instance.RegisterInstance(new AutoPortraitTaker());
+			ServiceLocator.Instance.RegisterInstance(gameObject.AddComponent<Tutorial.TutorialManager>());
+			ServiceLocator.Instance.RegisterInstance(new FeedManager());
+			ServiceLocator.Instance.RegisterInstance(new NewsFeedManager());
 			MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenanceStatusChanged;
 		}
 
@@ -111,6 +115,10 @@ namespace GARRAREX
 				ServiceLocator.Instance.UnregisterInstance(Stats);
 			}
 			ServiceLocator.Instance.UnregisterInstance(Services.GroupManager);
+			ServiceLocator.Instance.UnregisterInstance(Services.AutoPortraitTaker);
+			ServiceLocator.Instance.UnregisterInstance(Services.TutorialManager);
+			ServiceLocator.Instance.UnregisterInstance(Services.FeedManager);
+			ServiceLocator.Instance.UnregisterInstance(Services.NewsFeedManager);
 			ServiceLocator.Instance.UnregisterInstance(this);
 		}
 
