@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Brivator;
 using GARRAREX;
 using GARRAREX.UI;
+using GARRAREX.UI.Panels;
 using GARRAREX.Utils.Extensions;
 using Norravik.Smartfox.Networking;
 
@@ -14,6 +15,13 @@ public partial class ActionController
 
 	/// <summary>The item the avatar is using (riding, sitting on, playing), if any.</summary>
 	public ItemInteraction CurrentItemInteraction { get; set; }
+
+	/// <summary>The avatar's name tag goes with it.</summary>
+	private void OnDestroy()
+	{
+		if (NameTag != null && Services.Ref.UIManager.Exists && Services.UIManager.Get<Panel_NameTags>() is Panel_NameTags nameTags)
+			nameTags.DisposeNameTag(SouqaId);
+	}
 
 	/// <summary>Sets the name tag up again with the current names (after a name or badge change).</summary>
 	public void ReInitializeNameTag()

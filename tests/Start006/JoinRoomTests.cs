@@ -11,7 +11,8 @@ namespace Tests.Start006
     /// (avakinlife://area/1, as the OS hands one in), logs in by e-mail; the front end takes the link
     /// and State_BeginTraveling connects to the server stand-in's SmartFox zone (port 9600/9599, as the
     /// game's restricted entries name it), logs in with the web API's signature, joins the area's room
-    /// and loads it, and the screen shows the room.
+    /// and loads it, and the screen shows the room; a zone that refuses the signature ends the travel, and the
+    /// player stays in the front end.
     /// </summary>
     [Collection("Boot")]
     public class JoinRoomTests
@@ -66,6 +67,33 @@ namespace Tests.Start006
             }
             finally
             {
+                await server.StopAsync();
+            }
+        }
+
+        [Fact]
+        public async Task AZoneThatRefusesTheSignatureEndsTheTravelAndLeavesThePlayerInTheFrontEnd()
+        {
+            // The web API signs with its secret; the SmartFox zone the game reaches (9600/9599) checks another.
+            var server = StubServer.ServerHost.Build(new[] { "--urls", "http://127.0.0.1:5080", "--SmartFox:Port=0", "--SmartFox:SslPort=-1" });
+            var zone = StubServer.ServerHost.Build(new[] { "--urls", "http://127.0.0.1:0", "--SmartFox:Secret=another-secret" });
+            await server.StartAsync();
+            await zone.StartAsync();
+            try
+            {
+                string output = RunPlayer(LogIn + "wait 45s\nscreen\nquit\n", "--deeplink avakinlife://area/1");
+                Assert.Contains("State_BeginTraveling OnEnter", output);
+                Assert.Contains("SmartFox status LOGIN_FAILED", output);
+                Assert.Contains("SFS entry failed to join scene", output);
+                Assert.Contains("State_BeginTraveling OnExit", output);
+                Assert.DoesNotContain("SmartFox status ENTERING_SCENE", output);
+                string screen = output.Substring(output.LastIndexOf("=== screen: scene 'Main'", StringComparison.Ordinal));
+                Assert.Contains("game states: State_Bootup > State_FrontEnd", screen);
+                Assert.DoesNotContain("NameTag_1001/TxtName", screen);
+            }
+            finally
+            {
+                await zone.StopAsync();
                 await server.StopAsync();
             }
         }
