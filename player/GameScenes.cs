@@ -1,8 +1,10 @@
-// The game's scenes (006): LoginNew, SignupNew, Main and Frontend, with the roots their code expects. The systems
-// bootstrap (SystemsBootstrap with its scene objects) is made with the first of them and kept across scene
-// loads; each scene adds its own MonoBehaviour (LoginBootstrap, NewUserBootstrap, Main; Main also the game's
-// LifeClient, PetkinApi and NUXManager). Serialized fields get blank placeholders, as the engine gives a scene's
-// missing assets. A class of the game's start that is not in the build yet leaves its root empty, with a warning.
+// The game's scenes (006): LoginNew, SignupNew, Main and Frontend, with the roots their code expects, and the
+// areas' scenes (blank). The systems bootstrap (SystemsBootstrap with its scene objects) is made with the first of
+// them and kept across scene loads; each scene adds its own MonoBehaviour (LoginBootstrap, NewUserBootstrap, Main;
+// Main also the game's SmartFoxWrapper, LifeClient, Apartment, ApartmentFileHandler, ContextInteractionManager,
+// TutorialManager, the live camera rig, PetkinApi and NUXManager). Serialized fields get blank placeholders, as
+// the engine gives a scene's missing assets. A class of the game's start that is not in the build yet leaves its
+// root empty, with a warning.
 using System;
 using System.Collections.Generic;
 using GARRAREX;
@@ -27,7 +29,7 @@ namespace Player
         {
             SceneManager.RegisterScene("LoginNew", () => { Systems(); Root("LoginBootstrap", "GARRAREX.LoginBootstrap"); });
             SceneManager.RegisterScene("SignupNew", () => { Systems(); Root("NewUserBootstrap", "GARRAREX.NewUserBootstrap"); });
-            SceneManager.RegisterScene("Main", () => { Systems(); Root("LifeClient", "LifeClient"); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
+            SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
             // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses and animates.
             // Its camera: an anchor holding the camera of type Frontend with its front-end mode, and the Unity camera that mode
             // takes (CAM_U_FRONTEND).
@@ -51,6 +53,8 @@ namespace Player
                 Set(lens.GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_FRONTEND");
                 lens.transform.SetParent(scene.transform, false);
             });
+            // The areas the server stand-in offers (public/plaza, public/beach): their art is missing, so each scene is one blank root.
+            foreach (string area in new[] { "plaza", "beach" }) SceneManager.RegisterScene(area, () => new GameObject(area));
             PlayerScreen.GameStateStack = GameStates;
         }
 
@@ -85,6 +89,53 @@ namespace Player
             return go;
         }
 
+        /// <summary>
+        /// The room's camera rig (Root/CameraSystem2): the live camera's physical camera under CamerasUnity, and its
+        /// anchor holding the live camera with the modes the room uses (none while loading, third person in the room,
+        /// through a free-look virtual camera).
+        /// </summary>
+        static void LiveCamera()
+        {
+            var system = new GameObject("CameraSystem2");
+            system.transform.SetParent(new GameObject("Root").transform, false);
+            var unity = new GameObject("CamerasUnity");
+            unity.transform.SetParent(system.transform, false);
+            Child(unity, "CAM_U_LIVE", "CameraSystem2.CameraPhysical", "m_name", "CAM_U_LIVE");
+            GameObject anchor = Child(system, "CAM_ANCHOR_LIVE", "CameraSystem2.CameraAnchor", "m_name", "CAM_ANCHOR_LIVE");
+            GameObject live = Child(anchor, "CAM_LIVE", "CameraSystem2.CameraBase", "m_name", "CAM_LIVE");
+            Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_physicalCameraName", "CAM_U_LIVE");
+            Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_cameraType", "Live");
+            Placeholder.Fill(live.AddComponent(Find("CameraSystem2.CameraModeNothing")));
+            // The third-person mode looks through a free-look virtual camera: its three rigs each aim with a composer.
+            var freeLook = new GameObject("CAM_V_LIVE_THIRDPERSON");
+            freeLook.transform.SetParent(live.transform, false);
+            freeLook.AddComponent<Cinemachine.CinemachineFreeLook>();
+            foreach (string rig in new[] { "TopRig", "MiddleRig", "BottomRig" })
+            {
+                var go = new GameObject(rig);
+                go.transform.SetParent(freeLook.transform, false);
+                go.AddComponent<Cinemachine.CinemachineVirtualCamera>();
+                go.AddComponent<Cinemachine.CinemachineComposer>();
+            }
+            Component thirdPerson = live.AddComponent(Find("CameraSystem2.CameraModeThirdPerson"));
+            Component virtualCamera = freeLook.AddComponent(Find("CameraSystem2.CameraVirtual"));
+            Placeholder.Fill(virtualCamera);
+            Set(virtualCamera, "m_name", "CAM_V_LIVE_THIRDPERSON");
+            Set(thirdPerson, "m_virtualCamera", virtualCamera);
+            Placeholder.Fill(thirdPerson);
+        }
+
+        /// <summary>A child with the component of that type, its serialized fields filled and one of them set.</summary>
+        static GameObject Child(GameObject parent, string name, string typeName, string field, object value)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            Component c = go.AddComponent(Find(typeName));
+            Placeholder.Fill(c);
+            Set(c, field, value);
+            return go;
+        }
+
         static Type Find(string typeName) => s_Game.GetType(typeName, false);
 
         /// <summary>Sets a field as a scene gives it its serialized value (an enum field by its name).</summary>
@@ -95,11 +146,13 @@ namespace Player
             info?.SetValue(c, info.FieldType.IsEnum ? Enum.Parse(info.FieldType, (string)value) : value);
         }
 
-        /// <summary>The game's state stack as the screen lists it, sub-states in brackets.</summary>
+        /// <summary>The game's state stack as the screen lists it, sub-states in brackets; with none, the app state.</summary>
         static IEnumerable<string> GameStates()
         {
             GameStateManager manager = ServiceLocator.Instance.GetInstance<GameStateManager>();
-            if (manager == null || manager.StateCount == 0) return null;
+            if (manager == null) return null;
+            // In a room the game keeps no state on the stack: its app state says where the player is.
+            if (manager.StateCount == 0) return ServiceLocator.Instance.GetInstance<Main>() is Main main ? new[] { "none (app state " + main.AppState + ")" } : null;
             // "A > B [C > D]": split at the top level only, so a state keeps its sub-states.
             string dump = manager.Dump();
             var states = new List<string>();

@@ -197,11 +197,17 @@ public partial class LifeClient
 
 	/// <summary>
 	/// Travels: the connection logs in if it must and sends the join; the answer ("ad", or an
-	/// error) goes to lCallback, or a failure after m_SceneEnterTimeout seconds.
+	/// error) goes to lCallback, or a failure after m_SceneEnterTimeout seconds; then the
+	/// apartment loads the area entered (Apartment.EnterArea).
 	/// </summary>
 	public void EnterScene(JoinData lJoinData, AreaCallback lCallback, object lObject = null)
 	{
-		m_SceneEnteredCallback = lCallback;
+		// The traveller hears first; then the apartment loads the area entered, or reports the failure.
+		m_SceneEnteredCallback = (lArea, lSuccess, lError, lErrorLocalised, lJsonData, lCallbackObject) =>
+		{
+			lCallback?.Invoke(lArea, lSuccess, lError, lErrorLocalised, lJsonData, lCallbackObject);
+			Services.Apartment.EnterArea(lArea, lSuccess);
+		};
 		m_SceneEnteredCallbackObject = lObject;
 		if (m_SceneEnteredTimer != null)
 			m_SceneEnteredTimer.Remove();
@@ -516,12 +522,18 @@ public partial class LifeClient
 		m_NewActionControllerListeners -= lListener;
 	}
 
-	/// <summary>An avatar of the room now has its controller (its user's data points at it).</summary>
+	/// <summary>An avatar of the room now has its controller (its user's data points at it) and its name tag.</summary>
 	public void RegisterActionController(string lSouqaId, ActionController lController)
 	{
 		if (string.IsNullOrEmpty(lSouqaId) || lController == null)
 			return;
 		lController.SouqaId = lSouqaId;
+		// Each avatar of the room carries its name tag (on the name tags panel, opened with the first).
+		if (lController.NameTag == null)
+		{
+			Panel_NameTags nameTags = Services.UIManager.Get<Panel_NameTags>() ?? Services.UIManager.Push<Panel_NameTags>(null, eShowType.SHOW, eLetterboxStyle.NONE, string.Empty, false);
+			lController.NameTag = nameTags.CreateNameTag(lSouqaId, lController.NickName, lController.transform, false, lController.ProcessedNickName);
+		}
 		m_ActionControllerCollection[lSouqaId] = lController;
 		if (m_UserDataCollection.TryGetValue(lSouqaId, out LifeUserData data))
 			data.Controller = lController;
