@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.CoreModule): how Resources finds a ScriptableObject asset that the
 // program ships as data (a `.asset` file holding JSON: "m_Script", the type's full name, and its serialized
 // fields), a prefab shipped as its hierarchy (a `.prefab` file holding JSON: "name", "components" by full type
-// name, "children"), and the blank prefab for an untyped load whose name is the name of a component type.
+// name, "children", "active"), and the blank prefab for an untyped load whose name is the name of a component type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -59,6 +59,8 @@ namespace UnityEngine
                 LinkFields(added[i]);
                 Placeholder.Fill(added[i]);
             }
+            // "active": false ships the object inactive (a template that its owner copies and shows).
+            if (node["active"] is System.Text.Json.Nodes.JsonValue active && !active.GetValue<bool>()) go.SetActive(false);
             return go;
         }
 
@@ -96,6 +98,15 @@ namespace UnityEngine
                         if (found == null) continue;
                         Object linked = f.FieldType == typeof(GameObject) ? found.gameObject : found.GetComponent(f.FieldType);
                         if (linked != null) f.SetValue(component, linked);
+                    }
+                    else if (value is System.Collections.IList list && list.Count == 0 && !f.FieldType.IsArray && f.FieldType.IsGenericType
+                        && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+                    {
+                        // A list of components left empty takes those of the objects below the object named as the field.
+                        string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
+                        Transform found = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name);
+                        if (found == null) continue;
+                        foreach (Transform item in found) { Component c = item.GetComponent(f.FieldType.GetGenericArguments()[0]); if (c != null) list.Add(c); }
                     }
                 }
             }

@@ -22,7 +22,8 @@ namespace UnityEngine
         Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         Vector2 m_AnchoredPosition = Vector2.zero;
-        Vector2 m_SizeDelta = new Vector2(100f, 100f);
+        /// <summary>A prefab file may set it (as the engine serializes it), e.g. a scroller's visible size.</summary>
+        [SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
         Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
         internal RectTransform() { }
