@@ -44,6 +44,9 @@ public partial class LifeClient
 	/// <summary>Seconds the server has to answer a join before it counts as failed.</summary>
 	public float m_SceneEnterTimeout = 20f;
 
+	/// <summary>The user variable that carries a player's avatar config (its JSON) to the others in the room.</summary>
+	public const string AVATAR_CONFIG_VARIABLE = "ac";
+
 	/// <summary>Screen blends run; off, BlendScreen calls back at once.</summary>
 	public static bool BlendEnabled = true;
 
@@ -63,6 +66,8 @@ public partial class LifeClient
 	private readonly Dictionary<string, List<ServerVariable>> m_UserVariableBindings = new Dictionary<string, List<ServerVariable>>();
 	private readonly Dictionary<string, Action<Hashtable>> m_UserVariableListeners = new Dictionary<string, Action<Hashtable>>();
 	private readonly Queue<Dictionary<string, object>> m_PendingActionData = new Queue<Dictionary<string, object>>();
+	/// <summary>The other users whose avatars are being built.</summary>
+	private readonly HashSet<string> m_RemoteAvatarsBuilding = new HashSet<string>();
 
 	private Area m_RefreshedArea;
 	private bool m_RefreshScene;
@@ -112,6 +117,7 @@ public partial class LifeClient
 				m_JoinInProgress = false;
 				ActorsReady = true;
 				m_SceneNavigationMethods.Clear();
+				PublishAvatarConfig();
 				RefreshUserData();
 				break;
 			case StatusEvent.FAILED_TO_ACQUIRE_TOKEN:
@@ -130,6 +136,7 @@ public partial class LifeClient
 			case StatusEvent.LEFT_SCENE:
 				m_SceneReady = false;
 				m_UserDataCollection.Clear();
+				DestroyRemoteAvatars();
 				SFSRequest.FailAll();
 				break;
 		}
@@ -141,12 +148,18 @@ public partial class LifeClient
 		{
 			User user = SmartFoxWrapper.CurrentRoom?.GetUser(id);
 			if (user != null)
+			{
 				UpdateUserData(user, user.GetVariables());
+				CreateRemoteAvatar(user);
+			}
 		}
 	}
 
 	partial void OnSceneUserLeft(string lSouqaId)
 	{
+		m_RemoteAvatarsBuilding.Remove(lSouqaId);
+		if (lSouqaId != Services.User.SouqaID && GetActionController(lSouqaId) is ActionController left)
+			Destroy(left.gameObject);
 		m_UserDataCollection.Remove(lSouqaId);
 		m_ActionControllerCollection.Remove(lSouqaId);
 		if (m_UserVariableBindings.TryGetValue(lSouqaId, out var bindings))
@@ -388,7 +401,63 @@ public partial class LifeClient
 		if (room == null)
 			return;
 		foreach (User user in room.Users)
+		{
 			UpdateUserData(user, user.GetVariables());
+			CreateRemoteAvatar(user);
+		}
+	}
+
+	/// <summary>The others in the room build the player's avatar from its config, set as a user variable.</summary>
+	private void PublishAvatarConfig()
+	{
+		Brivator.AvakinConfig config = Services.User.CurrentConfig?.Config;
+		if (config != null)
+			SmartFoxWrapper.Client.SetUserVariables(new Hashtable { { AVATAR_CONFIG_VARIABLE, config.CreateJsonAvakin(true, true) } });
+	}
+
+	/// <summary>
+	/// Builds the avatar of another user of the room from the config they publish (the default
+	/// avakin without one), under the scene's actors, and gives it its controller and name tag.
+	/// </summary>
+	private void CreateRemoteAvatar(User lUser)
+	{
+		string souqaId = lUser.GetName();
+		if (souqaId == Services.User.SouqaID || GetActionController(souqaId) != null || !m_RemoteAvatarsBuilding.Add(souqaId))
+			return;
+		var config = new Brivator.AvakinConfig(new Brivator.AvakinConfigJson(lUser.GetVariables()[AVATAR_CONFIG_VARIABLE] as string));
+		config.SetState(Brivator.AvakinConfig.VisibilityState.Reset);
+		Brivator.Avakin.CreateFromConfig(Brivator.AvakinController.eAvatarType.RemoteNonPlayer, config, souqaId, QualityOptions.LiveAvakinOthers, "Default", 25, (lAvakin, lProgress) =>
+		{
+			if (lProgress != Brivator.AvakinController.eStateProgress.Finished)
+				return;
+			// The user left (or the player did) while the avatar was built.
+			if (!m_RemoteAvatarsBuilding.Remove(souqaId))
+			{
+				lAvakin.GetComponent<Brivator.AvakinController>().KillMe();
+				return;
+			}
+			lAvakin.name = "Avakin_" + souqaId;
+			lAvakin.transform.SetParent(Services.Main.GetActorObjectsRoot());
+			ActionController controller = lAvakin.GetOrAddComponent<ActionController>();
+			controller.AvakinController = lAvakin.GetComponent<Brivator.AvakinController>();
+			controller.AnimationController = lAvakin.GetOrAddComponent<AnimationController>();
+			controller.NickName = GetUserData(souqaId)?.DisplayName ?? souqaId;
+			RegisterActionController(souqaId, controller);
+		}, false, "avakin_" + souqaId);
+	}
+
+	/// <summary>The other users' avatars go with the room.</summary>
+	private void DestroyRemoteAvatars()
+	{
+		m_RemoteAvatarsBuilding.Clear();
+		foreach (ActionController controller in GetAllActionControllers())
+		{
+			if (controller != null && controller.SouqaId != Services.User.SouqaID)
+			{
+				m_ActionControllerCollection.Remove(controller.SouqaId);
+				Destroy(controller.gameObject);
+			}
+		}
 	}
 
 	private void UpdateUserData(User lUser, Hashtable lChanged)

@@ -1,7 +1,11 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
+using SmartFoxClientAPI;
 using Xunit;
 
 namespace Tests.Start006
@@ -11,14 +15,17 @@ namespace Tests.Start006
     /// (avakinlife://area/1, as the OS hands one in), logs in by e-mail; the front end takes the link
     /// and State_BeginTraveling connects to the server stand-in's SmartFox zone (port 9600/9599, as the
     /// game's restricted entries name it), logs in with the web API's signature, joins the area's room
-    /// and loads it, and the screen shows the room; a zone that refuses the signature ends the travel, and the
-    /// player stays in the front end.
+    /// and loads it, and the screen shows the room with another user there (their avatar's name tag, gone when
+    /// they leave); a zone that refuses the signature ends the travel, and the player stays in the front end.
     /// </summary>
     [Collection("Boot")]
     public class JoinRoomTests
     {
-        /// <summary>Runs the player with these commands and arguments in a fresh data folder and gives back what it printed.</summary>
-        static string RunPlayer(string commands, string arguments)
+        /// <summary>
+        /// Runs the player with these commands and arguments in a fresh data folder and gives back what it printed;
+        /// onLine hears each line of its output as it comes.
+        /// </summary>
+        static string RunPlayer(string commands, string arguments, Action<string> onLine = null)
         {
             string root = Path.Combine(Path.GetTempPath(), "join-test-" + Guid.NewGuid().ToString("N"));
             var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Player.dll")}\" --root \"{root}\" {arguments}")
@@ -30,7 +37,16 @@ namespace Tests.Start006
             };
             using (Process player = Process.Start(start))
             {
-                Task<string> output = player.StandardOutput.ReadToEndAsync();
+                var output = new StringBuilder();
+                Task reading = Task.Run(() =>
+                {
+                    string line;
+                    while ((line = player.StandardOutput.ReadLine()) != null)
+                    {
+                        output.AppendLine(line);
+                        onLine?.Invoke(line);
+                    }
+                });
                 Task<string> errors = player.StandardError.ReadToEndAsync();
                 player.StandardInput.Write(commands);
                 player.StandardInput.Close();
@@ -38,21 +54,58 @@ namespace Tests.Start006
                 {
                     player.Kill(true);
                 }
-                return output.Result + errors.Result;
+                reading.Wait();
+                return output.ToString() + errors.Result;
             }
         }
 
         const string LogIn = "wait 15s\nclick Log In\nwait 2s\nclick Email\nwait 2s\n"
             + "type EmailInputField/InputField player@example.com\ntype PasswordInputField/InputField password1\nclick SubmitButton\n";
 
+        /// <summary>Hands the client's events to its handlers until the condition holds (10 s at most).</summary>
+        static void PumpUntil(SmartFoxClient client, Func<bool> condition)
+        {
+            var end = DateTime.UtcNow.AddSeconds(10);
+            while (!condition() && DateTime.UtcNow < end)
+            {
+                client.ProcessEventQueue();
+                Thread.Sleep(10);
+            }
+            Assert.True(condition(), "timed out");
+        }
+
         [Fact]
         public async Task ALinkToASpaceJoinsItsRoomAfterLoginAndTheScreenShowsTheRoom()
         {
             var server = StubServer.ServerHost.Build(new[] { "--urls", "http://127.0.0.1:5080" });
             await server.StartAsync();
+            // Another user (the seeded friend, 1002) is in the area's room before the player comes.
+            var friend = new SmartFoxClient();
+            bool connected = false, loggedIn = false;
+            friend.OnConnection = (success, error) => connected = success;
+            friend.OnLogin = (success, name, error, address) => loggedIn = success;
             try
             {
-                string output = RunPlayer(LogIn + "wait 40s\nscreen\nquit\n", "--deeplink avakinlife://area/1");
+                friend.Connect("127.0.0.1", 9600);
+                PumpUntil(friend, () => connected);
+                friend.Login("Life", "1002", StubServer.SmartFox.SmartFoxServer.SignatureFor(server.Configuration, "1002"));
+                PumpUntil(friend, () => loggedIn);
+                friend.SendXtMessage("me", "rr", new Hashtable { { "id", 1 }, { "ri", 0 } });
+                PumpUntil(friend, () => friend.GetActiveRoom() != null);
+
+                // At the first screen the friend reads the player's avatar config and leaves; the second screen is without them.
+                object playerConfig = null;
+                bool left = false;
+                string output = RunPlayer(LogIn + "wait 40s\nscreen\nwait 5s\nscreen\nquit\n", "--deeplink avakinlife://area/1", line =>
+                {
+                    if (!left && line.StartsWith("=== screen: scene 'Main'", StringComparison.Ordinal))
+                    {
+                        friend.ProcessEventQueue();
+                        playerConfig = friend.GetActiveRoom()?.GetUser("1001")?.GetVariable("ac");
+                        friend.Logout();
+                        left = true;
+                    }
+                });
                 // The way there: the front end took the link, the connection logged in to the zone and the room was entered.
                 Assert.Contains("State_BeginTraveling OnEnter", output);
                 Assert.Contains("[SFS] Logged in to Social Zone.", output);
@@ -64,9 +117,16 @@ namespace Tests.Start006
                 Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", screen);
                 Assert.Contains("@UGUI(Clone)/Canvas/Panel_Chat(Clone)/chatControls/InputField", screen);
                 Assert.DoesNotContain("Panel_LoadingScreen", screen);
+                // The friend was there: their avatar with its name tag; the player's avatar config reached them.
+                int first = output.IndexOf("=== screen: scene 'Main'", StringComparison.Ordinal);
+                string withFriend = output.Substring(first, output.LastIndexOf("=== screen: scene 'Main'", StringComparison.Ordinal) - first);
+                Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1002/TxtName", withFriend);
+                Assert.Contains("top_basic_01", playerConfig as string);
+                Assert.DoesNotContain("NameTag_1002", screen);
             }
             finally
             {
+                friend.Disconnect();
                 await server.StopAsync();
             }
         }
