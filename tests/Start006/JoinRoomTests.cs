@@ -15,8 +15,8 @@ namespace Tests.Start006
     /// (avakinlife://area/1, as the OS hands one in), logs in by e-mail; the front end takes the link
     /// and State_BeginTraveling connects to the server stand-in's SmartFox zone (port 9600/9599, as the
     /// game's restricted entries name it), logs in with the web API's signature, joins the area's room
-    /// and loads it, and the screen shows the room with another user there (their avatar's name tag, gone when
-    /// they leave); a zone that refuses the signature ends the travel, and the player stays in the front end.
+    /// and loads it, and the screen shows the room with the other users there (their avatars' name tags: of one there
+    /// before the player, gone when they leave, and of one who comes in); a zone that refuses the signature ends the travel, and the player stays in the front end.
     /// </summary>
     [Collection("Boot")]
     public class JoinRoomTests
@@ -74,26 +74,35 @@ namespace Tests.Start006
             Assert.True(condition(), "timed out");
         }
 
+        /// <summary>A SmartFox client logged in to the zone on 9600 as that user, with the web API's signature, that joins area 1.</summary>
+        static SmartFoxClient JoinArea1(Microsoft.AspNetCore.Builder.WebApplication server, string user)
+        {
+            var client = new SmartFoxClient();
+            bool connected = false, loggedIn = false;
+            client.OnConnection = (success, error) => connected = success;
+            client.OnLogin = (success, name, error, address) => loggedIn = success;
+            client.Connect("127.0.0.1", 9600);
+            PumpUntil(client, () => connected);
+            client.Login("Life", user, StubServer.SmartFox.SmartFoxServer.SignatureFor(server.Configuration, user));
+            PumpUntil(client, () => loggedIn);
+            client.SendXtMessage("me", "rr", new Hashtable { { "id", 1 }, { "ri", 0 } });
+            PumpUntil(client, () => client.GetActiveRoom() != null);
+            return client;
+        }
+
         [Fact]
         public async Task ALinkToASpaceJoinsItsRoomAfterLoginAndTheScreenShowsTheRoom()
         {
             var server = StubServer.ServerHost.Build(new[] { "--urls", "http://127.0.0.1:5080" });
             await server.StartAsync();
-            // Another user (the seeded friend, 1002) is in the area's room before the player comes.
-            var friend = new SmartFoxClient();
-            bool connected = false, loggedIn = false;
-            friend.OnConnection = (success, error) => connected = success;
-            friend.OnLogin = (success, name, error, address) => loggedIn = success;
+            SmartFoxClient friend = null, other = null;
             try
             {
-                friend.Connect("127.0.0.1", 9600);
-                PumpUntil(friend, () => connected);
-                friend.Login("Life", "1002", StubServer.SmartFox.SmartFoxServer.SignatureFor(server.Configuration, "1002"));
-                PumpUntil(friend, () => loggedIn);
-                friend.SendXtMessage("me", "rr", new Hashtable { { "id", 1 }, { "ri", 0 } });
-                PumpUntil(friend, () => friend.GetActiveRoom() != null);
+                // Another user (the seeded friend, 1002) is in the area's room before the player comes.
+                friend = JoinArea1(server, "1002");
 
-                // At the first screen the friend reads the player's avatar config and leaves; the second screen is without them.
+                // At the first screen the friend reads the player's avatar config and leaves, and another user
+                // (1004) comes in; the second screen shows them and not the friend.
                 object playerConfig = null;
                 bool left = false;
                 string output = RunPlayer(LogIn + "wait 40s\nscreen\nwait 5s\nscreen\nquit\n", "--deeplink avakinlife://area/1", line =>
@@ -103,6 +112,7 @@ namespace Tests.Start006
                         friend.ProcessEventQueue();
                         playerConfig = friend.GetActiveRoom()?.GetUser("1001")?.GetVariable("ac");
                         friend.Logout();
+                        other = JoinArea1(server, "1004");
                         left = true;
                     }
                 });
@@ -123,10 +133,12 @@ namespace Tests.Start006
                 Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1002/TxtName", withFriend);
                 Assert.Contains("top_basic_01", playerConfig as string);
                 Assert.DoesNotContain("NameTag_1002", screen);
+                Assert.Contains("text \"NoConsent\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1004/TxtName", screen);
             }
             finally
             {
-                friend.Disconnect();
+                friend?.Disconnect();
+                other?.Disconnect();
                 await server.StopAsync();
             }
         }
