@@ -132,6 +132,15 @@ public class LifeChatSystem
 		return conversation;
 	}
 
+	/// <summary>The chat panel, once the room's panels are up: its conversations are built and the room's one opens, showing the lines so far.</summary>
+	public void SetupUI()
+	{
+		if (UI == null)
+			return;
+		UI.SetupConversation();
+		UI.ResetChat();
+	}
+
 	public void SetChatColour(Color lColour)
 	{
 		ChatColour = lColour;
@@ -165,8 +174,7 @@ public class LifeChatSystem
 			return;
 		m_Conversation.Add(lChatData);
 		eConversation type = lChatData.ChatType == eChatType.Private ? eConversation.PRIVATE : eConversation.PUBLIC;
-		if (m_LifeConversations.TryGetValue(type, out LifeConversation conversation))
-			conversation.AddMessage(lChatData);
+		GetLifeConversation(type).AddMessage(lChatData);
 		if (type == eConversation.PRIVATE && m_PrivateUser != null && lChatData.UserID == m_PrivateUser.userID)
 			m_PrivateUser.privateMessage++;
 		MessageAdded?.Invoke(lChatData);

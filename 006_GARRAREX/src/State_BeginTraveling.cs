@@ -599,6 +599,7 @@ public class State_BeginTraveling : GARRAREX.GameState
             using (s_Timeline.NewEvent("Wait Pre Cache UI"))
             {
                 yield return precacheTask.ToCoroutine();
+                Services.LifeClient.ChatSystem.SetupUI();
             }
 
             using (s_Timeline.NewEvent("Finalise Scene"))

@@ -243,6 +243,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(m_deepLinkingService);
 			ServiceLocator.Instance.RegisterInstance(m_benchmark);
 			ServiceLocator.Instance.RegisterInstance(new CachedNameStore());
+			ServiceLocator.Instance.RegisterInstance(new UsernameService());
 			ServiceLocator.Instance.RegisterInstance(m_cameraManager);
 			ServiceLocator.Instance.RegisterInstance(m_futureMonitor);
 			ServiceLocator.Instance.RegisterInstance(new GameStateManager());
@@ -345,6 +346,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.UnregisterInstance<AnimationStore>();
 			ServiceLocator.Instance.UnregisterInstance(m_benchmark);
 			ServiceLocator.Instance.UnregisterInstance<CachedNameStore>();
+			ServiceLocator.Instance.UnregisterInstance<UsernameService>();
 			ServiceLocator.Instance.UnregisterInstance(m_cameraManager);
 			ServiceLocator.Instance.UnregisterInstance<GARRAREX.Caching.V1.SharedCache>();
 			ServiceLocator.Instance.UnregisterInstance<GARRAREX.Caching.V2.SharedCache>();

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.CoreModule): how Resources finds a ScriptableObject asset that the
 // program ships as data (a `.asset` file holding JSON: "m_Script", the type's full name, and its serialized
 // fields), a prefab shipped as its hierarchy (a `.prefab` file holding JSON: "name", "components" by full type
-// name, "children"), and the blank prefab for an untyped load whose name is the name of a component type.
+// name, "children", "active"), and the blank prefab for an untyped load whose name is the name of a component type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +38,7 @@ namespace UnityEngine
         {
             GameObject go = GameObject.CreateAsset((string)node["name"] ?? "GameObject");
             if (parent != null) go.transform.SetParent(parent, false);
+            if (node["active"] is System.Text.Json.Nodes.JsonNode active && !(bool)active) go.SetActive(false);
             var added = new List<Component>();
             var fields = new List<string>();
             foreach (System.Text.Json.Nodes.JsonNode component in node["components"]?.AsArray() ?? new System.Text.Json.Nodes.JsonArray())
@@ -64,7 +65,7 @@ namespace UnityEngine
 
         /// <summary>
         /// A serialized field that the file leaves empty takes the object below of the field's name without m_ (as the
-        /// placeholder names it); an event's listener set in the file by type and method name takes the nearest such
+        /// placeholder names it), a list of components those of that object's children; an event's listener set in the file by type and method name takes the nearest such
         /// component at or above.
         /// </summary>
         static void LinkFields(Component component)
@@ -87,6 +88,17 @@ namespace UnityEngine
                             {
                                 call.m_Target = t.GetComponent(type);
                             }
+                        }
+                    }
+                    else if (value is System.Collections.IList list && list.Count == 0 && f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+                    {
+                        // A list the file leaves empty takes the components of the children of the object named as the field.
+                        string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
+                        Transform found = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name);
+                        for (int i = 0; found != null && i < found.childCount; i++)
+                        {
+                            Component item = found.GetChild(i).GetComponent(f.FieldType.GetGenericArguments()[0]);
+                            if (item != null) list.Add(item);
                         }
                     }
                     else if ((value == null || (value is Object o && o == null)) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))

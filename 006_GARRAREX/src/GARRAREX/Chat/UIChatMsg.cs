@@ -14,9 +14,13 @@ namespace GARRAREX.Chat
 		/// <summary>
 		/// The scroller's entry for one line.
 		/// </summary>
-		public class ChatCellData : iEnhancedScrollerCellInformation
+		public class ChatCellData : iSingleCellInformation
 		{
 			public const string Identifier = "UIChatMsg";
+			/// <summary>
+			/// Height of a line's cell.
+			/// </summary>
+			public const float Height = 40f;
 
 			public ChatCellData(ChatData data)
 			{
@@ -25,6 +29,7 @@ namespace GARRAREX.Chat
 
 			public ChatData Data { get; }
 			public string CellIdentifier => Identifier;
+			public float CellSize => Height;
 		}
 
 		[SerializeField] private GARRAREXTextMeshProUGUI m_TxtName;

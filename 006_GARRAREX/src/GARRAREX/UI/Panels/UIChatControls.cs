@@ -12,6 +12,21 @@ namespace GARRAREX.UI.Panels
 		[SerializeField] private GARRAREXInputField m_InputField;
 		[SerializeField] private GARRAREXTextMeshProUGUI m_TxtToolTip;
 
+		private void Awake()
+		{
+			m_InputField.onSubmit.AddListener(OnSubmitMsg);
+		}
+
+		/// <summary>
+		/// Enter sends the typed line to the open conversation (LifeChatSystem.SubmitMessage) and
+		/// empties the field.
+		/// </summary>
+		public void OnSubmitMsg(string message)
+		{
+			Services.LifeClient.ChatSystem.SubmitMessage(message);
+			m_InputField.text = string.Empty;
+		}
+
 		/// <summary>
 		/// Puts the cursor in the message field when it takes input.
 		/// </summary>
