@@ -60,8 +60,6 @@ namespace UnityEngine
                 LinkFields(added[i]);
                 Placeholder.Fill(added[i]);
             }
-            // "active": false ships the object inactive (a template that its owner copies and shows).
-            if (node["active"] is System.Text.Json.Nodes.JsonValue active && !active.GetValue<bool>()) go.SetActive(false);
             return go;
         }
 
@@ -110,15 +108,6 @@ namespace UnityEngine
                         if (found == null) continue;
                         Object linked = f.FieldType == typeof(GameObject) ? found.gameObject : found.GetComponent(f.FieldType);
                         if (linked != null) f.SetValue(component, linked);
-                    }
-                    else if (value is System.Collections.IList list && list.Count == 0 && !f.FieldType.IsArray && f.FieldType.IsGenericType
-                        && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
-                    {
-                        // A list of components left empty takes those of the objects below the object named as the field.
-                        string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
-                        Transform found = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name);
-                        if (found == null) continue;
-                        foreach (Transform item in found) { Component c = item.GetComponent(f.FieldType.GetGenericArguments()[0]); if (c != null) list.Add(c); }
                     }
                 }
             }
