@@ -63,6 +63,8 @@ namespace GARRAREX
 					{
 						Override(lPair.Key, ValueOverrideLevel.RESTRICTED, lPair.Value);
 					}
+					// The currency definitions (entry CurrencyDef) are static, kept by the Wallet.
+					Wallet.Deserialise(lEntries);
 				}
 			};
 			return WebServices.SubmitRequest(lRequest);
