@@ -102,21 +102,35 @@ namespace Cysharp.Threading.Tasks
         /// <summary>
         /// Runs an await's continuation on the thread that completes the task, as UniTask does: the player loop for
         /// the frame-based waits. (An await on the loop would otherwise go to the thread pool, as the loop's
-        /// SynchronizationContext keeps the Task from running it inline.)
+        /// SynchronizationContext keeps the Task from running it inline.) An await begun on the player loop always
+        /// resumes there, as UniTask's Task conversions resume on the context they were awaited on: a task that a pool
+        /// thread completes (a Task.Run, a file or a resource list resolved off the loop) would otherwise carry the
+        /// awaiting game code onto that thread, beside the loop.
         /// </summary>
         internal static void ContinueOnCompletingThread(Task task, Action continuation)
         {
+            bool onLoop = PlayerLoopHelper.IsMainThread;
             task.ContinueWith(_ =>
             {
-                try
+                if (onLoop && !PlayerLoopHelper.IsMainThread)
                 {
-                    continuation();
+                    PlayerLoopHelper.Post(PlayerLoopTiming.Update, () => RunContinuation(continuation));
+                    return;
                 }
-                catch (Exception exception)
-                {
-                    UniTaskScheduler.PublishUnobservedTaskException(exception);
-                }
+                RunContinuation(continuation);
             }, CancellationToken.None, TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default);
+        }
+
+        private static void RunContinuation(Action continuation)
+        {
+            try
+            {
+                continuation();
+            }
+            catch (Exception exception)
+            {
+                UniTaskScheduler.PublishUnobservedTaskException(exception);
+            }
         }
 
         internal static UniTaskStatus ToStatus(Task task)
