@@ -125,6 +125,14 @@ public partial class LifeClient
 					m_JoinInProgress = false;
 					ConnectionEvents.SendFailure(lEvent.ToString().ToLowerInvariant());
 				}
+				// A connection lost in a room (an app state past the front end) ends it as a failed room
+				// switch does (OnSceneRoomSwitched): the client leaves, and the front end comes back once
+				// the player confirms.
+				else if (lEvent == StatusEvent.CONNECTION_LOST && Services.Main.AppState > Main.eAppState.Frontend)
+				{
+					Disconnect().Forget();
+					PopupController.ShowMessage(PopupDataFactory.eButtonType.Confirm, LocalisationKeys.SfsErrorConnectionFailedTitle.Localise(), LocalisationKeys.SfsErrorConnectionFailedDesc.Localise(), () => Services.Main.ExitScene(Services.Main.EnterFrontend).Forget());
+				}
 				break;
 			case StatusEvent.DISCONNECTED:
 			case StatusEvent.LEFT_SCENE:
