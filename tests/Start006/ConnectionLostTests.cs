@@ -11,7 +11,8 @@ namespace Tests.Start006
     /// A connection lost in a room: the player (its own program), launched with a link to a space
     /// (avakinlife://area/1), logs in by e-mail and joins the area's room on a SmartFox zone that a second
     /// server host runs (9600/9599); the test then stops that host, so the server goes away under the
-    /// player, and the screen shows what the game does about it.
+    /// player, and the screen shows what the game does about it: the connection-failed popup over the room, whose
+    /// confirm takes the player to the front end.
     /// </summary>
     [Collection("Boot")]
     public class ConnectionLostTests
@@ -84,20 +85,29 @@ namespace Tests.Start006
                 {
                     await zone.StopAsync();
                     zoneStopped = true;
-                }, "wait 10s\nscreen\nquit\n", "--deeplink avakinlife://area/1");
+                }, "wait 10s\nscreen\nclick PopupBottomView_LeftRightButtons(Clone)/BtnRight\nwait 15s\nscreen\nquit\n", "--deeplink avakinlife://area/1");
                 // In the room first; then the server went away and the client heard of it.
                 int inRoom = output.IndexOf("=== screen: scene 'Main'", StringComparison.Ordinal);
+                int lost = output.IndexOf("=== screen: scene 'Main'", inRoom + 1, StringComparison.Ordinal);
                 int last = output.LastIndexOf("=== screen: scene 'Main'", StringComparison.Ordinal);
-                Assert.True(inRoom >= 0 && last > inRoom, "no screen in the room and after");
-                Assert.Contains("game states: none (app state Live)", output.Substring(inRoom, last - inRoom));
+                Assert.True(inRoom >= 0 && lost > inRoom && last > lost, "no screens in the room, after the loss and after the confirm");
+                Assert.Contains("game states: none (app state Live)", output.Substring(inRoom, lost - inRoom));
                 string after = output.Substring(inRoom + 1);
                 Assert.Contains("[SFS] Error : ConnectionLost", after);
                 Assert.Contains("SmartFox status DISCONNECTED", after);
                 Assert.Contains("SmartFox status CONNECTION_LOST", after);
                 // What the game does about it: it leaves the room's connection and puts up the connection-failed popup
-                // (its confirm takes the player to the front end).
+                // over the room, whose confirm takes the player to the front end.
                 Assert.Contains("Pushing Panel : Panel_Popup", after);
-                Assert.Contains("@UGUI(Clone)/Canvas/Panel_Popup(Clone)", output.Substring(last));
+                string popup = output.Substring(lost, last - lost);
+                Assert.Contains("text \"SfsErrorConnectionFailedTitle\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", popup);
+                Assert.Contains("text \"SfsErrorConnectionFailedDesc\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", popup);
+                Assert.Contains("button \"ConfirmButton\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_LeftRightButtons(Clone)/BtnRight", popup);
+                Assert.Contains("game states: none (app state Live)", popup);
+                string frontEnd = output.Substring(last);
+                Assert.Contains("[Main] AppState Loading -> Frontend", popup + frontEnd);
+                Assert.Contains("game states: State_FrontEnd", frontEnd);
+                Assert.DoesNotContain("Panel_Popup(Clone)", frontEnd);
             }
             finally
             {

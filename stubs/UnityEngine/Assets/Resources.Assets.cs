@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.CoreModule): how Resources finds a ScriptableObject asset that the
 // program ships as data (a `.asset` file holding JSON: "m_Script", the type's full name, and its serialized
 // fields), a prefab shipped as its hierarchy (a `.prefab` file holding JSON: "name", "components" by full type
-// name, "children"), and the blank prefab for an untyped load whose name is the name of a component type.
+// name, "children", "active"; a list of components left empty takes those under the child named as the field), and
+// the blank prefab for an untyped load whose name is the name of a component type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,6 +54,8 @@ namespace UnityEngine
             {
                 PrefabNode(child, go.transform);
             }
+            // "active": false leaves the object inactive (as the templates a view instantiates are kept).
+            if (node["active"] is System.Text.Json.Nodes.JsonValue active && !(bool)active) go.SetActive(false);
             for (int i = 0; i < added.Count; i++)
             {
                 JsonUtility.FromJsonOverwrite(fields[i], added[i]);
@@ -96,6 +99,19 @@ namespace UnityEngine
                         if (found == null) continue;
                         Object linked = f.FieldType == typeof(GameObject) ? found.gameObject : found.GetComponent(f.FieldType);
                         if (linked != null) f.SetValue(component, linked);
+                    }
+                    else if (value is System.Collections.IList list && list.Count == 0 && f.FieldType.IsGenericType
+                        && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+                    {
+                        // A list of components (prefabs the view instantiates) that the file leaves empty takes those on
+                        // the children of the object named as the field without m_ (kept inactive in the file).
+                        string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
+                        Transform holder = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name);
+                        for (int i = 0; holder != null && i < holder.childCount; i++)
+                        {
+                            Component item = holder.GetChild(i).GetComponent(f.FieldType.GetGenericArguments()[0]);
+                            if (item != null) list.Add(item);
+                        }
                     }
                 }
             }
