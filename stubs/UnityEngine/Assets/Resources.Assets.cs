@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.CoreModule): how Resources finds a ScriptableObject asset that the
 // program ships as data (a `.asset` file holding JSON: "m_Script", the type's full name, and its serialized
 // fields), a prefab shipped as its hierarchy (a `.prefab` file holding JSON: "name", "components" by full type
-// name, "children", "active"; a list of components left empty takes those under the child named as the field), and
-// the blank prefab for an untyped load whose name is the name of a component type.
+// name, "children", "active"), and the blank prefab for an untyped load whose name is the name of a component type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,6 +38,7 @@ namespace UnityEngine
         {
             GameObject go = GameObject.CreateAsset((string)node["name"] ?? "GameObject");
             if (parent != null) go.transform.SetParent(parent, false);
+            if (node["active"] is System.Text.Json.Nodes.JsonNode active && !(bool)active) go.SetActive(false);
             var added = new List<Component>();
             var fields = new List<string>();
             foreach (System.Text.Json.Nodes.JsonNode component in node["components"]?.AsArray() ?? new System.Text.Json.Nodes.JsonArray())
@@ -54,8 +54,6 @@ namespace UnityEngine
             {
                 PrefabNode(child, go.transform);
             }
-            // "active": false leaves the object inactive (as the templates a view instantiates are kept).
-            if (node["active"] is System.Text.Json.Nodes.JsonValue active && !(bool)active) go.SetActive(false);
             for (int i = 0; i < added.Count; i++)
             {
                 JsonUtility.FromJsonOverwrite(fields[i], added[i]);
@@ -67,7 +65,7 @@ namespace UnityEngine
 
         /// <summary>
         /// A serialized field that the file leaves empty takes the object below of the field's name without m_ (as the
-        /// placeholder names it); an event's listener set in the file by type and method name takes the nearest such
+        /// placeholder names it), a list of components those of that object's children; an event's listener set in the file by type and method name takes the nearest such
         /// component at or above.
         /// </summary>
         static void LinkFields(Component component)
@@ -92,6 +90,17 @@ namespace UnityEngine
                             }
                         }
                     }
+                    else if (value is System.Collections.IList list && list.Count == 0 && f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+                    {
+                        // A list the file leaves empty takes the components of the children of the object named as the field.
+                        string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
+                        Transform found = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name);
+                        for (int i = 0; found != null && i < found.childCount; i++)
+                        {
+                            Component item = found.GetChild(i).GetComponent(f.FieldType.GetGenericArguments()[0]);
+                            if (item != null) list.Add(item);
+                        }
+                    }
                     else if ((value == null || (value is Object o && o == null)) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
                     {
                         string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
@@ -99,19 +108,6 @@ namespace UnityEngine
                         if (found == null) continue;
                         Object linked = f.FieldType == typeof(GameObject) ? found.gameObject : found.GetComponent(f.FieldType);
                         if (linked != null) f.SetValue(component, linked);
-                    }
-                    else if (value is System.Collections.IList list && list.Count == 0 && f.FieldType.IsGenericType
-                        && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
-                    {
-                        // A list of components (prefabs the view instantiates) that the file leaves empty takes those on
-                        // the children of the object named as the field without m_ (kept inactive in the file).
-                        string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
-                        Transform holder = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name);
-                        for (int i = 0; holder != null && i < holder.childCount; i++)
-                        {
-                            Component item = holder.GetChild(i).GetComponent(f.FieldType.GetGenericArguments()[0]);
-                            if (item != null) list.Add(item);
-                        }
                     }
                 }
             }
