@@ -102,8 +102,10 @@ namespace Player
             "  screen                 print the screen (panels with their texts, buttons, inputs; IMGUI controls; game states)\n" +
             "  click TARGET           click a button, toggle or other object by name, path (A/B/C) or label; or an IMGUI button by label\n" +
             "  type TARGET TEXT       type TEXT into the input field TARGET (name or path) and end the edit\n" +
+            "  retype TARGET TEXT     select the field's text and type TEXT over it\n" +
             "  press KEY              press a key (KeyCode name: escape, return, space, a, f1, ...)\n" +
             "  wait N | wait Ns       run N frames, or N seconds\n" +
+            "  until TEXT [Ns]        run until the screen shows TEXT (a text, path or game state; 60 s at most)\n" +
             "  load SCENE             load a scene by name\n" +
             "  tree                   print every object of the loaded scenes\n" +
             "  pause | resume         send the application to the background and back\n" +
@@ -112,6 +114,8 @@ namespace Player
         readonly BlockingCollection<string> m_Lines = new BlockingCollection<string>();
         int m_WaitFrames;
         double m_WaitUntil;
+        string m_UntilText;
+        double m_UntilStart, m_UntilEnd, m_UntilNextLook;
         readonly Stopwatch m_Clock = Stopwatch.StartNew();
 
         public void Run()
@@ -127,7 +131,11 @@ namespace Player
             double last = m_Clock.Elapsed.TotalSeconds;
             while (!EngineLoop.QuitRequested)
             {
-                if (m_WaitFrames <= 0 && m_Clock.Elapsed.TotalSeconds >= m_WaitUntil)
+                if (m_UntilText != null)
+                {
+                    LookForUntilText();
+                }
+                else if (m_WaitFrames <= 0 && m_Clock.Elapsed.TotalSeconds >= m_WaitUntil)
                 {
                     if (m_Lines.TryTake(out string line))
                     {
@@ -167,14 +175,18 @@ namespace Player
                     Console.WriteLine(PlayerScreen.Click(Unquote(rest)));
                     break;
                 case "type":
+                case "retype":
                     SplitTarget(rest, out string target, out string text);
-                    Console.WriteLine(PlayerScreen.Type(target, text));
+                    Console.WriteLine(PlayerScreen.Type(target, text, verb == "retype"));
                     break;
                 case "press":
                     Console.WriteLine(PlayerScreen.Press(rest));
                     break;
                 case "wait":
                     Wait(rest);
+                    break;
+                case "until":
+                    Until(rest);
                     break;
                 case "load":
                     SceneManager.LoadScene(Unquote(rest));
@@ -212,6 +224,42 @@ namespace Player
             else
             {
                 Console.WriteLine("wait N (frames) or wait Ns (seconds)");
+            }
+        }
+
+        /// <summary>"TEXT [Ns]": the screen is looked at until it shows TEXT, or the time (60 s unless given) runs out.</summary>
+        void Until(string arg)
+        {
+            double seconds = 60;
+            int space = arg.LastIndexOf(' ');
+            string last = space < 0 ? "" : arg.Substring(space + 1).ToLowerInvariant();
+            if (last.EndsWith("s") && double.TryParse(last.TrimEnd('s'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double given))
+            {
+                seconds = given;
+                arg = arg.Substring(0, space);
+            }
+            m_UntilText = Unquote(arg.Trim()).Replace("\\\"", "\"");
+            m_UntilStart = m_UntilNextLook = m_Clock.Elapsed.TotalSeconds;
+            m_UntilEnd = m_UntilStart + seconds;
+        }
+
+        /// <summary>Every tenth of a second while an until runs: says when the screen shows its text, or prints the screen when the time runs out.</summary>
+        void LookForUntilText()
+        {
+            double now = m_Clock.Elapsed.TotalSeconds;
+            if (now < m_UntilNextLook) return;
+            m_UntilNextLook = now + 0.1;
+            string screen = PlayerScreen.Print();
+            if (screen.Contains(m_UntilText))
+            {
+                Console.WriteLine("until: saw \"" + m_UntilText + "\" after " + (now - m_UntilStart).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + " s");
+                m_UntilText = null;
+            }
+            else if (now >= m_UntilEnd)
+            {
+                Console.WriteLine("until: timed out after " + (m_UntilEnd - m_UntilStart).ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + " s waiting for \"" + m_UntilText + "\"");
+                Console.Write(screen);
+                m_UntilText = null;
             }
         }
 

@@ -33,14 +33,14 @@ public static class Globals
 
 	/// <summary>
 	/// The live CDN root; the configuration's "CDNLocation" replaces it. The default is the
-	/// servers' stand-in on this machine.
+	/// servers' stand-in on this machine (WEB_API_ENDPOINT moves it).
 	/// </summary>
-	public static string CDN_URL_LIVE = "http://127.0.0.1:5080/cdn";
+	public static string CDN_URL_LIVE = GARRAREX.WebService.Environment.Environment.ServerEndpoint + "cdn";
 
 	/// <summary>
 	/// The development CDN root, used by the Development environments.
 	/// </summary>
-	public static string CDN_URL_DEV = "http://127.0.0.1:5080/cdn";
+	public static string CDN_URL_DEV = GARRAREX.WebService.Environment.Environment.ServerEndpoint + "cdn";
 
 	/// <summary>
 	/// The roots of the Custom environment: content files and the data (bundle) files.
@@ -48,8 +48,8 @@ public static class Globals
 	public static string CustomCDNContentURLRoot;
 	public static string CustomCDNAvakinURLRoot;
 
-	public static string UgcMarketplaceEndpoint = "http://127.0.0.1:5080/ugc/marketplace";
-	public static string UgcOwnershipEndpoint = "http://127.0.0.1:5080/ugc/ownership";
+	public static string UgcMarketplaceEndpoint = GARRAREX.WebService.Environment.Environment.ServerEndpoint + "ugc/marketplace";
+	public static string UgcOwnershipEndpoint = GARRAREX.WebService.Environment.Environment.ServerEndpoint + "ugc/ownership";
 
 	public static int LocalizationVersion = 1;
 	public static int WhoVersion = 1;

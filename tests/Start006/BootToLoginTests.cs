@@ -1,6 +1,3 @@
-using System;
-using System.Diagnostics;
-using System.IO;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -9,82 +6,44 @@ namespace Tests.Start006
     /// <summary>
     /// The game's start as a person runs it: the player (its own program) loads the first scene and
     /// the game boots through State_Bootup and State_InitialiseGame to the login screen, logs in there
-    /// by e-mail and loads the main scene into the front end, or, with no server to answer, stops on the boot error screen,
+    /// by e-mail (a wrong password refused, the mended one let in) and loads the main scene into the front end, or, with no server to answer, stops on the boot error screen,
     /// whose Retry (a click typed into the player) runs the failed step again.
     /// </summary>
-    [Collection("Boot")]
     public class BootToLoginTests
     {
-        /// <summary>Runs the player with these commands in a fresh data folder and gives back what it printed.</summary>
-        static string RunPlayer(string commands)
-        {
-            string root = Path.Combine(Path.GetTempPath(), "boot-test-" + Guid.NewGuid().ToString("N"));
-            var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Player.dll")}\" --root \"{root}\" --quiet")
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-                WorkingDirectory = AppContext.BaseDirectory,
-            };
-            using (Process player = Process.Start(start))
-            {
-                Task<string> output = player.StandardOutput.ReadToEndAsync();
-                Task<string> errors = player.StandardError.ReadToEndAsync();
-                player.StandardInput.Write(commands);
-                player.StandardInput.Close();
-                if (!player.WaitForExit(120000))
-                {
-                    player.Kill(true);
-                }
-                return output.Result + errors.Result;
-            }
-        }
-
         [Fact]
         public async Task BootsToTheLoginScreen()
         {
-            var server = StubServer.ServerHost.Build(new[] { "--urls", "http://127.0.0.1:5080", "--SmartFox:Port=0", "--SmartFox:SslPort=-1" });
-            await server.StartAsync();
-            try
-            {
-                string screen = RunPlayer("wait 10s\nscreen\nquit\n");
-                Assert.Contains("game states: State_Bootup > State_Login [State_LoginWelcome]", screen);
-                Assert.Contains("Panel_LoginWelcome", screen);
-                Assert.DoesNotContain("Panel_BootupError", screen);
-            }
-            finally
-            {
-                await server.StopAsync();
-            }
+            await using GameServer server = await GameServer.StartAsync();
+            string screen = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nscreen\nquit\n");
+            Assert.Contains("game states: State_Bootup > State_Login [State_LoginWelcome]", screen);
+            Assert.Contains("Panel_LoginWelcome", screen);
+            Assert.DoesNotContain("Panel_BootupError", screen);
         }
 
         [Fact]
-        public async Task LogsInByEmailAndLoadsTheMainScene()
+        public async Task AWrongPasswordIsRefusedAndTheMendedOneLogsInAndLoadsTheMainScene()
         {
-            var server = StubServer.ServerHost.Build(new[] { "--urls", "http://127.0.0.1:5080", "--SmartFox:Port=0", "--SmartFox:SslPort=-1" });
-            await server.StartAsync();
-            try
-            {
-                string screen = RunPlayer("wait 10s\nclick Log In\nwait 2s\nclick Email\nwait 2s\n"
-                    + "type EmailInputField/InputField player@example.com\ntype PasswordInputField/InputField password1\n"
-                    + "click SubmitButton\nwait 15s\nscreen\nquit\n");
-                Assert.Contains("=== screen: scene 'Main'", screen);
-                Assert.Contains("game states: State_Bootup > State_FrontEnd", screen);
-            }
-            finally
-            {
-                await server.StopAsync();
-            }
+            await using GameServer server = await GameServer.StartAsync();
+            string wrong = PlayerRun.LogIn.Replace("password1", "password2");
+            string output = PlayerRun.Run(server, wrong + "until \"Login failed\"\nscreen\nclick ConfirmButton\nuntil \"State_LoginViaEmail]\"\n"
+                + "retype PasswordInputField/InputField password1\nclick SubmitButton\n" + PlayerRun.FrontEnd + "screen\nquit\n");
+            string refused = PlayerRun.LastScreen(output, "=== screen: scene 'LoginNew'");
+            Assert.Contains("text \"LoginUnautorisedMessage\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", refused);
+            Assert.Contains("State_LoginViaEmail > State_LoginUser]", refused);
+            string screen = PlayerRun.LastScreen(output);
+            Assert.Contains("=== screen: scene 'Main'", screen);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd", screen);
         }
 
         [Fact]
         public void WithoutTheServerTheBootStopsOnItsErrorScreenAndRetryTriesAgain()
         {
-            string screen = RunPlayer("wait 10s\nscreen\nclick BtnRetry\nwait 3s\nscreen\nquit\n");
-            Assert.Contains("State_InitialiseGame > State_BootupError", screen);
-            Assert.Contains("PingCheck: failed (1)", screen);
-            Assert.Contains("clicked UGUI(Clone)/Canvas/Panel_BootupError(Clone)/BtnRetry", screen);
-            Assert.Contains("PingCheck: failed (2)", screen);
+            string output = PlayerRun.Run(null, "until State_BootupError 90s\nscreen\nclick BtnRetry\nuntil \"PingCheck: failed (2)\"\nscreen\nquit\n");
+            Assert.Contains("State_InitialiseGame > State_BootupError", output);
+            Assert.Contains("PingCheck: failed (1)", output);
+            Assert.Contains("clicked UGUI(Clone)/Canvas/Panel_BootupError(Clone)/BtnRetry", output);
+            Assert.Contains("PingCheck: failed (2)", output);
         }
     }
 }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
+using Microsoft.Extensions.Configuration;
 
 namespace StubServer.Game
 {
@@ -14,7 +15,7 @@ namespace StubServer.Game
         {
             // Before sign-in.
             Public("ws/1/ping/1/get", _ => GameReply.Ok(new JsonObject { ["status"] = "ok", ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() }));
-            Public("cfg/1/restricted_entries/1/list", _ => FileReply("config/restricted_entries.json"));
+            Public("cfg/1/restricted_entries/1/list", RestrictedEntries);
             Public("ws/1/availability/1/get", Availability);
             Public("auth/1/preregister/1/create", PreRegister);
             Public("auth/1/login/1/email", LoginEmail);
@@ -286,6 +287,27 @@ namespace StubServer.Game
         {
             string file = Path.Combine(CdnFolder, path);
             return File.Exists(file) ? GameReply.Ok(JsonNode.Parse(File.ReadAllText(file))) : GameReply.Error(404, "not found");
+        }
+
+        /// <summary>
+        /// The restricted entries, their SmartFox servers at the ports this host's zone took (or
+        /// GameWeb:SmartFoxPort and GameWeb:SmartFoxSslPort, a zone that another host runs).
+        /// </summary>
+        private GameReply RestrictedEntries(GameCall call)
+        {
+            GameReply reply = FileReply("config/restricted_entries.json");
+            SmartFox.SmartFoxServer zone = SmartFox.SmartFoxServer.For(m_App);
+            int port = Settings.GetValue("GameWeb:SmartFoxPort", zone?.Port ?? -1);
+            int sslPort = Settings.GetValue("GameWeb:SmartFoxSslPort", zone?.SslPort ?? -1);
+            if (reply.Body?["entries"]?["SFSConfig"] is JsonObject servers && port > 0)
+            {
+                foreach (KeyValuePair<string, JsonNode> server in servers)
+                {
+                    server.Value["port"] = port;
+                    server.Value["ssl_port"] = sslPort > 0 ? sslPort : port;
+                }
+            }
+            return reply;
         }
 
         private GameReply Availability(GameCall call)

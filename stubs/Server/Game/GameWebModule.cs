@@ -5,7 +5,8 @@
 // with a token this server issued, whose session is still open (401 otherwise).
 // Settings (appsettings, environment GameWeb__X or --GameWeb:X=...): GameWeb:Maintenance:Login and
 // GameWeb:Maintenance:Register (true closes them), GameWeb:Maintenance:Message, GameWeb:Maintenance:Seconds,
-// GameWeb:DataFolder (the folder holding Data/seed.json and cdn/), GameWeb:SessionHours.
+// GameWeb:DataFolder (the folder holding Data/seed.json and cdn/), GameWeb:SessionHours, GameWeb:SmartFoxPort and
+// GameWeb:SmartFoxSslPort (the zone the restricted entries name when another host runs it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,8 +42,12 @@ namespace StubServer.Game
         /// <summary>The module mapped on this server (the SmartFox stand-in checks its login signatures there).</summary>
         public static GameWebModule Of(WebApplication app) => s_Modules.TryGetValue(app, out GameWebModule module) ? module : null;
 
-        private GameWebModule(IConfiguration settings)
+        private readonly WebApplication m_App;
+
+        private GameWebModule(WebApplication app)
         {
+            m_App = app;
+            IConfiguration settings = app.Configuration;
             Settings = settings;
             DataFolder = settings["GameWeb:DataFolder"] ?? SourceFolder();
             SessionLength = TimeSpan.FromHours(double.TryParse(settings["GameWeb:SessionHours"], out double hours) ? hours : 12);
@@ -55,22 +60,27 @@ namespace StubServer.Game
 
         public static GameWebModule Map(WebApplication app)
         {
-            var module = new GameWebModule(app.Configuration);
+            var module = new GameWebModule(app);
             s_Modules.Add(app, module);
 
-            app.MapGet("/cdn/{**path}", (string path) => module.ServeFile(path));
+            app.MapGet("/cdn/{**path}", (string path, HttpContext context) => module.ServeFile(path, context));
             app.Map("/{service}/{version:int}/{**rest}", context => module.HandleAsync(context));
             app.Map("/ugc/{**rest}", context => module.HandleAsync(context));
             return module;
         }
 
-        private IResult ServeFile(string path)
+        /// <summary>A CDN file; the configuration names this host where it names the default one (127.0.0.1:5080).</summary>
+        private IResult ServeFile(string path, HttpContext context)
         {
             string root = Path.GetFullPath(CdnFolder);
             string file = Path.GetFullPath(Path.Combine(root, path ?? string.Empty));
             if (!file.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) || !File.Exists(file))
             {
                 return Results.NotFound();
+            }
+            if (path == "config/config.json")
+            {
+                return Results.Text(File.ReadAllText(file).Replace("127.0.0.1:5080", context.Request.Host.Value), "application/json");
             }
             string type = Path.GetExtension(file) == ".json" ? "application/json" : "application/octet-stream";
             return Results.File(file, type);

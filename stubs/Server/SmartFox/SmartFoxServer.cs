@@ -42,6 +42,9 @@ namespace StubServer.SmartFox
         /// <summary>The plain port actually bound (after Start).</summary>
         public int Port { get; private set; }
 
+        /// <summary>The "SSL" port actually bound (after Start); -1 for none.</summary>
+        public int SslPort { get; private set; } = -1;
+
         public SmartFoxServer(SmartFoxZone lZone, int lPort, int lSslPort)
         {
             Zone = lZone;
@@ -134,8 +137,8 @@ namespace StubServer.SmartFox
         {
             var first = Listen(m_Port);
             Port = first == null ? -1 : ((IPEndPoint)first.LocalEndpoint).Port;
-            if (m_SslPort >= 0 && m_SslPort != m_Port)
-                Listen(m_SslPort);
+            var second = m_SslPort >= 0 && m_SslPort != m_Port ? Listen(m_SslPort) : null;
+            SslPort = second == null ? -1 : ((IPEndPoint)second.LocalEndpoint).Port;
         }
 
         public void Stop()

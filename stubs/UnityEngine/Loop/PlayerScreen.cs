@@ -19,12 +19,12 @@ namespace UnityEngine
         /// <summary>Per element type, what a click on it does (true: handled). UI stand-ins add theirs.</summary>
         static readonly List<Func<Component, bool>> s_Clickers = new List<Func<Component, bool>>();
 
-        /// <summary>Per element type, what typing into it does (true: handled).</summary>
-        static readonly List<Func<Component, string, bool>> s_Typers = new List<Func<Component, string, bool>>();
+        /// <summary>Per element type, what typing into it does, over its text or after it (true: handled).</summary>
+        static readonly List<Func<Component, string, bool, bool>> s_Typers = new List<Func<Component, string, bool, bool>>();
 
         public static void AddDescriber(Func<Component, string> describe) => s_Describers.Add(describe);
         public static void AddClicker(Func<Component, bool> click) => s_Clickers.Add(click);
-        public static void AddTyper(Func<Component, string, bool> type) => s_Typers.Add(type);
+        public static void AddTyper(Func<Component, string, bool, bool> type) => s_Typers.Add(type);
 
         static bool s_Registered;
 
@@ -163,17 +163,20 @@ namespace UnityEngine
             return "nothing to click: " + target;
         }
 
-        /// <summary>Types the text into the input field with that name or path (it ends the edit as Enter does).</summary>
-        public static string Type(string target, string text)
+        /// <summary>
+        /// Types the text into the input field with that name or path (it ends the edit as Enter does); over the
+        /// field's text when replace is set, as a person who selects it all and types.
+        /// </summary>
+        public static string Type(string target, string text, bool replace = false)
         {
             EnsureRegistered();
             foreach (GameObject go in Candidates(target))
             {
                 foreach (Component c in go.m_Components.ToArray())
                 {
-                    foreach (Func<Component, string, bool> type in s_Typers)
+                    foreach (Func<Component, string, bool, bool> type in s_Typers)
                     {
-                        if (type(c, text)) return "typed into " + PathOf(go);
+                        if (type(c, text, replace)) return "typed into " + PathOf(go);
                     }
                 }
             }

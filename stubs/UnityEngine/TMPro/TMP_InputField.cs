@@ -149,10 +149,11 @@ namespace TMPro
         }
 
         /// <summary>The player's typing: each character through the validation, then the edit ends as Enter ends it.</summary>
-        public void TypeFromPlayer(string input)
+        public void TypeFromPlayer(string input, bool replace = false)
         {
             if (m_ReadOnly || !IsInteractable()) return;
             ActivateInputField();
+            if (replace) SetText("", true);
             string result = m_Text;
             foreach (char c in input)
             {

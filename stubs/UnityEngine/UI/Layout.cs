@@ -345,16 +345,16 @@ namespace UnityEngine.UI
                 ExecuteEvents.Execute(c.gameObject, data, ExecuteEvents.pointerClickHandler);
                 return true;
             });
-            PlayerScreen.AddTyper((c, text) =>
+            PlayerScreen.AddTyper((c, text, replace) =>
             {
                 if (c is InputField f)
                 {
-                    f.TypeFromPlayer(text);
+                    f.TypeFromPlayer(text, replace);
                     return true;
                 }
                 if (c is TMPro.TMP_InputField t)
                 {
-                    t.TypeFromPlayer(text);
+                    t.TypeFromPlayer(text, replace);
                     return true;
                 }
                 return false;

@@ -30,10 +30,19 @@ namespace GARRAREX.WebService.Environment
 		public string ItemCostVersion { get; private set; }
 		public bool DebugData { get; private set; }
 
+		/// <summary>The server stand-in's address: WEB_API_ENDPOINT, else the default; the CDN and the other services live under it.</summary>
+		public static string ServerEndpoint
+		{
+			get
+			{
+				string endpoint = global::System.Environment.GetEnvironmentVariable(EndpointSetting);
+				return string.IsNullOrEmpty(endpoint) ? DefaultEndpoint : endpoint.EndsWith("/") ? endpoint : endpoint + "/";
+			}
+		}
+
 		static Environment Create(eEnvironmentType type)
 		{
-			string endpoint = global::System.Environment.GetEnvironmentVariable(EndpointSetting);
-			Environment environment = CreateEnvironment(string.IsNullOrEmpty(endpoint) ? DefaultEndpoint : endpoint, null, DefaultAPIVersion, DefaultProjectName, null, DefaultItemCostVersion);
+			Environment environment = CreateEnvironment(ServerEndpoint, null, DefaultAPIVersion, DefaultProjectName, null, DefaultItemCostVersion);
 			environment.EnvironmentType = type;
 			return environment;
 		}
