@@ -1,5 +1,6 @@
 // The player: does the engine's part of starting the game. It registers the roots of each scene the code loads by
-// name, loads the first one and runs the player loop, reading commands on standard input until told to quit.
+// name, starts the add-ons (002, 004) as their loader would, loads the first scene and runs the player loop, reading
+// commands on standard input until told to quit.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -49,6 +50,9 @@ namespace Player
             }
             EngineLoop.MakeCurrentThreadMain();
             RunInitializeOnLoadMethods(true);
+            // The add-on loader's part: as the engine starts, before the first scene, it starts 002's and 004's entry points.
+            EvleNo.EvtelixShadowHooks.Install();
+            DorroDor.ItemPhysics.Initialize();
             SceneManager.LoadScene(scene);
             EngineLoop.Frame(0f);
             RunInitializeOnLoadMethods(false);
