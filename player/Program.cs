@@ -107,6 +107,7 @@ namespace Player
             "  click TARGET           click a button, toggle or other object by name, path (A/B/C) or label; or an IMGUI button by label\n" +
             "  type TARGET TEXT       type TEXT into the input field TARGET (name or path) and end the edit\n" +
             "  retype TARGET TEXT     select the field's text and type TEXT over it\n" +
+            "  drag TARGET VALUE      drag the handle of the slider TARGET (name or path) to VALUE\n" +
             "  press KEY              press a key (KeyCode name: escape, return, space, a, f1, ...)\n" +
             "  wait N | wait Ns       run N frames, or N seconds\n" +
             "  until TEXT [Ns]        run until the screen shows TEXT (a text, path or game state; 60 s at most)\n" +
@@ -182,6 +183,11 @@ namespace Player
                 case "retype":
                     SplitTarget(rest, out string target, out string text);
                     Console.WriteLine(PlayerScreen.Type(target, text, verb == "retype"));
+                    break;
+                case "drag":
+                    SplitTarget(rest, out string slider, out string to);
+                    Console.WriteLine(float.TryParse(to, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value)
+                        ? PlayerScreen.Drag(slider, value) : "drag TARGET VALUE (a number)");
                     break;
                 case "press":
                     Console.WriteLine(PlayerScreen.Press(rest));

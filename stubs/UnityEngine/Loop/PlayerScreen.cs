@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's screen and input devices: what the player prints as "the screen" (the active
 // panels with their texts, buttons and inputs, the IMGUI controls, the game-state stack) and where its commands
-// (click, type, press) reach the objects.
+// (click, type, drag, press) reach the objects.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -181,6 +181,24 @@ namespace UnityEngine
                 }
             }
             return "no input field: " + target;
+        }
+
+        /// <summary>Drags the handle of the slider with that name or path to the value, as a person does: the slider's value-changed event fires.</summary>
+        public static string Drag(string target, float value)
+        {
+            EnsureRegistered();
+            foreach (GameObject go in Candidates(target))
+            {
+                foreach (Component c in go.m_Components.ToArray())
+                {
+                    if (c is UI.Slider slider && !c.m_Destroyed && slider.IsInteractable())
+                    {
+                        slider.value = value;
+                        return "dragged " + PathOf(go) + " to " + slider.value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    }
+                }
+            }
+            return "no slider: " + target;
         }
 
         /// <summary>Presses a key by KeyCode name (also "esc", "enter"): it is down during the next frame.</summary>
