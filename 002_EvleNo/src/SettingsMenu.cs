@@ -33,7 +33,7 @@ namespace EvleNo
             try
             {
                 if (page == null) return;
-                var cells = page.GetType().GetProperty("cells")?.GetValue(page) as IList;
+                var cells = page.GetType().GetProperty("ScrollerCellDataList")?.GetValue(page) as IList;
                 if (cells == null) return;
                 foreach (var c in cells)
                     if (CellKey(c) == EnabledKey) return;
@@ -125,13 +125,13 @@ namespace EvleNo
 
         static object Slider(Assembly asm, string key, string title, string[] labels, int value)
         {
-            var cell = Activator.CreateInstance(asm.GetType("generic_slider_cell"),
-                key, title, new List<string>(labels), "", value, labels.Length - 1, 420f, false);
+            var cell = Activator.CreateInstance(asm.GetType("GARRAREX.UI.Settings.ScrollerCellData_Slider"),
+                key, title, new List<string>(labels), "", value, labels.Length - 1, 420f, false, false);
             cell.GetType().GetProperty("fromServer")?.GetSetMethod(true)?.Invoke(cell, new object[] { false });
             return cell;
         }
 
-        static string CellKey(object cell) => cell?.GetType().GetProperty("key")?.GetValue(cell) as string;
+        static string CellKey(object cell) => cell?.GetType().GetProperty("CellKey")?.GetValue(cell) as string;
 
         static int Closest(float[] values, float value)
         {

@@ -138,14 +138,15 @@ namespace Tests.EvleNo
         [Fact]
         public void SettingsMenu_AddsSlidersThatDriveTheShadow()
         {
-            var page = new ControlsPage();
+            var page = ControlsPage.Empty();
             SettingsMenu.Attach(page);
-            Assert.Equal(9, page.cells.Count);
+            Assert.Equal(9, page.ScrollerCellDataList.Count);
             SettingsMenu.Attach(page);
-            Assert.Equal(9, page.cells.Count);
-            var cells = page.cells.Cast<generic_slider_cell>().ToList();
-            Assert.Equal("AvakinShadow_Enabled", cells[0].key);
-            Assert.All(cells, cell => Assert.False(cell.fromServer));
+            Assert.Equal(9, page.ScrollerCellDataList.Count);
+            var cells = page.ScrollerCellDataList.Cast<GARRAREX.UI.Settings.ScrollerCellData_Slider>().ToList();
+            Assert.Equal("AvakinShadow_Enabled", cells[0].CellKey);
+            Assert.Equal(new[] { "Tiny", "Short", "Medium", "Long", "Long" }, cells[1].labelKeys);
+            Assert.All(cells, cell => Assert.False(cell.TranslateLabels));
 
             SettingsMenu.HandleSlider("AvakinShadow_Length", 3);
             SettingsMenu.HandleSlider("AvakinShadow_Direction", 9);

@@ -1,24 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 
-// Stand-ins of the game's settings page types that EvleNo reaches by name in the page's own assembly.
-
-public sealed class generic_slider_cell
-{
-    public generic_slider_cell(string key, string title, List<string> labels, string icon, int value, int maximum, float width, bool locked)
-    {
-        this.key = key;
-        this.labels = labels;
-        this.value = value;
-        this.maximum = maximum;
-    }
-
-    public string key { get; }
-    public List<string> labels { get; }
-    public int value { get; }
-    public int maximum { get; }
-    public bool fromServer { get; private set; } = true;
-}
+// The settings pages EvleNo reaches by name: the game's controls page, and stand-ins of the quality page types that
+// UltraQuality reaches in the page's own assembly.
 
 namespace Avakin.UI.List
 {
@@ -38,9 +22,16 @@ namespace Avakin.UI.List
 
 namespace Tests.EvleNo
 {
-    public sealed class ControlsPage
+    public static class ControlsPage
     {
-        public IList cells { get; } = new List<object>();
+        /// <summary>The game's controls page as PageDataFactory has set its rows (none here), before Attach.</summary>
+        public static GARRAREX.UI.Settings.PageData_Scroller Empty()
+        {
+            var page = new GARRAREX.UI.Settings.PageData_Scroller(State_Settings.ePage.Tab_Controls, "SteamSettings", string.Empty, false, true);
+            typeof(GARRAREX.UI.Settings.PageData_Scroller).GetField("m_ScrollerCellDataList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(page, new List<GARRAREX.UI.Settings.ScrollerCellData>());
+            return page;
+        }
     }
 
     public sealed class QualityPage
