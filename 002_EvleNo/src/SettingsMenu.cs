@@ -17,10 +17,10 @@ namespace EvleNo
         const string SoftKey = "AvakinShadow_Softness";
         const string PictureKey = "AvakinShadow_Picture";
         const string GlassKey = "AvakinGlass_Enabled";
-        const string PhysicsKey = "AvakinPhysics_Enabled";
-        const string HairKey = "AvakinPhysics_Hair";
-        const string ClothesKey = "AvakinPhysics_Clothes";
-        const string BreezeKey = "AvakinPhysics_Breeze";
+        const string PhysicsKey = "valmetix_physics_on";
+        const string HairKey = "valmetix_physics_hair";
+        const string ClothesKey = "valmetix_physics_clothes";
+        const string BreezeKey = "valmetix_physics_breeze";
 
         static readonly float[] Amounts = { 0f, 0.25f, 0.5f, 0.75f, 1f, 1.25f, 1.5f, 2f };
         static readonly string[] AmountLabels = { "Off", "0.25", "0.5", "0.75", "1.0", "1.25", "1.5", "2.0" };
@@ -108,17 +108,17 @@ namespace EvleNo
             }
             else if (cellKey == PhysicsKey || cellKey == HairKey || cellKey == ClothesKey || cellKey == BreezeKey)
             {
-                bool on = PlayerPrefs.GetInt("AvakinPhysics_Enabled", 1) != 0;
-                float hair = PlayerPrefs.GetFloat("AvakinPhysics_Hair", 1f);
-                float clothes = PlayerPrefs.GetFloat("AvakinPhysics_Clothes", 1f);
-                float breeze = PlayerPrefs.GetFloat("AvakinPhysics_Breeze", 1f);
+                bool on = PlayerPrefs.GetInt(PhysicsKey, 1) != 0;
+                float hair = PlayerPrefs.GetFloat(HairKey, 1f);
+                float clothes = PlayerPrefs.GetFloat(ClothesKey, 1f);
+                float breeze = PlayerPrefs.GetFloat(BreezeKey, 1f);
                 float level = Amounts[Mathf.Clamp(value, 0, Amounts.Length - 1)];
                 if (cellKey == PhysicsKey) on = value > 0;
                 else if (cellKey == HairKey) hair = level;
                 else if (cellKey == ClothesKey) clothes = level;
                 else breeze = level;
-                var feature = Type.GetType("AvakinPhysicsFeature, Avakin_NippleFix_Import");
-                feature?.GetMethod("Apply", BindingFlags.Public | BindingFlags.Static)
+                var feature = Type.GetType("DorroDor.ItemPhysics, DorroDor");
+                feature?.GetMethod("SetLocal", BindingFlags.Public | BindingFlags.Static)
                        ?.Invoke(null, new object[] { on, hair, clothes, breeze });
             }
         }
