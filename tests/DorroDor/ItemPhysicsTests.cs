@@ -51,6 +51,31 @@ namespace Tests.DorroDor
             }
         }
 
+        // D1 rule: the item-physics link asks through the host's request types, looked up by name; where no part holds
+        // them (PrivateData, FiniteStateMachine+Run) it sends nothing, warns of nothing and leaves the switch as it was.
+        [Fact]
+        public void Link_WithoutTheHostsRequestsSendsNothing()
+        {
+            var lines = new List<string>();
+            Application.LogCallback hook = (condition, stackTrace, type) => lines.Add(condition);
+            Application.logMessageReceived += hook;
+            var holder = new GameObject("DorroDor");
+            try
+            {
+                holder.AddComponent<ItemPhysicsLink>();
+                ItemPhysics.Note("hair_test", Style.Hair, 3);
+                EngineLoop.Frames(300, 1f / 60f);
+                Assert.DoesNotContain(lines, line => line.Contains("[Item Physics]"));
+                Assert.True(ItemPhysics.Enabled);
+                Assert.Contains("hair_test", ItemPhysics.Unreported().Keys);
+            }
+            finally
+            {
+                Application.logMessageReceived -= hook;
+                UnityEngine.Object.Destroy(holder);
+            }
+        }
+
         // D1 rules: what a delivered configuration must hold, the clamps, and a version applied once.
         [Fact]
         public void Apply_TakesOnlyWholeNewConfigurations()

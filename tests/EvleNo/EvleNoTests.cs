@@ -170,6 +170,68 @@ namespace Tests.EvleNo
             PlayerPrefs.SetInt("AvakinShadow_Enabled", 1);
         }
 
+        // E2 rule: the physics sliders set the item physics' local settings under the keys it reads at the start; a slider
+        // changes only its own amount, and the physics switch keeps the amounts.
+        [Fact]
+        public void SettingsMenu_PhysicsSlidersSetTheItemPhysicsLocalSettings()
+        {
+            global::DorroDor.ItemPhysics.SetLocal(true, 1f, 1f, 1f);
+            try
+            {
+                SettingsMenu.HandleSlider(global::DorroDor.ItemPhysics.HairKey, 2);
+                SettingsMenu.HandleSlider(global::DorroDor.ItemPhysics.BreezeKey, 7);
+                SettingsMenu.HandleSlider(global::DorroDor.ItemPhysics.OnKey, 0);
+                Assert.False(global::DorroDor.ItemPhysics.LocalOn);
+                Assert.Equal(new Vector3(0.5f, 1f, 2f), global::DorroDor.ItemPhysics.Local);
+
+                var page = ControlsPage.Empty();
+                SettingsMenu.Attach(page);
+                var cells = page.ScrollerCellDataList.Cast<GARRAREX.UI.Settings.ScrollerCellData_Slider>().ToDictionary(cell => cell.CellKey);
+                Assert.Equal(0, cells[global::DorroDor.ItemPhysics.OnKey].Value);
+                Assert.Equal(2, cells[global::DorroDor.ItemPhysics.HairKey].Value);
+                Assert.Equal("2.0", cells[global::DorroDor.ItemPhysics.BreezeKey].labelKeys[cells[global::DorroDor.ItemPhysics.BreezeKey].Value]);
+            }
+            finally
+            {
+                global::DorroDor.ItemPhysics.SetLocal(true, 1f, 1f, 1f);
+            }
+        }
+
+        // E1 rule: the glass engine starts on the saved theme, colour and strength, each kept within its range.
+        [Fact]
+        public void GlassUI_StartsOnTheSavedTheme()
+        {
+            PlayerPrefs.SetInt("valmetix_glass_theme", 42);
+            PlayerPrefs.SetString("valmetix_glass_color", "not a colour");
+            PlayerPrefs.SetFloat("valmetix_glass_strength", 3f);
+            PlayerPrefs.SetInt("valmetix_glass_ui", 0);
+            var host = new GameObject("EvleNoGlass");
+            try
+            {
+                host.AddComponent<GlassUI>();
+                Assert.Equal(GlassTheme.CustomIndex, GlassTheme.Theme);
+                Assert.Equal(1f, GlassTheme.CustomStrength);
+                Assert.False(GlassTheme.Enabled);
+
+                PlayerPrefs.SetInt("valmetix_glass_theme", 3);
+                PlayerPrefs.SetString("valmetix_glass_color", "336699");
+                PlayerPrefs.SetInt("valmetix_glass_ui", 1);
+                UnityEngine.Object.DestroyImmediate(host);
+                host = new GameObject("EvleNoGlass");
+                host.AddComponent<GlassUI>();
+                Assert.Equal(3, GlassTheme.Theme);
+                Assert.Equal("336699", ColorUtility.ToHtmlStringRGB(GlassTheme.CustomColor));
+                Assert.True(GlassTheme.Enabled);
+                EngineLoop.Frame(1f / 60f);
+                Assert.Contains("theme=Purple tint=#34174D@0.55", GlassUI.Describe());
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(host);
+                GlassTheme.Theme = 0;
+            }
+        }
+
         // E2 rule: the light falls down and across by the shadow length, toward the side the azimuth names.
         [Fact]
         public void ShadowLight_FollowsLengthAndAzimuth()
