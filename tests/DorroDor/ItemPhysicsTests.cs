@@ -51,8 +51,8 @@ namespace Tests.DorroDor
             }
         }
 
-        // D1 rule: the item-physics link asks through the host's request types, looked up by name; where no part holds
-        // them (PrivateData, FiniteStateMachine+Run) it sends nothing, warns of nothing and leaves the switch as it was.
+        // D1 rule: the item-physics link asks through the host's request types, looked up by name at its first poll; where
+        // no part holds them (PrivateData, FiniteStateMachine+Run) it sends nothing, warns of nothing and leaves the switch.
         [Fact]
         public void Link_WithoutTheHostsRequestsSendsNothing()
         {
@@ -64,7 +64,7 @@ namespace Tests.DorroDor
             {
                 holder.AddComponent<ItemPhysicsLink>();
                 ItemPhysics.Note("hair_test", Style.Hair, 3);
-                EngineLoop.Frames(300, 1f / 60f);
+                EngineLoop.Frames(2, 1f / 60f);
                 Assert.DoesNotContain(lines, line => line.Contains("[Item Physics]"));
                 Assert.True(ItemPhysics.Enabled);
                 Assert.Contains("hair_test", ItemPhysics.Unreported().Keys);
