@@ -1,7 +1,8 @@
 // Stand-in for the game's web API (006_GARRAREX's WebServices): the daily bonus. A run of the seed's weeks
 // ("daily_bonus": [{"days": [{"coins", "gems", "items": [item id]}]}]) starts on the player's first look; each UTC
 // day opens the next day's reward, a day left unclaimed expires, and after the last day a new run begins.
-// It travels as {"week" (the week of today), "day" (today within it), "day_index" (today in the run),
+// It travels as {"week" (the week of today), "day" (today within it), "day_index" (today in the run), "day_name"
+// (the localisation key of a day's name, "<IDX>" its number),
 // "bonus_available", "weeks": [{"days": [{"day", "status", "game_rewards": {"balance_update": {"coins", "gems"},
 // "items": [{"unique_id"}]}, "cost": {"coins"}, "client_data": {}}]}]} with status as BonusData.eStatus numbers.
 using System;
@@ -146,6 +147,7 @@ namespace StubServer.Game
                 ["day_index"] = today,
                 ["bonus_available"] = today >= 0 && !account.DailyBonusClaimed.Contains(today),
                 ["weeks"] = weeks,
+                ["day_name"] = "DailyBonus_Day",
             };
         }
     }

@@ -101,6 +101,17 @@ namespace UnityEngine
                             if (item != null) list.Add(item);
                         }
                     }
+                    else if (value is System.Collections.IList entries && entries.Count > 0 && EntryType(f.FieldType) is Type entry && !typeof(Object).IsAssignableFrom(entry) && entry.IsDefined(typeof(SerializableAttribute), false))
+                    {
+                        // A list of plain entries that the file fills: each entry's objects are those below the child of the
+                        // same place in the object named as the field.
+                        string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
+                        Transform found = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name);
+                        for (int i = 0; found != null && i < entries.Count && i < found.childCount; i++)
+                        {
+                            if (entries[i] != null) LinkEntry(entries[i], found.GetChild(i));
+                        }
+                    }
                     else if ((value == null || (value is Object o && o == null)) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
                     {
                         string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
@@ -109,6 +120,31 @@ namespace UnityEngine
                         Object linked = f.FieldType == typeof(GameObject) ? found.gameObject : found.GetComponent(f.FieldType);
                         if (linked != null) f.SetValue(component, linked);
                     }
+                }
+            }
+        }
+
+        /// <summary>The element type of a list or array, or null.</summary>
+        static Type EntryType(Type type) => type.IsArray ? type.GetElementType()
+            : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+
+        /// <summary>Each empty object field of a plain entry takes the object below the entry's own object named as the field.</summary>
+        static void LinkEntry(object entry, Transform below)
+        {
+            for (Type x = entry.GetType(); x != null && x != typeof(object); x = x.BaseType)
+            {
+                foreach (System.Reflection.FieldInfo f in x.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                    | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (!(f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))) continue;
+                    object value = f.GetValue(entry);
+                    if (value != null && !(value is Object o && o == null)) continue;
+                    string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
+                    Transform found = below.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != below && t.name == name);
+                    if (found == null) continue;
+                    Object linked = f.FieldType == typeof(GameObject) ? found.gameObject : found.GetComponent(f.FieldType);
+                    if (linked != null) f.SetValue(entry, linked);
                 }
             }
         }
