@@ -65,6 +65,11 @@ namespace GARRAREX
 					}
 					// The currency definitions (entry CurrencyDef) are static, kept by the Wallet.
 					Wallet.Deserialise(lEntries);
+					// The daily tasks' switch (entry DailyTasks: {"Enabled"}) is static, kept by the TaskManager.
+					if (lEntries.GetValidEntry("DailyTasks", out Dictionary<string, object> lDailyTasks))
+					{
+						TaskManager.ProcessRestrictedEntries(lDailyTasks);
+					}
 				}
 			};
 			return WebServices.SubmitRequest(lRequest);

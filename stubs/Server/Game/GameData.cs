@@ -49,6 +49,8 @@ namespace StubServer.Game
         public int? ClaimedAge;
         public string LoginToken;
         public JsonObject PushPreferences = new JsonObject { ["mail_notify"] = true, ["gift_notify"] = true, ["buddyreq_notify"] = true, ["chat_notify"] = true, ["daily_tasks_notify"] = true };
+        /// <summary>The day (days since the Unix epoch, UTC) of the daily tasks' progress and claims; -1 before the first look.</summary>
+        public long TaskDay = -1;
 
         public bool CheckPassword(string password)
         {
@@ -123,6 +125,8 @@ namespace StubServer.Game
         public readonly List<JsonObject> DailyBonusWeeks = new List<JsonObject>();
         /// <summary>The Golem (UGC) items by id, in the form GolemService reads (seed "golem_items").</summary>
         public readonly Dictionary<string, JsonObject> GolemItems = new Dictionary<string, JsonObject>();
+        /// <summary>The daily tasks' main task, done once every task of the day is claimed (seed "daily_task_phase").</summary>
+        public JsonObject DailyTaskPhase;
 
         public long NextId() => ++m_NextId;
 
@@ -211,6 +215,7 @@ namespace StubServer.Game
                 golem["id"] = item.Key;
                 data.GolemItems.Add(item.Key, golem);
             }
+            data.DailyTaskPhase = seed["daily_task_phase"]?.DeepClone().AsObject();
             foreach (JsonNode node in seed["consents"]?.AsArray() ?? new JsonArray())
             {
                 data.RequiredConsents.Add((string)node);

@@ -114,18 +114,6 @@ namespace StubServer.Game
                 ["messages"] = new JsonArray(call.Account.Messages.Where(m => (long)m["sent_at"] >= call.Long("last_accessed")).Select(m => (JsonNode)m.DeepClone()).ToArray()),
             }));
             WithSession("msg/1/message/1/send", SendMessage);
-            WithSession("task/1/daily/1/get", call => GameReply.Ok(Tasks(call)));
-            WithSession("task/1/daily/1/update", call =>
-            {
-                string id = call.Text("task_id");
-                if (!call.Data.DailyTasks.Any(t => (string)t["id"] == id))
-                {
-                    return GameReply.Error(404, "task not found");
-                }
-                call.Account.TaskProgress[id] = call.Account.TaskProgress.GetValueOrDefault(id) + (int)call.Long("amount", 1);
-                return GameReply.Ok(Tasks(call));
-            });
-            WithSession("task/1/daily/1/claim", ClaimTask);
 
             // Player-made (UGC) items owned, by owner: no player here has made or bought any.
             WithSession("ugc/ownership/api/get_ownerships/user", call => GameReply.Ok(new JsonObject
@@ -275,6 +263,7 @@ namespace StubServer.Game
             RegisterDailyBonusRoutes();
             RegisterGolemRoutes();
             RegisterGroupInviteRoutes();
+            RegisterRewardsRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
@@ -730,45 +719,6 @@ namespace StubServer.Game
                 }
             }
             return sent.Count == 0 ? GameReply.Error(412, "user not found") : GameReply.Ok(new JsonObject { ["sent"] = sent });
-        }
-
-        private static JsonObject Tasks(GameCall call)
-        {
-            return new JsonObject
-            {
-                ["tasks"] = new JsonArray(call.Data.DailyTasks.Select(t =>
-                {
-                    string id = (string)t["id"];
-                    return (JsonNode)new JsonObject
-                    {
-                        ["id"] = id, ["target"] = t["target"]?.DeepClone(), ["reward_coins"] = t["reward_coins"]?.DeepClone(),
-                        ["progress"] = call.Account.TaskProgress.GetValueOrDefault(id), ["claimed"] = call.Account.TasksClaimed.Contains(id),
-                    };
-                }).ToArray()),
-            };
-        }
-
-        /// <summary>Claims a finished task's coins once (400 when not finished, 409 when claimed).</summary>
-        private GameReply ClaimTask(GameCall call)
-        {
-            string id = call.Text("task_id");
-            JsonObject task = call.Data.DailyTasks.FirstOrDefault(t => (string)t["id"] == id);
-            if (task == null)
-            {
-                return GameReply.Error(404, "task not found");
-            }
-            if (call.Account.TaskProgress.GetValueOrDefault(id) < (long)task["target"])
-            {
-                return GameReply.Error(400, "task not complete");
-            }
-            if (!call.Account.TasksClaimed.Add(id))
-            {
-                return GameReply.Error(409, "already claimed");
-            }
-            call.Account.Coins += (long?)task["reward_coins"] ?? 0;
-            JsonObject reply = Tasks(call);
-            reply["coins"] = call.Account.Coins;
-            return GameReply.Ok(reply);
         }
 
         private static JsonObject StoreObject(Account account, string id, string type, JsonNode data)

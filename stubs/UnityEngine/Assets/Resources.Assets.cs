@@ -90,9 +90,12 @@ namespace UnityEngine
                             }
                         }
                     }
-                    else if (value is System.Collections.IList list && list.Count == 0 && f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+                    else if ((value == null || value is System.Collections.IList { Count: 0 }) && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)
+                        && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
                     {
-                        // A list the file leaves empty takes the components of the children of the object named as the field.
+                        // A list the file leaves empty (or unset) takes the components of the children of the object named as the field.
+                        var list = (System.Collections.IList)(value ?? Activator.CreateInstance(f.FieldType));
+                        f.SetValue(component, list);
                         string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
                         Transform found = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name);
                         for (int i = 0; found != null && i < found.childCount; i++)

@@ -1,0 +1,130 @@
+// Stand-in for the game's web API (006_GARRAREX's WebServices): rewards and progression, area L. The daily tasks
+// (task/1/daily/1/get, update, claim) of the seed's "daily_tasks" ({"id", "action", "title", "description", "target",
+// "reward_coins"}) and their main task "daily_task_phase" ({"id", "title", "description", "reward_gems"}, done once every
+// task of the day is claimed); progress and claims hold for the UTC day.
+// They travel as TaskManager reads them: {"tasks": [{"task_id", "instance_id", "title", "description", "action",
+// "progress", "condition", "gives": [{"value": {"monetary": {"coins"}}}], "reset_at", "claimed"}], "phase": {...}}; a
+// claim adds {"rewards": {"coins", "gems"}}, the balance after it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace StubServer.Game
+{
+    public sealed partial class GameWebModule
+    {
+        private void RegisterRewardsRoutes()
+        {
+            WithSession("task/1/daily/1/get", call => GameReply.Ok(DailyTasks(call.Data, call.Account)));
+            // Adds {"task_id", "amount"} to a task's progress (up to its target); 404 for a task the day does not have.
+            WithSession("task/1/daily/1/update", call =>
+            {
+                JsonObject task = DailyTask(call.Data, call.Text("task_id"));
+                if (task == null)
+                {
+                    return GameReply.Error(404, "task not found");
+                }
+                DailyTaskDay(call.Account);
+                string id = (string)task["id"];
+                long amount = Math.Max(0, call.Long("amount", 1));
+                call.Account.TaskProgress[id] = (int)Math.Min((long)task["target"], call.Account.TaskProgress.GetValueOrDefault(id) + amount);
+                return GameReply.Ok(DailyTasks(call.Data, call.Account));
+            });
+            // Claims a done task's reward ({"task_id", "master": true for the main task}) once: 400 while it is not
+            // done, 409 once it is claimed.
+            WithSession("task/1/daily/1/claim", call =>
+            {
+                DailyTaskDay(call.Account);
+                string id = call.Text("task_id");
+                JsonObject phase = call.Data.DailyTaskPhase;
+                bool master = call.Bool("master");
+                JsonObject task = master ? (phase != null && (string)phase["id"] == id ? phase : null) : DailyTask(call.Data, id);
+                if (task == null)
+                {
+                    return GameReply.Error(404, "task not found");
+                }
+                bool done = master ? DailyTasksClaimed(call.Data, call.Account) >= call.Data.DailyTasks.Count
+                    : call.Account.TaskProgress.GetValueOrDefault(id) >= (long)task["target"];
+                if (!done)
+                {
+                    return GameReply.Error(400, "task not complete");
+                }
+                if (!call.Account.TasksClaimed.Add(id))
+                {
+                    return GameReply.Error(409, "already claimed");
+                }
+                call.Account.Coins += (long?)task["reward_coins"] ?? 0;
+                call.Account.Gems += (long?)task["reward_gems"] ?? 0;
+                JsonObject reply = DailyTasks(call.Data, call.Account);
+                reply["rewards"] = Balance(call.Account);
+                return GameReply.Ok(reply);
+            });
+        }
+
+        private static JsonObject DailyTask(GameData data, string id) => data.DailyTasks.FirstOrDefault(t => (string)t["id"] == id);
+
+        /// <summary>Starts the tasks afresh when the UTC day has turned since the player's last look.</summary>
+        private static void DailyTaskDay(Account account)
+        {
+            long today = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400;
+            if (account.TaskDay != today)
+            {
+                account.TaskDay = today;
+                account.TaskProgress.Clear();
+                account.TasksClaimed.Clear();
+            }
+        }
+
+        private static int DailyTasksClaimed(GameData data, Account account) => data.DailyTasks.Count(t => account.TasksClaimed.Contains((string)t["id"]));
+
+        private static JsonObject DailyTasks(GameData data, Account account)
+        {
+            DailyTaskDay(account);
+            long resetAt = (account.TaskDay + 1) * 86400;
+            var reply = new JsonObject
+            {
+                ["tasks"] = new JsonArray(data.DailyTasks.Select(t =>
+                {
+                    string id = (string)t["id"];
+                    return (JsonNode)DailyTaskEntry(t, account.TaskDay, account.TaskProgress.GetValueOrDefault(id), (long)t["target"], account.TasksClaimed.Contains(id), resetAt);
+                }).ToArray()),
+            };
+            if (data.DailyTaskPhase != null)
+            {
+                // Once its reward is claimed the day's main task starts over (the game reads a main task still
+                // complete after its claim as not claimed).
+                JsonObject phase = data.DailyTaskPhase;
+                bool claimed = account.TasksClaimed.Contains((string)phase["id"]);
+                reply["phase"] = DailyTaskEntry(phase, account.TaskDay, claimed ? 0 : DailyTasksClaimed(data, account), data.DailyTasks.Count, claimed, resetAt);
+            }
+            return reply;
+        }
+
+        private static JsonObject DailyTaskEntry(JsonObject task, long day, int progress, long condition, bool claimed, long resetAt)
+        {
+            var monetary = new JsonObject();
+            if ((long?)task["reward_coins"] is long coins && coins > 0)
+            {
+                monetary["coins"] = coins;
+            }
+            if ((long?)task["reward_gems"] is long gems && gems > 0)
+            {
+                monetary["gems"] = gems;
+            }
+            return new JsonObject
+            {
+                ["task_id"] = (string)task["id"],
+                ["instance_id"] = (string)task["id"] + "_" + day,
+                ["title"] = (string)task["title"] ?? string.Empty,
+                ["description"] = (string)task["description"] ?? string.Empty,
+                ["action"] = (string)task["action"] ?? string.Empty,
+                ["progress"] = progress,
+                ["condition"] = condition,
+                ["gives"] = new JsonArray(new JsonObject { ["value"] = new JsonObject { ["monetary"] = monetary } }),
+                ["reset_at"] = resetAt,
+                ["claimed"] = claimed,
+            };
+        }
+    }
+}

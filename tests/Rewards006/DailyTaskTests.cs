@@ -1,0 +1,57 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Rewards006
+{
+    /// <summary>
+    /// The daily tasks as a person does them: a visit to a place (a link to area 1 at launch: State_BeginTraveling reports
+    /// the visit, task/1/daily/1/update) counts for the "visit" task; in a later session the front end's Daily Tasks
+    /// (State_DailyTask, which reports its own opening) lists both tasks done, each claimed in turn (task/1/daily/1/claim);
+    /// with every task claimed the day's main task is done, State_DailyTaskRewards claims it and the reward panel shows its gems.
+    /// </summary>
+    public class DailyTaskTests
+    {
+        const string Tasks = "@UGUI(Clone)/Canvas/Panel_DailyTask(Clone)/Panel/";
+        const string Cells = Tasks + "ScrollFader/Scroller/Scroller/Container/";
+        const string Award = "@UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/";
+
+        /// <summary>After the login: today's daily bonus claimed and left, the market feed left, the front end.</summary>
+        public const string PastTheBonus = "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick ContinueButton\nwait 1s\nclick BtnExit\n"
+            + "until ContinueBtn\nclick ContinueBtn\nuntil Panel_Frontend2(Clone)/TravelCell\n";
+
+        [Fact]
+        public async Task AVisitCountsForItsTaskAndTheTasksAndTheirMainTaskAreClaimed()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string visit = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "quit\n", "--deeplink avakinlife://area/1");
+            Assert.Contains("SmartFox status ENTERING_SCENE", visit);
+
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PastTheBonus + "click BtnDailyTasks\n"
+                + "until visit/Active/BtnClaim\nuntil open_tasks/Active/BtnClaim\nscreen\n"
+                + "click visit/Active/BtnClaim\nuntil visit/Claimed/TxtRefreshTime\nclick open_tasks/Active/BtnClaim\n"
+                + "until Panel_DailyTaskRewards(Clone)/Body/BtnClaim\nscreen\nclick Panel_DailyTaskRewards(Clone)/Body/BtnClaim\n"
+                + "until \"button \\\"TapToContinue\\\"  @\"\nscreen\nquit\n");
+            // The list: the visit counted, the opening of the list too; both done and claimable, the main task not begun.
+            string list = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyTask(Clone)", StringComparison.Ordinal)));
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask", list);
+            Assert.Contains("text \"Explorer\"  " + Cells + "visit/Active/TxtTitle", list);
+            Assert.Contains("text \"30\"  " + Cells + "visit/Active/Rewards/Reward1/TxtValue", list);
+            Assert.Contains("button \"Claim\"  " + Cells + "visit/Active/BtnClaim", list);
+            Assert.Contains("text \"Check in\"  " + Cells + "open_tasks/Active/TxtTitle", list);
+            Assert.Contains("button \"Claim\"  " + Cells + "open_tasks/Active/BtnClaim", list);
+            Assert.Contains("text \"0/2\"  " + Tasks + "TxtMainProgress", list);
+            // Both claimed: the main task's reward is offered.
+            string main = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyTaskRewards(Clone)", StringComparison.Ordinal)));
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask [State_DailyTaskRewards]", main);
+            Assert.Contains("text \"Claimed!\"  " + Cells + "open_tasks/Claimed/TxtRefreshTime", main);
+            Assert.DoesNotContain("Active/BtnClaim", main);
+            // The main task's reward: 5 gems, the balance after it.
+            string award = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Daily Tasks Reward\"  " + Award + "TitleText", award);
+            Assert.Contains("text \"You earned 5 Gems!\"  " + Award + "MessageText", award);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask", award);
+            Assert.DoesNotContain("State_DailyTaskRewards", award);
+        }
+    }
+}
