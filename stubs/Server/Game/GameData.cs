@@ -51,6 +51,8 @@ namespace StubServer.Game
         public JsonObject PushPreferences = new JsonObject { ["mail_notify"] = true, ["gift_notify"] = true, ["buddyreq_notify"] = true, ["chat_notify"] = true, ["daily_tasks_notify"] = true };
         /// <summary>The day (days since the Unix epoch, UTC) of the daily tasks' progress and claims; -1 before the first look.</summary>
         public long TaskDay = -1;
+        /// <summary>The day (days since the Unix epoch, UTC) the player last spun the login reward wheel; -1 when never.</summary>
+        public long WheelSpunDay = -1;
 
         public bool CheckPassword(string password)
         {
@@ -127,6 +129,8 @@ namespace StubServer.Game
         public readonly Dictionary<string, JsonObject> GolemItems = new Dictionary<string, JsonObject>();
         /// <summary>The daily tasks' main task, done once every task of the day is claimed (seed "daily_task_phase").</summary>
         public JsonObject DailyTaskPhase;
+        /// <summary>The login reward wheel: its texts and segments, each {"coins" or "gems", "weight", "colour"} (seed "reward_wheel").</summary>
+        public JsonObject RewardWheel;
 
         public long NextId() => ++m_NextId;
 
@@ -216,6 +220,7 @@ namespace StubServer.Game
                 data.GolemItems.Add(item.Key, golem);
             }
             data.DailyTaskPhase = seed["daily_task_phase"]?.DeepClone().AsObject();
+            data.RewardWheel = seed["reward_wheel"]?.DeepClone().AsObject();
             foreach (JsonNode node in seed["consents"]?.AsArray() ?? new JsonArray())
             {
                 data.RequiredConsents.Add((string)node);

@@ -5,6 +5,11 @@
 // They travel as TaskManager reads them: {"tasks": [{"task_id", "instance_id", "title", "description", "action",
 // "progress", "condition", "gives": [{"value": {"monetary": {"coins"}}}], "reset_at", "claimed"}], "phase": {...}}; a
 // claim adds {"rewards": {"coins", "gems"}}, the balance after it.
+// The reward wheel (reward/1/spinner/1/config and claim) of the seed's "reward_wheel" for the Login scope: spun for free
+// once a UTC day, the server draws the prize by the segments' weights. A wheel travels as Reward.Wheel.Setup reads it
+// ({"scope", "type": "Free", "segments": [{"colour", "game_rewards": {"balance_update"}}], "title", "reward_title",
+// "reward_message"}; once spun {"scope", "type": "none", "expiration"} until the next day); a spin answers the prize
+// ({"prize_index", "balance_update", "balance"}) with the wheel that follows.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +21,7 @@ namespace StubServer.Game
     {
         private void RegisterRewardsRoutes()
         {
+            RegisterRewardWheelRoutes();
             WithSession("task/1/daily/1/get", call => GameReply.Ok(DailyTasks(call.Data, call.Account)));
             // Adds {"task_id", "amount"} to a task's progress (up to its target); 404 for a task the day does not have.
             WithSession("task/1/daily/1/update", call =>
@@ -60,6 +66,78 @@ namespace StubServer.Game
                 reply["rewards"] = Balance(call.Account);
                 return GameReply.Ok(reply);
             });
+        }
+
+        private void RegisterRewardWheelRoutes()
+        {
+            WithSession("reward/1/spinner/1/config", call => GameReply.Ok(RewardWheel(call.Data, call.Account, call.Text("scope"))));
+            // Spins the scope's wheel ({"scope", "type"}): 404 for a scope without a wheel, 409 when the wheel the game
+            // spins is not the one the server has (already spun today, or another type).
+            WithSession("reward/1/spinner/1/claim", call =>
+            {
+                string scope = call.Text("scope");
+                JsonObject wheel = RewardWheel(call.Data, call.Account, scope);
+                if (wheel["type"] == null)
+                {
+                    return GameReply.Error(404, "no reward wheel for this scope");
+                }
+                if (!string.Equals((string)wheel["type"], call.Text("type"), StringComparison.OrdinalIgnoreCase))
+                {
+                    return GameReply.Error(409, "the wheel has changed");
+                }
+                JsonArray segments = call.Data.RewardWheel["segments"].AsArray();
+                long total = segments.Sum(w => (long?)w["weight"] ?? 1);
+                long draw = Random.Shared.NextInt64(total);
+                int prize = 0;
+                for (; prize < segments.Count - 1; prize++)
+                {
+                    draw -= (long?)segments[prize]["weight"] ?? 1;
+                    if (draw < 0)
+                    {
+                        break;
+                    }
+                }
+                long coins = (long?)segments[prize]["coins"] ?? 0;
+                long gems = (long?)segments[prize]["gems"] ?? 0;
+                call.Account.Coins += coins;
+                call.Account.Gems += gems;
+                call.Account.WheelSpunDay = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400;
+                JsonObject reply = RewardWheel(call.Data, call.Account, scope);
+                reply["prize_index"] = prize;
+                reply["balance_update"] = new JsonObject { ["coins"] = coins, ["gems"] = gems };
+                reply["balance"] = Balance(call.Account);
+                return GameReply.Ok(reply);
+            });
+        }
+
+        /// <summary>The scope's wheel as the player finds it now; only {"scope"} when the scope has none.</summary>
+        private static JsonObject RewardWheel(GameData data, Account account, string scope)
+        {
+            var reply = new JsonObject { ["scope"] = scope };
+            if (data.RewardWheel == null || !string.Equals(scope, "Login", StringComparison.OrdinalIgnoreCase))
+            {
+                return reply;
+            }
+            long today = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400;
+            if (account.WheelSpunDay == today)
+            {
+                reply["type"] = "none";
+                reply["expiration"] = (today + 1) * 86400;
+                return reply;
+            }
+            reply["type"] = "Free";
+            reply["title"] = (string)data.RewardWheel["title"];
+            reply["reward_title"] = (string)data.RewardWheel["reward_title"];
+            reply["reward_message"] = (string)data.RewardWheel["reward_message"];
+            reply["segments"] = new JsonArray(data.RewardWheel["segments"].AsArray().Select(w => (JsonNode)new JsonObject
+            {
+                ["colour"] = (string)w["colour"],
+                ["game_rewards"] = new JsonObject
+                {
+                    ["balance_update"] = new JsonObject { ["coins"] = (long?)w["coins"] ?? 0, ["gems"] = (long?)w["gems"] ?? 0 },
+                },
+            }).ToArray());
+            return reply;
         }
 
         private static JsonObject DailyTask(GameData data, string id) => data.DailyTasks.FirstOrDefault(t => (string)t["id"] == id);

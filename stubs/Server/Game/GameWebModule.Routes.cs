@@ -159,9 +159,6 @@ namespace StubServer.Game
                     .Select(r => (JsonNode)new JsonObject { ["reward"] = r, ["coins"] = call.Data.Rewards[r]["coins"]?.DeepClone(), ["awarded"] = call.Account.AwardedRewards.Contains(r) })
                     .ToArray()),
             }));
-            WithSession("reward/1/spinner/1/config", call => GameReply.Ok(new JsonObject { ["scope"] = call.Text("scope"), ["enabled"] = false }));
-            // No wheel is set up (the config above), so there is nothing to spin.
-            WithSession("reward/1/spinner/1/claim", call => GameReply.Error(404, "no reward wheel for this scope"));
             // Market feed and news feed: the seed's entries and posts; comments are kept on their post.
             WithSession("marketing/1/feed/1/get", call => GameReply.Ok(new JsonObject
             {

@@ -137,7 +137,8 @@ namespace GARRAREX.Reward.Wheel
 		}
 
 		/// <summary>
-		/// Spins: the server picks the prize. The answer's bonus is kept (Bonus); callback hears
+		/// Spins: the server picks the prize. The answer's bonus is kept (Bonus), its balance taken, and the scope's wheel is dropped from the
+		/// manager (State_RewardWheel takes the wheel that follows from the bonus); callback hears
 		/// SUCCESS, REFRESH when the wheel was out of date (409), or FAILED. False when the wheel
 		/// cannot be spun.
 		/// </summary>
@@ -153,6 +154,13 @@ namespace GARRAREX.Reward.Wheel
 				if (request.ResponseStatus == eResponseStatus.Successful)
 				{
 					Bonus = new Bonus(request.ResponseData, Scope);
+					// The prize is in the player's balance now ("balance", the balance after it).
+					if (request.ResponseData.GetValidEntry("balance", out Dictionary<string, object> balance))
+					{
+						Services.User.UpdateBalance(balance);
+					}
+					// The spin spends this wheel: the one that follows comes with the bonus (Bonus.Config).
+					Services.RewardWheelManager.RemoveConfig(Scope);
 					callback?.Invoke(eConfigResponseState.SUCCESS);
 					return;
 				}
