@@ -38,6 +38,8 @@ namespace GARRAREX
         }
 
         protected readonly List<State> m_Stack = new List<State>();
+        /// <summary>The pushes asked for with Queue, made at the machine's next Update.</summary>
+        readonly List<Action> m_Queued = new List<Action>();
         int m_ProcessingDepth;
 
         public int Count => m_Stack.Count;
@@ -58,10 +60,17 @@ namespace GARRAREX
         /// <summary>
         /// Pushes a new T. A unique T already on the stack is not created again: the states above it
         /// are popped (kept with UniqueKeepSubstates) and it is reset with the new data instead.
-        /// Replace pops the top first; Overlay pauses the top instead of suspending it.
+        /// Replace pops the top first; Overlay pauses the top instead of suspending it; Queue pushes at the next Update.
         /// </summary>
         public T Push<T>(object lData = null, PushState lPushState = PushState.DEFAULT) where T : State, new()
         {
+            // Queue waits for the machine's next Update (what asked for it finishes first); nothing is pushed yet.
+            if (lPushState == PushState.Queue)
+            {
+                m_Queued.Add(() => Push<T>(lData));
+                return null;
+            }
+
             if (lPushState != PushState.AlwaysPush)
             {
                 T lExisting = GetState<T>();
@@ -269,6 +278,13 @@ namespace GARRAREX
         /// </summary>
         public void Update()
         {
+            Action[] lQueued = m_Queued.ToArray();
+            m_Queued.Clear();
+            foreach (Action lPush in lQueued)
+            {
+                lPush();
+            }
+
             foreach (State lState in m_Stack.ToArray())
             {
                 lState.Update();

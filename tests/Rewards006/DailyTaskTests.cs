@@ -8,7 +8,8 @@ namespace Tests.Rewards006
     /// The daily tasks as a person does them: a visit to a place (a link to area 1 at launch: State_BeginTraveling reports
     /// the visit, task/1/daily/1/update) counts for the "visit" task; in a later session the front end's Daily Tasks
     /// (State_DailyTask, which reports its own opening) lists both tasks done, each claimed in turn (task/1/daily/1/claim);
-    /// with every task claimed the day's main task is done, State_DailyTaskRewards claims it and the reward panel shows its gems.
+    /// with every task claimed the day's main task is done, State_DailyTaskRewards claims it and the reward panel shows its gems
+    /// and XP; the XP takes the player to level 2 (the server's XP table), and State_Levelup shows the new level and its coins.
     /// </summary>
     public class DailyTaskTests
     {
@@ -21,7 +22,7 @@ namespace Tests.Rewards006
             + "until ContinueBtn\nclick ContinueBtn\nuntil Panel_Frontend2(Clone)/TravelCell\n";
 
         [Fact]
-        public async Task AVisitCountsForItsTaskAndTheTasksAndTheirMainTaskAreClaimed()
+        public async Task AVisitCountsForItsTaskTheTasksAndTheirMainTaskAreClaimedAndItsXpLevelsUp()
         {
             await using GameServer server = await GameServer.StartAsync();
             string visit = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "quit\n", "--deeplink avakinlife://area/1");
@@ -31,7 +32,9 @@ namespace Tests.Rewards006
                 + "until visit/Active/BtnClaim\nuntil open_tasks/Active/BtnClaim\nscreen\n"
                 + "click visit/Active/BtnClaim\nuntil visit/Claimed/TxtRefreshTime\nclick open_tasks/Active/BtnClaim\n"
                 + "until Panel_DailyTaskRewards(Clone)/Body/BtnClaim\nscreen\nclick Panel_DailyTaskRewards(Clone)/Body/BtnClaim\n"
-                + "until \"button \\\"TapToContinue\\\"  @\"\nscreen\nquit\n");
+                + "until \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick ContinueButton\nwait 1s\nuntil \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick ContinueButton\n"
+                + "until State_Levelup\nuntil \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick ContinueButton\nwait 1s\nuntil \"button \\\"TapToContinue\\\"  @\"\nscreen\n"
+                + "click ContinueButton\nwait 1s\nscreen\nquit\n");
             // The list: the visit counted, the opening of the list too; both done and claimable, the main task not begun.
             string list = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyTask(Clone)", StringComparison.Ordinal)));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask", list);
@@ -46,12 +49,24 @@ namespace Tests.Rewards006
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask [State_DailyTaskRewards]", main);
             Assert.Contains("text \"Claimed!\"  " + Cells + "open_tasks/Claimed/TxtRefreshTime", main);
             Assert.DoesNotContain("Active/BtnClaim", main);
-            // The main task's reward: 5 gems, the balance after it.
-            string award = PlayerRun.LastScreen(output);
-            Assert.Contains("text \"Daily Tasks Reward\"  " + Award + "TitleText", award);
-            Assert.Contains("text \"You earned 5 Gems!\"  " + Award + "MessageText", award);
-            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask", award);
-            Assert.DoesNotContain("State_DailyTaskRewards", award);
+            // The main task's reward: 5 gems, then its 150 XP.
+            string[] screens = output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyTaskRewards(Clone)", StringComparison.Ordinal))
+                .Split("=== screen: scene 'Main'");
+            Assert.Equal(6, screens.Length);
+            Assert.Contains("text \"Daily Tasks Reward\"  " + Award + "TitleText", screens[1]);
+            Assert.Contains("text \"You earned 5 Gems!\"  " + Award + "MessageText", screens[1]);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask\n", screens[1]);
+            Assert.Contains("text \"150 Xp\"  " + Award + "MessageText", screens[2]);
+            // The level-up: level 2 and its 50 coins (5,000 seeded, 50 of the daily bonus, 20 and 30 of the tasks before it).
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask > State_Levelup", screens[3]);
+            Assert.Contains("text \"Level Up!\"  " + Award + "TitleText", screens[3]);
+            Assert.Contains("text \"You reached a new level!\"  " + Award + "MessageText", screens[3]);
+            Assert.Contains("text \"2\"  " + Award + "LevelUpXpText", screens[3]);
+            Assert.Contains("text \"You earned 50 Avacoins!\"  " + Award + "MessageText", screens[4]);
+            Assert.Contains("text \"5,150\"  " + Award + "Currency/currencyList/Coins/currencyUI/counterUI/TxtValue", screens[4]);
+            // Back at the tasks.
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask\n", screens[5]);
+            Assert.DoesNotContain("Panel_AwardItem", screens[5]);
         }
     }
 }

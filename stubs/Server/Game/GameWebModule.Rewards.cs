@@ -1,10 +1,11 @@
 // Stand-in for the game's web API (006_GARRAREX's WebServices): rewards and progression, area L. The daily tasks
 // (task/1/daily/1/get, update, claim) of the seed's "daily_tasks" ({"id", "action", "title", "description", "target",
-// "reward_coins"}) and their main task "daily_task_phase" ({"id", "title", "description", "reward_gems"}, done once every
+// "reward_coins", "reward_xp"}) and their main task "daily_task_phase" ({"id", "title", "description", "reward_gems", "reward_xp"}, done once every
 // task of the day is claimed); progress and claims hold for the UTC day.
 // They travel as TaskManager reads them: {"tasks": [{"task_id", "instance_id", "title", "description", "action",
-// "progress", "condition", "gives": [{"value": {"monetary": {"coins"}}}], "reset_at", "claimed"}], "phase": {...}}; a
-// claim adds {"rewards": {"coins", "gems"}}, the balance after it.
+// "progress", "condition", "gives": [{"value": {"monetary": {"coins"}}}, {"type": 5, "value": {"xp": {"avakinlife"}}}],
+// "reset_at", "claimed"}], "phase": {...}}; a claim adds {"rewards": {"coins", "gems", "xp"}}, the balance after it and
+// the XP by type as the XP routes give it (with the level's reward when the level rose).
 // The reward wheel (reward/1/spinner/1/config and claim) of the seed's "reward_wheel" for the Login scope: spun for free
 // once a UTC day, the server draws the prize by the segments' weights. A wheel travels as Reward.Wheel.Setup reads it
 // ({"scope", "type": "Free", "segments": [{"colour", "game_rewards": {"balance_update"}}], "title", "reward_title",
@@ -62,8 +63,16 @@ namespace StubServer.Game
                 }
                 call.Account.Coins += (long?)task["reward_coins"] ?? 0;
                 call.Account.Gems += (long?)task["reward_gems"] ?? 0;
+                int level = LevelIndex(call.Account.Xp);
+                call.Account.Xp += (long?)task["reward_xp"] ?? 0;
+                // The XP by type (with the level's reward when the level rose, which XpByType adds to the balance).
+                JsonObject xp = (long?)task["reward_xp"] > 0 ? XpByType(call.Account, level) : null;
                 JsonObject reply = DailyTasks(call.Data, call.Account);
                 reply["rewards"] = Balance(call.Account);
+                if (xp != null)
+                {
+                    reply["rewards"]["xp"] = xp;
+                }
                 return GameReply.Ok(reply);
             });
         }
@@ -179,6 +188,11 @@ namespace StubServer.Game
             return reply;
         }
 
+        /// <summary>StoreGoody's give type of XP.</summary>
+        private const int GiveXp = 5;
+
+        private static JsonObject Gives(JsonObject monetary) => new JsonObject { ["value"] = new JsonObject { ["monetary"] = monetary } };
+
         private static JsonObject DailyTaskEntry(JsonObject task, long day, int progress, long condition, bool claimed, long resetAt)
         {
             var monetary = new JsonObject();
@@ -199,7 +213,9 @@ namespace StubServer.Game
                 ["action"] = (string)task["action"] ?? string.Empty,
                 ["progress"] = progress,
                 ["condition"] = condition,
-                ["gives"] = new JsonArray(new JsonObject { ["value"] = new JsonObject { ["monetary"] = monetary } }),
+                ["gives"] = (long?)task["reward_xp"] > 0
+                    ? new JsonArray(Gives(monetary), new JsonObject { ["type"] = GiveXp, ["value"] = new JsonObject { ["xp"] = new JsonObject { ["avakinlife"] = (long)task["reward_xp"] } } })
+                    : new JsonArray(Gives(monetary)),
                 ["reset_at"] = resetAt,
                 ["claimed"] = claimed,
             };
