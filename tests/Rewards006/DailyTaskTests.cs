@@ -9,7 +9,8 @@ namespace Tests.Rewards006
     /// the visit, task/1/daily/1/update) counts for the "visit" task; in a later session the front end's Daily Tasks
     /// (State_DailyTask, which reports its own opening) lists both tasks done, each claimed in turn (task/1/daily/1/claim);
     /// with every task claimed the day's main task is done, State_DailyTaskRewards claims it and the reward panel shows its gems
-    /// and XP; the XP takes the player to level 2 (the server's XP table), and State_Levelup shows the new level and its coins.
+    /// and XP; the XP takes the player to level 2 (the server's XP table), and State_Levelup shows the new level and its coins;
+    /// after it the app asks for a rating (Panel_AppRate), which goes to no store here.
     /// </summary>
     public class DailyTaskTests
     {
@@ -22,7 +23,7 @@ namespace Tests.Rewards006
             + "until ContinueBtn\nclick ContinueBtn\nuntil Panel_Frontend2(Clone)/TravelCell\n";
 
         [Fact]
-        public async Task AVisitCountsForItsTaskTheTasksAndTheirMainTaskAreClaimedAndItsXpLevelsUp()
+        public async Task AVisitCountsForItsTaskTheTasksAndTheirMainTaskAreClaimedItsXpLevelsUpAndTheAppAsksForARating()
         {
             await using GameServer server = await GameServer.StartAsync();
             string visit = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "quit\n", "--deeplink avakinlife://area/1");
@@ -34,7 +35,7 @@ namespace Tests.Rewards006
                 + "until Panel_DailyTaskRewards(Clone)/Body/BtnClaim\nscreen\nclick Panel_DailyTaskRewards(Clone)/Body/BtnClaim\n"
                 + "until \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick ContinueButton\nwait 1s\nuntil \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick ContinueButton\n"
                 + "until State_Levelup\nuntil \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick ContinueButton\nwait 1s\nuntil \"button \\\"TapToContinue\\\"  @\"\nscreen\n"
-                + "click ContinueButton\nwait 1s\nscreen\nquit\n");
+                + "click ContinueButton\nuntil BtnAccept\nwait 1s\nscreen\nclick BtnAccept\nwait 1s\nscreen\nquit\n");
             // The list: the visit counted, the opening of the list too; both done and claimable, the main task not begun.
             string list = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyTask(Clone)", StringComparison.Ordinal)));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask", list);
@@ -52,7 +53,7 @@ namespace Tests.Rewards006
             // The main task's reward: 5 gems, then its 150 XP.
             string[] screens = output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyTaskRewards(Clone)", StringComparison.Ordinal))
                 .Split("=== screen: scene 'Main'");
-            Assert.Equal(6, screens.Length);
+            Assert.Equal(7, screens.Length);
             Assert.Contains("text \"Daily Tasks Reward\"  " + Award + "TitleText", screens[1]);
             Assert.Contains("text \"You earned 5 Gems!\"  " + Award + "MessageText", screens[1]);
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask\n", screens[1]);
@@ -64,9 +65,14 @@ namespace Tests.Rewards006
             Assert.Contains("text \"2\"  " + Award + "LevelUpXpText", screens[3]);
             Assert.Contains("text \"You earned 50 Avacoins!\"  " + Award + "MessageText", screens[4]);
             Assert.Contains("text \"5,150\"  " + Award + "Currency/currencyList/Coins/currencyUI/counterUI/TxtValue", screens[4]);
-            // Back at the tasks.
-            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask\n", screens[5]);
+            // After the level-up the app asks for a rating (the configuration's AppRate); rating goes to the store's
+            // review, which this build has none of, and the prompt closes, back at the tasks.
+            Assert.Contains("button \"Rate us\"  @UGUI(Clone)/Canvas/Panel_AppRate(Clone)/RatePanelTransform/BtnAccept", screens[5]);
+            Assert.Contains("button \"Later\"  @UGUI(Clone)/Canvas/Panel_AppRate(Clone)/RatePanelTransform/BtnLater", screens[5]);
             Assert.DoesNotContain("Panel_AwardItem", screens[5]);
+            Assert.Contains("App review: no app store review", screens[5]);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask\n", screens[6]);
+            Assert.DoesNotContain("Panel_AppRate", screens[6]);
         }
     }
 }
