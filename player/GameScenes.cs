@@ -29,7 +29,7 @@ namespace Player
         {
             SceneManager.RegisterScene("LoginNew", () => { Systems(); Root("LoginBootstrap", "GARRAREX.LoginBootstrap"); });
             SceneManager.RegisterScene("SignupNew", () => { Systems(); Root("NewUserBootstrap", "GARRAREX.NewUserBootstrap"); });
-            SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
+            SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); Root("EarnCoinsManager", "Brivator.EarnCoinsManager"); });
             // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses and animates.
             // Its camera: an anchor holding the camera of type Frontend with its front-end mode, and the Unity camera that mode
             // takes (CAM_U_FRONTEND).

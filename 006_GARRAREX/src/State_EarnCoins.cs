@@ -96,7 +96,11 @@ public class State_EarnCoins : GameState
 				Services.TapjoyHandler.LoadOfferWall(GetPlacement(data), loaded => data.Interactable = true);
 				break;
 			case EarnCoinsManager.EarnCoinsType.RewardSpinner:
-				Services.GameStateManager.Push<State_RewardWheel>();
+				// The wheel of the scope the entry names (its extra data's "Scope").
+				if (data.Config != null && data.Config.GetRewardWheelScope(out GARRAREX.Reward.Wheel.eScope scope))
+				{
+					Services.GameStateManager.Push<State_RewardWheel>(new State_RewardWheel.AttachSpinnerData(scope, GARRAREX.Reward.Wheel.RewardWheelMetrics.eLocation.EarnCoins));
+				}
 				break;
 			case EarnCoinsManager.EarnCoinsType.VerifyEmail:
 				Services.GameStateManager.Push<State_VerifyEmail>();

@@ -1,0 +1,38 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Rewards006
+{
+    /// <summary>
+    /// Earning free coins as a person looks for them: the top bar's Free button opens State_EarnCoins, which lists the
+    /// offers of the configuration's EarnCoinsConfig that this player can take; the offer wall and the video offer are
+    /// left out (the offer-wall and ad SDKs here offer nothing and never have an ad), and the reward wheel's offer opens
+    /// the login wheel.
+    /// </summary>
+    public class EarnCoinsTests
+    {
+        const string Cells = "@UGUI(Clone)/Canvas/Panel_EarnCoins(Clone)/ScrollerCanvasGroup/Scroller/Container/EntryView(Clone)/";
+
+        [Fact]
+        public async Task TheGamesOwnOffersAreListedWithoutTheSdkOnesAndTheWheelsOfferOpensTheWheel()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + DailyTaskTests.PastTheBonus
+                + "click BtnFree/Btn\nuntil \"button \\\"Reward Wheel\\\"  @UGUI(Clone)/Canvas/Panel_EarnCoins\"\nscreen\n"
+                + "click Container/EntryView(Clone)/Button\nuntil \"button \\\"Spin for free\\\"  @\"\nscreen\nquit\n");
+            string list = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_EarnCoins", StringComparison.Ordinal)));
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_EarnCoins", list);
+            Assert.Contains("text \"Earn free coins\"  @UGUI(Clone)/Canvas/Panel_EarnCoins(Clone)/Title", list);
+            Assert.Contains("button \"Reward Wheel\"  " + Cells + "Button", list);
+            Assert.Contains("button \"Verify your email\"  " + Cells + "Button", list);
+            Assert.Contains("button \"Link Google Play\"  " + Cells + "Button", list);
+            Assert.DoesNotContain("Complete offers for coins", list);
+            Assert.DoesNotContain("Watch a video", list);
+            // The wheel's offer: the login wheel over the offers.
+            string wheel = PlayerRun.LastScreen(output);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_EarnCoins > State_RewardWheel", wheel);
+            Assert.Contains("text \"Spin the wheel!\"  @UGUI(Clone)/Canvas/Panel_RewardSpinner(Clone)/rewardTitle", wheel);
+        }
+    }
+}
