@@ -53,8 +53,8 @@ namespace Player
                 Set(lens.GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_FRONTEND");
                 lens.transform.SetParent(scene.transform, false);
             });
-            // The areas the server stand-in offers (public/plaza, public/beach): their art is missing, so each scene is one blank root.
-            foreach (string area in new[] { "plaza", "beach" }) SceneManager.RegisterScene(area, () => new GameObject(area));
+            // The areas the server stand-in offers (public/plaza, public/beach, the players' apartments/loft): their art is missing, so each scene is one blank root.
+            foreach (string area in new[] { "plaza", "beach", "loft" }) SceneManager.RegisterScene(area, () => new GameObject(area));
             PlayerScreen.GameStateStack = GameStates;
         }
 

@@ -106,7 +106,7 @@ public class State_TravelFront : GameState
 				Services.GameStateManager.Push<State_TravelOpen>(null);
 				break;
 			case eTravelType.UserSearch:
-				Services.GameStateManager.Push<State_TravelUserSearch>(new TravelStateData(TravelStateData.eTravelState.UserSearch, null, Title(type), type.ToString(), null));
+				Services.GameStateManager.Push<State_TravelUserSearch>(new TravelStateData(TravelStateData.eTravelState.UserSearch, null, Title(type), type.ToString(), () => Services.GameStateManager.Pop(null)));
 				break;
 			default:
 				LogService.LogWarning($"State_TravelFront: {type} has no screen here");

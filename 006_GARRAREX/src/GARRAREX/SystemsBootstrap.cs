@@ -213,6 +213,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(new InteractionSyncManager());
 			ServiceLocator.Instance.RegisterInstance(new RewardNodeManager());
 			ServiceLocator.Instance.RegisterInstance(new TravelHistory());
+			ServiceLocator.Instance.RegisterInstance(new FavouritesManager());
 
 			// The user agent is set before the download, cache and metrics services are created,
 			// so any HTTP request they start already carries the OS class, OS version and build

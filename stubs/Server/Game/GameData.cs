@@ -211,6 +211,15 @@ namespace StubServer.Game
                 golem["id"] = item.Key;
                 data.GolemItems.Add(item.Key, golem);
             }
+            // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h")}.
+            foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())
+            {
+                var area = new Area { Id = ((long)node["id"]).ToString(), OwnerId = (long)node["owner_id"] };
+                area.Header = node["area"]?.DeepClone().AsObject() ?? new JsonObject();
+                area.Header["id"] = (long)node["id"];
+                area.Header["o"] = area.OwnerId.ToString();
+                data.Areas.Add(area.Id, area);
+            }
             foreach (JsonNode node in seed["consents"]?.AsArray() ?? new JsonArray())
             {
                 data.RequiredConsents.Add((string)node);

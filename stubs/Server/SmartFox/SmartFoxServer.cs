@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
@@ -58,11 +59,21 @@ namespace StubServer.SmartFox
             var config = app.Configuration;
             var secret = config["SmartFox:Secret"] ?? DefaultSecret;
             var host = config["SmartFox:Host"] ?? "127.0.0.1";
-            var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id), UserSource = name => WebUser(app, name) };
+            var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id), UserSource = name => WebUser(app, name), AreaIdsSource = () => WebAreaIds(app) };
             var server = new SmartFoxServer(zone, config.GetValue("SmartFox:Port", 9600), config.GetValue("SmartFox:SslPort", 9599));
             s_Servers.AddOrUpdate(app, server);
             app.Lifetime.ApplicationStarted.Register(server.Start);
             app.Lifetime.ApplicationStopping.Register(server.Stop);
+        }
+
+        /// <summary>The ids of the players' areas the web API keeps.</summary>
+        private static IEnumerable<int> WebAreaIds(WebApplication app)
+        {
+            var module = Game.GameWebModule.Of(app);
+            if (module == null)
+                return null;
+            lock (module.Data.Lock)
+                return module.Data.Areas.Keys.Select(id => int.TryParse(id, out var n) ? n : 0).Where(n => n > 0).ToList();
         }
 
         /// <summary>A player's area as the web API keeps it ("n" or "name", the scene "h"."scene" or "scenePath").</summary>

@@ -555,7 +555,7 @@ namespace StubServer.SmartFox
 
         private void SceneList(SfsUser user, JsonObject data)
         {
-            IEnumerable<SfsArea> areas = m_Areas.Values.OrderBy(a => a.Id);
+            IEnumerable<SfsArea> areas = ListedAreas();
             if (data["a"] is JsonArray ids)
             {
                 areas = ids.Select(i => FindArea((int)i)).Where(a => a != null).ToList();

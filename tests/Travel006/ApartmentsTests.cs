@@ -1,0 +1,95 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Travel006
+{
+    /// <summary>
+    /// Players' apartments as a person finds them (E03): the travel menu's Open entry (State_TravelOpen) lists the top
+    /// 20 of the zone's players' areas (`me/rl`), the favourites (details by id) and the history; a space picked there
+    /// is made a favourite (kept in the user entry "Favourites"); the travel menu's search (State_TravelUserSearch)
+    /// finds a friend's apartments by the friend's name (TravelManager, the web API's area headers) and enters one
+    /// through State_BeginTraveling.
+    /// </summary>
+    public class ApartmentsTests
+    {
+        const string Open = "@UGUI(Clone)/Canvas/Panel_TravelOpen(Clone)/";
+        const string Cells = Open + "SideBarRect/SideBar/EnhancedScroller/Container/Cell(Clone)/";
+        const string Search = "@UGUI(Clone)/Canvas/Panel_TravelUserSearch(Clone)/";
+
+        /// <summary>Sends the commands (ending with a screen print) and gives back the screen they end on.</summary>
+        static async Task<string> Screen(PlayerRun player, string commands, int screens)
+        {
+            player.Send(commands + "screen\n");
+            return PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", screens));
+        }
+
+        [Fact]
+        public async Task OpenListsThePlayersApartmentsAFavouriteIsKeptAndTheSearchFindsAFriendsApartmentToEnter()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+
+            // The travel menu's Open entry: the top 20 players' apartments, the first one picked.
+            string top20 = await Screen(player, "click Panel_Frontend2(Clone)/TravelCell\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Friend's Loft\\\"\"\n", 1);
+            Assert.Contains("> State_TravelFront > State_TravelOpen", top20);
+            Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", top20);
+            Assert.Contains("button \"Player's Loft\"  " + Cells + "Btn", top20);
+            Assert.Contains("text \"0/20\"  " + Cells + "Details/TxtUsers", top20);
+            Assert.DoesNotContain("In favourites", top20);
+
+            // No favourites yet.
+            string none = await Screen(player, "click Favourites\nuntil \"No favourites yet\"\n", 2);
+            Assert.DoesNotContain("Friend's Loft", none);
+            Assert.Contains("button \"Favourite\" (disabled)  " + Open + "BtnFavourite", none);
+
+            // Back on the top 20, the friend's loft picked and made a favourite: its cell shows it.
+            string marked = await Screen(player, "click Top 20\nuntil \"button \\\"Friend's Loft\\\"\"\nclick Friend's Loft\nclick Favourite\nuntil \"In favourites\"\n", 3);
+            int friend = marked.IndexOf("button \"Friend's Loft\"", StringComparison.Ordinal), own = marked.IndexOf("button \"Player's Loft\"", StringComparison.Ordinal);
+            int mark = marked.IndexOf("text \"In favourites\"  " + Cells + "FavouriteFill/Label", StringComparison.Ordinal);
+            Assert.True(friend >= 0 && own > friend && mark > friend && mark < own, marked);
+            Assert.Contains("{\"owner_id\":1002,\"area_id\":3001}", await FavouritesAsync(server));
+
+            // The favourites now list that space alone.
+            string favourites = await Screen(player, "click Favourites\nwait 1s\nuntil \"In favourites\"\n", 4);
+            Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", favourites);
+            Assert.DoesNotContain("Player's Loft", favourites);
+
+            // The search by a friend's name: an unknown name is told, the friend's name lists their apartment.
+            string unknown = await Screen(player, "click BackBtn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
+                + "type Panel_TravelUserSearch(Clone)/InputField Nobody\nuntil \"No friend of yours\"\n", 5);
+            Assert.Contains("text \"No friend of yours has that name.\"  " + Search + "MessageContainer/MessageText", unknown);
+            Assert.Contains("> State_TravelFront > State_TravelUserSearch", unknown);
+            string found = await Screen(player, "retype Panel_TravelUserSearch(Clone)/InputField friend\nuntil TravelSceneInfo/sceneName\n", 6);
+            Assert.Contains("button \"Friend's Loft\"  " + Search + "SideBarScroller/Scroller/Container/3001/Btn", found);
+            Assert.Contains("text \"Friend's Loft\"  " + Search + "TravelSceneInfo/sceneName", found);
+            Assert.Contains("text \"Music and sofas\"  " + Search + "TravelSceneInfo/sceneDescription", found);
+            Assert.DoesNotContain("MessageContainer/MessageText", found);
+
+            // Enter (the search field lets go of the keyboard a moment after the typing): the apartment's room, the player's name tag in it.
+            string room = await Screen(player, "wait 1s\nclick btnEnter\n" + PlayerRun.InRoom, 7);
+            Assert.Contains("game states: none (app state Live)", room);
+            Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", room);
+            Assert.DoesNotContain("Panel_TravelUserSearch", room);
+            string output = player.End("quit\n");
+            Assert.Contains("SmartFox status ENTERING_SCENE", output);
+        }
+
+        /// <summary>The user entry "Favourites" the server keeps for the seeded player, as JSON text, once it has one (5 s at most).</summary>
+        static async Task<string> FavouritesAsync(GameServer server)
+        {
+            StubServer.Game.GameWebModule module = StubServer.Game.GameWebModule.Of(server.App);
+            for (int i = 0; i < 50; i++)
+            {
+                lock (module.Data.Lock)
+                {
+                    string kept = module.Data.Accounts[1001].UserEntries["Favourites"]?.ToJsonString();
+                    if (kept != null) return kept;
+                }
+                await Task.Delay(100);
+            }
+            return "";
+        }
+    }
+}
