@@ -52,15 +52,16 @@ namespace Tests
         public const string ToTheFrontEnd = "until Panel_DailyBonus(Clone)/BtnExit 90s\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\n"
             + "until Panel_Frontend2(Clone)/TravelCell\n";
 
-        /// <summary>In a room, after a link to one at launch: no state left on the game's stack.</summary>
-        public const string InRoom = "until \"game states: none (app state Live)\" 90s\n";
+        /// <summary>In a room, after a link to one at launch: no state left on the game's stack, a name tag over an avatar.</summary>
+        public const string InRoom = "until \"game states: none (app state Live)\" 90s\nuntil Panel_NameTags(Clone)/CachedRT/NameTag_\n";
 
         readonly Process m_Player;
+        readonly string m_Root;
         readonly StringBuilder m_Output = new StringBuilder();
 
         PlayerRun(GameServer server, string arguments)
         {
-            string root = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
+            string root = m_Root = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
             var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Player.dll")}\" --root \"{root}\" --quiet {arguments}")
             {
                 RedirectStandardInput = true,
@@ -148,7 +149,10 @@ namespace Tests
             return Output;
         }
 
-        /// <summary>Types the last commands, ends the input and waits for the player to quit; gives back all it printed.</summary>
+        /// <summary>
+        /// Types the last commands, ends the input and waits for the player to quit; gives back all it printed (also
+        /// written to the folder PLAYER_TEST_LOGS names, if set).
+        /// </summary>
         public string End(string commands = "")
         {
             if (!m_Player.HasExited)
@@ -168,6 +172,11 @@ namespace Tests
                 m_Player.Kill(true);
             }
             m_Player.WaitForExit();
+            string logs = Environment.GetEnvironmentVariable("PLAYER_TEST_LOGS");
+            if (!string.IsNullOrEmpty(logs))
+            {
+                File.WriteAllText(Path.Combine(logs, Path.GetFileName(m_Root) + ".log"), Output);
+            }
             return Output;
         }
 
