@@ -25,7 +25,6 @@ namespace StubServer.Game
                 string name = platform;
                 Public("auth/1/login/1/" + name, call => LoginPlatform(call, name));
             }
-            Public("auth/1/password/1/reset", call => GameReply.Ok());
             Public("push/1/maintenance/1/unregister", call => GameReply.Ok());
             Public("profile/1/username/1/validate", ValidateUsername);
             Public("profile/1/username/1/suggest", SuggestUsernames);
@@ -275,6 +274,7 @@ namespace StubServer.Game
             RegisterDailyBonusRoutes();
             RegisterGolemRoutes();
             RegisterGroupInviteRoutes();
+            RegisterAccountRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
