@@ -109,12 +109,12 @@ namespace Tests.Web006
         {
             (HttpStatusCode status, JsonObject body) = await Call("auth/1/login/1/email", new { email = "consent@example.com", password = "password4" });
             Assert.Equal((HttpStatusCode)451, status);
-            Assert.Equal(2, body["consents"].AsArray().Count);
+            Assert.Equal("terms.1", (string)body["consents"][0]["uuid"]);
             string consentJwt = (string)body["session"]["jwt"];
 
             // The consent-only session serves the consent calls and nothing else.
             Assert.Equal((HttpStatusCode)451, (await Call("shop/1/balance/1/get", null, consentJwt)).Item1);
-            (status, _) = await Call("gdpr/1/consent/1/post", new { consents = new JsonObject { ["consent.terms_of_service"] = true, ["consent.privacy_policy"] = true } }, consentJwt);
+            (status, _) = await Call("gdpr/1/consent/1/post", new { consents = new JsonObject { ["terms.1"] = true } }, consentJwt);
             Assert.Equal(HttpStatusCode.OK, status);
 
             await Login("consent@example.com", "password4");

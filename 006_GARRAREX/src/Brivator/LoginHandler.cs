@@ -79,6 +79,21 @@ namespace Brivator
 					parameters["id"] = details.Id;
 					break;
 			}
+			// The consents the player answered after a 451 (State_LoginGDPR) go with the next login, with the
+			// data their states gathered (date of birth, claimed age); a locked account's login drops that data.
+			if (GDPRDataHandler.ConsentsAcceptedData.Count > 0)
+			{
+				var consents = new Dictionary<string, object>();
+				foreach (KeyValuePair<string, bool> consent in GDPRDataHandler.ConsentsAcceptedData)
+				{
+					consents[consent.Key] = consent.Value;
+				}
+				parameters["consents"] = consents;
+			}
+			foreach (KeyValuePair<string, object> extra in GDPRDataHandler.ExtraData)
+			{
+				parameters[extra.Key] = extra.Value;
+			}
 
 			var request = (WebRequest)WebServices.CreateRequest(route, parameters, eWebRequestType.RawJSONContent | eWebRequestType.Microservice);
 			request.OnResponse = ProcessLoginResponse;

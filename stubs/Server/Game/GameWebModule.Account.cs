@@ -1,5 +1,8 @@
 // Stand-in for the game's web API (006_GARRAREX's WebServices): the sign-in and account routes of area A that the
-// other files lack. No mail is sent from here: a password reset only checks that an account has that address.
+// other files lack, and the consents' texts. No mail is sent from here: a password reset only checks that an account
+// has that address. A consent's uuid is its kind and version ("terms.1"); the game shows one panel per kind (age, terms,
+// cmp) and sends the consents the player accepted with the next login.
+using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
 namespace StubServer.Game
@@ -12,6 +15,44 @@ namespace StubServer.Game
             Public("auth/1/password/1/reset", call => call.Data.FindByEmail(call.Text("email")) == null
                 ? GameReply.Error(404, "email not found")
                 : GameReply.Ok(new JsonObject { ["email"] = call.Text("email") }));
+        }
+
+        /// <summary>What the game reads of a consent of this uuid: its texts (CDN addresses) and their titles.</summary>
+        private static JsonObject ConsentData(string uuid)
+        {
+            switch (uuid.Split('.')[0])
+            {
+                case "terms":
+                    return new JsonObject
+                    {
+                        ["url"] = "cdn://legal/terms_[LANGUAGE].txt",
+                        ["title_key"] = "TermsOfService",
+                        ["privacy_url"] = "cdn://legal/privacy_[LANGUAGE].txt",
+                        ["privacy_title_key"] = "PrivacyPolicy",
+                    };
+                default:
+                    return new JsonObject();
+            }
+        }
+
+        /// <summary>The consents a login carries ({"consents": {"terms.1": true}}): those accepted are kept, those refused dropped.</summary>
+        private static void TakeConsents(GameCall call, Account account)
+        {
+            if (!(call.Body["consents"] is JsonObject given))
+            {
+                return;
+            }
+            foreach (KeyValuePair<string, JsonNode> entry in given)
+            {
+                if (entry.Value is JsonValue value && value.TryGetValue(out bool accepted) && accepted)
+                {
+                    account.Consents.Add(entry.Key);
+                }
+                else
+                {
+                    account.Consents.Remove(entry.Key);
+                }
+            }
         }
     }
 }

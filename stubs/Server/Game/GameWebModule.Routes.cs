@@ -373,6 +373,7 @@ namespace StubServer.Game
             {
                 return GameReply.Error(423, "account locked", new JsonObject { ["lock"] = account.Lock.DeepClone() });
             }
+            TakeConsents(call, account);
             if (call.Data.MissingConsents(account).Any())
             {
                 JsonObject body = ConsentsBody(account);
@@ -399,8 +400,9 @@ namespace StubServer.Game
         {
             return new JsonArray(consents.Select(c => (JsonNode)new JsonObject
             {
-                ["uuid"] = "consent." + c,
-                ["data"] = new JsonObject { ["url"] = "http://127.0.0.1/terms", ["title_key"] = "TermsOfService", ["privacy_url"] = "http://127.0.0.1/privacy", ["privacy_title_key"] = "PrivacyPolicy" },
+                ["uuid"] = c,
+                ["required"] = true,
+                ["data"] = ConsentData(c),
             }).ToArray());
         }
 
