@@ -28,7 +28,22 @@ namespace Player
         internal static void RegisterAll()
         {
             SceneManager.RegisterScene("LoginNew", () => { Systems(); Root("LoginBootstrap", "GARRAREX.LoginBootstrap"); });
-            SceneManager.RegisterScene("SignupNew", () => { Systems(); Root("NewUserBootstrap", "GARRAREX.NewUserBootstrap"); });
+            // The sign-up: its bootstrap (its dressing room a blank FrontendScene) and the sign-up camera under its anchor (type SignUp, its
+            // mode, the Unity camera CAM_U_SIGNUP).
+            SceneManager.RegisterScene("SignupNew", () =>
+            {
+                Systems();
+                Root("NewUserBootstrap", "GARRAREX.NewUserBootstrap");
+                GameObject anchor = Root("SignUpCameraAnchor", "CameraSystem2.CameraAnchor");
+                GameObject camera = Root("SignUpCamera", "CameraSystem2.CameraBase");
+                camera.transform.SetParent(anchor.transform, false);
+                Component cameraBase = camera.GetComponent(Find("CameraSystem2.CameraBase"));
+                Set(cameraBase, "m_name", "SignUpCamera");
+                Set(cameraBase, "m_cameraType", "SignUp");
+                Set(cameraBase, "m_physicalCameraName", "CAM_U_SIGNUP");
+                Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeSignUp")));
+                Set(Root("CAM_U_SIGNUP", "CameraSystem2.CameraPhysical").GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_SIGNUP");
+            });
             SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); });
             // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses and animates.
             // Its camera: an anchor holding the camera of type Frontend with its front-end mode, and the Unity camera that mode

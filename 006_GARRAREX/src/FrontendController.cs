@@ -86,12 +86,12 @@ public static class FrontendController
 	/// <summary>Loads a dressing room's bundle and puts its scene in place of the current one.</summary>
 	public static void LoadScene(DressingRoomData dressingRoom, Action<eSceneLoadStatus> callback, bool activate = true)
 	{
-		Future<AssetBundle> request = LoadNewUserSceneAsync(dressingRoom);
-		if (request == null)
+		if (dressingRoom == null || string.IsNullOrEmpty(dressingRoom.Path))
 		{
 			LoadScene(callback, activate);
 			return;
 		}
+		Future<AssetBundle> request = LoadNewUserSceneAsync(dressingRoom);
 		request.ToUniTask().ContinueWith(_ =>
 		{
 			if (Scene != null)
@@ -116,15 +116,17 @@ public static class FrontendController
 
 	/// <summary>
 	/// Loads the dressing room bundle (its main asset is the scene's root), places it as the data
-	/// says and attaches it; null when there is no dressing room to load.
+	/// says and attaches it; with no dressing room to load, the scene already attached (the
+	/// sign-up's own) stays and the future is resolved at once.
 	/// </summary>
 	public static Future<AssetBundle> LoadNewUserSceneAsync(DressingRoomData dressingRoom)
 	{
+		Future<AssetBundle> future = Future<AssetBundle>.Create();
 		if (dressingRoom == null || string.IsNullOrEmpty(dressingRoom.Path))
 		{
-			return null;
+			future.Resolve(null);
+			return future;
 		}
-		Future<AssetBundle> future = Future<AssetBundle>.Create();
 		AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(Globals.EvaluateCDNUrl(dressingRoom.Path));
 		request.completed += _ =>
 		{

@@ -16,7 +16,8 @@ public class State_LegalText : GameState
 	{
 		m_Panel = Services.UIManager.Push<Panel_LegalText>();
 		m_Panel.SetTitleText(string.IsNullOrEmpty(m_Data?.TitleKey) ? string.Empty : Brivator.Localisation.GetText(m_Data.TitleKey));
-		m_Panel.SetTextFromUrl(m_Data?.Url);
+		// A policy address may name the CDN (cdn://), the language and the platform, as a consent's does.
+		m_Panel.SetTextFromUrl(string.IsNullOrEmpty(m_Data?.Url) ? null : GDPRUtilities.EvaluatePolicyURL(m_Data.Url));
 		m_Panel.OnBackPressed = OnBack;
 		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBack);
 	}

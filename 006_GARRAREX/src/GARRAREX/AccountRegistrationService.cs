@@ -22,10 +22,23 @@ namespace GARRAREX
 			return token;
 		}
 
-		/// <summary>Registers the new player's account; its login token and profile, or nulls when the server refused.</summary>
+		/// <summary>
+		/// Registers the new player's account and saves the avakin he chose (as he customised it) to it, as its
+		/// first body and outfit; its login token and profile, or nulls when the server refused.
+		/// </summary>
 		public async UniTask<(string, Dictionary<string, object>)> AccountRegistration(State_NewUser.Data data)
 		{
-			return await Register(data?.UsernameData?.Signature, data?.LoginDetails);
+			(string token, Dictionary<string, object> profile) = await Register(data?.UsernameData?.Signature, data?.LoginDetails);
+			if (!string.IsNullOrEmpty(token) && data?.AvakinList != null)
+			{
+				Brivator.AvakinConfig config = data.GetEditableAvakin.ModifiableConfig.Clone();
+				config.SetState(Brivator.AvakinConfig.VisibilityState.Reset);
+				if (!await Services.User.UpdateAndSaveConfigsAsync(config, new ConfigHolder()))
+				{
+					LogService.LogError("AccountRegistrationService: the new account's avakin could not be saved.");
+				}
+			}
+			return (token, profile);
 		}
 
 		static async UniTask<(string, Dictionary<string, object>)> Register(string usernameSignature, Brivator.LoginDetails loginDetails)

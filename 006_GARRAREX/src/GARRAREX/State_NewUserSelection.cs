@@ -87,7 +87,7 @@ namespace GARRAREX
             m_Panel.OnCustomisePressed = OnCustomisePressed;
             m_Panel.OnTermsPressed = OnTermsPressed;
             m_Panel.OnPrivacyPressed = OnPrivacyPressed;
-            m_Panel.OnContinuePressed = OnRegisterPressed;
+            m_Panel.OnContinuePressed = OnConfirmPressed;
             
             // Device back goes through the panel's current OnBackPressed, which changes between
             // the selection and confirm views.
@@ -143,7 +143,7 @@ namespace GARRAREX
             // handlers keep what OnEnter set.
             m_Panel.Initialise(OnCellSelected, m_NewUserData.UsernameData, m_SignUpConfig);
             m_Panel.OnBackPressed = OnBackPressed;
-            m_Panel.OnContinuePressed = OnRegisterPressed;
+            m_Panel.OnContinuePressed = OnConfirmPressed;
             PopLoadingPanelAfterWait(1).Forget();
         }
 

@@ -116,6 +116,7 @@ namespace StubServer.Game
             {
                 ["user_id"] = account.UserId,
                 ["login_token"] = account.LoginToken,
+                ["session"] = SessionJson(OpenSession(account)),
                 ["profile"] = ProfileGet(call).Body,
             });
         }

@@ -55,7 +55,10 @@ namespace GARRAREX.WebService
 				parameters["email"] = loginDetails.Email;
 				parameters["password"] = loginDetails.Password;
 			}
-			return Submit("auth/1/account/1/register", parameters, Public_JSON);
+			// The new account is signed in at once: the answer carries its session as a login's does.
+			var request = new WebRequest("auth/1/account/1/register", parameters, Public_JSON);
+			request.OnResponse = Brivator.LoginHandler.ProcessLoginResponse;
+			return SubmitRequest(request);
 		}
 
 		/// <summary>The player's user entries, or the one of this key: {"entries": {key: document}}.</summary>

@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Account006
+{
+    /// <summary>
+    /// A10 and A12: "New Avakin" on the welcome screen loads the sign-up (State_NewUser: the default avakins from the
+    /// restricted entries, then State_NewUserSelection). The player picks the male preset and types a name that is
+    /// taken (refused: Continue stays disabled), then a free one; Continue shows the confirmation with the name and the
+    /// legal texts (the terms from the CDN, State_LegalText); Let's go registers (State_NewUserRegister: the account,
+    /// its session and the chosen avakin); the main scene loads as the new account's, and the welcome reward
+    /// (State_NewUserReward) awards its coins.
+    /// </summary>
+    public class CreateAccountTests
+    {
+        const string Selection = "UGUI(Clone)/Canvas/Panel_NewUserSelection(Clone)/";
+
+        [Fact]
+        public async Task ATakenNameIsRefusedAFreeOneRegistersAndTheWelcomeRewardIsClaimed()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil State_NewUserSelection]\n"
+                + "click male_00/Button\nwait 1s\nretype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
+                + "retype Username/CanvasGroup/InputField Newcomer\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\n"
+                + "click BtnTerms\nuntil \"Terms of Service (server stand-in)\"\nscreen\nclick Panel_LegalText(Clone)/BackButton\nwait 1s\nclick BtnContinue\n"
+                + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nscreen\nclick Panel_NewUserReward(Clone)/BtnContinue\nuntil Panel_DailyBonus\nquit\n");
+            string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+
+            // The male preset chosen, a taken name refused.
+            Assert.Contains("button \"Button\" (disabled)  @" + Selection + "SelectionGo/GridMale/male_00/Button", screens[0]);
+            Assert.Contains("text \"That name is taken. Try another one, or press Randomise.\"  @" + Selection + "SelectionGo/Username/ErrorParent/ErrorTxt", screens[0]);
+            Assert.Contains("button \"Let's go\" (disabled)  @" + Selection + "BtnContinue", screens[0]);
+            // A free name confirmed, the terms read from the confirmation.
+            Assert.Contains("text \"Newcomer\"  @" + Selection + "UsernameConfirmationGo/UsernameTxt", screens[1]);
+            Assert.Contains("State_NewUser [State_NewUserSelection] > State_LegalText", screens[1]);
+            // Registered: the new account's front end and its welcome reward.
+            Assert.StartsWith("scene 'Main'", screens[2]);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd > State_NewUserReward", screens[2]);
+            Assert.Contains("text \"Welcome to the game!\"", screens[2]);
+            Assert.Contains("text \"500\"  @UGUI(Clone)/Canvas/Panel_NewUserReward(Clone)/RewardLayoutGroup/RTCoins/TxtCoins", screens[2]);
+            Assert.Contains("Popping Panel : Panel_NewUserReward(Clone)", output);
+
+            // The server kept the account: its name, the avakin chosen (male) and the reward (its coins, beside the daily bonus).
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                StubServer.Game.Account account = data.Accounts.Values.Single(a => a.Username == "Newcomer");
+                Assert.Contains(account.Objects.Values, o => (string)o["type"] == "AvakinBody" && o["data"].ToJsonString().Contains("male01"));
+                Assert.Contains("avakin_new_user_register_coin", account.AwardedRewards);
+                Assert.True(account.Coins >= 500);
+            }
+        }
+    }
+}
