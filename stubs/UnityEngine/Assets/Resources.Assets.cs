@@ -57,6 +57,7 @@ namespace UnityEngine
             for (int i = 0; i < added.Count; i++)
             {
                 JsonUtility.FromJsonOverwrite(fields[i], added[i]);
+                if (fields[i] != null) LinkNamed(added[i], System.Text.Json.Nodes.JsonNode.Parse(fields[i]), added[i].transform);
                 LinkFields(added[i]);
                 Placeholder.Fill(added[i]);
             }
@@ -108,6 +109,35 @@ namespace UnityEngine
                         if (found == null) continue;
                         Object linked = f.FieldType == typeof(GameObject) ? found.gameObject : found.GetComponent(f.FieldType);
                         if (linked != null) f.SetValue(component, linked);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// An engine-object field the file gives as a string takes the object of that name below the component (its
+        /// component of the field's type); so do such fields of the elements of a list of plain serializable objects
+        /// (an array of {"Name": ..., "Go": "BtnX"}), which the file cannot link by the field's own name.
+        /// </summary>
+        static void LinkNamed(object target, System.Text.Json.Nodes.JsonNode json, Transform root)
+        {
+            if (!(json is System.Text.Json.Nodes.JsonObject values)) return;
+            const System.Reflection.BindingFlags All = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            foreach (KeyValuePair<string, System.Text.Json.Nodes.JsonNode> entry in values)
+            {
+                System.Reflection.FieldInfo f = null;
+                for (Type x = target.GetType(); x != null && f == null; x = x.BaseType) f = x.GetField(entry.Key, All | System.Reflection.BindingFlags.DeclaredOnly);
+                if (f == null) continue;
+                if ((f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) && entry.Value is System.Text.Json.Nodes.JsonValue v && v.TryGetValue(out string name))
+                {
+                    Transform found = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != root && t.name == name);
+                    if (found != null) f.SetValue(target, f.FieldType == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(f.FieldType));
+                }
+                else if (f.GetValue(target) is System.Collections.IList list && entry.Value is System.Text.Json.Nodes.JsonArray items)
+                {
+                    for (int i = 0; i < list.Count && i < items.Count; i++)
+                    {
+                        if (list[i] != null && !(list[i] is Object)) LinkNamed(list[i], items[i], root);
                     }
                 }
             }
