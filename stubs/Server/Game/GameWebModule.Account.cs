@@ -30,14 +30,27 @@ namespace StubServer.Game
                         ["privacy_url"] = "cdn://legal/privacy_[LANGUAGE].txt",
                         ["privacy_title_key"] = "PrivacyPolicy",
                     };
+                case "age":
+                    return new JsonObject { ["required_age"] = 13 };
                 default:
                     return new JsonObject();
             }
         }
 
-        /// <summary>The consents a login carries ({"consents": {"terms.1": true}}): those accepted are kept, those refused dropped.</summary>
+        /// <summary>
+        /// The consents a login carries ({"consents": {"terms.1": true}}): those accepted are kept, those refused dropped;
+        /// with the age the age gate asked ("dob", Unix seconds, or "claimed_age").
+        /// </summary>
         private static void TakeConsents(GameCall call, Account account)
         {
+            if (call.Body["dob"] != null)
+            {
+                account.DateOfBirth = call.Text("dob");
+            }
+            if (call.Body["claimed_age"] != null)
+            {
+                account.ClaimedAge = (int)call.Long("claimed_age");
+            }
             if (!(call.Body["consents"] is JsonObject given))
             {
                 return;

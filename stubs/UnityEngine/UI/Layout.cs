@@ -357,6 +357,12 @@ namespace UnityEngine.UI
                     t.TypeFromPlayer(text, replace);
                     return true;
                 }
+                // A number typed at a slider moves it there, as a person who drags it does.
+                if (c is Slider s && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value))
+                {
+                    s.value = value;
+                    return true;
+                }
                 return false;
             });
         }
