@@ -2,7 +2,9 @@
 // other files lack, and the consents' texts. No mail is sent from here: a password reset only checks that an account
 // has that address. A consent's uuid is its kind and version ("terms.1"); the game shows one panel per kind (age, terms,
 // cmp) and sends the consents the player accepted with the next login.
+using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 
 namespace StubServer.Game
@@ -15,7 +17,20 @@ namespace StubServer.Game
             Public("auth/1/password/1/reset", call => call.Data.FindByEmail(call.Text("email")) == null
                 ? GameReply.Error(404, "email not found")
                 : GameReply.Ok(new JsonObject { ["email"] = call.Text("email") }));
+            // PageState_Account reads {"discord_code"} and shows it in the account page.
+            WithSession("auth/1/discord/1/code", call =>
+            {
+                if (!m_DiscordCodes.TryGetValue(call.Account.UserId, out string code))
+                {
+                    code = Convert.ToHexString(RandomNumberGenerator.GetBytes(4));
+                    m_DiscordCodes[call.Account.UserId] = code;
+                }
+                return GameReply.Ok(new JsonObject { ["discord_code"] = code });
+            });
         }
+
+        /// <summary>The code each player is given to link his Discord account (made at his first asking, then kept).</summary>
+        private readonly Dictionary<long, string> m_DiscordCodes = new Dictionary<long, string>();
 
         /// <summary>What the game reads of a consent of this uuid: its texts (CDN addresses) and their titles.</summary>
         private static JsonObject ConsentData(string uuid)

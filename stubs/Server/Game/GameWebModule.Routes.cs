@@ -50,7 +50,6 @@ namespace StubServer.Game
             WithSession("report/1/report/1/check", ReportCheck);
             WithSession("report/1/report/1/submit", ReportSubmit);
             WithSession("profile/1/username/1/update", UpdateUsername);
-            WithSession("auth/1/discord/1/code", call => GameReply.Ok(new JsonObject { ["code"] = "D" + call.Account.UserId }));
             WithSession("auth/1/planetplay/1/check", call => GameReply.Ok(new JsonObject { ["linked"] = call.Account.LinkedPlatforms.ContainsKey("planetplay") }));
             WithSession("auth/1/planetplay/1/link", call =>
             {

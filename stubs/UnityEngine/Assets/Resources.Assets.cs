@@ -115,8 +115,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// An engine-object field the file gives as a string takes the object of that name below the component (its
-        /// component of the field's type); so do such fields of the elements of a list of plain serializable objects
+        /// An engine-object field the file gives as a string takes the object of that name at or below the component
+        /// (its component of the field's type); so do such fields of the elements of a list of plain serializable objects
         /// (an array of {"Name": ..., "Go": "BtnX"}), which the file cannot link by the field's own name.
         /// </summary>
         static void LinkNamed(object target, System.Text.Json.Nodes.JsonNode json, Transform root)
@@ -130,7 +130,7 @@ namespace UnityEngine
                 if (f == null) continue;
                 if ((f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) && entry.Value is System.Text.Json.Nodes.JsonValue v && v.TryGetValue(out string name))
                 {
-                    Transform found = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != root && t.name == name);
+                    Transform found = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name);
                     if (found != null) f.SetValue(target, f.FieldType == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(f.FieldType));
                 }
                 else if (f.GetValue(target) is System.Collections.IList list && entry.Value is System.Text.Json.Nodes.JsonArray items)
