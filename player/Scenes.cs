@@ -14,8 +14,9 @@ namespace Player
 
         internal static void RegisterAll()
         {
-            SceneManager.RegisterScene("JeeQueryTest", JeeQueryTestScene);
+            // The game's scenes come first: their order is the build's, so scene 0 is the game's first (a logout loads it).
             GameScenes.RegisterAll();
+            SceneManager.RegisterScene("JeeQueryTest", JeeQueryTestScene);
         }
 
         /// <summary>007's on-screen runner of JSON query tests, with its input and its tests as the two TextAssets.</summary>

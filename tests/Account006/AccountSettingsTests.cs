@@ -34,5 +34,36 @@ namespace Tests.Account006
             Assert.Matches("^[0-9A-F]{8}$", code);
             Assert.DoesNotContain("Settings_GetDiscordCode", screens[1]);
         }
+            /// <summary>
+        /// A15 and A16: the change-password form refuses a wrong current password (its failure popup) and takes the
+        /// right one ("Password changed"); linking Steam fails with the generic error (no Steam client here); logging out ends the
+        /// session and starts the game again at its login, where the new password logs in.
+        /// </summary>
+        [Fact]
+        public async Task APasswordChangedWithTheRightOneLogsInAfterALogout()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Field = "InputFieldView(Clone)/InputField#";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheAccountPage
+                + "click Settings_ChangePassword/BtnArrow\nuntil PageState_ChangePassword\n"
+                + "type " + Field + "1 wrongpass\ntype " + Field + "2 newpassword9\ntype " + Field + "3 newpassword9\nwait 5\n"
+                + "click PageView_InputFieldForm(Clone)/ConfirmButton/Button\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
+                + "retype " + Field + "1 password1\nwait 5\nclick PageView_InputFieldForm(Clone)/ConfirmButton/Button\nuntil \"Password changed\"\nscreen\n"
+                + "click Settings_SignInSteam/BtnButton\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
+                + "click Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\n"
+                + PlayerRun.LogIn.Replace("password1", "newpassword9") + PlayerRun.FrontEnd + "quit\n");
+            string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            Assert.Contains("text \"The password could not be changed. Check your current password and try again.\"", screens[0]);
+            Assert.Contains("State_Settings [PageState_Account > PageState_ChangePassword]", screens[0]);
+            Assert.Contains("text \"Password changed\"", screens[1]);
+            Assert.Contains("text \"Something went wrong. Please try again.\"", screens[2]);
+            Assert.Contains("State_Settings [PageState_Account]" + System.Environment.NewLine, screens[2]);
+            Assert.Contains("until: saw \"State_Bootup > State_FrontEnd\"", output.Substring(output.IndexOf("Logout - clear pre-registration data")));
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.True(data.Accounts[1001].CheckPassword("newpassword9"));
+            }
+        }
     }
 }

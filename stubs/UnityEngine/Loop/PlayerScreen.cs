@@ -116,7 +116,35 @@ namespace UnityEngine
             foreach (Transform child in go.transform.m_Children.ToArray()) Collect(child.gameObject, skip, lines);
         }
 
+        /// <summary>The objects a target names; "TARGET#N" is the Nth of them (as the screen lists them), for controls of one name.</summary>
         static IEnumerable<GameObject> Candidates(string target)
+        {
+            int hash = target.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(target.Substring(hash + 1), out int nth) && nth > 0)
+            {
+                return Named(target.Substring(0, hash)).Distinct().OrderBy(ScreenOrder, Comparer<int[]>.Create(CompareOrder)).Skip(nth - 1).Take(1);
+            }
+            return Named(target);
+        }
+
+        /// <summary>Where an object comes in the screen's listing: the sibling indices from its root down.</summary>
+        static int[] ScreenOrder(GameObject go)
+        {
+            var order = new List<int>();
+            for (Transform t = go.transform; t != null; t = t.parent) order.Insert(0, t.GetSiblingIndex());
+            return order.ToArray();
+        }
+
+        static int CompareOrder(int[] a, int[] b)
+        {
+            for (int i = 0; i < a.Length && i < b.Length; i++)
+            {
+                if (a[i] != b[i]) return a[i].CompareTo(b[i]);
+            }
+            return a.Length.CompareTo(b.Length);
+        }
+
+        static IEnumerable<GameObject> Named(string target)
         {
             var active = World.LiveObjects().Where(g => g.activeInHierarchy).ToList();
             if (target.Contains("/"))
