@@ -36,7 +36,8 @@ namespace Tests
 
     /// <summary>
     /// The player (its own program) in a fresh data folder, pointed at a test's server: commands go to its standard
-    /// input as a person types them, and its output (the screen prints, the game's log) is kept as it comes.
+    /// input as a person types them, and its output (the screen prints, the game's log) is kept as it comes (and
+    /// written at the end to the folder PLAYER_TEST_LOGS names, if set).
     /// </summary>
     public sealed class PlayerRun : IDisposable
     {
@@ -150,8 +151,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Types the last commands, ends the input and waits for the player to quit; gives back all it printed (also
-        /// written to the folder PLAYER_TEST_LOGS names, if set).
+        /// Types the last commands, ends the input and waits for the player to quit; gives back all it printed.
         /// </summary>
         public string End(string commands = "")
         {
@@ -172,11 +172,6 @@ namespace Tests
                 m_Player.Kill(true);
             }
             m_Player.WaitForExit();
-            string logs = Environment.GetEnvironmentVariable("PLAYER_TEST_LOGS");
-            if (!string.IsNullOrEmpty(logs))
-            {
-                File.WriteAllText(Path.Combine(logs, Path.GetFileName(m_Root) + ".log"), Output);
-            }
             return Output;
         }
 
@@ -193,6 +188,11 @@ namespace Tests
             {
                 m_Player.Kill(true);
                 m_Player.WaitForExit();
+            }
+            string logs = Environment.GetEnvironmentVariable("PLAYER_TEST_LOGS");
+            if (!string.IsNullOrEmpty(logs))
+            {
+                File.WriteAllText(Path.Combine(logs, Path.GetFileName(m_Root) + ".log"), Output);
             }
             m_Player.Dispose();
         }

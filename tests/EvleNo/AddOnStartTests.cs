@@ -86,7 +86,7 @@ namespace Tests.EvleNo
                 output = await player.SeenAsync("text \"Front-left\"");
                 screen = PlayerRun.LastScreen(output);
                 Assert.Contains("State_Settings [PageState_Controls]", screen);
-                Assert.Contains("slider 4 of 0..4  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/AvakinShadow_Length/Slider", screen);
+                Assert.Contains("slider 4 of 0..4  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/AvakinShadow_Length/Slider", screen);
                 Assert.Contains("text \"Long\"", screen);
                 answers = await AskAsync(player, root, "shadow");
                 Assert.Contains("enabled=False created depth=True comp=True light=(-0.69, -0.24, 0.69)", answers);

@@ -25,7 +25,6 @@ namespace StubServer.Game
                 string name = platform;
                 Public("auth/1/login/1/" + name, call => LoginPlatform(call, name));
             }
-            Public("auth/1/password/1/reset", call => GameReply.Ok());
             Public("push/1/maintenance/1/unregister", call => GameReply.Ok());
             Public("profile/1/username/1/validate", ValidateUsername);
             Public("profile/1/username/1/suggest", SuggestUsernames);
@@ -51,7 +50,6 @@ namespace StubServer.Game
             WithSession("report/1/report/1/check", ReportCheck);
             WithSession("report/1/report/1/submit", ReportSubmit);
             WithSession("profile/1/username/1/update", UpdateUsername);
-            WithSession("auth/1/discord/1/code", call => GameReply.Ok(new JsonObject { ["code"] = "D" + call.Account.UserId }));
             WithSession("auth/1/planetplay/1/check", call => GameReply.Ok(new JsonObject { ["linked"] = call.Account.LinkedPlatforms.ContainsKey("planetplay") }));
             WithSession("auth/1/planetplay/1/link", call =>
             {
@@ -261,6 +259,7 @@ namespace StubServer.Game
             RegisterGolemRoutes();
             RegisterGroupInviteRoutes();
             RegisterRewardsRoutes();
+            RegisterAccountRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
@@ -359,6 +358,7 @@ namespace StubServer.Game
             {
                 return GameReply.Error(423, "account locked", new JsonObject { ["lock"] = account.Lock.DeepClone() });
             }
+            TakeConsents(call, account);
             if (call.Data.MissingConsents(account).Any())
             {
                 JsonObject body = ConsentsBody(account);
@@ -385,8 +385,9 @@ namespace StubServer.Game
         {
             return new JsonArray(consents.Select(c => (JsonNode)new JsonObject
             {
-                ["uuid"] = "consent." + c,
-                ["data"] = new JsonObject { ["url"] = "http://127.0.0.1/terms", ["title_key"] = "TermsOfService", ["privacy_url"] = "http://127.0.0.1/privacy", ["privacy_title_key"] = "PrivacyPolicy" },
+                ["uuid"] = c,
+                ["required"] = true,
+                ["data"] = ConsentData(c),
             }).ToArray());
         }
 
