@@ -1,0 +1,51 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Social006
+{
+    /// <summary>
+    /// I01, the friends list as a person opens it: the top bar's Friends button (TopBarManager pushes State_Friends,
+    /// FriendsManager.LoadFriends reads the server stand-in's list) shows the seeded friend; the Pending and Blocked
+    /// tabs their empty lists; a search over the names finds the friend; ticking a row selects it.
+    /// </summary>
+    public class FriendsListTests
+    {
+        [Fact]
+        public async Task TheTopBarsFriendsShowsTheFriendTabsSearchAndSelection()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click BtnFriends/Btn\nuntil Container/1002/Btn\nscreen\n"
+                + "click BtnPending/Button\nuntil \"No friend requests\"\nclick BtnBlocked/Button\nuntil \"Nobody blocked\"\n"
+                + "click BtnFriend/Button\nuntil Container/1002/Btn\ntype SearchController/Input fri\nuntil \"1 found\"\nscreen\n"
+                + "press escape\nuntil BtnInvite\nclick 1002/BtnSelection\nuntil \"1 selected\"\nscreen\nquit\n");
+
+            string list = ScreenAfter(output, "until: saw \"Container/1002/Btn\"");
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Friends", list);
+            Assert.Contains("text \"Friends\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/HeaderAdjuster/TxtTitle", list);
+            Assert.Contains("button \"Friend\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1002/Btn", list);
+            Assert.Contains("until: saw \"No friend requests\"", output);
+            Assert.Contains("until: saw \"Nobody blocked\"", output);
+
+            string search = ScreenAfter(output, "until: saw \"1 found\"");
+            Assert.Contains("text \"Search users\"", search);
+            Assert.Contains("Container/1002/Btn", search);
+
+            string selected = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"(1 selected)\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/TxtSelectionCount", selected);
+            Assert.Contains("button \"Select (selected)\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1002/BtnSelection", selected);
+        }
+
+        /// <summary>The screen print that follows the first line holding this text.</summary>
+        internal static string ScreenAfter(string output, string text)
+        {
+            int at = output.IndexOf(text, StringComparison.Ordinal);
+            Assert.True(at >= 0, "not seen: " + text);
+            int screen = output.IndexOf("=== screen:", at, StringComparison.Ordinal);
+            Assert.True(screen >= 0, "no screen after: " + text);
+            int end = output.IndexOf("game states:", screen, StringComparison.Ordinal);
+            return output.Substring(screen, end < 0 ? output.Length - screen : output.IndexOf('\n', end) - screen);
+        }
+    }
+}
