@@ -299,7 +299,7 @@ public class State_FriendOptions : State
 				case Friend.eState.friend:
 					ShowStatus(StatusMsgs.alreadyFriends);
 					return;
-				case Friend.eState.pending:
+				case Friend.eState.request:
 					ShowStatus(StatusMsgs.pending);
 					return;
 				case Friend.eState.blocked:

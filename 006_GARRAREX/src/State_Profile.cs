@@ -240,7 +240,7 @@ public class State_Profile : GameState
 						buttons |= ContextButtons.Join;
 					}
 					break;
-				case Friend.eState.pending:
+				case Friend.eState.request:
 					buttons = ContextButtons.RequestSent | ContextButtons.Report | ContextButtons.Block;
 					break;
 				case Friend.eState.blocked:

@@ -12,7 +12,7 @@ namespace Brivator
 	/// </summary>
 	public partial class Friend : Person
 	{
-		/// <summary>The friendship as seen from the player: a request he sent is pending, one he received is a request.</summary>
+		/// <summary>The friendship as seen from the player: a request he received is pending (he may accept it), one he sent is a request (he may cancel it).</summary>
 		public enum eState
 		{
 			none,

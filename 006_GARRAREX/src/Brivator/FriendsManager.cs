@@ -41,11 +41,11 @@ namespace Brivator
 
 		public static List<Friend> FriendsList => InState(Friend.eState.friend);
 		public static List<Friend> BlockedList => InState(Friend.eState.blocked);
-		public static List<Friend> RequestReceived => InState(Friend.eState.request);
-		public static List<Friend> RequestSent => InState(Friend.eState.pending);
+		public static List<Friend> RequestReceived => InState(Friend.eState.pending);
+		public static List<Friend> RequestSent => InState(Friend.eState.request);
 		public static int FriendsCount => Count(Friend.eState.friend);
 		public static int BlockedCount => Count(Friend.eState.blocked);
-		public static int RequestReceivedCount => Count(Friend.eState.request);
+		public static int RequestReceivedCount => Count(Friend.eState.pending);
 		public static int OnlineCount => s_People.Values.Count(f => f.Friendship == Friend.eState.friend && f.Online);
 
 		static List<Friend> InState(Friend.eState state) => s_People.Values.Where(f => f.Friendship == state).ToList();
@@ -90,8 +90,8 @@ namespace Brivator
 		public static bool IsFriend(long userId) => IsFriend(userId.ToString());
 		public static bool IsBlocked(string souqaId) => StateOf(souqaId) == Friend.eState.blocked;
 		public static bool IsStranger(string souqaId) => StateOf(souqaId) == Friend.eState.none;
-		public static bool IsInboundFriendPending(string souqaId) => StateOf(souqaId) == Friend.eState.request;
-		public static bool IsOutboundFriendPending(string souqaId) => StateOf(souqaId) == Friend.eState.pending;
+		public static bool IsInboundFriendPending(string souqaId) => StateOf(souqaId) == Friend.eState.pending;
+		public static bool IsOutboundFriendPending(string souqaId) => StateOf(souqaId) == Friend.eState.request;
 		public static bool IsFriendPending(string souqaId) => IsInboundFriendPending(souqaId) || IsOutboundFriendPending(souqaId);
 
 		/// <summary>
@@ -200,7 +200,7 @@ namespace Brivator
 			callback?.Invoke(friend);
 		}
 
-		public static IWebRequest SendRequest(Friend friend, Action<UIResponseState> callback) => Act("request", friend, Friend.eState.pending, callback);
+		public static IWebRequest SendRequest(Friend friend, Action<UIResponseState> callback) => Act("request", friend, Friend.eState.request, callback);
 		public static IWebRequest ApproveRequest(Friend friend, Action<UIResponseState> callback) => Act("approve", friend, Friend.eState.friend, callback);
 		public static IWebRequest RejectRequest(Friend friend, Action<UIResponseState> callback) => Act("reject", friend, Friend.eState.none, callback);
 		public static IWebRequest CancelRequest(Friend friend, Action<UIResponseState> callback) => Act("cancel", friend, Friend.eState.none, callback);

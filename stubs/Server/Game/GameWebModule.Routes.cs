@@ -543,7 +543,8 @@ namespace StubServer.Game
         /// <summary>Friend codes may be reset once a day.</summary>
         private const long FriendCodeResetSeconds = 24 * 60 * 60;
 
-        private static string FriendCode(Account account) => account.FriendCode ??= "F" + account.UserId;
+        /// <summary>Nine letters or digits, as the game's friend code field takes them (typed "F00-001-001").</summary>
+        private static string FriendCode(Account account) => account.FriendCode ??= "F" + account.UserId.ToString("D8");
 
         private GameReply FriendCodeGet(GameCall call)
         {
@@ -555,7 +556,7 @@ namespace StubServer.Game
                 {
                     return GameReply.Error(425, "friend code reset not yet allowed");
                 }
-                account.FriendCode = "F" + account.UserId + "-" + Convert.ToHexString(RandomNumberGenerator.GetBytes(3));
+                account.FriendCode = "R" + Convert.ToHexString(RandomNumberGenerator.GetBytes(4));
                 account.FriendCodeResetAt = now + FriendCodeResetSeconds;
             }
             return GameReply.Ok(new JsonObject { ["friend_code"] = FriendCode(account), ["reset_time"] = account.FriendCodeResetAt });

@@ -14,7 +14,7 @@ namespace StubServer.Game
         {
             Public("auth/1/account/1/register", RegisterAccount);
             // A person on the friends list travels as {"user_id", "souqa_id", "username", "state"} where state is
-            // friend, pending (the caller asked), request (the caller was asked) or blocked (the caller blocked him).
+            // friend, request (the caller asked), pending (the caller was asked, and may accept) or blocked (the caller blocked him).
             WithSession("social/1/friend/1/list", call => GameReply.Ok(new JsonObject
             {
                 ["friends"] = new JsonArray(call.Data.Accounts.Values
@@ -132,9 +132,9 @@ namespace StubServer.Game
             }
             if (account.FriendRequestsSent.Contains(other.UserId))
             {
-                return "pending";
+                return "request";
             }
-            return other.FriendRequestsSent.Contains(account.UserId) ? "request" : "none";
+            return other.FriendRequestsSent.Contains(account.UserId) ? "pending" : "none";
         }
 
         private static JsonObject FriendEntry(Account account, Account other) => new JsonObject
@@ -192,7 +192,7 @@ namespace StubServer.Game
                         {
                             return GameReply.Error(403, "requests disabled");
                         }
-                        if (relation == "request")
+                        if (relation == "pending")
                         {
                             goto case "approve";
                         }

@@ -78,6 +78,12 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
                     object value = f.GetValue(component);
+                    if (value == null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        // The engine never leaves a serialized list null.
+                        value = Activator.CreateInstance(f.FieldType);
+                        f.SetValue(component, value);
+                    }
                     if (value is Events.UnityEventBase e)
                     {
                         foreach (Events.PersistentCall call in e.m_PersistentCalls.m_Calls)

@@ -338,8 +338,8 @@ namespace GARRAREX.UI.Panels
 			UpdateFriendCode(true);
 
 			// The serialized scroller reference is replaced by the one found under the network
-			// page.
-			m_List = m_NetworkPage.GetComponentInChildren<GARRAREXEnhancedScroller>();
+			// page (hidden already: the state shows the first page before this first frame).
+			m_List = m_NetworkPage.GetComponentInChildren<GARRAREXEnhancedScroller>(true);
             m_List.CellHandling = CellHandling;
             // The page is switched on so the scroller's components are initialised before
             // Reload(0). Unity does not run Awake on inactive objects. The page is hidden again

@@ -1,0 +1,61 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Social006
+{
+    /// <summary>
+    /// I02 and I03 as two people do them, one after the other on one server: the player opens Friends, Invite
+    /// (State_FriendOptions), "Add by friend code", and types codes: a code nobody has is refused, his own code too,
+    /// the newcomer's code sends a request (the Pending tab lists him, his details offer Cancel). The newcomer logs in,
+    /// finds the player's request under Pending and accepts it from its details; both then list each other as friends.
+    /// </summary>
+    public class AddFriendByCodeTests
+    {
+        internal static string LogInAs(string email, string password) =>
+            PlayerRun.LogIn.Replace("player@example.com", email).Replace("password1", password) + PlayerRun.ToTheFrontEnd;
+
+        /// <summary>A second login the same day goes straight to the front end's main panel.</summary>
+        internal const string AgainToTheFrontEnd = "until Panel_Frontend2(Clone)/TravelCell 90s\n";
+
+        const string ToTheCodePage = "click BtnFriends/Btn\nuntil BtnInvite\nclick Invite\nuntil InitialPage/QuickLinkButton\nscreen\n"
+            + "click QuickLinkButton\nuntil AddViaCodePage/AddQuickLinkInput\n";
+
+        [Fact]
+        public async Task ARequestByFriendCodeIsAcceptedByTheOtherAccountAndBothListEachOther()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            string sender = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheCodePage
+                + "type AddQuickLinkInput zzz999999\nclick AddQuickLinkButton\nuntil \"Something went wrong\"\n"
+                + "retype AddQuickLinkInput f00001001\nclick AddQuickLinkButton\nuntil \"That is your own friend code\"\n"
+                + "retype AddQuickLinkInput f00001005\nclick AddQuickLinkButton\nuntil \"Friend request sent\"\nscreen\n"
+                + "press escape\nuntil QuickLinkButton\npress escape\nuntil BtnInvite\nclick BtnPending/Button\nuntil Container/1005/Btn\n"
+                + "click Container/1005/Btn\nuntil \"Request sent\"\nscreen\nquit\n");
+            // The invite page shows the player's own code; the code typed is grouped as the game groups it.
+            Assert.Contains("text \"F00001001\"  @UGUI(Clone)/Canvas/Panel_FriendOptions(Clone)/InitialPage/TxtFriendCode", sender);
+            Assert.Contains("until: saw \"Something went wrong\"", sender);
+            Assert.Contains("until: saw \"That is your own friend code\"", sender);
+            string sent = FriendsListTests.ScreenAfter(sender, "until: saw \"Friend request sent\"");
+            Assert.Contains("input \"F00-001-005\"", sent);
+            string details = PlayerRun.LastScreen(sender);
+            Assert.Contains("text \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName", details);
+            Assert.Contains("button \"Cancel\"", details);
+            Assert.DoesNotContain("button \"Accept\"", details);
+
+            string receiver = PlayerRun.Run(server, LogInAs("newcomer@example.com", "password5")
+                + "click BtnFriends/Btn\nuntil BtnInvite\nclick BtnPending/Button\nuntil Container/1001/Btn\nclick Container/1001/Btn\n"
+                + "until \"button \\\"Accept\\\"\"\nscreen\nclick Accept\nuntil \"No friend requests\"\nclick BtnFriend/Button\nuntil Container/1001/Btn\nscreen\nquit\n");
+            string request = FriendsListTests.ScreenAfter(receiver, "until: saw \"button \"Accept\"\"");
+            Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName", request);
+            Assert.Contains("text \"Wants to be your friend\"", request);
+            Assert.Contains("button \"Player\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1001/Btn", PlayerRun.LastScreen(receiver));
+
+            // The player's second login of the day: no daily bonus, no market feed.
+            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheFrontEnd + "click BtnFriends/Btn\nuntil Container/1005/Btn\nscreen\nquit\n");
+            string friends = PlayerRun.LastScreen(again);
+            Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1005/Btn", friends);
+            Assert.Contains("Container/1002/Btn", friends);
+        }
+    }
+}
