@@ -168,20 +168,35 @@ namespace Brivator
 		}
 
 		/// <summary>
-		/// Adds the friend to the favourites, or takes him out when he is one already (unless
-		/// onlyAdd); true when the list changed.
+		/// Adds the friend to the favourites, or takes him out when he is one already; false when
+		/// nothing changed (the list is at the Friends configuration's favourite_limit). The list is
+		/// kept in the user entry "favourite_friends" ({"value": ids}) and pushed; removeOnly only
+		/// takes a friend out and leaves the push to the caller (unfriending several at once).
 		/// </summary>
-		public bool UpdateFavourites(string friendId, bool onlyAdd = false)
+		public bool UpdateFavourites(string friendId, bool removeOnly = false)
 		{
 			if (string.IsNullOrEmpty(friendId))
 			{
 				return false;
 			}
-			if (FavouriteFriends.Contains(friendId))
+			if (!FavouriteFriends.Remove(friendId))
 			{
-				return !onlyAdd && FavouriteFriends.Remove(friendId);
+				if (removeOnly)
+				{
+					return false;
+				}
+				Services.Configuration.GetValue<GARRAREX.ConfigurationClasses.Friends>("Friends", out var friendsConfig);
+				if (friendsConfig != null && FavouriteFriends.Count >= friendsConfig.favourite_limit)
+				{
+					return false;
+				}
+				FavouriteFriends.Add(friendId);
 			}
-			FavouriteFriends.Add(friendId);
+			Services.UserEntry.Set("favourite_friends", UserEntryService.Options.Default, new Dictionary<string, object> { { "value", FavouriteFriends.ToArray() } });
+			if (!removeOnly)
+			{
+				Services.UserEntry.Push();
+			}
 			return true;
 		}
 

@@ -92,6 +92,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(gameObject.AddComponent<Tutorial.TutorialManager>());
 			ServiceLocator.Instance.RegisterInstance(new FeedManager());
 			ServiceLocator.Instance.RegisterInstance(new NewsFeedManager());
+			ServiceLocator.Instance.RegisterInstance(gameObject.AddComponent<LibChat.LibChatManager>());
 			MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenanceStatusChanged;
 		}
 
@@ -119,6 +120,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.UnregisterInstance(Services.TutorialManager);
 			ServiceLocator.Instance.UnregisterInstance(Services.FeedManager);
 			ServiceLocator.Instance.UnregisterInstance(Services.NewsFeedManager);
+			ServiceLocator.Instance.UnregisterInstance(Services.LibChatManager);
 			ServiceLocator.Instance.UnregisterInstance(this);
 		}
 

@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Social006
+{
+    /// <summary>
+    /// I03, I04 and I05 in one session from the friends list's details (State_FriendsDetails, FriendShared,
+    /// FriendsManager): the newcomer has asked the player and the player has asked the banned account (web calls);
+    /// the player declines the one and cancels the other, favourites his friend and removes him (the confirmation
+    /// popup), blocks him from the same details (the friend then cannot ask him, 403) and unblocks him from the
+    /// Blocked tab.
+    /// </summary>
+    public class FriendActionsTests
+    {
+        [Fact]
+        public async Task DeclineCancelFavouriteRemoveBlockAndUnblockFromTheDetails()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string newcomer = await Session(server, "newcomer@example.com", "password5");
+            string player = await Session(server, "player@example.com", "password1");
+            Assert.Equal(HttpStatusCode.OK, (await Call(server, "social/1/friend/1/request", new { user_ids = new[] { "1001" } }, newcomer)).Item1);
+            Assert.Equal(HttpStatusCode.OK, (await Call(server, "social/1/friend/1/request", new { user_ids = new[] { "1003" } }, player)).Item1);
+
+            using PlayerRun run = PlayerRun.Start(server);
+            run.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnFriends/Btn\nuntil BtnInvite\nclick BtnPending/Button\nuntil Container/1003/Btn\nscreen\n"
+                + "click Container/1005/Btn\nuntil \"button \\\"Decline\\\"\"\nclick Decline\nuntil \"Friend request declined\"\n"
+                + "click Container/1003/Btn\nuntil \"button \\\"Cancel\\\"\"\nclick Cancel\nuntil \"Friend request cancelled\"\nclick Close\nuntil \"No friend requests\"\nscreen\n"
+                + "click BtnFriend/Button\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nclick BtnFavourite\nuntil \"(favourite)\"\n"
+                + "click Close\nuntil Container/1002/ImgFavourite/Mark\nscreen\nclick Container/1002/Btn\nuntil Unfriend\nclick Unfriend\nuntil ButtonHolder/Remove\n"
+                + "click ButtonHolder/Remove\nuntil \"button \\\"Block\\\"\"\nscreen\nclick Block\nuntil ButtonHolder/Yes\nclick ButtonHolder/Yes\nuntil \"button \\\"Unblock\\\"\"\n");
+            string output = await run.SeenAsync("until: saw \"button \"Unblock\"\"");
+            // Blocked: the friend's request is refused.
+            string friend = await Session(server, "friend@example.com", "password2");
+            Assert.Equal((HttpStatusCode)403, (await Call(server, "social/1/friend/1/request", new { user_ids = new[] { "1001" } }, friend)).Item1);
+            output = run.End("click Close\nuntil \"No friends yet\"\nclick BtnBlocked/Button\nuntil Container/1002/Btn\nscreen\n"
+                + "click Container/1002/Btn\nuntil \"button \\\"Unblock\\\"\"\nclick Unblock\nuntil \"Nobody blocked\"\nscreen\nquit\n");
+
+            string pending = FriendsListTests.ScreenAfter(output, "until: saw \"Container/1003/Btn\"");
+            Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1005/Btn", pending);
+            Assert.Contains("button \"Banned\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1003/Btn", pending);
+            Assert.Contains("until: saw \"Friend request declined\"", output);
+            Assert.DoesNotContain("Container/10", FriendsListTests.ScreenAfter(output, "until: saw \"No friend requests\""));
+            string favourite = FriendsListTests.ScreenAfter(output, "until: saw \"Container/1002/ImgFavourite/Mark\"");
+            Assert.Contains("text \"(favourite)\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1002/ImgFavourite/Mark", favourite);
+            string removed = FriendsListTests.ScreenAfter(output, "until: saw \"button \"Block\"\"");
+            Assert.Contains("text \"Friend removed\"", removed);
+            Assert.Contains("button \"Add\"", removed);
+            Assert.DoesNotContain("Unfriend", removed);
+            string blocked = FriendsListTests.ScreenAfter(output, "clicked UGUI(Clone)/Canvas/Panel_Friends(Clone)/ButtonRect/BtnBlocked/Button");
+            Assert.Contains("button \"Blocked\" (disabled)", blocked);
+            Assert.Contains("Container/1002/Btn", blocked);
+            Assert.Contains("text \"Nobody blocked\"", PlayerRun.LastScreen(output));
+
+            // The server kept it all: no relation left with anyone, and the favourite left with the friend.
+            (_, JsonObject list) = await Call(server, "social/1/friend/1/list", null, player);
+            Assert.Empty(list["friends"].AsArray());
+            (_, JsonObject entries) = await Call(server, "profile/1/entries/1/get", new { key = "favourite_friends" }, player);
+            Assert.Empty(entries["entries"]["favourite_friends"]["value"].AsArray());
+        }
+
+        internal static async Task<string> Session(GameServer server, string email, string password)
+        {
+            (HttpStatusCode status, JsonObject body) = await Call(server, "auth/1/login/1/email", new { email, password });
+            Assert.Equal(HttpStatusCode.OK, status);
+            return (string)body["session"]["jwt"];
+        }
+
+        internal static async Task<(HttpStatusCode, JsonObject)> Call(GameServer server, string route, object body = null, string jwt = null)
+        {
+            using var http = new HttpClient { BaseAddress = new Uri(server.Url) };
+            var request = new HttpRequestMessage(HttpMethod.Post, route)
+            {
+                Content = new StringContent(body == null ? "{}" : System.Text.Json.JsonSerializer.Serialize(body), Encoding.UTF8, "application/json"),
+            };
+            if (jwt != null)
+            {
+                request.Headers.Add("X-Norravik-JWTSession", jwt);
+            }
+            HttpResponseMessage response = await http.SendAsync(request);
+            string text = await response.Content.ReadAsStringAsync();
+            return (response.StatusCode, string.IsNullOrEmpty(text) ? new JsonObject() : JsonNode.Parse(text).AsObject());
+        }
+    }
+}
