@@ -65,7 +65,7 @@ namespace UnityEngine
 
         /// <summary>
         /// A serialized field that the file leaves empty takes the object below of the field's name without m_ (as the
-        /// placeholder names it), a list of components those of that object's children; an event's listener set in the file by type and method name takes the nearest such
+        /// placeholder names it; for an engine component, else one of that name and type made before it elsewhere in the file), a list of components those of that object's children; an event's listener set in the file by type and method name takes the nearest such
         /// component at or above.
         /// </summary>
         static void LinkFields(Component component)
@@ -110,7 +110,10 @@ namespace UnityEngine
                     else if ((value == null || (value is Object o && o == null)) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
                     {
                         string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
-                        Transform found = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name);
+                        Transform found = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name)
+                            // else, for the engine's own components, one of that name made before it elsewhere in the file (a canvas's camera beside it)
+                            ?? (x.Assembly != typeof(Object).Assembly ? null : component.transform.root.GetComponentsInChildren<Transform>(true)
+                                .FirstOrDefault(t => t != component.transform && t.name == name && t.GetComponent(f.FieldType == typeof(GameObject) ? typeof(Transform) : f.FieldType) != null));
                         if (found == null) continue;
                         Object linked = f.FieldType == typeof(GameObject) ? found.gameObject : found.GetComponent(f.FieldType);
                         if (linked != null) f.SetValue(component, linked);

@@ -61,7 +61,8 @@ namespace UnityEngine
             }
         }
         public Vector2 renderingDisplaySize => new Vector2(Screen.width, Screen.height);
-        public Camera worldCamera { get; set; }
+        [SerializeField] Camera m_Camera;
+        public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
         public float normalizedSortingGridSize { get; set; } = 0.1f;
 
         public static void ForceUpdateCanvases()

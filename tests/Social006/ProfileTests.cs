@@ -1,0 +1,40 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Social006
+{
+    /// <summary>
+    /// I07, a profile as a person opens it: the top bar's Profile shows the player's own (State_Profile, Panel_Profile2:
+    /// his name, friend code, mood and Edit); the Profile button of a friend's details loads the friend's from the
+    /// server stand-in (FriendsManager.LoadProfile) with the actions on him (message, report, block) and no Edit.
+    /// </summary>
+    public class ProfileTests
+    {
+        [Fact]
+        public async Task TheTopBarShowsMyProfileAndAFriendsDetailsShowHis()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click BtnProfile/Btn\nuntil DetailPanel/TxtFriendCode\nscreen\nclick Panel_Profile2(Clone)/BtnClose\nwait 1s\n"
+                + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nclick ButtonGroupParent/ButtonPrefab(Clone)/Button\n"
+                + "until \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName\"\nscreen\nquit\n");
+
+            string mine = FriendsListTests.ScreenAfter(output, "until: saw \"DetailPanel/TxtFriendCode\"");
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Profile", mine);
+            Assert.Contains("text \"My profile\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtTitle", mine);
+            Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName", mine);
+            Assert.Contains("text \"FriendCode:\\nF00001001\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtFriendCode", mine);
+            Assert.Contains("text \"MOOD\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget3/TxtTitle", mine);
+            Assert.Contains("button \"Edit\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnEdit", mine);
+
+            string his = PlayerRun.LastScreen(output);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Friends > State_FriendsDetails > State_Profile", his);
+            Assert.Contains("text \"Profile\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtTitle", his);
+            Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnMessage", his);
+            Assert.Contains("button \"Block\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnBlock/Btn", his);
+            Assert.DoesNotContain("DetailPanel/BtnEdit", his);
+            Assert.DoesNotContain("TxtFriendCode", his);
+        }
+    }
+}
