@@ -5,8 +5,8 @@ using Xunit;
 namespace Tests.Social006
 {
     /// <summary>
-    /// I02 and I03 as two people do them, one after the other on one server: the player opens Friends, Invite
-    /// (State_FriendOptions), "Add by friend code", and types codes: a code nobody has is refused, his own code too,
+    /// I02, I03 and I06 as two people do them, one after the other on one server: the player opens Friends, Invite
+    /// (State_FriendOptions), shares the invite link (no share sheet here), "Add by friend code", and types codes: a code nobody has is refused, his own code too,
     /// the newcomer's code sends a request (the Pending tab lists him, his details offer Cancel). The newcomer logs in,
     /// finds the player's request under Pending and accepts it from its details; both then list each other as friends.
     /// </summary>
@@ -19,7 +19,7 @@ namespace Tests.Social006
         internal const string AgainToTheFrontEnd = "until Panel_Frontend2(Clone)/TravelCell 90s\n";
 
         const string ToTheCodePage = "click BtnFriends/Btn\nuntil BtnInvite\nclick Invite\nuntil InitialPage/QuickLinkButton\nscreen\n"
-            + "click QuickLinkButton\nuntil AddViaCodePage/AddQuickLinkInput\n";
+            + "click SocialMediaButton\nwait 1s\nclick QuickLinkButton\nuntil AddViaCodePage/AddQuickLinkInput\n";
 
         [Fact]
         public async Task ARequestByFriendCodeIsAcceptedByTheOtherAccountAndBothListEachOther()
@@ -34,6 +34,8 @@ namespace Tests.Social006
                 + "click Container/1005/Btn\nuntil \"Request sent\"\nscreen\nquit\n");
             // The invite page shows the player's own code; the code typed is grouped as the game groups it.
             Assert.Contains("text \"F00001001\"  @UGUI(Clone)/Canvas/Panel_FriendOptions(Clone)/InitialPage/TxtFriendCode", sender);
+            // I06: the invite link goes to the share sheet, which this machine lacks (it says so).
+            Assert.Contains("NativeShare: no share sheet here, not shared: Come and play with me! avakinlife://frontend?referrer=1001", sender);
             Assert.Contains("until: saw \"Something went wrong\"", sender);
             Assert.Contains("until: saw \"That is your own friend code\"", sender);
             string sent = FriendsListTests.ScreenAfter(sender, "until: saw \"Friend request sent\"");

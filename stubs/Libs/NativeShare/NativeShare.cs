@@ -1,5 +1,5 @@
 // Stand-in for NativeShare (yasirkula's native share sheet): there is no share sheet here, so a share reports NotShared
-// to its callback; the text, files and subject it was given are kept (LastShared).
+// to its callback and says so in the log; the text, files and subject it was given are kept (LastShared).
 using System.Collections.Generic;
 
 public class NativeShare
@@ -31,6 +31,7 @@ public class NativeShare
     public void Share()
     {
         LastShared = this;
+        UnityEngine.Debug.Log("NativeShare: no share sheet here, not shared: " + Text.Replace("\n", " "));
         m_Callback?.Invoke(ShareResult.NotShared, null);
     }
 }
