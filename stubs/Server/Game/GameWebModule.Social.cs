@@ -137,6 +137,16 @@ namespace StubServer.Game
             return other.FriendRequestsSent.Contains(account.UserId) ? "pending" : "none";
         }
 
+        /// <summary>
+        /// The player's privacy settings (the user entry "privacy_settings" the game pushes) say requests from nobody
+        /// (friend_request_from 3, the game's PrivacySettings.eOptions.Nobody).
+        /// </summary>
+        private static bool TakesNoFriendRequests(Account account)
+        {
+            return account.UserEntries["privacy_settings"] is JsonObject settings
+                && settings["friend_request_from"] is JsonValue from && from.TryGetValue(out int option) && option == 3;
+        }
+
         private static JsonObject FriendEntry(Account account, Account other) => new JsonObject
         {
             ["user_id"] = other.UserId,
@@ -164,7 +174,8 @@ namespace StubServer.Game
 
         /// <summary>
         /// One action for each of "user_ids": a request to someone who asked first makes friends; a request to
-        /// someone who blocked the caller is refused (403); an action that does not fit the relation is refused (409).
+        /// someone who blocked the caller or takes requests from nobody is refused (403); an action that does not fit
+        /// the relation is refused (409).
         /// </summary>
         private GameReply FriendAction(GameCall call, string action)
         {
@@ -199,6 +210,10 @@ namespace StubServer.Game
                         if (relation != "none")
                         {
                             return GameReply.Error(409, relation);
+                        }
+                        if (TakesNoFriendRequests(other))
+                        {
+                            return GameReply.Error(403, "requests disabled");
                         }
                         me.FriendRequestsSent.Add(other.UserId);
                         break;
