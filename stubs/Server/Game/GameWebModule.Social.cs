@@ -14,7 +14,7 @@ namespace StubServer.Game
         {
             Public("auth/1/account/1/register", RegisterAccount);
             // A person on the friends list travels as {"user_id", "souqa_id", "username", "state"} where state is
-            // friend, pending (the caller asked), request (the caller was asked) or blocked (the caller blocked him).
+            // friend, request (the caller asked), pending (the caller was asked, and may accept) or blocked (the caller blocked him).
             WithSession("social/1/friend/1/list", call => GameReply.Ok(new JsonObject
             {
                 ["friends"] = new JsonArray(call.Data.Accounts.Values
@@ -133,9 +133,19 @@ namespace StubServer.Game
             }
             if (account.FriendRequestsSent.Contains(other.UserId))
             {
-                return "pending";
+                return "request";
             }
-            return other.FriendRequestsSent.Contains(account.UserId) ? "request" : "none";
+            return other.FriendRequestsSent.Contains(account.UserId) ? "pending" : "none";
+        }
+
+        /// <summary>
+        /// The player's privacy settings (the user entry "privacy_settings" the game pushes) say requests from nobody
+        /// (friend_request_from 3, the game's PrivacySettings.eOptions.Nobody).
+        /// </summary>
+        private static bool TakesNoFriendRequests(Account account)
+        {
+            return account.UserEntries["privacy_settings"] is JsonObject settings
+                && settings["friend_request_from"] is JsonValue from && from.TryGetValue(out int option) && option == 3;
         }
 
         private static JsonObject FriendEntry(Account account, Account other) => new JsonObject
@@ -165,7 +175,8 @@ namespace StubServer.Game
 
         /// <summary>
         /// One action for each of "user_ids": a request to someone who asked first makes friends; a request to
-        /// someone who blocked the caller is refused (403); an action that does not fit the relation is refused (409).
+        /// someone who blocked the caller or takes requests from nobody is refused (403); an action that does not fit
+        /// the relation is refused (409).
         /// </summary>
         private GameReply FriendAction(GameCall call, string action)
         {
@@ -193,13 +204,17 @@ namespace StubServer.Game
                         {
                             return GameReply.Error(403, "requests disabled");
                         }
-                        if (relation == "request")
+                        if (relation == "pending")
                         {
                             goto case "approve";
                         }
                         if (relation != "none")
                         {
                             return GameReply.Error(409, relation);
+                        }
+                        if (TakesNoFriendRequests(other))
+                        {
+                            return GameReply.Error(403, "requests disabled");
                         }
                         me.FriendRequestsSent.Add(other.UserId);
                         break;
