@@ -23,7 +23,7 @@ namespace Tests.Account006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil State_NewUserSelection]\n"
                 + "click male_00/Button\nwait 1s\nretype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
-                + "retype Username/CanvasGroup/InputField Newcomer\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\n"
+                + "retype Username/CanvasGroup/InputField Rookie\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\n"
                 + "click BtnTerms\nuntil \"Terms of Service (server stand-in)\"\nscreen\nclick Panel_LegalText(Clone)/BackButton\nwait 1s\nclick BtnContinue\n"
                 + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nscreen\nclick Panel_NewUserReward(Clone)/BtnContinue\nuntil Panel_DailyBonus\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
@@ -33,7 +33,7 @@ namespace Tests.Account006
             Assert.Contains("text \"That name is taken. Try another one, or press Randomise.\"  @" + Selection + "SelectionGo/Username/ErrorParent/ErrorTxt", screens[0]);
             Assert.Contains("button \"Let's go\" (disabled)  @" + Selection + "BtnContinue", screens[0]);
             // A free name confirmed, the terms read from the confirmation.
-            Assert.Contains("text \"Newcomer\"  @" + Selection + "UsernameConfirmationGo/UsernameTxt", screens[1]);
+            Assert.Contains("text \"Rookie\"  @" + Selection + "UsernameConfirmationGo/UsernameTxt", screens[1]);
             Assert.Contains("State_NewUser [State_NewUserSelection] > State_LegalText", screens[1]);
             // Registered: the new account's front end and its welcome reward.
             Assert.StartsWith("scene 'Main'", screens[2]);
@@ -46,7 +46,7 @@ namespace Tests.Account006
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {
-                StubServer.Game.Account account = data.Accounts.Values.Single(a => a.Username == "Newcomer");
+                StubServer.Game.Account account = data.Accounts.Values.Single(a => a.Username == "Rookie");
                 Assert.Contains(account.Objects.Values, o => (string)o["type"] == "AvakinBody" && o["data"].ToJsonString().Contains("male01"));
                 Assert.Contains("avakin_new_user_register_coin", account.AwardedRewards);
                 Assert.True(account.Coins >= 500);

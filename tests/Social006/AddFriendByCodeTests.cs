@@ -39,7 +39,7 @@ namespace Tests.Social006
             Assert.Contains("until: saw \"Something went wrong\"", sender);
             Assert.Contains("until: saw \"That is your own friend code\"", sender);
             string sent = FriendsListTests.ScreenAfter(sender, "until: saw \"Friend request sent\"");
-            Assert.Contains("input \"F00-001-005\"", sent);
+            Assert.Contains("input \"F00-001-006\"", sent);
             string details = PlayerRun.LastScreen(sender);
             Assert.Contains("text \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName", details);
             Assert.Contains("button \"Cancel\"", details);
