@@ -111,6 +111,7 @@ namespace Player
             "  press KEY              press a key (KeyCode name: escape, return, space, a, f1, ...)\n" +
             "  wait N | wait Ns       run N frames, or N seconds\n" +
             "  until TEXT [Ns]        run until the screen shows TEXT (a text, path or game state; 60 s at most)\n" +
+            "  until no TEXT [Ns]     run until the screen no longer shows TEXT\n" +
             "  load SCENE             load a scene by name\n" +
             "  tree                   print every object of the loaded scenes\n" +
             "  pause | resume         send the application to the background and back\n" +
@@ -120,6 +121,7 @@ namespace Player
         int m_WaitFrames;
         double m_WaitUntil;
         string m_UntilText;
+        bool m_UntilGone;
         double m_UntilStart, m_UntilEnd, m_UntilNextLook;
         readonly Stopwatch m_Clock = Stopwatch.StartNew();
 
@@ -237,7 +239,7 @@ namespace Player
             }
         }
 
-        /// <summary>"TEXT [Ns]": the screen is looked at until it shows TEXT, or the time (60 s unless given) runs out.</summary>
+        /// <summary>"[no] TEXT [Ns]": the screen is looked at until it shows TEXT (no longer shows it), or the time (60 s unless given) runs out.</summary>
         void Until(string arg)
         {
             double seconds = 60;
@@ -248,7 +250,9 @@ namespace Player
                 seconds = given;
                 arg = arg.Substring(0, space);
             }
-            m_UntilText = Unquote(arg.Trim()).Replace("\\\"", "\"");
+            arg = arg.Trim();
+            m_UntilGone = arg.StartsWith("no ");
+            m_UntilText = Unquote(m_UntilGone ? arg.Substring(3).Trim() : arg).Replace("\\\"", "\"");
             m_UntilStart = m_UntilNextLook = m_Clock.Elapsed.TotalSeconds;
             m_UntilEnd = m_UntilStart + seconds;
         }
@@ -260,9 +264,9 @@ namespace Player
             if (now < m_UntilNextLook) return;
             m_UntilNextLook = now + 0.1;
             string screen = PlayerScreen.Print();
-            if (screen.Contains(m_UntilText))
+            if (screen.Contains(m_UntilText) != m_UntilGone)
             {
-                Console.WriteLine("until: saw \"" + m_UntilText + "\" after " + (now - m_UntilStart).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + " s");
+                Console.WriteLine("until: " + (m_UntilGone ? "gone" : "saw") + " \"" + m_UntilText + "\" after " + (now - m_UntilStart).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + " s");
                 m_UntilText = null;
             }
             else if (now >= m_UntilEnd)

@@ -49,9 +49,12 @@ namespace Tests
         /// <summary>The front end, after the login.</summary>
         public const string FrontEnd = "until \"State_Bootup > State_FrontEnd\" 90s\n";
 
-        /// <summary>After the login, the front end's main panel: the daily bonus left by its exit, the market feed by its continue button.</summary>
-        public const string ToTheFrontEnd = "until Panel_DailyBonus(Clone)/BtnExit 90s\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\n"
-            + "until Panel_Frontend2(Clone)/TravelCell\n";
+        /// <summary>
+        /// After the login, the front end's main panel: the daily bonus's reward continued, the bonus left by its exit,
+        /// the market feed by its continue button (and gone).
+        /// </summary>
+        public const string ToTheFrontEnd = "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
+            + "until Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\nuntil Panel_Frontend2(Clone)/TravelCell\n";
 
         /// <summary>In a room, after a link to one at launch: no state left on the game's stack, a name tag over an avatar.</summary>
         public const string InRoom = "until \"game states: none (app state Live)\" 90s\nuntil Panel_NameTags(Clone)/CachedRT/NameTag_\n";
