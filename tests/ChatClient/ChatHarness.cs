@@ -29,7 +29,7 @@ namespace Tests.ChatClient
 
         public async Task InitializeAsync()
         {
-            // SmartFox is not used here: it takes no port (9600 is the one the game's travel tests connect to).
+            // SmartFox is not used here: it takes a free port of its own and no SSL port.
             m_App = StubServer.ServerHost.Build(new[] { "--urls", "http://127.0.0.1:0", "--GroupChat:BlockedWords=" + BlockedWord, "--SmartFox:Port=0", "--SmartFox:SslPort=-1" });
             await m_App.StartAsync();
             var url = m_App.Urls.First();
