@@ -1,0 +1,46 @@
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using StubServer.SmartFox;
+using Xunit;
+
+namespace Tests.Room006
+{
+	/// <summary>
+	/// Client actions that the server's scripts send to a player in a room (F08), through a NetActor with the
+	/// "client_proxy" component (the SmartFox stand-in's back office sends them as the room's script would).
+	/// </summary>
+	public class ClientActionTests
+	{
+		const string Drawer = "Panel_LiveDrawer(Clone)/Drawer/ContentArea/SquaredButtons/Container/";
+
+		static JsonObject Action(string name, JsonObject parameters = null) =>
+			new JsonObject { ["c"] = "client_proxy", ["a"] = name, ["p"] = parameters ?? new JsonObject() };
+
+		[Fact]
+		public async Task TheRoomsScriptLocksControls_PutsALineInTheChat_UnlocksAndOpensALink()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until " + Drawer + "cell_Snapshot\n");
+			await player.SeenAsync("until: saw \"" + Drawer + "cell_Snapshot\"");
+
+			Assert.True(zone.SendActorActions("area_1_0", "script", new JsonArray(
+				Action("add"),
+				Action("client_set_controllock", new JsonObject { ["lock_list"] = new JsonArray("sidebar_snapshot") }),
+				Action("client_chat_notification", new JsonObject { ["message"] = "Welcome to the plaza party!" }))));
+			player.Send("wait 1s\nscreen\n");
+			string locked = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+			Assert.Contains("Welcome to the plaza party!", locked);
+			Assert.Contains("button \"Button\" (disabled)  @UGUI(Clone)/Canvas/" + Drawer + "cell_Snapshot/Button", locked);
+
+			Assert.True(zone.SendActorActions("area_1_0", "script", new JsonArray(
+				Action("client_unset_controllock", new JsonObject { ["lock_list"] = new JsonArray("sidebar_snapshot") }),
+				Action("client_deeplink", new JsonObject { ["deeplink"] = "avakinlife://dailytask" }))));
+			string output = player.End("until State_DailyTask\nscreen\nquit\n");
+			string after = PlayerRun.LastScreen(output);
+			Assert.Contains("button \"Button\"  @UGUI(Clone)/Canvas/" + Drawer + "cell_Snapshot/Button", after);
+			Assert.Contains("game states: State_DailyTask", after);
+		}
+	}
+}
