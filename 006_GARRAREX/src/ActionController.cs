@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GARRAREX;
+using GARRAREX.Utils.Extensions;
 using Norravik.Smartfox.Networking;
 using UnityEngine;
 
@@ -231,6 +232,13 @@ public partial class ActionController : MonoBehaviour, INetActor
 					transform.position = lAction.m_Origin.Value;
 				if (lAction.m_EulerRotation.HasValue)
 					transform.eulerAngles = lAction.m_EulerRotation.Value;
+				return null;
+			case "anim":
+				if (lAction.m_Params.GetValidEntry("anim", out string animation))
+				{
+					lAction.m_Params.GetValidEntry("loop", out bool loop, false);
+					AvakinController?.PlayAction(animation, loop);
+				}
 				return null;
 			case "sit_on_ride":
 				InARide = true;

@@ -122,6 +122,18 @@ public class LifeAction
 		return action;
 	}
 
+	/// <summary>Plays an animation (its bundle name, "anim") on the avatar, looping or once ("loop").</summary>
+	public static LifeAction Anim(string bundleName, bool loop)
+	{
+		var action = new LifeAction
+		{
+			m_Action = "anim",
+			m_Params = new Dictionary<string, object> { { "anim", bundleName }, { "loop", loop } },
+		};
+		action.ForceUid();
+		return action;
+	}
+
 	public static LifeAction ActionExitRide()
 	{
 		var action = new LifeAction

@@ -188,11 +188,15 @@ public class LiveAvatarContainer : MonoBehaviour
 		Action?.QueueAction(actions);
 	}
 
-	/// <summary>Plays the animation of the bundle at once, over whatever the avatar did.</summary>
+	/// <summary>
+	/// Plays the animation of the bundle at once, over whatever the avatar did, and sends it to the
+	/// others in the room (an "anim" action).
+	/// </summary>
 	public void PlayAnimationImmediate(string bundleName, bool loop)
 	{
 		StopImmediateAtCurrentPosition();
 		Avakin?.PlayAction(bundleName, loop);
+		Services.LifeClient.PostQueueAction(new[] { LifeAction.Anim(bundleName, loop) });
 	}
 
 	/// <summary>Ends the path and the actions, and the avatar stands where its path was going.</summary>

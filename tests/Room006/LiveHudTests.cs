@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using SmartFoxClientAPI;
 using SmartFoxClientAPI.Data;
@@ -8,7 +9,8 @@ namespace Tests.Room006
 {
 	/// <summary>
 	/// In a room, from the live HUD's drawer (its front page's buttons): a mood set by the player (F03) is saved and
-	/// reaches the other user in the room (a second SmartFox client) as the player's "mood" user variable.
+	/// reaches the other user in the room (a second SmartFox client) as the player's "mood" user variable; a dance
+	/// the player owns, played from the animation page (F02), reaches the other user as an "anim" action.
 	/// </summary>
 	public class LiveHudTests
 	{
@@ -42,6 +44,48 @@ namespace Tests.Room006
 				// Back returns to the front page.
 				string output = player.End("click " + Drawer + "cell_Back/Button\nuntil " + Drawer + "cell_Exit\nscreen\nquit\n");
 				Assert.Contains(Drawer + "cell_Mood/Button", PlayerRun.LastScreen(output));
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+	
+
+		[Fact]
+		public async Task TheAnimationPageListsTheOwnedDances_AndTheDancePlayedReachesTheOtherUser()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				const string Animations = "Panel_LiveDrawer(Clone)/Drawer/ContentArea/Animations/";
+				const string Cells = Animations + "RTScroller/Scroller/Scroller/Container/";
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until " + Drawer + "cell_Pose\nclick " + Drawer + "cell_Pose/Button\nuntil " + Cells + "cell_dance\n"
+					+ "click " + Cells + "cell_dance/Btn\nuntil " + Cells + "cell_dance_salsa_01\nscreen\nclick " + Cells + "cell_dance_salsa_01/Btn\n");
+				string dances = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				// The categories, and under the open one the dance the player owns (the seed's Salsa).
+				Assert.Contains("button \"Dances\"  @UGUI(Clone)/Canvas/" + Cells + "cell_dance/Btn", dances);
+				Assert.Contains("button \"Emotes\"  @UGUI(Clone)/Canvas/" + Cells + "cell_emote/Btn", dances);
+				Assert.Contains("button \"Salsa\"  @UGUI(Clone)/Canvas/" + Cells + "cell_dance_salsa_01/Btn", dances);
+
+				Dictionary<string, object> played = null;
+				Sfs.PumpUntil(other, () =>
+				{
+					lock (heard) played = heard.Find(h => (string)h["r"] == "pqa" && h["actions"] is IList<object> actions && actions.Count > 0
+						&& actions[0] is Dictionary<string, object> action && (string)action["a"] == "anim");
+					return played != null;
+				});
+				var anim = (Dictionary<string, object>)((Dictionary<string, object>)((IList<object>)played["actions"])[0])["p"];
+				Assert.Equal("1001", played["u"]);
+				Assert.Equal("dance_salsa_01-bundle", anim["anim"]);
+				Assert.Equal(true, anim["loop"]);
+
+				// Back returns to the front page.
+				string output = player.End("click " + Animations + "BtnBack\nuntil " + Drawer + "cell_Exit\nscreen\nquit\n");
+				Assert.DoesNotContain(Cells, PlayerRun.LastScreen(output));
 			}
 			finally
 			{

@@ -62,6 +62,8 @@ namespace Brivator
 		{
 			var avakin = new GameObject(goName);
 			AvakinController controller = avakin.AddComponent<AvakinController>();
+			// The legacy Animation the avakin's clips (behaviours, actions) are played on.
+			avakin.AddComponent<Animation>();
 			controller.SetControllerType(type);
 			controller.Initialise(souqaId, GetSettings(qualitySettings), effect, generatePriority, debugMode);
 			controller.SetConfig(config, false);
