@@ -522,14 +522,14 @@ namespace Smartfox.Networking.Components.UI
 					{					
 						var speechPanels = UIManager.GetAll<Panel_Speech>();
 						// The wait is not awaited: the push callback returns at once, and setup
-						// runs in the continuation once no speech panel from this list is Showing
-						// or Shown. The list is taken once, before waiting, so speech panels
-						// opened during the wait are not checked.
+						// runs in the continuation once no other speech panel from this list is
+						// Showing or Shown. The list is taken once, before waiting, so speech
+						// panels opened during the wait are not checked.
 						UniTask.WaitUntil( () =>
 						{
 							foreach( var p in speechPanels )
 							{
-								if( p.AnimationState is Panel.eAnimationState.Showing or Panel.eAnimationState.Shown )
+								if( p != speechPanel && p.AnimationState is Panel.eAnimationState.Showing or Panel.eAnimationState.Shown )
 								{
 									// The panel is still showing/opening - we'll have to hang on until its gone
 									return false;

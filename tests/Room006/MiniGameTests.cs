@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using SmartFoxClientAPI;
+using StubServer.SmartFox;
+using Tests.Travel006;
+using Xunit;
+
+namespace Tests.Room006
+{
+	/// <summary>
+	/// Server-driven mini-games and dialogs (F06): the room's script (the SmartFox stand-in's back office) opens the
+	/// panels of a "ui_minigame_proxy" actor, updates and closes them, and hears the player's answers.
+	/// </summary>
+	public class MiniGameTests
+	{
+		static JsonObject Action(string component, string name, JsonObject parameters = null) =>
+			new JsonObject { ["c"] = component, ["a"] = name, ["p"] = parameters ?? new JsonObject() };
+
+		/// <summary>The parameters of the player's notification with that reference, as the room's other user hears it.</summary>
+		static Dictionary<string, object> Notified(SmartFoxClient other, List<Dictionary<string, object>> heard, string reference)
+		{
+			Dictionary<string, object> found = null;
+			Sfs.PumpUntil(other, () =>
+			{
+				lock (heard)
+				{
+					foreach (Dictionary<string, object> h in heard)
+					{
+						if ((string)h["r"] == "pqa" && h["actions"] is IList<object> actions)
+						{
+							foreach (object a in actions)
+							{
+								if (a is Dictionary<string, object> action && action.TryGetValue("ref", out object r) && (string)r == reference)
+								{
+									found = (Dictionary<string, object>)action["p"];
+								}
+							}
+						}
+					}
+				}
+				return found != null;
+			});
+			return found;
+		}
+
+		[Fact]
+		public async Task AQuizQuestionIsAnswered_AndACountdownRuns()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
+					Action("ui_minigame_proxy", "add"),
+					Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					{
+						["panel"] = "quiz_tutorial_dialog",
+						["body_text"] = "Is the plaza open at night?",
+						["buttons_data"] = new JsonArray(
+							new JsonObject { ["text"] = "Yes", ["callback"] = "quiz/answer/yes" },
+							new JsonObject { ["text"] = "No", ["callback"] = "quiz/answer/no" }),
+					}),
+					Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					{
+						["panel"] = "countdown_timer",
+						["timer_end_iso"] = DateTime.Now.AddMinutes(5).ToString("o"),
+						["show_info_text"] = true,
+						["info_text"] = "Next round starts in",
+						["action_ref"] = "quiz/round",
+					}))));
+				player.Send("until \"Is the plaza open at night?\"\nscreen\n");
+				string asked = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				const string Speech = "@UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/";
+				Assert.Contains("text \"Is the plaza open at night?\"  " + Speech + "BodyRect/MainText", asked);
+				Assert.Contains("button \"Yes\"  " + Speech + "ButtonsParent/AcceptButton", asked);
+				Assert.Contains("button \"No\"  " + Speech + "ButtonsParent/DeclineButton", asked);
+				// The countdown waits while the question is up.
+				Assert.DoesNotContain("Panel_CountdownTimer(Clone)", asked);
+
+				// The answer reaches the room's script; the countdown follows, with its text and the seconds left.
+				player.Send("click Yes\nuntil Panel_CountdownTimer(Clone)/infoTextBox/infoText\nscreen\n");
+				Notified(other, heard, "quiz/answer/yes");
+				string counting = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				Assert.DoesNotContain("Panel_Speech(Clone)/BubbleTrans/BodyRect", counting);
+				Assert.Contains("text \"Next round starts in\"  @UGUI(Clone)/Canvas/Panel_CountdownTimer(Clone)/infoTextBox/infoText", counting);
+				Assert.Matches("text \"(300|29[0-9])\"  @UGUI\\(Clone\\)/Canvas/Panel_CountdownTimer\\(Clone\\)/timerText", counting);
+
+				// The script closes the countdown (the action that opened it, the room's third); the player tells it so.
+				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
+					Action("ui_minigame_proxy", "close_ui_panel", new JsonObject { ["panel_action_id"] = 3 }))));
+				string output = player.End("until no Panel_CountdownTimer(Clone)\nscreen\nquit\n");
+				Assert.DoesNotContain("Panel_CountdownTimer(Clone)", PlayerRun.LastScreen(output));
+				Notified(other, heard, "quiz/round");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+	}
+}
