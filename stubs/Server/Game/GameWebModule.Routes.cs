@@ -186,16 +186,7 @@ namespace StubServer.Game
                 comments.Add(new JsonObject { ["user_id"] = call.Account.UserId, ["text"] = call.Text("text") });
                 return GameReply.Ok();
             });
-            // Fashion contests: the seed's groups; the player's entries are kept on their account's objects.
-            WithSession("fashion/1/contest/1/list", call => GameReply.Ok(new JsonObject
-            {
-                ["groups"] = new JsonArray(call.Data.FashionContests.Select(g => (JsonNode)g.DeepClone()).ToArray()),
-            }));
-            WithSession("fashion/1/contest/1/entry", call =>
-                call.Account.Objects.TryGetValue("fashion_entry_" + call.Long("contest_id"), out JsonObject entry)
-                    ? GameReply.Ok(new JsonObject { ["entry"] = entry.DeepClone() })
-                    : GameReply.Ok());
-            WithSession("fashion/1/contest/1/leaderboard", call => GameReply.Ok(new JsonObject { ["contest_id"] = call.Long("contest_id"), ["entries"] = new JsonArray() }));
+            // Fashion contests: GameWebModule.Fashion.cs.
             WithSession("av/1/verification/1/face", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
             WithSession("iap/1/subscription/1/claim", call => GameReply.Error(402, "payment not verified"));
             WithSession("profile/1/marketing/1/set", call =>

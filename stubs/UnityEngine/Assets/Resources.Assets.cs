@@ -181,6 +181,18 @@ namespace UnityEngine
                     Transform found = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name);
                     if (found != null) f.SetValue(target, f.FieldType == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(f.FieldType));
                 }
+                else if (EntryType(f.FieldType) is Type asset && typeof(Object).IsAssignableFrom(asset) && asset != typeof(GameObject) && !typeof(Component).IsAssignableFrom(asset)
+                    && entry.Value is System.Text.Json.Nodes.JsonArray assetNames)
+                {
+                    // A list of assets (sprites, textures, …) given as names: a blank asset of each name, in that order.
+                    System.Collections.IList assets = f.FieldType.IsArray ? Array.CreateInstance(asset, assetNames.Count) : (System.Collections.IList)Activator.CreateInstance(f.FieldType);
+                    for (int i = 0; i < assetNames.Count; i++)
+                    {
+                        Object blank = Placeholder.Create(asset, (string)assetNames[i] ?? asset.Name);
+                        if (f.FieldType.IsArray) assets[i] = blank; else assets.Add(blank);
+                    }
+                    f.SetValue(target, assets);
+                }
                 else if (f.GetValue(target) is System.Collections.IList list && entry.Value is System.Text.Json.Nodes.JsonArray items)
                 {
                     for (int i = 0; i < list.Count && i < items.Count; i++)
