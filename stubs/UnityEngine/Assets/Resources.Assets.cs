@@ -193,6 +193,18 @@ namespace UnityEngine
                     }
                     f.SetValue(target, assets);
                 }
+                else if (f.FieldType.IsArray && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()) && entry.Value is System.Text.Json.Nodes.JsonArray parts
+                    && parts.All(p => p is System.Text.Json.Nodes.JsonValue pv && pv.TryGetValue(out string _)))
+                {
+                    // An array of components given as names: each the component of that object at or below.
+                    Array linked = Array.CreateInstance(f.FieldType.GetElementType(), parts.Count);
+                    for (int i = 0; i < parts.Count; i++)
+                    {
+                        Transform found = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == (string)parts[i]);
+                        if (found != null) linked.SetValue(found.GetComponent(f.FieldType.GetElementType()), i);
+                    }
+                    f.SetValue(target, linked);
+                }
                 else if (f.GetValue(target) is System.Collections.IList list && entry.Value is System.Text.Json.Nodes.JsonArray items)
                 {
                     for (int i = 0; i < list.Count && i < items.Count; i++)
