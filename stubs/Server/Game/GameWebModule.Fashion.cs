@@ -26,7 +26,7 @@ namespace StubServer.Game
         private void RegisterFashionRoutes()
         {
             // -> {"groups": [... with unix times and each contest's "entry" (the player's) and "reward_waiting"], "voting",
-            // "vote_bonus", "featured" (the best entry of a contest whose results are out)}.
+            // "vote_bonus" (always on offer here), "featured" (the best entry of a contest whose results are out)}.
             WithSession("fashion/1/contest/1/list", call =>
             {
                 var groups = new JsonArray();
@@ -62,7 +62,7 @@ namespace StubServer.Game
                     groups.Add(sent);
                 }
                 var reply = new JsonObject { ["groups"] = groups, ["voting"] = FashionVotingProgress(call.Account.UserId) };
-                reply["vote_bonus"] = new JsonObject { ["available"] = (bool)reply["voting"]["bonus_available"], ["end"] = 0 };
+                reply["vote_bonus"] = new JsonObject { ["available"] = true, ["end"] = 0 };
                 if (featured != null)
                 {
                     reply["featured"] = featured;

@@ -193,15 +193,15 @@ namespace UnityEngine
                     }
                     f.SetValue(target, assets);
                 }
-                else if (f.FieldType.IsArray && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()) && entry.Value is System.Text.Json.Nodes.JsonArray parts
+                else if (f.FieldType.IsArray && (typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()) || f.FieldType.GetElementType() == typeof(GameObject)) && entry.Value is System.Text.Json.Nodes.JsonArray parts
                     && parts.All(p => p is System.Text.Json.Nodes.JsonValue pv && pv.TryGetValue(out string _)))
                 {
-                    // An array of components given as names: each the component of that object at or below.
+                    // An array of components (or objects) given as names: each the component of that object at or below (or the object).
                     Array linked = Array.CreateInstance(f.FieldType.GetElementType(), parts.Count);
                     for (int i = 0; i < parts.Count; i++)
                     {
                         Transform found = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == (string)parts[i]);
-                        if (found != null) linked.SetValue(found.GetComponent(f.FieldType.GetElementType()), i);
+                        if (found != null) linked.SetValue(f.FieldType.GetElementType() == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(f.FieldType.GetElementType()), i);
                     }
                     f.SetValue(target, linked);
                 }

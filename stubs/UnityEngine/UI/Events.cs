@@ -65,11 +65,14 @@ namespace UnityEngine.Events
             {
                 if (call.m_Target == null || string.IsNullOrEmpty(call.m_MethodName)) continue;
                 MethodInfo method = call.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(m => m.Name == call.m_MethodName && (m.GetParameters().Length == 0 || m.GetParameters().Length == args.Length));
+                    .FirstOrDefault(m => m.Name == call.m_MethodName && (m.GetParameters().Length == 0 || m.GetParameters().Length == args.Length
+                        || (args.Length == 0 && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(int))));
                 if (method == null) continue;
                 try
                 {
-                    method.Invoke(call.m_Target, method.GetParameters().Length == 0 ? null : args);
+                    // A method of one int that the event does not feed takes the call's own argument (m_Arguments.m_IntArgument).
+                    object[] given = method.GetParameters().Length == 0 ? null : args.Length == 0 ? new object[] { call.m_Arguments?.m_IntArgument ?? 0 } : args;
+                    method.Invoke(call.m_Target, given);
                 }
                 catch (TargetInvocationException e)
                 {
@@ -224,5 +227,13 @@ namespace UnityEngine.Events
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_TargetAssemblyTypeName;
         [SerializeField] internal string m_MethodName;
+        [SerializeField] internal ArgumentCache m_Arguments;
+    }
+
+    /// <summary>The argument a persistent call gives its method (an int here).</summary>
+    [System.Serializable]
+    internal class ArgumentCache
+    {
+        [SerializeField] internal int m_IntArgument;
     }
 }

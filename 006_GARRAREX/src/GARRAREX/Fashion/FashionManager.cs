@@ -212,6 +212,15 @@ namespace GARRAREX.Fashion
 			}
 		}
 
+		/// <summary>Takes the player's voting progress from an answer ("percentage", "bonus_available").</summary>
+		public void UpdateVotingData(Dictionary<string, object> voting)
+		{
+			FashionVotingData votingData = new FashionVotingData();
+			voting.GetValidEntry("percentage", out votingData.Percentage);
+			voting.GetValidEntry("bonus_available", out votingData.BonusAvailable);
+			VotingData = votingData;
+		}
+
 		private static DateTime FromUnix(long seconds)
 		{
 			return DateTimeOffset.FromUnixTimeSeconds(seconds).UtcDateTime;

@@ -36,6 +36,7 @@ namespace GARRAREX.Fashion
 			m_Panel = Services.UIManager.Push<Panel_FashionFront>();
 			m_Panel.OnExitAction = Exit;
 			m_Panel.OnCompetitionAction = OpenCompetitions;
+			m_Panel.OnVotingAction = OpenVoting;
 			Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Exit);
 
 			if (m_DeepLink != null)
@@ -81,6 +82,11 @@ namespace GARRAREX.Fashion
 		private void OpenCompetitions()
 		{
 			m_OwningManager.Push<State_FashionCompetitionFront>(new FashionData(Exit, null));
+		}
+
+		private void OpenVoting()
+		{
+			m_OwningManager.Push<State_FashionVoting>(new FashionData(Exit, null));
 		}
 
 		/// <summary>

@@ -21,6 +21,24 @@ namespace GARRAREX.WebService
 			});
 		}
 
+		/// <summary>Two entries of a contest for the player to judge ("entries"; an empty list when none is left).</summary>
+		public static IWebRequest FashionVotePair(int contestId)
+		{
+			return Submit("fashion/1/vote/1/pair", new Dictionary<string, object> { { "contest_id", contestId } });
+		}
+
+		/// <summary>A vote for one entry over the other; the answer holds the player's "voting" progress.</summary>
+		public static IWebRequest FashionVoteCast(int contestId, long entryId, long otherId)
+		{
+			return Submit("fashion/1/vote/1/cast", new Dictionary<string, object> { { "contest_id", contestId }, { "entry_id", entryId }, { "other_id", otherId } });
+		}
+
+		/// <summary>Collects the voting bonus: the answer holds the "bonus" ("type", "value"), the "balance" and the "voting" progress.</summary>
+		public static IWebRequest FashionVoteBonus()
+		{
+			return Submit("fashion/1/vote/1/bonus", null);
+		}
+
 		/// <summary>Claims a signed fashion reward; the answer holds what was given and the new balances.</summary>
 		public static IWebRequest FashionRewardRedeem(string signature)
 		{
