@@ -181,6 +181,30 @@ namespace UnityEngine
                     Transform found = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name);
                     if (found != null) f.SetValue(target, f.FieldType == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(f.FieldType));
                 }
+                else if (EntryType(f.FieldType) is Type asset && typeof(Object).IsAssignableFrom(asset) && asset != typeof(GameObject) && !typeof(Component).IsAssignableFrom(asset)
+                    && entry.Value is System.Text.Json.Nodes.JsonArray assetNames)
+                {
+                    // A list of assets (sprites, textures, …) given as names: a blank asset of each name, in that order.
+                    System.Collections.IList assets = f.FieldType.IsArray ? Array.CreateInstance(asset, assetNames.Count) : (System.Collections.IList)Activator.CreateInstance(f.FieldType);
+                    for (int i = 0; i < assetNames.Count; i++)
+                    {
+                        Object blank = Placeholder.Create(asset, (string)assetNames[i] ?? asset.Name);
+                        if (f.FieldType.IsArray) assets[i] = blank; else assets.Add(blank);
+                    }
+                    f.SetValue(target, assets);
+                }
+                else if (f.FieldType.IsArray && (typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()) || f.FieldType.GetElementType() == typeof(GameObject)) && entry.Value is System.Text.Json.Nodes.JsonArray parts
+                    && parts.All(p => p is System.Text.Json.Nodes.JsonValue pv && pv.TryGetValue(out string _)))
+                {
+                    // An array of components (or objects) given as names: each the component of that object at or below (or the object).
+                    Array linked = Array.CreateInstance(f.FieldType.GetElementType(), parts.Count);
+                    for (int i = 0; i < parts.Count; i++)
+                    {
+                        Transform found = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == (string)parts[i]);
+                        if (found != null) linked.SetValue(f.FieldType.GetElementType() == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(f.FieldType.GetElementType()), i);
+                    }
+                    f.SetValue(target, linked);
+                }
                 else if (f.GetValue(target) is System.Collections.IList list && entry.Value is System.Text.Json.Nodes.JsonArray items)
                 {
                     for (int i = 0; i < list.Count && i < items.Count; i++)
