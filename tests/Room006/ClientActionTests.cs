@@ -13,9 +13,6 @@ namespace Tests.Room006
 	{
 		const string Drawer = "Panel_LiveDrawer(Clone)/Drawer/ContentArea/SquaredButtons/Container/";
 
-		static JsonObject Action(string name, JsonObject parameters = null) =>
-			new JsonObject { ["c"] = "client_proxy", ["a"] = name, ["p"] = parameters ?? new JsonObject() };
-
 		[Fact]
 		public async Task TheRoomsScriptLocksControls_PutsALineInTheChat_UnlocksAndOpensALink()
 		{
@@ -26,17 +23,17 @@ namespace Tests.Room006
 			await player.SeenAsync("until: saw \"" + Drawer + "cell_Snapshot\"");
 
 			Assert.True(zone.SendActorActions("area_1_0", "script", new JsonArray(
-				Action("add"),
-				Action("client_set_controllock", new JsonObject { ["lock_list"] = new JsonArray("sidebar_snapshot") }),
-				Action("client_chat_notification", new JsonObject { ["message"] = "Welcome to the plaza party!" }))));
+				Script.Action("client_proxy", "add"),
+				Script.Action("client_proxy", "client_set_controllock", new JsonObject { ["lock_list"] = new JsonArray("sidebar_snapshot") }),
+				Script.Action("client_proxy", "client_chat_notification", new JsonObject { ["message"] = "Welcome to the plaza party!" }))));
 			player.Send("wait 1s\nscreen\n");
 			string locked = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
 			Assert.Contains("Welcome to the plaza party!", locked);
 			Assert.Contains("button \"Button\" (disabled)  @UGUI(Clone)/Canvas/" + Drawer + "cell_Snapshot/Button", locked);
 
 			Assert.True(zone.SendActorActions("area_1_0", "script", new JsonArray(
-				Action("client_unset_controllock", new JsonObject { ["lock_list"] = new JsonArray("sidebar_snapshot") }),
-				Action("client_deeplink", new JsonObject { ["deeplink"] = "avakinlife://dailytask" }))));
+				Script.Action("client_proxy", "client_unset_controllock", new JsonObject { ["lock_list"] = new JsonArray("sidebar_snapshot") }),
+				Script.Action("client_proxy", "client_deeplink", new JsonObject { ["deeplink"] = "avakinlife://dailytask" }))));
 			string output = player.End("until State_DailyTask\nscreen\nquit\n");
 			string after = PlayerRun.LastScreen(output);
 			Assert.Contains("button \"Button\"  @UGUI(Clone)/Canvas/" + Drawer + "cell_Snapshot/Button", after);

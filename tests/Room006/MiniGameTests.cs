@@ -15,35 +15,6 @@ namespace Tests.Room006
 	/// </summary>
 	public class MiniGameTests
 	{
-		static JsonObject Action(string component, string name, JsonObject parameters = null) =>
-			new JsonObject { ["c"] = component, ["a"] = name, ["p"] = parameters ?? new JsonObject() };
-
-		/// <summary>The parameters of the player's notification with that reference, as the room's other user hears it.</summary>
-		static Dictionary<string, object> Notified(SmartFoxClient other, List<Dictionary<string, object>> heard, string reference)
-		{
-			Dictionary<string, object> found = null;
-			Sfs.PumpUntil(other, () =>
-			{
-				lock (heard)
-				{
-					foreach (Dictionary<string, object> h in heard)
-					{
-						if ((string)h["r"] == "pqa" && h["actions"] is IList<object> actions)
-						{
-							foreach (object a in actions)
-							{
-								if (a is Dictionary<string, object> action && action.TryGetValue("ref", out object r) && (string)r == reference)
-								{
-									found = (Dictionary<string, object>)action["p"];
-								}
-							}
-						}
-					}
-				}
-				return found != null;
-			});
-			return found;
-		}
 
 		[Fact]
 		public async Task AQuizQuestionIsAnswered_AndACountdownRuns()
@@ -59,8 +30,8 @@ namespace Tests.Room006
 				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
 
 				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
-					Action("ui_minigame_proxy", "add"),
-					Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					Script.Action("ui_minigame_proxy", "add"),
+					Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
 					{
 						["panel"] = "quiz_tutorial_dialog",
 						["body_text"] = "Is the plaza open at night?",
@@ -68,7 +39,7 @@ namespace Tests.Room006
 							new JsonObject { ["text"] = "Yes", ["callback"] = "quiz/answer/yes" },
 							new JsonObject { ["text"] = "No", ["callback"] = "quiz/answer/no" }),
 					}),
-					Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
 					{
 						["panel"] = "countdown_timer",
 						["timer_end_iso"] = DateTime.Now.AddMinutes(5).ToString("o"),
@@ -87,7 +58,7 @@ namespace Tests.Room006
 
 				// The answer reaches the room's script; the countdown follows, with its text and the seconds left.
 				player.Send("click Yes\nuntil Panel_CountdownTimer(Clone)/infoTextBox/infoText\nscreen\n");
-				Notified(other, heard, "quiz/answer/yes");
+				Script.Notified(other, heard, "quiz/answer/yes");
 				string counting = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
 				Assert.DoesNotContain("Panel_Speech(Clone)/BubbleTrans/BodyRect", counting);
 				Assert.Contains("text \"Next round starts in\"  @UGUI(Clone)/Canvas/Panel_CountdownTimer(Clone)/infoTextBox/infoText", counting);
@@ -95,10 +66,10 @@ namespace Tests.Room006
 
 				// The script closes the countdown (the action that opened it, the room's third); the player tells it so.
 				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
-					Action("ui_minigame_proxy", "close_ui_panel", new JsonObject { ["panel_action_id"] = 3 }))));
+					Script.Action("ui_minigame_proxy", "close_ui_panel", new JsonObject { ["panel_action_id"] = 3 }))));
 				string output = player.End("until no Panel_CountdownTimer(Clone)\nscreen\nquit\n");
 				Assert.DoesNotContain("Panel_CountdownTimer(Clone)", PlayerRun.LastScreen(output));
-				Notified(other, heard, "quiz/round");
+				Script.Notified(other, heard, "quiz/round");
 			}
 			finally
 			{

@@ -15,35 +15,6 @@ namespace Tests.Room006
 	/// </summary>
 	public class ScenePropTests
 	{
-		static JsonObject Action(string component, string name, JsonObject parameters = null) =>
-			new JsonObject { ["c"] = component, ["a"] = name, ["p"] = parameters ?? new JsonObject() };
-
-		/// <summary>The parameters of the player's notification with that reference, as the room's other user hears it.</summary>
-		static Dictionary<string, object> Notified(SmartFoxClient other, List<Dictionary<string, object>> heard, string reference)
-		{
-			Dictionary<string, object> found = null;
-			Sfs.PumpUntil(other, () =>
-			{
-				lock (heard)
-				{
-					foreach (Dictionary<string, object> h in heard)
-					{
-						if ((string)h["r"] == "pqa" && h["actions"] is IList<object> actions)
-						{
-							foreach (object a in actions)
-							{
-								if (a is Dictionary<string, object> action && action.TryGetValue("ref", out object r) && (string)r == reference)
-								{
-									found = (Dictionary<string, object>)action["p"];
-								}
-							}
-						}
-					}
-				}
-				return found != null;
-			});
-			return found;
-		}
 
 		[Fact]
 		public async Task AVideoRecordingStartsStopsAndIsShared_ToTheFailureItReports()
@@ -59,18 +30,18 @@ namespace Tests.Room006
 				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
 
 				Assert.True(zone.SendActorActions("area_1_0", "camera_prop", new JsonArray(
-					Action("video_capture", "add"),
-					Action("video_capture", "video_capture_support", new JsonObject { ["ref"] = "prop/support" }),
-					Action("video_capture", "video_start_capture", new JsonObject { ["result_ref"] = "prop/recording" }))));
+					Script.Action("video_capture", "add"),
+					Script.Action("video_capture", "video_capture_support", new JsonObject { ["ref"] = "prop/support" }),
+					Script.Action("video_capture", "video_start_capture", new JsonObject { ["result_ref"] = "prop/recording" }))));
 				// The room's script hears the player's answers (the references it gave, with their results).
-				Dictionary<string, object> support = Notified(other, heard, "prop/support");
+				Dictionary<string, object> support = Script.Notified(other, heard, "prop/support");
 				Assert.Equal(false, support["has_support"]);
-				Dictionary<string, object> started = Notified(other, heard, "prop/recording");
+				Dictionary<string, object> started = Script.Notified(other, heard, "prop/recording");
 				Assert.True(started.ContainsKey("error"));
 
 				Assert.True(zone.SendActorActions("area_1_0", "camera_prop", new JsonArray(
-					Action("video_capture", "video_stop_capture"),
-					Action("video_capture", "video_share_tiktok"))));
+					Script.Action("video_capture", "video_stop_capture"),
+					Script.Action("video_capture", "video_share_tiktok"))));
 				string output = player.End("until PopupBodyView_Message(Clone)/TxtMain\nscreen\nquit\n");
 				string failed = PlayerRun.LastScreen(output);
 				Assert.Contains("text \"TikTok\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", failed);
