@@ -451,6 +451,7 @@ public partial class LifeClient
 			controller.AnimationController = lAvakin.GetOrAddComponent<AnimationController>();
 			controller.NickName = GetUserData(souqaId)?.DisplayName ?? souqaId;
 			RegisterActionController(souqaId, controller);
+			AddAvakinInteractions(lAvakin, souqaId, controller.NickName);
 		}, false, "avakin_" + souqaId);
 	}
 

@@ -22,6 +22,7 @@ namespace GARRAREX
 			}
 			m_Registered[entry.UniqueObject] = entry;
 			OnInteractionUpdated?.Invoke();
+			UpdateMenu();
 		}
 
 		public void Unregister(ItemInteraction interaction)
@@ -33,6 +34,7 @@ namespace GARRAREX
 					pair.Value.Removed = true;
 					m_Registered.Remove(pair.Key);
 					OnInteractionUpdated?.Invoke();
+					UpdateMenu();
 					return;
 				}
 			}

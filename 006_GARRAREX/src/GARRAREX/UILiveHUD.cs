@@ -100,6 +100,10 @@ namespace GARRAREX
 		{
 			m_InScene = true;
 			AttachDrawer();
+			if (Services.Ref.ContextInteractionManager.Exists)
+			{
+				Services.ContextInteractionManager.RefreshMenu();
+			}
 			Display(true);
 			UpdateCentreAreaOffset();
 		}
