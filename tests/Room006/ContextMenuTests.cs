@@ -8,7 +8,8 @@ namespace Tests.Room006
 {
 	/// <summary>
 	/// Another avatar's context menu (F04, F05): the room's context menu holds the other user in the room (a second
-	/// SmartFox client); its popup lists what can be done with them.
+	/// SmartFox client); its popup lists what can be done with them: their profile, a gift (the balance decides which
+	/// can be bought; a bought one is offered to them).
 	/// </summary>
 	public class ContextMenuTests
 	{
@@ -27,8 +28,8 @@ namespace Tests.Room006
 				// The menu holds the other user's avatar, by name.
 				Assert.Contains("text \"Friend\"  " + Menu + "Main/BtnCenter/Name/TxtTitle", menu);
 
-				// The interaction key opens its popup: what can be done with them (a friend already, so no friend request).
-				// (once its bar has risen)
+				// The interaction key (once its bar has risen) opens its popup: what can be done with them (a friend already,
+				// so no friend request).
 				player.Send("wait 1s\npress space\nuntil Container/Cell(Clone)\nscreen\n");
 				string popup = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
 				foreach (string entry in new[] { "Profile", "Whisper", "Interact", "Gift", "Inspect outfit", "Report" })
@@ -43,6 +44,46 @@ namespace Tests.Room006
 				string profile = PlayerRun.LastScreen(output);
 				Assert.Contains("game states: State_Profile", profile);
 				Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName", profile);
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		[Fact]
+		public async Task AGiftAboveTheBalanceIsRefused_AndOneWithinItIsSent()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				const string Selection = "@UGUI(Clone)/Canvas/Panel_InteractionSelection(Clone)/RTPanel/";
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
+					+ "click Container/Cell(Clone)#5\nuntil Cells/Cell2\nclick Cells/Cell2\nuntil Selected/TxtItemName\nscreen\n");
+				string ring = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				// The gifts the configuration offers, with their prices; the ring (500 gems) is more than the player's 100 gems.
+				Assert.Contains("game states: State_InteractionSelection", ring);
+				Assert.Contains("button \"Rose 50\"  " + Selection + "DragArea/GridParent/GridPrefab(Clone)/Cells/Cell1", ring);
+				Assert.Contains("button \"Diamond ring 500\"  " + Selection + "DragArea/GridParent/GridPrefab(Clone)/Cells/Cell2", ring);
+				Assert.Contains("text \"Diamond ring\"  " + Selection + "Selected/TxtItemName", ring);
+				Assert.Contains("button \"Buy\" (disabled)  " + Selection + "Selected/BtnBuy", ring);
+
+				// The rose is within the coins: bought, it is offered to the other user.
+				player.Send("click Cells/Cell1\nwait 1s\nclick Selected/BtnBuy\nuntil no Panel_InteractionSelection(Clone)\nscreen\n");
+				Dictionary<string, object> offer = null;
+				Sfs.PumpUntil(other, () =>
+				{
+					lock (heard) offer = heard.Find(h => (string)h["r"] == "io");
+					return offer != null;
+				});
+				Assert.Equal("1001", offer["u"]);
+				Assert.Equal(1, System.Convert.ToInt32(offer["t"]));
+				Assert.Equal("gift_rose", ((Dictionary<string, object>)offer["d"])["id"]);
+				string output = player.End("quit\n");
+				Assert.Contains("game states: none (app state Live)", PlayerRun.LastScreen(output));
 			}
 			finally
 			{
