@@ -90,5 +90,58 @@ namespace Tests.Room006
 				other.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task APairedAnimationOfferedToTheOtherUser_IsAccepted_AndPerformed()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				// The other user's client takes paired animations (its feature versions, as a game client publishes them).
+				other.SetUserVariables(new System.Collections.Hashtable { { "ft", new System.Collections.Hashtable { { "avakin-interactions", 1 } } } });
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				const string Page = "@UGUI(Clone)/Canvas/Panel_LiveDrawer(Clone)/Drawer/ContentArea/Interactions/";
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
+					+ "click Container/Cell(Clone)#4\nuntil EnhancedGridCell(Clone)/Interactions\nclick EnhancedGridCell(Clone)/Interactions\n"
+					+ "until EnhancedGridCell(Clone)/interaction_hug_01\nscreen\n");
+				string choice = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				// Interact opens the drawer's interaction page: the paired animations the player owns, by category.
+				Assert.Contains("text \"Choose what to do with Friend\"  " + Page + "TxtTitle", choice);
+				Assert.Contains("button \"Interactions\"  " + Page + "Scroller/Scroller/Container/EnhancedGridCell(Clone)/Interactions", choice);
+
+				// The hug is offered to the other user, and the player waits for the answer.
+				player.Send("click EnhancedGridCell(Clone)/interaction_hug_01\nuntil Interactions/Information/TxtInfo\nscreen\n");
+				string waiting = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				Assert.Contains("text \"Waiting for Friend to answer\"  " + Page + "Information/TxtInfo", waiting);
+				Dictionary<string, object> offer = null;
+				Sfs.PumpUntil(other, () =>
+				{
+					lock (heard) offer = heard.Find(h => (string)h["r"] == "io");
+					return offer != null;
+				});
+				Assert.Equal(2, System.Convert.ToInt32(offer["t"]));
+				Assert.Equal("interaction_hug_01_initiate", ((Dictionary<string, object>)offer["d"])["anim"]);
+
+				// The other user accepts: the player performs the hug, which the room sees played.
+				other.SendXtMessage("me", "ir", new System.Collections.Hashtable { { "o", offer["o"] }, { "r", 0 }, { "re", 0 } });
+				player.Send("until \"Hug with Friend\"\nscreen\n");
+				string performing = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
+				Assert.Contains("text \"Hug with Friend\"  " + Page + "Information/TxtInfo", performing);
+				Assert.Contains("button \"Stop\"  " + Page + "Information/BtnInfo", performing);
+				Sfs.PumpUntil(other, () =>
+				{
+					lock (heard) return heard.Exists(h => (string)h["r"] == "pqa" && h["actions"] is IList<object> actions && actions.Count > 0
+						&& actions[0] is Dictionary<string, object> action && (string)action["a"] == "anim"
+						&& (string)((Dictionary<string, object>)action["p"])["anim"] == "interaction_hug_01_initiate");
+				});
+				player.End("quit\n");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }

@@ -84,7 +84,13 @@ namespace GARRAREX
 				m_OtherUserProcessedName = null;
 			}
 			m_OtherUserSouqaId = souqaId;
+			if (m_OtherUserName == null && !string.IsNullOrEmpty(souqaId) && Services.Ref.LifeClient.Exists)
+			{
+				// The name the room knows the other player by.
+				m_OtherUserName = Services.LifeClient.GetUserData(souqaId)?.DisplayName;
+			}
 			m_Open = true;
+			ListenForResults();
 			SetView(string.IsNullOrEmpty(souqaId) ? eContextView.NULLUSER : eContextView.INTERACTION_SELECT);
 		}
 

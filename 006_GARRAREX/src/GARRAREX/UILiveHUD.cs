@@ -24,6 +24,7 @@ namespace GARRAREX
 		private bool m_Displayed = true;
 		private bool m_InScene;
 		private bool m_AnimationLocked;
+		private bool m_InteractionViewHooked;
 
 		/// <summary>Raised with the centre area's lower-left and upper-right offsets when they are recomputed.</summary>
 		public event Action<Vector2, Vector2> OnCenterAreaOffsetChanged;
@@ -125,6 +126,29 @@ namespace GARRAREX
 			{
 				m_DrawerController.Push(LiveDrawerController.ePage.Front, LiveDrawerController.eExpandState.Hidden, null, false);
 			}
+			if (!m_InteractionViewHooked && Services.Ref.UIInteractionHUD.Exists)
+			{
+				Services.UIInteractionHUD.OnViewChanged += OnInteractionViewChanged;
+				m_InteractionViewHooked = true;
+			}
+		}
+
+		/// <summary>
+		/// The interaction view shows on the drawer's interaction page, opened again on each change of
+		/// view (its state shows the view it enters on); closing the view closes the page.
+		/// </summary>
+		private void OnInteractionViewChanged(UIInteractionHUD.eContextView view)
+		{
+			if (m_DrawerController == null)
+			{
+				return;
+			}
+			if (view == UIInteractionHUD.eContextView.NONE || !Services.UIInteractionHUD.IsOpen)
+			{
+				m_DrawerController.PopExact(LiveDrawerController.ePage.Interaction, LiveDrawerController.eExpandState.Hidden);
+				return;
+			}
+			m_DrawerController.Push(LiveDrawerController.ePage.Interaction, LiveDrawerController.eExpandState.Expanded, () => Services.UIInteractionHUD.OnBackClick(), true);
 		}
 
 		private void RefreshVisibility()

@@ -28,6 +28,7 @@
     { "ID": "eyebrows_108", "Type": 0, "Category": 1, "Subcategory": 13, "Tags": [ 1 ], "BundleName": "eyebrows_108" },
     { "ID": "mouths_108", "Type": 0, "Category": 1, "Subcategory": 14, "Tags": [ 1 ], "BundleName": "mouths_108" },
     { "ID": "underwear_boxers_tint", "Type": 0, "Category": 1, "Subcategory": 16, "Tags": [ 1 ], "BundleName": "underwear_boxers_tint" },
-    { "ID": "dance_salsa_01", "Name": "Salsa", "CostType": "COINS", "Cost": 200, "Type": 2, "Category": 6, "Subcategory": 5, "BundleName": "dance_salsa_01", "AnimationParams": { "AnimationItems": [ { "Name": "dance_salsa_01-bundle" } ] } }
+    { "ID": "dance_salsa_01", "Name": "Salsa", "CostType": "COINS", "Cost": 200, "Type": 2, "Category": 6, "Subcategory": 5, "BundleName": "dance_salsa_01", "AnimationParams": { "AnimationItems": [ { "Name": "dance_salsa_01-bundle" } ] } },
+    { "ID": "interaction_hug_01", "Name": "Hug", "CostType": "COINS", "Cost": 300, "Type": 2, "Category": 6, "Subcategory": 7, "BundleName": "interaction_hug_01", "AnimationParams": { "AnimationItems": [ { "Name": "interaction_hug_01_initiate" }, { "Name": "interaction_hug_01_receive" } ] } }
   ]
 }
