@@ -1,0 +1,147 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using SmartFoxClientAPI;
+using Tests.Travel006;
+using Xunit;
+
+namespace Tests.Room006
+{
+	/// <summary>
+	/// Another avatar's context menu (F04, F05): the room's context menu holds the other user in the room (a second
+	/// SmartFox client); its popup lists what can be done with them: their profile, a gift (the balance decides which
+	/// can be bought; a bought one is offered to them).
+	/// </summary>
+	public class ContextMenuTests
+	{
+		[Fact]
+		public async Task TheContextMenuOffersTheOtherAvatar_ItsPopupListsTheInteractions_AndItsProfileOpens()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				const string Menu = "@UGUI(Clone)/Canvas/Panel_ContextMenu(Clone)/Panel/";
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nscreen\n");
+				string menu = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				// The menu holds the other user's avatar, by name.
+				Assert.Contains("text \"Friend\"  " + Menu + "Main/BtnCenter/Name/TxtTitle", menu);
+
+				// The interaction key (once its bar has risen) opens its popup: what can be done with them (a friend already,
+				// so no friend request).
+				player.Send("wait 1s\npress space\nuntil Container/Cell(Clone)\nscreen\n");
+				string popup = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				foreach (string entry in new[] { "Profile", "Whisper", "Interact", "Gift", "Inspect outfit", "Report" })
+				{
+					Assert.Contains("button \"" + entry + "\"  " + Menu + "Popup/EnhancedScrollView/Container/Cell(Clone)", popup);
+				}
+				Assert.Contains("button \"Add friend\" (disabled)  " + Menu + "Popup/EnhancedScrollView/Container/Cell(Clone)", popup);
+				Assert.DoesNotContain("\"Kick\"", popup);
+
+				// Profile opens the other user's profile.
+				string output = player.End("click Container/Cell(Clone)#1\nuntil Panel_Profile2(Clone)/DetailPanel/TxtName\nscreen\nquit\n");
+				string profile = PlayerRun.LastScreen(output);
+				Assert.Contains("game states: State_Profile", profile);
+				Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName", profile);
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		[Fact]
+		public async Task AGiftAboveTheBalanceIsRefused_AndOneWithinItIsSent()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				const string Selection = "@UGUI(Clone)/Canvas/Panel_InteractionSelection(Clone)/RTPanel/";
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
+					+ "click Container/Cell(Clone)#5\nuntil Cells/Cell2\nclick Cells/Cell2\nuntil Selected/TxtItemName\nscreen\n");
+				string ring = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				// The gifts the configuration offers, with their prices; the ring (500 gems) is more than the player's 100 gems.
+				Assert.Contains("game states: State_InteractionSelection", ring);
+				Assert.Contains("button \"Rose 50\"  " + Selection + "DragArea/GridParent/GridPrefab(Clone)/Cells/Cell1", ring);
+				Assert.Contains("button \"Diamond ring 500\"  " + Selection + "DragArea/GridParent/GridPrefab(Clone)/Cells/Cell2", ring);
+				Assert.Contains("text \"Diamond ring\"  " + Selection + "Selected/TxtItemName", ring);
+				Assert.Contains("button \"Buy\" (disabled)  " + Selection + "Selected/BtnBuy", ring);
+
+				// The rose is within the coins: bought, it is offered to the other user.
+				player.Send("click Cells/Cell1\nwait 1s\nclick Selected/BtnBuy\nuntil no Panel_InteractionSelection(Clone)\nscreen\n");
+				Dictionary<string, object> offer = null;
+				Sfs.PumpUntil(other, () =>
+				{
+					lock (heard) offer = heard.Find(h => (string)h["r"] == "io");
+					return offer != null;
+				});
+				Assert.Equal("1001", offer["u"]);
+				Assert.Equal(1, System.Convert.ToInt32(offer["t"]));
+				Assert.Equal("gift_rose", ((Dictionary<string, object>)offer["d"])["id"]);
+				string output = player.End("quit\n");
+				Assert.Contains("game states: none (app state Live)", PlayerRun.LastScreen(output));
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		[Fact]
+		public async Task APairedAnimationOfferedToTheOtherUser_IsAccepted_AndPerformed()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				// The other user's client takes paired animations (its feature versions, as a game client publishes them).
+				other.SetUserVariables(new System.Collections.Hashtable { { "ft", new System.Collections.Hashtable { { "avakin-interactions", 1 } } } });
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				const string Page = "@UGUI(Clone)/Canvas/Panel_LiveDrawer(Clone)/Drawer/ContentArea/Interactions/";
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
+					+ "click Container/Cell(Clone)#4\nuntil EnhancedGridCell(Clone)/Interactions\nclick EnhancedGridCell(Clone)/Interactions\n"
+					+ "until EnhancedGridCell(Clone)/interaction_hug_01\nscreen\n");
+				string choice = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				// Interact opens the drawer's interaction page: the paired animations the player owns, by category.
+				Assert.Contains("text \"Choose what to do with Friend\"  " + Page + "TxtTitle", choice);
+				Assert.Contains("button \"Interactions\"  " + Page + "Scroller/Scroller/Container/EnhancedGridCell(Clone)/Interactions", choice);
+
+				// The hug is offered to the other user, and the player waits for the answer.
+				player.Send("click EnhancedGridCell(Clone)/interaction_hug_01\nuntil Interactions/Information/TxtInfo\nscreen\n");
+				string waiting = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				Assert.Contains("text \"Waiting for Friend to answer\"  " + Page + "Information/TxtInfo", waiting);
+				Dictionary<string, object> offer = null;
+				Sfs.PumpUntil(other, () =>
+				{
+					lock (heard) offer = heard.Find(h => (string)h["r"] == "io");
+					return offer != null;
+				});
+				Assert.Equal(2, System.Convert.ToInt32(offer["t"]));
+				Assert.Equal("interaction_hug_01_initiate", ((Dictionary<string, object>)offer["d"])["anim"]);
+
+				// The other user accepts: the player performs the hug, which the room sees played.
+				other.SendXtMessage("me", "ir", new System.Collections.Hashtable { { "o", offer["o"] }, { "r", 0 }, { "re", 0 } });
+				player.Send("until \"Hug with Friend\"\nscreen\n");
+				string performing = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
+				Assert.Contains("text \"Hug with Friend\"  " + Page + "Information/TxtInfo", performing);
+				Assert.Contains("button \"Stop\"  " + Page + "Information/BtnInfo", performing);
+				Sfs.PumpUntil(other, () =>
+				{
+					lock (heard) return heard.Exists(h => (string)h["r"] == "pqa" && h["actions"] is IList<object> actions && actions.Count > 0
+						&& actions[0] is Dictionary<string, object> action && (string)action["a"] == "anim"
+						&& (string)((Dictionary<string, object>)action["p"])["anim"] == "interaction_hug_01_initiate");
+				});
+				player.End("quit\n");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+	}
+}
