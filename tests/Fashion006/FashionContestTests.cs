@@ -36,10 +36,12 @@ namespace Tests.Fashion006
             Assert.Contains("State_CompetitionDressing [State_ItemPicker > State_CompetitionRules]", rules);
             Assert.Contains("text \"Gold\"  @UGUI(Clone)/Canvas/Panel_ItemPickerFashion(Clone)/TxtType", rules);
 
-            output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+            await using GameServer voting = await GameServer.StartAsync();
+            const string Scored = "until ContestantA/UserDetailsGo/UserDetails_Name\nuntil no ContestantA/UserDetailsGo/UserDetails_Name\n";
+            output = PlayerRun.Run(voting, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonVoting\nclick Vote\nuntil Panel_FashionVotingFront(Clone)/BtnJudge\nscreen\n"
-                + "click Judge\nuntil \"Vote for A\"\nclick \"Vote for A\"\nuntil \"button \\\"Skip\\\"  " + Details + "BtnSkip\"\nuntil \"Vote for A\"\n"
-                + "click \"Vote for A\"\nuntil Panel_FashionBonus(Clone)/GiftBox1\nscreen\n"
+                + "click Judge\nuntil \"button \\\"Skip\\\"  " + Details + "BtnSkip\"\nclick \"Vote for A\"\n" + Scored + "until \"button \\\"Skip\\\"  " + Details + "BtnSkip\"\n"
+                + "click \"Vote for A\"\n" + Scored + "until Panel_FashionBonus(Clone)/GiftBox1\nscreen\n"
                 + "click \"Gift 2\"\nuntil Panel_FashionBonus(Clone)/ButtonContinue\nscreen\nclick Continue\nuntil no Panel_FashionBonus(Clone)\nuntil \"Vote for A\"\nscreen\nquit\n");
             // K03: the contest open for votes.
             Assert.Contains("text \"Night Out\"  @UGUI(Clone)/Canvas/Panel_FashionVotingFront(Clone)/TextTitle", output);
