@@ -8,15 +8,18 @@ namespace Tests.Fashion006
     /// Fashion contests as a person meets them from the front end's Fashion cell: the contests open for entries
     /// (State_FashionCompetitionFront: a group, its tiers with their fees, a tier's rules), then voting
     /// (State_FashionVoting): two entries of others at a time, each vote counted by the server stand-in, and once
-    /// enough votes are cast the voting bonus, collected behind the gift box picked.
+    /// enough votes are cast the voting bonus, collected behind the gift box picked; then the results (State_FashionLeaderboards):
+    /// the reward waiting in a contest whose results are out, claimed once, and the leaderboards ranked by the votes.
     /// </summary>
     public class FashionContestTests
     {
         const string Tiers = "@UGUI(Clone)/Canvas/Panel_FashionCompetitionTiers(Clone)/";
         const string Details = "@UGUI(Clone)/Canvas/Panel_FashionVotingDetails(Clone)/";
+        const string Reward = "@UGUI(Clone)/Canvas/Panel_FashionLeaderboardReward(Clone)/PanelGo/";
+        const string Board = "@UGUI(Clone)/Canvas/Panel_FashionLeaderboards(Clone)/";
 
         [Fact]
-        public async Task BrowseTheContestsThenVoteAndCollectTheBonus()
+        public async Task BrowseTheContestsThenVoteCollectTheBonusAndSeeTheResults()
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
@@ -38,11 +41,17 @@ namespace Tests.Fashion006
 
             await using GameServer voting = await GameServer.StartAsync();
             const string Scored = "until ContestantA/UserDetailsGo/UserDetails_Name\nuntil no ContestantA/UserDetailsGo/UserDetails_Name\n";
+            const string SkipReady = "until \"button \\\"Skip\\\"  " + Details + "BtnSkip\"\n";
             output = PlayerRun.Run(voting, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonVoting\nclick Vote\nuntil Panel_FashionVotingFront(Clone)/BtnJudge\nscreen\n"
-                + "click Judge\nuntil \"button \\\"Skip\\\"  " + Details + "BtnSkip\"\nclick \"Vote for A\"\n" + Scored + "until \"button \\\"Skip\\\"  " + Details + "BtnSkip\"\n"
-                + "click \"Vote for A\"\n" + Scored + "until Panel_FashionBonus(Clone)/GiftBox1\nscreen\n"
-                + "click \"Gift 2\"\nuntil Panel_FashionBonus(Clone)/ButtonContinue\nscreen\nclick Continue\nuntil no Panel_FashionBonus(Clone)\nuntil \"Vote for A\"\nscreen\nquit\n");
+                + "click Judge\n" + SkipReady + "click \"Vote for B\"\n" + Scored + SkipReady
+                + "click \"Vote for B\"\n" + Scored + "until Panel_FashionBonus(Clone)/GiftBox1\nscreen\n"
+                + "click \"Gift 2\"\nuntil Panel_FashionBonus(Clone)/ButtonContinue\nscreen\nclick Continue\nuntil no Panel_FashionBonus(Clone)\n" + SkipReady + "screen\n"
+                + "click Panel_FashionVotingDetails(Clone)/BtnBack\nuntil no Panel_FashionVotingDetails(Clone)\nclick Panel_FashionVotingFront(Clone)/BtnBack\n"
+                + "until \"button \\\"Results\\\"  @UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/ButtonResults/Button\"\nclick Results\n"
+                + "until Panel_FashionLeaderboardReward(Clone)/PanelGo/BtnContinue\nscreen\nclick Continue\nuntil no Panel_FashionLeaderboardReward(Clone)\n"
+                + "until Leaderboard(Clone)/TextName\nscreen\nclick \">\"\nuntil \"Night Out\"\nuntil Leaderboard(Clone)/TextName\nscreen\n"
+                + "click Panel_FashionLeaderboards(Clone)/BtnBack\nuntil no Panel_FashionLeaderboards(Clone)\nclick Results\nuntil Leaderboard(Clone)/TextName\nscreen\nquit\n");
             // K03: the contest open for votes.
             Assert.Contains("text \"Night Out\"  @UGUI(Clone)/Canvas/Panel_FashionVotingFront(Clone)/TextTitle", output);
             Assert.Contains("text \"Vote for the best look.\"  @UGUI(Clone)/Canvas/Panel_FashionVotingFront(Clone)/TextDescription", output);
@@ -52,9 +61,28 @@ namespace Tests.Fashion006
             Assert.Contains("text \"50\"  @UGUI(Clone)/Canvas/Panel_FashionBonus(Clone)/Prize1/Text", bonus);
             Assert.Contains("text \"Your bonus\"  @UGUI(Clone)/Canvas/Panel_FashionBonus(Clone)/Prize1/Text_Picked", bonus);
             // Then the next pair to judge.
-            string next = PlayerRun.LastScreen(output);
+            string next = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionVotingDetails(Clone)/BtnBack", StringComparison.Ordinal)));
             Assert.Contains("button \"Vote for B\"  " + Details + "ContestantB/Button", next);
             Assert.DoesNotContain("Panel_FashionBonus", next);
+
+            // K04: Results first shows the reward waiting in the contest whose results are out: the player's stars, place and reward.
+            string reward = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionLeaderboardReward(Clone)/PanelGo/BtnContinue", StringComparison.Ordinal)));
+            Assert.Contains("text \"Retro\"  " + Reward + "TxtContestTitle", reward);
+            Assert.Contains("text \"3.30\"  " + Reward + "TxtScore", reward);
+            Assert.Contains("text \"2nd\"  " + Reward + "RankGo/TxtRank", reward);
+            Assert.Contains("text \"150\"  " + Reward + "RewardGrid/ItemPrefab(Clone)/Txt_Title", reward);
+            // Its leaderboard, then the one being voted on: the votes cast put NoConsent (2) before Friend (1).
+            int retro = output.IndexOf("text \"Retro\"  " + Board + "TxtContestTitle", output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionLeaderboardReward(Clone)/PanelGo/BtnContinue", StringComparison.Ordinal), StringComparison.Ordinal);
+            Assert.True(retro > 0, "the results' leaderboard");
+            string night = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionLeaderboards(Clone)/BtnBack", StringComparison.Ordinal)));
+            Assert.Contains("text \"Night Out\"  " + Board + "TxtContestTitle", night);
+            int first = night.IndexOf("text \"1st\"  " + Board + "Scroller/Scroller/Container/Leaderboard(Clone)/TextRank", StringComparison.Ordinal);
+            Assert.True(first > 0, "the first place");
+            Assert.StartsWith("text \"NoConsent\"", night.Substring(night.IndexOf('\n', first) + 1).TrimStart());
+            Assert.Contains("text \"2nd\"  " + Board + "Scroller/Scroller/Container/Leaderboard(Clone)/TextRank\n  text \"Friend\"", night.Replace("\r", ""));
+            // The reward is given once: Results again goes straight to the leaderboards.
+            string again = output.Substring(output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionLeaderboards(Clone)/BtnBack", StringComparison.Ordinal));
+            Assert.DoesNotContain("Panel_FashionLeaderboardReward", again);
         }
     }
 }

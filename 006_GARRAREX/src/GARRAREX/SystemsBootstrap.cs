@@ -245,6 +245,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(m_benchmark);
 			ServiceLocator.Instance.RegisterInstance(new CachedNameStore());
 			ServiceLocator.Instance.RegisterInstance(new UsernameService());
+			ServiceLocator.Instance.RegisterInstance(new FashionLeaderboardService());
 			ServiceLocator.Instance.RegisterInstance(m_cameraManager);
 			ServiceLocator.Instance.RegisterInstance(m_futureMonitor);
 			ServiceLocator.Instance.RegisterInstance(new GameStateManager());
@@ -258,6 +259,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(new AvakinGraphicsManager());
 			ServiceLocator.Instance.RegisterInstance(m_pushwooshNotificator);
 			ServiceLocator.Instance.RegisterInstance(new GARRAREX.UI.ProfileImgManager());
+			ServiceLocator.Instance.RegisterInstance(new ProfilePictureServiceManager());
 			ServiceLocator.Instance.RegisterInstance(new GARRAREX.Reward.Wheel.RewardWheelManager());
 			ServiceLocator.Instance.RegisterInstance(m_sfxManager);
 			ServiceLocator.Instance.RegisterInstance(m_sceneLoader);
@@ -348,6 +350,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.UnregisterInstance(m_benchmark);
 			ServiceLocator.Instance.UnregisterInstance<CachedNameStore>();
 			ServiceLocator.Instance.UnregisterInstance<UsernameService>();
+			ServiceLocator.Instance.UnregisterInstance<FashionLeaderboardService>();
 			ServiceLocator.Instance.UnregisterInstance(m_cameraManager);
 			ServiceLocator.Instance.UnregisterInstance<GARRAREX.Caching.V1.SharedCache>();
 			ServiceLocator.Instance.UnregisterInstance<GARRAREX.Caching.V2.SharedCache>();
@@ -363,6 +366,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.UnregisterInstance<GARRAREX.Data.Resources.IResourceManager>();
 			ServiceLocator.Instance.UnregisterInstance(m_pushwooshNotificator);
 			ServiceLocator.Instance.UnregisterInstance<GARRAREX.UI.ProfileImgManager>();
+			ServiceLocator.Instance.UnregisterInstance<ProfilePictureServiceManager>();
 			ServiceLocator.Instance.UnregisterInstance<GARRAREX.Reward.Wheel.RewardWheelManager>();
 			ServiceLocator.Instance.UnregisterInstance(m_sfxManager);
 			ServiceLocator.Instance.UnregisterInstance(m_sceneLoader);

@@ -66,12 +66,14 @@ namespace UnityEngine.Events
                 if (call.m_Target == null || string.IsNullOrEmpty(call.m_MethodName)) continue;
                 MethodInfo method = call.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                     .FirstOrDefault(m => m.Name == call.m_MethodName && (m.GetParameters().Length == 0 || m.GetParameters().Length == args.Length
-                        || (args.Length == 0 && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(int))));
+                        || (args.Length == 0 && m.GetParameters().Length == 1 && (m.GetParameters()[0].ParameterType == typeof(int) || m.GetParameters()[0].ParameterType == typeof(bool)))));
                 if (method == null) continue;
                 try
                 {
-                    // A method of one int that the event does not feed takes the call's own argument (m_Arguments.m_IntArgument).
-                    object[] given = method.GetParameters().Length == 0 ? null : args.Length == 0 ? new object[] { call.m_Arguments?.m_IntArgument ?? 0 } : args;
+                    // A method of one int or bool that the event does not feed takes the call's own argument (m_Arguments).
+                    object[] given = method.GetParameters().Length == 0 ? null : args.Length > 0 ? args
+                        : method.GetParameters()[0].ParameterType == typeof(bool) ? new object[] { call.m_Arguments?.m_BoolArgument ?? false }
+                        : new object[] { call.m_Arguments?.m_IntArgument ?? 0 };
                     method.Invoke(call.m_Target, given);
                 }
                 catch (TargetInvocationException e)
@@ -230,10 +232,11 @@ namespace UnityEngine.Events
         [SerializeField] internal ArgumentCache m_Arguments;
     }
 
-    /// <summary>The argument a persistent call gives its method (an int here).</summary>
+    /// <summary>The argument a persistent call gives its method (an int or a bool here).</summary>
     [System.Serializable]
     internal class ArgumentCache
     {
         [SerializeField] internal int m_IntArgument;
+        [SerializeField] internal bool m_BoolArgument;
     }
 }

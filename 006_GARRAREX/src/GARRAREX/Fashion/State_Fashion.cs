@@ -37,6 +37,7 @@ namespace GARRAREX.Fashion
 			m_Panel.OnExitAction = Exit;
 			m_Panel.OnCompetitionAction = OpenCompetitions;
 			m_Panel.OnVotingAction = OpenVoting;
+			m_Panel.OnLeaderboardAction = OpenLeaderboards;
 			Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Exit);
 
 			if (m_DeepLink != null)
@@ -87,6 +88,11 @@ namespace GARRAREX.Fashion
 		private void OpenVoting()
 		{
 			m_OwningManager.Push<State_FashionVoting>(new FashionData(Exit, null));
+		}
+
+		private void OpenLeaderboards()
+		{
+			m_OwningManager.Push<State_FashionLeaderboards>();
 		}
 
 		/// <summary>
