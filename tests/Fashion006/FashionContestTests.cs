@@ -9,7 +9,7 @@ namespace Tests.Fashion006
     /// (State_FashionCompetitionFront: a group, its tiers with their fees, a tier's rules), then voting
     /// (State_FashionVoting): two entries of others at a time, each vote counted by the server stand-in, and once
     /// enough votes are cast the voting bonus, collected behind the gift box picked; then the results (State_FashionLeaderboards):
-    /// the reward waiting in a contest whose results are out, claimed once, and the leaderboards ranked by the votes.
+    /// the reward waiting in a contest whose results are out, claimed once, the leaderboards ranked by the votes, and star power.
     /// </summary>
     public class FashionContestTests
     {
@@ -17,6 +17,7 @@ namespace Tests.Fashion006
         const string Details = "@UGUI(Clone)/Canvas/Panel_FashionVotingDetails(Clone)/";
         const string Reward = "@UGUI(Clone)/Canvas/Panel_FashionLeaderboardReward(Clone)/PanelGo/";
         const string Board = "@UGUI(Clone)/Canvas/Panel_FashionLeaderboards(Clone)/";
+        const string Power = "@UGUI(Clone)/Canvas/Panel_FashionLeaderboardStarPower(Clone)/Scroller/Scroller/Container/StarPower(Clone)/";
 
         [Fact]
         public async Task BrowseTheContestsThenVoteCollectTheBonusAndSeeTheResults()
@@ -25,7 +26,7 @@ namespace Tests.Fashion006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonContest\nclick \"Enter a Contest\"\nuntil Panel_FashionCompetitionFront(Clone)/Contest/Btn\n"
                 + "click Contest/Btn\nuntil \"Group : 2/Btn\"\nscreen\n"
-                + "click \"Group : 2/Btn\"\nuntil \"Gold: wear the gala dress.\"\nscreen\nquit\n");
+                + "click \"Group : 2/Btn\"\nuntil Requirement(Clone)/Unsatisfied/Label\nscreen\nquit\n");
             // K01: the group open for entries and its three tiers, free or with their fees.
             string tiers = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionCompetitionTiers(Clone)/Grid/Group : 2/Btn", StringComparison.Ordinal)));
             Assert.Contains("text \"Summer Style\"  " + Tiers + "TxtTitle", tiers);
@@ -37,7 +38,10 @@ namespace Tests.Fashion006
             // The gold tier's rules, over the dressing.
             string rules = PlayerRun.LastScreen(output);
             Assert.Contains("State_CompetitionDressing [State_ItemPicker > State_CompetitionRules]", rules);
-            Assert.Contains("text \"Gold\"  @UGUI(Clone)/Canvas/Panel_ItemPickerFashion(Clone)/TxtType", rules);
+            Assert.Contains("text \"Gold\"  @UGUI(Clone)/Canvas/Panel_ItemPickerFashion(Clone)/Panel/TxtType", rules);
+            const string Requirement = "@UGUI(Clone)/Canvas/Panel_ItemPickerFashion(Clone)/Panel/Requirements/Scroller/Scroller/Container/Requirement(Clone)/";
+            Assert.Contains("text \"Gala dress\"  " + Requirement + "TxtTitle", rules);
+            Assert.Contains("text \"Not met\"  " + Requirement + "Unsatisfied/Label", rules);
 
             await using GameServer voting = await GameServer.StartAsync();
             const string Scored = "until ContestantA/UserDetailsGo/UserDetails_Name\nuntil no ContestantA/UserDetailsGo/UserDetails_Name\n";
@@ -51,7 +55,8 @@ namespace Tests.Fashion006
                 + "until \"button \\\"Results\\\"  @UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/ButtonResults/Button\"\nclick Results\n"
                 + "until Panel_FashionLeaderboardReward(Clone)/PanelGo/BtnContinue\nscreen\nclick Continue\nuntil no Panel_FashionLeaderboardReward(Clone)\n"
                 + "until Leaderboard(Clone)/TextName\nscreen\nclick \">\"\nuntil \"Night Out\"\nuntil Leaderboard(Clone)/TextName\nscreen\n"
-                + "click Panel_FashionLeaderboards(Clone)/BtnBack\nuntil no Panel_FashionLeaderboards(Clone)\nclick Results\nuntil Leaderboard(Clone)/TextName\nscreen\nquit\n");
+                + "click Panel_FashionLeaderboards(Clone)/BtnBack\nuntil no Panel_FashionLeaderboards(Clone)\nclick Results\nuntil Leaderboard(Clone)/TextName\nscreen\n"
+                + "click Panel_FashionLeaderboards(Clone)/BtnBack\nuntil no Panel_FashionLeaderboards(Clone)\nclick \"Star Power\"\nuntil StarPower(Clone)/TextUsername\nscreen\nquit\n");
             // K03: the contest open for votes.
             Assert.Contains("text \"Night Out\"  @UGUI(Clone)/Canvas/Panel_FashionVotingFront(Clone)/TextTitle", output);
             Assert.Contains("text \"Vote for the best look.\"  @UGUI(Clone)/Canvas/Panel_FashionVotingFront(Clone)/TextDescription", output);
@@ -74,15 +79,21 @@ namespace Tests.Fashion006
             // Its leaderboard, then the one being voted on: the votes cast put NoConsent (2) before Friend (1).
             int retro = output.IndexOf("text \"Retro\"  " + Board + "TxtContestTitle", output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionLeaderboardReward(Clone)/PanelGo/BtnContinue", StringComparison.Ordinal), StringComparison.Ordinal);
             Assert.True(retro > 0, "the results' leaderboard");
-            string night = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionLeaderboards(Clone)/BtnBack", StringComparison.Ordinal)));
+            string night = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionLeaderboards(Clone)/BtnBack", StringComparison.Ordinal)));
             Assert.Contains("text \"Night Out\"  " + Board + "TxtContestTitle", night);
             int first = night.IndexOf("text \"1st\"  " + Board + "Scroller/Scroller/Container/Leaderboard(Clone)/TextRank", StringComparison.Ordinal);
             Assert.True(first > 0, "the first place");
             Assert.StartsWith("text \"NoConsent\"", night.Substring(night.IndexOf('\n', first) + 1).TrimStart());
             Assert.Contains("text \"2nd\"  " + Board + "Scroller/Scroller/Container/Leaderboard(Clone)/TextRank\n  text \"Friend\"", night.Replace("\r", ""));
             // The reward is given once: Results again goes straight to the leaderboards.
-            string again = output.Substring(output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionLeaderboards(Clone)/BtnBack", StringComparison.Ordinal));
+            string again = output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionLeaderboards(Clone)/BtnBack", StringComparison.Ordinal));
             Assert.DoesNotContain("Panel_FashionLeaderboardReward", again);
+            // Star power: the stars of the entries whose results are out (the player's 3.3, Friend's 5), on the front and ranked.
+            string power = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"3\"  @UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/TxtStarPower", power);
+            string rows = power.Replace("\r", "");
+            Assert.Contains("text \"1\"  " + Power + "TextRank\n  text \"Friend\"  " + Power + "TextUsername\n  text \"5\"  " + Power + "TextStarPower", rows);
+            Assert.Contains("text \"2\"  " + Power + "TextRank\n  text \"Player\"  " + Power + "TextUsername\n  text \"3\"  " + Power + "TextStarPower", rows);
         }
     }
 }

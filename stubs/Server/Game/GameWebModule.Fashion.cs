@@ -18,6 +18,9 @@ namespace StubServer.Game
         /// <summary>Per voter: votes cast since the last bonus, and the pairs voted on ("contest/low/high").</summary>
         private readonly Dictionary<long, int> m_FashionVotes = new Dictionary<long, int>();
         private readonly Dictionary<long, HashSet<string>> m_FashionVotedPairs = new Dictionary<long, HashSet<string>>();
+        /// <summary>Per player: the fashion XP their contest rewards gave.</summary>
+        private readonly Dictionary<long, long> m_FashionXp = new Dictionary<long, long>();
+        private const long k_FashionXpPerLevel = 100;
 
         /// <summary>The seed's fashion_voting: {"votes_for_bonus", "bonus": {"type", "value"}}.</summary>
         private JsonObject FashionVoting => m_FashionVoting ??= JsonNode.Parse(File.ReadAllText(Path.Combine(DataFolder, "Data", "seed.json")))["fashion_voting"]?.AsObject()
@@ -252,7 +255,8 @@ namespace StubServer.Game
                 });
             });
             // {"signature"} -> the new balances: a contest reward the leaderboard signed for the player's place, given once
-            // (409 after) from the contest's "reward" ({"fxp", "balance": {"coins", "gems"}}); a signature it did not sign is refused (404).
+            // (409 after) from the contest's "reward" ({"fxp" to the fashion XP, "balance": {"coins", "gems"}}); a signature it
+            // did not sign is refused (404).
             WithSession("fashion/1/reward/1/redeem", call =>
             {
                 string signature = call.Text("signature");
@@ -280,11 +284,65 @@ namespace StubServer.Game
                 {
                     return GameReply.Error(409, "already redeemed");
                 }
+                m_FashionXp[call.Account.UserId] = m_FashionXp.GetValueOrDefault(call.Account.UserId) + ((long?)contest["reward"]?["fxp"] ?? 0);
                 JsonNode balance = contest["reward"]?["balance"];
                 call.Account.Coins += (long?)balance?["coins"] ?? 0;
                 call.Account.Gems += (long?)balance?["gems"] ?? 0;
                 return GameReply.Ok(Balance(call.Account));
             });
+            // -> {"entries": [{"rank", "user_id", "star_power", "xp_level"}]}: the players with star power, best first.
+            WithSession("fashion/1/starpower/1/leaderboard", call =>
+            {
+                List<(Account account, long power)> ranked = call.Data.Accounts.Values
+                    .Select(a => (a, FashionStarPower(a.UserId))).Where(p => p.Item2 > 0)
+                    .OrderByDescending(p => p.Item2).ThenBy(p => p.a.UserId).ToList();
+                return GameReply.Ok(new JsonObject
+                {
+                    ["entries"] = new JsonArray(ranked.Select((p, i) => (JsonNode)new JsonObject
+                    {
+                        ["rank"] = i + 1, ["user_id"] = p.account.UserId, ["star_power"] = p.power, ["xp_level"] = LevelOf(p.account),
+                    }).ToArray()),
+                });
+            });
+        }
+
+        /// <summary>
+        /// The player's fashion track as the XP answer's "fashion" ({"Xp", "Level", "LevelXp", "NextLevelXp" in levels of
+        /// 100 XP, "StarPower", "RewardWaiting"}).
+        /// </summary>
+        private JsonObject FashionXpOf(Account account)
+        {
+            long xp = m_FashionXp.GetValueOrDefault(account.UserId);
+            long level = 1 + xp / k_FashionXpPerLevel;
+            bool waiting = Data.FashionContests.Any(group => FashionInPeriod(group, "results_start", "results_end")
+                && (group["contests"]?.AsArray().OfType<JsonObject>() ?? Enumerable.Empty<JsonObject>())
+                    .Any(c => FashionEntryOf(c, account.UserId) is JsonObject e && !account.AwardedRewards.Contains("fashion_" + FashionSignature(c, e))));
+            return new JsonObject
+            {
+                ["Xp"] = xp, ["Level"] = level, ["LevelXp"] = (level - 1) * k_FashionXpPerLevel, ["NextLevelXp"] = level * k_FashionXpPerLevel,
+                ["StarPower"] = FashionStarPower(account.UserId), ["RewardWaiting"] = waiting,
+            };
+        }
+
+        /// <summary>A player's star power: the stars their entries earned in the contests whose results are out, summed and rounded.</summary>
+        private long FashionStarPower(long userId)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            double stars = 0;
+            foreach (JsonObject group in Data.FashionContests.Where(g => (long)FashionGroupTimes(g)["results_start"] <= now))
+            {
+                foreach (JsonObject contest in group["contests"]?.AsArray().OfType<JsonObject>() ?? Enumerable.Empty<JsonObject>())
+                {
+                    List<JsonObject> ranked = FashionRanked(contest);
+                    JsonObject entry = FashionEntryOf(contest, userId);
+                    long top = ranked.Count > 0 ? (long)ranked[0]["score"] : 0;
+                    if (entry != null && top > 0)
+                    {
+                        stars += 5.0 * (long)entry["score"] / top;
+                    }
+                }
+            }
+            return (long)Math.Round(stars);
         }
 
         private static List<string> FashionItems(GameCall call) =>

@@ -83,7 +83,7 @@ namespace StubServer.Game
                 account.Gems += gems;
                 main["LevelReward"] = new JsonObject { ["coins"] = coins, ["gems"] = gems, ["item"] = level["item"]?.DeepClone() };
             }
-            return new JsonObject { ["avakinlife"] = main };
+            return new JsonObject { ["avakinlife"] = main, ["fashion"] = FashionXpOf(account) };
         }
     }
 }

@@ -1,4 +1,5 @@
 using GARRAREX.UI.Panels;
+using GARRAREX.WebService;
 
 namespace GARRAREX.Fashion
 {
@@ -11,6 +12,7 @@ namespace GARRAREX.Fashion
 	public class State_Fashion : State
 	{
 		private Panel_FashionFront m_Panel;
+		private Panel_FashionLeaderboardStarPower m_StarPowerPanel;
 		private DeepLinkObject m_DeepLink;
 
 		public State_Fashion()
@@ -38,6 +40,7 @@ namespace GARRAREX.Fashion
 			m_Panel.OnCompetitionAction = OpenCompetitions;
 			m_Panel.OnVotingAction = OpenVoting;
 			m_Panel.OnLeaderboardAction = OpenLeaderboards;
+			m_Panel.OnStarPowerAction = OpenStarPower;
 			Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Exit);
 
 			if (m_DeepLink != null)
@@ -56,6 +59,7 @@ namespace GARRAREX.Fashion
 
 		protected override void OnExit()
 		{
+			CloseStarPower();
 			if (m_Panel != null)
 			{
 				Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
@@ -93,6 +97,43 @@ namespace GARRAREX.Fashion
 		private void OpenLeaderboards()
 		{
 			m_OwningManager.Push<State_FashionLeaderboards>();
+		}
+
+		/// <summary>The star power leaderboard, over the fashion front until its back; its rows come with the server's answer.</summary>
+		private void OpenStarPower()
+		{
+			if (m_StarPowerPanel != null)
+			{
+				return;
+			}
+
+			m_StarPowerPanel = Services.UIManager.Push<Panel_FashionLeaderboardStarPower>();
+			m_StarPowerPanel.OnBackAction = CloseStarPower;
+			Services.UIManager.PushSpinner(Id);
+			WebServices.FashionStarPowerLeaderboard().OnFinished = request =>
+			{
+				Services.UIManager.PopSpinner(Id);
+				if (m_StarPowerPanel == null)
+				{
+					return;
+				}
+				if (request.ResponseStatus != eResponseStatus.Successful)
+				{
+					PopupController.ShowErrorPopup(LocalisationKeys.Error, LocalisationKeys.GenericError);
+					CloseStarPower();
+					return;
+				}
+				m_StarPowerPanel.Initialise(new StarPowerLeaderboard(request.ResponseData));
+			};
+		}
+
+		private void CloseStarPower()
+		{
+			if (m_StarPowerPanel != null)
+			{
+				Services.UIManager.Pop(m_StarPowerPanel);
+				m_StarPowerPanel = null;
+			}
 		}
 
 		/// <summary>

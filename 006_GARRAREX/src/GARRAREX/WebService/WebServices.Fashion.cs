@@ -39,6 +39,12 @@ namespace GARRAREX.WebService
 			return Submit("fashion/1/vote/1/bonus", null);
 		}
 
+		/// <summary>The players with the most star power ("entries": "rank", "user_id", "star_power", "xp_level").</summary>
+		public static IWebRequest FashionStarPowerLeaderboard()
+		{
+			return Submit("fashion/1/starpower/1/leaderboard", null);
+		}
+
 		/// <summary>Claims a signed fashion reward; the answer holds what was given and the new balances.</summary>
 		public static IWebRequest FashionRewardRedeem(string signature)
 		{
