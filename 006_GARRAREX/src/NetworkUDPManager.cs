@@ -62,6 +62,32 @@ public class NetworkUDPManager : MonoBehaviour
 		LifeClient.UdpCallbackMade = false;
 	}
 
+	/// <summary>Seconds between two movement packets while the live avatar moves.</summary>
+	public float m_MovementSendInterval = 0.1f;
+
+	private float m_NextMovementSend;
+	private Vector3 m_SentPosition;
+	private Quaternion m_SentRotation;
+
+	/// <summary>
+	/// While the channel is open, the live avatar's position and facing go to the room's UDP side as
+	/// movement packets (MovementHighLatencyPacketBuilder's binary form), when they changed, at most
+	/// once a send interval.
+	/// </summary>
+	private void Update()
+	{
+		if (m_Client == null || !m_Client.IsOpen || Time.time < m_NextMovementSend || !Services.Ref.LifeClient.Exists || Services.LifeClient.LiveAvatar == null)
+			return;
+		Transform avatar = Services.LifeClient.LiveAvatar.transform;
+		if (avatar.position == m_SentPosition && avatar.rotation == m_SentRotation)
+			return;
+		m_NextMovementSend = Time.time + m_MovementSendInterval;
+		m_SentPosition = avatar.position;
+		m_SentRotation = avatar.rotation;
+		var packet = new MovementSystem.MovementHighLatencyPacketBuilder().WithPosition(m_SentPosition).WithRotation(m_SentRotation);
+		m_Client.Send(LifeClientShared.UdpPacketType.Movement, packet.AssemblePacketBinary());
+	}
+
 	private void OnDestroy()
 	{
 		m_Client?.Dispose();

@@ -98,7 +98,9 @@ namespace Brivator
 				LogService.LogError("Avakin: movement prefab missing: " + MOVEMENT_PREFAB);
 				return;
 			}
-			Object.Instantiate(prefab, controller.transform, false);
+			GameObject movement = Object.Instantiate(prefab, controller.transform, false);
+			// The movement moves the avakin itself (the live avatar's root), not its own object.
+			movement.GetComponent<MovementSystem.MovementTransformAdaptor>()?.SetTransform(controller.transform);
 		}
 
 		/// <summary>

@@ -82,6 +82,8 @@ namespace MovementSystem
 			m_cameraAdaptor = GetComponent<MovementCameraAdaptor>();
 			m_transformAdaptor = GetComponent<MovementTransformAdaptor>();
 			m_stateMachine = GetComponent<MovementStateMachinePlayer>();
+			// The controller sets up its inputs (the keyboard's keys) once, before it is read.
+			m_controller?.Init();
 		}
 
 		private void Update()

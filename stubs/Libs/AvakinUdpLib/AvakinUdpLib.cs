@@ -2,7 +2,8 @@
 // interface it reports through (AvakinUdpLib.Extensions.Logging, shaped like
 // Microsoft.Extensions.Logging), a UdpClientManager that opens a UDP socket to the room's UDP
 // endpoint and says hello with the session key, and the packet kinds shared with the server
-// (LifeClientShared). The server stand-in has no UDP side: scenes it serves say udp_enabled false.
+// (LifeClientShared). The server stand-in's UDP side serves the areas SmartFox:UdpAreas names; other scenes say
+// udp_enabled false.
 using System;
 using System.Net.Sockets;
 using System.Text;

@@ -663,7 +663,9 @@ namespace StubServer.SmartFox
             areaData["r"] = "ad";
             areaData["re"] = "local";
             areaData["daily_gems_mode"] = "client";
+            MarkUdp(room, areaData);
             Reply(user, areaData);
+            OfferUdp(user, room);
             var reactions = (JsonObject)ChatReactions.DeepClone();
             reactions["r"] = "crx";
             Reply(user, reactions);

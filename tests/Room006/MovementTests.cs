@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using MovementSystem;
+using SmartFoxClientAPI;
+using StubServer.SmartFox;
+using Tests.Travel006;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Room006
+{
+	/// <summary>
+	/// Moving the avatar with the keys (F01) in a room whose area moves avatars over UDP (the server's setting
+	/// SmartFox:UdpAreas): the other user in the room (a second SmartFox client, with the UDP socket the room told it
+	/// of) receives the player's movement packets, with the position the keys walked the avatar to.
+	/// </summary>
+	public class MovementTests
+	{
+		[Fact]
+		public async Task TheForwardKeyWalksTheAvatar_AndTheOtherUserReceivesWhereItWent()
+		{
+			await using GameServer server = await GameServer.StartAsync("--SmartFox:UdpAreas=1");
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				// The other user says hello on the room's UDP side with the key the room gave it.
+				Dictionary<string, object> udp = null;
+				Sfs.PumpUntil(other, () => { lock (heard) udp = heard.Find(h => (string)h["r"] == "udp"); return udp != null; });
+				using var socket = new UdpClient();
+				socket.Connect("127.0.0.1", System.Convert.ToInt32(udp["port"]));
+				byte[] hello = new byte[] { 1 }.Concat(Encoding.UTF8.GetBytes((string)udp["key"])).ToArray();
+				socket.Send(hello, hello.Length);
+
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "wait 1s\n" + string.Concat(Enumerable.Repeat("press w\n", 30)) + "wait 1s\nscreen\n");
+				await player.SeenAsync("=== screen: scene 'Main'");
+
+				// The last packet relayed to the other user: from the player, the avatar walked forward from where it stood.
+				socket.Client.ReceiveTimeout = 1000;
+				byte[] relayed = null;
+				var from = new IPEndPoint(IPAddress.Any, 0);
+				try
+				{
+					while (true) relayed = socket.Receive(ref from);
+				}
+				catch (SocketException)
+				{
+					// No more packets.
+				}
+				Assert.NotNull(relayed);
+				Assert.Equal(2, relayed[0]);
+				Assert.Equal("1001", Encoding.UTF8.GetString(relayed, 2, relayed[1]));
+				Vector3 position = MovementHighLatencyPacketBuilder.UnpackPacketBinary(relayed.Skip(2 + relayed[1]).ToArray()).GetPosition();
+				Assert.True(position.z > 0.5f, "walked to " + position);
+				Assert.Equal(0f, position.x, 2);
+				Assert.Equal(position, MovementHighLatencyPacketBuilder.UnpackPacketBinary(SmartFoxServer.For(server.App).Zone.LastMovementOf("1001")).GetPosition());
+				player.End("quit\n");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+	}
+}
