@@ -8,8 +8,9 @@ namespace Tests.Room006
 {
 	/// <summary>
 	/// Another avatar's context menu (F04, F05): the room's context menu holds the other user in the room (a second
-	/// SmartFox client); its popup lists what can be done with them: their profile, a gift (the balance decides which
-	/// can be bought; a bought one is offered to them).
+	/// SmartFox client); its popup lists what can be done with them: their profile, a paired animation (offered to them,
+	/// accepted, performed), a gift (the balance decides which can be bought; a bought one is offered to them). A gift
+	/// they offer waits in the inbox, reached from the drawer, and is accepted there.
 	/// </summary>
 	public class ContextMenuTests
 	{
@@ -137,6 +138,50 @@ namespace Tests.Room006
 						&& (string)((Dictionary<string, object>)action["p"])["anim"] == "interaction_hug_01_initiate");
 				});
 				player.End("quit\n");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		[Fact]
+		public async Task AGiftFromTheOtherUserWaitsInTheInbox_AndIsAccepted()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				const string Drawer = "Panel_LiveDrawer(Clone)/Drawer/ContentArea/SquaredButtons/Container/";
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
+				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+				other.SendXtMessage("me", "is", new System.Collections.Hashtable
+				{
+					{ "u", new[] { "1001" } }, { "t", 1 }, { "w", false },
+					{ "d", new System.Collections.Hashtable { { "id", "gift_rose" }, { "name", "Rose" }, { "desc", "A red rose" }, { "imgDir", "content/interactions/" }, { "img", "gift_rose.webp" } } },
+				});
+				// The drawer's front page shows the gift waiting (its Gift button, with the count); the inbox shows it.
+				const string Inbox = "@UGUI(Clone)/Canvas/Panel_InteractionInbox(Clone)/";
+				player.Send("until " + Drawer + "cell_Gift\nclick " + Drawer + "cell_Gift/Button\nuntil Panel_InteractionInbox(Clone)/ContentParent/GiftName\nscreen\n");
+				string inbox = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"1\"  @UGUI(Clone)/Canvas/" + Drawer + "cell_Gift/Dot/TxtDotLabel", inbox);
+				Assert.Contains("text \"A gift for you!\"  " + Inbox + "TxtTitle", inbox);
+				Assert.Contains("text \"Friend\"  " + Inbox + "TxtSubtitle", inbox);
+				Assert.Contains("text \"ROSE\"  " + Inbox + "ContentParent/GiftName", inbox);
+				Assert.Contains("text \"A red rose\"  " + Inbox + "ContentParent/TxtDescription", inbox);
+
+				// Accepted: the sender hears that the gift was taken, and nothing waits any more.
+				string output = player.End("click Choice/BtnAccept\nuntil no Panel_InteractionInbox(Clone)\nuntil no " + Drawer + "cell_Gift\nscreen\nquit\n");
+				Dictionary<string, object> result = null;
+				Sfs.PumpUntil(other, () =>
+				{
+					lock (heard) result = heard.Find(h => (string)h["r"] == "if");
+					return result != null;
+				});
+				Assert.Equal(0, System.Convert.ToInt32(result["res"]));
+				Assert.DoesNotContain(Drawer + "cell_Gift", PlayerRun.LastScreen(output));
 			}
 			finally
 			{

@@ -25,6 +25,7 @@ namespace GARRAREX
 		private bool m_InScene;
 		private bool m_AnimationLocked;
 		private bool m_InteractionViewHooked;
+		private bool m_InboxHooked;
 
 		/// <summary>Raised with the centre area's lower-left and upper-right offsets when they are recomputed.</summary>
 		public event Action<Vector2, Vector2> OnCenterAreaOffsetChanged;
@@ -130,6 +131,24 @@ namespace GARRAREX
 			{
 				Services.UIInteractionHUD.OnViewChanged += OnInteractionViewChanged;
 				m_InteractionViewHooked = true;
+			}
+			if (!m_InboxHooked)
+			{
+				InteractionManager.InteractionNewEvent += OnReceivedInteractionsChanged;
+				m_InboxHooked = true;
+			}
+			OnReceivedInteractionsChanged();
+		}
+
+		/// <summary>
+		/// The drawer's front page shows how many offers wait in the inbox (its Gift button, shown
+		/// while there are any; pressing it opens the inbox).
+		/// </summary>
+		private void OnReceivedInteractionsChanged()
+		{
+			if (m_DrawerController != null && Services.Ref.InteractionManager.Exists)
+			{
+				m_DrawerController.FrontData.UpdateGiftButton((short)Services.InteractionManager.ReceivedInteractions.Count, null);
 			}
 		}
 
