@@ -254,6 +254,11 @@ public class NUXManager : MonoBehaviour
 		{
 			m_Panel.Setup(lData);
 			m_Panel.SetPageButtons(m_Page < m_Current.Pages.Length - 1, m_Page > 0, m_Page, m_Current.Pages.Length);
+			// The panel this manager pushed came hidden: it shows once its page is set up.
+			if (m_PushedPanel && m_Page == 0)
+			{
+				m_Panel.Show();
+			}
 		}
 	}
 

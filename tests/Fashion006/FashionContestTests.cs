@@ -95,5 +95,29 @@ namespace Tests.Fashion006
             Assert.Contains("text \"1\"  " + Power + "TextRank\n  text \"Friend\"  " + Power + "TextUsername\n  text \"5\"  " + Power + "TextStarPower", rows);
             Assert.Contains("text \"2\"  " + Power + "TextRank\n  text \"Player\"  " + Power + "TextUsername\n  text \"3\"  " + Power + "TextStarPower", rows);
         }
+
+        /// <summary>Each pair is judged once: once every pair of the others' entries is judged, the game says none is left, and Judge again finds none.</summary>
+        [Fact]
+        public async Task VotingEndsOnceEveryPairIsJudged()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string SkipReady = "until \"button \\\"Skip\\\"  " + Details + "BtnSkip\"\n";
+            const string Scored = "until ContestantA/UserDetailsGo/UserDetails_Name\nuntil no ContestantA/UserDetailsGo/UserDetails_Name\n";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonVoting\nclick Vote\nuntil Panel_FashionVotingFront(Clone)/BtnJudge\nclick Judge\n"
+                + SkipReady + "click \"Vote for A\"\n" + Scored + SkipReady + "click \"Vote for A\"\nuntil Panel_FashionBonus(Clone)/GiftBox1\n"
+                + "click \"Gift 1\"\nuntil Panel_FashionBonus(Clone)/ButtonContinue\nclick Continue\n" + SkipReady + "click \"Vote for A\"\n"
+                + "until Panel_Speech(Clone)/BodyRect/MainText\nuntil no Panel_FashionVotingDetails(Clone)\nscreen\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\n"
+                + "click Judge\nuntil Panel_Speech(Clone)/BodyRect/MainText\nscreen\nquit\n");
+            // Three others' entries make three pairs: after the third vote none is left.
+            string none = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/Overlay", StringComparison.Ordinal)));
+            Assert.Contains("text \"No looks left to vote on. \"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BodyRect/MainText", none);
+            Assert.DoesNotContain("Panel_FashionVotingDetails", none);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Fashion > State_FashionVoting", none);
+            // Judge again: the server has no pair left for this player.
+            string again = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"No looks left to vote on. \"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BodyRect/MainText", again);
+            Assert.DoesNotContain("ContestantA", again);
+        }
     }
 }
