@@ -26,7 +26,8 @@ namespace Tests.Fashion006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonContest\nclick \"Enter a Contest\"\nuntil Panel_FashionCompetitionFront(Clone)/Contest/Btn\n"
                 + "click Contest/Btn\nuntil \"Group : 2/Btn\"\nscreen\n"
-                + "click \"Group : 2/Btn\"\nuntil Requirement(Clone)/Unsatisfied/Label\nscreen\nquit\n");
+                + "click \"Group : 2/Btn\"\nuntil Requirement(Clone)/Unsatisfied/Label\nscreen\n"
+                + "click \"Dress up\"\nuntil top_basic_01/Btn\nscreen\nquit\n");
             // K01: the group open for entries and its three tiers, free or with their fees.
             string tiers = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionCompetitionTiers(Clone)/Grid/Group : 2/Btn", StringComparison.Ordinal)));
             Assert.Contains("text \"Summer Style\"  " + Tiers + "TxtTitle", tiers);
@@ -36,12 +37,18 @@ namespace Tests.Fashion006
             Assert.Contains("text \"100,000\"  " + Tiers + "Grid/Group : 1/Cost/GARRAREXCost/TxtValue", tiers);
             Assert.Contains("text \"200\"  " + Tiers + "Grid/Group : 2/Cost/GARRAREXCost/TxtValue", tiers);
             // The gold tier's rules, over the dressing.
-            string rules = PlayerRun.LastScreen(output);
-            Assert.Contains("State_CompetitionDressing [State_ItemPicker > State_CompetitionRules]", rules);
+            string rules = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_ItemPickerFashion(Clone)/Panel/BtnReturn", StringComparison.Ordinal)));
+            Assert.Contains("State_CompetitionDressing [State_ItemPicker [State_ItemPickerAvakin] > State_CompetitionRules]", rules);
             Assert.Contains("text \"Gold\"  @UGUI(Clone)/Canvas/Panel_ItemPickerFashion(Clone)/Panel/TxtType", rules);
             const string Requirement = "@UGUI(Clone)/Canvas/Panel_ItemPickerFashion(Clone)/Panel/Requirements/Scroller/Scroller/Container/Requirement(Clone)/";
             Assert.Contains("text \"Gala dress\"  " + Requirement + "TxtTitle", rules);
             Assert.Contains("text \"Not met\"  " + Requirement + "Unsatisfied/Label", rules);
+            // Dress up: the items of the tier (the catalogue's fashion-tagged ones), the gold tier with their prices.
+            string dressing = PlayerRun.LastScreen(output);
+            const string Items = "@UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/";
+            Assert.Contains("button \"Wear\"  " + Items + "top_basic_01/Btn", dressing);
+            Assert.Contains("button \"Wear\"  " + Items + "trousers_basic_01/Btn", dressing);
+            Assert.Contains("text \"25\"  " + Items + "dress_gala_01/GARRAREXCost/TxtValue", dressing);
 
             await using GameServer voting = await GameServer.StartAsync();
             const string Scored = "until ContestantA/UserDetailsGo/UserDetails_Name\nuntil no ContestantA/UserDetailsGo/UserDetails_Name\n";

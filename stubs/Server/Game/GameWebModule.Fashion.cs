@@ -80,7 +80,8 @@ namespace StubServer.Game
                 return entry != null ? GameReply.Ok(new JsonObject { ["entry"] = entry.DeepClone() }) : GameReply.Ok();
             });
             // {"contest_id", "items"} -> {"valid", "invalid_items", "failures": [{"item_id", "reason"}],
-            // "requirements": [{"id", "satisfied"}]}. A requirement lists "items", one of which must be worn.
+            // "requirements": [{"id", "satisfied"}]}. A requirement lists "items", one of which must be worn; a shop item
+            // the player does not own fails as "not_owned".
             WithSession("fashion/1/contest/1/validate", call =>
             {
                 JsonObject contest = FashionContest(call.Data, call.Long("contest_id"));
@@ -88,7 +89,7 @@ namespace StubServer.Game
                 {
                     return GameReply.Error(404, "contest not found");
                 }
-                return GameReply.Ok(FashionValidate(contest, call.Account, FashionItems(call)));
+                return GameReply.Ok(FashionValidate(call.Data, contest, call.Account, FashionItems(call)));
             });
             // {"contest_id", "items", "image" (base64 PNG)} -> {"entry": {"entry_id", "user_id", "image_uuid", "score"}, "balance"}:
             // an outfit that fails the contest's rules is refused (400), a fee above the coins (402), a contest whose
@@ -114,7 +115,7 @@ namespace StubServer.Game
                 {
                     return GameReply.Error(409, "already entered");
                 }
-                if (!(bool)FashionValidate(contest, call.Account, FashionItems(call))["valid"])
+                if (!(bool)FashionValidate(call.Data, contest, call.Account, FashionItems(call))["valid"])
                 {
                     return GameReply.Error(400, "outfit breaks the contest's rules");
                 }
@@ -420,10 +421,13 @@ namespace StubServer.Game
             return new JsonObject { ["percentage"] = Math.Min(1.0, (double)votes / needed), ["bonus_available"] = votes >= needed };
         }
 
-        /// <summary>The outfit's check: items the player does not own fail, and each requirement needs one of its items worn.</summary>
-        private static JsonObject FashionValidate(JsonObject contest, Account account, List<string> items)
+        /// <summary>
+        /// The outfit's check: shop items the player does not own fail (the avatar's own parts, which the shop does not
+        /// sell, pass), and each requirement needs one of its items worn.
+        /// </summary>
+        private static JsonObject FashionValidate(GameData data, JsonObject contest, Account account, List<string> items)
         {
-            var failures = new JsonArray(items.Where(i => !account.Items.Contains(i))
+            var failures = new JsonArray(items.Where(i => data.Catalogue.ContainsKey(i) && !account.Items.Contains(i))
                 .Select(i => (JsonNode)new JsonObject { ["item_id"] = i, ["reason"] = "not_owned" }).ToArray());
             var requirements = new JsonArray((contest["requirements"]?.AsArray() ?? new JsonArray()).OfType<JsonObject>()
                 .Select(r => (JsonNode)new JsonObject
