@@ -26,7 +26,8 @@ namespace Tests.Fashion006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonContest\nclick \"Enter a Contest\"\nuntil Panel_FashionCompetitionFront(Clone)/Contest/Btn\n"
                 + "click Contest/Btn\nuntil \"Group : 2/Btn\"\nscreen\n"
-                + "click \"Group : 2/Btn\"\nuntil Requirement(Clone)/Unsatisfied/Label\nscreen\nquit\n");
+                + "click \"Group : 2/Btn\"\nuntil Requirement(Clone)/Unsatisfied/Label\nscreen\n"
+                + "click \"Dress up\"\nuntil top_basic_01/Btn\nscreen\nquit\n");
             // K01: the group open for entries and its three tiers, free or with their fees.
             string tiers = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionCompetitionTiers(Clone)/Grid/Group : 2/Btn", StringComparison.Ordinal)));
             Assert.Contains("text \"Summer Style\"  " + Tiers + "TxtTitle", tiers);
@@ -36,12 +37,18 @@ namespace Tests.Fashion006
             Assert.Contains("text \"100,000\"  " + Tiers + "Grid/Group : 1/Cost/GARRAREXCost/TxtValue", tiers);
             Assert.Contains("text \"200\"  " + Tiers + "Grid/Group : 2/Cost/GARRAREXCost/TxtValue", tiers);
             // The gold tier's rules, over the dressing.
-            string rules = PlayerRun.LastScreen(output);
-            Assert.Contains("State_CompetitionDressing [State_ItemPicker > State_CompetitionRules]", rules);
+            string rules = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_ItemPickerFashion(Clone)/Panel/BtnReturn", StringComparison.Ordinal)));
+            Assert.Contains("State_CompetitionDressing [State_ItemPicker [State_ItemPickerAvakin] > State_CompetitionRules]", rules);
             Assert.Contains("text \"Gold\"  @UGUI(Clone)/Canvas/Panel_ItemPickerFashion(Clone)/Panel/TxtType", rules);
             const string Requirement = "@UGUI(Clone)/Canvas/Panel_ItemPickerFashion(Clone)/Panel/Requirements/Scroller/Scroller/Container/Requirement(Clone)/";
             Assert.Contains("text \"Gala dress\"  " + Requirement + "TxtTitle", rules);
             Assert.Contains("text \"Not met\"  " + Requirement + "Unsatisfied/Label", rules);
+            // Dress up: the items of the tier (the catalogue's fashion-tagged ones), the gold tier with their prices.
+            string dressing = PlayerRun.LastScreen(output);
+            const string Items = "@UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/";
+            Assert.Contains("button \"Wear\"  " + Items + "top_basic_01/Btn", dressing);
+            Assert.Contains("button \"Wear\"  " + Items + "trousers_basic_01/Btn", dressing);
+            Assert.Contains("text \"25\"  " + Items + "dress_gala_01/GARRAREXCost/TxtValue", dressing);
 
             await using GameServer voting = await GameServer.StartAsync();
             const string Scored = "until ContestantA/UserDetailsGo/UserDetails_Name\nuntil no ContestantA/UserDetailsGo/UserDetails_Name\n";
@@ -94,6 +101,30 @@ namespace Tests.Fashion006
             string rows = power.Replace("\r", "");
             Assert.Contains("text \"1\"  " + Power + "TextRank\n  text \"Friend\"  " + Power + "TextUsername\n  text \"5\"  " + Power + "TextStarPower", rows);
             Assert.Contains("text \"2\"  " + Power + "TextRank\n  text \"Player\"  " + Power + "TextUsername\n  text \"3\"  " + Power + "TextStarPower", rows);
+        }
+
+        /// <summary>Each pair is judged once: once every pair of the others' entries is judged, the game says none is left, and Judge again finds none.</summary>
+        [Fact]
+        public async Task VotingEndsOnceEveryPairIsJudged()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string SkipReady = "until \"button \\\"Skip\\\"  " + Details + "BtnSkip\"\n";
+            const string Scored = "until ContestantA/UserDetailsGo/UserDetails_Name\nuntil no ContestantA/UserDetailsGo/UserDetails_Name\n";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonVoting\nclick Vote\nuntil Panel_FashionVotingFront(Clone)/BtnJudge\nclick Judge\n"
+                + SkipReady + "click \"Vote for A\"\n" + Scored + SkipReady + "click \"Vote for A\"\nuntil Panel_FashionBonus(Clone)/GiftBox1\n"
+                + "click \"Gift 1\"\nuntil Panel_FashionBonus(Clone)/ButtonContinue\nclick Continue\n" + SkipReady + "click \"Vote for A\"\n"
+                + "until Panel_Speech(Clone)/BodyRect/MainText\nuntil no Panel_FashionVotingDetails(Clone)\nscreen\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\n"
+                + "click Judge\nuntil Panel_Speech(Clone)/BodyRect/MainText\nscreen\nquit\n");
+            // Three others' entries make three pairs: after the third vote none is left.
+            string none = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/Overlay", StringComparison.Ordinal)));
+            Assert.Contains("text \"No looks left to vote on. \"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BodyRect/MainText", none);
+            Assert.DoesNotContain("Panel_FashionVotingDetails", none);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Fashion > State_FashionVoting", none);
+            // Judge again: the server has no pair left for this player.
+            string again = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"No looks left to vote on. \"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BodyRect/MainText", again);
+            Assert.DoesNotContain("ContestantA", again);
         }
     }
 }
