@@ -62,6 +62,7 @@ namespace Player
                 Set(cameraBase, "m_name", "FrontendCamera");
                 Set(cameraBase, "m_cameraType", "Frontend");
                 Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeFrontend")));
+                Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeItemViewer")));
                 camera.transform.SetParent(anchor.transform, false);
                 anchor.transform.SetParent(scene.transform, false);
                 GameObject lens = Root("CAM_U_FRONTEND", "CameraSystem2.CameraPhysical");

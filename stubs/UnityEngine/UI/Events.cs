@@ -64,12 +64,14 @@ namespace UnityEngine.Events
             foreach (PersistentCall call in m_PersistentCalls.m_Calls)
             {
                 if (call.m_Target == null || string.IsNullOrEmpty(call.m_MethodName)) continue;
+                // A listener given a bool in the editor (m_Mode 6, m_Arguments.m_BoolArgument) takes that bool.
+                object[] given = call.m_Mode == 6 && call.m_Arguments != null ? new object[] { call.m_Arguments.m_BoolArgument } : args;
                 MethodInfo method = call.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(m => m.Name == call.m_MethodName && (m.GetParameters().Length == 0 || m.GetParameters().Length == args.Length));
+                    .FirstOrDefault(m => m.Name == call.m_MethodName && (m.GetParameters().Length == 0 || m.GetParameters().Length == given.Length));
                 if (method == null) continue;
                 try
                 {
-                    method.Invoke(call.m_Target, method.GetParameters().Length == 0 ? null : args);
+                    method.Invoke(call.m_Target, method.GetParameters().Length == 0 ? null : given);
                 }
                 catch (TargetInvocationException e)
                 {
@@ -224,5 +226,14 @@ namespace UnityEngine.Events
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_TargetAssemblyTypeName;
         [SerializeField] internal string m_MethodName;
+        [SerializeField] internal int m_Mode;
+        [SerializeField] internal ArgumentCache m_Arguments;
+    }
+
+    /// <summary>The argument given to a listener in the editor.</summary>
+    [Serializable]
+    internal class ArgumentCache
+    {
+        [SerializeField] internal bool m_BoolArgument;
     }
 }

@@ -1,4 +1,7 @@
+using System.Collections;
 using System.Collections.Generic;
+using Cysharp.Threading.Tasks;
+using GARRAREX;
 using Inventory.Interfaces;
 
 /// <summary>
@@ -30,13 +33,31 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 	{
 		ItemPickerData current = m_DataHolder.GetCurrent();
 		bool worn = current.Equipped.TryGetValue(item.GetActualSubcategory(), out IItemPickerItem equipped) && equipped != null && equipped.ID == item.ID;
+		// The avakin being dressed wears the selection: its config takes the item at once (the first step of the
+		// equip), the rest of the equip rebuilds the avakin.
+		EditableAvakin avakin = m_DataHolder.EditableAvakin;
 		if (worn && !current.AlwaysTryAndSelect)
 		{
 			current.Unequip(item);
+			if (avakin != null && item is IEquipmentItem removed)
+			{
+				avakin.RemoveItem(removed, true);
+			}
 		}
 		else
 		{
-			current.Equip(item);
+			// An item not owned is only tried on: the avakin wears it, the picker does not count it as equipped
+			// (leaving or saving then offers to buy it).
+			if (Services.User.IsItemOwned(item, true) || current.PriceDisplayType == ItemPickerData.PriceDisplay.Never)
+			{
+				current.Equip(item);
+			}
+			if (avakin != null && item is IEquipmentItem equipment)
+			{
+				IEnumerator equip = avakin.Equip(equipment, equipment.SlotName);
+				equip.MoveNext();
+				equip.ToUniTask().Forget();
+			}
 		}
 
 		return GetSelected();

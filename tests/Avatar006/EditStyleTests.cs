@@ -1,0 +1,60 @@
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Avatar006
+{
+    /// <summary>
+    /// B01 as the player does it: the top bar's Edit (State_EditAvakin, its front page), Edit Style (the item picker on the
+    /// avatar's categories), Tops, the owned tank top put on and saved (the server keeps the avatar's outfit object); a
+    /// blouse not owned is only tried on: Save offers to buy it. A new start shows the saved look: the tank top is worn.
+    /// </summary>
+    public class EditStyleTests
+    {
+        /// <summary>From the front end to the item picker's tops.</summary>
+        internal const string ToTheTops = "click BtnEdit/Btn\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\nclick Edit Style\nuntil AvakinTop/Btn\n"
+            + "click AvakinTop/Btn\nuntil top_tank_01/Btn\n";
+
+        /// <summary>A second login the same day goes straight to the front end's main panel.</summary>
+        internal const string AgainToTheFrontEnd = "until Panel_Frontend2(Clone)/TravelCell 90s\n";
+
+        const string Save = "\"button \\\"Save\\\"\"";
+
+        [Fact]
+        public async Task AnOwnedTopIsWornAndSavedAndOneNotOwnedIsOfferedForSale()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            string first = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTops + "screen\n"
+                + "click top_tank_01/Btn\nuntil " + Save + "\nclick BtnNext\nuntil no " + Save + "\nscreen\n"
+                + "click top_silk_01/Btn\nuntil " + Save + "\nclick BtnNext\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\nscreen\nquit\n");
+            // The avatar's own categories; the seeded outfit's top is worn.
+            string tops = FirstScreenAfter(first, "until: saw \"top_tank_01/Btn\"");
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_basic_01/ImgSelected/Label", tops);
+            Assert.Contains("text \"300\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_silk_01/Purchase/GARRAREXCost/TxtValue", tops);
+            Assert.Contains("[Avakin] Outfit is different", first);
+            string saved = FirstScreenAfter(first, "until: gone \"button \"Save\"\"");
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_tank_01/ImgSelected/Label", saved);
+            Assert.DoesNotContain("top_basic_01/ImgSelected", saved);
+            string offer = PlayerRun.LastScreen(first);
+            Assert.Contains("text \"You don't own this item yet: buy it or take it off?\"", offer);
+            Assert.Contains("text \"300\"  @UGUI(Clone)/Canvas/Panel_ItemPickerPurchase(Clone)/ConfirmPanel/CostRoot/Cost/TxtValue", offer);
+            Assert.Contains("button \"Buy\"", offer);
+
+            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheFrontEnd + ToTheTops + "screen\nquit\n");
+            string look = PlayerRun.LastScreen(again);
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_tank_01/ImgSelected/Label", look);
+            Assert.DoesNotContain("top_basic_01/ImgSelected", look);
+        }
+
+        /// <summary>The first screen printed after the line that holds this text.</summary>
+        internal static string FirstScreenAfter(string output, string text)
+        {
+            int at = output.IndexOf(text, System.StringComparison.Ordinal);
+            Assert.True(at >= 0, "not seen: " + text);
+            int start = output.IndexOf("=== screen:", at, System.StringComparison.Ordinal);
+            Assert.True(start >= 0, "no screen after: " + text);
+            int end = output.IndexOf("game states:", start, System.StringComparison.Ordinal);
+            return output.Substring(start, end - start);
+        }
+    }
+}
