@@ -146,8 +146,7 @@ namespace StubServer.Game
                 }
                 return GameReply.Ok();
             });
-            WithSession("media/1/image/1/upload", call => GameReply.Error(503, "media uploads are not kept"));
-            WithSession("media/1/image/1/delete", call => GameReply.Error(404, "image not found"));
+            // Pictures (media upload and delete) are kept: GameWebModule.Avatar.cs.
 
             WithSession("reward/1/reward/1/list", call => GameReply.Ok(new JsonObject
             {
@@ -260,6 +259,7 @@ namespace StubServer.Game
             RegisterGroupInviteRoutes();
             RegisterRewardsRoutes();
             RegisterAccountRoutes();
+            RegisterAvatarRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
@@ -723,7 +723,8 @@ namespace StubServer.Game
         private static JsonObject StoreObject(Account account, string id, string type, JsonNode data)
         {
             id ??= Guid.NewGuid().ToString("N");
-            var stored = new JsonObject { ["id"] = id, ["type"] = type, ["data"] = data?.DeepClone() };
+            // The game reads a stored object's config from its token ("jwt", whose payload is the data) too.
+            var stored = new JsonObject { ["id"] = id, ["type"] = type, ["data"] = data?.DeepClone(), ["jwt"] = ObjectToken(data) };
             account.Objects[id] = stored;
             return (JsonObject)stored.DeepClone();
         }
