@@ -1,18 +1,86 @@
 using System.Collections;
 using System.Collections.Generic;
+using System;
+using AvakinBody;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
+using GARRAREX.UI;
+using GARRAREX.UI.Panels;
 using Inventory.Interfaces;
+using UnityEngine;
 
 /// <summary>
 /// The item list of a picker that dresses the avatar: pressing an item puts it on in its slot, and
-/// pressing the one worn takes it off; every worn item shows as selected.
+/// pressing the one worn takes it off (unless its slot must hold something); every worn item shows as selected. The item window shows the pressed item's
+/// Details (the slot's placement sliders) and Colour (its colours; a skin the skin tones) buttons, which open the item
+/// list's property panel; its Back closes it and tells the opener whether the look now differs.
 /// </summary>
 public class State_ItemPickerAvakin : State_ItemPickerItemBase
 {
 	public State_ItemPickerAvakin()
 	{
 		Id = "State_ItemPickerAvakin";
+	}
+
+	private ItemPickerItemWindow m_ItemWindow;
+
+	protected override void OnEnter()
+	{
+		base.OnEnter();
+		m_ItemWindow = Services.UIManager.Get<Panel_ItemPicker>()?.ItemPanel;
+		if (m_ItemWindow != null)
+		{
+			m_ItemWindow.OnDetailsPressed = OnDetailsPressed;
+			m_ItemWindow.OnColour1Pressed = OnColourPressed;
+		}
+		m_Panel.PropertyPanel.OnBackPressed = ClosePropertyPanel;
+		m_Panel.PropertyPanel.OnColourPressed = OnColourChosen;
+		m_Panel.PropertyPanel.gameObject.SetActive(false);
+	}
+
+	protected override void OnExit()
+	{
+		if (m_ItemWindow != null)
+		{
+			m_ItemWindow.OnDetailsPressed = null;
+			m_ItemWindow.OnColour1Pressed = null;
+		}
+		base.OnExit();
+	}
+
+	private void OnDetailsPressed()
+	{
+		if (m_DataHolder.EditableAvakin != null && State_ItemPicker.CurrentItem is IEquipmentItem item && Enum.TryParse(item.SlotName, out AvakinEnums.eSlots slot))
+		{
+			m_Panel.PropertyPanel.Setup(Brivator.Localisation.GetText(EAConstants.GetLocalisationKey(slot)), slot, ItemPickerProperties.State.Detail, m_DataHolder.EditableAvakin, null, default);
+			m_ItemWindow.SelectModifiableButtons(ModifiableDetails.Details);
+		}
+	}
+
+	private void OnColourPressed()
+	{
+		EditableAvakin avakin = m_DataHolder.EditableAvakin;
+		if (avakin == null || Valmetix.SkinColour.SetupSkinColourPicker(m_Panel.PropertyPanel, m_ItemWindow, State_ItemPicker.CurrentItem, avakin))
+		{
+			return;
+		}
+		if (State_ItemPicker.CurrentItem is IEquipmentItem item && Enum.TryParse(item.SlotName, out AvakinEnums.eSlots slot))
+		{
+			m_Panel.PropertyPanel.Setup(Brivator.Localisation.GetText(EAConstants.GetLocalisationKey(slot)), slot, ItemPickerProperties.State.ColourOne, avakin, item.ColorParams, item.ColorParams != null ? item.ColorParams.DefaultColorAsColor32 : new Color32(255, 255, 255, 255));
+			m_ItemWindow.SelectModifiableButtons(ModifiableDetails.Colour1);
+		}
+	}
+
+	private void OnColourChosen(Color colour)
+	{
+		m_DataHolder.EditableAvakin?.ChangeItemColour(m_Panel.PropertyPanel.Slot.ToString(), colour);
+	}
+
+	private void ClosePropertyPanel()
+	{
+		m_Panel.PropertyPanel.gameObject.SetActive(false);
+		m_ItemWindow?.SelectModifiableButtons(ModifiableDetails.None);
+		ItemPickerExternalHandler.EnterChanged(m_DataHolder.EditableAvakin != null && m_DataHolder.EditableAvakin.HasUnSavedChanges);
 	}
 
 	protected override List<string> GetSelected()
@@ -36,7 +104,11 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 		// The avakin being dressed wears the selection: its config takes the item at once (the first step of the
 		// equip), the rest of the equip rebuilds the avakin.
 		EditableAvakin avakin = m_DataHolder.EditableAvakin;
-		if (worn && !current.AlwaysTryAndSelect)
+		if (worn && item is IEquipmentItem kept && !EAConstants.IsRemovable(kept.SlotName))
+		{
+			// A slot that must hold something keeps its item: pressing the one worn only makes it the current item.
+		}
+		else if (worn && !current.AlwaysTryAndSelect)
 		{
 			current.Unequip(item);
 			if (avakin != null && item is IEquipmentItem removed)
@@ -60,6 +132,7 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 			}
 		}
 
+		m_ItemWindow?.UpdateWithItem(BaseItemPickerData.PickerType.Avakin, item);
 		return GetSelected();
 	}
 }

@@ -29,6 +29,8 @@
     { "ID": "mouths_108", "Type": 0, "Category": 1, "Subcategory": 14, "Tags": [ 1 ], "BundleName": "mouths_108" },
     { "ID": "underwear_boxers_tint", "Type": 0, "Category": 1, "Subcategory": 16, "Tags": [ 1 ], "BundleName": "underwear_boxers_tint" },
     { "ID": "top_tank_01", "Name": "Tank top", "CostType": "COINS", "Cost": 80, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 2 ], "BundleName": "torso_tank_01", "FileVersion": 1, "HasThumbnail": true },
-    { "ID": "top_silk_01", "Name": "Silk blouse", "CostType": "COINS", "Cost": 300, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 3 ], "BundleName": "torso_silk_01", "FileVersion": 1, "HasThumbnail": true }
+    { "ID": "top_silk_01", "Name": "Silk blouse", "CostType": "COINS", "Cost": 300, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 3 ], "BundleName": "torso_silk_01", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "eyes_010", "Name": "Bright eyes", "CostType": "COINS", "Cost": 50, "Type": 0, "Category": 0, "Subcategory": 12, "Tags": [ 0 ], "BundleName": "eyes_010", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "skin_warm_01", "Name": "Warm skin", "CostType": "COINS", "Cost": 50, "Type": 0, "Category": 0, "Subcategory": 3, "Tags": [ 0 ], "BundleName": "skin_warm_01", "FileVersion": 1, "HasThumbnail": true }
   ]
 }
