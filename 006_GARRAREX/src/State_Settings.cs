@@ -4,6 +4,7 @@ using GARRAREX;
 using GARRAREX.UI.Panels;
 using GARRAREX.UI.Settings;
 using GARRAREX.Utils.Extensions;
+using GARRAREX.WebService;
 using UnityEngine;
 
 /// <summary>
@@ -160,6 +161,26 @@ public class State_Settings : GameStateWithStateMachine
 	{
 		// The pages pop first, so their views and back handlers go before the panel.
 		base.OnExit();
+
+		// The settings changed on the pages are kept in the "life_settings" user entry, which
+		// the next main-scene load reads back.
+		Services.LifeClient.SaveSettings();
+		Services.UserEntry.Set("life_settings", UserEntryService.Options.Default, GARRAREX.Main.m_Settings);
+		Services.UserEntry.Push();
+
+		// Push categories toggled on their page go to the server once, when they differ from
+		// what it last held.
+		Brivator.User user = Services.User;
+		if (user.PushMails != user.OriginalPushMails || user.PushGift != user.OriginalPushGift || user.PushFriends != user.OriginalPushFriends
+			|| user.PushChat != user.OriginalPushChat || user.PushDailyTasks != user.OriginalPushDailyTasks)
+		{
+			WebServices.PushPreferencesSet(user.PushMails, user.PushGift, user.PushFriends, user.PushChat, user.PushDailyTasks);
+			user.OriginalPushMails = user.PushMails;
+			user.OriginalPushGift = user.PushGift;
+			user.OriginalPushFriends = user.PushFriends;
+			user.OriginalPushChat = user.PushChat;
+			user.OriginalPushDailyTasks = user.PushDailyTasks;
+		}
 
 		if (m_Panel != null)
 		{

@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Settings006
+{
+    /// <summary>
+    /// The settings (top bar Settings, State_Settings): O01 changes kept across a new start, O02 the credits, the
+    /// changelog and the terms.
+    /// </summary>
+    public class SettingsTests
+    {
+        /// <summary>From the front end to the settings' general tab.</summary>
+        public const string ToTheSettings = "click BtnSettings/Btn\nuntil Panel_Settings\n";
+
+        /// <summary>
+        /// O01: French as the language (the restart popup), Low quality and no friend-request pushes; closing the
+        /// settings sends the push categories and the settings entry to the server. The next start (same device)
+        /// reads the French texts and item database and shows the choices kept.
+        /// </summary>
+        [Fact]
+        public async Task TheLanguageQualityAndPushCategoriesAreKeptAcrossANewStart()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string root = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
+            string first = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSettings
+                + "click Settings_Language/BtnArrow\nuntil LanguageSettings_French\nclick Français\nuntil ConfirmButton\nscreen\nclick ConfirmButton\n"
+                + "until \"State_Settings [PageState_General]\"\nclick NavButtonView_Tab_Controls\nuntil Settings_Quality_PC\n"
+                + "click Settings_Quality_PC/BtnArrow\nuntil QualitySettings_0\nclick QualitySettings_0/BtnCheckmark\nuntil \"Low ✓\"\nscreen\n"
+                + "click BackButton\nuntil \"State_Settings [PageState_Controls]\"\nclick NavButtonView_Tab_PushNotifications\n"
+                + "until Settings_FriendRequests\nclick Settings_FriendRequests/ToggleWidget/Button\nwait 5\nclick BtnClose\nuntil no Panel_Settings\nwait 1s\nquit\n",
+                "--root \"" + root + "\"");
+            string[] screens = first.Split("=== screen: ").Skip(2).ToArray();
+            Assert.Contains("text \"Restart the game to see it in the new language.\"", screens[0]);
+            Assert.Contains("button \"Low ✓\"", screens[1]);
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.False((bool)data.Accounts[1001].PushPreferences["buddyreq_notify"]);
+                Assert.True((bool)data.Accounts[1001].PushPreferences["gift_notify"]);
+                Assert.Equal(0, (int)data.Accounts[1001].UserEntries["life_settings"]["QualityLevel"]);
+            }
+
+            string second = PlayerRun.Run(server, PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\n" + ToTheSettings + "screen\n"
+                + "click NavButtonView_Tab_Controls\nuntil Settings_Quality_PC\nclick Settings_Quality_PC/BtnArrow\nuntil QualitySettings_0\nscreen\nquit\n",
+                "--root \"" + root + "\"");
+            Assert.Contains("localisation/fr.json", second);
+            Assert.Contains("asset_db/Database1/LifeFrench.db2", second);
+            screens = second.Split("=== screen: ").Skip(2).ToArray();
+            Assert.Contains("text \"Général\"  @", screens[0]);
+            Assert.Contains("button \"Français\"  @", screens[0]);
+            Assert.Contains("button \"Basse ✓\"", screens[1]);
+        }
+
+        /// <summary>
+        /// O02: the credits tab shows the CDN's credits, What's new the changelog of this version, the account page's
+        /// terms the text the consents name.
+        /// </summary>
+        [Fact]
+        public async Task TheCreditsChangelogAndTermsAreReadFromTheCdn()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSettings
+                + "click NavButtonView_Tab_Credits\nuntil \"Special thanks\"\nscreen\n"
+                + "click BtnWhatsNew\nuntil Panel_Changelog(Clone)/CanvasGroup/ScrollRect/ContentText\nscreen\nclick BtnExit\nuntil no Panel_Changelog\n"
+                + "click NavButtonView_Tab_Account\nuntil Settings_TermsAndConditions\nclick Settings_TermsAndConditions/BtnArrow\n"
+                + "until \"Terms of Service (server stand-in)\"\nscreen\nquit\n");
+            string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            Assert.Contains("State_Settings [PageState_Credits]", screens[0]);
+            Assert.Contains("text \"Game design: The Program team\\nEngine stand-in: stubs/UnityEngine\\n\"", screens[0]);
+            Assert.Contains("text \"Every player who tested the stand-ins\\n\"", screens[0]);
+            Assert.Contains("State_Settings [PageState_Credits] > State_Changelog", screens[1]);
+            Assert.Contains("text \"Update available v1.0.0\"", screens[1]);
+            Assert.Contains("text \"New: settings kept across a new start", screens[1]);
+            Assert.Contains("State_Settings [PageState_Account > PageState_TermsAndCondition]", screens[2]);
+            Assert.Contains("text \"Terms of Service\"  @", screens[2]);
+        }
+    }
+}
