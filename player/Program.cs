@@ -113,6 +113,7 @@ namespace Player
             "  until TEXT [Ns]        run until the screen shows TEXT (a text, path or game state; 60 s at most)\n" +
             "  until no TEXT [Ns]     run until the screen no longer shows TEXT\n" +
             "  load SCENE             load a scene by name\n" +
+            "  deeplink URL           hand in a deep link while running, as the OS does\n" +
             "  tree                   print every object of the loaded scenes\n" +
             "  pause | resume         send the application to the background and back\n" +
             "  quit                   end the program";
@@ -202,6 +203,9 @@ namespace Player
                     break;
                 case "load":
                     SceneManager.LoadScene(Unquote(rest));
+                    break;
+                case "deeplink":
+                    Application.RaiseDeepLink(rest);
                     break;
                 case "tree":
                     PrintTree();

@@ -111,7 +111,7 @@ namespace StubServer.Game
             WithSession("grp/1/group/1/current", call =>
             {
                 Group group = call.Data.Groups.Values.FirstOrDefault(g => g.Members.Contains(call.Account.UserId));
-                return group == null ? GameReply.Ok(new JsonObject()) : GameReply.Ok(GroupJson(group));
+                return group == null ? GameReply.Ok(new JsonObject { ["role"] = "NOT_A_MEMBER" }) : GameReply.Ok(GroupJson(group));
             });
             WithSession("grp/1/group/1/check_name", call => GameReply.Ok(new JsonObject
             {
