@@ -1,0 +1,65 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Settings006
+{
+    /// <summary>
+    /// O03: reporting a player from his profile (State_UserReporting and its steps, the reasons and questions of the
+    /// UserReporting_UGC configuration, the server's report check and submit), then blocking him.
+    /// </summary>
+    public class ReportTests
+    {
+        /// <summary>From the front end to the friend's profile (Friends, his details, Profile).</summary>
+        const string ToTheFriendsProfile = "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\n"
+            + "click ButtonGroupParent/ButtonPrefab(Clone)/Button\nuntil \"Panel_Profile2(Clone)/DetailPanel/TxtName\"\nwait 5\n";
+
+        /// <summary>The profile's Report, then the reason picked on the reasons step and Continue.</summary>
+        const string ReportForHarassment = "click BtnReport\nuntil Panel_UserReporting_Front(Clone)/BtnReport\nclick Panel_UserReporting_Front(Clone)/BtnReport\n"
+            + "until \"Harassment or bullying\"\nwait 2\nclick Harassment or bullying\n"
+            + "until \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Reason(Clone)/BtnContinue\"\nclick Panel_UserReporting_Reason(Clone)/BtnContinue\n";
+
+        /// <summary>
+        /// A report with a reason, an answer and details is sent and thanked for; a second report of the same player for
+        /// the same reason is found by the server's check (the duplicate step), from where he is blocked and the report stopped.
+        /// </summary>
+        [Fact]
+        public async Task APlayerReportedWithDetailsIsADuplicateTheSecondTimeAndIsBlockedFromThere()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheFriendsProfile + ReportForHarassment
+                + "until \"In private messages\"\nwait 2\nclick In private messages\n"
+                + "until \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Questions(Clone)/BtnContinue\"\nscreen\n"
+                + "click Panel_UserReporting_Questions(Clone)/BtnContinue\nuntil Panel_UserReporting_Details(Clone)/InputField\n"
+                + "type Panel_UserReporting_Details(Clone)/InputField He keeps sending me rude messages\n"
+                + "until \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Details(Clone)/BtnContinue\"\n"
+                + "click Panel_UserReporting_Details(Clone)/BtnContinue\nuntil Panel_UserReporting_Submit(Clone)/BtnSubmit\n"
+                + "click Panel_UserReporting_Submit(Clone)/BtnSubmit\nuntil Panel_UserReporting_Completed(Clone)/BtnClose\nscreen\n"
+                + "click Panel_UserReporting_Completed(Clone)/BtnClose\nuntil no Panel_UserReporting_Base\n"
+                + ReportForHarassment + "until Panel_UserReporting_Duplicate(Clone)/BtnBlockUser\nscreen\n"
+                + "click Panel_UserReporting_Duplicate(Clone)/BtnBlockUser\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nclick ButtonHolder/Block\n"
+                + "until \"already reported and blocked\"\nscreen\nclick Panel_UserReporting_Duplicate(Clone)/BtnStopReport\nuntil no Panel_UserReporting_Base\nscreen\nquit\n");
+            string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            Assert.Contains("text \"Where did it happen?\"", screens[0]);
+            Assert.Contains("text \"Thank you. Your report has been sent.\"", screens[1]);
+            Assert.Contains("State_UserReporting [State_UserReportingFront > State_UserReportingReasons > State_UserReportingDuplicate]", screens[2]);
+            Assert.Contains("text \"You have already reported this player for this. Report again, or block them.\"", screens[2]);
+            Assert.Contains("text \"You have already reported and blocked this player for this.\"", screens[3]);
+            Assert.Contains("button \"Stop report\"", screens[3]);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Friends > State_FriendsDetails > State_Profile" + System.Environment.NewLine, screens[4]);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                JsonObject report = Assert.Single(data.Reports);
+                Assert.Equal("1002", (string)report["reported_user_id"]);
+                Assert.Equal("harassment", (string)report["behaviour"]);
+                Assert.Equal("profile", (string)report["location"]);
+                Assert.Equal("In private messages", (string)report["answers"]["Where did it happen?"]);
+                Assert.Equal(2, (int)report["score"]);
+                Assert.Contains(1002L, data.Accounts[1001].Blocked);
+            }
+        }
+    }
+}
