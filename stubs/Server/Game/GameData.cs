@@ -116,6 +116,8 @@ namespace StubServer.Game
         public readonly List<JsonObject> DailyTasks = new List<JsonObject>();
         /// <summary>Player reports (report/1/report/1/submit), newest last.</summary>
         public readonly List<JsonObject> Reports = new List<JsonObject>();
+        /// <summary>Support tickets the Helpshift link request kept (auth/1/helpshift/1/qrcode), oldest first.</summary>
+        public readonly List<JsonObject> SupportTickets = new List<JsonObject>();
         public readonly List<string> RequiredConsents = new List<string>();
         public readonly Dictionary<string, JsonObject> Rewards = new Dictionary<string, JsonObject>();
         public readonly Dictionary<string, Area> Areas = new Dictionary<string, Area>();

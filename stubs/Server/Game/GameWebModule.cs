@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
@@ -129,7 +130,10 @@ namespace StubServer.Game
                 string text = await new StreamReader(context.Request.Body, Encoding.UTF8).ReadToEndAsync();
                 if (!string.IsNullOrWhiteSpace(text))
                 {
-                    call.Body = JsonNode.Parse(text) as JsonObject ?? new JsonObject();
+                    // A form-encoded body (the game's Helpshift link request) is read as its fields.
+                    call.Body = context.Request.HasFormContentType
+                        ? new JsonObject(Microsoft.AspNetCore.WebUtilities.QueryHelpers.ParseQuery(text).Select(field => KeyValuePair.Create(field.Key, (JsonNode)(string)field.Value)))
+                        : JsonNode.Parse(text) as JsonObject ?? new JsonObject();
                 }
             }
 
