@@ -56,7 +56,6 @@ namespace StubServer.Game
                 call.Account.LinkedPlatforms["planetplay"] = call.Account.UserId.ToString();
                 return GameReply.Ok(new JsonObject { ["linked"] = true });
             });
-            WithSession("auth/1/helpshift/1/qrcode", HelpshiftLink);
             WithSession("ws/1/sift/1/validate", call => GameReply.Ok(new JsonObject { ["text"] = call.Text("text"), ["valid"] = true }));
             WithSession("ws/1/branch/1/lookup", call => GameReply.Error(404, "link not found"));
             WithSession("push/1/device/1/register", call => GameReply.Ok());

@@ -9,6 +9,7 @@ namespace StubServer.Game
     {
         private void RegisterSettingsRoutes()
         {
+            WithSession("auth/1/helpshift/1/qrcode", HelpshiftLink);
         }
 
         /// <summary>
