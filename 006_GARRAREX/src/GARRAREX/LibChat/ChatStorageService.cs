@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
+using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.Async;
 using LibChat.Exceptions;
@@ -47,7 +48,13 @@ public class ChatStorageService
 	/// <summary>Opens the store; the callback hears whether it opened.</summary>
 	public ChatStorageService(Action<Future> onInitialised)
 	{
-		Future future = Future.Create(onInitialised);
+		OpenAsync(Future.Create(onInitialised)).Forget();
+	}
+
+	/// <summary>Opens the store on the next frame, so the caller holds the service when the callback runs.</summary>
+	private async UniTaskVoid OpenAsync(Future future)
+	{
+		await UniTask.Yield();
 		try
 		{
 			m_Database = new LiteDatabase(Path.Combine(Application.persistentDataPath, FileName));

@@ -70,7 +70,7 @@ namespace GARRAREX.LibChat
         /// </summary>
         public static bool InMaintenanceMode { get; private set; }
 
-        public bool IsEnabled => false;
+        public bool IsEnabled => true;
 
         /// <summary>
         /// Reports DOWNTIME until the websocket has created its base connection.
