@@ -750,7 +750,9 @@ namespace StubServer.LibChat
                 DataPub = DataPub,
                 LastTsn = LastTsn,
                 Creator = Creator,
-                MinTsn = 1
+                MinTsn = 1,
+                // Edits and deletes are taken at any age (0: no time limit), as Edit does.
+                EditTimes = new ObjThread.Types.EditTimeouts { Replace = 0, Delete = 0 }
             };
             if (Type == SpecType.Dm)
             {

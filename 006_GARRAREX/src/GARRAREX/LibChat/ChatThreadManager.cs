@@ -133,6 +133,9 @@ namespace GARRAREX.LibChat
 
 				await m_Context.RequestInitialItinerary();
 				ProcessThreads();
+				await CheckFriendsEnabled();
+				Brivator.FriendsManager.OnFriendStateChange -= OnFriendStateChange;
+				Brivator.FriendsManager.OnFriendStateChange += OnFriendStateChange;
 				ChatStatus = eState.Available;
 				FinishInitialisation(true);
 			}
@@ -141,6 +144,30 @@ namespace GARRAREX.LibChat
 				LogService.LogError(LogSystems.Chat, ZString.Format("ChatThreadManager: initialisation failed: {0}", exception.Message));
 				ChatStatus = eState.Error;
 				FinishInitialisation(false);
+			}
+		}
+
+		/// <summary>
+		/// Asks the service which friends can chat, so they get a chat id (the new conversation lists only those).
+		/// </summary>
+		private async UniTask CheckFriendsEnabled()
+		{
+			var souqaIds = new List<string>();
+			foreach (Brivator.Friend friend in Brivator.FriendsManager.FriendsList)
+			{
+				if (!m_Context.HasChatId(friend.SouqaID))
+				{
+					souqaIds.Add(friend.SouqaID);
+				}
+			}
+			await m_Context.GetEnabledChatUsers(souqaIds);
+		}
+
+		private void OnFriendStateChange(Brivator.Friend friend, Brivator.Friend.eState stateFrom, Brivator.Friend.eState stateTo, bool userAction)
+		{
+			if (stateTo == Brivator.Friend.eState.friend && m_Connection != null && !m_Context.HasChatId(friend.SouqaID))
+			{
+				m_Context.GetEnabledChatUsers(new List<string> { friend.SouqaID }).Forget();
 			}
 		}
 
@@ -161,6 +188,7 @@ namespace GARRAREX.LibChat
 		/// <summary>Drops every thread and member; the next connection starts again.</summary>
 		public void Close()
 		{
+			Brivator.FriendsManager.OnFriendStateChange -= OnFriendStateChange;
 			foreach (ChatThread thread in Threads)
 			{
 				thread.CleanUpData();

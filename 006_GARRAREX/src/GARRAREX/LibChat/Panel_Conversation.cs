@@ -103,6 +103,7 @@ namespace GARRAREX.LibChat
 			m_ActiveThread = thread;
 			m_BtnSettings.gameObject.SetActive(thread != null);
 			m_TxtThreadName.text = thread != null ? thread.Name : string.Empty;
+			m_Conversation.SetThread(thread);
 		}
 
 		public void OpenNewThreadPanel()
