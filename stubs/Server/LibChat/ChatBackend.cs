@@ -351,6 +351,11 @@ namespace StubServer.LibChat
                 return new Response { Error = Error.Notauthorised };
             }
 
+            if (Now() - thread.Messages[(int)target - 1].Post.At > ChatThreadRecord.EditSeconds * 1000000000UL)
+            {
+                return new Response { Error = Error.Notauthorised };
+            }
+
             AnnounceMessage(thread, thread.Append(edit()));
             return reply();
         }
@@ -729,6 +734,9 @@ namespace StubServer.LibChat
             return (ulong)Messages.Count(m => m.Tsn > cursor && m.Post != null && m.Post.UserId != userId);
         }
 
+        /// <summary>How long after posting a message may be replaced or deleted.</summary>
+        public const ulong EditSeconds = 900;
+
         public ObjThread ToObjThread()
         {
             var thread = new ObjThread
@@ -751,8 +759,8 @@ namespace StubServer.LibChat
                 LastTsn = LastTsn,
                 Creator = Creator,
                 MinTsn = 1,
-                // Edits and deletes are taken at any age (0: no time limit), as Edit does.
-                EditTimes = new ObjThread.Types.EditTimeouts { Replace = 0, Delete = 0 }
+                // The seconds after posting during which Edit takes a replace or delete.
+                EditTimes = new ObjThread.Types.EditTimeouts { Replace = EditSeconds, Delete = EditSeconds }
             };
             if (Type == SpecType.Dm)
             {

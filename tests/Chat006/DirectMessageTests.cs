@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Threading.Tasks;
+using Chat.Api.Pub;
+using Google.Protobuf;
+using StubServer.LibChat;
+using Xunit;
+using PubClient = Chat.Api.Pub.Client;
+using PubMessage = Chat.Api.Pub.Message;
+using PubThread = Chat.Api.Pub.Thread;
+
+namespace Tests.Chat006
+{
+    /// <summary>H07: direct messages through part 008, from the chat link to the friend's session and back.</summary>
+    public class DirectMessageTests
+    {
+        /// <summary>From the chat screen: New, Direct message, the friend, then a line typed and sent.</summary>
+        internal const string StartDirectMessage = "until Panel_Conversation(Clone)/BtnNew 90s\nclick BtnNew\nuntil BtnDirectMessage\nclick BtnDirectMessage\n"
+            + "until Container/1002/Btn 30s\nclick Container/1002/Btn\nuntil no Panel_ConversationNew(Clone)\n";
+
+        static string Send(string text) => "type Conversation/InputField " + text + "\nclick BtnSend\nuntil \"button \\\"" + text + "\\\"\" 30s\n";
+
+        [Fact]
+        public async Task DirectMessage_SendsTwoLines_TheFriendGetsThem_AndHerReplyComesIn()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun run = PlayerRun.Start(server, "--deeplink avakinlife://chat");
+            run.Send(PlayerRun.LogIn + StartDirectMessage + Send("Hello friend") + Send("Second line"));
+            string output = await run.SeenAsync("until: saw \"button \"Second line\"\"");
+            Assert.Contains("until: saw \"button \"Second line\"\"", output);
+
+            // The friend's session: the DM with the player holds both lines.
+            ChatBackend backend = LibChatModule.Backend;
+            var pushed = new List<byte[]>();
+            ChatSession friend = backend.Connect("1002", bytes => { lock (pushed) pushed.Add(bytes); return Task.CompletedTask; });
+            Response exists = Response.Parser.ParseFrom(friend.Handle(new Request { ClientDmExists = new PubClient.DmExists_Req { UserId = backend.UserIdOf("1001") } }.ToByteArray()));
+            string threadId = exists.ClientDmExists.ThreadId;
+            string history = string.Empty;
+            for (int attempt = 0; attempt < 60 && !history.Contains("Second line"); attempt++)
+            {
+                friend.Handle(new Request { ThreadHistory = new PubThread.History_Req { ThreadId = threadId } }.ToByteArray());
+                await Task.Delay(500);
+                lock (pushed) history = Encoding.UTF8.GetString(Concat(pushed));
+            }
+            Assert.Contains("Hello friend", history);
+            Assert.Contains("Second line", history);
+
+            // Her reply shows in the player's open conversation.
+            friend.Handle(new Request { MessagePost = new PubMessage.Post_Req { ThreadId = threadId, Payload = ByteString.CopyFromUtf8("{\"text\":\"Hi back\",\"version\":2}") } }.ToByteArray());
+            run.Send("until \"button \\\"Hi back\\\"\" 30s\nscreen\n");
+            output = await run.SeenAsync("until: saw \"button \"Hi back\"\"");
+            friend.Close();
+            output = run.End("quit\n");
+            Assert.Contains("until: saw \"button \"Hi back\"\"", output);
+            string screen = PlayerRun.LastScreen(output);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd > State_Conversation", screen);
+            Assert.Contains("button \"Hello friend\"", screen);
+            Assert.Contains("button \"Second line\"", screen);
+            Assert.Contains("button \"Hi back\"", screen);
+        }
+
+        static byte[] Concat(List<byte[]> parts)
+        {
+            var all = new List<byte>();
+            foreach (byte[] part in parts) all.AddRange(part);
+            return all.ToArray();
+        }
+    }
+}
