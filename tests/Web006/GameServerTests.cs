@@ -136,7 +136,7 @@ namespace Tests.Web006
             Assert.Equal(HttpStatusCode.OK, status);
             Assert.Equal(75, (long)body["gems"]);
             (_, body) = await Call("msg/1/message/1/list", new { last_accessed = 0 }, friend);
-            Assert.Equal("gift", (string)body["messages"][0]["type"]);
+            Assert.Equal("gift", (string)body["messages"][0]["mail_type"]);
             (status, _) = await Call("shop/1/item/1/purchase", new { item_id = "dress_gala_01", recipient = "1002" }, player);
             Assert.Equal(HttpStatusCode.Conflict, status);
         }

@@ -197,6 +197,11 @@ namespace StubServer.Game
             {
                 data.Rewards.Add(reward.Key, reward.Value.DeepClone().AsObject());
             }
+            // Mail waiting at the start, in the game's Message form (GameWebModule.Mail.cs).
+            foreach (JsonNode node in seed["mail"]?.AsArray() ?? new JsonArray())
+            {
+                data.Accounts[(long)node["to"]].Messages.Add(GameWebModule.Mail(data, data.Accounts[(long)node["from"]], (string)node["mail_type"], node["mail_data"], node["params_data"]));
+            }
             foreach (JsonNode node in seed["market_feed"]?.AsArray() ?? new JsonArray())
             {
                 data.MarketFeed.Add(node.DeepClone().AsObject());

@@ -104,14 +104,8 @@ namespace StubServer.Game
             WithSession("av/1/verification/1/start", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
             WithSession("av/1/verification/1/status", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
 
-            // Rewards, messages and daily tasks.
+            // Rewards (mail in GameWebModule.Mail.cs).
             WithSession("reward/1/reward/1/award", AwardReward);
-            WithSession("reward/1/reward/1/receive", AwardReward);
-            WithSession("msg/1/message/1/list", call => GameReply.Ok(new JsonObject
-            {
-                ["messages"] = new JsonArray(call.Account.Messages.Where(m => (long)m["sent_at"] >= call.Long("last_accessed")).Select(m => (JsonNode)m.DeepClone()).ToArray()),
-            }));
-            WithSession("msg/1/message/1/send", SendMessage);
 
             // Player-made (UGC) items owned, by owner: no player here has made or bought any.
             WithSession("ugc/ownership/api/get_ownerships/user", call => GameReply.Ok(new JsonObject
@@ -260,6 +254,7 @@ namespace StubServer.Game
             RegisterGroupInviteRoutes();
             RegisterRewardsRoutes();
             RegisterAccountRoutes();
+            RegisterMailRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
@@ -669,11 +664,7 @@ namespace StubServer.Game
             recipient.Items.Add(item.Id);
             if (recipient != call.Account)
             {
-                recipient.Messages.Add(new JsonObject
-                {
-                    ["id"] = call.Data.NextId(), ["from"] = call.Account.UserId, ["type"] = "gift",
-                    ["data"] = new JsonObject { ["item_id"] = item.Id }, ["sent_at"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
-                });
+                recipient.Messages.Add(Mail(call.Data, call.Account, "gift", null, new JsonObject { ["type"] = "item", ["item_id"] = item.Id }));
             }
             call.Account.Xp += 10;
             JsonObject reply = Balance(call.Account);
@@ -700,24 +691,6 @@ namespace StubServer.Game
             reply["reward"] = reward;
             reply["awarded"] = new JsonObject { ["coins"] = coins };
             return GameReply.Ok(reply);
-        }
-
-        private GameReply SendMessage(GameCall call)
-        {
-            var sent = new JsonArray();
-            foreach (JsonNode node in call.Body["recipients"]?.AsArray() ?? new JsonArray())
-            {
-                if (long.TryParse((string)node, out long id) && call.Data.Accounts.TryGetValue(id, out Account recipient))
-                {
-                    recipient.Messages.Add(new JsonObject
-                    {
-                        ["id"] = call.Data.NextId(), ["from"] = call.Account.UserId, ["type"] = call.Text("type"),
-                        ["data"] = call.Body["data"]?.DeepClone(), ["sent_at"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
-                    });
-                    sent.Add(id);
-                }
-            }
-            return sent.Count == 0 ? GameReply.Error(412, "user not found") : GameReply.Ok(new JsonObject { ["sent"] = sent });
         }
 
         private static JsonObject StoreObject(Account account, string id, string type, JsonNode data)
