@@ -43,6 +43,10 @@ public class State_TravelFront : GameState
 		{
 			name = type as string;
 		}
+		else if (obj is DeepLinkObject link)
+		{
+			name = link.Type;
+		}
 		if (!string.IsNullOrEmpty(name) && Enum.TryParse(name, true, out eTravelType travelType))
 		{
 			m_StartType = travelType;

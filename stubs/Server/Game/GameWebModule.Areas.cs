@@ -11,9 +11,16 @@ namespace StubServer.Game
         private void RegisterAreaRoutes()
         {
             // An area travels as {"area": {"id", "t" (access), "n" (name), "o" (owner), "h" (header fields), …}}.
+            // A player sets up an apartment item he owns (403 otherwise); one he has set up before is made again in its place (same id, layout kept).
             WithSession("area/1/area/1/create", call =>
             {
-                var area = new Area { Id = call.Data.NextId().ToString(), OwnerId = call.Account.UserId };
+                string itemId = (string)call.Body["area"]?["item_id"];
+                if (itemId != null && !call.Account.Items.Contains(itemId))
+                {
+                    return GameReply.Error(403, "item not owned");
+                }
+                Area area = call.Data.Areas.Values.FirstOrDefault(a => itemId != null && a.OwnerId == call.Account.UserId && (string)a.Header["item_id"] == itemId)
+                    ?? new Area { Id = call.Data.NextId().ToString(), OwnerId = call.Account.UserId };
                 area.Header = AreaHeader(call.Body["area"] as JsonObject, area);
                 call.Data.Areas[area.Id] = area;
                 return GameReply.Ok(new JsonObject { ["area"] = area.Header.DeepClone() });

@@ -14,7 +14,7 @@
     { "ID": "top_basic_01", "Name": "Basic top", "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 2 ], "BundleName": "torso_basic_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "trousers_basic_01", "Name": "Basic trousers", "CostType": "COINS", "Cost": 150, "Type": 0, "Category": 0, "Subcategory": 1, "Tags": [ 0, 2 ], "BundleName": "legs_basic_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "dress_gala_01", "Name": "Gala dress", "BrandID": "brand_front_row", "CostType": "GEMS", "Cost": 25, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3, 4 ], "BundleName": "dress_gala_01", "FileVersion": 1, "HasThumbnail": true },
-    { "ID": "apartment_loft_01", "Name": "Loft", "CostType": "COINS", "Cost": 3000, "Type": 1, "Category": 2, "BundleName": "a_loft", "BundlePath": 1, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "apartment_loft_01", "Name": "Loft", "CostType": "COINS", "Cost": 3000, "Type": 1, "Category": 2, "BundleName": "a_loft", "BundlePath": 1, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true, "AreaParams": { "SpaceType": "USER", "ActiveRooms": [ 0 ] }, "Images": [ "content/images/apartment_loft_01.webp" ] },
     { "ID": "skin_basiccolourset_female", "Type": 0, "Category": 0, "Subcategory": 3, "Tags": [ 0 ], "BundleName": "skin_basiccolourset_female" },
     { "ID": "head_001_oval", "Type": 0, "Category": 0, "Subcategory": 10, "Tags": [ 0 ], "BundleName": "head_001_oval" },
     { "ID": "ears_001_basic", "Type": 0, "Category": 0, "Subcategory": 11, "Tags": [ 0, 1 ], "BundleName": "ears_001_basic" },
@@ -27,6 +27,7 @@
     { "ID": "eyes_108", "Type": 0, "Category": 1, "Subcategory": 12, "Tags": [ 1 ], "BundleName": "eyes_108" },
     { "ID": "eyebrows_108", "Type": 0, "Category": 1, "Subcategory": 13, "Tags": [ 1 ], "BundleName": "eyebrows_108" },
     { "ID": "mouths_108", "Type": 0, "Category": 1, "Subcategory": 14, "Tags": [ 1 ], "BundleName": "mouths_108" },
-    { "ID": "underwear_boxers_tint", "Type": 0, "Category": 1, "Subcategory": 16, "Tags": [ 1 ], "BundleName": "underwear_boxers_tint" }
+    { "ID": "underwear_boxers_tint", "Type": 0, "Category": 1, "Subcategory": 16, "Tags": [ 1 ], "BundleName": "underwear_boxers_tint" },
+    { "ID": "apartment_studio_01", "Name": "Studio", "CostType": "COINS", "Cost": 2000, "Type": 1, "Category": 2, "BundleName": "a_studio", "BundlePath": 1, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true, "AreaParams": { "SpaceType": "USER", "ActiveRooms": [ 0 ] }, "Images": [ "content/images/apartment_studio_01.webp" ] }
   ]
 }
