@@ -87,6 +87,8 @@ namespace StubServer.Game
         public long OwnerId;
         public JsonObject Header;
         public JsonNode Layout;
+        /// <summary>When its owner last set it up or saved it (Unix seconds).</summary>
+        public long SavedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         public readonly Dictionary<long, int> Ratings = new Dictionary<long, int>();
     }
 

@@ -22,6 +22,7 @@ namespace StubServer.Game
                 Area area = call.Data.Areas.Values.FirstOrDefault(a => itemId != null && a.OwnerId == call.Account.UserId && (string)a.Header["item_id"] == itemId)
                     ?? new Area { Id = call.Data.NextId().ToString(), OwnerId = call.Account.UserId };
                 area.Header = AreaHeader(call.Body["area"] as JsonObject, area);
+                area.SavedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                 call.Data.Areas[area.Id] = area;
                 return GameReply.Ok(new JsonObject { ["area"] = area.Header.DeepClone() });
             });
@@ -40,7 +41,11 @@ namespace StubServer.Game
             {
                 long userId = call.Long("user_id", call.Account.UserId);
                 string areaId = call.Text("area_id");
-                IEnumerable<Area> areas = call.Data.Areas.Values.Where(a => a.OwnerId == userId && (areaId == null || a.Id == areaId));
+                IEnumerable<Area> areas = call.Data.Areas.Values.Where(a => a.OwnerId == userId && (areaId == null || a.Id == areaId)).ToList();
+                foreach (Area area in areas)
+                {
+                    ResetOutOfDate(area);
+                }
                 return GameReply.Ok(new JsonObject { ["areas"] = new JsonArray(areas.Select(a => (JsonNode)a.Header.DeepClone()).ToArray()) });
             });
             WithSession("area/1/area/1/save", call => SaveArea(call, layout: false));
@@ -106,6 +111,7 @@ namespace StubServer.Game
                 return GameReply.Error(403, "not the owner");
             }
             area.Header = AreaHeader(posted, area);
+            area.SavedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             if (layout)
             {
                 area.Layout = call.Body["layout"]?.DeepClone();
