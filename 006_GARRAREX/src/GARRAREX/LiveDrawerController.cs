@@ -47,6 +47,8 @@ namespace GARRAREX
 		{
 			public ePage Id;
 			public Action OnBack;
+			/// <summary>The page's state, entered while the page is on top.</summary>
+			public State State;
 		}
 
 		[SerializeField] private Transform m_ContentArea;
@@ -87,10 +89,13 @@ namespace GARRAREX
 		{
 			if (replaceSame)
 			{
-				m_Pages.RemoveAll(p => p.Id == page);
+				RemovePages(p => p.Id == page);
 			}
-			m_Pages.Add(new Page { Id = page, OnBack = onBack });
+			SuspendTop();
+			var added = new Page { Id = page, OnBack = onBack };
+			m_Pages.Add(added);
 			Snap(expandState);
+			EnterPage(added);
 		}
 
 		/// <summary>Closes the top page; the drawer stays as it is.</summary>
@@ -110,7 +115,9 @@ namespace GARRAREX
 		{
 			if (m_Pages.Count > 0)
 			{
-				m_Pages.RemoveAt(m_Pages.Count - 1);
+				Page top = m_Pages[m_Pages.Count - 1];
+				RemovePages(p => p == top);
+				ResumeTop();
 			}
 			Snap(expandState);
 			onComplete?.Invoke();
@@ -120,16 +127,17 @@ namespace GARRAREX
 		public void PopExact(ePage page, eExpandState expandState)
 		{
 			bool wasTop = CurrentPage == page;
-			m_Pages.RemoveAll(p => p.Id == page);
+			RemovePages(p => p.Id == page);
 			if (wasTop)
 			{
+				ResumeTop();
 				Snap(expandState);
 			}
 		}
 
 		public void PopAll()
 		{
-			m_Pages.Clear();
+			RemovePages(p => true);
 		}
 
 		/// <summary>Runs the back of the top page; false when no page is open.</summary>
@@ -187,6 +195,11 @@ namespace GARRAREX
 			LiveDrawerView found = null;
 			foreach (LiveDrawerView view in area.GetComponentsInChildren<LiveDrawerView>(true))
 			{
+				// Only the area's own views, not the cells inside them.
+				if (view.transform.parent != area)
+				{
+					continue;
+				}
 				bool match = found == null && viewType.IsInstanceOfType(view);
 				if (match)
 				{

@@ -99,8 +99,28 @@ namespace GARRAREX
 		public void OnSceneEnter()
 		{
 			m_InScene = true;
+			AttachDrawer();
 			Display(true);
 			UpdateCentreAreaOffset();
+		}
+
+		/// <summary>
+		/// The drawer is the one on the live drawer panel (put up as the room loads); it opens on its
+		/// front page.
+		/// </summary>
+		private void AttachDrawer()
+		{
+			var panel = Services.Ref.UIManager.Exists ? Services.UIManager.Get<Brivator.UI.Panels.Panel_LiveDrawer>() : null;
+			LiveDrawerController drawer = panel != null ? panel.GetComponentInChildren<LiveDrawerController>(true) : null;
+			if (drawer != null && drawer != m_DrawerController)
+			{
+				m_DrawerController = drawer;
+				m_LiveDrawer = panel.gameObject;
+			}
+			if (m_DrawerController != null && m_DrawerController.CurrentPage == LiveDrawerController.ePage.None)
+			{
+				m_DrawerController.Push(LiveDrawerController.ePage.Front, LiveDrawerController.eExpandState.Hidden, null, false);
+			}
 		}
 
 		private void RefreshVisibility()

@@ -28,6 +28,10 @@ namespace Brivator.UI.Panels.Components
         {
             // Only the top edge moves: a negative y lowers it below the top bar, and 0 keeps it
             // flush.
+            if (m_CachedRT == null)
+            {
+                m_CachedRT = GetComponent<RectTransform>();
+            }
             m_CachedRT.offsetMax = new Vector2(0, topBar ? TopBarDrawerOffsetY : DefaultDrawerOffsetY);
         }
 
