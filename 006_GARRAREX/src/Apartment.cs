@@ -154,8 +154,9 @@ public partial class Apartment : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The outcome of a join: an area entered is loaded (its header, its scene, then its layout;
-	/// OnFinishedLoading follows), a join that failed raises OnSFSEntryFailure.
+	/// The outcome of a join: an area entered is loaded (its header, what kind of place it is for
+	/// the player (Main.AreaState), its scene, then its layout; OnFinishedLoading follows), a join
+	/// that failed raises OnSFSEntryFailure.
 	/// </summary>
 	public void EnterArea(Area area, bool success)
 	{
@@ -167,6 +168,9 @@ public partial class Apartment : MonoBehaviour
 		State = eApartmentState.Loading;
 		AreaId = area.areaId;
 		HeaderData = area.header;
+		Services.Main.AreaState = ApartmentOwnedByUser() ? Main.eAreaState.Owned
+			: string.IsNullOrEmpty(area.header?.ownerId) || area.header.accessLevel == GARRAREX.WebService.WebServices.eAreaAccessLevel.Public ? Main.eAreaState.Public
+			: Main.eAreaState.Private;
 		LoadScene(AreaAssetDef.FromScenePath(area.header?.scenePath, null), root => SetZoneData(area.layoutDict ?? new Dictionary<string, object>(), OnFinishLoad));
 	}
 

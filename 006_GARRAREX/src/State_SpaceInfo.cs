@@ -1,15 +1,22 @@
+using Brivator;
 using GARRAREX;
 using GARRAREX.UI.Panels;
+using GARRAREX.WebService;
 using static GARRAREX.Services;
 
 /// <summary>
 /// The space info screen for the space the player is in: laid out for its owner, a public
-/// space or a private one (Panel_SpaceInfo.Setup), with the summary filled from the space's
-/// header; dismiss or back closes it.
+/// space or a private one (Panel_SpaceInfo.Setup), with its title, description and welcome
+/// message, and the summary filled from the space's header; dismiss or back closes it.
+/// The owner edits the texts and steps the privacy between public and private; Save sends the
+/// header (AreaSave), keeps it as the apartment's and tells the zone (RequestSceneUpdate).
 /// </summary>
 public class State_SpaceInfo : GameState
 {
 	private Panel_SpaceInfo m_Panel;
+
+	/// <summary>The access level the owner has picked, saved with Save.</summary>
+	private WebServices.eAreaAccessLevel m_AccessLevel;
 
 	public State_SpaceInfo()
 	{
@@ -29,12 +36,29 @@ public class State_SpaceInfo : GameState
 		m_Panel.OnBtnPressedEvent_Dismiss = Close;
 		m_Panel.Setup(Services.Main.AreaState);
 
+		m_Panel.TitleController.Text = header.shopItem != null ? header.Title : header.nameOverride;
+		m_Panel.TopInputFieldController.Text = header.Description;
+		m_Panel.BottomInputFieldController.Text = header.welcomeMessage;
+
 		SpaceInfo_SummaryInfoController summary = m_Panel.SummaryInfoController;
 		summary.SetCategory(header.category ?? string.Empty);
 		summary.SetSubCategory(header.subCategory ?? string.Empty);
 		summary.SetAgeRestricted(header.MinAgeRestriction);
 		summary.SetCountry(header.languagePref ?? string.Empty);
 		summary.SetVisitCount(header.visits);
+
+		if (Services.Main.AreaState == GARRAREX.Main.eAreaState.Owned)
+		{
+			m_AccessLevel = header.accessLevel;
+			m_Panel.ScrollListController.SetVisitCount(header.visits);
+			m_Panel.ScrollListController.OnBtnPressedEvent_PrivacyType = OnPrivacyTypePressed;
+			ShowAccessLevel();
+			m_Panel.SetButtons(Localisation.GetText("Cancel"), Close, Localisation.GetText("Save"), Save);
+		}
+		else
+		{
+			m_Panel.SetButtons(null, null, null, null);
+		}
 
 		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Close);
 	}
@@ -47,6 +71,48 @@ public class State_SpaceInfo : GameState
 			UIManager.Pop(m_Panel, true);
 			m_Panel = null;
 		}
+	}
+
+	/// <summary>Either arrow switches between public and private.</summary>
+	private void OnPrivacyTypePressed(bool increment)
+	{
+		m_AccessLevel = m_AccessLevel == WebServices.eAreaAccessLevel.Public ? WebServices.eAreaAccessLevel.Private : WebServices.eAreaAccessLevel.Public;
+		ShowAccessLevel();
+	}
+
+	private void ShowAccessLevel()
+	{
+		LocalisationKey key = m_AccessLevel == WebServices.eAreaAccessLevel.Public ? LocalisationKeys.ApartmentStatePublic : LocalisationKeys.ApartmentStatePrivate;
+		m_Panel.ScrollListController.SetPrivacyType(key.Localise());
+	}
+
+	/// <summary>Saves the owner's texts and access level; a refusal keeps the screen open and shows the error.</summary>
+	private void Save()
+	{
+		var header = new HeaderData(Services.Apartment.HeaderData);
+		header.Title = m_Panel.TitleController.Text;
+		header.Description = m_Panel.TopInputFieldController.Text;
+		header.welcomeMessage = m_Panel.BottomInputFieldController.Text;
+		header.accessLevel = m_AccessLevel;
+
+		UIManager.PushSpinner(Id, LocalisationKeys.PleaseWait.Localise());
+		WebServices.AreaSave(header).OnFinished = request =>
+		{
+			UIManager.PopSpinner(Id);
+			if (request.ResponseStatus != eResponseStatus.Successful)
+			{
+				PopupController.ShowMessage(PopupDataFactory.eButtonType.Confirm, null, Localisation.GetText("GenericError"), null, null, true);
+				return;
+			}
+			Services.Apartment.HeaderData = header;
+			if (Services.LifeClient.m_CurrentArea != null)
+			{
+				Services.LifeClient.m_CurrentArea.header = header;
+			}
+			OwnedApartments.UpdateOwnedApartmentHeaderData(header);
+			Services.LifeClient.RequestSceneUpdate(header.areaInstanceId, header.accessLevel, -1, header.ownerId);
+			Close();
+		};
 	}
 
 	private void Close()

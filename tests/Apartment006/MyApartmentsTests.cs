@@ -25,7 +25,7 @@ namespace Tests.Apartment006
             }
             using PlayerRun player = PlayerRun.Start(server);
             player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click Panel_Frontend2(Clone)/ApartmentsCell\nuntil \"button \\\"My Studio\\\"\"\nscreen\n");
-            string list = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+            string list = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 1));
             Assert.Contains("> State_Travel > State_TravelFront > State_TravelSocialSpots", list);
             Assert.Contains("text \"My Apartments\"  " + Spots + "ScreenHeader/TxtTitle", list);
             Assert.Contains("button \"Player's Loft\"  " + Spots + "SideBarScroller/Scroller/Container/3002/Btn", list);
@@ -38,11 +38,11 @@ namespace Tests.Apartment006
 
             // The new one picked: its details; then the loft picked and entered.
             player.Send("click My Studio\nuntil \"text \\\"Private\\\"\"\nscreen\n");
-            string studioDetails = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
+            string studioDetails = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
             Assert.Contains("text \"My Studio\"  " + Spots + "TravelSceneInfo/sceneName", studioDetails);
             Assert.Contains("text \"Private\"  " + Spots + "TravelSceneInfo/accessTypeTxt", studioDetails);
             player.Send("click Player's Loft\nuntil \"text \\\"My first home\\\"\"\nclick btnEnter\n" + PlayerRun.InRoom + "screen\n");
-            string room = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 4));
+            string room = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
             Assert.Contains("game states: none (app state Live)", room);
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", room);
             player.End("quit\n");

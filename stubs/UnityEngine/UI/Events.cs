@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityAction; the listeners set in the editor
 // (m_PersistentCalls: a target object and a method name, given a prefab's data) are called first, then those added
-// in code, in order. A persistent method takes no argument or the event's arguments.
+// in code, in order. A persistent method takes no argument, the event's arguments, or the argument the editor set
+// for it (m_Mode Int, Float, String or Bool with m_Arguments).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,6 +65,20 @@ namespace UnityEngine.Events
             foreach (PersistentCall call in m_PersistentCalls.m_Calls)
             {
                 if (call.m_Target == null || string.IsNullOrEmpty(call.m_MethodName)) continue;
+                if (call.Argument is object argument)
+                {
+                    MethodInfo set = call.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                        .FirstOrDefault(m => m.Name == call.m_MethodName && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == argument.GetType());
+                    try
+                    {
+                        set?.Invoke(call.m_Target, new[] { argument });
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        Debug.LogException(e.InnerException);
+                    }
+                    continue;
+                }
                 MethodInfo method = call.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                     .FirstOrDefault(m => m.Name == call.m_MethodName && (m.GetParameters().Length == 0 || m.GetParameters().Length == args.Length));
                 if (method == null) continue;
@@ -224,5 +239,26 @@ namespace UnityEngine.Events
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_TargetAssemblyTypeName;
         [SerializeField] internal string m_MethodName;
+        [SerializeField] internal PersistentListenerMode m_Mode;
+        [SerializeField] internal ArgumentCache m_Arguments = new ArgumentCache();
+
+        /// <summary>The argument the editor set for the call (m_Mode Int, Float, String or Bool), else null.</summary>
+        internal object Argument => m_Mode switch
+        {
+            PersistentListenerMode.Int => m_Arguments.m_IntArgument,
+            PersistentListenerMode.Float => m_Arguments.m_FloatArgument,
+            PersistentListenerMode.String => m_Arguments.m_StringArgument,
+            PersistentListenerMode.Bool => m_Arguments.m_BoolArgument,
+            _ => null,
+        };
+    }
+
+    [Serializable]
+    internal class ArgumentCache
+    {
+        [SerializeField] internal int m_IntArgument;
+        [SerializeField] internal float m_FloatArgument;
+        [SerializeField] internal string m_StringArgument;
+        [SerializeField] internal bool m_BoolArgument;
     }
 }

@@ -13,6 +13,13 @@ namespace GARRAREX.UI.Panels
 		[SerializeField] private TMP_InputField m_InputField = null;
 		[SerializeField] private TMP_Text m_TxtCounter = null;
 
+		/// <summary>The field's text: the space's value when the screen opens, the owner's edit when it is saved.</summary>
+		public string Text
+		{
+			get { return m_InputField.text; }
+			set { m_InputField.text = value ?? string.Empty; }
+		}
+
 		public void SetActive(bool active)
 		{
 			gameObject.SetActive(active);

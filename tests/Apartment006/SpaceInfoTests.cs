@@ -1,0 +1,75 @@
+using System.Threading.Tasks;
+using StubServer.Game;
+using Xunit;
+
+namespace Tests.Apartment006
+{
+    /// <summary>
+    /// The space's info and settings from the drawer (G05) and making the apartment public (G03): in his own apartment
+    /// the owner's drawer Space Info (State_SpaceInfo) shows its title, description, welcome message, visits and
+    /// privacy, editable; the privacy arrows switch it to public and Save sends it (AreaSave); another player's search
+    /// for the owner's apartments then lists it public under its new name.
+    /// </summary>
+    public class SpaceInfoTests
+    {
+        const string Info = "@UGUI(Clone)/Canvas/Panel_SpaceInfo(Clone)/RTPanel/";
+        const string Search = "@UGUI(Clone)/Canvas/Panel_TravelUserSearch(Clone)/";
+
+        /// <summary>The login by e-mail of the seeded friend (account 1002), from the login welcome screen.</summary>
+        const string FriendLogIn = "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nclick Email\n"
+            + "until EmailInputField/InputField\ntype EmailInputField/InputField friend@example.com\ntype PasswordInputField/InputField password2\n"
+            + "click SubmitButton\n";
+
+        /// <summary>Sends the commands (ending with a screen print) and gives back the screen they end on.</summary>
+        static async Task<string> Screen(PlayerRun player, string commands, int screens)
+        {
+            player.Send(commands + "screen\n");
+            return PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", screens));
+        }
+
+        [Fact]
+        public async Task TheOwnersSpaceInfoShowsTheSettingsAndSavesItPublicUnderANewNameWhichAnotherPlayerThenFinds()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            lock (module.Data.Lock)
+            {
+                module.Data.Areas["3002"].Header["t"] = "private";
+            }
+            using (PlayerRun player = PlayerRun.Start(server))
+            {
+                player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+                string info = await Screen(player, "click Panel_Frontend2(Clone)/ApartmentsCell\nuntil TravelSceneInfo/btnEnter\nclick btnEnter\n" + PlayerRun.InRoom
+                    + "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil Panel_SpaceInfo(Clone)/RTPanel/BtnRight\n", 1);
+                Assert.Contains("game states: State_SpaceInfo", info);
+                Assert.Contains("input \"Player's Loft\"  " + Info + "TitleIFController/InputField", info);
+                Assert.Contains("input \"My first home\"  " + Info + "RTWelcomMsg/TopIFController/InputField", info);
+                Assert.Contains("input \"Make yourself at home\"  " + Info + "RTWelcomMsg/BottomIFController/InputField", info);
+                Assert.Contains("text \"Visits 0\"  " + Info + "ScrollListController/StatsDouble/TxtVisitCount", info);
+                Assert.Contains("text \"Private\"  " + Info + "ScrollListController/PrivacyType/TxtPrivacyType", info);
+                Assert.Contains("button \"Save\"  " + Info + "BtnRight", info);
+
+                // Made public under a new name and saved: the screen closes, the server keeps both.
+                string saved = await Screen(player, "click BtnPrivacyNext\nuntil \"text \\\"Public\\\"  @UGUI(Clone)/Canvas/Panel_SpaceInfo\"\n"
+                    + "retype TitleIFController/InputField Sunny Loft\nclick Panel_SpaceInfo(Clone)/RTPanel/BtnRight\nuntil no State_SpaceInfo\n", 2);
+                Assert.Contains("game states: none (app state Live)", saved);
+                Assert.DoesNotContain("Panel_SpaceInfo", saved);
+                lock (module.Data.Lock)
+                {
+                    Assert.Equal("public", (string)module.Data.Areas["3002"].Header["t"]);
+                    Assert.Equal("Sunny Loft", (string)module.Data.Areas["3002"].Header["n"]);
+                }
+                player.End("quit\n");
+            }
+
+            // The friend's search for the player's apartments: the loft, public, under its new name.
+            using PlayerRun friend = PlayerRun.Start(server);
+            friend.Send(FriendLogIn + PlayerRun.ToTheFrontEnd);
+            string found = await Screen(friend, "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
+                + "type Panel_TravelUserSearch(Clone)/InputField Player\nuntil TravelSceneInfo/sceneName\n", 1);
+            Assert.Contains("text \"Sunny Loft\"  " + Search + "TravelSceneInfo/sceneName", found);
+            Assert.Contains("text \"Public\"  " + Search + "TravelSceneInfo/accessTypeGo/accessTypeTxt", found);
+            friend.End("quit\n");
+        }
+    }
+}
