@@ -50,6 +50,7 @@ public class State_SpaceInfo : GameState
 		if (Services.Main.AreaState == GARRAREX.Main.eAreaState.Owned)
 		{
 			m_AccessLevel = header.accessLevel;
+			m_Panel.ScrollListController.SetSettingsItemActive(privacy: true, statDouble: true);
 			m_Panel.ScrollListController.SetVisitCount(header.visits);
 			m_Panel.ScrollListController.OnBtnPressedEvent_PrivacyType = OnPrivacyTypePressed;
 			ShowAccessLevel();
@@ -57,6 +58,7 @@ public class State_SpaceInfo : GameState
 		}
 		else
 		{
+			m_Panel.ScrollListController.SetSettingsItemActive();
 			m_Panel.SetButtons(null, null, null, null);
 		}
 

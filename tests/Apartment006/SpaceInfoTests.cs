@@ -71,5 +71,30 @@ namespace Tests.Apartment006
             Assert.Contains("text \"Public\"  " + Search + "TravelSceneInfo/accessTypeGo/accessTypeTxt", found);
             friend.End("quit\n");
         }
+        [Fact]
+        public async Task AVisitorsSpaceInfoOnlyShowsTheSpaceWithNothingToEditOrSave()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            string info = await Screen(player, "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
+                + "type Panel_TravelUserSearch(Clone)/InputField friend\nuntil TravelSceneInfo/sceneName\nwait 1s\nclick btnEnter\n" + PlayerRun.InRoom
+                + "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil Panel_SpaceInfo(Clone)/RTPanel/BtnDismiss\n", 1);
+            Assert.Contains("game states: State_SpaceInfo", info);
+            Assert.Contains("input \"Friend's Loft\"  " + Info + "TitleIFController/InputField", info);
+            Assert.Contains("input \"Music and sofas\"  " + Info + "RTWelcomMsg/TopIFController/InputField", info);
+            Assert.DoesNotContain("BottomIFController", info);
+            Assert.DoesNotContain("PrivacyType", info);
+            Assert.DoesNotContain("button \"Save\"", info);
+
+            // Typing into the title changes nothing (the field is read-only); Close leaves the room as it was.
+            string closed = await Screen(player, "retype TitleIFController/InputField Mine\nclick BtnDismiss\nuntil no State_SpaceInfo\n", 2);
+            Assert.Contains("game states: none (app state Live)", closed);
+            player.End("quit\n");
+            lock (GameWebModule.Of(server.App).Data.Lock)
+            {
+                Assert.Equal("Friend's Loft", (string)GameWebModule.Of(server.App).Data.Areas["3001"].Header["n"]);
+            }
+        }
     }
 }
