@@ -70,6 +70,18 @@ namespace Player
             });
             // The areas the server stand-in offers (public/plaza, public/beach, the players' apartments/loft): their art is missing, so each scene is one blank root.
             foreach (string area in new[] { "plaza", "beach", "loft" }) SceneManager.RegisterScene(area, () => new GameObject(area));
+            // The loft apartment item's scene (Areas/Apartment/a_loft): one room's placement zone, and the placement and wall-hanging systems that edit it.
+            SceneManager.RegisterScene("a_loft", () =>
+            {
+                GameObject loft = new GameObject("a_loft");
+                Child(loft, "Room0Zone", "ApartmentZone", "m_Capacity", 50);
+                foreach (string system in new[] { "PlacementSystem", "WallHangingSystem" })
+                {
+                    var go = new GameObject(system);
+                    go.transform.SetParent(loft.transform, false);
+                    Placeholder.Fill(go.AddComponent(Find(system)));
+                }
+            });
             PlayerScreen.GameStateStack = GameStates;
         }
 

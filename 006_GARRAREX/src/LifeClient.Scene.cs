@@ -47,8 +47,8 @@ public partial class LifeClient
 	/// <summary>The user variable that carries a player's avatar config (its JSON) to the others in the room.</summary>
 	public const string AVATAR_CONFIG_VARIABLE = "ac";
 
-	/// <summary>Screen blends run; off, BlendScreen calls back at once.</summary>
-	public static bool BlendEnabled = true;
+	/// <summary>Screen blends run (a debug switch, off unless set: the drawer refuses apartment editing while it is on); off, BlendScreen calls back at once.</summary>
+	public static bool BlendEnabled;
 
 	public Area m_CurrentArea;
 	public Action<LifeUserData> UserDataChangeCallback;

@@ -119,6 +119,7 @@ namespace GARRAREX
 		public void TransitionToEditMode()
 		{
 			AppState = eAppState.Edit;
+			Services.GameStateManager.Push<State_EditApartment>();
 		}
 
 		/// <summary>
