@@ -15,6 +15,10 @@
     { "ID": "trousers_basic_01", "Name": "Basic trousers", "CostType": "COINS", "Cost": 150, "Type": 0, "Category": 0, "Subcategory": 1, "Tags": [ 0, 2, 5 ], "BundleName": "legs_basic_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "dress_gala_01", "Name": "Gala dress", "BrandID": "brand_front_row", "CostType": "GEMS", "Cost": 25, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3, 4, 5 ], "BundleName": "dress_gala_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "apartment_loft_01", "Name": "Loft", "CostType": "COINS", "Cost": 3000, "Type": 1, "Category": 2, "BundleName": "a_loft", "BundlePath": 1, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "top_basic_01", "Name": "Basic top", "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 2 ], "BundleName": "torso_basic_01", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "trousers_basic_01", "Name": "Basic trousers", "CostType": "COINS", "Cost": 150, "Type": 0, "Category": 0, "Subcategory": 1, "Tags": [ 0, 2 ], "BundleName": "legs_basic_01", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "dress_gala_01", "Name": "Gala dress", "BrandID": "brand_front_row", "CostType": "GEMS", "Cost": 25, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3, 4 ], "BundleName": "dress_gala_01", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "apartment_loft_01", "Name": "Loft", "CostType": "COINS", "Cost": 3000, "Type": 1, "Category": 2, "BundleName": "a_loft", "BundlePath": 1, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true, "AreaParams": { "SpaceType": "USER", "ActiveRooms": [ 0 ] }, "Images": [ "content/images/apartment_loft_01.webp" ] },
     { "ID": "skin_basiccolourset_female", "Type": 0, "Category": 0, "Subcategory": 3, "Tags": [ 0 ], "BundleName": "skin_basiccolourset_female" },
     { "ID": "head_001_oval", "Type": 0, "Category": 0, "Subcategory": 10, "Tags": [ 0 ], "BundleName": "head_001_oval" },
     { "ID": "ears_001_basic", "Type": 0, "Category": 0, "Subcategory": 11, "Tags": [ 0, 1 ], "BundleName": "ears_001_basic" },
@@ -33,6 +37,7 @@
     { "ID": "top_tank_01", "Name": "Tank top", "CostType": "COINS", "Cost": 80, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 2 ], "BundleName": "torso_tank_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "top_silk_01", "Name": "Silk blouse", "CostType": "COINS", "Cost": 300, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 3 ], "BundleName": "torso_silk_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "eyes_010", "Name": "Bright eyes", "CostType": "COINS", "Cost": 50, "Type": 0, "Category": 0, "Subcategory": 12, "Tags": [ 0 ], "BundleName": "eyes_010", "FileVersion": 1, "HasThumbnail": true },
-    { "ID": "skin_warm_01", "Name": "Warm skin", "CostType": "COINS", "Cost": 50, "Type": 0, "Category": 0, "Subcategory": 3, "Tags": [ 0 ], "BundleName": "skin_warm_01", "FileVersion": 1, "HasThumbnail": true }
+    { "ID": "skin_warm_01", "Name": "Warm skin", "CostType": "COINS", "Cost": 50, "Type": 0, "Category": 0, "Subcategory": 3, "Tags": [ 0 ], "BundleName": "skin_warm_01", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "apartment_studio_01", "Name": "Studio", "CostType": "COINS", "Cost": 2000, "Type": 1, "Category": 2, "BundleName": "a_studio", "BundlePath": 1, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true, "AreaParams": { "SpaceType": "USER", "ActiveRooms": [ 0 ] }, "Images": [ "content/images/apartment_studio_01.webp" ] }
   ]
 }
