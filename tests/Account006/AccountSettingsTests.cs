@@ -36,7 +36,7 @@ namespace Tests.Account006
         }
             /// <summary>
         /// A15 and A16: the change-password form refuses a wrong current password (its failure popup) and takes the
-        /// right one ("Password changed"); linking Steam fails with the generic error (no Steam client here); logging out ends the
+        /// right one ("Password changed"); linking Steam fails (no Steam client here); logging out ends the
         /// session and starts the game again at its login, where the new password logs in.
         /// </summary>
         [Fact]
@@ -56,7 +56,7 @@ namespace Tests.Account006
             Assert.Contains("text \"The password could not be changed. Check your current password and try again.\"", screens[0]);
             Assert.Contains("State_Settings [PageState_Account > PageState_ChangePassword]", screens[0]);
             Assert.Contains("text \"Password changed\"", screens[1]);
-            Assert.Contains("text \"Something went wrong. Please try again.\"", screens[2]);
+            Assert.Contains("text \"The account could not be linked.\"", screens[2]);
             Assert.Contains("State_Settings [PageState_Account]" + System.Environment.NewLine, screens[2]);
             Assert.Contains("until: saw \"State_Bootup > State_FrontEnd\"", output.Substring(output.IndexOf("Logout - clear pre-registration data")));
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
