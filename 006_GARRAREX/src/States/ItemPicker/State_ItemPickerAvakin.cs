@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Cysharp.Threading.Tasks;
 using Inventory.Interfaces;
 
 /// <summary>
@@ -30,13 +31,22 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 	{
 		ItemPickerData current = m_DataHolder.GetCurrent();
 		bool worn = current.Equipped.TryGetValue(item.GetActualSubcategory(), out IItemPickerItem equipped) && equipped != null && equipped.ID == item.ID;
+		EditableAvakin avakin = m_DataHolder.EditableAvakin;
 		if (worn && !current.AlwaysTryAndSelect)
 		{
 			current.Unequip(item);
+			if (avakin != null && item is IEquipmentItem wornItem)
+			{
+				avakin.RemoveItem(wornItem, true);
+			}
 		}
 		else
 		{
 			current.Equip(item);
+			if (avakin != null && item is IEquipmentItem equipment)
+			{
+				avakin.Equip(equipment, equipment.SlotName).ToUniTask().Forget();
+			}
 		}
 
 		return GetSelected();
