@@ -14,6 +14,9 @@ namespace Tests.Fashion006
     public class FashionContestTests
     {
         const string Tiers = "@UGUI(Clone)/Canvas/Panel_FashionCompetitionTiers(Clone)/";
+        const string Submit = "@UGUI(Clone)/Canvas/Panel_FashionCompetitionSubmit(Clone)/";
+        const string ToTheTiers = "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonContest\nclick \"Enter a Contest\"\nuntil Panel_FashionCompetitionFront(Clone)/Contest/Btn\n"
+            + "click Contest/Btn\nuntil \"Group : 2/Btn\"\n";
         const string Details = "@UGUI(Clone)/Canvas/Panel_FashionVotingDetails(Clone)/";
         const string Reward = "@UGUI(Clone)/Canvas/Panel_FashionLeaderboardReward(Clone)/PanelGo/";
         const string Board = "@UGUI(Clone)/Canvas/Panel_FashionLeaderboards(Clone)/";
@@ -125,6 +128,57 @@ namespace Tests.Fashion006
             string again = PlayerRun.LastScreen(output);
             Assert.Contains("text \"No looks left to vote on. \"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BodyRect/MainText", again);
             Assert.DoesNotContain("ContestantA", again);
+        }
+
+        /// <summary>
+        /// K02: entering the bronze contest: its rules, dressing in a top it allows, the photo and the entry card, Submit;
+        /// the entry is kept (Continue), and the contest's tier shows it entered when the contests are opened again.
+        /// </summary>
+        [Fact]
+        public async Task EnterAContestDressedToItsRules()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTiers
+                + "click \"Group : 0/Btn\"\nuntil \"Dress up\"\nclick \"Dress up\"\nuntil top_basic_01/Btn\nclick \"Tap to continue\"\n"
+                + "click top_basic_01/Btn\nuntil top_basic_01/ImgSelected/Label\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil \"button \\\"Enter Contest\\\"\"\n"
+                + "click Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\nclick \"Take Photo\"\n"
+                + "until Panel_FashionCompetitionSubmit(Clone)/Submit\nscreen\nclick Submit\nuntil Panel_FashionCompetitionSubmit(Clone)/Continue\nscreen\n"
+                + "click Panel_FashionCompetitionSubmit(Clone)/Continue\nuntil no Panel_FashionCompetitionSubmit(Clone)\nuntil Panel_Frontend2(Clone)/FashionContestCell\n"
+                + ToTheTiers + "until \"Group : 0/EnteredGo\"\nscreen\nquit\n");
+            // The entry card: the contest, its dates, the fee (free).
+            string card = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionCompetitionSubmit(Clone)/Submit", StringComparison.Ordinal)));
+            Assert.Contains("text \"Summer Style\"  " + Submit + "TxtTitle", card);
+            Assert.Contains("text \"Free\"  " + Submit + "Fee/TxtCost", card);
+            Assert.Contains("button \"Submit\"  " + Submit + "Submit", card);
+            // Submitted: only Continue is offered.
+            string entered = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionCompetitionSubmit(Clone)/Continue", StringComparison.Ordinal)));
+            Assert.Contains("button \"Continue\"  " + Submit + "Continue", entered);
+            Assert.DoesNotContain("button \"Submit\"", entered);
+            // The bronze tier is entered.
+            Assert.Contains("text \"Entered\"  " + Tiers + "Grid/Group : 0/EnteredGo/Label", PlayerRun.LastScreen(output));
+        }
+
+        /// <summary>
+        /// K02's refusals: an outfit without a top or a dress breaks the contests' outfit rules (the game says so and stays
+        /// in the dressing); the silver contest's fee (100,000) is above the player's coins, so its entry is refused.
+        /// </summary>
+        [Fact]
+        public async Task AnOutfitBreakingTheRulesOrAFeeAboveTheBalanceIsRefused()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTiers
+                + "click \"Group : 1/Btn\"\nuntil top_basic_01/Btn\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\nclick Panel_ItemPicker(Clone)/BtnNext\n"
+                + "until \"Your avakin needs\"\nscreen\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\n"
+                + "click top_basic_01/Btn\nuntil top_basic_01/ImgSelected/Label\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\n"
+                + "click \"Take Photo\"\nuntil Panel_FashionCompetitionSubmit(Clone)/Submit\nclick Submit\nuntil Panel_Popup(Clone)\nscreen\nquit\n");
+            string badOutfit = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)", StringComparison.Ordinal)));
+            Assert.Contains("text \"Your avakin needs a top or a dress to enter.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BodyRect/MainText", badOutfit);
+            Assert.Contains("State_CompetitionDressing [State_ItemPicker [State_ItemPickerAvakin]]", badOutfit);
+            string refused = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"100000\"  " + Submit + "Fee/TxtCost", refused);
+            Assert.Contains("text \"Something went wrong. Please try again.\"", refused);
+            Assert.Contains("button \"Submit\"  " + Submit + "Submit", refused);
+            Assert.DoesNotContain("button \"Continue\"  " + Submit + "Continue", refused);
         }
     }
 }
