@@ -117,16 +117,16 @@ namespace Tests.Fashion006
                 + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonVoting\nclick Vote\nuntil Panel_FashionVotingFront(Clone)/BtnJudge\nclick Judge\n"
                 + SkipReady + "click \"Vote for A\"\n" + Scored + SkipReady + "click \"Vote for A\"\nuntil Panel_FashionBonus(Clone)/GiftBox1\n"
                 + "click \"Gift 1\"\nuntil Panel_FashionBonus(Clone)/ButtonContinue\nclick Continue\n" + SkipReady + "click \"Vote for A\"\n"
-                + "until Panel_Speech(Clone)/BodyRect/MainText\nuntil no Panel_FashionVotingDetails(Clone)\nscreen\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\n"
-                + "click Judge\nuntil Panel_Speech(Clone)/BodyRect/MainText\nscreen\nquit\n");
+                + "until Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText\nuntil no Panel_FashionVotingDetails(Clone)\nscreen\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\n"
+                + "click Judge\nuntil Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText\nscreen\nquit\n");
             // Three others' entries make three pairs: after the third vote none is left.
             string none = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/Overlay", StringComparison.Ordinal)));
-            Assert.Contains("text \"No looks left to vote on. \"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BodyRect/MainText", none);
+            Assert.Contains("text \"No looks left to vote on. \"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", none);
             Assert.DoesNotContain("Panel_FashionVotingDetails", none);
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Fashion > State_FashionVoting", none);
             // Judge again: the server has no pair left for this player.
             string again = PlayerRun.LastScreen(output);
-            Assert.Contains("text \"No looks left to vote on. \"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BodyRect/MainText", again);
+            Assert.Contains("text \"No looks left to vote on. \"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", again);
             Assert.DoesNotContain("ContestantA", again);
         }
 
@@ -172,7 +172,7 @@ namespace Tests.Fashion006
                 + "click top_basic_01/Btn\nuntil top_basic_01/ImgSelected/Label\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\n"
                 + "click \"Take Photo\"\nuntil Panel_FashionCompetitionSubmit(Clone)/Submit\nclick Submit\nuntil Panel_Popup(Clone)\nscreen\nquit\n");
             string badOutfit = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)", StringComparison.Ordinal)));
-            Assert.Contains("text \"Your avakin needs a top or a dress to enter.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BodyRect/MainText", badOutfit);
+            Assert.Contains("text \"Your avakin needs a top or a dress to enter.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", badOutfit);
             Assert.Contains("State_CompetitionDressing [State_ItemPicker [State_ItemPickerAvakin]]", badOutfit);
             string refused = PlayerRun.LastScreen(output);
             Assert.Contains("text \"100000\"  " + Submit + "Fee/TxtCost", refused);
