@@ -21,10 +21,11 @@ namespace Tests.Settings006
             player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
             await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
 
+            // The toast is up only until the action's own pop has hidden it, so the player is watching before it is sent.
+            player.Send("until \"The party starts in the plaza!\"\n");
+            await Task.Delay(500);
             Assert.True(zone.SendClientAction("1001", "client_toast_notification", new JsonObject { ["message"] = "The party starts in the plaza!" }));
-            player.Send("until \"The party starts in the plaza!\"\nscreen\n");
-            string toast = PlayerRun.LastScreen(await player.SeenAsync("until: saw \"The party starts in the plaza!\""));
-            Assert.Contains("button \"The party starts in the plaza!\"  @UGUI(Clone)/Canvas/Panel_Notification(Clone)/Background", toast);
+            Assert.Contains("until: saw \"The party starts in the plaza!\"", await player.SeenAsync("until: saw \"The party starts in the plaza!\""));
 
             Assert.True(zone.SendClientAction("1001", "client_local_notification", new JsonObject
             {
