@@ -113,11 +113,7 @@ namespace StubServer.Game
             }));
             WithSession("msg/1/message/1/send", SendMessage);
 
-            // Player-made (UGC) items owned, by owner: no player here has made or bought any.
-            WithSession("ugc/ownership/api/get_ownerships/user", call => GameReply.Ok(new JsonObject
-            {
-                ["payload"] = new JsonObject((call.Body["owner_ids"]?.AsArray() ?? new JsonArray()).Select(o => KeyValuePair.Create((string)o, (JsonNode)new JsonArray()))),
-            }));
+            // Player-made (UGC) items owned, by owner: GameWebModule.Market.cs.
 
             // Stored objects (avatars, outfits, looks).
             WithSession("obj/1/object/1/add", call => GameReply.Ok(StoreObject(call.Account, null, call.Text("type"), call.Body["data"])));
@@ -251,6 +247,7 @@ namespace StubServer.Game
             RegisterGroupInviteRoutes();
             RegisterRewardsRoutes();
             RegisterAccountRoutes();
+            RegisterMarketRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
