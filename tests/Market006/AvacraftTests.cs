@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using SmartFoxClientAPI;
+using StubServer.SmartFox;
+using Tests.Room006;
+using Tests.Travel006;
+using Xunit;
+
+namespace Tests.Market006
+{
+	/// <summary>
+	/// Avacraft's builder (D05): the room's script (the SmartFox stand-in's back office) drives the player's avatar
+	/// through a <c>ugc_proxy</c> actor, and hears the answers the player sends back.
+	/// </summary>
+	public class AvacraftTests
+	{
+		/// <summary>
+		/// D05: in the builder's room the script adds a <c>ugc_proxy</c> actor on the player's avatar, asks a shop item's
+		/// details (answered from the item database; a player-made item's refused) and dresses the avatar in an outfit.
+		/// </summary>
+		[Fact]
+		public async Task TheBuilderAsksAnItemsDetailsAndDressesTheAvatar()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				Assert.True(zone.SendActorActions("area_1_0", "builder", new JsonArray(
+					Script.Action("ugc_proxy", "add", new JsonObject { ["ugc_proxy"] = "1001" }),
+					Script.Action("ugc_proxy", "ugc_get_details", new JsonObject { ["shop_item"] = "top_basic_01", ["action_ref"] = "builder/details" }),
+					Script.Action("ugc_proxy", "ugc_get_details", new JsonObject { ["shop_item"] = "ugc_top_jacket_01", ["action_ref"] = "builder/ugc_details" }),
+					Script.Action("ugc_proxy", "ugc_add_outfit", new JsonObject
+					{
+						["id"] = "builder_outfit", ["female_items"] = new JsonArray("top_basic_01"), ["male_items"] = new JsonArray("top_basic_01"),
+						["action_ref"] = "builder/outfit",
+					}))));
+				// The item's details from the game's item database, as the builder reads them.
+				Dictionary<string, object> details = Script.Notified(other, heard, "builder/details");
+				Assert.False(details.ContainsKey("error"));
+				var additional = (Dictionary<string, object>)details["additional"];
+				Assert.Equal("Basic top", additional["name"]);
+				Assert.Equal("torso", additional["subcategory_as_string"]);
+				// A player-made item is made on the client: the builder is told it has no details to give.
+				Dictionary<string, object> ugcDetails = Script.Notified(other, heard, "builder/ugc_details");
+				Assert.Equal("UGC proxy component cannot get details for UGC item: ugc_top_jacket_01", ugcDetails["error"]);
+				// The outfit is put on the avatar and answered without an error.
+				Dictionary<string, object> outfit = Script.Notified(other, heard, "builder/outfit");
+				Assert.Empty(outfit);
+				player.End("quit\n");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+	}
+}
