@@ -70,6 +70,8 @@ namespace Player
             });
             // The areas the server stand-in offers (public/plaza, public/beach, the players' apartments/loft): their art is missing, so each scene is one blank root.
             foreach (string area in new[] { "plaza", "beach", "loft" }) SceneManager.RegisterScene(area, () => new GameObject(area));
+            // Avacraft's builder scene (avacraft/builder): blank too.
+            SceneManager.RegisterScene("builder", () => new GameObject("builder"));
             PlayerScreen.GameStateStack = GameStates;
         }
 

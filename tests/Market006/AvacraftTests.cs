@@ -16,7 +16,7 @@ namespace Tests.Market006
 	public class AvacraftTests
 	{
 		/// <summary>
-		/// D05: in the builder's room the script adds a <c>ugc_proxy</c> actor on the player's avatar, asks a shop item's
+		/// D05: the front end's Avacraft button takes the configured link to the builder's room (area 3), where the script adds a <c>ugc_proxy</c> actor on the player's avatar, asks a shop item's
 		/// details (answered from the item database; a player-made item's refused) and dresses the avatar in an outfit.
 		/// </summary>
 		[Fact]
@@ -25,14 +25,14 @@ namespace Tests.Market006
 			await using GameServer server = await GameServer.StartAsync();
 			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
 			var heard = new List<Dictionary<string, object>>();
-			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			SmartFoxClient other = Sfs.Join(server, "1002", 3, heard);
 			try
 			{
-				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
-				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				using PlayerRun player = PlayerRun.Start(server);
+				player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click Panel_Frontend2(Clone)/AvacraftCell\n" + PlayerRun.InRoom);
 				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
 
-				Assert.True(zone.SendActorActions("area_1_0", "builder", new JsonArray(
+				Assert.True(zone.SendActorActions("area_3_0", "builder", new JsonArray(
 					Script.Action("ugc_proxy", "add", new JsonObject { ["ugc_proxy"] = "1001" }),
 					Script.Action("ugc_proxy", "ugc_get_details", new JsonObject { ["shop_item"] = "top_basic_01", ["action_ref"] = "builder/details" }),
 					Script.Action("ugc_proxy", "ugc_get_details", new JsonObject { ["shop_item"] = "ugc_top_jacket_01", ["action_ref"] = "builder/ugc_details" }),

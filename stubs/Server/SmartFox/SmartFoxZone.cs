@@ -104,6 +104,8 @@ namespace StubServer.SmartFox
             m_Host = host;
             AddArea(new SfsArea { Id = 1, Name = "Plaza", ScenePath = "public/plaza", Tags = new[] { "public" } });
             AddArea(new SfsArea { Id = 2, Name = "Beach", ScenePath = "public/beach", Tags = new[] { "public" } });
+            // Avacraft's builder scene (the configuration's Avacraft "scene_deeplink"); not listed with the public spots.
+            AddArea(new SfsArea { Id = 3, Name = "Avacraft", ScenePath = "avacraft/builder", Tags = new[] { "avacraft" } });
             CreateRoom("Lobby", null, 0);
         }
 
