@@ -16,8 +16,10 @@ namespace Tests.Market006
 	public class AvacraftTests
 	{
 		/// <summary>
-		/// D05: the front end's Avacraft button takes the configured link to the builder's room (area 3), where the script adds a <c>ugc_proxy</c> actor on the player's avatar, asks a shop item's
-		/// details (answered from the item database; a player-made item's refused) and dresses the avatar in an outfit.
+		/// D05: the front end's Avacraft button takes the configured link to the builder's room (area 3), where the
+		/// script adds a <c>ugc_proxy</c> actor on the player's avatar, asks a shop item's details (answered from the item
+		/// database; a player-made item's refused) and dresses the avatar in an outfit; a thumbnail is made of a
+		/// player-made outfit only (a shop item's is refused).
 		/// </summary>
 		[Fact]
 		public async Task TheBuilderAsksAnItemsDetailsAndDressesTheAvatar()
@@ -53,6 +55,14 @@ namespace Tests.Market006
 				// The outfit is put on the avatar and answered without an error.
 				Dictionary<string, object> outfit = Script.Notified(other, heard, "builder/outfit");
 				Assert.Empty(outfit);
+				// A thumbnail is made of a player-made outfit only: a shop item's is refused to its complete_ref.
+				Assert.True(zone.SendActorActions("area_3_0", "builder", new JsonArray(
+					Script.Action("ugc_proxy", "ugc_generate_thumbnail", new JsonObject
+					{
+						["item_id"] = "top_basic_01", ["upload_url"] = server.Url + "ugc/thumbnail/top_basic_01", ["complete_ref"] = "builder/thumbnail",
+					}))));
+				Dictionary<string, object> thumb = Script.Notified(other, heard, "builder/thumbnail");
+				Assert.Equal("UGC proxy component failed to generate thumbnail 'top_basic_01'", thumb["error"]);
 				player.End("quit\n");
 			}
 			finally
