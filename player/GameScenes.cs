@@ -83,6 +83,8 @@ namespace Player
                     Placeholder.Fill(go.AddComponent(Find(system)));
                 }
             });
+            // Avacraft's builder scene (avacraft/builder): blank too.
+            SceneManager.RegisterScene("builder", () => new GameObject("builder"));
             PlayerScreen.GameStateStack = GameStates;
         }
 

@@ -106,11 +106,7 @@ namespace StubServer.Game
             // Rewards (mail in GameWebModule.Mail.cs).
             WithSession("reward/1/reward/1/award", AwardReward);
 
-            // Player-made (UGC) items owned, by owner: no player here has made or bought any.
-            WithSession("ugc/ownership/api/get_ownerships/user", call => GameReply.Ok(new JsonObject
-            {
-                ["payload"] = new JsonObject((call.Body["owner_ids"]?.AsArray() ?? new JsonArray()).Select(o => KeyValuePair.Create((string)o, (JsonNode)new JsonArray()))),
-            }));
+            // Player-made (UGC) items owned, by owner: GameWebModule.Market.cs.
 
             // Stored objects (avatars, outfits, looks).
             WithSession("obj/1/object/1/add", call => GameReply.Ok(StoreObject(call.Account, null, call.Text("type"), call.Body["data"])));
@@ -246,6 +242,7 @@ namespace StubServer.Game
             RegisterAvatarRoutes();
             RegisterSettingsRoutes();
             RegisterMailRoutes();
+            RegisterMarketRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
