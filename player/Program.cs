@@ -261,12 +261,12 @@ namespace Player
             m_UntilEnd = m_UntilStart + seconds;
         }
 
-        /// <summary>Every tenth of a second while an until runs: says when the screen shows its text, or prints the screen when the time runs out.</summary>
+        /// <summary>Each frame in an until's first two seconds (a panel that is up for a moment), then every tenth of a second: says when the screen shows its text, or prints the screen when the time runs out.</summary>
         void LookForUntilText()
         {
             double now = m_Clock.Elapsed.TotalSeconds;
             if (now < m_UntilNextLook) return;
-            m_UntilNextLook = now + 0.1;
+            m_UntilNextLook = now - m_UntilStart < 2 ? now : now + 0.1;
             string screen = PlayerScreen.Print();
             if (screen.Contains(m_UntilText) != m_UntilGone)
             {

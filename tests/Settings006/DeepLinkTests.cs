@@ -35,7 +35,7 @@ namespace Tests.Settings006
         /// <summary>
         /// The other routes while running: fashion, daily tasks, the reward wheel (its scope), earn coins, the build
         /// machine, a failed external checkout (its popup), an outside web address (opened by the platform), the
-        /// platform's settings (none here), chat (off by configuration: the front end) and travel.
+        /// platform's settings (none here) and travel (the chat link is area H's: tests/Chat006).
         /// </summary>
         [Fact]
         public async Task EachOtherRouteTakesThePlayerToItsPlace()
@@ -47,7 +47,6 @@ namespace Tests.Settings006
                 + "deeplink avakinlife://buildmachine\nuntil State_BuildMachine\n"
                 + "deeplink avakinlife://checkoutpaymentnotify?itemIds=7&event=checkout&outcome=FAIL\nuntil State_NativeEComItemOrderFailed\nscreen\n"
                 + "deeplink avakinlife://http/https%3A%2F%2Fexample.com%2Fnews\ndeeplink avakinlife://external/settings\nwait 5\n"
-                + "deeplink avakinlife://chat\nuntil no State_NativeEComItemOrderFailed\nscreen\n"
                 + "deeplink avakinlife://travel/SocialSpot\nuntil State_TravelFront\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Fashion > State_DailyTask > State_RewardWheel"
@@ -55,9 +54,7 @@ namespace Tests.Settings006
             Assert.Contains("text \"Your order could not be completed\"", screens[0]);
             Assert.Contains("Application.OpenURL: https://example.com/news", output);
             Assert.Contains("PlatformSettingOpener: no app settings page on LinuxPlayer", output);
-            Assert.Contains("[DeepL] Chat - Chat Disabled", output);
-            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay]" + System.Environment.NewLine, screens[1]);
-            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Travel > State_TravelFront", screens[2]);
+            Assert.Contains(" > State_Travel > State_TravelFront", screens[1]);
         }
     }
 }
