@@ -97,6 +97,8 @@ namespace StubServer.Game
         public long OwnerId;
         public JsonObject Data;
         public readonly List<long> Members = new List<long>();
+        /// <summary>When each member joined, as the member list carries it ("yyyy-MM-ddTHH:mm:ssZ").</summary>
+        public readonly Dictionary<long, string> JoinedAt = new Dictionary<long, string>();
         /// <summary>Pending join requests by id, as they travel: {"id", "clan_id", "user_id", "status", "sent_at"}.</summary>
         public readonly Dictionary<string, JsonObject> JoinRequests = new Dictionary<string, JsonObject>();
         /// <summary>Pending invitations by token, as they travel: {"id", "clan_id", "sender_id", "receiver_id", "sent_at"}.</summary>
@@ -229,6 +231,18 @@ namespace StubServer.Game
                 area.Header["id"] = (long)node["id"];
                 area.Header["o"] = area.OwnerId.ToString();
                 data.Areas.Add(area.Id, area);
+            }
+            // Groups: {"id", "owner_id", "members": [user id], "clan": the group's fields ("name", "description", "privacy", …)}.
+            foreach (JsonNode node in seed["groups"]?.AsArray() ?? new JsonArray())
+            {
+                var group = new Group { Id = (string)node["id"], OwnerId = (long)node["owner_id"], Data = node["clan"]?.DeepClone().AsObject() ?? new JsonObject() };
+                group.Name = (string)group.Data["name"];
+                foreach (JsonNode member in node["members"]?.AsArray() ?? new JsonArray())
+                {
+                    group.Members.Add((long)member);
+                    group.JoinedAt[(long)member] = (string)group.Data["created_at"];
+                }
+                data.Groups.Add(group.Id, group);
             }
             foreach (JsonNode node in seed["consents"]?.AsArray() ?? new JsonArray())
             {

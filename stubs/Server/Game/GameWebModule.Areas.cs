@@ -106,74 +106,98 @@ namespace StubServer.Game
             return GameReply.Ok(new JsonObject { ["area"] = area.Header.DeepClone() });
         }
 
+        // Groups as the game's GroupManager reads them: a list row is {"clan": the group's fields, "meta": {"member_count"}},
+        // the player's own group {"role", "clan", "meta"} (role NOT_A_MEMBER without one), members {"user_id", "joined_at",
+        // "role"}. Refusals carry the group service's codes (GroupError): CLN-1001 name taken, CLN-1012 already in a group,
+        // CLN-1037 no such group, CLN-1006 group full.
         private void RegisterGroupRoutes()
         {
             WithSession("grp/1/group/1/current", call =>
             {
                 Group group = call.Data.Groups.Values.FirstOrDefault(g => g.Members.Contains(call.Account.UserId));
-                return group == null ? GameReply.Ok(new JsonObject()) : GameReply.Ok(GroupJson(group));
+                if (group == null)
+                {
+                    return GameReply.Ok(new JsonObject { ["role"] = "NOT_A_MEMBER" });
+                }
+                JsonObject row = GroupRow(group);
+                row["role"] = GroupRole(group, call.Account.UserId);
+                return GameReply.Ok(row);
             });
-            WithSession("grp/1/group/1/check_name", call => GameReply.Ok(new JsonObject
-            {
-                ["available"] = !call.Data.Groups.Values.Any(g => string.Equals(g.Name, call.Text("name"), StringComparison.OrdinalIgnoreCase)),
-            }));
+            // A free name answers 204 (no content); a taken one CLN-1001.
+            WithSession("grp/1/group/1/check_name", call => call.Data.Groups.Values.Any(g => string.Equals(g.Name, call.Text("name"), StringComparison.OrdinalIgnoreCase))
+                ? GroupError(409, "name taken", "CLN-1001")
+                : new GameReply { Status = 204 });
             WithSession("grp/1/group/1/create", call =>
             {
-                if (call.Data.Groups.Values.Any(g => g.Members.Contains(call.Account.UserId)))
+                if (InAnyGroup(call.Data, call.Account.UserId))
                 {
-                    return GameReply.Error(409, "already in a group");
+                    return GroupError(409, "already in a group", "CLN-1012");
                 }
-                var group = new Group { Id = "g" + call.Data.NextId(), Name = call.Text("name"), OwnerId = call.Account.UserId, Data = call.Body.DeepClone().AsObject() };
-                group.Members.Add(call.Account.UserId);
+                string name = call.Text("name")?.Trim();
+                if (string.IsNullOrEmpty(name) || call.Data.Groups.Values.Any(g => string.Equals(g.Name, name, StringComparison.OrdinalIgnoreCase)))
+                {
+                    return GroupError(409, "name taken", "CLN-1001");
+                }
+                var group = new Group { Id = "g" + call.Data.NextId(), Name = name, OwnerId = call.Account.UserId, Data = new JsonObject() };
+                SetGroupFields(group, call.Body);
+                group.Data["creator_id"] = call.Account.UserId;
+                group.Data["created_at"] = Now();
+                AddMember(group, call.Account.UserId);
                 call.Data.Groups[group.Id] = group;
-                return GameReply.Ok(GroupJson(group));
+                return GameReply.Ok(GroupRow(group));
             });
+            // Search: the query in the name or description, and each filter sent (language, location, tag, privacy).
             WithSession("grp/1/group/1/search", call => GameReply.Ok(new JsonObject
             {
-                ["clans"] = new JsonArray(call.Data.Groups.Values
-                    .Where(g => string.IsNullOrEmpty(call.Text("query")) || (g.Name ?? string.Empty).Contains(call.Text("query"), StringComparison.OrdinalIgnoreCase))
-                    .Select(g => (JsonNode)GroupJson(g)).ToArray()),
+                ["clans"] = new JsonArray(call.Data.Groups.Values.Where(g => Listed(g, call)).Select(g => (JsonNode)GroupRow(g)).ToArray()),
             }));
+            // Recommended: the groups anyone may join or ask to join that the player is not in.
             WithSession("grp/1/group/1/recommended", call => GameReply.Ok(new JsonObject
             {
-                ["clans"] = new JsonArray(call.Data.Groups.Values.Where(g => !g.Members.Contains(call.Account.UserId)).Select(g => (JsonNode)GroupJson(g)).ToArray()),
+                ["clans"] = new JsonArray(call.Data.Groups.Values
+                    .Where(g => !g.Members.Contains(call.Account.UserId) && (string)g.Data["privacy"] != "PRIVATE")
+                    .Select(g => (JsonNode)GroupRow(g)).ToArray()),
             }));
             WithSession("grp/1/group/1/save", call => WithGroup(call, group =>
             {
                 if (group.OwnerId != call.Account.UserId)
                 {
-                    return GameReply.Error(403, "not the owner");
+                    return GroupError(403, "not the owner", "CLN-1003");
                 }
-                foreach (KeyValuePair<string, JsonNode> entry in call.Body)
-                {
-                    group.Data[entry.Key] = entry.Value?.DeepClone();
-                }
-                return GameReply.Ok(GroupJson(group));
+                SetGroupFields(group, call.Body);
+                return GameReply.Ok(GroupRow(group));
             }));
-            WithSession("grp/1/group/1/get", call => WithGroup(call, group => GameReply.Ok(GroupJson(group))));
+            WithSession("grp/1/group/1/get", call => WithGroup(call, group => GameReply.Ok(new JsonObject { ["clans"] = new JsonArray(GroupJson(group)) })));
             WithSession("grp/1/group/1/join", call => WithGroup(call, group =>
             {
-                if (call.Data.Groups.Values.Any(g => g.Members.Contains(call.Account.UserId)))
+                if (InAnyGroup(call.Data, call.Account.UserId))
                 {
-                    return GameReply.Error(409, "already in a group");
+                    return GroupError(409, "already in a group", "CLN-1012");
                 }
-                group.Members.Add(call.Account.UserId);
-                return GameReply.Ok(GroupJson(group));
+                if ((string)group.Data["privacy"] != "OPEN")
+                {
+                    return GroupError(403, "not an open group", "CLN-1004");
+                }
+                if (group.Members.Count >= MaxGroupSize)
+                {
+                    return GroupError(409, "group full", "CLN-1006");
+                }
+                AddMember(group, call.Account.UserId);
+                return GameReply.Ok(GroupRow(group));
             }));
             WithSession("grp/1/group/1/leave", call => WithGroup(call, group =>
             {
                 if (group.OwnerId == call.Account.UserId)
                 {
-                    return GameReply.Error(409, "owner cannot leave");
+                    return GroupError(409, "owner cannot leave", "CLN-1003");
                 }
-                group.Members.Remove(call.Account.UserId);
-                return GameReply.Ok();
+                return RemoveMember(group, call.Account.UserId) ? GameReply.Ok() : GroupError(404, "not a member", "CLN-1009");
             }));
             WithSession("grp/1/group/1/disband", call => WithGroup(call, group =>
             {
                 if (group.OwnerId != call.Account.UserId)
                 {
-                    return GameReply.Error(403, "not the owner");
+                    return GroupError(403, "not the owner", "CLN-1003");
                 }
                 call.Data.Groups.Remove(group.Id);
                 return GameReply.Ok();
@@ -182,43 +206,118 @@ namespace StubServer.Game
             {
                 ["members"] = new JsonArray(group.Members.Select(m => (JsonNode)new JsonObject
                 {
-                    ["user_id"] = m, ["username"] = call.Data.Accounts.TryGetValue(m, out Account a) ? a.Username : null, ["owner"] = m == group.OwnerId,
+                    ["user_id"] = m, ["joined_at"] = group.JoinedAt.TryGetValue(m, out string at) ? at : Now(), ["role"] = GroupRole(group, m),
                 }).ToArray()),
             })));
             WithSession("grp/1/member/1/kick", call => WithGroup(call, group =>
             {
-                if (group.OwnerId != call.Account.UserId)
+                long userId = call.Long("user_id");
+                if (group.OwnerId != call.Account.UserId || userId == group.OwnerId)
                 {
-                    return GameReply.Error(403, "not the owner");
+                    return GroupError(403, "not allowed", "CLN-1003");
                 }
-                return group.Members.Remove(call.Long("user_id")) ? GameReply.Ok() : GameReply.Error(404, "not a member");
+                return RemoveMember(group, userId) ? GameReply.Ok() : GroupError(404, "not a member", "CLN-1009");
             }));
             WithSession("grp/1/member/1/transfer", call => WithGroup(call, group =>
             {
                 long userId = call.Long("user_id");
                 if (group.OwnerId != call.Account.UserId || !group.Members.Contains(userId))
                 {
-                    return GameReply.Error(403, "not allowed");
+                    return GroupError(403, "not allowed", "CLN-1003");
                 }
                 group.OwnerId = userId;
-                return GameReply.Ok(GroupJson(group));
+                return GameReply.Ok(GroupRow(group));
             }));
         }
 
-        private static GameReply WithGroup(GameCall call, Func<Group, GameReply> action)
+        /// <summary>The largest group (GroupsConfig.MaxGroupSize in the restricted entries).</summary>
+        private const int MaxGroupSize = 50;
+
+        /// <summary>The game's enum names for privacy and age restriction, as the numbers its payloads may carry index them.</summary>
+        private static readonly string[] PrivacyNames = { "OPEN", "REQUESTINVITE", "PRIVATE", "LOCKED", "NONE" };
+        private static readonly string[] AgeNames = { "RESTRICTED", "UNRESTRICTED", "NONE" };
+
+        private static string EnumName(JsonNode node, string[] names)
         {
-            return call.Data.Groups.TryGetValue(call.Text("clan_id") ?? string.Empty, out Group group) ? action(group) : GameReply.Error(404, "group not found");
+            string text = node is JsonValue value && value.TryGetValue(out string s) ? s : node?.ToJsonString();
+            return int.TryParse(text, out int index) && index >= 0 && index < names.Length ? names[index] : text;
         }
 
+        /// <summary>Keeps the fields a group's creation or settings send (name only at creation).</summary>
+        private static void SetGroupFields(Group group, JsonObject body)
+        {
+            foreach (string key in new[] { "description", "message", "language", "location", "tags", "privacy", "age_restricted" })
+            {
+                if (body.ContainsKey(key))
+                {
+                    group.Data[key] = body[key]?.DeepClone();
+                }
+            }
+            group.Data["privacy"] = EnumName(group.Data["privacy"], PrivacyNames) ?? "OPEN";
+            group.Data["age_restricted"] = EnumName(group.Data["age_restricted"], AgeNames) ?? "UNRESTRICTED";
+            if (group.Data["tags"] is JsonArray tags)
+            {
+                group.Data["tags"] = new JsonArray(tags.Select(t => (JsonNode)(t is JsonValue v && v.TryGetValue(out string s) ? s : t?.ToJsonString())).ToArray());
+            }
+        }
+
+        private static bool Listed(Group group, GameCall call)
+        {
+            string query = call.Text("query");
+            if (!string.IsNullOrEmpty(query) && !(group.Name ?? string.Empty).Contains(query, StringComparison.OrdinalIgnoreCase)
+                && !((string)group.Data["description"] ?? string.Empty).Contains(query, StringComparison.OrdinalIgnoreCase))
+            {
+                return false;
+            }
+            if (call.Body.ContainsKey("language") && call.Text("language") != (string)group.Data["language"])
+            {
+                return false;
+            }
+            if (call.Body.ContainsKey("location") && call.Text("location") != (string)group.Data["location"])
+            {
+                return false;
+            }
+            if (call.Body.ContainsKey("tag") && !(group.Data["tags"]?.AsArray() ?? new JsonArray()).Any(t => (string)t == call.Text("tag")))
+            {
+                return false;
+            }
+            return !call.Body.ContainsKey("privacy") || EnumName(call.Body["privacy"], PrivacyNames) == (string)group.Data["privacy"];
+        }
+
+        private static void AddMember(Group group, long userId)
+        {
+            group.Members.Add(userId);
+            group.JoinedAt[userId] = Now();
+        }
+
+        private static bool RemoveMember(Group group, long userId)
+        {
+            group.JoinedAt.Remove(userId);
+            return group.Members.Remove(userId);
+        }
+
+        private static string GroupRole(Group group, long userId) => userId == group.OwnerId ? "OWNER" : group.Members.Contains(userId) ? "MEMBER" : "NOT_A_MEMBER";
+
+        private static GameReply WithGroup(GameCall call, Func<Group, GameReply> action)
+        {
+            return call.Data.Groups.TryGetValue(call.Text("clan_id") ?? string.Empty, out Group group) ? action(group) : GroupError(404, "group not found", "CLN-1037");
+        }
+
+        /// <summary>The group's own fields (the "clan" of a row).</summary>
         private static JsonObject GroupJson(Group group)
         {
             JsonObject json = (JsonObject)group.Data.DeepClone();
             json["id"] = group.Id;
-            json["clan_id"] = group.Id;
             json["name"] = group.Name;
             json["owner_id"] = group.OwnerId;
-            json["member_count"] = group.Members.Count;
+            json["capacity"] = MaxGroupSize;
             return json;
+        }
+
+        /// <summary>A group as lists carry it: {"clan", "meta": {"member_count"}}.</summary>
+        private static JsonObject GroupRow(Group group)
+        {
+            return new JsonObject { ["clan"] = GroupJson(group), ["meta"] = new JsonObject { ["member_count"] = group.Members.Count } };
         }
     }
 }

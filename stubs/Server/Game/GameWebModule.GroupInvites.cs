@@ -52,8 +52,8 @@ namespace StubServer.Game
                 {
                     return GroupError(409, "already in a group", "CLN-1012");
                 }
-                group.Members.Add(userId);
-                return GameReply.Ok(GroupJson(group));
+                AddMember(group, userId);
+                return GameReply.Ok(GroupRow(group));
             }));
             WithSession("grp/1/join_request/1/reject", call => WithJoinRequest(call, (group, request) =>
             {
@@ -131,7 +131,7 @@ namespace StubServer.Game
             {
                 ["invitations"] = new JsonArray(call.Data.Groups.Values
                     .SelectMany(g => g.Invites.Values.Where(i => (long)i["receiver_id"] == call.Account.UserId)
-                        .Select(i => (JsonNode)new JsonObject { ["clan"] = GroupJson(g), ["invitation"] = i.DeepClone() }))
+                        .Select(i => (JsonNode)new JsonObject { ["clan"] = GroupJson(g), ["meta"] = GroupRow(g)["meta"].DeepClone(), ["invitation"] = i.DeepClone() }))
                     .ToArray()),
             }));
             WithSession("grp/1/invite/1/owner_list", call => WithGroup(call, group => !group.Members.Contains(call.Account.UserId)
@@ -154,8 +154,8 @@ namespace StubServer.Game
                     return GroupError(409, "already in a group", "CLN-1012");
                 }
                 group.Invites.Remove((string)invitation["id"]);
-                group.Members.Add(call.Account.UserId);
-                return GameReply.Ok(GroupJson(group));
+                AddMember(group, call.Account.UserId);
+                return GameReply.Ok(GroupRow(group));
             }));
             WithSession("grp/1/invite/1/reject", call => WithInvite(call, (group, invitation) =>
             {
@@ -181,10 +181,13 @@ namespace StubServer.Game
 
         private static string Now() => DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
 
-        /// <summary>An error as the group screens read it: the body's "error" is JSON text with "message" and "service_code".</summary>
+        /// <summary>An error as the group screens read it: the "garrarex-error" header is JSON text with "message" and "service_code".</summary>
         private static GameReply GroupError(int status, string message, string code)
         {
-            return GameReply.Error(status, new JsonObject { ["message"] = message, ["service_code"] = code }.ToJsonString());
+            string error = new JsonObject { ["message"] = message, ["service_code"] = code }.ToJsonString();
+            GameReply reply = GameReply.Error(status, error);
+            reply.Headers["garrarex-error"] = error;
+            return reply;
         }
 
         private static GameReply WithJoinRequest(GameCall call, Func<Group, JsonObject, GameReply> action)

@@ -292,6 +292,11 @@ namespace StubServer.Game
                     server.Value["ssl_port"] = sslPort > 0 ? sslPort : port;
                 }
             }
+            // The group chat is this host's (GroupChat stand-in), at the address the call came to.
+            if (reply.Body?["entries"]?["GroupsConfig"]?["ChatConfig"] is JsonObject chat)
+            {
+                chat["Endpoint"] = "ws://" + call.Context.Request.Host + GroupChat.GroupChatServer.Path;
+            }
             return reply;
         }
 

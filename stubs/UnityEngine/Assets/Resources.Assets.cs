@@ -165,7 +165,8 @@ namespace UnityEngine
         /// <summary>
         /// An engine-object field the file gives as a string takes the object of that name at or below the component
         /// (its component of the field's type); so do such fields of the elements of a list of plain serializable objects
-        /// (an array of {"Name": ..., "Go": "BtnX"}), which the file cannot link by the field's own name.
+        /// (an array of {"Name": ..., "Go": "BtnX"}) and of a plain serializable object ({"Button": "BtnX"}), which the
+        /// file cannot link by the field's own name.
         /// </summary>
         static void LinkNamed(object target, System.Text.Json.Nodes.JsonNode json, Transform root)
         {
@@ -180,6 +181,11 @@ namespace UnityEngine
                 {
                     Transform found = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name);
                     if (found != null) f.SetValue(target, f.FieldType == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(f.FieldType));
+                }
+                else if (entry.Value is System.Text.Json.Nodes.JsonObject && f.GetValue(target) is object plain && !(plain is Object) && !(plain is System.Collections.IList))
+                {
+                    // A plain serializable object (not in a list) names its objects the same way.
+                    LinkNamed(plain, entry.Value, root);
                 }
                 else if (f.GetValue(target) is System.Collections.IList list && entry.Value is System.Text.Json.Nodes.JsonArray items)
                 {

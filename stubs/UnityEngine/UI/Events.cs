@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityAction; the listeners set in the editor
 // (m_PersistentCalls: a target object and a method name, given a prefab's data) are called first, then those added
-// in code, in order. A persistent method takes no argument or the event's arguments.
+// in code, in order. A persistent method takes no argument, the event's arguments, or the one fixed argument the
+// editor set (m_Mode Int/Float/String/Bool and m_Arguments).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,12 +65,13 @@ namespace UnityEngine.Events
             foreach (PersistentCall call in m_PersistentCalls.m_Calls)
             {
                 if (call.m_Target == null || string.IsNullOrEmpty(call.m_MethodName)) continue;
+                object[] callArgs = call.FixedArguments() ?? args;
                 MethodInfo method = call.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(m => m.Name == call.m_MethodName && (m.GetParameters().Length == 0 || m.GetParameters().Length == args.Length));
+                    .FirstOrDefault(m => m.Name == call.m_MethodName && (m.GetParameters().Length == 0 || m.GetParameters().Length == callArgs.Length));
                 if (method == null) continue;
                 try
                 {
-                    method.Invoke(call.m_Target, method.GetParameters().Length == 0 ? null : args);
+                    method.Invoke(call.m_Target, method.GetParameters().Length == 0 ? null : callArgs);
                 }
                 catch (TargetInvocationException e)
                 {
@@ -224,5 +226,30 @@ namespace UnityEngine.Events
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_TargetAssemblyTypeName;
         [SerializeField] internal string m_MethodName;
+        [SerializeField] internal PersistentListenerMode m_Mode = PersistentListenerMode.EventDefined;
+        [SerializeField] internal ArgumentCache m_Arguments = new ArgumentCache();
+
+        /// <summary>The argument set in the editor for a one-argument method (m_Mode Int, Float, String or Bool), else null.</summary>
+        internal object[] FixedArguments()
+        {
+            switch (m_Mode)
+            {
+                case PersistentListenerMode.Int: return new object[] { m_Arguments.m_IntArgument };
+                case PersistentListenerMode.Float: return new object[] { m_Arguments.m_FloatArgument };
+                case PersistentListenerMode.String: return new object[] { m_Arguments.m_StringArgument };
+                case PersistentListenerMode.Bool: return new object[] { m_Arguments.m_BoolArgument };
+                default: return null;
+            }
+        }
+    }
+
+    /// <summary>The fixed argument of a persistent call, as the editor stores it.</summary>
+    [Serializable]
+    internal class ArgumentCache
+    {
+        [SerializeField] internal int m_IntArgument;
+        [SerializeField] internal float m_FloatArgument;
+        [SerializeField] internal string m_StringArgument;
+        [SerializeField] internal bool m_BoolArgument;
     }
 }
