@@ -95,7 +95,8 @@ namespace StubServer.Game
                 string friendCode = call.Text("friend_code");
                 if (!string.IsNullOrEmpty(friendCode))
                 {
-                    Account byCode = call.Data.Accounts.Values.FirstOrDefault(a => string.Equals(FriendCode(a), friendCode, StringComparison.OrdinalIgnoreCase));
+                    // The game shows and sends a friend code grouped with dashes (F00-001-002).
+                    Account byCode = call.Data.Accounts.Values.FirstOrDefault(a => string.Equals(FriendCode(a), friendCode.Replace("-", string.Empty), StringComparison.OrdinalIgnoreCase));
                     if (byCode == null)
                     {
                         return GameReply.Error(404, "friend code not found");

@@ -184,8 +184,9 @@ namespace UnityEngine
                 }
                 else if (entry.Value is System.Text.Json.Nodes.JsonObject && f.GetValue(target) is object plain && !(plain is Object) && !(plain is System.Collections.IList))
                 {
-                    // A plain serializable object (not in a list) names its objects the same way.
+                    // A plain serializable object or struct (not in a list) names its objects the same way.
                     LinkNamed(plain, entry.Value, root);
+                    f.SetValue(target, plain);
                 }
                 else if (f.GetValue(target) is System.Collections.IList list && entry.Value is System.Text.Json.Nodes.JsonArray items)
                 {
