@@ -1,0 +1,89 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Groups006
+{
+    /// <summary>
+    /// J01, J02, J05 and J03 as two people do them on one server: the player opens Groups from the front end (the
+    /// recommended groups), creates a group (a taken name is refused, a free one goes through description, language,
+    /// interests, options, overview and the purchase prompt to the group's page), and invites the newcomer by friend
+    /// code from the Manage page; the newcomer finds the invitation under Pending and accepts it from its details.
+    /// </summary>
+    public class GroupTests
+    {
+        internal static string LogInAs(string email, string password) =>
+            PlayerRun.LogIn.Replace("player@example.com", email).Replace("password1", password) + PlayerRun.ToTheFrontEnd;
+
+        const string Popup = "Panel_GroupPopup(Clone)/AnimateTransform/AnimateCanvas/";
+
+        /// <summary>One pick in the interest list: its category opened, then the interest.</summary>
+        static string Interest(int slot, string category, string interest) =>
+            $"click Interest{slot}\nuntil FriendFinder_{category}/Btn\nwait 1s\nclick FriendFinder_{category}/Btn\nuntil FriendFinder_{interest}/Btn\n"
+            + $"click FriendFinder_{interest}/Btn\nuntil no Panel_GroupSelection(Clone)\n";
+
+        /// <summary>From the recommended groups, the creation of "Sunset Crew" to the group's page.</summary>
+        internal const string ToTheNameStep = "click BtnCreate/Button\nuntil NameInputField/InputField\n";
+
+        internal static readonly string CreateSunsetCrew = "retype NameInputField/InputField Sunset Crew\nuntil \"button \\\"Next\\\"  @\"\nclick BtnNext\n"
+            + "until DescriptionInputField/InputField\ntype DescriptionInputField/InputField Friends who meet at sunset\n"
+            + "until \"button \\\"Next\\\"  @UGUI(Clone)/Canvas/Panel_GroupCreateDescription\"\nclick Panel_GroupCreateDescription(Clone)/BtnNext\n"
+            + "until Panel_GroupCreateLanguage(Clone)/BtnNext\nclick Panel_GroupCreateLanguage(Clone)/BtnNext\nuntil Panel_GroupCreateInterests(Clone)/BtnNext\n"
+            + Interest(0, "Fashion", "Fashion_Casual") + Interest(1, "Films", "Films_Action") + Interest(2, "Music", "Music_Pop")
+            + "until \"button \\\"Next\\\"  @UGUI(Clone)/Canvas/Panel_GroupCreateInterests\"\nclick Panel_GroupCreateInterests(Clone)/BtnNext\n"
+            + "until Panel_GroupCreateOptions(Clone)/BtnNext\nclick Panel_GroupCreateOptions(Clone)/BtnNext\nuntil Panel_GroupCreateOverview(Clone)/BtnNext\nwait 1s\nscreen\n"
+            + $"click Panel_GroupCreateOverview(Clone)/BtnNext\nuntil {Popup}BtnRight\nclick {Popup}BtnRight\nuntil \"button \\\"Purchase\\\"\"\nwait 1s\nclick Purchase\n"
+            + "until State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
+
+        /// <summary>The text of the screen printed after a line of the output.</summary>
+        internal static string ScreenAfter(string output, string line)
+        {
+            int at = output.IndexOf(line, StringComparison.Ordinal);
+            Assert.True(at >= 0, "the output lacks: " + line);
+            int screen = output.IndexOf("=== screen", at, StringComparison.Ordinal);
+            int end = output.IndexOf("game states:", screen, StringComparison.Ordinal);
+            return output.Substring(screen, end - screen);
+        }
+
+        [Fact]
+        public async Task AGroupIsCreatedAndTheInvitedNewcomerJoinsIt()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click GroupsCell\nuntil \"Beach Club\"\nscreen\n" + ToTheNameStep
+                + "type NameInputField/InputField Beach Club\nuntil \"That group name is already taken.\"\nscreen\n"
+                + $"click {Popup}BtnLeft\nuntil no Panel_GroupPopup(Clone)\n" + CreateSunsetCrew + "screen\n"
+                + "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
+                + "click BtnFriendCode\nuntil Panel_GroupFriendCode(Clone)/CanvasGroup/InputField\ntype Panel_GroupFriendCode(Clone)/CanvasGroup/InputField F00001006\n"
+                + "click BtnSubmit\nuntil \"Invite sent!\"\nscreen\nquit\n");
+            // J01: the recommended groups are the server's groups the player is not in.
+            string recommended = ScreenAfter(owner, "until: saw \"Beach Club\"");
+            Assert.Contains("text \"Recommended groups\"", recommended);
+            Assert.Contains("button \"Beach Club Open 1/50\"", recommended);
+            Assert.Contains("button \"Night Owls Request to join 1/50\"", recommended);
+            // J02: a taken name is refused as the player types it; the overview shows what was entered.
+            Assert.Contains("until: saw \"That group name is already taken.\"", owner);
+            string overview = ScreenAfter(owner, "until: saw \"Panel_GroupCreateOverview(Clone)/BtnNext\"");
+            Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupCreateOverview(Clone)/TxtName", overview);
+            Assert.Contains("text \"Friends who meet at sunset\"", overview);
+            string page = ScreenAfter(owner, "until: saw \"Panel_GroupMain(Clone)/Members/TextGroupRole\"");
+            Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtName", page);
+            Assert.Contains("text \"Owner (you)\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/Members/TextGroupRole", page);
+            // J05: the friend code goes out grouped as the game shows it, and the invite is sent.
+            string sent = PlayerRun.LastScreen(owner);
+            Assert.Contains("text \"Invite sent!\"", sent);
+            Assert.Contains("button \"Player Owner (you)\"", sent);
+
+            string member = PlayerRun.Run(server, LogInAs("newcomer@example.com", "password6")
+                + "click GroupsCell\nuntil \"Beach Club\"\nclick Pending\nuntil State_GroupPending\nuntil no Panel_GroupSearch(Clone)/TxtTitle\n"
+                + "until \"Sunset Crew Invited\"\nscreen\nclick BtnView\nuntil BtnAccept\nwait 1s\nclick BtnAccept\n"
+                + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\nscreen\nquit\n");
+            // J03: the invitation is listed under Pending; accepted, the group's page opens.
+            Assert.Contains("button \"Sunset Crew Invited 1/50\"  @UGUI(Clone)/Canvas/Panel_GroupPending(Clone)", ScreenAfter(member, "until: saw \"Sunset Crew Invited\""));
+            string joined = PlayerRun.LastScreen(member);
+            Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtName", joined);
+            Assert.Contains("State_Groups [State_GroupExisting", joined);
+        }
+    }
+}
