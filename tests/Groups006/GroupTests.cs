@@ -85,5 +85,45 @@ namespace Tests.Groups006
             Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtName", joined);
             Assert.Contains("State_Groups [State_GroupExisting", joined);
         }
+            /// <summary>The player's group page, at a second login the same day.</summary>
+        const string AgainToTheGroup = "until Panel_Frontend2(Clone)/TravelCell 90s\nclick GroupsCell\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
+
+        const string ToTheChat = "click Chat\nuntil State_GroupChat\nuntil Panel_GroupChat(Clone)/Input\n";
+
+        const string InviteTheNewcomer = "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
+            + "click BtnFriendCode\nuntil Panel_GroupFriendCode(Clone)/CanvasGroup/InputField\ntype Panel_GroupFriendCode(Clone)/CanvasGroup/InputField F00001006\n"
+            + "click BtnSubmit\nuntil \"Invite sent!\"\n";
+
+        const string TheNewcomerAccepts = "click GroupsCell\nuntil \"Beach Club\"\nclick Pending\nuntil State_GroupPending\nuntil no Panel_GroupSearch(Clone)/TxtTitle\n"
+            + "until \"Sunset Crew Invited\"\nclick BtnView\nuntil BtnAccept\nwait 1s\nclick BtnAccept\n"
+            + "until " + Popup + "BtnRight\nwait 1s\nclick " + Popup + "BtnRight\nuntil State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
+
+        /// <summary>
+        /// J06: the group's chat through part 001's client and the group-chat stand-in. The owner writes a line; the
+        /// newcomer, once in the group, finds it in the chat's history and answers; the owner's next visit shows both.
+        /// </summary>
+        [Fact]
+        public async Task TheMembersOfAGroupChatAndSeeEachOthersLines()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + ToTheNameStep
+                + CreateSunsetCrew + ToTheChat + "type Panel_GroupChat(Clone)/Input Hello from Player\nuntil \"Hello from Player\"\nwait 1s\nscreen\n"
+                + InviteTheNewcomer + "quit\n");
+            Assert.Contains("button \"Hello from Player", ScreenAfter(owner, "until: saw \"Hello from Player\""));
+
+            string member = PlayerRun.Run(server, LogInAs("newcomer@example.com", "password6") + TheNewcomerAccepts + ToTheChat
+                + "until \"Hello from Player\"\ntype Panel_GroupChat(Clone)/Input Hi from Newcomer\nuntil \"Hi from Newcomer\"\nwait 1s\nscreen\nquit\n");
+            string chat = PlayerRun.LastScreen(member);
+            // The other member's line comes with a header naming its sender.
+            Assert.Contains("button \"Player\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)", chat);
+            Assert.Contains("button \"Hello from Player", chat);
+            Assert.Contains("button \"Hi from Newcomer", chat);
+
+            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheGroup + ToTheChat + "until \"Hi from Newcomer\"\nwait 1s\nscreen\nquit\n");
+            string seen = PlayerRun.LastScreen(again);
+            Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)", seen);
+            Assert.Contains("button \"Hi from Newcomer", seen);
+        }
     }
 }
