@@ -99,11 +99,12 @@ namespace Tests.Groups006
             + "until " + Popup + "BtnRight\nwait 1s\nclick " + Popup + "BtnRight\nuntil State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
 
         /// <summary>
-        /// J06: the group's chat through part 001's client and the group-chat stand-in. The owner writes a line; the
-        /// newcomer, once in the group, finds it in the chat's history and answers; the owner's next visit shows both.
+        /// J06 and J04: the group's chat through part 001's client and the group-chat stand-in. The owner writes a line; the
+        /// newcomer, once in the group, finds it in the chat's history and answers; the owner's next visit shows both, then
+        /// the owner removes the newcomer from the member list and disbands the group.
         /// </summary>
         [Fact]
-        public async Task TheMembersOfAGroupChatAndSeeEachOthersLines()
+        public async Task TheMembersChatThenTheOwnerRemovesTheNewcomerAndDisbands()
         {
             await using GameServer server = await GameServer.StartAsync();
 
@@ -120,10 +121,20 @@ namespace Tests.Groups006
             Assert.Contains("button \"Hello from Player", chat);
             Assert.Contains("button \"Hi from Newcomer", chat);
 
-            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheGroup + ToTheChat + "until \"Hi from Newcomer\"\nwait 1s\nscreen\nquit\n");
-            string seen = PlayerRun.LastScreen(again);
+            // J04: the owner removes the newcomer from the member list, then leaves as the only member, which disbands the group.
+            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheGroup + ToTheChat + "until \"Hi from Newcomer\"\nwait 1s\nscreen\n"
+                + "click Manage\nuntil Container/1006/Btn\nwait 1s\nscreen\nclick Container/1006/Btn\nuntil State_FriendsDetails\nwait 1s\nclick Remove from group\n"
+                + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil no Container/1006/Btn\nclick Leave group\nuntil \"button \\\"Disband\\\"\"\nwait 1s\n"
+                + $"click {Popup}BtnRight\nuntil State_GroupNew\nuntil \"Beach Club\"\nscreen\nquit\n");
+            string seen = ScreenAfter(again, "until: saw \"Hi from Newcomer\"");
             Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)", seen);
             Assert.Contains("button \"Hi from Newcomer", seen);
+            Assert.Contains("button \"Newcomer Member\"", ScreenAfter(again, "until: saw \"Container/1006/Btn\""));
+            Assert.Contains("until: gone \"Container/1006/Btn\"", again);
+            // Disbanded, the group is gone: the groups screen is the one for a player without a group, and no list offers it.
+            string after = PlayerRun.LastScreen(again);
+            Assert.Contains("State_Groups [State_GroupNew [State_GroupSearch]]", after);
+            Assert.DoesNotContain("Sunset Crew", after);
         }
     }
 }
