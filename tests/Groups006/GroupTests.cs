@@ -136,5 +136,32 @@ namespace Tests.Groups006
             Assert.Contains("State_Groups [State_GroupNew [State_GroupSearch]]", after);
             Assert.DoesNotContain("Sunset Crew", after);
         }
+            /// <summary>
+        /// J01 and J03 from the recommended groups: a request to join the group that takes requests (its details then
+        /// offer to cancel it), then the open group joined (the player a member, not its owner), then left from its
+        /// Members page: the groups screen is again the one for a player without a group.
+        /// </summary>
+        [Fact]
+        public async Task APlayerAsksToJoinOneGroupJoinsTheOpenOneAndLeavesIt()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click GroupsCell\nuntil \"Beach Club\"\nclick g2/BtnView\nuntil BtnRequest\nwait 1s\nclick BtnRequest\nuntil BtnCancel\nscreen\n"
+                + "click Panel_GroupDetails(Clone)/PanelParent/BottomBarCG/BtnBack\nuntil no Panel_GroupDetails(Clone)\n"
+                + $"click g1/BtnView\nuntil BtnJoinGroup\nwait 1s\nclick BtnJoinGroup\nuntil {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\n"
+                + "until State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\nscreen\n"
+                + "click Members\nuntil Panel_GroupManagement(Clone)/BtnLeave\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnLeave\n"
+                + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil State_GroupNew\nuntil \"Beach Club\"\nscreen\nquit\n");
+            string requested = ScreenAfter(output, "until: saw \"BtnCancel\"");
+            Assert.Contains("button \"Cancel request\"  @UGUI(Clone)/Canvas/Panel_GroupDetails(Clone)", requested);
+            Assert.Contains("button \"Night Owls Request sent 1/50\"", requested);
+            string joined = ScreenAfter(output, "until: saw \"Panel_GroupMain(Clone)/Members/TextGroupRole\"");
+            Assert.Contains("text \"Beach Club\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtName", joined);
+            Assert.Contains("text \"NoConsent\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/Members/TextName", joined);
+            string left = PlayerRun.LastScreen(output);
+            Assert.Contains("State_Groups [State_GroupNew [State_GroupSearch]]", left);
+            Assert.Contains("button \"Beach Club Open 1/50\"", left);
+        }
     }
 }
