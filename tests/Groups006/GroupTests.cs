@@ -163,5 +163,25 @@ namespace Tests.Groups006
             Assert.Contains("State_Groups [State_GroupNew [State_GroupSearch]]", left);
             Assert.Contains("button \"Beach Club Open 1/50\"", left);
         }
+            /// <summary>
+        /// J01's search: a query under four characters is refused (the filter screen's rule), a word of a group's
+        /// description finds that group and no other.
+        /// </summary>
+        [Fact]
+        public async Task ASearchFindsAGroupByAWordAndATooShortQueryIsRefused()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            const string Filters = "click search/Button\nuntil Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/InputName/InputField\nwait 1s\n";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n"
+                + Filters + "type InputName/InputField abc\nwait 1s\nclick BtnApply\nuntil \"Please enter at least 4 characters.\"\n"
+                + $"click {Popup}BtnRight\nuntil no Panel_GroupPopup(Clone)\n"
+                + Filters + "type InputName/InputField sand\nwait 1s\nclick BtnApply\nuntil \"1 found\"\nscreen\nquit\n");
+            Assert.Contains("until: saw \"Please enter at least 4 characters.\"", output);
+            string found = PlayerRun.LastScreen(output);
+            Assert.Contains("Groups matching", found);
+            Assert.Contains("button \"Beach Club Open 1/50\"", found);
+            Assert.DoesNotContain("Night Owls", found);
+        }
     }
 }
