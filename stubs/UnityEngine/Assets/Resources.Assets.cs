@@ -180,7 +180,8 @@ namespace UnityEngine
         /// <summary>
         /// An engine-object field the file gives as a string takes the object of that name at or below the component
         /// (its component of the field's type); so do such fields of the elements of a list of plain serializable objects
-        /// (an array of {"Name": ..., "Go": "BtnX"}), which the file cannot link by the field's own name.
+        /// (an array of {"Name": ..., "Go": "BtnX"}) and of a plain serializable object ({"Button": "BtnX"}), which the
+        /// file cannot link by the field's own name.
         /// </summary>
         static void LinkNamed(object target, System.Text.Json.Nodes.JsonNode json, Transform root)
         {
@@ -219,6 +220,12 @@ namespace UnityEngine
                         if (found != null) linked.SetValue(f.FieldType.GetElementType() == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(f.FieldType.GetElementType()), i);
                     }
                     f.SetValue(target, linked);
+                }
+                else if (entry.Value is System.Text.Json.Nodes.JsonObject && f.GetValue(target) is object plain && !(plain is Object) && !(plain is System.Collections.IList))
+                {
+                    // A plain serializable object or struct (not in a list) names its objects the same way.
+                    LinkNamed(plain, entry.Value, root);
+                    f.SetValue(target, plain);
                 }
                 else if (f.GetValue(target) is System.Collections.IList list && entry.Value is System.Text.Json.Nodes.JsonArray items)
                 {

@@ -1,0 +1,187 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Groups006
+{
+    /// <summary>
+    /// J01, J02, J05 and J03 as two people do them on one server: the player opens Groups from the front end (the
+    /// recommended groups), creates a group (a taken name is refused, a free one goes through description, language,
+    /// interests, options, overview and the purchase prompt to the group's page), and invites the newcomer by friend
+    /// code from the Manage page; the newcomer finds the invitation under Pending and accepts it from its details.
+    /// </summary>
+    public class GroupTests
+    {
+        internal static string LogInAs(string email, string password) =>
+            PlayerRun.LogIn.Replace("player@example.com", email).Replace("password1", password) + PlayerRun.ToTheFrontEnd;
+
+        const string Popup = "Panel_GroupPopup(Clone)/AnimateTransform/AnimateCanvas/";
+
+        /// <summary>One pick in the interest list: its category opened, then the interest.</summary>
+        static string Interest(int slot, string category, string interest) =>
+            $"click Interest{slot}\nuntil FriendFinder_{category}/Btn\nwait 1s\nclick FriendFinder_{category}/Btn\nuntil FriendFinder_{interest}/Btn\n"
+            + $"click FriendFinder_{interest}/Btn\nuntil no Panel_GroupSelection(Clone)\n";
+
+        /// <summary>From the recommended groups, the creation of "Sunset Crew" to the group's page.</summary>
+        internal const string ToTheNameStep = "click BtnCreate/Button\nuntil NameInputField/InputField\n";
+
+        internal static readonly string CreateSunsetCrew = "retype NameInputField/InputField Sunset Crew\nuntil \"button \\\"Next\\\"  @\"\nclick BtnNext\n"
+            + "until DescriptionInputField/InputField\ntype DescriptionInputField/InputField Friends who meet at sunset\n"
+            + "until \"button \\\"Next\\\"  @UGUI(Clone)/Canvas/Panel_GroupCreateDescription\"\nclick Panel_GroupCreateDescription(Clone)/BtnNext\n"
+            + "until Panel_GroupCreateLanguage(Clone)/BtnNext\nclick Panel_GroupCreateLanguage(Clone)/BtnNext\nuntil Panel_GroupCreateInterests(Clone)/BtnNext\n"
+            + Interest(0, "Fashion", "Fashion_Casual") + Interest(1, "Films", "Films_Action") + Interest(2, "Music", "Music_Pop")
+            + "until \"button \\\"Next\\\"  @UGUI(Clone)/Canvas/Panel_GroupCreateInterests\"\nclick Panel_GroupCreateInterests(Clone)/BtnNext\n"
+            + "until Panel_GroupCreateOptions(Clone)/BtnNext\nclick Panel_GroupCreateOptions(Clone)/BtnNext\nuntil Panel_GroupCreateOverview(Clone)/BtnNext\nwait 1s\nscreen\n"
+            + $"click Panel_GroupCreateOverview(Clone)/BtnNext\nuntil {Popup}BtnRight\nclick {Popup}BtnRight\nuntil \"button \\\"Purchase\\\"\"\nwait 1s\nclick Purchase\n"
+            + "until State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
+
+        /// <summary>The text of the screen printed after a line of the output.</summary>
+        internal static string ScreenAfter(string output, string line)
+        {
+            int at = output.IndexOf(line, StringComparison.Ordinal);
+            Assert.True(at >= 0, "the output lacks: " + line);
+            int screen = output.IndexOf("=== screen", at, StringComparison.Ordinal);
+            int end = output.IndexOf("game states:", screen, StringComparison.Ordinal);
+            return output.Substring(screen, end - screen);
+        }
+
+        [Fact]
+        public async Task AGroupIsCreatedAndTheInvitedNewcomerJoinsIt()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click GroupsCell\nuntil \"Beach Club\"\nscreen\n" + ToTheNameStep
+                + "type NameInputField/InputField Beach Club\nuntil \"That group name is already taken.\"\nscreen\n"
+                + $"click {Popup}BtnLeft\nuntil no Panel_GroupPopup(Clone)\n" + CreateSunsetCrew + "screen\n"
+                + "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
+                + "click BtnFriendCode\nuntil Panel_GroupFriendCode(Clone)/CanvasGroup/InputField\ntype Panel_GroupFriendCode(Clone)/CanvasGroup/InputField F00001006\n"
+                + "click BtnSubmit\nuntil \"Invite sent!\"\nscreen\nquit\n");
+            // J01: the recommended groups are the server's groups the player is not in.
+            string recommended = ScreenAfter(owner, "until: saw \"Beach Club\"");
+            Assert.Contains("text \"Recommended groups\"", recommended);
+            Assert.Contains("button \"Beach Club Open 1/50\"", recommended);
+            Assert.Contains("button \"Night Owls Request to join 1/50\"", recommended);
+            // J02: a taken name is refused as the player types it; the overview shows what was entered.
+            Assert.Contains("until: saw \"That group name is already taken.\"", owner);
+            string overview = ScreenAfter(owner, "until: saw \"Panel_GroupCreateOverview(Clone)/BtnNext\"");
+            Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupCreateOverview(Clone)/TxtName", overview);
+            Assert.Contains("text \"Friends who meet at sunset\"", overview);
+            string page = ScreenAfter(owner, "until: saw \"Panel_GroupMain(Clone)/Members/TextGroupRole\"");
+            Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtName", page);
+            Assert.Contains("text \"Owner (you)\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/Members/TextGroupRole", page);
+            // J05: the friend code goes out grouped as the game shows it, and the invite is sent.
+            string sent = PlayerRun.LastScreen(owner);
+            Assert.Contains("text \"Invite sent!\"", sent);
+            Assert.Contains("button \"Player Owner (you)\"", sent);
+
+            string member = PlayerRun.Run(server, LogInAs("newcomer@example.com", "password6")
+                + "click GroupsCell\nuntil \"Beach Club\"\nclick Pending\nuntil State_GroupPending\nuntil no Panel_GroupSearch(Clone)/TxtTitle\n"
+                + "until \"Sunset Crew Invited\"\nscreen\nclick BtnView\nuntil BtnAccept\nwait 1s\nclick BtnAccept\n"
+                + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\nscreen\nquit\n");
+            // J03: the invitation is listed under Pending; accepted, the group's page opens.
+            Assert.Contains("button \"Sunset Crew Invited 1/50\"  @UGUI(Clone)/Canvas/Panel_GroupPending(Clone)", ScreenAfter(member, "until: saw \"Sunset Crew Invited\""));
+            string joined = PlayerRun.LastScreen(member);
+            Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtName", joined);
+            Assert.Contains("State_Groups [State_GroupExisting", joined);
+        }
+            /// <summary>The player's group page, at a second login the same day.</summary>
+        const string AgainToTheGroup = "until Panel_Frontend2(Clone)/TravelCell 90s\nclick GroupsCell\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
+
+        const string ToTheChat = "click Chat\nuntil State_GroupChat\nuntil Panel_GroupChat(Clone)/Input\n";
+
+        const string InviteTheNewcomer = "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
+            + "click BtnFriendCode\nuntil Panel_GroupFriendCode(Clone)/CanvasGroup/InputField\ntype Panel_GroupFriendCode(Clone)/CanvasGroup/InputField F00001006\n"
+            + "click BtnSubmit\nuntil \"Invite sent!\"\n";
+
+        const string TheNewcomerAccepts = "click GroupsCell\nuntil \"Beach Club\"\nclick Pending\nuntil State_GroupPending\nuntil no Panel_GroupSearch(Clone)/TxtTitle\n"
+            + "until \"Sunset Crew Invited\"\nclick BtnView\nuntil BtnAccept\nwait 1s\nclick BtnAccept\n"
+            + "until " + Popup + "BtnRight\nwait 1s\nclick " + Popup + "BtnRight\nuntil State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
+
+        /// <summary>
+        /// J06 and J04: the group's chat through part 001's client and the group-chat stand-in. The owner writes a line; the
+        /// newcomer, once in the group, finds it in the chat's history and answers; the owner's next visit shows both, then
+        /// the owner removes the newcomer from the member list and disbands the group.
+        /// </summary>
+        [Fact]
+        public async Task TheMembersChatThenTheOwnerRemovesTheNewcomerAndDisbands()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + ToTheNameStep
+                + CreateSunsetCrew + ToTheChat + "type Panel_GroupChat(Clone)/Input Hello from Player\nuntil \"Hello from Player\"\nwait 1s\nscreen\n"
+                + InviteTheNewcomer + "quit\n");
+            Assert.Contains("button \"Hello from Player", ScreenAfter(owner, "until: saw \"Hello from Player\""));
+
+            string member = PlayerRun.Run(server, LogInAs("newcomer@example.com", "password6") + TheNewcomerAccepts + ToTheChat
+                + "until \"Hello from Player\"\ntype Panel_GroupChat(Clone)/Input Hi from Newcomer\nuntil \"Hi from Newcomer\"\nwait 1s\nscreen\nquit\n");
+            string chat = PlayerRun.LastScreen(member);
+            // The other member's line comes with a header naming its sender.
+            Assert.Contains("button \"Player\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)", chat);
+            Assert.Contains("button \"Hello from Player", chat);
+            Assert.Contains("button \"Hi from Newcomer", chat);
+
+            // J04: the owner removes the newcomer from the member list, then leaves as the only member, which disbands the group.
+            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheGroup + ToTheChat + "until \"Hi from Newcomer\"\nwait 1s\nscreen\n"
+                + "click Manage\nuntil Container/1006/Btn\nwait 1s\nscreen\nclick Container/1006/Btn\nuntil State_FriendsDetails\nwait 1s\nclick Remove from group\n"
+                + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil no Container/1006/Btn\nclick Leave group\nuntil \"button \\\"Disband\\\"\"\nwait 1s\n"
+                + $"click {Popup}BtnRight\nuntil State_GroupNew\nuntil \"Beach Club\"\nscreen\nquit\n");
+            string seen = ScreenAfter(again, "until: saw \"Hi from Newcomer\"");
+            Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)", seen);
+            Assert.Contains("button \"Hi from Newcomer", seen);
+            Assert.Contains("button \"Newcomer Member\"", ScreenAfter(again, "until: saw \"Container/1006/Btn\""));
+            Assert.Contains("until: gone \"Container/1006/Btn\"", again);
+            // Disbanded, the group is gone: the groups screen is the one for a player without a group, and no list offers it.
+            string after = PlayerRun.LastScreen(again);
+            Assert.Contains("State_Groups [State_GroupNew [State_GroupSearch]]", after);
+            Assert.DoesNotContain("Sunset Crew", after);
+        }
+            /// <summary>
+        /// J01 and J03 from the recommended groups: a request to join the group that takes requests (its details then
+        /// offer to cancel it), then the open group joined (the player a member, not its owner), then left from its
+        /// Members page: the groups screen is again the one for a player without a group.
+        /// </summary>
+        [Fact]
+        public async Task APlayerAsksToJoinOneGroupJoinsTheOpenOneAndLeavesIt()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click GroupsCell\nuntil \"Beach Club\"\nclick g2/BtnView\nuntil BtnRequest\nwait 1s\nclick BtnRequest\nuntil BtnCancel\nscreen\n"
+                + "click Panel_GroupDetails(Clone)/PanelParent/BottomBarCG/BtnBack\nuntil no Panel_GroupDetails(Clone)\n"
+                + $"click g1/BtnView\nuntil BtnJoinGroup\nwait 1s\nclick BtnJoinGroup\nuntil {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\n"
+                + "until State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\nscreen\n"
+                + "click Members\nuntil Panel_GroupManagement(Clone)/BtnLeave\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnLeave\n"
+                + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil State_GroupNew\nuntil \"Beach Club\"\nscreen\nquit\n");
+            string requested = ScreenAfter(output, "until: saw \"BtnCancel\"");
+            Assert.Contains("button \"Cancel request\"  @UGUI(Clone)/Canvas/Panel_GroupDetails(Clone)", requested);
+            Assert.Contains("button \"Night Owls Request sent 1/50\"", requested);
+            string joined = ScreenAfter(output, "until: saw \"Panel_GroupMain(Clone)/Members/TextGroupRole\"");
+            Assert.Contains("text \"Beach Club\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtName", joined);
+            Assert.Contains("text \"NoConsent\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/Members/TextName", joined);
+            string left = PlayerRun.LastScreen(output);
+            Assert.Contains("State_Groups [State_GroupNew [State_GroupSearch]]", left);
+            Assert.Contains("button \"Beach Club Open 1/50\"", left);
+        }
+            /// <summary>
+        /// J01's search: a query under four characters is refused (the filter screen's rule), a word of a group's
+        /// description finds that group and no other.
+        /// </summary>
+        [Fact]
+        public async Task ASearchFindsAGroupByAWordAndATooShortQueryIsRefused()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            const string Filters = "click search/Button\nuntil Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/InputName/InputField\nwait 1s\n";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n"
+                + Filters + "type InputName/InputField abc\nwait 1s\nclick BtnApply\nuntil \"Please enter at least 4 characters.\"\n"
+                + $"click {Popup}BtnRight\nuntil no Panel_GroupPopup(Clone)\n"
+                + Filters + "type InputName/InputField sand\nwait 1s\nclick BtnApply\nuntil \"1 found\"\nscreen\nquit\n");
+            Assert.Contains("until: saw \"Please enter at least 4 characters.\"", output);
+            string found = PlayerRun.LastScreen(output);
+            Assert.Contains("Groups matching", found);
+            Assert.Contains("button \"Beach Club Open 1/50\"", found);
+            Assert.DoesNotContain("Night Owls", found);
+        }
+    }
+}
