@@ -13,7 +13,7 @@ namespace StubServer.Game
     {
         private void RegisterMailRoutes()
         {
-            // MessageManager asks for the mail sent since it last looked (Unix seconds) and keeps it on the device.
+            // MessageManager asks for the mail sent since it last looked (Unix milliseconds, as the game shows dates) and keeps it on the device.
             WithSession("msg/1/message/1/list", call => GameReply.Ok(new JsonObject
             {
                 ["messages"] = new JsonArray(call.Account.Messages.Where(m => (long)m["date_sent"] >= call.Long("last_accessed")).Select(m => (JsonNode)m.DeepClone()).ToArray()),
@@ -29,7 +29,7 @@ namespace StubServer.Game
             {
                 ["message_id"] = data.NextId(), ["sender_id"] = sender.UserId, ["sender_nickname"] = sender.Username,
                 ["mail_type"] = type, ["mail_data"] = mailData?.DeepClone(), ["params_data"] = paramsData?.DeepClone(),
-                ["date_sent"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), ["read"] = false, ["deleted"] = false,
+                ["date_sent"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), ["read"] = false, ["deleted"] = false,
             };
         }
 

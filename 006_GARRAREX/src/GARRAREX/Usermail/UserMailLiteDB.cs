@@ -39,7 +39,7 @@ public class UserMailLiteDB
 
 	public eInitState Status { get; private set; } = eInitState.UNKNOWN;
 
-	/// <summary>When the server's mail was last taken, in Unix seconds (0 before the first sync).</summary>
+	/// <summary>When the server's mail was last taken, in Unix milliseconds (0 before the first sync).</summary>
 	public long LastAccessed
 	{
 		get
@@ -178,8 +178,8 @@ public class UserMailLiteDB
 				return UniTask.FromResult<List<UserMailRecord>>(null);
 			}
 			IEnumerable<UserMailRecord> records = type == UserMailRecord.MailType.All
-				? m_Mail.Find(x => x.UserId == m_UserId)
-				: m_Mail.Find(x => x.UserId == m_UserId && x.TypeId == (int)type);
+				? m_Mail.FindAll().Where(x => x.UserId == m_UserId)
+				: m_Mail.FindAll().Where(x => x.UserId == m_UserId && x.TypeId == (int)type);
 			return UniTask.FromResult(records.OrderByDescending(x => x.Id).ToList());
 		}
 	}
@@ -193,8 +193,8 @@ public class UserMailLiteDB
 				return 0;
 			}
 			return type == UserMailRecord.MailType.All
-				? m_Mail.Count(x => x.UserId == m_UserId && !x.IsRead)
-				: m_Mail.Count(x => x.UserId == m_UserId && !x.IsRead && x.TypeId == (int)type);
+				? m_Mail.FindAll().Count(x => x.UserId == m_UserId && !x.IsRead)
+				: m_Mail.FindAll().Count(x => x.UserId == m_UserId && !x.IsRead && x.TypeId == (int)type);
 		}
 	}
 
