@@ -100,6 +100,8 @@ public class UserMailLiteDB
 		switch (type)
 		{
 			case Message.eMessageType.gift:
+			case Message.eMessageType.reward:
+				// A reward to collect is shown with the gifts, where the mail screen offers Collect.
 				return UserMailRecord.MailType.Gift;
 			case Message.eMessageType.invite:
 				return UserMailRecord.MailType.Invite;
@@ -274,7 +276,7 @@ public class UserMailLiteDB
 			{
 				return UniTask.FromResult(false);
 			}
-			long sent = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			long sent = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			var data = new Dictionary<string, object>
 			{
 				{ "message_id", 0L },
