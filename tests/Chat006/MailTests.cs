@@ -1,0 +1,86 @@
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Chat006
+{
+    /// <summary>H09/H10: the mailbox from the top bar's Mail; a reward mail collected once; a mail written to the friend.</summary>
+    public class MailTests
+    {
+        internal static async Task<(HttpStatusCode, JsonObject)> Call(GameServer server, string route, object body, string jwt = null)
+        {
+            using var http = new HttpClient();
+            var request = new HttpRequestMessage(HttpMethod.Post, server.Url.TrimEnd('/') + "/" + route)
+            {
+                Content = new StringContent(System.Text.Json.JsonSerializer.Serialize(body ?? new { }), Encoding.UTF8, "application/json"),
+            };
+            if (jwt != null) request.Headers.Add("X-Norravik-JWTSession", jwt);
+            HttpResponseMessage response = await http.SendAsync(request);
+            string text = await response.Content.ReadAsStringAsync();
+            return (response.StatusCode, string.IsNullOrEmpty(text) ? new JsonObject() : JsonNode.Parse(text) as JsonObject ?? new JsonObject());
+        }
+
+        internal static async Task<string> Login(GameServer server, string email, string password)
+        {
+            (_, JsonObject body) = await Call(server, "auth/1/login/1/email", new { email, password });
+            return (string)body["session"]["jwt"];
+        }
+
+        [Fact]
+        public async Task Mail_ReadsTheMailbox_CollectsTheRewardOnce_AndWritesToTheFriend()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click BtnMail/Btn\nuntil \"Welcome to the neighbourhood!\" 60s\nscreen\n"
+                + "click BtnGifts/Button\nuntil Container/5002/Btn\nclick Container/5002/Btn\nuntil Panel_Mail(Clone)/BtnCollect\nclick Panel_Mail(Clone)/BtnCollect\n"
+                + "until \"You earned 250 Avacoins!\" 30s\nscreen\n"
+                + "click Panel_Mail(Clone)/BtnNew\nuntil Panel_MailNewMessage(Clone)/BtnSend\nclick BtnMoreFriends\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
+                + "until no Container/1002/Btn\ntype InputBody Hello from the mailbox\nclick Panel_MailNewMessage(Clone)/BtnSend\nuntil no Panel_MailNewMessage(Clone) 30s\nscreen\nquit\n");
+
+            string mailbox = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Container/5002/Btn\"")));
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Mail", mailbox);
+            Assert.Contains("text \"Welcome to the neighbourhood!\"", mailbox);
+            int earned = output.IndexOf("until: saw \"You earned 250 Avacoins!\"");
+            Assert.True(earned > 0);
+            string collected = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Panel_MailNewMessage(Clone)/BtnSend\"", earned)));
+            Assert.Contains("You earned 250 Avacoins!", collected);
+            Assert.Contains("until: gone \"Panel_MailNewMessage(Clone)\"", output);
+
+            // The friend's mailbox holds the mail; the player's reward is paid once.
+            string friend = await Login(server, "friend@example.com", "password2");
+            (_, JsonObject list) = await Call(server, "msg/1/message/1/list", new { last_accessed = 0 }, friend);
+            JsonNode sent = list["messages"].AsArray()[^1];
+            Assert.Equal("normal", (string)sent["mail_type"]);
+            Assert.Equal(1001, (long)sent["sender_id"]);
+            Assert.Equal("Hello from the mailbox", (string)sent["mail_data"]);
+            string player = await Login(server, "player@example.com", "password1");
+            (HttpStatusCode again, _) = await Call(server, "reward/1/reward/1/receive", new { reward_id = "mail_welcome_gift" }, player);
+            Assert.Equal(HttpStatusCode.Conflict, again);
+        }
+
+        [Fact]
+        public async Task MailReward_IsReceivedOnlyByWhoseMailHoldsIt_AndOnlyOnce()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string friend = await Login(server, "friend@example.com", "password2");
+            (HttpStatusCode status, _) = await Call(server, "reward/1/reward/1/receive", new { reward_id = "mail_welcome_gift" }, friend);
+            Assert.Equal(HttpStatusCode.NotFound, status);
+
+            string player = await Login(server, "player@example.com", "password1");
+            (status, _) = await Call(server, "reward/1/reward/1/receive", new { reward_id = "tutorial_complete" }, player);
+            Assert.Equal(HttpStatusCode.NotFound, status);
+            (status, JsonObject body) = await Call(server, "reward/1/reward/1/receive", new { reward_id = "mail_welcome_gift" }, player);
+            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.Equal(250, (long)body["mail_welcome_gift"]["coins"]);
+            (status, _) = await Call(server, "reward/1/reward/1/receive", new { reward_id = "mail_welcome_gift" }, player);
+            Assert.Equal(HttpStatusCode.Conflict, status);
+
+            // A mail to nobody known is refused.
+            (status, _) = await Call(server, "msg/1/message/1/send", new { recipients = new[] { "999999" }, type = "normal", data = new { message = "hi" } }, player);
+            Assert.Equal((HttpStatusCode)412, status);
+        }
+    }
+}
