@@ -50,9 +50,9 @@ namespace Tests.Chat006
             friend.Handle(new Request { MessagePost = new PubMessage.Post_Req { ThreadId = threadId, Payload = ByteString.CopyFromUtf8("{\"text\":\"Hi back\",\"version\":2}") } }.ToByteArray());
             run.Send("until \"button \\\"Hi back\\\"\" 30s\nscreen\n");
             output = await run.SeenAsync("until: saw \"button \"Hi back\"\"");
+            Assert.Contains("until: saw \"button \"Hi back\"\"", output);
             friend.Close();
             output = run.End("quit\n");
-            Assert.Contains("until: saw \"button \"Hi back\"\"", output);
             string screen = PlayerRun.LastScreen(output);
             Assert.Contains("game states: State_Bootup > State_FrontEnd > State_Conversation", screen);
             Assert.Contains("button \"Hello friend\"", screen);
