@@ -56,7 +56,8 @@ namespace Tests.Account006
             Assert.Contains("text \"The password could not be changed. Check your current password and try again.\"", screens[0]);
             Assert.Contains("State_Settings [PageState_Account > PageState_ChangePassword]", screens[0]);
             Assert.Contains("text \"Password changed\"", screens[1]);
-            Assert.Contains("text \"Something went wrong. Please try again.\"", screens[2]);
+            // With mail on (MailConfigV2), linking reaches the Steam stand-in, which has no account to link.
+            Assert.Contains("text \"The account could not be linked.\"", screens[2]);
             Assert.Contains("State_Settings [PageState_Account]" + System.Environment.NewLine, screens[2]);
             Assert.Contains("until: saw \"State_Bootup > State_FrontEnd\"", output.Substring(output.IndexOf("Logout - clear pre-registration data")));
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
