@@ -226,18 +226,27 @@ public class EditableAvakin
 		Regenerate().Forget();
 	}
 
-	/// <summary>Saves the edits through the holder; they become the original.</summary>
+	/// <summary>
+	/// Saves the edits through the holder; they become the original. An avakin without a holder (a new one) is created
+	/// as a new avatar of the account, which becomes the current one.
+	/// </summary>
 	public async UniTask<SaveResults> SaveAvakinAsync()
 	{
-		if (m_OriginalHolder == null || IsTempAvakin)
+		if (IsTempAvakin)
 		{
 			return SaveResults.Failure;
 		}
+		ConfigHolder holder = m_OriginalHolder ?? new ConfigHolder();
 		AvakinConfig config = ModifiableConfig.Clone();
 		config.SetState(AvakinConfig.VisibilityState.Reset);
-		if (!await Services.User.UpdateAndSaveConfigsAsync(config, m_OriginalHolder))
+		if (!await Services.User.UpdateAndSaveConfigsAsync(config, holder))
 		{
 			return SaveResults.Failure;
+		}
+		if (m_OriginalHolder == null)
+		{
+			m_OriginalHolder = holder;
+			Services.User.UpdateCurrentConfig(holder);
 		}
 		OriginalConfig = config.Clone();
 		return SaveResults.Success;

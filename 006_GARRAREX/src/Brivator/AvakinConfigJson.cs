@@ -137,7 +137,8 @@ namespace Brivator
 			Name = IsFemale ? "Female Avakin" : "Male Avakin";
 			foreach (KeyValuePair<string, string> pair in IsFemale ? m_DefaultFemaleItems : m_DefaultMaleItems)
 			{
-				ItemDetails[pair.Key] = new ItemDetails(pair.Key) { BundleName = pair.Value };
+				// A default item's id is its bundle's name (as IsDefaultItem reads it), so a new avakin stores its items by id.
+				ItemDetails[pair.Key] = new ItemDetails(pair.Key) { ItemId = pair.Value, BundleName = pair.Value };
 			}
 		}
 
