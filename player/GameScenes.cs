@@ -47,7 +47,7 @@ namespace Player
             SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); Root("EarnCoinsManager", "Brivator.EarnCoinsManager"); });
             // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses and animates.
             // Its camera: an anchor holding the camera of type Frontend with its front-end mode, and the Unity camera that mode
-            // takes (CAM_U_FRONTEND).
+            // takes (CAM_U_FRONTEND, the main camera).
             SceneManager.RegisterScene("Frontend", () =>
             {
                 GameObject scene = Root("Frontend", "FrontendScene");
@@ -67,6 +67,7 @@ namespace Player
                 anchor.transform.SetParent(scene.transform, false);
                 GameObject lens = Root("CAM_U_FRONTEND", "CameraSystem2.CameraPhysical");
                 Set(lens.GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_FRONTEND");
+                lens.tag = "MainCamera";
                 lens.transform.SetParent(scene.transform, false);
             });
             // The areas the server stand-in offers (public/plaza, public/beach, the players' apartments/loft): their art is missing, so each scene is one blank root.

@@ -33,7 +33,7 @@ namespace Tests.Avatar006
             string empty = EditStyleTests.FirstScreenAfter(output, "until: saw \"Content/0/Btn\"");
             Assert.Contains("text \"Choose an outfit\"  @UGUI(Clone)/Canvas/Panel_EditAvakinWardrobe(Clone)/TxtName", empty);
             Assert.Contains("button \"Empty\"  @UGUI(Clone)/Canvas/Panel_EditAvakinWardrobe(Clone)/ScrollRect/Content/0/Btn", empty);
-            Assert.Contains("Uploaded an image : img1001_1", output);
+            Assert.Matches("Uploaded an image : img1001_[0-9]+", output);
             string saved = EditStyleTests.FirstScreenAfter(output, "until: saw \"button \"Party\"\"");
             Assert.Contains("text \"Party\"  @UGUI(Clone)/Canvas/Panel_EditAvakinWardrobe(Clone)/TxtName", saved);
             Assert.Matches("text \"Selected\"  @UGUI\\(Clone\\)/Canvas/Panel_EditAvakinWardrobe\\(Clone\\)/ScrollRect/Content/[0-9a-f]{32}/Selected/Label", saved);

@@ -24,6 +24,7 @@ namespace GARRAREX
 			return Services.ProfileImgManager.GetDefaultPicture();
 		}
 
+		/// <summary>Uploads the picture (an upload slot, then the PNG put there) as the player's profile headshot.</summary>
 		public void UploadProfilePicture(Texture2D picture, Action<bool> callback)
 		{
 			byte[] png = picture != null ? picture.EncodeToPNG() : null;
@@ -32,9 +33,9 @@ namespace GARRAREX
 				callback?.Invoke(false);
 				return;
 			}
-			WebServices.UploadMedia(WebServices.MediaImageType.profile_headshot, png, request =>
+			Services.PhotoServiceManager.UploadImage(WebServices.MediaImageType.profile_headshot, picture, (uploaded, imageId) =>
 			{
-				bool success = request != null;
+				bool success = uploaded;
 				ServiceStatus.ProfileHeadShotUpload = success;
 				if (success && Services.Ref.ProfileImgManager.Exists)
 				{

@@ -1,0 +1,40 @@
+using System.Net.Http;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Avatar006
+{
+    /// <summary>
+    /// B05 as the player meets it: leaving the market feed the game takes the avatar's portrait by itself and uploads it
+    /// as his profile headshot (the server keeps the PNG); Edit's Profile Picture then only says the picture shows this
+    /// avakin. For a second avatar (New Avakin, Create) Profile Picture asks, Yes takes and uploads a new portrait
+    /// ("Profile picture updated").
+    /// </summary>
+    public class ProfilePictureTests
+    {
+        [Fact]
+        public async Task ThePortraitIsTakenByItselfAndRetakenForAnotherAvatar()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnEdit/Btn\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\n"
+                + "click Profile Picture\nuntil \"Your profile picture already shows this avakin.\"\nscreen\nclick Continue\n"
+                + "until no \"Your profile picture already shows this avakin.\"\nclick New Avakin\nuntil Panel_EditAvakinCreate(Clone)/BtnCreate\n"
+                + "click Create\nuntil \"text \\\"2/2\\\"\"\nclick Profile Picture\nuntil \"Take a new profile picture of this avakin?\"\nscreen\n"
+                + "click Yes\nuntil \"Profile picture updated\"\nscreen\nquit\n");
+            Assert.Contains("button \"Continue\"", EditStyleTests.FirstScreenAfter(output, "until: saw \"Your profile picture already shows this avakin.\""));
+            string ask = EditStyleTests.FirstScreenAfter(output, "until: saw \"Take a new profile picture of this avakin?\"");
+            Assert.Contains("button \"Yes\"", ask);
+            Assert.Contains("button \"No\"", ask);
+            Assert.Contains("text \"Profile picture updated\"", PlayerRun.LastScreen(output));
+
+            // The server kept both portraits: the one taken by itself and the one taken on request.
+            using var http = new HttpClient();
+            foreach (string image in new[] { "img1001_1", "img1001_2" })
+            {
+                byte[] png = await http.GetByteArrayAsync(server.Url + "media/" + image);
+                Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[..4]);
+            }
+        }
+    }
+}
