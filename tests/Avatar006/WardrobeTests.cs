@@ -25,7 +25,7 @@ namespace Tests.Avatar006
                 + "click Panel_EditAvakinWardrobe(Clone)/BtnBack\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\nclick Edit Style\nuntil AvakinTop/Btn\n"
                 + "click AvakinTop/Btn\nuntil top_tank_01/Btn\nclick top_tank_01/Btn\nuntil \"button \\\"Save\\\"\"\nclick BtnNext\nuntil no \"button \\\"Save\\\"\"\n"
                 + "click Panel_ItemPicker(Clone)/BtnBack\nuntil Panel_ItemPickerCategories(Clone)/ItemScroller\nclick Panel_ItemPicker(Clone)/BtnBack\n"
-                + ToTheWardrobe + "until \"button \\\"Party\\\"\"\nscreen\nclick Party\nuntil \"button \\\"Wear Outfit\\\"  @\"\nclick Wear Outfit\n"
+                + "until Panel_EditAvakinFront(Clone)/BtnWardrobe\nclick Wardrobe\nuntil \"button \\\"Party\\\"\"\nscreen\nclick Party\nuntil \"button \\\"Wear Outfit\\\"  @\"\nclick Wear Outfit\n"
                 + "until \"button \\\"Wear Outfit\\\" (disabled)\"\nclick Delete Outfit\nuntil \"Delete this outfit?\"\nclick Yes\n"
                 + "until no \"button \\\"Party\\\"\"\nscreen\n"
                 + "click Panel_EditAvakinWardrobe(Clone)/BtnBack\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\nclick Edit Style\nuntil AvakinTop/Btn\n"
