@@ -46,6 +46,24 @@ namespace Tests.Avatar006
             Assert.DoesNotContain("top_basic_01/ImgSelected", look);
         }
 
+        /// <summary>B01's animation sets: Animations lists the owned set; chosen and saved, the server keeps it in the avatar's body.</summary>
+        [Fact]
+        public async Task AnAnimationSetIsChosenAndSaved()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnEdit/Btn\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\n"
+                + "click Animations\nuntil animset_casual_01/Btn\nscreen\nclick animset_casual_01/Btn\nuntil " + Save + "\nscreen\nclick BtnNext\nuntil no " + Save + "\nquit\n");
+            Assert.Contains("text \"Casual walk\"  @UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/ItemWindow/TxtItemName", FirstScreenAfter(output, "until: saw " + Save.Replace("\\\"", "\"")));
+            Assert.Contains("[Avakin] Root is different", output);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.Contains(data.Accounts[1001].Objects.Values, o => (string)o["type"] == "AvakinBody" && o["data"].ToJsonString().Contains("\"key\":\"set\",\"id\":\"animset_casual_01\""));
+            }
+        }
+
         /// <summary>The first screen printed after the line that holds this text.</summary>
         internal static string FirstScreenAfter(string output, string text)
         {

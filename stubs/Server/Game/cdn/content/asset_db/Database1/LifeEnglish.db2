@@ -31,6 +31,7 @@
     { "ID": "top_tank_01", "Name": "Tank top", "CostType": "COINS", "Cost": 80, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 2 ], "BundleName": "torso_tank_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "top_silk_01", "Name": "Silk blouse", "CostType": "COINS", "Cost": 300, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 3 ], "BundleName": "torso_silk_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "eyes_010", "Name": "Bright eyes", "CostType": "COINS", "Cost": 50, "Type": 0, "Category": 0, "Subcategory": 12, "Tags": [ 0 ], "BundleName": "eyes_010", "FileVersion": 1, "HasThumbnail": true },
-    { "ID": "skin_warm_01", "Name": "Warm skin", "CostType": "COINS", "Cost": 50, "Type": 0, "Category": 0, "Subcategory": 3, "Tags": [ 0 ], "BundleName": "skin_warm_01", "FileVersion": 1, "HasThumbnail": true }
+    { "ID": "skin_warm_01", "Name": "Warm skin", "CostType": "COINS", "Cost": 50, "Type": 0, "Category": 0, "Subcategory": 3, "Tags": [ 0 ], "BundleName": "skin_warm_01", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "animset_casual_01", "Name": "Casual walk", "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 6, "Subcategory": 6, "Tags": [ 0 ], "BundleName": "animset_casual_01", "FileVersion": 1, "HasThumbnail": true, "AnimationParams": { "AnimationItems": [ { "Name": "animset_casual_01" } ] } }
   ]
 }
