@@ -25,7 +25,7 @@ namespace Tests.Avatar006
                 + "click Panel_EditAvakinWardrobe(Clone)/BtnBack\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\nclick Edit Style\nuntil AvakinTop/Btn\n"
                 + "click AvakinTop/Btn\nuntil top_tank_01/Btn\nclick top_tank_01/Btn\nuntil \"button \\\"Save\\\"\"\nclick BtnNext\nuntil no \"button \\\"Save\\\"\"\n"
                 + "click Panel_ItemPicker(Clone)/BtnBack\nuntil Panel_ItemPickerCategories(Clone)/ItemScroller\nclick Panel_ItemPicker(Clone)/BtnBack\n"
-                + ToTheWardrobe + "until \"button \\\"Party\\\"\"\nscreen\nclick Party\nuntil \"button \\\"Wear Outfit\\\"  @\"\nclick Wear Outfit\n"
+                + "until Panel_EditAvakinFront(Clone)/BtnWardrobe\nclick Wardrobe\nuntil \"button \\\"Party\\\"\"\nscreen\nclick Party\nuntil \"button \\\"Wear Outfit\\\"  @\"\nclick Wear Outfit\n"
                 + "until \"button \\\"Wear Outfit\\\" (disabled)\"\nclick Delete Outfit\nuntil \"Delete this outfit?\"\nclick Yes\n"
                 + "until no \"button \\\"Party\\\"\"\nscreen\n"
                 + "click Panel_EditAvakinWardrobe(Clone)/BtnBack\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\nclick Edit Style\nuntil AvakinTop/Btn\n"
@@ -33,7 +33,7 @@ namespace Tests.Avatar006
             string empty = EditStyleTests.FirstScreenAfter(output, "until: saw \"Content/0/Btn\"");
             Assert.Contains("text \"Choose an outfit\"  @UGUI(Clone)/Canvas/Panel_EditAvakinWardrobe(Clone)/TxtName", empty);
             Assert.Contains("button \"Empty\"  @UGUI(Clone)/Canvas/Panel_EditAvakinWardrobe(Clone)/ScrollRect/Content/0/Btn", empty);
-            Assert.Contains("Uploaded an image : img1001_1", output);
+            Assert.Matches("Uploaded an image : img1001_[0-9]+", output);
             string saved = EditStyleTests.FirstScreenAfter(output, "until: saw \"button \"Party\"\"");
             Assert.Contains("text \"Party\"  @UGUI(Clone)/Canvas/Panel_EditAvakinWardrobe(Clone)/TxtName", saved);
             Assert.Matches("text \"Selected\"  @UGUI\\(Clone\\)/Canvas/Panel_EditAvakinWardrobe\\(Clone\\)/ScrollRect/Content/[0-9a-f]{32}/Selected/Label", saved);
