@@ -31,7 +31,7 @@ public class ShopFrontendCell : MonoBehaviour
 		m_ButtonAction = action;
 		name = ZString.Format("Cell_{0}", data.ID);
 		m_Button.AddPersistentListener(OnBtnPressed);
-		m_TxtTitle.text = data.Localisation;
+		m_TxtTitle.text = Brivator.Localisation.GetText(data.Localisation);
 		IsReady = string.IsNullOrEmpty(data.ImageURL);
 		if (!IsReady)
 		{

@@ -751,7 +751,7 @@ public static class ShopUtils
 		public SortType ShopSortingType = SortType.Default;
 		public ABFilterState ABCurrencyState = ABFilterState.DEFAULT;
 		public List<ShopItem.Types.eCostType> CurrencyFilters = new List<ShopItem.Types.eCostType>();
-		public ShopItem.Types.eCostType CurrencyFilter;
+		public ShopItem.Types.eCostType CurrencyFilter = ShopItem.Types.eCostType.None;
 		public HashSet<string> DynamicFilters = new HashSet<string>();
 		public bool CurrencyOverride = false;
 		public bool SaleTabOverride = false;

@@ -327,6 +327,8 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(new GARRAREX.Game.Analytics.PlayTimeTriggers());
 			ServiceLocator.Instance.RegisterInstance(new GARRAREX.Game.Analytics.HeartbeatManager());
 			ServiceLocator.Instance.RegisterInstance(new FirebaseHandler());
+			// The wish list the shop cells and the login data use (nothing registered it).
+			ServiceLocator.Instance.RegisterInstance(new WishListManager());
 		}
 
 		/// <summary>

@@ -111,6 +111,21 @@ namespace UnityEngine
                             if (item != null) list.Add(item);
                         }
                     }
+                    else if ((value == null || value is Array { Length: 0 }) && f.FieldType.IsArray && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()))
+                    {
+                        // An array the file leaves empty (or unset) likewise takes the components of the children of the object named as the field.
+                        string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
+                        Transform found = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name);
+                        var items = new List<Component>();
+                        for (int i = 0; found != null && i < found.childCount; i++)
+                        {
+                            Component item = found.GetChild(i).GetComponent(f.FieldType.GetElementType());
+                            if (item != null) items.Add(item);
+                        }
+                        Array array = Array.CreateInstance(f.FieldType.GetElementType(), items.Count);
+                        for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
+                        f.SetValue(component, array);
+                    }
                     else if (value is System.Collections.IList entries && entries.Count > 0 && EntryType(f.FieldType) is Type entry && !typeof(Object).IsAssignableFrom(entry) && entry.IsDefined(typeof(SerializableAttribute), false))
                     {
                         // A list of plain entries that the file fills: each entry's objects are those below the child of the
