@@ -62,6 +62,9 @@ namespace Player
                 Set(cameraBase, "m_name", "FrontendCamera");
                 Set(cameraBase, "m_cameraType", "Frontend");
                 Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeFrontend")));
+                // The shop's item viewer modes (clothes and furniture) on the same camera.
+                Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeItemViewer")));
+                Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeItemViewerFurniture")));
                 camera.transform.SetParent(anchor.transform, false);
                 anchor.transform.SetParent(scene.transform, false);
                 GameObject lens = Root("CAM_U_FRONTEND", "CameraSystem2.CameraPhysical");

@@ -42,5 +42,37 @@ namespace Tests.Shop006
             Assert.Contains("text \"25\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/PELDENEXCost/TxtValue", dresses);
             Assert.DoesNotContain("top_basic_01/", dresses);
         }
+    
+        [Fact]
+        public async Task AnItemIsBoughtWithGemsAndOneDearerThanTheBalanceIsRefused()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Viewer = "@UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheDresses
+                + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nuntil \"text \\\"100\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nscreen\nclick BtnConfirm\n"
+                + "until \"Purchased!\"\nscreen\nclick NfCancel\nuntil no Panel_Popup(Clone)/RTPopup\nclick BottomBarController/BtnBack\nuntil dress_couture_01/Btn\nscreen\n"
+                + "click dress_couture_01/Btn\nuntil \"Couture dress\"\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Not enough funds\"\nscreen\nquit\n");
+            // The dress in the viewer: its name, its price in gems, the balance.
+            string viewer = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", StringComparison.Ordinal)));
+            Assert.Contains("State_Shop > State_ItemPreview]", viewer);
+            Assert.Contains("text \"Gala dress\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/TxtItemName", viewer);
+            Assert.Contains("text \"25\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/ObjPurchaseInfo/Cost/TxtValue", viewer);
+            Assert.Contains("text \"100\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems/currencyUI/counterUI/TxtValue", viewer);
+            // The confirmation, then the purchase: the server took the gems and the dress is owned (the shop offers to equip it).
+            string confirm = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/BtnConfirm", StringComparison.Ordinal)));
+            Assert.Contains("text \"Are you sure you want to buy this item?\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/Text", confirm);
+            string bought = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)", StringComparison.Ordinal)));
+            Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", bought);
+            Assert.Contains("button \"Equip\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/", bought);
+            StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
+            Assert.Equal(75, player.Gems);
+            Assert.Contains("dress_gala_01", player.Items);
+            // The couture dress costs 500 gems, more than the 75 left: the game refuses it.
+            string refused = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Not enough funds\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", refused);
+            Assert.Contains("text \"You don't have enough Gems to buy this item. Get more?\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", refused);
+            Assert.Equal(75, player.Gems);
+            Assert.DoesNotContain("dress_couture_01", player.Items);
+        }
     }
 }

@@ -678,6 +678,8 @@ namespace StubServer.Game
             call.Account.Xp += 10;
             JsonObject reply = Balance(call.Account);
             reply["item_id"] = item.Id;
+            // The game's purchase reads the items bought under "items".
+            reply["items"] = new JsonArray(item.Id);
             reply["xp"] = call.Account.Xp;
             return GameReply.Ok(reply);
         }

@@ -1,7 +1,7 @@
 {
   "Types": [ "Avakin", "Areas", "Virtual", "Furniture" ],
   "Categories": [ "female", "male", "apartment", "badge", "background", "petkins", "animation", "walls", "floors", "wallhanging" ],
-  "Subcategories": [ "torso", "legs", "dress", "skin", "pose", "dance", "set", "interaction", "interpose", "tattoos", "head", "ears", "eyes", "eyebrows", "mouths", "hands", "underwear" ],
+  "Subcategories": [ "torso", "legs", "outfit", "skin", "pose", "dance", "set", "interaction", "interpose", "tattoos", "head", "ears", "eyes", "eyebrows", "mouths", "hands", "underwear" ],
   "Tags": [ "female", "male", "SHOPSUBTYPE_casual", "SHOPSUBTYPE_formal", "BRANDS_front_row" ],
   "BundlePaths": [ "assets/avakin/female01/", "Areas/Apartment/" ],
   "BundleExtensions": [ ".female01", ".assetbundle" ],
@@ -27,6 +27,7 @@
     { "ID": "eyes_108", "Type": 0, "Category": 1, "Subcategory": 12, "Tags": [ 1 ], "BundleName": "eyes_108" },
     { "ID": "eyebrows_108", "Type": 0, "Category": 1, "Subcategory": 13, "Tags": [ 1 ], "BundleName": "eyebrows_108" },
     { "ID": "mouths_108", "Type": 0, "Category": 1, "Subcategory": 14, "Tags": [ 1 ], "BundleName": "mouths_108" },
-    { "ID": "underwear_boxers_tint", "Type": 0, "Category": 1, "Subcategory": 16, "Tags": [ 1 ], "BundleName": "underwear_boxers_tint" }
+    { "ID": "underwear_boxers_tint", "Type": 0, "Category": 1, "Subcategory": 16, "Tags": [ 1 ], "BundleName": "underwear_boxers_tint" },
+    { "ID": "dress_couture_01", "Name": "Couture dress", "CostType": "GEMS", "Cost": 500, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3 ], "BundleName": "dress_couture_01", "FileVersion": 1, "HasThumbnail": true }
   ]
 }
