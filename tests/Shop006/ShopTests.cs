@@ -74,5 +74,23 @@ namespace Tests.Shop006
             Assert.Equal(75, player.Gems);
             Assert.DoesNotContain("dress_couture_01", player.Items);
         }
+    
+        [Fact]
+        public async Task AnItemGoesOnTheWishListAndComesOff()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheDresses
+                + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nclick DefaultPurchaseView/BtnWishList\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\n"
+                + "click Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil Panel_Shop(Clone)/CloseButtonController/BtnClose\nclick Panel_Shop(Clone)/CloseButtonController/BtnClose\n"
+                + "until Cell_Wishlist/Button\nclick Cell_Wishlist/Button\nuntil dress_gala_01/WishlistFlag\nscreen\n"
+                + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nclick DefaultPurchaseView/BtnWishList\nuntil \"Removed from your wish list\"\nscreen\nquit\n");
+            string added = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
+            Assert.Contains("text \"Added to your wish list\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", added);
+            // The Wish List storefront lists the dress, marked as wished for.
+            string list = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/ItemScroller", StringComparison.Ordinal)));
+            Assert.Contains("text \"Wish List\"  " + Shop + "RTHeader/RTTxtHeader/TxtHeader", list);
+            Assert.Contains("text \"On wish list\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/WishlistFlag/TxtWishlist", list);
+            Assert.Contains("text \"Removed from your wish list\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", PlayerRun.LastScreen(output));
+        }
     }
 }
