@@ -92,5 +92,19 @@ namespace Tests.Shop006
             Assert.Contains("text \"On wish list\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/WishlistFlag/TxtWishlist", list);
             Assert.Contains("text \"Removed from your wish list\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", PlayerRun.LastScreen(output));
         }
+    
+        [Fact]
+        public async Task ASearchByNameFindsTheItem()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick SearchController/BtnSearch\n"
+                + "type Panel_ShopFrontend2(Clone)/BottomBarController/SearchController/Input gala\nuntil \"1 results\"\nscreen\nquit\n");
+            string found = PlayerRun.LastScreen(output);
+            Assert.Contains("State_ShopMaster [State_ShopFrontend > State_ShopSearch]", found);
+            Assert.Contains("button \"'gala'\"  " + Shop + "RTCategoryScroller/CategoryScroller/Scroller/Container/", found);
+            Assert.Contains("text \"1 results\"  " + Shop + "TxtSearchResults", found);
+            Assert.Contains("text \"25\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/PELDENEXCost/TxtValue", found);
+        }
     }
 }
