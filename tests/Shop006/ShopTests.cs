@@ -1,0 +1,110 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Shop006
+{
+    /// <summary>
+    /// The shop as a person uses it: the front end's Shop cell opens the storefronts (State_ShopFrontend, one cell per
+    /// storefront of the configuration's ShopFrontend_V2), Clothing its categories (State_Shop) and a category its items
+    /// from the item database, each with its price.
+    /// </summary>
+    public class ShopTests
+    {
+        const string Shop = "@UGUI(Clone)/Canvas/Panel_Shop(Clone)/";
+
+        /// <summary>From the front end to the dresses of the Clothing storefront.</summary>
+        internal const string ToTheDresses = "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick Cell_Clothing/Button\n"
+            + "until Panel_Speech(Clone)/Overlay\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\nclick Container/Dresses/Btn\nuntil dress_gala_01/Btn\n";
+
+        [Fact]
+        public async Task TheStorefrontsLeadToACategorysItemsWithTheirPrices()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nscreen\n" + ToTheDresses.Substring(ToTheDresses.IndexOf("click Cell_Clothing", StringComparison.Ordinal)) + "screen\nquit\n");
+            // The storefronts: one cell each (no sale runs, so no Sales cell).
+            string front = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopFrontend2(Clone)", StringComparison.Ordinal)));
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_ShopMaster [State_ShopFrontend]", front);
+            foreach (string cell in new[] { "Clothing", "Bundles", "Apartments", "Wish List", "Avacoins" })
+            {
+                Assert.Contains("button \"" + cell + "\"  @UGUI(Clone)/Canvas/Panel_ShopFrontend2(Clone)/ScrollRect/ContentGroup/", front);
+            }
+            Assert.DoesNotContain("Cell_Sales", front);
+            // Clothing's categories, and the dresses with their price (the owned top and trousers are not listed).
+            string dresses = PlayerRun.LastScreen(output);
+            Assert.Contains("State_ShopMaster [State_ShopFrontend > State_Shop]", dresses);
+            Assert.Contains("text \"Clothing\"  " + Shop + "RTHeader/RTTxtHeader/TxtHeader", dresses);
+            foreach (string category in new[] { "Tops", "Bottoms", "Dresses" })
+            {
+                Assert.Contains("button \"" + category + "\"  " + Shop + "RTCategoryScroller/CategoryScroller/Scroller/Container/" + category + "/Btn", dresses);
+            }
+            Assert.Contains("text \"25\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/PELDENEXCost/TxtValue", dresses);
+            Assert.DoesNotContain("top_basic_01/", dresses);
+        }
+    
+        [Fact]
+        public async Task AnItemIsBoughtWithGemsAndOneDearerThanTheBalanceIsRefused()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Viewer = "@UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheDresses
+                + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nuntil \"text \\\"100\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nscreen\nclick BtnConfirm\n"
+                + "until \"Purchased!\"\nscreen\nclick NfCancel\nuntil no Panel_Popup(Clone)/RTPopup\nclick BottomBarController/BtnBack\nuntil dress_couture_01/Btn\nscreen\n"
+                + "click dress_couture_01/Btn\nuntil \"Couture dress\"\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Not enough funds\"\nscreen\nquit\n");
+            // The dress in the viewer: its name, its price in gems, the balance.
+            string viewer = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", StringComparison.Ordinal)));
+            Assert.Contains("State_Shop > State_ItemPreview]", viewer);
+            Assert.Contains("text \"Gala dress\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/TxtItemName", viewer);
+            Assert.Contains("text \"25\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/ObjPurchaseInfo/Cost/TxtValue", viewer);
+            Assert.Contains("text \"100\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems/currencyUI/counterUI/TxtValue", viewer);
+            // The confirmation, then the purchase: the server took the gems and the dress is owned (the shop offers to equip it).
+            string confirm = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/BtnConfirm", StringComparison.Ordinal)));
+            Assert.Contains("text \"Are you sure you want to buy this item?\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/Text", confirm);
+            string bought = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)", StringComparison.Ordinal)));
+            Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", bought);
+            Assert.Contains("button \"Equip\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/", bought);
+            StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
+            Assert.Equal(75, player.Gems);
+            Assert.Contains("dress_gala_01", player.Items);
+            // The couture dress costs 500 gems, more than the 75 left: the game refuses it.
+            string refused = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Not enough funds\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", refused);
+            Assert.Contains("text \"You don't have enough Gems to buy this item. Get more?\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", refused);
+            Assert.Equal(75, player.Gems);
+            Assert.DoesNotContain("dress_couture_01", player.Items);
+        }
+    
+        [Fact]
+        public async Task AnItemGoesOnTheWishListAndComesOff()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheDresses
+                + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nclick DefaultPurchaseView/BtnWishList\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\n"
+                + "click Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil Panel_Shop(Clone)/CloseButtonController/BtnClose\nclick Panel_Shop(Clone)/CloseButtonController/BtnClose\n"
+                + "until Cell_Wishlist/Button\nclick Cell_Wishlist/Button\nuntil dress_gala_01/WishlistFlag\nscreen\n"
+                + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nclick DefaultPurchaseView/BtnWishList\nuntil \"Removed from your wish list\"\nscreen\nquit\n");
+            string added = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
+            Assert.Contains("text \"Added to your wish list\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", added);
+            // The Wish List storefront lists the dress, marked as wished for.
+            string list = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/ItemScroller", StringComparison.Ordinal)));
+            Assert.Contains("text \"Wish List\"  " + Shop + "RTHeader/RTTxtHeader/TxtHeader", list);
+            Assert.Contains("text \"On wish list\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/WishlistFlag/TxtWishlist", list);
+            Assert.Contains("text \"Removed from your wish list\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", PlayerRun.LastScreen(output));
+        }
+    
+        [Fact]
+        public async Task ASearchByNameFindsTheItem()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick SearchController/BtnSearch\n"
+                + "type Panel_ShopFrontend2(Clone)/BottomBarController/SearchController/Input gala\nuntil \"1 results\"\nscreen\nquit\n");
+            string found = PlayerRun.LastScreen(output);
+            Assert.Contains("State_ShopMaster [State_ShopFrontend > State_ShopSearch]", found);
+            Assert.Contains("button \"'gala'\"  " + Shop + "RTCategoryScroller/CategoryScroller/Scroller/Container/", found);
+            Assert.Contains("text \"1 results\"  " + Shop + "TxtSearchResults", found);
+            Assert.Contains("text \"25\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/PELDENEXCost/TxtValue", found);
+        }
+    }
+}
