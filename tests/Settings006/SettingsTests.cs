@@ -66,7 +66,7 @@ namespace Tests.Settings006
                 + "click NavButtonView_Tab_Credits\nuntil \"Special thanks\"\nscreen\n"
                 + "click BtnWhatsNew\nuntil Panel_Changelog(Clone)/CanvasGroup/ScrollRect/ContentText\nscreen\nclick BtnExit\nuntil no Panel_Changelog\n"
                 + "click NavButtonView_Tab_Account\nuntil Settings_TermsAndConditions\nclick Settings_TermsAndConditions/BtnArrow\n"
-                + "until \"Terms of Service (server stand-in)\"\nscreen\nquit\n");
+                + "until \"Terms of Service (server stand-in)\"\nuntil \"PageState_Account > PageState_TermsAndCondition]\"\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("State_Settings [PageState_Credits]", screens[0]);
             Assert.Contains("text \"Game design: The Program team\\nEngine stand-in: stubs/UnityEngine\\n\"", screens[0]);
