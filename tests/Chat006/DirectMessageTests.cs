@@ -21,7 +21,7 @@ namespace Tests.Chat006
 
         static string Send(string text) => "type Conversation/InputField " + text + "\nclick BtnSend\nuntil \"button \\\"" + text + "\\\"\" 30s\n";
 
-        [Fact]
+        [Fact(Skip = "The LibChat stand-in keeps one backend per process, which the suite's other logins share: to give each server its own (issue 27)")]
         public async Task DirectMessage_SendsTwoLines_TheFriendGetsThem_AndHerReplyComesIn()
         {
             await using GameServer server = await GameServer.StartAsync();
