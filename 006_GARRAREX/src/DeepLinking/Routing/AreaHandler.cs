@@ -28,6 +28,12 @@ namespace DeepLinking.Routing
 		/// <summary>Travels to the linked space; while the game is still loading the link is dropped.</summary>
 		public IEnumerator EnterCoroutine()
 		{
+			return Travel(m_JoinData);
+		}
+
+		/// <summary>Travels by a link's data (this route's and the scene route's); while the game is still loading the link is dropped.</summary>
+		public static IEnumerator Travel(State_BeginTraveling.SceneJoinData joinData)
+		{
 			yield return null;
 
 			switch (Services.Main.AppState)
@@ -38,8 +44,8 @@ namespace DeepLinking.Routing
 					yield break;
 			}
 
-			m_JoinData.TravelIntentContext = TravelIntentUtils.Context.deep_link;
-			State_BeginTraveling.PushNew(m_JoinData);
+			joinData.TravelIntentContext = TravelIntentUtils.Context.deep_link;
+			State_BeginTraveling.PushNew(joinData);
 		}
 
 		public void Reset()

@@ -32,16 +32,7 @@ namespace DeepLinking.Routing
 		/// <summary>Travels to the linked place; while the game is still loading the link is dropped.</summary>
 		public IEnumerator EnterCoroutine()
 		{
-			yield return null;
-			switch (Services.Main.AppState)
-			{
-				case Main.eAppState.Init:
-				case Main.eAppState.Loading:
-					LogService.LogError("Trying to JoinGame While Loading is not possible");
-					yield break;
-			}
-			m_JoinData.TravelIntentContext = TravelIntentUtils.Context.deep_link;
-			State_BeginTraveling.PushNew(m_JoinData);
+			return AreaHandler.Travel(m_JoinData);
 		}
 
 		public void Reset()
