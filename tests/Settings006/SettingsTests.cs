@@ -58,14 +58,14 @@ namespace Tests.Settings006
         /// O02: the credits tab shows the CDN's credits, What's new the changelog of this version, the account page's
         /// terms the text the consents name.
         /// </summary>
-        [Fact(Skip = "Under the whole suite the terms page is not always on the settings stack when its text shows: to mend (issue 33)")]
+        [Fact]
         public async Task TheCreditsChangelogAndTermsAreReadFromTheCdn()
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSettings
                 + "click NavButtonView_Tab_Credits\nuntil \"Special thanks\"\nscreen\n"
                 + "click BtnWhatsNew\nuntil Panel_Changelog(Clone)/CanvasGroup/ScrollRect/ContentText\nscreen\nclick BtnExit\nuntil no Panel_Changelog\n"
-                + "click NavButtonView_Tab_Account\nuntil Settings_TermsAndConditions\nclick Settings_TermsAndConditions/BtnArrow\n"
+                + "click NavButtonView_Tab_Account\nuntil Settings_UnlinkMarketplace/BtnButton\nclick Settings_TermsAndConditions/BtnArrow\n"
                 + "until \"Terms of Service (server stand-in)\"\nuntil \"PageState_Account > PageState_TermsAndCondition]\"\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("State_Settings [PageState_Credits]", screens[0]);

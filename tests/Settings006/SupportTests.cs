@@ -15,7 +15,7 @@ namespace Tests.Settings006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + SettingsTests.ToTheSettings
-                + "click NavButtonView_Tab_Account\nuntil Settings_ResetFriendCode\nclick Settings_ResetFriendCode/BtnArrow\n"
+                + "click NavButtonView_Tab_Account\nuntil Settings_UnlinkMarketplace/BtnButton\nclick Settings_ResetFriendCode/BtnArrow\n"
                 + "until PageView_ResetFriendCode(Clone)/BtnHelpShift\nwait 5\nscreen\nclick BtnHelpShift\nwait 1s\nquit\n");
             Assert.Contains("State_Settings [PageState_Account > PageState_ResetFriendCode]", PlayerRun.LastScreen(output));
             Assert.Contains("Application.OpenURL: " + server.Url + "cdn/support/ticket.html?id=1", output);

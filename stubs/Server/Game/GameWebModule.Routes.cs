@@ -50,7 +50,7 @@ namespace StubServer.Game
             WithSession("report/1/report/1/check", ReportCheck);
             WithSession("report/1/report/1/submit", ReportSubmit);
             WithSession("profile/1/username/1/update", UpdateUsername);
-            WithSession("auth/1/planetplay/1/check", call => GameReply.Ok(new JsonObject { ["linked"] = call.Account.LinkedPlatforms.ContainsKey("planetplay") }));
+            WithSession("auth/1/planetplay/1/check", call => GameReply.Ok(new JsonObject { ["status"] = call.Account.LinkedPlatforms.ContainsKey("planetplay") ? "linked" : "failure" }));
             WithSession("auth/1/planetplay/1/link", call =>
             {
                 call.Account.LinkedPlatforms["planetplay"] = call.Account.UserId.ToString();
