@@ -24,7 +24,7 @@ namespace Tests
         /// <summary>Starts a server; settings ("--GameWeb:X=...", "--SmartFox:X=...") come after the free ports and win over them.</summary>
         public static async Task<GameServer> StartAsync(params string[] settings)
         {
-            var args = new List<string> { "--urls", "http://127.0.0.1:0", "--SmartFox:Port=0", "--SmartFox:SslPort=-1" };
+            var args = new List<string> { "--urls", "http://127.0.0.1:0", "--SmartFox:Port=0", "--SmartFox:SslPort=-1", "--hostBuilder:reloadConfigOnChange=false" };
             args.AddRange(settings);
             WebApplication app = StubServer.ServerHost.Build(args.ToArray());
             await app.StartAsync();

@@ -6,8 +6,9 @@ using Xunit;
 namespace Tests.Settings006
 {
     /// <summary>
-    /// O03: reporting a player from his profile (State_UserReporting and its steps, the reasons and questions of the
-    /// UserReporting_UGC configuration, the server's report check and submit), then blocking him.
+    /// O03: reporting a player from his profile or a group from its details (State_UserReporting and its steps, the
+    /// reasons and questions of the UserReporting_UGC configuration, the server's report check and submit), then
+    /// blocking him.
     /// </summary>
     public class ReportTests
     {
@@ -59,6 +60,43 @@ namespace Tests.Settings006
                 Assert.Equal("In private messages", (string)report["answers"]["Where did it happen?"]);
                 Assert.Equal(2, (int)report["score"]);
                 Assert.Contains(1002L, data.Accounts[1001].Blocked);
+            }
+        }
+
+        /// <summary>The Report of the details of a group the player is not in, once their bottom bar takes clicks; the kind "name" and Continue.</summary>
+        const string ReportTheGroupsName = "until \"\\\"Report\\\"  @UGUI(Clone)/Canvas/Panel_GroupDetails\"\n"
+            + "click BtnReport\nuntil GroupReportType_Name\nclick GroupReportType_Name\nuntil \"\\\"Continue\\\"  @\"\nclick BtnContinue\n"
+            + "until Panel_UserReporting_Front(Clone)/BtnReport\nclick Panel_UserReporting_Front(Clone)/BtnReport\nuntil \"Offensive or hateful\"\nwait 2\n"
+            + "click Offensive or hateful\nuntil \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Reason(Clone)/BtnContinue\"\n"
+            + "click Panel_UserReporting_Reason(Clone)/BtnContinue\n";
+
+        /// <summary>
+        /// A group's name reported with details is sent under the group's kind and its owner; the same report again is
+        /// found by the server's check.
+        /// </summary>
+        [Fact]
+        public async Task AGroupsNameReportedWithDetailsIsADuplicateTheSecondTime()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\nclick g1/BtnView\n" + ReportTheGroupsName
+                + "until Panel_UserReporting_Details(Clone)/InputField\ntype Panel_UserReporting_Details(Clone)/InputField The name insults other players\n"
+                + "until \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Details(Clone)/BtnContinue\"\n"
+                + "click Panel_UserReporting_Details(Clone)/BtnContinue\nuntil Panel_UserReporting_Submit(Clone)/BtnSubmit\nscreen\n"
+                + "click Panel_UserReporting_Submit(Clone)/BtnSubmit\nuntil Panel_UserReporting_Completed(Clone)/BtnClose\nscreen\n"
+                + "click Panel_UserReporting_Completed(Clone)/BtnClose\nuntil no Panel_UserReporting_Base\n"
+                + ReportTheGroupsName + "until Panel_UserReporting_Duplicate(Clone)/BtnBlockUser\nscreen\nquit\n");
+            string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            Assert.Contains("text \"Send your report about Beach Club?\"", screens[0]);
+            Assert.Contains("text \"Thank you. Your report has been sent.\"", screens[1]);
+            Assert.Contains("State_UserReporting [State_UserReportingType > State_UserReportingFront > State_UserReportingReasons > State_UserReportingDuplicate]", screens[2]);
+            Assert.Contains("text \"You have already reported this group for this. Report again, or block its owner.\"", screens[2]);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                JsonObject report = Assert.Single(data.Reports);
+                Assert.Equal("1004", (string)report["reported_user_id"]);
+                Assert.Equal("group_details", (string)report["location"]);
             }
         }
     }
