@@ -116,6 +116,8 @@ public partial class LifeClient
 
 	private void OnInteractionFinalisedReceived(Dictionary<string, object> lJsonData)
 	{
-		OnInteractionFinalised?.Invoke(this, new InteractionFinalisedArgs(lJsonData));
+		var result = new InteractionFinalisedArgs(lJsonData);
+		OnInteractionFinalised?.Invoke(this, result);
+		Services.InteractionManager?.OnResultReceived(result);
 	}
 }

@@ -83,8 +83,14 @@ namespace Tests.Room006
 				Assert.Equal("1001", offer["u"]);
 				Assert.Equal(1, System.Convert.ToInt32(offer["t"]));
 				Assert.Equal("gift_rose", ((Dictionary<string, object>)offer["d"])["id"]);
-				string output = player.End("quit\n");
-				Assert.Contains("game states: none (app state Live)", PlayerRun.LastScreen(output));
+
+				// The server took its price from the account's coins; once the other user accepts it the player's balance
+				// is read again: the top bar shows the coins fallen by 50.
+				other.SendXtMessage("me", "ir", new System.Collections.Hashtable { { "o", offer["o"] }, { "r", 0 }, { "re", 0 } });
+				string output = player.End("until \"4,950\"\nscreen\nquit\n");
+				string paid = PlayerRun.LastScreen(output);
+				Assert.Contains("game states: none (app state Live)", paid);
+				Assert.Contains("text \"4,950\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", paid);
 			}
 			finally
 			{
@@ -182,6 +188,8 @@ namespace Tests.Room006
 				});
 				Assert.Equal(0, System.Convert.ToInt32(result["res"]));
 				Assert.DoesNotContain(Drawer + "cell_Gift", PlayerRun.LastScreen(output));
+				// The inbox read the offer it answered until the result came (no index past its emptied list).
+				Assert.DoesNotContain("ArgumentOutOfRangeException", output);
 			}
 			finally
 			{

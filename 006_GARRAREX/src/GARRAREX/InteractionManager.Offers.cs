@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GARRAREX.UI.Panels;
+using GARRAREX.WebService;
 using GARRAREX.Utils.Extensions;
 
 namespace GARRAREX
@@ -16,9 +17,11 @@ namespace GARRAREX
 		private const string ItemsConfigKey = "InteractionItems";
 
 		private readonly Dictionary<string, LifeClient.InteractionOfferedArgs> m_ReceivedInteractions = new Dictionary<string, LifeClient.InteractionOfferedArgs>();
+		/// <summary>The offers answered whose result has not come yet.</summary>
+		private readonly HashSet<string> m_AnsweredOffers = new HashSet<string>();
 		private List<InteractionDocument> m_Data;
 
-		/// <summary>Raised when an offer comes in or one is answered.</summary>
+		/// <summary>Raised when an offer comes in or the result of one answered comes.</summary>
 		public static event Action InteractionNewEvent;
 
 		public Dictionary<string, LifeClient.InteractionOfferedArgs> ReceivedInteractions => m_ReceivedInteractions;
@@ -71,7 +74,10 @@ namespace GARRAREX
 			Services.SmartFoxWrapper.SendXt("me", "is", data);
 		}
 
-		/// <summary>Answers a received offer; it leaves the inbox.</summary>
+		/// <summary>
+		/// Answers a received offer; it leaves the inbox. The update is raised when its result comes
+		/// (OnResultReceived): the inbox still reads the offer it answered until then.
+		/// </summary>
 		public void Respond(LifeClient.InteractionOfferedArgs offer, LifeClient.eInteractionResponse response, LifeClient.eInteractionResponseReason reason)
 		{
 			if (offer == null)
@@ -86,7 +92,23 @@ namespace GARRAREX
 			};
 			Services.SmartFoxWrapper.SendXt("me", "ir", data);
 			m_ReceivedInteractions.Remove(offer.offerID);
-			InteractionNewEvent?.Invoke();
+			m_AnsweredOffers.Add(offer.offerID);
+		}
+
+		/// <summary>
+		/// The result of an offer ("if", after its listeners heard it): one the player answered updates
+		/// the inbox; a gift the player sent was paid for by the server, so the balance is read again.
+		/// </summary>
+		public void OnResultReceived(LifeClient.InteractionFinalisedArgs result)
+		{
+			if (m_AnsweredOffers.Remove(result.offerID))
+			{
+				InteractionNewEvent?.Invoke();
+			}
+			else if (result.type == InteractionDocument.Type.Gift)
+			{
+				WebServices.GetBalance();
+			}
 		}
 
 		/// <summary>Files an offer that came in; an offer from a blocked player is declined at once.</summary>

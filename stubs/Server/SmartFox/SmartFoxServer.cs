@@ -59,7 +59,7 @@ namespace StubServer.SmartFox
             var config = app.Configuration;
             var secret = config["SmartFox:Secret"] ?? DefaultSecret;
             var host = config["SmartFox:Host"] ?? "127.0.0.1";
-            var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id), UserSource = name => WebUser(app, name), AreaIdsSource = () => WebAreaIds(app) };
+            var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id), UserSource = name => WebUser(app, name), AreaIdsSource = () => WebAreaIds(app), GiftPayment = (name, gift) => long.TryParse(name, out var userId) && Game.GameWebModule.Of(app)?.PayForGift(userId, gift) == true };
             zone.UdpAreas.UnionWith((config["SmartFox:UdpAreas"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse));
             var server = new SmartFoxServer(zone, config.GetValue("SmartFox:Port", 9600), config.GetValue("SmartFox:SslPort", 9599));
             s_Servers.AddOrUpdate(app, server);

@@ -39,6 +39,12 @@ namespace StubServer.SmartFox
         public Func<string, JsonObject> UserSource { get; set; }
 
         /// <summary>
+        /// Buys a gift (its document's "id") for a player's offer from his balance (the web API's
+        /// account); false when the balance is short. Without it gifts cost nothing.
+        /// </summary>
+        public Func<string, string, bool> GiftPayment { get; set; }
+
+        /// <summary>
         /// The chat reactions sent as "crx" to whoever enters an area:
         /// {"reactions": {id: {"img_path", "type"}}, "groups": {group: [id, …]}}. None by default.
         /// </summary>
@@ -70,7 +76,8 @@ namespace StubServer.SmartFox
 
         /// <summary>
         /// "is" {u: [souqa ids], t, d, w}: each player online who has not blocked the sender gets
-        /// "io" {o, u, t, d, w}; for anyone else the sender gets "if" with a failure at once.
+        /// "io" {o, u, t, d, w}; for anyone else, or a gift the sender's balance does not pay for
+        /// (each recipient's gift is bought), the sender gets "if" with a failure at once.
         /// </summary>
         private void Offer(SfsUser user, JsonObject data)
         {
@@ -80,7 +87,8 @@ namespace StubServer.SmartFox
             {
                 var offer = new SfsOffer { Id = "offer_" + m_NextOfferId++, Sender = user, To = to, Type = type, Document = data["d"]?.DeepClone(), Wrapped = wrapped };
                 var recipient = m_Users.GetValueOrDefault(to);
-                if (recipient == null || recipient == user || recipient.Blocked.Contains(user.Name))
+                if (recipient == null || recipient == user || recipient.Blocked.Contains(user.Name)
+                    || (type == GiftType && GiftPayment != null && !GiftPayment(user.Name, offer.Document?["id"]?.ToString())))
                 {
                     Reply(user, Finalised(offer, ResultFailure, to));
                     continue;

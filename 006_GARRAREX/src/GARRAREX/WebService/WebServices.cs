@@ -334,7 +334,15 @@ namespace GARRAREX.WebService
 		/// <summary>The player's balances; the answer updates Services.User.</summary>
 		public static IWebRequest GetBalance()
 		{
-			return Submit("shop/1/balance/1/get", null);
+			IWebRequest request = Submit("shop/1/balance/1/get", null);
+			request.OnFinished += lRequest =>
+			{
+				if (lRequest.ResponseStatus == eResponseStatus.Successful)
+				{
+					Services.User.UpdateBalance(lRequest.ResponseData);
+				}
+			};
+			return request;
 		}
 
 		public static async UniTask<IWebRequest> GetBalanceAsync()
