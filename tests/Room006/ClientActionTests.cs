@@ -71,5 +71,52 @@ namespace Tests.Room006
 				other.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task TheRoomsScriptSellsAnItem_HearsItBought_AndRefreshesAndAwardsTheBalance()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				const string Coins = "@UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue";
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until \"5,000\"\n");
+				await player.SeenAsync("until: saw \"5,000\"");
+
+				// The shopkeeper asks whether the player can pay for the silk blouse (300 coins), then sells it to him.
+				Assert.True(zone.SendActorActions("area_1_0", "shopkeeper", new JsonArray(
+					Script.Action("client_proxy", "add"),
+					Script.Action("client_proxy", "client_can_purchase", new JsonObject { ["item_ids"] = new JsonArray("top_silk_01"), ["callback_ref"] = "shop/can" }),
+					Script.Action("client_proxy", "client_purchase", new JsonObject { ["item_ids"] = new JsonArray("top_silk_01"), ["scope_id"] = "shopkeeper", ["hint_ref"] = "shop/bought" }))));
+				Assert.Equal(true, Script.Notified(other, heard, "shop/can")["can_purchase"]);
+				player.Send("until Panel_PurchaseItem(Clone)/BtnConfirm\nscreen\nclick Panel_PurchaseItem(Clone)/BtnConfirm\n");
+				string confirm = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"Are you sure you want to buy this item?\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/Text", confirm);
+				Assert.Contains("text \"300\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/GARRAREXCost/TxtValue", confirm);
+
+				// Bought: the script hears what was bought (the hint), and has the player read his balance again.
+				Assert.Equal(new List<object> { "top_silk_01" }, Script.Notified(other, heard, "shop/bought")["purchased_items"]);
+				lock (data.Lock) Assert.Contains("top_silk_01", data.Accounts[1001].Items);
+				Assert.True(zone.SendActorActions("area_1_0", "shopkeeper", new JsonArray(
+					Script.Action("client_proxy", "client_refresh_balance", new JsonObject { ["award_type"] = "coin" }))));
+				player.Send("until \"4,700\"\nscreen\n");
+				Assert.Contains("text \"4,700\"  " + Coins, PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2)));
+
+				// A reward the script pays: the award notification hands the player his new balance.
+				lock (data.Lock) data.Accounts[1001].Coins += 250;
+				Assert.True(zone.SendActorActions("area_1_0", "shopkeeper", new JsonArray(
+					Script.Action("client_proxy", "client_award_notification", new JsonObject { ["balance"] = new JsonObject { ["coins"] = 4950, ["gems"] = 100 } }))));
+				string output = player.End("until \"4,950\"\nscreen\nquit\n");
+				Assert.Contains("text \"4,950\"  " + Coins, PlayerRun.LastScreen(output));
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }
