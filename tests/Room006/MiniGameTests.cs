@@ -76,5 +76,29 @@ namespace Tests.Room006
 				other.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task AScoreFollowsThePlayersVariable()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+			await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+			// The script's score counter reads the player's variable "stars" (none yet: 0), then follows it.
+			const string Score = "@UGUI(Clone)/Canvas/Panel_MiniGameHolder(Clone)/scorePrefab(Clone)/label";
+			Assert.True(zone.SendActorActions("area_1_0", "stars", new JsonArray(
+				Script.Action("ui_score", "add", new JsonObject
+				{
+					["score_type"] = "counter", ["binding_target"] = "1001", ["server_var_value"] = "stars",
+					["image_url"] = "cdn://content/images/night_1001.webp",
+				}))));
+			player.Send("until Panel_MiniGameHolder(Clone)/scorePrefab(Clone)/label\nscreen\n");
+			Assert.Contains("text \"0\"  " + Score, PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'")));
+			Assert.True(zone.SetUserVariables("1001", new JsonObject { ["stars"] = 3 }));
+			string output = player.End("until \"text \\\"3\\\"  " + Score + "\"\nscreen\nquit\n");
+			Assert.Contains("text \"3\"  " + Score, PlayerRun.LastScreen(output));
+		}
 	}
 }
