@@ -100,5 +100,43 @@ namespace Tests.Room006
 			string output = player.End("until \"text \\\"3\\\"  " + Score + "\"\nscreen\nquit\n");
 			Assert.Contains("text \"3\"  " + Score, PlayerRun.LastScreen(output));
 		}
+
+		[Fact]
+		public async Task TheScriptsAwardIsShown_WithTheBalanceReadAgain_AndItsCloseIsTold()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				// The round is won: the script pays 100 coins (the account's), then shows the award.
+				StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+				lock (data.Lock) data.Accounts[1001].Coins += 100;
+				const string Award = "@UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/";
+				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
+					Script.Action("ui_minigame_proxy", "add"),
+					Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					{
+						["panel"] = "award_item_dialog", ["title"] = "Quiz champion", ["refresh_balances"] = true, ["on_destroyed_ref"] = "quiz/award/closed",
+						["rewards"] = new JsonObject { ["balance_update"] = new JsonObject { ["coins"] = 100 } },
+					}))));
+				player.Send("until Panel_AwardItem(Clone)/ContinueButton\nscreen\n");
+				string award = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"Quiz champion\"  " + Award + "TitleText", award);
+				Assert.Contains("text \"5,100\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", award);
+				string output = player.End("until \"button \\\"TapToContinue\\\"  @\"\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\nscreen\nquit\n");
+				Assert.DoesNotContain("Panel_AwardItem(Clone)", PlayerRun.LastScreen(output));
+				Script.Notified(other, heard, "quiz/award/closed");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }
