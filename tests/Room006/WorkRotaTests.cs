@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using SmartFoxClientAPI;
@@ -90,6 +91,82 @@ namespace Tests.Room006
 				string output = player.End("click Panel_WorkRota(Clone)/closeButton\nuntil no Panel_WorkRota(Clone)\nscreen\nquit\n");
 				Assert.DoesNotContain("Panel_WorkRota(Clone)", PlayerRun.LastScreen(output));
 				Script.Notified(other, heard, "cafe/finish");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		/// <summary>A queue's rows as the script keeps them on a user variable: [{user_id, status_key}, …].</summary>
+		static string Queue(params (string user, string status)[] rows)
+		{
+			var list = new JsonArray();
+			foreach (var (user, status) in rows)
+			{
+				list.Add(new JsonObject { ["user_id"] = user, ["status_key"] = status });
+			}
+			return list.ToJsonString();
+		}
+
+		[Fact]
+		public async Task TheCustomerQueueShowsWhoIsServedAndWhoWaits_AndFollowsTheQueue()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
+				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+
+				// The barista (the player) serves; the friend waits in the queue.
+				Assert.True(zone.SetUserVariables("1001", new JsonObject
+				{
+					["cafe_served"] = Queue(("1001", "cafe_serving")),
+					["cafe_queue"] = Queue(("1002", "cafe_queuing")),
+				}));
+				Assert.True(zone.SendActorActions("area_1_0", "cafe", new JsonArray(
+					Script.Action("client_proxy", "add"),
+					Script.Action("client_proxy", "client_ui_panel", new JsonObject
+					{
+						["panel"] = "customer_queue_dialog",
+						["title_text"] = "Plaza Café queue",
+						["column_user"] = "Customer", ["column_status"] = "Status",
+						["waiting_user_list_title"] = "In the queue",
+						["finish_ref"] = "cafe/queue/finish",
+						["binding_target"] = "1001",
+						["active_user_list_binding"] = "cafe_served",
+						["waiting_user_list_binding"] = "cafe_queue",
+						["localization_map"] = new JsonObject { ["cafe_serving"] = "Serving", ["cafe_queuing"] = "Waiting", ["cafe_served"] = "Being served" },
+					}))));
+				const string Panel = "@UGUI(Clone)/Canvas/Panel_CustomerQueue(Clone)/";
+				player.Send("until \"Plaza Café queue\"\nuntil WaitingUserScroller/Container/cellPrefab(Clone)/StatusLabel\nscreen\n");
+				string queue = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"Customer\"  " + Panel + "Columns/TxtUsernameTitle", queue);
+				Assert.Contains("text \"In the queue\"  " + Panel + "TxtWaitingTitle", queue);
+				Assert.Contains("text \"Player\"  " + Panel + "ActiveList/ActiveUserScroller/Container/cellPrefab(Clone)/UsernameLabel", queue);
+				Assert.Contains("text \"Serving\"  " + Panel + "ActiveList/ActiveUserScroller/Container/cellPrefab(Clone)/StatusLabel", queue);
+				Assert.Contains("text \"Friend\"  " + Panel + "WaitingList/WaitingUserScroller/Container/cellPrefab(Clone)/UsernameLabel", queue);
+				Assert.Contains("text \"Waiting\"  " + Panel + "WaitingList/WaitingUserScroller/Container/cellPrefab(Clone)/StatusLabel", queue);
+
+				// The friend's turn: the queue follows the variables.
+				Assert.True(zone.SetUserVariables("1001", new JsonObject
+				{
+					["cafe_served"] = Queue(("1002", "cafe_served")),
+					["cafe_queue"] = "",
+				}));
+				player.Send("until no WaitingUserScroller/Container/cellPrefab(Clone)/StatusLabel\nscreen\n");
+				string served = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				Assert.Contains("text \"Friend\"  " + Panel + "ActiveList/ActiveUserScroller/Container/cellPrefab(Clone)/UsernameLabel", served);
+				Assert.Contains("text \"Being served\"  " + Panel + "ActiveList/ActiveUserScroller/Container/cellPrefab(Clone)/StatusLabel", served);
+
+				string output = player.End("click Panel_CustomerQueue(Clone)/closeButton\nuntil no Panel_CustomerQueue(Clone)\nscreen\nquit\n");
+				Assert.DoesNotContain("Panel_CustomerQueue(Clone)", PlayerRun.LastScreen(output));
+				// Closing the queue is posted to the script as the actor's event (its finish_ref).
+				Sfs.PumpUntil(other, () => zone.EventsIn("area_1_0").Any(e => (string)e["a"] == "cafe" && e["m"].ToJsonString().Contains("cafe/queue/finish")));
 			}
 			finally
 			{

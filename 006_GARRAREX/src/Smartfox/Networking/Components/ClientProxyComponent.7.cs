@@ -428,6 +428,8 @@ namespace Smartfox.Networking.Components
                 panel.UserText = usernameText;
                 panel.StatusText = statusText;
                 panel.WaitingUserListTitle = waitingUserListTitle;
+                // Mend: the bindings made above never reached the panel, so its lists stayed empty.
+                panel.SetupPanel(new Panel_CustomerQueue.CustomerQueuePanelSettings { TitleText = titleText, UsernameText = usernameText, StatusText = statusText, WaitingListText = waitingUserListTitle, ActiveListVariable = activeUserListVariable, WaitingListVariable = waitingUserListVariable });
                 panel.OnFinished = (userId) =>
                 {
                     // The finish event is posted only when finish_ref exists. The bindings are
