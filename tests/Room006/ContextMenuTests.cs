@@ -152,7 +152,7 @@ namespace Tests.Room006
 		}
 
 		[Fact]
-		public async Task AGiftFromTheOtherUserWaitsInTheInbox_AndIsAccepted()
+		public async Task AGiftFromTheOtherUserWaitsInTheInbox_OneIsDeclined_AndOneAccepted()
 		{
 			await using GameServer server = await GameServer.StartAsync();
 			var heard = new List<Dictionary<string, object>>();
@@ -163,15 +163,29 @@ namespace Tests.Room006
 				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
 				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
 				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
-				other.SendXtMessage("me", "is", new System.Collections.Hashtable
+				void OfferARose() => other.SendXtMessage("me", "is", new System.Collections.Hashtable
 				{
 					{ "u", new[] { "1001" } }, { "t", 1 }, { "w", false },
 					{ "d", new System.Collections.Hashtable { { "id", "gift_rose" }, { "name", "Rose" }, { "desc", "A red rose" }, { "imgDir", "content/interactions/" }, { "img", "gift_rose.webp" } } },
 				});
+				List<Dictionary<string, object>> Results()
+				{
+					lock (heard) return heard.FindAll(h => (string)h["r"] == "if");
+				}
+
+				// A first rose, declined: the sender hears it was refused, and the Gift button goes.
+				OfferARose();
+				player.Send("until " + Drawer + "cell_Gift\nclick " + Drawer + "cell_Gift/Button\nuntil Choice/BtnReject\nclick Choice/BtnReject\nuntil no Panel_InteractionInbox(Clone)\nuntil no " + Drawer + "cell_Gift\nscreen\n");
+				Assert.DoesNotContain(Drawer + "cell_Gift", PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'")));
+				Sfs.PumpUntil(other, () => Results().Count == 1);
+				Assert.Equal(1, System.Convert.ToInt32(Results()[0]["res"]));
+
+				// A second one waits in the inbox.
+				OfferARose();
 				// The drawer's front page shows the gift waiting (its Gift button, with the count); the inbox shows it.
 				const string Inbox = "@UGUI(Clone)/Canvas/Panel_InteractionInbox(Clone)/";
 				player.Send("until " + Drawer + "cell_Gift\nclick " + Drawer + "cell_Gift/Button\nuntil Panel_InteractionInbox(Clone)/ContentParent/GiftName\nscreen\n");
-				string inbox = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				string inbox = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
 				Assert.Contains("text \"1\"  @UGUI(Clone)/Canvas/" + Drawer + "cell_Gift/Dot/TxtDotLabel", inbox);
 				Assert.Contains("text \"A gift for you!\"  " + Inbox + "TxtTitle", inbox);
 				Assert.Contains("text \"Friend\"  " + Inbox + "TxtSubtitle", inbox);
@@ -180,16 +194,52 @@ namespace Tests.Room006
 
 				// Accepted: the sender hears that the gift was taken, and nothing waits any more.
 				string output = player.End("click Choice/BtnAccept\nuntil no Panel_InteractionInbox(Clone)\nuntil no " + Drawer + "cell_Gift\nscreen\nquit\n");
-				Dictionary<string, object> result = null;
-				Sfs.PumpUntil(other, () =>
-				{
-					lock (heard) result = heard.Find(h => (string)h["r"] == "if");
-					return result != null;
-				});
-				Assert.Equal(0, System.Convert.ToInt32(result["res"]));
+				Sfs.PumpUntil(other, () => Results().Count == 2);
+				Assert.Equal(0, System.Convert.ToInt32(Results()[1]["res"]));
 				Assert.DoesNotContain(Drawer + "cell_Gift", PlayerRun.LastScreen(output));
 				// The inbox read the offer it answered until the result came (no index past its emptied list).
 				Assert.DoesNotContain("ArgumentOutOfRangeException", output);
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		/// <summary>The other user (1002) in area 1, publishing his avatar config (the user variable "ac") as a game client does before it joins.</summary>
+		static SmartFoxClient JoinWearing(GameServer server, string config)
+		{
+			var client = new SmartFoxClient();
+			bool connected = false, loggedIn = false;
+			client.OnConnection = (success, error) => connected = success;
+			client.OnLogin = (success, name, error, address) => loggedIn = success;
+			client.Connect("127.0.0.1", server.SmartFoxPort);
+			Sfs.PumpUntil(client, () => connected);
+			client.Login("Life", "1002", StubServer.SmartFox.SmartFoxServer.SignatureFor(server.App.Configuration, "1002"));
+			Sfs.PumpUntil(client, () => loggedIn);
+			client.SetUserVariables(new System.Collections.Hashtable { { "ac", config } });
+			client.SendXtMessage("me", "rr", new System.Collections.Hashtable { { "id", 1 }, { "ri", 0 } });
+			Sfs.PumpUntil(client, () => client.GetActiveRoom() != null);
+			return client;
+		}
+
+		[Fact]
+		public async Task InspectOutfitListsWhatTheOtherAvatarWears()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxClient other = JoinWearing(server, "{\"name\": \"Friend\", \"character\": \"female01\", \"FaceDetails\": ["
+				+ "{\"key\": \"torso\", \"id\": \"top_silk_01\", \"filename\": \"torso_silk_01\"}, {\"key\": \"legs\", \"id\": \"trousers_basic_01\", \"filename\": \"legs_basic_01\"}]}");
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				const string Items = "@UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/";
+				string output = player.End(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
+					+ "click Container/Cell(Clone)#6\nuntil trousers_basic_01/Btn\nscreen\nquit\n");
+				// The item picker lists the items of their outfit, with the price of each.
+				string look = PlayerRun.LastScreen(output);
+				Assert.Contains("game states: State_ItemPicker [State_ItemPickerAvakin]", look);
+				Assert.Contains("text \"300\"  " + Items + "top_silk_01/Purchase/GARRAREXCost/TxtValue", look);
+				Assert.Contains("button \"Wear\"  " + Items + "trousers_basic_01/Btn", look);
 			}
 			finally
 			{
