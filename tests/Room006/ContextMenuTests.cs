@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using SmartFoxClientAPI;
 using Tests.Travel006;
@@ -244,6 +245,50 @@ namespace Tests.Room006
 			finally
 			{
 				other.Disconnect();
+			}
+		}
+
+		[Fact]
+		public async Task AGiftIsBoughtFromTheSendersBalance_AndOneItDoesNotPayForIsRefused()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+			var playerHeard = new List<Dictionary<string, object>>();
+			var friendHeard = new List<Dictionary<string, object>>();
+			SmartFoxClient player = Sfs.Join(server, "1001", 1, playerHeard);
+			SmartFoxClient friend = Sfs.Join(server, "1002", 1, friendHeard);
+			try
+			{
+				long coins, gems;
+				lock (data.Lock)
+				{
+					coins = data.Accounts[1002].Coins;
+					gems = data.Accounts[1002].Gems;
+				}
+				System.Collections.Hashtable Gift(string id) => new System.Collections.Hashtable
+				{
+					{ "u", new[] { "1001" } }, { "t", 1 }, { "w", false }, { "d", new System.Collections.Hashtable { { "id", id } } },
+				};
+
+				// The ring (500 gems, more than the friend has) fails at once; nothing is taken, nothing reaches the player.
+				friend.SendXtMessage("me", "is", Gift("gift_ring"));
+				Sfs.PumpUntil(friend, () => { lock (friendHeard) return friendHeard.Exists(h => (string)h["r"] == "if"); });
+				lock (friendHeard) Assert.Equal(1, System.Convert.ToInt32(friendHeard.Find(h => (string)h["r"] == "if")["res"]));
+
+				// The rose (50 coins) is bought and offered.
+				friend.SendXtMessage("me", "is", Gift("gift_rose"));
+				Sfs.PumpUntil(player, () => { lock (playerHeard) return playerHeard.Exists(h => (string)h["r"] == "io"); });
+				lock (playerHeard) Assert.Equal("gift_rose", ((Dictionary<string, object>)playerHeard.Single(h => (string)h["r"] == "io")["d"])["id"]);
+				lock (data.Lock)
+				{
+					Assert.Equal(coins - 50, data.Accounts[1002].Coins);
+					Assert.Equal(gems, data.Accounts[1002].Gems);
+				}
+			}
+			finally
+			{
+				player.Disconnect();
+				friend.Disconnect();
 			}
 		}
 	}
