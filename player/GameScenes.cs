@@ -134,6 +134,8 @@ namespace Player
             var unity = new GameObject("CamerasUnity");
             unity.transform.SetParent(system.transform, false);
             Child(unity, "CAM_U_LIVE", "CameraSystem2.CameraPhysical", "m_name", "CAM_U_LIVE");
+            // The legacy camera beside it (the camera manager's fallback orbit; a camera mode chosen in the settings reads its yaw).
+            Child(unity, "CAM_U_LEGACY", "CameraSystem2.CameraPhysical", "m_name", "CAM_U_LEGACY").AddComponent(Find("CameraOrbit"));
             GameObject anchor = Child(system, "CAM_ANCHOR_LIVE", "CameraSystem2.CameraAnchor", "m_name", "CAM_ANCHOR_LIVE");
             GameObject live = Child(anchor, "CAM_LIVE", "CameraSystem2.CameraBase", "m_name", "CAM_LIVE");
             Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_physicalCameraName", "CAM_U_LIVE");

@@ -66,5 +66,27 @@ namespace Tests.Room006
 				other.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task ACameraModeIsChosenInTheSettings_AndKept()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			const string Page = "@UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/";
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "click Settings\nuntil Settings_CameraMode/BtnArrow\nclick Settings_CameraMode/BtnArrow\nuntil CameraModeSettings_DefaultNoRot/BtnCheckmark\nscreen\n");
+			string modes = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+			// The camera modes the live camera offers, the one in use ticked.
+			Assert.Contains("game states: State_Settings [PageState_General > PageState_CameraMode]", modes);
+			Assert.Contains("button \"Follow ✓\"  " + Page + "CameraModeSettings_Default/BtnCheckmark", modes);
+			Assert.Contains("button \"Fixed angle\"  " + Page + "CameraModeSettings_DefaultNoRot/BtnCheckmark", modes);
+
+			// Another mode: the live camera takes it (the avatar's camera refreshed) and the tick moves; back on the
+			// General page the row names it.
+			player.Send("click CameraModeSettings_DefaultNoRot/BtnCheckmark\nuntil \"Fixed angle ✓\"\nscreen\n");
+			string chosen = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+			Assert.Contains("button \"Follow\"  " + Page + "CameraModeSettings_Default/BtnCheckmark", chosen);
+			string output = player.End("press escape\nuntil PageState_General]\nuntil Settings_CameraMode/BtnArrow\nscreen\nquit\n");
+			Assert.Contains("button \"Fixed angle\"  " + Page + "Settings_CameraMode/BtnArrow", PlayerRun.LastScreen(output));
+		}
 	}
 }
