@@ -138,5 +138,54 @@ namespace Tests.Room006
 				other.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task AContentsTableShowsTheScriptsRows_AndItsCloseIsTold()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				JsonObject Cell(string text) => new JsonObject { ["textParams"] = new JsonObject { ["text"] = text } };
+				JsonObject Row(string name, string score) => new JsonObject { ["cells"] = new JsonArray(Cell(name), Cell(score)) };
+				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
+					Script.Action("ui_minigame_proxy", "add"),
+					Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					{
+						["panel"] = "contents_table_dialog", ["close_button_ref"] = "quiz/scores/closed",
+						["data"] = new JsonObject
+						{
+							["showCloseButton"] = true,
+							["header"] = new JsonObject { ["text"] = "Quiz scores" },
+							["subHeader"] = Row("Player", "Score"),
+							["content"] = new JsonObject { ["rows"] = new JsonArray(Row("Player", "3"), Row("Friend", "1")) },
+						},
+					}))));
+				player.Send("until contentRows/RowTemplate(Clone)/CellTemplate(Clone)/text\nscreen\n");
+				string table = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				// The table: its header, the columns' row, then a row per player with his score, in the script's order.
+				const string Table = "@UGUI(Clone)/Canvas/Panel_ContentsTable(Clone)/";
+				const string Rows = Table + "contentNode/contentRows/RowTemplate(Clone)/CellTemplate(Clone)/text";
+				Assert.Contains("text \"Quiz scores\"  " + Table + "headerNode/headerText", table);
+				Assert.Contains("text \"Score\"  " + Table + "subHeaderRow/CellTemplate(Clone)/text", table);
+				int player3 = table.IndexOf("text \"3\"  " + Rows, StringComparison.Ordinal), friend = table.IndexOf("text \"Friend\"  " + Rows, StringComparison.Ordinal);
+				Assert.True(player3 > table.IndexOf("text \"Player\"  " + Rows, StringComparison.Ordinal) && friend > player3 && table.IndexOf("text \"1\"  " + Rows, StringComparison.Ordinal) > friend, table);
+
+				// Closed by the player: the script hears it.
+				string output = player.End("click Panel_ContentsTable(Clone)/closeButton\nuntil no Panel_ContentsTable(Clone)\nscreen\nquit\n");
+				Assert.DoesNotContain("Panel_ContentsTable(Clone)", PlayerRun.LastScreen(output));
+				Script.Notified(other, heard, "quiz/scores/closed");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }
