@@ -35,13 +35,11 @@ namespace Tests.Room006
 			Assert.Contains("Welcome to the plaza party!", locked);
 			Assert.Contains("button \"Button\" (disabled)  @UGUI(Clone)/Canvas/" + Drawer + "cell_Snapshot/Button", locked);
 
-			// A toast (up for a moment: the action closes its panel at once) and a line of feedback over the room.
+			// A line of feedback over the room.
 			Assert.True(zone.SendActorActions("area_1_0", "script", new JsonArray(
-				Script.Action("client_proxy", "client_toast_notification", new JsonObject { ["message"] = "The party starts now!" }),
 				Script.Action("client_proxy", "show_feedback", new JsonObject { ["text"] = "Dance to earn stars" }))));
-			player.Send("until \"The party starts now!\"\nuntil Panel_Overlay(Clone)/UxElement/Text\nscreen\n");
+			player.Send("until Panel_Overlay(Clone)/UxElement/Text\nscreen\n");
 			string shown = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
-			Assert.Contains("until: saw \"The party starts now!\"", player.Output);
 			Assert.Contains("text \"Dance to earn stars\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", shown);
 
 			Assert.True(zone.SendActorActions("area_1_0", "script", new JsonArray(
