@@ -125,5 +125,33 @@ namespace Tests.Room006
 				other.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task TheRoomsScriptPutsAnItemOnThePlayer_WhoseOutfitIsSaved()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
+				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+
+				// The stylist puts the player's tank top on him: the outfit is saved with it, and the script hears it done.
+				Assert.True(zone.SendActorActions("area_1_0", "stylist", new JsonArray(
+					Script.Action("client_proxy", "add"),
+					Script.Action("client_proxy", "client_equip_item", new JsonObject { ["item_uuid"] = "top_tank_01", ["success_response_ref"] = "style/done", ["failure_response_ref"] = "style/failed" }))));
+				Script.Notified(other, heard, "style/done");
+				lock (data.Lock) Assert.Contains("\"top_tank_01\"", data.Accounts[1001].Objects["outfit_1001"].ToJsonString());
+				player.End("quit\n");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }
