@@ -291,5 +291,49 @@ namespace Tests.Room006
 				friend.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task APairedAnimationOfferedToThePlayer_IsAccepted_AndPerformed()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				const string Page = "@UGUI(Clone)/Canvas/Panel_LiveDrawer(Clone)/Drawer/ContentArea/Interactions/";
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
+				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+
+				// The other user offers the player a hug: the drawer's interaction page asks him to accept or decline.
+				other.SendXtMessage("me", "is", new System.Collections.Hashtable
+				{
+					{ "u", new[] { "1001" } }, { "t", 2 }, { "w", false },
+					{ "d", new System.Collections.Hashtable { { "id", "interaction_hug_01" }, { "anim", "interaction_hug_01_initiate" } } },
+				});
+				player.Send("until Interactions/Accept/BtnPositive\nscreen\n");
+				string offered = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"Friend offers you Hug\"  " + Page + "Accept/TxtAccept", offered);
+				Assert.Contains("button \"Accept\"  " + Page + "Accept/BtnPositive", offered);
+				Assert.Contains("button \"Decline\"  " + Page + "Accept/BtnNegative", offered);
+
+				// Accepted: the other user hears it, and the player performs the hug with them.
+				player.Send("click Interactions/Accept/BtnPositive\nuntil \"Hug with Friend\"\nscreen\n");
+				string performing = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				Assert.Contains("text \"Hug with Friend\"  " + Page + "Information/TxtInfo", performing);
+				Sfs.PumpUntil(other, () => { lock (heard) return heard.Exists(h => (string)h["r"] == "if" && System.Convert.ToInt32(h["res"]) == 0); });
+				Sfs.PumpUntil(other, () =>
+				{
+					lock (heard) return heard.Exists(h => (string)h["r"] == "pqa" && h["actions"] is IList<object> actions && actions.Count > 0
+						&& actions[0] is Dictionary<string, object> action && (string)action["a"] == "anim"
+						&& ((string)((Dictionary<string, object>)action["p"])["anim"]).StartsWith("interaction_hug_01", System.StringComparison.Ordinal));
+				});
+				player.End("quit\n");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }

@@ -11,6 +11,8 @@ namespace GARRAREX
 		private void Awake()
 		{
 			ServiceLocator.Instance.RegisterInstance(this);
+			ListenForOffers();
+			ListenForResults();
 		}
 
 		private void OnDestroy()
@@ -19,6 +21,7 @@ namespace GARRAREX
 			{
 				Services.LifeClient.OnInteractionFinalised -= OnInteractionFinalised;
 			}
+			StopListeningForOffers();
 			ServiceLocator.Instance.UnregisterInstance(this);
 		}
 
@@ -34,7 +37,8 @@ namespace GARRAREX
 
 		/// <summary>
 		/// A paired animation offered to the other player ended: accepted, the player performs its
-		/// initiating part (the room sees it played); refused or failed, the choice opens again.
+		/// initiating part (the room sees it played); refused or failed, the choice opens again. One
+		/// offered to the player and accepted: he performs its receiving part; failed, the HUD closes.
 		/// </summary>
 		private void OnInteractionFinalised(object sender, LifeClient.InteractionFinalisedArgs result)
 		{
@@ -44,16 +48,21 @@ namespace GARRAREX
 			}
 			if (result.result != LifeClient.eInteractionResult.SUCCESS)
 			{
+				if (m_Receiving)
+				{
+					Close();
+					return;
+				}
 				SetView(eContextView.INTERACTION_SELECT);
 				return;
 			}
-			SetView(eContextView.PERFORMING_SENDER);
+			SetView(m_Receiving ? eContextView.PERFORMING_RECEIVER : eContextView.PERFORMING_SENDER);
 			StartCoroutine(PerformChosenInteraction());
 		}
 
 		private IEnumerator PerformChosenInteraction()
 		{
-			Future<AnimationItem> animation = Services.Shop.GetAnimationItemAsync(ChosenInteraction.ID, "_initiate");
+			Future<AnimationItem> animation = Services.Shop.GetAnimationItemAsync(ChosenInteraction.ID, m_Receiving ? "_receive" : "_initiate");
 			yield return animation;
 			if (animation.Get() != null && Services.LifeClient.LiveAvatar != null)
 			{

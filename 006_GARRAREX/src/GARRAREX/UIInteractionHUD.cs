@@ -84,6 +84,7 @@ namespace GARRAREX
 				m_OtherUserProcessedName = null;
 			}
 			m_OtherUserSouqaId = souqaId;
+			m_Receiving = false;
 			if (m_OtherUserName == null && !string.IsNullOrEmpty(souqaId) && Services.Ref.LifeClient.Exists)
 			{
 				// The name the room knows the other player by.
@@ -108,6 +109,7 @@ namespace GARRAREX
 		public void Close()
 		{
 			m_Open = false;
+			m_Receiving = false;
 			m_OtherUserSouqaId = null;
 			m_OtherUserName = null;
 			m_OtherUserProcessedName = null;
