@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using SmartFoxClientAPI;
 using Tests.Travel006;
@@ -83,8 +84,14 @@ namespace Tests.Room006
 				Assert.Equal("1001", offer["u"]);
 				Assert.Equal(1, System.Convert.ToInt32(offer["t"]));
 				Assert.Equal("gift_rose", ((Dictionary<string, object>)offer["d"])["id"]);
-				string output = player.End("quit\n");
-				Assert.Contains("game states: none (app state Live)", PlayerRun.LastScreen(output));
+
+				// The server took its price from the account's coins; once the other user accepts it the player's balance
+				// is read again: the top bar shows the coins fallen by 50.
+				other.SendXtMessage("me", "ir", new System.Collections.Hashtable { { "o", offer["o"] }, { "r", 0 }, { "re", 0 } });
+				string output = player.End("until \"4,950\"\nscreen\nquit\n");
+				string paid = PlayerRun.LastScreen(output);
+				Assert.Contains("game states: none (app state Live)", paid);
+				Assert.Contains("text \"4,950\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", paid);
 			}
 			finally
 			{
@@ -146,7 +153,7 @@ namespace Tests.Room006
 		}
 
 		[Fact]
-		public async Task AGiftFromTheOtherUserWaitsInTheInbox_AndIsAccepted()
+		public async Task AGiftFromTheOtherUserWaitsInTheInbox_OneIsDeclined_AndOneAccepted()
 		{
 			await using GameServer server = await GameServer.StartAsync();
 			var heard = new List<Dictionary<string, object>>();
@@ -157,15 +164,29 @@ namespace Tests.Room006
 				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
 				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
 				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
-				other.SendXtMessage("me", "is", new System.Collections.Hashtable
+				void OfferARose() => other.SendXtMessage("me", "is", new System.Collections.Hashtable
 				{
 					{ "u", new[] { "1001" } }, { "t", 1 }, { "w", false },
 					{ "d", new System.Collections.Hashtable { { "id", "gift_rose" }, { "name", "Rose" }, { "desc", "A red rose" }, { "imgDir", "content/interactions/" }, { "img", "gift_rose.webp" } } },
 				});
+				List<Dictionary<string, object>> Results()
+				{
+					lock (heard) return heard.FindAll(h => (string)h["r"] == "if");
+				}
+
+				// A first rose, declined: the sender hears it was refused, and the Gift button goes.
+				OfferARose();
+				player.Send("until " + Drawer + "cell_Gift\nclick " + Drawer + "cell_Gift/Button\nuntil Choice/BtnReject\nclick Choice/BtnReject\nuntil no Panel_InteractionInbox(Clone)\nuntil no " + Drawer + "cell_Gift\nscreen\n");
+				Assert.DoesNotContain(Drawer + "cell_Gift", PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'")));
+				Sfs.PumpUntil(other, () => Results().Count == 1);
+				Assert.Equal(1, System.Convert.ToInt32(Results()[0]["res"]));
+
+				// A second one waits in the inbox.
+				OfferARose();
 				// The drawer's front page shows the gift waiting (its Gift button, with the count); the inbox shows it.
 				const string Inbox = "@UGUI(Clone)/Canvas/Panel_InteractionInbox(Clone)/";
 				player.Send("until " + Drawer + "cell_Gift\nclick " + Drawer + "cell_Gift/Button\nuntil Panel_InteractionInbox(Clone)/ContentParent/GiftName\nscreen\n");
-				string inbox = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				string inbox = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
 				Assert.Contains("text \"1\"  @UGUI(Clone)/Canvas/" + Drawer + "cell_Gift/Dot/TxtDotLabel", inbox);
 				Assert.Contains("text \"A gift for you!\"  " + Inbox + "TxtTitle", inbox);
 				Assert.Contains("text \"Friend\"  " + Inbox + "TxtSubtitle", inbox);
@@ -174,14 +195,140 @@ namespace Tests.Room006
 
 				// Accepted: the sender hears that the gift was taken, and nothing waits any more.
 				string output = player.End("click Choice/BtnAccept\nuntil no Panel_InteractionInbox(Clone)\nuntil no " + Drawer + "cell_Gift\nscreen\nquit\n");
-				Dictionary<string, object> result = null;
+				Sfs.PumpUntil(other, () => Results().Count == 2);
+				Assert.Equal(0, System.Convert.ToInt32(Results()[1]["res"]));
+				Assert.DoesNotContain(Drawer + "cell_Gift", PlayerRun.LastScreen(output));
+				// The inbox read the offer it answered until the result came (no index past its emptied list).
+				Assert.DoesNotContain("ArgumentOutOfRangeException", output);
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		/// <summary>The other user (1002) in area 1, publishing his avatar config (the user variable "ac") as a game client does before it joins.</summary>
+		static SmartFoxClient JoinWearing(GameServer server, string config)
+		{
+			var client = new SmartFoxClient();
+			bool connected = false, loggedIn = false;
+			client.OnConnection = (success, error) => connected = success;
+			client.OnLogin = (success, name, error, address) => loggedIn = success;
+			client.Connect("127.0.0.1", server.SmartFoxPort);
+			Sfs.PumpUntil(client, () => connected);
+			client.Login("Life", "1002", StubServer.SmartFox.SmartFoxServer.SignatureFor(server.App.Configuration, "1002"));
+			Sfs.PumpUntil(client, () => loggedIn);
+			client.SetUserVariables(new System.Collections.Hashtable { { "ac", config } });
+			client.SendXtMessage("me", "rr", new System.Collections.Hashtable { { "id", 1 }, { "ri", 0 } });
+			Sfs.PumpUntil(client, () => client.GetActiveRoom() != null);
+			return client;
+		}
+
+		[Fact]
+		public async Task InspectOutfitListsWhatTheOtherAvatarWears()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxClient other = JoinWearing(server, "{\"name\": \"Friend\", \"character\": \"female01\", \"FaceDetails\": ["
+				+ "{\"key\": \"torso\", \"id\": \"top_silk_01\", \"filename\": \"torso_silk_01\"}, {\"key\": \"legs\", \"id\": \"trousers_basic_01\", \"filename\": \"legs_basic_01\"}]}");
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				const string Items = "@UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/";
+				string output = player.End(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
+					+ "click Container/Cell(Clone)#6\nuntil trousers_basic_01/Btn\nscreen\nquit\n");
+				// The item picker lists the items of their outfit, with the price of each.
+				string look = PlayerRun.LastScreen(output);
+				Assert.Contains("game states: State_ItemPicker [State_ItemPickerAvakin]", look);
+				Assert.Contains("text \"300\"  " + Items + "top_silk_01/Purchase/GARRAREXCost/TxtValue", look);
+				Assert.Contains("button \"Wear\"  " + Items + "trousers_basic_01/Btn", look);
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		[Fact]
+		public async Task AGiftIsBoughtFromTheSendersBalance_AndOneItDoesNotPayForIsRefused()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+			var playerHeard = new List<Dictionary<string, object>>();
+			var friendHeard = new List<Dictionary<string, object>>();
+			SmartFoxClient player = Sfs.Join(server, "1001", 1, playerHeard);
+			SmartFoxClient friend = Sfs.Join(server, "1002", 1, friendHeard);
+			try
+			{
+				long coins, gems;
+				lock (data.Lock)
+				{
+					coins = data.Accounts[1002].Coins;
+					gems = data.Accounts[1002].Gems;
+				}
+				System.Collections.Hashtable Gift(string id) => new System.Collections.Hashtable
+				{
+					{ "u", new[] { "1001" } }, { "t", 1 }, { "w", false }, { "d", new System.Collections.Hashtable { { "id", id } } },
+				};
+
+				// The ring (500 gems, more than the friend has) fails at once; nothing is taken, nothing reaches the player.
+				friend.SendXtMessage("me", "is", Gift("gift_ring"));
+				Sfs.PumpUntil(friend, () => { lock (friendHeard) return friendHeard.Exists(h => (string)h["r"] == "if"); });
+				lock (friendHeard) Assert.Equal(1, System.Convert.ToInt32(friendHeard.Find(h => (string)h["r"] == "if")["res"]));
+
+				// The rose (50 coins) is bought and offered.
+				friend.SendXtMessage("me", "is", Gift("gift_rose"));
+				Sfs.PumpUntil(player, () => { lock (playerHeard) return playerHeard.Exists(h => (string)h["r"] == "io"); });
+				lock (playerHeard) Assert.Equal("gift_rose", ((Dictionary<string, object>)playerHeard.Single(h => (string)h["r"] == "io")["d"])["id"]);
+				lock (data.Lock)
+				{
+					Assert.Equal(coins - 50, data.Accounts[1002].Coins);
+					Assert.Equal(gems, data.Accounts[1002].Gems);
+				}
+			}
+			finally
+			{
+				player.Disconnect();
+				friend.Disconnect();
+			}
+		}
+
+		[Fact]
+		public async Task APairedAnimationOfferedToThePlayer_IsAccepted_AndPerformed()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				const string Page = "@UGUI(Clone)/Canvas/Panel_LiveDrawer(Clone)/Drawer/ContentArea/Interactions/";
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
+				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+
+				// The other user offers the player a hug: the drawer's interaction page asks him to accept or decline.
+				other.SendXtMessage("me", "is", new System.Collections.Hashtable
+				{
+					{ "u", new[] { "1001" } }, { "t", 2 }, { "w", false },
+					{ "d", new System.Collections.Hashtable { { "id", "interaction_hug_01" }, { "anim", "interaction_hug_01_initiate" } } },
+				});
+				player.Send("until Interactions/Accept/BtnPositive\nscreen\n");
+				string offered = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"Friend offers you Hug\"  " + Page + "Accept/TxtAccept", offered);
+				Assert.Contains("button \"Accept\"  " + Page + "Accept/BtnPositive", offered);
+				Assert.Contains("button \"Decline\"  " + Page + "Accept/BtnNegative", offered);
+
+				// Accepted: the other user hears it, and the player performs the hug with them.
+				player.Send("click Interactions/Accept/BtnPositive\nuntil \"Hug with Friend\"\nscreen\n");
+				string performing = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				Assert.Contains("text \"Hug with Friend\"  " + Page + "Information/TxtInfo", performing);
+				Sfs.PumpUntil(other, () => { lock (heard) return heard.Exists(h => (string)h["r"] == "if" && System.Convert.ToInt32(h["res"]) == 0); });
 				Sfs.PumpUntil(other, () =>
 				{
-					lock (heard) result = heard.Find(h => (string)h["r"] == "if");
-					return result != null;
+					lock (heard) return heard.Exists(h => (string)h["r"] == "pqa" && h["actions"] is IList<object> actions && actions.Count > 0
+						&& actions[0] is Dictionary<string, object> action && (string)action["a"] == "anim"
+						&& ((string)((Dictionary<string, object>)action["p"])["anim"]).StartsWith("interaction_hug_01", System.StringComparison.Ordinal));
 				});
-				Assert.Equal(0, System.Convert.ToInt32(result["res"]));
-				Assert.DoesNotContain(Drawer + "cell_Gift", PlayerRun.LastScreen(output));
+				player.End("quit\n");
 			}
 			finally
 			{

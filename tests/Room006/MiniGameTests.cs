@@ -76,5 +76,116 @@ namespace Tests.Room006
 				other.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task AScoreFollowsThePlayersVariable()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+			await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+			// The script's score counter reads the player's variable "stars" (none yet: 0), then follows it.
+			const string Score = "@UGUI(Clone)/Canvas/Panel_MiniGameHolder(Clone)/scorePrefab(Clone)/label";
+			Assert.True(zone.SendActorActions("area_1_0", "stars", new JsonArray(
+				Script.Action("ui_score", "add", new JsonObject
+				{
+					["score_type"] = "counter", ["binding_target"] = "1001", ["server_var_value"] = "stars",
+					["image_url"] = "cdn://content/images/night_1001.webp",
+				}))));
+			player.Send("until Panel_MiniGameHolder(Clone)/scorePrefab(Clone)/label\nscreen\n");
+			Assert.Contains("text \"0\"  " + Score, PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'")));
+			Assert.True(zone.SetUserVariables("1001", new JsonObject { ["stars"] = 3 }));
+			string output = player.End("until \"text \\\"3\\\"  " + Score + "\"\nscreen\nquit\n");
+			Assert.Contains("text \"3\"  " + Score, PlayerRun.LastScreen(output));
+		}
+
+		[Fact]
+		public async Task TheScriptsAwardIsShown_WithTheBalanceReadAgain_AndItsCloseIsTold()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				// The round is won: the script pays 100 coins (the account's), then shows the award.
+				StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+				lock (data.Lock) data.Accounts[1001].Coins += 100;
+				const string Award = "@UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/";
+				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
+					Script.Action("ui_minigame_proxy", "add"),
+					Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					{
+						["panel"] = "award_item_dialog", ["title"] = "Quiz champion", ["refresh_balances"] = true, ["on_destroyed_ref"] = "quiz/award/closed",
+						["rewards"] = new JsonObject { ["balance_update"] = new JsonObject { ["coins"] = 100 } },
+					}))));
+				player.Send("until Panel_AwardItem(Clone)/ContinueButton\nscreen\n");
+				string award = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"Quiz champion\"  " + Award + "TitleText", award);
+				Assert.Contains("text \"5,100\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", award);
+				string output = player.End("until \"button \\\"TapToContinue\\\"  @\"\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\nscreen\nquit\n");
+				Assert.DoesNotContain("Panel_AwardItem(Clone)", PlayerRun.LastScreen(output));
+				Script.Notified(other, heard, "quiz/award/closed");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		[Fact]
+		public async Task AContentsTableShowsTheScriptsRows_AndItsCloseIsTold()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				JsonObject Cell(string text) => new JsonObject { ["textParams"] = new JsonObject { ["text"] = text } };
+				JsonObject Row(string name, string score) => new JsonObject { ["cells"] = new JsonArray(Cell(name), Cell(score)) };
+				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
+					Script.Action("ui_minigame_proxy", "add"),
+					Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					{
+						["panel"] = "contents_table_dialog", ["close_button_ref"] = "quiz/scores/closed",
+						["data"] = new JsonObject
+						{
+							["showCloseButton"] = true,
+							["header"] = new JsonObject { ["text"] = "Quiz scores" },
+							["subHeader"] = Row("Player", "Score"),
+							["content"] = new JsonObject { ["rows"] = new JsonArray(Row("Player", "3"), Row("Friend", "1")) },
+						},
+					}))));
+				player.Send("until contentRows/RowTemplate(Clone)/CellTemplate(Clone)/text\nscreen\n");
+				string table = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				// The table: its header, the columns' row, then a row per player with his score, in the script's order.
+				const string Table = "@UGUI(Clone)/Canvas/Panel_ContentsTable(Clone)/";
+				const string Rows = Table + "contentNode/contentRows/RowTemplate(Clone)/CellTemplate(Clone)/text";
+				Assert.Contains("text \"Quiz scores\"  " + Table + "headerNode/headerText", table);
+				Assert.Contains("text \"Score\"  " + Table + "subHeaderRow/CellTemplate(Clone)/text", table);
+				int player3 = table.IndexOf("text \"3\"  " + Rows, StringComparison.Ordinal), friend = table.IndexOf("text \"Friend\"  " + Rows, StringComparison.Ordinal);
+				Assert.True(player3 > table.IndexOf("text \"Player\"  " + Rows, StringComparison.Ordinal) && friend > player3 && table.IndexOf("text \"1\"  " + Rows, StringComparison.Ordinal) > friend, table);
+
+				// Closed by the player: the script hears it.
+				string output = player.End("click Panel_ContentsTable(Clone)/closeButton\nuntil no Panel_ContentsTable(Clone)\nscreen\nquit\n");
+				Assert.DoesNotContain("Panel_ContentsTable(Clone)", PlayerRun.LastScreen(output));
+				Script.Notified(other, heard, "quiz/scores/closed");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }
