@@ -139,6 +139,8 @@ namespace Player
             Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_physicalCameraName", "CAM_U_LIVE");
             Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_cameraType", "Live");
             Placeholder.Fill(live.AddComponent(Find("CameraSystem2.CameraModeNothing")));
+            // The apartment editor's modes: placing furniture, painting, hanging wall items.
+            foreach (string mode in new[] { "CameraSystem2.CameraModeSpaceEditing", "CameraSystem2.CameraModePaint", "CameraSystem2.CameraModeWallHanging" }) Placeholder.Fill(live.AddComponent(Find(mode)));
             // The third-person mode looks through a free-look virtual camera: its three rigs each aim with a composer.
             var freeLook = new GameObject("CAM_V_LIVE_THIRDPERSON");
             freeLook.transform.SetParent(live.transform, false);

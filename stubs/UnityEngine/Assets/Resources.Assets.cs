@@ -130,6 +130,10 @@ namespace UnityEngine
                     {
                         // A list of plain entries that the file fills: each entry's objects are those below the child of the
                         // same place in the object named as the field.
+                        foreach (object listed in entries)
+                        {
+                            if (listed != null) LinkEntryCalls(listed, component);
+                        }
                         string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');
                         Transform found = component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == name);
                         for (int i = 0; found != null && i < entries.Count && i < found.childCount; i++)
@@ -155,6 +159,24 @@ namespace UnityEngine
         /// <summary>The element type of a list or array, or null.</summary>
         static Type EntryType(Type type) => type.IsArray ? type.GetElementType()
             : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+
+        /// <summary>The listeners set in the file of a plain entry's events (an event trigger's entries) take the nearest such component at or above.</summary>
+        static void LinkEntryCalls(object entry, Component component)
+        {
+            foreach (System.Reflection.FieldInfo f in entry.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+            {
+                if (!(f.GetValue(entry) is Events.UnityEventBase e)) continue;
+                foreach (Events.PersistentCall call in e.m_PersistentCalls.m_Calls)
+                {
+                    if (call.m_Target != null || string.IsNullOrEmpty(call.m_TargetAssemblyTypeName)) continue;
+                    Type type = TypeNamed(call.m_TargetAssemblyTypeName);
+                    for (Transform t = component.transform; t != null && type != null && call.m_Target == null; t = t.parent)
+                    {
+                        call.m_Target = t.GetComponent(type);
+                    }
+                }
+            }
+        }
 
         /// <summary>Each empty object field of a plain entry takes the object below the entry's own object named as the field.</summary>
         static void LinkEntry(object entry, Transform below)

@@ -226,6 +226,19 @@ namespace UnityEngine
                     }
                 }
             }
+            foreach (GameObject go in Candidates(target))
+            {
+                // Not a slider: an object with drag handlers is dragged from its place up the screen's middle to the height VALUE (pixels).
+                if (go.m_Components.Any(c => c is EventSystems.IDragHandler && !c.m_Destroyed))
+                {
+                    var data = new EventSystems.PointerEventData(EventSystems.EventSystem.current) { button = EventSystems.PointerEventData.InputButton.Left, pointerDrag = go };
+                    EventSystems.ExecuteEvents.Execute(go, data, EventSystems.ExecuteEvents.beginDragHandler);
+                    data.position = new Vector2(Screen.width / 2f, value);
+                    EventSystems.ExecuteEvents.Execute(go, data, EventSystems.ExecuteEvents.dragHandler);
+                    EventSystems.ExecuteEvents.Execute(go, data, EventSystems.ExecuteEvents.endDragHandler);
+                    return "dragged " + PathOf(go) + " up to " + value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                }
+            }
             return "no slider: " + target;
         }
 
