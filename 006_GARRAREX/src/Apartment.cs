@@ -35,7 +35,7 @@ public partial class Apartment : MonoBehaviour
 	/// <summary>The area's id; -1 while no area is loaded.</summary>
 	public int AreaId { get; set; } = -1;
 
-	/// <summary>The SmartFox id of the apartment's room.</summary>
+	/// <summary>The SmartFox id of the apartment's owner (its header's), the zone's "o" of a scene update.</summary>
 	public string SouqaId { get; set; }
 
 	public HeaderData HeaderData { get; set; }
@@ -168,6 +168,7 @@ public partial class Apartment : MonoBehaviour
 		State = eApartmentState.Loading;
 		AreaId = area.areaId;
 		HeaderData = area.header;
+		SouqaId = area.header?.ownerId;
 		Services.Main.AreaState = ApartmentOwnedByUser() ? Main.eAreaState.Owned
 			: string.IsNullOrEmpty(area.header?.ownerId) || area.header.accessLevel == GARRAREX.WebService.WebServices.eAreaAccessLevel.Public ? Main.eAreaState.Public
 			: Main.eAreaState.Private;

@@ -161,6 +161,8 @@ namespace GARRAREX
 			EnableEditObjects(false);
 			EnableLiveObjects(true);
 			AppState = eAppState.Live;
+			// The editor TransitionToEditMode pushed ends.
+			Services.GameStateManager.Pop();
 		}
 
 		/// <summary>Puts the player's avatar back on its spawn point at once.</summary>

@@ -44,8 +44,8 @@ namespace GARRAREX.Caching.V2
             FILEPATH = (1 << 2),
             ALL = DATA | FILEPATH,
             Standard = DATA,
-            /// <summary>The resource's data alone, without its file path.</summary>
-            ONLY_RESOURCE = DATA
+            /// <summary>The resource's file alone, by its path (the asset bundle handler opens the cached file), without its data.</summary>
+            ONLY_RESOURCE = FILEPATH
         }
 
         public enum Source

@@ -1,0 +1,96 @@
+using System.Threading.Tasks;
+using StubServer.Game;
+using Xunit;
+
+namespace Tests.Apartment006
+{
+    /// <summary>
+    /// Decorating the apartment (G01) and fine-tuning a piece (G02): in his own loft the owner's drawer Edit opens
+    /// State_EditApartment on the furniture picker; the owned sofa dragged out of the Seating drawer is held (the Valmetix
+    /// height, turn and size card shows), made larger, put down with a click in the room and saved (the layout the
+    /// server keeps holds it with its size); back in the editor on a new visit, the Placed drawer lists it. An item not
+    /// owned is offered for sale (the item picker).
+    /// </summary>
+    public class DecorateTests
+    {
+        const string Drawer = "@UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/CGAnchorBottom/RTShopItemDrawer/ShopItemDrawer/";
+
+        /// <summary>From the front end into the player's loft, then the drawer's Edit: the editor's drawers.</summary>
+        const string ToTheEditor = "click Panel_Frontend2(Clone)/ApartmentsCell\nuntil TravelSceneInfo/btnEnter\nclick btnEnter\n" + PlayerRun.InRoom
+            + "until cell_EditApartment/Button\nclick cell_EditApartment/Button\nuntil Category_seating/Btn\n";
+
+        /// <summary>Sends the commands (ending with a screen print) and gives back the screen they end on.</summary>
+        static async Task<string> Screen(PlayerRun player, string commands, int screens)
+        {
+            player.Send(commands + "screen\n");
+            return PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", screens));
+        }
+
+        /// <summary>Whether the layout the server keeps for the player's loft holds the sofa.</summary>
+        static bool HoldsTheSofa(GameWebModule module)
+        {
+            lock (module.Data.Lock)
+            {
+                return module.Data.Areas["3002"].Layout?.ToJsonString().Contains("sofa_basic_01") == true;
+            }
+        }
+
+        [Fact]
+        public async Task AnOwnedSofaIsPlacedMadeLargerAndSavedAndTheNextVisitsEditorListsItAsPlaced()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            using (PlayerRun player = PlayerRun.Start(server))
+            {
+                player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+                string editor = await Screen(player, ToTheEditor, 1);
+                Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing]", editor);
+                Assert.Contains("text \"Seating\"  " + Drawer + "CategoryScroller/Scroller/Container/Category_seating/TxtLabel", editor);
+                Assert.Contains("text \"Save\"", editor);
+
+                // The Seating drawer: the owned sofa.
+                string seating = await Screen(player, "click Category_seating/Btn\nuntil Item_sofa_basic_01/ImgBackground\n", 2);
+                Assert.Contains(Drawer + "ItemScroller/Scroller/Container/Item_sofa_basic_01/ImgBackground", seating);
+
+                // Dragged out of the drawer into the room (held: the drawer makes way) and put down with a click there: the height, turn and size card
+                // shows for it; made larger.
+                string down = await Screen(player, "drag Item_sofa_basic_01 900\nuntil no Category_seating/Btn\nclick Panel_EditApartment(Clone)/HitArea\n"
+                    + "until FurnitureAdjust/Card/Slider\ndrag FurnitureAdjust/Card/Slider#3 1.5\n", 3);
+                Assert.Contains("slider 1.5 of 0.25..3  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/FurnitureAdjust/Card/Slider", down);
+
+                // Saved: the editor ends, the server keeps the layout.
+                string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 4);
+                Assert.Contains("text \"Your home is saved.\"", saved);
+                for (int i = 0; i < 300 && !HoldsTheSofa(module); i++)
+                {
+                    await Task.Delay(100);
+                }
+                Assert.True(HoldsTheSofa(module));
+                lock (module.Data.Lock)
+                {
+                    Assert.Contains("\"scale\":1.5", module.Data.Areas["3002"].Layout.ToJsonString());
+                }
+                player.End("quit\n");
+            }
+
+            // A new visit: the editor's Placed drawer lists the sofa.
+            using PlayerRun again = PlayerRun.Start(server);
+            again.Send(PlayerRun.LogIn + PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/ApartmentsCell 90s\n");
+            string placed = await Screen(again, ToTheEditor + "click Category_PlacedItems/Btn\nuntil Item_sofa_basic_01/ImgBackground\n", 1);
+            Assert.Contains(Drawer + "ItemScroller/Scroller/Container/Item_sofa_basic_01/ImgBackground", placed);
+            again.End("quit\n");
+        }
+
+        [Fact]
+        public async Task AnItemNotOwnedIsOfferedForSaleInTheItemPicker()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            string offered = await Screen(player, ToTheEditor + "click Category_seating/Btn\nuntil Item_getmore\nclick Item_getmore\n"
+                + "until Item_chair_wood_01/ImgBackground\nclick Item_chair_wood_01\nuntil State_ItemPicker\n", 1);
+            Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing] > State_ItemPicker", offered);
+            player.End("quit\n");
+        }
+    }
+}
