@@ -1,3 +1,4 @@
+using Cysharp.Threading.Tasks;
 using System;
 using System.Collections.Generic;
 using Cysharp.Text;
@@ -153,11 +154,11 @@ public class ItemPickerCategory : ItemPickerCategoryData
 		return result;
 	}
 
-	/// <summary>FilterItems, handing the result to the callback once done.</summary>
+	/// <summary>FilterItems, handing the result to the callback once done: on a later frame, as a filter run off the main thread comes back (callers finish their setup first).</summary>
 	public void ThreadedFilter(List<IItemPickerItem> items, Action<List<IItemPickerItem>> onComplete)
 	{
 		List<IItemPickerItem> filtered = FilterItems(items);
-		onComplete.AttemptInvoke(filtered);
+		UniTask.Yield().ContinueWith(() => onComplete.AttemptInvoke(filtered)).Forget();
 	}
 
 	/// <summary>The children, or null when there are none.</summary>
