@@ -27,5 +27,21 @@ namespace Tests.Market006
             Assert.True(tee >= 0 && tee < jacket && jacket < gown && gown < dress, screen);
             Assert.Contains("text \"1/1\"  " + Items + "TxtPageCount", screen);
         }
+
+        /// <summary>
+        /// Wearing a player-made outfit (D04): a listing pressed is fetched (its item config, its template's variant and
+        /// set archives from the CDN) and put on the avakin: the cell shows "Wearing", the item window its name.
+        /// </summary>
+        [Fact]
+        public async Task AListingPressedIsFetchedFromItsTemplateAndWorn()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string screen = PlayerRun.LastScreen(PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Marketplace/Button\nclick Cell_Marketplace/Button\n"
+                + "until ugc_dress_party_01/Btn\nclick ugc_dress_party_01/Btn\nuntil ugc_dress_party_01/ImgSelected/Label\nscreen\nquit\n"));
+            Assert.Contains("text \"Wearing\"  " + Items + "ItemScroller/Scroller/Container/ugc_dress_party_01/ImgSelected/Label", screen);
+            Assert.Contains("text \"Red Party Dress\"  @UGUI(Clone)/Canvas/Panel_Marketplace(Clone)/ItemWindow/TxtItemName", screen);
+            Assert.DoesNotContain("ugc_top_tshirt_01/ImgSelected", screen);
+        }
     }
 }
