@@ -29,7 +29,7 @@ namespace Tests.Fashion006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonContest\nclick \"Enter a Contest\"\nuntil Panel_FashionCompetitionFront(Clone)/Contest/Btn\n"
                 + "click Contest/Btn\nuntil \"Group : 2/Btn\"\nscreen\n"
-                + "click \"Group : 2/Btn\"\nuntil Requirement(Clone)/Unsatisfied/Label\nscreen\n"
+                + "click \"Group : 2/Btn\"\nuntil Requirement(Clone)/Unsatisfied/Label\nuntil State_ItemPickerCategories\nscreen\n"
                 + "click \"Dress up\"\nuntil AvakinTop/Btn\nclick AvakinTop/Btn\nuntil top_basic_01/Btn\nscreen\nquit\n");
             // K01: the group open for entries and its three tiers, free or with their fees.
             string tiers = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionCompetitionTiers(Clone)/Grid/Group : 2/Btn", StringComparison.Ordinal)));
