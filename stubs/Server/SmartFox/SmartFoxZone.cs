@@ -512,6 +512,7 @@ namespace StubServer.SmartFox
                     if (user.Room == null || data["actions"] is not JsonArray queued)
                         break;
                     user.LastActions = (JsonArray)queued.DeepClone();
+                    AnswerDestinationPick(user, queued);
                     foreach (var member in user.Room.Users.Where(m => m != user))
                         Reply(member, new JsonObject { ["r"] = "pqa", ["u"] = user.Name, ["actions"] = queued.DeepClone() });
                     break;

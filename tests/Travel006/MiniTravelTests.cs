@@ -1,0 +1,55 @@
+using System.Linq;
+using System.Threading.Tasks;
+using StubServer.SmartFox;
+using Xunit;
+
+namespace Tests.Travel006
+{
+    /// <summary>
+    /// Destinations the server offers (E08): the room's script (the SmartFox stand-in's back office) offers the player
+    /// the zone's areas through his client proxy's mini travel panel (State_MiniTravel, Panel_MiniTravel); his pick
+    /// goes back as the offer's confirm notification with the entry's id, and the zone answers with the link to that
+    /// area, which his client travels by once he agrees to leave the room he is in.
+    /// </summary>
+    public class MiniTravelTests
+    {
+        const string Panel = "@UGUI(Clone)/Canvas/Panel_MiniTravel(Clone)/";
+        const string Popup = "@UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/";
+
+        [Fact]
+        public async Task TheOfferedDestinationsAreListed_APickTakesThePlayerThere()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+            using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+            player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+            await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+            Assert.True(zone.OfferDestinations("1001", "Where next?", 1, 2));
+            player.Send("until " + Panel + "TxtTitle\nscreen\n");
+            string offered = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+            Assert.Contains("game states: State_MiniTravel", offered);
+            Assert.Contains("text \"Where next?\"  " + Panel + "Header/RTHeaderTextParent/TxtHeaderMajorText", offered);
+            Assert.Contains("text \"Plaza\"  " + Panel + "TxtTitle", offered);
+            Assert.Contains("button \"Beach\"  " + Panel + "Scroller/Scroller/Container/Destination(Clone)/Btn", offered);
+
+            // The beach picked: its details show; Travel takes the player to its room.
+            player.Send("click Beach\nuntil \"text \\\"Beach\\\"  " + Panel + "TxtTitle\"\nscreen\n");
+            string picked = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+            Assert.Contains("button \"Travel\"  " + Panel + "ActionButton", picked);
+            player.Send("click Panel_MiniTravel(Clone)/ActionButton\nuntil no Panel_MiniTravel(Clone)\nuntil ButtonHolder/Ok\nscreen\n");
+            string leave = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
+            Assert.Contains("text \"Leave this space and travel?\"  " + Popup + "PopupBodyView_Message(Clone)/TxtMain", leave);
+            player.Send("click ButtonHolder/Ok\n");
+            for (int i = 0; i < 600 && !zone.UsersIn("area_2_0").Contains("1001"); i++)
+            {
+                await Task.Delay(100);
+            }
+            Assert.Contains("1001", zone.UsersIn("area_2_0"));
+            Assert.DoesNotContain("1001", zone.UsersIn("area_1_0"));
+            string there = PlayerRun.LastScreen(player.End(PlayerRun.InRoom + "screen\nquit\n"));
+            Assert.Contains("game states: none (app state Live)", there);
+            Assert.DoesNotContain("Panel_MiniTravel", there);
+        }
+    }
+}
