@@ -88,6 +88,8 @@ namespace Player
             });
             // Avacraft's builder scene (avacraft/builder): blank too.
             SceneManager.RegisterScene("builder", () => new GameObject("builder"));
+            // The gated VIP Lounge (public/lounge): blank too.
+            SceneManager.RegisterScene("lounge", () => new GameObject("lounge"));
             PlayerScreen.GameStateStack = GameStates;
         }
 

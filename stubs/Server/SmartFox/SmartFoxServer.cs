@@ -59,12 +59,22 @@ namespace StubServer.SmartFox
             var config = app.Configuration;
             var secret = config["SmartFox:Secret"] ?? DefaultSecret;
             var host = config["SmartFox:Host"] ?? "127.0.0.1";
-            var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id), UserSource = name => WebUser(app, name), AreaIdsSource = () => WebAreaIds(app) };
+            var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id), UserSource = name => WebUser(app, name), AreaIdsSource = () => WebAreaIds(app), ItemsSource = name => WebItems(app, name) };
             zone.UdpAreas.UnionWith((config["SmartFox:UdpAreas"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse));
             var server = new SmartFoxServer(zone, config.GetValue("SmartFox:Port", 9600), config.GetValue("SmartFox:SslPort", 9599));
             s_Servers.AddOrUpdate(app, server);
             app.Lifetime.ApplicationStarted.Register(server.Start);
             app.Lifetime.ApplicationStopping.Register(server.Stop);
+        }
+
+        /// <summary>The shop items a player owns as the web API keeps them; null when the user id is not an account.</summary>
+        private static IReadOnlyCollection<string> WebItems(WebApplication app, string souqaId)
+        {
+            var module = Game.GameWebModule.Of(app);
+            if (module == null || !long.TryParse(souqaId, out var userId))
+                return null;
+            lock (module.Data.Lock)
+                return module.Data.Accounts.TryGetValue(userId, out var account) ? account.Items.ToList() : null;
         }
 
         /// <summary>The ids of the players' areas the web API keeps.</summary>

@@ -106,6 +106,8 @@ namespace StubServer.SmartFox
             AddArea(new SfsArea { Id = 2, Name = "Beach", ScenePath = "public/beach", Tags = new[] { "public" } });
             // Avacraft's builder scene (the configuration's Avacraft "scene_deeplink"); not listed with the public spots.
             AddArea(new SfsArea { Id = 3, Name = "Avacraft", ScenePath = "avacraft/builder", Tags = new[] { "avacraft" } });
+            // The VIP Lounge, a gated space (SmartFoxZone.Gated.cs): entered through its door, not listed.
+            AddArea(new SfsArea { Id = LoungeAreaId, Name = "VIP Lounge", ScenePath = "public/lounge", Tags = new[] { "gated" }, Hidden = true });
             CreateRoom("Lobby", null, 0);
         }
 
@@ -630,6 +632,11 @@ namespace StubServer.SmartFox
             if (area == null)
             {
                 Reply(user, new JsonObject { ["r"] = "rr", ["s"] = 0, ["e"] = "no_area" });
+                return;
+            }
+            if (UnmetEntryRule(user, area) != null)
+            {
+                Reply(user, new JsonObject { ["r"] = "rr", ["s"] = 0, ["e"] = "requirements_not_met" });
                 return;
             }
             var room = OpenRoom(area, (int?)data["ri"] ?? 0, out var rerouted);
