@@ -46,6 +46,31 @@ namespace Tests.Avatar006
             Assert.DoesNotContain("top_basic_01/ImgSelected", look);
         }
 
+        /// <summary>
+        /// B01's buy offer: a blouse not owned, tried on, then Save; the offer's Remove takes it off (the top worn before is
+        /// on again) and the save goes on without it: the server's outfit holds no blouse.
+        /// </summary>
+        [Fact]
+        public async Task ATopNotOwnedIsTakenOffAtTheOfferAndNotSaved()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTops
+                + "click top_silk_01/Btn\nuntil " + Save + "\nclick BtnNext\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\n"
+                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\nuntil no Panel_ItemPickerPurchase(Clone)\nwait 1s\nscreen\nquit\n");
+            string after = PlayerRun.LastScreen(output);
+            Assert.DoesNotContain("Panel_ItemPickerPurchase", after);
+            Assert.Contains("text \"Basic top\"  @UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/ItemWindow/TxtItemName", after);
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_basic_01/ImgSelected/Label", after);
+            Assert.DoesNotContain("top_silk_01/ImgSelected", after);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.DoesNotContain(data.Accounts[1001].Objects.Values, o => o["data"].ToJsonString().Contains("top_silk_01"));
+            }
+        }
+
         /// <summary>B01's animation sets: Animations lists the owned set; chosen and saved, the server keeps it in the avatar's body.</summary>
         [Fact]
         public async Task AnAnimationSetIsChosenAndSaved()

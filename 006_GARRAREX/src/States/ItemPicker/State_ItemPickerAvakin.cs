@@ -36,6 +36,7 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 		m_Panel.PropertyPanel.OnBackPressed = ClosePropertyPanel;
 		m_Panel.PropertyPanel.OnColourPressed = OnColourChosen;
 		m_Panel.PropertyPanel.gameObject.SetActive(false);
+		State_ItemPicker.OnItemRemove = RemoveTriedItem;
 	}
 
 	protected override void OnExit()
@@ -45,7 +46,36 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 			m_ItemWindow.OnDetailsPressed = null;
 			m_ItemWindow.OnColour1Pressed = null;
 		}
+		if (State_ItemPicker.OnItemRemove == RemoveTriedItem)
+		{
+			State_ItemPicker.OnItemRemove = null;
+		}
 		base.OnExit();
+	}
+
+	/// <summary>
+	/// The purchase offer's Remove (State_ItemPicker.OnItemRemove): the item tried on but not owned comes off, the avakin
+	/// wears again what the picker counts as worn in that slot, which becomes the current item (so leaving is allowed);
+	/// with nothing worn there the slot is left empty.
+	/// </summary>
+	private void RemoveTriedItem(IItemPickerItem item, BaseItemPickerData.PickerType type, Action onRemoved)
+	{
+		EditableAvakin avakin = m_DataHolder.EditableAvakin;
+		if (item != null && m_DataHolder.GetCurrent().Equipped.TryGetValue(item.GetActualSubcategory(), out IItemPickerItem worn) && worn != null && worn.ID != item.ID)
+		{
+			if (avakin != null && worn is IEquipmentItem kept)
+			{
+				IEnumerator equip = avakin.Equip(kept, kept.SlotName);
+				equip.MoveNext();
+				equip.ToUniTask().Forget();
+			}
+			State_ItemPicker.CurrentItem = worn;
+		}
+		else if (avakin != null && item is IEquipmentItem tried)
+		{
+			avakin.RemoveItem(tried, true);
+		}
+		onRemoved?.Invoke();
 	}
 
 	private void OnDetailsPressed()
