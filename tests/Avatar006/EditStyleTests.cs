@@ -71,7 +71,7 @@ namespace Tests.Avatar006
             }
         }
 
-        /// <summary>B01's animation sets: Animations lists the owned set; chosen and saved, the server keeps it in the avatar's body.</summary>
+        /// <summary>B01's animation sets: Animations lists the owned set; chosen and saved, the server keeps it in the avatar's body, and a new start marks it worn.</summary>
         [Fact]
         public async Task AnAnimationSetIsChosenAndSaved()
         {
@@ -87,6 +87,11 @@ namespace Tests.Avatar006
             {
                 Assert.Contains(data.Accounts[1001].Objects.Values, o => (string)o["type"] == "AvakinBody" && o["data"].ToJsonString().Contains("\"key\":\"set\",\"id\":\"animset_casual_01\""));
             }
+
+            // A new start: the set saved is marked as the one worn.
+            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheFrontEnd + "click BtnEdit/Btn\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\n"
+                + "click Animations\nuntil animset_casual_01/Btn\nwait 1s\nscreen\nquit\n");
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/animset_casual_01/ImgSelected/Label", PlayerRun.LastScreen(again));
         }
 
         /// <summary>The first screen printed after the line that holds this text.</summary>

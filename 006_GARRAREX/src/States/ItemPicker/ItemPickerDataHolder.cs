@@ -20,6 +20,9 @@ public class ItemPickerDataHolder : BaseItemPickerDataHolder
 
 	public Action OnExtraReturnAction;
 
+	/// <summary>Raised when Equip puts an item on or takes it off (the picker's setup equips what the avatar wears).</summary>
+	public Action OnEquipChanged;
+
 	public EditableAvakin EditableAvakin { get; private set; }
 
 	public CameraSystem2.ICameraBase Camera { get; private set; }
@@ -68,10 +71,12 @@ public class ItemPickerDataHolder : BaseItemPickerDataHolder
 		if (!forceEquip && IsEquip(item))
 		{
 			GetCurrent().Unequip(item);
+			OnEquipChanged?.Invoke();
 			return;
 		}
 
 		GetCurrent().Equip(item);
+		OnEquipChanged?.Invoke();
 	}
 
 	/// <summary>True when the item is the one worn in its slot.</summary>

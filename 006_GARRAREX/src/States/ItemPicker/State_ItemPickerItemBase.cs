@@ -52,7 +52,15 @@ public abstract class State_ItemPickerItemBase : State
 		m_Panel.OnLockItemCheck = m_DataHolder.ItemLockCheck;
 		m_Panel.OnItemOverlayCheck = m_DataHolder.ItemOverlayCheck;
 		m_Selected = ItemPickerExternalHandler.Selected != null ? new List<string>(ItemPickerExternalHandler.Selected) : GetSelected();
+		// The list may open before the picker's setup has equipped what the avatar wears: the cells follow it then.
+		m_DataHolder.OnEquipChanged = OnEquipChanged;
 		Refresh();
+	}
+
+	private void OnEquipChanged()
+	{
+		m_Selected = GetSelected();
+		m_Panel.RefreshCells(m_Selected);
 	}
 
 	protected override void OnReset()
@@ -74,6 +82,10 @@ public abstract class State_ItemPickerItemBase : State
 
 	protected override void OnExit()
 	{
+		if (m_DataHolder.OnEquipChanged == OnEquipChanged)
+		{
+			m_DataHolder.OnEquipChanged = null;
+		}
 		Services.UIManager.Pop(m_Panel);
 	}
 
