@@ -195,16 +195,16 @@ public class ItemPickerData : BaseItemPickerData
 		}
 	}
 
-	/// <summary>Equips the item in its slot, taking off what was there.</summary>
+	/// <summary>Equips the item in its slot (a hand item in the hand the picker targets), taking off what was there.</summary>
 	public void Equip(IItemPickerItem item)
 	{
-		Equipped[item.GetActualSubcategory()] = item;
+		Equipped[Valmetix.HandSlots.Map(item.GetActualSubcategory())] = item;
 	}
 
 	/// <summary>Takes the item off when it is the one in its slot.</summary>
 	public void Unequip(IItemPickerItem item)
 	{
-		string key = item.GetActualSubcategory();
+		string key = Valmetix.HandSlots.Map(item.GetActualSubcategory());
 		if (Equipped.TryGetValue(key, out IItemPickerItem equipped) && equipped != null && equipped.ID == item.ID)
 		{
 			Equipped.Remove(key);

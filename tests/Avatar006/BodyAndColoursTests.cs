@@ -39,5 +39,34 @@ namespace Tests.Avatar006
                 EditStyleTests.FirstScreenAfter(again, "until: saw \"Swatch_734262FF/Btn\""));
             Assert.Contains("slider 0.05 of 0..0.05  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/Property/SliderParent/SliderScale", PlayerRun.LastScreen(again));
         }
+
+        /// <summary>
+        /// B04's second hand: Hands, the owned lace gloves put on the first hand; the item window's hand button
+        /// (HandSlots) switches to the second hand, where the gloves go too; Save keeps them in both hands' slots.
+        /// </summary>
+        [Fact]
+        public async Task TheGlovesAreWornOnTheSecondHandToo()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            const string Window = "@UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/ItemWindow/";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnEdit/Btn\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\nclick Edit Style\n"
+                + "until AvakinHands/Btn\nclick AvakinHands/Btn\nuntil hands_gloves_01/Btn\nclick hands_gloves_01/Btn\nuntil BtnValmetixHand\nscreen\n"
+                + "click BtnValmetixHand\nuntil \"Details R\"\nclick hands_gloves_01/Btn\nwait 1s\nscreen\nclick BtnNext\nuntil no \"button \\\"Save\\\"\"\nquit\n");
+            string left = EditStyleTests.FirstScreenAfter(output, "until: saw \"BtnValmetixHand\"");
+            Assert.Contains("button \"Details L\"  " + Window + "BtnValmetixHand", left);
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/hands_gloves_01/ImgSelected/Label", left);
+            string right = EditStyleTests.FirstScreenAfter(output, "until: saw \"Details R\"");
+            Assert.Contains("button \"Details R\"  " + Window + "BtnValmetixHand", right);
+            Assert.DoesNotContain("Panel_ItemPickerPurchase", output);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                string outfit = System.Linq.Enumerable.First(data.Accounts[1001].Objects.Values, o => (string)o["type"] == "Outfit")["data"].ToJsonString();
+                Assert.Contains("\"key\":\"hands\",\"id\":\"hands_gloves_01\"", outfit);
+                Assert.Contains("\"key\":\"handacc\",\"id\":\"hands_gloves_01\"", outfit);
+            }
+        }
     }
 }

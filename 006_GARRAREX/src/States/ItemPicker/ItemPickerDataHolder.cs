@@ -79,12 +79,13 @@ public class ItemPickerDataHolder : BaseItemPickerDataHolder
 		OnEquipChanged?.Invoke();
 	}
 
-	/// <summary>True when the item is the one worn in its slot.</summary>
+	/// <summary>True when the item is the one worn in its slot (a hand item: in either hand).</summary>
 	public bool IsEquip(IItemPickerItem item)
 	{
 		return item != null
-		       && GetCurrent().Equipped.TryGetValue(item.GetActualSubcategory(), out IItemPickerItem equipped)
-		       && equipped != null && equipped.ID == item.ID;
+		       && (GetCurrent().Equipped.TryGetValue(item.GetActualSubcategory(), out IItemPickerItem equipped)
+		           && equipped != null && equipped.ID == item.ID
+		           || Valmetix.HandSlots.EitherHandEquipped(GetCurrent().Equipped, item));
 	}
 
 	public void ResetEquipList()

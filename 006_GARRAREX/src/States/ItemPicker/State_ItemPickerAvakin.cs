@@ -130,7 +130,9 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 	protected override List<string> Select(IItemPickerItem item)
 	{
 		ItemPickerData current = m_DataHolder.GetCurrent();
-		bool worn = current.Equipped.TryGetValue(item.GetActualSubcategory(), out IItemPickerItem equipped) && equipped != null && equipped.ID == item.ID;
+		// A hand item goes to the hand the item window's hand button targets (HandSlots).
+		string slot = Valmetix.HandSlots.Map(item.GetActualSubcategory());
+		bool worn = current.Equipped.TryGetValue(slot, out IItemPickerItem equipped) && equipped != null && equipped.ID == item.ID;
 		// The avakin being dressed wears the selection: its config takes the item at once (the first step of the
 		// equip), the rest of the equip rebuilds the avakin.
 		EditableAvakin avakin = m_DataHolder.EditableAvakin;
@@ -143,7 +145,14 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 			current.Unequip(item);
 			if (avakin != null && item is IEquipmentItem removed)
 			{
-				avakin.RemoveItem(removed, true);
+				if (slot == removed.SlotName)
+				{
+					avakin.RemoveItem(removed, true);
+				}
+				else
+				{
+					avakin.Unequip(slot, true);
+				}
 			}
 		}
 		else
@@ -156,7 +165,7 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 			}
 			if (avakin != null && item is IEquipmentItem equipment)
 			{
-				IEnumerator equip = avakin.Equip(equipment, equipment.SlotName);
+				IEnumerator equip = avakin.Equip(equipment, slot);
 				equip.MoveNext();
 				equip.ToUniTask().Forget();
 			}
