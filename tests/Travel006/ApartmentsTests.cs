@@ -51,8 +51,9 @@ namespace Tests.Travel006
             Assert.True(friend >= 0 && own > friend && mark > friend && mark < own, marked);
             Assert.Contains("{\"owner_id\":1002,\"area_id\":3001}", await FavouritesAsync(server));
 
-            // The favourites now list that space alone.
-            string favourites = await Screen(player, "click Favourites\nwait 1s\nuntil \"In favourites\"\n", 4);
+            // The favourites now list that space alone (the top 20, also marked, is gone first: under load the
+            // favourites' details may take longer than a moment to come).
+            string favourites = await Screen(player, "click Favourites\nuntil no \"button \\\"Player's Loft\\\"\"\nuntil \"In favourites\"\n", 4);
             Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", favourites);
             Assert.DoesNotContain("Player's Loft", favourites);
 
