@@ -156,6 +156,7 @@ namespace StubServer.Game
                     Coins = (long?)node["coins"] ?? 0,
                     Gems = (long?)node["gems"] ?? 0,
                     Lock = node["lock"]?.DeepClone().AsObject(),
+                    UserEntries = node["user_entries"]?.DeepClone().AsObject() ?? new JsonObject(),
                 };
                 account.PasswordSalt = RandomNumberGenerator.GetBytes(16);
                 account.PasswordHash = HashPassword((string)node["password"], account.PasswordSalt);

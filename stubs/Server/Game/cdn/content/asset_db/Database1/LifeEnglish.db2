@@ -37,6 +37,8 @@
     { "ID": "apartment_studio_01", "Name": "Studio", "CostType": "COINS", "Cost": 2000, "Type": 1, "Category": 2, "BundleName": "a_studio", "BundlePath": 1, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true, "AreaParams": { "SpaceType": "USER", "ActiveRooms": [ 0 ] }, "Images": [ "content/images/apartment_studio_01.webp" ] },
     { "ID": "animset_casual_01", "Name": "Casual walk", "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 6, "Subcategory": 6, "Tags": [ 0 ], "BundleName": "animset_casual_01", "FileVersion": 1, "HasThumbnail": true, "AnimationParams": { "AnimationItems": [ { "Name": "animset_casual_01" } ] } },
     { "ID": "dress_couture_01", "Name": "Couture dress", "CostType": "GEMS", "Cost": 500, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3 ], "BundleName": "dress_couture_01", "FileVersion": 1, "HasThumbnail": true },
-    { "ID": "hands_gloves_01", "Name": "Lace gloves", "CostType": "COINS", "Cost": 120, "Type": 0, "Category": 0, "Subcategory": 15, "Tags": [ 0, 2 ], "BundleName": "hands_gloves_01", "FileVersion": 1, "HasThumbnail": true }
+    { "ID": "hands_gloves_01", "Name": "Lace gloves", "CostType": "COINS", "Cost": 120, "Type": 0, "Category": 0, "Subcategory": 15, "Tags": [ 0, 2 ], "BundleName": "hands_gloves_01", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "badge_newcomer_01", "Name": "Newcomer", "CostType": "COINS", "Cost": 0, "Type": 2, "Category": 3, "BundleName": "badge_newcomer_01", "HasThumbnail": true },
+    { "ID": "petkin_kitten_01", "Name": "Kitten", "CostType": "COINS", "Cost": 400, "Type": 2, "Category": 5, "BundleName": "petkin_kitten_01", "HasThumbnail": true }
   ]
 }

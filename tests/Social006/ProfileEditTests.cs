@@ -1,0 +1,54 @@
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Social006
+{
+    /// <summary>
+    /// Editing my profile (I08): the profile's Edit (State_ProfileEdit2, Panel_ProfileEdit2) lists what can be
+    /// changed with its current value; Mood lists the moods and one is picked (Hub.UpdateMood: the web API's profile
+    /// text); Hashtag takes a word (the user entry's profile items); Done shows both on my profile, and the server
+    /// keeps them.
+    /// </summary>
+    public class ProfileEditTests
+    {
+        const string Edit = "@UGUI(Clone)/Canvas/Panel_ProfileEdit2(Clone)/";
+        const string Detail = "@UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/";
+
+        [Fact]
+        public async Task TheMoodAndHashtagAreChangedAndShownOnMyProfile()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
+                + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nscreen\nclick Mood/Btn\nuntil Happy/Btn\nscreen\nclick Happy/Btn\n"
+                + "until \"text \\\"Happy\\\"  " + Edit + "CentralProfile/CentralCells/Mood/TxtValue\"\nclick Hashtag/Btn\nuntil EditHashtag/Input\n"
+                + "type EditHashtag/Input sunshine\nclick EditHashtag/BtnChange\nuntil \"#sunshine\"\nclick Panel_ProfileEdit2(Clone)/BtnClose\n"
+                + "until no Panel_ProfileEdit2(Clone)\nuntil \"text \\\"#sunshine\\\"  " + Detail + "TxtHashTag\"\nscreen\nquit\n");
+
+            // The rows with their current values.
+            string rows = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ProfileEdit2(Clone)/CentralProfile/CentralCells/Mood/Btn", System.StringComparison.Ordinal)));
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Profile > State_ProfileEdit2", rows);
+            Assert.Contains("text \"Neutral\"  " + Edit + "CentralProfile/CentralCells/Mood/TxtValue", rows);
+            Assert.Contains("text \"#\"  " + Edit + "CentralProfile/CentralCells/Hashtag/TxtValue", rows);
+            // The moods, the current one chosen.
+            string moods = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ProfileEdit2(Clone)/ScrollerRect", System.StringComparison.Ordinal)));
+            Assert.Contains("text \"Chosen\"  " + Edit + "ScrollerRect/ContentCellScroller/Scroller/Container/EnhancedGridCell(Clone)/Neutral/Selected/Label", moods);
+            Assert.Contains("button \"Happy\"  " + Edit + "ScrollerRect/ContentCellScroller/Scroller/Container/EnhancedGridCell(Clone)/Happy/Btn", moods);
+
+            // Back on my profile: the new mood and hashtag.
+            string profile = PlayerRun.LastScreen(output);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Profile", profile);
+            Assert.Contains("text \"Happy\"  " + Detail + "InfoWidgets/Widget3/TxtValue", profile);
+            Assert.Contains("text \"#sunshine\"  " + Detail + "TxtHashTag", profile);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            string entries = "";
+            for (int i = 0; i < 50 && !entries.Contains("\"hashtag\":\"sunshine\""); i++)
+            {
+                lock (data.Lock) entries = data.Accounts[1001].UserEntries.ToJsonString();
+                await Task.Delay(100);
+            }
+            Assert.Contains("\"mood\":\"Happy\"", entries);
+            Assert.Contains("\"hashtag\":\"sunshine\"", entries);
+        }
+    }
+}
