@@ -1,5 +1,8 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using SmartFoxClientAPI;
 using StubServer.SmartFox;
 using Xunit;
 
@@ -51,5 +54,40 @@ namespace Tests.Travel006
             Assert.Contains("game states: none (app state Live)", there);
             Assert.DoesNotContain("Panel_MiniTravel", there);
         }
+
+        [Fact]
+        public async Task APickOfAnAreaNotOfferedIsIgnored_AndAPlayerInNoRoomIsOfferedNothing()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+            Assert.False(zone.OfferDestinations("1002", "Where next?", 2));
+            var heard = new List<Dictionary<string, object>>();
+            SmartFoxClient friend = Sfs.Join(server, "1002", 1, heard);
+            try
+            {
+                Assert.True(zone.OfferDestinations("1002", "Where next?", 2));
+                Sfs.PumpUntil(friend, () => { lock (heard) return heard.Exists(h => (string)h["r"] == "create_actors"); });
+
+                // The Avacraft room (area 3) was not offered: no link comes; the beach was: its link comes.
+                Pick(friend, "3");
+                Pick(friend, "2");
+                Sfs.PumpUntil(friend, () => { lock (heard) return heard.Exists(h => (string)h["r"] == "data_actors"); });
+                List<string> links;
+                lock (heard) links = heard.Where(h => (string)h["r"] == "data_actors").Select(h => Newtonsoft.Json.JsonConvert.SerializeObject(h)).ToList();
+                Assert.Single(links);
+                Assert.Contains("avakinlife://area/2", links[0]);
+            }
+            finally
+            {
+                friend.Disconnect();
+            }
+        }
+
+        /// <summary>The player's confirm of the offer, with the entry picked, as his client queues it.</summary>
+        static void Pick(SmartFoxClient client, string entryId) =>
+            client.SendXtMessage("me", "pqa", new Hashtable
+            {
+                { "actions", new ArrayList { new Hashtable { { "a", "nop" }, { "ref", SmartFoxZone.MiniTravelConfirmRef }, { "p", new Hashtable { { "entryID", entryId } } } } } },
+            });
     }
 }
