@@ -33,9 +33,9 @@ public class ApartmentRatingService
 	}
 
 	/// <summary>
-	/// Sends the player's rating of an apartment.
+	/// Sends the player's rating of an apartment; onRated runs once the server has kept it.
 	/// </summary>
-	public void RateApartment(int areaInstanceId, int rating)
+	public void RateApartment(int areaInstanceId, int rating, Action onRated = null)
 	{
 		IWebRequest request = WebServices.RateArea(areaInstanceId.ToString(), rating);
 		request.OnFinished += lRequest =>
@@ -43,7 +43,9 @@ public class ApartmentRatingService
 			if (lRequest.ResponseStatus != eResponseStatus.Successful)
 			{
 				LogService.LogWarning("Rating apartment " + areaInstanceId + " failed: " + lRequest.ResponseStatus);
+				return;
 			}
+			onRated?.Invoke();
 		};
 	}
 

@@ -1,6 +1,7 @@
 using Brivator;
 using GARRAREX;
 using GARRAREX.UI.Panels;
+using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using static GARRAREX.Services;
 
@@ -10,6 +11,7 @@ using static GARRAREX.Services;
 /// message, and the summary filled from the space's header; dismiss or back closes it.
 /// The owner edits the texts and steps the privacy between public and private; Save sends the
 /// header (AreaSave), keeps it as the apartment's and tells the zone (RequestSceneUpdate).
+/// A visitor sees the space's rating and his own, and rates a public space with its stars.
 /// </summary>
 public class State_SpaceInfo : GameState
 {
@@ -17,6 +19,9 @@ public class State_SpaceInfo : GameState
 
 	/// <summary>The access level the owner has picked, saved with Save.</summary>
 	private WebServices.eAreaAccessLevel m_AccessLevel;
+
+	/// <summary>The space a visitor rates.</summary>
+	private int m_AreaId;
 
 	public State_SpaceInfo()
 	{
@@ -60,6 +65,11 @@ public class State_SpaceInfo : GameState
 		{
 			m_Panel.ScrollListController.SetSettingsItemActive();
 			m_Panel.SetButtons(null, null, null, null);
+			// A visitor sees the space's rating and his own; a star he presses rates it (a public space's rate entry).
+			m_AreaId = header.areaInstanceId;
+			m_Panel.UserRatingStarBar.OnStarPressedEvent = OnStarPressed;
+			m_Panel.UserRatingStarBar.SetInteractable(Services.Main.AreaState == GARRAREX.Main.eAreaState.Public);
+			ShowRatings();
 		}
 
 		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Close);
@@ -73,6 +83,32 @@ public class State_SpaceInfo : GameState
 			UIManager.Pop(m_Panel, true);
 			m_Panel = null;
 		}
+	}
+
+	/// <summary>The space's rating over all players (ApartmentRating.LookUp) and the visitor's own (GetOwnRating).</summary>
+	private void ShowRatings()
+	{
+		Services.ApartmentRating.LookUp(m_AreaId, result =>
+		{
+			if (m_Panel != null && result.IsSuccess)
+			{
+				m_Panel.GlobalRatingStarBar.SetScore(result.Get().Rating);
+				m_Panel.SetGlobalRatingCount(result.Get().Count);
+			}
+		});
+		WebServices.GetOwnRating(m_AreaId.ToString()).OnFinished += request =>
+		{
+			if (m_Panel != null && request.ResponseStatus == eResponseStatus.Successful)
+			{
+				request.ResponseData.GetValidEntry("rating", out int rating, 0);
+				m_Panel.UserRatingStarBar.SetScore(rating);
+			}
+		};
+	}
+
+	private void OnStarPressed(int rating)
+	{
+		Services.ApartmentRating.RateApartment(m_AreaId, rating, ShowRatings);
 	}
 
 	/// <summary>Either arrow switches between public and private.</summary>

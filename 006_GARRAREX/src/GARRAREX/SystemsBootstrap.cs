@@ -256,6 +256,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(new Brivator.UserStats());
 			ServiceLocator.Instance.RegisterInstance(new AccountRegistrationService());
 			ServiceLocator.Instance.RegisterInstance(new Brivator.Photo.PhotoServiceManager());
+			ServiceLocator.Instance.RegisterInstance(new ApartmentRatingService());
 			ServiceLocator.Instance.RegisterInstance(new ProfilePictureServiceManager());
 			ServiceLocator.Instance.RegisterInstance(new AvakinGraphicsManager());
 			ServiceLocator.Instance.RegisterInstance(m_pushwooshNotificator);
@@ -365,6 +366,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.UnregisterInstance<GARRAREX.Data.Analytics.Performance.ClientPerformanceMetrics>();
 			ServiceLocator.Instance.UnregisterInstance<AvakinHUD>();
 			ServiceLocator.Instance.UnregisterInstance<Brivator.Photo.PhotoServiceManager>();
+			ServiceLocator.Instance.UnregisterInstance<ApartmentRatingService>();
 			ServiceLocator.Instance.UnregisterInstance<ProfilePictureServiceManager>();
 			ServiceLocator.Instance.UnregisterInstance<AvakinGraphicsManager>();
 			ServiceLocator.Instance.UnregisterInstance<GARRAREX.Data.Resources.IResourceManager>();
