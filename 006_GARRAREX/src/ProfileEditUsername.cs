@@ -73,6 +73,12 @@ public class ProfileEditUsername : MonoBehaviour
 		{
 			m_Fail.SetActive(state == State_ProfileEdit2.ChangeAvailability.Fail);
 		}
+		// Only a name found free may be taken: Change follows the check, and a free name clears the last error.
+		ToggleChangeButtonInteractability(state == State_ProfileEdit2.ChangeAvailability.Success);
+		if (state == State_ProfileEdit2.ChangeAvailability.Success)
+		{
+			SetErrorMessage(string.Empty);
+		}
 	}
 
 	public void ToggleChangeButtonInteractability(bool state)

@@ -50,5 +50,37 @@ namespace Tests.Social006
             Assert.Contains("\"mood\":\"Happy\"", entries);
             Assert.Contains("\"hashtag\":\"sunshine\"", entries);
         }
+
+        /// <summary>
+        /// The username (I08): a name another player has is refused ("That name is taken.", no Change); a free one is
+        /// offered and taken (the web API's rename, free the first time): the editor and my profile show it, and the
+        /// server keeps it.
+        /// </summary>
+        [Fact]
+        public async Task ATakenNameIsRefusedAndAFreeOneTaken()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
+                + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nclick Username/Btn\nuntil EditUsername/Input\n"
+                + "type EditUsername/Input Friend\nuntil EditUsername/Fail/Label\nscreen\nretype EditUsername/Input Sunny\nuntil EditUsername/Success/Label\nscreen\n"
+                + "click EditUsername/BtnChange\nuntil \"Your name is now Sunny.\"\nscreen\nclick BtnRight\nclick Panel_ProfileEdit2(Clone)/BtnClose\n"
+                + "until no Panel_ProfileEdit2(Clone)\nuntil \"text \\\"Sunny\\\"  " + Detail + "TxtName\"\nscreen\nquit\n");
+
+            string taken = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("typed into UGUI(Clone)/Canvas/Panel_ProfileEdit2(Clone)/EditUsername/Input", output.IndexOf("until: saw \"EditUsername/Fail/Label\"", System.StringComparison.Ordinal), System.StringComparison.Ordinal)));
+            Assert.Contains("text \"That name is taken.\"  " + Edit + "EditUsername/TxtError", taken);
+            Assert.Contains("button \"Change\" (disabled)  " + Edit + "EditUsername/BtnChange", taken);
+            string free = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ProfileEdit2(Clone)/EditUsername/BtnChange", System.StringComparison.Ordinal)));
+            Assert.Contains("button \"Change\"  " + Edit + "EditUsername/BtnChange", free);
+            Assert.DoesNotContain("That name is taken.", free);
+            string renamed = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)", System.StringComparison.Ordinal)));
+            Assert.Contains("text \"Sunny\"  " + Edit + "CentralProfile/CentralCells/Username/TxtValue", renamed);
+            Assert.Contains("text \"Sunny\"  " + Detail + "TxtName", PlayerRun.LastScreen(output));
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.Equal("Sunny", data.Accounts[1001].Username);
+            }
+        }
     }
 }

@@ -144,7 +144,7 @@ namespace Brivator
 			}
 		}
 
-		/// <summary>Takes the price of the next name change ("name_change_price") and the count so far.</summary>
+		/// <summary>Takes the price of the next name change ("name_change_price") and the count so far; a rename's answer also the new name.</summary>
 		public void UpdateRenameCosts(Dictionary<string, object> data)
 		{
 			if (data == null)
@@ -158,6 +158,12 @@ namespace Brivator
 			if (data.GetValidEntry("name_change_total", out int total))
 			{
 				NameChangeTotal = total;
+			}
+			// A rename's answer carries the account's new name ("user"."username"), which the editor shows next.
+			if (data.GetValidEntry("user", out Dictionary<string, object> user) && user.GetValidEntry("username", out string nickname) && !string.IsNullOrEmpty(nickname))
+			{
+				Nickname = nickname;
+				ProcessedNickname = nickname;
 			}
 		}
 

@@ -617,7 +617,8 @@ namespace StubServer.Game
             }
             m_SignedUsernames.Remove(signature);
             call.Account.Username = username;
-            return GameReply.Ok(new JsonObject { ["username"] = username });
+            // The profile editor reads the new name under "user" (State_ProfileEdit2.UpdateUserNameCallback).
+            return GameReply.Ok(new JsonObject { ["username"] = username, ["user"] = new JsonObject { ["username"] = username } });
         }
 
         /// <summary>
