@@ -46,7 +46,32 @@ namespace Tests.Avatar006
             Assert.DoesNotContain("top_basic_01/ImgSelected", look);
         }
 
-        /// <summary>B01's animation sets: Animations lists the owned set; chosen and saved, the server keeps it in the avatar's body.</summary>
+        /// <summary>
+        /// B01's buy offer: a blouse not owned, tried on, then Save; the offer's Remove takes it off (the top worn before is
+        /// on again) and the save goes on without it: the server's outfit holds no blouse.
+        /// </summary>
+        [Fact]
+        public async Task ATopNotOwnedIsTakenOffAtTheOfferAndNotSaved()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTops
+                + "click top_silk_01/Btn\nuntil " + Save + "\nclick BtnNext\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\n"
+                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\nuntil no Panel_ItemPickerPurchase(Clone)\nwait 1s\nscreen\nquit\n");
+            string after = PlayerRun.LastScreen(output);
+            Assert.DoesNotContain("Panel_ItemPickerPurchase", after);
+            Assert.Contains("text \"Basic top\"  @UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/ItemWindow/TxtItemName", after);
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_basic_01/ImgSelected/Label", after);
+            Assert.DoesNotContain("top_silk_01/ImgSelected", after);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.DoesNotContain(data.Accounts[1001].Objects.Values, o => o["data"].ToJsonString().Contains("top_silk_01"));
+            }
+        }
+
+        /// <summary>B01's animation sets: Animations lists the owned set; chosen and saved, the server keeps it in the avatar's body, and a new start marks it worn.</summary>
         [Fact]
         public async Task AnAnimationSetIsChosenAndSaved()
         {
@@ -62,6 +87,11 @@ namespace Tests.Avatar006
             {
                 Assert.Contains(data.Accounts[1001].Objects.Values, o => (string)o["type"] == "AvakinBody" && o["data"].ToJsonString().Contains("\"key\":\"set\",\"id\":\"animset_casual_01\""));
             }
+
+            // A new start: the set saved is marked as the one worn.
+            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheFrontEnd + "click BtnEdit/Btn\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\n"
+                + "click Animations\nuntil animset_casual_01/Btn\nwait 1s\nscreen\nquit\n");
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/animset_casual_01/ImgSelected/Label", PlayerRun.LastScreen(again));
         }
 
         /// <summary>The first screen printed after the line that holds this text.</summary>

@@ -36,6 +36,7 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 		m_Panel.PropertyPanel.OnBackPressed = ClosePropertyPanel;
 		m_Panel.PropertyPanel.OnColourPressed = OnColourChosen;
 		m_Panel.PropertyPanel.gameObject.SetActive(false);
+		State_ItemPicker.OnItemRemove = RemoveTriedItem;
 	}
 
 	protected override void OnExit()
@@ -45,7 +46,36 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 			m_ItemWindow.OnDetailsPressed = null;
 			m_ItemWindow.OnColour1Pressed = null;
 		}
+		if (State_ItemPicker.OnItemRemove == RemoveTriedItem)
+		{
+			State_ItemPicker.OnItemRemove = null;
+		}
 		base.OnExit();
+	}
+
+	/// <summary>
+	/// The purchase offer's Remove (State_ItemPicker.OnItemRemove): the item tried on but not owned comes off, the avakin
+	/// wears again what the picker counts as worn in that slot, which becomes the current item (so leaving is allowed);
+	/// with nothing worn there the slot is left empty.
+	/// </summary>
+	private void RemoveTriedItem(IItemPickerItem item, BaseItemPickerData.PickerType type, Action onRemoved)
+	{
+		EditableAvakin avakin = m_DataHolder.EditableAvakin;
+		if (item != null && m_DataHolder.GetCurrent().Equipped.TryGetValue(item.GetActualSubcategory(), out IItemPickerItem worn) && worn != null && worn.ID != item.ID)
+		{
+			if (avakin != null && worn is IEquipmentItem kept)
+			{
+				IEnumerator equip = avakin.Equip(kept, kept.SlotName);
+				equip.MoveNext();
+				equip.ToUniTask().Forget();
+			}
+			State_ItemPicker.CurrentItem = worn;
+		}
+		else if (avakin != null && item is IEquipmentItem tried)
+		{
+			avakin.RemoveItem(tried, true);
+		}
+		onRemoved?.Invoke();
 	}
 
 	private void OnDetailsPressed()
@@ -100,7 +130,9 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 	protected override List<string> Select(IItemPickerItem item)
 	{
 		ItemPickerData current = m_DataHolder.GetCurrent();
-		bool worn = current.Equipped.TryGetValue(item.GetActualSubcategory(), out IItemPickerItem equipped) && equipped != null && equipped.ID == item.ID;
+		// A hand item goes to the hand the item window's hand button targets (HandSlots).
+		string slot = Valmetix.HandSlots.Map(item.GetActualSubcategory());
+		bool worn = current.Equipped.TryGetValue(slot, out IItemPickerItem equipped) && equipped != null && equipped.ID == item.ID;
 		// The avakin being dressed wears the selection: its config takes the item at once (the first step of the
 		// equip), the rest of the equip rebuilds the avakin.
 		EditableAvakin avakin = m_DataHolder.EditableAvakin;
@@ -113,7 +145,14 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 			current.Unequip(item);
 			if (avakin != null && item is IEquipmentItem removed)
 			{
-				avakin.RemoveItem(removed, true);
+				if (slot == removed.SlotName)
+				{
+					avakin.RemoveItem(removed, true);
+				}
+				else
+				{
+					avakin.Unequip(slot, true);
+				}
 			}
 		}
 		else
@@ -126,7 +165,7 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 			}
 			if (avakin != null && item is IEquipmentItem equipment)
 			{
-				IEnumerator equip = avakin.Equip(equipment, equipment.SlotName);
+				IEnumerator equip = avakin.Equip(equipment, slot);
 				equip.MoveNext();
 				equip.ToUniTask().Forget();
 			}
