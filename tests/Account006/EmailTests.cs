@@ -47,5 +47,45 @@ namespace Tests.Account006
                 Assert.True(data.Accounts[1001].AllowEmailMarketing);
             }
         }
+
+        /// <summary>A new account ("Rookie", made by the sign-up: no e-mail, no password) on its front end.</summary>
+        const string SignUp = "until \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil State_NewUserSelection]\nclick male_00/Button\nwait 1s\n"
+            + "retype Username/CanvasGroup/InputField Rookie\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\nclick BtnContinue\n"
+            + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nclick Panel_NewUserReward(Clone)/BtnContinue\n"
+            + "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
+            + "until Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil no Panel_DailyBonus(Clone)\nuntil Panel_Frontend2(Clone)/TravelCell\n";
+
+        /// <summary>
+        /// A13: an account made by the sign-up has no e-mail, so its account page offers Link e-mail (PageState_LinkEmailAddress):
+        /// the address typed twice, then a password typed twice; an address another account holds is refused (the
+        /// failure popup, back to the address), a free one is linked with the password ("E-mail and password saved").
+        /// </summary>
+        [Fact]
+        public async Task AnAccountWithoutAnEmailLinksAFreeAddressAndAPassword()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Field = "PageView_InputFieldForm(Clone)/InputFieldsHolder/InputFieldView(Clone)/InputField#";
+            const string Confirm = "wait 5\nclick PageView_InputFieldForm(Clone)/ConfirmButton/Button\n";
+            string output = PlayerRun.Run(server, SignUp + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_LinkEmail\nscreen\n"
+                + "click Settings_LinkEmail/BtnArrow\nuntil PageState_LinkEmailAddress\ntype " + Field + "1 friend@example.com\ntype " + Field + "2 friend@example.com\n"
+                + Confirm + "until \"Choose a password\"\ntype " + Field + "1 rookiepass1\ntype " + Field + "2 rookiepass1\n" + Confirm
+                + "until Panel_Popup(Clone)/RTPopup\nscreen\nclick BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\nclick Back\nuntil \"Your e-mail address\"\n"
+                + "retype " + Field + "1 rookie@example.com\nretype " + Field + "2 rookie@example.com\n"
+                + Confirm + "until \"Choose a password\"\ntype " + Field + "1 rookiepass1\ntype " + Field + "2 rookiepass1\n" + Confirm
+                + "until \"E-mail and password saved\"\nuntil no PageState_LinkEmailAddress\nscreen\nquit\n");
+            string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            Assert.Contains("text \"Link an e-mail address\"", screens[0]);
+            Assert.Contains("text \"The e-mail and password could not be saved.\"", screens[1]);
+            Assert.Contains("State_Settings [PageState_Account > PageState_LinkEmailAddress]", screens[1]);
+            Assert.Contains("until: saw \"E-mail and password saved\"", output);
+            Assert.Contains("State_Settings [PageState_Account]" + System.Environment.NewLine, screens[2]);
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                StubServer.Game.Account account = data.Accounts.Values.Single(a => a.Username == "Rookie");
+                Assert.Equal("rookie@example.com", account.Email);
+                Assert.True(account.CheckPassword("rookiepass1"));
+            }
+        }
     }
 }
