@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Cysharp.Threading.Tasks;
 using GARRAREX;
 
 namespace Brivator
@@ -8,7 +9,7 @@ namespace Brivator
 	/// Where the player is, as far as the game needs it: his country (two letters), and latitude
 	/// and longitude when known. LocateUser takes the country of the device's region settings and
 	/// raises UserLocatedEventHandler, or UserLocationFailedEventHandler when the device names no
-	/// region.
+	/// region, at the next frame (as a lookup answers later), so a caller may listen after asking.
 	/// </summary>
 	public static class Location
 	{
@@ -52,13 +53,13 @@ namespace Brivator
 				}
 				if (string.IsNullOrEmpty(region) || region == NoRegion)
 				{
-					UserLocationFailedEventHandler?.Invoke(null, EventArgs.Empty);
+					PlayerLoopHelper.Post(PlayerLoopTiming.Update, () => UserLocationFailedEventHandler?.Invoke(null, EventArgs.Empty));
 					return;
 				}
 				CountryCode = region;
 				s_Located = true;
 			}
-			UserLocatedEventHandler?.Invoke(null, new LocationEventAgs(CountryCode));
+			PlayerLoopHelper.Post(PlayerLoopTiming.Update, () => UserLocatedEventHandler?.Invoke(null, new LocationEventAgs(CountryCode)));
 		}
 	}
 }

@@ -123,6 +123,8 @@ namespace StubServer.Game
         /// <summary>Support tickets the Helpshift link request kept (auth/1/helpshift/1/qrcode), oldest first.</summary>
         public readonly List<JsonObject> SupportTickets = new List<JsonObject>();
         public readonly List<string> RequiredConsents = new List<string>();
+        /// <summary>The optional consents (ad and analytics vendors) a player may give or refuse (seed "vendor_consents").</summary>
+        public readonly List<string> VendorConsents = new List<string>();
         public readonly Dictionary<string, JsonObject> Rewards = new Dictionary<string, JsonObject>();
         public readonly Dictionary<string, Area> Areas = new Dictionary<string, Area>();
         public readonly Dictionary<string, Group> Groups = new Dictionary<string, Group>();
@@ -259,6 +261,10 @@ namespace StubServer.Game
             foreach (JsonNode node in seed["consents"]?.AsArray() ?? new JsonArray())
             {
                 data.RequiredConsents.Add((string)node);
+            }
+            foreach (JsonNode node in seed["vendor_consents"]?.AsArray() ?? new JsonArray())
+            {
+                data.VendorConsents.Add((string)node);
             }
             // Seeded players have accepted the current consents, except those the seed lists as pending.
             foreach (JsonNode node in seed["accounts"]?.AsArray() ?? new JsonArray())

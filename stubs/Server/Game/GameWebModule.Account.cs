@@ -4,6 +4,7 @@
 // cmp) and sends the consents the player accepted with the next login.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 
@@ -32,6 +33,24 @@ namespace StubServer.Game
         /// <summary>The code each player is given to link his Discord account (made at his first asking, then kept).</summary>
         private readonly Dictionary<long, string> m_DiscordCodes = new Dictionary<long, string>();
 
+        /// <summary>
+        /// A player's consents as the settings' consent screen (State_Vendors) reads them: those he gave, then each
+        /// vendor's optional consent, "agreed" when he gave it.
+        /// </summary>
+        private static JsonArray UserConsentList(GameData data, Account account)
+        {
+            JsonArray list = ConsentList(account.Consents.Where(c => !data.VendorConsents.Contains(c)));
+            foreach (JsonNode consent in list)
+            {
+                consent["agreed"] = true;
+            }
+            foreach (string vendor in data.VendorConsents)
+            {
+                list.Add(new JsonObject { ["uuid"] = vendor, ["required"] = false, ["agreed"] = account.Consents.Contains(vendor), ["data"] = ConsentData(vendor) });
+            }
+            return list;
+        }
+
         /// <summary>What the game reads of a consent of this uuid: its texts (CDN addresses) and their titles.</summary>
         private static JsonObject ConsentData(string uuid)
         {
@@ -48,7 +67,8 @@ namespace StubServer.Game
                 case "age":
                     return new JsonObject { ["required_age"] = 13 };
                 default:
-                    return new JsonObject();
+                    // A vendor's consent: its name and what it is for (localisation keys).
+                    return new JsonObject { ["title_key"] = "Consent_" + uuid.Split('.')[0], ["description_key"] = "Consent_" + uuid.Split('.')[0] + "_Description" };
             }
         }
 
