@@ -37,7 +37,7 @@ namespace Valmetix
                 if (text != null) foreach (string line in text.Split('\n'))
                 {
                     int at = line.IndexOf('=');
-                    if (at > 0 && line.StartsWith("Container", StringComparison.Ordinal))
+                    if (at > 0 && (line.StartsWith("Container", StringComparison.Ordinal) || line.StartsWith("API", StringComparison.Ordinal)))
                         settings[line.Substring(0, at).Trim()] = line.Substring(at + 1).Trim().Trim('"');
                 }
             }
