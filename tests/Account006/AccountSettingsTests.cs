@@ -29,7 +29,8 @@ namespace Tests.Account006
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Settings [PageState_Account]", screens[0]);
             Assert.Contains("button \"Share code: 1001\"  @" + Page + "Settings_ShareableUserCode/BtnButton", screens[0]);
             Assert.Contains("button \"Get my Discord code\"  @" + Page + "Settings_GetDiscordCode/BtnButton", screens[0]);
-            Assert.Contains("text \"Copied to the clipboard\"", screens[1]);
+            // The toast is up for a moment only: seen while it was.
+            Assert.Contains("until: saw \"Copied to the clipboard\"", output);
             string code = System.Text.RegularExpressions.Regex.Match(screens[1], "button \"Discord code: ([0-9A-F]+)\"").Groups[1].Value;
             Assert.Matches("^[0-9A-F]{8}$", code);
             Assert.DoesNotContain("Settings_GetDiscordCode", screens[1]);
