@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using SmartFoxClientAPI;
+using StubServer.SmartFox;
+using Tests.Room006;
+using Tests.Travel006;
+using Xunit;
+
+namespace Tests.Account006
+{
+    /// <summary>
+    /// A11, the server-driven first-time flow (partial): the room's script (the SmartFox stand-in's back office) drives an
+    /// "ftue_proxy" actor; its dialogue (State_FTUEDialogue, Panel_Dialogue) shows the speaker, the line and the answers,
+    /// and the answer chosen reaches the script.
+    /// </summary>
+    public class FirstTimeFlowTests
+    {
+        [Fact]
+        public async Task TheDialogueShowsTheScriptsLineAndItsAnswerReachesTheScript()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+            var heard = new List<Dictionary<string, object>>();
+            SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+            try
+            {
+                using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+                player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+                await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+                Assert.True(zone.SendActorActions("area_1_0", "ftue", new JsonArray(
+                    Script.Action("ftue_proxy", "add"),
+                    Script.Action("ftue_proxy", "ftue_dialogue", new JsonObject
+                    {
+                        ["name"] = "Guide",
+                        ["speech"] = "Welcome! Shall we find you something to wear?",
+                        ["response_action_ref"] = "ftue/dialogue/answer",
+                        ["responses"] = new JsonArray(
+                            new JsonObject { ["text"] = "Yes, please", ["id"] = "yes" },
+                            new JsonObject { ["text"] = "Not now", ["id"] = "no", ["close"] = true }),
+                    }))));
+                player.Send("until \"Shall we find you something to wear?\"\nscreen\n");
+                string asked = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+                const string Dialogue = "@UGUI(Clone)/Canvas/Panel_Dialogue(Clone)/";
+                Assert.Contains("text \"Guide\"  " + Dialogue + "Instructor/CharacterNameTMP", asked);
+                Assert.Contains("text \"Welcome! Shall we find you something to wear?\"  " + Dialogue + "Instructor/CharacterSpeechTMP", asked);
+                Assert.Contains("button \"Yes, please\"  " + Dialogue + "ResponseContainer/ResponseLayerPrefab(Clone)/ResponseDialoguePrefab(Clone)", asked);
+                Assert.Contains("button \"Not now\"", asked);
+                Assert.Contains("State_FTUEDialogue", asked);
+
+                string output = player.End("click Yes, please\nuntil no Panel_Dialogue(Clone)\nscreen\nquit\n");
+                Assert.DoesNotContain("Panel_Dialogue(Clone)", PlayerRun.LastScreen(output));
+                Assert.Equal("yes", (string)Script.Notified(other, heard, "ftue/dialogue/answer")["on_response"]);
+            }
+            finally
+            {
+                other.Disconnect();
+            }
+        }
+    }
+}
