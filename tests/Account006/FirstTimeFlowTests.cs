@@ -12,7 +12,7 @@ namespace Tests.Account006
     /// <summary>
     /// A11, the server-driven first-time flow (partial): the room's script (the SmartFox stand-in's back office) drives an
     /// "ftue_proxy" actor; its dialogue (State_FTUEDialogue, Panel_Dialogue) shows the speaker, the line and the answers,
-    /// and the answer chosen reaches the script.
+    /// and the answer chosen reaches the script; its username step takes a free name checked by the server.
     /// </summary>
     public class FirstTimeFlowTests
     {
@@ -49,9 +49,30 @@ namespace Tests.Account006
                 Assert.Contains("button \"Not now\"", asked);
                 Assert.Contains("State_FTUEDialogue", asked);
 
-                string output = player.End("click Yes, please\nuntil no Panel_Dialogue(Clone)\nscreen\nquit\n");
-                Assert.DoesNotContain("Panel_Dialogue(Clone)", PlayerRun.LastScreen(output));
+                player.Send("click Yes, please\nuntil no Panel_Dialogue(Clone)\n");
+                await player.SeenAsync("until: gone \"Panel_Dialogue(Clone)\"");
                 Assert.Equal("yes", (string)Script.Notified(other, heard, "ftue/dialogue/answer")["on_response"]);
+
+                // The username step (State_FTUEUsername, Panel_FTUEUsername): a taken name is refused, a free one is
+                // confirmed to the script with the signature the server gave it.
+                Assert.True(zone.SendActorActions("area_1_0", "ftue", new JsonArray(
+                    Script.Action("ftue_proxy", "ftue_username_select", new JsonObject
+                    {
+                        ["config"] = new JsonObject(),
+                        ["confirm_action_ref"] = "ftue/username/confirm",
+                        ["back_action_ref"] = "ftue/username/back",
+                        ["localisation"] = new JsonObject { ["info_text"] = "Choose your name", ["step_count"] = "(2/3)" },
+                    }))));
+                string output = player.End("until \"Choose your name (2/3)\"\nretype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
+                    + "retype Username/CanvasGroup/InputField Newbie\nuntil \"\\\"Continue\\\"  @\"\nclick BtnConfirm\nuntil no Panel_FTUEUsername(Clone)\nquit\n");
+                string refused = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: gone \"Panel_FTUEUsername(Clone)\"")));
+                Assert.Contains("text \"Choose your name (2/3)\"  @UGUI(Clone)/Canvas/Panel_FTUEUsername(Clone)/InfoText", refused);
+                Assert.Contains("text \"That name is taken. Try another one, or press Randomise.\"", refused);
+                Assert.Contains("button \"Continue\" (disabled)  @UGUI(Clone)/Canvas/Panel_FTUEUsername(Clone)/BtnConfirm", refused);
+                Assert.Contains("game states: State_FTUEUsername", refused);
+                Dictionary<string, object> confirmed = Script.Notified(other, heard, "ftue/username/confirm");
+                Assert.Equal("Newbie", (string)confirmed["username"]);
+                Assert.False(string.IsNullOrEmpty(confirmed["username_signature"] as string));
             }
             finally
             {
