@@ -12,7 +12,8 @@ namespace Tests.Account006
     /// <summary>
     /// A11, the server-driven first-time flow (partial): the room's script (the SmartFox stand-in's back office) drives an
     /// "ftue_proxy" actor; its dialogue (State_FTUEDialogue, Panel_Dialogue) shows the speaker, the line and the answers,
-    /// and the answer chosen reaches the script; its username step takes a free name checked by the server.
+    /// and the answer chosen reaches the script; its username step takes a free name checked by the server; its item
+    /// picker step dresses the avatar from the player's items.
     /// </summary>
     public class FirstTimeFlowTests
     {
@@ -63,8 +64,9 @@ namespace Tests.Account006
                         ["back_action_ref"] = "ftue/username/back",
                         ["localisation"] = new JsonObject { ["info_text"] = "Choose your name", ["step_count"] = "(2/3)" },
                     }))));
-                string output = player.End("until \"Choose your name (2/3)\"\nretype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
-                    + "retype Username/CanvasGroup/InputField Newbie\nuntil \"\\\"Continue\\\"  @\"\nclick BtnConfirm\nuntil no Panel_FTUEUsername(Clone)\nquit\n");
+                player.Send("until \"Choose your name (2/3)\"\nretype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
+                    + "retype Username/CanvasGroup/InputField Newbie\nuntil \"\\\"Continue\\\"  @\"\nclick BtnConfirm\nuntil no Panel_FTUEUsername(Clone)\n");
+                string output = await player.SeenAsync("until: gone \"Panel_FTUEUsername(Clone)\"");
                 string refused = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: gone \"Panel_FTUEUsername(Clone)\"")));
                 Assert.Contains("text \"Choose your name (2/3)\"  @UGUI(Clone)/Canvas/Panel_FTUEUsername(Clone)/InfoText", refused);
                 Assert.Contains("text \"That name is taken. Try another one, or press Randomise.\"", refused);
@@ -73,6 +75,29 @@ namespace Tests.Account006
                 Dictionary<string, object> confirmed = Script.Notified(other, heard, "ftue/username/confirm");
                 Assert.Equal("Newbie", (string)confirmed["username"]);
                 Assert.False(string.IsNullOrEmpty(confirmed["username_signature"] as string));
+
+                // The item picker step (State_FTUECustomise over State_ItemPicker, Panel_FTUECustomise): the player's own items
+                // of the category that carry the step's tag; the one worn goes to the script with the avakin's config.
+                Assert.True(zone.SendActorActions("area_1_0", "ftue", new JsonArray(
+                    Script.Action("ftue_proxy", "ftue_item_picker_select", new JsonObject
+                    {
+                        ["accept_action_ref"] = "ftue/items/accept",
+                        ["cancel_action_ref"] = "ftue/items/cancel",
+                        ["show_next_button"] = true,
+                        ["hierarchy_config"] = new JsonObject { ["category"] = "TypeAvakin" },
+                        ["config"] = new JsonObject { ["filter_tag"] = "SHOPSUBTYPE_casual" },
+                        ["localisation"] = new JsonObject { ["info_text"] = "Pick a top" },
+                    }))));
+                const string Items = "Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/";
+                output = player.End("until \"Pick a top\"\nuntil AvakinTop/Btn\nclick AvakinTop/Btn\nuntil " + Items + "top_tank_01/Btn\nscreen\n"
+                    + "click top_tank_01/Btn\nwait 1s\nclick Panel_FTUECustomise(Clone)/BtnNext\nuntil no Panel_FTUECustomise(Clone)\nquit\n");
+                string picking = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/" + Items + "top_tank_01/Btn")));
+                Assert.Contains("text \"Pick a top\"  @UGUI(Clone)/Canvas/Panel_FTUECustomise(Clone)/TxtStepInfo", picking);
+                Assert.Contains("button \"Wear\"  @UGUI(Clone)/Canvas/" + Items + "top_tank_01/Btn", picking);
+                Assert.Contains("game states: State_FTUECustomise [State_ItemPicker [State_ItemPickerCategories > State_ItemPickerAvakin]]", picking);
+                Assert.Contains("until: gone \"Panel_FTUECustomise(Clone)\"", output);
+                Dictionary<string, object> accepted = Script.Notified(other, heard, "ftue/items/accept");
+                Assert.Contains("top_tank_01", System.Text.Json.JsonSerializer.Serialize(accepted["config"]));
             }
             finally
             {
