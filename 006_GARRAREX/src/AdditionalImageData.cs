@@ -86,7 +86,7 @@ public class AdditionalImageData
 	/// <summary>
 	/// The owner lets go; the textures go once no owner is left. A null owner lets them go at once.
 	/// </summary>
-	public void UnloadImages(object owner = null)
+	internal void Unload(object owner)
 	{
 		if (owner != null)
 		{
@@ -131,5 +131,18 @@ public class AdditionalImageData
 		return image.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || image.StartsWith("https://", StringComparison.OrdinalIgnoreCase)
 			? image
 			: Globals.ContentDataURL(image);
+	}
+}
+
+/// <summary>
+/// Unloading is asked of an item's image data whether or not the item has any (a shop cell lets go of the item it
+/// showed before taking the next): an item without images (null data) has nothing to let go.
+/// </summary>
+public static class AdditionalImageDataExtensions
+{
+	/// <summary>The owner lets go of the images; the textures go once no owner is left (a null owner: at once).</summary>
+	public static void UnloadImages(this AdditionalImageData data, object owner = null)
+	{
+		data?.Unload(owner);
 	}
 }

@@ -160,7 +160,7 @@ namespace Tests.Fashion006
         /// K02's refusals: an outfit without a top or a dress breaks the contests' outfit rules (the game says so and stays
         /// in the dressing); the silver contest's fee (100,000) is above the player's coins, so its entry is refused.
         /// </summary>
-        [Fact(Skip = "Dresses (sub-category \"outfit\") are not listed since areas B, C and K were merged: to mend (issues 22, 30)")]
+        [Fact]
         public async Task AnOutfitBreakingTheRulesOrAFeeAboveTheBalanceIsRefused()
         {
             await using GameServer server = await GameServer.StartAsync();
@@ -171,7 +171,7 @@ namespace Tests.Fashion006
                 + "click \"Take Photo\"\nuntil Panel_FashionCompetitionSubmit(Clone)/Submit\nclick Submit\nuntil Panel_Popup(Clone)\nscreen\nquit\n");
             string badOutfit = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)", StringComparison.Ordinal)));
             Assert.Contains("text \"Your avakin needs a top or a dress to enter.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", badOutfit);
-            Assert.Contains("State_CompetitionDressing [State_ItemPicker [State_ItemPickerAvakin]]", badOutfit);
+            Assert.Contains("State_CompetitionDressing [State_ItemPicker [State_ItemPickerCategories]]", badOutfit);
             string refused = PlayerRun.LastScreen(output);
             Assert.Contains("text \"100000\"  " + Submit + "Fee/TxtCost", refused);
             Assert.Contains("text \"Something went wrong. Please try again.\"", refused);

@@ -17,7 +17,7 @@ namespace Tests.Shop006
         internal const string ToTheDresses = "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick Cell_Clothing/Button\n"
             + "until Panel_Speech(Clone)/Overlay\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\nclick Container/Dresses/Btn\nuntil dress_gala_01/Btn\n";
 
-        [Fact(Skip = "Dresses (sub-category \"outfit\") are not listed since areas B, C and K were merged: to mend (issues 22, 30)")]
+        [Fact]
         public async Task TheStorefrontsLeadToACategorysItemsWithTheirPrices()
         {
             await using GameServer server = await GameServer.StartAsync();
@@ -43,7 +43,7 @@ namespace Tests.Shop006
             Assert.DoesNotContain("top_basic_01/", dresses);
         }
     
-        [Fact(Skip = "Dresses (sub-category \"outfit\") are not listed since areas B, C and K were merged: to mend (issues 22, 30)")]
+        [Fact]
         public async Task AnItemIsBoughtWithGemsAndOneDearerThanTheBalanceIsRefused()
         {
             await using GameServer server = await GameServer.StartAsync();
@@ -75,7 +75,7 @@ namespace Tests.Shop006
             Assert.DoesNotContain("dress_couture_01", player.Items);
         }
     
-        [Fact(Skip = "Dresses (sub-category \"outfit\") are not listed since areas B, C and K were merged: to mend (issues 22, 30)")]
+        [Fact]
         public async Task AnItemGoesOnTheWishListAndComesOff()
         {
             await using GameServer server = await GameServer.StartAsync();
