@@ -6,7 +6,8 @@ namespace GARRAREX.WebService
 	{
 		/// <summary>
 		/// Buys a shop item, for the player or as a gift to recipientSouqaId. The server checks the
-		/// balance (402 with the balances when short) and ownership (409 "owned").
+		/// balance (402 with the balances when short) and ownership (409 "owned"); a purchase answers
+		/// the balances after it.
 		/// </summary>
 		public static IWebRequest PurchaseItem(ShopItem item, string recipientSouqaId, string signature, Dictionary<string, object> extraData, string convertSignature = null)
 		{
@@ -27,7 +28,10 @@ namespace GARRAREX.WebService
 			{
 				parameters["convert_signature"] = convertSignature;
 			}
-			return Submit("shop/1/item/1/purchase", parameters);
+			// The answer holds the balances after the purchase, which the player's balance takes.
+			var request = new WebRequest("shop/1/item/1/purchase", parameters, Session_JSON);
+			request.OnResponse += ReadBalance;
+			return SubmitRequest(request);
 		}
 
 		/// <summary>

@@ -334,7 +334,18 @@ namespace GARRAREX.WebService
 		/// <summary>The player's balances; the answer updates Services.User.</summary>
 		public static IWebRequest GetBalance()
 		{
-			return Submit("shop/1/balance/1/get", null);
+			var request = new WebRequest("shop/1/balance/1/get", new Dictionary<string, object>(), Session_JSON);
+			request.OnResponse += ReadBalance;
+			return SubmitRequest(request);
+		}
+
+		/// <summary>The layer's reading of an answer that carries the balances ("coins", "gems"): Services.User takes them.</summary>
+		static void ReadBalance(WebRequest request)
+		{
+			if (request.ResponseStatus == eResponseStatus.OK)
+			{
+				Services.User.UpdateBalance(request.ResponseData);
+			}
 		}
 
 		public static async UniTask<IWebRequest> GetBalanceAsync()
