@@ -96,6 +96,30 @@ namespace Tests.Shop006
             Assert.Contains("text \"Removed from your wish list\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", PlayerRun.LastScreen(output));
         }
     
+        /// <summary>C04: the viewer's Gift, the friend picked, Send, the confirmation: the friend owns the dress, the player paid.</summary>
+        [Fact]
+        public async Task AnItemIsGiftedToAFriend()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Viewer = "@UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheDresses
+                + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnGift\nclick DefaultPurchaseView/BtnGift\nuntil FriendSelectorCell(Clone)/Btn\n"
+                + "click FriendSelectorCell(Clone)/Btn\nuntil \"button \\\"Send\\\"  @\"\nscreen\nclick Panel_FriendSelector(Clone)/BtnNext\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nscreen\n"
+                + "click BtnConfirm\nuntil \"text \\\"75\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nquit\n");
+            string selector = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FriendSelector(Clone)/BtnNext", StringComparison.Ordinal)));
+            Assert.Contains("State_ItemPreview] > State_FriendSelector", selector);
+            Assert.Contains("button \"Friend\"  @UGUI(Clone)/Canvas/Panel_FriendSelector(Clone)/Scroller/Scroller/Container/FriendSelectorCell(Clone)/Btn", selector);
+            string confirm = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/BtnConfirm", StringComparison.Ordinal)));
+            Assert.Contains("text \"Are you sure you want to gift this item?\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/Text", confirm);
+            Assert.Contains("button \"Gift\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/BtnConfirm", confirm);
+            // The friend has the dress; the player paid for it and does not own it.
+            Assert.Contains("State_Shop > State_ItemPreview]", PlayerRun.LastScreen(output));
+            var data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            Assert.Contains("dress_gala_01", data.Accounts[1002].Items);
+            Assert.Equal(75, data.Accounts[1001].Gems);
+            Assert.DoesNotContain("dress_gala_01", data.Accounts[1001].Items);
+        }
+
         [Fact]
         public async Task ASearchByNameFindsTheItem()
         {
