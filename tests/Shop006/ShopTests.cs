@@ -120,6 +120,22 @@ namespace Tests.Shop006
             Assert.DoesNotContain("dress_gala_01", data.Accounts[1001].Items);
         }
 
+        /// <summary>C06: the Bundles storefront lists the bundles the server signs for the player, each with its name and price.</summary>
+        [Fact]
+        public async Task TheBundleStorefrontListsTheBundlesOnOffer()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Store = "@UGUI(Clone)/Canvas/Panel_BundleStorefront(Clone)/";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Bundles/Button\nclick Cell_Bundles/Button\nuntil BundleSingleCell(Clone)/Entry/TxtName\nscreen\nquit\n");
+            string store = PlayerRun.LastScreen(output);
+            Assert.Contains("State_ShopMaster [State_ShopFrontend > State_BundleStorefront]", store);
+            Assert.Contains("text \"1 Bundles\"  " + Store + "TxtBundleCount", store);
+            const string Cell = Store + "ScrollerRect/Scroller/Scroller/Container/BundleSingleCell(Clone)/";
+            Assert.Contains("text \"Starter\"  " + Cell + "Entry/TxtName", store);
+            Assert.Contains("text \"200\"  " + Cell + "Entry/Cost/TxtValue", store);
+        }
+
         [Fact]
         public async Task ASearchByNameFindsTheItem()
         {

@@ -83,10 +83,7 @@ namespace StubServer.Game
             }
             // Accounts hold no crowns here, so no coins are ever made up with them.
             WithSession("shop/1/currency/1/convert_quote", call => GameReply.Error(404, "no conversion offered"));
-            WithSession("shop/1/bundleshop/1/list", call => GameReply.Ok(new JsonObject
-            {
-                ["client_bundle"] = new JsonObject { ["bundles"] = new JsonArray(call.Data.Bundles.Select(b => (JsonNode)b.DeepClone()).ToArray()) },
-            }));
+            WithSession("shop/1/bundleshop/1/list", BundleList);
             WithSession("ws/1/popup/1/list", call => GameReply.Ok(new JsonObject { ["popups"] = new JsonArray() }));
             WithSession("shop/1/mysterybox/1/odds", call => GameReply.Ok(new JsonObject { ["odds"] = new JsonArray() }));
 
@@ -626,6 +623,10 @@ namespace StubServer.Game
         /// </summary>
         private GameReply Purchase(GameCall call)
         {
+            if (FindBundle(call.Data, call.Text("item_id")) is JsonObject bundle)
+            {
+                return PurchaseBundle(call, bundle);
+            }
             if (!call.Data.Catalogue.TryGetValue(call.Text("item_id") ?? string.Empty, out CatalogueItem item))
             {
                 return GameReply.Error(404, "item not found");

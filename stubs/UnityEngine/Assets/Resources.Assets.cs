@@ -137,6 +137,18 @@ namespace UnityEngine
                             if (entries[i] != null) LinkEntry(entries[i], found.GetChild(i));
                         }
                     }
+                    else if (f.FieldType.IsClass && !typeof(Object).IsAssignableFrom(f.FieldType) && EntryType(f.FieldType) == null && f.FieldType.IsDefined(typeof(SerializableAttribute), false)
+                        && f.FieldType.Assembly != typeof(object).Assembly && f.FieldType.GetConstructor(Type.EmptyTypes) != null
+                        && component.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t != component.transform && t.name == (f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_'))) is Transform below)
+                    {
+                        // One plain entry: its objects are those below the object named as the field.
+                        if (value == null)
+                        {
+                            value = Activator.CreateInstance(f.FieldType);
+                            f.SetValue(component, value);
+                        }
+                        LinkEntry(value, below);
+                    }
                     else if ((value == null || (value is Object o && o == null)) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
                     {
                         string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_');

@@ -1,0 +1,88 @@
+// Stand-in for the game's web API (006_GARRAREX's WebServices): the bundle shop. The list hands out the seed's
+// "bundles" as the BundlesService reads them ({"itemID", "signature", "order", "bundleType"}), each signed for the
+// player who asked (a key of this server's run over bundle, player and price); a bundle's purchase
+// (shop/1/item/1/purchase with that "signature") is refused without it (403), once owned (409) or when the balance
+// is short (402), else it takes the price and gives the bundle and each of its items not yet owned.
+using System;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace StubServer.Game
+{
+    public sealed partial class GameWebModule
+    {
+        private readonly byte[] m_BundleKey = RandomNumberGenerator.GetBytes(32);
+
+        /// <summary>The bundles on offer, in the seed's order, each signed for the player.</summary>
+        private GameReply BundleList(GameCall call)
+        {
+            var bundles = new JsonArray();
+            for (int i = 0; i < call.Data.Bundles.Count; i++)
+            {
+                JsonObject bundle = call.Data.Bundles[i];
+                bundles.Add(new JsonObject
+                {
+                    ["itemID"] = (string)bundle["id"],
+                    ["signature"] = BundleSignature(bundle, call.Account),
+                    ["order"] = call.Data.Bundles.Count - i,
+                    ["bundleType"] = "single",
+                });
+            }
+            return GameReply.Ok(new JsonObject { ["client_bundle"] = new JsonObject { ["bundles"] = bundles } });
+        }
+
+        /// <summary>The seed's bundle of that id, or null.</summary>
+        private static JsonObject FindBundle(GameData data, string id) => data.Bundles.FirstOrDefault(b => (string)b["id"] == id);
+
+        private string BundleSignature(JsonObject bundle, Account account)
+        {
+            string text = (string)bundle["id"] + ":" + account.UserId + ":" + (long)bundle["price"] + ":" + (string)bundle["currency"];
+            return Convert.ToBase64String(HMACSHA256.HashData(m_BundleKey, Encoding.UTF8.GetBytes(text)));
+        }
+
+        /// <summary>Buys a bundle with the signature its list gave the player.</summary>
+        private GameReply PurchaseBundle(GameCall call, JsonObject bundle)
+        {
+            string id = (string)bundle["id"];
+            if (call.Text("signature") != BundleSignature(bundle, call.Account))
+            {
+                return GameReply.Error(403, "signature invalid");
+            }
+            if (call.Account.Items.Contains(id))
+            {
+                return GameReply.Error(409, "owned");
+            }
+            long price = (long)bundle["price"];
+            bool gems = (string)bundle["currency"] == "gems";
+            if ((gems ? call.Account.Gems : call.Account.Coins) < price)
+            {
+                return GameReply.Error(402, "insufficient funds", Balance(call.Account));
+            }
+            if (gems)
+            {
+                call.Account.Gems -= price;
+            }
+            else
+            {
+                call.Account.Coins -= price;
+            }
+            var items = new JsonArray(id);
+            call.Account.Items.Add(id);
+            foreach (string item in bundle["items"]?.AsArray().Select(n => (string)n) ?? Enumerable.Empty<string>())
+            {
+                if (call.Account.Items.Add(item))
+                {
+                    items.Add(item);
+                }
+            }
+            call.Account.Xp += 10;
+            JsonObject reply = Balance(call.Account);
+            reply["item_id"] = id;
+            reply["items"] = items;
+            reply["xp"] = call.Account.Xp;
+            return GameReply.Ok(reply);
+        }
+    }
+}
