@@ -120,20 +120,30 @@ namespace Tests.Shop006
             Assert.DoesNotContain("dress_gala_01", data.Accounts[1001].Items);
         }
 
-        /// <summary>C06: the Bundles storefront lists the bundles the server signs for the player, each with its name and price.</summary>
+        /// <summary>C06: the Bundles storefront lists the bundles the server signs for the player, each with its name and price; one is bought.</summary>
         [Fact]
-        public async Task TheBundleStorefrontListsTheBundlesOnOffer()
+        public async Task ABundleOnOfferIsBought()
         {
             await using GameServer server = await GameServer.StartAsync();
             const string Store = "@UGUI(Clone)/Canvas/Panel_BundleStorefront(Clone)/";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Bundles/Button\nclick Cell_Bundles/Button\nuntil BundleSingleCell(Clone)/Entry/TxtName\nscreen\nquit\n");
-            string store = PlayerRun.LastScreen(output);
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Bundles/Button\nclick Cell_Bundles/Button\nuntil BundleSingleCell(Clone)/Entry/TxtName\nscreen\n"
+                + "click BundleSingleCell(Clone)/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nscreen\nclick Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Purchased!\"\nscreen\nquit\n");
+            string store = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_BundleStorefront(Clone)/ScrollerRect", StringComparison.Ordinal)));
             Assert.Contains("State_ShopMaster [State_ShopFrontend > State_BundleStorefront]", store);
             Assert.Contains("text \"1 Bundles\"  " + Store + "TxtBundleCount", store);
             const string Cell = Store + "ScrollerRect/Scroller/Scroller/Container/BundleSingleCell(Clone)/";
             Assert.Contains("text \"Starter\"  " + Cell + "Entry/TxtName", store);
             Assert.Contains("text \"200\"  " + Cell + "Entry/Cost/TxtValue", store);
+            // The bundle's page: its name, what it holds, its price; Buy with the bundle's signature, and the player owns it.
+            string page = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/BtnPurchase", StringComparison.Ordinal)));
+            Assert.Contains("State_BundleStorefront > State_ShopBundlePreview]", page);
+            Assert.Contains("text \"Starter\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/RTTitle/LETitle/TxtTitle", page);
+            Assert.Contains("This bundle contains:\\nBasic top\\nBasic trousers\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/SRDescription", page);
+            Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", PlayerRun.LastScreen(output));
+            StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
+            Assert.Contains("starter_bundle", player.Items);
+            Assert.Equal(4850, player.Coins);
         }
 
         [Fact]
