@@ -17,7 +17,7 @@ namespace Tests.Shop006
         internal const string ToTheDresses = "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick Cell_Clothing/Button\n"
             + "until Panel_Speech(Clone)/Overlay\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\nclick Container/Dresses/Btn\nuntil dress_gala_01/Btn\n";
 
-        [Fact(Skip = "Dresses (sub-category \"outfit\") are not listed since areas B, C and K were merged: to mend (issues 22, 30)")]
+        [Fact]
         public async Task TheStorefrontsLeadToACategorysItemsWithTheirPrices()
         {
             await using GameServer server = await GameServer.StartAsync();
@@ -43,14 +43,14 @@ namespace Tests.Shop006
             Assert.DoesNotContain("top_basic_01/", dresses);
         }
     
-        [Fact(Skip = "Dresses (sub-category \"outfit\") are not listed since areas B, C and K were merged: to mend (issues 22, 30)")]
+        [Fact]
         public async Task AnItemIsBoughtWithGemsAndOneDearerThanTheBalanceIsRefused()
         {
             await using GameServer server = await GameServer.StartAsync();
             const string Viewer = "@UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheDresses
                 + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nuntil \"text \\\"100\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nscreen\nclick BtnConfirm\n"
-                + "until \"Purchased!\"\nscreen\nclick NfCancel\nuntil no Panel_Popup(Clone)/RTPopup\nclick BottomBarController/BtnBack\nuntil dress_couture_01/Btn\nscreen\n"
+                + "until \"Purchased!\"\nscreen\nclick NfCancel\nuntil no Panel_Popup(Clone)/RTPopup\nuntil \"text \\\"75\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nclick BottomBarController/BtnBack\nuntil dress_couture_01/Btn\nscreen\n"
                 + "click dress_couture_01/Btn\nuntil \"Couture dress\"\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Not enough funds\"\nscreen\nquit\n");
             // The dress in the viewer: its name, its price in gems, the balance.
             string viewer = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", StringComparison.Ordinal)));
@@ -67,6 +67,9 @@ namespace Tests.Shop006
             StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
             Assert.Equal(75, player.Gems);
             Assert.Contains("dress_gala_01", player.Items);
+            // The viewer's balance falls with the purchase.
+            string after = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
+            Assert.Contains("text \"75\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems/currencyUI/counterUI/TxtValue", after);
             // The couture dress costs 500 gems, more than the 75 left: the game refuses it.
             string refused = PlayerRun.LastScreen(output);
             Assert.Contains("text \"Not enough funds\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", refused);
@@ -75,7 +78,7 @@ namespace Tests.Shop006
             Assert.DoesNotContain("dress_couture_01", player.Items);
         }
     
-        [Fact(Skip = "Dresses (sub-category \"outfit\") are not listed since areas B, C and K were merged: to mend (issues 22, 30)")]
+        [Fact]
         public async Task AnItemGoesOnTheWishListAndComesOff()
         {
             await using GameServer server = await GameServer.StartAsync();
@@ -93,6 +96,56 @@ namespace Tests.Shop006
             Assert.Contains("text \"Removed from your wish list\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", PlayerRun.LastScreen(output));
         }
     
+        /// <summary>C04: the viewer's Gift, the friend picked, Send, the confirmation: the friend owns the dress, the player paid.</summary>
+        [Fact]
+        public async Task AnItemIsGiftedToAFriend()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Viewer = "@UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheDresses
+                + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnGift\nclick DefaultPurchaseView/BtnGift\nuntil FriendSelectorCell(Clone)/Btn\n"
+                + "click FriendSelectorCell(Clone)/Btn\nuntil \"button \\\"Send\\\"  @\"\nscreen\nclick Panel_FriendSelector(Clone)/BtnNext\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nscreen\n"
+                + "click BtnConfirm\nuntil \"text \\\"75\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nquit\n");
+            string selector = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FriendSelector(Clone)/BtnNext", StringComparison.Ordinal)));
+            Assert.Contains("State_ItemPreview] > State_FriendSelector", selector);
+            Assert.Contains("button \"Friend\"  @UGUI(Clone)/Canvas/Panel_FriendSelector(Clone)/Scroller/Scroller/Container/FriendSelectorCell(Clone)/Btn", selector);
+            string confirm = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/BtnConfirm", StringComparison.Ordinal)));
+            Assert.Contains("text \"Are you sure you want to gift this item?\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/Text", confirm);
+            Assert.Contains("button \"Gift\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/BtnConfirm", confirm);
+            // The friend has the dress; the player paid for it and does not own it.
+            Assert.Contains("State_Shop > State_ItemPreview]", PlayerRun.LastScreen(output));
+            var data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            Assert.Contains("dress_gala_01", data.Accounts[1002].Items);
+            Assert.Equal(75, data.Accounts[1001].Gems);
+            Assert.DoesNotContain("dress_gala_01", data.Accounts[1001].Items);
+        }
+
+        /// <summary>C06: the Bundles storefront lists the bundles the server signs for the player, each with its name and price; one is bought.</summary>
+        [Fact]
+        public async Task ABundleOnOfferIsBought()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Store = "@UGUI(Clone)/Canvas/Panel_BundleStorefront(Clone)/";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Bundles/Button\nclick Cell_Bundles/Button\nuntil BundleSingleCell(Clone)/Entry/TxtName\nscreen\n"
+                + "click BundleSingleCell(Clone)/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nscreen\nclick Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Purchased!\"\nscreen\nquit\n");
+            string store = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_BundleStorefront(Clone)/ScrollerRect", StringComparison.Ordinal)));
+            Assert.Contains("State_ShopMaster [State_ShopFrontend > State_BundleStorefront]", store);
+            Assert.Contains("text \"1 Bundles\"  " + Store + "TxtBundleCount", store);
+            const string Cell = Store + "ScrollerRect/Scroller/Scroller/Container/BundleSingleCell(Clone)/";
+            Assert.Contains("text \"Starter\"  " + Cell + "Entry/TxtName", store);
+            Assert.Contains("text \"200\"  " + Cell + "Entry/Cost/TxtValue", store);
+            // The bundle's page: its name, what it holds, its price; Buy with the bundle's signature, and the player owns it.
+            string page = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/BtnPurchase", StringComparison.Ordinal)));
+            Assert.Contains("State_BundleStorefront > State_ShopBundlePreview]", page);
+            Assert.Contains("text \"Starter\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/RTTitle/LETitle/TxtTitle", page);
+            Assert.Contains("This bundle contains:\\nBasic top\\nBasic trousers\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/SRDescription", page);
+            Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", PlayerRun.LastScreen(output));
+            StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
+            Assert.Contains("starter_bundle", player.Items);
+            Assert.Equal(4850, player.Coins);
+        }
+
         [Fact]
         public async Task ASearchByNameFindsTheItem()
         {

@@ -1,6 +1,6 @@
 {
   "Types": [ "Avakin", "Areas", "Virtual", "Furniture" ],
-  "Categories": [ "female", "male", "apartment", "badge", "background", "petkins", "animation", "walls", "floors", "wallhanging", "furniture" ],
+  "Categories": [ "female", "male", "apartment", "badge", "background", "petkins", "animation", "walls", "floors", "wallhanging", "furniture", "bundle" ],
   "Subcategories": [ "torso", "legs", "outfit", "skin", "pose", "dance", "set", "interaction", "interpose", "tattoos", "head", "ears", "eyes", "eyebrows", "mouths", "hands", "underwear", "seating" ],
   "Tags": [ "female", "male", "SHOPSUBTYPE_casual", "SHOPSUBTYPE_formal", "BRANDS_front_row", "FEATURE_Fashion_Game_Bronze" ],
   "BundlePaths": [ "assets/avakin/female01/", "Areas/Apartment/", "content/furniture/" ],
@@ -41,6 +41,7 @@
     { "ID": "chair_wood_01", "Name": "Wooden chair", "CostType": "COINS", "Cost": 200, "Type": 3, "Category": 10, "Subcategory": 17, "BundleName": "chair_wood_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
     { "ID": "hands_gloves_01", "Name": "Lace gloves", "CostType": "COINS", "Cost": 120, "Type": 0, "Category": 0, "Subcategory": 15, "Tags": [ 0, 2 ], "BundleName": "hands_gloves_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "badge_newcomer_01", "Name": "Newcomer", "CostType": "COINS", "Cost": 0, "Type": 2, "Category": 3, "BundleName": "badge_newcomer_01", "HasThumbnail": true },
-    { "ID": "petkin_kitten_01", "Name": "Kitten", "CostType": "COINS", "Cost": 400, "Type": 2, "Category": 5, "BundleName": "petkin_kitten_01", "HasThumbnail": true }
+    { "ID": "petkin_kitten_01", "Name": "Kitten", "CostType": "COINS", "Cost": 400, "Type": 2, "Category": 5, "BundleName": "petkin_kitten_01", "HasThumbnail": true },
+    { "ID": "starter_bundle", "Name": "Starter", "CostType": "COINS", "Cost": 200, "Type": 2, "Category": 11, "BundleItems": [ "top_basic_01", "trousers_basic_01" ], "BundleName": "starter_bundle", "FileVersion": 1, "HasThumbnail": true, "Images": [ "content/images/starter_bundle.webp" ] }
   ]
 }
