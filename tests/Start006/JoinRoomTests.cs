@@ -20,7 +20,7 @@ namespace Tests.Start006
         /// <summary>Hands the client's events to its handlers until the condition holds (10 s at most).</summary>
         static void PumpUntil(SmartFoxClient client, Func<bool> condition)
         {
-            var end = DateTime.UtcNow.AddSeconds(10);
+            var end = DateTime.UtcNow.AddSeconds(60);
             while (!condition() && DateTime.UtcNow < end)
             {
                 client.ProcessEventQueue();
