@@ -64,6 +64,7 @@ namespace Tests.Fashion006
                 + "until Panel_FashionLeaderboardReward(Clone)/PanelGo/BtnContinue\nscreen\nclick Continue\nuntil no Panel_FashionLeaderboardReward(Clone)\n"
                 + "until Leaderboard(Clone)/TextName\nscreen\nclick \">\"\nuntil \"Night Out\"\nuntil Leaderboard(Clone)/TextName\nscreen\n"
                 + "click Panel_FashionLeaderboards(Clone)/BtnBack\nuntil no Panel_FashionLeaderboards(Clone)\nclick Results\nuntil Leaderboard(Clone)/TextName\nscreen\n"
+                + "click Panel_FashionLeaderboards(Clone)/BtnInvite\nuntil \"Invite your friends\"\nscreen\nclick Panel_FriendOptions(Clone)/BtnClose\nuntil no Panel_FriendOptions(Clone)\n"
                 + "click Panel_FashionLeaderboards(Clone)/BtnBack\nuntil no Panel_FashionLeaderboards(Clone)\nclick \"Star Power\"\nuntil StarPower(Clone)/TextUsername\nscreen\nquit\n");
             // K03: the contest open for votes.
             Assert.Contains("text \"Night Out\"  @UGUI(Clone)/Canvas/Panel_FashionVotingFront(Clone)/TextTitle", output);
@@ -96,6 +97,10 @@ namespace Tests.Fashion006
             // The reward is given once: Results again goes straight to the leaderboards.
             string again = output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionLeaderboards(Clone)/BtnBack", StringComparison.Ordinal));
             Assert.DoesNotContain("Panel_FashionLeaderboardReward", again);
+            // Invite Friends: the friend options (the player's friend code to share).
+            string invite = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FriendOptions(Clone)/BtnClose", StringComparison.Ordinal)));
+            Assert.Contains("State_Fashion > State_FashionLeaderboards > State_FriendOptions", invite);
+            Assert.Contains("text \"F00001001\"  @UGUI(Clone)/Canvas/Panel_FriendOptions(Clone)/InitialPage/TxtFriendCode", invite);
             // Star power: the stars of the entries whose results are out (the player's 3.3, Friend's 5), on the front and ranked.
             string power = PlayerRun.LastScreen(output);
             Assert.Contains("text \"3\"  @UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/TxtStarPower", power);
