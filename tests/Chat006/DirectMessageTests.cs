@@ -21,7 +21,7 @@ namespace Tests.Chat006
 
         static string Send(string text) => "type Conversation/InputField " + text + "\nclick BtnSend\nuntil \"button \\\"" + text + "\\\"\" 30s\n";
 
-        [Fact(Skip = "The LibChat stand-in keeps one backend per process, which the suite's other logins share: to give each server its own (issue 27)")]
+        [Fact]
         public async Task DirectMessage_SendsTwoLines_TheFriendGetsThem_AndHerReplyComesIn()
         {
             await using GameServer server = await GameServer.StartAsync();
@@ -31,7 +31,7 @@ namespace Tests.Chat006
             Assert.Contains("until: saw \"button \"Second line\"\"", output);
 
             // The friend's session: the DM with the player holds both lines.
-            ChatBackend backend = LibChatModule.Backend;
+            ChatBackend backend = LibChatModule.For(server.App);
             var pushed = new List<byte[]>();
             ChatSession friend = backend.Connect("1002", bytes => { lock (pushed) pushed.Add(bytes); return Task.CompletedTask; });
             Response exists = Response.Parser.ParseFrom(friend.Handle(new Request { ClientDmExists = new PubClient.DmExists_Req { UserId = backend.UserIdOf("1001") } }.ToByteArray()));

@@ -8,6 +8,7 @@ using System;
 using System.Buffers.Binary;
 using System.IO;
 using System.Net.WebSockets;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -17,11 +18,14 @@ namespace StubServer.LibChat
 {
     public static class LibChatModule
     {
-        /// <summary>The one chat service the server keeps.</summary>
-        public static ChatBackend Backend { get; } = new ChatBackend();
+        private static readonly ConditionalWeakTable<WebApplication, ChatBackend> s_Backends = new ConditionalWeakTable<WebApplication, ChatBackend>();
+
+        /// <summary>The chat service this server keeps (each server its own).</summary>
+        public static ChatBackend For(WebApplication app) => s_Backends.GetValue(app, _ => new ChatBackend());
 
         public static void Map(WebApplication app)
         {
+            ChatBackend backend = For(app);
             app.Map("/libchat", async context =>
             {
                 string souqaId = context.Request.Query["souqa_id"];
@@ -32,11 +36,11 @@ namespace StubServer.LibChat
                 }
 
                 using var socket = await context.WebSockets.AcceptWebSocketAsync();
-                await ServeAsync(socket, souqaId, context.RequestAborted);
+                await ServeAsync(backend, socket, souqaId, context.RequestAborted);
             });
         }
 
-        private static async Task ServeAsync(WebSocket socket, string souqaId, CancellationToken cancel)
+        private static async Task ServeAsync(ChatBackend backend, WebSocket socket, string souqaId, CancellationToken cancel)
         {
             var sendLock = new SemaphoreSlim(1, 1);
 
@@ -59,7 +63,7 @@ namespace StubServer.LibChat
                 }
             }
 
-            var session = Backend.Connect(souqaId, packet => SendAsync(0, packet));
+            var session = backend.Connect(souqaId, packet => SendAsync(0, packet));
             try
             {
                 var buffer = new byte[64 * 1024];

@@ -38,11 +38,11 @@ namespace StubServer.LibChat
                 }
 
                 using var socket = await context.WebSockets.AcceptWebSocketAsync();
-                await ServeAsync(socket, userId.ToString(), context.RequestAborted);
+                await ServeAsync(LibChatModule.For(app), socket, userId.ToString(), context.RequestAborted);
             });
         }
 
-        private static async Task ServeAsync(WebSocket socket, string souqaId, CancellationToken cancel)
+        private static async Task ServeAsync(ChatBackend backend, WebSocket socket, string souqaId, CancellationToken cancel)
         {
             var sendLock = new SemaphoreSlim(1, 1);
 
@@ -62,7 +62,7 @@ namespace StubServer.LibChat
                 }
             }
 
-            var session = LibChatModule.Backend.Connect(souqaId, packet => SendAsync(ChatEnvelope(null, packet)));
+            var session = backend.Connect(souqaId, packet => SendAsync(ChatEnvelope(null, packet)));
             try
             {
                 var buffer = new byte[64 * 1024];
