@@ -188,10 +188,11 @@ namespace Tests.LibChat
             Assert.DoesNotContain(group.Id, me.Connection.User.Itinerary.Keys);
             await group.Close();
 
+            // The answer to the create names the group (no roster push to the session that made it).
             var other = await me.Connection.Threads.CreateGroupAsync();
-            await Chat.Until(() => me.Connection.User.Itinerary.ContainsKey(other.Id));
+            Assert.Equal(ThreadType.Group, other.ThreadType);
             await other.DeleteGroupThread();
-            await Chat.Until(() => !me.Connection.User.Itinerary.ContainsKey(other.Id));
+            Assert.Null(await me.Connection.Threads.GetThreadAsync(other.Id, ignoreCache: true));
         });
 
         [Fact]

@@ -210,7 +210,7 @@ namespace StubServer.LibChat
                     case Request.RequestOneofCase.ClientDmDestroy:
                         return DmDestroy(user, request.ClientDmDestroy);
                     case Request.RequestOneofCase.ClientGroupCreate:
-                        return GroupCreate(user, request.ClientGroupCreate);
+                        return GroupCreate(session, user, request.ClientGroupCreate);
                     case Request.RequestOneofCase.ClientGroupAdd:
                         return WithMember(user, request.ClientGroupAdd.ThreadId, thread => GroupAdd(user, thread, request.ClientGroupAdd.UserIds));
                     case Request.RequestOneofCase.ClientGroupRemove:
@@ -412,12 +412,16 @@ namespace StubServer.LibChat
             return new Response { ClientDmDestroy = new PubClient.DmDestroy_Resp() };
         }
 
-        private Response GroupCreate(ChatUserRecord user, PubClient.GroupCreate_Req request)
+        /// <summary>
+        /// The answer names the new group to the session that made it (the library fetches it from there); the
+        /// creator's other sessions hear of it as a roster change.
+        /// </summary>
+        private Response GroupCreate(ChatSession creator, ChatUserRecord user, PubClient.GroupCreate_Req request)
         {
             var thread = NewThread(SpecType.Group, MaxGroupMembers, user.Id);
             thread.DataPub = request.DataPub;
             Join(thread, user.Id, AuthLevel.Owner, null);
-            PushRosterChange(thread, new List<string> { user.Id }, new List<string> { user.Id }, null);
+            PushRosterChange(thread, new List<string> { user.Id }, new List<string> { user.Id }, null, creator);
             return new Response { ClientGroupCreate = new PubClient.GroupCreate_Resp { ThreadId = thread.Id } };
         }
 
@@ -560,7 +564,7 @@ namespace StubServer.LibChat
             }
         }
 
-        private void PushRosterChange(ChatThreadRecord thread, IEnumerable<string> audience, IEnumerable<string> added, IEnumerable<string> removed)
+        private void PushRosterChange(ChatThreadRecord thread, IEnumerable<string> audience, IEnumerable<string> added, IEnumerable<string> removed, ChatSession except = null)
         {
             var change = new Event.Types.RosterChange { ThreadId = thread.Id, Category = thread.Category };
             foreach (var id in added ?? Enumerable.Empty<string>())
@@ -575,7 +579,7 @@ namespace StubServer.LibChat
 
             foreach (var member in audience.Distinct())
             {
-                foreach (var session in SessionsOf(member))
+                foreach (var session in SessionsOf(member).Where(s => s != except))
                 {
                     session.Push(new Event { RosterChange = change.Clone() });
                 }

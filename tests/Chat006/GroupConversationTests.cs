@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using Chat.Api.Pub;
+using Google.Protobuf;
+using StubServer.LibChat;
+using Xunit;
+using PubItinerary = Chat.Api.Pub.Itinerary;
+using PubThread = Chat.Api.Pub.Thread;
+
+namespace Tests.Chat006
+{
+    /// <summary>H08: a group conversation made from the chat screen with the friend, which takes a line.</summary>
+    public class GroupConversationTests
+    {
+        [Fact]
+        public async Task GroupConversation_MadeWithTheFriend_TakesALine_ThatTheFriendGets()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun run = PlayerRun.Start(server, "--deeplink avakinlife://chat");
+            run.Send(PlayerRun.LogIn + "until Panel_Conversation(Clone)/BtnNew 90s\nclick BtnNew\nuntil BtnGroup\nclick BtnGroup\n"
+                + "until Container/1002/Btn 30s\nclick Container/1002/Btn\ntype InputGroupName Besties\nuntil \"button \\\"Create\\\"  @\" 30s\nclick BtnComplete\n"
+                + "until \"added Friend to the group\" 30s\nuntil no Panel_Spinner(Clone) 30s\nscreen\n"
+                + "type Conversation/InputField Hello group\nclick BtnSend\nuntil \"button \\\"Hello group\\\"\" 30s\n");
+            string output = await run.SeenAsync("until: saw \"button \"Hello group\"\"");
+            Assert.Contains("until: saw \"button \"Hello group\"\"", output);
+            string made = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"button \"Hello group\"\"")));
+            Assert.Contains("text \"Besties\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/TxtThreadName", made);
+            Assert.Contains("text \"Player added Friend to the group\"", made);
+
+            // The friend's session: she is in the group, and its history holds the line.
+            ChatBackend backend = LibChatModule.For(server.App);
+            var pushed = new List<byte[]>();
+            ChatSession friend = backend.Connect("1002", bytes => { lock (pushed) pushed.Add(bytes); return Task.CompletedTask; });
+            Response itinerary = Response.Parser.ParseFrom(friend.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
+            string threadId = itinerary.ItineraryThreads.Threads.Single(t => t.ThreadType == global::Chat.Obj.Thread.Types.Spec.Types.Type.Group).ThreadId;
+            friend.Handle(new Request { ThreadHistory = new PubThread.History_Req { ThreadId = threadId } }.ToByteArray());
+            string history = string.Empty;
+            for (int attempt = 0; attempt < 100 && !history.Contains("Hello group"); attempt++)
+            {
+                await Task.Delay(100);
+                lock (pushed) history = Encoding.UTF8.GetString(pushed.SelectMany(p => p).ToArray());
+            }
+            Assert.Contains("Hello group", history);
+            friend.Close();
+
+            output = run.End("quit\n");
+            Assert.Contains("game states: State_Bootup > State_FrontEnd > State_Conversation", PlayerRun.LastScreen(output));
+        }
+    }
+}
