@@ -24,7 +24,7 @@ public class LifeChatSystem
 	/// <summary>The player sends a line to the room.</summary>
 	public event Action<string> PublicMessageSubmit;
 
-	/// <summary>The player sends a line to one user (message, user name).</summary>
+	/// <summary>The player sends a line to one user (message, the user's id: their name in the room's SmartFox zone).</summary>
 	public event Action<string, string> PrivateMessageSubmit;
 
 	/// <summary>A line to show: from the room, privately, or from the system.</summary>
@@ -77,7 +77,7 @@ public class LifeChatSystem
 	public void SubmitMessage(string lMessage)
 	{
 		if (m_PrivateUser != null)
-			SubmitPrivateMessage(lMessage, m_PrivateUser.userName);
+			SubmitPrivateMessage(lMessage, m_PrivateUser.userID);
 		else
 			SubmitPublicMessage(lMessage);
 	}
@@ -195,8 +195,10 @@ public class LifeChatSystem
 		if (IsUserMuted(lUserID))
 			return;
 		var data = Unpack(lPacked);
+		// The zone hands the sender their own line back: it is to the private partner.
+		string recipient = lUserID == Services.User.SouqaID ? PrivateUserID : Services.User.SouqaID;
 		if (data != null)
-			OnAddMessage(new ChatData(lUserID, Services.User.SouqaID, eChatType.Private, data));
+			OnAddMessage(new ChatData(lUserID, recipient, eChatType.Private, data));
 	}
 
 	public void OnAdminMessage(string lMessage)
