@@ -21,14 +21,29 @@ namespace Tests.Chat006
 
         static string Send(string text) => "type Conversation/InputField " + text + "\nclick BtnSend\nuntil \"button \\\"" + text + "\\\"\" 30s\n";
 
+        /// <summary>Presses a sent message (its cell is named by its tsn, as the server numbered it) and picks an option.</summary>
+        static string Options(int tsn, string option) => "until Container/" + tsn + "/Button 30s\nclick Container/" + tsn + "/Button\nuntil MessageOptions/" + option + "\nclick MessageOptions/" + option + "\n";
+
         [Fact]
-        public async Task DirectMessage_SendsTwoLines_TheFriendGetsThem_AndHerReplyComesIn()
+        public async Task DirectMessage_SendsTwoLines_EditsAndDeletes_TheFriendGetsThem_AndHerReplyComesIn()
         {
             await using GameServer server = await GameServer.StartAsync();
             using PlayerRun run = PlayerRun.Start(server, "--deeplink avakinlife://chat");
             run.Send(PlayerRun.LogIn + StartDirectMessage + Send("Hello friend") + Send("Second line"));
             string output = await run.SeenAsync("until: saw \"button \"Second line\"\"");
             Assert.Contains("until: saw \"button \"Second line\"\"", output);
+
+            // An empty line is not sent. The first line edited (its text goes into the input, the new text replaces it),
+            // the second deleted.
+            run.Send("click BtnSend\nwait 5\n" + Options(3, "BtnEdit") + "until \"input \\\"Hello friend\\\"\"\nretype Conversation/InputField Hello there\nclick BtnSend\nuntil \"button \\\"Hello there\\\"\" 30s\n"
+                + Options(5, "BtnDelete") + "until ButtonHolder/Delete\nclick ButtonHolder/Delete\nuntil \"This message was deleted\" 30s\nscreen\n");
+            output = await run.SeenAsync("until: saw \"This message was deleted\"");
+            string edited = PlayerRun.LastScreen(output);
+            const string Messages = "@UGUI(Clone)/Canvas/Panel_Conversation(Clone)/Conversation/MessageScroller/Scroller/Container/";
+            Assert.Contains("text \"(edited)\"  " + Messages + "3/EditTagTransform/Label", edited);
+            Assert.Contains("button \"Hello there\"  " + Messages + "3/Button", edited);
+            Assert.Contains("button \"This message was deleted\" (disabled)  " + Messages + "5/Button", edited);
+            Assert.DoesNotContain("\"Second line\"", edited);
 
             // The friend's session: the DM with the player holds both lines.
             ChatBackend backend = LibChatModule.For(server.App);
@@ -43,8 +58,17 @@ namespace Tests.Chat006
                 await Task.Delay(500);
                 lock (pushed) history = Encoding.UTF8.GetString(Concat(pushed));
             }
+            for (int attempt = 0; attempt < 60 && !history.Contains("Hello there"); attempt++)
+            {
+                await Task.Delay(100);
+                lock (pushed) history = Encoding.UTF8.GetString(Concat(pushed));
+            }
             Assert.Contains("Hello friend", history);
             Assert.Contains("Second line", history);
+            Assert.Contains("Hello there", history);
+            Assert.Equal(2, backend.RequestCounts[Request.RequestOneofCase.MessagePost]);
+            Assert.Equal(1, backend.RequestCounts[Request.RequestOneofCase.MessageReplace]);
+            Assert.Equal(1, backend.RequestCounts[Request.RequestOneofCase.MessageDelete]);
 
             // Her reply shows in the player's open conversation.
             friend.Handle(new Request { MessagePost = new PubMessage.Post_Req { ThreadId = threadId, Payload = ByteString.CopyFromUtf8("{\"text\":\"Hi back\",\"version\":2}") } }.ToByteArray());
@@ -55,8 +79,7 @@ namespace Tests.Chat006
             output = run.End("quit\n");
             string screen = PlayerRun.LastScreen(output);
             Assert.Contains("game states: State_Bootup > State_FrontEnd > State_Conversation", screen);
-            Assert.Contains("button \"Hello friend\"", screen);
-            Assert.Contains("button \"Second line\"", screen);
+            Assert.Contains("button \"Hello there\"", screen);
             Assert.Contains("button \"Hi back\"", screen);
         }
 
