@@ -11,11 +11,11 @@ using PubThread = Chat.Api.Pub.Thread;
 
 namespace Tests.Chat006
 {
-    /// <summary>H08: a group conversation made from the chat screen with the friend, which takes a line.</summary>
+    /// <summary>H08: a group conversation made from the chat screen with the friend, which takes a line; its settings.</summary>
     public class GroupConversationTests
     {
         [Fact]
-        public async Task GroupConversation_MadeWithTheFriend_TakesALine_ThatTheFriendGets()
+        public async Task GroupConversation_MadeWithTheFriend_TakesALine_ThatTheFriendGets_AndItsSettingsMuteIt()
         {
             await using GameServer server = await GameServer.StartAsync();
             using PlayerRun run = PlayerRun.Start(server, "--deeplink avakinlife://chat");
@@ -45,8 +45,23 @@ namespace Tests.Chat006
             Assert.Contains("Hello group", history);
             friend.Close();
 
-            output = run.End("quit\n");
-            Assert.Contains("game states: State_Bootup > State_FrontEnd > State_Conversation", PlayerRun.LastScreen(output));
+            // The group's settings: its members, the notifications turned off (the player's membership goes silent),
+            // and the options menu (edit, leave).
+            const string Edit = "@UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/";
+            output = run.End("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
+                + "click Panel_ConversationEdit(Clone)/ToggleNotification/Button\nwait 1s\nclick Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Leave group\"\nscreen\nquit\n");
+            string settings = PlayerRun.LastScreen(output);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd > State_Conversation [State_ConversationEdit]", settings);
+            Assert.Contains("text \"Besties\"  " + Edit + "ChatGroup/TxtName", settings);
+            Assert.Contains("text \"2 members\"  " + Edit + "TxtUserCount", settings);
+            Assert.Contains("text \"Admin\"  " + Edit + "Scroller/Scroller/Container/1001/TxtStatus", settings);
+            Assert.Contains("text \"Friend\"  " + Edit + "Scroller/Scroller/Container/1002/TxtName", settings);
+            Assert.Contains("text \"Edit group\"  " + Edit + "MenuOptionGo/MenuOptionParent/", settings);
+            Assert.Contains("text \"Leave group\"  " + Edit + "MenuOptionGo/MenuOptionParent/", settings);
+            ChatSession mine = backend.Connect("1001", bytes => Task.CompletedTask);
+            Response mineNow = Response.Parser.ParseFrom(mine.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
+            Assert.Equal(global::Chat.Obj.RosterUser.Types.NoiseLevel.Silent, mineNow.ItineraryThreads.Threads.Single(t => t.ThreadId == threadId).Noise);
+            mine.Close();
         }
     }
 }
