@@ -49,8 +49,12 @@ namespace Tests.Chat006
             // and the options menu (edit, leave).
             const string Edit = "@UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/";
             output = run.End("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
-                + "click Panel_ConversationEdit(Clone)/ToggleNotification/Button\nwait 1s\nclick Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Leave group\"\nscreen\nquit\n");
-            string settings = PlayerRun.LastScreen(output);
+                + "click Panel_ConversationEdit(Clone)/ToggleNotification/Button\nwait 1s\nclick Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Leave group\"\nscreen\n"
+                // The friend removed: her details' Remove, confirmed; the conversation tells of it.
+                + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nclick Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\n"
+                + "click ButtonSingleParent/ButtonPrefab(Clone)/Button#1\nuntil ButtonHolder/Remove\nclick ButtonHolder/Remove\nuntil \"Friend left the group\" 30s\nquit\n");
+            Assert.Contains("until: saw \"Friend left the group\"", output);
+            string settings = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Panel_FriendsDetail(Clone)")));
             Assert.Contains("game states: State_Bootup > State_FrontEnd > State_Conversation [State_ConversationEdit]", settings);
             Assert.Contains("text \"Besties\"  " + Edit + "ChatGroup/TxtName", settings);
             Assert.Contains("text \"2 members\"  " + Edit + "TxtUserCount", settings);
@@ -59,9 +63,13 @@ namespace Tests.Chat006
             Assert.Contains("text \"Edit group\"  " + Edit + "MenuOptionGo/MenuOptionParent/", settings);
             Assert.Contains("text \"Leave group\"  " + Edit + "MenuOptionGo/MenuOptionParent/", settings);
             ChatSession mine = backend.Connect("1001", bytes => Task.CompletedTask);
+            ChatSession friend2 = backend.Connect("1002", bytes => Task.CompletedTask);
             Response mineNow = Response.Parser.ParseFrom(mine.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
             Assert.Equal(global::Chat.Obj.RosterUser.Types.NoiseLevel.Silent, mineNow.ItineraryThreads.Threads.Single(t => t.ThreadId == threadId).Noise);
             mine.Close();
+            Response roster = Response.Parser.ParseFrom(friend2.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
+            Assert.DoesNotContain(roster.ItineraryThreads.Threads, t => t.ThreadId == threadId);
+            friend2.Close();
         }
     }
 }

@@ -460,8 +460,9 @@ namespace StubServer.LibChat
             var audience = thread.Members.Keys.ToList();
             foreach (var id in removed)
             {
+                var leave = thread.Append(new Message { Leave = new Message.Types.Leave { UserId = id, At = Now(), OriginatorId = user.Id } });
+                DeliverToSubscribers(thread, leave);
                 thread.Members.Remove(id);
-                thread.Append(new Message { Leave = new Message.Types.Leave { UserId = id, At = Now(), OriginatorId = user.Id } });
             }
 
             PushRosterChange(thread, audience, null, removed);
@@ -544,6 +545,13 @@ namespace StubServer.LibChat
 
             var message = thread.Append(new Message { Join = join });
             thread.Members[userId] = new ChatMemberRecord { UserId = userId, Auth = auth, Cursor = new Cursor { Tsn = message.Tsn, At = Now() } };
+            DeliverToSubscribers(thread, message);
+        }
+
+        /// <summary>A join or leave reaches the sessions watching the thread as a delivery (it is no post to count as unread).</summary>
+        private void DeliverToSubscribers(ChatThreadRecord thread, Message message)
+        {
+            PushToSubscribers(thread, new Event { Delivery = new Event.Types.Delivery { ThreadId = thread.Id, Messages = { message.Clone() } } });
         }
 
         /// <summary>
