@@ -25,7 +25,7 @@ namespace Tests.Chat006
         static string Options(int tsn, string option) => "until Container/" + tsn + "/Button 30s\nclick Container/" + tsn + "/Button\nuntil MessageOptions/" + option + "\nclick MessageOptions/" + option + "\n";
 
         [Fact]
-        public async Task DirectMessage_SendsTwoLines_EditsAndDeletes_TheFriendGetsThem_AndHerReplyComesIn()
+        public async Task DirectMessage_SendsTwoLines_EditsAndDeletes_TheFriendGetsThem_SheTypes_AndHerReplyComesIn()
         {
             await using GameServer server = await GameServer.StartAsync();
             using PlayerRun run = PlayerRun.Start(server, "--deeplink avakinlife://chat");
@@ -69,6 +69,12 @@ namespace Tests.Chat006
             Assert.Equal(2, backend.RequestCounts[Request.RequestOneofCase.MessagePost]);
             Assert.Equal(1, backend.RequestCounts[Request.RequestOneofCase.MessageReplace]);
             Assert.Equal(1, backend.RequestCounts[Request.RequestOneofCase.MessageDelete]);
+
+            // She types: the open conversation says so.
+            friend.Handle(new Request { MessageTyping = new PubMessage.Typing_Req { ThreadId = threadId } }.ToByteArray());
+            run.Send("until \"Someone is typing\" 30s\n");
+            output = await run.SeenAsync("until: saw \"Someone is typing\"");
+            Assert.Contains("until: saw \"Someone is typing\"", output);
 
             // Her reply shows in the player's open conversation.
             friend.Handle(new Request { MessagePost = new PubMessage.Post_Req { ThreadId = threadId, Payload = ByteString.CopyFromUtf8("{\"text\":\"Hi back\",\"version\":2}") } }.ToByteArray());
