@@ -50,8 +50,11 @@ namespace Tests.Chat006
             const string Edit = "@UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/";
             output = run.End("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
                 + "click Panel_ConversationEdit(Clone)/ToggleNotification/Button\nwait 1s\nclick Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Leave group\"\nscreen\n"
+                // Renamed from the menu's Edit group (the name is checked by the server's filter, then saved).
+                + "click \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\nretype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\n"
+                + "click Panel_ConversationGroupNameEdit(Clone)/BtnSave\nuntil no Panel_ConversationGroupNameEdit(Clone) 30s\nuntil \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/ChatGroup/TxtName\" 30s\n"
                 // The friend removed: her details' Remove, confirmed; the conversation tells of it.
-                + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nclick Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\n"
+                + "click Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\n"
                 + "click ButtonSingleParent/ButtonPrefab(Clone)/Button#1\nuntil ButtonHolder/Remove\nclick ButtonHolder/Remove\nuntil \"Friend left the group\" 30s\nquit\n");
             Assert.Contains("until: saw \"Friend left the group\"", output);
             string settings = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Panel_FriendsDetail(Clone)")));
@@ -66,6 +69,8 @@ namespace Tests.Chat006
             ChatSession friend2 = backend.Connect("1002", bytes => Task.CompletedTask);
             Response mineNow = Response.Parser.ParseFrom(mine.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
             Assert.Equal(global::Chat.Obj.RosterUser.Types.NoiseLevel.Silent, mineNow.ItineraryThreads.Threads.Single(t => t.ThreadId == threadId).Noise);
+            Response named = Response.Parser.ParseFrom(mine.Handle(new Request { ThreadGet = new PubThread.Get_Req { ThreadIds = { threadId } } }.ToByteArray()));
+            Assert.Contains("Best friends", named.ThreadGet.Results[0].Thread.DataPub.ToStringUtf8());
             mine.Close();
             Response roster = Response.Parser.ParseFrom(friend2.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
             Assert.DoesNotContain(roster.ItineraryThreads.Threads, t => t.ThreadId == threadId);
