@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using Chat.Api;
 using Chat.Api.Pub;
 using Google.Protobuf;
 using StubServer.LibChat;
@@ -11,11 +12,11 @@ using PubThread = Chat.Api.Pub.Thread;
 
 namespace Tests.Chat006
 {
-    /// <summary>H08: a group conversation made from the chat screen with the friend, which takes a line; its settings.</summary>
+    /// <summary>H08: a group conversation made from the chat screen with the friend, which takes a line; its settings: mute, rename, remove the friend, delete.</summary>
     public class GroupConversationTests
     {
         [Fact]
-        public async Task GroupConversation_MadeWithTheFriend_TakesALine_ThatTheFriendGets_AndItsSettingsMuteIt()
+        public async Task GroupConversation_MadeWithTheFriend_TakesALine_IsMutedRenamed_LosesTheFriend_AndIsDeleted()
         {
             await using GameServer server = await GameServer.StartAsync();
             using PlayerRun run = PlayerRun.Start(server, "--deeplink avakinlife://chat");
@@ -46,16 +47,17 @@ namespace Tests.Chat006
             friend.Close();
 
             // The group's settings: its members, the notifications turned off (the player's membership goes silent),
-            // and the options menu (edit, leave).
+            // and the options menu (edit, leave); then the rename and the removal, checked on the server.
             const string Edit = "@UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/";
-            output = run.End("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
+            run.Send("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
                 + "click Panel_ConversationEdit(Clone)/ToggleNotification/Button\nwait 1s\nclick Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Leave group\"\nscreen\n"
                 // Renamed from the menu's Edit group (the name is checked by the server's filter, then saved).
                 + "click \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\nretype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\n"
                 + "click Panel_ConversationGroupNameEdit(Clone)/BtnSave\nuntil no Panel_ConversationGroupNameEdit(Clone) 30s\nuntil \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/ChatGroup/TxtName\" 30s\n"
                 // The friend removed: her details' Remove, confirmed; the conversation tells of it.
                 + "click Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\n"
-                + "click ButtonSingleParent/ButtonPrefab(Clone)/Button#1\nuntil ButtonHolder/Remove\nclick ButtonHolder/Remove\nuntil \"Friend left the group\" 30s\nquit\n");
+                + "click ButtonSingleParent/ButtonPrefab(Clone)/Button#1\nuntil ButtonHolder/Remove\nclick ButtonHolder/Remove\nuntil \"Friend left the group\" 30s\n");
+            output = await run.SeenAsync("until: saw \"Friend left the group\"");
             Assert.Contains("until: saw \"Friend left the group\"", output);
             string settings = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Panel_FriendsDetail(Clone)")));
             Assert.Contains("game states: State_Bootup > State_FrontEnd > State_Conversation [State_ConversationEdit]", settings);
@@ -75,6 +77,17 @@ namespace Tests.Chat006
             Response roster = Response.Parser.ParseFrom(friend2.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
             Assert.DoesNotContain(roster.ItineraryThreads.Threads, t => t.ThreadId == threadId);
             friend2.Close();
+
+            // Alone in it, the owner deletes the group (the settings opened again offer Delete group).
+            output = run.End("click Panel_ConversationEdit(Clone)/BtnExit\nuntil no Panel_ConversationEdit(Clone)\nclick Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1001/TxtName 30s\n"
+                + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Delete group/Btn\"\nclick \"Delete group/Btn\"\nuntil ButtonHolder/Delete\nclick ButtonHolder/Delete\n"
+                + "until no Panel_ConversationEdit(Clone) 30s\nquit\n");
+            Assert.Contains("until: gone \"Panel_ConversationEdit(Clone)\"", output);
+            Assert.Equal(1, backend.RequestCounts[Request.RequestOneofCase.ClientGroupClose]);
+            ChatSession after = backend.Connect("1001", bytes => Task.CompletedTask);
+            Response gone = Response.Parser.ParseFrom(after.Handle(new Request { ThreadGet = new PubThread.Get_Req { ThreadIds = { threadId } } }.ToByteArray()));
+            Assert.Equal(Error.Notfound, gone.ThreadGet.Results[0].Error);
+            after.Close();
         }
     }
 }
