@@ -50,7 +50,8 @@ namespace Tests.Chat006
             var pushed = new List<byte[]>();
             ChatSession friend = backend.Connect("1002", bytes => { lock (pushed) pushed.Add(bytes); return Task.CompletedTask; });
             Response exists = Response.Parser.ParseFrom(friend.Handle(new Request { ClientDmExists = new PubClient.DmExists_Req { UserId = backend.UserIdOf("1001") } }.ToByteArray()));
-            string threadId = exists.ClientDmExists.ThreadId;
+            string threadId = exists.ClientDmExists?.ThreadId;
+            Assert.False(string.IsNullOrEmpty(threadId), "the friend finds no DM with the player: " + exists.Error);
             string history = string.Empty;
             for (int attempt = 0; attempt < 60 && !history.Contains("Second line"); attempt++)
             {
