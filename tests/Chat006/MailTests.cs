@@ -35,6 +35,8 @@ namespace Tests.Chat006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click BtnMail/Btn\nuntil \"Welcome to the neighbourhood!\" 60s\nscreen\n"
+                // The message opened shows in full and is read.
+                + "click Container/5001/Btn\nuntil Panels/MessagePanel/TxtContent\nuntil no Container/5001/ObjUnread/Label 30s\nscreen\n"
                 + "click BtnGifts/Button\nuntil Container/5002/Btn\nclick Container/5002/Btn\nuntil Panel_Mail(Clone)/BtnCollect\nclick Panel_Mail(Clone)/BtnCollect\n"
                 + "until \"You earned 250 Avacoins!\" 30s\nscreen\n"
                 + "click Panel_Mail(Clone)/BtnNew\nuntil Panel_MailNewMessage(Clone)/BtnSend\nclick BtnMoreFriends\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
@@ -43,6 +45,9 @@ namespace Tests.Chat006
             string mailbox = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Container/5002/Btn\"")));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Mail", mailbox);
             Assert.Contains("text \"Welcome to the neighbourhood!\"", mailbox);
+            Assert.Contains("until: gone \"Container/5001/ObjUnread/Label\"", output);
+            Assert.Contains("text \"Welcome to the neighbourhood!\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/MessagePanel/TxtContent", mailbox);
+            Assert.Contains("text \"(unread)\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect/Scroller/Scroller/Container/0/ObjUnread/Label", mailbox);
             int earned = output.IndexOf("until: saw \"You earned 250 Avacoins!\"");
             Assert.True(earned > 0);
             string collected = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Panel_MailNewMessage(Clone)/BtnSend\"", earned)));
