@@ -210,7 +210,7 @@ namespace StubServer.LibChat
                     case Request.RequestOneofCase.ClientDmDestroy:
                         return DmDestroy(user, request.ClientDmDestroy);
                     case Request.RequestOneofCase.ClientGroupCreate:
-                        return GroupCreate(user, request.ClientGroupCreate);
+                        return GroupCreate(session, user, request.ClientGroupCreate);
                     case Request.RequestOneofCase.ClientGroupAdd:
                         return WithMember(user, request.ClientGroupAdd.ThreadId, thread => GroupAdd(user, thread, request.ClientGroupAdd.UserIds));
                     case Request.RequestOneofCase.ClientGroupRemove:
@@ -412,12 +412,16 @@ namespace StubServer.LibChat
             return new Response { ClientDmDestroy = new PubClient.DmDestroy_Resp() };
         }
 
-        private Response GroupCreate(ChatUserRecord user, PubClient.GroupCreate_Req request)
+        /// <summary>
+        /// The answer names the new group to the session that made it (the library fetches it from there); the
+        /// creator's other sessions hear of it as a roster change.
+        /// </summary>
+        private Response GroupCreate(ChatSession creator, ChatUserRecord user, PubClient.GroupCreate_Req request)
         {
             var thread = NewThread(SpecType.Group, MaxGroupMembers, user.Id);
             thread.DataPub = request.DataPub;
             Join(thread, user.Id, AuthLevel.Owner, null);
-            PushRosterChange(thread, new List<string> { user.Id }, new List<string> { user.Id }, null);
+            PushRosterChange(thread, new List<string> { user.Id }, new List<string> { user.Id }, null, creator);
             return new Response { ClientGroupCreate = new PubClient.GroupCreate_Resp { ThreadId = thread.Id } };
         }
 
@@ -456,8 +460,9 @@ namespace StubServer.LibChat
             var audience = thread.Members.Keys.ToList();
             foreach (var id in removed)
             {
+                var leave = thread.Append(new Message { Leave = new Message.Types.Leave { UserId = id, At = Now(), OriginatorId = user.Id } });
+                DeliverToSubscribers(thread, leave);
                 thread.Members.Remove(id);
-                thread.Append(new Message { Leave = new Message.Types.Leave { UserId = id, At = Now(), OriginatorId = user.Id } });
             }
 
             PushRosterChange(thread, audience, null, removed);
@@ -540,6 +545,13 @@ namespace StubServer.LibChat
 
             var message = thread.Append(new Message { Join = join });
             thread.Members[userId] = new ChatMemberRecord { UserId = userId, Auth = auth, Cursor = new Cursor { Tsn = message.Tsn, At = Now() } };
+            DeliverToSubscribers(thread, message);
+        }
+
+        /// <summary>A join or leave reaches the sessions watching the thread as a delivery (it is no post to count as unread).</summary>
+        private void DeliverToSubscribers(ChatThreadRecord thread, Message message)
+        {
+            PushToSubscribers(thread, new Event { Delivery = new Event.Types.Delivery { ThreadId = thread.Id, Messages = { message.Clone() } } });
         }
 
         /// <summary>
@@ -560,7 +572,7 @@ namespace StubServer.LibChat
             }
         }
 
-        private void PushRosterChange(ChatThreadRecord thread, IEnumerable<string> audience, IEnumerable<string> added, IEnumerable<string> removed)
+        private void PushRosterChange(ChatThreadRecord thread, IEnumerable<string> audience, IEnumerable<string> added, IEnumerable<string> removed, ChatSession except = null)
         {
             var change = new Event.Types.RosterChange { ThreadId = thread.Id, Category = thread.Category };
             foreach (var id in added ?? Enumerable.Empty<string>())
@@ -575,7 +587,7 @@ namespace StubServer.LibChat
 
             foreach (var member in audience.Distinct())
             {
-                foreach (var session in SessionsOf(member))
+                foreach (var session in SessionsOf(member).Where(s => s != except))
                 {
                     session.Push(new Event { RosterChange = change.Clone() });
                 }

@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using Chat.Api;
+using Chat.Api.Pub;
+using Google.Protobuf;
+using StubServer.LibChat;
+using Xunit;
+using PubItinerary = Chat.Api.Pub.Itinerary;
+using PubThread = Chat.Api.Pub.Thread;
+
+namespace Tests.Chat006
+{
+    /// <summary>H08: a group conversation made from the chat screen with the friend, which takes a line; its settings: mute, rename, remove the friend, delete.</summary>
+    public class GroupConversationTests
+    {
+        [Fact]
+        public async Task GroupConversation_MadeWithTheFriend_TakesALine_IsMutedRenamed_LosesTheFriend_AndIsDeleted()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun run = PlayerRun.Start(server, "--deeplink avakinlife://chat");
+            run.Send(PlayerRun.LogIn + "until Panel_Conversation(Clone)/BtnNew 90s\nclick BtnNew\nuntil BtnGroup\nclick BtnGroup\n"
+                + "until Container/1002/Btn 30s\nclick Container/1002/Btn\ntype InputGroupName Besties\nuntil \"button \\\"Create\\\"  @\" 30s\nclick BtnComplete\n"
+                + "until \"added Friend to the group\" 30s\nuntil no Panel_Spinner(Clone) 30s\nscreen\n"
+                + "type Conversation/InputField Hello group\nclick BtnSend\nuntil \"button \\\"Hello group\\\"\" 30s\n");
+            string output = await run.SeenAsync("until: saw \"button \"Hello group\"\"");
+            Assert.Contains("until: saw \"button \"Hello group\"\"", output);
+            string made = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"button \"Hello group\"\"")));
+            Assert.Contains("text \"Besties\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/TxtThreadName", made);
+            Assert.Contains("text \"Player added Friend to the group\"", made);
+
+            // The friend's session: she is in the group, and its history holds the line.
+            ChatBackend backend = LibChatModule.For(server.App);
+            var pushed = new List<byte[]>();
+            ChatSession friend = backend.Connect("1002", bytes => { lock (pushed) pushed.Add(bytes); return Task.CompletedTask; });
+            Response itinerary = Response.Parser.ParseFrom(friend.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
+            string threadId = itinerary.ItineraryThreads.Threads.Single(t => t.ThreadType == global::Chat.Obj.Thread.Types.Spec.Types.Type.Group).ThreadId;
+            friend.Handle(new Request { ThreadHistory = new PubThread.History_Req { ThreadId = threadId } }.ToByteArray());
+            string history = string.Empty;
+            for (int attempt = 0; attempt < 100 && !history.Contains("Hello group"); attempt++)
+            {
+                await Task.Delay(100);
+                lock (pushed) history = Encoding.UTF8.GetString(pushed.SelectMany(p => p).ToArray());
+            }
+            Assert.Contains("Hello group", history);
+            friend.Close();
+
+            // The group's settings: its members, the notifications turned off (the player's membership goes silent),
+            // and the options menu (edit, leave); then the rename and the removal, checked on the server.
+            const string Edit = "@UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/";
+            run.Send("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
+                + "click Panel_ConversationEdit(Clone)/ToggleNotification/Button\nwait 1s\nclick Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Leave group\"\nscreen\n"
+                // Renamed from the menu's Edit group (the name is checked by the server's filter, then saved).
+                + "click \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\nretype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\n"
+                + "click Panel_ConversationGroupNameEdit(Clone)/BtnSave\nuntil no Panel_ConversationGroupNameEdit(Clone) 30s\nuntil \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/ChatGroup/TxtName\" 30s\n"
+                // The friend removed: her details' Remove, confirmed; the conversation tells of it.
+                + "click Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\n"
+                + "click ButtonSingleParent/ButtonPrefab(Clone)/Button#1\nuntil ButtonHolder/Remove\nclick ButtonHolder/Remove\nuntil \"Friend left the group\" 30s\n");
+            output = await run.SeenAsync("until: saw \"Friend left the group\"");
+            Assert.Contains("until: saw \"Friend left the group\"", output);
+            string settings = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Panel_FriendsDetail(Clone)")));
+            Assert.Contains("game states: State_Bootup > State_FrontEnd > State_Conversation [State_ConversationEdit]", settings);
+            Assert.Contains("text \"Besties\"  " + Edit + "ChatGroup/TxtName", settings);
+            Assert.Contains("text \"2 members\"  " + Edit + "TxtUserCount", settings);
+            Assert.Contains("text \"Admin\"  " + Edit + "Scroller/Scroller/Container/1001/TxtStatus", settings);
+            Assert.Contains("text \"Friend\"  " + Edit + "Scroller/Scroller/Container/1002/TxtName", settings);
+            Assert.Contains("text \"Edit group\"  " + Edit + "MenuOptionGo/MenuOptionParent/", settings);
+            Assert.Contains("text \"Leave group\"  " + Edit + "MenuOptionGo/MenuOptionParent/", settings);
+            ChatSession mine = backend.Connect("1001", bytes => Task.CompletedTask);
+            ChatSession friend2 = backend.Connect("1002", bytes => Task.CompletedTask);
+            Response mineNow = Response.Parser.ParseFrom(mine.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
+            Assert.Equal(global::Chat.Obj.RosterUser.Types.NoiseLevel.Silent, mineNow.ItineraryThreads.Threads.Single(t => t.ThreadId == threadId).Noise);
+            Response named = Response.Parser.ParseFrom(mine.Handle(new Request { ThreadGet = new PubThread.Get_Req { ThreadIds = { threadId } } }.ToByteArray()));
+            Assert.Contains("Best friends", named.ThreadGet.Results[0].Thread.DataPub.ToStringUtf8());
+            mine.Close();
+            Response roster = Response.Parser.ParseFrom(friend2.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
+            Assert.DoesNotContain(roster.ItineraryThreads.Threads, t => t.ThreadId == threadId);
+            friend2.Close();
+
+            // Alone in it, the owner deletes the group (the settings opened again offer Delete group).
+            output = run.End("click Panel_ConversationEdit(Clone)/BtnExit\nuntil no Panel_ConversationEdit(Clone)\nclick Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1001/TxtName 30s\n"
+                + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Delete group/Btn\"\nclick \"Delete group/Btn\"\nuntil ButtonHolder/Delete\nclick ButtonHolder/Delete\n"
+                + "until no Panel_ConversationEdit(Clone) 30s\nquit\n");
+            Assert.Contains("until: gone \"Panel_ConversationEdit(Clone)\"", output);
+            Assert.Equal(1, backend.RequestCounts[Request.RequestOneofCase.ClientGroupClose]);
+            ChatSession after = backend.Connect("1001", bytes => Task.CompletedTask);
+            Response gone = Response.Parser.ParseFrom(after.Handle(new Request { ThreadGet = new PubThread.Get_Req { ThreadIds = { threadId } } }.ToByteArray()));
+            Assert.Equal(Error.Notfound, gone.ThreadGet.Results[0].Error);
+            after.Close();
+        }
+    }
+}
