@@ -65,7 +65,8 @@ namespace StubServer.Game
             long coins = (long?)definition["coins"] ?? 0;
             call.Account.Coins += coins;
             JsonObject reply = Balance(call.Account);
-            reply[reward] = new JsonObject { ["coins"] = coins };
+            // The prize box reads the coins paid as the reward's "monetary_value".
+            reply[reward] = new JsonObject { ["coins"] = coins, ["monetary_value"] = coins };
             return GameReply.Ok(reply);
         }
     }
