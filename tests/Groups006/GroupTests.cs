@@ -15,7 +15,7 @@ namespace Tests.Groups006
         internal static string LogInAs(string email, string password) =>
             PlayerRun.LogIn.Replace("player@example.com", email).Replace("password1", password) + PlayerRun.ToTheFrontEnd;
 
-        const string Popup = "Panel_GroupPopup(Clone)/AnimateTransform/AnimateCanvas/";
+        internal const string Popup = "Panel_GroupPopup(Clone)/AnimateTransform/AnimateCanvas/";
 
         /// <summary>One pick in the interest list: its category opened, then the interest.</summary>
         static string Interest(int slot, string category, string interest) =>
@@ -86,15 +86,15 @@ namespace Tests.Groups006
             Assert.Contains("State_Groups [State_GroupExisting", joined);
         }
             /// <summary>The player's group page, at a second login the same day.</summary>
-        const string AgainToTheGroup = "until Panel_Frontend2(Clone)/TravelCell 90s\nclick GroupsCell\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
+        internal const string AgainToTheGroup = "until Panel_Frontend2(Clone)/TravelCell 90s\nclick GroupsCell\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
 
         const string ToTheChat = "click Chat\nuntil State_GroupChat\nuntil Panel_GroupChat(Clone)/Input\n";
 
-        const string InviteTheNewcomer = "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
+        internal const string InviteTheNewcomer = "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
             + "click BtnFriendCode\nuntil Panel_GroupFriendCode(Clone)/CanvasGroup/InputField\ntype Panel_GroupFriendCode(Clone)/CanvasGroup/InputField F00001006\n"
             + "click BtnSubmit\nuntil \"Invite sent!\"\n";
 
-        const string TheNewcomerAccepts = "click GroupsCell\nuntil \"Beach Club\"\nclick Pending\nuntil State_GroupPending\nuntil no Panel_GroupSearch(Clone)/TxtTitle\n"
+        internal const string TheNewcomerAccepts = "click GroupsCell\nuntil \"Beach Club\"\nclick Pending\nuntil State_GroupPending\nuntil no Panel_GroupSearch(Clone)/TxtTitle\n"
             + "until \"Sunset Crew Invited\"\nclick BtnView\nuntil BtnAccept\nwait 1s\nclick BtnAccept\n"
             + "until " + Popup + "BtnRight\nwait 1s\nclick " + Popup + "BtnRight\nuntil State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
 

@@ -1,0 +1,79 @@
+using System;
+using System.Net;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Groups006
+{
+    /// <summary>
+    /// J05 and J04 through the friend picker (State_GroupUserSelect): the owner invites a friend from the list of his
+    /// friends; with another member in the group, leaving asks him to hand the group over, and the member picked becomes
+    /// its owner while he leaves.
+    /// </summary>
+    public class GroupManageTests
+    {
+        const string Select = "Panel_GroupUserSelect(Clone)/AnimateTransform/AnimateCanvas/";
+
+        [Fact]
+        public async Task TheOwnerInvitesAFriendFromHisFriends()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + GroupTests.ToTheNameStep
+                + GroupTests.CreateSunsetCrew
+                + "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
+                + "click Panel_GroupInviteUsers(Clone)/AnimateTransform/AnimateCanvas/BtnInvite\nuntil Container/1002/Btn\nwait 1s\nscreen\n"
+                + "click Container/1002/Btn\nuntil \"text \\\"1/1\\\"\"\nscreen\nclick " + Select + "BtnAdd\nuntil no Panel_GroupUserSelect(Clone)\nuntil \"Invites sent!\"\nscreen\nquit\n");
+
+            // The picker lists the player's friend; picked, the Invite button sends the invitation.
+            string picker = GroupTests.ScreenAfter(owner, "until: saw \"Container/1002/Btn\"");
+            Assert.Contains("text \"Invite friends\"  @UGUI(Clone)/Canvas/" + Select + "TxtTitle", picker);
+            Assert.Contains("button \"Friend Available\"  @UGUI(Clone)/Canvas/" + Select + "ScrollerRect/Scroller/Scroller/Container/1002/Btn", picker);
+            Assert.Contains("button \"Invite\" (disabled)  @UGUI(Clone)/Canvas/" + Select + "BtnAdd", picker);
+            Assert.Contains("button \"Invite\"  @UGUI(Clone)/Canvas/" + Select + "BtnAdd", GroupTests.ScreenAfter(owner, "until: saw \"text \"1/1\"\""));
+            string sent = PlayerRun.LastScreen(owner);
+            Assert.Contains("text \"Invites sent!\"", sent);
+            Assert.Contains("State_GroupMenu > State_GroupManagement]]", sent);
+
+            // The friend holds the invitation to the group.
+            string friend = await Chat006.MailTests.Login(server, "friend@example.com", "password2");
+            (HttpStatusCode status, JsonObject list) = await Chat006.MailTests.Call(server, "grp/1/invite/1/user_list", null, friend);
+            Assert.Equal(HttpStatusCode.OK, status);
+            JsonArray invitations = list["invitations"].AsArray();
+            Assert.Single(invitations);
+            Assert.Equal("Sunset Crew", (string)invitations[0]["clan"]["name"]);
+            Assert.Equal(1001, (long)invitations[0]["invitation"]["sender_id"]);
+        }
+
+        [Fact]
+        public async Task TheOwnerLeavingHandsTheGroupToTheMemberHePicks()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + GroupTests.ToTheNameStep
+                + GroupTests.CreateSunsetCrew + GroupTests.InviteTheNewcomer + "quit\n");
+            PlayerRun.Run(server, GroupTests.LogInAs("newcomer@example.com", "password6") + GroupTests.TheNewcomerAccepts + "quit\n");
+
+            string owner = PlayerRun.Run(server, PlayerRun.LogIn + GroupTests.AgainToTheGroup
+                + "click Manage\nuntil Container/1006/Btn\nwait 1s\nclick Leave group\nuntil " + GroupTests.Popup + "BtnRight\nwait 1s\nclick " + GroupTests.Popup + "BtnRight\n"
+                + "until " + Select + "ScrollerRect/Scroller/Scroller/Container/1006/Btn\nwait 1s\nscreen\nclick " + Select + "ScrollerRect/Scroller/Scroller/Container/1006/Btn\n"
+                + "until \"text \\\"1/1\\\"\"\nclick " + Select + "BtnAdd\nuntil State_GroupNew\nuntil \"Beach Club\"\nscreen\nquit\n");
+
+            // The picker lists the other members (not the owner) to be the new owner.
+            string picker = GroupTests.ScreenAfter(owner, "until: saw \"" + Select + "ScrollerRect/Scroller/Scroller/Container/1006/Btn\"");
+            Assert.Contains("text \"Choose the new owner\"  @UGUI(Clone)/Canvas/" + Select + "TxtTitle", picker);
+            Assert.Contains("button \"Newcomer", picker);
+            Assert.DoesNotContain(Select + "ScrollerRect/Scroller/Scroller/Container/1001/Btn", picker);
+            Assert.Contains("button \"Make owner\" (disabled)  @UGUI(Clone)/Canvas/" + Select + "BtnAdd", picker);
+            // Handed over, the player has left: the groups screen is the one for a player without a group.
+            Assert.Contains("State_Groups [State_GroupNew [State_GroupSearch]]", PlayerRun.LastScreen(owner));
+
+            string newcomer = await Chat006.MailTests.Login(server, "newcomer@example.com", "password6");
+            (HttpStatusCode status, JsonObject group) = await Chat006.MailTests.Call(server, "grp/1/group/1/current", null, newcomer);
+            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.Equal(1006, (long)group["clan"]["owner_id"]);
+            string player = await Chat006.MailTests.Login(server, "player@example.com", "password1");
+            (_, JsonObject none) = await Chat006.MailTests.Call(server, "grp/1/group/1/current", null, player);
+            Assert.Equal("NOT_A_MEMBER", (string)none["role"]);
+        }
+    }
+}
