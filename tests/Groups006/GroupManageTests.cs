@@ -9,7 +9,7 @@ namespace Tests.Groups006
     /// <summary>
     /// J05 and J04 through the friend picker (State_GroupUserSelect): the owner invites a friend from the list of his
     /// friends; with another member in the group, leaving asks him to hand the group over, and the member picked becomes
-    /// its owner while he leaves.
+    /// its owner while he leaves. J04 settings: the group page's Edit (State_GroupSettings) changes and saves them.
     /// </summary>
     public class GroupManageTests
     {
@@ -74,6 +74,31 @@ namespace Tests.Groups006
             string player = await Chat006.MailTests.Login(server, "player@example.com", "password1");
             (_, JsonObject none) = await Chat006.MailTests.Call(server, "grp/1/group/1/current", null, player);
             Assert.Equal("NOT_A_MEMBER", (string)none["role"]);
+        }
+
+        [Fact]
+        public async Task TheOwnerEditsTheGroupsSettings()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Settings = "Panel_GroupSettings(Clone)/AnimateTransform/AnimateCanvas/";
+            string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + GroupTests.ToTheNameStep
+                + GroupTests.CreateSunsetCrew + "click Panel_GroupMain(Clone)/BtnEdit\nuntil " + Settings + "BtnSave\nwait 1s\nscreen\n"
+                + "retype " + Settings + "DescriptionInputField/InputField Sunset lovers welcome\nclick " + Settings + "BtnPrivate\n"
+                + "until \"button \\\"Save\\\"  @\"\nscreen\nclick " + Settings + "BtnSave\nuntil no Panel_GroupSettings(Clone)\nuntil \"Sunset lovers welcome\"\nscreen\nquit\n");
+
+            // The settings show the group as it is, with nothing to save yet; changed, Save is offered.
+            string settings = GroupTests.ScreenAfter(owner, "until: saw \"" + Settings + "BtnSave\"");
+            Assert.Contains("input \"Friends who meet at sunset\"  @UGUI(Clone)/Canvas/" + Settings + "DescriptionInputField/InputField", settings);
+            Assert.Contains("button \"Save\" (disabled)  @UGUI(Clone)/Canvas/" + Settings + "BtnSave", settings);
+            Assert.Contains("button \"Save\"  @UGUI(Clone)/Canvas/" + Settings + "BtnSave", GroupTests.ScreenAfter(owner, "until: saw \"button \"Save\"  @\""));
+            // Saved, the group's page shows the new description; the server keeps it and the privacy.
+            string page = PlayerRun.LastScreen(owner);
+            Assert.Contains("text \"Sunset lovers welcome\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtDescription", page);
+            Assert.DoesNotContain("State_GroupSettings", page);
+            string player = await Chat006.MailTests.Login(server, "player@example.com", "password1");
+            (_, JsonObject group) = await Chat006.MailTests.Call(server, "grp/1/group/1/current", null, player);
+            Assert.Equal("Sunset lovers welcome", (string)group["clan"]["description"]);
+            Assert.Equal("PRIVATE", (string)group["clan"]["privacy"]);
         }
     }
 }
