@@ -9,7 +9,8 @@ namespace Tests.Groups006
     /// <summary>
     /// J05 and J04 through the friend picker (State_GroupUserSelect): the owner invites a friend from the list of his
     /// friends; with another member in the group, leaving asks him to hand the group over, and the member picked becomes
-    /// its owner while he leaves. J04 settings: the group page's Edit (State_GroupSettings) changes and saves them.
+    /// its owner while he leaves. J04 settings: the group page's Edit (State_GroupSettings) changes and saves them. J03/J04
+    /// join requests: a group that requires approval takes the newcomer's request, which its owner accepts.
     /// </summary>
     public class GroupManageTests
     {
@@ -99,6 +100,37 @@ namespace Tests.Groups006
             (_, JsonObject group) = await Chat006.MailTests.Call(server, "grp/1/group/1/current", null, player);
             Assert.Equal("Sunset lovers welcome", (string)group["clan"]["description"]);
             Assert.Equal("PRIVATE", (string)group["clan"]["privacy"]);
+        }
+
+        [Fact]
+        public async Task TheOwnerApprovesARequestToJoin()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string withApproval = GroupTests.CreateSunsetCrew.Replace("click Panel_GroupCreateOptions(Clone)/BtnNext\n",
+                "click BtnApprove\nclick Panel_GroupCreateOptions(Clone)/BtnNext\n");
+            PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + GroupTests.ToTheNameStep + withApproval + "quit\n");
+            string player = await Chat006.MailTests.Login(server, "player@example.com", "password1");
+            (_, JsonObject created) = await Chat006.MailTests.Call(server, "grp/1/group/1/current", null, player);
+            string id = (string)created["clan"]["id"];
+            string asks = PlayerRun.Run(server, GroupTests.LogInAs("newcomer@example.com", "password6")
+                + "click GroupsCell\nuntil \"Sunset Crew\"\nscreen\nclick Container/" + id + "/BtnView\nuntil BtnRequest\nwait 1s\nclick BtnRequest\nuntil BtnCancel\nscreen\nquit\n");
+            string owner = PlayerRun.Run(server, PlayerRun.LogIn + GroupTests.AgainToTheGroup
+                + "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick received/Button\nuntil Container/1006/Btn\nwait 1s\nscreen\n"
+                + "click Container/1006/Btn\nuntil State_FriendsDetails\nuntil \"Accept request\"\nwait 1s\nscreen\nclick Accept request\nuntil " + GroupTests.Popup + "BtnRight\nwait 1s\nscreen\n"
+                + "click " + GroupTests.Popup + "BtnRight\nuntil no State_FriendsDetails\nclick members/Button\nuntil \"Newcomer Member\"\nscreen\nquit\n");
+            // The newcomer's request is sent (he may cancel it); the owner finds it under the join requests.
+            Assert.Contains("button \"Cancel request\"", GroupTests.ScreenAfter(asks, "until: saw \"BtnCancel\""));
+            string received = GroupTests.ScreenAfter(owner, "until: saw \"Container/1006/Btn\"");
+            Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_GroupManagement(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn", received);
+            string details = GroupTests.ScreenAfter(owner, "until: saw \"Accept request\"");
+            Assert.Contains("text \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName", details);
+            Assert.Contains("button \"Decline request\"", details);
+            // Accepted, he is a member of the group.
+            Assert.Contains("button \"Newcomer Member\"  @UGUI(Clone)/Canvas/Panel_GroupManagement(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn", PlayerRun.LastScreen(owner));
+            string newcomer = await Chat006.MailTests.Login(server, "newcomer@example.com", "password6");
+            (_, JsonObject group) = await Chat006.MailTests.Call(server, "grp/1/group/1/current", null, newcomer);
+            Assert.Equal(id, (string)group["clan"]["id"]);
+            Assert.Equal(2, (int)group["meta"]["member_count"]);
         }
     }
 }
