@@ -55,8 +55,14 @@ namespace GARRAREX
 				return;
 			}
 
+			ReadMachines(request.ResponseData);
+		}
+
+		/// <summary>Takes the machines an answer lists and tells MachineChanged.</summary>
+		private void ReadMachines(Dictionary<string, object> response)
+		{
 			m_Machines.Clear();
-			if (request.ResponseData.GetValidEntry("machines", out Dictionary<string, object>[] machines))
+			if (response.GetValidEntry("machines", out Dictionary<string, object>[] machines))
 			{
 				foreach (Dictionary<string, object> data in machines)
 				{
@@ -64,6 +70,45 @@ namespace GARRAREX
 				}
 			}
 			CheckForMachineChange();
+		}
+
+		/// <summary>
+		/// Starts building the item on the machine; the server takes its price. onDone hears whether it
+		/// worked and the status code.
+		/// </summary>
+		public void StartBuilding(BuildMachine machine, ShopItem item, Action<bool, int> onDone)
+		{
+			StartBuildingAsync(machine, item, onDone).Forget();
+		}
+
+		private async UniTaskVoid StartBuildingAsync(BuildMachine machine, ShopItem item, Action<bool, int> onDone)
+		{
+			IWebRequest request = await WebServices.BuildMachineStart(machine.ID, item.ID).ToUniTask();
+			bool success = request.ResponseStatus == eResponseStatus.Successful;
+			if (success)
+			{
+				Services.User.UpdateBalance(request.ResponseData);
+				ReadMachines(request.ResponseData);
+			}
+			onDone?.Invoke(success, request.StatusCode);
+		}
+
+		/// <summary>Collects the machine's finished item, which the player then owns. onDone hears whether it worked.</summary>
+		public void Collect(BuildMachine machine, Action<bool> onDone)
+		{
+			CollectAsync(machine, onDone).Forget();
+		}
+
+		private async UniTaskVoid CollectAsync(BuildMachine machine, Action<bool> onDone)
+		{
+			IWebRequest request = await WebServices.BuildMachineCollect(machine.ID).ToUniTask();
+			bool success = request.ResponseStatus == eResponseStatus.Successful;
+			if (success)
+			{
+				Services.User.UpdateInventoryItems(request.ResponseData);
+				ReadMachines(request.ResponseData);
+			}
+			onDone?.Invoke(success);
 		}
 
 		/// <summary>The machine building that shop item; null when none is.</summary>

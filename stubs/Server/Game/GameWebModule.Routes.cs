@@ -243,6 +243,7 @@ namespace StubServer.Game
             RegisterSettingsRoutes();
             RegisterMailRoutes();
             RegisterMarketRoutes();
+            RegisterBuildMachineRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
