@@ -32,6 +32,12 @@ public class State_BuildMachine : GameState
 		m_Panel.OnCellCreated = OnCellCreated;
 		m_Panel.OnBackPressed = Close;
 		m_Panel.Initialise();
+		// The build-time advert: with no advert to show, its button says so.
+		m_Panel.SetAdvertButtonShine(false);
+		if (!Adverts.AdvertManager.IsAdvertAvailable())
+		{
+			m_Panel.SetAdvertNotAvailable();
+		}
 		Services.BuildMachineManager.MachineChanged += OnMachineChanged;
 		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Close);
 		Refresh();

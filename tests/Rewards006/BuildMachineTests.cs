@@ -27,7 +27,10 @@ namespace Tests.Rewards006
                 + "until DefaultPurchaseView/BtnBuild\nwait 1s\nclick DefaultPurchaseView/BtnBuild\nuntil \"Build 120\" 30s\nscreen\n"
                 + "click BtnFull\nuntil \" left\" 30s\nscreen\nuntil Collect 60s\nscreen\nclick BtnFull\nuntil \"button \\\"TapToContinue\\\"  @\" 30s\nscreen\nquit\n");
 
-            Assert.Contains("text \"Idle\"  " + Cell + "TxtTitle", GetScreen(output, "until: saw \"Idle\""));
+            string idle = GetScreen(output, "until: saw \"Idle\"");
+            Assert.Contains("text \"Idle\"  " + Cell + "TxtTitle", idle);
+            // L07: the build-time advert has no video to offer.
+            Assert.Contains("text \"No video available right now\"  @UGUI(Clone)/Canvas/Panel_BuildMachine(Clone)/AdvertText", idle);
             string ready = GetScreen(output, "until: saw \"Build 120\"");
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_ShopMaster [State_ShopFrontend > State_Shop > State_ItemPreview] > State_BuildMachine", ready);
             Assert.Contains("text \"Knitted top\"  " + Cell + "TxtTitle", ready);
