@@ -132,5 +132,19 @@ namespace Tests.Groups006
             Assert.Equal(id, (string)group["clan"]["id"]);
             Assert.Equal(2, (int)group["meta"]["member_count"]);
         }
+
+        /// <summary>J01's group link: a link to the groups' Pending tab opens it, with the invitation waiting there.</summary>
+        [Fact]
+        public async Task AGroupLinkOpensThePendingInvitations()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + GroupTests.ToTheNameStep
+                + GroupTests.CreateSunsetCrew + GroupTests.InviteTheNewcomer + "quit\n");
+            string newcomer = PlayerRun.Run(server, GroupTests.LogInAs("newcomer@example.com", "password6")
+                + "deeplink avakinlife://groups/Pending\nuntil State_GroupPending 30s\nuntil \"Sunset Crew Invited\"\nscreen\nquit\n");
+            string pending = PlayerRun.LastScreen(newcomer);
+            Assert.Contains("State_Groups [State_GroupNew [State_GroupPending]]", pending);
+            Assert.Contains("button \"Sunset Crew Invited 1/50\"  @UGUI(Clone)/Canvas/Panel_GroupPending(Clone)", pending);
+        }
     }
 }
