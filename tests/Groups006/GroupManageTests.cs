@@ -10,7 +10,8 @@ namespace Tests.Groups006
     /// J05 and J04 through the friend picker (State_GroupUserSelect): the owner invites a friend from the list of his
     /// friends; with another member in the group, leaving asks him to hand the group over, and the member picked becomes
     /// its owner while he leaves. J04 settings: the group page's Edit (State_GroupSettings) changes and saves them. J03/J04
-    /// join requests: a group that requires approval takes the newcomer's request, which its owner accepts.
+    /// join requests: a group that requires approval takes the newcomer's request, which its owner accepts; an invitation
+    /// sent is cancelled from the sent invites.
     /// </summary>
     public class GroupManageTests
     {
@@ -24,7 +25,7 @@ namespace Tests.Groups006
                 + GroupTests.CreateSunsetCrew
                 + "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
                 + "click Panel_GroupInviteUsers(Clone)/AnimateTransform/AnimateCanvas/BtnInvite\nuntil Container/1002/Btn\nwait 1s\nscreen\n"
-                + "click Container/1002/Btn\nuntil \"text \\\"1/1\\\"\"\nscreen\nclick " + Select + "BtnAdd\nuntil no Panel_GroupUserSelect(Clone)\nuntil \"Invites sent!\"\nscreen\nquit\n");
+                + "click Container/1002/Btn\nuntil \"text \\\"1/1\\\"\"\nscreen\nclick " + Select + "BtnAdd\nuntil no Panel_GroupUserSelect(Clone)\nuntil \"Invites sent\"\nscreen\nquit\n");
 
             // The picker lists the player's friend; picked, the Invite button sends the invitation.
             string picker = GroupTests.ScreenAfter(owner, "until: saw \"Container/1002/Btn\"");
@@ -33,7 +34,7 @@ namespace Tests.Groups006
             Assert.Contains("button \"Invite\" (disabled)  @UGUI(Clone)/Canvas/" + Select + "BtnAdd", picker);
             Assert.Contains("button \"Invite\"  @UGUI(Clone)/Canvas/" + Select + "BtnAdd", GroupTests.ScreenAfter(owner, "until: saw \"text \"1/1\"\""));
             string sent = PlayerRun.LastScreen(owner);
-            Assert.Contains("text \"Invites sent!\"", sent);
+            Assert.Contains("text \"Invites sent\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", sent);
             Assert.Contains("State_GroupMenu > State_GroupManagement]]", sent);
 
             // The friend holds the invitation to the group.
@@ -145,6 +146,23 @@ namespace Tests.Groups006
             string pending = PlayerRun.LastScreen(newcomer);
             Assert.Contains("State_Groups [State_GroupNew [State_GroupPending]]", pending);
             Assert.Contains("button \"Sunset Crew Invited 1/50\"  @UGUI(Clone)/Canvas/Panel_GroupPending(Clone)", pending);
+        }
+
+        [Fact]
+        public async Task TheOwnerRevokesAnInvitation()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + GroupTests.ToTheNameStep
+                + GroupTests.CreateSunsetCrew + GroupTests.InviteTheNewcomer
+                + "click sent/Button\nuntil Container/1006/Btn\nwait 1s\nscreen\nclick Container/1006/Btn\nuntil \"Cancel invite\"\nwait 1s\nclick Cancel invite\n"
+                + "until " + GroupTests.Popup + "BtnRight\nwait 1s\nclick " + GroupTests.Popup + "BtnRight\nuntil no Container/1006/Btn\nscreen\nquit\n");
+            // The invitation sent is listed under the sent invites; cancelled, it is gone, and the newcomer holds none.
+            Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_GroupManagement(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn",
+                GroupTests.ScreenAfter(owner, "until: saw \"Container/1006/Btn\""));
+            Assert.Contains("until: gone \"Container/1006/Btn\"", owner);
+            string newcomer = await Chat006.MailTests.Login(server, "newcomer@example.com", "password6");
+            (_, JsonObject list) = await Chat006.MailTests.Call(server, "grp/1/invite/1/user_list", null, newcomer);
+            Assert.Empty(list["invitations"].AsArray());
         }
     }
 }
