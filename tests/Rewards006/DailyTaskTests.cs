@@ -19,7 +19,7 @@ namespace Tests.Rewards006
         const string Award = "@UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/";
 
         /// <summary>After the login: today's daily bonus claimed and left, the market feed left, the front end.</summary>
-        public const string PastTheBonus = "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick ContinueButton\nwait 1s\nclick BtnExit\n"
+        public const string PastTheBonus = "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick ContinueButton\nuntil no Panel_AwardItem(Clone)\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\n"
             + "until ContinueBtn\nclick ContinueBtn\nuntil Panel_Frontend2(Clone)/TravelCell\n";
 
         [Fact]
