@@ -134,18 +134,25 @@ namespace Tests.Groups006
             Assert.Equal(2, (int)group["meta"]["member_count"]);
         }
 
-        /// <summary>J01's group link: a link to the groups' Pending tab opens it, with the invitation waiting there.</summary>
+        /// <summary>J01's group link: a link to the groups' Pending tab opens it, with the invitation waiting there; J03: he rejects it.</summary>
         [Fact]
-        public async Task AGroupLinkOpensThePendingInvitations()
+        public async Task AGroupLinkOpensThePendingInvitationWhichIsRejected()
         {
             await using GameServer server = await GameServer.StartAsync();
             PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + GroupTests.ToTheNameStep
                 + GroupTests.CreateSunsetCrew + GroupTests.InviteTheNewcomer + "quit\n");
             string newcomer = PlayerRun.Run(server, GroupTests.LogInAs("newcomer@example.com", "password6")
-                + "deeplink avakinlife://groups/Pending\nuntil State_GroupPending 30s\nuntil \"Sunset Crew Invited\"\nscreen\nquit\n");
-            string pending = PlayerRun.LastScreen(newcomer);
-            Assert.Contains("State_Groups [State_GroupNew [State_GroupPending]]", pending);
+                + "deeplink avakinlife://groups/Pending\nuntil State_GroupPending 30s\nuntil \"Sunset Crew Invited\"\nscreen\n"
+                + "click BtnView\nuntil BtnReject\nwait 1s\nscreen\nclick BtnReject\nuntil " + GroupTests.Popup + "BtnRight\nwait 1s\nclick " + GroupTests.Popup + "BtnRight\n"
+                + "until no \"Sunset Crew Invited\"\nscreen\nquit\n");
+            string pending = GroupTests.ScreenAfter(newcomer, "until: saw \"Sunset Crew Invited\"");
+            Assert.Contains("State_Groups [State_GroupNew [State_GroupPending]]", newcomer);
             Assert.Contains("button \"Sunset Crew Invited 1/50\"  @UGUI(Clone)/Canvas/Panel_GroupPending(Clone)", pending);
+            // J03: the invitation's details reject it; it leaves the list and the server.
+            Assert.Contains("until: gone \"Sunset Crew Invited\"", newcomer);
+            string token = await Chat006.MailTests.Login(server, "newcomer@example.com", "password6");
+            (_, JsonObject list) = await Chat006.MailTests.Call(server, "grp/1/invite/1/user_list", null, token);
+            Assert.Empty(list["invitations"].AsArray());
         }
 
         [Fact]
