@@ -37,7 +37,8 @@ namespace Tests.Chat006
             // the second deleted.
             run.Send("click BtnSend\nwait 5\n" + Options(3, "BtnEdit") + "until \"input \\\"Hello friend\\\"\"\nretype Conversation/InputField Hello there\nclick BtnSend\nuntil \"button \\\"Hello there\\\"\" 30s\n"
                 + Options(5, "BtnDelete") + "until ButtonHolder/Delete\nclick ButtonHolder/Delete\nuntil \"This message was deleted\" 30s\nscreen\n");
-            output = await run.SeenAsync("until: saw \"This message was deleted\"");
+            // The screen is read once printed whole: its last line names the game states.
+            output = await run.SeenAsync("game states: State_Bootup > State_FrontEnd > State_Conversation");
             string edited = PlayerRun.LastScreen(output);
             const string Messages = "@UGUI(Clone)/Canvas/Panel_Conversation(Clone)/Conversation/MessageScroller/Scroller/Container/";
             Assert.Contains("text \"(edited)\"  " + Messages + "3/EditTagTransform/Label", edited);
