@@ -71,6 +71,8 @@ namespace Player
                 Set(lens.GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_FRONTEND");
                 lens.tag = "MainCamera";
                 lens.transform.SetParent(scene.transform, false);
+                // Where the front end shows the favourite petkin (beside the avatar); pressing it opens the pet's tab.
+                Root("PetkinFEContainer", "PetkinFEContainer").transform.SetParent(scene.transform, false);
             });
             // The areas the server stand-in offers (public/plaza, public/beach, the players' apartments/loft): their art is missing, so each scene is one blank root.
             foreach (string area in new[] { "plaza", "beach", "loft" }) SceneManager.RegisterScene(area, () => new GameObject(area));

@@ -175,6 +175,10 @@ namespace StubServer.Game
                 {
                     account.Friends.Add((long)friend);
                 }
+                foreach (KeyValuePair<string, JsonNode> entry in node["user_entries"]?.AsObject() ?? new JsonObject())
+                {
+                    account.UserEntries[entry.Key] = entry.Value?.DeepClone();
+                }
                 data.Accounts.Add(account.UserId, account);
             }
             // Friendship goes both ways.

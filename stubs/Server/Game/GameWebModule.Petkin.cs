@@ -37,7 +37,8 @@ namespace StubServer.Game
                 }
                 JsonObject pet = Pet(owner, petId);
                 string name = sent["name"]?.GetValue<string>();
-                if (name != null)
+                // A name is checked when it changes (a pet not yet named keeps its empty name through a care save).
+                if (name != null && name != (string)pet["name"])
                 {
                     if (!s_PetName.IsMatch(name))
                     {

@@ -36,6 +36,7 @@
     { "ID": "skin_warm_01", "Name": "Warm skin", "CostType": "COINS", "Cost": 50, "Type": 0, "Category": 0, "Subcategory": 3, "Tags": [ 0 ], "BundleName": "skin_warm_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "apartment_studio_01", "Name": "Studio", "CostType": "COINS", "Cost": 2000, "Type": 1, "Category": 2, "BundleName": "a_studio", "BundlePath": 1, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true, "AreaParams": { "SpaceType": "USER", "ActiveRooms": [ 0 ] }, "Images": [ "content/images/apartment_studio_01.webp" ] },
     { "ID": "animset_casual_01", "Name": "Casual walk", "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 6, "Subcategory": 6, "Tags": [ 0 ], "BundleName": "animset_casual_01", "FileVersion": 1, "HasThumbnail": true, "AnimationParams": { "AnimationItems": [ { "Name": "animset_casual_01" } ] } },
-    { "ID": "dress_couture_01", "Name": "Couture dress", "CostType": "GEMS", "Cost": 500, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3 ], "BundleName": "dress_couture_01", "FileVersion": 1, "HasThumbnail": true }
+    { "ID": "dress_couture_01", "Name": "Couture dress", "CostType": "GEMS", "Cost": 500, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3 ], "BundleName": "dress_couture_01", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "petkin_pup_01", "Name": "Pup", "CostType": "COINS", "Cost": 500, "Type": 3, "Category": 5, "BundleName": "petkin_pup_01", "FileVersion": 1, "HasThumbnail": true, "PetkinParams": { "Petkin": "petkin_pup_01" } }
   ]
 }

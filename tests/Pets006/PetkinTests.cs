@@ -1,0 +1,57 @@
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Pets006
+{
+	/// <summary>
+	/// M01 pet care: the front end's favourite petkin (the seeded player's "Pup") opens its tab (State_PetkinTab), whose
+	/// care and name the server keeps (avapet get/set).
+	/// </summary>
+	public class PetkinTests
+	{
+		const string Tab = "UGUI(Clone)/Canvas/Panel_PetkinTab(Clone)/";
+		const string OpenTab = "click PetkinFEContainer\nuntil Panel_PetkinTab(Clone)/BtnFeed 60s\n";
+
+		[Fact]
+		public async Task FeedWaterAndRenameThePet_KeptAfterANewStart()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			using (PlayerRun player = PlayerRun.Start(server))
+			{
+				player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + OpenTab + "screen\n");
+				string fresh = PlayerRun.LastScreen(await player.SeenAsync("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_PetkinTab"));
+				Assert.Contains("text \"Sad\"  @" + Tab + "TxtMood", fresh);
+				Assert.Contains("button \"Feed\"  @" + Tab + "BtnFeed", fresh);
+
+				player.Send("click BtnFeed\nclick BtnWater\nuntil TxtWaterTimer 60s\nscreen\n");
+				string cared = PlayerRun.LastScreen(await player.SeenAsync("> State_PetkinTab\n", 2));
+				Assert.Contains("button \"Feed\" (disabled)  @" + Tab + "BtnFeed", cared);
+				Assert.Contains("button \"Water\" (disabled)  @" + Tab + "BtnWater", cared);
+				Assert.Contains("button \"Affection\"  @" + Tab + "BtnAffection", cared);
+
+				string output = player.End("type IFName Rex\nclick BtnBack\nuntil no Panel_PetkinTab 60s\nquit\n");
+				Assert.Contains("until: gone \"Panel_PetkinTab\"", output);
+			}
+
+			string again = PlayerRun.LastScreen(PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + OpenTab + "until TxtFeedTimer 60s\nscreen\nquit\n"));
+			Assert.Contains("input \"Rex\"  @" + Tab + "IFName", again);
+			Assert.Contains("button \"Feed\" (disabled)  @" + Tab + "BtnFeed", again);
+			Assert.Contains("text \"Content\"  @" + Tab + "TxtMood", again);
+		}
+
+		[Fact]
+		public async Task ANameTheServerRefuses_IsShownAsRefused_AndNotKept()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + OpenTab
+				+ "type IFName Rex!!\nclick BtnBack\nuntil \"can't be used\" 60s\nscreen\nclick Overlay\nclick BtnBack\nuntil no Panel_PetkinTab 60s\n"
+				+ OpenTab + "screen\nquit\n");
+			Assert.Contains("until: saw \"can't be used\"", output);
+			Assert.Contains("text \"That name can't be used for your pet.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)", output);
+			Assert.Contains("until: gone \"Panel_PetkinTab\"", output);
+			string reopened = PlayerRun.LastScreen(output);
+			Assert.Contains("input \"\"  @" + Tab + "IFName", reopened);
+			Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_PetkinTab", reopened);
+		}
+	}
+}
