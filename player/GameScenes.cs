@@ -44,7 +44,7 @@ namespace Player
                 Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeSignUp")));
                 Set(Root("CAM_U_SIGNUP", "CameraSystem2.CameraPhysical").GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_SIGNUP");
             });
-            SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); Root("EarnCoinsManager", "Brivator.EarnCoinsManager"); });
+            SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); Root("EarnCoinsManager", "Brivator.EarnCoinsManager"); Root("NodeManager", "NodeManager"); Root("InteractionHighlightSystem", "GARRAREX.InteractionHighlightSystem"); });
             // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses and animates.
             // Its camera: an anchor holding the camera of type Frontend with its front-end mode, and the Unity camera that mode
             // takes (CAM_U_FRONTEND, the main camera).
@@ -136,6 +136,24 @@ namespace Player
             var unity = new GameObject("CamerasUnity");
             unity.transform.SetParent(system.transform, false);
             Child(unity, "CAM_U_LIVE", "CameraSystem2.CameraPhysical", "m_name", "CAM_U_LIVE");
+            // The legacy orbit camera (Legacy game area) that photo mode takes over: its orbit and photo-mode parts, under its anchor.
+            var legacy = new GameObject("CAM_U_LEGACY");
+            legacy.SetActive(false);
+            legacy.transform.SetParent(unity.transform, false);
+            foreach (string part in new[] { "CameraOrbit", "OrbitCameraPhotoMode", "PhotoModeCamera", "CameraAutoCorrect", "CameraCollision", "CameraViewOffset" }) Placeholder.Fill(legacy.AddComponent(Find(part)));
+            Component legacyPhysical = legacy.AddComponent(Find("CameraSystem2.CameraPhysical"));
+            Placeholder.Fill(legacyPhysical);
+            Set(legacyPhysical, "m_name", "CAM_U_LEGACY");
+            Set(legacyPhysical, "m_gameArea", "Legacy");
+            legacy.SetActive(true);
+            var legacyAnchor = new GameObject("CAM_ANCHOR_LEGACY");
+            legacyAnchor.SetActive(false);
+            legacyAnchor.transform.SetParent(system.transform, false);
+            Placeholder.Fill(legacyAnchor.AddComponent(Find("MimicTransform")));
+            Component anchorPart = legacyAnchor.AddComponent(Find("CameraSystem2.CameraAnchor"));
+            Placeholder.Fill(anchorPart);
+            Set(anchorPart, "m_name", "CAM_ANCHOR_LEGACY");
+            legacyAnchor.SetActive(true);
             GameObject anchor = Child(system, "CAM_ANCHOR_LIVE", "CameraSystem2.CameraAnchor", "m_name", "CAM_ANCHOR_LIVE");
             GameObject live = Child(anchor, "CAM_LIVE", "CameraSystem2.CameraBase", "m_name", "CAM_LIVE");
             Set(live.GetComponent(Find("CameraSystem2.CameraBase")), "m_physicalCameraName", "CAM_U_LIVE");
@@ -158,6 +176,19 @@ namespace Player
             Set(virtualCamera, "m_name", "CAM_V_LIVE_THIRDPERSON");
             Set(thirdPerson, "m_virtualCamera", virtualCamera);
             Placeholder.Fill(thirdPerson);
+            // Photo mode (pushed over third person): its virtual cameras, landscape and portrait.
+            Component photo = live.AddComponent(Find("CameraSystem2.CameraModePhoto"));
+            foreach (string view in new[] { "CAM_V_LIVE_PHOTO", "CAM_V_LIVE_PHOTO_PORTRAIT" })
+            {
+                var go = new GameObject(view);
+                go.transform.SetParent(live.transform, false);
+                go.AddComponent<Cinemachine.CinemachineVirtualCamera>();
+                Component photoCamera = go.AddComponent(Find("CameraSystem2.CameraVirtual"));
+                Placeholder.Fill(photoCamera);
+                Set(photoCamera, "m_name", view);
+                Set(photo, view.EndsWith("PORTRAIT") ? "m_photoPortraitVirtualCamera" : "m_photoVirtualCamera", photoCamera);
+            }
+            Placeholder.Fill(photo);
         }
 
         /// <summary>A child with the component of that type, its serialized fields filled and one of them set.</summary>

@@ -19,6 +19,17 @@ namespace GARRAREX
 
 		private const float k_TimedHighlightSeconds = 3f;
 
+		/// <summary>The scene's highlight system is the game's while it lives.</summary>
+		private void Awake()
+		{
+			ServiceLocator.Instance.RegisterInstance(this);
+		}
+
+		private void OnDestroy()
+		{
+			ServiceLocator.Instance.UnregisterInstance(this);
+		}
+
 		public float Thickness => m_Thickness;
 		public Camera TargetCamera => m_TargetCamera;
 		public IList<GameObject> Highlighted => m_Highlighted;

@@ -16,7 +16,7 @@ public class CameraOrbit : MonoBehaviour
 	public float m_Distance = 3f;
 	public float m_Height = 1.5f;
 
-	private Transform m_Target;
+	[SerializeField] private Transform m_Target;
 	private Camera m_Camera;
 
 	public eCameraState Active { get; set; } = eCameraState.Active;

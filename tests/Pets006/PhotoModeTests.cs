@@ -1,0 +1,39 @@
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Pets006
+{
+	/// <summary>
+	/// N01 photo mode: in a room, the live drawer's camera cell (cell_Snapshot) enters photo mode (State_PhotoMode over the
+	/// legacy orbit camera, Panel_PhotoMode_Front), the first time with its information page; Back leaves it for the room.
+	/// </summary>
+	public class PhotoModeTests
+	{
+		const string Drawer = "Panel_LiveDrawer(Clone)/Drawer/ContentArea/SquaredButtons/Container/";
+		const string Front = "UGUI(Clone)/Canvas/Panel_PhotoMode_Front(Clone)/";
+
+		[Fact]
+		public async Task TheDrawersCameraCellEntersPhotoMode_BackLeavesIt()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until " + Drawer + "cell_Snapshot\nclick " + Drawer + "cell_Snapshot/Button\nuntil InfoPanel/BtnBack 60s\nscreen\n");
+			string info = PlayerRun.LastScreen(await player.SeenAsync("game states: State_PhotoMode\n"));
+			Assert.Contains("button \"Got it\"  @" + Front + "InfoPanel/BtnBack", info);
+			Assert.Contains("button \"Take Photo\" (disabled)  @" + Front + "CanvasGroupBR/BtnTakePhoto", info);
+
+			player.Send("click InfoPanel/BtnBack\nuntil no InfoPanel/BtnBack 60s\nscreen\n");
+			string photo = PlayerRun.LastScreen(await player.SeenAsync("game states: State_PhotoMode\n", 2));
+			Assert.Contains("button \"Pose\"  @" + Front + "CanvasGroupBL/BtnDance", photo);
+			Assert.Contains("button \"Camera\"  @" + Front + "CanvasGroupBR/BtnStyle", photo);
+			Assert.Contains("button \"Take Photo\"  @" + Front + "CanvasGroupBR/BtnTakePhoto", photo);
+			Assert.DoesNotContain("Panel_LiveDrawer(Clone)", photo);
+
+			string output = player.End("click CanvasGroupBL/BtnBack\nuntil \"game states: none (app state Live)\" 60s\nuntil " + Drawer + "cell_Snapshot 60s\nscreen\nquit\n");
+			string room = PlayerRun.LastScreen(output);
+			Assert.Contains("[Main] AppState PhotoMode -> Live", output);
+			Assert.Contains(Drawer + "cell_Snapshot/Button", room);
+			Assert.DoesNotContain("Panel_PhotoMode_Front(Clone)/CanvasGroupBR", room);
+		}
+	}
+}
