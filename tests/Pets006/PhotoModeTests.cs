@@ -35,5 +35,29 @@ namespace Tests.Pets006
 			Assert.Contains(Drawer + "cell_Snapshot/Button", room);
 			Assert.DoesNotContain("Panel_PhotoMode_Front(Clone)/CanvasGroupBR", room);
 		}
+		/// <summary>
+		/// N02: Take Photo shows the shot (Panel_PhotoSnapshot_Screenshot: filters, text styles); a caption typed is checked
+		/// by the server (sift) and Save writes the PNG to the gallery folder (here the player's data folder).
+		/// </summary>
+		[Fact]
+		public async Task TakeAPhotoWithACaption_SaveItToTheGallery()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until " + Drawer + "cell_Snapshot\nclick " + Drawer + "cell_Snapshot/Button\nuntil InfoPanel/BtnBack 60s\n"
+				+ "click InfoPanel/BtnBack\nuntil no InfoPanel/BtnBack 60s\nclick BtnTakePhoto\nuntil BtnTextLeft 60s\nclick UI/BtnTextLeft\nuntil CaptionInput 60s\n"
+				+ "type CaptionInput Sunny day\nuntil \"Sunny day\" 60s\nscreen\n");
+			string shot = PlayerRun.LastScreen(await player.SeenAsync("game states: State_PhotoMode [State_PhotoSnapshot]"));
+			const string Shot = "UGUI(Clone)/Canvas/Panel_PhotoSnapshot_Screenshot(Clone)/";
+			Assert.Contains("text \"Caption\"  @" + Shot + "UI/Txt_TextFilter", shot);
+			Assert.Contains("input \"Sunny day\"  @" + Shot + "CaptionGo/CaptionInput", shot);
+			Assert.Contains("text \"No filter\"  @" + Shot + "UI/UIFilters/TxtFilter", shot);
+
+			string output = player.End("click BtnSave\nuntil \"Photo saved\" 60s\nscreen\nquit\n");
+			Assert.Contains("CAPTURE: OnMediaSavedCallback: successful: True", output);
+			string saved = PlayerRun.LastScreen(output);
+			Assert.Contains("text \"Photo saved\"", saved);
+			Assert.Contains("game states: State_PhotoMode\n", saved);
+		}
 	}
 }
