@@ -18,14 +18,17 @@ namespace GARRAREX
         /// <summary>The LOD the debug panel forces on shop models (LKWDUIModel reads it).</summary>
         public int m_CurrentLOD;
 
-        /// <summary>The debug actions follow the app state from the time the service is registered.</summary>
+        /// <summary>The debug actions follow the app state once the game's Main is there (it comes with the Main scene, after this service).</summary>
         public void OnRegisteredOnServiceLocator(ServiceLocator serviceLocator)
         {
-            if (Services.Ref.Main.Exists)
-            {
-                Services.Main.OnAppStateChanged += OnAppStateChanged;
-                OnAppStateChanged(Services.Main.AppState);
-            }
+            FollowAppStateAsync().Forget();
+        }
+
+        private async UniTaskVoid FollowAppStateAsync()
+        {
+            await Services.Ref.Main.WaitForServiceBeAvailableAsync();
+            Services.Main.OnAppStateChanged += OnAppStateChanged;
+            OnAppStateChanged(Services.Main.AppState);
         }
 
         /// <summary>

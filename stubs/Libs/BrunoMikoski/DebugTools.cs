@@ -65,6 +65,29 @@ namespace BrunoMikoski.DebugTools
         public static void UnregisterDebuggable(object target) => s_Debuggables.Remove(target);
 
         public static void RefreshCurrentPage() => OnRefresh?.Invoke();
+
+        bool m_Open;
+
+        /// <summary>The panel made from the prefab (a root object) stays from scene to scene, as the package's panel does.</summary>
+        void Awake()
+        {
+            if (transform.parent == null) DontDestroyOnLoad(gameObject);
+        }
+
+        /// <summary>
+        /// The panel on the screen once the game has made it from its prefab (the prefab the game holds, here a blank object
+        /// under the systems, is not drawn): its button opens the list of actions by path; pressing one runs it.
+        /// </summary>
+        void OnGUI()
+        {
+            if (transform.parent != null) return;
+            if (UnityEngine.GUILayout.Button(m_Open ? "Close debug panel" : "Debug panel")) m_Open = !m_Open;
+            if (!m_Open) return;
+            foreach (string path in new List<string>(s_Actions.Keys))
+            {
+                if (UnityEngine.GUILayout.Button(path)) InvokeAction(path);
+            }
+        }
     }
 }
 

@@ -19,6 +19,8 @@ namespace StubServer.Game
         public byte[] PasswordHash;
         public bool Guest;
         public bool AllowEmailMarketing;
+        /// <summary>A developer account (the profile's flags.admin): the game shows it the debug panel.</summary>
+        public bool Admin;
         public long Created = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         public JsonObject UserEntries = new JsonObject();
         public long EmailChangedAt;
@@ -156,6 +158,7 @@ namespace StubServer.Game
                     Coins = (long?)node["coins"] ?? 0,
                     Gems = (long?)node["gems"] ?? 0,
                     Lock = node["lock"]?.DeepClone().AsObject(),
+                    Admin = (bool?)node["admin"] ?? false,
                 };
                 account.PasswordSalt = RandomNumberGenerator.GetBytes(16);
                 account.PasswordHash = HashPassword((string)node["password"], account.PasswordSalt);

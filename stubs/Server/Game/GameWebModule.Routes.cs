@@ -475,7 +475,7 @@ namespace StubServer.Game
                 profile["linked"] = new JsonObject(account.LinkedPlatforms.Select(p => new KeyValuePair<string, JsonNode>(p.Key, p.Value)));
                 profile["user_entries"] = account.UserEntries.DeepClone();
                 profile["allow_email_marketing"] = account.AllowEmailMarketing;
-                profile["flags"] = new JsonObject { ["admin"] = false };
+                profile["flags"] = new JsonObject { ["admin"] = account.Admin };
                 profile["debug"] = false;
                 profile["dev_server"] = false;
             }

@@ -1,0 +1,40 @@
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Debug006
+{
+	/// <summary>
+	/// X01: a developer account (the seed's developer@example.com, the profile's flags.admin) gets the debug panel; its
+	/// actions are those the game's Benchmark registers for the app state, and pressing one runs it.
+	/// </summary>
+	public class DebugPanelTests
+	{
+		const string DeveloperLogIn = "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nclick Email\n"
+			+ "until EmailInputField/InputField\ntype EmailInputField/InputField developer@example.com\ntype PasswordInputField/InputField password9\n"
+			+ "click SubmitButton\n";
+
+		[Fact]
+		public async Task ADeveloperOpensTheDebugPanel_AndRunsAnAction()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			string output = PlayerRun.Run(server, DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
+				+ "until \"Close debug panel\" 60s\nscreen\nclick Spinner/PRINT Spinner Stack\nwait 5\nquit\n");
+			Assert.Contains("Debug Panel will be initialized:True", output);
+			string panel = PlayerRun.LastScreen(output);
+			Assert.Contains("[debugPanel(Clone)] (IMGUI)", panel);
+			Assert.Contains("button \"Spinner/PRINT Spinner Stack\"", panel);
+			Assert.Contains("button \"AssetValidator/Furniture\"", panel);
+			Assert.Contains("button \"MysteryBox/Register Mock API\"", panel);
+			Assert.Contains("clicked IMGUI \"Spinner/PRINT Spinner Stack\" (on the next frame)\nSpinner stack:", output);
+		}
+
+		[Fact]
+		public async Task APlayerWhoIsNoDeveloper_HasNoDebugPanel()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "screen\nquit\n");
+			Assert.Contains("Debug Panel will be initialized:False", output);
+			Assert.DoesNotContain("[debugPanel", PlayerRun.LastScreen(output));
+		}
+	}
+}
