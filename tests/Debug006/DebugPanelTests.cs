@@ -9,7 +9,7 @@ namespace Tests.Debug006
 	/// </summary>
 	public class DebugPanelTests
 	{
-		const string DeveloperLogIn = "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nclick Email\n"
+		internal const string DeveloperLogIn = "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nclick Email\n"
 			+ "until EmailInputField/InputField\ntype EmailInputField/InputField developer@example.com\ntype PasswordInputField/InputField password9\n"
 			+ "click SubmitButton\n";
 

@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Debug006
+{
+	/// <summary>
+	/// X05: the debug panel's AssetValidator/Furniture runs the furniture checks over the item database's furniture (the
+	/// seeded petkin, whose bundle is missing) and writes its CSV report under Tests/Furniture in the player's folder.
+	/// </summary>
+	public class AssetValidatorTests
+	{
+		[Fact]
+		public async Task TheFurnitureRunWritesItsReport_AFailedLoadIsReported()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			string output = PlayerRun.Run(server, DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
+				+ "until \"Close debug panel\" 60s\nclick AssetValidator/Furniture\nwait 2s\nquit\n");
+			Assert.Contains("AssetValidator: Furniture run started", output);
+			Assert.Contains("TestRun - Asset: petkin_pup_01", output);
+			Assert.Contains("AssetValidator: Furniture run finished", output);
+			string[] reports = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Tests", "Furniture"), "Report.csv", SearchOption.AllDirectories);
+			Assert.NotEmpty(reports);
+			string report = File.ReadAllText(reports[0]);
+			Assert.StartsWith("AssetID,AssetBundleName,Loading,", report);
+			Assert.Contains("petkin_pup_01,petkin_pup_01,", report);
+		}
+	}
+}
