@@ -19,6 +19,8 @@ namespace StubServer.Game
         public byte[] PasswordHash;
         public bool Guest;
         public bool AllowEmailMarketing;
+        /// <summary>A developer account (the profile's flags.admin): the game shows it the debug panel.</summary>
+        public bool Admin;
         public long Created = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         public JsonObject UserEntries = new JsonObject();
         public long EmailChangedAt;
@@ -159,6 +161,7 @@ namespace StubServer.Game
                     Gems = (long?)node["gems"] ?? 0,
                     Lock = node["lock"]?.DeepClone().AsObject(),
                     UserEntries = node["user_entries"]?.DeepClone().AsObject() ?? new JsonObject(),
+                    Admin = (bool?)node["admin"] ?? false,
                 };
                 account.PasswordSalt = RandomNumberGenerator.GetBytes(16);
                 account.PasswordHash = HashPassword((string)node["password"], account.PasswordSalt);
