@@ -135,7 +135,10 @@ namespace Tests
             m_Player.StandardInput.Flush();
         }
 
-        /// <summary>Waits until the output holds the text as often as count (the player's own waits bound it; 180 s at most).</summary>
+        /// <summary>
+        /// Waits until the output holds the text as often as count (the player's own waits bound it; 180 s at most), and
+        /// a screen being printed last has come in whole (its game states line, which ends it).
+        /// </summary>
         public async Task<string> SeenAsync(string text, int count = 1)
         {
             var waited = Stopwatch.StartNew();
@@ -147,7 +150,8 @@ namespace Tests
                 {
                     seen++;
                 }
-                if (seen >= count) return output;
+                int screen = output.LastIndexOf("=== screen: scene 'Main'", StringComparison.Ordinal);
+                if (seen >= count && (screen < 0 || output.IndexOf("\ngame states: ", screen, StringComparison.Ordinal) >= 0)) return output;
                 await Task.Delay(100);
             }
             return Output;

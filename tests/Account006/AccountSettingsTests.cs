@@ -9,8 +9,8 @@ namespace Tests.Account006
     /// </summary>
     public class AccountSettingsTests
     {
-        /// <summary>From the front end to the settings' account page.</summary>
-        public const string ToTheAccountPage = "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_ChangePassword\n";
+        /// <summary>From the front end to the settings' account page, once it has filled (the marketplace link's row comes last).</summary>
+        public const string ToTheAccountPage = "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_ChangePassword\nuntil Settings_UnlinkMarketplace/BtnButton\n";
 
         const string Page = "UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/";
 

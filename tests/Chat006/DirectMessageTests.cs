@@ -17,7 +17,8 @@ namespace Tests.Chat006
     {
         /// <summary>From the chat screen: New, Direct message, the friend, then a line typed and sent.</summary>
         internal const string StartDirectMessage = "until Panel_Conversation(Clone)/BtnNew 90s\nclick BtnNew\nuntil BtnDirectMessage\nclick BtnDirectMessage\n"
-            + "until Container/1002/Btn 30s\nclick Container/1002/Btn\nuntil no Panel_ConversationNew(Clone)\n";
+            + "until Container/1002/Btn 30s\nclick Container/1002/Btn\nuntil no Panel_ConversationNew(Clone)\n"
+            + "until \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/ThreadScroller\"\n";
 
         static string Send(string text) => "type Conversation/InputField " + text + "\nclick BtnSend\nuntil \"button \\\"" + text + "\\\"\" 30s\n";
 
