@@ -187,5 +187,72 @@ namespace Tests.Room006
 				other.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task AQuickTimeSliderIsStopped_AndItsCloseIsTold()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				// The script's slider: its pointer sweeps until the player presses Stop.
+				const string Slider = "@UGUI(Clone)/Canvas/Panel_QTESlider(Clone)/";
+				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
+					Script.Action("ui_minigame_proxy", "add"),
+					Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					{
+						["panel"] = "qte_slider", ["action_ref"] = "quiz/qte", ["info_text"] = "Stop in the green!", ["stop_text"] = "Stop",
+						["slider_background"] = "cdn://content/images/night_1001.webp", ["pointer_speed"] = 0.5,
+					}))));
+				player.Send("until Panel_QTESlider(Clone)/StopButton\nwait 5\nscreen\n");
+				string shown = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"Stop in the green!\"  " + Slider + "InfoText", shown);
+				Assert.Contains("button \"Stop\"  " + Slider + "StopButton", shown);
+
+				// Stop: the script hears where the pointer stood (0 to 1 along the slider).
+				player.Send("click Panel_QTESlider(Clone)/StopButton\n");
+				Dictionary<string, object> stopped = Script.Notified(other, heard, "quiz/qte");
+				Assert.Equal("stop", stopped["state"]);
+				double at = Convert.ToDouble(stopped["normalised_pointer_pos"]);
+				Assert.InRange(at, 0.0, 1.0);
+
+				// The script closes it (the room's second action); the player tells the same reference so.
+				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
+					Script.Action("ui_minigame_proxy", "close_ui_panel", new JsonObject { ["panel_action_id"] = 2 }))));
+				string output = player.End("until no Panel_QTESlider(Clone)\nscreen\nquit\n");
+				Assert.DoesNotContain("Panel_QTESlider(Clone)", PlayerRun.LastScreen(output));
+				Sfs.PumpUntil(other, () =>
+				{
+					lock (heard)
+					{
+						foreach (Dictionary<string, object> h in heard)
+						{
+							if ((string)h["r"] == "pqa" && h["actions"] is IList<object> actions)
+							{
+								foreach (object o in actions)
+								{
+									if (o is Dictionary<string, object> a && a.TryGetValue("ref", out object r) && (string)r == "quiz/qte"
+										&& a["p"] is Dictionary<string, object> p && p.TryGetValue("state", out object st) && (string)st == "close")
+									{
+										return true;
+									}
+								}
+							}
+						}
+						return false;
+					}
+				});
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }
