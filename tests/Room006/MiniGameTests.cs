@@ -254,5 +254,55 @@ namespace Tests.Room006
 				other.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task TheCommunityGoalsShowTheTallyAndItsGoals_AndTheConfirmIsTold()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				// The plaza's shared goal: 150 gifts given so far, prizes at 100 (reached) and 500 (next).
+				JsonObject Goal(int count, string text) => new JsonObject
+				{
+					["targetCount"] = count, ["text"] = text, ["prizeImageUrl"] = "cdn://content/images/night_1001.webp",
+				};
+				Assert.True(zone.SendActorActions("area_1_0", "goals", new JsonArray(
+					Script.Action("ui_minigame_proxy", "add"),
+					Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					{
+						["panel"] = "community_goals", ["title"] = "Plaza gifting", ["description"] = "Give gifts together!",
+						["current_value"] = 150, ["community_target_value"] = 500, ["total_count_text"] = "Gifts given",
+						["next_goal_text"] = "Next goal:", ["time_remaining"] = 3600,
+						["goals_data"] = new JsonArray(Goal(100, "Rose bouquet"), Goal(500, "Golden crown")),
+						["confirm_button_ref"] = "goals/ok", ["close_button_ref"] = "goals/closed",
+					}))));
+				player.Send("until Panel_CommunityGoals(Clone)/ConfirmButton\nuntil GoalPrefabUI(Clone)/Text\nscreen\n");
+				string shown = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				const string Goals = "@UGUI(Clone)/Canvas/Panel_CommunityGoals(Clone)/";
+				Assert.Contains("State_MiniGameCommunityGoals", shown);
+				Assert.Contains("text \"Plaza gifting\"  " + Goals + "TitleText", shown);
+				Assert.Contains("text \"Give gifts together!\"  " + Goals + "MessageText", shown);
+				Assert.Contains("text \"150\"  " + Goals + "TotalCountBackground/CurrentValueCounter/TxtValue", shown);
+				Assert.Contains("text \"Next goal: 500\"  " + Goals + "NextGoalText", shown);
+				int rose = shown.IndexOf("text \"Rose bouquet\"", StringComparison.Ordinal), crown = shown.IndexOf("text \"Golden crown\"", StringComparison.Ordinal);
+				Assert.True(rose > 0 && crown > rose, shown);
+
+				// Confirmed: the script hears it and the goals close.
+				string output = player.End("click Panel_CommunityGoals(Clone)/ConfirmButton\nuntil no Panel_CommunityGoals(Clone)\nscreen\nquit\n");
+				Assert.DoesNotContain("State_MiniGameCommunityGoals", PlayerRun.LastScreen(output));
+				Script.Notified(other, heard, "goals/ok");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }
