@@ -53,10 +53,13 @@ namespace Tests.Apartment006
                 Assert.Contains(Drawer + "ItemScroller/Scroller/Container/Item_sofa_basic_01/ImgBackground", seating);
 
                 // Dragged out of the drawer into the room (held: the drawer makes way) and put down with a click there: the height, turn and size card
-                // shows for it; made larger.
+                // shows for it; made larger, raised and turned.
                 string down = await Screen(player, "drag Item_sofa_basic_01 900\nuntil no Category_seating/Btn\nclick Panel_EditApartment(Clone)/HitArea\n"
-                    + "until FurnitureAdjust/Card/Slider\ndrag FurnitureAdjust/Card/Slider#3 1.5\n", 3);
+                    + "until FurnitureAdjust/Card/Slider\ndrag FurnitureAdjust/Card/Slider#3 1.5\n"
+                    + "drag FurnitureAdjust/Card/Slider#1 0.5\ndrag FurnitureAdjust/Card/Slider#2 90\nuntil \"90°\"\n", 3);
                 Assert.Contains("slider 1.5 of 0.25..3  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/FurnitureAdjust/Card/Slider", down);
+                Assert.Contains("text \"+0.50 m\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/FurnitureAdjust/Card/Label", down);
+                Assert.Contains("text \"90°\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/FurnitureAdjust/Card/Label", down);
 
                 // Saved: the editor ends, the server keeps the layout.
                 string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 4);
@@ -69,6 +72,9 @@ namespace Tests.Apartment006
                 lock (module.Data.Lock)
                 {
                     Assert.Contains("\"scale\":1.5", module.Data.Areas["3002"].Layout.ToJsonString());
+                    // Raised by 0.5 m and turned to 90 degrees.
+                    Assert.Contains("\"pos\":[0.0,0.5,0.0]", module.Data.Areas["3002"].Layout.ToJsonString());
+                    Assert.Matches("\"rot\":\\[0\\.0,(90|89\\.9)[0-9.]*,0\\.0\\]", module.Data.Areas["3002"].Layout.ToJsonString());
                 }
                 player.End("quit\n");
             }
