@@ -306,37 +306,52 @@ namespace Tests.Room006
 		}
 
 		[Fact]
-		public async Task AHomebrewPanelIsBuiltFromTheScriptsLayout_AndClosedByIt()
+		public async Task AHomebrewPanelIsBuiltFromTheScriptsLayout_ItsButtonIsTold_AndTheScriptClosesIt()
 		{
 			await using GameServer server = await GameServer.StartAsync();
 			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
-			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
-			player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
-			await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
-
-			// The script's own panel: a title and a Play button, laid out in its Homebrew JSON.
-			var layout = new JsonObject
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
 			{
-				["Objects"] = new JsonArray(
-					new JsonObject { ["ID"] = "HbTitle", ["Components"] = new JsonArray(new JsonObject { ["ElementType"] = "lkwdtext", ["Text"] = "Treasure hunt" }) },
-					new JsonObject { ["ID"] = "HbPlay", ["Components"] = new JsonArray(new JsonObject { ["ElementType"] = "lkwdimage" }, new JsonObject { ["ElementType"] = "lkwdbutton" }) }),
-			};
-			Assert.True(zone.SendActorActions("area_1_0", "hunt", new JsonArray(
-				Script.Action("homebrew_ui_proxy", "add", new JsonObject { ["bucket_name"] = "hunt" }),
-				Script.Action("homebrew_ui_proxy", "push_homebrew_panel", new JsonObject
-				{
-					["panel_id"] = "hunt_intro", ["back_button_ref"] = "hunt/intro", ["panel_layout"] = layout.ToJsonString(),
-				}))));
-			player.Send("until HbPlay\nscreen\n");
-			string shown = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
-			Assert.Contains("text \"Treasure hunt\"  @UGUI(Clone)/Canvas/hunt#hunt_intro/HbTitle", shown);
-			Assert.Contains("button \"HbPlay\"  @UGUI(Clone)/Canvas/hunt#hunt_intro/HbPlay", shown);
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
 
-			// The script closes it.
-			Assert.True(zone.SendActorActions("area_1_0", "hunt", new JsonArray(
-				Script.Action("homebrew_ui_proxy", "close_homebrew_panel", new JsonObject { ["panel_id"] = "hunt_intro" }))));
-			string output = player.End("until no \"Treasure hunt\"\nscreen\nquit\n");
-			Assert.DoesNotContain("text \"Treasure hunt\"", PlayerRun.LastScreen(output));
+				// The script's own panel: a title and a Play button, laid out in its Homebrew JSON.
+				var layout = new JsonObject
+				{
+					["Objects"] = new JsonArray(
+						new JsonObject { ["ID"] = "HbTitle", ["Components"] = new JsonArray(new JsonObject { ["ElementType"] = "lkwdtext", ["Text"] = "Treasure hunt" }) },
+						new JsonObject { ["ID"] = "HbPlay", ["Components"] = new JsonArray(new JsonObject { ["ElementType"] = "lkwdimage" }, new JsonObject { ["ElementType"] = "lkwdbutton" }) }),
+				};
+				Assert.True(zone.SendActorActions("area_1_0", "hunt", new JsonArray(
+					Script.Action("homebrew_ui_proxy", "add", new JsonObject { ["bucket_name"] = "hunt" }),
+					Script.Action("homebrew_ui_proxy", "push_homebrew_panel", new JsonObject
+					{
+						["panel_id"] = "hunt_intro", ["back_button_ref"] = "hunt/intro", ["panel_layout"] = layout.ToJsonString(),
+					}))));
+				player.Send("until HbPlay\nscreen\n");
+				string shown = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"Treasure hunt\"  @UGUI(Clone)/Canvas/hunt#hunt_intro/HbTitle", shown);
+				Assert.Contains("button \"HbPlay\"  @UGUI(Clone)/Canvas/hunt#hunt_intro/HbPlay", shown);
+
+				// Its button tells the script (the panel's reference), naming the panel and the element pressed.
+				player.Send("click HbPlay\n");
+				Dictionary<string, object> pressed = Script.Notified(other, heard, "hunt/intro");
+				Assert.Equal("hunt_intro", pressed["panel_id"]);
+				Assert.Equal("HbPlay", pressed["element_id"]);
+
+				// The script closes it.
+				Assert.True(zone.SendActorActions("area_1_0", "hunt", new JsonArray(
+					Script.Action("homebrew_ui_proxy", "close_homebrew_panel", new JsonObject { ["panel_id"] = "hunt_intro" }))));
+				string output = player.End("until no \"Treasure hunt\"\nscreen\nquit\n");
+				Assert.DoesNotContain("text \"Treasure hunt\"", PlayerRun.LastScreen(output));
+			}
+			finally
+			{
+				other.Disconnect();
+			}
 		}
 	}
 }

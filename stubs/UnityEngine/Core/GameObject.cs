@@ -107,9 +107,28 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
+            NewSerializedEvents(c);
             m_Components.Add(c);
             if (IsLive) EngineLoop.OnComponentAdded(c);
             return c;
+        }
+
+        /// <summary>
+        /// As the engine's serializer does for a component added at run time: each serialized UnityEvent
+        /// field the constructor left empty gets a new, empty event.
+        /// </summary>
+        static void NewSerializedEvents(Component c)
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || f.IsNotSerialized
+                        || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
+                    if (f.FieldType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) continue;
+                    f.SetValue(c, Activator.CreateInstance(f.FieldType, true));
+                }
+            }
         }
 
         internal RectTransform ReplaceTransformWithRect()
