@@ -187,5 +187,171 @@ namespace Tests.Room006
 				other.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task AQuickTimeSliderIsStopped_AndItsCloseIsTold()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				// The script's slider: its pointer sweeps until the player presses Stop.
+				const string Slider = "@UGUI(Clone)/Canvas/Panel_QTESlider(Clone)/";
+				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
+					Script.Action("ui_minigame_proxy", "add"),
+					Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					{
+						["panel"] = "qte_slider", ["action_ref"] = "quiz/qte", ["info_text"] = "Stop in the green!", ["stop_text"] = "Stop",
+						["slider_background"] = "cdn://content/images/night_1001.webp", ["pointer_speed"] = 0.5,
+					}))));
+				player.Send("until Panel_QTESlider(Clone)/StopButton\nwait 5\nscreen\n");
+				string shown = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"Stop in the green!\"  " + Slider + "InfoText", shown);
+				Assert.Contains("button \"Stop\"  " + Slider + "StopButton", shown);
+
+				// Stop: the script hears where the pointer stood (0 to 1 along the slider).
+				player.Send("click Panel_QTESlider(Clone)/StopButton\n");
+				Dictionary<string, object> stopped = Script.Notified(other, heard, "quiz/qte");
+				Assert.Equal("stop", stopped["state"]);
+				double at = Convert.ToDouble(stopped["normalised_pointer_pos"]);
+				Assert.InRange(at, 0.0, 1.0);
+
+				// The script closes it (the room's second action); the player tells the same reference so.
+				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
+					Script.Action("ui_minigame_proxy", "close_ui_panel", new JsonObject { ["panel_action_id"] = 2 }))));
+				string output = player.End("until no Panel_QTESlider(Clone)\nscreen\nquit\n");
+				Assert.DoesNotContain("Panel_QTESlider(Clone)", PlayerRun.LastScreen(output));
+				Sfs.PumpUntil(other, () =>
+				{
+					lock (heard)
+					{
+						foreach (Dictionary<string, object> h in heard)
+						{
+							if ((string)h["r"] == "pqa" && h["actions"] is IList<object> actions)
+							{
+								foreach (object o in actions)
+								{
+									if (o is Dictionary<string, object> a && a.TryGetValue("ref", out object r) && (string)r == "quiz/qte"
+										&& a["p"] is Dictionary<string, object> p && p.TryGetValue("state", out object st) && (string)st == "close")
+									{
+										return true;
+									}
+								}
+							}
+						}
+						return false;
+					}
+				});
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		[Fact]
+		public async Task TheCommunityGoalsShowTheTallyAndItsGoals_AndTheConfirmIsTold()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				// The plaza's shared goal: 150 gifts given so far, prizes at 100 (reached) and 500 (next).
+				JsonObject Goal(int count, string text) => new JsonObject
+				{
+					["targetCount"] = count, ["text"] = text, ["prizeImageUrl"] = "cdn://content/images/night_1001.webp",
+				};
+				Assert.True(zone.SendActorActions("area_1_0", "goals", new JsonArray(
+					Script.Action("ui_minigame_proxy", "add"),
+					Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					{
+						["panel"] = "community_goals", ["title"] = "Plaza gifting", ["description"] = "Give gifts together!",
+						["current_value"] = 150, ["community_target_value"] = 500, ["total_count_text"] = "Gifts given",
+						["next_goal_text"] = "Next goal:", ["time_remaining"] = 3600,
+						["goals_data"] = new JsonArray(Goal(100, "Rose bouquet"), Goal(500, "Golden crown")),
+						["confirm_button_ref"] = "goals/ok", ["close_button_ref"] = "goals/closed",
+					}))));
+				player.Send("until Panel_CommunityGoals(Clone)/ConfirmButton\nuntil GoalPrefabUI(Clone)/Text\nscreen\n");
+				string shown = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				const string Goals = "@UGUI(Clone)/Canvas/Panel_CommunityGoals(Clone)/";
+				Assert.Contains("State_MiniGameCommunityGoals", shown);
+				Assert.Contains("text \"Plaza gifting\"  " + Goals + "TitleText", shown);
+				Assert.Contains("text \"Give gifts together!\"  " + Goals + "MessageText", shown);
+				Assert.Contains("text \"150\"  " + Goals + "TotalCountBackground/CurrentValueCounter/TxtValue", shown);
+				Assert.Contains("text \"Next goal: 500\"  " + Goals + "NextGoalText", shown);
+				int rose = shown.IndexOf("text \"Rose bouquet\"", StringComparison.Ordinal), crown = shown.IndexOf("text \"Golden crown\"", StringComparison.Ordinal);
+				Assert.True(rose > 0 && crown > rose, shown);
+
+				// Confirmed: the script hears it and the goals close.
+				string output = player.End("click Panel_CommunityGoals(Clone)/ConfirmButton\nuntil no Panel_CommunityGoals(Clone)\nscreen\nquit\n");
+				Assert.DoesNotContain("State_MiniGameCommunityGoals", PlayerRun.LastScreen(output));
+				Script.Notified(other, heard, "goals/ok");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		[Fact]
+		public async Task AHomebrewPanelIsBuiltFromTheScriptsLayout_ItsButtonIsTold_AndTheScriptClosesIt()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				// The script's own panel: a title and a Play button, laid out in its Homebrew JSON.
+				var layout = new JsonObject
+				{
+					["Objects"] = new JsonArray(
+						new JsonObject { ["ID"] = "HbTitle", ["Components"] = new JsonArray(new JsonObject { ["ElementType"] = "lkwdtext", ["Text"] = "Treasure hunt" }) },
+						new JsonObject { ["ID"] = "HbPlay", ["Components"] = new JsonArray(new JsonObject { ["ElementType"] = "lkwdimage" }, new JsonObject { ["ElementType"] = "lkwdbutton" }) }),
+				};
+				Assert.True(zone.SendActorActions("area_1_0", "hunt", new JsonArray(
+					Script.Action("homebrew_ui_proxy", "add", new JsonObject { ["bucket_name"] = "hunt" }),
+					Script.Action("homebrew_ui_proxy", "push_homebrew_panel", new JsonObject
+					{
+						["panel_id"] = "hunt_intro", ["back_button_ref"] = "hunt/intro", ["panel_layout"] = layout.ToJsonString(),
+					}))));
+				player.Send("until HbPlay\nscreen\n");
+				string shown = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"Treasure hunt\"  @UGUI(Clone)/Canvas/hunt#hunt_intro/HbTitle", shown);
+				Assert.Contains("button \"HbPlay\"  @UGUI(Clone)/Canvas/hunt#hunt_intro/HbPlay", shown);
+
+				// Its button tells the script (the panel's reference), naming the panel and the element pressed.
+				player.Send("click HbPlay\n");
+				Dictionary<string, object> pressed = Script.Notified(other, heard, "hunt/intro");
+				Assert.Equal("hunt_intro", pressed["panel_id"]);
+				Assert.Equal("HbPlay", pressed["element_id"]);
+
+				// The script closes it.
+				Assert.True(zone.SendActorActions("area_1_0", "hunt", new JsonArray(
+					Script.Action("homebrew_ui_proxy", "close_homebrew_panel", new JsonObject { ["panel_id"] = "hunt_intro" }))));
+				string output = player.End("until no \"Treasure hunt\"\nscreen\nquit\n");
+				Assert.DoesNotContain("text \"Treasure hunt\"", PlayerRun.LastScreen(output));
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }
