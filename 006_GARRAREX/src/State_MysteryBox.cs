@@ -1,8 +1,12 @@
 using System.Collections.Generic;
+using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.ConfigurationClasses;
+using GARRAREX.UI;
 using GARRAREX.UI.MysteryBox;
 using GARRAREX.UI.Panels;
+using GARRAREX.Utils.Extensions;
+using GARRAREX.WebService;
 using UnityEngine;
 
 /// <summary>
@@ -57,6 +61,7 @@ public class State_MysteryBox : GameState
 		m_Panel.ShowInfoButton(true);
 		m_Panel.SetInitialSizeZ();
 		m_Panel.TweenTitle();
+		m_Panel.ShowMBoxAnim();
 
 		MysteryBoxOptionData coins = new MysteryBoxOptionData(CoinOptionId, "Coin", m_Config.Cost.ToString(),
 			Brivator.Localisation.GetText("MysteryBoxOpen"), Color.white, Color.black, () => OnOptionPressed(CoinOptionId));
@@ -90,12 +95,60 @@ public class State_MysteryBox : GameState
 	}
 
 	/// <summary>
-	/// Opening the box is a purchase the server settles; the web services have no request for it,
-	/// so the option is locked rather than taking the player's currency.
+	/// Opening the box is a purchase the server settles: a price the balance does not cover is
+	/// refused as the shop refuses it; otherwise the server takes the price and draws the prize,
+	/// which the box reveals once it has spun.
 	/// </summary>
 	private void OnOptionPressed(string optionId)
 	{
-		LogService.LogWarning("State_MysteryBox: no web request opens the mystery box (" + optionId + ")");
-		m_Panel.SetOptionViewLocked(optionId, true);
+		bool coins = optionId == CoinOptionId;
+		int cost = coins ? m_Config.Cost : m_Config.Gems.Cost;
+		ShopItem.Types.eCostType costType = coins ? ShopItem.Types.eCostType.Coins : ShopItem.Types.eCostType.Gems;
+		if (!InsufficientFunds.CheckBalance(cost, costType))
+		{
+			InsufficientFunds.Show(cost, costType);
+			return;
+		}
+		OpenBox(optionId, coins, cost).Forget();
+	}
+
+	private async UniTask OpenBox(string optionId, bool coins, int cost)
+	{
+		m_Panel.SetOptionViewLoading(optionId, true);
+		m_Panel.LockBackButton(true);
+		IWebRequest request = WebServices.MysteryBoxOpen(optionId);
+		await request.ToUniTask();
+		if (m_Panel == null)
+		{
+			return;
+		}
+		m_Panel.SetOptionViewLoading(optionId, false);
+		m_Panel.LockBackButton(false);
+		if (request.ResponseStatus != ResponseStatus.OK || !request.ResponseData.GetValidEntry("prize", out Dictionary<string, object> prize))
+		{
+			PopupController.Show(PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.OK, LocalisationKeys.Error, LocalisationKeys.GenericError, null, null, false));
+			return;
+		}
+
+		prize.GetValidEntry("type", out string type);
+		prize.GetValidEntry("value", out string value);
+		MysteryBoxRewardData reward;
+		if (type == "item")
+		{
+			List<ShopItem> items = await Services.Shop.GetItemsUniTask(new List<string> { value });
+			reward = new MysteryBoxRewardData(items.Find(item => item.ID == value));
+		}
+		else
+		{
+			int.TryParse(value, out int amount);
+			reward = type == GemOptionId ? new MysteryBoxRewardData(null, 0, amount) : new MysteryBoxRewardData(null, amount);
+		}
+		if (m_Panel == null)
+		{
+			return;
+		}
+		// The balance was updated by the answer; the panel shows it less the price until the box opens.
+		m_Panel.PushReward(reward, m_Config.DelayReveal, coins, 0);
+		m_Panel.FinaliseBalance();
 	}
 }

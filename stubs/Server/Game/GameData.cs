@@ -139,6 +139,8 @@ namespace StubServer.Game
         public JsonObject DailyTaskPhase;
         /// <summary>The login reward wheel: its texts and segments, each {"coins" or "gems", "weight", "colour"} (seed "reward_wheel").</summary>
         public JsonObject RewardWheel;
+        /// <summary>The mystery box: {"cost", "gem_cost", "prizes": [{"type", "value", "odds"}]} (seed "mystery_box").</summary>
+        public JsonObject MysteryBox;
         /// <summary>The player-made item marketplace: its listings, craft-coin wallets, owners, linked accounts and terms (seed "ugc_market").</summary>
         public JsonObject UgcMarket;
 
@@ -237,6 +239,7 @@ namespace StubServer.Game
             }
             data.DailyTaskPhase = seed["daily_task_phase"]?.DeepClone().AsObject();
             data.RewardWheel = seed["reward_wheel"]?.DeepClone().AsObject();
+            data.MysteryBox = seed["mystery_box"]?.DeepClone().AsObject();
             data.UgcMarket = seed["ugc_market"]?.DeepClone().AsObject() ?? new JsonObject();
             // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h")}.
             foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())

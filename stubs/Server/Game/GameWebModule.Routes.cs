@@ -85,7 +85,6 @@ namespace StubServer.Game
             WithSession("shop/1/currency/1/convert_quote", call => GameReply.Error(404, "no conversion offered"));
             WithSession("shop/1/bundleshop/1/list", BundleList);
             WithSession("ws/1/popup/1/list", call => GameReply.Ok(new JsonObject { ["popups"] = new JsonArray() }));
-            WithSession("shop/1/mysterybox/1/odds", call => GameReply.Ok(new JsonObject { ["odds"] = new JsonArray() }));
 
             // Billing: nothing here can take a payment, so every receipt is answered unpaid.
             WithSession("iap/1/store/1/products", call => GameReply.Ok(new JsonObject { ["products"] = new JsonArray() }));
@@ -240,6 +239,7 @@ namespace StubServer.Game
             RegisterSettingsRoutes();
             RegisterMailRoutes();
             RegisterMarketRoutes();
+            RegisterShopRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)

@@ -2,8 +2,11 @@
 // "bundles" as the BundlesService reads them ({"itemID", "signature", "order", "bundleType"}), each signed for the
 // player who asked (a key of this server's run over bundle, player and price); a bundle's purchase
 // (shop/1/item/1/purchase with that "signature") is refused without it (403), once owned (409) or when the balance
-// is short (402), else it takes the price and gives the bundle and each of its items not yet owned.
+// is short (402), else it takes the price and gives the bundle and each of its items not yet owned. The mystery box
+// (seed "mystery_box"): its odds (shop/1/mysterybox/1/odds) and its opening (shop/1/mysterybox/1/open, "currency"
+// coins or gems), which takes the box's price (402 when short) and draws a prize by the odds.
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -82,6 +85,66 @@ namespace StubServer.Game
             reply["item_id"] = id;
             reply["items"] = items;
             reply["xp"] = call.Account.Xp;
+            return GameReply.Ok(reply);
+        }
+
+        private void RegisterShopRoutes()
+        {
+            WithSession("shop/1/mysterybox/1/odds", call => call.Data.MysteryBox == null
+                ? GameReply.Error(404, "no mystery box")
+                : GameReply.Ok(new JsonObject { ["odds"] = call.Data.MysteryBox["prizes"].DeepClone() }));
+            WithSession("shop/1/mysterybox/1/open", OpenMysteryBox);
+        }
+
+        /// <summary>Takes the box's price in the currency asked and gives a prize drawn by the odds.</summary>
+        private static GameReply OpenMysteryBox(GameCall call)
+        {
+            JsonObject box = call.Data.MysteryBox;
+            if (box == null)
+            {
+                return GameReply.Error(404, "no mystery box");
+            }
+            bool gems = call.Text("currency") == "gems";
+            long price = gems ? (long)box["gem_cost"] : (long)box["cost"];
+            if ((gems ? call.Account.Gems : call.Account.Coins) < price)
+            {
+                return GameReply.Error(402, "insufficient funds", Balance(call.Account));
+            }
+            if (gems)
+            {
+                call.Account.Gems -= price;
+            }
+            else
+            {
+                call.Account.Coins -= price;
+            }
+            JsonArray prizes = box["prizes"].AsArray();
+            decimal draw = (decimal)Random.Shared.NextDouble() * prizes.Sum(p => decimal.Parse((string)p["odds"], CultureInfo.InvariantCulture));
+            JsonNode prize = prizes[prizes.Count - 1];
+            foreach (JsonNode p in prizes)
+            {
+                draw -= decimal.Parse((string)p["odds"], CultureInfo.InvariantCulture);
+                if (draw < 0)
+                {
+                    prize = p;
+                    break;
+                }
+            }
+            string value = (string)prize["value"];
+            switch ((string)prize["type"])
+            {
+                case "coins":
+                    call.Account.Coins += long.Parse(value, CultureInfo.InvariantCulture);
+                    break;
+                case "gems":
+                    call.Account.Gems += long.Parse(value, CultureInfo.InvariantCulture);
+                    break;
+                default:
+                    call.Account.Items.Add(value);
+                    break;
+            }
+            JsonObject reply = Balance(call.Account);
+            reply["prize"] = prize.DeepClone();
             return GameReply.Ok(reply);
         }
     }

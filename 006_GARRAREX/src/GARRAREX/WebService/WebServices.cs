@@ -779,6 +779,17 @@ namespace GARRAREX.WebService
 			return Submit("shop/1/mysterybox/1/odds", null);
 		}
 
+		/// <summary>
+		/// Opens the mystery box for the option's currency ("coins" or "gems"): the server takes the
+		/// box's price and answers the prize it drew ("prize": type, value) with the balances after it.
+		/// </summary>
+		public static IWebRequest MysteryBoxOpen(string currency)
+		{
+			var request = new WebRequest("shop/1/mysterybox/1/open", new Dictionary<string, object> { { "currency", currency } }, Session_JSON);
+			request.OnResponse += ReadBalance;
+			return SubmitRequest(request);
+		}
+
 		#endregion
 
 		#region Groups
