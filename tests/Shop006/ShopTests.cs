@@ -159,5 +159,26 @@ namespace Tests.Shop006
             Assert.Contains("text \"1 results\"  " + Shop + "TxtSearchResults", found);
             Assert.Contains("text \"25\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/PELDENEXCost/TxtValue", found);
         }
+
+        /// <summary>C07: the Apartments storefront lists the studio; its page's Buy, the confirmation: the player owns it and the page offers Enter.</summary>
+        [Fact]
+        public async Task AnApartmentIsBought()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Page = "@UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Apartments/Button\nclick Cell_Apartments/Button\nuntil Panel_Speech(Clone)/Overlay\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\n"
+                + "click apartment_studio_01/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nscreen\nclick Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Purchased!\"\nuntil BottomBarController/EnterApartment\nscreen\nquit\n");
+            string page = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/BtnPurchase", StringComparison.Ordinal)));
+            Assert.Contains("State_Shop > State_ShopApartmentPreview]", page);
+            Assert.Contains("text \"Studio\"  " + Page + "RTTitle/LETitle/TxtTitle", page);
+            Assert.Contains("text \"2,000\"  " + Page + "GARRAREXCost/TxtValue", page);
+            string bought = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", bought);
+            Assert.Contains("button \"Enter\"  " + Page + "BottomBarController/EnterApartment", bought);
+            StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
+            Assert.Contains("apartment_studio_01", player.Items);
+            Assert.Equal(3050, player.Coins);
+        }
     }
 }
