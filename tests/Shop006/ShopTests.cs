@@ -180,5 +180,23 @@ namespace Tests.Shop006
             Assert.Contains("apartment_studio_01", player.Items);
             Assert.Equal(3050, player.Coins);
         }
+
+        /// <summary>
+        /// C10: the Avacoins storefront opens the coin store only once the platform's store has taken the server's coin
+        /// packs; Steam's store waits for a Steam client, which is not here, so the game says the store is loading.
+        /// </summary>
+        [Fact]
+        public async Task TheCoinStoreWaitsForThePlatformsStore()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Avacoins/Button\nclick Cell_Avacoins/Button\nuntil PopupBodyView_Message(Clone)/TxtMain\nscreen\nquit\n");
+            string refused = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Error\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", refused);
+            Assert.Contains("text \"The store is still loading. Please try again later.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", refused);
+            Assert.Contains("State_ShopMaster [State_ShopFrontend]", refused);
+            Assert.DoesNotContain("State_Store", refused);
+            Assert.Equal(5050, StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001].Coins);
+        }
     }
 }

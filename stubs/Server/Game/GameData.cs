@@ -141,6 +141,8 @@ namespace StubServer.Game
         public JsonObject RewardWheel;
         /// <summary>The mystery box: {"cost", "gem_cost", "prizes": [{"type", "value", "odds"}]} (seed "mystery_box").</summary>
         public JsonObject MysteryBox;
+        /// <summary>The coin packs the store offers, as the game's IAP offers read them (seed "coin_packs").</summary>
+        public JsonArray CoinPacks;
         /// <summary>The player-made item marketplace: its listings, craft-coin wallets, owners, linked accounts and terms (seed "ugc_market").</summary>
         public JsonObject UgcMarket;
 
@@ -240,6 +242,7 @@ namespace StubServer.Game
             data.DailyTaskPhase = seed["daily_task_phase"]?.DeepClone().AsObject();
             data.RewardWheel = seed["reward_wheel"]?.DeepClone().AsObject();
             data.MysteryBox = seed["mystery_box"]?.DeepClone().AsObject();
+            data.CoinPacks = seed["coin_packs"]?.DeepClone().AsArray() ?? new JsonArray();
             data.UgcMarket = seed["ugc_market"]?.DeepClone().AsObject() ?? new JsonObject();
             // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h")}.
             foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())

@@ -87,7 +87,6 @@ namespace StubServer.Game
             WithSession("ws/1/popup/1/list", call => GameReply.Ok(new JsonObject { ["popups"] = new JsonArray() }));
 
             // Billing: nothing here can take a payment, so every receipt is answered unpaid.
-            WithSession("iap/1/store/1/products", call => GameReply.Ok(new JsonObject { ["products"] = new JsonArray() }));
             WithSession("iap/1/store/1/validate", call => GameReply.Error(402, "payment not verified"));
             WithSession("iap/1/subscription/1/products", call => GameReply.Ok(new JsonObject { ["products"] = new JsonArray() }));
             WithSession("iap/1/subscription/1/get", call => GameReply.Ok(new JsonObject { ["subscriptions"] = new JsonArray() }));

@@ -4,7 +4,8 @@
 // (shop/1/item/1/purchase with that "signature") is refused without it (403), once owned (409) or when the balance
 // is short (402), else it takes the price and gives the bundle and each of its items not yet owned. The mystery box
 // (seed "mystery_box"): its odds (shop/1/mysterybox/1/odds) and its opening (shop/1/mysterybox/1/open, "currency"
-// coins or gems), which takes the box's price (402 when short) and draws a prize by the odds.
+// coins or gems), which takes the box's price (402 when short) and draws a prize by the odds. The store's coin packs
+// (iap/1/store/1/products: the seed's "coin_packs" as the storefront's "coinpacks").
 using System;
 using System.Globalization;
 using System.Linq;
@@ -94,6 +95,11 @@ namespace StubServer.Game
                 ? GameReply.Error(404, "no mystery box")
                 : GameReply.Ok(new JsonObject { ["odds"] = call.Data.MysteryBox["prizes"].DeepClone() }));
             WithSession("shop/1/mysterybox/1/open", OpenMysteryBox);
+            // The store's coin packs (billing stays unpaid: buying one is refused by the receipt routes).
+            WithSession("iap/1/store/1/products", call => GameReply.Ok(new JsonObject
+            {
+                ["storefront"] = new JsonObject { ["coinpacks"] = call.Data.CoinPacks.DeepClone() },
+            }));
         }
 
         /// <summary>Takes the box's price in the currency asked and gives a prize drawn by the odds.</summary>
