@@ -37,7 +37,7 @@ namespace Tests.Chat006
             // An empty line is not sent. The first line edited (its text goes into the input, the new text replaces it),
             // the second deleted.
             run.Send("click BtnSend\nwait 5\n" + Options(3, "BtnEdit") + "until \"input \\\"Hello friend\\\"\"\nretype Conversation/InputField Hello there\nclick BtnSend\nuntil \"button \\\"Hello there\\\"\" 30s\n"
-                + Options(5, "BtnDelete") + "until ButtonHolder/Delete\nclick ButtonHolder/Delete\nuntil \"This message was deleted\" 30s\nscreen\n");
+                + Options(5, "BtnDelete") + "until ButtonHolder/Delete\nclick ButtonHolder/Delete\nuntil \"button \\\"This message was deleted\\\" (disabled)\" 30s\nscreen\n");
             // The screen is read once printed whole: its last line names the game states.
             output = await run.SeenAsync("game states: State_Bootup > State_FrontEnd > State_Conversation");
             string edited = PlayerRun.LastScreen(output);

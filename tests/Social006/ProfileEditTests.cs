@@ -42,7 +42,7 @@ namespace Tests.Social006
 
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             string entries = "";
-            for (int i = 0; i < 50 && !entries.Contains("\"hashtag\":\"sunshine\""); i++)
+            for (int i = 0; i < 50 && !(entries.Contains("\"hashtag\":\"sunshine\"") && entries.Contains("\"mood\":\"Happy\"")); i++)
             {
                 lock (data.Lock) entries = data.Accounts[1001].UserEntries.ToJsonString();
                 await Task.Delay(100);
