@@ -18,10 +18,10 @@ namespace Tests.Account006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nwait 1s\nscreen\n"
-                + "click BtnApple\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
-                + "click BtnGameCenter\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
-                + "click BtnGoogle\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
-                + "click BtnSteam\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nquit\n");
+                + "click BtnApple\nuntil \"Your Apple session is no longer valid\"\nscreen\nclick BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\n"
+                + "click BtnGameCenter\nuntil \"Please sign in to Game Center\"\nscreen\nclick BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\n"
+                + "click BtnGoogle\nuntil \"We could not sign you in with that account\"\nscreen\nclick BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\n"
+                + "click BtnSteam\nuntil \"Sign-in failed\"\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("button \"Sign in with Apple\"  @UGUI(Clone)/Canvas/Panel_LoginChoice(Clone)/BtnApple", screens[0]);
             Assert.DoesNotContain("BtnGuest", screens[0]);
