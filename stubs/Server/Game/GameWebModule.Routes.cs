@@ -462,6 +462,7 @@ namespace StubServer.Game
                 profile["email"] = account.Email;
                 profile["coins"] = account.Coins;
                 profile["gems"] = account.Gems;
+                profile["craft_coins"] = (int)MarketWallet(call.Data, account.UserId)["balance"];
                 profile["items"] = new JsonArray(account.Items.Select(i => (JsonNode)i).ToArray());
                 profile["dob"] = account.DateOfBirth;
                 profile["claimed_age"] = account.ClaimedAge;
