@@ -13,7 +13,7 @@ namespace Brivator
 	/// <summary>
 	/// Controller of the IAPv2 category of the on-demand panel: one coin pack, the data's
 	/// OverrideIAP (an insufficient-funds offer) or else the loaded offer named by
-	/// custom["coinPack"]["new"]. Buying goes through the store front; the store button opens the
+	/// custom["coinPack"]["new"]; with neither, the "no deal" pop-up's custom["title"] alone. Buying goes through the store front; the store button opens the
 	/// store instead. PurchasedOrVisitedStoreEvent hears (purchased, visitedStore) once, at the
 	/// latest when the panel is dismissed (false, false).
 	/// </summary>
@@ -49,6 +49,16 @@ namespace Brivator
 			base.Setup(panel, data, originUrl);
 			m_Told = false;
 			m_Offer = data?.OverrideIAP ?? FindCoinPack(data);
+			if (m_Offer == null && data?.CustomDict != null && data.CustomDict.GetValidEntry("title", out string title))
+			{
+				// The "no deal" pop-up (OnDemandManager's get-more-coins placement): its title, and the store button.
+				if (m_TxtTitle != null)
+				{
+					m_TxtTitle.text = title;
+				}
+				m_Panel.PauseAnimation(false);
+				return true;
+			}
 			if (m_Offer == null)
 			{
 				LogService.LogError("OnDemand_IAP - no loaded offer for " + data?.ContentfulID);
