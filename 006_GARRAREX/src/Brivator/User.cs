@@ -139,7 +139,7 @@ namespace Brivator
 
 		public UniTask WaitForProfileToBeLoadedAsync() => m_ProfileLoadedSource.Task;
 
-		/// <summary>Takes the balances of an answer that carries them ("coins", "gems", "craft_coins").</summary>
+		/// <summary>Takes the balances of an answer that carries them ("coins", "gems", "craft_coins", "AgeVerificationVoucher").</summary>
 		public void UpdateBalance(Dictionary<string, object> data)
 		{
 			if (data == null)
@@ -159,6 +159,10 @@ namespace Brivator
 			if (data.GetValidEntry(Wallet.CraftCoinsKey, out long craftCoins))
 			{
 				Currency.Update(Wallet.CraftCoinsKey, (int)craftCoins);
+			}
+			if (data.GetValidEntry(Wallet.AgeVerificationTokenKey, out long vouchers))
+			{
+				Currency.Update(Wallet.AgeVerificationTokenKey, (int)vouchers);
 			}
 		}
 

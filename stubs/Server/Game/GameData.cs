@@ -141,6 +141,8 @@ namespace StubServer.Game
         public JsonObject RewardWheel;
         /// <summary>The player-made item marketplace: its listings, craft-coin wallets, owners, linked accounts and terms (seed "ugc_market").</summary>
         public JsonObject UgcMarket;
+        /// <summary>Age verification by user id: {"account_status", "process_status", "age_appropriate", "vouchers"} (seed "age_verification").</summary>
+        public JsonObject AgeVerification;
 
         public long NextId() => ++m_NextId;
 
@@ -238,6 +240,7 @@ namespace StubServer.Game
             data.DailyTaskPhase = seed["daily_task_phase"]?.DeepClone().AsObject();
             data.RewardWheel = seed["reward_wheel"]?.DeepClone().AsObject();
             data.UgcMarket = seed["ugc_market"]?.DeepClone().AsObject() ?? new JsonObject();
+            data.AgeVerification = seed["age_verification"]?.DeepClone().AsObject() ?? new JsonObject();
             // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h")}.
             foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())
             {

@@ -98,7 +98,7 @@ namespace StubServer.Game
             // No purchase is ever verified here, so there is none to refund.
             WithSession("steam/1/steam/1/generate_refund_token", call => GameReply.Error(404, "no purchase to refund"));
             WithSession("av/1/verification/1/start", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
-            WithSession("av/1/verification/1/status", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
+            WithSession("av/1/verification/1/status", AgeVerificationStatus);
 
             // Rewards (mail in GameWebModule.Mail.cs).
             WithSession("reward/1/reward/1/award", AwardReward);
@@ -463,6 +463,7 @@ namespace StubServer.Game
                 profile["coins"] = account.Coins;
                 profile["gems"] = account.Gems;
                 profile["craft_coins"] = (int)MarketWallet(call.Data, account.UserId)["balance"];
+                AddAgeVerification(call.Data, account, profile);
                 profile["items"] = new JsonArray(account.Items.Select(i => (JsonNode)i).ToArray());
                 profile["dob"] = account.DateOfBirth;
                 profile["claimed_age"] = account.ClaimedAge;

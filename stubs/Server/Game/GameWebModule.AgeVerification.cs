@@ -1,0 +1,46 @@
+// Stand-in for the game's age verification service (006_GARRAREX's AgeVerificationData through WebServices): each
+// player's verification record from the seed's "age_verification" (account and process status, whether his claimed age
+// lets him verify, the verification vouchers he holds). A player without a record is not verified and holds none.
+using System.Text.Json.Nodes;
+
+namespace StubServer.Game
+{
+    public partial class GameWebModule
+    {
+        /// <summary>The player's verification record; one without a record starts not verified.</summary>
+        private static JsonObject AgeVerificationRecord(GameData data, long userId)
+        {
+            string key = userId.ToString();
+            if (data.AgeVerification[key] is not JsonObject record)
+            {
+                data.AgeVerification[key] = record = new JsonObject
+                {
+                    ["account_status"] = "not_verified", ["process_status"] = "none", ["age_appropriate"] = false, ["vouchers"] = 0,
+                };
+            }
+            return record;
+        }
+
+        /// <summary>The profile's age parts (User.ProcessAgeData) and the voucher balance (Wallet's AgeVerificationVoucher).</summary>
+        private static void AddAgeVerification(GameData data, Account account, JsonObject profile)
+        {
+            JsonObject record = AgeVerificationRecord(data, account.UserId);
+            profile["age_verification_status"] = record["account_status"]?.DeepClone();
+            profile["age_appropriate"] = record["age_appropriate"]?.DeepClone();
+            profile["AgeVerificationVoucher"] = record["vouchers"]?.DeepClone();
+        }
+
+        /// <summary>The verification's status as AgeVerificationData.ProcessData reads it.</summary>
+        private GameReply AgeVerificationStatus(GameCall call)
+        {
+            JsonObject record = AgeVerificationRecord(call.Data, call.Account.UserId);
+            return GameReply.Ok(new JsonObject
+            {
+                ["account_status"] = record["account_status"]?.DeepClone(),
+                ["process_status"] = record["process_status"]?.DeepClone(),
+                ["retry_allowed"] = false,
+                ["blocked"] = false,
+            });
+        }
+    }
+}
