@@ -30,6 +30,30 @@ namespace StubServer.Game
             profile["AgeVerificationVoucher"] = record["vouchers"]?.DeepClone();
         }
 
+        /// <summary>
+        /// Starts the identification flow (AgeVerificationData.ProcessGeneratedVerificationURL): a player holding no
+        /// voucher is refused (402), else one voucher is taken and the flow's page (on this host, for his phone) is
+        /// handed back with its expiry; the verification is then in progress.
+        /// </summary>
+        private GameReply AgeVerificationStart(GameCall call)
+        {
+            JsonObject record = AgeVerificationRecord(call.Data, call.Account.UserId);
+            if ((int)record["vouchers"] <= 0)
+            {
+                return GameReply.Error(402, "no age verification voucher");
+            }
+            record["vouchers"] = (int)record["vouchers"] - 1;
+            string flowId = call.Account.UserId + "-" + call.Data.NextId();
+            record["process_status"] = "in_progress";
+            record["flow_id"] = flowId;
+            return GameReply.Ok(new JsonObject
+            {
+                ["flow_id"] = flowId,
+                ["url"] = call.Context.Request.Scheme + "://" + call.Context.Request.Host + "/av/flow/" + flowId,
+                ["expires_at"] = System.DateTime.UtcNow.AddMinutes(30).ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture),
+            });
+        }
+
         /// <summary>The verification's status as AgeVerificationData.ProcessData reads it.</summary>
         private GameReply AgeVerificationStatus(GameCall call)
         {

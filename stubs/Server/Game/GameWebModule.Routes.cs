@@ -97,7 +97,7 @@ namespace StubServer.Game
             WithSession("steam/1/steam/1/init_purchase", call => GameReply.Error(402, "payment not verified"));
             // No purchase is ever verified here, so there is none to refund.
             WithSession("steam/1/steam/1/generate_refund_token", call => GameReply.Error(404, "no purchase to refund"));
-            WithSession("av/1/verification/1/start", call => GameReply.Ok(new JsonObject { ["status"] = "not_verified" }));
+            WithSession("av/1/verification/1/start", AgeVerificationStart);
             WithSession("av/1/verification/1/status", AgeVerificationStatus);
 
             // Rewards (mail in GameWebModule.Mail.cs).
