@@ -21,10 +21,16 @@ namespace StubServer.Game
             return record;
         }
 
-        /// <summary>The profile's age parts (User.ProcessAgeData) and the voucher balance (Wallet's AgeVerificationVoucher).</summary>
+        /// <summary>
+        /// The profile's age parts (User.ProcessAgeData) and the voucher balance (Wallet's AgeVerificationVoucher), for a
+        /// player the verification service knows (one with a record).
+        /// </summary>
         private static void AddAgeVerification(GameData data, Account account, JsonObject profile)
         {
-            JsonObject record = AgeVerificationRecord(data, account.UserId);
+            if (data.AgeVerification[account.UserId.ToString()] is not JsonObject record)
+            {
+                return;
+            }
             profile["age_verification_status"] = record["account_status"]?.DeepClone();
             profile["age_appropriate"] = record["age_appropriate"]?.DeepClone();
             profile["AgeVerificationVoucher"] = record["vouchers"]?.DeepClone();
