@@ -18,7 +18,7 @@ namespace Tests.Account006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nwait 1s\nscreen\n"
-                + "click BtnApple\nuntil \"Your Apple session\"\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
+                + "click BtnApple\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
                 + "click BtnGameCenter\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
                 + "click BtnGoogle\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
                 + "click BtnSteam\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nquit\n");
