@@ -147,6 +147,8 @@ namespace StubServer.Game
         public JsonArray CoinPacks;
         /// <summary>The player-made item marketplace: its listings, craft-coin wallets, owners, linked accounts and terms (seed "ugc_market").</summary>
         public JsonObject UgcMarket;
+        /// <summary>Age verification by user id: {"account_status", "process_status", "age_appropriate", "vouchers"} (seed "age_verification").</summary>
+        public JsonObject AgeVerification;
 
         public long NextId() => ++m_NextId;
 
@@ -247,6 +249,7 @@ namespace StubServer.Game
             data.MysteryBox = seed["mystery_box"]?.DeepClone().AsObject();
             data.CoinPacks = seed["coin_packs"]?.DeepClone().AsArray() ?? new JsonArray();
             data.UgcMarket = seed["ugc_market"]?.DeepClone().AsObject() ?? new JsonObject();
+            data.AgeVerification = seed["age_verification"]?.DeepClone().AsObject() ?? new JsonObject();
             // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h")}.
             foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())
             {
