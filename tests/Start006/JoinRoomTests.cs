@@ -17,18 +17,6 @@ namespace Tests.Start006
     /// </summary>
     public class JoinRoomTests
     {
-        /// <summary>Hands the client's events to its handlers until the condition holds (10 s at most).</summary>
-        static void PumpUntil(SmartFoxClient client, Func<bool> condition)
-        {
-            var end = DateTime.UtcNow.AddSeconds(60);
-            while (!condition() && DateTime.UtcNow < end)
-            {
-                client.ProcessEventQueue();
-                Thread.Sleep(10);
-            }
-            Assert.True(condition(), "timed out");
-        }
-
         /// <summary>A SmartFox client logged in to the server's zone as that user, with the web API's signature, that joins area 1.</summary>
         public static SmartFoxClient JoinArea1(GameServer server, string user)
         {
@@ -37,11 +25,11 @@ namespace Tests.Start006
             client.OnConnection = (success, error) => connected = success;
             client.OnLogin = (success, name, error, address) => loggedIn = success;
             client.Connect("127.0.0.1", server.SmartFoxPort);
-            PumpUntil(client, () => connected);
+            Travel006.Sfs.PumpUntil(client, () => connected);
             client.Login("Life", user, StubServer.SmartFox.SmartFoxServer.SignatureFor(server.App.Configuration, user));
-            PumpUntil(client, () => loggedIn);
+            Travel006.Sfs.PumpUntil(client, () => loggedIn);
             client.SendXtMessage("me", "rr", new Hashtable { { "id", 1 }, { "ri", 0 } });
-            PumpUntil(client, () => client.GetActiveRoom() != null);
+            Travel006.Sfs.PumpUntil(client, () => client.GetActiveRoom() != null);
             return client;
         }
 
