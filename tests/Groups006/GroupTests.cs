@@ -183,5 +183,39 @@ namespace Tests.Groups006
             Assert.Contains("button \"Beach Club Open 1/50\"", found);
             Assert.DoesNotContain("Night Owls", found);
         }
+
+        /// <summary>
+        /// J01's filters and its group link: the link to the groups' Search opens the filters; a word both groups' descriptions
+        /// hold, with the location filter (Panel_GroupSelection) set to the United States, finds the group there and not the
+        /// other; the location put back to none, the same word finds both.
+        /// </summary>
+        [Fact]
+        public async Task ALocationFilterNarrowsASearchOpenedByAGroupLink()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                data.Groups["g2"].Data["description"] = "Late-night parties and music";
+            }
+
+            const string Selection = "Panel_GroupSelection(Clone)/PanelParent/Scroller/Scroller/Container/";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "deeplink avakinlife://groups/Search\nuntil Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/InputName/InputField 30s\nwait 1s\n"
+                + "type InputName/InputField parties\nclick BtnLocation\nuntil \"" + Selection + "United States/Btn\"\nwait 1s\nscreen\n"
+                + "click \"" + Selection + "United States/Btn\"\nuntil no Panel_GroupSelection(Clone)\nclick BtnApply\nuntil \"1 found\"\nscreen\n"
+                + "click BtnFilters\nuntil Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/BtnLocation\nwait 1s\nclick BtnLocation\n"
+                + "until " + Selection + "Country_NONE/Btn\nwait 1s\nclick Country_NONE/Btn\nuntil no Panel_GroupSelection(Clone)\nclick BtnApply\nuntil \"2 found\"\nscreen\nquit\n");
+            string locations = ScreenAfter(output, "until: saw \"" + Selection + "United States/Btn\"");
+            Assert.Contains("text \"Filter by location\"  @UGUI(Clone)/Canvas/Panel_GroupSelection(Clone)", locations);
+            Assert.Contains("Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/InputName/InputField", locations);
+            string inUsa = ScreenAfter(output, "until: saw \"1 found\"");
+            Assert.Contains("button \"Night Owls Request to join 1/50\"", inUsa);
+            Assert.Contains("text \"1 found\"", inUsa);
+            Assert.DoesNotContain("Beach Club", inUsa);
+            string anywhere = PlayerRun.LastScreen(output);
+            Assert.Contains("button \"Night Owls Request to join 1/50\"", anywhere);
+            Assert.Contains("button \"Beach Club Open 1/50\"", anywhere);
+        }
     }
 }
