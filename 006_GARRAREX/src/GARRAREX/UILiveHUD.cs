@@ -108,6 +108,22 @@ namespace GARRAREX
 			}
 			Display(true);
 			UpdateCentreAreaOffset();
+			ShowWelcome();
+		}
+
+		/// <summary>
+		/// A visitor of someone else's space is greeted by its welcome message (Panel_Welcome reads the
+		/// apartment's header), unless he turned the apartments' welcome messages off in the settings.
+		/// </summary>
+		private void ShowWelcome()
+		{
+			HeaderData header = Services.Apartment.HeaderData;
+			if (!LifeSettings.WelcomeMsgOn || header == null || string.IsNullOrEmpty(header.welcomeMessage)
+				|| Services.Main.AreaState == Main.eAreaState.Owned)
+			{
+				return;
+			}
+			Services.UIManager.Push<GARRAREX.UI.Panels.Panel_Welcome>();
 		}
 
 		/// <summary>
