@@ -134,6 +134,40 @@ namespace Tests.Groups006
             Assert.Equal(2, (int)group["meta"]["member_count"]);
         }
 
+        /// <summary>
+        /// J04: the owner declines a request to join: it leaves his list and the server, the newcomer is no member and
+        /// holds no request any more.
+        /// </summary>
+        [Fact]
+        public async Task TheOwnerDeclinesARequestToJoin()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string withApproval = GroupTests.CreateSunsetCrew.Replace("click Panel_GroupCreateOptions(Clone)/BtnNext\n",
+                "click BtnApprove\nclick Panel_GroupCreateOptions(Clone)/BtnNext\n");
+            PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + GroupTests.ToTheNameStep + withApproval + "quit\n");
+            string player = await Chat006.MailTests.Login(server, "player@example.com", "password1");
+            (_, JsonObject created) = await Chat006.MailTests.Call(server, "grp/1/group/1/current", null, player);
+            string id = (string)created["clan"]["id"];
+            PlayerRun.Run(server, GroupTests.LogInAs("newcomer@example.com", "password6")
+                + "click GroupsCell\nuntil \"Sunset Crew\"\nclick Container/" + id + "/BtnView\nuntil BtnRequest\nwait 1s\nclick BtnRequest\nuntil BtnCancel\nquit\n");
+            string owner = PlayerRun.Run(server, PlayerRun.LogIn + GroupTests.AgainToTheGroup
+                + "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick received/Button\nuntil Container/1006/Btn\nwait 1s\n"
+                + "click Container/1006/Btn\nuntil State_FriendsDetails\nuntil \"Decline request\"\nwait 1s\nclick Decline request\nuntil " + GroupTests.Popup + "BtnRight\nwait 1s\nscreen\n"
+                + "click " + GroupTests.Popup + "BtnRight\nuntil no State_FriendsDetails\nuntil no Container/1006/Btn\nscreen\nquit\n");
+            // Asked to confirm, then gone from the requests.
+            string asked = GroupTests.ScreenAfter(owner, "until: saw \"" + GroupTests.Popup + "BtnRight\"");
+            Assert.Contains("text \"Decline Newcomer's request?\"", asked);
+            Assert.Contains("button \"Decline\"  @UGUI(Clone)/Canvas/" + GroupTests.Popup + "BtnRight", asked);
+            Assert.Contains("until: gone \"Container/1006/Btn\"", owner);
+            (_, JsonObject requests) = await Chat006.MailTests.Call(server, "grp/1/join_request/1/owner_list", new JsonObject { ["clan_id"] = id }, player);
+            Assert.Empty(requests["requests"].AsArray());
+            string newcomer = await Chat006.MailTests.Login(server, "newcomer@example.com", "password6");
+            (_, JsonObject group) = await Chat006.MailTests.Call(server, "grp/1/group/1/current", null, newcomer);
+            Assert.Equal("NOT_A_MEMBER", (string)group["role"]);
+            (_, JsonObject held) = await Chat006.MailTests.Call(server, "grp/1/join_request/1/user_list", null, newcomer);
+            Assert.Empty(held["requests"].AsArray());
+        }
+
         /// <summary>J01's group link: a link to the groups' Pending tab opens it, with the invitation waiting there; J03: he rejects it.</summary>
         [Fact]
         public async Task AGroupLinkOpensThePendingInvitationWhichIsRejected()
