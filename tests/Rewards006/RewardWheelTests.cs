@@ -39,9 +39,10 @@ namespace Tests.Rewards006
             bool coins = prize.Groups[2].Value == "Avacoins";
             Assert.Contains(coins ? new[] { 10, 25, 50, 100 } : new[] { 2, 5 }, a => a == amount);
             Assert.Contains(string.Format("text \"{0:N0}\"  {1}currencyUI/currencyList/{2}/currencyUI/counterUI/TxtValue", (coins ? 5050 : 100) + amount, Wheel, coins ? "Coins" : "Gems"), award);
-            // The wheel after the spin: its values hidden, no spin until the next day.
+            // The wheel after the spin: its values hidden, no spin until the next day (hours and minutes, or minutes and
+            // seconds in the last hour of the day).
             string after = PlayerRun.LastScreen(output);
-            Assert.Matches("button \"Next spin in \\d+h \\d+m\" \\(disabled\\)  " + Regex.Escape(Wheel + "actionButton"), after);
+            Assert.Matches("button \"Next spin in \\d+[hms]( \\d+[ms])?\" \\(disabled\\)  " + Regex.Escape(Wheel + "actionButton"), after);
             Assert.Contains("text \"???\"  " + Wheel + "wheelTransform/WS_0/Rotation/Text", after);
             Assert.DoesNotContain("Spin for free", after);
         }
