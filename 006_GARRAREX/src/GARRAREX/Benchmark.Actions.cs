@@ -21,10 +21,24 @@ namespace GARRAREX
 			LogService.Log(PanelList(true));
 		}
 
-		/// <summary>Logs every panel on the UI stack, bottom first (what the Appium tests read).</summary>
+		/// <summary>
+		/// Logs what an Appium driver reads of the screen (UIManager's Appium support): each active panel by its id, and
+		/// its visible buttons that take a press, with their path in the hierarchy, their label and where they are on the
+		/// display.
+		/// </summary>
 		private void GetPanelList()
 		{
-			LogService.Log(PanelList(false));
+			var builder = new StringBuilder("Appium panels:");
+			foreach (AppiumSupport.PanelInfo panel in Services.UIManager.ListActiveUIPanels())
+			{
+				builder.Append('\n').Append(panel.Name).Append(" (").Append(panel.UIType).Append(')');
+				foreach (AppiumSupport.ButtonInfo button in Services.UIManager.ListAllVisibleButtonsByPanel(panel.Name))
+				{
+					builder.Append("\n  button ").Append(button.Name).Append(" \"").Append(button.Text).Append("\" at ")
+						.Append(button.HierarchyPath).Append(' ').Append(button.PointOnDisplay);
+				}
+			}
+			LogService.Log(builder.ToString());
 		}
 
 		static string PanelList(bool spinnersOnly)

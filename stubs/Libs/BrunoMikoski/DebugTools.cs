@@ -2,6 +2,7 @@
 // the in-game debug panel, and DebugPanel, which keeps the registered actions and debuggable objects.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace BrunoMikoski.DebugTools
 {
@@ -30,7 +31,7 @@ namespace BrunoMikoski.DebugTools
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class DebuggableMethodAttribute : DebuggableAttributeBase { }
 
-    /// <summary>The debug panel (a prefab the game instantiates) and its registry: actions by path, and the objects whose [Debuggable…] members it lists.</summary>
+    /// <summary>The debug panel (a prefab the game instantiates) and its registry: actions by path, and the objects whose [DebuggableMethod] members it lists.</summary>
     public class DebugPanel : UnityEngine.MonoBehaviour
     {
         static readonly Dictionary<string, Action> s_Actions = new Dictionary<string, Action>();
@@ -49,12 +50,42 @@ namespace BrunoMikoski.DebugTools
 
         public static void RemoveAction(string path) => s_Actions.Remove(path ?? string.Empty);
 
-        /// <summary>Runs the action at that path; false when there is none.</summary>
+        /// <summary>Runs the action at that path, else the registered object's [DebuggableMethod] at that path; false when there is none.</summary>
         public static bool InvokeAction(string path)
         {
-            if (path == null || !s_Actions.TryGetValue(path, out Action action)) return false;
-            action();
-            return true;
+            if (path != null && s_Actions.TryGetValue(path, out Action action))
+            {
+                action();
+                return true;
+            }
+            foreach (KeyValuePair<string, (object, MethodInfo)> entry in DebuggableMethods())
+            {
+                if (entry.Key != path) continue;
+                entry.Value.Item2.Invoke(entry.Value.Item1, null);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The registered objects' methods marked [DebuggableMethod] (those that take no argument), by path: the class's Path
+        /// (else its type's name), then the method's Path (else its name), as the package's pages list them.
+        /// </summary>
+        public static List<KeyValuePair<string, (object, MethodInfo)>> DebuggableMethods()
+        {
+            var methods = new List<KeyValuePair<string, (object, MethodInfo)>>();
+            foreach (object target in new List<object>(s_Debuggables))
+            {
+                Type type = target.GetType();
+                string page = type.GetCustomAttribute<DebuggableClassAttribute>()?.Path ?? type.Name;
+                foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    DebuggableMethodAttribute attribute = method.GetCustomAttribute<DebuggableMethodAttribute>();
+                    if (attribute == null || method.GetParameters().Length > 0) continue;
+                    methods.Add(new KeyValuePair<string, (object, MethodInfo)>(page + "/" + (attribute.Path ?? method.Name), (target, method)));
+                }
+            }
+            return methods;
         }
 
         public static void RegisterDebuggable(object target)
@@ -86,6 +117,10 @@ namespace BrunoMikoski.DebugTools
             foreach (string path in new List<string>(s_Actions.Keys))
             {
                 if (UnityEngine.GUILayout.Button(path)) InvokeAction(path);
+            }
+            foreach (KeyValuePair<string, (object, MethodInfo)> entry in DebuggableMethods())
+            {
+                if (UnityEngine.GUILayout.Button(entry.Key)) entry.Value.Item2.Invoke(entry.Value.Item1, null);
             }
         }
     }
