@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Text;
 using Cysharp.Threading.Tasks;
 using GARRAREX.Music;
 using GARRAREX.UI.Panels;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace GARRAREX
@@ -24,7 +26,7 @@ namespace GARRAREX
 		/// <summary>
 		/// Logs what an Appium driver reads of the screen (UIManager's Appium support): each active panel by its id, and
 		/// its visible buttons that take a press, with their path in the hierarchy, their label and where they are on the
-		/// display.
+		/// display, and the status snapshot its testable component gives (UIManager.GetComponentStatusByPanel).
 		/// </summary>
 		private void GetPanelList()
 		{
@@ -36,6 +38,10 @@ namespace GARRAREX
 				{
 					builder.Append("\n  button ").Append(button.Name).Append(" \"").Append(button.Text).Append("\" at ")
 						.Append(button.HierarchyPath).Append(' ').Append(button.PointOnDisplay);
+					if (Services.UIManager.GetComponentStatusByPanel(panel.Name, button.HierarchyPath, out IDictionary<string, object> status, true))
+					{
+						builder.Append("\n    status ").Append(JsonConvert.SerializeObject(status));
+					}
 				}
 			}
 			LogService.Log(builder.ToString());
