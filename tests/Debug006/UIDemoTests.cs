@@ -1,0 +1,34 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Debug006
+{
+	/// <summary>
+	/// X07: the debug panel's UI demos: the pangram test (a language's sample sentences, Next, Exit), the templates demo
+	/// (Close) and the Arabic text pages (Next page shows the emoji and localised texts, Close).
+	/// </summary>
+	public class UIDemoTests
+	{
+		[Fact]
+		public async Task ThePangramsTemplatesAndArabicDemos_OpenPageAndClose()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			string output = PlayerRun.Run(server, DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
+				+ "until \"Close debug panel\" 60s\nclick UI/Test - Pangram Text\nuntil Panel_UITestPangrams(Clone)/Text 60s\nscreen\nclick BtnTextNext\n"
+				+ "until \"Pack my box\" 60s\nclick BtnExit\nuntil no Panel_UITestPangrams 60s\n"
+				+ "click UI/TemplatesDemo\nuntil Panel_UITemplatesDemo(Clone)/TxtTitle 60s\nclick Panel_UITemplatesDemo(Clone)/BtnClose\nuntil no Panel_UITemplatesDemo 60s\n"
+				+ "click UI/ARABIC\nuntil Panel_Arabic(Clone)/Page1 60s\nclick BtnPage\nuntil Page2/EmojiTxt 60s\nscreen\nclick Panel_Arabic(Clone)/BtnClose\nuntil no Panel_Arabic 60s\nquit\n");
+			string pangrams = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/BtnTextNext", StringComparison.Ordinal)));
+			Assert.Contains("State_UITestPangrams", pangrams);
+			Assert.Contains("text \"The quick brown fox jumps over the lazy dog.\"  @UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/Text", pangrams);
+			Assert.Contains("until: saw \"Pack my box\"", output);
+			Assert.Contains("until: gone \"Panel_UITestPangrams\"", output);
+			Assert.Contains("until: gone \"Panel_UITemplatesDemo\"", output);
+			string arabic = PlayerRun.LastScreen(output);
+			Assert.Contains("text \"Some Item will be ready in 1h30m\"  @UGUI(Clone)/Canvas/Panel_Arabic(Clone)/Page2/LocalisationTxt", arabic);
+			Assert.DoesNotContain("Panel_Arabic(Clone)/Page1", arabic);
+			Assert.Contains("until: gone \"Panel_Arabic\"", output);
+		}
+	}
+}
