@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests.Settings006
 {
     /// <summary>
-    /// O03: reporting a player from his profile or a group from its details (State_UserReporting and its steps, the
+    /// O03: reporting a player from his profile, a group from its details or a player-made item from its marketplace details (State_UserReporting and its steps, the
     /// reasons and questions of the UserReporting_UGC configuration, the server's report check and submit), then
     /// blocking him.
     /// </summary>
@@ -97,6 +97,53 @@ namespace Tests.Settings006
                 JsonObject report = Assert.Single(data.Reports);
                 Assert.Equal("1004", (string)report["reported_user_id"]);
                 Assert.Equal("group_details", (string)report["location"]);
+            }
+        }
+
+        /// <summary>A marketplace listing's details (Info) and their Report, then the reason "Offensive or hateful" and Continue.</summary>
+        const string ReportTheItem = "click BtnInfo\nuntil Panel_MarketplaceDetails(Clone)/ReportButton\nclick Panel_MarketplaceDetails(Clone)/ReportButton\n"
+            + "until Panel_UserReporting_Front(Clone)/BtnReport\nclick Panel_UserReporting_Front(Clone)/BtnReport\nuntil \"Offensive or hateful\"\nwait 2\n"
+            + "click Offensive or hateful\nuntil \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Reason(Clone)/BtnContinue\"\n"
+            + "click Panel_UserReporting_Reason(Clone)/BtnContinue\n";
+
+        /// <summary>
+        /// A player-made item on the marketplace reported with details is sent under the item's kind, with the item, against
+        /// its creator, who is blocked from the thanks; the same report again is found by the server's check, whose step
+        /// offers no block for an item, only to stop.
+        /// </summary>
+        [Fact]
+        public async Task AMarketplaceItemReportedWithDetailsBlocksItsCreatorAndIsADuplicateTheSecondTime()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Marketplace/Button\nclick Cell_Marketplace/Button\n"
+                + "until ugc_dress_party_01/Btn\nclick ugc_dress_party_01/Btn\nuntil ugc_dress_party_01/ImgSelected/Label\n" + ReportTheItem
+                + "until Panel_UserReporting_Details(Clone)/InputField\ntype Panel_UserReporting_Details(Clone)/InputField The print copies a brand logo\n"
+                + "until \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Details(Clone)/BtnContinue\"\n"
+                + "click Panel_UserReporting_Details(Clone)/BtnContinue\nuntil Panel_UserReporting_Submit(Clone)/BtnSubmit\nscreen\n"
+                + "click Panel_UserReporting_Submit(Clone)/BtnSubmit\nuntil Panel_UserReporting_Completed(Clone)/BtnBlockUser\n"
+                + "click Panel_UserReporting_Completed(Clone)/BtnBlockUser\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nclick ButtonHolder/Block\n"
+                + "until \"the player is blocked\"\nscreen\nclick Panel_UserReporting_Completed(Clone)/BtnClose\nuntil no Panel_UserReporting_Base\n"
+                + ReportTheItem + "until Panel_UserReporting_Duplicate(Clone)/BtnStopReport\nscreen\n"
+                + "click Panel_UserReporting_Duplicate(Clone)/BtnStopReport\nuntil no Panel_UserReporting_Base\nscreen\nquit\n");
+            string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            Assert.Contains("text \"Send your report about Red Party Dress?\"", screens[0]);
+            Assert.Contains("text \"Thank you. Your report has been sent and the player is blocked.\"", screens[1]);
+            Assert.Contains("State_UserReporting [State_UserReportingFront > State_UserReportingReasons > State_UserReportingDuplicate]", screens[2]);
+            Assert.Contains("text \"You have already reported this item for this.\"", screens[2]);
+            Assert.DoesNotContain("Panel_UserReporting_Duplicate(Clone)/BtnBlockUser", screens[2]);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_ShopMaster [State_ShopFrontend > State_Marketplace [State_MarketplaceItemBase]]" + System.Environment.NewLine, screens[3]);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                JsonObject report = Assert.Single(data.Reports);
+                Assert.Equal("1002", (string)report["reported_user_id"]);
+                Assert.Equal("avacraft_item", (string)report["type"]);
+                Assert.Equal("avacraft_item_offensive", (string)report["behaviour"]);
+                Assert.Equal("marketplace", (string)report["location"]);
+                Assert.Equal("ugc_dress_party_01", (string)report["selected"]["avacraft_items"][0]);
+                Assert.Contains(1002L, data.Accounts[1001].Blocked);
             }
         }
     }
