@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using Brivator;
 using GARRAREX;
 using GARRAREX.UI.Panels;
+using GARRAREX.UserReporting;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using static GARRAREX.Services;
@@ -11,7 +13,8 @@ using static GARRAREX.Services;
 /// message, and the summary filled from the space's header; dismiss or back closes it.
 /// The owner edits the texts and steps the privacy between public and private; Save sends the
 /// header (AreaSave), keeps it as the apartment's and tells the zone (RequestSceneUpdate).
-/// A visitor sees the space's rating and his own, and rates a public space with its stars.
+/// A visitor sees the space's rating and his own, and rates a public space with its stars; in another player's
+/// home he may report it (Report, when UserReporting_UGC enables homes).
 /// </summary>
 public class State_SpaceInfo : GameState
 {
@@ -70,6 +73,8 @@ public class State_SpaceInfo : GameState
 			m_Panel.UserRatingStarBar.OnStarPressedEvent = OnStarPressed;
 			m_Panel.UserRatingStarBar.SetInteractable(Services.Main.AreaState == GARRAREX.Main.eAreaState.Public);
 			ShowRatings();
+			Services.Configuration.GetValue(DataReport.ConfigurationKey, out GARRAREX.ConfigurationClasses.UserReporting reportConfig);
+			m_Panel.SetReportButton(!string.IsNullOrEmpty(header.ownerId) && reportConfig != null && reportConfig.EnabledApartment, OnReportPressed);
 		}
 
 		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Close);
@@ -109,6 +114,17 @@ public class State_SpaceInfo : GameState
 	private void OnStarPressed(int rating)
 	{
 		Services.ApartmentRating.RateApartment(m_AreaId, rating, ShowRatings);
+	}
+
+	/// <summary>The home's report (its name, image, welcome, description or other): the report flow opens over this screen.</summary>
+	private void OnReportPressed()
+	{
+		var context = new Dictionary<string, object>
+		{
+			["log"] = Services.Main.ReportEventLogCallback(),
+			["sfs_language"] = Services.LifeClient.LanguageSelection.Selection
+		};
+		new Data_ApartmentReporting(Services.Apartment.HeaderData, DataReport.eReportLocation.space_info, context, data => Services.GameStateManager.Push<State_UserReporting>(data));
 	}
 
 	/// <summary>Either arrow switches between public and private.</summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests.Settings006
 {
     /// <summary>
-    /// O03: reporting a player from his profile, a group from its details or a player-made item from its marketplace details (State_UserReporting and its steps, the
+    /// O03: reporting a player from his profile, a group from its details, a home from its Space Info or a player-made item from its marketplace details (State_UserReporting and its steps, the
     /// reasons and questions of the UserReporting_UGC configuration, the server's report check and submit), then
     /// blocking him.
     /// </summary>
@@ -143,6 +143,53 @@ namespace Tests.Settings006
                 Assert.Equal("avacraft_item_offensive", (string)report["behaviour"]);
                 Assert.Equal("marketplace", (string)report["location"]);
                 Assert.Equal("ugc_dress_party_01", (string)report["selected"]["avacraft_items"][0]);
+                Assert.Contains(1002L, data.Accounts[1001].Blocked);
+            }
+        }
+
+        /// <summary>The home's kind "description" from its Space Info's Report, Continue, then the front's Report, "Offensive or hateful" and Continue.</summary>
+        const string ReportTheHomesDescription = "click Panel_SpaceInfo(Clone)/RTPanel/BtnReport\nuntil ApartmentReportType_Description\nwait 2\n"
+            + "click ApartmentReportType_Description\nuntil \"\\\"Continue\\\"  @\"\nclick BtnContinue\n"
+            + "until Panel_UserReporting_Front(Clone)/BtnReport\nclick Panel_UserReporting_Front(Clone)/BtnReport\nuntil \"Offensive or hateful\"\nwait 2\n"
+            + "click Offensive or hateful\nuntil \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Reason(Clone)/BtnContinue\"\n"
+            + "click Panel_UserReporting_Reason(Clone)/BtnContinue\n";
+
+        /// <summary>
+        /// A home visited (the friend's loft, found by the travel search) reported from its Space Info with details is sent
+        /// under the kind picked, with the text reported, against its owner; the same report again is found by the server's
+        /// check, whose step blocks the owner.
+        /// </summary>
+        [Fact]
+        public async Task AHomesDescriptionReportedFromItsSpaceInfoIsADuplicateTheSecondTimeAndItsOwnerIsBlockedFromThere()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
+                + "type Panel_TravelUserSearch(Clone)/InputField friend\nuntil TravelSceneInfo/sceneName\nwait 1s\nclick btnEnter\n" + PlayerRun.InRoom
+                + "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil Panel_SpaceInfo(Clone)/RTPanel/BtnReport\n" + ReportTheHomesDescription
+                + "until Panel_UserReporting_Details(Clone)/InputField\ntype Panel_UserReporting_Details(Clone)/InputField The description insults visitors\n"
+                + "until \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Details(Clone)/BtnContinue\"\n"
+                + "click Panel_UserReporting_Details(Clone)/BtnContinue\nuntil Panel_UserReporting_Submit(Clone)/BtnSubmit\nscreen\n"
+                + "click Panel_UserReporting_Submit(Clone)/BtnSubmit\nuntil Panel_UserReporting_Completed(Clone)/BtnClose\nscreen\n"
+                + "click Panel_UserReporting_Completed(Clone)/BtnClose\nuntil no Panel_UserReporting_Base\n"
+                + ReportTheHomesDescription + "until Panel_UserReporting_Duplicate(Clone)/BtnBlockUser\nscreen\n"
+                + "click Panel_UserReporting_Duplicate(Clone)/BtnBlockUser\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nclick ButtonHolder/Block\n"
+                + "until \"blocked its owner\"\nscreen\nquit\n");
+            string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            Assert.Contains("text \"Send your report about Friend's home?\"", screens[0]);
+            Assert.Contains("text \"Thank you. Your report has been sent.\"", screens[1]);
+            Assert.Contains("game states: State_SpaceInfo > State_UserReporting [State_UserReportingType > State_UserReportingFront > State_UserReportingReasons > State_UserReportingDuplicate]", screens[2]);
+            Assert.Contains("text \"You have already reported this home for this. Report again, or block its owner.\"", screens[2]);
+            Assert.Contains("text \"You have already reported this home for this and blocked its owner.\"", screens[3]);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                JsonObject report = Assert.Single(data.Reports);
+                Assert.Equal("1002", (string)report["reported_user_id"]);
+                Assert.Equal("apartment_description_offensive", (string)report["behaviour"]);
+                Assert.Equal("space_info", (string)report["location"]);
+                Assert.Equal("Music and sofas", (string)report["selected"]["apartment_data"]);
                 Assert.Contains(1002L, data.Accounts[1001].Blocked);
             }
         }

@@ -33,6 +33,7 @@ namespace GARRAREX.UserReporting
 			group_main,
 			group_details,
 			group_chat,
+			space_info,
 		}
 
 		public string UserId { get; }
