@@ -87,6 +87,13 @@ namespace Player
                     go.transform.SetParent(loft.transform, false);
                     Placeholder.Fill(go.AddComponent(Find(system)));
                 }
+                // A second room's zone (shown once the apartment's header gives it two active rooms); the first room's paintable floor and wall,
+                // boxes below and ahead of the placement camera (the placement system's, at the scene's origin looking along +z) whose colliders
+                // the pointer's rays hit; and the paint system that paints them.
+                Child(loft, "Room1Zone", "ApartmentZone", "m_RoomIndex", 1);
+                Surface(loft, "Floor0", new Vector3(0f, -1.5f, 5f), new Vector3(10f, 0.2f, 10f));
+                Surface(loft, "Wall0", new Vector3(0f, 1f, 10f), new Vector3(10f, 5f, 0.2f));
+                Child(loft, "PaintSystem", "PaintSystem", "m_Active", false);
             });
             // Avacraft's builder scene (avacraft/builder): blank too.
             SceneManager.RegisterScene("builder", () => new GameObject("builder"));
@@ -204,6 +211,14 @@ namespace Player
             Placeholder.Fill(c);
             Set(c, field, value);
             return go;
+        }
+
+        /// <summary>A paintable surface of an apartment's first room (its name keys it in the layout), a box collider of that size at that place.</summary>
+        static void Surface(GameObject scene, string name, Vector3 centre, Vector3 size)
+        {
+            GameObject surface = Child(scene, name, "PaintableSurface", "m_Name", name);
+            surface.transform.localPosition = centre;
+            surface.AddComponent<BoxCollider>().size = size;
         }
 
         static Type Find(string typeName) => s_Game.GetType(typeName, false);

@@ -166,7 +166,7 @@ public class PaintSystem : MonoBehaviour
 		string url = Globals.DataURL(ZString.Concat(item.BundlePathAsString, item.BundleName, item.BundleExtensionAsString));
 		Services.ResourceManager.Get<AssetBundle>(url, ResourceOptions.Default().SetVersion(item.FileVersion).SetAllChannelMask(), (Future<AssetBundle> result) =>
 		{
-			Texture2D texture = result.IsSuccess && result.Get() != null ? result.Get().LoadAsset("mainAsset") as Texture2D : null;
+			Texture2D texture = result.IsSuccess && result.Get() != null ? result.Get().LoadAsset<Texture2D>("mainAsset") : null;
 			if (texture == null || surface == null)
 			{
 				LogService.LogWarning(ZString.Format("PaintSystem: no paint texture for item {0}", item.ID));

@@ -98,5 +98,52 @@ namespace Tests.Apartment006
             Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing] > State_ItemPicker", offered);
             player.End("quit\n");
         }
+
+        /// <summary>Whether the layout the server keeps for the player's loft holds the text.</summary>
+        static bool LayoutHolds(GameWebModule module, string text)
+        {
+            lock (module.Data.Lock)
+            {
+                return module.Data.Areas["3002"].Layout?.ToJsonString().Contains(text) == true;
+            }
+        }
+
+        /// <summary>
+        /// Painting (G01): the editor's Paint, the owned floor paint dragged out of the Floors drawer low onto the room (the
+        /// pointer's ray hits the floor) and the owned wall paint high onto it (the wall): each surface hit is painted and
+        /// selected (the drawer makes way for the paint's scale until the selection lapses); Save keeps both in the layout.
+        /// </summary>
+        [Fact]
+        public async Task AFloorAndAWallArePaintedWithOwnedPaintsDraggedOntoThemAndSaved()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            string paint = await Screen(player, ToTheEditor + "click EditApartmentSideButton_paint/Button\nuntil Panel_Speech(Clone)/Overlay\n"
+                + "click Panel_Speech(Clone)/Overlay\nuntil Category_floors/Btn\nclick Category_floors/Btn\nuntil Item_floor_wood_01/ImgBackground\n", 1);
+            Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing > EditApartmentSubState_Paint]", paint);
+            Assert.Contains("text \"Floors\"  " + Drawer + "CategoryScroller/Scroller/Container/Category_floors/TxtLabel", paint);
+
+            string floor = await Screen(player, "drag Item_floor_wood_01 100\nuntil Panel_EditApartment(Clone)/PaintScaleRect/PaintScaleSlider\n", 2);
+            Assert.DoesNotContain("Category_floors/Btn", floor);
+            string wall = await Screen(player, "until Category_walls/Btn 60s\nclick Category_walls/Btn\nuntil Item_wall_brick_01/ImgBackground\n"
+                + "drag Item_wall_brick_01 700\nuntil Panel_EditApartment(Clone)/PaintScaleRect/PaintScaleSlider\n", 3);
+            Assert.DoesNotContain("Category_walls/Btn", wall);
+
+            string saved = await Screen(player, "until EditApartmentSideButton_save/Button 60s\nclick EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 4);
+            Assert.Contains("text \"Your home is saved.\"", saved);
+            for (int i = 0; i < 300 && !LayoutHolds(module, "painted_surfaces"); i++)
+            {
+                await Task.Delay(100);
+            }
+            lock (module.Data.Lock)
+            {
+                string layout = module.Data.Areas["3002"].Layout.ToJsonString();
+                Assert.Matches("\"Floor0\":\\{\"itemID\":\"floor_wood_01\"", layout);
+                Assert.Matches("\"Wall0\":\\{\"itemID\":\"wall_brick_01\"", layout);
+            }
+            player.End("quit\n");
+        }
     }
 }

@@ -234,6 +234,8 @@ namespace UnityEngine
                     var data = new EventSystems.PointerEventData(EventSystems.EventSystem.current) { button = EventSystems.PointerEventData.InputButton.Left, pointerDrag = go };
                     EventSystems.ExecuteEvents.Execute(go, data, EventSystems.ExecuteEvents.beginDragHandler);
                     data.position = new Vector2(Screen.width / 2f, value);
+                    // The pointer goes with the drag, as a mouse does: the scene's rays under it (Input.mousePosition) start there.
+                    Input.mousePosition = data.position;
                     EventSystems.ExecuteEvents.Execute(go, data, EventSystems.ExecuteEvents.dragHandler);
                     EventSystems.ExecuteEvents.Execute(go, data, EventSystems.ExecuteEvents.endDragHandler);
                     return "dragged " + PathOf(go) + " up to " + value.ToString(System.Globalization.CultureInfo.InvariantCulture);
