@@ -145,5 +145,44 @@ namespace Tests.Apartment006
             }
             player.End("quit\n");
         }
+
+        /// <summary>
+        /// Switching rooms (G01): a loft whose header gives it two rooms shows Next room in the editor; pressed, the editor
+        /// shows the second room, where the owned sofa dragged out and put down goes into that room's zone, and Save keeps it there.
+        /// </summary>
+        [Fact]
+        public async Task InALoftOfTwoRoomsNextRoomShowsTheSecondWhereASofaPutDownIsSavedInItsZone()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            lock (module.Data.Lock)
+            {
+                module.Data.Areas["3002"].Header["h"]["active_rooms"] = new System.Text.Json.Nodes.JsonArray(0, 1);
+            }
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            string editor = await Screen(player, ToTheEditor, 1);
+            Assert.Contains("button \"Button\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/CGAnchorRight/SideButtonsSlider/SideButtonsContainer/EditApartmentSideButton_next_room/Button", editor);
+
+            string next = await Screen(player, "click EditApartmentSideButton_next_room/Button\nwait 1s\n", 2);
+            Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing]", next);
+            await Screen(player, "until Category_seating/Btn\nclick Category_seating/Btn\nuntil Item_sofa_basic_01/ImgBackground\n"
+                + "drag Item_sofa_basic_01 900\nuntil no Category_seating/Btn\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n", 3);
+            string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 4);
+            Assert.Contains("text \"Your home is saved.\"", saved);
+            for (int i = 0; i < 300 && !HoldsTheSofa(module); i++)
+            {
+                await Task.Delay(100);
+            }
+            lock (module.Data.Lock)
+            {
+                string layout = module.Data.Areas["3002"].Layout.ToJsonString();
+                Assert.Contains("\"Room_1\":{", layout);
+                Assert.Contains("\"itemID\":\"sofa_basic_01\"", layout);
+                Assert.Contains("\"placement_zone\":\"Room1Zone\"", layout);
+                Assert.DoesNotContain("\"placement_zone\":\"Room0Zone\"", layout);
+            }
+            player.End("quit\n");
+        }
     }
 }
