@@ -94,6 +94,14 @@ namespace Player
                 Surface(loft, "Floor0", new Vector3(0f, -1.5f, 5f), new Vector3(10f, 0.2f, 10f));
                 Surface(loft, "Wall0", new Vector3(0f, 1f, 10f), new Vector3(10f, 5f, 0.2f));
                 Child(loft, "PaintSystem", "PaintSystem", "m_Active", false);
+                // The first room's zone floor (its highlight's collider), just below the paintable floor: a held piece goes where the pointer's ray hits it.
+                var highlight = new GameObject("HighlightZone");
+                Transform zone = loft.transform.Find("Room0Zone");
+                highlight.transform.SetParent(zone, false);
+                BoxCollider zoneFloor = highlight.AddComponent<BoxCollider>();
+                zoneFloor.center = new Vector3(0f, -1.6f, 5f);
+                zoneFloor.size = new Vector3(10f, 0.1f, 10f);
+                Set(zone.GetComponent(Find("ApartmentZone")), "m_HighlightZone", highlight);
             });
             // Avacraft's builder scene (avacraft/builder): blank too.
             SceneManager.RegisterScene("builder", () => new GameObject("builder"));

@@ -184,5 +184,32 @@ namespace Tests.Apartment006
             }
             player.End("quit\n");
         }
+
+        /// <summary>
+        /// Moving by pointer (G01): the sofa held out of the drawer follows a drag across the room to where the pointer's ray
+        /// meets the zone's floor (low, about 3.3 m ahead of the camera), is put down there with a click and saved at that place.
+        /// </summary>
+        [Fact]
+        public async Task AHeldSofaDraggedAcrossTheRoomIsPutDownWhereThePointerMeetsTheFloor()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            await Screen(player, ToTheEditor + "click Category_seating/Btn\nuntil Item_sofa_basic_01/ImgBackground\ndrag Item_sofa_basic_01 900\nuntil no Category_seating/Btn\n"
+                + "drag Panel_EditApartment(Clone)/HitArea 100\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n", 1);
+            string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 2);
+            Assert.Contains("text \"Your home is saved.\"", saved);
+            for (int i = 0; i < 300 && !HoldsTheSofa(module); i++)
+            {
+                await Task.Delay(100);
+            }
+            lock (module.Data.Lock)
+            {
+                string layout = module.Data.Areas["3002"].Layout.ToJsonString();
+                Assert.True(System.Text.RegularExpressions.Regex.IsMatch(layout, "\"pos\":\\[-?0[0-9.eE-]*,-?[0-9.eE-]+,3\\.29[0-9]*\\]"), layout);
+            }
+            player.End("quit\n");
+        }
     }
 }
