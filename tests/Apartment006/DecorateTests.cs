@@ -98,5 +98,118 @@ namespace Tests.Apartment006
             Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing] > State_ItemPicker", offered);
             player.End("quit\n");
         }
+
+        /// <summary>Whether the layout the server keeps for the player's loft holds the text.</summary>
+        static bool LayoutHolds(GameWebModule module, string text)
+        {
+            lock (module.Data.Lock)
+            {
+                return module.Data.Areas["3002"].Layout?.ToJsonString().Contains(text) == true;
+            }
+        }
+
+        /// <summary>
+        /// Painting (G01): the editor's Paint, the owned floor paint dragged out of the Floors drawer low onto the room (the
+        /// pointer's ray hits the floor) and the owned wall paint high onto it (the wall): each surface hit is painted and
+        /// selected (the drawer makes way for the paint's scale until the selection lapses); Save keeps both in the layout.
+        /// </summary>
+        [Fact]
+        public async Task AFloorAndAWallArePaintedWithOwnedPaintsDraggedOntoThemAndSaved()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            string paint = await Screen(player, ToTheEditor + "click EditApartmentSideButton_paint/Button\nuntil Panel_Speech(Clone)/Overlay\n"
+                + "click Panel_Speech(Clone)/Overlay\nuntil Category_floors/Btn\nclick Category_floors/Btn\nuntil Item_floor_wood_01/ImgBackground\n", 1);
+            Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing > EditApartmentSubState_Paint]", paint);
+            Assert.Contains("text \"Floors\"  " + Drawer + "CategoryScroller/Scroller/Container/Category_floors/TxtLabel", paint);
+
+            string floor = await Screen(player, "drag Item_floor_wood_01 100\nuntil Panel_EditApartment(Clone)/PaintScaleRect/PaintScaleSlider\n", 2);
+            Assert.DoesNotContain("Category_floors/Btn", floor);
+            string wall = await Screen(player, "until Category_walls/Btn 60s\nclick Category_walls/Btn\nuntil Item_wall_brick_01/ImgBackground\n"
+                + "drag Item_wall_brick_01 700\nuntil Panel_EditApartment(Clone)/PaintScaleRect/PaintScaleSlider\n", 3);
+            Assert.DoesNotContain("Category_walls/Btn", wall);
+
+            string saved = await Screen(player, "until EditApartmentSideButton_save/Button 60s\nclick EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 4);
+            Assert.Contains("text \"Your home is saved.\"", saved);
+            for (int i = 0; i < 300 && !LayoutHolds(module, "painted_surfaces"); i++)
+            {
+                await Task.Delay(100);
+            }
+            lock (module.Data.Lock)
+            {
+                string layout = module.Data.Areas["3002"].Layout.ToJsonString();
+                Assert.Matches("\"Floor0\":\\{\"itemID\":\"floor_wood_01\"", layout);
+                Assert.Matches("\"Wall0\":\\{\"itemID\":\"wall_brick_01\"", layout);
+            }
+            player.End("quit\n");
+        }
+
+        /// <summary>
+        /// Switching rooms (G01): a loft whose header gives it two rooms shows Next room in the editor; pressed, the editor
+        /// shows the second room, where the owned sofa dragged out and put down goes into that room's zone, and Save keeps it there.
+        /// </summary>
+        [Fact]
+        public async Task InALoftOfTwoRoomsNextRoomShowsTheSecondWhereASofaPutDownIsSavedInItsZone()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            lock (module.Data.Lock)
+            {
+                module.Data.Areas["3002"].Header["h"]["active_rooms"] = new System.Text.Json.Nodes.JsonArray(0, 1);
+            }
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            string editor = await Screen(player, ToTheEditor, 1);
+            Assert.Contains("button \"Button\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/CGAnchorRight/SideButtonsSlider/SideButtonsContainer/EditApartmentSideButton_next_room/Button", editor);
+
+            string next = await Screen(player, "click EditApartmentSideButton_next_room/Button\nwait 1s\n", 2);
+            Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing]", next);
+            await Screen(player, "until Category_seating/Btn\nclick Category_seating/Btn\nuntil Item_sofa_basic_01/ImgBackground\n"
+                + "drag Item_sofa_basic_01 900\nuntil no Category_seating/Btn\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n", 3);
+            string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 4);
+            Assert.Contains("text \"Your home is saved.\"", saved);
+            for (int i = 0; i < 300 && !HoldsTheSofa(module); i++)
+            {
+                await Task.Delay(100);
+            }
+            lock (module.Data.Lock)
+            {
+                string layout = module.Data.Areas["3002"].Layout.ToJsonString();
+                Assert.Contains("\"Room_1\":{", layout);
+                Assert.Contains("\"itemID\":\"sofa_basic_01\"", layout);
+                Assert.Contains("\"placement_zone\":\"Room1Zone\"", layout);
+                Assert.DoesNotContain("\"placement_zone\":\"Room0Zone\"", layout);
+            }
+            player.End("quit\n");
+        }
+
+        /// <summary>
+        /// Moving by pointer (G01): the sofa held out of the drawer follows a drag across the room to where the pointer's ray
+        /// meets the zone's floor (low, about 3.3 m ahead of the camera), is put down there with a click and saved at that place.
+        /// </summary>
+        [Fact]
+        public async Task AHeldSofaDraggedAcrossTheRoomIsPutDownWhereThePointerMeetsTheFloor()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            await Screen(player, ToTheEditor + "click Category_seating/Btn\nuntil Item_sofa_basic_01/ImgBackground\ndrag Item_sofa_basic_01 900\nuntil no Category_seating/Btn\n"
+                + "drag Panel_EditApartment(Clone)/HitArea 100\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n", 1);
+            string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 2);
+            Assert.Contains("text \"Your home is saved.\"", saved);
+            for (int i = 0; i < 300 && !HoldsTheSofa(module); i++)
+            {
+                await Task.Delay(100);
+            }
+            lock (module.Data.Lock)
+            {
+                string layout = module.Data.Areas["3002"].Layout.ToJsonString();
+                Assert.True(System.Text.RegularExpressions.Regex.IsMatch(layout, "\"pos\":\\[-?0[0-9.eE-]*,-?[0-9.eE-]+,3\\.29[0-9]*\\]"), layout);
+            }
+            player.End("quit\n");
+        }
     }
 }
