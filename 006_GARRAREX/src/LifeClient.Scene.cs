@@ -106,6 +106,7 @@ public partial class LifeClient
 		lConnection.SetProcessor("if", OnInteractionFinalisedReceived);
 		lConnection.SetProcessor("chg", lJsonData => SFSRequest.Complete(lJsonData));
 		lConnection.SetProcessor("crx", OnChatReactions);
+		SetAuxDataProcessors(lConnection);
 	}
 
 	partial void OnSceneStatus(StatusEvent lEvent)
@@ -119,6 +120,7 @@ public partial class LifeClient
 				m_SceneNavigationMethods.Clear();
 				PublishAvatarConfig();
 				RefreshUserData();
+				PrepareRoomMusic();
 				break;
 			case StatusEvent.FAILED_TO_ACQUIRE_TOKEN:
 			case StatusEvent.FAILED_TO_CONNECT:

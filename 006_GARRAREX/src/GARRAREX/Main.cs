@@ -93,6 +93,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(new FeedManager());
 			ServiceLocator.Instance.RegisterInstance(new NewsFeedManager());
 			ServiceLocator.Instance.RegisterInstance(gameObject.AddComponent<LibChat.LibChatManager>());
+			ServiceLocator.Instance.RegisterInstance(gameObject.AddComponent<global::Music.AvaBeats.AvaBeatsManager>());
 			MaintenanceMonitor.MaintenanceStatusChangedEventHandler += OnMaintenanceStatusChanged;
 		}
 
@@ -121,6 +122,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.UnregisterInstance(Services.FeedManager);
 			ServiceLocator.Instance.UnregisterInstance(Services.NewsFeedManager);
 			ServiceLocator.Instance.UnregisterInstance(Services.LibChatManager);
+			ServiceLocator.Instance.UnregisterInstance(Services.AvaBeatsManager);
 			ServiceLocator.Instance.UnregisterInstance(this);
 		}
 

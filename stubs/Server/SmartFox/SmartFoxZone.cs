@@ -529,7 +529,10 @@ namespace StubServer.SmartFox
                     Reply(user, new JsonObject { ["r"] = "idef", ["defs"] = new JsonArray() });
                     break;
                 case "aux":
-                    Reply(user, new JsonObject { ["r"] = "aux", ["id"] = data["id"]?.DeepClone(), ["d"] = new JsonObject() });
+                    AnswerAux(user, data);
+                    break;
+                case "saux":
+                    SetAux(user, data);
                     break;
                 case "hb":
                     break;

@@ -349,7 +349,7 @@ namespace UnityEngine.Networking
         public DownloadHandlerAudioClip(string url, AudioType audioType) { m_Type = audioType; }
         public DownloadHandlerAudioClip(Uri uri, AudioType audioType) { m_Type = audioType; }
 
-        public AudioClip audioClip => m_Clip ?? (data != null ? m_Clip = AudioClip.Create("downloaded", 0, 1, 44100, false) : null);
+        public AudioClip audioClip => m_Clip ?? (data != null ? m_Clip = Decoded(data) : null);
         public bool streamAudio { get; set; }
         public bool compressed { get; set; }
 
