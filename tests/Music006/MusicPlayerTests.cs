@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using AvaBeatsDataModel;
+using Music.AvaBeats;
+using SmartFoxClientAPI;
+using StubServer.SmartFox;
+using Tests.Travel006;
+using Xunit;
+
+namespace Tests.Music006
+{
+	/// <summary>
+	/// N04, music in a room: in his own loft the owner (dj@example.com, a developer, whose settings allow streaming
+	/// content) opens the music player (the debug panel's Music/Show Music Player (Owner), the game's one way to it):
+	/// the catalog's playlists and tracks; he plays a playlist, picks a track, skips, shuffles, repeats and pauses, and
+	/// the screen follows each. A visitor in the loft (a second SmartFox client) gets each sync point the owner sends
+	/// (the area's aux data "avabeats"), and one who comes later asks the area for it and gets the last; a visitor's own
+	/// value for the area is not taken.
+	/// </summary>
+	public class MusicPlayerTests
+	{
+		const string Panel = "@UGUI(Clone)/Canvas/Panel_MusicPlayer(Clone)/";
+		const string Cells = Panel + "Scroller/Scroller/Container/";
+
+		const string DjLogIn = "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nclick Email\n"
+			+ "until EmailInputField/InputField\ntype EmailInputField/InputField dj@example.com\ntype PasswordInputField/InputField password10\n"
+			+ "click SubmitButton\n";
+
+		/// <summary>From the front end into the owner's loft, then the debug panel's music player.</summary>
+		const string ToTheMusicPlayer = "click Panel_Frontend2(Clone)/ApartmentsCell\nuntil TravelSceneInfo/btnEnter\nclick btnEnter\n" + PlayerRun.InRoom
+			+ "until \"Debug panel\" 60s\nclick Debug panel\nuntil \"Close debug panel\" 60s\nclick Music/Show Music Player (Owner)\n"
+			+ "until \"Party Hits/BtnPlay\" 60s\nclick Close debug panel\n";
+
+		/// <summary>Sends the commands (ending with a screen print) and gives back the screen they end on.</summary>
+		static async Task<string> Screen(PlayerRun player, string commands, int screens)
+		{
+			player.Send(commands + "screen\n");
+			return PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", screens));
+		}
+
+		/// <summary>The sync points in the room's "aux" messages heard so far, in order.</summary>
+		static List<AvaBeatsSyncPoint> SyncPoints(List<Dictionary<string, object>> heard)
+		{
+			lock (heard)
+			{
+				return heard.Where(m => (m["r"] as string) == "aux" && m["d"] is Dictionary<string, object> d && d.ContainsKey("avabeats"))
+					.Select(m => (AvaBeatsSyncPoint)ObjectSerialization.StringToObject((string)((Dictionary<string, object>)m["d"])["avabeats"]))
+					.ToList();
+			}
+		}
+
+		/// <summary>Pumps the visitor until a sync point heard meets the condition; gives back the last that does.</summary>
+		static AvaBeatsSyncPoint Heard(SmartFoxClient visitor, List<Dictionary<string, object>> heard, System.Func<AvaBeatsSyncPoint, bool> condition)
+		{
+			Sfs.PumpUntil(visitor, () => SyncPoints(heard).Any(condition));
+			return SyncPoints(heard).Last(condition);
+		}
+
+		[Fact]
+		public async Task TheOwnerPlaysSkipsShufflesRepeatsAndPauses_AndTheVisitorsGetEachSyncPoint()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient visitor = null, late = null;
+			try
+			{
+				using (PlayerRun player = PlayerRun.Start(server))
+				{
+					string player0 = await Screen(player, DjLogIn + PlayerRun.ToTheFrontEnd + ToTheMusicPlayer, 1);
+					Assert.Contains("game states: State_MusicPlayer", player0);
+					Assert.Contains("text \"Music\"  " + Panel + "TxtTitle", player0);
+					Assert.Contains("button \"Party Hits Pop\"  " + Cells + "Party Hits/BtnSelect", player0);
+					Assert.Contains("button \"01 Sunset Drive Lia Moon 2:00\"  " + Cells + "chill_01/Btn", player0);
+					visitor = Sfs.Join(server, "1002", 3091, heard);
+
+					// A playlist played: its first track, shown as playing; the visitor gets it.
+					string party = await Screen(player, "click Party Hits/BtnPlay\nuntil \"text \\\"Jump Around Town\\\"\"\n", 2);
+					Assert.Contains("text \"Party Hits\"  " + Panel + "TxtPlaylist", party);
+					Assert.Contains("text \"DJ Avi\"  " + Panel + "TxtArtist", party);
+					Assert.Contains("text \"1:40\"  " + Panel + "Scrubber/TextTrackLength", party);
+					Assert.Contains("button \"Pause\"  " + Panel + "OwnerControls/BtnPlay", party);
+					Assert.Contains("button \"Playing Jump Around Town DJ Avi 1:40\"  " + Cells + "party_01/Btn", party);
+					AvaBeatsSyncPoint playing = Heard(visitor, heard, p => p.songId == "party_01");
+					Assert.Equal(AvaBeatsSyncPoint.StreamState.PLAY, playing.streamState);
+					Assert.Equal("party", playing.stationID);
+					Assert.Equal(3091, playing.areaID);
+					Assert.Equal("1091", playing.sender);
+
+					// A track of another playlist picked, then the next one.
+					string next = await Screen(player, "click Chill Lounge/BtnSelect\nuntil chill_02/Btn\nclick chill_02/Btn\nuntil \"text \\\"Palm Shade\\\"\"\n"
+						+ "click BtnNext\nuntil \"text \\\"Night Swim\\\"\"\n", 3);
+					Assert.Contains("text \"Chill Lounge\"  " + Panel + "TxtPlaylist", next);
+					Assert.Contains("button \"Playing Night Swim Deep Coast 1:35\"  " + Cells + "chill_03/Btn", next);
+					Assert.Equal("chill", Heard(visitor, heard, p => p.songId == "chill_02").stationID);
+					Assert.Equal(AvaBeatsSyncPoint.StreamState.PLAY, Heard(visitor, heard, p => p.songId == "chill_03").streamState);
+
+					// Shuffle and repeat on: the visitor's sync points carry the shuffle's seed and the repeat.
+					string controls = await Screen(player, "click BtnShuffle\nuntil \"Shuffle on\"\nclick BtnRepeat\nuntil \"Repeat on\"\n", 4);
+					Assert.Contains("button \"Shuffle Shuffle on\"  " + Panel + "OwnerControls/BtnShuffle", controls);
+					Assert.Contains("button \"Repeat Repeat on\"  " + Panel + "OwnerControls/BtnRepeat", controls);
+					Assert.True(Heard(visitor, heard, p => p.shuffleSeed > 0).songId == "chill_03");
+					Assert.True(Heard(visitor, heard, p => p.repeat && p.shuffleSeed > 0).songId == "chill_03");
+
+					// Paused: the play button comes back and the visitor is told to stop.
+					string paused = await Screen(player, "click OwnerControls/BtnPlay\nuntil \"button \\\"Play\\\"  " + Panel + "OwnerControls/BtnPlay\"\n", 5);
+					Assert.Contains("text \"Night Swim\"  " + Panel + "TxtSongName", paused);
+					AvaBeatsSyncPoint stopped = Heard(visitor, heard, p => p.streamState == AvaBeatsSyncPoint.StreamState.STOP && p.songId == "chill_03");
+					Assert.True(stopped.repeat);
+
+					// The visitor is no owner: the zone does not take a value he sets for the area.
+					visitor.SendXtMessage("me", "saux", new System.Collections.Hashtable { { "id", 3091 }, { "f", "avabeats" }, { "v", ObjectSerialization.ObjectToString(new AvaBeatsSyncPoint()) }, { "b", true } });
+
+					// A visitor who comes later asks the area for its aux data: the last sync point, paused on the track.
+					var answers = new List<Dictionary<string, object>>();
+					late = Sfs.Join(server, "1001", 3091, answers);
+					late.SendXtMessage("me", "aux", new System.Collections.Hashtable { { "id", 3091 } });
+					AvaBeatsSyncPoint caught = Heard(late, answers, p => true);
+					Assert.Equal(AvaBeatsSyncPoint.StreamState.STOP, caught.streamState);
+					Assert.Equal("chill_03", caught.songId);
+					player.End("quit\n");
+				}
+			}
+			finally
+			{
+				visitor?.Disconnect();
+				late?.Disconnect();
+			}
+		}
+	}
+}
