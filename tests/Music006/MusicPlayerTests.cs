@@ -13,7 +13,7 @@ namespace Tests.Music006
 	/// <summary>
 	/// N04, music in a room: in his own loft the owner (dj@example.com, a developer, whose settings allow streaming
 	/// content) opens the music player (the debug panel's Music/Show Music Player (Owner), the game's one way to it):
-	/// the catalog's playlists and tracks; he plays a playlist, picks a track, skips, shuffles, repeats and pauses, and
+	/// the catalog's playlists and tracks; he plays a playlist, rewinds it, picks a track, skips, shuffles, repeats and pauses, and
 	/// the screen follows each. A visitor in the loft (a second SmartFox client) gets each sync point the owner sends
 	/// (the area's aux data "avabeats"), and one who comes later asks the area for it and gets the last; a visitor's own
 	/// value for the area is not taken.
@@ -87,23 +87,31 @@ namespace Tests.Music006
 					Assert.Equal(3091, playing.areaID);
 					Assert.Equal("1091", playing.sender);
 
+					// Seek: Previous on a playlist's first track (not shuffled) rewinds it to its start; the visitor gets
+					// the new position.
+					string rewound = await Screen(player, "until \"text \\\"0:02\\\"  " + Panel + "Scrubber/TextTrackTime\"\nclick BtnPrevious\n"
+						+ "until \"text \\\"0:00\\\"  " + Panel + "Scrubber/TextTrackTime\"\n", 3);
+					Assert.Contains("text \"Jump Around Town\"  " + Panel + "TxtSongName", rewound);
+					Sfs.PumpUntil(visitor, () => SyncPoints(heard).Count(p => p.songId == "party_01") >= 2);
+					Assert.True(SyncPoints(heard).Last(p => p.songId == "party_01").streamPos < 1.5f);
+
 					// A track of another playlist picked, then the next one.
 					string next = await Screen(player, "click Chill Lounge/BtnSelect\nuntil chill_02/Btn\nclick chill_02/Btn\nuntil \"text \\\"Palm Shade\\\"\"\n"
-						+ "click BtnNext\nuntil \"text \\\"Night Swim\\\"\"\n", 3);
+						+ "click BtnNext\nuntil \"text \\\"Night Swim\\\"\"\n", 4);
 					Assert.Contains("text \"Chill Lounge\"  " + Panel + "TxtPlaylist", next);
 					Assert.Contains("button \"Playing Night Swim Deep Coast 1:35\"  " + Cells + "chill_03/Btn", next);
 					Assert.Equal("chill", Heard(visitor, heard, p => p.songId == "chill_02").stationID);
 					Assert.Equal(AvaBeatsSyncPoint.StreamState.PLAY, Heard(visitor, heard, p => p.songId == "chill_03").streamState);
 
 					// Shuffle and repeat on: the visitor's sync points carry the shuffle's seed and the repeat.
-					string controls = await Screen(player, "click BtnShuffle\nuntil \"Shuffle on\"\nclick BtnRepeat\nuntil \"Repeat on\"\n", 4);
+					string controls = await Screen(player, "click BtnShuffle\nuntil \"Shuffle on\"\nclick BtnRepeat\nuntil \"Repeat on\"\n", 5);
 					Assert.Contains("button \"Shuffle Shuffle on\"  " + Panel + "OwnerControls/BtnShuffle", controls);
 					Assert.Contains("button \"Repeat Repeat on\"  " + Panel + "OwnerControls/BtnRepeat", controls);
 					Assert.True(Heard(visitor, heard, p => p.shuffleSeed > 0).songId == "chill_03");
 					Assert.True(Heard(visitor, heard, p => p.repeat && p.shuffleSeed > 0).songId == "chill_03");
 
 					// Paused: the play button comes back and the visitor is told to stop.
-					string paused = await Screen(player, "click OwnerControls/BtnPlay\nuntil \"button \\\"Play\\\"  " + Panel + "OwnerControls/BtnPlay\"\n", 5);
+					string paused = await Screen(player, "click OwnerControls/BtnPlay\nuntil \"button \\\"Play\\\"  " + Panel + "OwnerControls/BtnPlay\"\n", 6);
 					Assert.Contains("text \"Night Swim\"  " + Panel + "TxtSongName", paused);
 					AvaBeatsSyncPoint stopped = Heard(visitor, heard, p => p.streamState == AvaBeatsSyncPoint.StreamState.STOP && p.songId == "chill_03");
 					Assert.True(stopped.repeat);
