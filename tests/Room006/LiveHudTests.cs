@@ -10,7 +10,7 @@ namespace Tests.Room006
 	/// <summary>
 	/// In a room, from the live HUD's drawer (its front page's buttons): a mood set by the player (F03) is saved and
 	/// reaches the other user in the room (a second SmartFox client) as the player's "mood" user variable; a dance
-	/// the player owns, played from the animation page (F02), reaches the other user as an "anim" action.
+	/// the player owns, played from the dance picker (F02), reaches the other user as an "anim" action and is kept as a favourite.
 	/// </summary>
 	public class LiveHudTests
 	{
@@ -53,24 +53,29 @@ namespace Tests.Room006
 	
 
 		[Fact]
-		public async Task TheAnimationPageListsTheOwnedDances_AndTheDancePlayedReachesTheOtherUser()
+		public async Task TheDancePickerPlaysAnOwnedDance_ThatTheOtherUserSees_AndKeepsItAsAFavourite()
 		{
 			await using GameServer server = await GameServer.StartAsync();
+			StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
 			var heard = new List<Dictionary<string, object>>();
 			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
 			try
 			{
-				const string Animations = "Panel_LiveDrawer(Clone)/Drawer/ContentArea/Animations/";
-				const string Cells = Animations + "RTScroller/Scroller/Scroller/Container/";
+				const string Picker = "Panel_LiveDrawer(Clone)/Drawer/ContentArea/DanceItemPicker/";
+				const string Cells = Picker + "RTScroller/Scroller/Scroller/Container/EnhancedGridCell(Clone)/";
 				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
-				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until " + Drawer + "cell_Pose\nclick " + Drawer + "cell_Pose/Button\nuntil " + Cells + "cell_dance\n"
-					+ "click " + Cells + "cell_dance/Btn\nuntil " + Cells + "cell_dance_salsa_01\nscreen\nclick " + Cells + "cell_dance_salsa_01/Btn\n");
-				string dances = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
-				// The categories, and under the open one the dance the player owns (the seed's Salsa).
-				Assert.Contains("button \"Dances\"  @UGUI(Clone)/Canvas/" + Cells + "cell_dance/Btn", dances);
-				Assert.Contains("button \"Emotes\"  @UGUI(Clone)/Canvas/" + Cells + "cell_emote/Btn", dances);
-				Assert.Contains("button \"Salsa\"  @UGUI(Clone)/Canvas/" + Cells + "cell_dance_salsa_01/Btn", dances);
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until " + Drawer + "cell_Pose\nclick " + Drawer + "cell_Pose/Button\nuntil DanceItemPicker_Category_Poses\nscreen\n");
+				string categories = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				// The picker's categories (the configuration's DanceItemPicker tree).
+				Assert.Contains("text \"Animations\"  @UGUI(Clone)/Canvas/" + Picker + "TxtTitle", categories);
+				Assert.Contains("button \"Dances\"  @UGUI(Clone)/Canvas/" + Cells + "DanceItemPicker_Category_Dances/Btn", categories);
 
+				// Dances: the folders, the player's own dance (the seed's Salsa) under "My dances"; pressed, it plays to the room.
+				player.Send("click DanceItemPicker_Category_Dances/Btn\nuntil DanceItemPicker_Item_Salsa\nclick DanceItemPicker_Item_Salsa\nuntil " + Picker + "BtnFavourite\nscreen\n");
+				string dances = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				Assert.Contains("text \"No favourites yet\"", dances);
+				Assert.Contains("button \"My dances\"", dances);
+				Assert.Contains("button \"Add to favourites\"  @UGUI(Clone)/Canvas/" + Picker + "BtnFavourite", dances);
 				Dictionary<string, object> played = null;
 				Sfs.PumpUntil(other, () =>
 				{
@@ -81,11 +86,13 @@ namespace Tests.Room006
 				var anim = (Dictionary<string, object>)((Dictionary<string, object>)((IList<object>)played["actions"])[0])["p"];
 				Assert.Equal("1001", played["u"]);
 				Assert.Equal("dance_salsa_01-bundle", anim["anim"]);
-				Assert.Equal(true, anim["loop"]);
 
-				// Back returns to the front page.
-				string output = player.End("click " + Animations + "BtnBack\nuntil " + Drawer + "cell_Exit\nscreen\nquit\n");
-				Assert.DoesNotContain(Cells, PlayerRun.LastScreen(output));
+				// Favoured: the button turns, the Favourites folder lists it, and the user entry is saved on the server.
+				string output = player.End("click " + Picker + "BtnFavourite\nuntil \"Remove from favourites\"\nscreen\nquit\n");
+				string favoured = PlayerRun.LastScreen(output);
+				Assert.DoesNotContain("No favourites yet", favoured);
+				Assert.Equal(2, favoured.Split("DanceItemPicker_Item_Salsa").Length - 1);
+				lock (data.Lock) Assert.Contains("dance_salsa_01", data.Accounts[1001].UserEntries.ToJsonString());
 			}
 			finally
 			{

@@ -43,7 +43,8 @@ namespace JsonFx.Json
         internal static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
         {
             ContractResolver = new JsonFxContractResolver(),
-            NullValueHandling = NullValueHandling.Include
+            NullValueHandling = NullValueHandling.Include,
+            Converters = { new JsonFxPlainConverter() }
         };
 
         private readonly string m_Input;
@@ -157,6 +158,24 @@ namespace JsonFx.Json
         public static string Serialize(object value)
         {
             return JsonConvert.SerializeObject(value, JsonReader.Settings);
+        }
+    }
+
+    /// <summary>A member or entry typed object takes JsonFx's untyped value (an object as Dictionary&lt;string, object&gt;, an array as an array), as JsonFx gives it.</summary>
+    internal sealed class JsonFxPlainConverter : JsonConverter
+    {
+        public override bool CanWrite => false;
+
+        public override bool CanConvert(Type objectType) => objectType == typeof(object);
+
+        public override object ReadJson(Newtonsoft.Json.JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            return JsonReader.ToPlain(JToken.Load(reader));
+        }
+
+        public override void WriteJson(Newtonsoft.Json.JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            throw new NotSupportedException();
         }
     }
 
