@@ -127,7 +127,7 @@ namespace Tests.Room006
 		}
 
 		[Fact]
-		public async Task TheRoomsScriptPutsAnItemOnThePlayer_WhoseOutfitIsSaved()
+		public async Task TheRoomsScriptPutsAnItemOnThePlayer_WhoseOutfitIsSaved_AndWhoseNewLookTheOthersAreSent()
 		{
 			await using GameServer server = await GameServer.StartAsync();
 			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
@@ -146,12 +146,54 @@ namespace Tests.Room006
 					Script.Action("client_proxy", "client_equip_item", new JsonObject { ["item_uuid"] = "top_tank_01", ["success_response_ref"] = "style/done", ["failure_response_ref"] = "style/failed" }))));
 				Script.Notified(other, heard, "style/done");
 				lock (data.Lock) Assert.Contains("\"top_tank_01\"", data.Accounts[1001].Objects["outfit_1001"].ToJsonString());
+				// The room's other user is sent the new look (the avatar config the player publishes).
+				Sfs.PumpUntil(other, () => other.GetActiveRoom().GetUser("1001")?.GetVariable("ac") is string look && look.Contains("top_tank_01"));
 				player.End("quit\n");
 			}
 			finally
 			{
 				other.Disconnect();
 			}
+		}
+
+		/// <summary>A token as the room's script hands one (an unsigned JWT whose payload is the data).</summary>
+		static string Token(JsonObject data)
+		{
+			static string Part(string text) => System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(text)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+			return Part("{\"alg\":\"none\",\"typ\":\"JWT\"}") + "." + Part(data.ToJsonString()) + ".";
+		}
+
+		[Fact]
+		public async Task TheRoomsScriptSetsTheProfileOutfit_AndCountsADailyTask_BothKeptOnTheServer()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+			await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+			// The script hands the player a look for his profile (the tank top) and counts his check-in task.
+			JsonObject look = new JsonObject
+			{
+				["name"] = "Party look",
+				["character"] = "female01",
+				["FaceDetails"] = new JsonArray(new JsonObject { ["key"] = "torso", ["id"] = "top_tank_01", ["filename"] = "torso_tank_01" }),
+			};
+			Assert.True(zone.SendActorActions("area_1_0", "party", new JsonArray(
+				Script.Action("client_proxy", "add"),
+				Script.Action("client_proxy", "client_set_profile_outfit", new JsonObject { ["outfit_id"] = "party_look", ["outfit_jwt"] = Token(look) }),
+				Script.Action("client_proxy", "client_update_daily_task", new JsonObject { ["task"] = "open_daily_tasks", ["amount"] = 1 }))));
+			var waited = System.Diagnostics.Stopwatch.StartNew();
+			bool kept = false;
+			while (!kept && waited.Elapsed < System.TimeSpan.FromSeconds(60))
+			{
+				await Task.Delay(100);
+				lock (data.Lock) kept = data.Accounts[1001].Objects["outfit_1001"].ToJsonString().Contains("\"top_tank_01\"")
+					&& data.Accounts[1001].TaskProgress.GetValueOrDefault("open_tasks") == 1;
+			}
+			player.End("quit\n");
+			Assert.True(kept, "the profile outfit and the task's progress were not kept");
 		}
 	}
 }

@@ -64,9 +64,9 @@ namespace Tests.Room006
 				Assert.Contains("text \"Next round starts in\"  @UGUI(Clone)/Canvas/Panel_CountdownTimer(Clone)/infoTextBox/infoText", counting);
 				Assert.Matches("text \"(300|29[0-9])\"  @UGUI\\(Clone\\)/Canvas/Panel_CountdownTimer\\(Clone\\)/timerText", counting);
 
-				// The script closes the countdown (the action that opened it, the room's third); the player tells it so.
+				// The script closes the countdown (the action that opened it); the player tells it so.
 				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
-					Script.Action("ui_minigame_proxy", "close_ui_panel", new JsonObject { ["panel_action_id"] = 3 }))));
+					Script.Action("ui_minigame_proxy", "close_ui_panel", new JsonObject { ["panel_action_id"] = Script.PanelActionId(other, heard, "countdown_timer") }))));
 				string output = player.End("until no Panel_CountdownTimer(Clone)\nscreen\nquit\n");
 				Assert.DoesNotContain("Panel_CountdownTimer(Clone)", PlayerRun.LastScreen(output));
 				Script.Notified(other, heard, "quiz/round");
@@ -222,9 +222,9 @@ namespace Tests.Room006
 				double at = Convert.ToDouble(stopped["normalised_pointer_pos"]);
 				Assert.InRange(at, 0.0, 1.0);
 
-				// The script closes it (the room's second action); the player tells the same reference so.
+				// The script closes it (the action that opened it); the player tells the same reference so.
 				Assert.True(zone.SendActorActions("area_1_0", "quiz", new JsonArray(
-					Script.Action("ui_minigame_proxy", "close_ui_panel", new JsonObject { ["panel_action_id"] = 2 }))));
+					Script.Action("ui_minigame_proxy", "close_ui_panel", new JsonObject { ["panel_action_id"] = Script.PanelActionId(other, heard, "qte_slider") }))));
 				string output = player.End("until no Panel_QTESlider(Clone)\nscreen\nquit\n");
 				Assert.DoesNotContain("Panel_QTESlider(Clone)", PlayerRun.LastScreen(output));
 				Sfs.PumpUntil(other, () =>

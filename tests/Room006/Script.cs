@@ -38,5 +38,35 @@ namespace Tests.Room006
 			});
 			return found;
 		}
+
+		/// <summary>The id the room gave the script's action that opened this panel, as the room's other user is sent it.</summary>
+		public static int PanelActionId(SmartFoxClient other, List<Dictionary<string, object>> heard, string panel)
+		{
+			int id = -1;
+			Sfs.PumpUntil(other, () =>
+			{
+				lock (heard)
+				{
+					foreach (Dictionary<string, object> h in heard)
+					{
+						if (h["r"] is "create_actors" or "data_actors" && h["actor_data"] is IList<object> actors)
+						{
+							foreach (Dictionary<string, object> actor in actors)
+							{
+								foreach (Dictionary<string, object> action in (IList<object>)actor["actions"])
+								{
+									if ((string)action["a"] == "open_ui_panel" && action["p"] is Dictionary<string, object> p && p.TryGetValue("panel", out object name) && (string)name == panel)
+									{
+										id = System.Convert.ToInt32(action["id"]);
+									}
+								}
+							}
+						}
+					}
+				}
+				return id >= 0;
+			});
+			return id;
+		}
 	}
 }

@@ -14,6 +14,23 @@ namespace StubServer.Game
         private static readonly Regex s_PetName = new Regex(@"^[\p{L}\p{N} '\-]{1,20}$");
         private readonly Dictionary<string, JsonObject> m_Pets = new Dictionary<string, JsonObject>();
 
+        /// <summary>
+        /// The petkin a player brings into a room: his favourite (the user entry "favourite_petkin"), a petkin item he
+        /// owns; null when he has none.
+        /// </summary>
+        public string FavouritePetkin(string souqaId)
+        {
+            lock (Data.Lock)
+            {
+                if (!long.TryParse(souqaId, out long userId) || !Data.Accounts.TryGetValue(userId, out Account account))
+                {
+                    return null;
+                }
+                string petId = account.UserEntries["favourite_petkin"]?["value"]?.GetValue<string>();
+                return petId != null && account.Items.Contains(petId) ? petId : null;
+            }
+        }
+
         private void RegisterPetkinRoutes()
         {
             WithSession("avapet/1/avapet/1/get", call =>

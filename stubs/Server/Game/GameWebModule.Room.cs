@@ -1,6 +1,7 @@
 // Stand-in for the game's web API (006_GARRAREX's WebServices) as the SmartFox zone reaches it in a room: a gift
 // offered to another player ("is") is bought from the sender's balance at the price the configuration's
-// InteractionItems give it.
+// InteractionItems give it. A player's saved look (an outfit stored while he is in a room) is sent to the room as his
+// avatar config, the user variable "ac" ({"name", "character", "FaceDetails": the body's and the outfit's}).
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -33,6 +34,30 @@ namespace StubServer.Game
                 account.Gems -= gems;
                 return true;
             }
+        }
+
+        /// <summary>
+        /// Sends the room the player is in his saved look: each outfit among the objects just stored, over its body
+        /// (its "root_id"), as the avatar config the others build him from.
+        /// </summary>
+        private void PublishLook(Account account, JsonArray stored)
+        {
+            JsonObject outfit = stored.OfType<JsonObject>().LastOrDefault(o => (string)o["type"] == "Outfit")?["data"] as JsonObject;
+            if (outfit == null)
+            {
+                return;
+            }
+            JsonObject body = account.Objects.TryGetValue((string)outfit["root_id"] ?? string.Empty, out JsonObject root) ? root["data"] as JsonObject : null;
+            var details = new JsonArray();
+            foreach (JsonNode detail in (body?["FaceDetails"] as JsonArray ?? new JsonArray()).Concat(outfit["FaceDetails"] as JsonArray ?? new JsonArray()))
+            {
+                details.Add(detail?.DeepClone());
+            }
+            var look = new JsonObject { ["name"] = outfit["name"]?.DeepClone(), ["character"] = outfit["character"]?.DeepClone(), ["FaceDetails"] = details };
+            var changes = new JsonObject { ["ac"] = look.ToJsonString() };
+            string userName = account.UserId.ToString();
+            // Out of the data's lock: the zone takes its own lock, and reads the data under it.
+            System.Threading.Tasks.Task.Run(() => SmartFox.SmartFoxServer.For(m_App)?.Zone.SetUserVariables(userName, changes));
         }
     }
 }

@@ -120,6 +120,7 @@ namespace StubServer.Game
                 {
                     stored.Add(StoreObject(call.Account, (string)entry["id"], (string)entry["type"], entry["data"]));
                 }
+                PublishLook(call.Account, stored);
                 return GameReply.Ok(new JsonObject { ["objects"] = stored });
             });
             WithSession("obj/1/object/1/remove_many", call =>

@@ -60,6 +60,7 @@ namespace StubServer.SmartFox
             var secret = config["SmartFox:Secret"] ?? DefaultSecret;
             var host = config["SmartFox:Host"] ?? "127.0.0.1";
             var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id), UserSource = name => WebUser(app, name), AreaIdsSource = () => WebAreaIds(app), GiftPayment = (name, gift) => long.TryParse(name, out var userId) && Game.GameWebModule.Of(app)?.PayForGift(userId, gift) == true, ItemsSource = name => WebItems(app, name) };
+            zone.PetkinSource = name => Game.GameWebModule.Of(app)?.FavouritePetkin(name);
             zone.UdpAreas.UnionWith((config["SmartFox:UdpAreas"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse));
             var server = new SmartFoxServer(zone, config.GetValue("SmartFox:Port", 9600), config.GetValue("SmartFox:SslPort", 9599));
             s_Servers.AddOrUpdate(app, server);

@@ -367,6 +367,7 @@ namespace StubServer.SmartFox
             Broadcast(room, new JsonObject { ["t"] = "uER", ["room"] = room.Id, ["user"] = user.ToJson() }, user);
             if (room.Actors.Count > 0)
                 Reply(user, ActorsMessage("create_actors", room, room.Actors.Keys));
+            BringPetkin(user, room);
         }
 
         private void LeaveRoom(SfsUser user)
@@ -376,6 +377,7 @@ namespace StubServer.SmartFox
                 return;
             room.Users.Remove(user);
             user.Room = null;
+            TakePetkin(user, room);
             var left = new JsonObject { ["t"] = "uLR", ["room"] = room.Id, ["id"] = user.Id, ["name"] = user.Name };
             Broadcast(room, left, null);
             user.Session.Send(left);
