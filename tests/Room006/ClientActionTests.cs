@@ -195,5 +195,23 @@ namespace Tests.Room006
 			player.End("quit\n");
 			Assert.True(kept, "the profile outfit and the task's progress were not kept");
 		}
+
+		[Fact]
+		public async Task TheRoomsScriptShowsAToast()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+			await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+			Assert.True(zone.SendActorActions("area_1_0", "party", new JsonArray(
+				Script.Action("client_proxy", "add"),
+				Script.Action("client_proxy", "client_toast_notification", new JsonObject { ["message"] = "The party starts at the fountain!" }))));
+			// The toast is up for a moment (the action closes its panel at once).
+			player.Send("until \"The party starts at the fountain!\" 20s\n");
+			Assert.Contains("until: saw \"The party starts at the fountain!\"", await player.SeenAsync("until: saw \"The party starts"));
+			player.End("quit\n");
+		}
 	}
 }
