@@ -79,6 +79,15 @@ public class State_QuickShop : GameState
 
 	private void OnPurchase()
 	{
+		// A flash sale's item is bought at its sale price with the sale's signature; State_LightningSale
+		// puts the item's own sale back once the purchase ends.
+		if (m_Data.SaleData != null)
+		{
+			m_Data.Item.OnSale = true;
+			m_Data.Item.SalePrice = m_Data.SaleData.SalePrice;
+			m_Data.Item.SalePercent = m_Data.SaleData.SalePercentage;
+			m_Data.Item.Signature = m_Data.SaleData.Signature;
+		}
 		List<ShopItem> items = new List<ShopItem> { m_Data.Item };
 		Action<PurchaseManager.ePurchaseState, ShopItem, string> complete = m_Data.EnforcedGift != null ? m_Data.m_OnGiftComplete : m_Data.m_OnPurchaseComplete;
 		Services.PurchaseManager.AttemptPurchase(items, m_Data.EnforcedGift, (state, purchased) =>

@@ -160,25 +160,48 @@ namespace Tests.Shop006
             Assert.Contains("text \"25\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/PELDENEXCost/TxtValue", found);
         }
 
-        /// <summary>C07: the Apartments storefront lists the studio; its page's Buy, the confirmation: the player owns it and the page offers Enter.</summary>
+        /// <summary>
+        /// C07 and C05: the Apartments storefront lists the studio; its page's Buy, the confirmation: the player owns it. The
+        /// purchase's answer offers the flash sale that follows it (the wooden chair, 150 in place of 200): the sale's Buy,
+        /// the quick shop's Buy and the confirmation buy the chair at the sale price; No to viewing it closes the sale.
+        /// </summary>
         [Fact]
-        public async Task AnApartmentIsBought()
+        public async Task AnApartmentIsBoughtAndTheFlashSaleThatFollowsIt()
         {
             await using GameServer server = await GameServer.StartAsync();
             const string Page = "@UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/";
+            const string Sale = "@UGUI(Clone)/Canvas/Panel_LightningSale(Clone)/";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Apartments/Button\nclick Cell_Apartments/Button\nuntil Panel_Speech(Clone)/Overlay\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\n"
-                + "click apartment_studio_01/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nscreen\nclick Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Purchased!\"\nuntil BottomBarController/EnterApartment\nscreen\nquit\n");
+                + "click apartment_studio_01/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nscreen\nclick Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\n"
+                + "until \"button \\\"Buy\\\"  " + Sale + "GridTop\" 60s\nscreen\nclick PrefabLarge(Clone)/Button\nuntil Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase\nscreen\n"
+                + "click Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nclick BtnConfirm\nuntil \"Would you like to see it in the shop?\"\nscreen\n"
+                + "click PopupBottomView_LeftRightButtons(Clone)/BtnLeft\nuntil no Panel_LightningSale\nuntil BottomBarController/EnterApartment\nscreen\nquit\n");
             string page = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/BtnPurchase", StringComparison.Ordinal)));
             Assert.Contains("State_Shop > State_ShopApartmentPreview]", page);
             Assert.Contains("text \"Studio\"  " + Page + "RTTitle/LETitle/TxtTitle", page);
             Assert.Contains("text \"2,000\"  " + Page + "GARRAREXCost/TxtValue", page);
-            string bought = PlayerRun.LastScreen(output);
-            Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", bought);
-            Assert.Contains("button \"Enter\"  " + Page + "BottomBarController/EnterApartment", bought);
+            // The flash sale over the page: the chair at its sale price, what it saves, the discount.
+            string sale = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_LightningSale(Clone)/GridTop", StringComparison.Ordinal)));
+            Assert.Contains("State_ShopApartmentPreview] > State_LightningSale", sale);
+            Assert.Contains("text \"25% off, for a short time only!\"  " + Sale + "TextTitleSub", sale);
+            Assert.Contains("text \"Wooden chair\"  " + Sale + "GridTop/PrefabLarge(Clone)/TxtItemName", sale);
+            Assert.Contains("text \"150\"  " + Sale + "GridTop/PrefabLarge(Clone)/TxtItemSale", sale);
+            Assert.Contains("text \"Save 50\"  " + Sale + "GridTop/PrefabLarge(Clone)/TxtItemCost", sale);
             StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
             Assert.Contains("apartment_studio_01", player.Items);
-            Assert.Equal(3050, player.Coins);
+            // The quick shop asks the sale price; bought, the game asks whether to view it.
+            string quick = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase", StringComparison.Ordinal)));
+            Assert.Contains("State_LightningSale > State_QuickShop", quick);
+            Assert.Contains("text \"150\"  @UGUI(Clone)/Canvas/Panel_QuickShop(Clone)/GARRAREXCost/TxtValue", quick);
+            string bought = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)", StringComparison.Ordinal)));
+            Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", bought);
+            Assert.Contains("chair_wood_01", player.Items);
+            Assert.Equal(2900, player.Coins);
+            // The sale closed, the page offers Enter.
+            string after = PlayerRun.LastScreen(output);
+            Assert.Contains("State_Shop > State_ShopApartmentPreview]", after);
+            Assert.Contains("button \"Enter\"  " + Page + "BottomBarController/EnterApartment", after);
         }
 
         /// <summary>

@@ -149,6 +149,8 @@ namespace StubServer.Game
         public JsonObject UgcMarket;
         /// <summary>Age verification by user id: {"account_status", "process_status", "age_appropriate", "vouchers"} (seed "age_verification").</summary>
         public JsonObject AgeVerification;
+        /// <summary>Flash sales that follow a purchase: each {"after": item bought, "item_id", "price", "minutes"} (seed "flash_sales").</summary>
+        public JsonArray FlashSales;
 
         public long NextId() => ++m_NextId;
 
@@ -250,6 +252,7 @@ namespace StubServer.Game
             data.CoinPacks = seed["coin_packs"]?.DeepClone().AsArray() ?? new JsonArray();
             data.UgcMarket = seed["ugc_market"]?.DeepClone().AsObject() ?? new JsonObject();
             data.AgeVerification = seed["age_verification"]?.DeepClone().AsObject() ?? new JsonObject();
+            data.FlashSales = seed["flash_sales"]?.DeepClone().AsArray() ?? new JsonArray();
             // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h")}.
             foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())
             {

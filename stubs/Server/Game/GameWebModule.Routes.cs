@@ -634,6 +634,10 @@ namespace StubServer.Game
             {
                 return GameReply.Error(404, "item not found");
             }
+            if (call.Text("signature") is string signature && call.Text("recipient") == null)
+            {
+                return PurchaseOnSale(call, item, signature);
+            }
             Account recipient = call.Account;
             string recipientId = call.Text("recipient");
             if (!string.IsNullOrEmpty(recipientId) && (!long.TryParse(recipientId, out long id) || !call.Data.Accounts.TryGetValue(id, out recipient)))
@@ -669,6 +673,10 @@ namespace StubServer.Game
             // The game's purchase reads the items bought under "items".
             reply["items"] = new JsonArray(item.Id);
             reply["xp"] = call.Account.Xp;
+            if (recipient == call.Account)
+            {
+                AddFlashSales(call, item, reply);
+            }
             return GameReply.Ok(reply);
         }
 

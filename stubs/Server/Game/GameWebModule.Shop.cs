@@ -5,8 +5,12 @@
 // is short (402), else it takes the price and gives the bundle and each of its items not yet owned. The mystery box
 // (seed "mystery_box"): its odds (shop/1/mysterybox/1/odds) and its opening (shop/1/mysterybox/1/open, "currency"
 // coins or gems), which takes the box's price (402 when short) and draws a prize by the odds. The store's coin packs
-// (iap/1/store/1/products: the seed's "coin_packs" as the storefront's "coinpacks").
+// (iap/1/store/1/products: the seed's "coin_packs" as the storefront's "coinpacks"). Flash (lightning) sales: a
+// player's own purchase of an item that a seed "flash_sales" entry follows ("after") answers "recommendations", each
+// sale item he does not own at its sale price, signed for him, with its end ("exp", Unix seconds); the purchase of such
+// an item with that signature takes the sale price (403 another signature, 410 ended, 409 owned, 402 short).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
@@ -85,6 +89,76 @@ namespace StubServer.Game
             JsonObject reply = Balance(call.Account);
             reply["item_id"] = id;
             reply["items"] = items;
+            reply["xp"] = call.Account.Xp;
+            return GameReply.Ok(reply);
+        }
+
+        /// <summary>The flash-sale offers handed out, by signature: the item, the player, the sale price and its end.</summary>
+        private readonly Dictionary<string, (string Item, long UserId, long Price, long Expires)> m_FlashSaleOffers = new Dictionary<string, (string, long, long, long)>();
+
+        /// <summary>After a player's own purchase, offers the flash sales that follow the item bought ("recommendations").</summary>
+        private void AddFlashSales(GameCall call, CatalogueItem bought, JsonObject reply)
+        {
+            var offers = new JsonArray();
+            foreach (JsonNode sale in call.Data.FlashSales)
+            {
+                string id = (string)sale["item_id"];
+                if ((string)sale["after"] != bought.Id || call.Account.Items.Contains(id) || !call.Data.Catalogue.TryGetValue(id, out CatalogueItem item))
+                {
+                    continue;
+                }
+                long price = (long)sale["price"];
+                long expires = DateTimeOffset.UtcNow.AddMinutes((long)sale["minutes"]).ToUnixTimeSeconds();
+                string signature = Convert.ToBase64String(RandomNumberGenerator.GetBytes(24));
+                m_FlashSaleOffers[signature] = (id, call.Account.UserId, price, expires);
+                offers.Add(new JsonObject
+                {
+                    ["itemID"] = id,
+                    ["signature"] = signature,
+                    ["price"] = new JsonObject { [item.Currency] = price },
+                    ["exp"] = expires,
+                });
+            }
+            if (offers.Count > 0)
+            {
+                reply["recommendations"] = offers;
+            }
+        }
+
+        /// <summary>Buys an item at the flash-sale price of the offer that the signature names.</summary>
+        private GameReply PurchaseOnSale(GameCall call, CatalogueItem item, string signature)
+        {
+            if (!m_FlashSaleOffers.TryGetValue(signature, out var offer) || offer.Item != item.Id || offer.UserId != call.Account.UserId)
+            {
+                return GameReply.Error(403, "signature invalid");
+            }
+            if (DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= offer.Expires)
+            {
+                return GameReply.Error(410, "sale ended");
+            }
+            if (call.Account.Items.Contains(item.Id))
+            {
+                return GameReply.Error(409, "owned");
+            }
+            bool gems = item.Currency == "gems";
+            if ((gems ? call.Account.Gems : call.Account.Coins) < offer.Price)
+            {
+                return GameReply.Error(402, "insufficient funds", Balance(call.Account));
+            }
+            if (gems)
+            {
+                call.Account.Gems -= offer.Price;
+            }
+            else
+            {
+                call.Account.Coins -= offer.Price;
+            }
+            m_FlashSaleOffers.Remove(signature);
+            call.Account.Items.Add(item.Id);
+            call.Account.Xp += 10;
+            JsonObject reply = Balance(call.Account);
+            reply["item_id"] = item.Id;
+            reply["items"] = new JsonArray(item.Id);
             reply["xp"] = call.Account.Xp;
             return GameReply.Ok(reply);
         }
