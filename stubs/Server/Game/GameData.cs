@@ -151,6 +151,8 @@ namespace StubServer.Game
         public JsonObject AgeVerification;
         /// <summary>Flash sales that follow a purchase: each {"after": item bought, "item_id", "price", "minutes"} (seed "flash_sales").</summary>
         public JsonArray FlashSales;
+        /// <summary>The on-demand pop-ups (offers) the popup service hands the game, in its form (seed "popups").</summary>
+        public JsonArray Popups;
 
         public long NextId() => ++m_NextId;
 
@@ -253,6 +255,7 @@ namespace StubServer.Game
             data.UgcMarket = seed["ugc_market"]?.DeepClone().AsObject() ?? new JsonObject();
             data.AgeVerification = seed["age_verification"]?.DeepClone().AsObject() ?? new JsonObject();
             data.FlashSales = seed["flash_sales"]?.DeepClone().AsArray() ?? new JsonArray();
+            data.Popups = seed["popups"]?.DeepClone().AsArray() ?? new JsonArray();
             // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h")}.
             foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())
             {

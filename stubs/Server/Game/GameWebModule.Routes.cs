@@ -84,7 +84,7 @@ namespace StubServer.Game
             // Accounts hold no crowns here, so no coins are ever made up with them.
             WithSession("shop/1/currency/1/convert_quote", call => GameReply.Error(404, "no conversion offered"));
             WithSession("shop/1/bundleshop/1/list", BundleList);
-            WithSession("ws/1/popup/1/list", call => GameReply.Ok(new JsonObject { ["popups"] = new JsonArray() }));
+            WithSession("ws/1/popup/1/list", PopupList);
 
             // Billing: nothing here can take a payment, so every receipt is answered unpaid.
             WithSession("iap/1/store/1/validate", call => GameReply.Error(402, "payment not verified"));

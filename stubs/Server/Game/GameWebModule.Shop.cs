@@ -8,7 +8,9 @@
 // (iap/1/store/1/products: the seed's "coin_packs" as the storefront's "coinpacks"). Flash (lightning) sales: a
 // player's own purchase of an item that a seed "flash_sales" entry follows ("after") answers "recommendations", each
 // sale item he does not own at its sale price, signed for him, with its end ("exp", Unix seconds); the purchase of such
-// an item with that signature takes the sale price (403 another signature, 410 ended, 409 owned, 402 short).
+// an item with that signature takes the sale price (403 another signature, 410 ended, 409 owned, 402 short). The
+// popup service (ws/1/popup/1/list) hands the seed's "popups" as OnDemandManager reads them, signed for the player
+// (one with "user_ids" only to those players).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -161,6 +163,30 @@ namespace StubServer.Game
             reply["items"] = new JsonArray(item.Id);
             reply["xp"] = call.Account.Xp;
             return GameReply.Ok(reply);
+        }
+
+        /// <summary>
+        /// The on-demand pop-ups for the player: {"signature", "popups": {"popups": [...]}}, as OnDemandManager reads them;
+        /// a pop-up with "user_ids" is for those players only.
+        /// </summary>
+        private GameReply PopupList(GameCall call)
+        {
+            var popups = new JsonArray();
+            foreach (JsonNode popup in call.Data.Popups)
+            {
+                if (popup["user_ids"] is JsonArray users && !users.Any(u => (long)u == call.Account.UserId))
+                {
+                    continue;
+                }
+                JsonObject copy = popup.DeepClone().AsObject();
+                copy.Remove("user_ids");
+                popups.Add(copy);
+            }
+            return GameReply.Ok(new JsonObject
+            {
+                ["signature"] = Convert.ToBase64String(HMACSHA256.HashData(m_BundleKey, Encoding.UTF8.GetBytes("popups:" + call.Account.UserId))),
+                ["popups"] = new JsonObject { ["popups"] = popups },
+            });
         }
 
         private void RegisterShopRoutes()
