@@ -84,7 +84,7 @@ namespace StubServer.Game
             // Accounts hold no crowns here, so no coins are ever made up with them.
             WithSession("shop/1/currency/1/convert_quote", call => GameReply.Error(404, "no conversion offered"));
             WithSession("shop/1/bundleshop/1/list", BundleList);
-            WithSession("ws/1/popup/1/list", call => GameReply.Ok(new JsonObject { ["popups"] = new JsonArray() }));
+            WithSession("ws/1/popup/1/list", PopupList);
 
             // Billing: nothing here can take a payment, so every receipt is answered unpaid.
             WithSession("iap/1/store/1/validate", call => GameReply.Error(402, "payment not verified"));
@@ -635,6 +635,10 @@ namespace StubServer.Game
             {
                 return GameReply.Error(404, "item not found");
             }
+            if (call.Text("signature") is string signature && call.Text("recipient") == null)
+            {
+                return PurchaseOnSale(call, item, signature);
+            }
             Account recipient = call.Account;
             string recipientId = call.Text("recipient");
             if (!string.IsNullOrEmpty(recipientId) && (!long.TryParse(recipientId, out long id) || !call.Data.Accounts.TryGetValue(id, out recipient)))
@@ -670,6 +674,10 @@ namespace StubServer.Game
             // The game's purchase reads the items bought under "items".
             reply["items"] = new JsonArray(item.Id);
             reply["xp"] = call.Account.Xp;
+            if (recipient == call.Account)
+            {
+                AddFlashSales(call, item, reply);
+            }
             return GameReply.Ok(reply);
         }
 
