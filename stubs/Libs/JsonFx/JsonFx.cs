@@ -3,6 +3,7 @@
 // element type, numbers as int, long or double) and its JsonName / JsonIgnore attributes.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
@@ -66,7 +67,7 @@ namespace JsonFx.Json
             }
             try
             {
-                return ToPlain(JToken.Parse(value));
+                return ToPlain(Parse(value));
             }
             catch (JsonException exception)
             {
@@ -91,7 +92,7 @@ namespace JsonFx.Json
             }
             try
             {
-                JToken token = JToken.Parse(value);
+                JToken token = Parse(value);
                 if (type == typeof(Dictionary<string, object>) || type == typeof(IDictionary<string, object>))
                 {
                     return ToPlain(token);
@@ -101,6 +102,20 @@ namespace JsonFx.Json
             catch (JsonException exception)
             {
                 throw new JsonDeserializationException(exception.Message, exception);
+            }
+        }
+
+        /// <summary>The JSON text as tokens, strings kept as strings (JsonFx reads no dates out of strings).</summary>
+        private static JToken Parse(string value)
+        {
+            using (var reader = new JsonTextReader(new StringReader(value)) { DateParseHandling = DateParseHandling.None })
+            {
+                JToken token = JToken.ReadFrom(reader);
+                if (reader.Read() && reader.TokenType != JsonToken.Comment)
+                {
+                    throw new JsonReaderException("Additional text found in JSON string after parsing content.");
+                }
+                return token;
             }
         }
 

@@ -28,6 +28,8 @@ namespace StubServer.Game
                 }
                 return GameReply.Ok(new JsonObject { ["discord_code"] = code });
             });
+            // The age verification flow's page, which the player's phone opens from the QR code (GameWebModule.AgeVerification.cs).
+            Public("av/1/verification/1/flow", AgeVerificationFlow);
         }
 
         /// <summary>The code each player is given to link his Discord account (made at his first asking, then kept).</summary>

@@ -1,6 +1,7 @@
 // Stand-in for the game's age verification service (006_GARRAREX's AgeVerificationData through WebServices): each
 // player's verification record from the seed's "age_verification" (account and process status, whether his claimed age
 // lets him verify, the verification vouchers he holds). A player without a record is not verified and holds none.
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace StubServer.Game
@@ -55,9 +56,31 @@ namespace StubServer.Game
             return GameReply.Ok(new JsonObject
             {
                 ["flow_id"] = flowId,
-                ["url"] = call.Context.Request.Scheme + "://" + call.Context.Request.Host + "/av/flow/" + flowId,
+                ["url"] = call.Context.Request.Scheme + "://" + call.Context.Request.Host + "/av/1/verification/1/flow?flow_id=" + flowId,
                 ["expires_at"] = System.DateTime.UtcNow.AddMinutes(30).ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture),
             });
+        }
+
+        /// <summary>The age from which a face estimation verifies a player as overage.</summary>
+        private const int VerifiedAge = 18;
+
+        /// <summary>
+        /// The flow's page as the phone sends its result (no game session: the phone is not signed in): the flow named by
+        /// the page's flow_id, still in progress, ends with the age the face estimation gave ("age"), overage from
+        /// VerifiedAge on, underage below; a flow not known or not in progress is refused (404).
+        /// </summary>
+        private GameReply AgeVerificationFlow(GameCall call)
+        {
+            string flowId = call.Context.Request.Query["flow_id"];
+            JsonObject record = call.Data.AgeVerification.Select(entry => entry.Value).OfType<JsonObject>()
+                .FirstOrDefault(r => (string)r["flow_id"] == flowId && (string)r["process_status"] == "in_progress");
+            if (string.IsNullOrEmpty(flowId) || record == null)
+            {
+                return GameReply.Error(404, "no such verification in progress");
+            }
+            record["account_status"] = call.Long("age") >= VerifiedAge ? "overage" : "underage";
+            record["process_status"] = "success";
+            return GameReply.Ok(new JsonObject { ["account_status"] = record["account_status"]?.DeepClone() });
         }
 
         /// <summary>The verification's status as AgeVerificationData.ProcessData reads it.</summary>
