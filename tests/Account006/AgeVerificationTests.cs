@@ -22,7 +22,7 @@ namespace Tests.Account006
             player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + AccountSettingsTests.ToTheAccountPage
                 + "until Settings_AgeVerification/BtnButton\nwait 1s\nscreen\nclick Settings_AgeVerification/BtnButton\n"
                 + "until Panel_AgeVerificationSteam(Clone)/StartBtnGO\nscreen\nclick StartBtnGO\nuntil \"Scan the code with your phone\"\nscreen\n");
-            string output = await player.SeenAsync("until: saw \"Scan the code with your phone\"");
+            string output = await player.SeenAsync(Page + "Left/AgeEstimationReady/TxtInfo");
             string[] prints = output.Split("=== screen: scene 'Main'");
             Assert.True(prints.Length > 3, output);
             Assert.Contains("button \"Verify my age\"  ", prints[^3]);

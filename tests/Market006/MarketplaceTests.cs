@@ -73,5 +73,63 @@ namespace Tests.Market006
             Assert.Contains("button \"Buy\"  @UGUI(Clone)/Canvas/Panel_Marketplace(Clone)/BtnBuy", screens[3]);
             Assert.Contains("text \"120\"  " + Wallet, screens[3]);
         }
+
+        /// <summary>
+        /// Wearing a player-made item bought (D04 after D02): the tee bought in the marketplace is, at the next start, among
+        /// the player's owned items (the ownerships the server keeps) in the wardrobe's player-made category (Edit, Edit
+        /// Style), without a price; pressed, it is worn, and Save keeps it in the avatar's outfit on the server.
+        /// </summary>
+        [Fact]
+        public async Task AnItemBoughtIsAmongTheOwnedItemsInTheWardrobeAndIsWornThere()
+        {
+            const string Picker = "@UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/";
+            await using GameServer server = await GameServer.StartAsync();
+            PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Marketplace/Button\nclick Cell_Marketplace/Button\n"
+                + "until ugc_top_tshirt_01/Btn\nclick ugc_top_tshirt_01/Btn\nuntil ugc_top_tshirt_01/ImgSelected/Label\n"
+                + "click Buy\nuntil ConfirmPanel/BtnAccept\nclick ConfirmPanel/BtnAccept\nuntil Purchased!\nquit\n");
+
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + "until Panel_Frontend2(Clone)/TravelCell 90s\n"
+                + "click BtnEdit/Btn\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\nclick Edit Style\nuntil UGCAvacraft/Btn\nscreen\n"
+                + "click UGCAvacraft/Btn\nuntil ugc_top_tshirt_01/Btn\nscreen\n"
+                + "click ugc_top_tshirt_01/Btn\nuntil \"button \\\"Save\\\"\"\nclick BtnNext\nuntil no \"button \\\"Save\\\"\"\nscreen\nquit\n");
+            string[] prints = output.Split("=== screen: scene 'Main'");
+            Assert.True(prints.Length > 3, output);
+            Assert.Contains("button \"Avacraft\"  @UGUI(Clone)/Canvas/Panel_ItemPickerCategories(Clone)/ItemScroller/Scroller/Container/UGCAvacraft/Btn", prints[^3]);
+            string owned = prints[^2];
+            Assert.Contains("button \"Wear\"  " + Picker + "ugc_top_tshirt_01/Btn", owned);
+            Assert.DoesNotContain("ugc_top_tshirt_01/Purchase", owned);
+            Assert.DoesNotContain("ugc_top_tshirt_01/ImgSelected", owned);
+            Assert.DoesNotContain("ugc_top_jacket_01", owned);
+            string worn = prints[^1];
+            Assert.Contains("text \"Wearing\"  " + Picker + "ugc_top_tshirt_01/ImgSelected/Label", worn);
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.Contains(data.Accounts[1001].Objects.Values, o => o["data"].ToJsonString().Contains("ugc_top_tshirt_01"));
+            }
+        }
+
+        /// <summary>
+        /// D04's for-sale items: the maker of listings (the seeded friend, account 1002, who listed the party dress and the
+        /// jacket) has them among his items for sale (the ownerships the server keeps), so his marketplace shows them
+        /// without a price, the others' items with theirs.
+        /// </summary>
+        [Fact]
+        public async Task AMakersOwnListingsShowWithoutAPrice()
+        {
+            const string FriendLogIn = "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nclick Email\n"
+                + "until EmailInputField/InputField\ntype EmailInputField/InputField friend@example.com\ntype PasswordInputField/InputField password2\n"
+                + "click SubmitButton\n";
+            await using GameServer server = await GameServer.StartAsync();
+            string screen = PlayerRun.LastScreen(PlayerRun.Run(server, FriendLogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Marketplace/Button\nclick Cell_Marketplace/Button\n"
+                + "until ugc_dress_party_01/Btn\nwait 1s\nscreen\nquit\n"));
+            Assert.Contains(Items + "ItemScroller/Scroller/Container/ugc_dress_party_01/Btn", screen);
+            Assert.DoesNotContain("ugc_dress_party_01/Purchase", screen);
+            Assert.DoesNotContain("ugc_top_jacket_01/Purchase", screen);
+            Assert.Contains("text \"30\"  " + Items + "ItemScroller/Scroller/Container/ugc_top_tshirt_01/Purchase/GARRAREXCost/TxtValue", screen);
+            Assert.Contains("text \"400\"  " + Items + "ItemScroller/Scroller/Container/ugc_dress_evening_01/Purchase/GARRAREXCost/TxtValue", screen);
+        }
     }
 }
