@@ -82,5 +82,48 @@ namespace Tests.Social006
                 Assert.Equal("Sunny", data.Accounts[1001].Username);
             }
         }
+
+        /// <summary>
+        /// The avakin's and the stream's pages (I08): the Character tab's Petkin row lists the player's petkins (his favourite
+        /// chosen); another pressed offers Equip, which makes it his favourite (the row names it) and the server keeps it. The
+        /// Stream tab lists the profile stream's widgets (the configuration's, each shown); the badge's hidden is kept with
+        /// the stream's order in his user entries at Done.
+        /// </summary>
+        [Fact]
+        public async Task TheFavouritePetkinIsEquippedAndAStreamWidgetHidden()
+        {
+            const string Cells = Edit + "ScrollerRect/ContentCellScroller/Scroller/Container/EnhancedGridCell(Clone)/";
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
+                + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nclick BtnEditCharacter/Button\nuntil petkin_kitten_01/Btn\nscreen\n"
+                + "click petkin_kitten_01/Btn\nuntil PurchaseBar/BtnEquip\nclick PurchaseBar/BtnEquip\nuntil \"text \\\"Kitten\\\"  " + Edit + "CentralCharacter/Petkin/TxtValue\"\nscreen\n"
+                + "click BtnEditStream/Button\nuntil Badge/VisibilityToggle\nscreen\nclick Badge/VisibilityToggle\nuntil \"button \\\"Hidden\\\"\"\nscreen\n"
+                + "click Panel_ProfileEdit2(Clone)/BtnClose\nuntil no Panel_ProfileEdit2(Clone)\nquit\n");
+            string[] prints = output.Split("=== screen: scene 'Main'");
+            Assert.True(prints.Length > 4, output);
+            string petkins = prints[^4];
+            Assert.Contains("text \"Pup\"  " + Edit + "CentralCharacter/Petkin/TxtValue", petkins);
+            Assert.Contains("text \"Chosen\"  " + Cells + "petkin_pup_01/Selected/Label", petkins);
+            Assert.Contains("button \"Kitten\"  " + Cells + "petkin_kitten_01/Btn", petkins);
+            Assert.DoesNotContain(Edit + "PurchaseBar/BtnEquip", petkins);
+            Assert.Contains("text \"Kitten\"  " + Edit + "PurchaseBar/TxtName", prints[^3]);
+            string stream = prints[^2];
+            Assert.Contains("text \"Outfit\"  " + Cells + "Outfit/TxtTitle", stream);
+            Assert.Contains("button \"Shown\"  " + Cells + "Badge/VisibilityToggle", stream);
+            Assert.Contains("button \"Hidden\"  " + Cells + "Badge/VisibilityToggle", prints[^1]);
+            Assert.Contains("button \"Shown\"  " + Cells + "Outfit/VisibilityToggle", prints[^1]);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            string entries = "";
+            for (int i = 0; i < 50 && !(entries.Contains("petkin_kitten_01") && entries.Contains("profile_stream_details")); i++)
+            {
+                lock (data.Lock) entries = data.Accounts[1001].UserEntries.ToJsonString();
+                await Task.Delay(100);
+            }
+            System.Text.Json.Nodes.JsonNode kept = System.Text.Json.Nodes.JsonNode.Parse(entries);
+            Assert.Contains("petkin_kitten_01", kept["favourite_petkin"]?.ToJsonString() ?? entries);
+            Assert.False((bool)kept["profile_stream_details"]["Badge"]["visible"]);
+            Assert.True((bool)kept["profile_stream_details"]["Outfit"]["visible"]);
+        }
     }
 }

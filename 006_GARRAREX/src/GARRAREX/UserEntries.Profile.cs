@@ -57,8 +57,30 @@ namespace GARRAREX
 		/// <summary>The badge shown on the profile (the "badges" entry's selection).</summary>
 		public string CurrentBadgeId { get; private set; } = string.Empty;
 
+		private List<Person.ProfileStreamDetails> m_StreamDetails;
+
 		/// <summary>The profile stream's widgets in their order; the configuration's defaults until read.</summary>
-		public List<Person.ProfileStreamDetails> StreamDetails { get; private set; } = new List<Person.ProfileStreamDetails>();
+		public List<Person.ProfileStreamDetails> StreamDetails
+		{
+			get
+			{
+				if (m_StreamDetails == null)
+				{
+					if (!Services.Configuration.GetValue("Profile", out Profile config) || config == null)
+					{
+						return new List<Person.ProfileStreamDetails>();
+					}
+					// A copy of each default, as the editor changes the player's own.
+					m_StreamDetails = new List<Person.ProfileStreamDetails>();
+					foreach (Person.ProfileStreamDetails widget in config.DefaultStreamDetails)
+					{
+						m_StreamDetails.Add(new Person.ProfileStreamDetails { Id = widget.Id, Priority = widget.Priority, Visible = widget.Visible, CanBeToggled = widget.CanBeToggled });
+					}
+				}
+				return m_StreamDetails;
+			}
+			private set => m_StreamDetails = value;
+		}
 
 		/// <summary>Asks the next profile request for these entries too.</summary>
 		public void AddKeys(IEnumerable<string> keys)

@@ -243,15 +243,16 @@ namespace UnityEngine
                     }
                     f.SetValue(target, assets);
                 }
-                else if (f.FieldType.IsArray && (typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()) || f.FieldType.GetElementType() == typeof(GameObject)) && entry.Value is System.Text.Json.Nodes.JsonArray parts
-                    && parts.All(p => p is System.Text.Json.Nodes.JsonValue pv && pv.TryGetValue(out string _)))
+                else if (EntryType(f.FieldType) is Type part && (f.FieldType.IsArray || f.FieldType.IsGenericType) && (typeof(Component).IsAssignableFrom(part) || part == typeof(GameObject))
+                    && entry.Value is System.Text.Json.Nodes.JsonArray parts && parts.All(p => p is System.Text.Json.Nodes.JsonValue pv && pv.TryGetValue(out string _)))
                 {
-                    // An array of components (or objects) given as names: each the component of that object at or below (or the object).
-                    Array linked = Array.CreateInstance(f.FieldType.GetElementType(), parts.Count);
+                    // An array or list of components (or objects) given as names: each the component of that object at or below (or the object).
+                    System.Collections.IList linked = f.FieldType.IsArray ? Array.CreateInstance(part, parts.Count) : (System.Collections.IList)Activator.CreateInstance(f.FieldType);
                     for (int i = 0; i < parts.Count; i++)
                     {
                         Transform found = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == (string)parts[i]);
-                        if (found != null) linked.SetValue(f.FieldType.GetElementType() == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(f.FieldType.GetElementType()), i);
+                        object item = found == null ? null : part == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(part);
+                        if (f.FieldType.IsArray) linked[i] = item; else linked.Add(item);
                     }
                     f.SetValue(target, linked);
                 }
