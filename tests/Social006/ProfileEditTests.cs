@@ -125,5 +125,83 @@ namespace Tests.Social006
             Assert.False((bool)kept["profile_stream_details"]["Badge"]["visible"]);
             Assert.True((bool)kept["profile_stream_details"]["Outfit"]["visible"]);
         }
+
+        /// <summary>
+        /// Badges and profile items (I08): the profile tab's Badge row lists the player's badges (Newcomer chosen, Explorer
+        /// owned too); Explorer pressed is chosen and the row names it. The Character tab's Background row lists the
+        /// backgrounds for sale: the beach's purchase bar offers Buy (its price), which asks to confirm and buys it (coins
+        /// taken); Equip then makes it the profile's background. Done keeps the badge and the background on the server.
+        /// </summary>
+        [Fact]
+        public async Task ABadgeIsChosenAndABackgroundBoughtAndEquipped()
+        {
+            const string Cells = Edit + "ScrollerRect/ContentCellScroller/Scroller/Container/EnhancedGridCell(Clone)/";
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
+                + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nclick CentralCells/Badge/Btn\nuntil badge_explorer_01/Btn\nscreen\n"
+                + "click badge_explorer_01/Btn\nuntil \"text \\\"Explorer\\\"  " + Edit + "CentralProfile/CentralCells/Badge/TxtValue\"\nscreen\n"
+                + "click BtnEditCharacter/Button\nuntil petkin_kitten_01/Btn\nclick CentralCharacter/Background/Btn\nuntil bg_beach_01/Btn\n"
+                + "click bg_beach_01/Btn\nuntil PurchaseBar/BtnBuy\nscreen\nclick PurchaseBar/BtnBuy\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nclick Panel_PurchaseItem(Clone)/BtnConfirm\n"
+                + "until PurchaseBar/BtnEquip\nclick PurchaseBar/BtnEquip\nuntil \"text \\\"Beach\\\"  " + Edit + "CentralCharacter/Background/TxtValue\"\nscreen\n"
+                + "click Panel_ProfileEdit2(Clone)/BtnClose\nuntil no Panel_ProfileEdit2(Clone)\nquit\n");
+            string[] prints = output.Split("=== screen: scene 'Main'");
+            Assert.True(prints.Length > 4, output);
+            string badges = prints[^4];
+            Assert.Contains("text \"Chosen\"  " + Cells + "badge_newcomer_01/Selected/Label", badges);
+            Assert.Contains("button \"Explorer\"  " + Cells + "badge_explorer_01/Btn", badges);
+            Assert.Contains("text \"Chosen\"  " + Cells + "badge_explorer_01/Selected/Label", prints[^3]);
+            string offer = prints[^2];
+            Assert.Contains("text \"Beach\"  " + Edit + "PurchaseBar/TxtName", offer);
+            Assert.Contains("text \"150\"  " + Edit + "PurchaseBar/TxtPrice", offer);
+            Assert.DoesNotContain(Edit + "PurchaseBar/BtnBuy", prints[^1]);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            string entries = "";
+            for (int i = 0; i < 50 && !(entries.Contains("badge_explorer_01") && entries.Contains("bg_beach_01")); i++)
+            {
+                lock (data.Lock) entries = data.Accounts[1001].UserEntries.ToJsonString();
+                await Task.Delay(100);
+            }
+            System.Text.Json.Nodes.JsonNode kept = System.Text.Json.Nodes.JsonNode.Parse(entries);
+            Assert.Equal("badge_explorer_01", (string)kept["selected_badge"]["id"]);
+            Assert.Equal("bg_beach_01", (string)kept["profile_items"]["background"]);
+            lock (data.Lock)
+            {
+                Assert.Contains("bg_beach_01", data.Accounts[1001].Items);
+                Assert.Equal(5000 + 50 - 150, data.Accounts[1001].Coins);
+            }
+        }
+
+        /// <summary>
+        /// Gifting a profile item (I08): the beach background's Gift opens the friend selector; the friend picked and Send
+        /// confirmed, the server gives the friend the background and takes its price from the player, who does not own it.
+        /// </summary>
+        [Fact]
+        public async Task ABackgroundIsGiftedToAFriend()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
+                + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nclick BtnEditCharacter/Button\nuntil petkin_kitten_01/Btn\n"
+                + "click CentralCharacter/Background/Btn\nuntil bg_beach_01/Btn\nclick bg_beach_01/Btn\nuntil PurchaseBar/BtnGift\nclick PurchaseBar/BtnGift\n"
+                + "until FriendSelectorCell(Clone)/Btn\nclick FriendSelectorCell(Clone)/Btn\nuntil \"button \\\"Send\\\"  @\"\nscreen\n"
+                + "click Panel_FriendSelector(Clone)/BtnNext\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nclick BtnConfirm\nuntil no Panel_PurchaseItem(Clone)\nquit\n");
+            string selector = PlayerRun.LastScreen(output);
+            Assert.Contains("State_Profile > State_ProfileEdit2 > State_FriendSelector", selector);
+            Assert.Contains("button \"Friend\"  @UGUI(Clone)/Canvas/Panel_FriendSelector(Clone)/Scroller/Scroller/Container/FriendSelectorCell(Clone)/Btn", selector);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            bool given = false;
+            for (int i = 0; i < 50 && !given; i++)
+            {
+                lock (data.Lock) given = data.Accounts[1002].Items.Contains("bg_beach_01");
+                await Task.Delay(100);
+            }
+            Assert.True(given, output);
+            lock (data.Lock)
+            {
+                Assert.Equal(5000 + 50 - 150, data.Accounts[1001].Coins);
+                Assert.DoesNotContain("bg_beach_01", data.Accounts[1001].Items);
+            }
+        }
     }
 }

@@ -28,9 +28,17 @@ namespace GARRAREX.WebService
 			{
 				parameters["convert_signature"] = convertSignature;
 			}
-			// The answer holds the balances after the purchase, which the player's balance takes.
+			// The answer holds the balances after the purchase, which the player's balance takes; the answer to his own
+			// purchase also the items bought ("items"), which he then owns.
 			var request = new WebRequest("shop/1/item/1/purchase", parameters, Session_JSON);
-			request.OnResponse += ReadBalance;
+			if (string.IsNullOrEmpty(recipientSouqaId))
+			{
+				request.OnResponse += ReadInventory;
+			}
+			else
+			{
+				request.OnResponse += ReadBalance;
+			}
 			return SubmitRequest(request);
 		}
 

@@ -348,6 +348,15 @@ namespace GARRAREX.WebService
 			}
 		}
 
+		/// <summary>An inventory answer: the items it adds and its balances.</summary>
+		static void ReadInventory(WebRequest request)
+		{
+			if (request.ResponseStatus == eResponseStatus.OK)
+			{
+				Services.User.UpdateInventoryItems(request.ResponseData);
+			}
+		}
+
 		public static async UniTask<IWebRequest> GetBalanceAsync()
 		{
 			return await GetBalance().ToUniTask();
