@@ -86,17 +86,20 @@ namespace Tests.Social006
         /// <summary>
         /// The avakin's and the stream's pages (I08): the Character tab's Petkin row lists the player's petkins (his favourite
         /// chosen); another pressed offers Equip, which makes it his favourite (the row names it) and the server keeps it. The
+        /// Pose row's dances list the owned salsa, equipped as the profile's pose. The
         /// Stream tab lists the profile stream's widgets (the configuration's, each shown); the badge's hidden is kept with
         /// the stream's order in his user entries at Done.
         /// </summary>
         [Fact]
-        public async Task TheFavouritePetkinIsEquippedAndAStreamWidgetHidden()
+        public async Task TheFavouritePetkinAndAPoseAreEquippedAndAStreamWidgetHidden()
         {
             const string Cells = Edit + "ScrollerRect/ContentCellScroller/Scroller/Container/EnhancedGridCell(Clone)/";
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
                 + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nclick BtnEditCharacter/Button\nuntil petkin_kitten_01/Btn\nscreen\n"
                 + "click petkin_kitten_01/Btn\nuntil PurchaseBar/BtnEquip\nclick PurchaseBar/BtnEquip\nuntil \"text \\\"Kitten\\\"  " + Edit + "CentralCharacter/Petkin/TxtValue\"\nscreen\n"
+                + "click CentralCharacter/Pose/Btn\nuntil dance/Btn\nclick dance/Btn\nuntil dance_salsa_01/Btn\nclick dance_salsa_01/Btn\nuntil PurchaseBar/BtnEquip\n"
+                + "click PurchaseBar/BtnEquip\nuntil \"text \\\"Salsa\\\"  " + Edit + "CentralCharacter/Pose/TxtValue\"\n"
                 + "click BtnEditStream/Button\nuntil Badge/VisibilityToggle\nscreen\nclick Badge/VisibilityToggle\nuntil \"button \\\"Hidden\\\"\"\nscreen\n"
                 + "click Panel_ProfileEdit2(Clone)/BtnClose\nuntil no Panel_ProfileEdit2(Clone)\nquit\n");
             string[] prints = output.Split("=== screen: scene 'Main'");
@@ -115,7 +118,7 @@ namespace Tests.Social006
 
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             string entries = "";
-            for (int i = 0; i < 50 && !(entries.Contains("petkin_kitten_01") && entries.Contains("profile_stream_details")); i++)
+            for (int i = 0; i < 50 && !(entries.Contains("petkin_kitten_01") && entries.Contains("profile_stream_details") && entries.Contains("dance_salsa_01")); i++)
             {
                 lock (data.Lock) entries = data.Accounts[1001].UserEntries.ToJsonString();
                 await Task.Delay(100);
@@ -124,6 +127,7 @@ namespace Tests.Social006
             Assert.Contains("petkin_kitten_01", kept["favourite_petkin"]?.ToJsonString() ?? entries);
             Assert.False((bool)kept["profile_stream_details"]["Badge"]["visible"]);
             Assert.True((bool)kept["profile_stream_details"]["Outfit"]["visible"]);
+            Assert.Equal("dance_salsa_01", (string)kept["profile_items"]["pose"]);
         }
 
         /// <summary>
