@@ -82,5 +82,130 @@ namespace Tests.Social006
                 Assert.Equal("Sunny", data.Accounts[1001].Username);
             }
         }
+
+        /// <summary>
+        /// The avakin's and the stream's pages (I08): the Character tab's Petkin row lists the player's petkins (his favourite
+        /// chosen); another pressed offers Equip, which makes it his favourite (the row names it) and the server keeps it. The
+        /// Pose row's dances list the owned salsa, equipped as the profile's pose. The
+        /// Stream tab lists the profile stream's widgets (the configuration's, each shown); the badge's hidden is kept with
+        /// the stream's order in his user entries at Done.
+        /// </summary>
+        [Fact]
+        public async Task TheFavouritePetkinAndAPoseAreEquippedAndAStreamWidgetHidden()
+        {
+            const string Cells = Edit + "ScrollerRect/ContentCellScroller/Scroller/Container/EnhancedGridCell(Clone)/";
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
+                + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nclick BtnEditCharacter/Button\nuntil petkin_kitten_01/Btn\nscreen\n"
+                + "click petkin_kitten_01/Btn\nuntil PurchaseBar/BtnEquip\nclick PurchaseBar/BtnEquip\nuntil \"text \\\"Kitten\\\"  " + Edit + "CentralCharacter/Petkin/TxtValue\"\nscreen\n"
+                + "click CentralCharacter/Pose/Btn\nuntil dance/Btn\nclick dance/Btn\nuntil dance_salsa_01/Btn\nclick dance_salsa_01/Btn\nuntil PurchaseBar/BtnEquip\n"
+                + "click PurchaseBar/BtnEquip\nuntil \"text \\\"Salsa\\\"  " + Edit + "CentralCharacter/Pose/TxtValue\"\n"
+                + "click BtnEditStream/Button\nuntil Badge/VisibilityToggle\nscreen\nclick Badge/VisibilityToggle\nuntil \"button \\\"Hidden\\\"\"\nscreen\n"
+                + "click Panel_ProfileEdit2(Clone)/BtnClose\nuntil no Panel_ProfileEdit2(Clone)\nquit\n");
+            string[] prints = output.Split("=== screen: scene 'Main'");
+            Assert.True(prints.Length > 4, output);
+            string petkins = prints[^4];
+            Assert.Contains("text \"Pup\"  " + Edit + "CentralCharacter/Petkin/TxtValue", petkins);
+            Assert.Contains("text \"Chosen\"  " + Cells + "petkin_pup_01/Selected/Label", petkins);
+            Assert.Contains("button \"Kitten\"  " + Cells + "petkin_kitten_01/Btn", petkins);
+            Assert.DoesNotContain(Edit + "PurchaseBar/BtnEquip", petkins);
+            Assert.Contains("text \"Kitten\"  " + Edit + "PurchaseBar/TxtName", prints[^3]);
+            string stream = prints[^2];
+            Assert.Contains("text \"Outfit\"  " + Cells + "Outfit/TxtTitle", stream);
+            Assert.Contains("button \"Shown\"  " + Cells + "Badge/VisibilityToggle", stream);
+            Assert.Contains("button \"Hidden\"  " + Cells + "Badge/VisibilityToggle", prints[^1]);
+            Assert.Contains("button \"Shown\"  " + Cells + "Outfit/VisibilityToggle", prints[^1]);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            string entries = "";
+            for (int i = 0; i < 50 && !(entries.Contains("petkin_kitten_01") && entries.Contains("profile_stream_details") && entries.Contains("dance_salsa_01")); i++)
+            {
+                lock (data.Lock) entries = data.Accounts[1001].UserEntries.ToJsonString();
+                await Task.Delay(100);
+            }
+            System.Text.Json.Nodes.JsonNode kept = System.Text.Json.Nodes.JsonNode.Parse(entries);
+            Assert.Contains("petkin_kitten_01", kept["favourite_petkin"]?.ToJsonString() ?? entries);
+            Assert.False((bool)kept["profile_stream_details"]["Badge"]["visible"]);
+            Assert.True((bool)kept["profile_stream_details"]["Outfit"]["visible"]);
+            Assert.Equal("dance_salsa_01", (string)kept["profile_items"]["pose"]);
+        }
+
+        /// <summary>
+        /// Badges and profile items (I08): the profile tab's Badge row lists the player's badges (Newcomer chosen, Explorer
+        /// owned too); Explorer pressed is chosen and the row names it. The Character tab's Background row lists the
+        /// backgrounds for sale: the beach's purchase bar offers Buy (its price), which asks to confirm and buys it (coins
+        /// taken); Equip then makes it the profile's background. Done keeps the badge and the background on the server.
+        /// </summary>
+        [Fact]
+        public async Task ABadgeIsChosenAndABackgroundBoughtAndEquipped()
+        {
+            const string Cells = Edit + "ScrollerRect/ContentCellScroller/Scroller/Container/EnhancedGridCell(Clone)/";
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
+                + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nclick CentralCells/Badge/Btn\nuntil badge_explorer_01/Btn\nscreen\n"
+                + "click badge_explorer_01/Btn\nuntil \"text \\\"Explorer\\\"  " + Edit + "CentralProfile/CentralCells/Badge/TxtValue\"\nscreen\n"
+                + "click BtnEditCharacter/Button\nuntil petkin_kitten_01/Btn\nclick CentralCharacter/Background/Btn\nuntil bg_beach_01/Btn\n"
+                + "click bg_beach_01/Btn\nuntil PurchaseBar/BtnBuy\nscreen\nclick PurchaseBar/BtnBuy\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nclick Panel_PurchaseItem(Clone)/BtnConfirm\n"
+                + "until PurchaseBar/BtnEquip\nclick PurchaseBar/BtnEquip\nuntil \"text \\\"Beach\\\"  " + Edit + "CentralCharacter/Background/TxtValue\"\nscreen\n"
+                + "click Panel_ProfileEdit2(Clone)/BtnClose\nuntil no Panel_ProfileEdit2(Clone)\nquit\n");
+            string[] prints = output.Split("=== screen: scene 'Main'");
+            Assert.True(prints.Length > 4, output);
+            string badges = prints[^4];
+            Assert.Contains("text \"Chosen\"  " + Cells + "badge_newcomer_01/Selected/Label", badges);
+            Assert.Contains("button \"Explorer\"  " + Cells + "badge_explorer_01/Btn", badges);
+            Assert.Contains("text \"Chosen\"  " + Cells + "badge_explorer_01/Selected/Label", prints[^3]);
+            string offer = prints[^2];
+            Assert.Contains("text \"Beach\"  " + Edit + "PurchaseBar/TxtName", offer);
+            Assert.Contains("text \"150\"  " + Edit + "PurchaseBar/TxtPrice", offer);
+            Assert.DoesNotContain(Edit + "PurchaseBar/BtnBuy", prints[^1]);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            string entries = "";
+            for (int i = 0; i < 50 && !(entries.Contains("badge_explorer_01") && entries.Contains("bg_beach_01")); i++)
+            {
+                lock (data.Lock) entries = data.Accounts[1001].UserEntries.ToJsonString();
+                await Task.Delay(100);
+            }
+            System.Text.Json.Nodes.JsonNode kept = System.Text.Json.Nodes.JsonNode.Parse(entries);
+            Assert.Equal("badge_explorer_01", (string)kept["selected_badge"]["id"]);
+            Assert.Equal("bg_beach_01", (string)kept["profile_items"]["background"]);
+            lock (data.Lock)
+            {
+                Assert.Contains("bg_beach_01", data.Accounts[1001].Items);
+                Assert.Equal(5000 + 50 - 150, data.Accounts[1001].Coins);
+            }
+        }
+
+        /// <summary>
+        /// Gifting a profile item (I08): the beach background's Gift opens the friend selector; the friend picked and Send
+        /// confirmed, the server gives the friend the background and takes its price from the player, who does not own it.
+        /// </summary>
+        [Fact]
+        public async Task ABackgroundIsGiftedToAFriend()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
+                + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nclick BtnEditCharacter/Button\nuntil petkin_kitten_01/Btn\n"
+                + "click CentralCharacter/Background/Btn\nuntil bg_beach_01/Btn\nclick bg_beach_01/Btn\nuntil PurchaseBar/BtnGift\nclick PurchaseBar/BtnGift\n"
+                + "until FriendSelectorCell(Clone)/Btn\nclick FriendSelectorCell(Clone)/Btn\nuntil \"button \\\"Send\\\"  @\"\nscreen\n"
+                + "click Panel_FriendSelector(Clone)/BtnNext\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nclick BtnConfirm\nuntil no Panel_PurchaseItem(Clone)\nquit\n");
+            string selector = PlayerRun.LastScreen(output);
+            Assert.Contains("State_Profile > State_ProfileEdit2 > State_FriendSelector", selector);
+            Assert.Contains("button \"Friend\"  @UGUI(Clone)/Canvas/Panel_FriendSelector(Clone)/Scroller/Scroller/Container/FriendSelectorCell(Clone)/Btn", selector);
+
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            bool given = false;
+            for (int i = 0; i < 50 && !given; i++)
+            {
+                lock (data.Lock) given = data.Accounts[1002].Items.Contains("bg_beach_01");
+                await Task.Delay(100);
+            }
+            Assert.True(given, output);
+            lock (data.Lock)
+            {
+                Assert.Equal(5000 + 50 - 150, data.Accounts[1001].Coins);
+                Assert.DoesNotContain("bg_beach_01", data.Accounts[1001].Items);
+            }
+        }
     }
 }
