@@ -186,6 +186,8 @@ namespace GARRAREX
 			}
 
 			m_Tracker.UpdateXp(xp);
+			// The player's own level (Services.User.XPLevel) follows the XP answer.
+			Services.User.Exp.Load(xp);
 			if (!xp.GetValidEntry(k_MainType, out Dictionary<string, object> main))
 			{
 				return;

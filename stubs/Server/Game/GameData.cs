@@ -165,6 +165,7 @@ namespace StubServer.Game
                     Email = (string)node["email"],
                     Coins = (long?)node["coins"] ?? 0,
                     Gems = (long?)node["gems"] ?? 0,
+                    Xp = (long?)node["xp"] ?? 0,
                     Lock = node["lock"]?.DeepClone().AsObject(),
                     UserEntries = node["user_entries"]?.DeepClone().AsObject() ?? new JsonObject(),
                     Admin = (bool?)node["admin"] ?? false,

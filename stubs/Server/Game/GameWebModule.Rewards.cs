@@ -191,6 +191,9 @@ namespace StubServer.Game
         /// <summary>StoreGoody's give type of XP.</summary>
         private const int GiveXp = 5;
 
+        /// <summary>The level from which a player may comment on a news post (the game's NewsFeedManager.NewsFeedPostCommentingMinXPLevel).</summary>
+        private const int NewsFeedCommentMinLevel = 5;
+
         private static JsonObject Gives(JsonObject monetary) => new JsonObject { ["value"] = new JsonObject { ["monetary"] = monetary } };
 
         private static JsonObject DailyTaskEntry(JsonObject task, long day, int progress, long condition, bool claimed, long resetAt)

@@ -140,7 +140,8 @@ namespace StubServer.Game
                     .Select(r => (JsonNode)new JsonObject { ["reward"] = r, ["coins"] = call.Data.Rewards[r]["coins"]?.DeepClone(), ["awarded"] = call.Account.AwardedRewards.Contains(r) })
                     .ToArray()),
             }));
-            // Market feed and news feed: the seed's entries and posts; comments are kept on their post.
+            // Market feed and news feed: the seed's entries and posts (a post with an "audience" only to the players it
+            // names); comments are kept on their post, from the level the game asks for commenting (NewsFeedManager).
             WithSession("marketing/1/feed/1/get", call => GameReply.Ok(new JsonObject
             {
                 ["entries"] = new JsonArray(call.Data.MarketFeed.Select(e => (JsonNode)e.DeepClone()).ToArray()),
@@ -153,7 +154,9 @@ namespace StubServer.Game
             }));
             WithSession("news/1/feed/1/posts", call => GameReply.Ok(new JsonObject
             {
-                ["posts"] = new JsonArray(call.Data.NewsPosts.Select(p => (JsonNode)p.DeepClone()).ToArray()),
+                ["posts"] = new JsonArray(call.Data.NewsPosts
+                    .Where(p => !(p["audience"] is JsonArray audience) || audience.Any(id => (long)id == call.Account.UserId))
+                    .Select(p => (JsonNode)p.DeepClone()).ToArray()),
             }));
             WithSession("news/1/feed/1/comment", call =>
             {
@@ -162,11 +165,15 @@ namespace StubServer.Game
                 {
                     return GameReply.Error(404, "no such post");
                 }
+                if (LevelOf(call.Account) < NewsFeedCommentMinLevel)
+                {
+                    return GameReply.Error(403, "level too low to comment");
+                }
                 if (!(post["comments"] is JsonArray comments))
                 {
                     post["comments"] = comments = new JsonArray();
                 }
-                comments.Add(new JsonObject { ["user_id"] = call.Account.UserId, ["text"] = call.Text("text") });
+                comments.Add(new JsonObject { ["user_id"] = call.Account.UserId, ["username"] = call.Account.Username, ["text"] = call.Text("text") });
                 return GameReply.Ok();
             });
             // Fashion contests: GameWebModule.Fashion.cs.

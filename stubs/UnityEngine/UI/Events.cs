@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityAction; the listeners set in the editor
 // (m_PersistentCalls: a target object and a method name, given a prefab's data) are called first, then those added
 // in code, in order. A persistent method takes no argument, the event's arguments, or the argument the editor set
-// for it (m_Mode Int, Float, String or Bool with m_Arguments).
+// for it (m_Mode Int, Float, String or Bool with m_Arguments; Object: none set, null).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,6 +65,21 @@ namespace UnityEngine.Events
             foreach (PersistentCall call in m_PersistentCalls.m_Calls)
             {
                 if (call.m_Target == null || string.IsNullOrEmpty(call.m_MethodName)) continue;
+                if (call.m_Mode == PersistentListenerMode.Object)
+                {
+                    // An Object-mode call takes the object the editor set; the file sets none, so it takes null.
+                    MethodInfo takesObject = call.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                        .FirstOrDefault(m => m.Name == call.m_MethodName && m.GetParameters().Length == 1 && typeof(Object).IsAssignableFrom(m.GetParameters()[0].ParameterType));
+                    try
+                    {
+                        takesObject?.Invoke(call.m_Target, new object[] { null });
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        Debug.LogException(e.InnerException);
+                    }
+                    continue;
+                }
                 if (call.Argument is object argument)
                 {
                     MethodInfo set = call.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)

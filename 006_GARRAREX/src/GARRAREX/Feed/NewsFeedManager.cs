@@ -48,7 +48,7 @@ public class NewsFeedManager
 		onLoaded?.Invoke(success);
 	}
 
-	/// <summary>Adds a comment to the open post; onSubmitted hears whether it worked and the status code.</summary>
+	/// <summary>Adds a comment to the open post and fetches the posts again; onSubmitted hears whether it worked and the status code.</summary>
 	public void AddComment(string text, Action<bool, int> onSubmitted)
 	{
 		if (string.IsNullOrEmpty(CurrentPostId) || string.IsNullOrWhiteSpace(text))
@@ -58,6 +58,15 @@ public class NewsFeedManager
 		}
 
 		WebServices.NewsFeedAddComment(CurrentPostId, text).OnFinished = request =>
-			onSubmitted?.Invoke(request.ResponseStatus == eResponseStatus.Successful, request.StatusCode);
+		{
+			if (request.ResponseStatus != eResponseStatus.Successful)
+			{
+				onSubmitted?.Invoke(false, request.StatusCode);
+				return;
+			}
+
+			// The posts again, so that the open post's comments hold the one added.
+			LoadPosts(_ => onSubmitted?.Invoke(true, request.StatusCode));
+		};
 	}
 }
