@@ -515,6 +515,7 @@ namespace StubServer.SmartFox
                         break;
                     user.LastActions = (JsonArray)queued.DeepClone();
                     AnswerDestinationPick(user, queued);
+                    AnswerCustomAdvert(user, queued);
                     foreach (var member in user.Room.Users.Where(m => m != user))
                         Reply(member, new JsonObject { ["r"] = "pqa", ["u"] = user.Name, ["actions"] = queued.DeepClone() });
                     break;
