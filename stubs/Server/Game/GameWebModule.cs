@@ -6,7 +6,8 @@
 // Settings (appsettings, environment GameWeb__X or --GameWeb:X=...): GameWeb:Maintenance:Login and
 // GameWeb:Maintenance:Register (true closes them), GameWeb:Maintenance:Message, GameWeb:Maintenance:Seconds,
 // GameWeb:DataFolder (the folder holding Data/seed.json and cdn/), GameWeb:SessionHours, GameWeb:SmartFoxPort and
-// GameWeb:SmartFoxSslPort (the zone the restricted entries name when another host runs it).
+// GameWeb:SmartFoxSslPort (the zone the restricted entries name when another host runs it), GameWeb:Tutorials (true:
+// the configuration served with cdn/config/tutorials.json over it, the tutorials and the to-do list on).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -81,7 +82,18 @@ namespace StubServer.Game
             }
             if (path == "config/config.json")
             {
-                return Results.Text(File.ReadAllText(file).Replace("127.0.0.1:5080", context.Request.Host.Value), "application/json");
+                string text = File.ReadAllText(file).Replace("127.0.0.1:5080", context.Request.Host.Value);
+                if (Setting("GameWeb:Tutorials"))
+                {
+                    // The tutorials and the new player's to-do list switched on: config/tutorials.json over the configuration.
+                    JsonObject config = JsonNode.Parse(text).AsObject();
+                    foreach (KeyValuePair<string, JsonNode> entry in JsonNode.Parse(File.ReadAllText(Path.Combine(root, "config", "tutorials.json"))).AsObject())
+                    {
+                        config[entry.Key] = entry.Value?.DeepClone();
+                    }
+                    text = config.ToJsonString();
+                }
+                return Results.Text(text, "application/json");
             }
             string type = Path.GetExtension(file) == ".json" ? "application/json" : "application/octet-stream";
             return Results.File(file, type);
