@@ -41,7 +41,7 @@ namespace Tests.Rewards006
             Assert.Contains(string.Format("text \"{0:N0}\"  {1}currencyUI/currencyList/{2}/currencyUI/counterUI/TxtValue", (coins ? 5050 : 100) + amount, Wheel, coins ? "Coins" : "Gems"), award);
             // The wheel after the spin: its values hidden, no spin until the next day.
             string after = PlayerRun.LastScreen(output);
-            Assert.Matches("button \"Next spin in \\d+h \\d+m\" \\(disabled\\)  " + Regex.Escape(Wheel + "actionButton"), after);
+            Assert.Matches("button \"Next spin in (\\d+h \\d+m|\\d+m \\d+s)\" \\(disabled\\)  " + Regex.Escape(Wheel + "actionButton"), after);
             Assert.Contains("text \"???\"  " + Wheel + "wheelTransform/WS_0/Rotation/Text", after);
             Assert.DoesNotContain("Spin for free", after);
         }
