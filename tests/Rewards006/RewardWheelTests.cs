@@ -42,7 +42,7 @@ namespace Tests.Rewards006
             // The wheel after the spin: its values hidden, no spin until the next day (hours and minutes, or minutes and
             // seconds in the last hour of the day).
             string after = PlayerRun.LastScreen(output);
-            Assert.Matches("button \"Next spin in \\d+[hms]( \\d+[ms])?\" \\(disabled\\)  " + Regex.Escape(Wheel + "actionButton"), after);
+            Assert.Matches("button \"Next spin in (\\d+h \\d+m|\\d+m \\d+s)\" \\(disabled\\)  " + Regex.Escape(Wheel + "actionButton"), after);
             Assert.Contains("text \"???\"  " + Wheel + "wheelTransform/WS_0/Rotation/Text", after);
             Assert.DoesNotContain("Spin for free", after);
         }
