@@ -6,7 +6,8 @@ namespace Tests.Debug006
 {
 	/// <summary>
 	/// X07: the debug panel's UI demos: the pangram test (a language's sample sentences, Next, Exit), the templates demo
-	/// (Close) and the Arabic text pages (Next page shows the emoji and localised texts, Close).
+	/// (Close), the Arabic text pages (Next page shows the emoji and localised texts, Close) and the date carousel (Reset
+	/// sets the date ten years back, Select tells it).
 	/// </summary>
 	public class UIDemoTests
 	{
@@ -18,17 +19,22 @@ namespace Tests.Debug006
 				+ "until \"Close debug panel\" 60s\nclick UI/Test - Pangram Text\nuntil Panel_UITestPangrams(Clone)/Text 60s\nscreen\nclick BtnTextNext\n"
 				+ "until \"Pack my box\" 60s\nclick BtnExit\nuntil no Panel_UITestPangrams 60s\n"
 				+ "click UI/TemplatesDemo\nuntil Panel_UITemplatesDemo(Clone)/TxtTitle 60s\nclick Panel_UITemplatesDemo(Clone)/BtnClose\nuntil no Panel_UITemplatesDemo 60s\n"
-				+ "click UI/ARABIC\nuntil Panel_Arabic(Clone)/Page1 60s\nclick BtnPage\nuntil Page2/EmojiTxt 60s\nscreen\nclick Panel_Arabic(Clone)/BtnClose\nuntil no Panel_Arabic 60s\nquit\n");
+				+ "click UI/ARABIC\nuntil Panel_Arabic(Clone)/Page1 60s\nclick BtnPage\nuntil Page2/EmojiTxt 60s\nscreen\nclick Panel_Arabic(Clone)/BtnClose\nuntil no Panel_Arabic 60s\n"
+				+ "click UI/Text Date Carousel\nuntil Panel_UIDateCarousel(Clone)/BtnSelect 60s\nclick BtnReset\nwait 1s\nclick BtnSelect\nuntil \"Date Time Selected\" 60s\nscreen\nquit\n");
 			string pangrams = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/BtnTextNext", StringComparison.Ordinal)));
 			Assert.Contains("State_UITestPangrams", pangrams);
 			Assert.Contains("text \"The quick brown fox jumps over the lazy dog.\"  @UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/Text", pangrams);
 			Assert.Contains("until: saw \"Pack my box\"", output);
 			Assert.Contains("until: gone \"Panel_UITestPangrams\"", output);
 			Assert.Contains("until: gone \"Panel_UITemplatesDemo\"", output);
-			string arabic = PlayerRun.LastScreen(output);
+			string arabic = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Arabic(Clone)/BtnClose", StringComparison.Ordinal)));
 			Assert.Contains("text \"Some Item will be ready in 1h30m\"  @UGUI(Clone)/Canvas/Panel_Arabic(Clone)/Page2/LocalisationTxt", arabic);
 			Assert.DoesNotContain("Panel_Arabic(Clone)/Page1", arabic);
 			Assert.Contains("until: gone \"Panel_Arabic\"", output);
+			string date = PlayerRun.LastScreen(output);
+			Assert.Contains("State_UIDateCarosuel", date);
+			Assert.Contains("text \"Date Time Selected:\\n", date);
+			Assert.Contains(" " + DateTime.UtcNow.AddYears(-10).Year + "\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", date);
 		}
 	}
 }
