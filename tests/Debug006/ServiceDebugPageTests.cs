@@ -15,8 +15,8 @@ namespace Tests.Debug006
 		{
 			await using GameServer server = await GameServer.StartAsync();
 			string output = PlayerRun.Run(server, DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
-				+ "until \"Close debug panel\" 60s\nscreen\nclick UserCentrics/Show First Layer\nwait 3\nclick NativeECom/API Proxy/Account Details\nwait 3\n"
-				+ "click Age Verification/Notification/Success\nwait 3\nclick AudioMob/Debug Panel\nuntil Panel_AudioMobDebug(Clone) 60s\nquit\n");
+				+ "until \"Close debug panel\" 60s\nscreen\nclick NativeECom/API Proxy/Account Details\nwait 3\nclick UserCentrics/Show First Layer\nwait 3\n"
+				+ "click Age Verification/Notification/Success\nwait 3\nclick AudioMob/Debug Panel\nuntil Panel_AudioMobDebug(Clone) 60s\nwait 1s\nquit\n");
 			string panel = PlayerRun.LastScreen(output);
 			Assert.Contains("button \"NativeECom/API Proxy/Get Invalid Endpoint\"", panel);
 			Assert.Contains("button \"GDPR/Refresh Actionable Consents\"", panel);
