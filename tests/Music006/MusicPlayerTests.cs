@@ -71,7 +71,9 @@ namespace Tests.Music006
 					Assert.Contains("game states: State_MusicPlayer", player0);
 					Assert.Contains("text \"Music\"  " + Panel + "TxtTitle", player0);
 					Assert.Contains("button \"Party Hits Pop\"  " + Cells + "Party Hits/BtnSelect", player0);
-					Assert.Contains("button \"01 Sunset Drive Lia Moon 2:00\"  " + Cells + "chill_01/Btn", player0);
+					// The loft's radio cues the first playlist's first track.
+					Assert.Contains("text \"Sunset Drive\"  " + Panel + "TxtSongName", player0);
+					Assert.Contains("button \"Playing Sunset Drive Lia Moon 2:00\"  " + Cells + "chill_01/Btn", player0);
 					visitor = Sfs.Join(server, "1002", 3091, heard);
 
 					// A playlist played: its first track, shown as playing; the visitor gets it.

@@ -250,13 +250,14 @@ namespace StubServer.Game
             data.CoinPacks = seed["coin_packs"]?.DeepClone().AsArray() ?? new JsonArray();
             data.UgcMarket = seed["ugc_market"]?.DeepClone().AsObject() ?? new JsonObject();
             data.AgeVerification = seed["age_verification"]?.DeepClone().AsObject() ?? new JsonObject();
-            // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h")}.
+            // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h"), "layout" as saved}.
             foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())
             {
                 var area = new Area { Id = ((long)node["id"]).ToString(), OwnerId = (long)node["owner_id"] };
                 area.Header = node["area"]?.DeepClone().AsObject() ?? new JsonObject();
                 area.Header["id"] = (long)node["id"];
                 area.Header["o"] = area.OwnerId.ToString();
+                area.Layout = node["layout"]?.DeepClone();
                 data.Areas.Add(area.Id, area);
             }
             // Groups: {"id", "owner_id", "members": [user id], "clan": the group's fields ("name", "description", "privacy", …)}.

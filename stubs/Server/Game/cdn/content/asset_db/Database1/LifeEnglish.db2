@@ -2,7 +2,7 @@
   "Types": [ "Avakin", "Areas", "Virtual", "Furniture" ],
   "Categories": [ "female", "male", "apartment", "badge", "background", "petkins", "animation", "walls", "floors", "wallhanging", "furniture", "bundle" ],
   "Subcategories": [ "torso", "legs", "outfit", "skin", "pose", "dance", "set", "interaction", "interpose", "tattoos", "head", "ears", "eyes", "eyebrows", "mouths", "hands", "underwear", "seating" ],
-  "Tags": [ "female", "male", "SHOPSUBTYPE_casual", "SHOPSUBTYPE_formal", "BRANDS_front_row", "FEATURE_Fashion_Game_Bronze" ],
+  "Tags": [ "female", "male", "SHOPSUBTYPE_casual", "SHOPSUBTYPE_formal", "BRANDS_front_row", "FEATURE_Fashion_Game_Bronze", "avabeats_radio" ],
   "BundlePaths": [ "assets/avakin/female01/", "Areas/Apartment/", "content/furniture/" ],
   "BundleExtensions": [ ".female01", ".assetbundle" ],
   "Brands": [
@@ -38,6 +38,7 @@
     { "ID": "animset_casual_01", "Name": "Casual walk", "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 6, "Subcategory": 6, "Tags": [ 0 ], "BundleName": "animset_casual_01", "FileVersion": 1, "HasThumbnail": true, "AnimationParams": { "AnimationItems": [ { "Name": "animset_casual_01" } ] } },
     { "ID": "dress_couture_01", "Name": "Couture dress", "CostType": "GEMS", "Cost": 500, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3 ], "BundleName": "dress_couture_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "sofa_basic_01", "Name": "Basic sofa", "CostType": "COINS", "Cost": 400, "Type": 3, "Category": 10, "Subcategory": 17, "BundleName": "sofa_basic_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "radio_avabeats_01", "Name": "Beats radio", "CostType": "COINS", "Cost": 300, "Type": 3, "Category": 10, "Tags": [ 6 ], "BundleName": "radio_avabeats_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
     { "ID": "chair_wood_01", "Name": "Wooden chair", "CostType": "COINS", "Cost": 200, "Type": 3, "Category": 10, "Subcategory": 17, "BundleName": "chair_wood_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
     { "ID": "hands_gloves_01", "Name": "Lace gloves", "CostType": "COINS", "Cost": 120, "Type": 0, "Category": 0, "Subcategory": 15, "Tags": [ 0, 2 ], "BundleName": "hands_gloves_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "badge_newcomer_01", "Name": "Newcomer", "CostType": "COINS", "Cost": 0, "Type": 2, "Category": 3, "BundleName": "badge_newcomer_01", "HasThumbnail": true },
