@@ -43,6 +43,15 @@ public partial class LifeClient
 		}
 	}
 
+	/// <summary>A user came or went: the room music's owner sends his state again for a newcomer.</summary>
+	private static void RoomMusicUsersChanged()
+	{
+		if (Services.Ref.AvaBeatsManager.Exists)
+		{
+			Services.AvaBeatsManager.SceneUsersChanged();
+		}
+	}
+
 	/// <summary>Sets one of the current area's values; broadcast, the others in the room get it too.</summary>
 	private bool SendAreaAuxDataField(string lField, string lValue, bool lBroadcast = false)
 	{

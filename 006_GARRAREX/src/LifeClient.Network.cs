@@ -321,12 +321,14 @@ public partial class LifeClient : MonoBehaviour
 	private void OnUserJoined(string lUserId)
 	{
 		OnSceneUserJoined(lUserId);
+		RoomMusicUsersChanged();
 	}
 
 	private void OnUserLeft(string lSouqaId)
 	{
 		ChatSystem.OnUserLeft(lSouqaId);
 		OnSceneUserLeft(lSouqaId);
+		RoomMusicUsersChanged();
 	}
 
 	private void OnNetActorMessage(Dictionary<string, object> lJsonData)

@@ -27,6 +27,10 @@ namespace Tests.Music006
 			+ "until EmailInputField/InputField\ntype EmailInputField/InputField dj@example.com\ntype PasswordInputField/InputField password10\n"
 			+ "click SubmitButton\n";
 
+		const string ListenerLogIn = "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nclick Email\n"
+			+ "until EmailInputField/InputField\ntype EmailInputField/InputField listener@example.com\ntype PasswordInputField/InputField password11\n"
+			+ "click SubmitButton\n";
+
 		/// <summary>From the front end into the owner's loft, then the debug panel's music player.</summary>
 		const string ToTheMusicPlayer = "click Panel_Frontend2(Clone)/ApartmentsCell\nuntil TravelSceneInfo/btnEnter\nclick btnEnter\n" + PlayerRun.InRoom
 			+ "until \"Debug panel\" 60s\nclick Debug panel\nuntil \"Close debug panel\" 60s\nclick Music/Show Music Player (Owner)\n"
@@ -137,5 +141,52 @@ namespace Tests.Music006
 				late?.Disconnect();
 			}
 		}
-	}
+
+		/// <summary>A sync point the owner sends (broadcast to his room) as the game sends it.</summary>
+		static void SendSyncPoint(SmartFoxClient owner, string station, string song, AvaBeatsSyncPoint.StreamState state, float position)
+		{
+			var point = new AvaBeatsSyncPoint { streamState = state, songId = song, areaID = 3091, stationID = station, streamPos = position, sender = "1091", volume = 10 };
+			owner.SendXtMessage("me", "saux", new System.Collections.Hashtable { { "id", 3091 }, { "f", "avabeats" }, { "v", ObjectSerialization.ObjectToString(point) }, { "b", true } });
+		}
+
+		/// <summary>
+		/// The visitor's side: the owner (a SmartFox client) plays a track in his loft, where a radio stands; a visitor
+		/// (listener@example.com, a developer whose settings allow streaming content) follows him there (a friend's scene
+		/// link), where the radio is counted; his game takes the owner's sync point and plays the track, which his music
+		/// player (the debug panel's viewer) shows without the owner's controls; the owner's next track reaches him too.
+		/// </summary>
+		[Fact]
+		public async Task TheVisitorsGameFollowsTheOwnersSyncPoints()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxClient owner = Sfs.Join(server, "1091", 3091);
+			try
+			{
+				string link = "--deeplink avakinlife://scene?extra_data=" + System.Uri.EscapeDataString("{\"Section\":\"Area\",\"Friend\":\"1091\",\"SFSAddr\":\"127.0.0.1:" + server.SmartFoxPort + "\"}");
+				using (PlayerRun player = PlayerRun.Start(server, link))
+				{
+					string room = await Screen(player, ListenerLogIn + PlayerRun.InRoom, 1);
+					Assert.Contains("NameTag_1091", room);
+					SendSyncPoint(owner, "party", "party_02", AvaBeatsSyncPoint.StreamState.PLAY, 5f);
+					string viewer = await Screen(player, "until \"Debug panel\" 60s\nclick Debug panel\nuntil \"Close debug panel\" 60s\n"
+						+ "click Music/Show Music Player (Viewer)\nuntil Panel_MusicPlayer 60s\nclick Close debug panel\nuntil \"text \\\"Neon Floor\\\"\"\n", 2);
+					Assert.Contains("game states: State_MusicPlayer", viewer);
+					Assert.Contains("text \"Party Hits\"  " + Panel + "TxtPlaylist", viewer);
+					Assert.Contains("text \"DJ Avi\"  " + Panel + "TxtArtist", viewer);
+					Assert.DoesNotContain("OwnerControls", viewer);
+
+					SendSyncPoint(owner, "chill", "chill_03", AvaBeatsSyncPoint.StreamState.PLAY, 1f);
+					string next = await Screen(player, "until \"text \\\"Night Swim\\\"\"\n", 3);
+					Assert.Contains("text \"Chill Lounge\"  " + Panel + "TxtPlaylist", next);
+					Assert.Contains("text \"Deep Coast\"  " + Panel + "TxtArtist", next);
+					string output = player.End("quit\n");
+					Assert.Contains("DoCloudSync:PLAY", output);
+				}
+			}
+			finally
+			{
+				owner.Disconnect();
+			}
+		}
+}
 }
