@@ -15,11 +15,12 @@ namespace Player
 {
     public static class Program
     {
-        const string Usage = "usage: dotnet run --project player [-- [--root DIR] [--scene NAME] [--deeplink URL] [--quiet]]";
+        const string Usage = "usage: dotnet run --project player [-- [--root DIR] [--scene NAME] [--deeplink URL] [--automation PORT] [--quiet]]";
 
         public static int Main(string[] args)
         {
             string scene = Scenes.First;
+            int automationPort = 0;
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
@@ -32,6 +33,9 @@ namespace Player
                         break;
                     case "--deeplink" when i + 1 < args.Length:
                         Application.absoluteURL = args[++i];
+                        break;
+                    case "--automation" when i + 1 < args.Length && int.TryParse(args[i + 1], out automationPort):
+                        i++;
                         break;
                     case "--quiet":
                         UnityEngine.Debug.PrintExceptionStackTraces = false;
@@ -49,6 +53,8 @@ namespace Player
                 return 2;
             }
             EngineLoop.MakeCurrentThreadMain();
+            // The automation transport (X03): a driver's queries over the UI tree, on 127.0.0.1:PORT, one line each.
+            if (automationPort > 0) GARRAREX.Automation.Runtime.QueryResponder.Serve(new GARRAREX.Automation.Runtime.TcpLineTransport(automationPort));
             RunInitializeOnLoadMethods(true);
             // The add-on loader's part: as the engine starts, before the first scene, it starts 002's and 004's entry points.
             EvleNo.EvtelixShadowHooks.Install();

@@ -9,12 +9,24 @@ namespace GARRAREX.Automation.Runtime
   /// The scene as the automation queries see it: a node is a GameObject (or a component's), its
   /// children are its transform's children, named by the object's name with its path from the
   /// first node. Its properties are name, active, tag and layer, and text when one of its
-  /// components has a text.
+  /// components has a text. The node without a value is the scene: its children are the root
+  /// objects of the loaded scenes (those kept across loads too).
   /// </summary>
   public static class RoutingInterface
   {
     public static IEnumerable<RoutingNode> Children(RoutingNode node)
     {
+      if (node.Value == null)
+      {
+        foreach (Transform root in Object.FindObjectsOfType<Transform>())
+        {
+          if (root.parent == null)
+          {
+            yield return new RoutingNode { Name = root.name, Path = root.name, Value = root.gameObject };
+          }
+        }
+        yield break;
+      }
       GameObject gameObject = AsGameObject(node.Value);
       if (gameObject == null)
       {
