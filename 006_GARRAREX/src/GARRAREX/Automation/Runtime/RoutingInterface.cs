@@ -9,8 +9,8 @@ namespace GARRAREX.Automation.Runtime
   /// The scene as the automation queries see it: a node is a GameObject (or a component's), its
   /// children are its transform's children, named by the object's name with its path from the
   /// first node. Its properties are name, active, tag and layer, and text when one of its
-  /// components has a text. The node without a value is the scene: its children are the root
-  /// objects of the loaded scenes (those kept across loads too).
+  /// components has a text. The node without a value is the scene: its children are the active
+  /// root objects of the loaded scenes (those kept across loads too).
   /// </summary>
   public static class RoutingInterface
   {
