@@ -118,15 +118,16 @@ public static class PopupController
 	}
 
 	/// <summary>
-	/// Fills a popup panel the server pushed (through a net actor) with its info: a picture when an
-	/// image URL is sent, else a message, and an OK button that runs onAccept.
+	/// Fills a popup panel the server pushed hidden (through a net actor) with its info: a picture when
+	/// an image URL is sent, else a message, and an OK button that runs onAccept; then shows it.
 	/// </summary>
 	public static void ShowClientProxyInfo(string title, string description, string imageUrl, Panel_Popup panel, Action onAccept)
 	{
 		PopupData data = string.IsNullOrEmpty(imageUrl)
 			? PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.OK, title, description, onAccept)
 			: PopupDataFactory.GetPicture(PopupDataFactory.eButtonType.OK, title, description, imageUrl, onAccept);
-		panel.Setup(data);
+		data.PanelOverride = panel;
+		Show(data);
 	}
 
 	/// <summary>

@@ -213,5 +213,44 @@ namespace Tests.Room006
 			Assert.Contains("until: saw \"The party starts at the fountain!\"", await player.SeenAsync("until: saw \"The party starts"));
 			player.End("quit\n");
 		}
+
+		[Fact]
+		public async Task TheRoomsScriptShowsAnAwardedItem_AndAnInformationPopupWhoseAcceptItHears()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				// The award tab with the item the script gave.
+				Assert.True(zone.SendActorActions("area_1_0", "party", new JsonArray(
+					Script.Action("client_proxy", "add"),
+					Script.Action("client_proxy", "client_ui_panel", new JsonObject { ["panel"] = "reward_tab", ["reward_type"] = "items", ["items"] = new JsonArray("top_silk_01") }))));
+				player.Send("until \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n");
+				string award = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"You found an item!\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/TitleText", award);
+				Assert.Contains("text \"Silk blouse\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ShopItemUI/single/TxtName", award);
+
+				// An information popup; its accept is told to the script.
+				Assert.True(zone.SendActorActions("area_1_0", "party", new JsonArray(
+					Script.Action("client_proxy", "client_ui_panel", new JsonObject { ["panel"] = "info_popup", ["title_text"] = "Plaza party", ["body_text"] = "Dance by the fountain to win prizes.", ["accept_ref"] = "party/ok" }))));
+				player.Send("until \"Dance by the fountain to win prizes.\"\nscreen\n");
+				string info = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				Assert.Contains("text \"Plaza party\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", info);
+				player.Send("click PopupBottomView_LeftRightButtons(Clone)/BtnRight\n");
+				Script.Notified(other, heard, "party/ok");
+				string output = player.End("until no \"Dance by the fountain\"\nscreen\nquit\n");
+				Assert.DoesNotContain("Dance by the fountain", PlayerRun.LastScreen(output));
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }
