@@ -252,5 +252,37 @@ namespace Tests.Room006
 				other.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task TheRoomsScriptAsksToConfirmAPurchase_WhoseAnswerItHears()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				// The script's own sale (a ride for 40 coins): the player confirms, the script hears the buy.
+				Assert.True(zone.SendActorActions("area_1_0", "ride", new JsonArray(
+					Script.Action("client_proxy", "add"),
+					Script.Action("client_proxy", "client_ui_panel", new JsonObject { ["panel"] = "confirm_purchase", ["item_name"] = "Ferris wheel ride", ["cost"] = 40, ["currency"] = "coins", ["buy_ref"] = "ride/buy", ["cancel_ref"] = "ride/cancel" }))));
+				player.Send("until Panel_PurchaseItem(Clone)/BtnConfirm\nscreen\n");
+				string confirm = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"Ferris wheel ride\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/Text", confirm);
+				Assert.Contains("text \"40\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/GARRAREXCost/TxtValue", confirm);
+				player.Send("click Panel_PurchaseItem(Clone)/BtnConfirm\n");
+				Script.Notified(other, heard, "ride/buy");
+				string output = player.End("until no Panel_PurchaseItem(Clone)\nscreen\nquit\n");
+				Assert.DoesNotContain("Panel_PurchaseItem(Clone)", PlayerRun.LastScreen(output));
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }
