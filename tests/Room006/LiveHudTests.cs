@@ -88,11 +88,15 @@ namespace Tests.Room006
 				Assert.Equal("dance_salsa_01-bundle", anim["anim"]);
 
 				// Favoured: the button turns, the Favourites folder lists it, and the user entry is saved on the server.
-				string output = player.End("click " + Picker + "BtnFavourite\nuntil \"Remove from favourites\"\nscreen\nquit\n");
-				string favoured = PlayerRun.LastScreen(output);
+				player.Send("click " + Picker + "BtnFavourite\nuntil \"Remove from favourites\"\nscreen\n");
+				string favoured = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
 				Assert.DoesNotContain("No favourites yet", favoured);
 				Assert.Equal(2, favoured.Split("DanceItemPicker_Item_Salsa").Length - 1);
 				lock (data.Lock) Assert.Contains("dance_salsa_01", data.Accounts[1001].UserEntries.ToJsonString());
+
+				// Back goes up a level (the categories), then out to the drawer's front page.
+				string output = player.End("click " + Picker + "BtnBack\nuntil DanceItemPicker_Category_Poses\nclick " + Picker + "BtnBack\nuntil " + Drawer + "cell_Exit\nscreen\nquit\n");
+				Assert.DoesNotContain(Picker, PlayerRun.LastScreen(output));
 			}
 			finally
 			{
