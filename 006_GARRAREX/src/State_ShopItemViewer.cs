@@ -1093,6 +1093,8 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 				break;
 		}
 
+		// Mend: nothing called HandleProductUri, so an item sold in the external shop showed the coin purchase view.
+		HandleProductUri(item);
 		m_Panel.PurchaseView.ShowPurchaseView();
 		m_Panel.SetItemName(item.Name);
 		// Shown as one-based. For example, CurrentIndex 0 with ItemCount 12 reads "1 / 12".

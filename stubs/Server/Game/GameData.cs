@@ -153,6 +153,8 @@ namespace StubServer.Game
         public JsonArray FlashSales;
         /// <summary>The on-demand pop-ups (offers) the popup service hands the game, in its form (seed "popups").</summary>
         public JsonArray Popups;
+        /// <summary>The external shop's products and the players' shop accounts (seed "merchandise").</summary>
+        public JsonObject Merchandise;
 
         public long NextId() => ++m_NextId;
 
@@ -256,6 +258,7 @@ namespace StubServer.Game
             data.AgeVerification = seed["age_verification"]?.DeepClone().AsObject() ?? new JsonObject();
             data.FlashSales = seed["flash_sales"]?.DeepClone().AsArray() ?? new JsonArray();
             data.Popups = seed["popups"]?.DeepClone().AsArray() ?? new JsonArray();
+            data.Merchandise = seed["merchandise"]?.DeepClone().AsObject() ?? new JsonObject();
             // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h")}.
             foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())
             {

@@ -202,25 +202,7 @@ namespace StubServer.Game
                 return GameReply.Ok();
             });
 
-            // External merchandise shop: an account link is kept; there is no merchandise and no payment here.
-            WithSession("ecom/1/shop/1/products", call => GameReply.Ok(new JsonObject { ["products"] = new JsonArray() }));
-            WithSession("ecom/1/shop/1/account", call => call.Account.LinkedPlatforms.ContainsKey("ecom")
-                ? GameReply.Ok(new JsonObject { ["linked"] = true })
-                : GameReply.Error(404, "account not linked"));
-            WithSession("ecom/1/shop/1/account_status", call => GameReply.Ok(new JsonObject { ["linked"] = call.Account.LinkedPlatforms.ContainsKey("ecom") }));
-            WithSession("ecom/1/shop/1/account_link", call =>
-            {
-                if (call.Account.LinkedPlatforms.ContainsKey("ecom"))
-                {
-                    return GameReply.Error(409, "account already linked");
-                }
-                call.Account.LinkedPlatforms["ecom"] = call.Text("auth_code") ?? string.Empty;
-                return GameReply.Ok(new JsonObject { ["linked"] = true });
-            });
-            WithSession("ecom/1/shop/1/account_unlink", call => call.Account.LinkedPlatforms.Remove("ecom") ? GameReply.Ok() : GameReply.Error(404, "account not linked"));
-            WithSession("ecom/1/shop/1/prepare_order", call => GameReply.Error(404, "product not found"));
-            WithSession("ecom/1/shop/1/shipping_address", call => GameReply.Error(404, "order not found"));
-            WithSession("ecom/1/shop/1/place_order", call => GameReply.Error(402, "payment not verified"));
+            // External merchandise shop: GameWebModule.Merchandise.cs.
 
             RegisterAreaRoutes();
             RegisterGroupRoutes();
@@ -240,6 +222,7 @@ namespace StubServer.Game
             RegisterMarketRoutes();
             RegisterBuildMachineRoutes();
             RegisterShopRoutes();
+            RegisterMerchandiseRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
@@ -464,6 +447,7 @@ namespace StubServer.Game
                 profile["gems"] = account.Gems;
                 profile["craft_coins"] = (int)MarketWallet(call.Data, account.UserId)["balance"];
                 AddAgeVerification(call.Data, account, profile);
+                profile["native_ecom_linked"] = MerchandiseAccount(call.Data, account.UserId) is JsonObject shop && (bool?)shop["linked"] == true;
                 profile["items"] = new JsonArray(account.Items.Select(i => (JsonNode)i).ToArray());
                 profile["dob"] = account.DateOfBirth;
                 profile["claimed_age"] = account.ClaimedAge;

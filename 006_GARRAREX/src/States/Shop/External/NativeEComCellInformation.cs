@@ -87,12 +87,16 @@ namespace States.Shop.External
         }
     }
 
-    /// <summary>One size of a clothing item, for the size list.</summary>
-    public class NativeEComClothingSizeCellInformation : iSingleCellInformation, iEnhancedScrollerCellInformation
+    /// <summary>One size of a clothing item, for the size list (a grid: the item details lay the sizes out in rows).</summary>
+    public class NativeEComClothingSizeCellInformation : iSingleCellInformation, iGridCellInformation
     {
         public string CellIdentifier { get; set; } = "NativeEComClothingSize";
 
         public float CellSize { get; set; } = 200;
+
+        public int GridSpan => 1;
+
+        public UnityEngine.Vector2 GridCellSize => new UnityEngine.Vector2(CellSize, CellSize);
 
         public NativeEComShopItem ShopItem { get; private set; }
 

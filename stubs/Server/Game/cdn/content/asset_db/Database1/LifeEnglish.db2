@@ -44,6 +44,7 @@
     { "ID": "petkin_kitten_01", "Name": "Kitten", "CostType": "COINS", "Cost": 400, "Type": 2, "Category": 5, "BundleName": "petkin_kitten_01", "HasThumbnail": true },
     { "ID": "starter_bundle", "Name": "Starter", "CostType": "COINS", "Cost": 200, "Type": 2, "Category": 11, "BundleItems": [ "top_basic_01", "trousers_basic_01" ], "BundleName": "starter_bundle", "FileVersion": 1, "HasThumbnail": true, "Images": [ "content/images/starter_bundle.webp" ] },
     { "ID": "top_knit_01", "Name": "Knitted top", "CostType": "COINS", "Cost": 120, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 3 ], "BundleName": "torso_silk_01", "FileVersion": 1, "HasThumbnail": true, "BuildItem": true, "BuildTime": 3 },
-    { "ID": "petkin_pup_01", "Name": "Pup", "CostType": "COINS", "Cost": 500, "Type": 3, "Category": 5, "BundleName": "petkin_pup_01", "FileVersion": 1, "HasThumbnail": true, "PetkinParams": { "Petkin": "petkin_pup_01" } }
+    { "ID": "petkin_pup_01", "Name": "Pup", "CostType": "COINS", "Cost": 500, "Type": 3, "Category": 5, "BundleName": "petkin_pup_01", "FileVersion": 1, "HasThumbnail": true, "PetkinParams": { "Petkin": "petkin_pup_01" } },
+    { "ID": "dress_merch_01", "Name": "Logo dress", "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3 ], "BundleName": "dress_gala_01", "FileVersion": 1, "HasThumbnail": true, "ProductURL": "nativeecom://7001" }
   ]
 }
