@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -164,19 +165,23 @@ namespace Tests.Shop006
         /// C07 and C05: the Apartments storefront lists the studio; its page's Buy, the confirmation: the player owns it. The
         /// purchase's answer offers the flash sale that follows it (the wooden chair, 150 in place of 200): the sale's Buy,
         /// the quick shop's Buy and the confirmation buy the chair at the sale price; No to viewing it closes the sale.
+        /// The studio, set up as his, is offered to enter: OK takes the player into its room.
         /// </summary>
         [Fact]
-        public async Task AnApartmentIsBoughtAndTheFlashSaleThatFollowsIt()
+        public async Task AnApartmentIsBoughtWithTheFlashSaleThatFollowsItAndEntered()
         {
             await using GameServer server = await GameServer.StartAsync();
             const string Page = "@UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/";
             const string Sale = "@UGUI(Clone)/Canvas/Panel_LightningSale(Clone)/";
-            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+            using PlayerRun run = PlayerRun.Start(server);
+            run.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Apartments/Button\nclick Cell_Apartments/Button\nuntil Panel_Speech(Clone)/Overlay\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\n"
                 + "click apartment_studio_01/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nscreen\nclick Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\n"
                 + "until \"button \\\"Buy\\\"  " + Sale + "GridTop\" 60s\nscreen\nclick PrefabLarge(Clone)/Button\nuntil Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase\nscreen\n"
                 + "click Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nclick BtnConfirm\nuntil \"Would you like to see it in the shop?\"\nscreen\n"
-                + "click PopupBottomView_LeftRightButtons(Clone)/BtnLeft\nuntil no Panel_LightningSale\nuntil BottomBarController/EnterApartment\nscreen\nquit\n");
+                + "click PopupBottomView_LeftRightButtons(Clone)/BtnLeft\nuntil no Panel_LightningSale\nuntil \"Go there now?\" 60s\nscreen\n"
+                + "click PopupBottomView_ColoredButton(Clone)/ButtonHolder/Ok\n" + PlayerRun.InRoom + "screen\n");
+            string output = await run.SeenAsync("game states: none (app state Live)", 2);
             string page = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/BtnPurchase", StringComparison.Ordinal)));
             Assert.Contains("State_Shop > State_ShopApartmentPreview]", page);
             Assert.Contains("text \"Studio\"  " + Page + "RTTitle/LETitle/TxtTitle", page);
@@ -188,20 +193,29 @@ namespace Tests.Shop006
             Assert.Contains("text \"Wooden chair\"  " + Sale + "GridTop/PrefabLarge(Clone)/TxtItemName", sale);
             Assert.Contains("text \"150\"  " + Sale + "GridTop/PrefabLarge(Clone)/TxtItemSale", sale);
             Assert.Contains("text \"Save 50\"  " + Sale + "GridTop/PrefabLarge(Clone)/TxtItemCost", sale);
-            StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
-            Assert.Contains("apartment_studio_01", player.Items);
             // The quick shop asks the sale price; bought, the game asks whether to view it.
             string quick = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase", StringComparison.Ordinal)));
             Assert.Contains("State_LightningSale > State_QuickShop", quick);
             Assert.Contains("text \"150\"  @UGUI(Clone)/Canvas/Panel_QuickShop(Clone)/GARRAREXCost/TxtValue", quick);
-            string bought = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)", StringComparison.Ordinal)));
+            string bought = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_LeftRightButtons", StringComparison.Ordinal)));
             Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", bought);
-            Assert.Contains("chair_wood_01", player.Items);
-            Assert.Equal(2900, player.Coins);
-            // The sale closed, the page offers Enter.
-            string after = PlayerRun.LastScreen(output);
-            Assert.Contains("State_Shop > State_ShopApartmentPreview]", after);
-            Assert.Contains("button \"Enter\"  " + Page + "BottomBarController/EnterApartment", after);
+            // The sale closed, the new studio (set up as his) is offered to enter.
+            string prompt = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton", StringComparison.Ordinal)));
+            Assert.Contains("text \"Studio\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", prompt);
+            Assert.Contains("text \"Your new apartment is ready. Go there now?\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", prompt);
+            var module = StubServer.Game.GameWebModule.Of(server.App);
+            StubServer.Game.Area studio;
+            lock (module.Data.Lock)
+            {
+                StubServer.Game.Account player = module.Data.Accounts[1001];
+                Assert.Contains("apartment_studio_01", player.Items);
+                Assert.Contains("chair_wood_01", player.Items);
+                Assert.Equal(2900, player.Coins);
+                studio = module.Data.Areas.Values.Single(a => a.OwnerId == 1001 && (string)a.Header["item_id"] == "apartment_studio_01");
+            }
+            // In the studio's room.
+            Assert.Contains("1001", StubServer.SmartFox.SmartFoxServer.For(server.App).Zone.UsersIn("area_" + studio.Id + "_0"));
+            run.End("quit\n");
         }
 
         /// <summary>

@@ -50,8 +50,29 @@ namespace Brivator
 
 		public UserAdditionalData AdditionalData => new UserAdditionalData(m_ProfileData);
 
-		/// <summary>The player's collection counts (apartments, clothes, petkins) of his profile.</summary>
-		public CollectionData Apartments => Collection;
+		/// <summary>The player's apartments: what a purchase marks as changed (PurchaseManager).</summary>
+		public ApartmentsData Apartments => new ApartmentsData(Collection);
+
+		/// <summary>The player's apartments, as a purchase changes them.</summary>
+		public class ApartmentsData
+		{
+			readonly CollectionData m_Collection;
+
+			public ApartmentsData(CollectionData collection)
+			{
+				m_Collection = collection;
+			}
+
+			/// <summary>
+			/// A purchase changed what he owns: his collection counts are read again, and so is the list of the
+			/// apartments he owns (one newly bought gets its area set up), which OwnedApartmentsUpdated then tells.
+			/// </summary>
+			public void SetDirty()
+			{
+				m_Collection.SetDirty();
+				OwnedApartments.UpdateOwnedApartmentsAsync().Forget();
+			}
+		}
 
 		/// <summary>The country the player's traffic comes from (what the adverts get as geo IP).</summary>
 		public string CounytyCode => Brivator.Location.CountryCode;

@@ -28,10 +28,20 @@ namespace GARRAREX.WebService
 			{
 				parameters["convert_signature"] = convertSignature;
 			}
-			// The answer holds the balances after the purchase, which the player's balance takes.
+			// The answer holds the balances after the purchase, which the player's balance takes, and (bought for
+			// himself) the items he now owns.
 			var request = new WebRequest("shop/1/item/1/purchase", parameters, Session_JSON);
-			request.OnResponse += ReadBalance;
+			request.OnResponse += string.IsNullOrEmpty(recipientSouqaId) ? ReadInventory : ReadBalance;
 			return SubmitRequest(request);
+		}
+
+		/// <summary>A purchase's answer: the items the player now owns and his balances.</summary>
+		static void ReadInventory(WebRequest request)
+		{
+			if (request.ResponseStatus == eResponseStatus.OK)
+			{
+				Services.User.UpdateInventoryItems(request.ResponseData);
+			}
 		}
 
 		/// <summary>
