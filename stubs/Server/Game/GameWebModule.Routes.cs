@@ -143,7 +143,9 @@ namespace StubServer.Game
             // Market feed and news feed: the seed's entries and posts; comments are kept on their post.
             WithSession("marketing/1/feed/1/get", call => GameReply.Ok(new JsonObject
             {
-                ["entries"] = new JsonArray(call.Data.MarketFeed.Select(e => (JsonNode)e.DeepClone()).ToArray()),
+                // An entry with "user_ids" is for those players only.
+                ["entries"] = new JsonArray(call.Data.MarketFeed.Where(e => !(e["user_ids"] is JsonArray users) || users.Any(u => (long)u == call.Account.UserId))
+                    .Select(e => (JsonNode)e.DeepClone()).ToArray()),
             }));
             WithSession("marketing/1/feed/1/restricted", call => GameReply.Ok(new JsonObject
             {
