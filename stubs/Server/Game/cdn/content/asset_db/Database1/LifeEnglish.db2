@@ -49,6 +49,7 @@
     { "ID": "floor_wood_01", "Name": "Wooden floor", "CostType": "COINS", "Cost": 150, "Type": 3, "Category": 8, "BundleName": "floor_wood_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
     { "ID": "wall_brick_01", "Name": "Brick wall", "CostType": "COINS", "Cost": 150, "Type": 3, "Category": 7, "BundleName": "wall_brick_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
     { "ID": "bg_beach_01", "Name": "Beach", "CostType": "COINS", "Cost": 150, "Type": 2, "Category": 4, "BundleName": "bg_beach_01", "HasThumbnail": true },
-    { "ID": "badge_explorer_01", "Name": "Explorer", "CostType": "COINS", "Cost": 0, "Type": 2, "Category": 3, "BundleName": "badge_explorer_01", "HasThumbnail": true }
+    { "ID": "badge_explorer_01", "Name": "Explorer", "CostType": "COINS", "Cost": 0, "Type": 2, "Category": 3, "BundleName": "badge_explorer_01", "HasThumbnail": true },
+    { "ID": "dress_merch_01", "Name": "Logo dress", "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3 ], "BundleName": "dress_gala_01", "FileVersion": 1, "HasThumbnail": true, "ProductURL": "nativeecom://7001" }
   ]
 }
