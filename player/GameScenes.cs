@@ -102,6 +102,10 @@ namespace Player
                 zoneFloor.center = new Vector3(0f, -1.6f, 5f);
                 zoneFloor.size = new Vector3(10f, 0.1f, 10f);
                 Set(zone.GetComponent(Find("ApartmentZone")), "m_HighlightZone", highlight);
+                // A wall node high on the first room's wall, in front of the paintable wall, where a wall hanging goes; its box is what the pointer's ray hits.
+                GameObject node = Child(loft, "WallNode0", "WallNode", "m_RoomIndex", 0);
+                node.transform.localPosition = new Vector3(0f, 3f, 9.8f);
+                node.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.1f);
             });
             // Avacraft's builder scene (avacraft/builder): blank too.
             SceneManager.RegisterScene("builder", () => new GameObject("builder"));

@@ -35,6 +35,12 @@ public class EditApartmentSubState_WallHanging : EditApartmentSubState
 	{
 		base.OnEnter();
 		m_Panel.OnNextWallNodePressedEvent = OnNextWallNode;
+		// The drawer shows the wall hangings, as the placing and paint modes show their category on entry.
+		var wallHangings = m_SubStateData.m_CategoryScrollerCellData.Find(x => x.m_Category.Id == WALL_HANGING_ITEMPICKER_ID);
+		if (wallHangings != null)
+		{
+			ChangeCategoryAsync(wallHangings.m_Category, true);
+		}
 		FocusNode();
 	}
 

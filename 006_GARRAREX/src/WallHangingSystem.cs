@@ -79,7 +79,7 @@ public class WallHangingSystem : MonoBehaviour
 		Services.ResourceManager.Get<AssetBundle>(url, ResourceOptions.Default().SetVersion(item.FileVersion).SetAllChannelMask(), (Future<AssetBundle> result) =>
 		{
 			AssetBundle bundle = result.IsSuccess ? result.Get() : null;
-			GameObject asset = bundle != null ? bundle.LoadAsset("mainAsset") as GameObject : null;
+			GameObject asset = bundle != null ? bundle.LoadAsset<GameObject>("mainAsset") : null;
 			if (asset == null || node == null)
 			{
 				LogService.LogWarning(ZString.Format("WallHangingSystem: could not load wall hanging {0}", item.ID));

@@ -211,5 +211,30 @@ namespace Tests.Apartment006
             }
             player.End("quit\n");
         }
+
+        /// <summary>
+        /// Hanging a wall item (G01): the editor's Wall hangings drawer opens the wall-hanging mode on the room's wall node
+        /// ("1 / 1") with the owned framed picture; dragged out, it is hung on the node and Save keeps it in the layout.
+        /// </summary>
+        [Fact]
+        public async Task AnOwnedPictureIsHungOnTheWallNodeAndSaved()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            string hanging = await Screen(player, ToTheEditor + "click Category_wallhanging/Btn\nuntil Item_picture_frame_01/ImgBackground\n", 1);
+            Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing > EditApartmentSubState_WallHanging]", hanging);
+            Assert.Contains("text \"1 / 1\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/WHParent/TxtWallHangingLabel", hanging);
+
+            string saved = await Screen(player, "drag Item_picture_frame_01 700\nwait 1s\nclick EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 2);
+            Assert.Contains("text \"Your home is saved.\"", saved);
+            for (int i = 0; i < 300 && !LayoutHolds(module, "picture_frame_01"); i++)
+            {
+                await Task.Delay(100);
+            }
+            Assert.True(LayoutHolds(module, "\"itemID\":\"picture_frame_01\""));
+            player.End("quit\n");
+        }
     }
 }

@@ -46,6 +46,7 @@
     { "ID": "top_knit_01", "Name": "Knitted top", "CostType": "COINS", "Cost": 120, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 3 ], "BundleName": "torso_silk_01", "FileVersion": 1, "HasThumbnail": true, "BuildItem": true, "BuildTime": 3 },
     { "ID": "petkin_pup_01", "Name": "Pup", "CostType": "COINS", "Cost": 500, "Type": 3, "Category": 5, "BundleName": "petkin_pup_01", "FileVersion": 1, "HasThumbnail": true, "PetkinParams": { "Petkin": "petkin_pup_01" } },
     { "ID": "floor_wood_01", "Name": "Wooden floor", "CostType": "COINS", "Cost": 150, "Type": 3, "Category": 8, "BundleName": "floor_wood_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
-    { "ID": "wall_brick_01", "Name": "Brick wall", "CostType": "COINS", "Cost": 150, "Type": 3, "Category": 7, "BundleName": "wall_brick_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true }
+    { "ID": "wall_brick_01", "Name": "Brick wall", "CostType": "COINS", "Cost": 150, "Type": 3, "Category": 7, "BundleName": "wall_brick_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "picture_frame_01", "Name": "Framed picture", "CostType": "COINS", "Cost": 100, "Type": 3, "Category": 9, "BundleName": "picture_frame_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true }
   ]
 }
