@@ -193,5 +193,30 @@ namespace Tests.Settings006
                 Assert.Contains(1002L, data.Accounts[1001].Blocked);
             }
         }
+
+        /// <summary>A home whose name is still its first one ("My Loft") has no name to report: the kind is refused with a popup and the report stays on the kinds.</summary>
+        [Fact]
+        public async Task AHomesFirstNameIsNotReported()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                data.Areas["3001"].Header["n"] = "My Loft";
+            }
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
+                + "type Panel_TravelUserSearch(Clone)/InputField friend\nuntil TravelSceneInfo/sceneName\nwait 1s\nclick btnEnter\n" + PlayerRun.InRoom
+                + "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil Panel_SpaceInfo(Clone)/RTPanel/BtnReport\n"
+                + "click Panel_SpaceInfo(Clone)/RTPanel/BtnReport\nuntil ApartmentReportType_Name\nwait 2\nclick ApartmentReportType_Name\n"
+                + "until \"\\\"Continue\\\"  @\"\nclick BtnContinue\nuntil \"still has its first name\"\nscreen\nquit\n");
+            string screen = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"This home still has its first name: there is nothing to report.\"", screen);
+            Assert.Contains("game states: State_SpaceInfo > State_UserReporting [State_UserReportingType]", screen);
+            lock (data.Lock)
+            {
+                Assert.Empty(data.Reports);
+            }
+        }
     }
 }
