@@ -236,5 +236,20 @@ namespace Tests.Apartment006
             Assert.True(LayoutHolds(module, "\"itemID\":\"picture_frame_01\""));
             player.End("quit\n");
         }
+
+        /// <summary>A floor paint dragged onto the wall does not go on: the wall is not selected for it (the drawer stays, no paint scale).</summary>
+        [Fact]
+        public async Task AFloorPaintDraggedOntoTheWallIsNotPutOn()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            string wall = await Screen(player, ToTheEditor + "click EditApartmentSideButton_paint/Button\nuntil Panel_Speech(Clone)/Overlay\n"
+                + "click Panel_Speech(Clone)/Overlay\nuntil Category_floors/Btn\nclick Category_floors/Btn\nuntil Item_floor_wood_01/ImgBackground\n"
+                + "drag Item_floor_wood_01 700\nwait 1s\n", 1);
+            Assert.Contains("Category_floors/Btn", wall);
+            Assert.DoesNotContain("PaintScaleSlider", wall);
+            player.End("quit\n");
+        }
     }
 }
