@@ -9,7 +9,8 @@ namespace Tests.Apartment006
     /// State_EditApartment on the furniture picker; the owned sofa dragged out of the Seating drawer is held (the Valmetix
     /// height, turn and size card shows), made larger, put down with a click in the room and saved (the layout the
     /// server keeps holds it with its size); back in the editor on a new visit, the Placed drawer lists it. An item not
-    /// owned is offered for sale (the item picker).
+    /// owned is offered for sale (the item picker). Then painting a floor and a wall, switching rooms, moving a held piece
+    /// by pointer and hanging a picture on the wall node, each saved in the layout.
     /// </summary>
     public class DecorateTests
     {
