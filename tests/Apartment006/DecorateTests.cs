@@ -9,7 +9,8 @@ namespace Tests.Apartment006
     /// State_EditApartment on the furniture picker; the owned sofa dragged out of the Seating drawer is held (the Valmetix
     /// height, turn and size card shows), made larger, put down with a click in the room and saved (the layout the
     /// server keeps holds it with its size); back in the editor on a new visit, the Placed drawer lists it. An item not
-    /// owned is offered for sale (the item picker).
+    /// owned is offered for sale (the item picker). Then painting a floor and a wall, switching rooms, moving a held piece
+    /// by pointer and hanging a picture on the wall node, each saved in the layout.
     /// </summary>
     public class DecorateTests
     {
@@ -209,6 +210,46 @@ namespace Tests.Apartment006
                 string layout = module.Data.Areas["3002"].Layout.ToJsonString();
                 Assert.True(System.Text.RegularExpressions.Regex.IsMatch(layout, "\"pos\":\\[-?0[0-9.eE-]*,-?[0-9.eE-]+,3\\.29[0-9]*\\]"), layout);
             }
+            player.End("quit\n");
+        }
+
+        /// <summary>
+        /// Hanging a wall item (G01): the editor's Wall hangings drawer opens the wall-hanging mode on the room's wall node
+        /// ("1 / 1") with the owned framed picture; dragged out, it is hung on the node and Save keeps it in the layout.
+        /// </summary>
+        [Fact]
+        public async Task AnOwnedPictureIsHungOnTheWallNodeAndSaved()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            string hanging = await Screen(player, ToTheEditor + "click Category_wallhanging/Btn\nuntil Item_picture_frame_01/ImgBackground\n", 1);
+            Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing > EditApartmentSubState_WallHanging]", hanging);
+            Assert.Contains("text \"1 / 1\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/WHParent/TxtWallHangingLabel", hanging);
+
+            string saved = await Screen(player, "drag Item_picture_frame_01 700\nwait 1s\nclick EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 2);
+            Assert.Contains("text \"Your home is saved.\"", saved);
+            for (int i = 0; i < 300 && !LayoutHolds(module, "picture_frame_01"); i++)
+            {
+                await Task.Delay(100);
+            }
+            Assert.True(LayoutHolds(module, "\"itemID\":\"picture_frame_01\""));
+            player.End("quit\n");
+        }
+
+        /// <summary>A floor paint dragged onto the wall does not go on: the wall is not selected for it (the drawer stays, no paint scale).</summary>
+        [Fact]
+        public async Task AFloorPaintDraggedOntoTheWallIsNotPutOn()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            string wall = await Screen(player, ToTheEditor + "click EditApartmentSideButton_paint/Button\nuntil Panel_Speech(Clone)/Overlay\n"
+                + "click Panel_Speech(Clone)/Overlay\nuntil Category_floors/Btn\nclick Category_floors/Btn\nuntil Item_floor_wood_01/ImgBackground\n"
+                + "drag Item_floor_wood_01 700\nwait 1s\n", 1);
+            Assert.Contains("Category_floors/Btn", wall);
+            Assert.DoesNotContain("PaintScaleSlider", wall);
             player.End("quit\n");
         }
     }

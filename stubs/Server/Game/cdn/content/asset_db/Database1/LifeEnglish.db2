@@ -50,6 +50,7 @@
     { "ID": "wall_brick_01", "Name": "Brick wall", "CostType": "COINS", "Cost": 150, "Type": 3, "Category": 7, "BundleName": "wall_brick_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
     { "ID": "bg_beach_01", "Name": "Beach", "CostType": "COINS", "Cost": 150, "Type": 2, "Category": 4, "BundleName": "bg_beach_01", "HasThumbnail": true },
     { "ID": "badge_explorer_01", "Name": "Explorer", "CostType": "COINS", "Cost": 0, "Type": 2, "Category": 3, "BundleName": "badge_explorer_01", "HasThumbnail": true },
-    { "ID": "dress_merch_01", "Name": "Logo dress", "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3 ], "BundleName": "dress_gala_01", "FileVersion": 1, "HasThumbnail": true, "ProductURL": "nativeecom://7001" }
+    { "ID": "dress_merch_01", "Name": "Logo dress", "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3 ], "BundleName": "dress_gala_01", "FileVersion": 1, "HasThumbnail": true, "ProductURL": "nativeecom://7001" },
+    { "ID": "picture_frame_01", "Name": "Framed picture", "CostType": "COINS", "Cost": 100, "Type": 3, "Category": 9, "BundleName": "picture_frame_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true }
   ]
 }
