@@ -42,15 +42,6 @@ namespace GARRAREX.WebService
 			return SubmitRequest(request);
 		}
 
-		/// <summary>A purchase's answer: the items the player now owns and his balances.</summary>
-		static void ReadInventory(WebRequest request)
-		{
-			if (request.ResponseStatus == eResponseStatus.OK)
-			{
-				Services.User.UpdateInventoryItems(request.ResponseData);
-			}
-		}
-
 		/// <summary>
 		/// Asks what it costs in crowns to make up the coins an item lacks: the reply carries
 		/// "crowns", "coins" and the "signature" that PurchaseItem's convertSignature takes.
