@@ -15,8 +15,14 @@ namespace Tests.Debug006
 		public async Task TheFurnitureRunWritesItsReport_AFailedLoadIsReported()
 		{
 			await using GameServer server = await GameServer.StartAsync();
-			string output = PlayerRun.Run(server, DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
-				+ "until \"Close debug panel\" 60s\nclick AssetValidator/Furniture\nwait 2s\nquit\n");
+			string output;
+			using (PlayerRun player = PlayerRun.Start(server))
+			{
+				player.Send(DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
+					+ "until \"Close debug panel\" 60s\nclick AssetValidator/Furniture\n");
+				await player.SeenAsync("AssetValidator: Furniture run finished");
+				output = player.End("quit\n");
+			}
 			Assert.Contains("AssetValidator: Furniture run started", output);
 			Assert.Contains("TestRun - Asset: petkin_pup_01", output);
 			Assert.Contains("AssetValidator: Furniture run finished", output);

@@ -116,8 +116,9 @@ namespace Tests.Music006
 					Assert.True(Heard(visitor, heard, p => p.shuffleSeed > 0).songId == "chill_03");
 					Assert.True(Heard(visitor, heard, p => p.repeat && p.shuffleSeed > 0).songId == "chill_03");
 
-					// Paused: the play button comes back and the visitor is told to stop.
-					string paused = await Screen(player, "click OwnerControls/BtnPlay\nuntil \"button \\\"Play\\\"  " + Panel + "OwnerControls/BtnPlay\"\n", 6);
+					// Paused once the track plays (its time has left 0:00): the play button comes back and the visitor is told to
+					// stop.
+					string paused = await Screen(player, "until no \"text \\\"0:00\\\"  " + Panel + "Scrubber/TextTrackTime\"\nclick OwnerControls/BtnPlay\nuntil \"button \\\"Play\\\"  " + Panel + "OwnerControls/BtnPlay\"\n", 6);
 					Assert.Contains("text \"Night Swim\"  " + Panel + "TxtSongName", paused);
 					AvaBeatsSyncPoint stopped = Heard(visitor, heard, p => p.streamState == AvaBeatsSyncPoint.StreamState.STOP && p.songId == "chill_03");
 					Assert.True(stopped.repeat);
