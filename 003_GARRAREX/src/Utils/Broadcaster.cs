@@ -11,8 +11,10 @@ namespace GARRAREX.Tech.Utils
     {
         StatePushed,
         StatePopped,
-        StatePush,
-        StatePop,
+        // The same broadcasts under the names the tutorials listen for (a state sends StatePushed as it enters,
+        // StatePopped as it exits).
+        StatePush = StatePushed,
+        StatePop = StatePopped,
         OnPopped,
         OnStatePopEnded,
         PanelPushed,

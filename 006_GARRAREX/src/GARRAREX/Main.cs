@@ -89,7 +89,7 @@ namespace GARRAREX
 			ServiceLocator.Instance.RegisterInstance(this);
 			ServiceLocator.Instance.RegisterInstance(new Groups.GroupManager());
 			ServiceLocator.Instance.RegisterInstance(new AutoPortraitTaker());
-			ServiceLocator.Instance.RegisterInstance(gameObject.AddComponent<Tutorial.TutorialManager>());
+			// The TutorialManager is the Main scene's own root (it registers itself), not made here a second time.
 			ServiceLocator.Instance.RegisterInstance(new FeedManager());
 			ServiceLocator.Instance.RegisterInstance(new NewsFeedManager());
 			ServiceLocator.Instance.RegisterInstance(gameObject.AddComponent<LibChat.LibChatManager>());
