@@ -4,30 +4,62 @@ using Xunit;
 namespace Tests.Rewards006
 {
     /// <summary>
-    /// L05 the to-do checklist: with the tutorials and the to-do list switched on (the server's GameWeb:Tutorials), a
-    /// player who accepted the tour and has its tutorial left (tourist@example.com) is shown the list at the front end
-    /// (State_FTUETodoList: the item, its text and Go); Go follows the item's link into the Plaza.
+    /// L05 the to-do checklist and its tutorial: with the tutorials and the to-do list switched on (the server's
+    /// GameWeb:Tutorials), a player who accepted the tour and has its tutorial left (tourist@example.com) is shown the
+    /// list at the front end (State_FTUETodoList: the item, its text and Go); the item's tutorial (the served tutorial
+    /// data) opens over the list and runs step by step: two lines, then the step on Go, whose press follows the item's
+    /// link into the Plaza and ends the tutorial. The server keeps the finished tutorial, so at the next login the list
+    /// is done and the front end goes on to its daily bonus.
     /// </summary>
     public class TodoListTests
     {
         const string Panel = "@UGUI(Clone)/Canvas/Panel_FTUETodoList(Clone)/";
+        const string Speech = "@UGUI(Clone)/Canvas/Panel_Tutorial(Clone)/NadiaObject/NadiaRect/NadiaSpeechBubble/NadiaText";
+        const string Next = "click Panel_Tutorial(Clone)/ButtonRect/Button\n";
 
         [Fact]
-        public async Task TheListShowsItsItem_GoTakesThePlayerToThePlaza()
+        public async Task TheListShowsItsItem_ItsTutorialRunsToGo_GoTakesThePlayerToThePlaza()
         {
             await using GameServer server = await GameServer.StartAsync("--GameWeb:Tutorials=true");
-            string output = PlayerRun.Run(server, PlayerRun.LogIn.Replace("player@example.com", "tourist@example.com").Replace("password1", "password33")
-                + "until Panel_FTUETodoList(Clone)/BtnCTA 90s\nscreen\nclick Panel_FTUETodoList(Clone)/BtnCTA\n"
+            string logIn = PlayerRun.LogIn.Replace("player@example.com", "tourist@example.com").Replace("password1", "password33");
+            string output = PlayerRun.Run(server, logIn
+                + "until Panel_FTUETodoList(Clone)/BtnCTA 90s\nuntil \"Welcome to your to-do list\" 60s\nwait 1s\nscreen\n" + Next
+                + "until \"finish them all\" 60s\nwait 1s\nscreen\n" + Next
+                + "until \"Tap Go to visit the Plaza.\" 60s\nwait 1s\nscreen\n" + Next
                 + "until \"game states: none (app state Live)\" 90s\nuntil Panel_NameTags(Clone)/CachedRT/NameTag_ 60s\nscreen\nquit\n");
 
-            string list = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FTUETodoList(Clone)/BtnCTA", System.StringComparison.Ordinal)));
+            int first = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Tutorial(Clone)/ButtonRect/Button", System.StringComparison.Ordinal);
+            Assert.True(first > 0, "the tutorial's button was not pressed");
+            string list = PlayerRun.LastScreen(output.Substring(0, first));
             Assert.Contains("game states: State_Bootup > State_FrontEnd > State_FTUETodoList", list);
             Assert.Contains("button \"Visit the Plaza\"  " + Panel + "Scroller/Scroller/Container/NUX_InScene2", list);
             Assert.Contains("text \"Meet other players in the Plaza.\"  " + Panel + "TxtContentBody", list);
             Assert.Contains("button \"Go\"  " + Panel + "BtnCTA", list);
+            Assert.Contains("text \"Hi, I'm Nadia! Welcome to your to-do list.\"  " + Speech, list);
+
+            int second = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Tutorial(Clone)/ButtonRect/Button", first + 1, System.StringComparison.Ordinal);
+            Assert.True(second > 0, "the tutorial's second step was not reached");
+            Assert.Contains("text \"Each thing to try is listed here; finish them all to complete the tour.\"  " + Speech,
+                PlayerRun.LastScreen(output.Substring(0, second)));
+
+            int third = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Tutorial(Clone)/ButtonRect/Button", second + 1, System.StringComparison.Ordinal);
+            Assert.True(third > 0, "the tutorial's step on Go was not reached");
+            string onGo = PlayerRun.LastScreen(output.Substring(0, third));
+            Assert.Contains("text \"Tap Go to visit the Plaza.\"  " + Speech, onGo);
+            Assert.Contains("button \"Go\"  " + Panel + "BtnCTA", onGo);
+
+            Assert.Contains("TM: Metric: NEW_1_NUX_InScene2 - 99_Complete", output);
             string plaza = PlayerRun.LastScreen(output);
             Assert.Contains("game states: none (app state Live)", plaza);
             Assert.DoesNotContain("Panel_FTUETodoList", plaza);
+            Assert.DoesNotContain("Panel_Tutorial", plaza);
+
+            // The next login: the item's tutorial is done (kept by the server), so the list is not shown again.
+            string again = PlayerRun.Run(server, logIn + "until Panel_DailyBonus(Clone)/BtnExit 90s\nscreen\nquit\n");
+            string frontEnd = PlayerRun.LastScreen(again);
+            Assert.Contains("Panel_DailyBonus(Clone)/BtnExit", frontEnd);
+            Assert.DoesNotContain("Panel_FTUETodoList", again);
+            Assert.DoesNotContain("Panel_Tutorial", again);
         }
     }
 }
