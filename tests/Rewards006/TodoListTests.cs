@@ -54,12 +54,25 @@ namespace Tests.Rewards006
             Assert.DoesNotContain("Panel_FTUETodoList", plaza);
             Assert.DoesNotContain("Panel_Tutorial", plaza);
 
-            // The next login: the item's tutorial is done (kept by the server), so the list is not shown again.
-            string again = PlayerRun.Run(server, logIn + "until Panel_DailyBonus(Clone)/BtnExit 90s\nscreen\nquit\n");
-            string frontEnd = PlayerRun.LastScreen(again);
-            Assert.Contains("Panel_DailyBonus(Clone)/BtnExit", frontEnd);
-            Assert.DoesNotContain("Panel_FTUETodoList", again);
+            // The next login: the Plaza's tutorial is done (kept by the server), the in-scene tutorials with it, so the
+            // front end runs its queue (the daily bonus, the market feed) and then asks the player, who has not answered
+            // the tour yet, whether he wants it; Yes opens the list with the Plaza ticked and the shop left to do.
+            string again = PlayerRun.Run(server, logIn + "until Panel_DailyBonus(Clone)/BtnExit 90s\nscreen\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\n"
+                + "until no Panel_MarketFeed(Clone)\nuntil Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton 60s\nscreen\n"
+                + "click Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton\nuntil Panel_FTUETodoList(Clone)/BtnCTA 60s\nuntil no Panel_Speech(Clone) 60s\nscreen\nquit\n");
+            int yes = again.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton", System.StringComparison.Ordinal);
+            Assert.True(yes > 0, "the tour's prompt was not shown");
+            string bonus = PlayerRun.LastScreen(again.Substring(0, again.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyBonus(Clone)", System.StringComparison.Ordinal)));
+            Assert.DoesNotContain("Panel_FTUETodoList", bonus);
+            string prompt = PlayerRun.LastScreen(again.Substring(0, yes));
+            Assert.Contains("Would you like a tour?", prompt);
+            Assert.Contains("button \"Yes\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton", prompt);
+            Assert.Contains("button \"No\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton", prompt);
             Assert.DoesNotContain("Panel_Tutorial", again);
+            string accepted = PlayerRun.LastScreen(again);
+            Assert.Contains("State_FTUETodoList", accepted);
+            Assert.DoesNotContain("Panel_Speech", accepted);
+            Assert.Contains("text \"Find a new look in the shop.\"  " + Panel + "TxtContentBody", accepted);
         }
     }
 }
