@@ -74,5 +74,36 @@ namespace Tests.Rewards006
             Assert.DoesNotContain("Panel_Speech", accepted);
             Assert.Contains("text \"Find a new look in the shop.\"  " + Panel + "TxtContentBody", accepted);
         }
+
+        /// <summary>
+        /// A player who has not answered the tour and has no in-scene tutorial left (visitor@example.com) is asked
+        /// after the front end's queue; No closes the prompt and leaves him at the front end, and the answer is kept:
+        /// the next login does not ask again (no reprompt sessions in the configuration).
+        /// </summary>
+        [Fact]
+        public async Task TheTourDeclined_IsNotAskedAgain()
+        {
+            await using GameServer server = await GameServer.StartAsync("--GameWeb:Tutorials=true");
+            string logIn = PlayerRun.LogIn.Replace("player@example.com", "visitor@example.com").Replace("password1", "password34");
+            string toTheFeed = "until Panel_DailyBonus(Clone)/BtnExit 90s\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n";
+            string output = PlayerRun.Run(server, logIn + toTheFeed
+                + "until Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton 60s\nscreen\n"
+                + "click Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton\nuntil no Panel_Speech(Clone) 60s\nscreen\nquit\n");
+
+            int no = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton", System.StringComparison.Ordinal);
+            Assert.True(no > 0, "the tour's prompt was not shown");
+            Assert.Contains("Would you like a tour?", PlayerRun.LastScreen(output.Substring(0, no)));
+            string declined = PlayerRun.LastScreen(output);
+            Assert.Contains("Panel_Frontend2(Clone)/TravelCell", declined);
+            Assert.DoesNotContain("Panel_Speech", declined);
+            Assert.DoesNotContain("Panel_FTUETodoList", output);
+
+            // (The day's bonus and the market feed were seen in the first session, so the front end shows at once.)
+            string again = PlayerRun.Run(server, logIn + "until Panel_Frontend2(Clone)/TravelCell 90s\nuntil Panel_Speech(Clone) 5s\nscreen\nquit\n");
+            Assert.Contains("until: timed out after 5 s waiting for \"Panel_Speech(Clone)\"", again);
+            string frontEnd = PlayerRun.LastScreen(again);
+            Assert.Contains("Panel_Frontend2(Clone)/TravelCell", frontEnd);
+            Assert.DoesNotContain("Panel_Speech", frontEnd);
+        }
     }
 }
