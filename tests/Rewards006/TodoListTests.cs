@@ -5,11 +5,11 @@ namespace Tests.Rewards006
 {
     /// <summary>
     /// L05 the to-do checklist and its tutorial: with the tutorials and the to-do list switched on (the server's
-    /// GameWeb:Tutorials), a player who accepted the tour and has its tutorial left (tourist@example.com) is shown the
-    /// list at the front end (State_FTUETodoList: the item, its text and Go); the item's tutorial (the served tutorial
-    /// data) opens over the list and runs step by step: two lines, then the step on Go, whose press follows the item's
-    /// link into the Plaza and ends the tutorial. The server keeps the finished tutorial, so at the next login the list
-    /// is done and the front end goes on to its daily bonus.
+    /// GameWeb:Tutorials), a player with the Plaza's tutorial left (tourist@example.com) is shown the list at the front
+    /// end (State_FTUETodoList: the item, its text and Go); the item's tutorial (the served tutorial data) opens over
+    /// the list and runs step by step: two lines, then the step on Go, whose press follows the item's link into the
+    /// Plaza and ends the tutorial. The server keeps the finished tutorial, so at the next login the front end runs its
+    /// queue and asks the tour's first prompt (he has not answered yet); Yes opens the list with the shop left to do.
     /// </summary>
     public class TodoListTests
     {
