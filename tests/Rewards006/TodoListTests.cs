@@ -4,30 +4,106 @@ using Xunit;
 namespace Tests.Rewards006
 {
     /// <summary>
-    /// L05 the to-do checklist: with the tutorials and the to-do list switched on (the server's GameWeb:Tutorials), a
-    /// player who accepted the tour and has its tutorial left (tourist@example.com) is shown the list at the front end
-    /// (State_FTUETodoList: the item, its text and Go); Go follows the item's link into the Plaza.
+    /// L05 the to-do checklist and its tutorial: with the tutorials and the to-do list switched on (the server's
+    /// GameWeb:Tutorials), a player with the Plaza's tutorial left (tourist@example.com) is shown the list at the front
+    /// end (State_FTUETodoList: the item, its text and Go); the item's tutorial (the served tutorial data) opens over
+    /// the list and runs step by step: two lines, then the step on Go, whose press follows the item's link into the
+    /// Plaza and ends the tutorial. The server keeps the finished tutorial, so at the next login the front end runs its
+    /// queue and asks the tour's first prompt (he has not answered yet); Yes opens the list with the shop left to do.
     /// </summary>
     public class TodoListTests
     {
         const string Panel = "@UGUI(Clone)/Canvas/Panel_FTUETodoList(Clone)/";
+        const string Speech = "@UGUI(Clone)/Canvas/Panel_Tutorial(Clone)/NadiaObject/NadiaRect/NadiaSpeechBubble/NadiaText";
+        const string Next = "click Panel_Tutorial(Clone)/ButtonRect/Button\n";
 
         [Fact]
-        public async Task TheListShowsItsItem_GoTakesThePlayerToThePlaza()
+        public async Task TheListShowsItsItem_ItsTutorialRunsToGo_GoTakesThePlayerToThePlaza()
         {
             await using GameServer server = await GameServer.StartAsync("--GameWeb:Tutorials=true");
-            string output = PlayerRun.Run(server, PlayerRun.LogIn.Replace("player@example.com", "tourist@example.com").Replace("password1", "password33")
-                + "until Panel_FTUETodoList(Clone)/BtnCTA 90s\nscreen\nclick Panel_FTUETodoList(Clone)/BtnCTA\n"
+            string logIn = PlayerRun.LogIn.Replace("player@example.com", "tourist@example.com").Replace("password1", "password33");
+            string output = PlayerRun.Run(server, logIn
+                + "until Panel_FTUETodoList(Clone)/BtnCTA 90s\nuntil \"Welcome to your to-do list\" 60s\nwait 1s\nscreen\n" + Next
+                + "until \"finish them all\" 60s\nwait 1s\nscreen\n" + Next
+                + "until \"Tap Go to visit the Plaza.\" 60s\nwait 1s\nscreen\n" + Next
                 + "until \"game states: none (app state Live)\" 90s\nuntil Panel_NameTags(Clone)/CachedRT/NameTag_ 60s\nscreen\nquit\n");
 
-            string list = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FTUETodoList(Clone)/BtnCTA", System.StringComparison.Ordinal)));
+            int first = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Tutorial(Clone)/ButtonRect/Button", System.StringComparison.Ordinal);
+            Assert.True(first > 0, "the tutorial's button was not pressed");
+            string list = PlayerRun.LastScreen(output.Substring(0, first));
             Assert.Contains("game states: State_Bootup > State_FrontEnd > State_FTUETodoList", list);
             Assert.Contains("button \"Visit the Plaza\"  " + Panel + "Scroller/Scroller/Container/NUX_InScene2", list);
             Assert.Contains("text \"Meet other players in the Plaza.\"  " + Panel + "TxtContentBody", list);
             Assert.Contains("button \"Go\"  " + Panel + "BtnCTA", list);
+            Assert.Contains("text \"Hi, I'm Nadia! Welcome to your to-do list.\"  " + Speech, list);
+
+            int second = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Tutorial(Clone)/ButtonRect/Button", first + 1, System.StringComparison.Ordinal);
+            Assert.True(second > 0, "the tutorial's second step was not reached");
+            Assert.Contains("text \"Each thing to try is listed here; finish them all to complete the tour.\"  " + Speech,
+                PlayerRun.LastScreen(output.Substring(0, second)));
+
+            int third = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Tutorial(Clone)/ButtonRect/Button", second + 1, System.StringComparison.Ordinal);
+            Assert.True(third > 0, "the tutorial's step on Go was not reached");
+            string onGo = PlayerRun.LastScreen(output.Substring(0, third));
+            Assert.Contains("text \"Tap Go to visit the Plaza.\"  " + Speech, onGo);
+            Assert.Contains("button \"Go\"  " + Panel + "BtnCTA", onGo);
+
+            Assert.Contains("TM: Metric: NEW_1_NUX_InScene2 - 99_Complete", output);
             string plaza = PlayerRun.LastScreen(output);
             Assert.Contains("game states: none (app state Live)", plaza);
             Assert.DoesNotContain("Panel_FTUETodoList", plaza);
+            Assert.DoesNotContain("Panel_Tutorial", plaza);
+
+            // The next login: the Plaza's tutorial is done (kept by the server), the in-scene tutorials with it, so the
+            // front end runs its queue (the daily bonus, the market feed) and then asks the player, who has not answered
+            // the tour yet, whether he wants it; Yes opens the list with the Plaza ticked and the shop left to do.
+            string again = PlayerRun.Run(server, logIn + "until Panel_DailyBonus(Clone)/BtnExit 90s\nscreen\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\n"
+                + "until no Panel_MarketFeed(Clone)\nuntil Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton 60s\nscreen\n"
+                + "click Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton\nuntil Panel_FTUETodoList(Clone)/BtnCTA 60s\nuntil no Panel_Speech(Clone) 60s\nscreen\nquit\n");
+            int yes = again.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton", System.StringComparison.Ordinal);
+            Assert.True(yes > 0, "the tour's prompt was not shown");
+            string bonus = PlayerRun.LastScreen(again.Substring(0, again.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyBonus(Clone)", System.StringComparison.Ordinal)));
+            Assert.DoesNotContain("Panel_FTUETodoList", bonus);
+            string prompt = PlayerRun.LastScreen(again.Substring(0, yes));
+            Assert.Contains("Would you like a tour?", prompt);
+            Assert.Contains("button \"Yes\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton", prompt);
+            Assert.Contains("button \"No\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton", prompt);
+            Assert.DoesNotContain("Panel_Tutorial", again);
+            string accepted = PlayerRun.LastScreen(again);
+            Assert.Contains("State_FTUETodoList", accepted);
+            Assert.DoesNotContain("Panel_Speech", accepted);
+            Assert.Contains("text \"Find a new look in the shop.\"  " + Panel + "TxtContentBody", accepted);
+        }
+
+        /// <summary>
+        /// A player who has not answered the tour and has no in-scene tutorial left (visitor@example.com) is asked
+        /// after the front end's queue; No closes the prompt and leaves him at the front end, and the answer is kept:
+        /// the next login does not ask again (no reprompt sessions in the configuration).
+        /// </summary>
+        [Fact]
+        public async Task TheTourDeclined_IsNotAskedAgain()
+        {
+            await using GameServer server = await GameServer.StartAsync("--GameWeb:Tutorials=true");
+            string logIn = PlayerRun.LogIn.Replace("player@example.com", "visitor@example.com").Replace("password1", "password34");
+            string toTheFeed = "until Panel_DailyBonus(Clone)/BtnExit 90s\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n";
+            string output = PlayerRun.Run(server, logIn + toTheFeed
+                + "until Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton 60s\nscreen\n"
+                + "click Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton\nuntil no Panel_Speech(Clone) 60s\nscreen\nquit\n");
+
+            int no = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton", System.StringComparison.Ordinal);
+            Assert.True(no > 0, "the tour's prompt was not shown");
+            Assert.Contains("Would you like a tour?", PlayerRun.LastScreen(output.Substring(0, no)));
+            string declined = PlayerRun.LastScreen(output);
+            Assert.Contains("Panel_Frontend2(Clone)/TravelCell", declined);
+            Assert.DoesNotContain("Panel_Speech", declined);
+            Assert.DoesNotContain("Panel_FTUETodoList", output);
+
+            // (The day's bonus and the market feed were seen in the first session, so the front end shows at once.)
+            string again = PlayerRun.Run(server, logIn + "until Panel_Frontend2(Clone)/TravelCell 90s\nuntil Panel_Speech(Clone) 5s\nscreen\nquit\n");
+            Assert.Contains("until: timed out after 5 s waiting for \"Panel_Speech(Clone)\"", again);
+            string frontEnd = PlayerRun.LastScreen(again);
+            Assert.Contains("Panel_Frontend2(Clone)/TravelCell", frontEnd);
+            Assert.DoesNotContain("Panel_Speech", frontEnd);
         }
     }
 }
