@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using SmartFoxClientAPI;
+using StubServer.SmartFox;
 using Tests.Room006;
 using Tests.Travel006;
 using Xunit;
@@ -9,14 +12,15 @@ namespace Tests.Pets006
 {
 	/// <summary>
 	/// M01 the pet in a room: the player's favourite petkin comes into the room with him (the room's "petkin" NetActor,
-	/// owned by him), which the room's other user is sent too; the player's client builds it and links it to his avatar.
+	/// owned by him), which the room's other user is sent too; the player's client builds it and links it to his avatar,
+	/// and the pet walks after the avatar when the keys walk it.
 	/// </summary>
 	public class PetInRoomTests
 	{
 		[Fact]
 		public async Task ThePlayersFavouritePetComesIntoTheRoomWithHim_ForTheOtherUserToo()
 		{
-			await using GameServer server = await GameServer.StartAsync();
+			await using GameServer server = await GameServer.StartAsync("--SmartFox:UdpAreas=1");
 			var heard = new List<Dictionary<string, object>>();
 			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
 			try
@@ -39,6 +43,18 @@ namespace Tests.Pets006
 				// The player's client built the pet beside his avatar and says so (no error).
 				Assert.False(Script.Notified(other, heard, "petkin/1001").ContainsKey("error"));
 
+				// The pet follows his avatar: it stands where it came in until he walks forward, then walks after him.
+				Dictionary<string, object> follow = Script.Notified(other, heard, "petkin/1001/follow");
+				Assert.Null(follow["error"]);
+				double startZ = Z(follow);
+				player.Send(string.Concat(Enumerable.Repeat("press w\n", 90)) + "wait 1s\nwait 1s\nwait 1s\nscreen\n");
+				await player.SeenAsync("=== screen: scene 'Main'");
+				// The room's script asks the pet to follow him again; the pet answers with where it stands now.
+				Assert.True(SmartFoxServer.For(server.App).Zone.SendActorActions("area_1_0", "petkin_1001", new JsonArray(
+					Script.Action("navigation", "navigation_follow_target", new JsonObject { ["target"] = "1001", ["action_ref"] = "petkin/1001/where" }))));
+				double walkedZ = Z(Script.Notified(other, heard, "petkin/1001/where"));
+				Assert.True(walkedZ > startZ + 0.5, "the pet went from z " + startZ + " to " + walkedZ);
+
 				// He leaves: the pet goes with him.
 				player.End("quit\n");
 				Sfs.PumpUntil(other, () => { lock (heard) return heard.Exists(h => (string)h["r"] == "destroy_actors" && Newtonsoft.Json.JsonConvert.SerializeObject(h).Contains("petkin_1001")); });
@@ -48,5 +64,8 @@ namespace Tests.Pets006
 				other.Disconnect();
 			}
 		}
+
+		/// <summary>How far forward the pet stands, as its answer gives its position.</summary>
+		static double Z(Dictionary<string, object> answer) => System.Convert.ToDouble(((IList<object>)answer["pos"])[2]);
 	}
 }

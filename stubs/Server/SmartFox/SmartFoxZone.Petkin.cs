@@ -1,8 +1,9 @@
 // Stand-in for the game's SmartFox zone "Life": the pet that follows a player in a room. A player with a favourite petkin
 // (the web API's user entry "favourite_petkin", a petkin item he owns) brings it into each room he enters: the room's
 // script creates its NetActor ("petkin_<user>", the game's "petkin" component with the owner, the pet's item and the
-// "action_ref" "petkin/<user>" his client answers once the pet is built), kept and replayed like the others, and takes
-// it away when he leaves.
+// "action_ref" "petkin/<user>" his client answers once the pet is built; its "navigation" component, told to follow
+// the owner's avatar, "petkin/<user>/follow" answered with where the pet stands), kept and replayed like the others,
+// and takes it away when he leaves.
 using System;
 using System.Text.Json.Nodes;
 
@@ -11,6 +12,7 @@ namespace StubServer.SmartFox
     public sealed partial class SmartFoxZone
     {
         public const string PetkinComponent = "petkin";
+        public const string NavigationComponent = "navigation";
 
         /// <summary>The petkin item a player brings into a room (his favourite); null when none.</summary>
         public Func<string, string> PetkinSource { get; set; }
@@ -28,9 +30,19 @@ namespace StubServer.SmartFox
                 ["actor_id"] = PetkinActor(user.Name),
                 ["actions"] = new JsonArray(new JsonObject
                 {
+                    ["c"] = NavigationComponent,
+                    ["a"] = "add",
+                    ["p"] = new JsonObject { ["walkSpeed"] = 1.5, ["walkTurnSpeed"] = 360, ["runSpeed"] = 4, ["runTurnSpeed"] = 720 },
+                }, new JsonObject
+                {
                     ["c"] = PetkinComponent,
                     ["a"] = "add",
-                    ["p"] = new JsonObject { ["owner"] = user.Name, ["petkin_id"] = petkin, ["attach_animation"] = true, ["action_ref"] = "petkin/" + user.Name },
+                    ["p"] = new JsonObject { ["owner"] = user.Name, ["petkin_id"] = petkin, ["attach_animation"] = true, ["movement_type"] = "Navigation", ["action_ref"] = "petkin/" + user.Name },
+                }, new JsonObject
+                {
+                    ["c"] = NavigationComponent,
+                    ["a"] = "navigation_follow_target",
+                    ["p"] = new JsonObject { ["target"] = user.Name, ["stop_distance"] = 1, ["rdt"] = 3, ["action_ref"] = "petkin/" + user.Name + "/follow" },
                 }),
             });
         }

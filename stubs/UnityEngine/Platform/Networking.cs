@@ -570,7 +570,7 @@ namespace UnityEngine
             string key = type.FullName + "|" + name;
             if (!m_Assets.TryGetValue(key, out Object asset) || !asset)
             {
-                asset = Placeholder.Create(type, Path.GetFileNameWithoutExtension(name));
+                asset = Shipped(name, type) ?? Placeholder.Create(type, Path.GetFileNameWithoutExtension(name));
                 if (asset is Component c && type == typeof(GameObject)) asset = c.gameObject;
                 m_Assets[key] = asset;
             }
