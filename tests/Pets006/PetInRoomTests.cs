@@ -65,6 +65,30 @@ namespace Tests.Pets006
 			}
 		}
 
+		[Fact]
+		public async Task ThePetToldToFollowSomeoneNotInTheRoom_AnswersThatItFoundNoOne()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+				Script.Notified(other, heard, "petkin/1001/follow");
+
+				Assert.True(SmartFoxServer.For(server.App).Zone.SendActorActions("area_1_0", "petkin_1001", new JsonArray(
+					Script.Action("navigation", "navigation_follow_target", new JsonObject { ["target"] = "9999", ["action_ref"] = "petkin/1001/nobody" }))));
+				Assert.Contains("failed to find target", (string)Script.Notified(other, heard, "petkin/1001/nobody")["error"]);
+				player.End("quit\n");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
 		/// <summary>How far forward the pet stands, as its answer gives its position.</summary>
 		static double Z(Dictionary<string, object> answer) => System.Convert.ToDouble(((IList<object>)answer["pos"])[2]);
 	}
