@@ -5,8 +5,8 @@ namespace GARRAREX.UI.Framework.Scroller
 {
     /// <summary>
     /// Plays the list's ScrollAnimation on one section (view handler) when it is set up: the
-    /// section fades in and slides from the animation's offset. The handler counts as animating,
-    /// and is not recycled, until the tweens end.
+    /// section fades in and slides from the animation's offset. The handler counts as animating
+    /// until the tweens end; it stays recyclable, so the list still fills and places its cells.
     /// </summary>
     public class GARRAREXViewHandlerAnimation : MonoBehaviour
     {
@@ -30,7 +30,6 @@ namespace GARRAREX.UI.Framework.Scroller
             float delay = animation.Delay * Mathf.Max(0, handler.CellIndex);
 
             m_Handler.Animating = true;
-            m_Handler.CanRecycle = false;
             m_Sequence = DOTween.Sequence();
             if (animation.Fade)
             {
@@ -62,7 +61,6 @@ namespace GARRAREX.UI.Framework.Scroller
             if (m_Handler != null)
             {
                 m_Handler.Animating = false;
-                m_Handler.CanRecycle = true;
             }
         }
 
