@@ -804,9 +804,36 @@ namespace UnityEngine.UI
         public virtual void StopMovement() { velocity = Vector2.zero; }
         public virtual void OnScroll(PointerEventData data) { }
         public virtual void OnInitializePotentialDrag(PointerEventData eventData) { velocity = Vector2.zero; }
-        public virtual void OnBeginDrag(PointerEventData eventData) { }
-        public virtual void OnEndDrag(PointerEventData eventData) { }
-        public virtual void OnDrag(PointerEventData eventData) { }
+        Vector2 m_PointerStartPosition;
+        bool m_Dragging;
+
+        /// <summary>A drag (left button, the scroll rect enabled) moves the content with the pointer from where it was.</summary>
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left || !isActiveAndEnabled || m_Content == null) return;
+            m_PointerStartPosition = eventData.position;
+            m_ContentStartPosition = m_Content.anchoredPosition;
+            m_Dragging = true;
+        }
+        public virtual void OnEndDrag(PointerEventData eventData) { m_Dragging = false; }
+
+        /// <summary>
+        /// The content follows the pointer on the scrolled axes, kept within the view (content anchored at the view's
+        /// top left); the normalized position follows it (0 at the left, 1 at the top), which raises onValueChanged.
+        /// </summary>
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (!m_Dragging || eventData.button != PointerEventData.InputButton.Left || !isActiveAndEnabled) return;
+            RectTransform view = m_Viewport != null ? m_Viewport : transform as RectTransform;
+            Vector2 viewSize = view != null ? view.rect.size : Vector2.zero;
+            Vector2 excess = Vector2.Max(Vector2.zero, m_Content.rect.size - viewSize);
+            Vector2 position = m_ContentStartPosition + (eventData.position - m_PointerStartPosition);
+            position.x = m_Horizontal ? Mathf.Clamp(position.x, -excess.x, 0f) : m_ContentStartPosition.x;
+            position.y = m_Vertical ? Mathf.Clamp(position.y, 0f, excess.y) : m_ContentStartPosition.y;
+            SetContentAnchoredPosition(position);
+            normalizedPosition = new Vector2(m_Horizontal && excess.x > 0 ? -position.x / excess.x : m_NormalizedPosition.x,
+                m_Vertical && excess.y > 0 ? 1f - position.y / excess.y : m_NormalizedPosition.y);
+        }
         public virtual void Rebuild(CanvasUpdate executing) { }
         public virtual void LayoutComplete() { }
         public virtual void GraphicUpdateComplete() { }
