@@ -7,7 +7,8 @@ namespace Tests.Debug006
 	/// <summary>
 	/// X07: the debug panel's UI demos: the pangram test (a language's sample sentences, Next, Exit), the templates demo
 	/// (Close), the Arabic text pages (Next page shows the emoji and localised texts, Close) and the date carousel (Reset
-	/// sets the date ten years back, Select tells it).
+	/// sets the date ten years back, Select tells it) and the scroller examples' menu (the layout example's lists show their
+	/// cells and a drag scrolls the vertical one on; the drag example's lists show theirs).
 	/// </summary>
 	public class UIDemoTests
 	{
@@ -20,6 +21,10 @@ namespace Tests.Debug006
 				+ "until \"Pack my box\" 60s\nclick BtnExit\nuntil no Panel_UITestPangrams 60s\n"
 				+ "click UI/TemplatesDemo\nuntil Panel_UITemplatesDemo(Clone)/TxtTitle 60s\nclick Panel_UITemplatesDemo(Clone)/BtnClose\nuntil no Panel_UITemplatesDemo 60s\n"
 				+ "click UI/ARABIC\nuntil Panel_Arabic(Clone)/Page1 60s\nclick BtnPage\nuntil Page2/EmojiTxt 60s\nscreen\nclick Panel_Arabic(Clone)/BtnClose\nuntil no Panel_Arabic 60s\n"
+				+ "click Developer/CheckAssetBundles\nuntil Panel_ScrollerTestMenu(Clone)/BtnLayout 60s\nclick BtnLayout\n"
+				+ "until Panel_SimpleLayoutExample(Clone)/VerticalScroller/ViewPort/Content/ScrollCell 60s\nscreen\ndrag VerticalScroller/ViewPort/Content 900\nwait 1s\nscreen\n"
+				+ "click Panel_SimpleLayoutExample(Clone)/BtnBack\nuntil no Panel_SimpleLayoutExample 60s\nclick BtnDrag\n"
+				+ "until Panel_DraggableScroller(Clone)/HorizontalScroller/ViewPort/Content/ScrollCell 60s\nclick Panel_DraggableScroller(Clone)/BtnBack\nuntil no Panel_DraggableScroller 60s\n"
 				+ "click UI/Text Date Carousel\nuntil Panel_UIDateCarousel(Clone)/BtnSelect 60s\nclick BtnReset\nwait 1s\nclick BtnSelect\nuntil \"Date Time Selected\" 60s\nscreen\nquit\n");
 			string pangrams = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/BtnTextNext", StringComparison.Ordinal)));
 			Assert.Contains("State_UITestPangrams", pangrams);
@@ -31,6 +36,17 @@ namespace Tests.Debug006
 			Assert.Contains("text \"Some Item will be ready in 1h30m\"  @UGUI(Clone)/Canvas/Panel_Arabic(Clone)/Page2/LocalisationTxt", arabic);
 			Assert.DoesNotContain("Panel_Arabic(Clone)/Page1", arabic);
 			Assert.Contains("until: gone \"Panel_Arabic\"", output);
+			string layoutOutput = output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_SimpleLayoutExample(Clone)/BtnBack", StringComparison.Ordinal));
+			string layout = PlayerRun.LastScreen(layoutOutput.Substring(0, layoutOutput.IndexOf("dragged UGUI(Clone)/Canvas/Panel_SimpleLayoutExample(Clone)/VerticalScroller/ViewPort/Content up to 900", StringComparison.Ordinal)));
+			const string firstCell = "text \"0\"  @UGUI(Clone)/Canvas/Panel_SimpleLayoutExample(Clone)/VerticalScroller/ViewPort/Content/ScrollCell/(Clone)/Title";
+			Assert.Contains(firstCell, layout);
+			Assert.Contains("text \"1\"  @UGUI(Clone)/Canvas/Panel_SimpleLayoutExample(Clone)/HorizontalScroller/ViewPort/Content/ScrollCell/(Clone)/Title", layout);
+			string scrolled = PlayerRun.LastScreen(layoutOutput);
+			Assert.DoesNotContain(firstCell, scrolled);
+			Assert.Contains("/ScrollCell/(Clone)/Title", scrolled);
+			Assert.Contains("until: gone \"Panel_SimpleLayoutExample\"", output);
+			Assert.Contains("until: saw \"Panel_DraggableScroller(Clone)/HorizontalScroller/ViewPort/Content/ScrollCell\"", output);
+			Assert.Contains("until: gone \"Panel_DraggableScroller\"", output);
 			string date = PlayerRun.LastScreen(output);
 			Assert.Contains("State_UIDateCarosuel", date);
 			Assert.Contains("text \"Date Time Selected:\\n", date);
