@@ -8,7 +8,7 @@ namespace Tests.Debug006
 	/// X07: the debug panel's UI demos: the pangram test (a language's sample sentences, Next, Exit), the templates demo
 	/// (Close), the Arabic text pages (Next page shows the emoji and localised texts, Close) and the date carousel (Reset
 	/// sets the date ten years back, Select tells it) and the scroller examples' menu (the layout example's lists show their
-	/// cells and a drag scrolls the vertical one on; the drag example's lists show theirs).
+	/// cells and a drag scrolls the vertical one on; the drag example's lists show theirs; the horizontal tab list shows its tabs).
 	/// </summary>
 	public class UIDemoTests
 	{
@@ -25,7 +25,8 @@ namespace Tests.Debug006
 				+ "until Panel_SimpleLayoutExample(Clone)/VerticalScroller/ViewPort/Content/ScrollCell 60s\nscreen\ndrag VerticalScroller/ViewPort/Content 900\nwait 1s\nscreen\n"
 				+ "click Panel_SimpleLayoutExample(Clone)/BtnBack\nuntil no Panel_SimpleLayoutExample 60s\nclick BtnDrag\n"
 				+ "until Panel_DraggableScroller(Clone)/HorizontalScroller/ViewPort/Content/ScrollCell 60s\nclick Panel_DraggableScroller(Clone)/BtnBack\nuntil no Panel_DraggableScroller 60s\n"
-				+ "click UI/Text Date Carousel\nuntil Panel_UIDateCarousel(Clone)/BtnSelect 60s\nclick BtnReset\nwait 1s\nclick BtnSelect\nuntil \"Date Time Selected\" 60s\nscreen\nquit\n");
+				+ "click UI/Text Date Carousel\nuntil Panel_UIDateCarousel(Clone)/BtnSelect 60s\nclick BtnReset\nwait 1s\nclick BtnSelect\nuntil \"Date Time Selected\" 60s\nscreen\n"
+				+ "click UI/Test Horiz scroll\nuntil Panel_TabScrollTest(Clone)/Scroller/ViewPort/Content/ScrollCell 60s\nscreen\nquit\n");
 			string pangrams = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/BtnTextNext", StringComparison.Ordinal)));
 			Assert.Contains("State_UITestPangrams", pangrams);
 			Assert.Contains("text \"The quick brown fox jumps over the lazy dog.\"  @UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/Text", pangrams);
@@ -47,10 +48,11 @@ namespace Tests.Debug006
 			Assert.Contains("until: gone \"Panel_SimpleLayoutExample\"", output);
 			Assert.Contains("until: saw \"Panel_DraggableScroller(Clone)/HorizontalScroller/ViewPort/Content/ScrollCell\"", output);
 			Assert.Contains("until: gone \"Panel_DraggableScroller\"", output);
-			string date = PlayerRun.LastScreen(output);
+			string date = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked IMGUI \"UI/Test Horiz scroll\"", StringComparison.Ordinal)));
 			Assert.Contains("State_UIDateCarosuel", date);
 			Assert.Contains("text \"Date Time Selected:\\n", date);
 			Assert.Contains(" " + DateTime.UtcNow.AddYears(-10).Year + "\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", date);
+			Assert.Contains("text \"TAB Super Long\"  @UGUI(Clone)/Canvas/Panel_TabScrollTest(Clone)/Scroller/ViewPort/Content/ScrollCell/TabCell(Clone)/Title", PlayerRun.LastScreen(output));
 		}
 	}
 }
