@@ -139,7 +139,7 @@ namespace Brivator
 
 		public UniTask WaitForProfileToBeLoadedAsync() => m_ProfileLoadedSource.Task;
 
-		/// <summary>Takes the balances of an answer that carries them ("coins", "gems", "craft_coins", "AgeVerificationVoucher").</summary>
+		/// <summary>Takes the balances of an answer that carries them ("coins", "gems", "crowns", "craft_coins", "AgeVerificationVoucher").</summary>
 		public void UpdateBalance(Dictionary<string, object> data)
 		{
 			if (data == null)
@@ -155,6 +155,10 @@ namespace Brivator
 			{
 				Gems = gems;
 				Currency.Update(Wallet.GemsKey, (int)gems);
+			}
+			if (data.GetValidEntry(Wallet.CrownsKey, out long crowns))
+			{
+				Currency.Update(Wallet.CrownsKey, (int)crowns);
 			}
 			if (data.GetValidEntry(Wallet.CraftCoinsKey, out long craftCoins))
 			{

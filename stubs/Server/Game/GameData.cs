@@ -155,6 +155,8 @@ namespace StubServer.Game
         public JsonArray Popups;
         /// <summary>The external shop's products and the players' shop accounts (seed "merchandise").</summary>
         public JsonObject Merchandise;
+        /// <summary>The shop's currency conversion: {"coins_per_crown", "crowns": {user id: crowns}} (seed "currency_convert").</summary>
+        public JsonObject CurrencyConvert;
 
         public long NextId() => ++m_NextId;
 
@@ -260,6 +262,7 @@ namespace StubServer.Game
             data.FlashSales = seed["flash_sales"]?.DeepClone().AsArray() ?? new JsonArray();
             data.Popups = seed["popups"]?.DeepClone().AsArray() ?? new JsonArray();
             data.Merchandise = seed["merchandise"]?.DeepClone().AsObject() ?? new JsonObject();
+            data.CurrencyConvert = seed["currency_convert"]?.DeepClone().AsObject() ?? new JsonObject();
             // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h"), "layout" as saved}.
             foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())
             {

@@ -81,8 +81,6 @@ namespace StubServer.Game
             {
                 WithSession("playground/1/adtoken/1/" + reward, call => GameReply.Ok(new JsonObject { ["serve"] = false }));
             }
-            // Accounts hold no crowns here, so no coins are ever made up with them.
-            WithSession("shop/1/currency/1/convert_quote", call => GameReply.Error(404, "no conversion offered"));
             WithSession("shop/1/bundleshop/1/list", BundleList);
             WithSession("ws/1/popup/1/list", PopupList);
 
@@ -233,6 +231,7 @@ namespace StubServer.Game
             RegisterBuildMachineRoutes();
             RegisterShopRoutes();
             RegisterMerchandiseRoutes();
+            RegisterCurrencyConvertRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
@@ -455,6 +454,7 @@ namespace StubServer.Game
                 profile["email"] = account.Email;
                 profile["coins"] = account.Coins;
                 profile["gems"] = account.Gems;
+                profile["crowns"] = Crowns(call.Data, account.UserId);
                 profile["craft_coins"] = (int)MarketWallet(call.Data, account.UserId)["balance"];
                 AddAgeVerification(call.Data, account, profile);
                 profile["native_ecom_linked"] = MerchandiseAccount(call.Data, account.UserId) is JsonObject shop && (bool?)shop["linked"] == true;
@@ -628,6 +628,11 @@ namespace StubServer.Game
             {
                 return GameReply.Error(404, "item not found");
             }
+            // A convert signature (a quote of shop/1/currency/1/convert_quote) first turns its crowns into coins.
+            if (call.Text("convert_signature") is string convert && ConvertForPurchase(call, item, convert) is GameReply refused)
+            {
+                return refused;
+            }
             if (call.Text("signature") is string signature && call.Text("recipient") == null)
             {
                 return PurchaseOnSale(call, item, signature);
@@ -663,6 +668,7 @@ namespace StubServer.Game
             }
             call.Account.Xp += 10;
             JsonObject reply = Balance(call.Account);
+            reply["crowns"] = Crowns(call.Data, call.Account.UserId);
             reply["item_id"] = item.Id;
             // The game's purchase reads the items bought under "items".
             reply["items"] = new JsonArray(item.Id);
