@@ -71,6 +71,10 @@ namespace Player
                 Set(lens.GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_FRONTEND");
                 lens.tag = "MainCamera";
                 lens.transform.SetParent(scene.transform, false);
+                // The furniture item viewer's lens (CameraModeItemViewerFurniture swaps the Frontend camera to it).
+                GameObject furnitureLens = Root("CAM_U_ITEMVIEWER", "CameraSystem2.CameraPhysical");
+                Set(furnitureLens.GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_ITEMVIEWER");
+                furnitureLens.transform.SetParent(scene.transform, false);
                 // Where the front end shows the favourite petkin (beside the avatar); pressing it opens the pet's tab.
                 Root("PetkinFEContainer", "PetkinFEContainer").transform.SetParent(scene.transform, false);
             });
