@@ -1,0 +1,50 @@
+using System;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests.Shop006
+{
+    /// <summary>
+    /// The item viewer's moods and furniture view, from the storefronts' search (the tourist owns neither item): eyes
+    /// show the Mood button (mood-affected slots), which moves the avatar to the next mood; a furniture item opens in the
+    /// furniture camera mode with its name and price, and no Mood button. (A second search from the same storefront
+    /// does not open here, so each is its own session.)
+    /// </summary>
+    public class ItemViewerTests
+    {
+        const string LogInAsTourist = "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nclick Email\n"
+            + "until EmailInputField/InputField\ntype EmailInputField/InputField tourist@example.com\ntype PasswordInputField/InputField password33\nclick SubmitButton\n";
+
+        const string Viewer = "@UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/";
+
+        const string Search = "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick SearchController/BtnSearch\n"
+            + "type Panel_ShopFrontend2(Clone)/BottomBarController/SearchController/Input ";
+
+        [Fact]
+        public async Task EyesOfferTheMoods()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, LogInAsTourist + PlayerRun.ToTheFrontEnd + Search + "bright\nuntil \"1 results\"\nclick eyes_010/Btn\n"
+                + "until \"Bright eyes\" 60s\nuntil Panel_ShopItemViewer(Clone)/BtnMood\nscreen\nclick Panel_ShopItemViewer(Clone)/BtnMood\nscreen\nquit\n");
+            string eyes = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BtnMood", StringComparison.Ordinal)));
+            Assert.Contains("State_ShopSearch > State_ItemPreview]", eyes);
+            Assert.Contains("text \"Bright eyes\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/TxtItemName", eyes);
+            Assert.Contains("button \"BtnMood\"  " + Viewer + "BtnMood", eyes);
+            // The next mood: the viewer stays, its Mood button with it.
+            Assert.Contains("button \"BtnMood\"  " + Viewer + "BtnMood", PlayerRun.LastScreen(output));
+        }
+
+        [Fact]
+        public async Task FurnitureOpensInTheFurnitureView()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, LogInAsTourist + PlayerRun.ToTheFrontEnd + Search + "chair\nuntil chair_wood_01/Btn\nclick chair_wood_01/Btn\n"
+                + "until \"Wooden chair\" 60s\nuntil DefaultPurchaseView/BtnBuy\nscreen\nquit\n");
+            string chair = PlayerRun.LastScreen(output);
+            Assert.Contains("Camera: Mode Change Happened - Mode:ItemViewerFurniture", output);
+            Assert.Contains("text \"200\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/ObjPurchaseInfo/Cost/TxtValue", chair);
+            Assert.Contains("button \"Buy\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", chair);
+            Assert.DoesNotContain("BtnMood", chair);
+        }
+    }
+}
