@@ -65,7 +65,8 @@ namespace Tests.Account006
         {
             await using GameServer server = await GameServer.StartAsync();
             const string Field = "PageView_InputFieldForm(Clone)/InputFieldsHolder/InputFieldView(Clone)/InputField#";
-            const string Confirm = "wait 5\nclick PageView_InputFieldForm(Clone)/ConfirmButton/Button\n";
+            const string Confirm = "wait 5\nuntil \"\\\"Button\\\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/ConfirmButton/Button\"\n"
+                + "click PageView_InputFieldForm(Clone)/ConfirmButton/Button\n";
             string output = PlayerRun.Run(server, SignUp + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_LinkEmail\nscreen\n"
                 + "click Settings_LinkEmail/BtnArrow\nuntil PageState_LinkEmailAddress\ntype " + Field + "1 friend@example.com\ntype " + Field + "2 friend@example.com\n"
                 + Confirm + "until \"Choose a password\"\ntype " + Field + "1 rookiepass1\ntype " + Field + "2 rookiepass1\n" + Confirm

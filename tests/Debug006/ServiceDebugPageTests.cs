@@ -14,9 +14,19 @@ namespace Tests.Debug006
 		public async Task TheServicesDebugPagesRun_FromTheDebugPanel()
 		{
 			await using GameServer server = await GameServer.StartAsync();
-			string output = PlayerRun.Run(server, DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
-				+ "until \"Close debug panel\" 60s\nscreen\nclick NativeECom/API Proxy/Account Details\nwait 3\nclick UserCentrics/Show First Layer\nwait 3\n"
-				+ "click Age Verification/Notification/Success\nwait 3\nclick AudioMob/Debug Panel\nuntil Panel_AudioMobDebug(Clone) 60s\nwait 1s\nquit\n");
+			string output;
+			using (PlayerRun player = PlayerRun.Start(server))
+			{
+				// Each page's answer is read once the player has printed it (the e-commerce page waits on the server).
+				player.Send(DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
+					+ "until \"Close debug panel\" 60s\nscreen\nclick NativeECom/API Proxy/Account Details\n");
+				await player.SeenAsync("WebRequest ecom/1/shop/1/account failed");
+				player.Send("click UserCentrics/Show First Layer\n");
+				await player.SeenAsync("[USERCENTRICS] DebugVU.ShowFirstLayer");
+				player.Send("click Age Verification/Notification/Success\n");
+				await player.SeenAsync("Unable to Debug Notification");
+				output = player.End("click AudioMob/Debug Panel\nuntil Panel_AudioMobDebug(Clone) 60s\nwait 1s\nquit\n");
+			}
 			string panel = PlayerRun.LastScreen(output);
 			Assert.Contains("button \"NativeECom/API Proxy/Get Invalid Endpoint\"", panel);
 			Assert.Contains("button \"GDPR/Refresh Actionable Consents\"", panel);
