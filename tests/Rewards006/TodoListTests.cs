@@ -57,9 +57,13 @@ namespace Tests.Rewards006
             // The next login: the Plaza's tutorial is done (kept by the server), the in-scene tutorials with it, so the
             // front end runs its queue (the daily bonus, the market feed) and then asks the player, who has not answered
             // the tour yet, whether he wants it; Yes opens the list with the Plaza ticked and the shop left to do.
-            string again = PlayerRun.Run(server, logIn + "until Panel_DailyBonus(Clone)/BtnExit 90s\nscreen\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\n"
-                + "until no Panel_MarketFeed(Clone)\nuntil Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton 60s\nscreen\n"
-                + "click Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton\nuntil Panel_FTUETodoList(Clone)/BtnCTA 60s\nuntil no Panel_Speech(Clone) 60s\nscreen\nquit\n");
+            string again;
+            using (PlayerRun player = PlayerRun.Start(server))
+            {
+                await ToThePrompt(player, logIn + "until Panel_DailyBonus(Clone)/BtnExit 90s\nscreen\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n");
+                again = player.End("screen\nclick Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton\nuntil Panel_FTUETodoList(Clone)/BtnCTA 60s\n"
+                    + "until no Panel_Speech(Clone) 60s\nscreen\nquit\n");
+            }
             int yes = again.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton", System.StringComparison.Ordinal);
             Assert.True(yes > 0, "the tour's prompt was not shown");
             string bonus = PlayerRun.LastScreen(again.Substring(0, again.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyBonus(Clone)", System.StringComparison.Ordinal)));
@@ -86,9 +90,12 @@ namespace Tests.Rewards006
             await using GameServer server = await GameServer.StartAsync("--GameWeb:Tutorials=true");
             string logIn = PlayerRun.LogIn.Replace("player@example.com", "visitor@example.com").Replace("password1", "password34");
             string toTheFeed = "until Panel_DailyBonus(Clone)/BtnExit 90s\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n";
-            string output = PlayerRun.Run(server, logIn + toTheFeed
-                + "until Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton 60s\nscreen\n"
-                + "click Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton\nuntil no Panel_Speech(Clone) 60s\nscreen\nquit\n");
+            string output;
+            using (PlayerRun player = PlayerRun.Start(server))
+            {
+                await ToThePrompt(player, logIn + toTheFeed);
+                output = player.End("screen\nclick Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton\nuntil no Panel_Speech(Clone) 60s\nscreen\nquit\n");
+            }
 
             int no = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton", System.StringComparison.Ordinal);
             Assert.True(no > 0, "the tour's prompt was not shown");
@@ -104,6 +111,22 @@ namespace Tests.Rewards006
             string frontEnd = PlayerRun.LastScreen(again);
             Assert.Contains("Panel_Frontend2(Clone)/TravelCell", frontEnd);
             Assert.DoesNotContain("Panel_Speech", frontEnd);
+        }
+
+        /// <summary>
+        /// Brings the player to the tour's prompt: the front end offers it on a pass of its queue once its panels have
+        /// settled; a pass that found another panel up leaves it queued for the next, which the market feed's return starts.
+        /// </summary>
+        static async Task ToThePrompt(PlayerRun player, string commands)
+        {
+            const string Prompt = "Panel_Speech(Clone)/BubbleTrans/ButtonsParent/DeclineButton";
+            player.Send(commands + "until " + Prompt + " 20s\n");
+            string output = await player.SeenAsync(Prompt + "\"");
+            if (output.Contains("waiting for \"" + Prompt + "\"", System.StringComparison.Ordinal))
+            {
+                player.Send("click BtnMarketFeed/Btn\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\nuntil " + Prompt + " 60s\n");
+                await player.SeenAsync(Prompt + "\"", 2);
+            }
         }
     }
 }
