@@ -14,8 +14,6 @@ namespace StubServer.Game
 {
     public sealed partial class GameWebModule
     {
-        private readonly byte[] m_ConvertKey = RandomNumberGenerator.GetBytes(32);
-
         private void RegisterCurrencyConvertRoutes()
         {
             WithSession("shop/1/currency/1/convert_quote", ConvertQuote);
@@ -36,7 +34,7 @@ namespace StubServer.Game
         private string ConvertSignature(GameCall call, string itemId, long crowns, long coins)
         {
             string text = call.Account.UserId + ":" + itemId + ":" + (call.Text("recipient") ?? string.Empty) + ":" + crowns + ":" + coins;
-            return crowns + ":" + coins + ":" + Convert.ToHexString(HMACSHA256.HashData(m_ConvertKey, Encoding.UTF8.GetBytes(text)));
+            return crowns + ":" + coins + ":" + Convert.ToHexString(HMACSHA256.HashData(m_BundleKey, Encoding.UTF8.GetBytes(text)));
         }
 
         /// <summary>The crowns that make up the coins the item lacks, at the seed's rate, and their signature.</summary>
