@@ -39,7 +39,7 @@ namespace Tests.Settings006
                 + "click Panel_UserReporting_Submit(Clone)/BtnSubmit\nuntil Panel_UserReporting_Completed(Clone)/BtnClose\nscreen\n"
                 + "click Panel_UserReporting_Completed(Clone)/BtnClose\nuntil no Panel_UserReporting_Base\n"
                 + ReportForHarassment + "until Panel_UserReporting_Duplicate(Clone)/BtnBlockUser\nscreen\n"
-                + "click Panel_UserReporting_Duplicate(Clone)/BtnBlockUser\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nclick ButtonHolder/Block\n"
+                + "click Panel_UserReporting_Duplicate(Clone)/BtnBlockUser\nuntil Panel_Popup(Clone)/RTPopup\nuntil \"\\\"Block\\\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/\"\nclick ButtonHolder/Block\n"
                 + "until \"already reported and blocked\"\nscreen\nclick Panel_UserReporting_Duplicate(Clone)/BtnStopReport\nuntil no Panel_UserReporting_Base\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("text \"Where did it happen?\"", screens[0]);
@@ -122,7 +122,7 @@ namespace Tests.Settings006
                 + "until \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Details(Clone)/BtnContinue\"\n"
                 + "click Panel_UserReporting_Details(Clone)/BtnContinue\nuntil Panel_UserReporting_Submit(Clone)/BtnSubmit\nscreen\n"
                 + "click Panel_UserReporting_Submit(Clone)/BtnSubmit\nuntil Panel_UserReporting_Completed(Clone)/BtnBlockUser\n"
-                + "click Panel_UserReporting_Completed(Clone)/BtnBlockUser\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nclick ButtonHolder/Block\n"
+                + "click Panel_UserReporting_Completed(Clone)/BtnBlockUser\nuntil Panel_Popup(Clone)/RTPopup\nuntil \"\\\"Block\\\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/\"\nclick ButtonHolder/Block\n"
                 + "until \"the player is blocked\"\nscreen\nclick Panel_UserReporting_Completed(Clone)/BtnClose\nuntil no Panel_UserReporting_Base\n"
                 + ReportTheItem + "until Panel_UserReporting_Duplicate(Clone)/BtnStopReport\nscreen\n"
                 + "click Panel_UserReporting_Duplicate(Clone)/BtnStopReport\nuntil no Panel_UserReporting_Base\nscreen\nquit\n");
@@ -173,7 +173,7 @@ namespace Tests.Settings006
                 + "click Panel_UserReporting_Submit(Clone)/BtnSubmit\nuntil Panel_UserReporting_Completed(Clone)/BtnClose\nscreen\n"
                 + "click Panel_UserReporting_Completed(Clone)/BtnClose\nuntil no Panel_UserReporting_Base\n"
                 + ReportTheHomesDescription + "until Panel_UserReporting_Duplicate(Clone)/BtnBlockUser\nscreen\n"
-                + "click Panel_UserReporting_Duplicate(Clone)/BtnBlockUser\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nclick ButtonHolder/Block\n"
+                + "click Panel_UserReporting_Duplicate(Clone)/BtnBlockUser\nuntil Panel_Popup(Clone)/RTPopup\nuntil \"\\\"Block\\\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/\"\nclick ButtonHolder/Block\n"
                 + "until \"blocked its owner\"\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("text \"Send your report about Friend's home?\"", screens[0]);
