@@ -64,13 +64,24 @@ public partial class LifeClient
 		return true;
 	}
 
-	/// <summary>The area's values ("d"), asked for or broadcast by its owner: the room music follows them.</summary>
+	/// <summary>
+	/// The area's values ("d"), asked for or broadcast by its owner: the room music follows them, and
+	/// the request radio (its "playlist") and drive mode are handed them too.
+	/// </summary>
 	private void OnAreaAuxData(Dictionary<string, object> lJsonData)
 	{
-		if (lJsonData.GetValidEntry("d", out Dictionary<string, object> values) && Services.Ref.AvaBeatsManager.Exists)
+		if (!lJsonData.GetValidEntry("d", out Dictionary<string, object> values))
+		{
+			return;
+		}
+
+		if (Services.Ref.AvaBeatsManager.Exists)
 		{
 			Services.AvaBeatsManager.CloudCallbackSyncData(values);
 		}
+
+		Valmetix.Radio.OnAuxData(values);
+		Valmetix.Drive.OnAuxData(values);
 	}
 
 	private static int CountPlacedItemsWithTag(int lTagIndex)

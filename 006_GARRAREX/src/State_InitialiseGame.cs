@@ -351,6 +351,7 @@ public class State_InitialiseGame : State_BaseBootup
 			DeepLinkingService.BootupSetup();
 			TLSSecurity.Setup();
 			AssetSession.Install();
+			Radio.Install();
 			AppUpdate.Check();
 			UsercentricsHelper.NotifyBootComplete();
 
