@@ -59,5 +59,39 @@ namespace Tests.Music006
 				owner.Disconnect();
 			}
 		}
+
+		/// <summary>
+		/// The radio's rules: the station's standby song (the first of its songs) is no track to play, and a sync point of
+		/// another area is ignored; neither loads a stream.
+		/// </summary>
+		[Fact]
+		public async Task TheStandbySongAndAnotherAreasStationPlayNothing()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxClient owner = Sfs.Join(server, "1091", 3091);
+			try
+			{
+				string link = "--deeplink avakinlife://scene?extra_data=" + System.Uri.EscapeDataString("{\"Section\":\"Area\",\"Friend\":\"1091\",\"SFSAddr\":\"127.0.0.1:" + server.SmartFoxPort + "\"}");
+				using (PlayerRun player = PlayerRun.Start(server, link))
+				{
+					player.Send(ListenerLogIn + PlayerRun.InRoom + "screen\n");
+					Assert.Contains("NameTag_1091", PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'")));
+
+					var standby = new AvaBeatsSyncPoint { songId = "chill_01", areaID = 3091, stationID = "requests", sender = "1091" };
+					SetStation(owner, ObjectSerialization.ObjectToString(standby));
+					Assert.Contains("[Valmetix.Radio] Standby chill_01", await player.SeenAsync("[Valmetix.Radio] Standby chill_01"));
+
+					var elsewhere = new AvaBeatsSyncPoint { songId = "party_01", areaID = 1, stationID = "requests", sender = "1091" };
+					SetStation(owner, ObjectSerialization.ObjectToString(elsewhere));
+					string output = await player.SeenAsync("[Valmetix.Radio] ignored area 1, here is 3091");
+					Assert.Contains("[Valmetix.Radio] ignored area 1, here is 3091", output);
+					Assert.DoesNotContain("[Valmetix.Radio] loading", player.End("wait 1s\nquit\n"));
+				}
+			}
+			finally
+			{
+				owner.Disconnect();
+			}
+		}
 	}
 }
