@@ -6,7 +6,7 @@ namespace Assets.Scripts.UI.Data
 	/// <summary>
 	/// One space a travel list shows: the area the zone described, with its header. Most values
 	/// are read from the header, so a space without one (an open space built from a shop item)
-	/// answers with defaults.
+	/// answers with defaults, its title being the shop item's name.
 	/// </summary>
 	public class SpaceInfoDataObject : TravelInfoDataObject
 	{
@@ -41,7 +41,7 @@ namespace Assets.Scripts.UI.Data
 		public int NumberOfVisits => HeaderData != null ? HeaderData.visits : 0;
 		public int SortingIndex => HeaderData != null ? HeaderData.SortingIndex : int.MaxValue;
 		public eAreaAccessLevel SpaceStatus => HeaderData != null ? HeaderData.accessLevel : default(eAreaAccessLevel);
-		public string Title => HeaderData != null ? HeaderData.Title : Area?.title;
+		public string Title => HeaderData != null ? HeaderData.Title : Area?.title ?? AreaShopItem?.Name;
 		public string Description => HeaderData?.Description;
 		public string SocialTitle => HeaderData != null ? HeaderData.SocialSpotName : Area?.title;
 		public string SocialDescription => HeaderData?.SocialSpotDescription;
