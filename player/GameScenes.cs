@@ -99,11 +99,13 @@ namespace Player
                 Surface(loft, "Wall0", new Vector3(0f, 1f, 10f), new Vector3(10f, 5f, 0.2f));
                 Child(loft, "PaintSystem", "PaintSystem", "m_Active", false);
                 // The first room's zone floor (its highlight's collider), just below the paintable floor: a held piece goes where the pointer's ray hits it.
+                // The highlight lies on that floor's top, where a new piece starts.
                 var highlight = new GameObject("HighlightZone");
                 Transform zone = loft.transform.Find("Room0Zone");
                 highlight.transform.SetParent(zone, false);
+                highlight.transform.localPosition = new Vector3(0f, -1.55f, 5f);
                 BoxCollider zoneFloor = highlight.AddComponent<BoxCollider>();
-                zoneFloor.center = new Vector3(0f, -1.6f, 5f);
+                zoneFloor.center = new Vector3(0f, -0.05f, 0f);
                 zoneFloor.size = new Vector3(10f, 0.1f, 10f);
                 Set(zone.GetComponent(Find("ApartmentZone")), "m_HighlightZone", highlight);
                 // A wall node high on the first room's wall, in front of the paintable wall, where a wall hanging goes; its box is what the pointer's ray hits.

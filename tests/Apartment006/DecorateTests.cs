@@ -73,8 +73,8 @@ namespace Tests.Apartment006
                 lock (module.Data.Lock)
                 {
                     Assert.Contains("\"scale\":1.5", module.Data.Areas["3002"].Layout.ToJsonString());
-                    // Raised by 0.5 m and turned to 90 degrees.
-                    Assert.Contains("\"pos\":[0.0,0.5,0.0]", module.Data.Areas["3002"].Layout.ToJsonString());
+                    // Raised by 0.5 m from the zone floor (its top at -1.55 m, where the new piece began, at its centre) and turned to 90 degrees.
+                    Assert.Contains("\"pos\":[0.0,-1.05,5.0]", module.Data.Areas["3002"].Layout.ToJsonString());
                     Assert.Matches("\"rot\":\\[0\\.0,(90|89\\.9)[0-9.]*,0\\.0\\]", module.Data.Areas["3002"].Layout.ToJsonString());
                 }
                 player.End("quit\n");
@@ -209,6 +209,43 @@ namespace Tests.Apartment006
             {
                 string layout = module.Data.Areas["3002"].Layout.ToJsonString();
                 Assert.True(System.Text.RegularExpressions.Regex.IsMatch(layout, "\"pos\":\\[-?0[0-9.eE-]*,-?[0-9.eE-]+,3\\.29[0-9]*\\]"), layout);
+            }
+            player.End("quit\n");
+        }
+
+        /// <summary>
+        /// Picking a placed piece up by pointer (G01): the sofa put down where the pointer met the floor is clicked again there
+        /// (the pointer's ray meets the piece's collider first): it is held again (the drawer makes way), follows a drag further
+        /// into the room, is put down there with a click and saved at the new place.
+        /// </summary>
+        [Fact]
+        public async Task APlacedSofaClickedIsPickedUpMovedFurtherAndSavedThere()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            string down = await Screen(player, ToTheEditor + "click Category_seating/Btn\nuntil Item_sofa_basic_01/ImgBackground\ndrag Item_sofa_basic_01 900\nuntil no Category_seating/Btn\n"
+                + "drag Panel_EditApartment(Clone)/HitArea 100\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n", 1);
+            Assert.Contains("FurnitureAdjust/Card/Slider", down);
+
+            // Picked up again: held, the card makes way while it moves.
+            string held = await Screen(player, "click Panel_EditApartment(Clone)/HitArea\nuntil no FurnitureAdjust/Card/Slider\n", 2);
+            Assert.DoesNotContain("FurnitureAdjust/Card/Slider", held);
+
+            string saved = await Screen(player, "drag Panel_EditApartment(Clone)/HitArea 250\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n"
+                + "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 3);
+            Assert.Contains("text \"Your home is saved.\"", saved);
+            for (int i = 0; i < 300 && !HoldsTheSofa(module); i++)
+            {
+                await Task.Delay(100);
+            }
+            lock (module.Data.Lock)
+            {
+                string layout = module.Data.Areas["3002"].Layout.ToJsonString();
+                // One sofa, on the zone floor about 5 m ahead (no longer at 3.29 m, where it was put down first).
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(layout, "sofa_basic_01"));
+                Assert.Matches("\"pos\":\\[0\\.0,-1\\.55,(4\\.99|5\\.0)[0-9]*\\]", layout);
             }
             player.End("quit\n");
         }
