@@ -10,10 +10,11 @@ using Xunit;
 namespace Tests.Account006
 {
     /// <summary>
-    /// A11, the server-driven first-time flow (partial): the room's script (the SmartFox stand-in's back office) drives an
+    /// A11, the server-driven first-time flow: the room's script (the SmartFox stand-in's back office) drives an
     /// "ftue_proxy" actor; its dialogue (State_FTUEDialogue, Panel_Dialogue) shows the speaker, the line and the answers,
     /// and the answer chosen reaches the script; its username step takes a free name checked by the server; its item
-    /// picker step dresses the avatar from the player's items.
+    /// picker step dresses the avatar from the player's items; its avatar select shows the avatars its generation built and
+    /// the one confirmed reaches the script; its last step reloads the profile.
     /// </summary>
     public class FirstTimeFlowTests
     {
@@ -89,8 +90,9 @@ namespace Tests.Account006
                         ["localisation"] = new JsonObject { ["info_text"] = "Pick a top" },
                     }))));
                 const string Items = "Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/";
-                output = player.End("until \"Pick a top\"\nuntil AvakinTop/Btn\nclick AvakinTop/Btn\nuntil " + Items + "top_tank_01/Btn\nscreen\n"
-                    + "click top_tank_01/Btn\nwait 1s\nclick Panel_FTUECustomise(Clone)/BtnNext\nuntil no Panel_FTUECustomise(Clone)\nquit\n");
+                player.Send("until \"Pick a top\"\nuntil AvakinTop/Btn\nclick AvakinTop/Btn\nuntil " + Items + "top_tank_01/Btn\nscreen\n"
+                    + "click top_tank_01/Btn\nwait 1s\nclick Panel_FTUECustomise(Clone)/BtnNext\nuntil no Panel_FTUECustomise(Clone)\n");
+                output = await player.SeenAsync("until: gone \"Panel_FTUECustomise(Clone)\"");
                 string picking = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/" + Items + "top_tank_01/Btn")));
                 Assert.Contains("text \"Pick a top\"  @UGUI(Clone)/Canvas/Panel_FTUECustomise(Clone)/TxtStepInfo", picking);
                 Assert.Contains("button \"Wear\"  @UGUI(Clone)/Canvas/" + Items + "top_tank_01/Btn", picking);
@@ -98,11 +100,65 @@ namespace Tests.Account006
                 Assert.Contains("until: gone \"Panel_FTUECustomise(Clone)\"", output);
                 Dictionary<string, object> accepted = Script.Notified(other, heard, "ftue/items/accept");
                 Assert.Contains("top_tank_01", System.Text.Json.JsonSerializer.Serialize(accepted["config"]));
+
+                // The avatar select step: the script has the candidates built (acknowledged once all are), then shows them
+                // (State_FTUESelectAvatar, Panel_FTUESelectAvatar: the step's text, Continue); the first is chosen at once and
+                // Continue sends it with its config.
+                Assert.True(zone.SendActorActions("area_1_0", "ftue", new JsonArray(
+                    Script.Action("ftue_proxy", "ftue_generate_avatars", new JsonObject
+                    {
+                        ["action_ref"] = "ftue/avatars/generated",
+                        ["config"] = new JsonArray(Candidate("avatar_a", "female01", "head_001_oval"), Candidate("avatar_b", "male01", "head_101_oval")),
+                    }))));
+                Script.Notified(other, heard, "ftue/avatars/generated");
+                Assert.True(zone.SendActorActions("area_1_0", "ftue", new JsonArray(
+                    Script.Action("ftue_proxy", "ftue_avatar_select", new JsonObject
+                    {
+                        ["action_ref"] = "ftue/avatar/accept",
+                        ["localisation"] = new JsonObject { ["info_text"] = "Choose your avatar", ["step_count"] = "(3/3)" },
+                        ["config"] = new JsonObject
+                        {
+                            ["container"] = new JsonObject { ["position"] = new JsonArray(0, 0, 3), ["rotation"] = 180 },
+                            ["positions"] = new JsonArray(-1, 1),
+                        },
+                    }))));
+                player.Send("until \"Choose your avatar (3/3)\"\nscreen\n");
+                string choosing = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 4));
+                Assert.Contains("text \"Choose your avatar (3/3)\"  @UGUI(Clone)/Canvas/Panel_FTUESelectAvatar(Clone)/InfoText", choosing);
+                Assert.Contains("button \"Continue\"  @UGUI(Clone)/Canvas/Panel_FTUESelectAvatar(Clone)/BtnConfirm", choosing);
+                Assert.Contains("game states: State_FTUESelectAvatar", choosing);
+                player.Send("click BtnConfirm\nuntil no Panel_FTUESelectAvatar(Clone)\n");
+                Dictionary<string, object> chosen = Script.Notified(other, heard, "ftue/avatar/accept");
+                Assert.Equal("avatar_a", (string)chosen["selected_id"]);
+                Assert.Contains("head_001_oval", System.Text.Json.JsonSerializer.Serialize(chosen["config"]));
+
+                // Done: the script's last step reloads the player's profile, items and looks behind the loading screen and
+                // tells the script once all are in.
+                Assert.True(zone.SendActorActions("area_1_0", "ftue", new JsonArray(
+                    Script.Action("ftue_proxy", "ftue_refresh_profile", new JsonObject { ["action_ref"] = "ftue/done" }))));
+                Script.Notified(other, heard, "ftue/done");
+                output = player.End("until \"100%\"\nscreen\nquit\n");
+                Assert.Contains("text \"100%\"  @UGUI(Clone)/Canvas/Panel_LoadingScreen(Clone)/TxtPercent", PlayerRun.LastScreen(output));
             }
             finally
             {
                 other.Disconnect();
             }
         }
+
+
+        /// <summary>A candidate avatar for the script's avatar generation: its id and its avakin's config (a head, a top and trousers).</summary>
+        static JsonObject Candidate(string id, string character, string head) => new JsonObject
+        {
+            ["id"] = id,
+            ["config"] = new JsonObject
+            {
+                ["character"] = character,
+                ["FaceDetails"] = new JsonArray(
+                    new JsonObject { ["key"] = "head", ["id"] = head, ["filename"] = head },
+                    new JsonObject { ["key"] = "torso", ["id"] = "top_basic_01", ["filename"] = "torso_basic_01" },
+                    new JsonObject { ["key"] = "legs", ["id"] = "trousers_basic_01", ["filename"] = "legs_basic_01" }),
+            },
+        };
     }
 }

@@ -96,6 +96,8 @@ namespace Brivator
 				{
 					data.m_MouthImage = CreateExpressionImage("mouths", next);
 				}
+				// The hand plan and the home effects go onto the model the plugin built (none here: the native library is absent).
+				HandSlots.Apply(data.m_Model, ValmetixHands);
 				Resolve(data);
 			}
 			catch (Exception exception)
