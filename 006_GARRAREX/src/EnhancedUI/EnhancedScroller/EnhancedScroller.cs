@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace EnhancedUI.EnhancedScroller
@@ -15,7 +16,7 @@ namespace EnhancedUI.EnhancedScroller
 	/// again by GetCellView.
 	/// </summary>
 	[RequireComponent(typeof(ScrollRect))]
-	public class EnhancedScroller : MonoBehaviour
+	public class EnhancedScroller : MonoBehaviour, IEndDragHandler
 	{
 		public enum ScrollDirectionEnum
 		{
@@ -102,6 +103,7 @@ namespace EnhancedUI.EnhancedScroller
 		private ScrollRect m_ScrollRect;
 		private RectTransform m_ScrollRectTransform;
 		private RectTransform m_Container;
+		[SerializeField]
 		private bool m_Loop;
 
 		private readonly List<float> m_CellViewSizes = new List<float>();
@@ -489,6 +491,7 @@ namespace EnhancedUI.EnhancedScroller
 
 			m_ScrollRect.vertical = scrollDirection == ScrollDirectionEnum.Vertical;
 			m_ScrollRect.horizontal = scrollDirection == ScrollDirectionEnum.Horizontal;
+			m_ScrollRect.onValueChanged.AddListener(OnScrollRectValueChanged);
 
 			if (m_ScrollRect.content != null)
 			{
@@ -513,6 +516,27 @@ namespace EnhancedUI.EnhancedScroller
 				m_Container.anchorMin = Vector2.zero;
 				m_Container.anchorMax = new Vector2(0f, 1f);
 				m_Container.pivot = new Vector2(0f, 0.5f);
+			}
+		}
+
+		/// <summary>
+		/// The view follows its ScrollRect (a drag moving the content): the scroll position is where the content was
+		/// moved to.
+		/// </summary>
+		private void OnScrollRectValueChanged(Vector2 value)
+		{
+			ScrollPosition = scrollDirection == ScrollDirectionEnum.Vertical ? m_Container.anchoredPosition.y : -m_Container.anchoredPosition.x;
+		}
+
+		/// <summary>
+		/// A drag let go settles a snapping scroller on its nearest cell (the ScrollRect here keeps no inertia to slow
+		/// down from).
+		/// </summary>
+		public void OnEndDrag(PointerEventData eventData)
+		{
+			if (snapping)
+			{
+				Snap();
 			}
 		}
 
@@ -728,8 +752,12 @@ namespace EnhancedUI.EnhancedScroller
 			}
 
 			m_ActiveCellViews.Insert(cellView, index);
-			// Sibling order follows cell order, so the screen print lists cells top to bottom.
-			cellView.transform.SetSiblingIndex(index);
+			// Sibling order follows cell order (the recycled cells before them), so the screen print lists cells top to
+			// bottom.
+			for (int i = 0; i < m_ActiveCellViews.Count; i++)
+			{
+				m_ActiveCellViews[i].transform.SetAsLastSibling();
+			}
 		}
 
 		private void Recycle(EnhancedScrollerCellView cellView)
