@@ -819,7 +819,9 @@ namespace UnityEngine.UI
 
         /// <summary>
         /// The content follows the pointer on the scrolled axes, kept within the view (content anchored at the view's
-        /// top left); the normalized position follows it (0 at the left, 1 at the top), which raises onValueChanged.
+        /// top left); an elastic scroll rect lets it be pulled past an end by less than the pointer went, as the
+        /// engine's rubber band does. The normalized position follows it (0 at the left, 1 at the top; past an end
+        /// below 0 or above 1), which raises onValueChanged.
         /// </summary>
         public virtual void OnDrag(PointerEventData eventData)
         {
@@ -828,16 +830,48 @@ namespace UnityEngine.UI
             Vector2 viewSize = view != null ? view.rect.size : Vector2.zero;
             Vector2 excess = Vector2.Max(Vector2.zero, m_Content.rect.size - viewSize);
             Vector2 position = m_ContentStartPosition + (eventData.position - m_PointerStartPosition);
-            position.x = m_Horizontal ? Mathf.Clamp(position.x, -excess.x, 0f) : m_ContentStartPosition.x;
-            position.y = m_Vertical ? Mathf.Clamp(position.y, 0f, excess.y) : m_ContentStartPosition.y;
+            position.x = m_Horizontal ? Stretch(position.x, -excess.x, 0f, viewSize.x) : m_ContentStartPosition.x;
+            position.y = m_Vertical ? Stretch(position.y, 0f, excess.y, viewSize.y) : m_ContentStartPosition.y;
+            m_PulledPast = m_MovementType == MovementType.Elastic && position != new Vector2(Mathf.Clamp(position.x, -excess.x, 0f), Mathf.Clamp(position.y, 0f, excess.y));
+            MoveContent(position, excess);
+        }
+
+        /// <summary>Within min and max as it is; past them clamped, or for an elastic scroll rect the engine's rubber band.</summary>
+        float Stretch(float position, float min, float max, float viewSize)
+        {
+            float bound = Mathf.Clamp(position, min, max);
+            if (m_MovementType == MovementType.Unrestricted) return position;
+            if (m_MovementType != MovementType.Elastic || position == bound || viewSize <= 0f) return bound;
+            float over = position - bound;
+            return bound + (1f - 1f / (Mathf.Abs(over) * 0.55f / viewSize + 1f)) * viewSize * Mathf.Sign(over);
+        }
+
+        void MoveContent(Vector2 position, Vector2 excess)
+        {
             SetContentAnchoredPosition(position);
             normalizedPosition = new Vector2(m_Horizontal && excess.x > 0 ? -position.x / excess.x : m_NormalizedPosition.x,
                 m_Vertical && excess.y > 0 ? 1f - position.y / excess.y : m_NormalizedPosition.y);
         }
+
         public virtual void Rebuild(CanvasUpdate executing) { }
         public virtual void LayoutComplete() { }
         public virtual void GraphicUpdateComplete() { }
-        protected virtual void LateUpdate() { }
+
+        bool m_PulledPast;
+
+        /// <summary>Content a drag pulled past an end springs back into the view once the drag is over.</summary>
+        protected virtual void LateUpdate()
+        {
+            if (m_Dragging || !m_PulledPast || m_Content == null) return;
+            m_PulledPast = false;
+            RectTransform view = m_Viewport != null ? m_Viewport : transform as RectTransform;
+            Vector2 viewSize = view != null ? view.rect.size : Vector2.zero;
+            Vector2 excess = Vector2.Max(Vector2.zero, m_Content.rect.size - viewSize);
+            Vector2 position = m_Content.anchoredPosition;
+            Vector2 back = new Vector2(m_Horizontal ? Mathf.Clamp(position.x, -excess.x, 0f) : position.x,
+                m_Vertical ? Mathf.Clamp(position.y, 0f, excess.y) : position.y);
+            if (back != position) MoveContent(back, excess);
+        }
         protected virtual void SetContentAnchoredPosition(Vector2 position)
         {
             if (m_Content != null) m_Content.anchoredPosition = position;

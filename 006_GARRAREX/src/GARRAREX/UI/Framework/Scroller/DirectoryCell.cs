@@ -6,7 +6,8 @@ namespace GARRAREX.UI.Framework.Scroller
 {
     /// <summary>
     /// Sample cell of a directory whose files show under a sticky header while it is expanded.
-    /// Pressing it flips Expanded on the data and tells OnCellExpanded.
+    /// Pressing it flips Expanded on the data and tells the data's OnExpanded (the list loads the directory's files and
+    /// inserts them after it, or removes them) and then OnCellExpanded.
     /// </summary>
     public class DirectoryCell : GARRAREXAbstractScrollCell
     {
@@ -35,6 +36,7 @@ namespace GARRAREX.UI.Framework.Scroller
             }
 
             Data.Expanded = !Data.Expanded;
+            Data.OnExpanded?.Invoke(Data, this);
             OnCellExpanded?.Invoke(this);
         }
     }
