@@ -7,8 +7,9 @@ namespace Tests.Debug006
 	/// <summary>
 	/// X07: the debug panel's UI demos: the pangram test (a language's sample sentences, Next, Exit), the templates demo
 	/// (Close), the Arabic text pages (Next page shows the emoji and localised texts, Close) and the date carousel (Reset
-	/// sets the date ten years back, Select tells it) and the scroller examples' menu (the layout example's lists show their
-	/// cells and a drag scrolls the vertical one on; the drag example's lists show theirs; the horizontal tab list shows its tabs).
+	/// sets the date ten years back, its wheels show it, a drag turns the year wheel and Select tells the date) and the scroller
+	/// examples' menu (the layout example's lists show their cells and a drag scrolls the vertical one on; the drag example's
+	/// lists show theirs; the horizontal tab list shows its tabs; the data request, sticky header and expandable examples).
 	/// </summary>
 	public class UIDemoTests
 	{
@@ -25,7 +26,7 @@ namespace Tests.Debug006
 				+ "until Panel_SimpleLayoutExample(Clone)/VerticalScroller/ViewPort/Content/ScrollCell 60s\nscreen\ndrag VerticalScroller/ViewPort/Content 900\nwait 1s\nscreen\n"
 				+ "click Panel_SimpleLayoutExample(Clone)/BtnBack\nuntil no Panel_SimpleLayoutExample 60s\nclick BtnDrag\n"
 				+ "until Panel_DraggableScroller(Clone)/HorizontalScroller/ViewPort/Content/ScrollCell 60s\nclick Panel_DraggableScroller(Clone)/BtnBack\nuntil no Panel_DraggableScroller 60s\n"
-				+ "click UI/Text Date Carousel\nuntil Panel_UIDateCarousel(Clone)/BtnSelect 60s\nclick BtnReset\nwait 1s\nclick BtnSelect\nuntil \"Date Time Selected\" 60s\nscreen\n"
+				+ "click UI/Text Date Carousel\nuntil Panel_UIDateCarousel(Clone)/BtnSelect 60s\nclick BtnReset\nwait 1s\nscreen\ndrag YearScroller/Scroller 230\nwait 1s\nclick BtnSelect\nuntil \"Date Time Selected\" 60s\nscreen\n"
 				+ "click UI/Test Horiz scroll\nuntil Panel_TabScrollTest(Clone)/Scroller/ViewPort/Content/ScrollCell 60s\nscreen\nquit\n");
 			string pangrams = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/BtnTextNext", StringComparison.Ordinal)));
 			Assert.Contains("State_UITestPangrams", pangrams);
@@ -48,11 +49,54 @@ namespace Tests.Debug006
 			Assert.Contains("until: gone \"Panel_SimpleLayoutExample\"", output);
 			Assert.Contains("until: saw \"Panel_DraggableScroller(Clone)/HorizontalScroller/ViewPort/Content/ScrollCell\"", output);
 			Assert.Contains("until: gone \"Panel_DraggableScroller\"", output);
+			string wheels = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("dragged UGUI(Clone)/Canvas/Panel_UIDateCarousel(Clone)/DateCarousel/Layout/YearScroller/Scroller", StringComparison.Ordinal)));
+			Assert.Contains("text \"" + DateTime.UtcNow.AddYears(-10).Year + "\"  @UGUI(Clone)/Canvas/Panel_UIDateCarousel(Clone)/DateCarousel/Layout/YearScroller/Scroller/Container/CarouselDate(Clone)/Txt", wheels);
+			Assert.Contains("text \"" + DateTime.UtcNow.ToString("MMMM", System.Globalization.CultureInfo.InvariantCulture) + "\"  @UGUI(Clone)/Canvas/Panel_UIDateCarousel(Clone)/DateCarousel/Layout/MonthScroller/Scroller/Container/CarouselDate(Clone)/Txt", wheels);
+			Assert.Contains("text \"" + DateTime.UtcNow.AddYears(-10).Day.ToString("D2") + "\"  @UGUI(Clone)/Canvas/Panel_UIDateCarousel(Clone)/DateCarousel/Layout/DayScroller/Scroller/Container/CarouselDate(Clone)/Txt", wheels);
+			// The year wheel dragged on by two cells and a bit snaps two years on.
 			string date = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked IMGUI \"UI/Test Horiz scroll\"", StringComparison.Ordinal)));
 			Assert.Contains("State_UIDateCarosuel", date);
 			Assert.Contains("text \"Date Time Selected:\\n", date);
-			Assert.Contains(" " + DateTime.UtcNow.AddYears(-10).Year + "\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", date);
+			Assert.Contains(" " + DateTime.UtcNow.AddYears(-8).Year + "\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", date);
 			Assert.Contains("text \"TAB Super Long\"  @UGUI(Clone)/Canvas/Panel_TabScrollTest(Clone)/Scroller/ViewPort/Content/ScrollCell/TabCell(Clone)/Title", PlayerRun.LastScreen(output));
+		}
+
+		[Fact]
+		public async Task TheScrollerExamples_RequestDataStickAHeaderAndExpandACategory()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			const string vertical = "/VerticalScroller/ViewPort/Content/ScrollCell/";
+			string output = PlayerRun.Run(server, DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
+				+ "until \"Close debug panel\" 60s\nclick Developer/CheckAssetBundles\nuntil Panel_ScrollerTestMenu(Clone)/BtnDataRequest 60s\nclick BtnDataRequest\n"
+				+ "until Panel_DataRequestExample(Clone)/VerticalScroller/ViewPort/Content/ScrollCell 60s\nscreen\ndrag VerticalScroller/ViewPort/Content 5000\n"
+				+ "until Requested49 60s\nscreen\nclick Panel_DataRequestExample(Clone)/BtnBack\nuntil no Panel_DataRequestExample 60s\n"
+				+ "click BtnStickyHeader\nuntil Panel_StickyHeaderExample(Clone)/VerticalScroller/ViewPort/Content/ScrollCell 60s\nclick DirectoryCell(Clone)/Btn#1\n"
+				+ "until FileCell(Clone)/Btn 60s\ndrag VerticalScroller/ViewPort/Content 500\nwait 1s\nscreen\nclick Panel_StickyHeaderExample(Clone)/BtnBack\n"
+				+ "until no Panel_StickyHeaderExample 60s\nclick BtnExpandable\nuntil Panel_ExpandableScrollExample(Clone)/VerticalScroller/ViewPort/Content/ScrollCell 60s\n"
+				+ "click Clothes#1\nuntil VerticalScroller/ViewPort/Content/ScrollCell/ItemCell(Clone)/Title 60s\nscreen\nclick Clothes#1\n"
+				+ "until no VerticalScroller/ViewPort/Content/ScrollCell/ItemCell(Clone)/Title 60s\nscreen\nquit\n");
+
+			// Data request: the list's first page, then pulled past its end it asks for the next and jumps to its last item.
+			string firstPage = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("dragged UGUI(Clone)/Canvas/Panel_DataRequestExample(Clone)", StringComparison.Ordinal)));
+			Assert.Contains("text \"0\"  @UGUI(Clone)/Canvas/Panel_DataRequestExample(Clone)" + vertical + "(Clone)/Title", firstPage);
+			Assert.DoesNotContain("Requested", firstPage);
+			Assert.Contains("REQUESTING LOER!!", output);
+			string secondPage = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DataRequestExample(Clone)/BtnBack", StringComparison.Ordinal)));
+			Assert.Contains("text \"Requested49\"  @UGUI(Clone)/Canvas/Panel_DataRequestExample(Clone)" + vertical + "(Clone)/Title", secondPage);
+
+			// Sticky header: directory 0 opened shows its files; scrolled on, its header stays in the view above them.
+			string sticky = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_StickyHeaderExample(Clone)/BtnBack", StringComparison.Ordinal)));
+			Assert.Contains("button \"0\"  @UGUI(Clone)/Canvas/Panel_StickyHeaderExample(Clone)/VerticalScroller/ViewPort/ScrollCell/DirectoryCell(Clone)/Btn", sticky);
+			Assert.Contains("button \"2\"  @UGUI(Clone)/Canvas/Panel_StickyHeaderExample(Clone)" + vertical + "FileCell(Clone)/Btn", sticky);
+			Assert.DoesNotContain("button \"0\"  @UGUI(Clone)/Canvas/Panel_StickyHeaderExample(Clone)" + vertical + "FileCell(Clone)/Btn", sticky);
+
+			// Expandable: Clothes opens its six items after it, before PetKins; pressed again it closes them.
+			string expanded = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: gone \"VerticalScroller/ViewPort/Content/ScrollCell/ItemCell(Clone)/Title\"", StringComparison.Ordinal)));
+			string items = "text \"5\"  @UGUI(Clone)/Canvas/Panel_ExpandableScrollExample(Clone)" + vertical + "ItemCell(Clone)/Title";
+			int clothes = expanded.IndexOf("button \"Clothes\"  @UGUI(Clone)/Canvas/Panel_ExpandableScrollExample(Clone)" + vertical, StringComparison.Ordinal);
+			int petkins = expanded.IndexOf("button \"PetKins\"  @UGUI(Clone)/Canvas/Panel_ExpandableScrollExample(Clone)" + vertical, StringComparison.Ordinal);
+			Assert.InRange(expanded.IndexOf(items, StringComparison.Ordinal), clothes + 1, petkins - 1);
+			Assert.DoesNotContain(items, PlayerRun.LastScreen(output));
 		}
 	}
 }
