@@ -5,8 +5,8 @@ namespace Tests.Debug006
 {
 	/// <summary>
 	/// X09: the services' debug pages, as the debug panel lists the methods of the objects registered with it: consent
-	/// (UserCentrics), e-commerce (NativeECom's API proxy, answered by the server), age verification, and the audio adverts'
-	/// debug panel.
+	/// (UserCentrics), e-commerce (NativeECom's API proxy, answered by the server), age verification, Yoti's (an active
+	/// [DebuggableClass] behaviour: the camera query and the validation without a capture), and the audio adverts' debug panel.
 	/// </summary>
 	public class ServiceDebugPageTests
 	{
@@ -25,6 +25,10 @@ namespace Tests.Debug006
 				await player.SeenAsync("[USERCENTRICS] DebugVU.ShowFirstLayer");
 				player.Send("click Age Verification/Notification/Success\n");
 				await player.SeenAsync("Unable to Debug Notification");
+				player.Send("click Yoti/Get Front Camera Hardware Level\n");
+				await player.SeenAsync("GetAndroidFrontCameraHardwareSupportLevel Not Supported On");
+				player.Send("click Yoti/Backend Validate Yoti Image\nuntil \"No Image Capture Data\" 60s\nscreen\n");
+				await player.SeenAsync("until: saw \"No Image Capture Data\"");
 				output = player.End("click AudioMob/Debug Panel\nuntil Panel_AudioMobDebug(Clone) 60s\nwait 1s\nquit\n");
 			}
 			string panel = PlayerRun.LastScreen(output);
@@ -33,6 +37,8 @@ namespace Tests.Debug006
 			Assert.Contains("[USERCENTRICS] DebugVU.ShowFirstLayer: helperReady=True, sdkReady=False.", output);
 			Assert.Contains("WebRequest ecom/1/shop/1/account failed: 404 {\"error\":\"account not linked\"", output);
 			Assert.Contains("Unable to Debug Notification - Age Verification Data == null", output);
+			Assert.Contains("GetAndroidFrontCameraHardwareSupportLevel Not Supported On ", output);
+			Assert.Contains("text \"Failed - (No Image Capture Data)\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", output);
 			Assert.Contains("Pushing Panel : Panel_AudioMobDebug", output);
 			Assert.Contains("until: saw \"Panel_AudioMobDebug(Clone)\"", output);
 		}

@@ -1,5 +1,6 @@
 // Stand-in for BrunoMikoski's DebugTools (BrunoMikoski.DebugTools): the attributes that put classes, fields, lists and methods on
-// the in-game debug panel, and DebugPanel, which keeps the registered actions and debuggable objects.
+// the in-game debug panel, and DebugPanel, which keeps the registered actions and debuggable objects and finds the active
+// [DebuggableClass] behaviours.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -68,13 +69,22 @@ namespace BrunoMikoski.DebugTools
         }
 
         /// <summary>
-        /// The registered objects' methods marked [DebuggableMethod] (those that take no argument), by path: the class's Path
-        /// (else its type's name), then the method's Path (else its name), as the package's pages list them.
+        /// The methods marked [DebuggableMethod] (those that take no argument) of the registered objects and, as the package
+        /// loads them when the panel opens, of the active MonoBehaviours whose class is marked [DebuggableClass], by path: the
+        /// class's Path (else its type's name), then the method's Path (else its name), as the package's pages list them.
         /// </summary>
         public static List<KeyValuePair<string, (object, MethodInfo)>> DebuggableMethods()
         {
             var methods = new List<KeyValuePair<string, (object, MethodInfo)>>();
-            foreach (object target in new List<object>(s_Debuggables))
+            var targets = new List<object>(s_Debuggables);
+            foreach (UnityEngine.MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<UnityEngine.MonoBehaviour>())
+            {
+                if (behaviour.isActiveAndEnabled && behaviour.GetType().GetCustomAttribute<DebuggableClassAttribute>() != null && !targets.Contains(behaviour))
+                {
+                    targets.Add(behaviour);
+                }
+            }
+            foreach (object target in targets)
             {
                 Type type = target.GetType();
                 string page = type.GetCustomAttribute<DebuggableClassAttribute>()?.Path ?? type.Name;
