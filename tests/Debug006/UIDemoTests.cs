@@ -69,7 +69,7 @@ namespace Tests.Debug006
 			string output = PlayerRun.Run(server, DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
 				+ "until \"Close debug panel\" 60s\nclick Developer/CheckAssetBundles\nuntil Panel_ScrollerTestMenu(Clone)/BtnDataRequest 60s\nclick BtnDataRequest\n"
 				+ "until Panel_DataRequestExample(Clone)/VerticalScroller/ViewPort/Content/ScrollCell 60s\nscreen\ndrag VerticalScroller/ViewPort/Content 5000\n"
-				+ "until Requested49 60s\nscreen\nclick Panel_DataRequestExample(Clone)/BtnBack\nuntil no Panel_DataRequestExample 60s\n"
+				+ "until Requested49 60s\nscreen\ndrag VerticalScroller/ViewPort/Content 5000\nwait 1s\nclick Panel_DataRequestExample(Clone)/BtnBack\nuntil no Panel_DataRequestExample 60s\n"
 				+ "click BtnStickyHeader\nuntil Panel_StickyHeaderExample(Clone)/VerticalScroller/ViewPort/Content/ScrollCell 60s\nclick DirectoryCell(Clone)/Btn#1\n"
 				+ "until FileCell(Clone)/Btn 60s\ndrag VerticalScroller/ViewPort/Content 500\nwait 1s\nscreen\nclick Panel_StickyHeaderExample(Clone)/BtnBack\n"
 				+ "until no Panel_StickyHeaderExample 60s\nclick BtnExpandable\nuntil Panel_ExpandableScrollExample(Clone)/VerticalScroller/ViewPort/Content/ScrollCell 60s\n"
@@ -80,7 +80,8 @@ namespace Tests.Debug006
 			string firstPage = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("dragged UGUI(Clone)/Canvas/Panel_DataRequestExample(Clone)", StringComparison.Ordinal)));
 			Assert.Contains("text \"0\"  @UGUI(Clone)/Canvas/Panel_DataRequestExample(Clone)" + vertical + "(Clone)/Title", firstPage);
 			Assert.DoesNotContain("Requested", firstPage);
-			Assert.Contains("REQUESTING LOER!!", output);
+			// Pulled past its end again while the pointer has not been let go, it asks for no other page.
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "REQUESTING LOER!!"));
 			string secondPage = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DataRequestExample(Clone)/BtnBack", StringComparison.Ordinal)));
 			Assert.Contains("text \"Requested49\"  @UGUI(Clone)/Canvas/Panel_DataRequestExample(Clone)" + vertical + "(Clone)/Title", secondPage);
 
