@@ -51,7 +51,7 @@ namespace Tests.Apartment006
 
                 // Made public under a new name and saved: the screen closes, the server keeps both.
                 string saved = await Screen(player, "click BtnPrivacyNext\nuntil \"text \\\"Public\\\"  @UGUI(Clone)/Canvas/Panel_SpaceInfo\"\n"
-                    + "retype TitleIFController/InputField Sunny Loft\nclick Panel_SpaceInfo(Clone)/RTPanel/BtnRight\nuntil no State_SpaceInfo\n", 2);
+                    + "retype TitleIFController/InputField Sunny Loft\nclick Panel_SpaceInfo(Clone)/RTPanel/BtnRight\nuntil no State_SpaceInfo\nuntil no Panel_SpaceInfo\n", 2);
                 Assert.Contains("game states: none (app state Live)", saved);
                 Assert.DoesNotContain("Panel_SpaceInfo", saved);
                 lock (module.Data.Lock)
