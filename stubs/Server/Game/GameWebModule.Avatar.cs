@@ -59,7 +59,8 @@ namespace StubServer.Game
                 m_Media[imageId] = new MediaImage { Owner = call.Account.UserId, Type = type };
             }
             string url = call.Context.Request.Scheme + "://" + call.Context.Request.Host.Value + "/media/" + imageId;
-            return GameReply.Ok(new JsonObject { ["image_id"] = imageId, ["url"] = url });
+            // The address goes by both names the game reads it under (Valmetix.AnimatedProfilePicture reads "uri").
+            return GameReply.Ok(new JsonObject { ["image_id"] = imageId, ["url"] = url, ["uri"] = url });
         }
 
         /// <summary>The PNG for a slot handed out; a slot nobody asked for, or one already filled, is refused.</summary>

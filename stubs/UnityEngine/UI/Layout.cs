@@ -330,6 +330,8 @@ namespace UnityEngine.UI
                         return "dropdown " + Q(d.captionText != null ? d.captionText.text : d.value.ToString());
                     case TMPro.TMP_Text x:
                         return x.GetComponentInParent<Selectable>() == null && x.text.Length > 0 ? "text " + Q(x.GetParsedText()) : null;
+                    case RawImage r:
+                        return r.texture != null && !string.IsNullOrEmpty(r.texture.name) ? "image " + Q(r.texture.name) + " " + r.texture.width + "x" + r.texture.height + Middle(r) : null;
                 }
                 return null;
             });
@@ -365,6 +367,15 @@ namespace UnityEngine.UI
                 }
                 return false;
             });
+        }
+
+        /// <summary>The colour a raw image shows at its middle (the middle of its uvRect on its texture), as " middle #RRGGBBAA".</summary>
+        static string Middle(RawImage r)
+        {
+            if (!(r.texture is Texture2D t)) return "";
+            Rect uv = r.uvRect;
+            Color32 c = t.GetPixel((int)((uv.x + uv.width / 2f) * t.width), (int)((uv.y + uv.height / 2f) * t.height));
+            return " middle #" + c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2") + c.a.ToString("X2");
         }
 
         /// <summary>The text a control shows: its own Text children's, joined.</summary>
