@@ -42,10 +42,10 @@ namespace GARRAREX
 			}
 			ForcePhoto(portrait =>
 			{
+				// The portrait uploaded stays: the image manager keeps it as the player's own picture.
 				if (portrait != null)
 				{
 					LastPhotoId = currentId;
-					UnityEngine.Object.Destroy(portrait);
 				}
 			});
 		}
