@@ -57,6 +57,30 @@ namespace Tests.Social006
             }
         }
 
+        /// <summary>
+        /// A GIF of one frame is no animated picture (the server's meta says so and the game keeps to the still): the
+        /// friend's profile shows his picture without playing anything.
+        /// </summary>
+        [Fact]
+        public async Task AGifOfOneFrameIsNoAnimatedPicture()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            await PutGif(server, "friend@example.com", "password2", Gif(new[] { 0xFFFF00 }));
+            string root = PrivateServerRoot(server);
+
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nclick ButtonGroupParent/ButtonPrefab(Clone)/Button\n"
+                + "until \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName\"\nwait 1s\nscreen\nquit\n", "--root " + root);
+            Directory.Delete(root, true);
+
+            using var http = new HttpClient();
+            JsonObject meta = JsonNode.Parse(await http.GetStringAsync(server.Url + "api/animated/profile/1002")).AsObject();
+            Assert.False((bool)meta["animated"]);
+            Assert.Equal(1, (int)meta["frames"]);
+            Assert.DoesNotContain("Avakin animated picture gif", output);
+            Assert.DoesNotContain("Avakin profile gif", PlayerRun.LastScreen(output));
+        }
+
         /// <summary>A player folder whose streaming override.editor.ini names this server as the private server.</summary>
         internal static string PrivateServerRoot(GameServer server)
         {
