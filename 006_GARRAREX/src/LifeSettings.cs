@@ -8,7 +8,8 @@ using UnityEngine;
 /// <summary>
 /// The player's own settings (sound, chat, camera, graphics, display, privacy of private messages),
 /// read from the "life_settings" entry of the user's data by LoadSettings and written back into
-/// the same dictionary by SaveSettings, each under its property name.
+/// the same dictionary by SaveSettings, each under its property name; StreamingContent under
+/// "user_settings"/"sc", where AvaBeatsManager reads it.
 /// </summary>
 public static class LifeSettings
 {
@@ -24,6 +25,10 @@ public static class LifeSettings
 	public const int UninitializedQualityLevel = -2;
 	/// <summary>QualityLevel when the saved level is not one the game knows.</summary>
 	public const int UnknownQualityLevel = -1;
+
+	/// <summary>The part of the document, and its key, that hold StreamingContent.</summary>
+	private const string USER_SETTINGS_KEY = "user_settings";
+	private const string STREAMING_CONTENT_KEY = "sc";
 
 	/// <summary>Sliders of sensitivity run 0 to this.</summary>
 	private const int SENSITIVITY_STEPS = 9;
@@ -103,7 +108,8 @@ public static class LifeSettings
 		s_Settings.GetValidEntry(nameof(SFX), out SFX, SFX);
 		s_Settings.GetValidEntry(nameof(Music), out Music, Music);
 		s_Settings.GetValidEntry(nameof(Ambient), out Ambient, Ambient);
-		s_Settings.GetValidEntry(nameof(StreamingContent), out StreamingContent, StreamingContent);
+		if (s_Settings.GetValidEntry(USER_SETTINGS_KEY, out Dictionary<string, object> userSettings))
+			userSettings.GetValidEntry(STREAMING_CONTENT_KEY, out StreamingContent, StreamingContent);
 		s_Settings.GetValidEntry(nameof(NewsFeedOn), out NewsFeedOn, NewsFeedOn);
 		s_Settings.GetValidEntry(nameof(ButtonPromptsOn), out ButtonPromptsOn, ButtonPromptsOn);
 		s_Settings.GetValidEntry(nameof(ShowSeatingNodes), out ShowSeatingNodes, ShowSeatingNodes);
@@ -136,7 +142,10 @@ public static class LifeSettings
 		s_Settings[nameof(SFX)] = SFX;
 		s_Settings[nameof(Music)] = Music;
 		s_Settings[nameof(Ambient)] = Ambient;
-		s_Settings[nameof(StreamingContent)] = StreamingContent;
+		if (!s_Settings.GetValidEntry(USER_SETTINGS_KEY, out Dictionary<string, object> userSettings))
+			userSettings = new Dictionary<string, object>();
+		userSettings[STREAMING_CONTENT_KEY] = StreamingContent;
+		s_Settings[USER_SETTINGS_KEY] = userSettings;
 		s_Settings[nameof(NewsFeedOn)] = NewsFeedOn;
 		s_Settings[nameof(ButtonPromptsOn)] = ButtonPromptsOn;
 		s_Settings[nameof(ShowSeatingNodes)] = ShowSeatingNodes;

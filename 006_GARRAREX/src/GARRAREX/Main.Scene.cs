@@ -12,11 +12,11 @@ namespace GARRAREX
 	/// <summary>
 	/// Main's hold on the player: where his avatar stands (the live scene or the dressing room of
 	/// the front end), who keeps the HUD locked, the loading screen, the scene's objects and the
-	/// player's settings document ("settings" user entry) and session data.
+	/// player's settings document ("life_settings" user entry) and session data.
 	/// </summary>
 	public partial class Main
 	{
-		const string k_SettingsEntry = "settings";
+		const string k_SettingsEntry = "life_settings";
 
 		/// <summary>Told after the player's avatar went back to the live scene.</summary>
 		public static event Action MovedPlayerToSceneEventHandler;
@@ -39,7 +39,6 @@ namespace GARRAREX
 		public Dictionary<string, object> m_SceneConfigData;
 
 		readonly HashSet<object> m_HUBLocks = new HashSet<object>();
-		Dictionary<string, object> m_SettingsData;
 
 		/// <summary>The player's data gathered after login (metrics and push tags read it).</summary>
 		public Dictionary<string, object> UserData { get; set; }
@@ -155,16 +154,19 @@ namespace GARRAREX
 			}
 		}
 
-		/// <summary>The player's settings document (the "settings" user entry), read once.</summary>
+		/// <summary>
+		/// The player's settings document (the "life_settings" user entry): m_Settings, which the main scene's
+		/// load reads and LifeSettings keeps its values in; read from the entry when asked before that load.
+		/// </summary>
 		public Dictionary<string, object> Settings()
 		{
-			if (m_SettingsData == null)
+			if (m_Settings == null)
 			{
-				m_SettingsData = Services.UserEntry.TryGetCache(k_SettingsEntry, out UserEntryService.UserEntry entry) && entry.ValueAsDocument != null
+				m_Settings = Services.UserEntry.TryGetCache(k_SettingsEntry, out UserEntryService.UserEntry entry) && entry.ValueAsDocument != null
 					? new Dictionary<string, object>(entry.ValueAsDocument)
 					: new Dictionary<string, object>();
 			}
-			return m_SettingsData;
+			return m_Settings;
 		}
 
 		/// <summary>One part of the settings document; null when it has none.</summary>
