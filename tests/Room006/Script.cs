@@ -39,8 +39,8 @@ namespace Tests.Room006
 			return found;
 		}
 
-		/// <summary>The id the room gave the script's action that opened this panel, as the room's other user is sent it.</summary>
-		public static int PanelActionId(SmartFoxClient other, List<Dictionary<string, object>> heard, string panel)
+		/// <summary>The id the room gave the script's action (open_ui_panel unless named) that opened this panel, as the room's other user is sent it.</summary>
+		public static int PanelActionId(SmartFoxClient other, List<Dictionary<string, object>> heard, string panel, string actionName = "open_ui_panel")
 		{
 			int id = -1;
 			Sfs.PumpUntil(other, () =>
@@ -55,7 +55,7 @@ namespace Tests.Room006
 							{
 								foreach (Dictionary<string, object> action in (IList<object>)actor["actions"])
 								{
-									if ((string)action["a"] == "open_ui_panel" && action["p"] is Dictionary<string, object> p && p.TryGetValue("panel", out object name) && (string)name == panel)
+									if ((string)action["a"] == actionName && action["p"] is Dictionary<string, object> p && p.TryGetValue("panel", out object name) && (string)name == panel)
 									{
 										id = System.Convert.ToInt32(action["id"]);
 									}

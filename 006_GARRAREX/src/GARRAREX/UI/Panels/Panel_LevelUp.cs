@@ -292,7 +292,8 @@ namespace GARRAREX.UI.Panels
         }
 
         /// <summary>
-        /// A net actor opens the panel with a PanelLevelUpData.
+        /// A net actor opens the panel with a PanelLevelUpData: it pushed the panel hidden, so the
+        /// pages are set up from the data before the panel shows and its intro starts.
         /// </summary>
         public override void SetStaticData(object data)
         {
@@ -322,6 +323,7 @@ namespace GARRAREX.UI.Panels
                 levelUp.m_LevelText, levelUp.m_BackgroundImg, levelUp.m_CharacterImg, null, rewards.ToArray(), null,
                 levelUp.m_TitleColour, levelUp.m_PageTwoTitleColour, levelUp.m_LevelPosOffset, levelUp.m_LevelTextSize,
                 levelUp.m_BadgeImage, levelUp.m_LevelSurroundOffset, levelUp.m_LevelSurroundScale, levelUp.m_DropShadow, levelUp.m_RewardsBorder);
+            Services.UIManager.SetPanelVisibility(this, null, eShowType.SHOW);
         }
 
         protected override void OnBeforeShow(bool showAnimation)
