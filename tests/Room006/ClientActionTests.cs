@@ -205,11 +205,12 @@ namespace Tests.Room006
 			player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
 			await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
 
+			// The toast is up for a moment (the action closes its panel at once), so the player is watching before it is sent.
+			player.Send("until \"The party starts at the fountain!\" 20s\n");
+			await Task.Delay(500);
 			Assert.True(zone.SendActorActions("area_1_0", "party", new JsonArray(
 				Script.Action("client_proxy", "add"),
 				Script.Action("client_proxy", "client_toast_notification", new JsonObject { ["message"] = "The party starts at the fountain!" }))));
-			// The toast is up for a moment (the action closes its panel at once).
-			player.Send("until \"The party starts at the fountain!\" 20s\n");
 			Assert.Contains("until: saw \"The party starts at the fountain!\"", await player.SeenAsync("until: saw \"The party starts"));
 			player.End("quit\n");
 		}
