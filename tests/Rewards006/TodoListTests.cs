@@ -22,11 +22,19 @@ namespace Tests.Rewards006
         {
             await using GameServer server = await GameServer.StartAsync("--GameWeb:Tutorials=true");
             string logIn = PlayerRun.LogIn.Replace("player@example.com", "tourist@example.com").Replace("password1", "password33");
-            string output = PlayerRun.Run(server, logIn
-                + "until Panel_FTUETodoList(Clone)/BtnCTA 90s\nuntil \"Welcome to your to-do list\" 60s\nwait 1s\nscreen\n" + Next
-                + "until \"finish them all\" 60s\nwait 1s\nscreen\n" + Next
-                + "until \"Tap Go to visit the Plaza.\" 60s\nwait 1s\nscreen\n" + Next
-                + "until \"game states: none (app state Live)\" 90s\nuntil Panel_NameTags(Clone)/CachedRT/NameTag_ 60s\nscreen\nquit\n");
+            string output;
+            using (PlayerRun tourist = PlayerRun.Start(server))
+            {
+                tourist.Send(logIn
+                    + "until Panel_FTUETodoList(Clone)/BtnCTA 90s\nuntil \"Welcome to your to-do list\" 60s\nwait 1s\nscreen\n" + Next
+                    + "until \"finish them all\" 60s\nwait 1s\nscreen\n" + Next
+                    + "until \"Tap Go to visit the Plaza.\" 60s\nwait 1s\nscreen\n" + Next
+                    + "until \"game states: none (app state Live)\" 90s\nuntil Panel_NameTags(Clone)/CachedRT/NameTag_ 60s\n");
+                await tourist.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+                // The finished tutorial reaches the server with the game's next push of its entries; the next login reads it there.
+                await TutorialKept(server);
+                output = tourist.End("screen\nquit\n");
+            }
 
             int first = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Tutorial(Clone)/ButtonRect/Button", System.StringComparison.Ordinal);
             Assert.True(first > 0, "the tutorial's button was not pressed");
@@ -111,6 +119,23 @@ namespace Tests.Rewards006
             string frontEnd = PlayerRun.LastScreen(again);
             Assert.Contains("Panel_Frontend2(Clone)/TravelCell", frontEnd);
             Assert.DoesNotContain("Panel_Speech", frontEnd);
+        }
+
+        /// <summary>Waits (60 s at most) until the server holds the tourist's finished tutorial (tutorial_data's list).</summary>
+        static async Task TutorialKept(GameServer server)
+        {
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            for (int i = 0; i < 600; i++)
+            {
+                lock (data.Lock)
+                {
+                    if (data.Accounts[1033].UserEntries["tutorial_data"]?["enum"] is System.Text.Json.Nodes.JsonArray done && done.Count > 0)
+                    {
+                        return;
+                    }
+                }
+                await Task.Delay(100);
+            }
         }
 
         /// <summary>
