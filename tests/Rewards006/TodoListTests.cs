@@ -22,11 +22,19 @@ namespace Tests.Rewards006
         {
             await using GameServer server = await GameServer.StartAsync("--GameWeb:Tutorials=true");
             string logIn = PlayerRun.LogIn.Replace("player@example.com", "tourist@example.com").Replace("password1", "password33");
-            string output = PlayerRun.Run(server, logIn
-                + "until Panel_FTUETodoList(Clone)/BtnCTA 90s\nuntil \"Welcome to your to-do list\" 60s\nwait 1s\nscreen\n" + Next
-                + "until \"finish them all\" 60s\nwait 1s\nscreen\n" + Next
-                + "until \"Tap Go to visit the Plaza.\" 60s\nwait 1s\nscreen\n" + Next
-                + "until \"game states: none (app state Live)\" 90s\nuntil Panel_NameTags(Clone)/CachedRT/NameTag_ 60s\nscreen\nquit\n");
+            string output;
+            using (PlayerRun tourist = PlayerRun.Start(server))
+            {
+                tourist.Send(logIn
+                    + "until Panel_FTUETodoList(Clone)/BtnCTA 90s\nuntil \"Welcome to your to-do list\" 60s\nwait 1s\nscreen\n" + Next
+                    + "until \"finish them all\" 60s\nwait 1s\nscreen\n" + Next
+                    + "until \"Tap Go to visit the Plaza.\" 60s\nwait 1s\nscreen\n" + Next
+                    + "until \"game states: none (app state Live)\" 90s\nuntil Panel_NameTags(Clone)/CachedRT/NameTag_ 60s\n");
+                await tourist.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+                // The finished tutorial reaches the server with the game's next push of its entries; the next login reads it there.
+                await TutorialKept(server);
+                output = tourist.End("screen\nquit\n");
+            }
 
             int first = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Tutorial(Clone)/ButtonRect/Button", System.StringComparison.Ordinal);
             Assert.True(first > 0, "the tutorial's button was not pressed");
@@ -60,7 +68,7 @@ namespace Tests.Rewards006
             string again;
             using (PlayerRun player = PlayerRun.Start(server))
             {
-                await ToThePrompt(player, logIn + "until Panel_DailyBonus(Clone)/BtnExit 90s\nscreen\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n");
+                await ToThePrompt(player, logIn + "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\nuntil Panel_DailyBonus(Clone)/BtnExit\nscreen\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n");
                 again = player.End("screen\nclick Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton\nuntil Panel_FTUETodoList(Clone)/BtnCTA 60s\n"
                     + "until no Panel_Speech(Clone) 60s\nscreen\nquit\n");
             }
@@ -89,7 +97,7 @@ namespace Tests.Rewards006
         {
             await using GameServer server = await GameServer.StartAsync("--GameWeb:Tutorials=true");
             string logIn = PlayerRun.LogIn.Replace("player@example.com", "visitor@example.com").Replace("password1", "password34");
-            string toTheFeed = "until Panel_DailyBonus(Clone)/BtnExit 90s\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n";
+            string toTheFeed = "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n";
             string output;
             using (PlayerRun player = PlayerRun.Start(server))
             {
@@ -111,6 +119,23 @@ namespace Tests.Rewards006
             string frontEnd = PlayerRun.LastScreen(again);
             Assert.Contains("Panel_Frontend2(Clone)/TravelCell", frontEnd);
             Assert.DoesNotContain("Panel_Speech", frontEnd);
+        }
+
+        /// <summary>Waits (60 s at most) until the server holds the tourist's finished tutorial (tutorial_data's list).</summary>
+        static async Task TutorialKept(GameServer server)
+        {
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            for (int i = 0; i < 600; i++)
+            {
+                lock (data.Lock)
+                {
+                    if (data.Accounts[1033].UserEntries["tutorial_data"]?["enum"] is System.Text.Json.Nodes.JsonArray done && done.Count > 0)
+                    {
+                        return;
+                    }
+                }
+                await Task.Delay(100);
+            }
         }
 
         /// <summary>
