@@ -100,6 +100,9 @@ namespace Tests.Music006
 					Assert.Contains("text \"Jump Around Town\"  " + Panel + "TxtSongName", rewound);
 					Sfs.PumpUntil(visitor, () => SyncPoints(heard).Count(p => p.songId == "party_01") >= 2);
 					Assert.True(SyncPoints(heard).Last(p => p.songId == "party_01").streamPos < 1.5f);
+					// The scrubber dragged to 1:00 and let go: the track seeks there, and the visitor gets the new position.
+					player.Send("drag Scrubber/SliderTrack 60\n");
+					Sfs.PumpUntil(visitor, () => SyncPoints(heard).Any(p => p.songId == "party_01" && p.streamPos >= 59f));
 
 					// A track of another playlist picked, then the next one.
 					string next = await Screen(player, "click Chill Lounge/BtnSelect\nuntil chill_02/Btn\nclick chill_02/Btn\nuntil \"text \\\"Palm Shade\\\"\"\n"

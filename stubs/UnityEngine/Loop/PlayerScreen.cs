@@ -221,7 +221,17 @@ namespace UnityEngine
                 {
                     if (c is UI.Slider slider && !c.m_Destroyed && slider.IsInteractable())
                     {
+                        // A person presses the slider, moves it and lets go: the press lands on the topmost child that takes
+                        // presses (a layer over the track), else on the slider.
+                        GameObject press = go;
+                        foreach (Transform child in go.transform)
+                        {
+                            if (child.gameObject.activeInHierarchy && child.gameObject.m_Components.Any(h => h is EventSystems.IPointerDownHandler && !h.m_Destroyed)) press = child.gameObject;
+                        }
+                        var data = new EventSystems.PointerEventData(EventSystems.EventSystem.current) { button = EventSystems.PointerEventData.InputButton.Left, pointerPress = press };
+                        EventSystems.ExecuteEvents.Execute(press, data, EventSystems.ExecuteEvents.pointerDownHandler);
                         slider.value = value;
+                        EventSystems.ExecuteEvents.Execute(press, data, EventSystems.ExecuteEvents.pointerUpHandler);
                         return "dragged " + PathOf(go) + " to " + slider.value.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }

@@ -94,7 +94,7 @@ namespace UnityEngine
 
     public partial class AudioSource : Behaviour
     {
-        float m_StartedAt = -1f;
+        float m_StartedAt = float.NaN;   // NaN: not started (a seek early in the run may start it before time 0)
         bool m_Paused;
 
         public AudioClip clip { get; set; }
@@ -124,7 +124,7 @@ namespace UnityEngine
             set { m_StartedAt = Time.time - value; }
         }
         public int timeSamples { get { return clip != null ? (int)(time * clip.frequency) : 0; } set { if (clip != null) time = (float)value / clip.frequency; } }
-        public bool isPlaying => !m_Paused && m_StartedAt >= 0f && clip != null && (loop || Time.time - m_StartedAt < clip.length);
+        public bool isPlaying => !m_Paused && !float.IsNaN(m_StartedAt) && clip != null && (loop || Time.time - m_StartedAt < clip.length);
         public bool isVirtual => false;
 
         public void Play() { m_StartedAt = Time.time; m_Paused = false; }
@@ -135,7 +135,7 @@ namespace UnityEngine
         public void SetScheduledEndTime(double time) { }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
-        public void Stop() { m_StartedAt = -1f; }
+        public void Stop() { m_StartedAt = float.NaN; }
         public void Pause() { m_Paused = true; }
         public void UnPause() { m_Paused = false; }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
