@@ -115,6 +115,7 @@ namespace Player
             "  retype TARGET TEXT     select the field's text and type TEXT over it\n" +
             "  drag TARGET VALUE      drag the handle of the slider TARGET (name or path) to VALUE\n" +
             "  press KEY              press a key (KeyCode name: escape, return, space, a, f1, ...)\n" +
+            "  hold TARGET [Ns]       hold the pointer down on TARGET for N seconds (1 unless given; the commands go on meanwhile)\n" +
             "  wait N | wait Ns       run N frames, or N seconds\n" +
             "  until TEXT [Ns]        run until the screen shows TEXT (a text, path or game state; 60 s at most)\n" +
             "  until no TEXT [Ns]     run until the screen no longer shows TEXT\n" +
@@ -127,6 +128,9 @@ namespace Player
         readonly BlockingCollection<string> m_Lines = new BlockingCollection<string>();
         int m_WaitFrames;
         double m_WaitUntil;
+        /// <summary>The release of a "hold", made once its time (m_ReleaseAt) has passed; the commands go on meanwhile.</summary>
+        Action m_Release;
+        double m_ReleaseAt;
         string m_UntilText;
         bool m_UntilGone;
         double m_UntilStart, m_UntilEnd, m_UntilNextLook;
@@ -159,6 +163,13 @@ namespace Player
                     {
                         break;
                     }
+                }
+                if (m_Release != null && m_Clock.Elapsed.TotalSeconds >= m_ReleaseAt)
+                {
+                    Action release = m_Release;
+                    m_Release = null;
+                    release();
+                    Console.WriteLine("released");
                 }
                 double now = m_Clock.Elapsed.TotalSeconds;
                 EngineLoop.Frame((float)(now - last));
@@ -200,6 +211,13 @@ namespace Player
                     break;
                 case "press":
                     Console.WriteLine(PlayerScreen.Press(rest));
+                    break;
+                case "hold":
+                    SplitTarget(rest, out string held, out string time);
+                    m_Release?.Invoke();
+                    Console.WriteLine(PlayerScreen.Hold(held, out m_Release));
+                    m_ReleaseAt = m_Clock.Elapsed.TotalSeconds + (double.TryParse(time.Trim().TrimEnd('s', 'S'), System.Globalization.NumberStyles.Float,
+                        System.Globalization.CultureInfo.InvariantCulture, out double seconds) ? seconds : 1);
                     break;
                 case "wait":
                     Wait(rest);

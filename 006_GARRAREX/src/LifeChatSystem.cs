@@ -216,11 +216,12 @@ public class LifeChatSystem
 
 	private static Dictionary<string, object> Unpack(string lPacked)
 	{
+		// Read as the game reads JSON (JsonFx): a line's parts ("vm", "reactions", …) are dictionaries.
 		try
 		{
-			return JsonConvert.DeserializeObject<Dictionary<string, object>>(LifeCompression.DecodeBase64(lPacked));
+			return JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(LifeCompression.DecodeBase64(lPacked));
 		}
-		catch (JsonException)
+		catch (Exception)
 		{
 			return null;
 		}

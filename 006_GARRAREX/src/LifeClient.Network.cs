@@ -121,6 +121,10 @@ public partial class LifeClient : MonoBehaviour
 		m_Connection.SetProcessor("pqa", OnRemoteQueuedActions);
 		m_Connection.SetProcessor("ch", OnChatHistory);
 		m_Connection.SetProcessor("udp", lJsonData => Services.NetworkUDPManager.OnUdpCallback(lJsonData));
+		// The room's voice channel ("channel") and the answers to voice token asks (their "Valmetix_NonceKey"), named for
+		// the notifications they answer.
+		m_Connection.SetProcessor("VoiceRoom", Valmetix.VoiceChat.OnChannel);
+		m_Connection.SetProcessor("VoiceAsk", Valmetix.VoiceChat.OnChannel);
 		SetSceneProcessors(m_Connection);
 	}
 

@@ -252,6 +252,8 @@ public class State_Profile : GameState
 			}
 		}
 		m_Panel.Detail.ToggleFriendBasedButtons(buttons);
+		// Another player's profile offers the Valmetix voice mute beside the block button.
+		Valmetix.VoiceChat.ShowProfileButton(m_Panel.Detail.ValmetixBlockButton, m_Person?.SouqaID);
 	}
 
 	#region Actions

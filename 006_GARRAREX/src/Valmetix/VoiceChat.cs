@@ -170,7 +170,8 @@ namespace Valmetix
             if (!Enabled || page == null || page.ScrollerCellDataList == null) return;
 
             page.ScrollerCellDataList.Add(new ScrollerCellData_SectionDivider());
-            page.ScrollerCellDataList.Add(new ScrollerCellData_Toggle("valmetix.voice.settings.title", "valmetix.voice.settings.description", Wanted, SettingKey, false));
+            // The row's cell key is SettingKey, the key the audio page's toggle handler answers to.
+            page.ScrollerCellDataList.Add(new ScrollerCellData_Toggle(SettingKey, "valmetix.voice.settings.title", Wanted, wide: false));
         }
 
         static void EnsureRunner()

@@ -1,6 +1,8 @@
 // Stand-in for the Bellelia voice service's C# API (Unity.Services.Bellelia, the managed side of 005's native wrappers): no voice
 // server is reached. Sign-in and channels are kept here; each sign-in and join asks the game's token provider first, as the real
 // service does; a joined channel holds the player alone (no other voices arrive), and mutes, blocks and positions are kept.
+// What a person would hear or notice is logged ("[Bellelia] ..."): the channel joined or left, the microphone opened or
+// closed, a player muted for the listener.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -178,6 +180,7 @@ namespace Unity.Services.Bellelia
             var participants = new List<BelleliaParticipant> { self };
             m_Channels[channelName] = participants;
             m_ActiveChannels[channelName] = participants.AsReadOnly();
+            Debug.Log("[Bellelia] joined channel " + channelName);
             ParticipantAddedToChannel?.Invoke(self);
         }
 
@@ -188,6 +191,7 @@ namespace Unity.Services.Bellelia
                 m_Channels.Remove(channelName);
                 m_ActiveChannels.Remove(channelName);
                 Positions.Remove(channelName);
+                Debug.Log("[Bellelia] left channel " + channelName);
                 foreach (BelleliaParticipant participant in participants) ParticipantRemovedFromChannel?.Invoke(participant);
             }
             return Task.CompletedTask;
@@ -199,9 +203,17 @@ namespace Unity.Services.Bellelia
             Positions[channelName] = (speakerPos, listenerAtOrient);
         }
 
-        public void MuteInputDevice() => InputMuted = true;
+        public void MuteInputDevice()
+        {
+            if (!InputMuted) Debug.Log("[Bellelia] microphone closed");
+            InputMuted = true;
+        }
 
-        public void UnmuteInputDevice() => InputMuted = false;
+        public void UnmuteInputDevice()
+        {
+            if (InputMuted) Debug.Log("[Bellelia] microphone open: the channel hears the player");
+            InputMuted = false;
+        }
 
         public Task BlockPlayerAsync(string playerId)
         {

@@ -232,6 +232,7 @@ namespace StubServer.Game
             RegisterShopRoutes();
             RegisterMerchandiseRoutes();
             RegisterCurrencyConvertRoutes();
+            RegisterVoiceRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)

@@ -518,6 +518,7 @@ namespace StubServer.SmartFox
                     user.LastActions = (JsonArray)queued.DeepClone();
                     AnswerDestinationPick(user, queued);
                     AnswerCustomAdvert(user, queued);
+                    AnswerVoice(user, queued);
                     foreach (var member in user.Room.Users.Where(m => m != user))
                         Reply(member, new JsonObject { ["r"] = "pqa", ["u"] = user.Name, ["actions"] = queued.DeepClone() });
                     break;
@@ -685,6 +686,7 @@ namespace StubServer.SmartFox
             var reactions = (JsonObject)ChatReactions.DeepClone();
             reactions["r"] = "crx";
             Reply(user, reactions);
+            TellVoiceRoom(user);
         }
 
         private void Kick(SfsUser user, string targetName, string displayName)

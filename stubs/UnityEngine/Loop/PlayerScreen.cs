@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's screen and input devices: what the player prints as "the screen" (the active
 // panels with their texts, buttons and inputs, the IMGUI controls, the game-state stack) and where its commands
-// (click, type, drag, press) reach the objects.
+// (click, type, drag, press, hold) reach the objects.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -242,6 +242,32 @@ namespace UnityEngine
                 }
             }
             return "no slider: " + target;
+        }
+
+        /// <summary>
+        /// Puts the pointer down on the object with that name, path or label that takes a press (as a finger that stays on it) and
+        /// hands back its release (the pointer up, and the click a release over the object makes); null when nothing takes it.
+        /// </summary>
+        public static string Hold(string target, out Action release)
+        {
+            EnsureRegistered();
+            release = null;
+            foreach (GameObject go in Candidates(target))
+            {
+                if (!go.m_Components.Any(c => c is EventSystems.IPointerDownHandler && !c.m_Destroyed)) continue;
+                var data = new EventSystems.PointerEventData(EventSystems.EventSystem.current) { button = EventSystems.PointerEventData.InputButton.Left, clickCount = 1,
+                    pointerPress = go, eligibleForClick = true, pointerCurrentRaycast = new EventSystems.RaycastResult { gameObject = go } };
+                EventSystems.ExecuteEvents.Execute(go, data, EventSystems.ExecuteEvents.pointerEnterHandler);
+                EventSystems.ExecuteEvents.Execute(go, data, EventSystems.ExecuteEvents.pointerDownHandler);
+                string path = PathOf(go);
+                release = () =>
+                {
+                    EventSystems.ExecuteEvents.Execute(go, data, EventSystems.ExecuteEvents.pointerUpHandler);
+                    EventSystems.ExecuteEvents.Execute(go, data, EventSystems.ExecuteEvents.pointerClickHandler);
+                };
+                return "holding " + path;
+            }
+            return "nothing to hold: " + target;
         }
 
         /// <summary>Presses a key by KeyCode name (also "esc", "enter"): it is down during the next frame.</summary>

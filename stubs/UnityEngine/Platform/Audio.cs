@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.AudioModule): clips keep their samples, sources their settings and
-// whether they play (until the clip's length has passed, unless looping); nothing is heard. There is no microphone.
+// whether they play (until the clip's length has passed, unless looping); nothing is heard. The one microphone hears a
+// steady tone (a voice's stand-in) while it records: its clip fills as time passes.
 using System;
 
 namespace UnityEngine
@@ -189,15 +190,68 @@ namespace UnityEngine
 
     public sealed partial class Microphone
     {
-        public static string[] devices => new string[0];
-        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) => null;
-        public static void End(string deviceName) { }
-        public static bool IsRecording(string deviceName) => false;
-        public static int GetPosition(string deviceName) => 0;
+        const string DeviceName = "Microphone";
+        const float Tone = 220f;
+        const float Loudness = 0.25f;
+
+        static AudioClip s_Clip;
+        static bool s_Loop;
+        static float s_StartedAt;
+        static int s_Filled;
+
+        public static string[] devices => new[] { DeviceName };
+
+        /// <summary>Records into a new clip of lengthSec seconds (looping over it when loop is set, else stopping at its end).</summary>
+        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
+        {
+            if (lengthSec <= 0 || frequency <= 0 || (deviceName != null && deviceName != DeviceName)) return null;
+            s_Clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
+            s_Loop = loop;
+            s_StartedAt = Time.realtimeSinceStartup;
+            s_Filled = 0;
+            return s_Clip;
+        }
+
+        public static void End(string deviceName)
+        {
+            Heard();
+            s_Clip = null;
+        }
+
+        public static bool IsRecording(string deviceName) => s_Clip != null && (s_Loop || Heard() < s_Clip.samples);
+
+        /// <summary>The sample the recording has reached in its clip.</summary>
+        public static int GetPosition(string deviceName)
+        {
+            if (s_Clip == null) return 0;
+            int heard = Heard();
+            return s_Loop ? heard % s_Clip.samples : Math.Min(heard, s_Clip.samples);
+        }
+
         public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq)
         {
             minFreq = 0;
             maxFreq = 0;
+        }
+
+        /// <summary>Writes the tone heard since the last call into the clip; the samples heard since the start.</summary>
+        static int Heard()
+        {
+            if (s_Clip == null) return 0;
+            int heard = (int)((Time.realtimeSinceStartup - s_StartedAt) * s_Clip.frequency);
+            int end = s_Loop ? heard : Math.Min(heard, s_Clip.samples);
+            if (end > s_Filled)
+            {
+                int count = Math.Min(end - s_Filled, s_Clip.samples);
+                var samples = new float[count];
+                for (int i = 0; i < count; i++) samples[i] = Loudness * Mathf.Sin(2f * Mathf.PI * Tone * (end - count + i) / s_Clip.frequency);
+                int at = (end - count) % s_Clip.samples;
+                int first = Math.Min(count, s_Clip.samples - at);
+                s_Clip.SetData(samples.AsSpan(0, first).ToArray(), at);
+                if (first < count) s_Clip.SetData(samples.AsSpan(first).ToArray(), 0);
+                s_Filled = end;
+            }
+            return heard;
         }
     }
 }

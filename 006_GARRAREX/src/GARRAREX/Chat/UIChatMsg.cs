@@ -7,7 +7,8 @@ namespace GARRAREX.Chat
 {
 	/// <summary>
 	/// Scroller cell of the room chat showing one line: the sender's name (left out for system
-	/// lines and when the line hides it) and the message in the line's colour.
+	/// lines and when the line hides it) and the message in the line's colour; a line carrying a
+	/// voice memo has the memo's row (play/stop and its length) below it.
 	/// </summary>
 	public class UIChatMsg : EnhancedScrollerCellView
 	{
@@ -18,7 +19,7 @@ namespace GARRAREX.Chat
 		{
 			public const string Identifier = "UIChatMsg";
 			/// <summary>
-			/// Height of a line's cell.
+			/// Height of a line's cell (a memo's row adds its own).
 			/// </summary>
 			public const float Height = 40f;
 
@@ -29,7 +30,7 @@ namespace GARRAREX.Chat
 
 			public ChatData Data { get; }
 			public string CellIdentifier => Identifier;
-			public float CellSize => Height;
+			public float CellSize => Height + Valmetix.VoiceMemo.RowSpace(Data);
 		}
 
 		[SerializeField] private GARRAREXTextMeshProUGUI m_TxtName;
@@ -51,6 +52,7 @@ namespace GARRAREX.Chat
 			{
 				m_TxtMessage.color = data.Colour.Value;
 			}
+			Valmetix.VoiceMemo.ApplyRow(transform, m_TxtMessage, m_TxtName, data);
 		}
 	}
 }

@@ -5,16 +5,19 @@ namespace GARRAREX.UI.Panels
 {
 	/// <summary>
 	/// The room chat's input row: the message field, which can be locked with a tool tip saying
-	/// why.
+	/// why, with the voice memo and push-to-talk buttons at its edge.
 	/// </summary>
 	public class UIChatControls : MonoBehaviour
 	{
-		[SerializeField] private GARRAREXInputField m_InputField;
+		[SerializeField] private LKWDTMPInputField m_InputField;
 		[SerializeField] private GARRAREXTextMeshProUGUI m_TxtToolTip;
 
 		private void Awake()
 		{
 			m_InputField.onSubmit.AddListener(OnSubmitMsg);
+			// The Valmetix voice controls at the field's edge: the memo recorder, then the push-to-talk button beside it.
+			Valmetix.VoiceMemo.AttachRecorder(m_InputField, m_InputField.targetGraphic, m_InputField.placeholder as TMPro.TMP_Text);
+			Valmetix.VoiceChat.AttachTalkButton(m_InputField, m_InputField.targetGraphic);
 		}
 
 		/// <summary>
