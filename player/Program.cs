@@ -121,7 +121,7 @@ namespace Player
             "  until no TEXT [Ns]     run until the screen no longer shows TEXT\n" +
             "  load SCENE             load a scene by name\n" +
             "  deeplink URL           hand in a deep link while running, as the OS does\n" +
-            "  tree                   print every object of the loaded scenes\n" +
+            "  tree                   print every object of the loaded scenes (and those kept across loads)\n" +
             "  pause | resume         send the application to the background and back\n" +
             "  quit                   end the program";
 
@@ -332,6 +332,14 @@ namespace Player
                 Scene s = SceneManager.GetSceneAt(i);
                 Console.WriteLine("scene '" + s.name + "'");
                 foreach (GameObject root in s.GetRootGameObjects()) PrintNode(root.transform, "  ");
+            }
+            // The objects kept across loads, as the editor's hierarchy lists them under DontDestroyOnLoad.
+            GameObject kept = UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsInactive.Include, FindObjectsSortMode.None)
+                .Select(t => t.gameObject).FirstOrDefault(g => g.scene.name == "DontDestroyOnLoad");
+            if (kept != null)
+            {
+                Console.WriteLine("scene 'DontDestroyOnLoad'");
+                foreach (GameObject root in kept.scene.GetRootGameObjects()) PrintNode(root.transform, "  ");
             }
         }
 

@@ -325,7 +325,7 @@ namespace UnityEngine.UI
                     case Text x:
                         return x.GetComponentInParent<Selectable>() == null && x.text.Length > 0 ? "text " + Q(x.text) : null;
                     case TMPro.TMP_InputField f:
-                        return "input " + Q(f.text) + (f.placeholder is TMPro.TMP_Text tp && f.text.Length == 0 ? " (" + tp.text + ")" : "");
+                        return "input " + Q(f.text) + (f.placeholder is TMPro.TMP_Text tp && f.text.Length == 0 && tp.text.Length > 0 ? " (" + tp.text + ")" : "");
                     case TMPro.TMP_Dropdown d:
                         return "dropdown " + Q(d.captionText != null ? d.captionText.text : d.value.ToString());
                     case TMPro.TMP_Text x:
