@@ -233,6 +233,7 @@ namespace StubServer.Game
             RegisterMerchandiseRoutes();
             RegisterCurrencyConvertRoutes();
             RegisterAnimatedPictureRoutes();
+            RegisterVoiceRoutes();
         }
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
