@@ -14,7 +14,7 @@ namespace Tests.Account006
     /// "ftue_proxy" actor; its dialogue (State_FTUEDialogue, Panel_Dialogue) shows the speaker, the line and the answers,
     /// and the answer chosen reaches the script; its username step takes a free name checked by the server; its item
     /// picker step dresses the avatar from the player's items; its avatar select shows the avatars its generation built and
-    /// the one confirmed reaches the script; its last step reloads the profile.
+    /// the one tapped and confirmed reaches the script; its last step reloads the profile.
     /// </summary>
     public class FirstTimeFlowTests
     {
@@ -102,7 +102,8 @@ namespace Tests.Account006
                 Assert.Contains("top_tank_01", System.Text.Json.JsonSerializer.Serialize(accepted["config"]));
 
                 // The avatar select step: the script has the candidates built (acknowledged once all are), then shows them
-                // (State_FTUESelectAvatar, Panel_FTUESelectAvatar: the step's text, Continue); the first is chosen at once and
+                // (State_FTUESelectAvatar, Panel_FTUESelectAvatar: the step's text, Continue), the second in the middle before the
+                // camera; the first is chosen at once, a tap on the second (the pointer's ray meets its collider) chooses it, and
                 // Continue sends it with its config.
                 Assert.True(zone.SendActorActions("area_1_0", "ftue", new JsonArray(
                     Script.Action("ftue_proxy", "ftue_generate_avatars", new JsonObject
@@ -119,7 +120,7 @@ namespace Tests.Account006
                         ["config"] = new JsonObject
                         {
                             ["container"] = new JsonObject { ["position"] = new JsonArray(0, 0, 3), ["rotation"] = 180 },
-                            ["positions"] = new JsonArray(-1, 1),
+                            ["positions"] = new JsonArray(-1, 0),
                         },
                     }))));
                 player.Send("until \"Choose your avatar (3/3)\"\nscreen\n");
@@ -127,10 +128,11 @@ namespace Tests.Account006
                 Assert.Contains("text \"Choose your avatar (3/3)\"  @UGUI(Clone)/Canvas/Panel_FTUESelectAvatar(Clone)/InfoText", choosing);
                 Assert.Contains("button \"Continue\"  @UGUI(Clone)/Canvas/Panel_FTUESelectAvatar(Clone)/BtnConfirm", choosing);
                 Assert.Contains("game states: State_FTUESelectAvatar", choosing);
-                player.Send("click BtnConfirm\nuntil no Panel_FTUESelectAvatar(Clone)\n");
+                player.Send("drag Panel_FTUESelectAvatar(Clone)/HitArea 800\nclick Panel_FTUESelectAvatar(Clone)/HitArea\n"
+                    + "click BtnConfirm\nuntil no Panel_FTUESelectAvatar(Clone)\n");
                 Dictionary<string, object> chosen = Script.Notified(other, heard, "ftue/avatar/accept");
-                Assert.Equal("avatar_a", (string)chosen["selected_id"]);
-                Assert.Contains("head_001_oval", System.Text.Json.JsonSerializer.Serialize(chosen["config"]));
+                Assert.Equal("avatar_b", (string)chosen["selected_id"]);
+                Assert.Contains("head_101_oval", System.Text.Json.JsonSerializer.Serialize(chosen["config"]));
 
                 // Done: the script's last step reloads the player's profile, items and looks behind the loading screen and
                 // tells the script once all are in.

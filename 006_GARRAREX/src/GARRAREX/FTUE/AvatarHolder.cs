@@ -36,6 +36,17 @@ namespace GARRAREX.FTUE
 			{
 				UIAvatar.GObject.transform.SetParent(parent, false);
 			}
+			if (UIAvatar.GObject != null)
+			{
+				// The collider on the avakin's own object that the avatar select's tap ray meets
+				// (its hit's AvakinController), as the avakin's art would bring it (see
+				// AvakinController.ActivateCollider); a capsule around it, as the photo-mode one.
+				// Only the candidates get it here: the placement and paint rays take no layer mask.
+				CapsuleCollider collider = UIAvatar.GObject.AddComponent<CapsuleCollider>();
+				collider.height = 2f;
+				collider.radius = 0.4f;
+				collider.center = new Vector3(0f, 1f, 0f);
+			}
 		}
 
 		private void OnGenerated(GameObject avakin, AvakinController.eStateProgress progress)
