@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GARRAREX;
 using GARRAREX.Chat;
-using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>

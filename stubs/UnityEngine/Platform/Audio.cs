@@ -190,7 +190,6 @@ namespace UnityEngine
 
     public sealed partial class Microphone
     {
-        const string DeviceName = "Microphone";
         const float Tone = 220f;
         const float Loudness = 0.25f;
 
@@ -199,12 +198,10 @@ namespace UnityEngine
         static float s_StartedAt;
         static int s_Filled;
 
-        public static string[] devices => new[] { DeviceName };
-
         /// <summary>Records into a new clip of lengthSec seconds (looping over it when loop is set, else stopping at its end).</summary>
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
-            if (lengthSec <= 0 || frequency <= 0 || (deviceName != null && deviceName != DeviceName)) return null;
+            if (lengthSec <= 0 || frequency <= 0) return null;
             s_Clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
             s_Loop = loop;
             s_StartedAt = Time.realtimeSinceStartup;
@@ -217,8 +214,6 @@ namespace UnityEngine
             Heard();
             s_Clip = null;
         }
-
-        public static bool IsRecording(string deviceName) => s_Clip != null && (s_Loop || Heard() < s_Clip.samples);
 
         /// <summary>The sample the recording has reached in its clip.</summary>
         public static int GetPosition(string deviceName)

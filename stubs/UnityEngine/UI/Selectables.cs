@@ -806,6 +806,7 @@ namespace UnityEngine.UI
         public virtual void OnInitializePotentialDrag(PointerEventData eventData) { velocity = Vector2.zero; }
         Vector2 m_PointerStartPosition;
         bool m_Dragging;
+        bool m_PulledPast;
 
         /// <summary>A drag (left button, the scroll rect enabled) moves the content with the pointer from where it was.</summary>
         public virtual void OnBeginDrag(PointerEventData eventData)
@@ -826,15 +827,25 @@ namespace UnityEngine.UI
         public virtual void OnDrag(PointerEventData eventData)
         {
             if (!m_Dragging || eventData.button != PointerEventData.InputButton.Left || !isActiveAndEnabled) return;
-            RectTransform view = m_Viewport != null ? m_Viewport : transform as RectTransform;
-            Vector2 viewSize = view != null ? view.rect.size : Vector2.zero;
-            Vector2 excess = Vector2.Max(Vector2.zero, m_Content.rect.size - viewSize);
+            Vector2 excess = Excess(out Vector2 viewSize);
             Vector2 position = m_ContentStartPosition + (eventData.position - m_PointerStartPosition);
             position.x = m_Horizontal ? Stretch(position.x, -excess.x, 0f, viewSize.x) : m_ContentStartPosition.x;
             position.y = m_Vertical ? Stretch(position.y, 0f, excess.y, viewSize.y) : m_ContentStartPosition.y;
-            m_PulledPast = m_MovementType == MovementType.Elastic && position != new Vector2(Mathf.Clamp(position.x, -excess.x, 0f), Mathf.Clamp(position.y, 0f, excess.y));
+            m_PulledPast = m_MovementType == MovementType.Elastic && position != Bounded(position, excess);
             MoveContent(position, excess);
         }
+
+        /// <summary>How far the content overhangs the view (never below 0), and the view's size.</summary>
+        Vector2 Excess(out Vector2 viewSize)
+        {
+            RectTransform view = m_Viewport != null ? m_Viewport : transform as RectTransform;
+            viewSize = view != null ? view.rect.size : Vector2.zero;
+            return Vector2.Max(Vector2.zero, m_Content.rect.size - viewSize);
+        }
+
+        /// <summary>The position kept within the view on the scrolled axes.</summary>
+        Vector2 Bounded(Vector2 position, Vector2 excess) => new Vector2(m_Horizontal ? Mathf.Clamp(position.x, -excess.x, 0f) : position.x,
+            m_Vertical ? Mathf.Clamp(position.y, 0f, excess.y) : position.y);
 
         /// <summary>Within min and max as it is; past them clamped, or for an elastic scroll rect the engine's rubber band.</summary>
         float Stretch(float position, float min, float max, float viewSize)
@@ -857,20 +868,14 @@ namespace UnityEngine.UI
         public virtual void LayoutComplete() { }
         public virtual void GraphicUpdateComplete() { }
 
-        bool m_PulledPast;
-
         /// <summary>Content a drag pulled past an end springs back into the view once the drag is over.</summary>
         protected virtual void LateUpdate()
         {
             if (m_Dragging || !m_PulledPast || m_Content == null) return;
             m_PulledPast = false;
-            RectTransform view = m_Viewport != null ? m_Viewport : transform as RectTransform;
-            Vector2 viewSize = view != null ? view.rect.size : Vector2.zero;
-            Vector2 excess = Vector2.Max(Vector2.zero, m_Content.rect.size - viewSize);
-            Vector2 position = m_Content.anchoredPosition;
-            Vector2 back = new Vector2(m_Horizontal ? Mathf.Clamp(position.x, -excess.x, 0f) : position.x,
-                m_Vertical ? Mathf.Clamp(position.y, 0f, excess.y) : position.y);
-            if (back != position) MoveContent(back, excess);
+            Vector2 excess = Excess(out _);
+            Vector2 back = Bounded(m_Content.anchoredPosition, excess);
+            if (back != m_Content.anchoredPosition) MoveContent(back, excess);
         }
         protected virtual void SetContentAnchoredPosition(Vector2 position)
         {
