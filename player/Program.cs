@@ -178,6 +178,16 @@ namespace Player
                 double spare = 1.0 / 60.0 - (m_Clock.Elapsed.TotalSeconds - now);
                 if (spare > 0 && m_WaitFrames == 0) Thread.Sleep(TimeSpan.FromSeconds(spare));
             }
+            // Told to quit, the player lets the web requests sent get their answers first (10 s at most): what the game
+            // saved last (at a panel's close) is on its way to the server.
+            for (double end = m_Clock.Elapsed.TotalSeconds + 10, calm = 0; !EngineLoop.QuitRequested && calm < 3 && m_Clock.Elapsed.TotalSeconds < end; )
+            {
+                calm = EngineLoop.WebRequestsInFlight == 0 ? calm + 1 : 0;
+                double now = m_Clock.Elapsed.TotalSeconds;
+                EngineLoop.Frame((float)(now - last));
+                last = now;
+                Thread.Sleep(TimeSpan.FromSeconds(1.0 / 60.0));
+            }
         }
 
         /// <summary>Runs one command; false to quit.</summary>

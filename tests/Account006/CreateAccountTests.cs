@@ -22,7 +22,7 @@ namespace Tests.Account006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil State_NewUserSelection]\n"
-                + "click male_00/Button\nwait 1s\nretype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
+                + "click male_00/Button\nuntil \"input \\\"Avakin\"\nretype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
                 + "retype Username/CanvasGroup/InputField Rookie\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\n"
                 + "click BtnTerms\nuntil \"Terms of Service (server stand-in)\"\nscreen\nclick Panel_LegalText(Clone)/BackButton\nwait 1s\nclick BtnContinue\n"
                 + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nscreen\nclick Panel_NewUserReward(Clone)/BtnContinue\nuntil Panel_DailyBonus\nquit\n");

@@ -16,8 +16,17 @@ namespace Tests.Avatar006
         public async Task ThePortraitIsTakenByItselfAndRetakenForAnotherAvatar()
         {
             await using GameServer server = await GameServer.StartAsync();
+            using var http = new HttpClient();
 
-            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnEdit/Btn\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\n"
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            await player.SeenAsync("until: saw \"Panel_Frontend2(Clone)/TravelCell\"");
+            // The portrait taken by itself is on the server before Edit is opened.
+            for (int i = 0; i < 300 && !(await http.GetAsync(server.Url + "media/img1001_1")).IsSuccessStatusCode; i++)
+            {
+                await Task.Delay(100);
+            }
+            string output = player.End("click BtnEdit/Btn\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\n"
                 + "click Profile Picture\nuntil \"Your profile picture already shows this avakin.\"\nscreen\nclick Continue\n"
                 + "until no \"Your profile picture already shows this avakin.\"\nclick New Avakin\nuntil Panel_EditAvakinCreate(Clone)/BtnCreate\n"
                 + "click Create\nuntil \"text \\\"2/2\\\"\"\nclick Profile Picture\nuntil \"Take a new profile picture of this avakin?\"\nscreen\n"
@@ -29,7 +38,6 @@ namespace Tests.Avatar006
             Assert.Contains("text \"Profile picture updated\"", PlayerRun.LastScreen(output));
 
             // The server kept both portraits: the one taken by itself and the one taken on request.
-            using var http = new HttpClient();
             foreach (string image in new[] { "img1001_1", "img1001_2" })
             {
                 byte[] png = await http.GetByteArrayAsync(server.Url + "media/" + image);

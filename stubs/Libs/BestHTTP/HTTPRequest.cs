@@ -154,7 +154,8 @@ namespace BestHTTP
         public HTTPRequest Send()
         {
             State = HTTPRequestStates.Queued;
-            Task.Run(RunAsync);
+            UnityEngine.EngineLoop.WebRequestSent();
+            Task.Run(RunAsync).ContinueWith(_ => UnityEngine.EngineLoop.WebRequestAnswered());
             return this;
         }
 

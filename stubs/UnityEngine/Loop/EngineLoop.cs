@@ -108,6 +108,13 @@ namespace UnityEngine
             lock (list) list.Add(runner);
         }
 
+        static int s_WebRequests;
+
+        /// <summary>Web requests sent and not answered yet (both web stand-ins count theirs); the player's quit waits for them.</summary>
+        public static int WebRequestsInFlight => Volatile.Read(ref s_WebRequests);
+        public static void WebRequestSent() => Interlocked.Increment(ref s_WebRequests);
+        public static void WebRequestAnswered() => Interlocked.Decrement(ref s_WebRequests);
+
         /// <summary>Set by Application.Quit: the player stops its loop.</summary>
         public static bool QuitRequested { get; internal set; }
 

@@ -117,8 +117,10 @@ namespace UnityEngine.Networking
             if (m_Operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its parameters cannot be modified");
             m_Operation = new UnityWebRequestAsyncOperation { webRequest = this };
             m_Cancel = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
+            EngineLoop.WebRequestSent();
             Task.Run(() => Send(m_Cancel.Token)).ContinueWith(t =>
             {
+                EngineLoop.WebRequestAnswered();
                 // Done as soon as the answer is in; the operation's completed handlers run on the loop.
                 downloadHandler?.MarkDone();
                 isDone = true;
