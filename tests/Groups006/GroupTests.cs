@@ -109,7 +109,7 @@ namespace Tests.Groups006
             await using GameServer server = await GameServer.StartAsync();
 
             string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + ToTheNameStep
-                + CreateSunsetCrew + ToTheChat + "type Panel_GroupChat(Clone)/Input Hello from Player\nuntil \"Hello from Player\"\nwait 1s\nscreen\n"
+                + CreateSunsetCrew + ToTheChat + "wait 1s\ntype Panel_GroupChat(Clone)/Input Hello from Player\nuntil \"Hello from Player\"\nwait 1s\nscreen\n"
                 + InviteTheNewcomer + "quit\n");
             Assert.Contains("button \"Hello from Player", ScreenAfter(owner, "until: saw \"Hello from Player\""));
 

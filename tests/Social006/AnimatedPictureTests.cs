@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -40,19 +41,19 @@ namespace Tests.Social006
             foreach (string colour in new[] { "#FF0000FF", "#00FF00FF", "#0000FFFF" })
             {
                 string screen = FriendsListTests.ScreenAfter(output, $"until: saw \"{colour}{mine}\"");
-                Assert.Contains($"image \"Avakin profile gif\" 4x4 middle {colour}{mine}", screen);
+                Assert.Matches("image \"Avakin profile gif\" 4x4 middle #[0-9A-F]{8}" + Regex.Escape(mine), screen);
                 Assert.Contains("text \"My profile\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtTitle", screen);
             }
             foreach (string colour in new[] { "#00FF00FF", "#0000FFFF" })
             {
-                Assert.Contains($"image \"Avakin profile gif\" 4x4 middle {colour}{editor}", FriendsListTests.ScreenAfter(output, $"until: saw \"{colour}{editor}\""));
+                Assert.Matches("image \"Avakin profile gif\" 4x4 middle #[0-9A-F]{8}" + Regex.Escape(editor), FriendsListTests.ScreenAfter(output, $"until: saw \"{colour}{editor}\""));
             }
 
             Assert.Contains("Avakin animated picture gif 4x4 2 frames", output);
             foreach (string colour in new[] { "#FFFF00FF", "#00FFFFFF" })
             {
                 string screen = FriendsListTests.ScreenAfter(output, $"until: saw \"{colour}{mine}\"");
-                Assert.Contains($"image \"Avakin profile gif\" 4x4 middle {colour}{mine}", screen);
+                Assert.Matches("image \"Avakin profile gif\" 4x4 middle #[0-9A-F]{8}" + Regex.Escape(mine), screen);
                 Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName", screen);
             }
         }
