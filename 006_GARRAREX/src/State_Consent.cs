@@ -22,7 +22,7 @@ public class State_Consent : GameState
 		consent.data.GetValidEntry("title_key", out string titleKey, string.Empty);
 		consent.data.GetValidEntry("url", out string url, null);
 		m_Panel = Services.UIManager.Push<Panel_Consent>();
-		m_Panel.SetTitleText(titleKey);
+		m_Panel.SetTitleText(titleKey.Localise());
 		m_Panel.SetTextFromUrl(GDPRUtilities.EvaluatePolicyURL(url));
 		m_Panel.SetBackButtonEnabled(m_Data.EnableBackButton);
 		m_Panel.OnAcceptPressed = () => Answer(true);

@@ -55,10 +55,12 @@ namespace Tests.Account006
                 + PlayerRun.LogIn.Replace("password1", "newpassword9") + PlayerRun.FrontEnd + "quit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("text \"The password could not be changed. Check your current password and try again.\"", screens[0]);
+            Assert.Contains("text \"Change password\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", screens[0]);
             Assert.Contains("State_Settings [PageState_Account > PageState_ChangePassword]", screens[0]);
             Assert.Contains("text \"Password changed\"", screens[1]);
             // With mail on (MailConfigV2), linking reaches the Steam stand-in, which has no account to link.
             Assert.Contains("text \"The account could not be linked.\"", screens[2]);
+            Assert.Contains("button \"Link Steam\"  @" + Page + "Settings_SignInSteam/BtnButton", screens[2]);
             Assert.Contains("State_Settings [PageState_Account]" + System.Environment.NewLine, screens[2]);
             Assert.Contains("until: saw \"State_Bootup > State_FrontEnd\"", output.Substring(output.IndexOf("Logout - clear pre-registration data")));
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;

@@ -19,6 +19,7 @@ namespace Tests.Account006
                 + "until State_LoginUser]\nuntil \"State_LoginGDPR [State_Consent]\"\nclick AcceptButton\n" + PlayerRun.FrontEnd + "screen\nquit\n");
             Assert.Contains("State_LoginViaEmail > State_LoginGDPR [State_Consent]]", output);
             Assert.Contains("button \"Accept\"  @UGUI(Clone)/Canvas/Panel_Consent(Clone)/AcceptButton", output);
+            Assert.Contains("text \"Terms of Service\"  @UGUI(Clone)/Canvas/Panel_Consent(Clone)/TitleText", output);
             Assert.Equal(2, output.Split("Pushing Panel : Panel_Consent").Length - 1);
             Assert.Contains("game states: State_Bootup > State_FrontEnd", PlayerRun.LastScreen(output));
         }

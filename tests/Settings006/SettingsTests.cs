@@ -26,7 +26,7 @@ namespace Tests.Settings006
             await using GameServer server = await GameServer.StartAsync();
             string root = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
             string first = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSettings
-                + "click Settings_Language/BtnArrow\nuntil LanguageSettings_French\nclick Français\nuntil ConfirmButton\nscreen\nclick ConfirmButton\n"
+                + "click Settings_Language/BtnArrow\nuntil LanguageSettings_French\nclick Français\nuntil ButtonHolder/Confirm\nscreen\nclick ButtonHolder/Confirm\n"
                 + "until \"State_Settings [PageState_General]\"\nclick NavButtonView_Tab_Controls\nuntil Settings_Quality_PC\n"
                 + "click Settings_Quality_PC/BtnArrow\nuntil QualitySettings_0\nclick QualitySettings_0/BtnCheckmark\nuntil \"Low ✓\"\nscreen\n"
                 + "click BackButton\nuntil \"State_Settings [PageState_Controls]\"\nclick NavButtonView_Tab_PushNotifications\n"

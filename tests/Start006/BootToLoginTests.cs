@@ -26,10 +26,10 @@ namespace Tests.Start006
         {
             await using GameServer server = await GameServer.StartAsync();
             string wrong = PlayerRun.LogIn.Replace("password1", "password2");
-            string output = PlayerRun.Run(server, wrong + "until \"Login failed\"\nscreen\nclick ConfirmButton\nuntil \"State_LoginViaEmail]\"\n"
+            string output = PlayerRun.Run(server, wrong + "until \"Login failed\"\nscreen\nclick BtnRight\nuntil \"State_LoginViaEmail]\"\n"
                 + "retype PasswordInputField/InputField password1\nclick SubmitButton\n" + PlayerRun.FrontEnd + "screen\nquit\n");
             string refused = PlayerRun.LastScreen(output, "=== screen: scene 'LoginNew'");
-            Assert.Contains("text \"LoginUnautorisedMessage\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", refused);
+            Assert.Contains("text \"The e-mail address or password is not right.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", refused);
             Assert.Contains("State_LoginViaEmail > State_LoginUser]", refused);
             string screen = PlayerRun.LastScreen(output);
             Assert.Contains("=== screen: scene 'Main'", screen);

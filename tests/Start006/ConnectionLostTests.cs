@@ -36,9 +36,9 @@ namespace Tests.Start006
             // over the room, whose confirm takes the player to the front end.
             Assert.Contains("Pushing Panel : Panel_Popup", after);
             string popup = output.Substring(lost, last - lost);
-            Assert.Contains("text \"SfsErrorConnectionFailedTitle\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", popup);
-            Assert.Contains("text \"SfsErrorConnectionFailedDesc\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", popup);
-            Assert.Contains("button \"ConfirmButton\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_LeftRightButtons(Clone)/BtnRight", popup);
+            Assert.Contains("text \"Connection failed\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", popup);
+            Assert.Contains("text \"The connection to the game server was lost.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", popup);
+            Assert.Contains("button \"Confirm\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_LeftRightButtons(Clone)/BtnRight", popup);
             Assert.Contains("game states: none (app state Live)", popup);
             string frontEnd = output.Substring(last);
             Assert.Contains("[Main] AppState Loading -> Frontend", popup + frontEnd);
