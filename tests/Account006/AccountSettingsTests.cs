@@ -47,21 +47,23 @@ namespace Tests.Account006
             const string Field = "InputFieldView(Clone)/InputField#";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheAccountPage
                 + "click Settings_ChangePassword/BtnArrow\nuntil PageState_ChangePassword\n"
-                + "type " + Field + "1 wrongpass\ntype " + Field + "2 newpassword9\ntype " + Field + "3 newpassword9\nwait 5\n"
+                + "type " + Field + "1 wrongpass\ntype " + Field + "2 newpassword9\ntype " + Field + "3 newpassword8\nwait 5\nscreen\n"
+                + "retype " + Field + "3 newpassword9\nwait 5\n"
                 + "click PageView_InputFieldForm(Clone)/ConfirmButton/Button\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
                 + "retype " + Field + "1 password1\nwait 5\nclick PageView_InputFieldForm(Clone)/ConfirmButton/Button\nuntil \"Password changed\"\nscreen\n"
                 + "click Settings_SignInSteam/BtnButton\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
                 + "click Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\n"
                 + PlayerRun.LogIn.Replace("password1", "newpassword9") + PlayerRun.FrontEnd + "quit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
-            Assert.Contains("text \"The password could not be changed. Check your current password and try again.\"", screens[0]);
-            Assert.Contains("text \"Change password\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", screens[0]);
-            Assert.Contains("State_Settings [PageState_Account > PageState_ChangePassword]", screens[0]);
-            Assert.Contains("text \"Password changed\"", screens[1]);
+            Assert.Contains("text \"The passwords do not match.\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/InputFieldsHolder/InputFieldView(Clone)/HelpText/TxtLabel", screens[0]);
+            Assert.Contains("text \"The password could not be changed. Check your current password and try again.\"", screens[1]);
+            Assert.Contains("text \"Change password\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", screens[1]);
+            Assert.Contains("State_Settings [PageState_Account > PageState_ChangePassword]", screens[1]);
+            Assert.Contains("text \"Password changed\"", screens[2]);
             // With mail on (MailConfigV2), linking reaches the Steam stand-in, which has no account to link.
-            Assert.Contains("text \"The account could not be linked.\"", screens[2]);
-            Assert.Contains("button \"Link Steam\"  @" + Page + "Settings_SignInSteam/BtnButton", screens[2]);
-            Assert.Contains("State_Settings [PageState_Account]" + System.Environment.NewLine, screens[2]);
+            Assert.Contains("text \"The account could not be linked.\"", screens[3]);
+            Assert.Contains("button \"Link Steam\"  @" + Page + "Settings_SignInSteam/BtnButton", screens[3]);
+            Assert.Contains("State_Settings [PageState_Account]" + System.Environment.NewLine, screens[3]);
             Assert.Contains("until: saw \"State_Bootup > State_FrontEnd\"", output.Substring(output.IndexOf("Logout - clear pre-registration data")));
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)

@@ -68,7 +68,7 @@ namespace Tests.Account006
             const string Confirm = "wait 5\nuntil \"\\\"Button\\\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/ConfirmButton/Button\"\n"
                 + "click PageView_InputFieldForm(Clone)/ConfirmButton/Button\n";
             string output = PlayerRun.Run(server, SignUp + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_LinkEmail\nscreen\n"
-                + "click Settings_LinkEmail/BtnArrow\nuntil PageState_LinkEmailAddress\ntype " + Field + "1 friend@example.com\ntype " + Field + "2 friend@example.com\n"
+                + "click Settings_LinkEmail/BtnArrow\nuntil PageState_LinkEmailAddress\ntype " + Field + "1 friend@example.com\ntype " + Field + "2 friend@example.com\nscreen\n"
                 + Confirm + "until \"Choose a password\"\ntype " + Field + "1 rookiepass1\ntype " + Field + "2 rookiepass1\n" + Confirm
                 + "until Panel_Popup(Clone)/RTPopup\nscreen\nclick BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\nclick Back\nuntil \"Your e-mail address\"\n"
                 + "retype " + Field + "1 rookie@example.com\nretype " + Field + "2 rookie@example.com\n"
@@ -76,10 +76,11 @@ namespace Tests.Account006
                 + "until \"E-mail and password saved\"\nuntil no PageState_LinkEmailAddress\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("text \"Link an e-mail address\"", screens[0]);
-            Assert.Contains("text \"The e-mail and password could not be saved.\"", screens[1]);
-            Assert.Contains("State_Settings [PageState_Account > PageState_LinkEmailAddress]", screens[1]);
+            Assert.Contains("text \"New e-mail address\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/InputFieldsHolder/InputFieldView(Clone)/TxtLabel", screens[1]);
+            Assert.Contains("text \"The e-mail and password could not be saved.\"", screens[2]);
+            Assert.Contains("State_Settings [PageState_Account > PageState_LinkEmailAddress]", screens[2]);
             Assert.Contains("until: saw \"E-mail and password saved\"", output);
-            Assert.Contains("State_Settings [PageState_Account]" + System.Environment.NewLine, screens[2]);
+            Assert.Contains("State_Settings [PageState_Account]" + System.Environment.NewLine, screens[3]);
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {
