@@ -31,6 +31,7 @@ namespace Tests.Debug006
 			string report = File.ReadAllText(reports[0]);
 			Assert.StartsWith("AssetID,AssetBundleName,Loading,", report);
 			Assert.Contains("petkin_pup_01,petkin_pup_01,", report);
+			Assert.Contains("sofa_basic_01,sofa_basic_01,PASS,PASS,PASS,PASS,LOD transform is missing;CENTER transform is missing;", report);
 		}
 	}
 }
