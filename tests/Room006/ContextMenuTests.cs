@@ -40,6 +40,8 @@ namespace Tests.Room006
 				}
 				Assert.Contains("button \"Add friend\" (disabled)  " + Menu + "Popup/EnhancedScrollView/Container/Cell(Clone)", popup);
 				Assert.DoesNotContain("\"Kick\"", popup);
+				// The whisper's first-time explanation (Panel_Speech) comes up with the popup.
+				Assert.Contains("text \"Whisper sends this player a private message.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", popup);
 
 				// Profile opens the other user's profile.
 				string output = player.End("click Container/Cell(Clone)#1\nuntil Panel_Profile2(Clone)/DetailPanel/TxtName\nscreen\nquit\n");
@@ -192,6 +194,10 @@ namespace Tests.Room006
 				Assert.Contains("text \"Friend\"  " + Inbox + "TxtSubtitle", inbox);
 				Assert.Contains("text \"ROSE\"  " + Inbox + "ContentParent/GiftName", inbox);
 				Assert.Contains("text \"A red rose\"  " + Inbox + "ContentParent/TxtDescription", inbox);
+				Assert.Contains("button \"Accept\"  " + Inbox + "ContentParent/Choice/BtnAccept", inbox);
+				Assert.Contains("button \"Decline\"  " + Inbox + "ContentParent/Choice/BtnReject", inbox);
+				// The inbox's first-time explanation (Panel_Speech) tells how it works.
+				Assert.Contains("text \"Gifts sent to you wait here: accept or decline each one.\"", inbox);
 
 				// Accepted: the sender hears that the gift was taken, and nothing waits any more.
 				string output = player.End("click Choice/BtnAccept\nuntil no Panel_InteractionInbox(Clone)\nuntil no " + Drawer + "cell_Gift\nscreen\nquit\n");

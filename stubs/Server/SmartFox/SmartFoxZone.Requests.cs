@@ -76,7 +76,7 @@ namespace StubServer.SmartFox
 
         /// <summary>
         /// "is" {u: [souqa ids], t, d, w}: each player online who has not blocked the sender gets
-        /// "io" {o, u, t, d, w}; for anyone else, or a gift the sender's balance does not pay for
+        /// "io" {o, u, t, d, w, av, rv (the inbox's accept and reject verbs)}; for anyone else, or a gift the sender's balance does not pay for
         /// (each recipient's gift is bought), the sender gets "if" with a failure at once.
         /// </summary>
         private void Offer(SfsUser user, JsonObject data)
@@ -97,7 +97,7 @@ namespace StubServer.SmartFox
                 Reply(recipient, new JsonObject
                 {
                     ["r"] = "io", ["o"] = offer.Id, ["u"] = user.Name, ["t"] = type, ["d"] = offer.Document?.DeepClone(), ["w"] = wrapped,
-                    ["ca"] = true, ["cr"] = true,
+                    ["ca"] = true, ["cr"] = true, ["av"] = "Accept", ["rv"] = "Decline",
                 });
             }
         }
