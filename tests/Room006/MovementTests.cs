@@ -59,7 +59,8 @@ namespace Tests.Room006
 				Assert.True(position.z > 0.5f, "walked to " + position);
 				Assert.Equal(0f, position.x, 2);
 				Assert.Equal(position, MovementHighLatencyPacketBuilder.UnpackPacketBinary(SmartFoxServer.For(server.App).Zone.LastMovementOf("1001")).GetPosition());
-				player.End("quit\n");
+				// The movement prefab sets itself up from the configuration's MovementSystem entry (walk toggle, smart camera), read at the login.
+				Assert.Contains("MovementConfigData: smartCamera: True", player.End("quit\n"));
 			}
 			finally
 			{
