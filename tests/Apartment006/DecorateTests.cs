@@ -128,11 +128,14 @@ namespace Tests.Apartment006
 
             string floor = await Screen(player, "drag Item_floor_wood_01 100\nuntil Panel_EditApartment(Clone)/PaintScaleRect/PaintScaleSlider\n", 2);
             Assert.DoesNotContain("Category_floors/Btn", floor);
+            // The paint's scale (1 at first) shows on the 0–100 slider; set to 50 it scales the floor's paint to 1.65.
+            Assert.Contains("text \"12\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/PaintScaleRect/PaintScaleText", floor);
+            await Screen(player, "drag Panel_EditApartment(Clone)/PaintScaleRect/PaintScaleSlider 50\nuntil \"text \\\"50\\\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/PaintScaleRect\"\n", 3);
             string wall = await Screen(player, "until Category_walls/Btn 60s\nclick Category_walls/Btn\nuntil Item_wall_brick_01/ImgBackground\n"
-                + "drag Item_wall_brick_01 700\nuntil Panel_EditApartment(Clone)/PaintScaleRect/PaintScaleSlider\n", 3);
+                + "drag Item_wall_brick_01 700\nuntil Panel_EditApartment(Clone)/PaintScaleRect/PaintScaleSlider\n", 4);
             Assert.DoesNotContain("Category_walls/Btn", wall);
 
-            string saved = await Screen(player, "until EditApartmentSideButton_save/Button 60s\nclick EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 4);
+            string saved = await Screen(player, "until EditApartmentSideButton_save/Button 60s\nclick EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 5);
             Assert.Contains("text \"Your home is saved.\"", saved);
             for (int i = 0; i < 300 && !LayoutHolds(module, "painted_surfaces"); i++)
             {
@@ -141,7 +144,7 @@ namespace Tests.Apartment006
             lock (module.Data.Lock)
             {
                 string layout = module.Data.Areas["3002"].Layout.ToJsonString();
-                Assert.Matches("\"Floor0\":\\{\"itemID\":\"floor_wood_01\"", layout);
+                Assert.Matches("\"Floor0\":\\{\"itemID\":\"floor_wood_01\"[^}]*\"scale\":1\\.6[45]", layout);
                 Assert.Matches("\"Wall0\":\\{\"itemID\":\"wall_brick_01\"", layout);
             }
             player.End("quit\n");
