@@ -33,6 +33,9 @@ public static class ShopMultiItemViewItemPickerGenerator
 			InitialData = initialData,
 			ItemPickerState = ItemPickerState.Shop,
 			Sort = SortState.None,
+			// The picker edits the player's avakin (its own config), as the inspect picker does.
+			AvakinController = Services.LifeClient.LiveAvatar != null ? Services.LifeClient.LiveAvatar.Avakin : null,
+			ConfigHolder = Services.User.CurrentConfig.Config.Clone(),
 			Camera = Services.CameraManager.GetCamera(Services.CameraManager.GetActiveExclusiveCameraType())
 		};
 	}

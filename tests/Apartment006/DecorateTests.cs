@@ -95,8 +95,10 @@ namespace Tests.Apartment006
             using PlayerRun player = PlayerRun.Start(server);
             player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
             string offered = await Screen(player, ToTheEditor + "click Category_seating/Btn\nuntil Item_getmore\nclick Item_getmore\n"
-                + "until Item_chair_wood_01/ImgBackground\nclick Item_chair_wood_01\nuntil State_ItemPicker\n", 1);
-            Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing] > State_ItemPicker", offered);
+                + "until Item_chair_wood_01/ImgBackground\nclick Item_chair_wood_01\nuntil chair_wood_01/Purchase/GARRAREXCost/TxtValue\n", 1);
+            Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing] > State_ItemPicker [State_ItemPickerItems]", offered);
+            // The picker shows the chair with its price.
+            Assert.Contains("text \"200\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/chair_wood_01/Purchase/GARRAREXCost/TxtValue", offered);
             player.End("quit\n");
         }
 
