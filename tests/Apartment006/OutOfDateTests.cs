@@ -35,7 +35,7 @@ namespace Tests.Apartment006
             }
 
             // Confirmed, the front end goes on; My Apartments shows the loft private.
-            player.Send("click ConfirmButton\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\nuntil Panel_Frontend2(Clone)/TravelCell\n"
+            player.Send("click ButtonHolder/Confirm\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\nuntil Panel_Frontend2(Clone)/TravelCell\n"
                 + "click Panel_Frontend2(Clone)/ApartmentsCell\nuntil \"text \\\"My first home\\\"\"\nscreen\n");
             string list = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
             Assert.Contains("text \"Private\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/TravelSceneInfo/accessTypeTxt", list);
