@@ -136,6 +136,14 @@ public class State_Profile : GameState
 		if (IsOwnProfile)
 		{
 			ShowPerson(Services.User);
+			// The login reads only the player's user entries: his profile part (friends, registration) is read here.
+			GARRAREX.WebService.WebServices.GetProfile(new GARRAREX.WebService.WebServices.ProfileGetConfig
+			{
+				DratavanId = Services.User.UserID,
+				Person = Services.User,
+				Widgets = new List<Person.ProfileWidget> { Services.User.Profile },
+				Callback = success => { if (success && m_Panel != null) m_Panel.Detail.Initialise(Services.User); },
+			});
 			if (m_Deeplink != null && m_Deeplink.ConsumeNextPath() == "edit")
 			{
 				OnEditPressed();

@@ -40,7 +40,7 @@ namespace Tests.Chat006
                 + "click BtnGifts/Button\nuntil Container/5002/Btn\nclick Container/5002/Btn\nuntil Panel_Mail(Clone)/BtnCollect\nclick Panel_Mail(Clone)/BtnCollect\n"
                 + "until \"You earned 250 Avacoins!\" 30s\nscreen\n"
                 + "click Panel_Mail(Clone)/BtnNew\nuntil Panel_MailNewMessage(Clone)/BtnSend\nclick BtnMoreFriends\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
-                + "until no Container/1002/Btn\ntype InputBody Hello from the mailbox\nclick Panel_MailNewMessage(Clone)/BtnSend\nuntil no Panel_MailNewMessage(Clone) 30s\nscreen\nquit\n");
+                + "until no Container/1002/Btn\ntype InputBody Hello from the mailbox\nclick Panel_MailNewMessage(Clone)/BtnSend\nuntil no Panel_MailNewMessage(Clone) 30s\nuntil \"Message sent\"\nscreen\nquit\n");
 
             string mailbox = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Container/5002/Btn\"")));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Mail", mailbox);
@@ -48,11 +48,13 @@ namespace Tests.Chat006
             Assert.Contains("until: gone \"Container/5001/ObjUnread/Label\"", output);
             Assert.Contains("text \"Welcome to the neighbourhood!\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/MessagePanel/TxtContent", mailbox);
             Assert.Contains("text \"(unread)\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect/Scroller/Scroller/Container/0/ObjUnread/Label", mailbox);
+            Assert.DoesNotContain("EmptyListState", mailbox);
             int earned = output.IndexOf("until: saw \"You earned 250 Avacoins!\"");
             Assert.True(earned > 0);
             string collected = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Panel_MailNewMessage(Clone)/BtnSend\"", earned)));
             Assert.Contains("You earned 250 Avacoins!", collected);
             Assert.Contains("until: gone \"Panel_MailNewMessage(Clone)\"", output);
+            Assert.Contains("text \"Message sent\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", PlayerRun.LastScreen(output));
 
             // The friend's mailbox holds the mail; the player's reward is paid once.
             string friend = await Login(server, "friend@example.com", "password2");

@@ -31,7 +31,7 @@ namespace Tests.Social006
             run.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnFriends/Btn\nuntil BtnInvite\nclick BtnPending/Button\nuntil Container/1003/Btn\nscreen\n"
                 + "click Container/1006/Btn\nuntil \"button \\\"Decline\\\"\"\nclick Decline\nuntil \"Friend request declined\"\n"
                 + "click Container/1003/Btn\nuntil \"button \\\"Cancel\\\"\"\nclick Cancel\nuntil \"Friend request cancelled\"\nclick Close\nuntil \"No friend requests\"\nscreen\n"
-                + "click BtnFriend/Button\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nclick BtnFavourite\nuntil \"(favourite)\"\n"
+                + "click BtnFriend/Button\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nscreen\nclick BtnFavourite\nuntil \"(favourite)\"\n"
                 + "click Close\nuntil Container/1002/ImgFavourite/Mark\nscreen\nclick Container/1002/Btn\nuntil Unfriend\nclick Unfriend\nuntil ButtonHolder/Remove\n"
                 + "click ButtonHolder/Remove\nuntil \"button \\\"Block\\\"\"\nscreen\nclick Block\nuntil ButtonHolder/Yes\nclick ButtonHolder/Yes\nuntil \"button \\\"Unblock\\\"\"\n");
             string output = await run.SeenAsync("until: saw \"button \"Unblock\"\"");
@@ -44,7 +44,11 @@ namespace Tests.Social006
             string pending = FriendsListTests.ScreenAfter(output, "until: saw \"Container/1003/Btn\"");
             Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn", pending);
             Assert.Contains("button \"Banned\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1003/Btn", pending);
+            Assert.Contains("text \"2 requests\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/TxtFriendCount", pending);
             Assert.Contains("until: saw \"Friend request declined\"", output);
+            string details = FriendsListTests.ScreenAfter(output, "until: saw \"Unfriend\"");
+            Assert.Contains("button \"Message\"", details);
+            Assert.Contains("button \"Join\"", details);
             Assert.DoesNotContain("Container/10", FriendsListTests.ScreenAfter(output, "until: saw \"No friend requests\""));
             string favourite = FriendsListTests.ScreenAfter(output, "until: saw \"Container/1002/ImgFavourite/Mark\"");
             Assert.Contains("text \"(favourite)\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1002/ImgFavourite/Mark", favourite);
@@ -55,6 +59,7 @@ namespace Tests.Social006
             string blocked = FriendsListTests.ScreenAfter(output, "clicked UGUI(Clone)/Canvas/Panel_Friends(Clone)/ButtonRect/BtnBlocked/Button");
             Assert.Contains("button \"Blocked\" (disabled)", blocked);
             Assert.Contains("Container/1002/Btn", blocked);
+            Assert.Contains("text \"1 player\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/TxtFriendCount", blocked);
             Assert.Contains("text \"Nobody blocked\"", PlayerRun.LastScreen(output));
 
             // The server kept it all: no relation left with anyone, and the favourite left with the friend.

@@ -16,7 +16,7 @@ namespace Tests.Social006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click BtnProfile/Btn\nuntil DetailPanel/TxtFriendCode\nscreen\nclick Panel_Profile2(Clone)/BtnClose\nwait 1s\n"
+                + "click BtnProfile/Btn\nuntil DetailPanel/TxtFriendCode\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget0/TxtValue\"\nscreen\nclick Panel_Profile2(Clone)/BtnClose\nwait 1s\n"
                 + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nclick ButtonGroupParent/ButtonPrefab(Clone)/Button\n"
                 + "until \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName\"\nscreen\nquit\n");
 
@@ -24,8 +24,10 @@ namespace Tests.Social006
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Profile", mine);
             Assert.Contains("text \"My profile\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtTitle", mine);
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName", mine);
-            Assert.Contains("text \"FriendCode:\\nF00001001\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtFriendCode", mine);
+            Assert.Contains("text \"Friend code:\\nF00001001\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtFriendCode", mine);
             Assert.Contains("text \"MOOD\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget3/TxtTitle", mine);
+            Assert.Contains("text \"MEMBER FOR\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget1/TxtTitle", mine);
+            Assert.Contains("text \"None\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget4/TxtValue", mine);
             Assert.Contains("button \"Edit\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnEdit", mine);
 
             string his = PlayerRun.LastScreen(output);
