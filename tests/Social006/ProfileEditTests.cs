@@ -68,6 +68,7 @@ namespace Tests.Social006
 
             string taken = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("typed into UGUI(Clone)/Canvas/Panel_ProfileEdit2(Clone)/EditUsername/Input", output.IndexOf("until: saw \"EditUsername/Fail/Label\"", System.StringComparison.Ordinal), System.StringComparison.Ordinal)));
             Assert.Contains("text \"That name is taken.\"  " + Edit + "EditUsername/TxtError", taken);
+            Assert.Contains("text \"Username\"  " + Edit + "TxtContentTitle", taken);
             Assert.Contains("button \"Change\" (disabled)  " + Edit + "EditUsername/BtnChange", taken);
             string free = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ProfileEdit2(Clone)/EditUsername/BtnChange", System.StringComparison.Ordinal)));
             Assert.Contains("button \"Change\"  " + Edit + "EditUsername/BtnChange", free);

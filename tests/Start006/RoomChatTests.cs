@@ -26,7 +26,7 @@ namespace Tests.Start006
             // In the room, before typing: the public conversation is open and holds no such line.
             string before = output.Substring(first, typed - first);
             Assert.Contains("game states: none (app state Live)", before);
-            Assert.Contains("text \"ChatPublic\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/titlePanel/TxtTitle", before);
+            Assert.Contains("text \"Public chat\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/titlePanel/TxtTitle", before);
             Assert.DoesNotContain("hello room", before);
             Assert.Contains("typed into UGUI(Clone)/Canvas/Panel_Chat(Clone)/chatControls/InputField", output);
             // After: the line came back from the room and shows in the chat list; the input is empty again.
