@@ -33,6 +33,28 @@ namespace Tests.Social006
             Assert.Contains("until: saw \"Friend request sent\"", output);
         }
 
+        [Fact]
+        public async Task ThePrivacyPageTakesFriendRequestsFromNobody_TheServerKeepsItAndRefusesARequest()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Row = "@UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/FriendRequest/";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnSettings/Btn\nuntil NavButtonView_Tab_Account\n"
+                + "click NavButtonView_Tab_Account\nuntil Settings_UserPrivacy/BtnArrow\nclick Settings_UserPrivacy/BtnArrow\nuntil FriendRequest/Slider\nscreen\n"
+                + "drag FriendRequest/Slider 0\nuntil \"text \\\"Nobody\\\"  " + Row + "LabelText\"\npress escape\nuntil no FriendRequest/Slider\nquit\n");
+
+            string page = FriendsListTests.ScreenAfter(output, "until: saw \"FriendRequest/Slider\"");
+            Assert.Contains("text \"Who can send me friend requests\"  " + Row + "TxtTitle", page);
+            Assert.Contains("text \"Everyone\"  " + Row + "LabelText", page);
+            Assert.Contains("until: gone \"FriendRequest/Slider\"", output);
+
+            string player = await FriendActionsTests.Session(server, "player@example.com", "password1");
+            (_, System.Text.Json.Nodes.JsonObject entries) = await FriendActionsTests.Call(server, "profile/1/entries/1/get", new { key = "privacy_settings" }, player);
+            Assert.Equal(Nobody, entries["entries"]["privacy_settings"]["friend_request_from"].ToJsonString());
+            string newcomer = await FriendActionsTests.Session(server, "newcomer@example.com", "password6");
+            (HttpStatusCode status, _) = await FriendActionsTests.Call(server, "social/1/friend/1/request", new { user_ids = new[] { "1001" } }, newcomer);
+            Assert.Equal((HttpStatusCode)403, status);
+        }
+
         static async Task SetFriendRequestsFrom(GameServer server, string jwt, string option)
         {
             var entries = System.Text.Json.Nodes.JsonNode.Parse("{\"privacy_settings\": {\"friend_request_from\": " + option + ", \"hide_online_status\": false}}");
