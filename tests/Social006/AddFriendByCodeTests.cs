@@ -59,5 +59,22 @@ namespace Tests.Social006
             Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn", friends);
             Assert.Contains("Container/1002/Btn", friends);
         }
+
+        [Fact]
+        public async Task ResettingMyFriendCodeFromTheSettingsGivesANewCodeAndWaitsADayForTheNext()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Page = "@UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_ResetFriendCode(Clone)/";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnSettings/Btn\nuntil NavButtonView_Tab_Account\n"
+                + "click NavButtonView_Tab_Account\nuntil Settings_ResetFriendCode/BtnArrow\nclick Settings_ResetFriendCode/BtnArrow\nuntil TxtCurrentFriendCode\nscreen\n"
+                + "click BtnReset\nuntil \"Reset your friend code?\"\nclick BtnLeft\nuntil \"Your friend code is reset.\"\nuntil \"You can reset it again in\"\nscreen\nquit\n");
+
+            Assert.Contains("text \"Your friend code: F00001001\"  " + Page + "TxtCurrentFriendCode", FriendsListTests.ScreenAfter(output, "until: saw \"TxtCurrentFriendCode\""));
+            string reset = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Your friend code is reset.\"", reset);
+            Assert.DoesNotContain("F00001001", reset);
+            Assert.Contains("text \"Your friend code: ", reset);
+            Assert.Contains("button \"Reset friend code\" (disabled)  " + Page + "BtnReset", reset);
+        }
     }
 }
