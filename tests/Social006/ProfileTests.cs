@@ -18,7 +18,7 @@ namespace Tests.Social006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click BtnProfile/Btn\nuntil DetailPanel/TxtFriendCode\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget0/TxtValue\"\nscreen\nclick Panel_Profile2(Clone)/BtnClose\nwait 1s\n"
                 + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nclick ButtonGroupParent/ButtonPrefab(Clone)/Button\n"
-                + "until \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName\"\nscreen\nquit\n");
+                + "until \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName\"\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel\"\nscreen\nquit\n");
 
             string mine = FriendsListTests.ScreenAfter(output, "until: saw \"DetailPanel/TxtFriendCode\"");
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Profile", mine);
@@ -33,6 +33,7 @@ namespace Tests.Social006
             string his = PlayerRun.LastScreen(output);
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Friends > State_FriendsDetails > State_Profile", his);
             Assert.Contains("text \"Profile\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtTitle", his);
+            Assert.Contains("text \"1\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel", his);
             Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnMessage", his);
             Assert.Contains("button \"Block\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnBlock", his);
             Assert.DoesNotContain("DetailPanel/BtnEdit", his);

@@ -449,6 +449,7 @@ namespace StubServer.Game
                 ["souqa_id"] = account.UserId.ToString(),
                 ["username"] = account.Username,
                 ["xp"] = account.Xp,
+                ["level"] = LevelOf(account),
                 ["friends"] = new JsonArray(account.Friends.Select(f => (JsonNode)f).ToArray()),
             };
             if (account == call.Account)
