@@ -27,7 +27,7 @@ namespace Tests.Chat006
 				string output = await player.SeenAsync("=== screen: scene 'Main'", 2);
 				string opened = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("typed into UGUI(Clone)/Canvas/Panel_Chat(Clone)")));
 				Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/titlePanel/TxtTitle", opened);
-				Assert.Contains("text \"Only this player sees what you whisper.", opened);
+				Assert.Contains("text \"Whisper sends this player a private message.", opened);
 
 				string sent = PlayerRun.LastScreen(output);
 				Assert.Contains("Psst friend\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/GroupsAndMessages/group chat #PRIVATE/", sent);

@@ -205,7 +205,7 @@ namespace Tests.Groups006
                 + "type InputName/InputField parties\nclick BtnLocation\nuntil \"" + Selection + "United States/Btn\"\nwait 1s\nscreen\n"
                 + "click \"" + Selection + "United States/Btn\"\nuntil no Panel_GroupSelection(Clone)\nclick BtnApply\nuntil \"1 found\"\nscreen\n"
                 + "click BtnFilters\nuntil Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/BtnLocation\nwait 1s\nclick BtnLocation\n"
-                + "until " + Selection + "Country_NONE/Btn\nwait 1s\nclick Country_NONE/Btn\nuntil no Panel_GroupSelection(Clone)\nclick BtnApply\nuntil \"2 found\"\nscreen\nquit\n");
+                + "until \"" + Selection + "Not set/Btn\"\nwait 1s\nclick \"" + Selection + "Not set/Btn\"\nuntil no Panel_GroupSelection(Clone)\nclick BtnApply\nuntil \"2 found\"\nscreen\nquit\n");
             string locations = ScreenAfter(output, "until: saw \"" + Selection + "United States/Btn\"");
             Assert.Contains("text \"Filter by location\"  @UGUI(Clone)/Canvas/Panel_GroupSelection(Clone)", locations);
             Assert.Contains("Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/InputName/InputField", locations);
