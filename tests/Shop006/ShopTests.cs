@@ -71,6 +71,7 @@ namespace Tests.Shop006
             // The viewer's balance falls with the purchase.
             string after = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
             Assert.Contains("text \"75\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems/currencyUI/counterUI/TxtValue", after);
+            Assert.Contains("button \"Owned\" (disabled)  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", after);
             // The couture dress costs 500 gems, more than the 75 left: the game refuses it.
             string refused = PlayerRun.LastScreen(output);
             Assert.Contains("text \"Not enough funds\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", refused);
