@@ -45,11 +45,13 @@ namespace Tests.Rewards006
             Assert.Contains("text \"Check in\"  " + Cells + "open_tasks/Active/TxtTitle", list);
             Assert.Contains("button \"Claim\"  " + Cells + "open_tasks/Active/BtnClaim", list);
             Assert.Contains("text \"0/2\"  " + Tasks + "TxtMainProgress", list);
-            // Both claimed: the main task's reward is offered.
+            // Both claimed: the main task's reward is offered, with what it gives (5 gems, 150 XP).
             string main = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyTaskRewards(Clone)", StringComparison.Ordinal)));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask [State_DailyTaskRewards]", main);
             Assert.Contains("text \"Claimed!\"  " + Cells + "open_tasks/Claimed/TxtRefreshTime", main);
             Assert.DoesNotContain("Active/BtnClaim", main);
+            Assert.Contains("text \"5\"  @UGUI(Clone)/Canvas/Panel_DailyTaskRewards(Clone)/Body/Rewards/Content/CellPrefab(Clone)/TxtValue", main);
+            Assert.Contains("text \"150\"  @UGUI(Clone)/Canvas/Panel_DailyTaskRewards(Clone)/Body/Rewards/Content/CellPrefab(Clone)/TxtValue", main);
             // The main task's reward: 5 gems, then its 150 XP.
             string[] screens = output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyTaskRewards(Clone)", StringComparison.Ordinal))
                 .Split("=== screen: scene 'Main'");
