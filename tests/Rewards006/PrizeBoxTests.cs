@@ -27,6 +27,8 @@ namespace Tests.Rewards006
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Mail > State_PrizeBox", box);
             Assert.Contains("text \"You have a prize!\"", box);
             Assert.Contains("text \"Tap to open\"", box);
+            // The mailbox's first-visit note, over it.
+            Assert.Contains("text \"Messages and gifts from your friends arrive here.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", box);
             string opened = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ContinueButton", StringComparison.Ordinal)));
             Assert.Contains("text \"You earned 100 Avacoins!\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/MessageText", opened);
             string after = PlayerRun.LastScreen(output);

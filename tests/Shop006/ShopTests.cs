@@ -137,11 +137,14 @@ namespace Tests.Shop006
             const string Cell = Store + "ScrollerRect/Scroller/Scroller/Container/BundleSingleCell(Clone)/";
             Assert.Contains("text \"Starter\"  " + Cell + "Entry/TxtName", store);
             Assert.Contains("text \"200\"  " + Cell + "Entry/Cost/TxtValue", store);
+            Assert.Contains("text \"Bundles give you several items together for one price.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", store);
             // The bundle's page: its name, what it holds, its price; Buy with the bundle's signature, and the player owns it.
             string page = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/BtnPurchase", StringComparison.Ordinal)));
             Assert.Contains("State_BundleStorefront > State_ShopBundlePreview]", page);
             Assert.Contains("text \"Starter\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/RTTitle/LETitle/TxtTitle", page);
             Assert.Contains("This bundle contains:\\nBasic top\\nBasic trousers\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/SRDescription", page);
+            // No end date: the page's time limit says so.
+            Assert.Contains("text \"Last chance!\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/TxtTimeLimit", page);
             Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", PlayerRun.LastScreen(output));
             StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
             Assert.Contains("starter_bundle", player.Items);
@@ -200,6 +203,8 @@ namespace Tests.Shop006
             Assert.Contains("text \"150\"  @UGUI(Clone)/Canvas/Panel_QuickShop(Clone)/GARRAREXCost/TxtValue", quick);
             string bought = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_LeftRightButtons", StringComparison.Ordinal)));
             Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", bought);
+            // Owned now, the chair is offered as a gift.
+            Assert.Contains("text \"Gift this item?\"  @UGUI(Clone)/Canvas/Panel_QuickShop(Clone)/TxtTitle", bought);
             // The sale closed, the new studio (set up as his) is offered to enter.
             string prompt = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton", StringComparison.Ordinal)));
             Assert.Contains("text \"Studio\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", prompt);
