@@ -130,7 +130,9 @@ namespace Tests.Shop006
             const string Store = "@UGUI(Clone)/Canvas/Panel_BundleStorefront(Clone)/";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Bundles/Button\nclick Cell_Bundles/Button\nuntil BundleSingleCell(Clone)/Entry/TxtName\nscreen\n"
-                + "click BundleSingleCell(Clone)/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nscreen\nclick Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Purchased!\"\nscreen\nquit\n");
+                + "click BundleSingleCell(Clone)/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nuntil ShopItemSquaredCell_top_basic_01/Btn\nscreen\n"
+                + "click ShopItemSquaredCell_top_basic_01/Btn\nuntil BundleControlsText\nscreen\nclick Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil no Panel_ShopItemViewer(Clone)/BottomBarController\n"
+                + "click Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Purchased!\"\nscreen\nquit\n");
             string store = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_BundleStorefront(Clone)/ScrollerRect", StringComparison.Ordinal)));
             Assert.Contains("State_ShopMaster [State_ShopFrontend > State_BundleStorefront]", store);
             Assert.Contains("text \"1 Bundles\"  " + Store + "TxtBundleCount", store);
@@ -139,12 +141,20 @@ namespace Tests.Shop006
             Assert.Contains("text \"200\"  " + Cell + "Entry/Cost/TxtValue", store);
             Assert.Contains("text \"Bundles give you several items together for one price.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", store);
             // The bundle's page: its name, what it holds, its price; Buy with the bundle's signature, and the player owns it.
-            string page = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/BtnPurchase", StringComparison.Ordinal)));
+            string page = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/HorizontalScroller", StringComparison.Ordinal)));
             Assert.Contains("State_BundleStorefront > State_ShopBundlePreview]", page);
             Assert.Contains("text \"Starter\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/RTTitle/LETitle/TxtTitle", page);
             Assert.Contains("This bundle contains:\\nBasic top\\nBasic trousers\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/SRDescription", page);
             // No end date: the page's time limit says so.
             Assert.Contains("text \"Last chance!\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/TxtTimeLimit", page);
+            // A cell per item; the first one pressed shows it in the viewer, first of the bundle's two.
+            const string Strip = "@UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/HorizontalScroller/Scroller/Container/";
+            Assert.Contains(Strip + "ShopItemSquaredCell_top_basic_01/Btn", page);
+            Assert.Contains(Strip + "ShopItemSquaredCell_trousers_basic_01/Btn", page);
+            string item = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
+            Assert.Contains("State_ShopBundlePreview > State_ItemPreview]", item);
+            Assert.Contains("text \"Basic top\"  @UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/RightPanelGO/RtRightPanel/DefaultPurchaseView/TxtItemName", item);
+            Assert.Contains("text \"1 / 2\"  @UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BundleControls/RTBundelControls/BundleControlsText", item);
             Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", PlayerRun.LastScreen(output));
             StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
             Assert.Contains("starter_bundle", player.Items);
