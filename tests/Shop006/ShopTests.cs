@@ -23,7 +23,9 @@ namespace Tests.Shop006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nscreen\n" + ToTheDresses.Substring(ToTheDresses.IndexOf("click Cell_Clothing", StringComparison.Ordinal)) + "screen\nquit\n");
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nscreen\n" + ToTheDresses.Substring(ToTheDresses.IndexOf("click Cell_Clothing", StringComparison.Ordinal)) + "screen\n"
+                + "click Container/Tops/Btn\nuntil top_silk_01/Btn\nclick ControlParent/SortObject\nuntil \"Price: high to low\"\nscreen\nclick \"Price: high to low\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\n"
+                + "click ControlParent/OwnershipObject\nuntil Panel_Ownership(Clone)/PanelParent\nclick Panel_Ownership(Clone)/PanelParent/ListParent/Prefab(Clone)/Btn#2\nuntil top_basic_01/Btn\nscreen\nquit\n");
             // The storefronts: one cell each (no sale runs, so no Sales cell).
             string front = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopFrontend2(Clone)", StringComparison.Ordinal)));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_ShopMaster [State_ShopFrontend]", front);
@@ -33,7 +35,7 @@ namespace Tests.Shop006
             }
             Assert.DoesNotContain("Cell_Sales", front);
             // Clothing's categories, and the dresses with their price (the owned top and trousers are not listed).
-            string dresses = PlayerRun.LastScreen(output);
+            string dresses = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/RTCategoryScroller/CategoryScroller/Scroller/Container/Tops", StringComparison.Ordinal)));
             Assert.Contains("State_ShopMaster [State_ShopFrontend > State_Shop]", dresses);
             Assert.Contains("text \"Clothing\"  " + Shop + "RTHeader/RTTxtHeader/TxtHeader", dresses);
             foreach (string category in new[] { "Tops", "Bottoms", "Dresses" })
@@ -42,6 +44,19 @@ namespace Tests.Shop006
             }
             Assert.Contains("text \"25\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/PELDENEXCost/TxtValue", dresses);
             Assert.DoesNotContain("top_basic_01/", dresses);
+            // Sort: the orders on offer, the current one first; by price, high to low, the Silk blouse (300) comes before the Knitted top (120).
+            string sorts = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Sorting(Clone)", StringComparison.Ordinal)));
+            Assert.Contains("text \"Default\"  @UGUI(Clone)/Canvas/Panel_Sorting(Clone)/PanelParent/TxtSortingCurrent", sorts);
+            Assert.Contains("button \"Name: A to Z\"  @UGUI(Clone)/Canvas/Panel_Sorting(Clone)/PanelParent/ListParent/Prefab(Clone)/Btn", sorts);
+            Assert.True(sorts.IndexOf("top_knit_01/Btn", StringComparison.Ordinal) < sorts.IndexOf("top_silk_01/Btn", StringComparison.Ordinal), "the default order");
+            string sorted = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/BottomBarController/ControlParent/OwnershipObject", StringComparison.Ordinal)));
+            Assert.True(sorted.IndexOf("top_silk_01/Btn", StringComparison.Ordinal) < sorted.IndexOf("top_knit_01/Btn", StringComparison.Ordinal), "high to low");
+            // Ownership: the owned tops in place of the unowned.
+            string owned = PlayerRun.LastScreen(output);
+            Assert.Contains(Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/top_basic_01/Btn", owned);
+            Assert.Contains(Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/top_tank_01/Btn", owned);
+            Assert.DoesNotContain("top_silk_01/", owned);
+            Assert.Contains("button \"Gender Female\"  " + Shop + "BottomBarController/ControlParent/GenderToggle", owned);
         }
     
         [Fact]
