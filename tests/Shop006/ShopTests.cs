@@ -25,7 +25,8 @@ namespace Tests.Shop006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nscreen\n" + ToTheDresses.Substring(ToTheDresses.IndexOf("click Cell_Clothing", StringComparison.Ordinal)) + "screen\n"
                 + "click Container/Tops/Btn\nuntil top_silk_01/Btn\nclick ControlParent/SortObject\nuntil \"Price: high to low\"\nscreen\nclick \"Price: high to low\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\n"
-                + "click ControlParent/OwnershipObject\nuntil Panel_Ownership(Clone)/PanelParent\nclick Panel_Ownership(Clone)/PanelParent/ListParent/Prefab(Clone)/Btn#2\nuntil top_basic_01/Btn\nscreen\nquit\n");
+                + "click ControlParent/FiltersObject\nuntil currencyParent/Btn\nclick currencyParent/Btn\nuntil \"button \\\"Gems\\\"\"\nclick Gems\nuntil \"Currency Gems\"\nscreen\nclick BtnApply\nuntil EmptyItemState/Button\nscreen\n"
+                + "click EmptyItemState/Button\nuntil top_silk_01/Btn\nclick ControlParent/OwnershipObject\nuntil Panel_Ownership(Clone)/PanelParent\nclick Panel_Ownership(Clone)/PanelParent/ListParent/Prefab(Clone)/Btn#2\nuntil top_basic_01/Btn\nscreen\nquit\n");
             // The storefronts: one cell each (no sale runs, so no Sales cell).
             string front = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopFrontend2(Clone)", StringComparison.Ordinal)));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_ShopMaster [State_ShopFrontend]", front);
@@ -49,8 +50,16 @@ namespace Tests.Shop006
             Assert.Contains("text \"Default\"  @UGUI(Clone)/Canvas/Panel_Sorting(Clone)/PanelParent/TxtSortingCurrent", sorts);
             Assert.Contains("button \"Name: A to Z\"  @UGUI(Clone)/Canvas/Panel_Sorting(Clone)/PanelParent/ListParent/Prefab(Clone)/Btn", sorts);
             Assert.True(sorts.IndexOf("top_knit_01/Btn", StringComparison.Ordinal) < sorts.IndexOf("top_silk_01/Btn", StringComparison.Ordinal), "the default order");
-            string sorted = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/BottomBarController/ControlParent/OwnershipObject", StringComparison.Ordinal)));
+            string sorted = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/BottomBarController/ControlParent/FiltersObject", StringComparison.Ordinal)));
             Assert.True(sorted.IndexOf("top_silk_01/Btn", StringComparison.Ordinal) < sorted.IndexOf("top_knit_01/Btn", StringComparison.Ordinal), "high to low");
+            // Filters: the currencies; gems only leaves no top, and the empty grid offers to clear the filter, which lists them again.
+            string none = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/EmptyItemState/Button", StringComparison.Ordinal)));
+            Assert.Contains("button \"Clear filters\"  " + Shop + "EmptyItemState/Button", none);
+            Assert.DoesNotContain("top_silk_01/", none);
+            string filters = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Filters(Clone)/BtnApply", StringComparison.Ordinal)));
+            Assert.Contains("State_Shop > State_Filter]", filters);
+            Assert.Contains("button \"Currency Gems\"  @UGUI(Clone)/Canvas/Panel_Filters(Clone)/FiltersScroller/Scroller/Container/currencyParent/Btn", filters);
+            Assert.Contains("button \"Coins\"  @UGUI(Clone)/Canvas/Panel_Filters(Clone)/FiltersScroller/Scroller/Container/currency/ElementParent/ElementPrefab(Clone)", filters);
             // Ownership: the owned tops in place of the unowned.
             string owned = PlayerRun.LastScreen(output);
             Assert.Contains(Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/top_basic_01/Btn", owned);
