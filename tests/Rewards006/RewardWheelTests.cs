@@ -21,7 +21,8 @@ namespace Tests.Rewards006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + DailyTaskTests.PastTheBonus
-                + "click RewardSpinnerButton/Btn\nuntil \"button \\\"Spin for free\\\"  @\"\nscreen\nclick actionButton\n"
+                + "click RewardSpinnerButton/Btn\nuntil \"button \\\"Spin for free\\\"  @\"\nclick infoButton\nuntil Panel_Speech(Clone)/Overlay\nscreen\n"
+                + "click Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech(Clone)/Overlay\nclick actionButton\n"
                 + "until \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick ContinueButton\nuntil \"Next spin in\"\nscreen\nquit\n");
             // The wheel: its prizes, free to spin, the balance before (5,050 after the daily bonus).
             string wheel = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_RewardSpinner(Clone)/actionButton", StringComparison.Ordinal)));
@@ -30,6 +31,8 @@ namespace Tests.Rewards006
             Assert.Contains("text \"10\"  " + Wheel + "wheelTransform/WS_0/Rotation/Text", wheel);
             Assert.Contains("text \"5\"  " + Wheel + "wheelTransform/WS_5/Rotation/Text", wheel);
             Assert.Contains("text \"5,050\"  " + Wheel + "currencyUI/currencyList/Coins/currencyUI/counterUI/TxtValue", wheel);
+            // Its info button explains it.
+            Assert.Contains("text \"Spin the wheel once a day for a free prize.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", wheel);
             // The prize the server drew, one of the wheel's, and the balance with it.
             string award = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ContinueButton", StringComparison.Ordinal)));
             Assert.Contains("text \"Reward Wheel\"  " + Award + "TitleText", award);
