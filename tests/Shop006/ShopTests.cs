@@ -144,6 +144,14 @@ namespace Tests.Shop006
             Assert.Contains("dress_gala_01", data.Accounts[1002].Items);
             Assert.Equal(75, data.Accounts[1001].Gems);
             Assert.DoesNotContain("dress_gala_01", data.Accounts[1001].Items);
+
+            // The friend's mail: the gift from the player, among his gifts, opens on what it is.
+            output = PlayerRun.Run(server, PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1", "password2") + PlayerRun.ToTheFrontEnd
+                + "click BtnMail/Btn\nuntil \"Welcome to your mailbox!\" 60s\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech(Clone)/Overlay\nclick BtnGifts/Button\n"
+                + "until \"text \\\"Player\\\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect\"\nclick ScrollerRect/Scroller/Scroller/Container/5005/Btn\nuntil GiftPanel/TxtSender\nscreen\nquit\n");
+            string gift = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/GiftPanel/TxtSender", gift);
+            Assert.Contains("button \"View in shop\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/BtnViewInShop", gift);
         }
 
         /// <summary>C06: the Bundles storefront lists the bundles the server signs for the player, each with its name and price; one is bought.</summary>

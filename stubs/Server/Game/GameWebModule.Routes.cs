@@ -666,7 +666,8 @@ namespace StubServer.Game
             recipient.Items.Add(item.Id);
             if (recipient != call.Account)
             {
-                recipient.Messages.Add(Mail(call.Data, call.Account, "gift", null, new JsonObject { ["type"] = "item", ["item_id"] = item.Id }));
+                // A bought gift carries no words of the sender's: its text is empty (a null one stops the game's mail list).
+                recipient.Messages.Add(Mail(call.Data, call.Account, "gift", "", new JsonObject { ["type"] = "item", ["item_id"] = item.Id }));
             }
             call.Account.Xp += 10;
             JsonObject reply = Balance(call.Account);
