@@ -23,7 +23,10 @@ namespace Tests.Shop006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nscreen\n" + ToTheDresses.Substring(ToTheDresses.IndexOf("click Cell_Clothing", StringComparison.Ordinal)) + "screen\nquit\n");
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nscreen\n" + ToTheDresses.Substring(ToTheDresses.IndexOf("click Cell_Clothing", StringComparison.Ordinal)) + "screen\n"
+                + "click Container/Tops/Btn\nuntil top_silk_01/Btn\nclick ControlParent/SortObject\nuntil \"Price: high to low\"\nscreen\nclick \"Price: high to low\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\n"
+                + "click ControlParent/FiltersObject\nuntil currencyParent/Btn\nclick currencyParent/Btn\nuntil \"button \\\"Gems\\\"\"\nclick Gems\nuntil \"Currency Gems\"\nscreen\nclick BtnApply\nuntil EmptyItemState/Button\nscreen\n"
+                + "click EmptyItemState/Button\nuntil top_silk_01/Btn\nclick ControlParent/OwnershipObject\nuntil Panel_Ownership(Clone)/PanelParent\nclick Panel_Ownership(Clone)/PanelParent/ListParent/Prefab(Clone)/Btn#2\nuntil top_basic_01/Btn\nscreen\nquit\n");
             // The storefronts: one cell each (no sale runs, so no Sales cell).
             string front = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopFrontend2(Clone)", StringComparison.Ordinal)));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_ShopMaster [State_ShopFrontend]", front);
@@ -33,7 +36,7 @@ namespace Tests.Shop006
             }
             Assert.DoesNotContain("Cell_Sales", front);
             // Clothing's categories, and the dresses with their price (the owned top and trousers are not listed).
-            string dresses = PlayerRun.LastScreen(output);
+            string dresses = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/RTCategoryScroller/CategoryScroller/Scroller/Container/Tops", StringComparison.Ordinal)));
             Assert.Contains("State_ShopMaster [State_ShopFrontend > State_Shop]", dresses);
             Assert.Contains("text \"Clothing\"  " + Shop + "RTHeader/RTTxtHeader/TxtHeader", dresses);
             foreach (string category in new[] { "Tops", "Bottoms", "Dresses" })
@@ -42,6 +45,27 @@ namespace Tests.Shop006
             }
             Assert.Contains("text \"25\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/PELDENEXCost/TxtValue", dresses);
             Assert.DoesNotContain("top_basic_01/", dresses);
+            // Sort: the orders on offer, the current one first; by price, high to low, the Silk blouse (300) comes before the Knitted top (120).
+            string sorts = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Sorting(Clone)", StringComparison.Ordinal)));
+            Assert.Contains("text \"Default\"  @UGUI(Clone)/Canvas/Panel_Sorting(Clone)/PanelParent/TxtSortingCurrent", sorts);
+            Assert.Contains("button \"Name: A to Z\"  @UGUI(Clone)/Canvas/Panel_Sorting(Clone)/PanelParent/ListParent/Prefab(Clone)/Btn", sorts);
+            Assert.True(sorts.IndexOf("top_knit_01/Btn", StringComparison.Ordinal) < sorts.IndexOf("top_silk_01/Btn", StringComparison.Ordinal), "the default order");
+            string sorted = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/BottomBarController/ControlParent/FiltersObject", StringComparison.Ordinal)));
+            Assert.True(sorted.IndexOf("top_silk_01/Btn", StringComparison.Ordinal) < sorted.IndexOf("top_knit_01/Btn", StringComparison.Ordinal), "high to low");
+            // Filters: the currencies; gems only leaves no top, and the empty grid offers to clear the filter, which lists them again.
+            string none = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/EmptyItemState/Button", StringComparison.Ordinal)));
+            Assert.Contains("button \"Clear filters\"  " + Shop + "EmptyItemState/Button", none);
+            Assert.DoesNotContain("top_silk_01/", none);
+            string filters = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Filters(Clone)/BtnApply", StringComparison.Ordinal)));
+            Assert.Contains("State_Shop > State_Filter]", filters);
+            Assert.Contains("button \"Currency Gems\"  @UGUI(Clone)/Canvas/Panel_Filters(Clone)/FiltersScroller/Scroller/Container/currencyParent/Btn", filters);
+            Assert.Contains("button \"Coins\"  @UGUI(Clone)/Canvas/Panel_Filters(Clone)/FiltersScroller/Scroller/Container/currency/ElementParent/ElementPrefab(Clone)", filters);
+            // Ownership: the owned tops in place of the unowned.
+            string owned = PlayerRun.LastScreen(output);
+            Assert.Contains(Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/top_basic_01/Btn", owned);
+            Assert.Contains(Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/top_tank_01/Btn", owned);
+            Assert.DoesNotContain("top_silk_01/", owned);
+            Assert.Contains("button \"Gender Female\"  " + Shop + "BottomBarController/ControlParent/GenderToggle", owned);
         }
     
         [Fact]
@@ -71,6 +95,7 @@ namespace Tests.Shop006
             // The viewer's balance falls with the purchase.
             string after = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
             Assert.Contains("text \"75\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems/currencyUI/counterUI/TxtValue", after);
+            Assert.Contains("button \"Owned\" (disabled)  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", after);
             // The couture dress costs 500 gems, more than the 75 left: the game refuses it.
             string refused = PlayerRun.LastScreen(output);
             Assert.Contains("text \"Not enough funds\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", refused);
@@ -119,6 +144,14 @@ namespace Tests.Shop006
             Assert.Contains("dress_gala_01", data.Accounts[1002].Items);
             Assert.Equal(75, data.Accounts[1001].Gems);
             Assert.DoesNotContain("dress_gala_01", data.Accounts[1001].Items);
+
+            // The friend's mail: the gift from the player, among his gifts, opens on what it is.
+            output = PlayerRun.Run(server, PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1", "password2") + PlayerRun.ToTheFrontEnd
+                + "click BtnMail/Btn\nuntil \"Welcome to your mailbox!\" 60s\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech(Clone)/Overlay\nclick BtnGifts/Button\n"
+                + "until \"text \\\"Player\\\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect\"\nclick ScrollerRect/Scroller/Scroller/Container/5005/Btn\nuntil GiftPanel/TxtSender\nscreen\nquit\n");
+            string gift = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/GiftPanel/TxtSender", gift);
+            Assert.Contains("button \"View in shop\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/BtnViewInShop", gift);
         }
 
         /// <summary>C06: the Bundles storefront lists the bundles the server signs for the player, each with its name and price; one is bought.</summary>
@@ -129,18 +162,31 @@ namespace Tests.Shop006
             const string Store = "@UGUI(Clone)/Canvas/Panel_BundleStorefront(Clone)/";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Bundles/Button\nclick Cell_Bundles/Button\nuntil BundleSingleCell(Clone)/Entry/TxtName\nscreen\n"
-                + "click BundleSingleCell(Clone)/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nscreen\nclick Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Purchased!\"\nscreen\nquit\n");
+                + "click BundleSingleCell(Clone)/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nuntil ShopItemSquaredCell_top_basic_01/Btn\nscreen\n"
+                + "click ShopItemSquaredCell_top_basic_01/Btn\nuntil BundleControlsText\nscreen\nclick Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil no Panel_ShopItemViewer(Clone)/BottomBarController\n"
+                + "click Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Purchased!\"\nscreen\nquit\n");
             string store = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_BundleStorefront(Clone)/ScrollerRect", StringComparison.Ordinal)));
             Assert.Contains("State_ShopMaster [State_ShopFrontend > State_BundleStorefront]", store);
             Assert.Contains("text \"1 Bundles\"  " + Store + "TxtBundleCount", store);
             const string Cell = Store + "ScrollerRect/Scroller/Scroller/Container/BundleSingleCell(Clone)/";
             Assert.Contains("text \"Starter\"  " + Cell + "Entry/TxtName", store);
             Assert.Contains("text \"200\"  " + Cell + "Entry/Cost/TxtValue", store);
+            Assert.Contains("text \"Bundles give you several items together for one price.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", store);
             // The bundle's page: its name, what it holds, its price; Buy with the bundle's signature, and the player owns it.
-            string page = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/BtnPurchase", StringComparison.Ordinal)));
+            string page = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/HorizontalScroller", StringComparison.Ordinal)));
             Assert.Contains("State_BundleStorefront > State_ShopBundlePreview]", page);
             Assert.Contains("text \"Starter\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/RTTitle/LETitle/TxtTitle", page);
             Assert.Contains("This bundle contains:\\nBasic top\\nBasic trousers\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/SRDescription", page);
+            // No end date: the page's time limit says so.
+            Assert.Contains("text \"Last chance!\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/TxtTimeLimit", page);
+            // A cell per item; the first one pressed shows it in the viewer, first of the bundle's two.
+            const string Strip = "@UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/HorizontalScroller/Scroller/Container/";
+            Assert.Contains(Strip + "ShopItemSquaredCell_top_basic_01/Btn", page);
+            Assert.Contains(Strip + "ShopItemSquaredCell_trousers_basic_01/Btn", page);
+            string item = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
+            Assert.Contains("State_ShopBundlePreview > State_ItemPreview]", item);
+            Assert.Contains("text \"Basic top\"  @UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/RightPanelGO/RtRightPanel/DefaultPurchaseView/TxtItemName", item);
+            Assert.Contains("text \"1 / 2\"  @UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BundleControls/RTBundelControls/BundleControlsText", item);
             Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", PlayerRun.LastScreen(output));
             StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
             Assert.Contains("starter_bundle", player.Items);
@@ -199,6 +245,8 @@ namespace Tests.Shop006
             Assert.Contains("text \"150\"  @UGUI(Clone)/Canvas/Panel_QuickShop(Clone)/GARRAREXCost/TxtValue", quick);
             string bought = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_LeftRightButtons", StringComparison.Ordinal)));
             Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", bought);
+            // Owned now, the chair is offered as a gift.
+            Assert.Contains("text \"Gift this item?\"  @UGUI(Clone)/Canvas/Panel_QuickShop(Clone)/TxtTitle", bought);
             // The sale closed, the new studio (set up as his) is offered to enter.
             string prompt = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton", StringComparison.Ordinal)));
             Assert.Contains("text \"Studio\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", prompt);
