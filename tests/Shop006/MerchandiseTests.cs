@@ -61,10 +61,10 @@ namespace Tests.Shop006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_TopBar(Clone)/BtnSettings/Btn\nuntil NavButtonView_Tab_Account\nclick NavButtonView_Tab_Account\nuntil Settings_UnlinkNativeECom/BtnButton\nscreen\n"
-                + "click Settings_UnlinkNativeECom/BtnButton\nuntil ButtonHolder/Yes\nscreen\nclick ButtonHolder/Yes\nuntil ButtonHolder/OK\nscreen\nquit\n");
+                + "click Settings_UnlinkNativeECom/BtnButton\nuntil ButtonHolder/Yes\nscreen\nclick ButtonHolder/Yes\nuntil ButtonHolder/OK\nuntil no Settings_UnlinkNativeECom\nscreen\nquit\n");
             const string Popup = "@UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain";
             Assert.Contains("button \"Unlink shop account\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/", PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/Settings_UnlinkNativeECom", StringComparison.Ordinal))));
-            Assert.Contains("text \"Unlink your shop account from Avakin Life?\"  " + Popup, PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)", StringComparison.Ordinal))));
+            Assert.Contains("text \"Unlink your shop account from the game?\"  " + Popup, PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)", StringComparison.Ordinal))));
             string done = PlayerRun.LastScreen(output);
             Assert.Contains("text \"Your shop account is no longer linked.\"  " + Popup, done);
             Assert.DoesNotContain("Settings_UnlinkNativeECom", done);
