@@ -33,7 +33,7 @@ namespace Tests.Pets006
 				Assert.Contains("until: gone \"Panel_PetkinTab\"", output);
 			}
 
-			string again = PlayerRun.LastScreen(PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + OpenTab + "until TxtFeedTimer 60s\nscreen\nquit\n"));
+			string again = PlayerRun.LastScreen(PlayerRun.Run(server, PlayerRun.LogIn + Avatar006.EditStyleTests.AgainToTheFrontEnd + OpenTab + "until TxtFeedTimer 60s\nscreen\nquit\n"));
 			Assert.Contains("input \"Rex\"  @" + Tab + "IFName", again);
 			Assert.Contains("button \"Feed\" (disabled)  @" + Tab + "BtnFeed", again);
 			Assert.Contains("text \"Content\"  @" + Tab + "TxtMood", again);
