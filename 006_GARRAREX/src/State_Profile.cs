@@ -6,6 +6,7 @@ using GARRAREX.UI;
 using GARRAREX.UI.Panels;
 using GARRAREX.UserReporting;
 using GARRAREX.Utils.Extensions;
+using GARRAREX.WebService;
 using Config = GARRAREX.ConfigurationClasses;
 
 /// <summary>
@@ -137,7 +138,7 @@ public class State_Profile : GameState
 		{
 			ShowPerson(Services.User);
 			// The login reads only the player's user entries: his profile part (friends, registration) is read here.
-			GARRAREX.WebService.WebServices.GetProfile(new GARRAREX.WebService.WebServices.ProfileGetConfig
+			WebServices.GetProfile(new WebServices.ProfileGetConfig
 			{
 				DratavanId = Services.User.UserID,
 				Person = Services.User,
