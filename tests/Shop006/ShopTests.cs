@@ -146,7 +146,7 @@ namespace Tests.Shop006
             Assert.DoesNotContain("dress_gala_01", data.Accounts[1001].Items);
 
             // The friend's mail: the gift from the player, among his gifts, opens on what it is.
-            output = PlayerRun.Run(server, PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1", "password2") + PlayerRun.ToTheFrontEnd
+            output = PlayerRun.Run(server, Groups006.GroupTests.LogInAs("friend@example.com", "password2")
                 + "click BtnMail/Btn\nuntil \"Welcome to your mailbox!\" 60s\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech(Clone)/Overlay\nclick BtnGifts/Button\n"
                 + "until \"text \\\"Player\\\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect\"\nclick ScrollerRect/Scroller/Scroller/Container/5005/Btn\nuntil GiftPanel/TxtSender\nscreen\nquit\n");
             string gift = PlayerRun.LastScreen(output);

@@ -12,12 +12,6 @@ namespace Tests.Social006
     /// </summary>
     public class AddFriendByCodeTests
     {
-        internal static string LogInAs(string email, string password) =>
-            PlayerRun.LogIn.Replace("player@example.com", email).Replace("password1", password) + PlayerRun.ToTheFrontEnd;
-
-        /// <summary>A second login the same day goes straight to the front end's main panel.</summary>
-        internal const string AgainToTheFrontEnd = "until Panel_Frontend2(Clone)/TravelCell 90s\n";
-
         const string ToTheCodePage = "click BtnFriends/Btn\nuntil BtnInvite\nclick Invite\nuntil InitialPage/QuickLinkButton\nscreen\n"
             + "click SocialMediaButton\nwait 1s\nclick QuickLinkButton\nuntil AddViaCodePage/AddQuickLinkInput\n";
 
@@ -45,7 +39,7 @@ namespace Tests.Social006
             Assert.Contains("button \"Cancel\"", details);
             Assert.DoesNotContain("button \"Accept\"", details);
 
-            string receiver = PlayerRun.Run(server, LogInAs("newcomer@example.com", "password6")
+            string receiver = PlayerRun.Run(server, Groups006.GroupTests.LogInAs("newcomer@example.com", "password6")
                 + "click BtnFriends/Btn\nuntil BtnInvite\nclick BtnPending/Button\nuntil Container/1001/Btn\nclick Container/1001/Btn\n"
                 + "until \"button \\\"Accept\\\"\"\nscreen\nclick Accept\nuntil \"No friend requests\"\nclick BtnFriend/Button\nuntil Container/1001/Btn\nscreen\nquit\n");
             string request = FriendsListTests.ScreenAfter(receiver, "until: saw \"button \"Accept\"\"");
@@ -54,7 +48,7 @@ namespace Tests.Social006
             Assert.Contains("button \"Player\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1001/Btn", PlayerRun.LastScreen(receiver));
 
             // The player's second login of the day: no daily bonus, no market feed.
-            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheFrontEnd + "click BtnFriends/Btn\nuntil Container/1006/Btn\nscreen\nquit\n");
+            string again = PlayerRun.Run(server, PlayerRun.LogIn + Avatar006.EditStyleTests.AgainToTheFrontEnd + "click BtnFriends/Btn\nuntil Container/1006/Btn\nscreen\nquit\n");
             string friends = PlayerRun.LastScreen(again);
             Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn", friends);
             Assert.Contains("Container/1002/Btn", friends);
