@@ -245,8 +245,18 @@ namespace Tests.Room006
 				Assert.Contains("text \"Plaza party\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", info);
 				player.Send("click PopupBottomView_LeftRightButtons(Clone)/BtnRight\n");
 				Script.Notified(other, heard, "party/ok");
-				string output = player.End("until no \"Dance by the fountain\"\nscreen\nquit\n");
-				Assert.DoesNotContain("Dance by the fountain", PlayerRun.LastScreen(output));
+				player.Send("until no \"Dance by the fountain\"\n");
+
+				// A confirm dialog with the script's own buttons; the one pressed is told to the script.
+				Assert.True(zone.SendActorActions("area_1_0", "party", new JsonArray(
+					Script.Action("client_proxy", "client_ui_panel", new JsonObject { ["panel"] = "confirm_dialog", ["title_text"] = "Photo contest", ["body_text"] = "Join the contest at the pier?", ["ok_text"] = "Join", ["ok_ref"] = "party/join", ["cancel_text"] = "Not now", ["cancel_ref"] = "party/no" }))));
+				player.Send("until \"Join the contest at the pier?\"\nscreen\nclick Join\n");
+				string dialog = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
+				Assert.Contains("text \"Photo contest\"", dialog);
+				Assert.Contains("Not now", dialog);
+				Script.Notified(other, heard, "party/join");
+				string output = player.End("until no \"Join the contest\"\nscreen\nquit\n");
+				Assert.DoesNotContain("Join the contest", PlayerRun.LastScreen(output));
 			}
 			finally
 			{

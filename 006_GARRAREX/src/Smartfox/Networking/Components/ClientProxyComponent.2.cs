@@ -703,7 +703,8 @@ namespace Smartfox.Networking.Components{
 				ParentActor.ID,
 				( panelPopup ) =>{
 					if( panelPopup is Panel_Popup popup ){
-						popup.Setup( data );
+						data.PanelOverride = popup;
+						PopupController.Show( data );
 					}
 				}, eShowType.HIDE );
 			
