@@ -137,13 +137,21 @@ public class State_Profile : GameState
 		if (IsOwnProfile)
 		{
 			ShowPerson(Services.User);
-			// The login reads only the player's user entries: his profile part (friends, registration) is read here.
+			// The login reads only the player's user entries: his profile part (friends, registration) and his
+			// collection counts (which a purchase may have changed) are read here.
 			WebServices.GetProfile(new WebServices.ProfileGetConfig
 			{
 				DratavanId = Services.User.UserID,
 				Person = Services.User,
-				Widgets = new List<Person.ProfileWidget> { Services.User.Profile },
-				Callback = success => { if (success && m_Panel != null) m_Panel.Detail.Initialise(Services.User); },
+				Widgets = new List<Person.ProfileWidget> { Services.User.Profile, Services.User.Collection },
+				Callback = success =>
+				{
+					if (success && m_Panel != null)
+					{
+						m_Panel.Detail.Initialise(Services.User);
+						RefreshStream();
+					}
+				},
 			});
 			if (m_Deeplink != null && m_Deeplink.ConsumeNextPath() == "edit")
 			{

@@ -6,7 +6,7 @@ namespace Tests.Social006
 {
     /// <summary>
     /// I07, a profile as a person opens it: the top bar's Profile shows the player's own (State_Profile, Panel_Profile2:
-    /// his name, friend code, mood and Edit); the Profile button of a friend's details loads the friend's from the
+    /// his name, friend code, mood, collection counts and Edit); the Profile button of a friend's details loads the friend's from the
     /// server stand-in (FriendsManager.LoadProfile) with the actions on him (message, report, block) and no Edit.
     /// </summary>
     public class ProfileTests
@@ -27,6 +27,10 @@ namespace Tests.Social006
             Assert.Contains("text \"Friend code:\\nF00001001\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtFriendCode", mine);
             Assert.Contains("text \"MOOD\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget3/TxtTitle", mine);
             Assert.Contains("text \"MEMBER FOR\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget1/TxtTitle", mine);
+            // His collection, counted by the server from his items and the item database: the loft, six avatar items, two petkins.
+            Assert.Contains("text \"1\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/CollectionStats/TxtApartments", mine);
+            Assert.Contains("text \"6\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/CollectionStats/TxtClothes", mine);
+            Assert.Contains("text \"2\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/CollectionStats/TxtPetkins", mine);
             Assert.Contains("text \"None\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget4/TxtValue", mine);
             Assert.Contains("button \"Edit\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnEdit", mine);
 

@@ -451,6 +451,7 @@ namespace StubServer.Game
                 ["xp"] = account.Xp,
                 ["level"] = LevelOf(account),
                 ["friends"] = new JsonArray(account.Friends.Select(f => (JsonNode)f).ToArray()),
+                ["collection"] = CollectionCounts(account),
             };
             if (account == call.Account)
             {
