@@ -208,6 +208,7 @@ public class State_Profile : GameState
 	{
 		m_Person = person;
 		m_Panel.Detail.Initialise(person);
+		m_Panel.Detail.ToggleCollectionValues(person.UserEntry.VisibleCollectionStats);
 		m_Panel.Detail.SetFriendCode(IsOwnProfile);
 		m_Panel.Avakin.Initialise(person, null);
 		RefreshButtons();
@@ -290,7 +291,12 @@ public class State_Profile : GameState
 		{
 			ProfilePanel = m_Panel,
 			Path = m_Deeplink != null && m_Deeplink.HasPath ? m_Deeplink : null,
-			RefreshDetails = () => m_Panel?.Detail.Initialise(Services.User),
+			RefreshDetails = () =>
+			{
+				m_Panel?.Detail.Initialise(Services.User);
+				// The editor's Collection row shows or hides the counts, as its Avakin name row does the name.
+				m_Panel?.Detail.ToggleCollectionValues(Services.User.UserEntry.VisibleCollectionStats);
+			},
 			RefreshStream = RefreshStream,
 			RefreshPetkin = () => m_Panel?.Avakin.UpdateAvakinConfig(),
 			RefreshProfilePicture = () => m_Panel?.Detail.LoadProfilePicture(Services.User),

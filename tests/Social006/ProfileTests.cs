@@ -6,8 +6,9 @@ namespace Tests.Social006
 {
     /// <summary>
     /// I07, a profile as a person opens it: the top bar's Profile shows the player's own (State_Profile, Panel_Profile2:
-    /// his name, friend code, mood, collection counts and Edit); the Profile button of a friend's details loads the friend's from the
-    /// server stand-in (FriendsManager.LoadProfile) with the actions on him (message, report, block) and no Edit.
+    /// his name, friend code, mood, collection counts, which the editor's Collection row hides, and Edit); the Profile
+    /// button of a friend's details loads the friend's from the server stand-in (FriendsManager.LoadProfile) with his
+    /// counts and the actions on him (message, report, block) and no Edit.
     /// </summary>
     public class ProfileTests
     {
@@ -16,7 +17,9 @@ namespace Tests.Social006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click BtnProfile/Btn\nuntil DetailPanel/TxtFriendCode\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget0/TxtValue\"\nscreen\nclick Panel_Profile2(Clone)/BtnClose\nwait 1s\n"
+                + "click BtnProfile/Btn\nuntil DetailPanel/TxtFriendCode\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget0/TxtValue\"\nscreen\n"
+                + "click DetailPanel/BtnEdit\nuntil CollectionStats/Btn\nclick CollectionStats/Btn\nuntil False/Btn\nclick False/Btn\nuntil \"text \\\"Hidden\\\"  @\"\n"
+                + "click Panel_ProfileEdit2(Clone)/BtnClose\nuntil no Panel_ProfileEdit2(Clone)\nscreen\nclick Panel_Profile2(Clone)/BtnClose\nwait 1s\n"
                 + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nclick ButtonGroupParent/ButtonPrefab(Clone)/Button\n"
                 + "until \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName\"\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel\"\nscreen\nquit\n");
 
@@ -34,7 +37,11 @@ namespace Tests.Social006
             Assert.Contains("text \"None\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget4/TxtValue", mine);
             Assert.Contains("button \"Edit\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnEdit", mine);
 
+            // The editor's Collection row set to Hidden hides my counts (kept in profile_visibility); his still show.
+            Assert.DoesNotContain("DetailPanel/CollectionStats", FriendsListTests.ScreenAfter(output, "until: gone \"Panel_ProfileEdit2(Clone)\""));
+
             string his = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"0\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/CollectionStats/TxtPetkins", his);
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Friends > State_FriendsDetails > State_Profile", his);
             Assert.Contains("text \"Profile\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtTitle", his);
             Assert.Contains("text \"1\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel", his);
