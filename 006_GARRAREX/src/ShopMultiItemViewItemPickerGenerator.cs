@@ -5,7 +5,7 @@ using States.ItemPicker;
 /// <summary>
 /// Opens a given list of shop items (a room's furniture, a deep link's items, an edit list) as
 /// a shop view of the item picker: just those items, priced as in the shop, under an optional
-/// title; with selectFirst the first item starts selected.
+/// title; with selectFirst the first item starts selected. Back closes it.
 /// </summary>
 public static class ShopMultiItemViewItemPickerGenerator
 {
@@ -33,6 +33,8 @@ public static class ShopMultiItemViewItemPickerGenerator
 			InitialData = initialData,
 			ItemPickerState = ItemPickerState.Shop,
 			Sort = SortState.None,
+			// Back closes the picker, and the state that opened it resumes.
+			OnBackPressed = (config, exit) => exit(true),
 			// The picker edits the player's avakin (its own config), as the inspect picker does.
 			AvakinController = Services.LifeClient.LiveAvatar != null ? Services.LifeClient.LiveAvatar.Avakin : null,
 			ConfigHolder = Services.User.CurrentConfig.Config.Clone(),

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Threading.Tasks;
 using StubServer.Game;
 using Xunit;
@@ -9,8 +10,8 @@ namespace Tests.Apartment006
     /// State_EditApartment on the furniture picker; the owned sofa dragged out of the Seating drawer is held (the Valmetix
     /// height, turn and size card shows), made larger, put down with a click in the room and saved (the layout the
     /// server keeps holds it with its size); back in the editor on a new visit, the Placed drawer lists it. An item not
-    /// owned is offered for sale (the item picker). Then painting a floor and a wall, switching rooms, moving a held piece
-    /// by pointer and hanging a picture on the wall node, each saved in the layout.
+    /// owned is offered for sale (the item picker), bought there, then placed and saved. Then painting a floor and a
+    /// wall, switching rooms, moving a held piece by pointer and hanging a picture on the wall node, each saved in the layout.
     /// </summary>
     public class DecorateTests
     {
@@ -89,16 +90,45 @@ namespace Tests.Apartment006
         }
 
         [Fact]
-        public async Task AnItemNotOwnedIsOfferedForSaleInTheItemPicker()
+        public async Task AnItemNotOwnedIsBoughtInTheItemPickerThenPlacedAndSaved()
         {
             await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
             using PlayerRun player = PlayerRun.Start(server);
             player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
             string offered = await Screen(player, ToTheEditor + "click Category_seating/Btn\nuntil Item_getmore\nclick Item_getmore\n"
-                + "until Item_chair_wood_01/ImgBackground\nclick Item_chair_wood_01\nuntil chair_wood_01/Purchase/GARRAREXCost/TxtValue\n", 1);
+                + "until Item_chair_wood_01/ImgBackground\nclick Item_chair_wood_01\nuntil chair_wood_01/Purchase/GARRAREXCost/TxtValue\n"
+                + "click chair_wood_01/Btn\nuntil PurchaseButton/Button\n", 1);
             Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing] > State_ItemPicker [State_ItemPickerItems]", offered);
-            // The picker shows the chair with its price.
+            // The picker shows the chair with its price; the chair pressed, its window offers to buy it.
             Assert.Contains("text \"200\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/chair_wood_01/Purchase/GARRAREXCost/TxtValue", offered);
+            Assert.Contains("button \"Buy 200\"  @UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/ItemWindow/PurchaseButton/Button", offered);
+            long coins = module.Data.Accounts[1001].Coins;
+
+            // Bought: the balance falls by its price, the chair is owned and the Buy is gone.
+            string bought = await Screen(player, "click PurchaseButton/Button\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\n"
+                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\nuntil Purchased!\n", 2);
+            Assert.DoesNotContain("PurchaseButton/Button", bought);
+            lock (module.Data.Lock)
+            {
+                Assert.Equal(coins - 200, module.Data.Accounts[1001].Coins);
+                Assert.Contains("chair_wood_01", module.Data.Accounts[1001].Items);
+            }
+
+            // Back in the editor the top bar shows the fallen balance; the owned chair is dragged into the room, put down and saved.
+            string balance = "text \\\"" + (coins - 200).ToString("#,0", CultureInfo.InvariantCulture) + "\\\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins";
+            string back = await Screen(player, "click Panel_ItemPicker(Clone)/BtnBack\nuntil no Panel_ItemPicker(Clone)\nuntil Item_chair_wood_01/ImgBackground\n"
+                + "until \"" + balance + "\"\n", 3);
+            Assert.Contains(balance.Replace("\\", ""), back);
+            string down = await Screen(player, "drag Item_chair_wood_01 900\nuntil no Category_seating/Btn\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n", 4);
+            Assert.Contains("text \"Wooden chair\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/FurnitureAdjust/Card/Label", down);
+            string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 5);
+            Assert.Contains("text \"Your home is saved.\"", saved);
+            for (int i = 0; i < 300 && !LayoutHolds(module, "chair_wood_01"); i++)
+            {
+                await Task.Delay(100);
+            }
+            Assert.True(LayoutHolds(module, "chair_wood_01"));
             player.End("quit\n");
         }
 
