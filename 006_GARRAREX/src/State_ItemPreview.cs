@@ -1,9 +1,10 @@
 using System.Collections.Generic;
+using GARRAREX;
 
 /// <summary>
 /// The item viewer over a list of items: it opens on one of them and its left and right buttons
 /// step through the list, wrapping round at either end. A bundle given with the list is the bundle
-/// the items are shown in.
+/// the items are shown in. Its brand button opens the shown item's brand page.
 /// </summary>
 public class State_ItemPreview : State_ShopItemViewer
 {
@@ -53,7 +54,27 @@ public class State_ItemPreview : State_ShopItemViewer
 		if (obj is StateData data)
 		{
 			data.Transition = OnTransition;
+			data.BrandLink = OnBrandLink;
 		}
+	}
+
+	/// <summary>
+	/// Opens the shown item's brand as the shop's link by a brand name does (the Brands storefront on that brand),
+	/// whose own viewer links to no brand again.
+	/// </summary>
+	private void OnBrandLink()
+	{
+		BrandItem brand = m_Data?.PreviewItem != null ? Services.Shop.GetBrandItem(m_Data.PreviewItem.BrandID) : null;
+		State_Shop.AttachmentData shopData = brand != null ? ShopUtils.GetStateShopDataByDeeplinkID(brand.Name, null) : null;
+		if (shopData == null)
+		{
+			return;
+		}
+
+		shopData.DisableBrandLink = true;
+		shopData.PurchasingScope = PurchaseManager.eScope.Shop;
+		shopData.CopyCallbacks(m_Data);
+		m_OwningManager.Push<State_Shop>(shopData);
 	}
 
 	/// <summary>Shows the next or previous item in the same viewer.</summary>

@@ -8,7 +8,8 @@ namespace Tests.Shop006
     /// The item viewer's moods and furniture view, from the storefronts' search (the tourist owns neither item): eyes
     /// show the Mood button (mood-affected slots), which moves the avatar to the next mood; a furniture item opens in the
     /// furniture camera mode with its name and price, and no Mood button. (A second search from the same storefront
-    /// does not open here, so each is its own session.)
+    /// does not open here, so each is its own session.) An item with a brand (the Gala dress) shows the brand button,
+    /// which opens the brand's page.
     /// </summary>
     public class ItemViewerTests
     {
@@ -45,6 +46,19 @@ namespace Tests.Shop006
             Assert.Contains("text \"200\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/ObjPurchaseInfo/Cost/TxtValue", chair);
             Assert.Contains("button \"Buy\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", chair);
             Assert.DoesNotContain("BtnMood", chair);
+        }
+
+        [Fact]
+        public async Task TheBrandButtonOpensTheBrandsPage()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ShopTests.ToTheDresses
+                + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBrand\nclick DefaultPurchaseView/BtnBrand\nuntil Container/brand_front_row/Btn\nscreen\nquit\n");
+            string brand = PlayerRun.LastScreen(output);
+            Assert.Contains("State_Shop > State_ItemPreview > State_Shop]", brand);
+            Assert.Contains("text \"Brands\"  @UGUI(Clone)/Canvas/Panel_Shop(Clone)/RTHeader/RTTxtHeader/TxtHeader", brand);
+            Assert.Contains("button \"Front Row\"  @UGUI(Clone)/Canvas/Panel_Shop(Clone)/RTCategoryScroller/CategoryScroller/Scroller/Container/brand_front_row/Btn", brand);
+            Assert.Contains("@UGUI(Clone)/Canvas/Panel_Shop(Clone)/ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/", brand);
         }
     }
 }
