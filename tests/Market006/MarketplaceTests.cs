@@ -15,9 +15,13 @@ namespace Tests.Market006
         public async Task TheShopsMarketplaceCellListsTheListingsTheServerBrowses()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string screen = PlayerRun.LastScreen(PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+            string[] prints = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Marketplace/Button\nclick Cell_Marketplace/Button\n"
-                + "until ugc_dress_party_01/Btn\nscreen\nquit\n"));
+                + "until ugc_dress_party_01/Btn\nscreen\n"
+                + "click Panel_Marketplace(Clone)/BtnFilter\nuntil colour_filter/Btn\nclick colour_filter/Btn\nuntil \"button \\\"Red\\\"\"\n"
+                + "click Red\nuntil \"button \\\"Apply\\\"  @\"\nclick Apply\nuntil no Panel_MarketplaceFilters\nuntil no ugc_top_tshirt_01/Btn\nscreen\nquit\n").Split("=== screen: scene 'Main'");
+            Assert.True(prints.Length > 2, string.Join("", prints));
+            string screen = prints[^2];
             Assert.Contains("State_ShopMaster [State_ShopFrontend > State_Marketplace [State_MarketplaceItemBase]]", screen);
             Assert.Contains("text \"Marketplace\"  @UGUI(Clone)/Canvas/Panel_Marketplace(Clone)/TxtTitle", screen);
             int tee = screen.IndexOf(Items + "ItemScroller/Scroller/Container/ugc_top_tshirt_01/Btn", System.StringComparison.Ordinal);
@@ -26,6 +30,11 @@ namespace Tests.Market006
             int dress = screen.IndexOf(Items + "ItemScroller/Scroller/Container/ugc_dress_party_01/Btn", System.StringComparison.Ordinal);
             Assert.True(tee >= 0 && tee < jacket && jacket < gown && gown < dress, screen);
             Assert.Contains("text \"1/1\"  " + Items + "TxtPageCount", screen);
+            // The colour filter (Filter, Colours, Red, Apply) browses again with the colour's tag: the red dress only.
+            string filtered = prints[^1];
+            Assert.Contains(Items + "ItemScroller/Scroller/Container/ugc_dress_party_01/Btn", filtered);
+            Assert.DoesNotContain("ugc_dress_evening_01", filtered);
+            Assert.Contains("button \"Filter 1\"  @UGUI(Clone)/Canvas/Panel_Marketplace(Clone)/BtnFilter", filtered);
         }
 
         /// <summary>
@@ -58,20 +67,21 @@ namespace Tests.Market006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Marketplace/Button\nclick Cell_Marketplace/Button\n"
                 + "until ugc_top_tshirt_01/Btn\nclick ugc_top_tshirt_01/Btn\nuntil ugc_top_tshirt_01/ImgSelected/Label\nscreen\n"
-                + "click Buy\nuntil ConfirmPanel/BtnAccept\nclick ConfirmPanel/BtnAccept\nuntil Purchased!\nuntil \"text \\\"120\\\"  " + Wallet + "\"\nscreen\n"
+                + "click Buy\nuntil ConfirmPanel/BtnAccept\nscreen\nclick ConfirmPanel/BtnAccept\nuntil Purchased!\nuntil \"text \\\"120\\\"  " + Wallet + "\"\nscreen\n"
                 + "click NfCancel\nuntil no Panel_Popup(Clone)/RTPopup\n"
                 + "click ugc_dress_evening_01/Btn\nuntil ugc_dress_evening_01/ImgSelected/Label\n"
                 + "click Buy\nuntil ConfirmPanel/BtnAccept\nclick ConfirmPanel/BtnAccept\nuntil Panel_OnDemand(Clone)/CloseBtn\nscreen\n"
                 + "click Panel_OnDemand(Clone)/CloseBtn\nuntil no Panel_OnDemand(Clone)\nscreen\nquit\n");
             string[] prints = output.Split("=== screen: scene 'Main'");
-            string[] screens = prints[^4..];
-            Assert.True(prints.Length > 4, output);
+            string[] screens = prints[^5..];
+            Assert.True(prints.Length > 5, output);
             Assert.Contains("text \"150\"  " + Wallet, screens[0]);
-            Assert.Contains("text \"Purchased!\"", screens[1]);
-            Assert.Contains("text \"120\"  " + Wallet, screens[1]);
-            Assert.Contains("text \"You don't have enough craft coins for this item.\"  @UGUI(Clone)/Canvas/Panel_OnDemand(Clone)/CategoryParent/IAPv2/TxtTitle", screens[2]);
-            Assert.Contains("button \"Buy\"  @UGUI(Clone)/Canvas/Panel_Marketplace(Clone)/BtnBuy", screens[3]);
-            Assert.Contains("text \"120\"  " + Wallet, screens[3]);
+            Assert.Contains("text \"Buy this item?\"  @UGUI(Clone)/Canvas/Panel_MarketplacePurchase(Clone)/ConfirmPanel/TxtInfo", screens[1]);
+            Assert.Contains("text \"Purchased!\"", screens[2]);
+            Assert.Contains("text \"120\"  " + Wallet, screens[2]);
+            Assert.Contains("text \"You don't have enough craft coins for this item.\"  @UGUI(Clone)/Canvas/Panel_OnDemand(Clone)/CategoryParent/IAPv2/TxtTitle", screens[3]);
+            Assert.Contains("button \"Buy\"  @UGUI(Clone)/Canvas/Panel_Marketplace(Clone)/BtnBuy", screens[4]);
+            Assert.Contains("text \"120\"  " + Wallet, screens[4]);
         }
 
         /// <summary>
