@@ -19,7 +19,8 @@ namespace Tests.Market006
 		/// D05: the front end's Avacraft button takes the configured link to the builder's room (area 3), where the
 		/// script adds a <c>ugc_proxy</c> actor on the player's avatar, asks a shop item's details (answered from the item
 		/// database; a player-made item's refused) and dresses the avatar in an outfit; a thumbnail is made of a
-		/// player-made outfit only (a shop item's is refused).
+		/// player-made outfit only (a shop item's is refused). The script's avatar builder offers items for a mannequin: the
+		/// one picked and applied is told back to the script.
 		/// </summary>
 		[Fact]
 		public async Task TheBuilderAsksAnItemsDetailsAndDressesTheAvatar()
@@ -63,7 +64,29 @@ namespace Tests.Market006
 					}))));
 				Dictionary<string, object> thumb = Script.Notified(other, heard, "builder/thumbnail");
 				Assert.Equal("UGC proxy component failed to generate thumbnail 'top_basic_01'", thumb["error"]);
-				player.End("quit\n");
+				// The avatar builder: the script dresses a mannequin (an "avakin" actor) and opens the builder on it with the
+				// items to offer (ui_minigame_proxy's avatar_builder); the player picks the blouse and applies, and the script
+				// hears the outfit picked.
+				const string Generated = "Material Editor - Time elapsed";
+				int generated = System.Text.RegularExpressions.Regex.Matches(player.Output, Generated).Count;
+				Assert.True(zone.SendActorActions("area_3_0", "mannequin", new JsonArray(
+					Script.Action("avakin", "add", new JsonObject { ["is_female"] = true, ["body_items"] = new JsonArray("hands_skin"), ["outfit_items"] = new JsonArray("top_basic_01") }))));
+				await player.SeenAsync(Generated, generated + 1);
+				Assert.True(zone.SendActorActions("area_3_0", "builder", new JsonArray(
+					Script.Action("ui_minigame_proxy", "add"),
+					Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+					{
+						["panel"] = "avatar_builder", ["action_ref"] = "builder/picked", ["actor_id"] = "mannequin",
+						["item_ids"] = new JsonArray("top_basic_01", "top_silk_01"),
+					}))));
+				string output = player.End("until top_silk_01/Btn 30s\nclick top_silk_01/Btn\nuntil top_silk_01/ImgSelected/Label\nscreen\n"
+					+ "click Panel_ItemPicker(Clone)/BtnNext\nuntil no Panel_ItemPicker(Clone)\nquit\n");
+				string builder = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("until: gone", System.StringComparison.Ordinal)));
+				Assert.Contains("game states: State_ItemPicker [State_ItemPickerAvakin]", builder);
+				Assert.Contains("button \"Apply\"  @UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/BtnNext", builder);
+				Dictionary<string, object> picked = Script.Notified(other, heard, "builder/picked");
+				Assert.Equal("apply", picked["action"]);
+				Assert.Contains("top_silk_01", System.Text.Json.JsonSerializer.Serialize(picked["outfit_item_defs"]));
 			}
 			finally
 			{
