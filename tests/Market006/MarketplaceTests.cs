@@ -106,6 +106,7 @@ namespace Tests.Market006
             string[] prints = output.Split("=== screen: scene 'Main'");
             Assert.True(prints.Length > 3, output);
             Assert.Contains("button \"Avacraft\"  @UGUI(Clone)/Canvas/Panel_ItemPickerCategories(Clone)/ItemScroller/Scroller/Container/UGCAvacraft/Btn", prints[^3]);
+            Assert.Contains("button \"Hands\"  @UGUI(Clone)/Canvas/Panel_ItemPickerCategories(Clone)/ItemScroller/Scroller/Container/AvakinHands/Btn", prints[^3]);
             string owned = prints[^2];
             Assert.Contains("button \"Wear\"  " + Picker + "ugc_top_tshirt_01/Btn", owned);
             Assert.DoesNotContain("ugc_top_tshirt_01/Purchase", owned);
