@@ -77,6 +77,7 @@ namespace Tests.Market006
             Assert.True(prints.Length > 5, output);
             Assert.Contains("text \"150\"  " + Wallet, screens[0]);
             Assert.Contains("text \"Buy this item?\"  @UGUI(Clone)/Canvas/Panel_MarketplacePurchase(Clone)/ConfirmPanel/TxtInfo", screens[1]);
+            Assert.Contains("button \"Maybe later\"  @UGUI(Clone)/Canvas/Panel_MarketplacePurchase(Clone)/ConfirmPanel/BtnDecline", screens[1]);
             Assert.Contains("text \"Purchased!\"", screens[2]);
             Assert.Contains("text \"120\"  " + Wallet, screens[2]);
             Assert.Contains("text \"You don't have enough craft coins for this item.\"  @UGUI(Clone)/Canvas/Panel_OnDemand(Clone)/CategoryParent/IAPv2/TxtTitle", screens[3]);
