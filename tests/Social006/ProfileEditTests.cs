@@ -54,7 +54,7 @@ namespace Tests.Social006
         /// <summary>
         /// The username (I08): a name another player has is refused ("That name is taken.", no Change); a free one is
         /// offered and taken (the web API's rename, free the first time): the editor and my profile show it, and the
-        /// server keeps it.
+        /// server keeps it. The next rename asks its price (500 coins) first and takes it.
         /// </summary>
         [Fact]
         public async Task ATakenNameIsRefusedAndAFreeOneTaken()
@@ -63,8 +63,10 @@ namespace Tests.Social006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
                 + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nclick Username/Btn\nuntil EditUsername/Input\n"
                 + "type EditUsername/Input Friend\nuntil EditUsername/Fail/Label\nscreen\nretype EditUsername/Input Sunny\nuntil EditUsername/Success/Label\nscreen\n"
-                + "click EditUsername/BtnChange\nuntil \"Your name is now Sunny.\"\nscreen\nclick BtnRight\nclick Panel_ProfileEdit2(Clone)/BtnClose\n"
-                + "until no Panel_ProfileEdit2(Clone)\nuntil \"text \\\"Sunny\\\"  " + Detail + "TxtName\"\nscreen\nquit\n");
+                + "click EditUsername/BtnChange\nuntil \"Your name is now Sunny.\"\nscreen\nclick BtnRight\nclick Username/Btn\nuntil EditUsername/Input\n"
+                + "retype EditUsername/Input Breezy\nuntil EditUsername/Success/Label\nclick EditUsername/BtnChange\nuntil PopupBodyView_Purchase(Clone)/TxtBody\nscreen\n"
+                + "click Yes\nuntil \"Your name is now Breezy.\"\nclick BtnRight\nclick Panel_ProfileEdit2(Clone)/BtnClose\n"
+                + "until no Panel_ProfileEdit2(Clone)\nuntil \"text \\\"Breezy\\\"  " + Detail + "TxtName\"\nscreen\nquit\n");
 
             string taken = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("typed into UGUI(Clone)/Canvas/Panel_ProfileEdit2(Clone)/EditUsername/Input", output.IndexOf("until: saw \"EditUsername/Fail/Label\"", System.StringComparison.Ordinal), System.StringComparison.Ordinal)));
             Assert.Contains("text \"That name is taken.\"  " + Edit + "EditUsername/TxtError", taken);
@@ -75,12 +77,18 @@ namespace Tests.Social006
             Assert.DoesNotContain("That name is taken.", free);
             string renamed = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)", System.StringComparison.Ordinal)));
             Assert.Contains("text \"Sunny\"  " + Edit + "CentralProfile/CentralCells/Username/TxtValue", renamed);
-            Assert.Contains("text \"Sunny\"  " + Detail + "TxtName", PlayerRun.LastScreen(output));
+            // The second rename is paid for: its price is asked first, and the coins shown after it are less by it.
+            string prompt = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton(Clone)/ButtonHolder/Yes", System.StringComparison.Ordinal)));
+            Assert.Contains("text \"Change your name to Breezy?\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Purchase(Clone)/TxtBody", prompt);
+            Assert.Contains("text \"500\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Purchase(Clone)/CostWidget/TxtValue", prompt);
+            Assert.Contains("text \"5,050\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", prompt);
+            Assert.Contains("text \"Breezy\"  " + Detail + "TxtName", PlayerRun.LastScreen(output));
+            Assert.Contains("text \"4,550\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", PlayerRun.LastScreen(output));
 
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {
-                Assert.Equal("Sunny", data.Accounts[1001].Username);
+                Assert.Equal("Breezy", data.Accounts[1001].Username);
             }
         }
 

@@ -35,7 +35,20 @@ namespace StubServer.Game
             WithConsent("gdpr/1/consent/1/current", call => GameReply.Error(451, "consents", new JsonObject { ["consents"] = ConsentList(call.Data.RequiredConsents) }));
             WithConsent("gdpr/1/consent/1/post", PostConsents);
             WithSession("gdpr/1/consent/1/admob", call => GameReply.Ok(new JsonObject { ["consents"] = new JsonArray() }));
-            WithSession("gdpr/1/data/1/request", call => GameReply.Ok(new JsonObject { ["retry_at"] = DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeSeconds() }));
+            // A data request is kept for a day: another before then is refused as pending (417) with the time one may be made
+            // again in the x-norravik-retry-at header (Unix seconds), which PageState_GDPR shows.
+            WithSession("gdpr/1/data/1/request", call =>
+            {
+                long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                if (m_DataRequests.TryGetValue(call.Account.UserId, out long retryAt) && now < retryAt)
+                {
+                    GameReply pending = GameReply.Error(417, "data request pending");
+                    pending.Headers["x-norravik-retry-at"] = retryAt.ToString();
+                    return pending;
+                }
+                m_DataRequests[call.Account.UserId] = now + 86400;
+                return GameReply.Ok(new JsonObject { ["retry_at"] = now + 86400 });
+            });
 
             // Session and profile.
             // The SmartFox zone login takes the player's SouqaID and this signature as its password.
@@ -235,6 +248,9 @@ namespace StubServer.Game
             RegisterAnimatedPictureRoutes();
             RegisterVoiceRoutes();
         }
+
+        /// <summary>Per player: when his data request of the day runs out (Unix seconds).</summary>
+        private readonly Dictionary<long, long> m_DataRequests = new Dictionary<long, long>();
 
         private void WithConsent(string route, Func<GameCall, GameReply> handler)
         {
@@ -600,22 +616,45 @@ namespace StubServer.Game
             return GameReply.Ok(new JsonObject { ["usernames"] = names });
         }
 
-        /// <summary>Renames to the name a validation signed ({"signature"}); without a signature it tells whether a rename is allowed.</summary>
+        /// <summary>The coins a rename costs after the player's first, which is free.</summary>
+        private const long NameChangePrice = 500;
+
+        /// <summary>The renames each player has made.</summary>
+        private readonly Dictionary<long, int> m_Renames = new Dictionary<long, int>();
+
+        /// <summary>
+        /// Renames to the name a validation signed ({"signature"}) at the price of the player's next rename (412 when his
+        /// coins are short); without a signature it tells whether a rename is allowed. Both answer the next rename's price
+        /// and the renames made ("name_change_price", "name_change_total"), as User.UpdateRenameCosts reads them.
+        /// </summary>
         private GameReply UpdateUsername(GameCall call)
         {
             string signature = call.Text("signature");
+            int renames = m_Renames.GetValueOrDefault(call.Account.UserId);
+            long price = renames == 0 ? 0 : NameChangePrice;
             if (signature == null)
             {
-                return GameReply.Ok(new JsonObject { ["allowed"] = true });
+                return GameReply.Ok(new JsonObject { ["allowed"] = true, ["name_change_price"] = price, ["name_change_total"] = renames });
             }
             if (!m_SignedUsernames.TryGetValue(signature, out string username) || UsernameTaken(username))
             {
                 return GameReply.Error(409, "signature invalid");
             }
+            if (call.Account.Coins < price)
+            {
+                return GameReply.Error(412, "insufficient funds", Balance(call.Account));
+            }
             m_SignedUsernames.Remove(signature);
+            call.Account.Coins -= price;
+            m_Renames[call.Account.UserId] = ++renames;
             call.Account.Username = username;
             // The profile editor reads the new name under "user" (State_ProfileEdit2.UpdateUserNameCallback).
-            return GameReply.Ok(new JsonObject { ["username"] = username, ["user"] = new JsonObject { ["username"] = username } });
+            JsonObject reply = Balance(call.Account);
+            reply["username"] = username;
+            reply["user"] = new JsonObject { ["username"] = username };
+            reply["name_change_price"] = NameChangePrice;
+            reply["name_change_total"] = renames;
+            return GameReply.Ok(reply);
         }
 
         /// <summary>

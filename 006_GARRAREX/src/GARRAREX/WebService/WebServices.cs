@@ -490,7 +490,10 @@ namespace GARRAREX.WebService
 			{
 				parameters["signature"] = signature;
 			}
-			return Submit("profile/1/username/1/update", parameters);
+			// A rename after the first is paid for: its answer carries the balances after it.
+			var request = new WebRequest("profile/1/username/1/update", parameters, Session_JSON);
+			request.OnResponse += ReadBalance;
+			return SubmitRequest(request);
 		}
 
 		/// <summary>Checks a text against the chat filter; AdditionalData carries the text as the server returns it.</summary>
