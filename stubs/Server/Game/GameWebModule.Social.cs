@@ -60,7 +60,7 @@ namespace StubServer.Game
                 {
                     ["session_count"] = call.Account.SessionCount,
                     ["mail_received"] = call.Account.Messages.Count,
-                    ["mail_sent"] = call.Data.Accounts.Values.Sum(a => a.Messages.Count(m => (long?)m["from"] == call.Account.UserId)),
+                    ["mail_sent"] = call.Data.Accounts.Values.Sum(a => a.Messages.Count(m => (long?)m["sender_id"] == call.Account.UserId)),
                 },
             }));
         }
