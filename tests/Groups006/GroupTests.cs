@@ -33,6 +33,7 @@ namespace Tests.Groups006
             + "until \"button \\\"Next\\\"  @UGUI(Clone)/Canvas/Panel_GroupCreateInterests\"\nclick Panel_GroupCreateInterests(Clone)/BtnNext\n"
             + "until Panel_GroupCreateOptions(Clone)/BtnNext\nclick Panel_GroupCreateOptions(Clone)/BtnNext\nuntil Panel_GroupCreateOverview(Clone)/BtnNext\nwait 1s\nscreen\n"
             + $"click Panel_GroupCreateOverview(Clone)/BtnNext\nuntil {Popup}BtnRight\nclick {Popup}BtnRight\nuntil \"button \\\"Purchase\\\"\"\nwait 1s\nclick Purchase\n"
+            + "until \"button \\\"TapToContinue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nscreen\nclick Panel_AwardItem(Clone)/ContinueButton\n"
             + "until State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
 
         /// <summary>The text of the screen printed after a line of the output.</summary>
@@ -62,11 +63,16 @@ namespace Tests.Groups006
             Assert.Contains("text \"Recommended groups\"", recommended);
             Assert.Contains("button \"Beach Club Open 1/50\"", recommended);
             Assert.Contains("button \"Night Owls Request to join 1/50\"", recommended);
+            Assert.Contains("text \"2 groups\"  @UGUI(Clone)/Canvas/Panel_GroupSearch(Clone)/TxtResultCount", recommended);
             // J02: a taken name is refused as the player types it; the overview shows what was entered.
             Assert.Contains("until: saw \"That group name is already taken.\"", owner);
             string overview = ScreenAfter(owner, "until: saw \"Panel_GroupCreateOverview(Clone)/BtnNext\"");
             Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupCreateOverview(Clone)/TxtName", overview);
             Assert.Contains("text \"Friends who meet at sunset\"", overview);
+            // Created, the game says so over the group's name.
+            string created = ScreenAfter(owner, "until: saw \"button \"TapToContinue\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"");
+            Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/TitleText", created);
+            Assert.Contains("text \"Your group is ready!\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/MessageText", created);
             string page = ScreenAfter(owner, "until: saw \"Panel_GroupMain(Clone)/Members/TextGroupRole\"");
             Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtName", page);
             Assert.Contains("text \"Owner (you)\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/Members/TextGroupRole", page);
@@ -129,7 +135,9 @@ namespace Tests.Groups006
             string seen = ScreenAfter(again, "until: saw \"Hi from Newcomer\"");
             Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)", seen);
             Assert.Contains("button \"Hi from Newcomer", seen);
-            Assert.Contains("button \"Newcomer Member\"", ScreenAfter(again, "until: saw \"Container/1006/Btn\""));
+            string members = ScreenAfter(again, "until: saw \"Container/1006/Btn\"");
+            Assert.Contains("button \"Newcomer Member\"", members);
+            Assert.Contains("text \"2/50 members\"  @UGUI(Clone)/Canvas/Panel_GroupManagement(Clone)/TxtCount", members);
             Assert.Contains("until: gone \"Container/1006/Btn\"", again);
             // Disbanded, the group is gone: the groups screen is the one for a player without a group, and no list offers it.
             string after = PlayerRun.LastScreen(again);
