@@ -64,6 +64,7 @@ namespace Tests.Groups006
             Assert.Contains("button \"Beach Club Open 1/50\"", recommended);
             Assert.Contains("button \"Night Owls Request to join 1/50\"", recommended);
             Assert.Contains("text \"2 groups\"  @UGUI(Clone)/Canvas/Panel_GroupSearch(Clone)/TxtResultCount", recommended);
+            Assert.DoesNotContain("No groups to recommend", recommended);
             // J02: a taken name is refused as the player types it; the overview shows what was entered.
             Assert.Contains("until: saw \"That group name is already taken.\"", owner);
             string overview = ScreenAfter(owner, "until: saw \"Panel_GroupCreateOverview(Clone)/BtnNext\"");
