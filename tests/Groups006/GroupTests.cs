@@ -158,6 +158,8 @@ namespace Tests.Groups006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click GroupsCell\nuntil \"Beach Club\"\nclick g2/BtnView\nuntil BtnRequest\nwait 1s\nclick BtnRequest\nuntil BtnCancel\nscreen\n"
                 + "click Panel_GroupDetails(Clone)/PanelParent/BottomBarCG/BtnBack\nuntil no Panel_GroupDetails(Clone)\n"
+                + "click Pending\nuntil State_GroupPending\nclick request/Button\nuntil \"Requests sent\"\nscreen\nclick Panel_GroupPending(Clone)/BtnBack\n"
+                + "until no Panel_GroupPending(Clone)\nclick GroupsCell\nuntil \"Beach Club\"\n"
                 + $"click g1/BtnView\nuntil BtnJoinGroup\nwait 1s\nclick BtnJoinGroup\nuntil {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\n"
                 + "until State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\nscreen\n"
                 + "click Members\nuntil Panel_GroupManagement(Clone)/BtnLeave\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnLeave\n"
@@ -165,6 +167,8 @@ namespace Tests.Groups006
             string requested = ScreenAfter(output, "until: saw \"BtnCancel\"");
             Assert.Contains("button \"Cancel request\"  @UGUI(Clone)/Canvas/Panel_GroupDetails(Clone)", requested);
             Assert.Contains("button \"Night Owls Request sent 1/50\"", requested);
+            // The Pending tab's requests list it.
+            Assert.Contains("button \"Night Owls Request sent 1/50\"  @UGUI(Clone)/Canvas/Panel_GroupPending(Clone)", ScreenAfter(output, "until: saw \"Requests sent\""));
             string joined = ScreenAfter(output, "until: saw \"Panel_GroupMain(Clone)/Members/TextGroupRole\"");
             Assert.Contains("text \"Beach Club\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtName", joined);
             Assert.Contains("text \"NoConsent\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/Members/TextName", joined);
