@@ -86,7 +86,7 @@ namespace Brivator
 		/// </summary>
 		public AvakinConfigJson(string jsonOrCharacter)
 		{
-			Dictionary<string, object> json = string.IsNullOrEmpty(jsonOrCharacter) ? null : jsonOrCharacter.GetJsonData();
+			Dictionary<string, object> json = string.IsNullOrEmpty(jsonOrCharacter) || !jsonOrCharacter.TrimStart().StartsWith("{", StringComparison.Ordinal) ? null : jsonOrCharacter.GetJsonData();
 			if (json == null)
 			{
 				SetDefaults(string.IsNullOrEmpty(jsonOrCharacter) ? FEMALE_CHARACTER : jsonOrCharacter);

@@ -8,8 +8,8 @@ namespace Brivator
 {
 	/// <summary>
 	/// The player's avatars: each a body (RootConfig) with its outfit in a ConfigHolder, the one he
-	/// plays as (CurrentConfig, kept in the "current_avakin" user entry) and his saved looks
-	/// (outfits of no avatar). They are the server's objects of the AvakinBody and Outfit types.
+	/// plays as (CurrentConfig, kept in the "current_avakin" user entry) and his saved looks.
+	/// They are the server's objects of the AvakinBody, Outfit and Look types.
 	/// </summary>
 	public partial class User
 	{
@@ -17,21 +17,22 @@ namespace Brivator
 
 		public List<ConfigHolder> Configs { get; } = new List<ConfigHolder>();
 
-		/// <summary>Saved looks: outfits that belong to no avatar.</summary>
+		/// <summary>Saved looks: the wardrobe's outfits, the server's objects of the Look type.</summary>
 		public List<OutfitConfig> LookConfigs { get; } = new List<OutfitConfig>();
 
 		public int AvakinCount => Configs.Count;
 
 		public ShopItem.eGender CurrentConfigGender => CurrentConfig?.Config != null && CurrentConfig.Config.IsFemale ? ShopItem.eGender.FEMALE : ShopItem.eGender.MALE;
 
-		/// <summary>Reads every body and outfit of the player and pairs each outfit with its body.</summary>
+		/// <summary>Reads every body and outfit of the player and pairs each outfit with its body; then his saved looks.</summary>
 		public async UniTask LoadRootOutfitConfigsAsync()
 		{
 			IWebRequest rootsRequest = await WebServices.GetObjects(WebServices.Type.AvakinBody).ToUniTask();
 			IWebRequest outfitsRequest = await WebServices.GetObjects(WebServices.Type.Outfit).ToUniTask();
-			if (!rootsRequest.IsSuccess || !outfitsRequest.IsSuccess)
+			IWebRequest looksRequest = await WebServices.GetObjects(WebServices.Type.Look).ToUniTask();
+			if (!rootsRequest.IsSuccess || !outfitsRequest.IsSuccess || !looksRequest.IsSuccess)
 			{
-				LogService.LogError("Avakin", "User: the avatars could not be read: " + rootsRequest.StatusCode + " / " + outfitsRequest.StatusCode);
+				LogService.LogError("Avakin", "User: the avatars could not be read: " + rootsRequest.StatusCode + " / " + outfitsRequest.StatusCode + " / " + looksRequest.StatusCode);
 				return;
 			}
 
@@ -59,9 +60,13 @@ namespace Brivator
 					roots.Remove(outfit.RootId);
 					Configs.Add(new ConfigHolder(root, outfit));
 				}
-				else
+			}
+			foreach (Dictionary<string, object> entry in ReadObjects(looksRequest))
+			{
+				var look = new OutfitConfig();
+				if (ReadObject(entry, look))
 				{
-					LookConfigs.Add(outfit);
+					LookConfigs.Add(look);
 				}
 			}
 		}
@@ -75,7 +80,7 @@ namespace Brivator
 			return new Dictionary<string, object>[0];
 		}
 
-		/// <summary>Fills a body or outfit from one stored object: {"id", "type", "data"}.</summary>
+		/// <summary>Fills a body, outfit or look from one stored object: {"id", "type", "data", "jwt"}.</summary>
 		static bool ReadObject(Dictionary<string, object> entry, BaseConfig config)
 		{
 			if (!entry.GetValidEntry("id", out string id) || !entry.GetValidEntry("data", out Dictionary<string, object> data))
@@ -83,7 +88,8 @@ namespace Brivator
 				return false;
 			}
 			config.Deserialise(data);
-			config.Id = id;
+			entry.GetValidEntry("jwt", out string jwt);
+			config.Initialise(id, jwt);
 			return true;
 		}
 
@@ -186,14 +192,10 @@ namespace Brivator
 			}
 		}
 
-		/// <summary>Forgets the look and removes it from the server.</summary>
+		/// <summary>Forgets the look (its callers have removed it from the server).</summary>
 		public void DeleteLook(OutfitConfig look)
 		{
-			if (look == null || !LookConfigs.Remove(look) || string.IsNullOrEmpty(look.Id))
-			{
-				return;
-			}
-			WebServices.RemoveObject(WebServices.Type.Outfit, look.Id);
+			LookConfigs.Remove(look);
 		}
 	}
 }
