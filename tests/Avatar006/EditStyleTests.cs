@@ -6,7 +6,8 @@ namespace Tests.Avatar006
     /// <summary>
     /// B01 as the player does it: the top bar's Edit (State_EditAvakin, its front page), Edit Style (the item picker on the
     /// avatar's categories), Tops, the owned tank top put on and saved (the server keeps the avatar's outfit object); a
-    /// blouse not owned is only tried on: Save offers to buy it. A new start shows the saved look: the tank top is worn.
+    /// blouse not owned is only tried on: Save offers to buy it. A new start shows the saved look: the tank top is worn;
+    /// the blouse bought at the offer is worn and saved.
     /// </summary>
     public class EditStyleTests
     {
@@ -40,10 +41,21 @@ namespace Tests.Avatar006
             Assert.Contains("text \"300\"  @UGUI(Clone)/Canvas/Panel_ItemPickerPurchase(Clone)/ConfirmPanel/CostRoot/Cost/TxtValue", offer);
             Assert.Contains("button \"Buy\"", offer);
 
-            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheFrontEnd + ToTheTops + "screen\nquit\n");
-            string look = PlayerRun.LastScreen(again);
+            // A new start shows the tank top worn; then the blouse is bought at the offer, worn and saved.
+            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheFrontEnd + ToTheTops + "screen\n"
+                + "click top_silk_01/Btn\nuntil " + Save + "\nclick BtnNext\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\n"
+                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\nuntil no " + Save + "\nscreen\nquit\n");
+            string look = FirstScreenAfter(again, "until: saw \"top_tank_01/Btn\"");
             Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_tank_01/ImgSelected/Label", look);
             Assert.DoesNotContain("top_basic_01/ImgSelected", look);
+            string bought = PlayerRun.LastScreen(again);
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_silk_01/ImgSelected/Label", bought);
+            Assert.DoesNotContain("Panel_ItemPickerPurchase", bought);
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.Contains(data.Accounts[1001].Objects.Values, o => (string)o["type"] == "Outfit" && o["data"].ToJsonString().Contains("top_silk_01"));
+            }
         }
 
         /// <summary>

@@ -37,6 +37,7 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 		m_Panel.PropertyPanel.OnColourPressed = OnColourChosen;
 		m_Panel.PropertyPanel.gameObject.SetActive(false);
 		State_ItemPicker.OnItemRemove = RemoveTriedItem;
+		State_ItemPicker.OnPurchaseComplete = CountBoughtItems;
 	}
 
 	protected override void OnExit()
@@ -50,7 +51,27 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 		{
 			State_ItemPicker.OnItemRemove = null;
 		}
+		if (State_ItemPicker.OnPurchaseComplete == CountBoughtItems)
+		{
+			State_ItemPicker.OnPurchaseComplete = null;
+		}
 		base.OnExit();
+	}
+
+	/// <summary>
+	/// The purchase offer's Buy (State_ItemPicker.OnPurchaseComplete): the items bought, tried on until now, count as
+	/// worn, so the save goes on with them.
+	/// </summary>
+	private void CountBoughtItems(PurchaseManager.ePurchaseState state, IEnumerable<IItemPickerItem> items)
+	{
+		if (state != PurchaseManager.ePurchaseState.Success || items == null)
+		{
+			return;
+		}
+		foreach (IItemPickerItem item in items)
+		{
+			m_DataHolder.GetCurrent().Equip(item);
+		}
 	}
 
 	/// <summary>
