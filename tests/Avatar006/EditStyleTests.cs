@@ -60,7 +60,8 @@ namespace Tests.Avatar006
 
         /// <summary>
         /// B01's buy offer: a blouse not owned, tried on, then Save; the offer's Remove takes it off (the top worn before is
-        /// on again) and the save goes on without it: the server's outfit holds no blouse.
+        /// on again) and the save goes on without it: the server's outfit holds no blouse. Leaving with a change not saved
+        /// asks first.
         /// </summary>
         [Fact]
         public async Task ATopNotOwnedIsTakenOffAtTheOfferAndNotSaved()
@@ -69,12 +70,15 @@ namespace Tests.Avatar006
 
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTops
                 + "click top_silk_01/Btn\nuntil " + Save + "\nclick BtnNext\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\n"
-                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\nuntil no Panel_ItemPickerPurchase(Clone)\nwait 1s\nscreen\nquit\n");
-            string after = PlayerRun.LastScreen(output);
+                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\nuntil no Panel_ItemPickerPurchase(Clone)\nwait 1s\nscreen\n"
+                + "click top_tank_01/Btn\nuntil " + Save + "\nclick Panel_ItemPicker(Clone)/BtnBack\nuntil Panel_ItemPickerCategories(Clone)/ItemScroller\n"
+                + "click Panel_ItemPicker(Clone)/BtnBack\nuntil \"Leave without saving your changes?\"\nquit\n");
+            string after = FirstScreenAfter(output, "until: gone \"Panel_ItemPickerPurchase(Clone)\"");
             Assert.DoesNotContain("Panel_ItemPickerPurchase", after);
             Assert.Contains("text \"Basic top\"  @UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/ItemWindow/TxtItemName", after);
             Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_basic_01/ImgSelected/Label", after);
             Assert.DoesNotContain("top_silk_01/ImgSelected", after);
+            Assert.Contains("until: saw \"Leave without saving your changes?\"", output);
 
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
