@@ -172,6 +172,8 @@ namespace Player
             Placeholder.Fill(legacyPhysical);
             Set(legacyPhysical, "m_name", "CAM_U_LEGACY");
             Set(legacyPhysical, "m_gameArea", "Legacy");
+            // The camera photo mode shows the room through is the main one then (the profile headshot's snapshot camera follows it).
+            legacy.tag = "MainCamera";
             legacy.SetActive(true);
             var legacyAnchor = new GameObject("CAM_ANCHOR_LEGACY");
             legacyAnchor.SetActive(false);

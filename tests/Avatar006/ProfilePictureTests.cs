@@ -8,7 +8,7 @@ namespace Tests.Avatar006
     /// B05 as the player meets it: leaving the market feed the game takes the avatar's portrait by itself and uploads it
     /// as his profile headshot (the server keeps the PNG); Edit's Profile Picture then only says the picture shows this
     /// avakin. For a second avatar (New Avakin, Create) Profile Picture asks, Yes takes and uploads a new portrait
-    /// ("Profile picture updated").
+    /// ("Profile picture updated"). In photo mode the Portrait takes a headshot for the profile.
     /// </summary>
     public class ProfilePictureTests
     {
@@ -43,6 +43,31 @@ namespace Tests.Avatar006
                 byte[] png = await http.GetByteArrayAsync(server.Url + "media/" + image);
                 Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[..4]);
             }
+        }
+
+        /// <summary>
+        /// B05's headshot: in a room, photo mode's Portrait (State_PhotoMode_Portrait), Take Photo (the profile snapshot,
+        /// Panel_PhotoSnapshot_Profile), Use as Profile Picture uploads it; the server serves it where the game fetches
+        /// players' pictures.
+        /// </summary>
+        [Fact]
+        public async Task AHeadshotTakenInPhotoModeBecomesTheProfilePicture()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using var http = new HttpClient();
+            Assert.False((await http.GetAsync(server.Url + "cdn/profile/1001_128.png")).IsSuccessStatusCode);
+
+            const string Drawer = "Panel_LiveDrawer(Clone)/Drawer/ContentArea/SquaredButtons/Container/";
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until " + Drawer + "cell_Snapshot\nclick " + Drawer + "cell_Snapshot/Button\n"
+                + "until InfoPanel/BtnBack 60s\nclick InfoPanel/BtnBack\nuntil no InfoPanel/BtnBack 60s\nclick Portrait\nuntil Panel_PhotoMode_Portrait(Clone)/BtnTakePhoto\n"
+                + "click Take Photo\nuntil BtnMakeProfile\nscreen\nclick Use as Profile Picture\nuntil \"Profile picture updated\"\nquit\n", "--deeplink avakinlife://area/1");
+            string shot = EditStyleTests.FirstScreenAfter(output, "until: saw \"BtnMakeProfile\"");
+            Assert.Contains("game states: State_PhotoMode [State_PhotoMode_Portrait > State_PhotoSnapshot]", output);
+            Assert.Contains("button \"Use as Profile Picture\"  @UGUI(Clone)/Canvas/Panel_PhotoSnapshot_Profile(Clone)/UI/BtnMakeProfile", shot);
+            Assert.Contains("until: saw \"Profile picture updated\"", output);
+
+            byte[] png = await http.GetByteArrayAsync(server.Url + "cdn/profile/1001_128.png");
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[..4]);
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the game's web API (006_GARRAREX's WebServices): the player's pictures (media): an upload asks for a
 // slot (an image id and the address to put the PNG to), the PNG put there is kept in memory with its owner and type,
-// served back from that address, and deleted by its owner; the newest profile headshot is the player's picture; the
-// token each stored object carries.
+// served back from that address, and deleted by its owner; the newest profile headshot is the player's picture, served
+// where the game fetches players' pictures (/cdn/profile/<user id>_<size>.png); the token each stored object carries.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,6 +35,7 @@ namespace StubServer.Game
             WithSession("media/1/image/1/delete", MediaDelete);
             m_App.MapPut("/media/{imageId}", (string imageId, HttpContext context) => MediaPutAsync(imageId, context));
             m_App.MapGet("/media/{imageId}", (string imageId) => MediaGet(imageId));
+            m_App.MapGet("/cdn/profile/{file}", (string file) => ProfilePictureGet(file));
         }
 
         /// <summary>A stored object's token: an unsigned JWT whose payload is the object's data (the game decodes it, checks nothing).</summary>
@@ -92,6 +93,18 @@ namespace StubServer.Game
             lock (m_Media)
             {
                 return m_Media.TryGetValue(imageId, out MediaImage image) && image.Png != null ? Results.File(image.Png, "image/png") : Results.NotFound();
+            }
+        }
+
+        /// <summary>A player's picture where the game fetches it ("&lt;user id&gt;_&lt;size&gt;.png", one PNG for each size): his newest headshot.</summary>
+        private IResult ProfilePictureGet(string file)
+        {
+            string name = Path.GetFileNameWithoutExtension(file ?? string.Empty);
+            int sizeAt = name.LastIndexOf('_');
+            lock (m_Media)
+            {
+                return sizeAt > 0 && long.TryParse(name.Substring(0, sizeAt), out long userId) && m_ProfilePictures.TryGetValue(userId, out string imageId)
+                    && m_Media.TryGetValue(imageId, out MediaImage image) && image.Png != null ? Results.File(image.Png, "image/png") : Results.NotFound();
             }
         }
 
