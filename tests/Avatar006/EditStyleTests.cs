@@ -6,7 +6,8 @@ namespace Tests.Avatar006
     /// <summary>
     /// B01 as the player does it: the top bar's Edit (State_EditAvakin, its front page), Edit Style (the item picker on the
     /// avatar's categories), Tops, the owned tank top put on and saved (the server keeps the avatar's outfit object); a
-    /// blouse not owned is only tried on: Save offers to buy it. A new start shows the saved look: the tank top is worn.
+    /// blouse not owned is only tried on: Save offers to buy it. A new start shows the saved look: the tank top is worn;
+    /// the blouse bought at the offer is worn and saved.
     /// </summary>
     public class EditStyleTests
     {
@@ -40,15 +41,27 @@ namespace Tests.Avatar006
             Assert.Contains("text \"300\"  @UGUI(Clone)/Canvas/Panel_ItemPickerPurchase(Clone)/ConfirmPanel/CostRoot/Cost/TxtValue", offer);
             Assert.Contains("button \"Buy\"", offer);
 
-            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheFrontEnd + ToTheTops + "screen\nquit\n");
-            string look = PlayerRun.LastScreen(again);
+            // A new start shows the tank top worn; then the blouse is bought at the offer, worn and saved.
+            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheFrontEnd + ToTheTops + "screen\n"
+                + "click top_silk_01/Btn\nuntil " + Save + "\nclick BtnNext\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\n"
+                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\nuntil no " + Save + "\nscreen\nquit\n");
+            string look = FirstScreenAfter(again, "until: saw \"top_tank_01/Btn\"");
             Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_tank_01/ImgSelected/Label", look);
             Assert.DoesNotContain("top_basic_01/ImgSelected", look);
+            string bought = PlayerRun.LastScreen(again);
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_silk_01/ImgSelected/Label", bought);
+            Assert.DoesNotContain("Panel_ItemPickerPurchase", bought);
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.Contains(data.Accounts[1001].Objects.Values, o => (string)o["type"] == "Outfit" && o["data"].ToJsonString().Contains("top_silk_01"));
+            }
         }
 
         /// <summary>
         /// B01's buy offer: a blouse not owned, tried on, then Save; the offer's Remove takes it off (the top worn before is
-        /// on again) and the save goes on without it: the server's outfit holds no blouse.
+        /// on again) and the save goes on without it: the server's outfit holds no blouse. Leaving with a change not saved
+        /// asks first.
         /// </summary>
         [Fact]
         public async Task ATopNotOwnedIsTakenOffAtTheOfferAndNotSaved()
@@ -57,12 +70,15 @@ namespace Tests.Avatar006
 
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTops
                 + "click top_silk_01/Btn\nuntil " + Save + "\nclick BtnNext\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\n"
-                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\nuntil no Panel_ItemPickerPurchase(Clone)\nwait 1s\nscreen\nquit\n");
-            string after = PlayerRun.LastScreen(output);
+                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\nuntil no Panel_ItemPickerPurchase(Clone)\nwait 1s\nscreen\n"
+                + "click top_tank_01/Btn\nuntil " + Save + "\nclick Panel_ItemPicker(Clone)/BtnBack\nuntil Panel_ItemPickerCategories(Clone)/ItemScroller\n"
+                + "click Panel_ItemPicker(Clone)/BtnBack\nuntil \"Leave without saving your changes?\"\nquit\n");
+            string after = FirstScreenAfter(output, "until: gone \"Panel_ItemPickerPurchase(Clone)\"");
             Assert.DoesNotContain("Panel_ItemPickerPurchase", after);
             Assert.Contains("text \"Basic top\"  @UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/ItemWindow/TxtItemName", after);
             Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_basic_01/ImgSelected/Label", after);
             Assert.DoesNotContain("top_silk_01/ImgSelected", after);
+            Assert.Contains("until: saw \"Leave without saving your changes?\"", output);
 
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
