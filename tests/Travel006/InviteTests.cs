@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using SmartFoxClientAPI;
 using Xunit;
@@ -33,6 +34,41 @@ namespace Tests.Travel006
             finally
             {
                 friend.Disconnect();
+            }
+        }
+
+        /// <summary>
+        /// The inviter's side (E06): in the Plaza, the friend's details' Invite sends the place as an "invite" message
+        /// (MessageManager.SendInvite, kept by the server for the friend) and says so; a second press at once is refused.
+        /// </summary>
+        [Fact]
+        public async Task AnInviteFromTheFriendsDetailsIsKeptForTheFriendAndNotSentTwiceAtOnce()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
+                + "until Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent\nclick Invite\nuntil \"Invite sent\"\nclick Invite\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\nquit\n",
+                "--deeplink avakinlife://area/1");
+            string screen = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Invite sent\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", screen);
+            Assert.Contains("text \"You invited them a moment ago. Try again shortly.\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", screen);
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            for (int i = 0; i < 50 && InvitesTo(data, 1002) == 0; i++)
+            {
+                await Task.Delay(100);
+            }
+            lock (data.Lock)
+            {
+                var invite = data.Accounts[1002].Messages.Single(m => (string)m["mail_type"] == "invite");
+                Assert.Equal(1001, (long)invite["sender_id"]);
+                Assert.Contains("\"area_id\":1", (string)invite["params_data"]["extra_data"]);
+            }
+        }
+
+        static int InvitesTo(StubServer.Game.GameData data, long userId)
+        {
+            lock (data.Lock)
+            {
+                return data.Accounts[userId].Messages.Count(m => (string)m["mail_type"] == "invite");
             }
         }
     }
