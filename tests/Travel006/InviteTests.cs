@@ -38,17 +38,19 @@ namespace Tests.Travel006
         }
 
         /// <summary>
-        /// The inviter's side (E06): in the Plaza, the friend's details' Invite sends the place as an "invite" message
-        /// (MessageManager.SendInvite, kept by the server for the friend) and says so; a second press at once is refused.
+        /// The inviter's side (E06) and the invitee's join through it: in the Plaza, the friend's details' Invite sends the
+        /// place as an "invite" message (MessageManager.SendInvite, kept and signed by the server for the friend) and says
+        /// so; a second press at once is refused. The friend's mail lists it under Invites; its Accept follows the invite's
+        /// link (State_BeginTraveling, `me/ri`) to the Plaza, where the player is.
         /// </summary>
         [Fact]
-        public async Task AnInviteFromTheFriendsDetailsIsKeptForTheFriendAndNotSentTwiceAtOnce()
+        public async Task AnInviteFromTheFriendsDetailsReachesTheFriendsMailWhoseAcceptTakesHimToThePlayer()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
-                + "until Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent\nclick Invite\nuntil \"Invite sent\"\nclick Invite\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\nquit\n",
-                "--deeplink avakinlife://area/1");
-            string screen = PlayerRun.LastScreen(output);
+            using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+            player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
+                + "until Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent\nclick Invite\nuntil \"Invite sent\"\nclick Invite\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\n");
+            string screen = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
             Assert.Contains("text \"Invite sent\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", screen);
             Assert.Contains("text \"You invited them a moment ago. Try again shortly.\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", screen);
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
@@ -56,12 +58,23 @@ namespace Tests.Travel006
             {
                 await Task.Delay(100);
             }
+            long id;
             lock (data.Lock)
             {
                 var invite = data.Accounts[1002].Messages.Single(m => (string)m["mail_type"] == "invite");
                 Assert.Equal(1001, (long)invite["sender_id"]);
                 Assert.Contains("\"area_id\":1", (string)invite["params_data"]["extra_data"]);
+                id = (long)invite["message_id"];
             }
+
+            // The friend's mail: the invite accepted, he joins the player in the Plaza.
+            string joined = PlayerRun.LastScreen(PlayerRun.Run(server, Groups006.GroupTests.LogInAs("friend@example.com", "password2")
+                + $"click BtnMail/Btn\nuntil Invites\nclick Invites\nuntil Container/{id}/Btn\nclick Container/{id}/Btn\nuntil BtnAccept\nclick Accept\n"
+                + "until \"game states: none (app state Live)\" 90s\nuntil NameTag_1001/TxtName\nscreen\nquit\n"));
+            Assert.Contains("game states: none (app state Live)", joined);
+            Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", joined);
+            Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1002/TxtName", joined);
+            player.End("quit\n");
         }
 
         static int InvitesTo(StubServer.Game.GameData data, long userId)

@@ -21,7 +21,7 @@ namespace Brivator
 		}
 
 		public const string KEY_TYPE = "type";
-		public const string KEY_EXPIRE_TIME = "expire_time";
+		public const string KEY_EXPIRE_TIME = "expiry";
 		public const string DEEP_LINK_SCHEME = "avakinlife://";
 
 		public eType Type { get; private set; }
@@ -37,9 +37,9 @@ namespace Brivator
 		{
 			m_Data = data ?? new Dictionary<string, object>();
 			Type = m_Data.TryGetValue(KEY_TYPE, out object type) && Enum.TryParse(Convert.ToString(type, CultureInfo.InvariantCulture), true, out eType parsed) ? parsed : eType.unknown;
-			if (m_Data.TryGetValue(KEY_EXPIRE_TIME, out object expire) && long.TryParse(Convert.ToString(expire, CultureInfo.InvariantCulture), NumberStyles.Integer, CultureInfo.InvariantCulture, out long expireTime))
+			if (m_Data.TryGetValue(KEY_EXPIRE_TIME, out object expire) && double.TryParse(Convert.ToString(expire, CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture, out double expireTime))
 			{
-				ExpireTime = expireTime;
+				ExpireTime = (long)expireTime;
 			}
 		}
 

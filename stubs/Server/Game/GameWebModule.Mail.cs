@@ -1,10 +1,12 @@
 // Stand-in for the game's web API (006_GARRAREX's WebServices): the mail service's routes. Each account's mail is kept
 // in the game's own Message form ({"message_id", "sender_id", "sender_nickname", "mail_type", "mail_data",
-// "params_data", "date_sent", "read", "deleted"}); the seed's "mail" lists mail already waiting ({"to", "from",
+// "params_data", "date_sent", "read", "deleted"}, an invite also its "signature"); the seed's "mail" lists mail already waiting ({"to", "from",
 // "mail_type", "mail_data", "params_data"}). A reward attached to a mail (params_data.reward_list, ids of the seed's
 // "rewards") is collected once by its receiver: 404 for a reward no mail of hers holds, 409 once collected.
 using System;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace StubServer.Game
@@ -43,7 +45,13 @@ namespace StubServer.Game
                 {
                     // A normal mail's text is its data's "message"; the rest of the data rides along as its parameters.
                     JsonNode text = call.Text("type") == "normal" ? data?["message"] : data;
-                    recipient.Messages.Add(Mail(call.Data, call.Account, call.Text("type"), text, data));
+                    JsonObject mail = Mail(call.Data, call.Account, call.Text("type"), text, data);
+                    // The game makes an invite's link only from a signed invite (Message: its "signature").
+                    if (call.Text("type") == "invite")
+                    {
+                        mail["signature"] = Convert.ToHexString(HMACSHA256.HashData(m_BundleKey, Encoding.UTF8.GetBytes(data?.ToJsonString() ?? string.Empty)));
+                    }
+                    recipient.Messages.Add(mail);
                     sent.Add(id);
                 }
             }
