@@ -54,5 +54,34 @@ namespace Tests.Travel006
                 owner.Disconnect();
             }
         }
+
+        /// <summary>
+        /// The owner's side: in his own loft, a visitor (a second SmartFox client) is in his context menu's popup with Kick
+        /// (offered to the area's owner alone, by his variable "owns_area"), which asks the zone to kick (`me/rk`): the
+        /// owner is told and the visitor is gone from the room.
+        /// </summary>
+        [Fact]
+        public async Task TheOwnerKicksAVisitorFromHisContextMenu()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/3002");
+            player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "screen\n");
+            await player.SeenAsync("=== screen: scene 'Main'");
+            SmartFoxClient visitor = Sfs.Join(server, "1002", 3002);
+            try
+            {
+                player.Send("until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\nclick Kick\n"
+                    + "until PopupBottomView_LeftRightButtons(Clone)/BtnRight\nscreen\n");
+                string told = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+                Assert.Contains("text \"Friend was asked to leave.\"  " + Popup + "PopupBodyView_Message(Clone)/TxtMain", told);
+                Assert.DoesNotContain("NameTag_1002", told);
+                Assert.DoesNotContain("1002", StubServer.SmartFox.SmartFoxServer.For(server.App).Zone.UsersIn("area_3002_0"));
+                player.End("quit\n");
+            }
+            finally
+            {
+                visitor.Disconnect();
+            }
+        }
     }
 }

@@ -362,6 +362,8 @@ namespace StubServer.SmartFox
                 return;
             LeaveRoom(user);
             user.Room = room;
+            // The game offers its owner's actions (a visitor's Kick) by his variable "owns_area" (AvakinInteractionEvent's "sv.owns_area").
+            user.Variables["owns_area"] = room.Area != null && room.Area.Owner == user.Name;
             room.Users.Add(user);
             user.Session.Send(new JsonObject { ["t"] = "joinOK", ["room"] = room.ToJson(true) });
             Broadcast(room, new JsonObject { ["t"] = "uER", ["room"] = room.Id, ["user"] = user.ToJson() }, user);
