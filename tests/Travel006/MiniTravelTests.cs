@@ -83,6 +83,46 @@ namespace Tests.Travel006
             }
         }
 
+        /// <summary>
+        /// The salon teleport (E08): the room's script offers it through the client proxy (`client_ui_panel`
+        /// `salon_teleport`): Panel_SalonTeleport shows the title, the stylist's card, the info and its two answers; the
+        /// accept closes it and tells the script (`accept_ref`, heard by the room's other user).
+        /// </summary>
+        [Fact]
+        public async Task TheSalonTeleportOfferShowsItsCard_AndTheAcceptIsToldToTheScript()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+            var heard = new List<Dictionary<string, object>>();
+            SmartFoxClient friend = Sfs.Join(server, "1002", 1, heard);
+            try
+            {
+                using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+                player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+                await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+                Assert.True(zone.SendClientAction("1001", "client_ui_panel", new System.Text.Json.Nodes.JsonObject
+                {
+                    ["panel"] = "salon_teleport", ["title_text"] = "Salon", ["user_id"] = "1002", ["username"] = "Friend", ["career_title"] = "Stylist",
+                    ["info_text"] = "Go to the salon?", ["accept_text"] = "Go", ["decline_text"] = "No", ["accept_ref"] = "salon/accept", ["decline_ref"] = "salon/decline",
+                }));
+                const string Salon = "@UGUI(Clone)/Canvas/Panel_SalonTeleport(Clone)/";
+                player.Send("until Panel_SalonTeleport(Clone)/acceptButton\nscreen\n");
+                string offered = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+                Assert.Contains("text \"Salon\"  " + Salon + "titleText", offered);
+                Assert.Contains("text \"Friend\"  " + Salon + "playerCardUsername", offered);
+                Assert.Contains("text \"Stylist\"  " + Salon + "playerCardCareerTitle", offered);
+                Assert.Contains("text \"Go to the salon?\"  " + Salon + "infoText", offered);
+                Assert.Contains("text \"Go\"  " + Salon + "acceptText", offered);
+                string output = player.End("click Panel_SalonTeleport(Clone)/acceptButton\nuntil no Panel_SalonTeleport(Clone)\nquit\n");
+                Assert.Contains("until: gone", output);
+                Assert.NotNull(Room006.Script.Notified(friend, heard, "salon/accept"));
+            }
+            finally
+            {
+                friend.Disconnect();
+            }
+        }
+
         /// <summary>The player's confirm of the offer, with the entry picked, as his client queues it.</summary>
         static void Pick(SmartFoxClient client, string entryId) =>
             client.SendXtMessage("me", "pqa", new Hashtable
