@@ -13,21 +13,24 @@ namespace Tests.Start006
     /// </summary>
     public class TravelMenuTests
     {
+        const string Details = "@UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/TravelSceneInfo/";
         const string ToTheSpots = "click Panel_Frontend2(Clone)/TravelCell\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"Plaza\\\"\"\nscreen\n";
 
         [Fact]
         public async Task TheTravelMenusSocialSpotJoinsItsRoomAndTheScreenShowsTheRoom()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots + "click Plaza\nuntil TravelSceneInfo/btnEnter\nclick Enter\n" + PlayerRun.InRoom + "screen\nquit\n");
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots + "click Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\n" + PlayerRun.InRoom + "screen\nquit\n");
             // The spot list: the zone's public areas, one cell each, under the travel states.
             int list = output.IndexOf("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Travel > State_TravelFront > State_TravelSocialSpots", StringComparison.Ordinal);
             Assert.True(list > 0, "the spot list's screen");
             string spots = output.Substring(0, list);
             Assert.Contains("button \"Plaza\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1/Btn", spots);
             Assert.Contains("button \"Beach\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/2/Btn", spots);
+            // The spot picked: its details name it.
+            Assert.Contains("until: saw \"text \"Plaza\"  " + Details + "sceneName\"", output);
             // The way on: the chosen spot travelled to, the room entered.
-            Assert.Contains("State Travel Spot - AreaID:1 SocialTitle: Title:Plaza", output);
+            Assert.Contains("State Travel Spot - AreaID:1 SocialTitle:Plaza Title:Plaza", output);
             Assert.Contains("State_BeginTraveling OnEnter", output);
             Assert.Contains("SmartFox status ENTERING_SCENE", output);
             // The screen in the room: no travel or front-end state left, the player's name tag over their avatar.

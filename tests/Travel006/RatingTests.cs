@@ -39,5 +39,15 @@ namespace Tests.Travel006
                 Assert.Equal(4, data.Areas["3001"].Ratings[1001]);
             }
         }
+
+        /// <summary>The zone's own spot (the Plaza, no owner) is named in its info as the game names a social spot.</summary>
+        [Fact]
+        public async Task TheZonesOwnSpotShowsItsNameInItsInfo()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil Panel_SpaceInfo(Clone)/RTPanel/TitleIFController\nscreen\nquit\n",
+                "--deeplink avakinlife://area/1");
+            Assert.Contains("input \"Plaza\"  " + Info + "TitleIFController/InputField", PlayerRun.LastScreen(output));
+        }
     }
 }

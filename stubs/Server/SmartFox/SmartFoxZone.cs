@@ -600,6 +600,9 @@ namespace StubServer.SmartFox
             var header = area.Header?["h"] is JsonObject saved ? (JsonObject)saved.DeepClone() : new JsonObject();
             if (header["scene"] == null && area.ScenePath != null)
                 header["scene"] = area.ScenePath;
+            // The zone's own spaces (no owner) are named in their header as the game names a social spot (HeaderData.SocialSpotName).
+            if (area.Owner == null && header["name_override_literal"] == null)
+                header["name_override_literal"] = area.Name;
             // The apartment's shop item (the game saves it as the area's "item_id") names its scene.
             if (header["shop_item_id"] == null && area.Header?["item_id"] is JsonValue item)
                 header["shop_item_id"] = item.DeepClone();
