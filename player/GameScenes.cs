@@ -117,6 +117,8 @@ namespace Player
             SceneManager.RegisterScene("builder", () => new GameObject("builder"));
             // The gated VIP Lounge (public/lounge): blank too.
             SceneManager.RegisterScene("lounge", () => new GameObject("lounge"));
+            // The studio apartment item's scene (Areas/Apartment/a_studio), where its players' studios are visited: blank too.
+            SceneManager.RegisterScene("a_studio", () => new GameObject("a_studio"));
             PlayerScreen.GameStateStack = GameStates;
         }
 
