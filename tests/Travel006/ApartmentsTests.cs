@@ -75,6 +75,12 @@ namespace Tests.Travel006
             Assert.DoesNotContain("Panel_TravelUserSearch", room);
             string output = player.End("quit\n");
             Assert.Contains("SmartFox status ENTERING_SCENE", output);
+            // The friend's loft counts the player's visit.
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.Equal(1, data.Areas["3001"].Visits);
+            }
         }
 
         /// <summary>The user entry "Favourites" the server keeps for the seeded player, as JSON text, once it has one (5 s at most).</summary>

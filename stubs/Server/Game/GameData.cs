@@ -92,6 +92,8 @@ namespace StubServer.Game
         /// <summary>When its owner last set it up or saved it (Unix seconds).</summary>
         public long SavedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         public readonly Dictionary<long, int> Ratings = new Dictionary<long, int>();
+        /// <summary>How many times other players entered it (the area's "v").</summary>
+        public int Visits;
     }
 
     public sealed class Group

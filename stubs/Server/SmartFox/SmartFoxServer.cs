@@ -59,7 +59,7 @@ namespace StubServer.SmartFox
             var config = app.Configuration;
             var secret = config["SmartFox:Secret"] ?? DefaultSecret;
             var host = config["SmartFox:Host"] ?? "127.0.0.1";
-            var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id), UserSource = name => WebUser(app, name), AreaIdsSource = () => WebAreaIds(app), GiftPayment = (name, gift) => long.TryParse(name, out var userId) && Game.GameWebModule.Of(app)?.PayForGift(userId, gift) == true, ItemsSource = name => WebItems(app, name) };
+            var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id), AreaVisited = id => WebVisit(app, id), UserSource = name => WebUser(app, name), AreaIdsSource = () => WebAreaIds(app), GiftPayment = (name, gift) => long.TryParse(name, out var userId) && Game.GameWebModule.Of(app)?.PayForGift(userId, gift) == true, ItemsSource = name => WebItems(app, name) };
             zone.PetkinSource = name => Game.GameWebModule.Of(app)?.FavouritePetkin(name);
             zone.UdpAreas.UnionWith((config["SmartFox:UdpAreas"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse));
             var server = new SmartFoxServer(zone, config.GetValue("SmartFox:Port", 9600), config.GetValue("SmartFox:SslPort", 9599));
@@ -107,7 +107,21 @@ namespace StubServer.SmartFox
                     Owner = area.OwnerId.ToString(),
                     Header = header,
                     Layout = area.Layout?.DeepClone(),
+                    Visits = area.Visits,
                 };
+            }
+        }
+
+        /// <summary>Counts a visit to the web API's area of this id.</summary>
+        private static void WebVisit(WebApplication app, int id)
+        {
+            var module = Game.GameWebModule.Of(app);
+            if (module == null)
+                return;
+            lock (module.Data.Lock)
+            {
+                if (module.Data.Areas.TryGetValue(id.ToString(), out var area))
+                    area.Visits++;
             }
         }
 

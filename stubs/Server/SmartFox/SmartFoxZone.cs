@@ -45,6 +45,8 @@ namespace StubServer.SmartFox
         /// <summary>The header and layout the web API keeps for a player's area (null for the zone's own).</summary>
         public JsonObject Header;
         public JsonNode Layout;
+        /// <summary>How many times other players than its owner entered it (a player's area).</summary>
+        public int Visits;
     }
 
     public sealed class SfsRoom
@@ -94,6 +96,9 @@ namespace StubServer.SmartFox
         /// when it is unknown there too.
         /// </summary>
         public Func<int, SfsArea> AreaSource { get; set; }
+
+        /// <summary>Tells the web API that another player entered one of its areas (by id).</summary>
+        public Action<int> AreaVisited { get; set; }
 
         /// <summary>Users a room index holds before a join by area is sent on to the next index.</summary>
         public int RoomCapacity { get; set; } = 30;
@@ -340,6 +345,7 @@ namespace StubServer.SmartFox
             known.ScenePath = fresh.ScenePath;
             known.Header = fresh.Header;
             known.Layout = fresh.Layout;
+            known.Visits = fresh.Visits;
             return known;
         }
 
@@ -610,7 +616,7 @@ namespace StubServer.SmartFox
             return new JsonObject
             {
                 ["id"] = area.Id, ["n"] = area.Name, ["s"] = area.ScenePath, ["o"] = area.Owner, ["t"] = access,
-                ["at"] = new JsonArray(area.Tags.Select(t => (JsonNode)t).ToArray()),
+                ["at"] = new JsonArray(area.Tags.Select(t => (JsonNode)t).ToArray()), ["v"] = area.Visits,
                 ["ri"] = roomIndex, ["c"] = m_Rooms.Values.Where(r => r.Area == area).Sum(r => r.Users.Count),
                 ["age_ms"] = (long)(DateTime.UtcNow - area.Created).TotalMilliseconds,
                 ["h"] = header,
@@ -681,6 +687,12 @@ namespace StubServer.SmartFox
                 answer["e"] = notice;
             Reply(user, answer);
             Join(user, room);
+            // Another player's entry into a player's area counts as a visit, kept by the web API.
+            if (room.Area?.Owner != null && room.Area.Owner != user.Name)
+            {
+                room.Area.Visits++;
+                AreaVisited?.Invoke(room.Area.Id);
+            }
             var areaData = AreaJson(room.Area, room.RoomIndex);
             areaData["r"] = "ad";
             areaData["re"] = "local";
