@@ -53,7 +53,7 @@ namespace Tests
         /// After the login, the front end's main panel: the daily bonus's reward continued, the bonus left by its exit,
         /// the market feed by its continue button (and gone).
         /// </summary>
-        public const string ToTheFrontEnd = "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
+        public const string ToTheFrontEnd = "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
             + "until Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\nuntil Panel_Frontend2(Clone)/TravelCell\n";
 
         /// <summary>In a room, after a link to one at launch: no state left on the game's stack, a name tag over an avatar.</summary>

@@ -52,7 +52,7 @@ namespace Tests.Account006
         const string SignUp = "until \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil State_NewUserSelection]\nclick male_00/Button\nuntil \"input \\\"Avakin\"\n"
             + "retype Username/CanvasGroup/InputField Rookie\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\nclick BtnContinue\n"
             + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nclick Panel_NewUserReward(Clone)/BtnContinue\n"
-            + "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
+            + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
             + "until Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil no Panel_DailyBonus(Clone)\nuntil Panel_Frontend2(Clone)/TravelCell\n";
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace Tests.Apartment006
                 module.Data.Areas["3002"].SavedAt = DateTimeOffset.UtcNow.AddDays(-31).ToUnixTimeSeconds();
             }
             using PlayerRun player = PlayerRun.Start(server);
-            player.Send(PlayerRun.LogIn + "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
+            player.Send(PlayerRun.LogIn + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
                 + "until Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil \"not updated for a while\"\nscreen\n");
             string popup = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 1));
             Assert.Contains("text \"Apartment\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/", popup);

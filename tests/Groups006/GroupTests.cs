@@ -33,7 +33,7 @@ namespace Tests.Groups006
             + "until \"button \\\"Next\\\"  @UGUI(Clone)/Canvas/Panel_GroupCreateInterests\"\nclick Panel_GroupCreateInterests(Clone)/BtnNext\n"
             + "until Panel_GroupCreateOptions(Clone)/BtnNext\nclick Panel_GroupCreateOptions(Clone)/BtnNext\nuntil Panel_GroupCreateOverview(Clone)/BtnNext\nwait 1s\nscreen\n"
             + $"click Panel_GroupCreateOverview(Clone)/BtnNext\nuntil {Popup}BtnRight\nclick {Popup}BtnRight\nuntil \"button \\\"Purchase\\\"\"\nwait 1s\nclick Purchase\n"
-            + "until \"button \\\"TapToContinue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nscreen\nclick Panel_AwardItem(Clone)/ContinueButton\n"
+            + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ContinueButton\"\nscreen\nclick Panel_AwardItem(Clone)/ContinueButton\n"
             + "until State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
 
         /// <summary>The text of the screen printed after a line of the output.</summary>
@@ -71,7 +71,7 @@ namespace Tests.Groups006
             Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupCreateOverview(Clone)/TxtName", overview);
             Assert.Contains("text \"Friends who meet at sunset\"", overview);
             // Created, the game says so over the group's name.
-            string created = ScreenAfter(owner, "until: saw \"button \"TapToContinue\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"");
+            string created = ScreenAfter(owner, "until: saw \"button \"Tap to continue\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ContinueButton\"");
             Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/TitleText", created);
             Assert.Contains("text \"Your group is ready!\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/MessageText", created);
             string page = ScreenAfter(owner, "until: saw \"Panel_GroupMain(Clone)/Members/TextGroupRole\"");

@@ -25,7 +25,7 @@ namespace Tests.Rewards006
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick Cell_Clothing/Button\nuntil Panel_Speech(Clone)/Overlay\n"
                 + "click Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\nclick Container/Tops/Btn\nuntil top_knit_01/Btn\nclick top_knit_01/Btn\n"
                 + "until DefaultPurchaseView/BtnBuild\nwait 1s\nclick DefaultPurchaseView/BtnBuild\nuntil \"Build 120\" 30s\nscreen\n"
-                + "click BtnFull\nuntil \" left\" 30s\nscreen\nuntil Collect 60s\nscreen\nclick BtnFull\nuntil \"button \\\"TapToContinue\\\"  @\" 30s\nscreen\nquit\n");
+                + "click BtnFull\nuntil \" left\" 30s\nscreen\nuntil Collect 60s\nscreen\nclick BtnFull\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 30s\nscreen\nquit\n");
 
             string idle = GetScreen(output, "until: saw \"Idle\"");
             Assert.Contains("text \"Idle\"  " + Cell + "TxtTitle", idle);

@@ -21,7 +21,7 @@ namespace Tests.Rewards006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn
                 + "until Panel_AwardItem(Clone)/Currency 90s\nscreen\n"
-                + "until \"text \\\"5,050\\\"  " + Award + "Currency\"\nuntil \"button \\\"TapToContinue\\\"  @\"\nclick ContinueButton\nwait 1s\n"
+                + "until \"text \\\"5,050\\\"  " + Award + "Currency\"\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nclick ContinueButton\nwait 1s\n"
                 + "until \"game states: State_Bootup > State_FrontEnd > State_DailyBonus\"\nuntil \"Day 1 50\"\nscreen\n"
                 + "click BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil Panel_Frontend2(Clone)/TravelCell\nscreen\nquit\n");
             // The reward panel: what was earned, the balance before it.

@@ -19,7 +19,7 @@ namespace Tests.Rewards006
         const string Award = "@UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/";
 
         /// <summary>After the login: today's daily bonus claimed and left, the market feed left, the front end.</summary>
-        public const string PastTheBonus = "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick ContinueButton\nuntil no Panel_AwardItem(Clone)\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\n"
+        public const string PastTheBonus = "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick ContinueButton\nuntil no Panel_AwardItem(Clone)\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\n"
             + "until ContinueBtn\nclick ContinueBtn\nuntil Panel_Frontend2(Clone)/TravelCell\n";
 
         [Fact]
@@ -33,8 +33,8 @@ namespace Tests.Rewards006
                 + "until visit/Active/BtnClaim\nuntil open_tasks/Active/BtnClaim\nscreen\n"
                 + "click visit/Active/BtnClaim\nuntil visit/Claimed/TxtRefreshTime\nclick open_tasks/Active/BtnClaim\n"
                 + "until Panel_DailyTaskRewards(Clone)/Body/BtnClaim\nscreen\nclick Panel_DailyTaskRewards(Clone)/Body/BtnClaim\n"
-                + "until \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick ContinueButton\nwait 1s\nuntil \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick ContinueButton\n"
-                + "until State_Levelup\nuntil \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick ContinueButton\nwait 1s\nuntil \"button \\\"TapToContinue\\\"  @\"\nscreen\n"
+                + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nscreen\nclick ContinueButton\nwait 1s\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nscreen\nclick ContinueButton\n"
+                + "until State_Levelup\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nscreen\nclick ContinueButton\nwait 1s\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nscreen\n"
                 + "click ContinueButton\nuntil BtnAccept\nwait 1s\nscreen\nclick BtnAccept\nwait 1s\nscreen\nquit\n");
             // The list: the visit counted, the opening of the list too; both done and claimable, the main task not begun.
             string list = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyTask(Clone)", StringComparison.Ordinal)));

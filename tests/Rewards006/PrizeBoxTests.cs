@@ -20,7 +20,7 @@ namespace Tests.Rewards006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click BtnMail/Btn\nuntil \"Welcome to the neighbourhood!\" 60s\nclick BtnGifts/Button\nuntil Container/5003/Btn\nclick Container/5003/Btn\n"
                 + "until Panel_Mail(Clone)/BtnCollect\nclick Panel_Mail(Clone)/BtnCollect\nuntil Panel_PrizeBox(Clone)/TransBoxBody 30s\nscreen\n"
-                + "click TransBoxBody\nuntil \"button \\\"TapToContinue\\\"  @\" 30s\nscreen\n"
+                + "click TransBoxBody\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 30s\nscreen\n"
                 + "click Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_PrizeBox(Clone) 30s\nscreen\nquit\n");
 
             string box = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_PrizeBox(Clone)/TransBoxBody", StringComparison.Ordinal)));

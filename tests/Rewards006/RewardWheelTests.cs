@@ -23,7 +23,7 @@ namespace Tests.Rewards006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + DailyTaskTests.PastTheBonus
                 + "click RewardSpinnerButton/Btn\nuntil \"button \\\"Spin for free\\\"  @\"\nclick infoButton\nuntil Panel_Speech(Clone)/Overlay\nscreen\n"
                 + "click Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech(Clone)/Overlay\nclick actionButton\n"
-                + "until \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick ContinueButton\nuntil \"Next spin in\"\nscreen\nquit\n");
+                + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nscreen\nclick ContinueButton\nuntil \"Next spin in\"\nscreen\nquit\n");
             // The wheel: its prizes, free to spin, the balance before (5,050 after the daily bonus).
             string wheel = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_RewardSpinner(Clone)/actionButton", StringComparison.Ordinal)));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_RewardWheel", wheel);

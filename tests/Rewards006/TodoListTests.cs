@@ -68,7 +68,7 @@ namespace Tests.Rewards006
             string again;
             using (PlayerRun player = PlayerRun.Start(server))
             {
-                await ToThePrompt(player, logIn + "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\nuntil Panel_DailyBonus(Clone)/BtnExit\nscreen\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n");
+                await ToThePrompt(player, logIn + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\nuntil Panel_DailyBonus(Clone)/BtnExit\nscreen\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n");
                 again = player.End("screen\nclick Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton\nuntil Panel_FTUETodoList(Clone)/BtnCTA 60s\n"
                     + "until no Panel_Speech(Clone) 60s\nscreen\nquit\n");
             }
@@ -97,7 +97,7 @@ namespace Tests.Rewards006
         {
             await using GameServer server = await GameServer.StartAsync("--GameWeb:Tutorials=true");
             string logIn = PlayerRun.LogIn.Replace("player@example.com", "visitor@example.com").Replace("password1", "password34");
-            string toTheFeed = "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n";
+            string toTheFeed = "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n";
             string output;
             using (PlayerRun player = PlayerRun.Start(server))
             {

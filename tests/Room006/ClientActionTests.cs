@@ -232,7 +232,7 @@ namespace Tests.Room006
 				Assert.True(zone.SendActorActions("area_1_0", "party", new JsonArray(
 					Script.Action("client_proxy", "add"),
 					Script.Action("client_proxy", "client_ui_panel", new JsonObject { ["panel"] = "reward_tab", ["reward_type"] = "items", ["items"] = new JsonArray("top_silk_01") }))));
-				player.Send("until \"button \\\"TapToContinue\\\"  @\"\nscreen\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n");
+				player.Send("until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nscreen\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n");
 				string award = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
 				Assert.Contains("text \"You found an item!\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/TitleText", award);
 				Assert.Contains("text \"Silk blouse\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ShopItemUI/single/TxtName", award);

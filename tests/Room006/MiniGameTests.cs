@@ -129,7 +129,7 @@ namespace Tests.Room006
 				string award = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
 				Assert.Contains("text \"Quiz champion\"  " + Award + "TitleText", award);
 				Assert.Contains("text \"5,100\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", award);
-				string output = player.End("until \"button \\\"TapToContinue\\\"  @\"\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\nscreen\nquit\n");
+				string output = player.End("until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\nscreen\nquit\n");
 				Assert.DoesNotContain("Panel_AwardItem(Clone)", PlayerRun.LastScreen(output));
 				Script.Notified(other, heard, "quiz/award/closed");
 			}

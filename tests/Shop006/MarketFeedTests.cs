@@ -16,7 +16,7 @@ namespace Tests.Shop006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, OfferTests.LogInAsShopper
                 + "until Panel_OnDemand(Clone)/CloseBtn 90s\nclick Panel_OnDemand(Clone)/CloseBtn\n"
-                + "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
+                + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
                 + "until Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil ContinueBtn\nuntil \"Silk season\" 60s\nscreen\n"
                 + "click Root0/Btn\nuntil Panel_MarketFeedItem(Clone)/BtnView\nscreen\nclick Panel_MarketFeedItem(Clone)/BtnView\n"
                 + "until DefaultPurchaseView/BtnBuy 60s\nscreen\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Purchased!\"\nscreen\nquit\n");
@@ -43,7 +43,7 @@ namespace Tests.Shop006
         public async Task AnotherPlayersFeedHasNoneOfThem()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string output = PlayerRun.Run(server, PlayerRun.LogIn + "until \"button \\\"TapToContinue\\\"  @\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
                 + "until Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil ContinueBtn\nscreen\nquit\n");
             string feed = PlayerRun.LastScreen(output);
             Assert.Contains("button \"ContinueBtn\"  @UGUI(Clone)/Canvas/Panel_MarketFeed(Clone)/TweenTransform/ContinueBtn", feed);
