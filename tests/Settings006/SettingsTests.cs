@@ -35,6 +35,7 @@ namespace Tests.Settings006
             string[] screens = first.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("text \"Restart the game to see it in the new language.\"", screens[0]);
             Assert.Contains("button \"Low ✓\"", screens[1]);
+            Assert.Contains("text \"Controls\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/PageTitleText", screens[1]);
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {
