@@ -247,9 +247,10 @@ public class State_Settings : GameStateWithStateMachine
 		data.PopCurrentState = PopPage;
 		data.ExitSettings = ExitSettings;
 
-		if (data.PageData.HasTab)
+		if (data.PageData.HasTab && !data.PageData.ShowBackButton)
 		{
-			// A tab replaces every page, so back from a tab's sub-page returns to that tab.
+			// A tab replaces every page, so back from a tab's sub-page returns to that tab. A page that keeps its tab
+			// but shows Back (Mouse, Keyboard, Shortcuts) opens over the tab it came from.
 			m_StateMachine.Terminate();
 		}
 		else if (!data.AlwaysPush)

@@ -16,9 +16,10 @@ namespace Tests.Settings006
         public const string ToTheSettings = "click BtnSettings/Btn\nuntil Panel_Settings\n";
 
         /// <summary>
-        /// O01: French as the language (the restart popup), Low quality and no friend-request pushes; closing the
-        /// settings sends the push categories and the settings entry to the server. The next start (same device)
-        /// reads the French texts and item database and shows the choices kept.
+        /// O01: French as the language (the restart popup), Low quality (the mouse page opens over Controls and Back
+        /// returns there) and no friend-request pushes; closing the settings sends the push categories and the settings
+        /// entry to the server. The next start (same device) reads the French texts and item database and shows the
+        /// choices kept.
         /// </summary>
         [Fact]
         public async Task TheLanguageQualityAndPushCategoriesAreKeptAcrossANewStart()
@@ -29,13 +30,15 @@ namespace Tests.Settings006
                 + "click Settings_Language/BtnArrow\nuntil LanguageSettings_French\nclick Français\nuntil ButtonHolder/Confirm\nscreen\nclick ButtonHolder/Confirm\n"
                 + "until \"State_Settings [PageState_General]\"\nclick NavButtonView_Tab_Controls\nuntil Settings_Quality_PC\n"
                 + "click Settings_Quality_PC/BtnArrow\nuntil QualitySettings_0\nclick QualitySettings_0/BtnCheckmark\nuntil \"Low ✓\"\nscreen\n"
-                + "click BackButton\nuntil \"State_Settings [PageState_Controls]\"\nclick NavButtonView_Tab_PushNotifications\n"
+                + "click BackButton\nuntil \"State_Settings [PageState_Controls]\"\nuntil Settings_Mouse/BtnArrow\nclick Settings_Mouse/BtnArrow\n"
+                + "until \"[PageState_Controls > PageState_Mouse]\"\nclick BackButton\nuntil \"State_Settings [PageState_Controls]\"\nclick NavButtonView_Tab_PushNotifications\n"
                 + "until Settings_FriendRequests\nclick Settings_FriendRequests/ToggleWidget/Button\nwait 5\nclick BtnClose\nuntil no Panel_Settings\nwait 1s\nquit\n",
                 "--root \"" + root + "\"");
             string[] screens = first.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("text \"Restart the game to see it in the new language.\"", screens[0]);
             Assert.Contains("button \"Low ✓\"", screens[1]);
             Assert.Contains("text \"Controls\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/PageTitleText", screens[1]);
+            Assert.Contains("until: saw \"[PageState_Controls > PageState_Mouse]\"", first);
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {
