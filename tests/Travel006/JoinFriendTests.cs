@@ -39,6 +39,38 @@ namespace Tests.Travel006
             }
         }
 
+        /// <summary>
+        /// From the friend's details (a room's top bar Friends, the friend): the friends list says where he is (the
+        /// server's entry: online, the zone's address while he is in a room), so the details show him online in a room,
+        /// and Join (the game's leave prompt, Ok) takes the player from the Beach to him in the Plaza; the friend sees him come.
+        /// </summary>
+        [Fact]
+        public async Task TheFriendsDetailsJoinTakesThePlayerFromTheBeachToTheFriendInThePlaza()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            SmartFoxClient friend = Sfs.Join(server, "1002", 1);
+            try
+            {
+                using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/2");
+                player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
+                    + "until Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent\nscreen\nclick Join\nuntil \"Leave this space and travel?\"\nclick Ok\n"
+                    + "until NameTag_1002/TxtName\nuntil NameTag_1001/TxtName\nscreen\n");
+                string output = await player.SeenAsync("until: saw \"NameTag_1001/TxtName\"");
+                Assert.Contains("text \"Online\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtStatus", output);
+                Assert.Contains("text \"In a room\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtActivity", output);
+                string screen = PlayerRun.LastScreen(output);
+                Assert.Contains("game states: none (app state Live)", screen);
+                Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1002/TxtName", screen);
+                Sfs.PumpUntil(friend, () => friend.GetActiveRoom().GetUser("1001") != null);
+                Assert.Equal("area_1_0", friend.GetActiveRoom().GetName());
+                player.End("quit\n");
+            }
+            finally
+            {
+                friend.Disconnect();
+            }
+        }
+
         [Fact]
         public async Task AFriendInNoRoomCannotBeJoinedAndThePlayerStaysInTheFrontEnd()
         {

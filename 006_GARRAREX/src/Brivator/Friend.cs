@@ -86,8 +86,14 @@ namespace Brivator
 			{
 				Friendship = friendship;
 			}
-			data.GetValidEntry("online", out bool online, Online);
-			Online = online;
+			if (data.GetValidEntry("online", out bool online))
+			{
+				// A friend-list entry tells his presence: online (in the game's zone), and the address of the
+				// zone while he is in a room (none when he is in no room). In the same scene: in the player's room.
+				Online = online;
+				data.GetValidEntry("sfs_addr", out string room);
+				SetRoom(room, room != null && GARRAREX.Services.SmartFoxWrapper?.CurrentRoom?.GetUser(SouqaID) != null);
+			}
 			data.GetValidEntry("last_seen", out long lastSeen, LastSeen);
 			LastSeen = lastSeen;
 			data.GetValidEntry("favourite", out bool favourite, IsFavourited);

@@ -14,7 +14,8 @@ namespace StubServer.Game
         {
             Public("auth/1/account/1/register", RegisterAccount);
             // A person on the friends list travels as {"user_id", "souqa_id", "username", "state"} where state is
-            // friend, request (the caller asked), pending (the caller was asked, and may accept) or blocked (the caller blocked him).
+            // friend, request (the caller asked), pending (the caller was asked, and may accept) or blocked (the caller blocked him);
+            // a friend's also carries his presence ("online", "sfs_addr": see FriendEntry).
             WithSession("social/1/friend/1/list", call => GameReply.Ok(new JsonObject
             {
                 ["friends"] = new JsonArray(call.Data.Accounts.Values
@@ -148,13 +149,24 @@ namespace StubServer.Game
                 && settings["friend_request_from"] is JsonValue from && from.TryGetValue(out int option) && option == 3;
         }
 
-        private static JsonObject FriendEntry(Account account, Account other) => new JsonObject
+        /// <summary>A friend's entry carries his presence as the SmartFox zone knows it: "online" (logged in to the zone) and, while he is in a room, "sfs_addr" (the zone's address).</summary>
+        private JsonObject FriendEntry(Account account, Account other)
         {
-            ["user_id"] = other.UserId,
-            ["souqa_id"] = other.UserId.ToString(),
-            ["username"] = other.Username,
-            ["state"] = RelationOf(account, other),
-        };
+            var entry = new JsonObject
+            {
+                ["user_id"] = other.UserId,
+                ["souqa_id"] = other.UserId.ToString(),
+                ["username"] = other.Username,
+                ["state"] = RelationOf(account, other),
+            };
+            if ((string)entry["state"] == "friend")
+            {
+                string address = null;
+                entry["online"] = SmartFox.SmartFoxServer.For(m_App)?.Zone.Presence(other.UserId.ToString(), out address) == true;
+                entry["sfs_addr"] = address;
+            }
+            return entry;
+        }
 
         private GameReply FindByFriendCode(GameCall call)
         {

@@ -309,6 +309,7 @@ namespace StubServer.SmartFox
 
             var user = new SfsUser { Id = m_NextUserId++, Name = name, Session = session, Variables = InitialVariables(name) };
             m_Users[name] = user;
+            m_Present[name] = user;
             session.User = user;
             session.Send(new JsonObject { ["t"] = "loginOK", ["id"] = user.Id, ["name"] = name, ["addr"] = $"sf://{m_Host}:{session.LocalPort}" });
             // The challenge: the client keys its HMAC with its login signature followed by the
@@ -326,6 +327,7 @@ namespace StubServer.SmartFox
             DropOffers(user);
             if (m_Users.TryGetValue(user.Name, out var held) && held == user)
                 m_Users.Remove(user.Name);
+            m_Present.TryRemove(KeyValuePair.Create(user.Name, user));
         }
 
         /// <summary>
