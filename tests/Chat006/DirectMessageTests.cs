@@ -22,8 +22,8 @@ namespace Tests.Chat006
 
         static string Send(string text) => "type Conversation/InputField " + text + "\nclick BtnSend\nuntil \"button \\\"" + text + "\\\"\" 30s\n";
 
-        /// <summary>Presses a sent message by its text, once the list has settled, and picks an option.</summary>
-        static string Options(string line, string option) => "until \"button \\\"" + line + "\\\"\" 30s\nwait 1s\nclick \"" + line + "\"\nuntil MessageOptions/" + option + "\nclick MessageOptions/" + option + "\n";
+        /// <summary>Presses a sent message (its cell is named by its tsn, as the server numbered it) and picks an option.</summary>
+        static string Options(int tsn, string option) => "until Container/" + tsn + "/Button 30s\nclick Container/" + tsn + "/Button\nuntil MessageOptions/" + option + "\nclick MessageOptions/" + option + "\n";
 
         [Fact]
         public async Task DirectMessage_SendsTwoLines_EditsAndDeletes_TheFriendGetsThem_SheTypes_AndHerReplyComesIn()
@@ -36,15 +36,15 @@ namespace Tests.Chat006
 
             // An empty line is not sent. The first line edited (its text goes into the input, the new text replaces it),
             // the second deleted.
-            run.Send("click BtnSend\nwait 5\n" + Options("Hello friend", "BtnEdit") + "until \"input \\\"Hello friend\\\"\"\nretype Conversation/InputField Hello there\nclick BtnSend\nuntil \"button \\\"Hello there\\\"\" 30s\n"
-                + Options("Second line", "BtnDelete") + "until ButtonHolder/Delete\nclick ButtonHolder/Delete\nuntil \"button \\\"This message was deleted\\\" (disabled)\" 30s\nscreen\n");
+            run.Send("click BtnSend\nwait 5\n" + Options(3, "BtnEdit") + "until \"input \\\"Hello friend\\\"\"\nretype Conversation/InputField Hello there\nclick BtnSend\nuntil \"button \\\"Hello there\\\"\" 30s\n"
+                + Options(5, "BtnDelete") + "until ButtonHolder/Delete\nclick ButtonHolder/Delete\nuntil \"button \\\"This message was deleted\\\" (disabled)\" 30s\nscreen\n");
             // The screen is read once printed whole: its last line names the game states.
             output = await run.SeenAsync("game states: State_Bootup > State_FrontEnd > State_Conversation");
             string edited = PlayerRun.LastScreen(output);
             const string Messages = "@UGUI(Clone)/Canvas/Panel_Conversation(Clone)/Conversation/MessageScroller/Scroller/Container/";
             Assert.Contains("text \"(edited)\"  " + Messages + "3/EditTagTransform/Label", edited);
             Assert.Contains("button \"Hello there\"  " + Messages + "3/Button", edited);
-            Assert.Contains("button \"This message was deleted\" (disabled)  " + Messages, edited);
+            Assert.Contains("button \"This message was deleted\" (disabled)  " + Messages + "5/Button", edited);
             Assert.DoesNotContain("\"Second line\"", edited);
 
             // The friend's session: the DM with the player holds both lines.
