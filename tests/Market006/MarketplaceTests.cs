@@ -68,7 +68,7 @@ namespace Tests.Market006
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Marketplace/Button\nclick Cell_Marketplace/Button\n"
                 + "until ugc_top_tshirt_01/Btn\nclick ugc_top_tshirt_01/Btn\nuntil ugc_top_tshirt_01/ImgSelected/Label\nscreen\n"
                 + "click Buy\nuntil ConfirmPanel/BtnAccept\nscreen\nclick ConfirmPanel/BtnAccept\nuntil Purchased!\nuntil \"text \\\"120\\\"  " + Wallet + "\"\nscreen\n"
-                + "click NfCancel\nuntil no Panel_Popup(Clone)/RTPopup\n"
+                + "click ButtonHolder/Cancel\nuntil no Panel_Popup(Clone)/RTPopup\n"
                 + "click ugc_dress_evening_01/Btn\nuntil ugc_dress_evening_01/ImgSelected/Label\n"
                 + "click Buy\nuntil ConfirmPanel/BtnAccept\nclick ConfirmPanel/BtnAccept\nuntil Panel_OnDemand(Clone)/CloseBtn\nscreen\n"
                 + "click Panel_OnDemand(Clone)/CloseBtn\nuntil no Panel_OnDemand(Clone)\nscreen\nquit\n");

@@ -75,7 +75,7 @@ namespace Tests.Shop006
             const string Viewer = "@UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheDresses
                 + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nuntil \"text \\\"100\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nscreen\nclick BtnConfirm\n"
-                + "until \"Purchased!\"\nscreen\nclick NfCancel\nuntil no Panel_Popup(Clone)/RTPopup\nuntil \"text \\\"75\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nclick BottomBarController/BtnBack\nuntil dress_couture_01/Btn\nscreen\n"
+                + "until \"Purchased!\"\nscreen\nclick ButtonHolder/Cancel\nuntil no Panel_Popup(Clone)/RTPopup\nuntil \"text \\\"75\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nclick BottomBarController/BtnBack\nuntil dress_couture_01/Btn\nscreen\n"
                 + "click dress_couture_01/Btn\nuntil \"Couture dress\"\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Not enough funds\"\nscreen\nquit\n");
             // The dress in the viewer: its name, its price in gems, the balance.
             string viewer = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", StringComparison.Ordinal)));
