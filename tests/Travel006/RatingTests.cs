@@ -40,14 +40,25 @@ namespace Tests.Travel006
             }
         }
 
-        /// <summary>The zone's own spot (the Plaza, no owner) is named in its info as the game names a social spot.</summary>
+        /// <summary>
+        /// The zone's own spot (the Plaza, no owner) is named in its info as the game names a social spot; its rating
+        /// is looked up like a player's space's, and a star rates it (kept by the web API under the area's id).
+        /// </summary>
         [Fact]
         public async Task TheZonesOwnSpotShowsItsNameInItsInfo()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil Panel_SpaceInfo(Clone)/RTPanel/TitleIFController\nscreen\nquit\n",
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil \"text \\\"(0)\\\"\"\nscreen\n"
+                + "click UserRatingStarBar/Stars/Star4/Button\nuntil \"text \\\"(1)\\\"\"\nquit\n",
                 "--deeplink avakinlife://area/1");
-            Assert.Contains("input \"Plaza\"  " + Info + "TitleIFController/InputField", PlayerRun.LastScreen(output));
+            string info = PlayerRun.LastScreen(output);
+            Assert.Contains("input \"Plaza\"  " + Info + "TitleIFController/InputField", info);
+            Assert.Contains("text \"(0)\"  " + Info + "TxtGlobalRatingCount", info);
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.Equal(4, data.SpotRatings["1"][1001]);
+            }
         }
     }
 }

@@ -131,6 +131,8 @@ namespace StubServer.Game
         public readonly List<string> VendorConsents = new List<string>();
         public readonly Dictionary<string, JsonObject> Rewards = new Dictionary<string, JsonObject>();
         public readonly Dictionary<string, Area> Areas = new Dictionary<string, Area>();
+        /// <summary>Ratings of the zone's own spaces (the Plaza, …), which are no players' areas: by area id, each player's stars.</summary>
+        public readonly Dictionary<string, Dictionary<long, int>> SpotRatings = new Dictionary<string, Dictionary<long, int>>();
         public readonly Dictionary<string, Group> Groups = new Dictionary<string, Group>();
         public readonly List<JsonObject> MarketFeed = new List<JsonObject>();
         public readonly List<JsonObject> NewsPosts = new List<JsonObject>();

@@ -52,15 +52,13 @@ namespace StubServer.Game
             WithSession("area/1/layout/1/save", call => SaveArea(call, layout: true));
             WithSession("area/1/rating/1/get", call =>
             {
-                if (!call.Data.Areas.TryGetValue(call.Text("area_instance_id") ?? string.Empty, out Area area))
-                {
-                    return GameReply.Error(404, "area not found");
-                }
-                return GameReply.Ok(new JsonObject { ["rating"] = area.Ratings.GetValueOrDefault(call.Account.UserId) });
+                Dictionary<long, int> ratings = RatingsOf(call, keep: false);
+                return ratings == null ? GameReply.Error(404, "area not found") : GameReply.Ok(new JsonObject { ["rating"] = ratings.GetValueOrDefault(call.Account.UserId) });
             });
             WithSession("area/1/rating/1/set", call =>
             {
-                if (!call.Data.Areas.TryGetValue(call.Text("area_instance_id") ?? string.Empty, out Area area))
+                Dictionary<long, int> ratings = RatingsOf(call, keep: true);
+                if (ratings == null)
                 {
                     return GameReply.Error(404, "area not found");
                 }
@@ -69,24 +67,48 @@ namespace StubServer.Game
                 {
                     return GameReply.Error(400, "rating out of range");
                 }
-                area.Ratings[call.Account.UserId] = rating;
-                return GameReply.Ok(RatingSummary(area));
+                ratings[call.Account.UserId] = rating;
+                return GameReply.Ok(RatingSummary(ratings));
             });
             WithSession("area/1/rating/1/lookup", call =>
             {
-                if (!call.Data.Areas.TryGetValue(call.Text("area_instance_id") ?? string.Empty, out Area area))
-                {
-                    return GameReply.Error(404, "area not found");
-                }
-                return GameReply.Ok(RatingSummary(area));
+                Dictionary<long, int> ratings = RatingsOf(call, keep: false);
+                return ratings == null ? GameReply.Error(404, "area not found") : GameReply.Ok(RatingSummary(ratings));
             });
         }
 
-        /// <summary>An area's mean rating over all players who rated it, and how many did.</summary>
-        private static JsonObject RatingSummary(Area area)
+        /// <summary>
+        /// The ratings of the area the call names ("area_instance_id"): a player's area keeps its own; any other
+        /// area id (the zone's own spaces, which the web API does not keep) has its ratings here, made on the first
+        /// one kept. Null when the id is no area id.
+        /// </summary>
+        private static Dictionary<long, int> RatingsOf(GameCall call, bool keep)
         {
-            double mean = area.Ratings.Count == 0 ? 0 : area.Ratings.Values.Average();
-            return new JsonObject { ["rating"] = mean, ["count"] = area.Ratings.Count };
+            string id = call.Text("area_instance_id") ?? string.Empty;
+            if (call.Data.Areas.TryGetValue(id, out Area area))
+            {
+                return area.Ratings;
+            }
+            if (!int.TryParse(id, out int number) || number <= 0)
+            {
+                return null;
+            }
+            if (!call.Data.SpotRatings.TryGetValue(id, out Dictionary<long, int> ratings))
+            {
+                ratings = new Dictionary<long, int>();
+                if (keep)
+                {
+                    call.Data.SpotRatings[id] = ratings;
+                }
+            }
+            return ratings;
+        }
+
+        /// <summary>An area's mean rating over all players who rated it, and how many did.</summary>
+        private static JsonObject RatingSummary(Dictionary<long, int> ratings)
+        {
+            double mean = ratings.Count == 0 ? 0 : ratings.Values.Average();
+            return new JsonObject { ["rating"] = mean, ["count"] = ratings.Count };
         }
 
         private static JsonObject AreaHeader(JsonObject posted, Area area)
