@@ -75,6 +75,9 @@ namespace Tests.Travel006
             Assert.DoesNotContain("Panel_TravelUserSearch", room);
             string output = player.End("quit\n");
             Assert.Contains("SmartFox status ENTERING_SCENE", output);
+            // The found loft's picture is asked at the content folder's images (the item's images are relative to it).
+            Assert.Contains("/cdn/content/images/apartment_loft_01.webp", output);
+            Assert.DoesNotContain("content/content/", output);
             // The friend's loft counts the player's visit.
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
