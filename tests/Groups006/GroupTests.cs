@@ -19,8 +19,8 @@ namespace Tests.Groups006
 
         /// <summary>One pick in the interest list: its category opened, then the interest.</summary>
         static string Interest(int slot, string category, string interest) =>
-            $"click Interest{slot}\nuntil FriendFinder_{category}/Btn\nwait 1s\nclick FriendFinder_{category}/Btn\nuntil FriendFinder_{interest}/Btn\n"
-            + $"click FriendFinder_{interest}/Btn\nuntil no Panel_GroupSelection(Clone)\n";
+            $"click Interest{slot}\nuntil {category}/Btn\nwait 1s\nclick {category}/Btn\nuntil {interest}/Btn\n"
+            + $"click {interest}/Btn\nuntil no Panel_GroupSelection(Clone)\n";
 
         /// <summary>From the recommended groups, the creation of "Sunset Crew" to the group's page.</summary>
         internal const string ToTheNameStep = "click BtnCreate/Button\nuntil NameInputField/InputField\n";
@@ -29,7 +29,7 @@ namespace Tests.Groups006
             + "until DescriptionInputField/InputField\ntype DescriptionInputField/InputField Friends who meet at sunset\n"
             + "until \"button \\\"Next\\\"  @UGUI(Clone)/Canvas/Panel_GroupCreateDescription\"\nclick Panel_GroupCreateDescription(Clone)/BtnNext\n"
             + "until Panel_GroupCreateLanguage(Clone)/BtnNext\nclick Panel_GroupCreateLanguage(Clone)/BtnNext\nuntil Panel_GroupCreateInterests(Clone)/BtnNext\n"
-            + Interest(0, "Fashion", "Fashion_Casual") + Interest(1, "Films", "Films_Action") + Interest(2, "Music", "Music_Pop")
+            + Interest(0, "Fashion", "Casual") + Interest(1, "Films", "Action") + Interest(2, "Music", "Pop")
             + "until \"button \\\"Next\\\"  @UGUI(Clone)/Canvas/Panel_GroupCreateInterests\"\nclick Panel_GroupCreateInterests(Clone)/BtnNext\n"
             + "until Panel_GroupCreateOptions(Clone)/BtnNext\nclick Panel_GroupCreateOptions(Clone)/BtnNext\nuntil Panel_GroupCreateOverview(Clone)/BtnNext\nwait 1s\nscreen\n"
             + $"click Panel_GroupCreateOverview(Clone)/BtnNext\nuntil {Popup}BtnRight\nclick {Popup}BtnRight\nuntil \"button \\\"Purchase\\\"\"\nwait 1s\nclick Purchase\n"
@@ -70,6 +70,8 @@ namespace Tests.Groups006
             string overview = ScreenAfter(owner, "until: saw \"Panel_GroupCreateOverview(Clone)/BtnNext\"");
             Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupCreateOverview(Clone)/TxtName", overview);
             Assert.Contains("text \"Friends who meet at sunset\"", overview);
+            // An interest reads as its name and, in brackets, its category's.
+            Assert.Contains("text \"Casual (Fashion)\"  @UGUI(Clone)/Canvas/Panel_GroupCreateOverview(Clone)/Interests/Interest0", overview);
             // Created, the game says so over the group's name.
             string created = ScreenAfter(owner, "until: saw \"button \"Tap to continue\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ContinueButton\"");
             Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/TitleText", created);
