@@ -207,12 +207,18 @@ public class State_Profile : GameState
 	private void ShowPerson(Person person)
 	{
 		m_Person = person;
-		m_Panel.Detail.Initialise(person);
-		m_Panel.Detail.ToggleCollectionValues(person.UserEntry.VisibleCollectionStats);
+		ShowDetails(person);
 		m_Panel.Detail.SetFriendCode(IsOwnProfile);
 		m_Panel.Avakin.Initialise(person, null);
 		RefreshButtons();
 		RefreshStream();
+	}
+
+	/// <summary>The person's details, with his collection counts shown or hidden as he chose (the editor's Collection row).</summary>
+	private void ShowDetails(Person person)
+	{
+		m_Panel.Detail.Initialise(person);
+		m_Panel.Detail.ToggleCollectionValues(person.UserEntry.VisibleCollectionStats);
 	}
 
 	private void RefreshStream()
@@ -293,9 +299,10 @@ public class State_Profile : GameState
 			Path = m_Deeplink != null && m_Deeplink.HasPath ? m_Deeplink : null,
 			RefreshDetails = () =>
 			{
-				m_Panel?.Detail.Initialise(Services.User);
-				// The editor's Collection row shows or hides the counts, as its Avakin name row does the name.
-				m_Panel?.Detail.ToggleCollectionValues(Services.User.UserEntry.VisibleCollectionStats);
+				if (m_Panel != null)
+				{
+					ShowDetails(Services.User);
+				}
 			},
 			RefreshStream = RefreshStream,
 			RefreshPetkin = () => m_Panel?.Avakin.UpdateAvakinConfig(),
