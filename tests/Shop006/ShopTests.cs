@@ -75,7 +75,7 @@ namespace Tests.Shop006
             const string Viewer = "@UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheDresses
                 + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nuntil \"text \\\"100\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nscreen\nclick BtnConfirm\n"
-                + "until \"Purchased!\"\nscreen\nclick ButtonHolder/Cancel\nuntil no Panel_Popup(Clone)/RTPopup\nuntil \"text \\\"75\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nclick BottomBarController/BtnBack\nuntil dress_couture_01/Btn\nscreen\n"
+                + "until \"Purchased!\"\nuntil \"equip it now?\"\nscreen\nclick ButtonHolder/Cancel\nuntil no Panel_Popup(Clone)/RTPopup\nuntil \"text \\\"75\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nclick BottomBarController/BtnBack\nuntil dress_couture_01/Btn\nscreen\n"
                 + "click dress_couture_01/Btn\nuntil \"Couture dress\"\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Not enough funds\"\nscreen\nquit\n");
             // The dress in the viewer: its name, its price in gems, the balance.
             string viewer = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", StringComparison.Ordinal)));
@@ -89,6 +89,7 @@ namespace Tests.Shop006
             string bought = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)", StringComparison.Ordinal)));
             Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", bought);
             Assert.Contains("button \"Equip\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/", bought);
+            Assert.Contains("text \"Would you like to equip it now?\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_EquipPrompt(Clone)/TxtBody", bought);
             StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
             Assert.Equal(75, player.Gems);
             Assert.Contains("dress_gala_01", player.Items);
