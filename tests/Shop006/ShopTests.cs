@@ -25,7 +25,7 @@ namespace Tests.Shop006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nscreen\n" + ToTheDresses.Substring(ToTheDresses.IndexOf("click Cell_Clothing", StringComparison.Ordinal)) + "screen\n"
                 + "click Container/Tops/Btn\nuntil top_silk_01/Btn\nclick ControlParent/SortObject\nuntil \"Price: high to low\"\nscreen\nclick \"Price: high to low\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\n"
-                + "click ControlParent/FiltersObject\nuntil currencyParent/Btn\nclick currencyParent/Btn\nuntil \"button \\\"Gems\\\"\"\nclick Gems\nuntil \"Currency Gems\"\nscreen\nclick BtnApply\nuntil EmptyItemState/Button\nscreen\n"
+                + "click ControlParent/FiltersObject\nuntil currencyParent/Btn\nclick currencyParent/Btn\nuntil \"button \\\"Gems\\\"\"\nclick Gems\nuntil \"Currency Gems\"\nscreen\nclick BtnApply\nuntil EmptyItemState/Button\nuntil \"Filters (1): Gems\"\nscreen\n"
                 + "click EmptyItemState/Button\nuntil top_silk_01/Btn\nclick ControlParent/OwnershipObject\nuntil Panel_Ownership(Clone)/PanelParent\nclick Panel_Ownership(Clone)/PanelParent/ListParent/Prefab(Clone)/Btn#2\nuntil top_basic_01/Btn\nscreen\nquit\n");
             // The storefronts: one cell each (no sale runs, so no Sales cell).
             string front = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopFrontend2(Clone)", StringComparison.Ordinal)));
@@ -55,6 +55,7 @@ namespace Tests.Shop006
             // Filters: the currencies; gems only leaves no top, and the empty grid offers to clear the filter, which lists them again.
             string none = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/EmptyItemState/Button", StringComparison.Ordinal)));
             Assert.Contains("button \"Clear filters\"  " + Shop + "EmptyItemState/Button", none);
+            Assert.Contains("text \"Filters (1): Gems\"  " + Shop + "ObjFilterApplied/TxtFilterApplied", none);
             Assert.DoesNotContain("top_silk_01/", none);
             string filters = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Filters(Clone)/BtnApply", StringComparison.Ordinal)));
             Assert.Contains("State_Shop > State_Filter]", filters);
@@ -113,14 +114,21 @@ namespace Tests.Shop006
                 + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nclick DefaultPurchaseView/BtnWishList\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\n"
                 + "click Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil Panel_Shop(Clone)/CloseButtonController/BtnClose\nclick Panel_Shop(Clone)/CloseButtonController/BtnClose\n"
                 + "until Cell_Wishlist/Button\nclick Cell_Wishlist/Button\nuntil dress_gala_01/WishlistFlag\nscreen\n"
-                + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nclick DefaultPurchaseView/BtnWishList\nuntil \"Removed from your wish list\"\nscreen\nquit\n");
+                + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nclick DefaultPurchaseView/BtnWishList\nuntil \"Removed from your wish list\"\nscreen\n"
+                + "click Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil Panel_Shop(Clone)/CloseButtonController/BtnClose\nclick Panel_Shop(Clone)/CloseButtonController/BtnClose\n"
+                + "until Cell_Wishlist/Button\nclick Cell_Wishlist/Button\nuntil \"No items here yet\"\nscreen\nquit\n");
             string added = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
             Assert.Contains("text \"Added to your wish list\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", added);
             // The Wish List storefront lists the dress, marked as wished for.
             string list = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/ItemScroller", StringComparison.Ordinal)));
             Assert.Contains("text \"Wish List\"  " + Shop + "RTHeader/RTTxtHeader/TxtHeader", list);
             Assert.Contains("text \"On wish list\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/WishlistFlag/TxtWishlist", list);
-            Assert.Contains("text \"Removed from your wish list\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", PlayerRun.LastScreen(output));
+            string removed = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
+            Assert.Contains("text \"Removed from your wish list\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", removed);
+            // The Wish List storefront opened again is empty and says so.
+            string empty = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Items you add to your wish list show here.\"  " + Shop + "EmptyItemState/TxtSubtitle", empty);
+            Assert.DoesNotContain("dress_gala_01/", empty);
         }
     
         /// <summary>C04: the viewer's Gift, the friend picked, Send, the confirmation: the friend owns the dress, the player paid.</summary>
