@@ -208,12 +208,18 @@ namespace Tests.Shop006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick SearchController/BtnSearch\n"
-                + "type Panel_ShopFrontend2(Clone)/BottomBarController/SearchController/Input gala\nuntil \"1 results\"\nscreen\nquit\n");
-            string found = PlayerRun.LastScreen(output);
+                + "type Panel_ShopFrontend2(Clone)/BottomBarController/SearchController/Input gala\nuntil \"1 results\"\nscreen\n"
+                + "until Panel_Speech(Clone)/Overlay\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\nwait 1s\n"
+                + "retype Panel_Shop(Clone)/BottomBarController/SearchController/Input couture\nuntil \"'couture'\"\nscreen\nquit\n");
+            string found = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/Overlay", StringComparison.Ordinal)));
             Assert.Contains("State_ShopMaster [State_ShopFrontend > State_ShopSearch]", found);
             Assert.Contains("button \"'gala'\"  " + Shop + "RTCategoryScroller/CategoryScroller/Scroller/Container/", found);
             Assert.Contains("text \"1 results\"  " + Shop + "TxtSearchResults", found);
             Assert.Contains("text \"25\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/PELDENEXCost/TxtValue", found);
+            // A second search from the results lists its items, the earlier one kept under the search history.
+            string again = PlayerRun.LastScreen(output);
+            Assert.Contains("button \"Search history\"  " + Shop + "RTCategoryScroller/CategoryScroller/Scroller/Container/SearchHistoryContainer/Btn", again);
+            Assert.Contains(Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_couture_01/Btn", again);
         }
 
         /// <summary>
