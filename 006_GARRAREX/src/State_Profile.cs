@@ -137,13 +137,13 @@ public class State_Profile : GameState
 		if (IsOwnProfile)
 		{
 			ShowPerson(Services.User);
-			// The login reads only the player's user entries: his profile part (friends, registration) and his
-			// collection counts (which a purchase may have changed) are read here.
+			// The login reads only the player's user entries: his profile part (friends, registration, country), his
+			// details (mood, favourites) and his collection counts (which a purchase may have changed) are read here.
 			WebServices.GetProfile(new WebServices.ProfileGetConfig
 			{
 				DratavanId = Services.User.UserID,
 				Person = Services.User,
-				Widgets = new List<Person.ProfileWidget> { Services.User.Profile, Services.User.Collection },
+				Widgets = new List<Person.ProfileWidget> { Services.User.Profile, Services.User.Details, Services.User.Collection },
 				Callback = success =>
 				{
 					if (success && m_Panel != null)

@@ -45,12 +45,13 @@ namespace Tests.Social006
             string request = FriendsListTests.ScreenAfter(receiver, "until: saw \"button \"Accept\"\"");
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName", request);
             Assert.Contains("text \"Wants to be your friend\"", request);
-            Assert.Contains("button \"Player\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1001/Btn", PlayerRun.LastScreen(receiver));
+            // Each row tells when the friend was last seen (his game's last call to the server).
+            Assert.Matches(@"button ""Player \d+m""  @UGUI\(Clone\)/Canvas/Panel_Friends\(Clone\)/ScrollerRect/Scroller/Scroller/Container/1001/Btn", PlayerRun.LastScreen(receiver));
 
             // The player's second login of the day: no daily bonus, no market feed.
             string again = PlayerRun.Run(server, PlayerRun.LogIn + Avatar006.EditStyleTests.AgainToTheFrontEnd + "click BtnFriends/Btn\nuntil Container/1006/Btn\nscreen\nquit\n");
             string friends = PlayerRun.LastScreen(again);
-            Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn", friends);
+            Assert.Matches(@"button ""Newcomer \d+m""  @UGUI\(Clone\)/Canvas/Panel_Friends\(Clone\)/ScrollerRect/Scroller/Scroller/Container/1006/Btn", friends);
             Assert.Contains("Container/1002/Btn", friends);
         }
 
@@ -69,6 +70,8 @@ namespace Tests.Social006
             Assert.DoesNotContain("F00001001", reset);
             Assert.Contains("text \"Your friend code: ", reset);
             Assert.Contains("button \"Reset friend code\" (disabled)  " + Page + "BtnReset", reset);
+            // A day to wait, in hours.
+            Assert.Matches(@"text ""You can reset it again in (24h 0m|23h 59m)\.""", reset);
         }
     }
 }

@@ -6,8 +6,8 @@ namespace Tests.Social006
     /// <summary>
     /// Editing my profile (I08): the profile's Edit (State_ProfileEdit2, Panel_ProfileEdit2) lists what can be
     /// changed with its current value; Mood lists the moods and one is picked (Hub.UpdateMood: the web API's profile
-    /// text); Hashtag takes a word (the user entry's profile items); Done shows both on my profile, and the server
-    /// keeps them.
+    /// text); so do From (a country) and Music; Hashtag takes a word (the user entry's profile items); Done shows them
+    /// on my profile, and the server keeps them.
     /// </summary>
     public class ProfileEditTests
     {
@@ -20,7 +20,9 @@ namespace Tests.Social006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
                 + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nscreen\nclick Mood/Btn\nuntil Happy/Btn\nscreen\nclick Happy/Btn\n"
-                + "until \"text \\\"Happy\\\"  " + Edit + "CentralProfile/CentralCells/Mood/TxtValue\"\nclick Hashtag/Btn\nuntil EditHashtag/Input\n"
+                + "until \"text \\\"Happy\\\"  " + Edit + "CentralProfile/CentralCells/Mood/TxtValue\"\nclick From/Btn\nuntil CAN/Btn\nclick CAN/Btn\n"
+                + "until \"text \\\"Canada\\\"  " + Edit + "CentralProfile/CentralCells/From/TxtValue\"\nclick Music/Btn\nuntil Folk/Btn\nclick Folk/Btn\n"
+                + "until \"text \\\"Folk\\\"  " + Edit + "CentralProfile/CentralCells/Music/TxtValue\"\nclick Hashtag/Btn\nuntil EditHashtag/Input\n"
                 + "type EditHashtag/Input sunshine\nclick EditHashtag/BtnChange\nuntil \"#sunshine\"\nclick Panel_ProfileEdit2(Clone)/BtnClose\n"
                 + "until no Panel_ProfileEdit2(Clone)\nuntil \"text \\\"#sunshine\\\"  " + Detail + "TxtHashTag\"\nscreen\nquit\n");
 
@@ -39,6 +41,9 @@ namespace Tests.Social006
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Profile", profile);
             Assert.Contains("text \"Happy\"  " + Detail + "InfoWidgets/Widget3/TxtValue", profile);
             Assert.Contains("text \"#sunshine\"  " + Detail + "TxtHashTag", profile);
+            // The country and the favourite music picked (the music grid lists the groups' music interests).
+            Assert.Contains("text \"CANADA\"  " + Detail + "TxtLocation", profile);
+            Assert.Contains("text \"Folk\"  " + Detail + "InfoWidgets/Widget5/TxtValue", profile);
 
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             string entries = "";

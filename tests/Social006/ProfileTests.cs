@@ -6,9 +6,10 @@ namespace Tests.Social006
 {
     /// <summary>
     /// I07, a profile as a person opens it: the top bar's Profile shows the player's own (State_Profile, Panel_Profile2:
-    /// his name, friend code, mood, collection counts, which the editor's Collection row hides, and Edit); the Profile
-    /// button of a friend's details loads the friend's from the server stand-in (FriendsManager.LoadProfile) with his
-    /// counts and the actions on him (message, report, block) and no Edit.
+    /// his name, friend code, mood as the server keeps it, collection counts, which the editor's Collection row hides,
+    /// and Edit); the Profile button of a friend's details loads the friend's from the server stand-in
+    /// (FriendsManager.LoadProfile) with his country, music, time as a member, last seen, counts and the actions on him
+    /// (message, report, block) and no Edit.
     /// </summary>
     public class ProfileTests
     {
@@ -16,12 +17,18 @@ namespace Tests.Social006
         public async Task TheTopBarShowsMyProfileAndAFriendsDetailsShowHis()
         {
             await using GameServer server = await GameServer.StartAsync();
+            // Profile texts set earlier (the editor's web calls): my mood, his country and music.
+            string me = await FriendActionsTests.Session(server, "player@example.com", "password1");
+            await FriendActionsTests.Call(server, "profile/1/profile/1/set", new { mood = "Happy" }, me);
+            string friend = await FriendActionsTests.Session(server, "friend@example.com", "password2");
+            await FriendActionsTests.Call(server, "profile/1/profile/1/set", new { location = "CAN", favourite_music = "Folk" }, friend);
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click BtnProfile/Btn\nuntil DetailPanel/TxtFriendCode\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget0/TxtValue\"\nscreen\n"
+                + "click BtnProfile/Btn\nuntil DetailPanel/TxtFriendCode\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget0/TxtValue\"\n"
+                + "until \"text \\\"Happy\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget3/TxtValue\"\nscreen\n"
                 + "click DetailPanel/BtnEdit\nuntil CollectionStats/Btn\nclick CollectionStats/Btn\nuntil False/Btn\nclick False/Btn\nuntil \"text \\\"Hidden\\\"  @\"\n"
                 + "click Panel_ProfileEdit2(Clone)/BtnClose\nuntil no Panel_ProfileEdit2(Clone)\nscreen\nclick Panel_Profile2(Clone)/BtnClose\nwait 1s\n"
                 + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nclick ButtonGroupParent/ButtonPrefab(Clone)/Button\n"
-                + "until \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName\"\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel\"\nscreen\nquit\n");
+                + "until \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName\"\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel\"\nuntil \"text \\\"0 Days\\\"  @\"\nuntil \"text \\\"Folk\\\"  @\"\nscreen\nquit\n");
 
             string mine = FriendsListTests.ScreenAfter(output, "until: saw \"DetailPanel/TxtFriendCode\"");
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Profile", mine);
@@ -29,6 +36,7 @@ namespace Tests.Social006
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName", mine);
             Assert.Contains("text \"Friend code:\\nF00001001\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtFriendCode", mine);
             Assert.Contains("text \"MOOD\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget3/TxtTitle", mine);
+            Assert.Contains("text \"Happy\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget3/TxtValue", mine);
             Assert.Contains("text \"MEMBER FOR\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget1/TxtTitle", mine);
             // His collection, counted by the server from his items and the item database: the loft, six avatar items, two petkins.
             Assert.Contains("text \"1\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/CollectionStats/TxtApartments", mine);
@@ -45,6 +53,12 @@ namespace Tests.Social006
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Friends > State_FriendsDetails > State_Profile", his);
             Assert.Contains("text \"Profile\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtTitle", his);
             Assert.Contains("text \"1\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel", his);
+            // His time as a member, from the profile answer's "created".
+            Assert.Contains("text \"0 Days\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget1/TxtValue", his);
+            Assert.Contains("text \"CANADA\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtLocation", his);
+            Assert.Contains("text \"Folk\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget5/TxtValue", his);
+            // He has called the server: when he was last seen.
+            Assert.Matches(@"text ""Last seen \d+m""  @UGUI\(Clone\)/Canvas/Panel_Profile2\(Clone\)/DetailPanel/TxtLastSeen", his);
             Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnMessage", his);
             Assert.Contains("button \"Block\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnBlock", his);
             Assert.DoesNotContain("DetailPanel/BtnEdit", his);

@@ -203,7 +203,13 @@ namespace Brivator
 			WebServices.ProfileSetText(field, value);
 		}
 
-		public static void UpdateLocation(string location) => UpdateProfileText("location", location);
+		/// <summary>The player's profile takes the new country (an eFlagNames name) and the server keeps it.</summary>
+		public static void UpdateLocation(string location)
+		{
+			GARRAREX.Services.User.Profile.Location = location;
+			UpdateProfileText("location", location);
+		}
+
 		public static void UpdateMood(string mood) => UpdateProfileText("mood", mood);
 		public static void UpdateFavouriteMusic(string music) => UpdateProfileText("favourite_music", music);
 		public static void UpdateFavouriteFilm(string film) => UpdateProfileText("favourite_film", film);

@@ -35,6 +35,8 @@ namespace StubServer.Game
         public readonly HashSet<long> FriendRequestsSent = new HashSet<long>();
         public readonly HashSet<long> Blocked = new HashSet<long>();
         public int SessionCount;
+        /// <summary>When the player's game last called with his session (Unix seconds); 0 when never: his friends' "last_seen".</summary>
+        public long LastSeen;
         public readonly Dictionary<string, string> LinkedPlatforms = new Dictionary<string, string>();
         public readonly Dictionary<string, JsonObject> Objects = new Dictionary<string, JsonObject>();
         public readonly List<JsonObject> Messages = new List<JsonObject>();

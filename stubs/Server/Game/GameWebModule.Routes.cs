@@ -468,7 +468,14 @@ namespace StubServer.Game
                 ["level"] = LevelOf(account),
                 ["friends"] = new JsonArray(account.Friends.Select(f => (JsonNode)f).ToArray()),
                 ["collection"] = CollectionCounts(account),
+                ["created"] = account.Created,
+                ["last_seen"] = account.LastSeen,
             };
+            // The texts the profile editor sets (country, mood, favourites) are the profile's, shown to anyone.
+            foreach (string field in s_ProfileTexts.Where(f => account.UserEntries[f] != null))
+            {
+                profile[field] = account.UserEntries[field].DeepClone();
+            }
             if (account == call.Account)
             {
                 profile["email"] = account.Email;
@@ -483,7 +490,6 @@ namespace StubServer.Game
                 profile["claimed_age"] = account.ClaimedAge;
                 profile["guest"] = account.Guest;
                 profile["has_password"] = account.PasswordHash != null;
-                profile["created"] = account.Created;
                 profile["friend_code"] = FriendCode(account);
                 profile["linked"] = new JsonObject(account.LinkedPlatforms.Select(p => new KeyValuePair<string, JsonNode>(p.Key, p.Value)));
                 profile["user_entries"] = account.UserEntries.DeepClone();

@@ -149,7 +149,7 @@ namespace StubServer.Game
                 && settings["friend_request_from"] is JsonValue from && from.TryGetValue(out int option) && option == 3;
         }
 
-        /// <summary>A friend's entry carries his presence as the SmartFox zone knows it: "online" (logged in to the zone) and, while he is in a room, "sfs_addr" (the zone's address).</summary>
+        /// <summary>A friend's entry carries his presence as the SmartFox zone knows it: "online" (logged in to the zone) and, while he is in a room, "sfs_addr" (the zone's address); and "last_seen", when his game last called.</summary>
         private JsonObject FriendEntry(Account account, Account other)
         {
             var entry = new JsonObject
@@ -164,6 +164,7 @@ namespace StubServer.Game
                 string address = null;
                 entry["online"] = SmartFox.SmartFoxServer.For(m_App)?.Zone.Presence(other.UserId.ToString(), out address) == true;
                 entry["sfs_addr"] = address;
+                entry["last_seen"] = other.LastSeen;
             }
             return entry;
         }

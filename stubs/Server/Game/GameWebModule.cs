@@ -180,6 +180,7 @@ namespace StubServer.Game
             {
                 call.Session = session;
                 call.Account = account;
+                account.LastSeen = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             }
         }
 

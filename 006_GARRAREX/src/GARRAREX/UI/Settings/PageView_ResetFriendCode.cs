@@ -57,9 +57,9 @@ namespace GARRAREX.UI.Settings
 
         private void SetTimerText(TimeSpan timeSpan)
         {
-            // Seconds are dropped and Hours wraps at 24. For example, 90,061 s (1 d 1 h 1 m 1 s)
-            // shows as "1h 1m".
-            string time = ZString.Format("{0}h {1}m", timeSpan.Hours, timeSpan.Minutes);
+            // Seconds are dropped and whole days count as hours. For example, 90,061 s (1 d 1 h 1 m 1 s)
+            // shows as "25h 1m".
+            string time = ZString.Format("{0}h {1}m", (int)timeSpan.TotalHours, timeSpan.Minutes);
             SetDescription(LocalisationKeys.FriendCodeResetAvailableTimer.LocaliseWithReplacement("<TIME>", time));
         }
 
