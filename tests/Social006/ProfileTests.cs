@@ -8,7 +8,7 @@ namespace Tests.Social006
     /// I07, a profile as a person opens it: the top bar's Profile shows the player's own (State_Profile, Panel_Profile2:
     /// his name, friend code, mood as the server keeps it, collection counts, which the editor's Collection row hides,
     /// and Edit); the Profile button of a friend's details loads the friend's from the server stand-in
-    /// (FriendsManager.LoadProfile) with his country, music, time as a member, last seen, counts and the actions on him
+    /// (FriendsManager.LoadProfile) with his country, music, hashtag, time as a member, last seen, counts and the actions on him
     /// (message, report, block) and no Edit.
     /// </summary>
     public class ProfileTests
@@ -17,11 +17,13 @@ namespace Tests.Social006
         public async Task TheTopBarShowsMyProfileAndAFriendsDetailsShowHis()
         {
             await using GameServer server = await GameServer.StartAsync();
-            // Profile texts set earlier (the editor's web calls): my mood, his country and music.
+            // Profile texts set earlier (the editor's web calls): my mood, his country, music and hashtag.
             string me = await FriendActionsTests.Session(server, "player@example.com", "password1");
             await FriendActionsTests.Call(server, "profile/1/profile/1/set", new { mood = "Happy" }, me);
             string friend = await FriendActionsTests.Session(server, "friend@example.com", "password2");
             await FriendActionsTests.Call(server, "profile/1/profile/1/set", new { location = "CAN", favourite_music = "Folk" }, friend);
+            var items = System.Text.Json.Nodes.JsonNode.Parse("{\"profile_items\": {\"hashtag\": \"surf\", \"background\": \"\", \"pose\": \"\", \"petkin\": \"\"}}");
+            await FriendActionsTests.Call(server, "profile/1/entries/1/set", new { entries = items }, friend);
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click BtnProfile/Btn\nuntil DetailPanel/TxtFriendCode\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget0/TxtValue\"\n"
                 + "until \"text \\\"Happy\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget3/TxtValue\"\nscreen\n"
@@ -57,6 +59,8 @@ namespace Tests.Social006
             Assert.Contains("text \"0 Days\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget1/TxtValue", his);
             Assert.Contains("text \"CANADA\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtLocation", his);
             Assert.Contains("text \"Folk\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget5/TxtValue", his);
+            // His user entries the profile asks for ("keys"): his hashtag.
+            Assert.Contains("text \"#surf\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtHashTag", his);
             // He has called the server: when he was last seen.
             Assert.Matches(@"text ""Last seen \d+m""  @UGUI\(Clone\)/Canvas/Panel_Profile2\(Clone\)/DetailPanel/TxtLastSeen", his);
             Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnMessage", his);

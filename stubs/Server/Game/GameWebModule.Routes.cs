@@ -476,6 +476,12 @@ namespace StubServer.Game
             {
                 profile[field] = account.UserEntries[field].DeepClone();
             }
+            if (account != call.Account && call.Body["keys"] is JsonArray keys)
+            {
+                // Another player's user entries: those his profile asks for (profile items, visibility, stream, …).
+                profile["user_entries"] = new JsonObject(keys.Select(k => (string)k).Distinct().Where(k => account.UserEntries[k] != null)
+                    .Select(k => new KeyValuePair<string, JsonNode>(k, account.UserEntries[k].DeepClone())));
+            }
             if (account == call.Account)
             {
                 profile["email"] = account.Email;

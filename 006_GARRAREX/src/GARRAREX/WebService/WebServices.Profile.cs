@@ -20,24 +20,31 @@ namespace GARRAREX.WebService
 		}
 
 		/// <summary>
-		/// Reads a person's profile (profile/1/profile/1/get, "widgets": the parts' names); each
-		/// widget takes its part of the answer before the callback is told.
+		/// Reads a person's profile (profile/1/profile/1/get, "widgets": the parts' names, "keys": the
+		/// user entries a user entries widget asks for); each widget takes its part of the answer
+		/// before the callback is told.
 		/// </summary>
 		public static IWebRequest GetProfile(ProfileGetConfig config)
 		{
 			long id = config.DratavanId != 0 ? config.DratavanId : config.SouqaId;
 			var widgetNames = new List<string>();
+			var keys = new List<string>();
 			foreach (Person.ProfileWidget widget in config.Widgets)
 			{
 				if (widget != null)
 				{
 					widgetNames.Add(widget.WidgetName);
 				}
+				if (widget is UserEntries entries)
+				{
+					keys.AddRange(entries.Keys);
+				}
 			}
 			var parameters = new Dictionary<string, object>
 			{
 				{ "ignore_cache", false },
 				{ "widgets", widgetNames.ToArray() },
+				{ "keys", keys.ToArray() },
 			};
 			if (id != 0)
 			{
