@@ -7,7 +7,8 @@ namespace Tests.Account006
 {
     /// <summary>
     /// A10 and A12: "New Avakin" on the welcome screen loads the sign-up (State_NewUser: the default avakins from the
-    /// restricted entries, then State_NewUserSelection). The player picks the male preset and types a name that is
+    /// restricted entries, then State_NewUserSelection). Customise opens the item picker on its categories and Done comes
+    /// back. The player picks the male preset and types a name that is
     /// taken (refused: Continue stays disabled), then a free one; Continue shows the confirmation with the name and the
     /// legal texts (the terms from the CDN, State_LegalText); Let's go registers (State_NewUserRegister: the account,
     /// its session and the chosen avakin); the main scene loads as the new account's, and the welcome reward
@@ -22,11 +23,15 @@ namespace Tests.Account006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil State_NewUserSelection]\n"
+                + "click Customise\nuntil AvakinTop/Btn\nscreen\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil no Panel_ItemPicker(Clone)\n"
                 + "click male_00/Button\nuntil \"input \\\"Avakin\"\nretype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
                 + "retype Username/CanvasGroup/InputField Rookie\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\n"
                 + "click BtnTerms\nuntil \"Terms of Service (server stand-in)\"\nscreen\nclick Panel_LegalText(Clone)/BackButton\nwait 1s\nclick BtnContinue\n"
                 + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nscreen\nclick Panel_NewUserReward(Clone)/BtnContinue\nuntil Panel_DailyBonus\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            // Customise opens the item picker on the categories the item database's hierarchy names (Done comes back).
+            Assert.Contains("button \"Tops\"  @UGUI(Clone)/Canvas/Panel_ItemPickerCategories(Clone)/ItemScroller/Scroller/Container/AvakinTop/Btn", screens[0]);
+            screens = screens.Skip(1).ToArray();
 
             // The male preset chosen, a taken name refused.
             Assert.Contains("button \"Button\" (disabled)  @" + Selection + "SelectionGo/GridMale/male_00/Button", screens[0]);

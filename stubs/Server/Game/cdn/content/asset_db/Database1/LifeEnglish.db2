@@ -9,7 +9,7 @@
     { "ID": "brand_front_row", "Name": "Front Row", "Tag": "BRANDS_front_row" }
   ],
   "SkinColourSettings": { "DefaultColor": -1077952513, "Colours": [ -1077952513, -1483300353, 1933730559 ] },
-  "Hierarchy": [],
+  "Hierarchy": [ { "Categories": [ { "Id": "TypeAvakin", "Key": "Avakin", "Type": 0, "Keys": [ "AvakinTop", "AvakinBottoms", "AvakinOutfit", "AvakinSkin", "AvakinEyes", "AvakinHands" ] }, { "Id": "AvakinTop", "Key": "torso", "Type": 5 }, { "Id": "AvakinBottoms", "Key": "legs", "Type": 5 }, { "Id": "AvakinOutfit", "Key": "outfit", "Type": 5 }, { "Id": "AvakinSkin", "Key": "skin", "Type": 5 }, { "Id": "AvakinEyes", "Key": "eyes", "Type": 5 }, { "Id": "AvakinHands", "Key": "hands", "Type": 5 } ] } ],
   "Items": [
     { "ID": "top_basic_01", "Name": "Basic top", "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 2, 5 ], "BundleName": "torso_basic_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "trousers_basic_01", "Name": "Basic trousers", "CostType": "COINS", "Cost": 150, "Type": 0, "Category": 0, "Subcategory": 1, "Tags": [ 0, 2, 5 ], "BundleName": "legs_basic_01", "FileVersion": 1, "HasThumbnail": true },
