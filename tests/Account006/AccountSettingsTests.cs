@@ -37,8 +37,8 @@ namespace Tests.Account006
         }
             /// <summary>
         /// A15 and A16: the change-password form refuses a wrong current password (its failure popup) and takes the
-        /// right one ("Password changed"); linking Steam fails (no Steam client here); logging out ends the
-        /// session and starts the game again at its login, where the new password logs in.
+        /// right one ("Password changed"); linking Steam fails (no Steam client here); PlanetPlay, once linked, shows as
+        /// connected; logging out ends the session and starts the game again at its login, where the new password logs in.
         /// </summary>
         [Fact]
         public async Task APasswordChangedWithTheRightOneLogsInAfterALogout()
@@ -52,6 +52,7 @@ namespace Tests.Account006
                 + "click PageView_InputFieldForm(Clone)/ConfirmButton/Button\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
                 + "retype " + Field + "1 password1\nwait 5\nclick PageView_InputFieldForm(Clone)/ConfirmButton/Button\nuntil \"Password changed\"\nscreen\n"
                 + "click Settings_SignInSteam/BtnButton\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
+                + "click Settings_ConnectToPlanetPlay/BtnButton\nwait 1s\nclick NavButtonView_Tab_General\nwait 1s\nclick NavButtonView_Tab_Account\nuntil \"Connected to PlanetPlay\"\nscreen\n"
                 + "click Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\n"
                 + PlayerRun.LogIn.Replace("password1", "newpassword9") + PlayerRun.FrontEnd + "quit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
@@ -64,6 +65,8 @@ namespace Tests.Account006
             Assert.Contains("text \"The account could not be linked.\"", screens[3]);
             Assert.Contains("button \"Link Steam\"  @" + Page + "Settings_SignInSteam/BtnButton", screens[3]);
             Assert.Contains("State_Settings [PageState_Account]" + System.Environment.NewLine, screens[3]);
+            // PlanetPlay linked: the page shows it once opened again.
+            Assert.Contains("button \"Connected to PlanetPlay\" (disabled)  @" + Page + "Settings_UnlinkPlanetPlay/BtnButton", screens[4]);
             Assert.Contains("until: saw \"State_Bootup > State_FrontEnd\"", output.Substring(output.IndexOf("Logout - clear pre-registration data")));
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
