@@ -77,6 +77,7 @@ namespace Tests.Account006
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("text \"Link an e-mail address\"", screens[0]);
             Assert.Contains("text \"New e-mail address\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/InputFieldsHolder/InputFieldView(Clone)/TxtLabel", screens[1]);
+            Assert.Contains("text \"By saving, you agree to the Terms of Service and the Privacy Policy.\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/InputFieldsHolder/TermsOfServicePrivacyPolicySection(Clone)/TMP", screens[1]);
             Assert.Contains("text \"The e-mail and password could not be saved.\"", screens[2]);
             Assert.Contains("State_Settings [PageState_Account > PageState_LinkEmailAddress]", screens[2]);
             Assert.Contains("until: saw \"E-mail and password saved\"", output);
