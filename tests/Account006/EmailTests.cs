@@ -15,7 +15,8 @@ namespace Tests.Account006
         static string ToThePopup(string row) => AccountSettingsTests.ToTheAccountPage + "click " + row + "/BtnArrow\nuntil Panel_VerifyEmail\n";
 
         /// <summary>
-        /// A14: the popup shows the current address; a malformed new one is marked, one another account holds is
+        /// A14: the front end's E-mail settings (State_EmailVerificationSettings) tell an account with an address that it
+        /// has one when it asks to link one. From the account page, the popup shows the current address; a malformed new one is marked, one another account holds is
         /// refused by the server, a free one is taken ("E-mail address changed"); the marketing opt-in alone is saved;
         /// the Verify row's popup asks the server for the validation mail and closes.
         /// </summary>
@@ -23,7 +24,10 @@ namespace Tests.Account006
         public async Task TheAddressIsChangedToAFreeOneAndTheOptInSaved()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToThePopup("Settings_ChangeEmail") + "screen\n"
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click EmailVerificationSettingsRect/Btn\nuntil Panel_EmailVerificationSettings\nclick LinkEmailRectT/Btn\nuntil \"already has an e-mail\"\nscreen\n"
+                + "click Panel_EmailVerificationSettings(Clone)/BtnClose\nuntil no Panel_EmailVerificationSettings\n"
+                + ToThePopup("Settings_ChangeEmail") + "screen\n"
                 + "type NewEmailSection/InputField bad-address\nuntil \"can't be used\"\nscreen\n"
                 + "retype NewEmailSection/InputField friend@example.com\nuntil \"\\\"Save changes\\\"  @\"\nclick ChangeEmailButton\nuntil Panel_Popup(Clone)/RTPopup\nscreen\n"
                 + "click BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\n"
@@ -32,6 +36,11 @@ namespace Tests.Account006
                 + "until \"Marketing preference saved\"\nuntil no Panel_VerifyEmail\n"
                 + ToThePopup("Settings_ValidateEmail") + "click VerifyEmailButton\nuntil no Panel_VerifyEmail\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            // The front end's e-mail settings: an account with an address is told so when it asks to link one.
+            Assert.Contains("button \"Verify or change my e-mail\"  @UGUI(Clone)/Canvas/Panel_EmailVerificationSettings(Clone)/VerifyChangeEmailRectT/Btn", screens[0]);
+            Assert.Contains("text \"This account already has an e-mail address.\"", screens[0]);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_EmailVerificationSettings", screens[0]);
+            screens = screens.Skip(1).ToArray();
             Assert.Contains("input \"player@example.com\"  @" + Popup + "CurrentEmailSection/InputField", screens[0]);
             Assert.Contains("game states: State_Bootup > State_VerifyEmail", screens[0]);
             Assert.Contains("text \"This e-mail address can't be used.\"  @" + Popup + "NewEmailSection/HintError/Root/Text", screens[1]);
