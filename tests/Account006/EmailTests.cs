@@ -67,7 +67,8 @@ namespace Tests.Account006
         /// <summary>
         /// A13: an account made by the sign-up has no e-mail, so its account page offers Link e-mail (PageState_LinkEmailAddress):
         /// the address typed twice, then a password typed twice; an address another account holds is refused (the
-        /// failure popup, back to the address), a free one is linked with the password ("E-mail and password saved").
+        /// failure popup, back to the address), a free one is linked with the password ("E-mail and password saved"). The
+        /// front end's E-mail settings open their own link form for it (State_LinkEmail).
         /// </summary>
         [Fact]
         public async Task AnAccountWithoutAnEmailLinksAFreeAddressAndAPassword()
@@ -76,7 +77,10 @@ namespace Tests.Account006
             const string Field = "PageView_InputFieldForm(Clone)/InputFieldsHolder/InputFieldView(Clone)/InputField#";
             const string Confirm = "wait 5\nuntil \"\\\"Button\\\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/ConfirmButton/Button\"\n"
                 + "click PageView_InputFieldForm(Clone)/ConfirmButton/Button\n";
-            string output = PlayerRun.Run(server, SignUp + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_LinkEmail\nscreen\n"
+            string output = PlayerRun.Run(server, SignUp
+                + "click EmailVerificationSettingsRect/Btn\nuntil Panel_EmailVerificationSettings\nclick LinkEmailRectT/Btn\nuntil Panel_LinkEmail(Clone)/Content/LinkEmailButton\nscreen\n"
+                + "click Panel_LinkEmail(Clone)/Content/BtnClose\nuntil no Panel_LinkEmail\nclick Panel_EmailVerificationSettings(Clone)/BtnClose\nuntil no Panel_EmailVerificationSettings\n"
+                + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_LinkEmail\nscreen\n"
                 + "click Settings_LinkEmail/BtnArrow\nuntil PageState_LinkEmailAddress\ntype " + Field + "1 friend@example.com\ntype " + Field + "2 friend@example.com\nscreen\n"
                 + Confirm + "until \"Choose a password\"\ntype " + Field + "1 rookiepass1\ntype " + Field + "2 rookiepass1\n" + Confirm
                 + "until Panel_Popup(Clone)/RTPopup\nscreen\nclick BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\nclick Back\nuntil \"Your e-mail address\"\n"
@@ -84,6 +88,10 @@ namespace Tests.Account006
                 + Confirm + "until \"Choose a password\"\ntype " + Field + "1 rookiepass1\ntype " + Field + "2 rookiepass1\n" + Confirm
                 + "until \"E-mail and password saved\"\nuntil no PageState_LinkEmailAddress\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            // The front end's E-mail settings offer the same link (State_LinkEmail): the address, a password, Save.
+            Assert.Contains("input \"\"  @UGUI(Clone)/Canvas/Panel_LinkEmail(Clone)/Content/PasswordSection/InputField", screens[0]);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_EmailVerificationSettings > State_LinkEmail", screens[0]);
+            screens = screens.Skip(1).ToArray();
             Assert.Contains("text \"Link an e-mail address\"", screens[0]);
             Assert.Contains("text \"New e-mail address\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/InputFieldsHolder/InputFieldView(Clone)/TxtLabel", screens[1]);
             Assert.Contains("text \"By saving, you agree to the Terms of Service and the Privacy Policy.\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/InputFieldsHolder/TermsOfServicePrivacyPolicySection(Clone)/TMP", screens[1]);
