@@ -15,7 +15,8 @@ namespace Tests.Account006
         static string ToThePopup(string row) => AccountSettingsTests.ToTheAccountPage + "click " + row + "/BtnArrow\nuntil Panel_VerifyEmail\n";
 
         /// <summary>
-        /// A14: the popup shows the current address; a malformed new one is marked, one another account holds is
+        /// A14: the front end's E-mail settings (State_EmailVerificationSettings) tell an account with an address that it
+        /// has one when it asks to link one. From the account page, the popup shows the current address; a malformed new one is marked, one another account holds is
         /// refused by the server, a free one is taken ("E-mail address changed"); the marketing opt-in alone is saved;
         /// the Verify row's popup asks the server for the validation mail and closes.
         /// </summary>
@@ -23,7 +24,10 @@ namespace Tests.Account006
         public async Task TheAddressIsChangedToAFreeOneAndTheOptInSaved()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToThePopup("Settings_ChangeEmail") + "screen\n"
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click EmailVerificationSettingsRect/Btn\nuntil Panel_EmailVerificationSettings\nclick LinkEmailRectT/Btn\nuntil \"already has an e-mail\"\nscreen\n"
+                + "click Panel_EmailVerificationSettings(Clone)/BtnClose\nuntil no Panel_EmailVerificationSettings\n"
+                + ToThePopup("Settings_ChangeEmail") + "screen\n"
                 + "type NewEmailSection/InputField bad-address\nuntil \"can't be used\"\nscreen\n"
                 + "retype NewEmailSection/InputField friend@example.com\nuntil \"\\\"Save changes\\\"  @\"\nclick ChangeEmailButton\nuntil Panel_Popup(Clone)/RTPopup\nscreen\n"
                 + "click BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\n"
@@ -32,6 +36,11 @@ namespace Tests.Account006
                 + "until \"Marketing preference saved\"\nuntil no Panel_VerifyEmail\n"
                 + ToThePopup("Settings_ValidateEmail") + "click VerifyEmailButton\nuntil no Panel_VerifyEmail\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            // The front end's e-mail settings: an account with an address is told so when it asks to link one.
+            Assert.Contains("button \"Verify or change my e-mail\"  @UGUI(Clone)/Canvas/Panel_EmailVerificationSettings(Clone)/VerifyChangeEmailRectT/Btn", screens[0]);
+            Assert.Contains("text \"This account already has an e-mail address.\"", screens[0]);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_EmailVerificationSettings", screens[0]);
+            screens = screens.Skip(1).ToArray();
             Assert.Contains("input \"player@example.com\"  @" + Popup + "CurrentEmailSection/InputField", screens[0]);
             Assert.Contains("game states: State_Bootup > State_VerifyEmail", screens[0]);
             Assert.Contains("text \"This e-mail address can't be used.\"  @" + Popup + "NewEmailSection/HintError/Root/Text", screens[1]);
@@ -58,7 +67,8 @@ namespace Tests.Account006
         /// <summary>
         /// A13: an account made by the sign-up has no e-mail, so its account page offers Link e-mail (PageState_LinkEmailAddress):
         /// the address typed twice, then a password typed twice; an address another account holds is refused (the
-        /// failure popup, back to the address), a free one is linked with the password ("E-mail and password saved").
+        /// failure popup, back to the address), a free one is linked with the password ("E-mail and password saved"). The
+        /// front end's E-mail settings open their own link form for it (State_LinkEmail).
         /// </summary>
         [Fact]
         public async Task AnAccountWithoutAnEmailLinksAFreeAddressAndAPassword()
@@ -67,7 +77,10 @@ namespace Tests.Account006
             const string Field = "PageView_InputFieldForm(Clone)/InputFieldsHolder/InputFieldView(Clone)/InputField#";
             const string Confirm = "wait 5\nuntil \"\\\"Button\\\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/ConfirmButton/Button\"\n"
                 + "click PageView_InputFieldForm(Clone)/ConfirmButton/Button\n";
-            string output = PlayerRun.Run(server, SignUp + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_LinkEmail\nscreen\n"
+            string output = PlayerRun.Run(server, SignUp
+                + "click EmailVerificationSettingsRect/Btn\nuntil Panel_EmailVerificationSettings\nclick LinkEmailRectT/Btn\nuntil Panel_LinkEmail(Clone)/Content/LinkEmailButton\nscreen\n"
+                + "click Panel_LinkEmail(Clone)/Content/BtnClose\nuntil no Panel_LinkEmail\nclick Panel_EmailVerificationSettings(Clone)/BtnClose\nuntil no Panel_EmailVerificationSettings\n"
+                + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_LinkEmail\nscreen\n"
                 + "click Settings_LinkEmail/BtnArrow\nuntil PageState_LinkEmailAddress\ntype " + Field + "1 friend@example.com\ntype " + Field + "2 friend@example.com\nscreen\n"
                 + Confirm + "until \"Choose a password\"\ntype " + Field + "1 rookiepass1\ntype " + Field + "2 rookiepass1\n" + Confirm
                 + "until Panel_Popup(Clone)/RTPopup\nscreen\nclick BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\nclick Back\nuntil \"Your e-mail address\"\n"
@@ -75,8 +88,13 @@ namespace Tests.Account006
                 + Confirm + "until \"Choose a password\"\ntype " + Field + "1 rookiepass1\ntype " + Field + "2 rookiepass1\n" + Confirm
                 + "until \"E-mail and password saved\"\nuntil no PageState_LinkEmailAddress\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            // The front end's E-mail settings offer the same link (State_LinkEmail): the address, a password, Save.
+            Assert.Contains("input \"\"  @UGUI(Clone)/Canvas/Panel_LinkEmail(Clone)/Content/PasswordSection/InputField", screens[0]);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_EmailVerificationSettings > State_LinkEmail", screens[0]);
+            screens = screens.Skip(1).ToArray();
             Assert.Contains("text \"Link an e-mail address\"", screens[0]);
             Assert.Contains("text \"New e-mail address\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/InputFieldsHolder/InputFieldView(Clone)/TxtLabel", screens[1]);
+            Assert.Contains("text \"By saving, you agree to the Terms of Service and the Privacy Policy.\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/InputFieldsHolder/TermsOfServicePrivacyPolicySection(Clone)/TMP", screens[1]);
             Assert.Contains("text \"The e-mail and password could not be saved.\"", screens[2]);
             Assert.Contains("State_Settings [PageState_Account > PageState_LinkEmailAddress]", screens[2]);
             Assert.Contains("until: saw \"E-mail and password saved\"", output);
