@@ -323,9 +323,15 @@ namespace Tests.Room006
 				Assert.Contains("button \"Accept\"  " + Page + "Accept/BtnPositive", offered);
 				Assert.Contains("button \"Decline\"  " + Page + "Accept/BtnNegative", offered);
 
+				// Ignore asks whether to ignore their offers for the session or always.
+				player.Send("click Interactions/BtnIgnore\nuntil Interactions/BtnSession\nscreen\n");
+				string ignoring = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				Assert.Contains("text \"Ignore offers from Friend?\"  " + Page + "TxtIgnore", ignoring);
+				Assert.Contains(Page + "BtnAlways", ignoring);
+
 				// Accepted: the other user hears it, and the player performs the hug with them.
 				player.Send("click Interactions/Accept/BtnPositive\nuntil \"Hug with Friend\"\nscreen\n");
-				string performing = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				string performing = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
 				Assert.Contains("text \"Hug with Friend\"  " + Page + "Information/TxtInfo", performing);
 				Sfs.PumpUntil(other, () => { lock (heard) return heard.Exists(h => (string)h["r"] == "if" && System.Convert.ToInt32(h["res"]) == 0); });
 				Sfs.PumpUntil(other, () =>
