@@ -169,7 +169,7 @@ namespace Tests.Room006
 				void OfferARose() => other.SendXtMessage("me", "is", new System.Collections.Hashtable
 				{
 					{ "u", new[] { "1001" } }, { "t", 1 }, { "w", false },
-					{ "d", new System.Collections.Hashtable { { "id", "gift_rose" }, { "name", "Rose" }, { "desc", "A red rose" }, { "imgDir", "content/interactions/" }, { "img", "gift_rose.webp" } } },
+					{ "d", new System.Collections.Hashtable { { "id", "gift_rose" }, { "name", "Rose" }, { "desc", "A red rose" }, { "imgDir", "cdn://content/interactions/" }, { "img", "gift_rose.webp" } } },
 				});
 				List<Dictionary<string, object>> Results()
 				{
