@@ -18,7 +18,8 @@ public class LiveDrawerInteractionCell : LiveDrawerBaseCell
 		base.Initialise(data);
 		if (m_TxtName != null && data != null)
 		{
-			m_TxtName.text = data.Id;
+			// An animation item's cell shows the item's name; its id names the cell.
+			m_TxtName.text = (data as TypedCellData<ShopItem>)?.Data?.Name ?? data.Id;
 		}
 	}
 

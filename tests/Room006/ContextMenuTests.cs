@@ -120,6 +120,7 @@ namespace Tests.Room006
 				// Interact opens the drawer's interaction page: the paired animations the player owns, by category.
 				Assert.Contains("text \"Choose what to do with Friend\"  " + Page + "TxtTitle", choice);
 				Assert.Contains("button \"Interactions\"  " + Page + "Scroller/Scroller/Container/EnhancedGridCell(Clone)/Interactions", choice);
+				Assert.Contains("button \"Hug\"  " + Page + "Scroller/Scroller/Container/EnhancedGridCell(Clone)/interaction_hug_01", choice);
 
 				// The hug is offered to the other user, and the player waits for the answer.
 				player.Send("click EnhancedGridCell(Clone)/interaction_hug_01\nuntil Interactions/Information/TxtInfo\nscreen\n");
