@@ -66,7 +66,7 @@ namespace Tests.Room006
 
 				Assert.True(zone.SendActorActions("area_1_0", "quest_board", new JsonArray(
 					Script.Action("sidebar_proxy", "add"),
-					Script.Action("sidebar_proxy", "sb_button_create", new JsonObject { ["id"] = "quest", ["touch_ref"] = "quest/open", ["image_url"] = "local://quest" }))));
+					Script.Action("sidebar_proxy", "sb_button_create", new JsonObject { ["id"] = "quest", ["touch_ref"] = "quest/open", ["image_url"] = "cdn://content/icons/outfit.webp" }))));
 				player.Send("until " + Drawer + "cell_quest\nscreen\nclick " + Drawer + "cell_quest/Button\n");
 				string added = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
 				Assert.Contains("@UGUI(Clone)/Canvas/" + Drawer + "cell_quest/Button", added);
