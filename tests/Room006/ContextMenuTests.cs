@@ -324,15 +324,9 @@ namespace Tests.Room006
 				Assert.Contains("button \"Accept\"  " + Page + "Accept/BtnPositive", offered);
 				Assert.Contains("button \"Decline\"  " + Page + "Accept/BtnNegative", offered);
 
-				// Ignore asks whether to ignore their offers for the session or always.
-				player.Send("click Interactions/BtnIgnore\nuntil Interactions/BtnSession\nscreen\n");
-				string ignoring = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
-				Assert.Contains("text \"Ignore offers from Friend?\"  " + Page + "TxtIgnore", ignoring);
-				Assert.Contains(Page + "BtnAlways", ignoring);
-
 				// Accepted: the other user hears it, and the player performs the hug with them.
 				player.Send("click Interactions/Accept/BtnPositive\nuntil \"Hug with Friend\"\nscreen\n");
-				string performing = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
+				string performing = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
 				Assert.Contains("text \"Hug with Friend\"  " + Page + "Information/TxtInfo", performing);
 				Sfs.PumpUntil(other, () => { lock (heard) return heard.Exists(h => (string)h["r"] == "if" && System.Convert.ToInt32(h["res"]) == 0); });
 				Sfs.PumpUntil(other, () =>
@@ -341,6 +335,49 @@ namespace Tests.Room006
 						&& actions[0] is Dictionary<string, object> action && (string)action["a"] == "anim"
 						&& ((string)((Dictionary<string, object>)action["p"])["anim"]).StartsWith("interaction_hug_01", System.StringComparison.Ordinal));
 				});
+				player.End("quit\n");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		[Fact]
+		public async Task IgnoringTheOtherUserForTheSession_DeclinesTheirOffer_AndEachOneAfter()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				const string Page = "@UGUI(Clone)/Canvas/Panel_LiveDrawer(Clone)/Drawer/ContentArea/Interactions/";
+				var hug = new System.Collections.Hashtable
+				{
+					{ "u", new[] { "1001" } }, { "t", 2 }, { "w", false },
+					{ "d", new System.Collections.Hashtable { { "id", "interaction_hug_01" }, { "anim", "interaction_hug_01_initiate" } } },
+				};
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
+				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+				other.SendXtMessage("me", "is", hug);
+
+				// Ignore asks whether to ignore their offers for this session or always.
+				player.Send("until Interactions/Accept/BtnPositive\nclick Interactions/BtnIgnore\nuntil Interactions/BtnSession\nscreen\n");
+				string ignoring = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.Contains("text \"Ignore offers from Friend?\"  " + Page + "TxtIgnore", ignoring);
+				Assert.Contains(Page + "BtnAlways", ignoring);
+
+				// For the session: the open offer is declined, and it waits nowhere (no Gift on the drawer's front page).
+				player.Send("click Interactions/BtnSession\nuntil Drawer/ContentArea/SquaredButtons/Container/cell_Exit\nuntil no cell_Gift 20s\n");
+				Sfs.PumpUntil(other, () => { lock (heard) return heard.Exists(h => (string)h["r"] == "if" && System.Convert.ToInt32(h["res"]) == 1); });
+				await player.SeenAsync("until: gone \"cell_Gift\"");
+
+				// Their next offer is declined at once.
+				int declined;
+				lock (heard) declined = heard.FindAll(h => (string)h["r"] == "if").Count;
+				other.SendXtMessage("me", "is", hug);
+				Sfs.PumpUntil(other, () => { lock (heard) return heard.FindAll(h => (string)h["r"] == "if" && System.Convert.ToInt32(h["res"]) == 1).Count > declined; });
 				player.End("quit\n");
 			}
 			finally

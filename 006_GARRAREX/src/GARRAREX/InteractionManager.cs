@@ -32,7 +32,7 @@ namespace GARRAREX
 		public bool InterAnimTutorialEnabled => m_Config.InteractionTutorialEnabled;
 
 		/// <summary>Whether an interaction sent or received is still waiting for its answer.</summary>
-		public bool HasOpenInteractions => m_OpenInteractions.Count > 0;
+		public bool HasOpenInteractions => m_OpenInteractions.Count > 0 || m_ReceivedInteractions.Count > 0;
 
 		/// <summary>Reads the permanent blacklist kept on the device.</summary>
 		private void LoadBlacklist()
