@@ -77,14 +77,15 @@ public partial class LifeClient
 
 	/// <summary>
 	/// How an offer ended, from the server's "if": "o" offer id, "res" result ("r" holds the
-	/// command), "t" document type, "ri" the item a wrapped gift revealed, "e" the error toast,
-	/// "ti"/"ts" its picture and sound.
+	/// command), "t" document type, "u" the other player, "ri" the item a wrapped gift revealed,
+	/// "e" the error toast, "ti"/"ts" its picture and sound.
 	/// </summary>
 	public class InteractionFinalisedArgs : EventArgs
 	{
 		public string offerID;
 		public eInteractionResult result;
 		public InteractionDocument.Type type;
+		public string otherSouqaID;
 		public string revealedItemID;
 		public string errorToast;
 		public string toastImg;
@@ -97,6 +98,7 @@ public partial class LifeClient
 			result = (eInteractionResult)lResult;
 			json.GetValidEntry("t", out int lType, 0);
 			type = (InteractionDocument.Type)lType;
+			json.GetValidEntry("u", out otherSouqaID);
 			json.GetValidEntry("ri", out revealedItemID);
 			json.GetValidEntry("e", out errorToast);
 			json.GetValidEntry("ti", out toastImg);

@@ -90,10 +90,15 @@ namespace Tests.Room006
 				// The server took its price from the account's coins; once the other user accepts it the player's balance
 				// is read again: the top bar shows the coins fallen by 50.
 				other.SendXtMessage("me", "ir", new System.Collections.Hashtable { { "o", offer["o"] }, { "r", 0 }, { "re", 0 } });
-				string output = player.End("until \"4,950\"\nscreen\nquit\n");
-				string paid = PlayerRun.LastScreen(output);
+				player.Send("until \"4,950\"\nscreen\n");
+				string paid = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
 				Assert.Contains("game states: none (app state Live)", paid);
 				Assert.Contains("text \"4,950\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", paid);
+
+				// The answered gift is no longer open: Interact opens the interaction page (no "cancel the one under way").
+				string output = player.End("wait 1s\npress space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#4\nuntil \"Choose what to do with Friend\"\nscreen\nquit\n");
+				Assert.Contains("until: saw \"Choose what to do with Friend\"", output);
+				Assert.DoesNotContain("Panel_Popup(Clone)", PlayerRun.LastScreen(output));
 			}
 			finally
 			{

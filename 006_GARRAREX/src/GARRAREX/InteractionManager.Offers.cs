@@ -97,15 +97,18 @@ namespace GARRAREX
 
 		/// <summary>
 		/// The result of an offer ("if", after its listeners heard it): one the player answered updates
-		/// the inbox; a gift the player sent was paid for by the server, so the balance is read again.
+		/// the inbox; one the player sent is no longer open, and a gift he sent was paid for by the
+		/// server, so the balance is read again.
 		/// </summary>
 		public void OnResultReceived(LifeClient.InteractionFinalisedArgs result)
 		{
 			if (m_AnsweredOffers.Remove(result.offerID))
 			{
 				InteractionNewEvent?.Invoke();
+				return;
 			}
-			else if (result.type == InteractionDocument.Type.Gift)
+			CloseInteraction(result.otherSouqaID);
+			if (result.type == InteractionDocument.Type.Gift)
 			{
 				WebServices.GetBalance();
 			}
