@@ -367,9 +367,11 @@ namespace Tests.Room006
 				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
 				other.SendXtMessage("me", "is", hug);
 
+				// The offer opens the page on its answer, with the tutorial for the one offered (not the sender's choice);
 				// Ignore asks whether to ignore their offers for this session or always.
-				player.Send("until Interactions/Accept/BtnPositive\nclick Interactions/BtnIgnore\nuntil Interactions/BtnSession\nscreen\n");
+				player.Send("until Interactions/Accept/BtnPositive\nuntil \"Someone offers you an interaction\"\nclick Interactions/BtnIgnore\nuntil Interactions/BtnSession\nscreen\n");
 				string ignoring = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.DoesNotContain("Choose an interaction to offer.", ignoring);
 				Assert.Contains("text \"Ignore offers from Friend?\"  " + Page + "TxtIgnore", ignoring);
 				Assert.Contains(Page + "BtnAlways", ignoring);
 

@@ -46,10 +46,10 @@ namespace GARRAREX
 			{
 				yield break;
 			}
-			OpenAsSender(offer.senderSouqaID);
+			// Straight to the answer: the choice (and its tutorial) is not shown to the one offered.
 			m_ChosenInteraction = item.Get();
+			OpenAsSender(offer.senderSouqaID, eContextView.ACCEPTORDECLINE);
 			m_Receiving = true;
-			SetView(eContextView.ACCEPTORDECLINE);
 		}
 	}
 }

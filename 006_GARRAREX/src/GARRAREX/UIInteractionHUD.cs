@@ -75,8 +75,8 @@ namespace GARRAREX
 			OnViewChanged?.Invoke(view);
 		}
 
-		/// <summary>Opens the HUD to choose an interaction with another player.</summary>
-		public void OpenAsSender(string souqaId)
+		/// <summary>Opens the HUD to choose an interaction with another player (or on another view of it, as an offer's answer).</summary>
+		public void OpenAsSender(string souqaId, eContextView view = eContextView.INTERACTION_SELECT)
 		{
 			if (m_OtherUserSouqaId != souqaId)
 			{
@@ -92,7 +92,7 @@ namespace GARRAREX
 			}
 			m_Open = true;
 			ListenForResults();
-			SetView(string.IsNullOrEmpty(souqaId) ? eContextView.NULLUSER : eContextView.INTERACTION_SELECT);
+			SetView(string.IsNullOrEmpty(souqaId) ? eContextView.NULLUSER : view);
 		}
 
 		/// <summary>Opens the HUD again on the interaction under way, if there is one.</summary>
