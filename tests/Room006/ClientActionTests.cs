@@ -52,6 +52,29 @@ namespace Tests.Room006
 		}
 
 		[Fact]
+		public async Task TheRoomsScriptFollowsTheAvatarWithTheCamera_HidingTheDrawerUntilItLeaves()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until " + Drawer + "cell_Exit\n");
+			await player.SeenAsync("until: saw \"" + Drawer + "cell_Exit\"");
+
+			// A camera view: the camera follows the player's avatar, and the side buttons (the drawer) are locked away.
+			Assert.True(zone.SendActorActions("area_1_0", "director", new JsonArray(
+				Script.Action("camera_proxy", "add"),
+				Script.Action("camera_proxy", "camera_follow_enter", new JsonObject { ["type"] = "avakin", ["id"] = "1001" }))));
+			player.Send("until no " + Drawer + "cell_Exit\n");
+			await player.SeenAsync("until: gone \"" + Drawer + "cell_Exit\"");
+
+			// Its leave gives the drawer back.
+			Assert.True(zone.SendActorActions("area_1_0", "director", new JsonArray(
+				Script.Action("camera_proxy", "camera_follow_leave"))));
+			string output = player.End("until " + Drawer + "cell_Exit 20s\nquit\n");
+			Assert.Equal(2, output.Split("until: saw \"" + Drawer + "cell_Exit\"").Length - 1);
+		}
+
+		[Fact]
 		public async Task TheRoomsScriptAddsASideBarButton_WhosePressItHears()
 		{
 			await using GameServer server = await GameServer.StartAsync();

@@ -286,9 +286,10 @@ namespace Smartfox.Networking.Components
             // The sidebar is locked unless the script sends 'lock_sidebar' as false.
             lifeAction.m_Params.GetValidEntry("lock_sidebar", out bool lockSidebar, true);
 
+            // Locked under the component's name, the owner the leave and OnDestroy release it as.
             if (lockSidebar)
             {
-                Services.UIManager.ControlLockManager.SetLock("hud_side_buttons", ACTION_CAMERA_FOLLOW_ENTER);
+                Services.UIManager.ControlLockManager.SetLock("hud_side_buttons", name);
             }
 
             lifeAction.m_Params.GetValidEntry("snap_position", out bool snapPosition, false); // No snapping is smooth like normal
