@@ -90,10 +90,15 @@ namespace Tests.Room006
 				// The server took its price from the account's coins; once the other user accepts it the player's balance
 				// is read again: the top bar shows the coins fallen by 50.
 				other.SendXtMessage("me", "ir", new System.Collections.Hashtable { { "o", offer["o"] }, { "r", 0 }, { "re", 0 } });
-				string output = player.End("until \"4,950\"\nscreen\nquit\n");
-				string paid = PlayerRun.LastScreen(output);
+				player.Send("until \"4,950\"\nscreen\n");
+				string paid = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
 				Assert.Contains("game states: none (app state Live)", paid);
 				Assert.Contains("text \"4,950\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", paid);
+
+				// The answered gift is no longer open: Interact opens the interaction page (no "cancel the one under way").
+				string output = player.End("wait 1s\npress space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#4\nuntil \"Choose what to do with Friend\"\nscreen\nquit\n");
+				Assert.Contains("until: saw \"Choose what to do with Friend\"", output);
+				Assert.DoesNotContain("Panel_Popup(Clone)", PlayerRun.LastScreen(output));
 			}
 			finally
 			{
@@ -120,6 +125,7 @@ namespace Tests.Room006
 				// Interact opens the drawer's interaction page: the paired animations the player owns, by category.
 				Assert.Contains("text \"Choose what to do with Friend\"  " + Page + "TxtTitle", choice);
 				Assert.Contains("button \"Interactions\"  " + Page + "Scroller/Scroller/Container/EnhancedGridCell(Clone)/Interactions", choice);
+				Assert.Contains("button \"Hug\"  " + Page + "Scroller/Scroller/Container/EnhancedGridCell(Clone)/interaction_hug_01", choice);
 
 				// The hug is offered to the other user, and the player waits for the answer.
 				player.Send("click EnhancedGridCell(Clone)/interaction_hug_01\nuntil Interactions/Information/TxtInfo\nscreen\n");
@@ -169,7 +175,7 @@ namespace Tests.Room006
 				void OfferARose() => other.SendXtMessage("me", "is", new System.Collections.Hashtable
 				{
 					{ "u", new[] { "1001" } }, { "t", 1 }, { "w", false },
-					{ "d", new System.Collections.Hashtable { { "id", "gift_rose" }, { "name", "Rose" }, { "desc", "A red rose" }, { "imgDir", "content/interactions/" }, { "img", "gift_rose.webp" } } },
+					{ "d", new System.Collections.Hashtable { { "id", "gift_rose" }, { "name", "Rose" }, { "desc", "A red rose" }, { "imgDir", "cdn://content/interactions/" }, { "img", "gift_rose.webp" } } },
 				});
 				List<Dictionary<string, object>> Results()
 				{
@@ -334,6 +340,51 @@ namespace Tests.Room006
 						&& actions[0] is Dictionary<string, object> action && (string)action["a"] == "anim"
 						&& ((string)((Dictionary<string, object>)action["p"])["anim"]).StartsWith("interaction_hug_01", System.StringComparison.Ordinal));
 				});
+				player.End("quit\n");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
+		[Fact]
+		public async Task IgnoringTheOtherUserForTheSession_DeclinesTheirOffer_AndEachOneAfter()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				const string Page = "@UGUI(Clone)/Canvas/Panel_LiveDrawer(Clone)/Drawer/ContentArea/Interactions/";
+				var hug = new System.Collections.Hashtable
+				{
+					{ "u", new[] { "1001" } }, { "t", 2 }, { "w", false },
+					{ "d", new System.Collections.Hashtable { { "id", "interaction_hug_01" }, { "anim", "interaction_hug_01_initiate" } } },
+				};
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
+				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+				other.SendXtMessage("me", "is", hug);
+
+				// The offer opens the page on its answer, with the tutorial for the one offered (not the sender's choice);
+				// Ignore asks whether to ignore their offers for this session or always.
+				player.Send("until Interactions/Accept/BtnPositive\nuntil \"Someone offers you an interaction\"\nclick Interactions/BtnIgnore\nuntil Interactions/BtnSession\nscreen\n");
+				string ignoring = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+				Assert.DoesNotContain("Choose an interaction to offer.", ignoring);
+				Assert.Contains("text \"Ignore offers from Friend?\"  " + Page + "TxtIgnore", ignoring);
+				Assert.Contains(Page + "BtnAlways", ignoring);
+
+				// For the session: the open offer is declined, and it waits nowhere (no Gift on the drawer's front page).
+				player.Send("click Interactions/BtnSession\nuntil Drawer/ContentArea/SquaredButtons/Container/cell_Exit\nuntil no cell_Gift 20s\n");
+				Sfs.PumpUntil(other, () => { lock (heard) return heard.Exists(h => (string)h["r"] == "if" && System.Convert.ToInt32(h["res"]) == 1); });
+				await player.SeenAsync("until: gone \"cell_Gift\"");
+
+				// Their next offer is declined at once.
+				int declined;
+				lock (heard) declined = heard.FindAll(h => (string)h["r"] == "if").Count;
+				other.SendXtMessage("me", "is", hug);
+				Sfs.PumpUntil(other, () => { lock (heard) return heard.FindAll(h => (string)h["r"] == "if" && System.Convert.ToInt32(h["res"]) == 1).Count > declined; });
 				player.End("quit\n");
 			}
 			finally
