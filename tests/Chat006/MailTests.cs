@@ -40,7 +40,7 @@ namespace Tests.Chat006
                 + "click BtnGifts/Button\nuntil Container/5002/Btn\nclick Container/5002/Btn\nuntil Panel_Mail(Clone)/BtnCollect\nclick Panel_Mail(Clone)/BtnCollect\n"
                 + "until \"You earned 250 Avacoins!\" 30s\nscreen\n"
                 + "click Panel_Mail(Clone)/BtnNew\nuntil Panel_MailNewMessage(Clone)/BtnSend\nclick BtnMoreFriends\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
-                + "until no Container/1002/Btn\ntype InputBody Hello from the mailbox\nclick Panel_MailNewMessage(Clone)/BtnSend\nuntil no Panel_MailNewMessage(Clone) 30s\nuntil \"Message sent\"\nscreen\nquit\n");
+                + "until no Container/1002/Btn\nuntil \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/RecipientParent/1002/TxtName\"\ntype InputBody Hello from the mailbox\nclick Panel_MailNewMessage(Clone)/BtnSend\nuntil no Panel_MailNewMessage(Clone) 30s\nuntil \"Message sent\"\nscreen\nquit\n");
 
             string mailbox = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Container/5002/Btn\"")));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Mail", mailbox);
@@ -53,6 +53,8 @@ namespace Tests.Chat006
             Assert.True(earned > 0);
             string collected = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Panel_MailNewMessage(Clone)/BtnSend\"", earned)));
             Assert.Contains("You earned 250 Avacoins!", collected);
+            // The friend picked shows as the mail's recipient.
+            Assert.Contains("until: saw \"text \"Friend\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/RecipientParent/1002/TxtName\"", output);
             Assert.Contains("until: gone \"Panel_MailNewMessage(Clone)\"", output);
             Assert.Contains("text \"Message sent\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", PlayerRun.LastScreen(output));
 
