@@ -286,6 +286,39 @@ namespace Tests.Apartment006
         }
 
         /// <summary>
+        /// Deleting (G01): a press held on a placed piece picks it up into the delete mode (Delete, Clear room, Clear home);
+        /// Delete takes it out of the room and Save keeps the loft without it.
+        /// </summary>
+        [Fact]
+        public async Task APlacedSofaHeldLongIsDeletedAndSavedWithoutIt()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
+            string delete = await Screen(player, ToTheEditor + "click Category_seating/Btn\nuntil Item_sofa_basic_01/ImgBackground\ndrag Item_sofa_basic_01 900\nuntil no Category_seating/Btn\n"
+                + "drag Panel_EditApartment(Clone)/HitArea 100\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n"
+                + "hold Panel_EditApartment(Clone)/HitArea 3s\nuntil EditApartmentSideButton_delete_item/Button\n", 1);
+            Assert.Contains("text \"Delete\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/CGAnchorRight/SideButtonsSlider/SideButtonsContainer/EditApartmentSideButton_delete_item/TxtLabel", delete);
+            Assert.Contains("text \"Clear room\"  ", delete);
+            Assert.Contains("text \"Clear home\"  ", delete);
+
+            string saved = await Screen(player, "click EditApartmentSideButton_delete_item/Button\nuntil no EditApartmentSideButton_delete_item/Button\n"
+                + "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 2);
+            Assert.Contains("text \"Your home is saved.\"", saved);
+            for (int i = 0; i < 300 && module.Data.Areas["3002"].Layout == null; i++)
+            {
+                await Task.Delay(100);
+            }
+            lock (module.Data.Lock)
+            {
+                Assert.NotNull(module.Data.Areas["3002"].Layout);
+            }
+            Assert.False(HoldsTheSofa(module));
+            player.End("quit\n");
+        }
+
+        /// <summary>
         /// Hanging a wall item (G01): the editor's Wall hangings drawer opens the wall-hanging mode on the room's wall node
         /// ("1 / 1") with the owned framed picture; dragged out, it is hung on the node and Save keeps it in the layout.
         /// </summary>
