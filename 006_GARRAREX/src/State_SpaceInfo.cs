@@ -13,7 +13,7 @@ using static GARRAREX.Services;
 /// message, and the summary filled from the space's header; dismiss or back closes it.
 /// The owner edits the texts and steps the privacy between public and private; Save sends the
 /// header (AreaSave), keeps it as the apartment's and tells the zone (RequestSceneUpdate).
-/// A visitor sees the space's rating and his own, and rates a public space with its stars; in another player's
+/// Both see the space's rating; a visitor also sees his own, and rates a public space with its stars; in another player's
 /// home he may report it (Report, when UserReporting_UGC enables homes).
 /// </summary>
 public class State_SpaceInfo : GameState
@@ -54,6 +54,9 @@ public class State_SpaceInfo : GameState
 		summary.SetAgeRestricted(header.MinAgeRestriction);
 		summary.SetCountry(header.languagePref ?? string.Empty);
 		summary.SetVisitCount(header.visits);
+		// The space's rating shows to its owner as to a visitor.
+		m_AreaId = header.areaInstanceId;
+		ShowRatings();
 
 		if (Services.Main.AreaState == GARRAREX.Main.eAreaState.Owned)
 		{
@@ -68,11 +71,9 @@ public class State_SpaceInfo : GameState
 		{
 			m_Panel.ScrollListController.SetSettingsItemActive();
 			m_Panel.SetButtons(null, null, null, null);
-			// A visitor sees the space's rating and his own; a star he presses rates it (a public space's rate entry).
-			m_AreaId = header.areaInstanceId;
+			// A visitor also sees his own rating; a star he presses rates it (a public space's rate entry).
 			m_Panel.UserRatingStarBar.OnStarPressedEvent = OnStarPressed;
 			m_Panel.UserRatingStarBar.SetInteractable(Services.Main.AreaState == GARRAREX.Main.eAreaState.Public);
-			ShowRatings();
 			Services.Configuration.GetValue(DataReport.ConfigurationKey, out GARRAREX.ConfigurationClasses.UserReporting reportConfig);
 			m_Panel.SetReportButton(!string.IsNullOrEmpty(header.ownerId) && reportConfig != null && reportConfig.EnabledApartment, OnReportPressed);
 		}

@@ -40,7 +40,7 @@ namespace Tests.Apartment006
             {
                 player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
                 string info = await Screen(player, "click Panel_Frontend2(Clone)/ApartmentsCell\nuntil TravelSceneInfo/btnEnter\nclick btnEnter\n" + PlayerRun.InRoom
-                    + "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil Panel_SpaceInfo(Clone)/RTPanel/BtnRight\n", 1);
+                    + "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil Panel_SpaceInfo(Clone)/RTPanel/BtnRight\nuntil RTPanel/TxtGlobalRatingCount\n", 1);
                 Assert.Contains("game states: State_SpaceInfo", info);
                 Assert.Contains("input \"Player's Loft\"  " + Info + "TitleIFController/InputField", info);
                 Assert.Contains("input \"My first home\"  " + Info + "RTWelcomMsg/TopIFController/InputField", info);
@@ -48,6 +48,9 @@ namespace Tests.Apartment006
                 Assert.Contains("text \"Visits 0\"  " + Info + "ScrollListController/StatsDouble/TxtVisitCount", info);
                 Assert.Contains("text \"Private\"  " + Info + "ScrollListController/PrivacyType/TxtPrivacyType", info);
                 Assert.Contains("button \"Save\"  " + Info + "BtnRight", info);
+                // Its rating over all players: none yet.
+                Assert.Contains("text \"(0)\"  " + Info + "TxtGlobalRatingCount", info);
+                Assert.DoesNotContain("GlobalStarBar/Stars/Star1/ImgHighlighted", info);
 
                 // Made public under a new name and saved: the screen closes, the server keeps both.
                 string saved = await Screen(player, "click BtnPrivacyNext\nuntil \"text \\\"Public\\\"  @UGUI(Clone)/Canvas/Panel_SpaceInfo\"\n"
