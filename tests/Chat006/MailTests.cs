@@ -37,6 +37,8 @@ namespace Tests.Chat006
                 + "click BtnMail/Btn\nuntil \"Welcome to the neighbourhood!\" 60s\nscreen\n"
                 // The message opened shows in full and is read.
                 + "click Container/5001/Btn\nuntil Panels/MessagePanel/TxtContent\nuntil no Container/5001/ObjUnread/Label 30s\nscreen\n"
+                // Then deleted (after its question).
+                + "click Panel_Mail(Clone)/BtnDelete\nuntil \"text \\\"Delete this mail?\\\"\"\nclick Yes\nuntil no Container/5001/Btn\n"
                 + "click BtnGifts/Button\nuntil Container/5002/Btn\nclick Container/5002/Btn\nuntil Panel_Mail(Clone)/BtnCollect\nclick Panel_Mail(Clone)/BtnCollect\n"
                 + "until \"You earned 250 Avacoins!\" 30s\nscreen\n"
                 + "click Panel_Mail(Clone)/BtnNew\nuntil Panel_MailNewMessage(Clone)/BtnSend\nclick BtnMoreFriends\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
@@ -49,6 +51,8 @@ namespace Tests.Chat006
             Assert.Contains("text \"Welcome to the neighbourhood!\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/MessagePanel/TxtContent", mailbox);
             Assert.Contains("text \"(unread)\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect/Scroller/Scroller/Container/0/ObjUnread/Label", mailbox);
             Assert.DoesNotContain("EmptyListState", mailbox);
+            Assert.Contains("until: saw \"text \"Delete this mail?\"\"", output);
+            Assert.Contains("until: gone \"Container/5001/Btn\"", output);
             int earned = output.IndexOf("until: saw \"You earned 250 Avacoins!\"");
             Assert.True(earned > 0);
             string collected = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Panel_MailNewMessage(Clone)/BtnSend\"", earned)));
