@@ -46,6 +46,8 @@ namespace Tests.Chat006
             Assert.Contains("button \"Hello there\"  " + Messages + "3/Button", edited);
             Assert.Contains("button \"This message was deleted\" (disabled)  " + Messages + "5/Button", edited);
             Assert.DoesNotContain("\"Second line\"", edited);
+            // The open DM is named by the friend in it.
+            Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/TxtThreadName", edited);
 
             // The friend's session: the DM with the player holds both lines.
             ChatBackend backend = LibChatModule.For(server.App);

@@ -96,13 +96,19 @@ namespace GARRAREX.LibChat
 		}
 
 		/// <summary>
-		/// Null closes the conversation side: no name and no settings button.
+		/// Null closes the conversation side: no name and no settings button. A direct message is named by the friend
+		/// in it, as its thread cell names it.
 		/// </summary>
 		public void SetActiveThread(ChatThread thread)
 		{
 			m_ActiveThread = thread;
 			m_BtnSettings.gameObject.SetActive(thread != null);
 			m_TxtThreadName.text = thread != null ? thread.Name : string.Empty;
+			long friendId = thread != null && thread.ThreadType == ThreadType.DirectMessage ? thread.DirectMessageUsersId() : -1;
+			if (friendId >= 0 && Brivator.FriendsManager.GetPerson(friendId.ToString()) is Brivator.Friend friend)
+			{
+				friend.GetNickname(() => { if (m_ActiveThread == thread) m_TxtThreadName.text = friend.Nickname; });
+			}
 			m_Conversation.SetThread(thread);
 		}
 
