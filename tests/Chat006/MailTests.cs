@@ -81,7 +81,7 @@ namespace Tests.Chat006
             Assert.Equal(HttpStatusCode.NotFound, status);
             (status, JsonObject body) = await Call(server, "reward/1/reward/1/receive", new { reward_id = "mail_welcome_gift" }, player);
             Assert.Equal(HttpStatusCode.OK, status);
-            Assert.Equal(250, (long)body["mail_welcome_gift"]["coins"]);
+            Assert.Equal(250, (long)body["mail_welcome_gift"]["monetary_value"]);
             (status, _) = await Call(server, "reward/1/reward/1/receive", new { reward_id = "mail_welcome_gift" }, player);
             Assert.Equal(HttpStatusCode.Conflict, status);
 

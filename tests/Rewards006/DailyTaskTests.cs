@@ -60,6 +60,7 @@ namespace Tests.Rewards006
             Assert.Contains("text \"You earned 5 Gems!\"  " + Award + "MessageText", screens[1]);
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask\n", screens[1]);
             Assert.Contains("text \"150 Xp\"  " + Award + "MessageText", screens[2]);
+            Assert.DoesNotContain("CurrencyNameText", screens[2]);
             // The level-up: level 2 and its 50 coins (5,000 seeded, 50 of the daily bonus, 20 and 30 of the tasks before it).
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask > State_Levelup", screens[3]);
             Assert.Contains("text \"Level Up!\"  " + Award + "TitleText", screens[3]);

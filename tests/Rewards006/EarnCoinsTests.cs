@@ -7,8 +7,8 @@ namespace Tests.Rewards006
     /// <summary>
     /// Earning free coins as a person looks for them: the top bar's Free button opens State_EarnCoins, which lists the
     /// offers of the configuration's EarnCoinsConfig that this player can take; the offer wall and the video offer are
-    /// left out (the offer-wall and ad SDKs here offer nothing and never have an ad), and the reward wheel's offer opens
-    /// the login wheel.
+    /// left out (the offer-wall and ad SDKs here offer nothing and never have an ad); the info button shows a note on the
+    /// offers until its button closes it, and the reward wheel's offer opens the login wheel.
     /// </summary>
     public class EarnCoinsTests
     {
@@ -20,8 +20,9 @@ namespace Tests.Rewards006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + DailyTaskTests.PastTheBonus
                 + "click BtnFree/Btn\nuntil \"button \\\"Reward Wheel\\\"  @UGUI(Clone)/Canvas/Panel_EarnCoins\"\nscreen\n"
+                + "click Panel_EarnCoins(Clone)/BtnInfo\nuntil Popup/PopupButton\nscreen\nclick Popup/PopupButton\nuntil Panel_EarnCoins(Clone)/BtnInfo\n"
                 + "click Container/EntryView(Clone)/Button\nuntil \"button \\\"Spin for free\\\"  @\"\nscreen\nquit\n");
-            string list = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_EarnCoins", StringComparison.Ordinal)));
+            string list = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_EarnCoins", StringComparison.Ordinal)));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_EarnCoins", list);
             Assert.Contains("text \"Earn free coins\"  @UGUI(Clone)/Canvas/Panel_EarnCoins(Clone)/Title", list);
             Assert.Contains("button \"Reward Wheel\"  " + Cells + "Button", list);
@@ -29,6 +30,10 @@ namespace Tests.Rewards006
             Assert.Contains("button \"Link Google Play\"  " + Cells + "Button", list);
             Assert.DoesNotContain("Complete offers for coins", list);
             Assert.DoesNotContain("Watch a video", list);
+            // The info button's note on the offers, over the list, until its button closes it.
+            string info = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_EarnCoins(Clone)/Popup/PopupButton", StringComparison.Ordinal)));
+            Assert.Contains("text \"Offers here come from other companies. The coins for a finished offer can take a while to arrive.\"  @UGUI(Clone)/Canvas/Panel_EarnCoins(Clone)/Popup/PopupMainText", info);
+            Assert.DoesNotContain(Cells, info);
             // The wheel's offer: the login wheel over the offers.
             string wheel = PlayerRun.LastScreen(output);
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_EarnCoins > State_RewardWheel", wheel);

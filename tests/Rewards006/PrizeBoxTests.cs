@@ -13,6 +13,8 @@ namespace Tests.Rewards006
     /// </summary>
     public class PrizeBoxTests
     {
+        const string Balance = "@UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/Currency/currencyList/Coins/currencyUI/counterUI/TxtValue";
+
         [Fact]
         public async Task TheVerifiedMailsPrizeBoxOpensOnItsAwardedCoins_PaidOnce()
         {
@@ -20,7 +22,7 @@ namespace Tests.Rewards006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click BtnMail/Btn\nuntil \"Welcome to the neighbourhood!\" 60s\nclick BtnGifts/Button\nuntil Container/5003/Btn\nclick Container/5003/Btn\n"
                 + "until Panel_Mail(Clone)/BtnCollect\nclick Panel_Mail(Clone)/BtnCollect\nuntil Panel_PrizeBox(Clone)/TransBoxBody 30s\nscreen\n"
-                + "click TransBoxBody\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 30s\nscreen\n"
+                + "click TransBoxBody\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 30s\nuntil \"text \\\"5,150\\\"  " + Balance + "\"\nscreen\n"
                 + "click Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_PrizeBox(Clone) 30s\nscreen\nquit\n");
 
             string box = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_PrizeBox(Clone)/TransBoxBody", StringComparison.Ordinal)));
@@ -31,6 +33,8 @@ namespace Tests.Rewards006
             Assert.Contains("text \"Messages and gifts from your friends arrive here.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", box);
             string opened = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ContinueButton", StringComparison.Ordinal)));
             Assert.Contains("text \"You earned 100 Avacoins!\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/MessageText", opened);
+            // The balance after it: the 5,050 of the day's bonus and the 100 of the box.
+            Assert.Contains("until: saw \"text \"5,150\"  " + Balance, output);
             string after = PlayerRun.LastScreen(output);
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Mail", after);
             Assert.DoesNotContain("State_PrizeBox", after);

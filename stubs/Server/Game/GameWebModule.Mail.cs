@@ -73,8 +73,11 @@ namespace StubServer.Game
             long coins = (long?)definition["coins"] ?? 0;
             call.Account.Coins += coins;
             JsonObject reply = Balance(call.Account);
-            // The prize box reads the coins paid as the reward's "monetary_value".
-            reply[reward] = new JsonObject { ["coins"] = coins, ["monetary_value"] = coins };
+            // The prize box reads the coins paid as the reward's "monetary_value", and the game takes the reward's
+            // entry as the balance after it (State_Mail.GetRewardAmounts), so the entry carries the balance too.
+            JsonObject entry = Balance(call.Account);
+            entry["monetary_value"] = coins;
+            reply[reward] = entry;
             return GameReply.Ok(reply);
         }
     }
