@@ -77,5 +77,21 @@ namespace Tests.Rewards006
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask\n", screens[6]);
             Assert.DoesNotContain("Panel_AppRate", screens[6]);
         }
+
+        /// <summary>Closing the tasks with one done but not claimed asks first (DailyTaskPopup); its Claim claims it.</summary>
+        [Fact]
+        public async Task ClosingWithATaskDoneButNotClaimedOffersToClaimIt()
+        {
+            const string Popup = "@UGUI(Clone)/Canvas/Panel_DailyTask(Clone)/Popup/AnimateTransform/";
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PastTheBonus + "click BtnDailyTasks\nuntil open_tasks/Active/BtnClaim\n"
+                + "click Panel_DailyTask(Clone)/Panel/BtnClose\nuntil ButtonRight/Button\nscreen\nclick ButtonRight/Button\nuntil open_tasks/Claimed/TxtRefreshTime\nquit\n");
+            string asked = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyTask(Clone)/Popup", StringComparison.Ordinal)));
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask", asked);
+            Assert.Contains("text \"Some of your tasks are done but not claimed yet. Claim their rewards before you go?\"  " + Popup + "TextMessage", asked);
+            Assert.Contains("button \"Close\"  " + Popup + "ButtonLeft/Button", asked);
+            Assert.Contains("button \"Claim\"  " + Popup + "ButtonRight/Button", asked);
+            Assert.Contains("until: saw \"open_tasks/Claimed/TxtRefreshTime\"", output);
+        }
     }
 }
