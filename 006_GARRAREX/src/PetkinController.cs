@@ -1,5 +1,6 @@
 using System;
 using Brivator;
+using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.Async;
 using GARRAREX.Data.Resources;
@@ -28,11 +29,18 @@ public class PetkinController : MonoBehaviour
 	public string AnimationSet { get; private set; }
 	public eStateProgress Progress { get; private set; } = eStateProgress.Loading;
 
-	internal void Load(string bundleName, string skin, string animationSet, string url, Action<GameObject, eStateProgress, object> callback)
+	internal async void Load(string bundleName, string skin, string animationSet, string url, Action<GameObject, eStateProgress, object> callback)
 	{
 		BundleName = bundleName;
 		Skin = skin;
 		AnimationSet = animationSet;
+		// A frame later at the earliest, also for a bundle already loaded: the callers read the controller
+		// that CreateFromBundleName hands back in the callback.
+		await UniTask.Yield();
+		if (this == null)
+		{
+			return;
+		}
 		Services.ResourceManager.Get<AssetBundle>(url, ResourceOptions.Default().SetVersion(Petkin.FileVersion).SetAllChannelMask(), (Future<AssetBundle> result) =>
 		{
 			if (this == null)

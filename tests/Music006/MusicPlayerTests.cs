@@ -125,6 +125,8 @@ namespace Tests.Music006
 					Assert.Contains("text \"Night Swim\"  " + Panel + "TxtSongName", paused);
 					AvaBeatsSyncPoint stopped = Heard(visitor, heard, p => p.streamState == AvaBeatsSyncPoint.StreamState.STOP && p.songId == "chill_03");
 					Assert.True(stopped.repeat);
+					// Paused where the track was (its time had left 0:00), not at its start.
+					Assert.True(stopped.streamPos >= 1f);
 
 					// The visitor is no owner: the zone does not take a value he sets for the area.
 					visitor.SendXtMessage("me", "saux", new System.Collections.Hashtable { { "id", 3091 }, { "f", "avabeats" }, { "v", ObjectSerialization.ObjectToString(new AvaBeatsSyncPoint()) }, { "b", true } });

@@ -45,10 +45,13 @@ namespace Tests.Pets006
 			await using GameServer server = await GameServer.StartAsync();
 			string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + OpenTab
 				+ "type IFName Rex!!\nclick BtnBack\nuntil \"can't be used\" 60s\nscreen\nclick Overlay\nclick BtnBack\nuntil no Panel_PetkinTab 60s\n"
-				+ OpenTab + "screen\nquit\n");
+				+ OpenTab + "screen\nclick RTBtnInfo\nuntil \"Keep your pet happy\" 60s\nquit\n");
 			Assert.Contains("until: saw \"can't be used\"", output);
 			Assert.Contains("text \"That name can't be used for your pet.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)", output);
 			Assert.Contains("until: gone \"Panel_PetkinTab\"", output);
+			// Info opens the tab's tutorial, its first page; the pet's model comes from the platform's Petkin folder.
+			Assert.Contains("until: saw \"Keep your pet happy\"", output);
+			Assert.DoesNotContain("failed to create petkin", output);
 			string reopened = PlayerRun.LastScreen(output);
 			Assert.Contains("input \"\"  @" + Tab + "IFName", reopened);
 			Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_PetkinTab", reopened);

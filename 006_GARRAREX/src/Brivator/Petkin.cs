@@ -60,10 +60,9 @@ namespace Brivator
 			GameObject root = new GameObject(ZString.Concat("Petkin_", bundleName));
 			root.SetActive(false);
 			PetkinController controller = root.AddComponent<PetkinController>();
-			string path = item != null
-				? ZString.Concat(item.BundlePathAsString, bundleName, item.BundleExtensionAsString)
-				: ZString.Concat("petkins/", bundleName);
-			controller.Load(bundleName, skin, animationSet, Globals.DataURL(path), callback);
+			// The platform's Petkin folder, as the room's PetkinComponent addresses a petkin's bundle.
+			string url = ZString.Concat(Globals.DataURL("Petkin/", true, ""), bundleName, ".pkn");
+			controller.Load(bundleName, skin, animationSet, url, callback);
 			return controller;
 		}
 

@@ -97,6 +97,7 @@ namespace UnityEngine
     {
         float m_StartedAt = float.NaN;   // NaN: not started (a seek early in the run may start it before time 0)
         bool m_Paused;
+        float m_PausedAt;                // a paused source keeps its time, and goes on from it (UnPause, or Play as in the engine)
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
@@ -121,14 +122,14 @@ namespace UnityEngine
         public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
         public float time
         {
-            get { return isPlaying ? (Time.time - m_StartedAt) % Mathf.Max(clip != null ? clip.length : 0f, 1e-6f) : 0f; }
-            set { m_StartedAt = Time.time - value; }
+            get { return isPlaying || m_Paused && !float.IsNaN(m_StartedAt) && clip != null ? ((m_Paused ? m_PausedAt : Time.time) - m_StartedAt) % Mathf.Max(clip != null ? clip.length : 0f, 1e-6f) : 0f; }
+            set { m_StartedAt = (m_Paused ? m_PausedAt : Time.time) - value; }
         }
         public int timeSamples { get { return clip != null ? (int)(time * clip.frequency) : 0; } set { if (clip != null) time = (float)value / clip.frequency; } }
         public bool isPlaying => !m_Paused && !float.IsNaN(m_StartedAt) && clip != null && (loop || Time.time - m_StartedAt < clip.length);
         public bool isVirtual => false;
 
-        public void Play() { m_StartedAt = Time.time; m_Paused = false; }
+        public void Play() { if (m_Paused && !float.IsNaN(m_StartedAt)) { UnPause(); return; } m_StartedAt = Time.time; m_Paused = false; }
         public void Play(ulong delay) => Play();
         public void PlayDelayed(float delay) { m_StartedAt = Time.time + delay; m_Paused = false; }
         public void PlayScheduled(double time) => Play();
@@ -137,8 +138,8 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() { m_StartedAt = float.NaN; }
-        public void Pause() { m_Paused = true; }
-        public void UnPause() { m_Paused = false; }
+        public void Pause() { if (!m_Paused) { m_PausedAt = Time.time; m_Paused = true; } }
+        public void UnPause() { if (m_Paused) { m_StartedAt += Time.time - m_PausedAt; m_Paused = false; } }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
         public void GetSpectrumData(float[] samples, int channel, FFTWindow window) => Array.Clear(samples, 0, samples.Length);
