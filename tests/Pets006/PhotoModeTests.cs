@@ -29,7 +29,17 @@ namespace Tests.Pets006
 			Assert.Contains("button \"Take Photo\"  @" + Front + "CanvasGroupBR/BtnTakePhoto", photo);
 			Assert.DoesNotContain("Panel_LiveDrawer(Clone)", photo);
 
-			string output = player.End("click CanvasGroupBL/BtnBack\nuntil \"game states: none (app state Live)\" 60s\nuntil " + Drawer + "cell_Snapshot 60s\nscreen\nquit\n");
+			// Pose opens the drawer's animations page over photo mode (the drawer shown while its page is open); its back
+			// returns to photo mode.
+			player.Send("click CanvasGroupBL/BtnDance\nuntil DanceItemPicker_Category_Poses/Btn 60s\nscreen\n");
+			string seen = await player.SeenAsync("game states: State_PhotoMode\n", 3);
+			Assert.Contains("until: saw \"DanceItemPicker_Category_Poses/Btn\"", seen);
+			string poses = PlayerRun.LastScreen(seen);
+			Assert.Contains("button \"Poses\"  @UGUI(Clone)/Canvas/Panel_LiveDrawer(Clone)/Drawer/ContentArea/DanceItemPicker/", poses);
+			Assert.DoesNotContain("CanvasGroupBL/BtnDance", poses);
+
+			string output = player.End("click DanceItemPicker/BtnBack\nuntil CanvasGroupBL/BtnBack 60s\nclick CanvasGroupBL/BtnBack\nuntil \"game states: none (app state Live)\" 60s\nuntil " + Drawer + "cell_Snapshot 60s\nscreen\nquit\n");
+			Assert.Contains("until: saw \"CanvasGroupBL/BtnBack\"", output);
 			string room = PlayerRun.LastScreen(output);
 			Assert.Contains("[Main] AppState PhotoMode -> Live", output);
 			Assert.Contains(Drawer + "cell_Snapshot/Button", room);

@@ -22,6 +22,7 @@ namespace GARRAREX
 		private readonly HashSet<object> m_LiveIndicatorHiders = new HashSet<object>();
 		private readonly HashSet<string> m_LiveDrawerHiders = new HashSet<string>();
 		private bool m_Displayed = true;
+		private bool m_DrawerOpened;
 		private bool m_InScene;
 		private bool m_AnimationLocked;
 		private bool m_InteractionViewHooked;
@@ -45,6 +46,12 @@ namespace GARRAREX
 		public void Display(bool show)
 		{
 			m_Displayed = show;
+			m_DrawerOpened = false;
+			// Shown again in a room, a drawer left without a page (photo mode closes them all) opens on its front page.
+			if (show && m_InScene)
+			{
+				AttachDrawer();
+			}
 			RefreshVisibility();
 		}
 
@@ -137,6 +144,7 @@ namespace GARRAREX
 			if (drawer != null && drawer != m_DrawerController)
 			{
 				m_DrawerController = drawer;
+				m_DrawerController.OnBeginTranslateEvent += OnDrawerTranslate;
 				m_LiveDrawer = panel.gameObject;
 			}
 			if (m_DrawerController != null && m_DrawerController.CurrentPage == LiveDrawerController.ePage.None)
@@ -186,11 +194,21 @@ namespace GARRAREX
 			m_DrawerController.Push(LiveDrawerController.ePage.Interaction, LiveDrawerController.eExpandState.Expanded, () => Services.UIInteractionHUD.OnBackClick(), true);
 		}
 
+		/// <summary>
+		/// A page opened expanded shows the drawer also while the HUD is hidden (photo mode's mood and pose
+		/// pages); moved off screen, it is hidden again.
+		/// </summary>
+		private void OnDrawerTranslate(LiveDrawerController.eExpandState expandState)
+		{
+			m_DrawerOpened = expandState == LiveDrawerController.eExpandState.Expanded;
+			RefreshVisibility();
+		}
+
 		private void RefreshVisibility()
 		{
 			if (m_LiveDrawer != null)
 			{
-				m_LiveDrawer.SetActive(m_Displayed && m_LiveDrawerHiders.Count == 0);
+				m_LiveDrawer.SetActive((m_Displayed || m_DrawerOpened) && m_LiveDrawerHiders.Count == 0);
 			}
 			if (m_LiveIndicator != null)
 			{
