@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using SmartFoxClientAPI;
 using Xunit;
 
 namespace Tests.Pets006
@@ -45,6 +46,30 @@ namespace Tests.Pets006
 			Assert.Contains(Drawer + "cell_Snapshot/Button", room);
 			Assert.DoesNotContain("Panel_PhotoMode_Front(Clone)/CanvasGroupBR", room);
 		}
+		/// <summary>
+		/// N01's Hide Avakins (the restricted entry EnhancedPhotoMode), with another user in the room: the drawer's page lists
+		/// the others by name, each cell hiding or showing that avatar.
+		/// </summary>
+		[Fact]
+		public async Task HideAvakinsListsTheOthersInTheRoom()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxClient friend = Start006.JoinRoomTests.JoinArea1(server, "1002");
+			try
+			{
+				string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\nclick " + Drawer + "cell_Snapshot/Button\n"
+					+ "until InfoPanel/BtnBack 60s\nclick InfoPanel/BtnBack\nuntil no InfoPanel/BtnBack 60s\nclick CanvasGroupBL/BtnHideAvakin\nuntil \"Hide avatars\" 60s\nscreen\nquit\n", "--deeplink avakinlife://area/1");
+				Assert.Contains("until: saw \"Hide avatars\"", output);
+				string hide = PlayerRun.LastScreen(output);
+				Assert.Contains("text \"Hide avatars\"  @UGUI(Clone)/Canvas/Panel_LiveDrawer(Clone)/Drawer/ContentArea/Animations/TitleBar/TitleText", hide);
+				Assert.Contains("Animations/RTScroller/Scroller/Scroller/Container/cell_1002/Btn", hide);
+			}
+			finally
+			{
+				friend.Disconnect();
+			}
+		}
+
 		/// <summary>
 		/// N02: Take Photo shows the shot (Panel_PhotoSnapshot_Screenshot: filters, text styles); a caption typed is checked
 		/// by the server (sift) and Save writes the PNG to the gallery folder (here the player's data folder).
