@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using SmartFoxClientAPI;
 using Xunit;
 
 namespace Tests.Pets006
@@ -29,12 +30,46 @@ namespace Tests.Pets006
 			Assert.Contains("button \"Take Photo\"  @" + Front + "CanvasGroupBR/BtnTakePhoto", photo);
 			Assert.DoesNotContain("Panel_LiveDrawer(Clone)", photo);
 
-			string output = player.End("click CanvasGroupBL/BtnBack\nuntil \"game states: none (app state Live)\" 60s\nuntil " + Drawer + "cell_Snapshot 60s\nscreen\nquit\n");
+			// Pose opens the drawer's animations page over photo mode (the drawer shown while its page is open); its back
+			// returns to photo mode.
+			player.Send("click CanvasGroupBL/BtnDance\nuntil DanceItemPicker_Category_Poses/Btn 60s\nscreen\n");
+			string seen = await player.SeenAsync("game states: State_PhotoMode\n", 3);
+			Assert.Contains("until: saw \"DanceItemPicker_Category_Poses/Btn\"", seen);
+			string poses = PlayerRun.LastScreen(seen);
+			Assert.Contains("button \"Poses\"  @UGUI(Clone)/Canvas/Panel_LiveDrawer(Clone)/Drawer/ContentArea/DanceItemPicker/", poses);
+			Assert.DoesNotContain("CanvasGroupBL/BtnDance", poses);
+
+			string output = player.End("click DanceItemPicker/BtnBack\nuntil CanvasGroupBL/BtnBack 60s\nclick CanvasGroupBL/BtnBack\nuntil \"game states: none (app state Live)\" 60s\nuntil " + Drawer + "cell_Snapshot 60s\nscreen\nquit\n");
+			Assert.Contains("until: saw \"CanvasGroupBL/BtnBack\"", output);
 			string room = PlayerRun.LastScreen(output);
 			Assert.Contains("[Main] AppState PhotoMode -> Live", output);
 			Assert.Contains(Drawer + "cell_Snapshot/Button", room);
 			Assert.DoesNotContain("Panel_PhotoMode_Front(Clone)/CanvasGroupBR", room);
 		}
+		/// <summary>
+		/// N01's Hide Avakins (the restricted entry EnhancedPhotoMode), with another user in the room: the drawer's page lists
+		/// the others by name, each cell hiding or showing that avatar.
+		/// </summary>
+		[Fact]
+		public async Task HideAvakinsListsTheOthersInTheRoom()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxClient friend = Start006.JoinRoomTests.JoinArea1(server, "1002");
+			try
+			{
+				string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\nclick " + Drawer + "cell_Snapshot/Button\n"
+					+ "until InfoPanel/BtnBack 60s\nclick InfoPanel/BtnBack\nuntil no InfoPanel/BtnBack 60s\nclick CanvasGroupBL/BtnHideAvakin\nuntil \"Hide avatars\" 60s\nscreen\nquit\n", "--deeplink avakinlife://area/1");
+				Assert.Contains("until: saw \"Hide avatars\"", output);
+				string hide = PlayerRun.LastScreen(output);
+				Assert.Contains("text \"Hide avatars\"  @UGUI(Clone)/Canvas/Panel_LiveDrawer(Clone)/Drawer/ContentArea/Animations/TitleBar/TitleText", hide);
+				Assert.Contains("Animations/RTScroller/Scroller/Scroller/Container/cell_1002/Btn", hide);
+			}
+			finally
+			{
+				friend.Disconnect();
+			}
+		}
+
 		/// <summary>
 		/// N02: Take Photo shows the shot (Panel_PhotoSnapshot_Screenshot: filters, text styles); a caption typed is checked
 		/// by the server (sift) and Save writes the PNG to the gallery folder (here the player's data folder).
