@@ -37,6 +37,18 @@ namespace Tests.Debug006
 		}
 
 		[Fact]
+		public async Task InARoom_TheWelcomeMessageActionShowsItsPanel()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			string output = PlayerRun.Run(server, DeveloperLogIn + PlayerRun.InRoom + "until \"Debug panel\" 60s\nclick Debug panel\n"
+				+ "until \"Close debug panel\" 60s\nclick Developer/Show Welcome Message\nuntil \"Welcome to the debug space!\" 60s\n"
+				+ "until \"text \\\"Unknown\\\"  @UGUI(Clone)/Canvas/Panel_Welcome\" 60s\nquit\n",
+				"--deeplink avakinlife://area/1");
+			Assert.Contains("until: saw \"Welcome to the debug space!\"", output);
+			Assert.Contains("until: saw \"text \"Unknown\"  @UGUI(Clone)/Canvas/Panel_Welcome\"", output);
+		}
+
+		[Fact]
 		public async Task APlayerWhoIsNoDeveloper_HasNoDebugPanel()
 		{
 			await using GameServer server = await GameServer.StartAsync();
