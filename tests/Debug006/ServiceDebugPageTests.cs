@@ -6,7 +6,9 @@ namespace Tests.Debug006
 	/// <summary>
 	/// X09: the services' debug pages, as the debug panel lists the methods of the objects registered with it: consent
 	/// (UserCentrics), e-commerce (NativeECom's API proxy, answered by the server), age verification, Yoti's (an active
-	/// [DebuggableClass] behaviour: the camera query and the validation without a capture), and the audio adverts' debug panel.
+	/// [DebuggableClass] behaviour: the camera query and the validation without a capture), the e-commerce page's item (one the
+	/// server does not sell: its error) and its order confirmation link (taken by the game's link handler), and the audio
+	/// adverts' debug panel.
 	/// </summary>
 	public class ServiceDebugPageTests
 	{
@@ -29,6 +31,10 @@ namespace Tests.Debug006
 				await player.SeenAsync("GetAndroidFrontCameraHardwareSupportLevel Not Supported On");
 				player.Send("click Yoti/Backend Validate Yoti Image\nuntil \"No Image Capture Data\" 60s\nscreen\n");
 				await player.SeenAsync("until: saw \"No Image Capture Data\"");
+				player.Send("click NativeECom/Show Item Detail Panel\nuntil \"The item could not be shown. Please try again later.\" 60s\n");
+				await player.SeenAsync("until: saw \"The item could not be shown");
+				player.Send("click NativeECom/Show Order Confirmation Panel\nuntil State_NativeEComItemOrderConfirmation 60s\n");
+				await player.SeenAsync("until: saw \"State_NativeEComItemOrderConfirmation\"");
 				output = player.End("click AudioMob/Debug Panel\nuntil Panel_AudioMobDebug(Clone) 60s\nwait 1s\nquit\n");
 			}
 			string panel = PlayerRun.LastScreen(output);
@@ -39,6 +45,8 @@ namespace Tests.Debug006
 			Assert.Contains("Unable to Debug Notification - Age Verification Data == null", output);
 			Assert.Contains("GetAndroidFrontCameraHardwareSupportLevel Not Supported On ", output);
 			Assert.Contains("text \"Failed - (No Image Capture Data)\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", output);
+			Assert.Contains("until: saw \"The item could not be shown. Please try again later.\"", output);
+			Assert.Contains("until: saw \"State_NativeEComItemOrderConfirmation\"", output);
 			Assert.Contains("Pushing Panel : Panel_AudioMobDebug", output);
 			Assert.Contains("until: saw \"Panel_AudioMobDebug(Clone)\"", output);
 		}

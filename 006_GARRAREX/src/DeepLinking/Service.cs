@@ -55,10 +55,21 @@ namespace DeepLinking
 		private bool m_PendingConsume;
 		private Coroutine m_Running;
 
+		private string m_DeepLinkURL;
+
 		/// <summary>
-		/// The last link taken: the pending one until it is consumed, then the one being handled.
+		/// The last link taken: the pending one until it is consumed, then the one being handled. A link set
+		/// here is the pending one (the next ProcessDeepLink takes it), as the e-commerce debug page hands it in.
 		/// </summary>
-		public string DeepLinkURL { get; set; }
+		public string DeepLinkURL
+		{
+			get { return m_DeepLinkURL; }
+			set
+			{
+				m_DeepLinkURL = value;
+				m_PendingConsume = value != null;
+			}
+		}
 
 		private void Awake()
 		{
@@ -168,7 +179,7 @@ namespace DeepLinking
 				return;
 			}
 
-			DeepLinkURL = url;
+			m_DeepLinkURL = url;
 			Enter(lSegments, url, origin);
 		}
 
