@@ -18,14 +18,34 @@ namespace Tests.Debug006
 		{
 			await using GameServer server = await GameServer.StartAsync();
 			string output = PlayerRun.Run(server, DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
-				+ "until \"Close debug panel\" 60s\nscreen\nclick Spinner/PRINT Spinner Stack\nwait 5\nquit\n");
+				+ "until \"Close debug panel\" 60s\nscreen\nclick Spinner/PRINT Spinner Stack\nwait 5\n"
+				+ "click Ads/Ads Age Gate\nuntil \"Are you old enough to be shown adverts?\" 60s\nclick PopupBottomView_LeftRightButtons(Clone)/BtnRight\n"
+				+ "until no State_AdsAgeGate 60s\nclick UI/Blur Background/Show Panel\nuntil Panel_BlurBackground(Clone)/CloseButtonController/BtnClose 60s\n"
+				+ "click Panel_BlurBackground(Clone)/CloseButtonController/BtnClose\nuntil no Panel_BlurBackground(Clone)/CloseButtonController 60s\n"
+				+ "click Minigame/Community Goals\nuntil \"minutes left\" 60s\nquit\n");
 			Assert.Contains("Debug Panel will be initialized:True", output);
+			Assert.Contains("until: saw \"Are you old enough to be shown adverts?\"", output);
+			Assert.Contains("until: gone \"State_AdsAgeGate\"", output);
+			Assert.Contains("until: gone \"Panel_BlurBackground(Clone)/CloseButtonController\"", output);
+			Assert.Contains("until: saw \"minutes left\"", output);
 			string panel = PlayerRun.LastScreen(output);
 			Assert.Contains("[debugPanel(Clone)] (IMGUI)", panel);
 			Assert.Contains("button \"Spinner/PRINT Spinner Stack\"", panel);
 			Assert.Contains("button \"AssetValidator/Furniture\"", panel);
 			Assert.Contains("button \"MysteryBox/Register Mock API\"", panel);
 			Assert.Contains("clicked IMGUI \"Spinner/PRINT Spinner Stack\" (on the next frame)\nSpinner stack:", output);
+		}
+
+		[Fact]
+		public async Task InARoom_TheWelcomeMessageActionShowsItsPanel()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			string output = PlayerRun.Run(server, DeveloperLogIn + PlayerRun.InRoom + "until \"Debug panel\" 60s\nclick Debug panel\n"
+				+ "until \"Close debug panel\" 60s\nclick Developer/Show Welcome Message\nuntil \"Welcome to the debug space!\" 60s\n"
+				+ "until \"text \\\"Unknown\\\"  @UGUI(Clone)/Canvas/Panel_Welcome\" 60s\nquit\n",
+				"--deeplink avakinlife://area/1");
+			Assert.Contains("until: saw \"Welcome to the debug space!\"", output);
+			Assert.Contains("until: saw \"text \"Unknown\"  @UGUI(Clone)/Canvas/Panel_Welcome\"", output);
 		}
 
 		[Fact]
