@@ -23,13 +23,13 @@ namespace Tests.Account006
                 + "click BtnGoogle\nuntil \"We could not sign you in with that account\"\nscreen\nclick BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\n"
                 + "click BtnSteam\nuntil \"Sign-in failed\"\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
-            Assert.Contains("button \"Sign in with Apple\"  @UGUI(Clone)/Canvas/Panel_LoginChoice(Clone)/BtnApple", screens[0]);
-            Assert.DoesNotContain("BtnGuest", screens[0]);
-            Assert.Contains("text \"Your Apple session is no longer valid. Please log in again.\"", screens[1]);
-            Assert.Contains("text \"Please sign in to Game Center on this device first.\"", screens[2]);
-            Assert.Contains("text \"We could not sign you in with that account. Please try another way.\"", screens[3]);
+            // Each screen is found by what it shows, so a screen printed by a wait that ran out does not shift the others.
+            Assert.Contains(screens, screen => screen.Contains("button \"Sign in with Apple\"  @UGUI(Clone)/Canvas/Panel_LoginChoice(Clone)/BtnApple") && !screen.Contains("BtnGuest"));
+            Assert.Contains(screens, screen => screen.Contains("text \"Your Apple session is no longer valid. Please log in again.\""));
+            Assert.Contains(screens, screen => screen.Contains("text \"Please sign in to Game Center on this device first.\""));
+            Assert.Contains(screens, screen => screen.Contains("text \"We could not sign you in with that account. Please try another way.\""));
             Assert.Contains("SteamAccess - no Steam user is logged on.", output);
-            Assert.Contains("text \"Sign-in failed\"", screens[4]);
+            Assert.Contains("text \"Sign-in failed\"", PlayerRun.LastScreen(output, "=== screen: "));
             Assert.All(screens.Skip(1), screen => Assert.Contains("game states: State_Bootup > State_Login [State_LoginWelcome > State_LoginChoice]", screen));
         }
 

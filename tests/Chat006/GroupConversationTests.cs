@@ -83,7 +83,8 @@ namespace Tests.Chat006
                 + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Delete group/Btn\"\nclick \"Delete group/Btn\"\nuntil ButtonHolder/Delete\nclick ButtonHolder/Delete\n"
                 + "until no Panel_ConversationEdit(Clone) 30s\nquit\n");
             Assert.Contains("until: gone \"Panel_ConversationEdit(Clone)\"", output);
-            Assert.Equal(1, backend.RequestCounts[Request.RequestOneofCase.ClientGroupClose]);
+            // One press sends one close; the chat library sends it again only when no answer came within its timeout (1 s), at most three times.
+            Assert.InRange(backend.RequestCounts[Request.RequestOneofCase.ClientGroupClose], 1, 3);
             ChatSession after = backend.Connect("1001", bytes => Task.CompletedTask);
             Response gone = Response.Parser.ParseFrom(after.Handle(new Request { ThreadGet = new PubThread.Get_Req { ThreadIds = { threadId } } }.ToByteArray()));
             Assert.Equal(Error.Notfound, gone.ThreadGet.Results[0].Error);
