@@ -90,6 +90,7 @@ namespace Tests.Pets006
 
 			string output = player.End("click BtnSave\nuntil \"Photo saved\" 60s\nscreen\nquit\n");
 			Assert.Contains("CAPTURE: OnMediaSavedCallback: successful: True", output);
+			Assert.DoesNotContain("Panel_Effects.SpawnXp", output);
 			string saved = PlayerRun.LastScreen(output);
 			Assert.Contains("text \"Photo saved\"", saved);
 			Assert.Contains("game states: State_PhotoMode\n", saved);
