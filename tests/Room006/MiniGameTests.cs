@@ -295,9 +295,19 @@ namespace Tests.Room006
 				Assert.True(rose > 0 && crown > rose, shown);
 
 				// Confirmed: the script hears it and the goals close.
-				string output = player.End("click Panel_CommunityGoals(Clone)/ConfirmButton\nuntil no Panel_CommunityGoals(Clone)\nscreen\nquit\n");
-				Assert.DoesNotContain("State_MiniGameCommunityGoals", PlayerRun.LastScreen(output));
+				player.Send("click Panel_CommunityGoals(Clone)/ConfirmButton\nuntil no Panel_CommunityGoals(Clone)\nscreen\n");
+				Assert.DoesNotContain("State_MiniGameCommunityGoals", PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2)));
 				Script.Notified(other, heard, "goals/ok");
+
+				// The next round's tutorial (State_MiniGameTutorial): its close button ends it, which the script hears.
+				Assert.True(zone.SendActorActions("area_1_0", "goals", new JsonArray(Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
+				{
+					["panel"] = "minigame_tutorial", ["title"] = "Gifting round", ["cancel_button_ref"] = "goals/tutorial/closed",
+					["cards_data"] = new JsonArray(new JsonObject { ["title"] = "Give a gift", ["description"] = "Each gift counts." }),
+				}))));
+				string output = player.End("until \"Give a gift\"\nclick Panel_MiniGameTutorial(Clone)/CloseButton\nuntil no State_MiniGameTutorial\nquit\n");
+				Assert.Contains("until: gone \"State_MiniGameTutorial\"", output);
+				Script.Notified(other, heard, "goals/tutorial/closed");
 			}
 			finally
 			{
