@@ -128,6 +128,9 @@ namespace Tests.Settings006
                 + "click Panel_UserReporting_Duplicate(Clone)/BtnStopReport\nuntil no Panel_UserReporting_Base\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("text \"Send your report about Red Party Dress?\"", screens[0]);
+            // The listing's details behind the report name its colour and style.
+            Assert.Contains("text \"Red\"  @UGUI(Clone)/Canvas/Panel_MarketplaceDetails(Clone)/TxtColours", screens[0]);
+            Assert.Contains("text \"Party wear\"  @UGUI(Clone)/Canvas/Panel_MarketplaceDetails(Clone)/TxtStyle", screens[0]);
             Assert.Contains("text \"Thank you. Your report has been sent and the player is blocked.\"", screens[1]);
             Assert.Contains("State_UserReporting [State_UserReportingFront > State_UserReportingReasons > State_UserReportingDuplicate]", screens[2]);
             Assert.Contains("text \"You have already reported this item for this.\"", screens[2]);
