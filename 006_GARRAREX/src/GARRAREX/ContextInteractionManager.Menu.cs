@@ -13,6 +13,16 @@ namespace GARRAREX
 			UpdateMenu();
 		}
 
+		/// <summary>The room's menu shows: it is set up at once, before its first (zero-length) tween ends in the Minimised state.</summary>
+		private void OnPanelShown(Panel panel)
+		{
+			if (panel is Panel_ContextMenu menu && m_Menu != menu)
+			{
+				m_Menu = menu;
+				menu.Setup(OnEntrySelected, OnCurrentChanged);
+			}
+		}
+
 		/// <summary>
 		/// Puts the registered objects (other than the player's own avatar) in the room's context menu, the
 		/// menu set up once to report its choices here; called whenever one comes or goes.

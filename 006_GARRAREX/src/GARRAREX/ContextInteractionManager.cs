@@ -37,11 +37,13 @@ namespace GARRAREX
 		private void Awake()
 		{
 			ServiceLocator.Instance.RegisterInstance(this);
+			GARRAREX.UI.Framework.UIManager.showEvent += OnPanelShown;
 		}
 
 		private void OnDestroy()
 		{
 			ServiceLocator.Instance.UnregisterInstance(this);
+			GARRAREX.UI.Framework.UIManager.showEvent -= OnPanelShown;
 		}
 
 		/// <summary>
