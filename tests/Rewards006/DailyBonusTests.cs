@@ -43,6 +43,8 @@ namespace Tests.Rewards006
             string frontEnd = PlayerRun.LastScreen(output);
             Assert.Contains("Panel_Frontend2(Clone)/TravelCell", frontEnd);
             Assert.DoesNotContain("DailyBonusButton", frontEnd);
+            // Its achievement cell shows the first challenge not done yet (the server's tutorial_complete).
+            Assert.Contains("text \"Finish the tutorial\"  @UGUI(Clone)/Canvas/Panel_Frontend2(Clone)/TxtAchievementTitle", frontEnd);
 
             // A login again the same day: the front end comes without the bonus, the balance as the claim left it.
             output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\nscreen\nquit\n");
