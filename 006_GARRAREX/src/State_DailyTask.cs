@@ -582,10 +582,10 @@ public class State_DailyTask : GameStateWithStateMachine
     private void OnDailyTasksComplete(TaskManager.Task taskCompleted)
     {
         // Only completions of the open_daily_tasks action refresh a row's last viewed progress.
-        // Other completions are ignored here, and so is one answered before the list is built (m_Data null).
+        // Other completions are ignored here.
         if (taskCompleted.ActionType == "open_daily_tasks")
         {
-            TypedCellData<TaskManager.Task> data = m_Data?.Find(d => d.Id == taskCompleted.Id);
+            TypedCellData<TaskManager.Task> data = m_Data.Find(d => d.Id == taskCompleted.Id);
             if (data != null)
             {
                 UpdateCellLastProgress(m_Panel.GetCell<DailyTaskCell>(taskCompleted.Id), m_Data.IndexOf(data));
