@@ -60,7 +60,7 @@ namespace Tests.Shop006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click Panel_TopBar(Clone)/BtnSettings/Btn\nuntil NavButtonView_Tab_Account\nclick NavButtonView_Tab_Account\nuntil Settings_UnlinkNativeECom/BtnButton\nscreen\n"
+                + "click Panel_TopBar(Clone)/BtnSettings/Btn\nuntil NavButtonView_Tab_Account\nclick NavButtonView_Tab_Account\nuntil Settings_UnlinkNativeECom/BtnButton\nuntil Settings_UnlinkMarketplace/BtnButton\nscreen\n"
                 + "click Settings_UnlinkNativeECom/BtnButton\nuntil ButtonHolder/Yes\nscreen\nclick ButtonHolder/Yes\nuntil ButtonHolder/OK\nuntil no Settings_UnlinkNativeECom\nscreen\nquit\n");
             const string Popup = "@UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain";
             Assert.Contains("button \"Unlink shop account\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/", PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/Settings_UnlinkNativeECom", StringComparison.Ordinal))));

@@ -61,7 +61,7 @@ namespace Tests.Social006
             await using GameServer server = await GameServer.StartAsync();
             const string Page = "@UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_ResetFriendCode(Clone)/";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnSettings/Btn\nuntil NavButtonView_Tab_Account\n"
-                + "click NavButtonView_Tab_Account\nuntil Settings_ResetFriendCode/BtnArrow\nclick Settings_ResetFriendCode/BtnArrow\nuntil TxtCurrentFriendCode\nscreen\n"
+                + "click NavButtonView_Tab_Account\nuntil Settings_ResetFriendCode/BtnArrow\nuntil Settings_UnlinkMarketplace/BtnButton\nclick Settings_ResetFriendCode/BtnArrow\nuntil TxtCurrentFriendCode\nscreen\n"
                 + "click BtnReset\nuntil \"Reset your friend code?\"\nclick BtnLeft\nuntil \"Your friend code is reset.\"\nuntil \"You can reset it again in\"\nscreen\nquit\n");
 
             Assert.Contains("text \"Your friend code: F00001001\"  " + Page + "TxtCurrentFriendCode", FriendsListTests.ScreenAfter(output, "until: saw \"TxtCurrentFriendCode\""));

@@ -39,7 +39,7 @@ namespace Tests.Social006
             await using GameServer server = await GameServer.StartAsync();
             const string Row = "@UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/FriendRequest/";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnSettings/Btn\nuntil NavButtonView_Tab_Account\n"
-                + "click NavButtonView_Tab_Account\nuntil Settings_UserPrivacy/BtnArrow\nwait 1s\nclick Settings_UserPrivacy/BtnArrow\nuntil FriendRequest/Slider\nscreen\n"
+                + "click NavButtonView_Tab_Account\nuntil Settings_UserPrivacy/BtnArrow\nuntil Settings_UnlinkMarketplace/BtnButton\nclick Settings_UserPrivacy/BtnArrow\nuntil FriendRequest/Slider\nscreen\n"
                 + "drag FriendRequest/Slider 0\nuntil \"text \\\"Nobody\\\"  " + Row + "LabelText\"\npress escape\nuntil no FriendRequest/Slider\nquit\n");
 
             string page = FriendsListTests.ScreenAfter(output, "until: saw \"FriendRequest/Slider\"");
