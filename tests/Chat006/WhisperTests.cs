@@ -23,7 +23,7 @@ namespace Tests.Chat006
 			{
 				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
 				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + OpenPopup + "click Container/Cell(Clone)#3\nuntil \"You are whispering to Friend\"\nscreen\n"
-					+ "type Panel_Chat(Clone)/chatControls/InputField Psst friend\nuntil \"group chat #PRIVATE/Scroller/Scroller/Container/UIChatMsg(Clone)#2\" 30s\nscreen\n");
+					+ "type Panel_Chat(Clone)/chatControls/InputField Psst friend\nuntil \"Psst friend\\\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/GroupsAndMessages/group chat #PRIVATE/\" 30s\nscreen\n");
 				string output = await player.SeenAsync("=== screen: scene 'Main'", 2);
 				string opened = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("typed into UGUI(Clone)/Canvas/Panel_Chat(Clone)")));
 				Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/titlePanel/TxtTitle", opened);
