@@ -36,10 +36,14 @@ namespace Tests.Chat006
             ChatSession friend = backend.Connect("1002", bytes => { lock (pushed) pushed.Add(bytes); return Task.CompletedTask; });
             Response itinerary = Response.Parser.ParseFrom(friend.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
             string threadId = itinerary.ItineraryThreads.Threads.Single(t => t.ThreadType == global::Chat.Obj.Thread.Types.Spec.Types.Type.Group).ThreadId;
-            friend.Handle(new Request { ThreadHistory = new PubThread.History_Req { ThreadId = threadId } }.ToByteArray());
             string history = string.Empty;
             for (int attempt = 0; attempt < 100 && !history.Contains("Hello group"); attempt++)
             {
+                // The history is asked for again each second: the line shows on the player's screen before the server has kept it when the send is slow.
+                if (attempt % 10 == 0)
+                {
+                    friend.Handle(new Request { ThreadHistory = new PubThread.History_Req { ThreadId = threadId } }.ToByteArray());
+                }
                 await Task.Delay(100);
                 lock (pushed) history = Encoding.UTF8.GetString(pushed.SelectMany(p => p).ToArray());
             }
