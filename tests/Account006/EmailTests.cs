@@ -80,7 +80,7 @@ namespace Tests.Account006
             string output = PlayerRun.Run(server, SignUp
                 + "click EmailVerificationSettingsRect/Btn\nuntil Panel_EmailVerificationSettings\nclick LinkEmailRectT/Btn\nuntil Panel_LinkEmail(Clone)/Content/LinkEmailButton\nscreen\n"
                 + "click Panel_LinkEmail(Clone)/Content/BtnClose\nuntil no Panel_LinkEmail\nclick Panel_EmailVerificationSettings(Clone)/BtnClose\nuntil no Panel_EmailVerificationSettings\n"
-                + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_LinkEmail\nscreen\n"
+                + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_LinkEmail\nwait 1s\nscreen\n"
                 + "click Settings_LinkEmail/BtnArrow\nuntil PageState_LinkEmailAddress\ntype " + Field + "1 friend@example.com\ntype " + Field + "2 friend@example.com\nscreen\n"
                 + Confirm + "until \"Choose a password\"\ntype " + Field + "1 rookiepass1\ntype " + Field + "2 rookiepass1\n" + Confirm
                 + "until Panel_Popup(Clone)/RTPopup\nscreen\nclick BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\nclick Back\nuntil \"Your e-mail address\"\n"
