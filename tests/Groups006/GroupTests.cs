@@ -97,6 +97,9 @@ namespace Tests.Groups006
             /// <summary>The player's group page, at a second login the same day.</summary>
         internal const string AgainToTheGroup = "until Panel_Frontend2(Clone)/TravelCell 90s\nclick GroupsCell\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\n";
 
+        /// <summary>Waits for the header over another member's lines to show its sender's name (it asks for the name once shown).</summary>
+        static string SenderNamed(string name) => "until \"button \\\"" + name + "\\\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)\"\n";
+
         const string ToTheChat = "click Chat\nuntil State_GroupChat\nuntil Panel_GroupChat(Clone)/Input\n";
 
         internal const string InviteTheNewcomer = "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
@@ -123,7 +126,7 @@ namespace Tests.Groups006
             Assert.Contains("button \"Hello from Player", ScreenAfter(owner, "until: saw \"Hello from Player\""));
 
             string member = PlayerRun.Run(server, LogInAs("newcomer@example.com", "password6") + TheNewcomerAccepts + ToTheChat
-                + "until \"Hello from Player\"\ntype Panel_GroupChat(Clone)/Input Hi from Newcomer\nuntil \"Hi from Newcomer\"\nwait 1s\nscreen\nquit\n");
+                + "until \"Hello from Player\"\ntype Panel_GroupChat(Clone)/Input Hi from Newcomer\nuntil \"Hi from Newcomer\"\n" + SenderNamed("Player") + "screen\nquit\n");
             string chat = PlayerRun.LastScreen(member);
             // The other member's line comes with a header naming its sender.
             Assert.Contains("button \"Player\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)", chat);
@@ -131,7 +134,7 @@ namespace Tests.Groups006
             Assert.Contains("button \"Hi from Newcomer", chat);
 
             // J04: the owner removes the newcomer from the member list, then leaves as the only member, which disbands the group.
-            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheGroup + ToTheChat + "until \"Hi from Newcomer\"\nwait 1s\nscreen\n"
+            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheGroup + ToTheChat + "until \"Hi from Newcomer\"\n" + SenderNamed("Newcomer") + "screen\n"
                 + "click Manage\nuntil Container/1006/Btn\nwait 1s\nscreen\nclick Container/1006/Btn\nuntil State_FriendsDetails\nwait 1s\nclick Remove from group\n"
                 + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil no Container/1006/Btn\nclick Leave group\nuntil \"button \\\"Disband\\\"\"\nwait 1s\n"
                 + $"click {Popup}BtnRight\nuntil State_GroupNew\nuntil \"Beach Club\"\nscreen\nquit\n");
