@@ -72,7 +72,7 @@ public class NetworkUDPManager : MonoBehaviour
 	/// <summary>
 	/// While the channel is open, the live avatar's position and facing go to the room's UDP side as
 	/// movement packets (MovementHighLatencyPacketBuilder's binary form), when they changed, at most
-	/// once a send interval.
+	/// once a send interval, with its movement's walk-only and strafe flags.
 	/// </summary>
 	private void Update()
 	{
@@ -84,7 +84,9 @@ public class NetworkUDPManager : MonoBehaviour
 		m_NextMovementSend = Time.time + m_MovementSendInterval;
 		m_SentPosition = avatar.position;
 		m_SentRotation = avatar.rotation;
-		var packet = new MovementSystem.MovementHighLatencyPacketBuilder().WithPosition(m_SentPosition).WithRotation(m_SentRotation);
+		MovementSystem.Movement movement = avatar.GetComponentInChildren<MovementSystem.Movement>();
+		var packet = new MovementSystem.MovementHighLatencyPacketBuilder().WithPosition(m_SentPosition).WithRotation(m_SentRotation)
+			.WithWalkOnly(movement != null && movement.ContextGetWalkOnly()).WithStrafe(movement != null && movement.ContextGetStrafeActivated());
 		m_Client.Send(LifeClientShared.UdpPacketType.Movement, packet.AssemblePacketBinary());
 	}
 

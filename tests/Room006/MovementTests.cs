@@ -37,7 +37,9 @@ namespace Tests.Room006
 				socket.Send(hello, hello.Length);
 
 				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
-				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "wait 1s\n" + string.Concat(Enumerable.Repeat("press w\n", 30)) + "wait 1s\nscreen\n");
+				// Left shift then turns running off (walk only), and the strafe key (space) strafes.
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "wait 1s\n" + string.Concat(Enumerable.Repeat("press w\n", 30)) + "press leftshift\n"
+					+ string.Concat(Enumerable.Repeat("press w\n", 10)) + "wait 1s\npress space\nwait 1s\nscreen\n");
 				await player.SeenAsync("=== screen: scene 'Main'");
 
 				// The last packet relayed to the other user: from the player, the avatar walked forward from where it stood.
@@ -58,9 +60,12 @@ namespace Tests.Room006
 				Vector3 position = MovementHighLatencyPacketBuilder.UnpackPacketBinary(relayed.Skip(2 + relayed[1]).ToArray()).GetPosition();
 				Assert.True(position.z > 0.5f, "walked to " + position);
 				Assert.Equal(0f, position.x, 2);
+				Assert.True(MovementHighLatencyPacketBuilder.UnpackPacketBinary(relayed.Skip(2 + relayed[1]).ToArray()).GetWalkOnly());
 				Assert.Equal(position, MovementHighLatencyPacketBuilder.UnpackPacketBinary(SmartFoxServer.For(server.App).Zone.LastMovementOf("1001")).GetPosition());
 				// The movement prefab sets itself up from the configuration's MovementSystem entry (walk toggle, smart camera), read at the login.
-				Assert.Contains("MovementConfigData: smartCamera: True", player.End("quit\n"));
+				string output = player.End("quit\n");
+				Assert.Contains("MovementConfigData: smartCamera: True", output);
+				Assert.Contains("Entered MovementStateStrafe", output);
 			}
 			finally
 			{

@@ -84,6 +84,8 @@ namespace MovementSystem
 			m_stateMachine = GetComponent<MovementStateMachinePlayer>();
 			// The controller sets up its inputs (the keyboard's keys) once, before it is read.
 			m_controller?.Init();
+			// Once its parts have all started, the state machine starts from standing still.
+			StartupCoordinator.AllComponentsInitialised += () => ContextChangeState(nameof(MovementStateStationary));
 		}
 
 		private void Update()
