@@ -5,7 +5,7 @@ namespace Tests.Debug006
 {
 	/// <summary>
 	/// X09: the services' debug pages, as the debug panel lists the methods of the objects registered with it: consent
-	/// (UserCentrics), e-commerce (NativeECom's API proxy, answered by the server), age verification, Yoti's (an active
+	/// (UserCentrics), e-commerce (NativeECom's API proxy, answered by the server, its invalid endpoint refused), age verification, Yoti's (an active
 	/// [DebuggableClass] behaviour: the camera query and the validation without a capture), the e-commerce page's item (one the
 	/// server does not sell: its error) and its order confirmation link (taken by the game's link handler), and the audio
 	/// adverts' debug panel.
@@ -23,6 +23,8 @@ namespace Tests.Debug006
 				player.Send(DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
 					+ "until \"Close debug panel\" 60s\nscreen\nclick NativeECom/API Proxy/Account Details\n");
 				await player.SeenAsync("WebRequest ecom/1/shop/1/account failed");
+				player.Send("click NativeECom/API Proxy/Get Invalid Endpoint\n");
+				await player.SeenAsync("WebRequest ecom/1/shop/1/invalid failed");
 				player.Send("click UserCentrics/Show First Layer\n");
 				await player.SeenAsync("[USERCENTRICS] DebugVU.ShowFirstLayer");
 				player.Send("click Age Verification/Notification/Success\n");
@@ -42,6 +44,7 @@ namespace Tests.Debug006
 			Assert.Contains("button \"GDPR/Refresh Actionable Consents\"", panel);
 			Assert.Contains("[USERCENTRICS] DebugVU.ShowFirstLayer: helperReady=True, sdkReady=False.", output);
 			Assert.Contains("WebRequest ecom/1/shop/1/account failed: 404 {\"error\":\"account not linked\"", output);
+			Assert.Contains("WebRequest ecom/1/shop/1/invalid failed: 404", output);
 			Assert.Contains("Unable to Debug Notification - Age Verification Data == null", output);
 			Assert.Contains("GetAndroidFrontCameraHardwareSupportLevel Not Supported On ", output);
 			Assert.Contains("text \"Failed - (No Image Capture Data)\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", output);
