@@ -72,7 +72,7 @@ namespace Tests.Pets006
 
 		/// <summary>
 		/// N02: Take Photo shows the shot (Panel_PhotoSnapshot_Screenshot: filters, text styles); a caption typed is checked
-		/// by the server (sift) and Save writes the PNG to the gallery folder (here the player's data folder).
+		/// by the server (sift: a refused one is masked) and Save writes the PNG to the gallery folder (here the player's data folder).
 		/// </summary>
 		[Fact]
 		public async Task TakeAPhotoWithACaption_SaveItToTheGallery()
@@ -87,6 +87,10 @@ namespace Tests.Pets006
 			Assert.Contains("text \"Caption\"  @" + Shot + "UI/Txt_TextFilter", shot);
 			Assert.Contains("input \"Sunny day\"  @" + Shot + "CaptionGo/CaptionInput", shot);
 			Assert.Contains("text \"No filter\"  @" + Shot + "UI/UIFilters/TxtFilter", shot);
+
+			// A caption holding a word the server's check refuses is masked whole.
+			player.Send("retype CaptionInput a rudeword\nuntil \"input \\\"**********\\\"\" 60s\nscreen\n");
+			Assert.Contains("input \"**********\"  @" + Shot + "CaptionGo/CaptionInput", PlayerRun.LastScreen(await player.SeenAsync("input \"**********\"  @")));
 
 			string output = player.End("click BtnSave\nuntil \"Photo saved\" 60s\nscreen\nquit\n");
 			Assert.Contains("CAPTURE: OnMediaSavedCallback: successful: True", output);

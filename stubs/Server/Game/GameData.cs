@@ -163,6 +163,8 @@ namespace StubServer.Game
         public JsonObject Merchandise;
         /// <summary>The shop's currency conversion: {"coins_per_crown", "crowns": {user id: crowns}} (seed "currency_convert").</summary>
         public JsonObject CurrencyConvert;
+        /// <summary>The words the text check refuses, whole words in any case (seed "blocked_words").</summary>
+        public HashSet<string> BlockedWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         public long NextId() => ++m_NextId;
 
@@ -269,6 +271,10 @@ namespace StubServer.Game
             data.Popups = seed["popups"]?.DeepClone().AsArray() ?? new JsonArray();
             data.Merchandise = seed["merchandise"]?.DeepClone().AsObject() ?? new JsonObject();
             data.CurrencyConvert = seed["currency_convert"]?.DeepClone().AsObject() ?? new JsonObject();
+            foreach (JsonNode word in seed["blocked_words"]?.AsArray() ?? new JsonArray())
+            {
+                data.BlockedWords.Add((string)word);
+            }
             // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h"), "layout" as saved}.
             foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())
             {

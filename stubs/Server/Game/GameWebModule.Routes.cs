@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Microsoft.Extensions.Configuration;
 
 namespace StubServer.Game
@@ -69,7 +70,8 @@ namespace StubServer.Game
                 call.Account.LinkedPlatforms["planetplay"] = call.Account.UserId.ToString();
                 return GameReply.Ok(new JsonObject { ["linked"] = true });
             });
-            WithSession("ws/1/sift/1/validate", call => GameReply.Ok(new JsonObject { ["text"] = call.Text("text"), ["valid"] = true }));
+            // The text check: a text holding a blocked word, whole and in any case, is not valid.
+            WithSession("ws/1/sift/1/validate", call => GameReply.Ok(new JsonObject { ["text"] = call.Text("text"), ["valid"] = !Regex.Split(call.Text("text") ?? "", @"[^\p{L}\p{N}]+").Any(call.Data.BlockedWords.Contains) }));
             WithSession("ws/1/branch/1/lookup", call => GameReply.Error(404, "link not found"));
             WithSession("push/1/device/1/register", call => GameReply.Ok());
             WithSession("push/1/preferences/1/get", call => GameReply.Ok(new JsonObject { ["preferences"] = call.Account.PushPreferences.DeepClone() }));
