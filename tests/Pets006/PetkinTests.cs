@@ -33,7 +33,9 @@ namespace Tests.Pets006
 				Assert.Contains("until: gone \"Panel_PetkinTab\"", output);
 			}
 
-			string again = PlayerRun.LastScreen(PlayerRun.Run(server, PlayerRun.LogIn + Avatar006.EditStyleTests.AgainToTheFrontEnd + OpenTab + "until TxtFeedTimer 60s\nscreen\nquit\n"));
+			// A blank name typed over it is not saved: Back closes the tab and the pet keeps its name.
+			string again = PlayerRun.LastScreen(PlayerRun.Run(server, PlayerRun.LogIn + Avatar006.EditStyleTests.AgainToTheFrontEnd + OpenTab + "until TxtFeedTimer 60s\n"
+				+ "retype IFName\nclick BtnBack\nuntil no Panel_PetkinTab 60s\n" + OpenTab + "until TxtFeedTimer 60s\nuntil \"input \\\"Rex\\\"\" 60s\nscreen\nquit\n"));
 			Assert.Contains("input \"Rex\"  @" + Tab + "IFName", again);
 			Assert.Contains("button \"Feed\" (disabled)  @" + Tab + "BtnFeed", again);
 			Assert.Contains("text \"Content\"  @" + Tab + "TxtMood", again);
