@@ -165,6 +165,11 @@ public partial class Shop : MonoBehaviour
 		{
 			m_ItemsByBundleName[item.BundleName] = item;
 		}
+		// The shop's sections (its database types, as the storefronts name them) that hold new items.
+		if (item.New)
+		{
+			ShopUtils.SectionsWithNewItems.Add(item.TypeAsString);
+		}
 		if (!string.IsNullOrEmpty(item.BrandID))
 		{
 			BrandIDToItemCount.TryGetValue(item.BrandID, out int count);

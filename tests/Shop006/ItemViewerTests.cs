@@ -13,7 +13,7 @@ namespace Tests.Shop006
     /// </summary>
     public class ItemViewerTests
     {
-        const string LogInAsTourist = "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nclick Email\n"
+        internal const string LogInAsTourist = "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nclick Email\n"
             + "until EmailInputField/InputField\ntype EmailInputField/InputField tourist@example.com\ntype PasswordInputField/InputField password33\nclick SubmitButton\n";
 
         const string Viewer = "@UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/";

@@ -163,6 +163,8 @@ namespace StubServer.Game
         public JsonObject Merchandise;
         /// <summary>The shop's currency conversion: {"coins_per_crown", "crowns": {user id: crowns}} (seed "currency_convert").</summary>
         public JsonObject CurrencyConvert;
+        /// <summary>The shop's sales, each {"user_ids": the players it runs for, "item_id", "price"} (seed "shop_sales").</summary>
+        public JsonArray ShopSales;
 
         public long NextId() => ++m_NextId;
 
@@ -269,6 +271,7 @@ namespace StubServer.Game
             data.Popups = seed["popups"]?.DeepClone().AsArray() ?? new JsonArray();
             data.Merchandise = seed["merchandise"]?.DeepClone().AsObject() ?? new JsonObject();
             data.CurrencyConvert = seed["currency_convert"]?.DeepClone().AsObject() ?? new JsonObject();
+            data.ShopSales = seed["shop_sales"]?.DeepClone().AsArray() ?? new JsonArray();
             // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h"), "layout" as saved}.
             foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())
             {

@@ -488,6 +488,7 @@ namespace StubServer.Game
                 profile["coins"] = account.Coins;
                 profile["gems"] = account.Gems;
                 profile["crowns"] = Crowns(call.Data, account.UserId);
+                profile["sale_items"] = SaleItems(call.Data, account.UserId);
                 profile["craft_coins"] = (int)MarketWallet(call.Data, account.UserId)["balance"];
                 AddAgeVerification(call.Data, account, profile);
                 profile["native_ecom_linked"] = MerchandiseAccount(call.Data, account.UserId) is JsonObject shop && (bool?)shop["linked"] == true;
@@ -683,6 +684,7 @@ namespace StubServer.Game
             {
                 return GameReply.Error(404, "item not found");
             }
+            item = OnSale(call.Data, call.Account.UserId, item);
             // A convert signature (a quote of shop/1/currency/1/convert_quote) first turns its crowns into coins.
             if (call.Text("convert_signature") is string convert && ConvertForPurchase(call, item, convert) is GameReply refused)
             {
