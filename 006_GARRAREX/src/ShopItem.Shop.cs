@@ -45,8 +45,8 @@ public sealed partial class ShopItem
 	/// <summary>The bundle service's signature of the offer, sent with its purchase.</summary>
 	public string Signature { get; set; } = string.Empty;
 
-	/// <summary>When the bundle service's offer ends (seconds since 1970), or 0.</summary>
-	public long m_ExpiryTime;
+	/// <summary>When the bundle service's offer ends (seconds since 1970); null when it has no end.</summary>
+	public long? m_ExpiryTime;
 
 	/// <summary>The cell's banner: the first enabled one of ShopItemCell's that matches the item, or null.</summary>
 	public ShopItemCellConfig.BannerEntry ShopCellBanner()

@@ -23,7 +23,7 @@ namespace Tests.Shop006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nscreen\n" + ToTheDresses.Substring(ToTheDresses.IndexOf("click Cell_Clothing", StringComparison.Ordinal)) + "screen\n"
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nuntil Cell_Avacoins/SaleObject/TxtSale\nscreen\n" + ToTheDresses.Substring(ToTheDresses.IndexOf("click Cell_Clothing", StringComparison.Ordinal)) + "screen\n"
                 + "click Container/Tops/Btn\nuntil top_silk_01/Btn\nclick ControlParent/SortObject\nuntil \"Price: high to low\"\nscreen\nclick \"Price: high to low\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\n"
                 + "click ControlParent/FiltersObject\nuntil currencyParent/Btn\nclick currencyParent/Btn\nuntil \"button \\\"Gems\\\"\"\nclick Gems\nuntil \"Currency Gems\"\nscreen\nclick BtnApply\nuntil EmptyItemState/Button\nuntil \"Filters (1): Gems\"\nscreen\n"
                 + "click EmptyItemState/Button\nuntil top_silk_01/Btn\nclick ControlParent/OwnershipObject\nuntil Panel_Ownership(Clone)/PanelParent\nclick Panel_Ownership(Clone)/PanelParent/ListParent/Prefab(Clone)/Btn#2\nuntil top_basic_01/Btn\nscreen\nquit\n");
@@ -35,6 +35,8 @@ namespace Tests.Shop006
                 Assert.Contains("button \"" + cell + "\"  @UGUI(Clone)/Canvas/Panel_ShopFrontend2(Clone)/ScrollRect/ContentGroup/", front);
             }
             Assert.DoesNotContain("Cell_Sales", front);
+            // A coin pack offer whose alert has begun (the seed's gems pack) marks the Avacoins storefront.
+            Assert.Contains("text \"Sale\"  @UGUI(Clone)/Canvas/Panel_ShopFrontend2(Clone)/ScrollRect/ContentGroup/ShopGroup_2/Content/Cell_Avacoins/SaleObject/TxtSale", front);
             // Clothing's categories, and the dresses with their price (the owned top and trousers are not listed).
             string dresses = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/RTCategoryScroller/CategoryScroller/Scroller/Container/Tops", StringComparison.Ordinal)));
             Assert.Contains("State_ShopMaster [State_ShopFrontend > State_Shop]", dresses);
@@ -186,8 +188,8 @@ namespace Tests.Shop006
             Assert.Contains("State_BundleStorefront > State_ShopBundlePreview]", page);
             Assert.Contains("text \"Starter\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/RTTitle/LETitle/TxtTitle", page);
             Assert.Contains("This bundle contains:\\nBasic top\\nBasic trousers\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/SRDescription", page);
-            // No end date: the page's time limit says so.
-            Assert.Contains("text \"Last chance!\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/TxtTimeLimit", page);
+            // No end date: the page shows no time limit.
+            Assert.DoesNotContain("Panel_ShopBillboard(Clone)/TxtTimeLimit", page);
             // A cell per item; the first one pressed shows it in the viewer, first of the bundle's two.
             const string Strip = "@UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/HorizontalScroller/Scroller/Container/";
             Assert.Contains(Strip + "ShopItemSquaredCell_top_basic_01/Btn", page);
@@ -237,7 +239,7 @@ namespace Tests.Shop006
             using PlayerRun run = PlayerRun.Start(server);
             run.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Apartments/Button\nclick Cell_Apartments/Button\nuntil Panel_Speech(Clone)/Overlay\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\n"
-                + "click apartment_studio_01/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nscreen\nclick Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\n"
+                + "click apartment_studio_01/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nuntil Panel_ShopBillboard(Clone)/TagTxt\nscreen\nclick Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\n"
                 + "until \"button \\\"Buy\\\"  " + Sale + "GridTop\" 60s\nscreen\nclick PrefabLarge(Clone)/Button\nuntil Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase\nscreen\n"
                 + "click Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nclick BtnConfirm\nuntil \"Would you like to see it in the shop?\"\nscreen\n"
                 + "click PopupBottomView_LeftRightButtons(Clone)/BtnLeft\nuntil no Panel_LightningSale\nuntil \"Go there now?\" 60s\nscreen\n"
@@ -247,6 +249,8 @@ namespace Tests.Shop006
             Assert.Contains("State_Shop > State_ShopApartmentPreview]", page);
             Assert.Contains("text \"Studio\"  " + Page + "RTTitle/LETitle/TxtTitle", page);
             Assert.Contains("text \"2,000\"  " + Page + "GARRAREXCost/TxtValue", page);
+            // The studio is sold until an end date (the item database's availability): its page's tag says so.
+            Assert.Contains("text \"LIMITED\"  " + Page + "TagTxt", page);
             // The flash sale over the page: the chair at its sale price, what it saves, the discount.
             string sale = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_LightningSale(Clone)/GridTop", StringComparison.Ordinal)));
             Assert.Contains("State_ShopApartmentPreview] > State_LightningSale", sale);
