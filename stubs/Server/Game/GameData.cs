@@ -165,6 +165,8 @@ namespace StubServer.Game
         public JsonObject CurrencyConvert;
         /// <summary>The words the text check refuses, whole words in any case (seed "blocked_words").</summary>
         public HashSet<string> BlockedWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>The shop's sales, each {"user_ids": the players it runs for, "item_id", "price"} (seed "shop_sales").</summary>
+        public JsonArray ShopSales;
 
         public long NextId() => ++m_NextId;
 
@@ -275,6 +277,7 @@ namespace StubServer.Game
             {
                 data.BlockedWords.Add((string)word);
             }
+            data.ShopSales = seed["shop_sales"]?.DeepClone().AsArray() ?? new JsonArray();
             // Players' apartments: {"id", "owner_id", "area": the header as the game saves it ("n", "t", "item_id", "h"), "layout" as saved}.
             foreach (JsonNode node in seed["areas"]?.AsArray() ?? new JsonArray())
             {
