@@ -94,5 +94,40 @@ namespace Tests.Chat006
             Assert.Equal(Error.Notfound, gone.ThreadGet.Results[0].Error);
             after.Close();
         }
+
+        [Fact]
+        public async Task GroupConversation_TakesTheFriendBackFromAddFriends_AndTheOwnerLeaves_HandingItToHer()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string AddUsers = "Panel_ConversationAddUsers(Clone)/Scroller/Scroller/Container/1002/Btn";
+            using PlayerRun run = PlayerRun.Start(server, "--deeplink avakinlife://chat");
+            // Made with the friend, she is removed, then added back from the settings' Add friends.
+            run.Send(PlayerRun.LogIn + "until Panel_Conversation(Clone)/BtnNew 90s\nclick BtnNew\nuntil BtnGroup\nclick BtnGroup\n"
+                + "until Container/1002/Btn 30s\nclick Container/1002/Btn\ntype InputGroupName Besties\nuntil \"button \\\"Create\\\"  @\" 30s\nclick BtnComplete\n"
+                + "until \"added Friend to the group\" 30s\nuntil no Panel_Spinner(Clone) 30s\n"
+                + "click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
+                + "click Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\n"
+                + "click ButtonSingleParent/ButtonPrefab(Clone)/Button#1\nuntil ButtonHolder/Remove\nclick ButtonHolder/Remove\nuntil \"Friend left the group\" 30s\n"
+                + "click Panel_ConversationEdit(Clone)/BtnAddFriendsRectT\nuntil " + AddUsers + " 30s\nclick " + AddUsers + "\nuntil \"(selected)\"\n"
+                + "click Panel_ConversationAddUsers(Clone)/BtnAdd\nuntil \"Friend was added to the group\" 30s\n");
+            string output = await run.SeenAsync("until: saw \"Friend was added to the group\"");
+            Assert.Contains("until: saw \"Friend was added to the group\"", output);
+
+            // The owner leaves: asked first to name the new owner, the friend is made owner and the player is out.
+            run.Send("until no Panel_ConversationAddUsers(Clone)\nclick Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Leave group/Btn\"\nclick \"Leave group/Btn\"\n"
+                + "until \"Choose the group's new owner before you leave.\"\nclick ButtonHolder/Continue\nuntil \"Choose the new owner\" 30s\nuntil " + AddUsers + " 30s\n"
+                + "click " + AddUsers + "\nuntil \"(selected)\"\nclick Panel_ConversationAddUsers(Clone)/BtnAdd\nuntil \"You left the group\" 30s\n"
+                + "until \"text \\\"Admin\\\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtStatus\" 30s\n");
+            output = await run.SeenAsync("until: saw \"text \"Admin\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtStatus\"");
+            Assert.Contains("until: saw \"You left the group\"", output);
+            run.End("quit\n");
+
+            ChatBackend backend = LibChatModule.For(server.App);
+            Assert.Equal(1, backend.RequestCounts[Request.RequestOneofCase.ClientGroupAuth]);
+            ChatSession mine = backend.Connect("1001", bytes => Task.CompletedTask);
+            Response left = Response.Parser.ParseFrom(mine.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
+            Assert.DoesNotContain(left.ItineraryThreads.Threads, t => t.ThreadType == global::Chat.Obj.Thread.Types.Spec.Types.Type.Group);
+            mine.Close();
+        }
     }
 }

@@ -75,6 +75,42 @@ namespace Tests.Chat006
         }
 
         [Fact]
+        public async Task AFriendsMail_IsRepliedTo_AndReported()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            // Reply: the mail's sender is the recipient, its text is quoted, and the reply reaches her mailbox.
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click BtnMail/Btn\nuntil Container/5001/Btn 60s\nclick Container/5001/Btn\nuntil Panels/MessagePanel/TxtContent\nclick Panel_Mail(Clone)/BtnReply\n"
+                + "until Panel_MailNewMessage(Clone)/ReplyPanel/TxtContent\nuntil Panel_MailNewMessage(Clone)/RecipientParent/1002/TxtName\nscreen\n"
+                + "type InputBody Thanks for the welcome\nclick Panel_MailNewMessage(Clone)/BtnSend\nuntil no Panel_MailNewMessage(Clone) 30s\nuntil \"Message sent\"\n"
+                // Report: the mail's Report opens the player report (its reason, question and details), sent from the mail.
+                + "click Container/5001/Btn\nuntil \"button \\\"Report\\\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/BtnReport\"\nclick Panel_Mail(Clone)/BtnReport\n"
+                + "until Panel_UserReporting_Front(Clone)/BtnReport\nclick Panel_UserReporting_Front(Clone)/BtnReport\nuntil \"Harassment or bullying\"\nwait 2\nclick Harassment or bullying\n"
+                + "until \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Reason(Clone)/BtnContinue\"\nclick Panel_UserReporting_Reason(Clone)/BtnContinue\n"
+                + "until \"In private messages\"\nwait 2\nclick In private messages\n"
+                + "until \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Questions(Clone)/BtnContinue\"\nclick Panel_UserReporting_Questions(Clone)/BtnContinue\n"
+                + "until Panel_UserReporting_Details(Clone)/InputField\ntype Panel_UserReporting_Details(Clone)/InputField She keeps sending me rude mail\n"
+                + "until \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Details(Clone)/BtnContinue\"\nclick Panel_UserReporting_Details(Clone)/BtnContinue\n"
+                + "until Panel_UserReporting_Submit(Clone)/BtnSubmit\nclick Panel_UserReporting_Submit(Clone)/BtnSubmit\nuntil \"Thank you. Your report has been sent.\" 30s\nquit\n");
+
+            string reply = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("typed into UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)")));
+            Assert.Contains("text \"Welcome to the neighbourhood!\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/ReplyPanel/TxtContent", reply);
+            Assert.Contains("until: saw \"Message sent\"", output);
+            Assert.Contains("until: saw \"Thank you. Your report has been sent.\"", output);
+
+            string friend = await Login(server, "friend@example.com", "password2");
+            (_, JsonObject list) = await Call(server, "msg/1/message/1/list", new { last_accessed = 0 }, friend);
+            Assert.Equal("Thanks for the welcome", (string)list["messages"].AsArray()[^1]["mail_data"]);
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                JsonObject report = Assert.Single(data.Reports);
+                Assert.Equal("1002", (string)report["reported_user_id"]);
+                Assert.Equal("message", (string)report["location"]);
+            }
+        }
+
+        [Fact]
         public async Task MailReward_IsReceivedOnlyByWhoseMailHoldsIt_AndOnlyOnce()
         {
             await using GameServer server = await GameServer.StartAsync();

@@ -8,7 +8,7 @@ namespace LibChat.API
         User,
         Owner,
         /// <summary>
-        /// No rights in the thread: a role change to it takes a member's rights away.
+        /// No rights in the thread.
         /// </summary>
         NoAccess,
 
@@ -17,6 +17,7 @@ namespace LibChat.API
         AUTH_USER = User,
         AUTH_ADMIN = Owner,
         OWNER = Owner,
-        NONE = NoAccess
+        // An owner who hands the group on drops to a plain member (the chat service knows no lower level).
+        NONE = User
     }
 }
