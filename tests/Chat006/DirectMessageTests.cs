@@ -94,6 +94,24 @@ namespace Tests.Chat006
             Assert.Contains("button \"Hi back\"", screen);
         }
 
+        [Fact]
+        public async Task ADirectMessageTheFriendStarted_OpensFromTheList_WithItsHistory()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            // The friend starts the DM and writes in it before the player comes.
+            ChatBackend backend = LibChatModule.For(server.App);
+            ChatSession friend = backend.Connect("1002", bytes => Task.CompletedTask);
+            string player = backend.UserIdOf("1001");
+            friend.Handle(new Request { ClientDmCreate = new PubClient.DmCreate_Req { UserId = player } }.ToByteArray());
+            string threadId = Response.Parser.ParseFrom(friend.Handle(new Request { ClientDmExists = new PubClient.DmExists_Req { UserId = player } }.ToByteArray())).ClientDmExists.ThreadId;
+            friend.Handle(new Request { MessagePost = new PubMessage.Post_Req { ThreadId = threadId, Payload = ByteString.CopyFromUtf8("{\"text\":\"Are you there?\",\"version\":2}") } }.ToByteArray());
+            friend.Close();
+
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + "until Container/" + threadId + "/Button 90s\nclick Container/" + threadId + "/Button\n"
+                + "until \"button \\\"Are you there?\\\"\" 30s\nquit\n", "--deeplink avakinlife://chat");
+            Assert.Contains("until: saw \"button \"Are you there?\"\"", output);
+        }
+
         static byte[] Concat(List<byte[]> parts)
         {
             var all = new List<byte>();
