@@ -1,0 +1,47 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using SmartFoxClientAPI;
+using Tests.Travel006;
+using Xunit;
+
+namespace Tests.Social006
+{
+	/// <summary>
+	/// I02 in a room, with two players there who are not his friends: the context menu's popup's Add friend sends the
+	/// first a request ("Friend request sent"); the menu's right arrow turns to the other, whose profile (the popup's
+	/// Profile) offers Add friend, which sends him one (the profile then shows "Request sent"). The server keeps both.
+	/// </summary>
+	public class AddFriendInRoomTests
+	{
+		[Fact]
+		public async Task ThePopupsAddFriendAndTheProfilesAddFriendSendRequests()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxClient newcomer = Sfs.Join(server, "1006", 1);
+			SmartFoxClient tourist = Sfs.Join(server, "1033", 1);
+			try
+			{
+				string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\n"
+					+ "until Container/Cell(Clone)\nclick Container/Cell(Clone)#2\nuntil \"Friend request sent\"\nclick Panel_ContextMenu(Clone)/Panel/Main/BtnRight\nuntil Panel_ContextMenu(Clone)/Panel/Main/BtnLeft\n"
+					+ "press space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#1\nuntil Panel_Profile2(Clone)/DetailPanel/BtnAddFriend\nclick DetailPanel/BtnAddFriend\n"
+					+ "until BtnPending/Label\nscreen\nquit\n", "--deeplink avakinlife://area/1");
+
+				Assert.Contains("text \"Friend request sent\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", output);
+				string profile = PlayerRun.LastScreen(output);
+				Assert.Contains("text \"Request sent\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnPending/Label", profile);
+				Assert.DoesNotContain("DetailPanel/BtnAddFriend", profile);
+
+				string me = await FriendActionsTests.Session(server, "player@example.com", "password1");
+				(_, JsonObject list) = await FriendActionsTests.Call(server, "social/1/friend/1/list", null, me);
+				string[] asked = list["friends"].AsArray().Where(f => (string)f["state"] == "request").Select(f => (string)f["souqa_id"]).OrderBy(id => id).ToArray();
+				Assert.Equal(new[] { "1006", "1033" }, asked);
+			}
+			finally
+			{
+				newcomer.Disconnect();
+				tourist.Disconnect();
+			}
+		}
+	}
+}
