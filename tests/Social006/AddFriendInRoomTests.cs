@@ -10,7 +10,8 @@ namespace Tests.Social006
 	/// <summary>
 	/// I02 in a room, with two players there who are not his friends: the context menu's popup's Add friend sends the
 	/// first a request ("Friend request sent"); the menu's right arrow turns to the other, whose profile (the popup's
-	/// Profile) offers Add friend, which sends him one (the profile then shows "Request sent"). The server keeps both.
+	/// Profile) shows his level (I07, from his XP) and offers Add friend, which sends him one (the profile then shows
+	/// "Request sent"). The server keeps both.
 	/// </summary>
 	public class AddFriendInRoomTests
 	{
@@ -19,28 +20,31 @@ namespace Tests.Social006
 		{
 			await using GameServer server = await GameServer.StartAsync();
 			SmartFoxClient newcomer = Sfs.Join(server, "1006", 1);
-			SmartFoxClient tourist = Sfs.Join(server, "1033", 1);
+			SmartFoxClient reporter = Sfs.Join(server, "1032", 1);
 			try
 			{
 				string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\n"
 					+ "until Container/Cell(Clone)\nclick Container/Cell(Clone)#2\nuntil \"Friend request sent\"\nclick Panel_ContextMenu(Clone)/Panel/Main/BtnRight\nuntil Panel_ContextMenu(Clone)/Panel/Main/BtnLeft\n"
 					+ "press space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#1\nuntil Panel_Profile2(Clone)/DetailPanel/BtnAddFriend\nclick DetailPanel/BtnAddFriend\n"
+					+ "until \"text \\\"6\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel\"\n"
 					+ "until BtnPending/Label\nscreen\nquit\n", "--deeplink avakinlife://area/1");
 
 				Assert.Contains("text \"Friend request sent\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", output);
 				string profile = PlayerRun.LastScreen(output);
 				Assert.Contains("text \"Request sent\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnPending/Label", profile);
 				Assert.DoesNotContain("DetailPanel/BtnAddFriend", profile);
+				// I07: his level, from his XP (1000: level 6).
+				Assert.Contains("text \"6\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel", profile);
 
 				string me = await FriendActionsTests.Session(server, "player@example.com", "password1");
 				(_, JsonObject list) = await FriendActionsTests.Call(server, "social/1/friend/1/list", null, me);
 				string[] asked = list["friends"].AsArray().Where(f => (string)f["state"] == "request").Select(f => (string)f["souqa_id"]).OrderBy(id => id).ToArray();
-				Assert.Equal(new[] { "1006", "1033" }, asked);
+				Assert.Equal(new[] { "1006", "1032" }, asked);
 			}
 			finally
 			{
 				newcomer.Disconnect();
-				tourist.Disconnect();
+				reporter.Disconnect();
 			}
 		}
 	}
