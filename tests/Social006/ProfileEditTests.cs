@@ -115,20 +115,23 @@ namespace Tests.Social006
                 + "click CentralCharacter/Pose/Btn\nuntil dance/Btn\nclick dance/Btn\nuntil dance_salsa_01/Btn\nclick dance_salsa_01/Btn\nuntil PurchaseBar/BtnEquip\n"
                 + "click PurchaseBar/BtnEquip\nuntil \"text \\\"Salsa\\\"  " + Edit + "CentralCharacter/Pose/TxtValue\"\n"
                 + "click BtnEditStream/Button\nuntil Badge/VisibilityToggle\nscreen\nclick Badge/VisibilityToggle\nuntil \"button \\\"Hidden\\\"\"\nscreen\n"
-                + "click Panel_ProfileEdit2(Clone)/BtnClose\nuntil no Panel_ProfileEdit2(Clone)\nquit\n");
+                + "click Panel_ProfileEdit2(Clone)/BtnClose\nuntil no Panel_ProfileEdit2(Clone)\nuntil StreamPanel/Content/Outfit/TxtTitle\nuntil no StreamPanel/Content/Badge\nscreen\nquit\n");
             string[] prints = output.Split("=== screen: scene 'Main'");
-            Assert.True(prints.Length > 4, output);
-            string petkins = prints[^4];
+            Assert.True(prints.Length > 5, output);
+            string petkins = prints[^5];
             Assert.Contains("text \"Pup\"  " + Edit + "CentralCharacter/Petkin/TxtValue", petkins);
             Assert.Contains("text \"Chosen\"  " + Cells + "petkin_pup_01/Selected/Label", petkins);
             Assert.Contains("button \"Kitten\"  " + Cells + "petkin_kitten_01/Btn", petkins);
             Assert.DoesNotContain(Edit + "PurchaseBar/BtnEquip", petkins);
-            Assert.Contains("text \"Kitten\"  " + Edit + "PurchaseBar/TxtName", prints[^3]);
-            string stream = prints[^2];
+            Assert.Contains("text \"Kitten\"  " + Edit + "PurchaseBar/TxtName", prints[^4]);
+            string stream = prints[^3];
             Assert.Contains("text \"Outfit\"  " + Cells + "Outfit/TxtTitle", stream);
             Assert.Contains("button \"Shown\"  " + Cells + "Badge/VisibilityToggle", stream);
-            Assert.Contains("button \"Hidden\"  " + Cells + "Badge/VisibilityToggle", prints[^1]);
-            Assert.Contains("button \"Shown\"  " + Cells + "Outfit/VisibilityToggle", prints[^1]);
+            Assert.Contains("button \"Hidden\"  " + Cells + "Badge/VisibilityToggle", prints[^2]);
+            Assert.Contains("button \"Shown\"  " + Cells + "Outfit/VisibilityToggle", prints[^2]);
+            // Back on my profile, its stream shows the widgets left visible.
+            Assert.Contains("text \"Outfit\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/StreamPanel/Content/Outfit/TxtTitle", prints[^1]);
+            Assert.DoesNotContain("Panel_Profile2(Clone)/StreamPanel/Content/Badge", prints[^1]);
 
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             string entries = "";
