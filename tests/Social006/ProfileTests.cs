@@ -61,6 +61,8 @@ namespace Tests.Social006
             Assert.Contains("text \"Folk\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget5/TxtValue", his);
             // His user entries the profile asks for ("keys"): his hashtag.
             Assert.Contains("text \"#surf\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtHashTag", his);
+            // His avatar (the profile answer's body and outfit), named as his outfit names it.
+            Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/AvakinPanel/TxtName", his);
             // He has called the server: when he was last seen.
             Assert.Matches(@"text ""Last seen \d+m""  @UGUI\(Clone\)/Canvas/Panel_Profile2\(Clone\)/DetailPanel/TxtLastSeen", his);
             Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnMessage", his);

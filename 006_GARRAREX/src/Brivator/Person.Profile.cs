@@ -266,6 +266,7 @@ namespace Brivator
 			Details.Load(data);
 			Collection.Load(data);
 			Exp.Load(data);
+			Avakins.Load(data);
 			UserEntry.Load(data);
 			if (data != null && data.GetValidEntry("selected_badge", out string badge))
 			{

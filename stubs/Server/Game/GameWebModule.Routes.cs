@@ -469,6 +469,8 @@ namespace StubServer.Game
                 ["friends"] = new JsonArray(account.Friends.Select(f => (JsonNode)f).ToArray()),
                 ["collection"] = CollectionCounts(account),
                 ["created"] = account.Created,
+                ["root"] = CurrentLook(account).Root,
+                ["outfit"] = CurrentLook(account).Outfit,
                 ["last_seen"] = account.LastSeen,
             };
             // The texts the profile editor sets (country, mood, favourites) are the profile's, shown to anyone.
