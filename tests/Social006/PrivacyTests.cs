@@ -40,19 +40,56 @@ namespace Tests.Social006
             const string Row = "@UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/FriendRequest/";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnSettings/Btn\nuntil NavButtonView_Tab_Account\n"
                 + "click NavButtonView_Tab_Account\nuntil Settings_UserPrivacy/BtnArrow\nuntil Settings_UnlinkMarketplace/BtnButton\nclick Settings_UserPrivacy/BtnArrow\nuntil FriendRequest/Slider\nscreen\n"
-                + "drag FriendRequest/Slider 0\nuntil \"text \\\"Nobody\\\"  " + Row + "LabelText\"\npress escape\nuntil no FriendRequest/Slider\nquit\n");
+                + "drag FriendRequest/Slider 0\nuntil \"text \\\"Nobody\\\"  " + Row + "LabelText\"\ndrag PrivateMessages/Slider 0\nuntil \"Friends only\"\npress escape\nuntil no FriendRequest/Slider\npress escape\nuntil no Panel_Settings(Clone)\nquit\n");
 
             string page = FriendsListTests.ScreenAfter(output, "until: saw \"FriendRequest/Slider\"");
             Assert.Contains("text \"Who can send me friend requests\"  " + Row + "TxtTitle", page);
             Assert.Contains("text \"Everyone\"  " + Row + "LabelText", page);
+            Assert.Contains("until: saw \"Friends only\"", output);
             Assert.Contains("until: gone \"FriendRequest/Slider\"", output);
 
             string player = await FriendActionsTests.Session(server, "player@example.com", "password1");
             (_, System.Text.Json.Nodes.JsonObject entries) = await FriendActionsTests.Call(server, "profile/1/entries/1/get", new { key = "privacy_settings" }, player);
             Assert.Equal(Nobody, entries["entries"]["privacy_settings"]["friend_request_from"].ToJsonString());
+            // Whispers from friends only (FriendsOnly, 1), kept with his settings, where the zone reads it.
+            // (The settings are saved as they close.)
+            string kept = null;
+            for (int i = 0; i < 50 && kept == null; i++)
+            {
+                (_, entries) = await FriendActionsTests.Call(server, "profile/1/entries/1/get", new { key = "life_settings" }, player);
+                kept = entries["entries"]?["life_settings"]?["PrivateMessage"]?.ToJsonString();
+                await Task.Delay(100);
+            }
+            Assert.Equal("1", kept);
             string newcomer = await FriendActionsTests.Session(server, "newcomer@example.com", "password6");
             (HttpStatusCode status, _) = await FriendActionsTests.Call(server, "social/1/friend/1/request", new { user_ids = new[] { "1001" } }, newcomer);
             Assert.Equal((HttpStatusCode)403, status);
+        }
+
+        /// <summary>
+        /// The zone tells the room who may whisper to a player as his game keeps it (his settings' PrivateMessage): the
+        /// newcomer takes whispers from friends only, so the player, no friend of his, finds Whisper refused.
+        /// </summary>
+        [Fact]
+        public async Task APlayerWhoTakesWhispersFromFriendsOnly_IsNotWhisperedByOthers()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string newcomer = await FriendActionsTests.Session(server, "newcomer@example.com", "password6");
+            var settings = System.Text.Json.Nodes.JsonNode.Parse("{\"life_settings\": {\"PrivateMessage\": 1}}");
+            Assert.Equal(HttpStatusCode.OK, (await FriendActionsTests.Call(server, "profile/1/entries/1/set", new { entries = settings }, newcomer)).Item1);
+            SmartFoxClientAPI.SmartFoxClient other = Travel006.Sfs.Join(server, "1006", 1);
+            try
+            {
+                string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\n"
+                    + "until Container/Cell(Clone)\nclick Container/Cell(Clone)#3\nuntil \"This player takes no private messages\"\nscreen\nquit\n", "--deeplink avakinlife://area/1");
+                string refused = PlayerRun.LastScreen(output);
+                Assert.Contains("This player takes no private messages", refused);
+                Assert.DoesNotContain("You are whispering to Newcomer", refused);
+            }
+            finally
+            {
+                other.Disconnect();
+            }
         }
 
         static async Task SetFriendRequestsFrom(GameServer server, string jwt, string option)

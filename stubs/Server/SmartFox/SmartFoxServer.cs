@@ -142,6 +142,10 @@ namespace StubServer.SmartFox
                 {
                     ["dn"] = account.Username ?? souqaId, ["lvl"] = module.LevelOf(account),
                     ["sub"] = 0, ["subv"] = 0, ["mod"] = 0, ["mood"] = 0,
+                    // Who may whisper to him and send him friend requests (PrivacySettings.eOptions), as his game keeps them:
+                    // the settings document's PrivateMessage and the privacy entry's friend_request_from.
+                    ["pm"] = (int?)account.UserEntries["life_settings"]?["PrivateMessage"] ?? 0,
+                    ["fr"] = (int?)account.UserEntries["privacy_settings"]?["friend_request_from"] ?? 0,
                 };
             }
         }
