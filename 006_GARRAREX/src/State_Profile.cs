@@ -111,7 +111,8 @@ public class State_Profile : GameState
 			case "Badge":
 				return !string.IsNullOrEmpty(person.SelectedBadgeId);
 			case "Outfit":
-				return person.CurrentConfig != null;
+				// Another player's outfit is his profile's (Avakins), as the avatar panel reads it.
+				return person.CurrentConfig != null || person.Avakins.CurrentConfig != null;
 			default:
 				return true;
 		}

@@ -63,6 +63,7 @@ namespace Tests.Social006
             Assert.Contains("text \"#surf\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtHashTag", his);
             // His avatar (the profile answer's body and outfit), named as his outfit names it.
             Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/AvakinPanel/TxtName", his);
+            Assert.Contains("text \"Outfit\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/StreamPanel/Content/Outfit/TxtTitle", his);
             // He has called the server: when he was last seen.
             Assert.Matches(@"text ""Last seen \d+m""  @UGUI\(Clone\)/Canvas/Panel_Profile2\(Clone\)/DetailPanel/TxtLastSeen", his);
             Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnMessage", his);
