@@ -224,15 +224,9 @@ public class State_Profile : GameState
 
 	private void RefreshStream()
 	{
-		List<Person.ProfileStreamDetails> details = null;
-		if (IsOwnProfile)
-		{
-			details = Services.User.UserEntry.StreamDetails;
-		}
-		else if (Services.Configuration.GetValue("Profile", out Config.Profile config) && config != null)
-		{
-			details = config.DefaultStreamDetails;
-		}
+		// Each person's own order and visibility (his "profile_stream_details", read with the user entries his
+		// profile asks for), else the configuration's defaults.
+		List<Person.ProfileStreamDetails> details = IsOwnProfile ? Services.User.UserEntry.StreamDetails : m_Person.UserEntry.StreamDetails;
 
 		var icons = new Dictionary<string, UnityEngine.Sprite>
 		{

@@ -35,6 +35,8 @@ namespace Tests.Social006
 				Assert.DoesNotContain("DetailPanel/BtnAddFriend", profile);
 				// I07: his level, from his XP (1000: level 6).
 				Assert.Contains("text \"6\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel", profile);
+				// I07: his outfit in his profile's stream.
+				Assert.Contains("text \"Outfit\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/StreamPanel/Content/Outfit/TxtTitle", profile);
 
 				string me = await FriendActionsTests.Session(server, "player@example.com", "password1");
 				(_, JsonObject list) = await FriendActionsTests.Call(server, "social/1/friend/1/list", null, me);

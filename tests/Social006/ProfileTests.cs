@@ -22,7 +22,7 @@ namespace Tests.Social006
             await FriendActionsTests.Call(server, "profile/1/profile/1/set", new { mood = "Happy" }, me);
             string friend = await FriendActionsTests.Session(server, "friend@example.com", "password2");
             await FriendActionsTests.Call(server, "profile/1/profile/1/set", new { location = "CAN", favourite_music = "Folk" }, friend);
-            var items = System.Text.Json.Nodes.JsonNode.Parse("{\"profile_items\": {\"hashtag\": \"surf\", \"background\": \"\", \"pose\": \"\", \"petkin\": \"\"}}");
+            var items = System.Text.Json.Nodes.JsonNode.Parse("{\"profile_items\": {\"hashtag\": \"surf\", \"background\": \"\", \"pose\": \"\", \"petkin\": \"\"}, \"profile_stream_details\": {\"Outfit\": {\"priority\": 0, \"visible\": false}}}");
             await FriendActionsTests.Call(server, "profile/1/entries/1/set", new { entries = items }, friend);
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click BtnProfile/Btn\nuntil DetailPanel/TxtFriendCode\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget0/TxtValue\"\n"
@@ -63,7 +63,8 @@ namespace Tests.Social006
             Assert.Contains("text \"#surf\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtHashTag", his);
             // His avatar (the profile answer's body and outfit), named as his outfit names it.
             Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/AvakinPanel/TxtName", his);
-            Assert.Contains("text \"Outfit\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/StreamPanel/Content/Outfit/TxtTitle", his);
+            // His stream as he ordered it: his outfit hidden.
+            Assert.DoesNotContain("StreamPanel/Content/Outfit", his);
             // He has called the server: when he was last seen.
             Assert.Matches(@"text ""Last seen \d+m""  @UGUI\(Clone\)/Canvas/Panel_Profile2\(Clone\)/DetailPanel/TxtLastSeen", his);
             Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnMessage", his);
