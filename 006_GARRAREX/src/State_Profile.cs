@@ -7,7 +7,6 @@ using GARRAREX.UI.Panels;
 using GARRAREX.UserReporting;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using Config = GARRAREX.ConfigurationClasses;
 
 /// <summary>
 /// A player's profile: his avakin, his details and his stream, with the actions the player may
