@@ -7,7 +7,6 @@ using GARRAREX.UI.Panels;
 using GARRAREX.UserReporting;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
-using Config = GARRAREX.ConfigurationClasses;
 
 /// <summary>
 /// A player's profile: his avakin, his details and his stream, with the actions the player may
@@ -111,7 +110,8 @@ public class State_Profile : GameState
 			case "Badge":
 				return !string.IsNullOrEmpty(person.SelectedBadgeId);
 			case "Outfit":
-				return person.CurrentConfig != null;
+				// Another player's outfit is his profile's (Avakins), as the avatar panel reads it.
+				return person.CurrentConfig != null || person.Avakins.CurrentConfig != null;
 			default:
 				return true;
 		}
@@ -223,15 +223,9 @@ public class State_Profile : GameState
 
 	private void RefreshStream()
 	{
-		List<Person.ProfileStreamDetails> details = null;
-		if (IsOwnProfile)
-		{
-			details = Services.User.UserEntry.StreamDetails;
-		}
-		else if (Services.Configuration.GetValue("Profile", out Config.Profile config) && config != null)
-		{
-			details = config.DefaultStreamDetails;
-		}
+		// Each person's own order and visibility (his "profile_stream_details", read with the user entries his
+		// profile asks for), else the configuration's defaults.
+		List<Person.ProfileStreamDetails> details = IsOwnProfile ? Services.User.UserEntry.StreamDetails : m_Person.UserEntry.StreamDetails;
 
 		var icons = new Dictionary<string, UnityEngine.Sprite>
 		{
