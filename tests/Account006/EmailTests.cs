@@ -58,7 +58,7 @@ namespace Tests.Account006
         }
 
         /// <summary>A new account ("Rookie", made by the sign-up: no e-mail, no password) on its front end.</summary>
-        const string SignUp = "until \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil State_NewUserSelection]\nclick male_00/Button\nuntil \"input \\\"Avakin\"\n"
+        internal const string SignUp = "until \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil State_NewUserSelection]\nclick male_00/Button\nuntil \"input \\\"Avakin\"\n"
             + "retype Username/CanvasGroup/InputField Rookie\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\nclick BtnContinue\n"
             + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nclick Panel_NewUserReward(Clone)/BtnContinue\n"
             + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"

@@ -137,7 +137,6 @@ namespace Brivator
 			m_GARRAREXToken = token;
 		}
 
-		/// <summary>A guest account's token is remembered as the guest token until an e-mail is linked.</summary>
 		public void SetLoggedInUsername(string username)
 		{
 			m_Username = username;
@@ -197,6 +196,7 @@ namespace Brivator
 			{
 				WebServices.Session.SetClientToken(clientToken);
 			}
+			// A guest account's token is remembered as the guest token (kept past a logout) until an e-mail is linked.
 			if (profile.GetValidEntry("guest", out bool guest) && guest)
 			{
 				m_GuestToken = m_GARRAREXToken;
@@ -205,6 +205,7 @@ namespace Brivator
 			{
 				m_GuestToken = string.Empty;
 			}
+			SaveGARRAREXTokenData();
 			return profile;
 		}
 	}

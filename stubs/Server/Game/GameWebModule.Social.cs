@@ -68,7 +68,7 @@ namespace StubServer.Game
 
         /// <summary>
         /// Makes the account of a pre-registration ({"pre_id", "pre_session"}, used once): named by a username
-        /// signature, or a guest without one; linked to {"platform", "id"} and given {"email", "password"} when sent.
+        /// signature when sent; linked to {"platform", "id"} and given {"email", "password"} when sent, a guest with neither.
         /// </summary>
         private GameReply RegisterAccount(GameCall call)
         {
@@ -100,7 +100,7 @@ namespace StubServer.Game
             {
                 m_SignedUsernames.Remove(signature);
             }
-            var account = new Account { UserId = preId, Username = username, Guest = username == null, Email = email };
+            var account = new Account { UserId = preId, Username = username, Guest = email == null && platform == null, Email = email };
             if (email != null && call.Text("password") != null)
             {
                 account.PasswordSalt = RandomNumberGenerator.GetBytes(16);

@@ -50,6 +50,20 @@ namespace GARRAREX.UI.Popup
 				button.gameObject.SetActive(true);
 				button.name = buttonData.m_ButtonText;
 				button.interactable = buttonData.m_Interactable;
+				// A button with a startup delay can be pressed only once its delay has passed.
+				if (buttonData.m_Interactable && buttonData.m_StartupDelay > 0f)
+				{
+					button.interactable = false;
+					GARRAREXButton delayed = button;
+					new Brivator.Timer(buttonData.m_StartupDelay, delegate(Brivator.Timer timer)
+					{
+						timer.Remove();
+						if (delayed != null)
+						{
+							delayed.interactable = true;
+						}
+					});
+				}
 
 				GARRAREXTextMeshProUGUI label = button.GetComponentInChildren<GARRAREXTextMeshProUGUI>(true);
 				if (label != null)
