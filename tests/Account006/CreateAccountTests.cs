@@ -24,7 +24,7 @@ namespace Tests.Account006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil State_NewUserSelection]\n"
                 + "click Customise\nuntil AvakinTop/Btn\nscreen\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil no Panel_ItemPicker(Clone)\n"
-                + "click male_00/Button\nuntil \"input \\\"Avakin\"\nretype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
+                + "click male_00/Button\nuntil \"input \\\"Avakin\"\nscreen\nclick BtnRandomise\nwait 1s\nscreen\nretype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
                 + "retype Username/CanvasGroup/InputField Rookie\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\n"
                 + "click BtnTerms\nuntil \"Terms of Service (server stand-in)\"\nscreen\nclick Panel_LegalText(Clone)/BackButton\nwait 1s\nclick BtnContinue\n"
                 + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nscreen\nclick Panel_NewUserReward(Clone)/BtnContinue\nuntil Panel_DailyBonus\nquit\n");
@@ -32,6 +32,9 @@ namespace Tests.Account006
             // Customise opens the item picker on the categories the item database's hierarchy names (Done comes back).
             Assert.Contains("button \"Tops\"  @UGUI(Clone)/Canvas/Panel_ItemPickerCategories(Clone)/ItemScroller/Scroller/Container/AvakinTop/Btn", screens[0]);
             screens = screens.Skip(1).ToArray();
+            // The server's suggested name fills the field; Randomise puts another in its place.
+            Assert.NotEqual(System.Text.RegularExpressions.Regex.Match(screens[0], "input \"(Avakin[0-9]+)\"").Groups[1].Value, System.Text.RegularExpressions.Regex.Match(screens[1], "input \"(Avakin[0-9]+)\"").Groups[1].Value);
+            screens = screens.Skip(2).ToArray();
 
             // The male preset chosen, a taken name refused.
             Assert.Contains("button \"Button\" (disabled)  @" + Selection + "SelectionGo/GridMale/male_00/Button", screens[0]);
