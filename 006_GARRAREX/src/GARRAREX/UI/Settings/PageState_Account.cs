@@ -1121,6 +1121,7 @@ namespace GARRAREX.UI.Settings
 		private bool m_EmailValidated;
 		private void LinkAccount()
 		{
+			SetupCreateEmailAccountTab();
 		}
 
 		private void Logout()
