@@ -31,7 +31,7 @@ namespace StubServer.Game
             Public("profile/1/username/1/suggest", SuggestUsernames);
 
             // Consents (also open to the consent-only session a 451 login hands out).
-            WithConsent("gdpr/1/consent/1/actionable", call => GameReply.Ok(new JsonObject { ["consents"] = ConsentList(call.Data.MissingConsents(call.Account)) }));
+            WithConsent("gdpr/1/consent/1/actionable", call => GameReply.Ok(new JsonObject { ["required_consents"] = ConsentList(call.Data.MissingConsents(call.Account)) }));
             WithConsent("gdpr/1/consent/1/user", call => GameReply.Ok(new JsonObject { ["current_consents"] = UserConsentList(call.Data, call.Account) }));
             WithConsent("gdpr/1/consent/1/current", call => GameReply.Error(451, "consents", new JsonObject { ["consents"] = ConsentList(call.Data.RequiredConsents) }));
             WithConsent("gdpr/1/consent/1/post", PostConsents);
