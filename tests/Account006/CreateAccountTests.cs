@@ -58,6 +58,8 @@ namespace Tests.Account006
                 Assert.Contains(account.Objects.Values, o => (string)o["type"] == "AvakinBody" && o["data"].ToJsonString().Contains("male01"));
                 Assert.Contains("avakin_new_user_register_coin", account.AwardedRewards);
                 Assert.True(account.Coins >= 500);
+                // The sign-up asks and sends neither the terms nor the age (its legal step only shows the texts): the server keeps none.
+                Assert.True(account.Consents.Count == 0 && account.ClaimedAge == null && account.DateOfBirth == null);
             }
         }
     }

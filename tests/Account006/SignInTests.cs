@@ -75,6 +75,13 @@ namespace Tests.Account006
             Assert.Contains(screens, screen => screen.Contains("text \"You may lose this account\"") && screen.Contains("button \"LogOutAnyway\" (disabled)"));
             Assert.Contains(screens, screen => screen.Contains("button \"Guest\"  @UGUI(Clone)/Canvas/Panel_LoginChoice(Clone)/BtnGuest"));
             Assert.Contains("until: saw \"State_Bootup > State_FrontEnd\"", output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_LoginChoice(Clone)/BtnGuest")));
+            // The answers that login carried are kept: its next login is not asked again.
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                StubServer.Game.Account account = data.Accounts.Values.Single(a => a.Username == "Rookie");
+                Assert.True(account.Consents.IsSupersetOf(data.RequiredConsents) && account.ClaimedAge == 20, string.Join(",", account.Consents) + " " + account.ClaimedAge);
+            }
         }
     }
 }
