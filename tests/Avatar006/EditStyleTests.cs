@@ -70,10 +70,10 @@ namespace Tests.Avatar006
 
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTops
                 + "click top_silk_01/Btn\nuntil " + Save + "\nclick BtnNext\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\n"
-                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\nuntil no Panel_ItemPickerPurchase(Clone)\nwait 1s\nscreen\n"
+                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnDecline\nuntil no Panel_ItemPickerPurchase(Clone)\nuntil top_basic_01/ImgSelected\nuntil \"text \\\"Basic top\\\"\"\nscreen\n"
                 + "click top_tank_01/Btn\nuntil " + Save + "\nclick Panel_ItemPicker(Clone)/BtnBack\nuntil Panel_ItemPickerCategories(Clone)/ItemScroller\n"
                 + "click Panel_ItemPicker(Clone)/BtnBack\nuntil \"Leave without saving your changes?\"\nquit\n");
-            string after = FirstScreenAfter(output, "until: gone \"Panel_ItemPickerPurchase(Clone)\"");
+            string after = FirstScreenAfter(output, "until: saw \"text \"Basic top\"\"");
             Assert.DoesNotContain("Panel_ItemPickerPurchase", after);
             Assert.Contains("text \"Basic top\"  @UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/ItemWindow/TxtItemName", after);
             Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_basic_01/ImgSelected/Label", after);
@@ -106,8 +106,8 @@ namespace Tests.Avatar006
 
             // A new start: the set saved is marked as the one worn.
             string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheFrontEnd + "click BtnEdit/Btn\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\n"
-                + "click Animations\nuntil animset_casual_01/Btn\nwait 1s\nscreen\nquit\n");
-            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/animset_casual_01/ImgSelected/Label", PlayerRun.LastScreen(again));
+                + "click Animations\nuntil animset_casual_01/ImgSelected\nscreen\nquit\n");
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/animset_casual_01/ImgSelected/Label", FirstScreenAfter(again, "until: saw \"animset_casual_01/ImgSelected\""));
         }
 
         /// <summary>The first screen printed after the line that holds this text.</summary>
