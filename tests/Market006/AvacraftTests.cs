@@ -19,7 +19,8 @@ namespace Tests.Market006
 		/// D05: the front end's Avacraft button takes the configured link to the builder's room (area 3), where the
 		/// script adds a <c>ugc_proxy</c> actor on the player's avatar, asks a shop item's details (answered from the item
 		/// database; a player-made item's refused) and dresses the avatar in an outfit; a thumbnail is made of a
-		/// player-made outfit only (a shop item's is refused). The script's avatar builder offers items for a mannequin: the
+		/// player-made outfit only (a shop item's is refused). A dynamic outfit's item follows the template its data bucket
+		/// names. The script's avatar builder offers items for a mannequin: the
 		/// one picked and applied is told back to the script.
 		/// </summary>
 		[Fact]
@@ -64,6 +65,21 @@ namespace Tests.Market006
 					}))));
 				Dictionary<string, object> thumb = Script.Notified(other, heard, "builder/thumbnail");
 				Assert.Equal("UGC proxy component failed to generate thumbnail 'top_basic_01'", thumb["error"]);
+				// A dynamic outfit: its item's template is a value in the script's data bucket (homebrew_ui_proxy's
+				// update_bucket); the value changed, the item is rebuilt from the other template and the avatar generated again.
+				var dynamicItem = new JsonObject { ["id"] = "builder_tee", ["template_id"] = "@bucket/template", ["materials"] = new JsonObject() };
+				Assert.True(zone.SendActorActions("area_3_0", "builder", new JsonArray(
+					Script.Action("homebrew_ui_proxy", "add", new JsonObject { ["bucket_name"] = "builder" }),
+					Script.Action("homebrew_ui_proxy", "update_bucket", new JsonObject { ["data"] = new JsonObject { ["template"] = "top_tee" } }),
+					Script.Action("ugc_proxy", "ugc_add_dynamic_outfit", new JsonObject
+					{
+						["id"] = "builder_dynamic", ["data_bucket"] = "builder", ["female_items"] = new JsonArray("builder_tee"),
+						["male_items"] = new JsonArray("builder_tee"), ["items"] = new JsonObject { ["builder_tee"] = dynamicItem },
+					}))));
+				Assert.True(await GeneratedAfter(player, "UGC Template Controller fetching template 'top_tee'"));
+				Assert.True(zone.SendActorActions("area_3_0", "builder", new JsonArray(
+					Script.Action("homebrew_ui_proxy", "update_bucket", new JsonObject { ["data"] = new JsonObject { ["template"] = "top_jacket" } }))));
+				Assert.True(await GeneratedAfter(player, "UGC Template Controller fetching template 'top_jacket'"));
 				// The avatar builder: the script dresses a mannequin (an "avakin" actor) and opens the builder on it with the
 				// items to offer (ui_minigame_proxy's avatar_builder); the player picks the blouse and applies, and the script
 				// hears the outfit picked.
@@ -92,6 +108,15 @@ namespace Tests.Market006
 			{
 				other.Disconnect();
 			}
+		}
+
+		/// <summary>Whether the player printed the text and then generated the avatar again.</summary>
+		static async Task<bool> GeneratedAfter(PlayerRun player, string text)
+		{
+			const string Generated = "Material Editor - Time elapsed";
+			string seen = await player.SeenAsync(text);
+			int at = seen.IndexOf(text, System.StringComparison.Ordinal);
+			return at >= 0 && (await player.SeenAsync(Generated, System.Text.RegularExpressions.Regex.Matches(seen.Substring(0, at), Generated).Count + 1)).IndexOf(Generated, at, System.StringComparison.Ordinal) > at;
 		}
 	}
 }
