@@ -19,7 +19,7 @@ namespace Tests.Market006
 		/// D05: the front end's Avacraft button takes the configured link to the builder's room (area 3), where the
 		/// script adds a <c>ugc_proxy</c> actor on the player's avatar, asks a shop item's details (answered from the item
 		/// database; a player-made item's refused) and dresses the avatar in an outfit; a thumbnail is made of a
-		/// player-made outfit only (a shop item's is refused). A dynamic outfit's item follows the template its data bucket
+		/// player-made outfit only (a shop item's is refused; a player-made item's is uploaded to the server). A dynamic outfit's item follows the template its data bucket
 		/// names. The script's avatar builder offers items for a mannequin: the
 		/// one picked and applied is told back to the script.
 		/// </summary>
@@ -65,6 +65,18 @@ namespace Tests.Market006
 					}))));
 				Dictionary<string, object> thumb = Script.Notified(other, heard, "builder/thumbnail");
 				Assert.Equal("UGC proxy component failed to generate thumbnail 'top_basic_01'", thumb["error"]);
+				// A player-made item's is rendered and put to the upload address: the server keeps it, the script hears it done.
+				Assert.True(zone.SendActorActions("area_3_0", "builder", new JsonArray(
+					Script.Action("ugc_proxy", "ugc_generate_thumbnail", new JsonObject
+					{
+						["item_id"] = "ugc_top_tshirt_01", ["upload_url"] = server.Url + "ugc/thumbnail/ugc_top_tshirt_01", ["complete_ref"] = "builder/ugc_thumbnail",
+					}))));
+				Assert.Empty(Script.Notified(other, heard, "builder/ugc_thumbnail"));
+				StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+				lock (data.Lock)
+				{
+					Assert.NotNull(data.UgcMarket["thumbnails"]?["ugc_top_tshirt_01"]);
+				}
 				// A dynamic outfit: its item's template is a value in the script's data bucket (homebrew_ui_proxy's
 				// update_bucket); the value changed, the item is rebuilt from the other template and the avatar generated again.
 				var dynamicItem = new JsonObject { ["id"] = "builder_tee", ["template_id"] = "@bucket/template", ["materials"] = new JsonObject() };

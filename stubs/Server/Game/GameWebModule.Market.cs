@@ -2,11 +2,15 @@
 // (UgcMarketplaceController, MarketplaceWallet, MarketplaceAccountLinking, Ownership). Its data is the seed's
 // "ugc_market": "listings" ({"item_id", "creator_id", "name", "summary", "price", "date_added", "tags"}), craft-coin
 // "wallets" by user id ({"balance", "pending"}), the items each user owns ("ownerships"), the users whose market
-// account is "linked", and the market's "terms".
+// account is "linked", and the market's "terms"; the "thumbnails" the builder (Avacraft) uploads, by item id.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 
 namespace StubServer.Game
 {
@@ -50,6 +54,32 @@ namespace StubServer.Game
                 return GameReply.Ok(new JsonObject { ["linked"] = false });
             });
             WithSession("ugc/ownership/api/get_ownerships/user", GetMarketOwnerships);
+            // The upload address the builder's script hands UgcProxyComponent's ugc_generate_thumbnail: the rendered
+            // picture of a listed item, kept as base64.
+            m_App.MapPut("/ugc/thumbnail/{itemId}", (string itemId, HttpContext context) => PutUgcThumbnailAsync(itemId, context));
+        }
+
+        private async Task<IResult> PutUgcThumbnailAsync(string itemId, HttpContext context)
+        {
+            using var body = new MemoryStream();
+            await context.Request.Body.CopyToAsync(body);
+            lock (Data.Lock)
+            {
+                if (!(Data.UgcMarket["listings"]?.AsArray() ?? new JsonArray()).Any(node => (string)node["item_id"] == itemId))
+                {
+                    return Results.NotFound();
+                }
+                if (body.Length == 0)
+                {
+                    return Results.BadRequest();
+                }
+                if (Data.UgcMarket["thumbnails"] is not JsonObject thumbnails)
+                {
+                    Data.UgcMarket["thumbnails"] = thumbnails = new JsonObject();
+                }
+                thumbnails[itemId] = Convert.ToBase64String(body.ToArray());
+            }
+            return Results.Ok();
         }
 
         /// <summary>
