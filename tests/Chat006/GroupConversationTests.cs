@@ -117,9 +117,11 @@ namespace Tests.Chat006
             run.Send("until no Panel_ConversationAddUsers(Clone)\nclick Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Leave group/Btn\"\nclick \"Leave group/Btn\"\n"
                 + "until \"Choose the group's new owner before you leave.\"\nclick ButtonHolder/Continue\nuntil \"Choose the new owner\" 30s\nuntil " + AddUsers + " 30s\n"
                 + "click " + AddUsers + "\nuntil \"(selected)\"\nclick Panel_ConversationAddUsers(Clone)/BtnAdd\nuntil \"You left the group\" 30s\n"
-                + "until \"text \\\"Admin\\\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtStatus\" 30s\n");
-            output = await run.SeenAsync("until: saw \"text \"Admin\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtStatus\"");
+                + "until no Panel_ConversationEdit(Clone) 30s\nscreen\n");
+            output = await run.SeenAsync("until: gone \"Panel_ConversationEdit(Clone)\"");
             Assert.Contains("until: saw \"You left the group\"", output);
+            // The settings of the left group close with it.
+            Assert.Contains("until: gone \"Panel_ConversationEdit(Clone)\"", output);
             run.End("quit\n");
 
             ChatBackend backend = LibChatModule.For(server.App);
@@ -128,6 +130,36 @@ namespace Tests.Chat006
             Response left = Response.Parser.ParseFrom(mine.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
             Assert.DoesNotContain(left.ItineraryThreads.Threads, t => t.ThreadType == global::Chat.Obj.Thread.Types.Spec.Types.Type.Group);
             mine.Close();
+            ChatSession friend = backend.Connect("1002", bytes => Task.CompletedTask);
+            Response hers = Response.Parser.ParseFrom(friend.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
+            string threadId = hers.ItineraryThreads.Threads.Single(t => t.ThreadType == global::Chat.Obj.Thread.Types.Spec.Types.Type.Group).ThreadId;
+            Response roster = Response.Parser.ParseFrom(friend.Handle(new Request { RosterMembers = new global::Chat.Api.Pub.Roster.Members_Req { ThreadId = threadId } }.ToByteArray()));
+            Assert.Equal(global::Chat.Obj.RosterUser.Types.AuthLevel.Owner, roster.RosterMembers.Members.Single().Opts.Auth);
+            friend.Close();
+        }
+
+        [Fact]
+        public async Task AGroupTheFriendMade_ThePlayerLeavesAsAPlainMember_AndItsSettingsClose()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            // The friend's session makes the group and adds the player, who is a plain member of it.
+            ChatBackend backend = LibChatModule.For(server.App);
+            ChatSession friend = backend.Connect("1002", bytes => Task.CompletedTask);
+            var create = new global::Chat.Api.Pub.Client.GroupCreate_Req { DataPub = ByteString.CopyFromUtf8("{\"thread_name\":\"Crew\",\"version\":3}") };
+            string threadId = Response.Parser.ParseFrom(friend.Handle(new Request { ClientGroupCreate = create }.ToByteArray())).ClientGroupCreate.ThreadId;
+            friend.Handle(new Request { ClientGroupAdd = new global::Chat.Api.Pub.Client.GroupAdd_Req { ThreadId = threadId, UserIds = { backend.UserIdOf("1001") } } }.ToByteArray());
+
+            using PlayerRun run = PlayerRun.Start(server, "--deeplink avakinlife://chat");
+            string output = run.End(PlayerRun.LogIn + "until Container/" + threadId + "/Button 90s\nclick Container/" + threadId + "/Button\n"
+                + "until \"text \\\"Crew\\\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/TxtThreadName\" 30s\nclick Panel_Conversation(Clone)/BtnSettings\n"
+                + "until Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\nclick Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Leave group/Btn\"\n"
+                + "click \"Leave group/Btn\"\nuntil \"You will no longer get the group's messages.\"\nclick ButtonHolder/Leave\nuntil \"You left the group\" 30s\n"
+                + "until no Panel_ConversationEdit(Clone) 30s\nquit\n");
+            Assert.Contains("until: saw \"You left the group\"", output);
+            Assert.Contains("until: gone \"Panel_ConversationEdit(Clone)\"", output);
+            Response roster = Response.Parser.ParseFrom(friend.Handle(new Request { RosterMembers = new global::Chat.Api.Pub.Roster.Members_Req { ThreadId = threadId } }.ToByteArray()));
+            Assert.Equal(backend.UserIdOf("1002"), roster.RosterMembers.Members.Single().UserId);
+            friend.Close();
         }
     }
 }

@@ -307,7 +307,10 @@ namespace GARRAREX.LibChat
 			callback?.Invoke(eRegisterThread.Success, thread, message);
 		}
 
-		/// <summary>Leaves a group thread; the callback hears whether it worked.</summary>
+		/// <summary>
+		/// Leaves a thread; the callback hears whether it worked. The thread is left (the chat screen
+		/// lets it go) and so removed (its settings close).
+		/// </summary>
 		public void LeaveThread(ChatThread thread, Action<bool> callback)
 		{
 			Future future = thread?.LeaveThread(f =>
@@ -315,6 +318,7 @@ namespace GARRAREX.LibChat
 				if (f.IsSuccess)
 				{
 					DropThread(thread, eUpdateType.ThreadLeft);
+					EmitGlobalEvent(eUpdateType.ThreadRemoved, thread.Id);
 				}
 				callback.AttemptInvoke(f.IsSuccess);
 			});
