@@ -85,8 +85,10 @@ namespace Tests.Chat006
             // Alone in it, the owner deletes the group (the settings opened again offer Delete group).
             output = run.End("click Panel_ConversationEdit(Clone)/BtnExit\nuntil no Panel_ConversationEdit(Clone)\nclick Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1001/TxtName 30s\n"
                 + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Delete group/Btn\"\nclick \"Delete group/Btn\"\nuntil ButtonHolder/Delete\nclick ButtonHolder/Delete\n"
-                + "until no Panel_ConversationEdit(Clone) 30s\nquit\n");
+                + "until no Panel_ConversationEdit(Clone) 30s\nuntil no \"Best friends\" 30s\nquit\n");
             Assert.Contains("until: gone \"Panel_ConversationEdit(Clone)\"", output);
+            // The chat screen lets the deleted group go: no cell names it.
+            Assert.Contains("until: gone \"Best friends\"", output);
             // One press sends one close; the chat library sends it again only when no answer came within its timeout (1 s), at most three times.
             Assert.InRange(backend.RequestCounts[Request.RequestOneofCase.ClientGroupClose], 1, 3);
             ChatSession after = backend.Connect("1001", bytes => Task.CompletedTask);

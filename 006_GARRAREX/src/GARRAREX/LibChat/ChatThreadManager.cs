@@ -338,7 +338,9 @@ namespace GARRAREX.LibChat
 			bool success = thread != null && await thread.DeleteGroupThread();
 			if (success)
 			{
-				DropThread(thread, eUpdateType.ThreadRemoved);
+				// Like a left thread: the chat screen lets it go, its settings close.
+				DropThread(thread, eUpdateType.ThreadLeft);
+				EmitGlobalEvent(eUpdateType.ThreadRemoved, thread.Id);
 			}
 			callback.AttemptInvoke(success);
 		}
