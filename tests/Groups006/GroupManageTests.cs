@@ -83,10 +83,13 @@ namespace Tests.Groups006
         {
             await using GameServer server = await GameServer.StartAsync();
             const string Settings = "Panel_GroupSettings(Clone)/AnimateTransform/AnimateCanvas/";
+            const string Languages = "Panel_GroupSelection(Clone)/PanelParent/Scroller/Scroller/Container/";
             string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + GroupTests.ToTheNameStep
                 + GroupTests.CreateSunsetCrew + "click Panel_GroupMain(Clone)/BtnEdit\nuntil " + Settings + "BtnSave\nwait 1s\nscreen\n"
                 + "retype " + Settings + "DescriptionInputField/InputField Sunset lovers welcome\nclick " + Settings + "BtnPrivate\n"
-                + "until \"button \\\"Save\\\"  @\"\nscreen\nclick " + Settings + "BtnSave\nuntil no Panel_GroupSettings(Clone)\nuntil \"Sunset lovers welcome\"\nscreen\nquit\n");
+                + "click " + Settings + "LanguageFlag\nuntil \"" + Languages + "Français/Btn\"\nwait 1s\nclick \"" + Languages + "Français/Btn\"\nuntil no Panel_GroupSelection(Clone)\n"
+                + "until \"button \\\"Save\\\"  @\"\nscreen\nclick " + Settings + "BtnSave\nuntil no Panel_GroupSettings(Clone)\nuntil \"Sunset lovers welcome\"\n"
+                + "until \"text \\\"Français\\\"  @UGUI(Clone)/Canvas/Panel_GroupMain\"\nscreen\nquit\n");
 
             // The settings show the group as it is, with nothing to save yet; changed, Save is offered.
             string settings = GroupTests.ScreenAfter(owner, "until: saw \"" + Settings + "BtnSave\"");
@@ -96,6 +99,8 @@ namespace Tests.Groups006
             // Saved, the group's page shows the new description; the server keeps it and the privacy.
             string page = PlayerRun.LastScreen(owner);
             Assert.Contains("text \"Sunset lovers welcome\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtDescription", page);
+            // The language picked from the settings' list (Panel_GroupSelection) is the group's.
+            Assert.Contains("text \"Français\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/FlagLanguage/txtFlag", page);
             Assert.DoesNotContain("State_GroupSettings", page);
             string player = await Chat006.MailTests.Login(server, "player@example.com", "password1");
             (_, JsonObject group) = await Chat006.MailTests.Call(server, "grp/1/group/1/current", null, player);

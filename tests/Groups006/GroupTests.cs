@@ -112,8 +112,8 @@ namespace Tests.Groups006
 
         /// <summary>
         /// J06 and J04: the group's chat through part 001's client and the group-chat stand-in. The owner writes a line; the
-        /// newcomer, once in the group, finds it in the chat's history and answers; the owner's next visit shows both, then
-        /// the owner removes the newcomer from the member list and disbands the group.
+        /// newcomer, once in the group, finds it in the chat's history and answers; the owner's next visit shows both and his
+        /// answer comes in to the newcomer, still in the chat; then the owner removes the newcomer and disbands the group.
         /// </summary>
         [Fact]
         public async Task TheMembersChatThenTheOwnerRemovesTheNewcomerAndDisbands()
@@ -125,17 +125,27 @@ namespace Tests.Groups006
                 + InviteTheNewcomer + "quit\n");
             Assert.Contains("button \"Hello from Player", ScreenAfter(owner, "until: saw \"Hello from Player\""));
 
-            string member = PlayerRun.Run(server, LogInAs("newcomer@example.com", "password6") + TheNewcomerAccepts + ToTheChat
-                + "until \"Hello from Player\"\ntype Panel_GroupChat(Clone)/Input Hi from Newcomer\nuntil \"Hi from Newcomer\"\n" + SenderNamed("Player") + "screen\nquit\n");
-            string chat = PlayerRun.LastScreen(member);
+            // The newcomer joins, writes and stays in the chat; the owner comes back, finds his line and answers.
+            const string NamedPlayer = "until: saw \"button \"Player\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)\"";
+            using PlayerRun newcomer = PlayerRun.Start(server);
+            newcomer.Send(LogInAs("newcomer@example.com", "password6") + TheNewcomerAccepts + ToTheChat
+                + "until \"Hello from Player\"\ntype Panel_GroupChat(Clone)/Input Hi from Newcomer\nuntil \"Hi from Newcomer\"\n" + SenderNamed("Player") + "screen\n");
+            await newcomer.SeenAsync(NamedPlayer);
+            using PlayerRun ownerAgain = PlayerRun.Start(server);
+            ownerAgain.Send(PlayerRun.LogIn + AgainToTheGroup + ToTheChat + "until \"Hi from Newcomer\"\n" + SenderNamed("Newcomer") + "screen\n"
+                + "type Panel_GroupChat(Clone)/Input Bye from Player\nuntil \"Bye from Player\"\n");
+            await ownerAgain.SeenAsync("until: saw \"Bye from Player\"");
+            string member = newcomer.End("until \"Bye from Player\"\nscreen\nquit\n");
+            string chat = ScreenAfter(member, NamedPlayer);
             // The other member's line comes with a header naming its sender.
             Assert.Contains("button \"Player\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)", chat);
             Assert.Contains("button \"Hello from Player", chat);
             Assert.Contains("button \"Hi from Newcomer", chat);
+            // The owner's answer comes in while the newcomer has the chat open.
+            Assert.Contains("button \"Bye from Player", PlayerRun.LastScreen(member));
 
             // J04: the owner removes the newcomer from the member list, then leaves as the only member, which disbands the group.
-            string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheGroup + ToTheChat + "until \"Hi from Newcomer\"\n" + SenderNamed("Newcomer") + "screen\n"
-                + "click Manage\nuntil Container/1006/Btn\nwait 1s\nscreen\nclick Container/1006/Btn\nuntil State_FriendsDetails\nwait 1s\nclick Remove from group\n"
+            string again = ownerAgain.End("click Manage\nuntil Container/1006/Btn\nwait 1s\nscreen\nclick Container/1006/Btn\nuntil State_FriendsDetails\nwait 1s\nclick Remove from group\n"
                 + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil no Container/1006/Btn\nclick Leave group\nuntil \"button \\\"Disband\\\"\"\nwait 1s\n"
                 + $"click {Popup}BtnRight\nuntil State_GroupNew\nuntil \"Beach Club\"\nscreen\nquit\n");
             string seen = ScreenAfter(again, "until: saw \"Hi from Newcomer\"");
