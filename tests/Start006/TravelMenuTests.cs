@@ -9,7 +9,7 @@ namespace Tests.Start006
     /// bonus by its exit and the market feed by its continue button, presses the front end's Travel cell, the travel
     /// menu's Social entry (State_TravelFront asks the server stand-in's SmartFox zone for its scene list, `me/rl`,
     /// connecting first), a spot of the list (State_TravelSocialSpots) and Enter; State_BeginTraveling joins that area's
-    /// room and the screen shows the room.
+    /// room (its loading screen up meanwhile) and the screen shows the room. The menu's Friends lists the friends with their apartments.
     /// </summary>
     public class TravelMenuTests
     {
@@ -20,7 +20,8 @@ namespace Tests.Start006
         public async Task TheTravelMenusSocialSpotJoinsItsRoomAndTheScreenShowsTheRoom()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots + "click Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\n" + PlayerRun.InRoom + "screen\nquit\n");
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots + "click Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\n" + PlayerRun.InRoom + "screen\n"
+                + "click BtnTravel/Btn\nuntil FriendsItem/Btn\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\nquit\n");
             // The spot list: the zone's public areas, one cell each, under the travel states.
             int list = output.IndexOf("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Travel > State_TravelFront > State_TravelSocialSpots", StringComparison.Ordinal);
             Assert.True(list > 0, "the spot list's screen");
@@ -32,12 +33,18 @@ namespace Tests.Start006
             // The way on: the chosen spot travelled to, the room entered.
             Assert.Contains("State Travel Spot - AreaID:1 SocialTitle:Plaza Title:Plaza", output);
             Assert.Contains("State_BeginTraveling OnEnter", output);
+            Assert.Contains("until: saw \"Panel_LoadingScreen(Clone)/TxtPercent\"", output);
             Assert.Contains("SmartFox status ENTERING_SCENE", output);
             // The screen in the room: no travel or front-end state left, the player's name tag over their avatar.
-            string screen = PlayerRun.LastScreen(output);
+            string screen = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TopBar(Clone)/BtnTravel/Btn", StringComparison.Ordinal)));
             Assert.Contains("game states: none (app state Live)", screen);
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", screen);
             Assert.DoesNotContain("Panel_TravelSocialSpots", screen);
+            // From the room, the travel menu's Friends lists each friend with his apartments' count, the first one's open.
+            string friends = PlayerRun.LastScreen(output);
+            Assert.Contains("> State_TravelFront > State_TravelSocialSpots", friends);
+            Assert.Contains("button \"Friend (1)\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1002/Btn", friends);
+            Assert.Contains("button \"Friend's Loft\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/3001/Btn", friends);
         }
     }
 }

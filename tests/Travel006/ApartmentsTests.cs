@@ -73,6 +73,11 @@ namespace Tests.Travel006
             Assert.Contains("game states: none (app state Live)", room);
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", room);
             Assert.DoesNotContain("Panel_TravelUserSearch", room);
+
+            // From the room, Open's History lists the space entered (the top 20 seen first, then gone).
+            string history = await Screen(player, "click BtnTravel/Btn\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Player's Loft\\\"\"\nclick HistoryBtn\n"
+                + "until no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Friend's Loft\\\"\"\n", 8);
+            Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", history);
             string output = player.End("quit\n");
             Assert.Contains("SmartFox status ENTERING_SCENE", output);
             // The found loft's picture is asked at the content folder's images (the item's images are relative to it).
