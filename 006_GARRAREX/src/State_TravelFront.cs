@@ -124,7 +124,7 @@ public class State_TravelFront : GameState
 		{
 			return;
 		}
-		Services.GameStateManager.Push<State_TravelSocialSpots>(new TravelStateData(state, list, Title(type), type.ToString(), null));
+		Services.GameStateManager.Push<State_TravelSocialSpots>(new TravelStateData(state, list, Title(type), type.ToString(), () => Services.GameStateManager.Pop(null)));
 	}
 
 	private static string Title(eTravelType type)

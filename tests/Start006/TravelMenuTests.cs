@@ -9,11 +9,12 @@ namespace Tests.Start006
     /// bonus by its exit and the market feed by its continue button, presses the front end's Travel cell, the travel
     /// menu's Social entry (State_TravelFront asks the server stand-in's SmartFox zone for its scene list, `me/rl`,
     /// connecting first), a spot of the list (State_TravelSocialSpots) and Enter; State_BeginTraveling joins that area's
-    /// room (its loading screen up meanwhile) and the screen shows the room. The menu's Friends lists the friends with their apartments.
+    /// room (its loading screen up meanwhile) and the screen shows the room. The spots' History lists those entered; the menu's Friends lists the friends with their apartments.
     /// </summary>
     public class TravelMenuTests
     {
         const string Details = "@UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/TravelSceneInfo/";
+        const string Header = "@UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/ScreenHeader/TxtTitle";
         const string ToTheSpots = "click Panel_Frontend2(Clone)/TravelCell\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"Plaza\\\"\"\nscreen\n";
 
         [Fact]
@@ -21,7 +22,8 @@ namespace Tests.Start006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots + "click Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\n" + PlayerRun.InRoom + "screen\n"
-                + "click BtnTravel/Btn\nuntil FriendsItem/Btn\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\nquit\n");
+                + "click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"History\\\"\"\nclick BtnHistory\nuntil \"text \\\"History\\\"  " + Header + "\"\nuntil no \"button \\\"Beach\\\"\"\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
+                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\nquit\n");
             // The spot list: the zone's public areas, one cell each, under the travel states.
             int list = output.IndexOf("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Travel > State_TravelFront > State_TravelSocialSpots", StringComparison.Ordinal);
             Assert.True(list > 0, "the spot list's screen");
@@ -40,6 +42,11 @@ namespace Tests.Start006
             Assert.Contains("game states: none (app state Live)", screen);
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", screen);
             Assert.DoesNotContain("Panel_TravelSocialSpots", screen);
+            // From the room, the spots' History lists the spot entered alone; Back leaves the list for the menu.
+            string history = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BackBtn", StringComparison.Ordinal)));
+            Assert.Contains("button \"Plaza\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1/Btn", history);
+            Assert.DoesNotContain("Container/2/Btn", history);
+            Assert.Contains("until: gone \"Panel_TravelSocialSpots(Clone)\"", output);
             // From the room, the travel menu's Friends lists each friend with his apartments' count, the first one's open.
             string friends = PlayerRun.LastScreen(output);
             Assert.Contains("> State_TravelFront > State_TravelSocialSpots", friends);
