@@ -47,6 +47,14 @@ public class State_TravelFront : GameState
 		{
 			name = link.Type;
 		}
+		// A travel link names some sections otherwise (TravelHandler).
+		switch (name)
+		{
+			case "SocialSpot": name = "Social"; break;
+			case "Search": name = "UserSearch"; break;
+			case "OpenApartments": name = "Open"; break;
+			case "FriendsApartments": name = "Friends"; break;
+		}
 		if (!string.IsNullOrEmpty(name) && Enum.TryParse(name, true, out eTravelType travelType))
 		{
 			m_StartType = travelType;

@@ -35,7 +35,7 @@ namespace Tests.Settings006
         /// <summary>
         /// The other routes while running: fashion, daily tasks, the reward wheel (its scope), earn coins, the build
         /// machine, a failed external checkout (its popup), an outside web address (opened by the platform), the
-        /// platform's settings (none here), travel (the chat link is area H's: tests/Chat006) and a paid external
+        /// platform's settings (none here), travel (its social spots; the chat link is area H's: tests/Chat006) and a paid external
         /// checkout (the item's confirmation, closed by its OK).
         /// </summary>
         [Fact]
@@ -48,7 +48,7 @@ namespace Tests.Settings006
                 + "deeplink avakinlife://buildmachine\nuntil State_BuildMachine\n"
                 + "deeplink avakinlife://checkoutpaymentnotify?itemIds=7&event=checkout&outcome=FAIL\nuntil State_NativeEComItemOrderFailed\nscreen\n"
                 + "deeplink avakinlife://http/https%3A%2F%2Fexample.com%2Fnews\ndeeplink avakinlife://external/settings\nwait 5\n"
-                + "deeplink avakinlife://travel/SocialSpot\nuntil State_TravelFront\nscreen\n"
+                + "deeplink avakinlife://travel/SocialSpot\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
                 + "deeplink avakinlife://checkoutpaymentnotify?itemIds=7001&event=checkout&outcome=SUCCESS\nuntil Panel_NativeEComItemOrderConfirmation(Clone)/BtnOk\nscreen\n"
                 + "click Panel_NativeEComItemOrderConfirmation(Clone)/BtnOk\nuntil no Panel_NativeEComItemOrderConfirmation\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
@@ -57,7 +57,7 @@ namespace Tests.Settings006
             Assert.Contains("text \"Your order could not be completed\"", screens[0]);
             Assert.Contains("Application.OpenURL: https://example.com/news", output);
             Assert.Contains("PlatformSettingOpener: no app settings page on LinuxPlayer", output);
-            Assert.Contains(" > State_Travel > State_TravelFront", screens[1]);
+            Assert.Contains(" > State_Travel > State_TravelFront > State_TravelSocialSpots", screens[1]);
             Assert.Contains("text \"Logo tee\"  @UGUI(Clone)/Canvas/Panel_NativeEComItemOrderConfirmation(Clone)/NameTMP", screens[2]);
         }
     }

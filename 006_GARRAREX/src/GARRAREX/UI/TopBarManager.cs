@@ -128,6 +128,11 @@ namespace GARRAREX.UI
 
 			object data = ExtraData;
 			ExtraData = null;
+			if (type == Type.Travel && !string.IsNullOrEmpty(TravelDeeplink))
+			{
+				data = new DeepLinkObject(TravelDeeplink, null);
+				TravelDeeplink = null;
+			}
 			State state = CreateState(type);
 			if (state == null)
 			{
