@@ -47,6 +47,14 @@ public class State_TravelFront : GameState
 		{
 			name = link.Type;
 		}
+		// A travel link names some sections otherwise (TravelHandler).
+		switch (name)
+		{
+			case "SocialSpot": name = "Social"; break;
+			case "Search": name = "UserSearch"; break;
+			case "OpenApartments": name = "Open"; break;
+			case "FriendsApartments": name = "Friends"; break;
+		}
 		if (!string.IsNullOrEmpty(name) && Enum.TryParse(name, true, out eTravelType travelType))
 		{
 			m_StartType = travelType;
@@ -124,7 +132,7 @@ public class State_TravelFront : GameState
 		{
 			return;
 		}
-		Services.GameStateManager.Push<State_TravelSocialSpots>(new TravelStateData(state, list, Title(type), type.ToString(), null));
+		Services.GameStateManager.Push<State_TravelSocialSpots>(new TravelStateData(state, list, Title(type), type.ToString(), () => Services.GameStateManager.Pop(null)));
 	}
 
 	private static string Title(eTravelType type)
