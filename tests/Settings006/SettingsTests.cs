@@ -15,10 +15,15 @@ namespace Tests.Settings006
         /// <summary>From the front end to the settings' general tab.</summary>
         public const string ToTheSettings = "click BtnSettings/Btn\nuntil Panel_Settings\n";
 
+        /// <summary>The path of a row of the settings' list.</summary>
+        const string Row = "@UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/";
+
         /// <summary>
-        /// O01: French as the language (the restart popup), Low quality (the mouse page opens over Controls and Back
-        /// returns there) and no friend-request pushes; closing the settings sends the push categories and the settings
-        /// entry to the server. The next start (same device) reads the French texts and item database and shows the
+        /// O01: French as the language (the restart popup), the fixed-angle camera, the dark theme, no music, Low quality
+        /// (the mouse page opens over Controls and Back returns there with its sliders as they were), full screen (which
+        /// lets the resolution be picked), a keyboard turn speed, a shortcut changed and reset, and no friend-request
+        /// pushes; the Android-only screen edges row is not shown. Closing the settings sends the push categories and the
+        /// settings entry to the server. The next start (same device) reads the French texts and item database and shows the
         /// choices kept.
         /// </summary>
         [Fact]
@@ -28,23 +33,45 @@ namespace Tests.Settings006
             string root = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
             string first = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSettings
                 + "click Settings_Language/BtnArrow\nuntil LanguageSettings_French\nclick Français\nuntil ButtonHolder/Confirm\nscreen\nclick ButtonHolder/Confirm\n"
-                + "until \"State_Settings [PageState_General]\"\nclick NavButtonView_Tab_Controls\nuntil Settings_Quality_PC\n"
+                + "until \"State_Settings [PageState_General]\"\nclick Settings_CameraMode/BtnArrow\nuntil CameraModeSettings_DefaultNoRot/BtnCheckmark\n"
+                + "click CameraModeSettings_DefaultNoRot/BtnCheckmark\nuntil \"Fixed angle ✓\"\nclick BackButton\nuntil \"State_Settings [PageState_General]\"\n"
+                + "click Settings_ValmetixTheme/BtnArrow\nuntil ValmetixTheme_2/BtnCheckmark\nclick ValmetixTheme_2/BtnCheckmark\nuntil \"Dark ✓\"\nclick BackButton\n"
+                + "until \"State_Settings [PageState_General]\"\nuntil \"button \\\"Fixed angle\\\"\"\nscreen\n"
+                + "click NavButtonView_Tab_Audio\nuntil Settings_Music/ToggleWidget/Button\nclick Settings_Music/ToggleWidget/Button\nwait 5\n"
+                + "click NavButtonView_Tab_Controls\nuntil Settings_Quality_PC\n"
                 + "click Settings_Quality_PC/BtnArrow\nuntil QualitySettings_0\nclick QualitySettings_0/BtnCheckmark\nuntil \"Low ✓\"\nscreen\n"
                 + "click BackButton\nuntil \"State_Settings [PageState_Controls]\"\nuntil Settings_Mouse/BtnArrow\nclick Settings_Mouse/BtnArrow\n"
-                + "until \"[PageState_Controls > PageState_Mouse]\"\nclick BackButton\nuntil \"State_Settings [PageState_Controls]\"\nclick NavButtonView_Tab_PushNotifications\n"
+                + "until \"[PageState_Controls > PageState_Mouse]\"\nclick BackButton\nuntil \"State_Settings [PageState_Controls]\"\nscreen\n"
+                + "click Settings_DisplayFullscreenMode/BtnArrow\nuntil ScreenMode_FullScreenWindow/BtnCheckmark\nclick ScreenMode_FullScreenWindow/BtnCheckmark\nuntil \"Full screen ✓\"\n"
+                + "click BackButton\nuntil \"State_Settings [PageState_Controls]\"\nuntil \"button \\\"Full screen\\\"\"\nscreen\n"
+                + "click Settings_Keyboard/BtnArrow\nuntil Settings_KeyboardRotSensitivity/LabelText\ndrag Settings_KeyboardRotSensitivity/Slider 8\n"
+                + "until \"text \\\"9\\\"  " + Row + "Settings_KeyboardRotSensitivity/LabelText\"\n"
+                + "click BackButton\nuntil \"State_Settings [PageState_Controls]\"\nclick Settings_Shortcuts/BtnArrow\nuntil Controls_KeySelect_Profile/ValueText\n"
+                + "click Controls_KeySelect_Profile/Button\nwait 1s\npress F12\nuntil \"text \\\"F12\\\"\"\nclick Controls_ResetShortcuts/Button\nuntil \"Reset all shortcuts\"\n"
+                + "click PopupBottomView_LeftRightButtons(Clone)/BtnRight\nuntil \"text \\\"F1\\\"  " + Row + "Controls_KeySelect_Profile/ValueText\"\nclick BackButton\nuntil \"State_Settings [PageState_Controls]\"\n"
+                + "click NavButtonView_Tab_PushNotifications\n"
                 + "until Settings_FriendRequests\nclick Settings_FriendRequests/ToggleWidget/Button\nwait 5\nclick BtnClose\nuntil no Panel_Settings\nwait 1s\nquit\n",
                 "--root \"" + root + "\"");
             string[] screens = first.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("text \"Restart the game to see it in the new language.\"", screens[0]);
-            Assert.Contains("button \"Low ✓\"", screens[1]);
-            Assert.Contains("text \"Controls\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/PageTitleText", screens[1]);
+            Assert.Contains("button \"Low ✓\"", screens[2]);
+            Assert.Contains("text \"Controls\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/PageTitleText", screens[2]);
             Assert.Contains("until: saw \"[PageState_Controls > PageState_Mouse]\"", first);
+            Assert.Contains("until: saw \"Dark ✓\"", first);
+            Assert.DoesNotContain("Avoid rounded corners", screens[1]);
+            Assert.Contains("text \"Medium\"  " + Row + "Settings_InterfaceScale/LabelText", screens[3]);
+            Assert.Contains("button \"1920 x 1080 @60Hz\"  " + Row + "Settings_DisplayResolution/BtnArrow", screens[4]);
+            Assert.Contains("until: saw \"text \"F1\"  " + Row + "Controls_KeySelect_Profile/ValueText\"", first);
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {
                 Assert.False((bool)data.Accounts[1001].PushPreferences["buddyreq_notify"]);
                 Assert.True((bool)data.Accounts[1001].PushPreferences["gift_notify"]);
                 Assert.Equal(0, (int)data.Accounts[1001].UserEntries["life_settings"]["QualityLevel"]);
+                Assert.Equal(2, (int)data.Accounts[1001].UserEntries["life_settings"]["CameraMode"]);
+                Assert.False((bool)data.Accounts[1001].UserEntries["life_settings"]["Music"]);
+                Assert.Equal("FullScreenWindow", (string)data.Accounts[1001].UserEntries["life_settings"]["DisplayMode"]);
+                Assert.Equal(8, (int)data.Accounts[1001].UserEntries["life_settings"]["KbdOrbitSensitivity"]);
             }
 
             string second = PlayerRun.Run(server, PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\n" + ToTheSettings + "screen\n"

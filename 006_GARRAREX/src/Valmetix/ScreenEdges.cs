@@ -99,7 +99,7 @@ namespace Valmetix
 		}
 		sealed class Slider : ScrollerCellData_Slider
 		{
-			public Slider() : base("Screen Edges", "Avoid rounded corners, notches, punch holes and reachability areas.", new List<string> { "Off", "Subtle", "Recommended", "Extra Inset", "Maximum" }, "JBScreenEdges", Mode, 4, 420f, false) { LocaliseTitle = false; }
+			public Slider() : base(Key, "Avoid rounded corners, notches, punch holes and reachability areas.", new List<string> { "Off", "Subtle", "Recommended", "Extra Inset", "Maximum" }, "JBScreenEdges", Mode, 4, 420f, false) { LocaliseTitle = false; }
 		}
 	}
 }

@@ -46,7 +46,9 @@ namespace GARRAREX.UI.Settings
                     rTslider.SetWidth(data.ScrollWidth);
                 }                
                 // The slider runs from 0 to maxValue in whole steps. Labels exist only for values
-                // below labelKeys.Count.
+                // below labelKeys.Count. A recycled cell still holds its last row's value, which the
+                // new maxValue would clamp and report under this row's key, so it is set quietly first.
+                m_Slider.SetValueWithoutNotify(data.Value);
                 m_Slider.maxValue = data.maxValue;
                 m_Slider.value = data.Value;
                 m_TranslateLabels = data.TranslateLabels;
