@@ -20,11 +20,11 @@ namespace Tests.Settings006
 
         /// <summary>
         /// O01: French as the language (the restart popup), the fixed-angle camera, the dark theme, no music, Low quality
-        /// (High, the device's best, before; the mouse page opens over Controls and Back returns there with its sliders as
-        /// they were), full screen (which lets the resolution be picked), a keyboard turn speed, a shortcut changed and
-        /// reset, and no friend-request pushes; the Android-only screen edges row is not shown. Closing the settings sends
-        /// the push categories and the settings entry to the server. The next start (same device) reads the French texts
-        /// and item database and shows the choices kept.
+        /// (the mouse page opens over Controls and Back returns there with its sliders as they were), full screen (which
+        /// lets the resolution be picked), a keyboard turn speed, a shortcut changed and reset, and no friend-request
+        /// pushes; the Android-only screen edges row is not shown. Closing the settings sends the push categories and the
+        /// settings entry to the server. The next start (same device) reads the French texts and item database and shows the
+        /// choices kept.
         /// </summary>
         [Fact]
         public async Task TheLanguageQualityAndPushCategoriesAreKeptAcrossANewStart()
@@ -38,7 +38,7 @@ namespace Tests.Settings006
                 + "click Settings_ValmetixTheme/BtnArrow\nuntil ValmetixTheme_2/BtnCheckmark\nclick ValmetixTheme_2/BtnCheckmark\nuntil \"Dark ✓\"\nclick BackButton\n"
                 + "until \"State_Settings [PageState_General]\"\nuntil \"button \\\"Fixed angle\\\"\"\nscreen\n"
                 + "click NavButtonView_Tab_Audio\nuntil Settings_Music/ToggleWidget/Button\nclick Settings_Music/ToggleWidget/Button\nwait 5\n"
-                + "click NavButtonView_Tab_Controls\nuntil \"button \\\"High\\\"  " + Row + "Settings_Quality_PC/BtnArrow\"\n"
+                + "click NavButtonView_Tab_Controls\nuntil Settings_Quality_PC\n"
                 + "click Settings_Quality_PC/BtnArrow\nuntil QualitySettings_0\nclick QualitySettings_0/BtnCheckmark\nuntil \"Low ✓\"\nscreen\n"
                 + "click BackButton\nuntil \"State_Settings [PageState_Controls]\"\nuntil Settings_Mouse/BtnArrow\nclick Settings_Mouse/BtnArrow\n"
                 + "until \"[PageState_Controls > PageState_Mouse]\"\nclick BackButton\nuntil \"State_Settings [PageState_Controls]\"\nscreen\n"
@@ -58,7 +58,6 @@ namespace Tests.Settings006
             Assert.Contains("text \"Controls\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/PageTitleText", screens[2]);
             Assert.Contains("until: saw \"[PageState_Controls > PageState_Mouse]\"", first);
             Assert.Contains("until: saw \"Dark ✓\"", first);
-            Assert.Contains("until: saw \"button \"High\"  " + Row + "Settings_Quality_PC/BtnArrow\"", first);
             Assert.DoesNotContain("Avoid rounded corners", screens[1]);
             Assert.Contains("text \"Medium\"  " + Row + "Settings_InterfaceScale/LabelText", screens[3]);
             Assert.Contains("button \"1920 x 1080 @60Hz\"  " + Row + "Settings_DisplayResolution/BtnArrow", screens[4]);

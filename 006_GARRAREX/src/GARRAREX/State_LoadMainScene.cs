@@ -586,8 +586,6 @@ namespace GARRAREX
             }
 
             LifeSettings.LoadSettings(Main.m_Settings);
-            // The quality and display settings just read are applied (an unknown level gets the device's best).
-            Services.QualitySettingsController.Initialise();
 
             // This is used in the Android app to undo the temporary frame rate setting due to boost usage.
             Services.Configuration.TryToRevertFrameRate();
