@@ -34,7 +34,8 @@ namespace Tests.Debug006
 			Assert.Contains("button \"Spinner/PRINT Spinner Stack\"", panel);
 			Assert.Contains("button \"AssetValidator/Furniture\"", panel);
 			Assert.Contains("button \"MysteryBox/Register Mock API\"", panel);
-			Assert.Contains("clicked IMGUI \"Spinner/PRINT Spinner Stack\" (on the next frame)\nSpinner stack:", output);
+			// The action prints the stack right after the click (the crash reporter's once-a-second line may come between).
+			Assert.Matches("clicked IMGUI \"Spinner/PRINT Spinner Stack\" \\(on the next frame\\)\n(\\[CrashReporter\\][^\n]*\n)?Spinner stack:", output);
 		}
 
 		[Fact]
