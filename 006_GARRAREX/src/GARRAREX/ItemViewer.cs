@@ -325,15 +325,18 @@ namespace GARRAREX
 			}
 
 			GameObject model = null;
+			Temp.ItemInformation.Type type = Temp.ItemInformation.Type.Furniture;
 			switch (item.CategoryAsString)
 			{
 				case "walls":
 				case "Walls":
 					model = CreatePreviewModel(m_WallPreviewModel, item, assetRequest.asset as Texture2D);
+					type = Temp.ItemInformation.Type.Wall;
 					break;
 				case "floors":
 				case "Floors":
 					model = CreatePreviewModel(m_FloorPreviewModel, item, assetRequest.asset as Texture2D);
+					type = Temp.ItemInformation.Type.Floor;
 					break;
 				default:
 					if (assetRequest.asset is GameObject prefab)
@@ -349,6 +352,8 @@ namespace GARRAREX
 				yield break;
 			}
 
+			// The item's information, as the apartment gives each piece it places: the viewer's state reads it when the item changes.
+			Temp.ItemInformation.AddItemInformationComponent(type, model).Finalise(model.GetComponentsInChildren<AudioSource>(true).Length > 0);
 			AssignItem(model, false);
 			m_OwnsItem = true;
 			RecentreItem();
