@@ -106,11 +106,37 @@ namespace Brivator
 		}
 
 		/// <summary>
-		/// Sets the language the texts are read in; Load then fetches its file.
+		/// Sets the language the texts are read in and puts the game's own texts of that language in place
+		/// (DefaultLocalisation: the boot's errors and prompts, before the CDN's file); Load then fetches its file.
 		/// </summary>
 		public static void InitialLocalisation(Language lLanguage)
 		{
 			s_Language = lLanguage == Language.None ? Language.English : lLanguage;
+			Dictionary<string, string> lDefaults = s_Language switch
+			{
+				Language.USEnglish => DefaultLocalisation.m_USEnglishDictionary,
+				Language.French => DefaultLocalisation.m_FrenchDictionary,
+				Language.German => DefaultLocalisation.m_GermanDictionary,
+				Language.Italian => DefaultLocalisation.m_ItalianDictionary,
+				Language.Spanish => DefaultLocalisation.m_SpanishDictionary,
+				Language.Portuguese => DefaultLocalisation.m_PortugueseDictionary,
+				Language.Russian => DefaultLocalisation.m_RussianDictionary,
+				Language.Japanese => DefaultLocalisation.m_JapaneseDictionary,
+				Language.Korean => DefaultLocalisation.m_KoreanDictionary,
+				Language.ChineseSimplified => DefaultLocalisation.m_ChineseDictionary,
+				Language.ChineseTraditional => DefaultLocalisation.m_ChineseTraditionalDictionary,
+				Language.Arabic => DefaultLocalisation.m_ArabicDictionary,
+				Language.Indonesian => DefaultLocalisation.m_IndonesiaDictionary,
+				_ => DefaultLocalisation.m_EnglishDictionary
+			};
+			lock (s_Lock)
+			{
+				s_Texts.Clear();
+				foreach (KeyValuePair<string, string> lPair in lDefaults)
+				{
+					s_Texts[lPair.Key] = lPair.Value;
+				}
+			}
 		}
 
 		/// <summary>
