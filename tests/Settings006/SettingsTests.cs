@@ -79,6 +79,7 @@ namespace Tests.Settings006
                 "--root \"" + root + "\"");
             Assert.Contains("localisation/fr.json", second);
             Assert.Contains("asset_db/Database1/LifeFrench.db2", second);
+            Assert.Contains("text \"Terminer le tutoriel\"  @UGUI(Clone)/Canvas/Panel_Frontend2(Clone)/TxtAchievementTitle", second);
             screens = second.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("text \"Général\"  @", screens[0]);
             Assert.Contains("button \"Français\"  @", screens[0]);
