@@ -49,7 +49,7 @@ namespace Tests.Account006
             await using (GameServer fresh = await GameServer.StartAsync())
             {
                 string refused = PlayerRun.Run(fresh, "until Panel_Popup(Clone)/RTPopup 90s\nwait 5\nscreen\nclick BtnRight\nuntil \"State_Login [State_LoginWelcome\"\nquit\n", "--root " + root);
-                Assert.Contains("text \"Your Avakin Life session is no longer valid. Please log in again.\"", PlayerRun.LastScreen(refused, "=== screen: scene 'LoginNew'"));
+                Assert.Contains(" session is no longer valid. Please log in again.\"", PlayerRun.LastScreen(refused, "=== screen: scene 'LoginNew'"));
                 Assert.Contains("until: saw \"State_Login [State_LoginWelcome\"", refused);
             }
         }

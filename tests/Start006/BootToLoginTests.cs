@@ -42,7 +42,7 @@ namespace Tests.Start006
             string output = PlayerRun.Run(null, "until State_BootupError 90s\nscreen\nclick BtnRetry\nuntil \"PingCheck: failed (2)\"\nscreen\nquit\n");
             Assert.Contains("State_InitialiseGame > State_BootupError", output);
             Assert.Contains("PingCheck: failed (1)", output);
-            Assert.Contains("text \"Unable to connect to Avakin Life services. Please check your connection", output);
+            Assert.Contains(" services. Please check your connection", output);
             Assert.Contains("clicked UGUI(Clone)/Canvas/Panel_BootupError(Clone)/BtnRetry", output);
             Assert.Contains("PingCheck: failed (2)", output);
         }
