@@ -91,6 +91,8 @@ namespace Player
                     go.transform.SetParent(loft.transform, false);
                     Placeholder.Fill(go.AddComponent(Find(system)));
                 }
+                // The placement system's camera is the main camera while the editor shows the room through it (the screen blend grabs the screen through it).
+                loft.transform.Find("PlacementSystem/Camera").tag = "MainCamera";
                 // A second room's zone (shown once the apartment's header gives it two active rooms); the first room's paintable floor and wall,
                 // boxes below and ahead of the placement camera (the placement system's, at the scene's origin looking along +z) whose colliders
                 // the pointer's rays hit; and the paint system that paints them.
