@@ -42,6 +42,8 @@ namespace Player
                 Set(cameraBase, "m_cameraType", "SignUp");
                 Set(cameraBase, "m_physicalCameraName", "CAM_U_SIGNUP");
                 Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeSignUp")));
+                // The mode the camera starts in (CameraBase.m_startingMode: Nothing), as the live camera has it.
+                Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeNothing")));
                 Set(Root("CAM_U_SIGNUP", "CameraSystem2.CameraPhysical").GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_SIGNUP");
             });
             SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); Root("EarnCoinsManager", "Brivator.EarnCoinsManager"); Root("NodeManager", "NodeManager"); Root("InteractionHighlightSystem", "GARRAREX.InteractionHighlightSystem"); });
@@ -62,6 +64,8 @@ namespace Player
                 Set(cameraBase, "m_name", "FrontendCamera");
                 Set(cameraBase, "m_cameraType", "Frontend");
                 Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeFrontend")));
+                // The mode the camera starts in (CameraBase.m_startingMode: Nothing), as the live camera has it.
+                Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeNothing")));
                 // The shop's item viewer modes (clothes and furniture) on the same camera.
                 Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeItemViewer")));
                 Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeItemViewerFurniture")));
