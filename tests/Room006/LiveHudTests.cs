@@ -92,7 +92,8 @@ namespace Tests.Room006
 				string favoured = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
 				Assert.DoesNotContain("No favourites yet", favoured);
 				Assert.Equal(2, favoured.Split("DanceItemPicker_Item_Salsa").Length - 1);
-				lock (data.Lock) Assert.Contains("dance_salsa_01", data.Accounts[1001].UserEntries.ToJsonString());
+				// The save reaches the server after the button turns.
+				Assert.True(System.Threading.SpinWait.SpinUntil(() => { lock (data.Lock) return data.Accounts[1001].UserEntries.ToJsonString().Contains("dance_salsa_01"); }, 10000));
 
 				// Back goes up a level (the categories), then out to the drawer's front page.
 				string output = player.End("click " + Picker + "BtnBack\nuntil DanceItemPicker_Category_Poses\nclick " + Picker + "BtnBack\nuntil " + Drawer + "cell_Exit\nscreen\nquit\n");
