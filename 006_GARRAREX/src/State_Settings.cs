@@ -146,8 +146,8 @@ public class State_Settings : GameStateWithStateMachine
 			{
 				Id = tab.ToString(),
 				Page = tab,
-				SpriteURL = "Settings_" + tab,
-				SelectedSpriteURL = "Settings_" + tab + "_Selected",
+				SpriteURL = "Settings/" + tab,
+				SelectedSpriteURL = "Settings/" + tab + "_Selected",
 			}, index++, k_NavButtonHeight);
 		}
 
