@@ -83,7 +83,7 @@ namespace StubServer.Game
                 }
                 return GameReply.Ok(new JsonObject { ["preferences"] = call.Account.PushPreferences.DeepClone() });
             });
-            WithSession("metrics/1/event/1/submit", call => GameReply.Ok());
+            Public("metrics/1/event/1/submit", call => GameReply.Ok());
             Public("metrics/1/telemetry/1/submit", KeepTelemetry);
 
             // Shop, balances and purchases.
