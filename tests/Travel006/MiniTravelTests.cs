@@ -85,8 +85,9 @@ namespace Tests.Travel006
 
         /// <summary>
         /// The salon teleport (E08): the room's script offers it through the client proxy (`client_ui_panel`
-        /// `salon_teleport`): Panel_SalonTeleport shows the title, the stylist's card, the info and its two answers; the
-        /// accept closes it and tells the script (`accept_ref`, heard by the room's other user).
+        /// `salon_teleport`): Panel_SalonTeleport shows the title, the stylist's card, the info, its two answers and the
+        /// countdown to the start (the player's variable the script binds); the accept closes it and tells the script
+        /// (`accept_ref`, heard by the room's other user).
         /// </summary>
         [Fact]
         public async Task TheSalonTeleportOfferShowsItsCard_AndTheAcceptIsToldToTheScript()
@@ -100,9 +101,10 @@ namespace Tests.Travel006
                 using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
                 player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
                 await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+                Assert.True(zone.SetUserVariables("1001", new System.Text.Json.Nodes.JsonObject { ["salon_start"] = 601000 }));
                 Assert.True(zone.SendClientAction("1001", "client_ui_panel", new System.Text.Json.Nodes.JsonObject
                 {
-                    ["panel"] = "salon_teleport", ["title_text"] = "Salon", ["user_id"] = "1002", ["username"] = "Friend", ["career_title"] = "Stylist",
+                    ["panel"] = "salon_teleport", ["start_time_binding"] = "salon_start", ["time_now"] = 1000, ["title_text"] = "Salon", ["user_id"] = "1002", ["username"] = "Friend", ["career_title"] = "Stylist",
                     ["info_text"] = "Go to the salon?", ["accept_text"] = "Go", ["decline_text"] = "No", ["accept_ref"] = "salon/accept", ["decline_ref"] = "salon/decline",
                 }));
                 const string Salon = "@UGUI(Clone)/Canvas/Panel_SalonTeleport(Clone)/";
@@ -113,6 +115,7 @@ namespace Tests.Travel006
                 Assert.Contains("text \"Stylist\"  " + Salon + "playerCardCareerTitle", offered);
                 Assert.Contains("text \"Go to the salon?\"  " + Salon + "infoText", offered);
                 Assert.Contains("text \"Go\"  " + Salon + "acceptText", offered);
+                Assert.Matches("text \"(10:00|09:[0-5][0-9])\"  " + System.Text.RegularExpressions.Regex.Escape(Salon) + "timeRemainingText", offered);
                 string output = player.End("click Panel_SalonTeleport(Clone)/acceptButton\nuntil no Panel_SalonTeleport(Clone)\nquit\n");
                 Assert.Contains("until: gone", output);
                 Assert.NotNull(Room006.Script.Notified(friend, heard, "salon/accept"));
