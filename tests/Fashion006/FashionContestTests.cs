@@ -28,7 +28,7 @@ namespace Tests.Fashion006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonContest\nclick \"Enter a Contest\"\nuntil Panel_FashionCompetitionFront(Clone)/Contest/Btn\n"
-                + "click Contest/Btn\nuntil \"Group : 2/Btn\"\nscreen\n"
+                + "click Contest/Btn\nuntil \"Group : 2/Btn\"\nuntil Panel_FashionCompetitionFront(Clone)/Contest/Image\nscreen\n"
                 + "click \"Group : 2/Btn\"\nuntil Requirement(Clone)/Unsatisfied/Label\nuntil State_ItemPickerCategories\nscreen\n"
                 + "click \"Dress up\"\nuntil AvakinTop/Btn\nclick AvakinTop/Btn\nuntil top_basic_01/Btn\nscreen\nquit\n");
             // K01: the group open for entries and its three tiers, free or with their fees.
@@ -39,6 +39,7 @@ namespace Tests.Fashion006
             Assert.Contains("text \"Free\"  " + Tiers + "Grid/Group : 0/Free/Label", tiers);
             Assert.Contains("text \"100,000\"  " + Tiers + "Grid/Group : 1/Cost/GARRAREXCost/TxtValue", tiers);
             Assert.Contains("text \"200\"  " + Tiers + "Grid/Group : 2/Cost/GARRAREXCost/TxtValue", tiers);
+            Assert.Contains("image \"res_fashion_1.webp\" 1x1 middle #00000000  @UGUI(Clone)/Canvas/Panel_FashionCompetitionFront(Clone)/Contest/Image", tiers);
             // The gold tier's rules, over the dressing.
             string rules = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_ItemPickerFashion(Clone)/Panel/BtnReturn", StringComparison.Ordinal)));
             Assert.Contains("State_CompetitionDressing [State_ItemPicker [State_ItemPickerCategories] > State_CompetitionRules]", rules);
@@ -73,6 +74,7 @@ namespace Tests.Fashion006
             Assert.Contains("button \"Gift 1\"  @UGUI(Clone)/Canvas/Panel_FashionBonus(Clone)/GiftBox0", output);
             string bonus = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionBonus(Clone)/ButtonContinue", StringComparison.Ordinal)));
             Assert.Contains("text \"50\"  @UGUI(Clone)/Canvas/Panel_FashionBonus(Clone)/Prize1/Text", bonus);
+            Assert.Contains("image \"res_fashion_2.webp\" 1x1 middle #00000000  @UGUI(Clone)/Canvas/Panel_FashionVotingFront(Clone)/Image", bonus);
             Assert.Contains("text \"Your bonus\"  @UGUI(Clone)/Canvas/Panel_FashionBonus(Clone)/Prize1/Text_Picked", bonus);
             // Then the next pair to judge.
             string next = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionVotingDetails(Clone)/BtnBack", StringComparison.Ordinal)));
