@@ -286,6 +286,44 @@ namespace Tests.Shop006
         }
 
         /// <summary>
+        /// C05 from the shop's open: the shop asks for its special offers, and the shopper's lightning sale shows (the
+        /// Knitted top, 90 in place of 120); its Buy, the quick shop's Buy and the confirmation buy it at the sale price.
+        /// </summary>
+        [Fact]
+        public async Task TheShopsOpenShowsTheShoppersLightningSaleBoughtAtItsPrice()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Sale = "@UGUI(Clone)/Canvas/Panel_LightningSale(Clone)/";
+            string output = PlayerRun.Run(server, OfferTests.LogInAsShopper + "until Panel_OnDemand(Clone)/CloseBtn 90s\nclick Panel_OnDemand(Clone)/CloseBtn\n" + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil \"button \\\"Buy\\\"  " + Sale + "GridTop\"\nscreen\nclick PrefabLarge(Clone)/Button\nuntil Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase\n"
+                + "click Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nclick BtnConfirm\nuntil \"Would you like to see it in the shop?\"\nscreen\nquit\n");
+            string sale = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_LightningSale(Clone)/GridTop", StringComparison.Ordinal)));
+            Assert.Contains("State_ShopMaster [State_ShopFrontend] > State_LightningSale", sale);
+            Assert.Contains("text \"Knitted top\"  " + Sale + "GridTop/PrefabLarge(Clone)/TxtItemName", sale);
+            Assert.Contains("text \"90\"  " + Sale + "GridTop/PrefabLarge(Clone)/TxtItemSale", sale);
+            Assert.Contains("text \"Save 30\"  " + Sale + "GridTop/PrefabLarge(Clone)/TxtItemCost", sale);
+            // Bought at the sale price: the daily bonus's 550 less 90.
+            Assert.Contains("text \"460\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", PlayerRun.LastScreen(output));
+            StubServer.Game.Account shopper = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1092];
+            Assert.Contains("top_knit_01", shopper.Items);
+            Assert.Equal(460, shopper.Coins);
+        }
+
+        /// <summary>A lightning sale is offered to a player once: closed, the shop's next open shows it no more.</summary>
+        [Fact]
+        public async Task TheShopsNextOpenDoesNotOfferTheSaleAgain()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, OfferTests.LogInAsShopper + "until Panel_OnDemand(Clone)/CloseBtn 90s\nclick Panel_OnDemand(Clone)/CloseBtn\n" + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Panel_LightningSale(Clone)/BtnClose\nclick Panel_LightningSale(Clone)/BtnClose\nuntil no Panel_LightningSale\n"
+                + "click Panel_ShopFrontend2(Clone)/BottomBarController/BtnBack\nuntil no Panel_ShopFrontend2\nclick Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nwait 1s\nscreen\nquit\n");
+            Assert.Contains("until: saw \"Panel_LightningSale(Clone)/BtnClose\"", output);
+            string again = PlayerRun.LastScreen(output);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_ShopMaster [State_ShopFrontend]", again);
+            Assert.DoesNotContain("Panel_LightningSale", again);
+        }
+
+        /// <summary>
         /// C10: the Avacoins storefront opens the coin store only once the platform's store has taken the server's coin
         /// packs; Steam's store waits for a Steam client, which is not here, so the game says the store is loading.
         /// </summary>

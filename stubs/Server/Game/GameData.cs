@@ -155,7 +155,7 @@ namespace StubServer.Game
         public JsonObject UgcMarket;
         /// <summary>Age verification by user id: {"account_status", "process_status", "age_appropriate", "vouchers"} (seed "age_verification").</summary>
         public JsonObject AgeVerification;
-        /// <summary>Flash sales that follow a purchase: each {"after": item bought, "item_id", "price", "minutes"} (seed "flash_sales").</summary>
+        /// <summary>Flash sales that follow a purchase, each {"after": item bought, "item_id", "price", "minutes"}, or that a scope asks for, each {"scope", "user_ids", "end_date", "item_id", "price", "minutes"} (seed "flash_sales").</summary>
         public JsonArray FlashSales;
         /// <summary>The on-demand pop-ups (offers) the popup service hands the game, in its form (seed "popups").</summary>
         public JsonArray Popups;

@@ -89,8 +89,7 @@ namespace StubServer.Game
             // Shop, balances and purchases.
             WithSession("shop/1/balance/1/get", call => GameReply.Ok(Balance(call.Account)));
             WithSession("shop/1/item/1/purchase", Purchase);
-            // No special offers (lightning sales) run here: {"data": {"sales": []}}.
-            WithSession("shop/1/offer/1/special", call => GameReply.Ok(new JsonObject { ["data"] = new JsonObject { ["sales"] = new JsonArray() } }));
+            WithSession("shop/1/offer/1/special", SpecialOffers);
             // Advert tokens for each rewarded advert: no advert is ever served here.
             foreach (string reward in new[] { "coins", "mysterybox", "buildtime", "dailycoins", "inscene" })
             {

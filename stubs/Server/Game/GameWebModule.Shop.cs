@@ -9,6 +9,8 @@
 // player's own purchase of an item that a seed "flash_sales" entry follows ("after") answers "recommendations", each
 // sale item he does not own at its sale price, signed for him, with its end ("exp", Unix seconds); the purchase of such
 // an item with that signature takes the sale price (403 another signature, 410 ended, 409 owned, 402 short). The
+// special offers (shop/1/offer/1/special) hand the sales of the scope asked ("scope", such as ShopOpen) that are for the
+// player ("user_ids") and not ended ("end_date") in the same form under {"data": {"sales"}}, each once a run. The
 // popup service (ws/1/popup/1/list) hands the seed's "popups" as OnDemandManager reads them, signed for the player
 // (one with "user_ids" only to those players).
 using System;
@@ -98,33 +100,65 @@ namespace StubServer.Game
         /// <summary>The flash-sale offers handed out, by signature: the item, the player, the sale price and its end.</summary>
         private readonly Dictionary<string, (string Item, long UserId, long Price, long Expires)> m_FlashSaleOffers = new Dictionary<string, (string, long, long, long)>();
 
+        /// <summary>The sales for a scope already offered to each player: each is offered once a run.</summary>
+        private readonly HashSet<(long UserId, JsonNode Sale)> m_FlashSalesOffered = new HashSet<(long, JsonNode)>();
+
         /// <summary>After a player's own purchase, offers the flash sales that follow the item bought ("recommendations").</summary>
         private void AddFlashSales(GameCall call, CatalogueItem bought, JsonObject reply)
         {
             var offers = new JsonArray();
             foreach (JsonNode sale in call.Data.FlashSales)
             {
-                string id = (string)sale["item_id"];
-                if ((string)sale["after"] != bought.Id || call.Account.Items.Contains(id) || !call.Data.Catalogue.TryGetValue(id, out CatalogueItem item))
+                if ((string)sale["after"] == bought.Id && FlashSaleOffer(call, sale) is JsonObject offer)
                 {
-                    continue;
+                    offers.Add(offer);
                 }
-                long price = (long)sale["price"];
-                long expires = DateTimeOffset.UtcNow.AddMinutes((long)sale["minutes"]).ToUnixTimeSeconds();
-                string signature = Convert.ToBase64String(RandomNumberGenerator.GetBytes(24));
-                m_FlashSaleOffers[signature] = (id, call.Account.UserId, price, expires);
-                offers.Add(new JsonObject
-                {
-                    ["itemID"] = id,
-                    ["signature"] = signature,
-                    ["price"] = new JsonObject { [item.Currency] = price },
-                    ["exp"] = expires,
-                });
             }
             if (offers.Count > 0)
             {
                 reply["recommendations"] = offers;
             }
+        }
+
+        /// <summary>
+        /// The special offers for the scope asked (shop/1/offer/1/special): {"data": {"sales": [...]}}, the seed's sales of
+        /// that "scope" for the player ("user_ids") not yet ended ("end_date"), each offered to him once a run.
+        /// </summary>
+        private GameReply SpecialOffers(GameCall call)
+        {
+            var offers = new JsonArray();
+            foreach (JsonNode sale in call.Data.FlashSales)
+            {
+                if ((string)sale["scope"] == call.Text("scope") && sale["user_ids"] is JsonArray users && users.Any(u => (long)u == call.Account.UserId)
+                    && !(sale["end_date"] is JsonNode end && DateTimeOffset.Parse((string)end, CultureInfo.InvariantCulture) <= DateTimeOffset.UtcNow)
+                    && !m_FlashSalesOffered.Contains((call.Account.UserId, sale)) && FlashSaleOffer(call, sale) is JsonObject offer)
+                {
+                    m_FlashSalesOffered.Add((call.Account.UserId, sale));
+                    offers.Add(offer);
+                }
+            }
+            return GameReply.Ok(new JsonObject { ["data"] = new JsonObject { ["sales"] = offers } });
+        }
+
+        /// <summary>A sale's offer to the player, its item at the sale price, signed for him; null when he owns the item.</summary>
+        private JsonObject FlashSaleOffer(GameCall call, JsonNode sale)
+        {
+            string id = (string)sale["item_id"];
+            if (call.Account.Items.Contains(id) || !call.Data.Catalogue.TryGetValue(id, out CatalogueItem item))
+            {
+                return null;
+            }
+            long price = (long)sale["price"];
+            long expires = DateTimeOffset.UtcNow.AddMinutes((long)sale["minutes"]).ToUnixTimeSeconds();
+            string signature = Convert.ToBase64String(RandomNumberGenerator.GetBytes(24));
+            m_FlashSaleOffers[signature] = (id, call.Account.UserId, price, expires);
+            return new JsonObject
+            {
+                ["itemID"] = id,
+                ["signature"] = signature,
+                ["price"] = new JsonObject { [item.Currency] = price },
+                ["exp"] = expires,
+            };
         }
 
         /// <summary>Buys an item at the flash-sale price of the offer that the signature names.</summary>

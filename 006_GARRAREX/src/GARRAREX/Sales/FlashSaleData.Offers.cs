@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using GARRAREX.Async;
 
 namespace GARRAREX.Sales
 {
@@ -18,7 +21,7 @@ namespace GARRAREX.Sales
 		public SpecialOffer[] sales = new SpecialOffer[0];
 	}
 
-	/// <summary>One special offer: the item on sale, its signature and picture, and when it ends (Unix seconds).</summary>
+	/// <summary>One special offer: the item on sale, its signature, sale price and picture, and when it ends (Unix seconds).</summary>
 	[Serializable]
 	public class SpecialOffer
 	{
@@ -26,12 +29,67 @@ namespace GARRAREX.Sales
 		public string signature;
 		public string image_override;
 		public long exp;
+		public SpecialOfferPrice price;
 	}
 
-	/// <summary>A special offer as the lightning sale state is given it, with the scope that asked for it.</summary>
-	public class LightningSale
+	/// <summary>A special offer's sale price, in the item's currency (the others 0).</summary>
+	[Serializable]
+	public class SpecialOfferPrice
+	{
+		public int coins;
+		public int gems;
+		public int crowns;
+	}
+
+	/// <summary>
+	/// A special offer as the lightning sale state is given it, with the scope that asked for it: the sale data of its
+	/// one item, read as a purchase's "recommendations" are.
+	/// </summary>
+	public class LightningSale : FlashSaleData
 	{
 		public FlashSale.eScope scope;
-		public SpecialOffer sale;
+
+		private SpecialOffer m_Sale;
+
+		public SpecialOffer sale
+		{
+			get => m_Sale;
+			set
+			{
+				m_Sale = value;
+				var offer = new Dictionary<string, object> { { "itemID", value.itemID }, { "signature", value.signature }, { "image_override", value.image_override }, { "exp", value.exp } };
+				if (value.price != null)
+				{
+					offer["price"] = new Dictionary<string, object> { { "coins", value.price.coins }, { "gems", value.price.gems }, { "crowns", value.price.crowns } };
+				}
+				RunNow(InitialiseAsync(new Dictionary<string, object> { { JsonKey, new[] { offer } } }, null));
+			}
+		}
+
+		/// <summary>
+		/// Runs the reading to its end at once: the shop's item lookups it waits on are answered at once, the item
+		/// database being loaded before a sale is asked for (one still pending leaves the list without its item).
+		/// </summary>
+		private static void RunNow(IEnumerator routine)
+		{
+			var running = new Stack<IEnumerator>();
+			running.Push(routine);
+			while (running.Count > 0)
+			{
+				IEnumerator top = running.Peek();
+				if (top is IFuture { IsPending: true })
+				{
+					return;
+				}
+				if (!top.MoveNext())
+				{
+					running.Pop();
+				}
+				else if (top.Current is IEnumerator inner)
+				{
+					running.Push(inner);
+				}
+			}
+		}
 	}
 }
