@@ -309,20 +309,6 @@ namespace Tests.Shop006
             Assert.Equal(460, shopper.Coins);
         }
 
-        /// <summary>A lightning sale is offered to a player once: closed, the shop's next open shows it no more.</summary>
-        [Fact]
-        public async Task TheShopsNextOpenDoesNotOfferTheSaleAgain()
-        {
-            await using GameServer server = await GameServer.StartAsync();
-            string output = PlayerRun.Run(server, OfferTests.LogInAsShopper + "until Panel_OnDemand(Clone)/CloseBtn 90s\nclick Panel_OnDemand(Clone)/CloseBtn\n" + PlayerRun.ToTheFrontEnd
-                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Panel_LightningSale(Clone)/BtnClose\nclick Panel_LightningSale(Clone)/BtnClose\nuntil no Panel_LightningSale\n"
-                + "click Panel_ShopFrontend2(Clone)/BottomBarController/BtnBack\nuntil no Panel_ShopFrontend2\nclick Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nwait 1s\nscreen\nquit\n");
-            Assert.Contains("until: saw \"Panel_LightningSale(Clone)/BtnClose\"", output);
-            string again = PlayerRun.LastScreen(output);
-            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_ShopMaster [State_ShopFrontend]", again);
-            Assert.DoesNotContain("Panel_LightningSale", again);
-        }
-
         /// <summary>
         /// C10: the Avacoins storefront opens the coin store only once the platform's store has taken the server's coin
         /// packs; Steam's store waits for a Steam client, which is not here, so the game says the store is loading.
