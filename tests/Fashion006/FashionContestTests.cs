@@ -66,7 +66,8 @@ namespace Tests.Fashion006
                 + "until Leaderboard(Clone)/TextName\nscreen\nclick \">\"\nuntil \"Night Out\"\nuntil Leaderboard(Clone)/TextName\nscreen\n"
                 + "click Panel_FashionLeaderboards(Clone)/BtnBack\nuntil no Panel_FashionLeaderboards(Clone)\nclick Results\nuntil Leaderboard(Clone)/TextName\nscreen\n"
                 + "click Panel_FashionLeaderboards(Clone)/BtnInvite\nuntil \"Invite your friends\"\nscreen\nclick Panel_FriendOptions(Clone)/BtnClose\nuntil no Panel_FriendOptions(Clone)\n"
-                + "click Panel_FashionLeaderboards(Clone)/BtnBack\nuntil no Panel_FashionLeaderboards(Clone)\nclick \"Star Power\"\nuntil StarPower(Clone)/TextUsername\nscreen\nquit\n");
+                + "click Panel_FashionLeaderboards(Clone)/BtnBack\nuntil no Panel_FashionLeaderboards(Clone)\nclick \"Star Power\"\nuntil StarPower(Clone)/TextUsername\nscreen\n"
+                + "click Panel_FashionLeaderboardStarPower(Clone)/BtnBack\nuntil no Panel_FashionLeaderboardStarPower(Clone)\npress escape\nuntil no State_Fashion\nquit\n");
             // K03: the contest open for votes.
             Assert.Contains("text \"Night Out\"  @UGUI(Clone)/Canvas/Panel_FashionVotingFront(Clone)/TextTitle", output);
             Assert.Contains("text \"Vote for the best look.\"  @UGUI(Clone)/Canvas/Panel_FashionVotingFront(Clone)/TextDescription", output);
@@ -109,6 +110,8 @@ namespace Tests.Fashion006
             string rows = power.Replace("\r", "");
             Assert.Contains("text \"1\"  " + Power + "TextRank\n  text \"Friend\"  " + Power + "TextUsername\n  text \"5\"  " + Power + "TextStarPower", rows);
             Assert.Contains("text \"2\"  " + Power + "TextRank\n  text \"Player\"  " + Power + "TextUsername\n  text \"3\"  " + Power + "TextStarPower", rows);
+            // Back on the fashion front, after its other pages, leaves it (not the quit prompt).
+            Assert.Contains("until: gone \"State_Fashion\"", output);
         }
 
         /// <summary>Each pair is judged once: once every pair of the others' entries is judged, the game says none is left, and Judge again finds none.</summary>

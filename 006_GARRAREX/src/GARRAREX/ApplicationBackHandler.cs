@@ -6,8 +6,8 @@ namespace GARRAREX
 {
 	/// <summary>
 	/// The device back button (Escape). Panels and states register a delegate against one of their
-	/// objects; a press goes to the top-most registration whose object is active, the most recent
-	/// first, or as ReorderTransform last sorted them by the panels' drawing order. Presses are
+	/// objects; a press goes to the top-most registration whose object is active, by the panels'
+	/// drawing order at the press, the most recent first among equals. Presses are
 	/// dropped while an input field holds them (PressAllowed) or a tutorial step locks them.
 	/// </summary>
 	public sealed class ApplicationBackHandler : IDependsOnServices, IOnServiceRegistered, IOnServiceUnregistered, IOnUpdateListener
@@ -104,6 +104,8 @@ namespace GARRAREX
 				return false;
 			}
 
+			// Sorted at the press: a panel shown again since the last sort (its state resumed) was sorted at order 0, hidden.
+			ReorderTransform();
 			for (int i = m_Registrations.Count - 1; i >= 0; --i)
 			{
 				Registration lRegistration = m_Registrations[i];
