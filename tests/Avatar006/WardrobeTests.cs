@@ -23,6 +23,7 @@ namespace Tests.Avatar006
                 + "click Content/0/Btn\nuntil Panel_EditAvakinWardrobeSave(Clone)/BtnSave\nretype FilteredInputField/InputField Party\n"
                 + "until \"button \\\"Save\\\"  @UGUI(Clone)/Canvas/Panel_EditAvakinWardrobeSave\"\nclick Panel_EditAvakinWardrobeSave(Clone)/BtnSave\n"
                 + "until \"button \\\"Party\\\"\"\nscreen\n"
+                + "click Content/1/Btn\nuntil \"Save again in\"\nscreen\nclick Panel_EditAvakinWardrobeSave(Clone)/BtnBack\nuntil no Panel_EditAvakinWardrobeSave(Clone)\n"
                 + "click Panel_EditAvakinWardrobe(Clone)/BtnBack\nuntil Panel_EditAvakinFront(Clone)/BtnEdit\nclick Edit Style\nuntil AvakinTop/Btn\n"
                 + "click AvakinTop/Btn\nuntil top_tank_01/Btn\nclick top_tank_01/Btn\nuntil \"button \\\"Save\\\"\"\nclick BtnNext\nuntil no \"button \\\"Save\\\"\"\n"
                 + "click Panel_ItemPicker(Clone)/BtnBack\nuntil Panel_ItemPickerCategories(Clone)/ItemScroller\nclick Panel_ItemPicker(Clone)/BtnBack\n"
@@ -37,6 +38,8 @@ namespace Tests.Avatar006
             string saved = EditStyleTests.FirstScreenAfter(output, "until: saw \"button \"Party\"\"");
             Assert.Contains("text \"Party\"  @UGUI(Clone)/Canvas/Panel_EditAvakinWardrobe(Clone)/TxtName", saved);
             Assert.Matches("text \"Selected\"  @UGUI\\(Clone\\)/Canvas/Panel_EditAvakinWardrobe\\(Clone\\)/ScrollRect/Content/[0-9a-f]{32}/Selected/Label", saved);
+            // Another save right after: the picture's cool-down, its seconds on the Save button.
+            Assert.Matches("button \"Save again in [0-9]+s\" \\(disabled\\)  @UGUI\\(Clone\\)/Canvas/Panel_EditAvakinWardrobeSave\\(Clone\\)/BtnSave", EditStyleTests.FirstScreenAfter(output, "until: saw \"Save again in\""));
             // In the tank top the Party outfit is no longer the one worn.
             string other = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_EditAvakinWardrobe(Clone)/ScrollRect/Content/", output.IndexOf("until: gone \"button \"Save\"\""))));
             Assert.Contains("button \"Party\"", other);
