@@ -37,9 +37,16 @@ public class State_Travel : GameState
 		}
 	}
 
-	protected override void OnResume()
+	/// <summary>
+	/// The screens pushed from OnEnter leave this state active under them (it was not active yet
+	/// to be suspended), so it gets no OnResume: once it is on top again, it leaves.
+	/// </summary>
+	protected override void ActiveUpdate()
 	{
-		m_OwningManager.Pop(null);
+		if (m_OwningManager.GetCurrentState() == this)
+		{
+			m_OwningManager.Pop(null);
+		}
 	}
 
 	protected override void OnExit()

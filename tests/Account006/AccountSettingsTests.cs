@@ -50,7 +50,7 @@ namespace Tests.Account006
                 + "type " + Field + "1 wrongpass\ntype " + Field + "2 newpassword9\ntype " + Field + "3 newpassword8\nwait 5\nscreen\n"
                 + "retype " + Field + "3 newpassword9\nwait 5\n"
                 + "click PageView_InputFieldForm(Clone)/ConfirmButton/Button\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
-                + "retype " + Field + "1 password1\nwait 5\nclick PageView_InputFieldForm(Clone)/ConfirmButton/Button\nuntil \"Password changed\"\nscreen\n"
+                + "retype " + Field + "1 password1\nwait 5\nclick PageView_InputFieldForm(Clone)/ConfirmButton/Button\nuntil \"Password changed\"\nscreen\nuntil no \"Password changed\" 10s\n"
                 + "click Settings_SignInSteam/BtnButton\nuntil Panel_Popup(Clone)/RTPopup\nwait 5\nscreen\nclick BtnRight\nwait 1s\n"
                 + "click Settings_ConnectToPlanetPlay/BtnButton\nwait 1s\nclick NavButtonView_Tab_General\nwait 1s\nclick NavButtonView_Tab_Account\nuntil \"Connected to PlanetPlay\"\nscreen\n"
                 + "click Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\n"
@@ -61,6 +61,8 @@ namespace Tests.Account006
             Assert.Contains("text \"Change password\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", screens[1]);
             Assert.Contains("State_Settings [PageState_Account > PageState_ChangePassword]", screens[1]);
             Assert.Contains("text \"Password changed\"", screens[2]);
+            // The toast goes once shown, so a second change's would be seen afresh.
+            Assert.Contains("until: gone \"Password changed\"", output);
             // With mail on (MailConfigV2), linking reaches the Steam stand-in, which has no account to link.
             Assert.Contains("text \"The account could not be linked.\"", screens[3]);
             Assert.Contains("button \"Link Steam\"  @" + Page + "Settings_SignInSteam/BtnButton", screens[3]);

@@ -21,7 +21,8 @@ namespace Tests.Start006
         public async Task TheTravelMenusSocialSpotJoinsItsRoomAndTheScreenShowsTheRoom()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots + "click Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\n" + PlayerRun.InRoom + "screen\n"
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots
+                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n" + ToTheSpots + "click Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\n" + PlayerRun.InRoom + "screen\n"
                 + "click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"History\\\"\"\nclick BtnHistory\nuntil \"text \\\"History\\\"  " + Header + "\"\nuntil no \"button \\\"Beach\\\"\"\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\nquit\n");
             // The spot list: the zone's public areas, one cell each, under the travel states.
@@ -30,6 +31,8 @@ namespace Tests.Start006
             string spots = output.Substring(0, list);
             Assert.Contains("button \"Plaza\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1/Btn", spots);
             Assert.Contains("button \"Beach\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/2/Btn", spots);
+            // The menu left by its Back and opened again: no travel state was left under it.
+            Assert.DoesNotContain("State_Travel > State_Travel ", output);
             // The spot picked: its details name it.
             Assert.Contains("until: saw \"text \"Plaza\"  " + Details + "sceneName\"", output);
             // The way on: the chosen spot travelled to, the room entered.
@@ -43,7 +46,7 @@ namespace Tests.Start006
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", screen);
             Assert.DoesNotContain("Panel_TravelSocialSpots", screen);
             // From the room, the spots' History lists the spot entered alone; Back leaves the list for the menu.
-            string history = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BackBtn", StringComparison.Ordinal)));
+            string history = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BackBtn", StringComparison.Ordinal)));
             Assert.Contains("button \"Plaza\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1/Btn", history);
             Assert.DoesNotContain("Container/2/Btn", history);
             Assert.Contains("until: gone \"Panel_TravelSocialSpots(Clone)\"", output);

@@ -38,6 +38,9 @@ namespace GARRAREX.UI.Panels
 			m_CanvasGroup.alpha = 0f;
 			m_Content.anchoredPosition = Vector2.zero;
 			m_Content.gameObject.SetActive(false);
+			// The text and icon go with it where they are not under the content (Initialise shows them again).
+			m_Text.gameObject.SetActive(false);
+			m_Icon.gameObject.SetActive(false);
 		}
 
 		public void Initialise(Panel_Overlay.FeedbackData data, Vector2 position)
