@@ -31,7 +31,7 @@ namespace Tests.Social006
             run.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnFriends/Btn\nuntil BtnInvite\nclick BtnPending/Button\nuntil Container/1003/Btn\nscreen\n"
                 + "click Container/1006/Btn\nuntil \"button \\\"Decline\\\"\"\nclick Decline\nuntil \"Friend request declined\"\n"
                 + "click Container/1003/Btn\nuntil \"button \\\"Cancel\\\"\"\nclick Cancel\nuntil \"Friend request cancelled\"\nclick Close\nuntil \"No friend requests\"\nscreen\n"
-                + "click BtnFriend/Button\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nscreen\nclick BtnFavourite\nuntil \"(favourite)\"\n"
+                + "press escape\nuntil no Panel_Friends(Clone)\nclick BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nscreen\nclick BtnFavourite\nuntil \"(favourite)\"\n"
                 + "click Close\nuntil Container/1002/ImgFavourite/Mark\nscreen\nclick Container/1002/Btn\nuntil Unfriend\nclick Unfriend\nuntil ButtonHolder/Remove\n"
                 + "click ButtonHolder/Remove\nuntil \"button \\\"Block\\\"\"\nscreen\nclick Block\nuntil ButtonHolder/Yes\nclick ButtonHolder/Yes\nuntil \"button \\\"Unblock\\\"\"\n");
             string output = await run.SeenAsync("until: saw \"button \"Unblock\"\"");
@@ -46,6 +46,8 @@ namespace Tests.Social006
             Assert.Contains("button \"Banned\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1003/Btn", pending);
             Assert.Contains("text \"2 requests\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/TxtFriendCount", pending);
             Assert.Contains("until: saw \"Friend request declined\"", output);
+            // The list, shown again after the details, closes on the back key (the front end's quit took it).
+            Assert.Contains("until: gone \"Panel_Friends(Clone)\"", output);
             string details = FriendsListTests.ScreenAfter(output, "until: saw \"Unfriend\"");
             Assert.Contains("button \"Message\"", details);
             Assert.Contains("button \"Join\"", details);

@@ -104,6 +104,8 @@ namespace GARRAREX
 				return false;
 			}
 
+			// A panel hidden at the last sort sorted at the bottom; sorted now, it is in its place again.
+			ReorderTransform();
 			for (int i = m_Registrations.Count - 1; i >= 0; --i)
 			{
 				Registration lRegistration = m_Registrations[i];
