@@ -26,14 +26,16 @@ public class State_Travel : GameState
 
 	protected override void OnEnter()
 	{
+		// The screens are pushed at the next update, once this state is active: pushed from here, it
+		// would be left active under them and never resumed (so never left) when they close.
 		bool useNew = DebugUseNewTravelScreens ?? (!Services.Configuration.GetValue("Travel", out GARRAREX.ConfigurationClasses.Travel travel) || travel == null || travel.UseNewScreens);
 		if (useNew)
 		{
-			Services.GameStateManager.Push<State_TravelFront>(m_Data);
+			Services.GameStateManager.Push<State_TravelFront>(m_Data, StateMachine.PushState.Queue);
 		}
 		else
 		{
-			Services.GameStateManager.Push<State_TravelOpen>(m_Data);
+			Services.GameStateManager.Push<State_TravelOpen>(m_Data, StateMachine.PushState.Queue);
 		}
 	}
 

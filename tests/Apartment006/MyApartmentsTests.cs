@@ -41,8 +41,12 @@ namespace Tests.Apartment006
             string studioDetails = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
             Assert.Contains("text \"My Studio\"  " + Spots + "TravelSceneInfo/sceneName", studioDetails);
             Assert.Contains("text \"Private\"  " + Spots + "TravelSceneInfo/accessTypeTxt", studioDetails);
+            // Left by its back buttons (the travel states with it) and opened again: the list again.
+            player.Send("click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n"
+                + "click Panel_Frontend2(Clone)/ApartmentsCell\nuntil \"button \\\"My Studio\\\"\"\nscreen\n");
+            Assert.Contains("> State_Travel > State_TravelFront > State_TravelSocialSpots", PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3)));
             player.Send("click Player's Loft\nuntil \"text \\\"My first home\\\"\"\nclick btnEnter\n" + PlayerRun.InRoom + "screen\n");
-            string room = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
+            string room = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 4));
             Assert.Contains("game states: none (app state Live)", room);
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", room);
             player.End("quit\n");
