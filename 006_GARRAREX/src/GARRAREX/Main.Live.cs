@@ -161,8 +161,10 @@ namespace GARRAREX
 			EnableEditObjects(false);
 			EnableLiveObjects(true);
 			AppState = eAppState.Live;
-			// The editor TransitionToEditMode pushed ends.
+			// The editor TransitionToEditMode pushed ends, and the HUD the drawer hid for it shows again.
 			Services.GameStateManager.Pop();
+			Services.UILiveHUD.Display(true);
+			Services.UILiveHUD.DisplayNullIndicator(true);
 		}
 
 		/// <summary>Puts the player's avatar back on its spawn point at once.</summary>
