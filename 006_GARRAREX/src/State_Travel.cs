@@ -39,16 +39,9 @@ public class State_Travel : GameState
 		}
 	}
 
-	/// <summary>
-	/// The screens pushed from OnEnter leave this state active under them (it was not active yet
-	/// to be suspended), so it gets no OnResume: once it is on top again, it leaves.
-	/// </summary>
-	protected override void ActiveUpdate()
+	protected override void OnResume()
 	{
-		if (m_OwningManager.GetCurrentState() == this)
-		{
-			m_OwningManager.Pop(null);
-		}
+		m_OwningManager.Pop(null);
 	}
 
 	protected override void OnExit()
