@@ -98,6 +98,8 @@ public class WishListManager
 		}
 		m_ItemIds.Add(item.ID);
 		m_Items.Add(item);
+		// The shop a viewer goes back to updates or drops the changed item's cell (State_Shop.CheckItemsChanged).
+		ShopUtils.DirtyItems.Add(item);
 		SendMetric(item, WishlistItems.ActionAdd);
 		return true;
 	}
@@ -109,6 +111,7 @@ public class WishListManager
 			return false;
 		}
 		m_Items.RemoveAll(listed => listed.ID == item.ID);
+		ShopUtils.DirtyItems.Add(item);
 		SendMetric(item, WishlistItems.ActionRemove);
 		return true;
 	}

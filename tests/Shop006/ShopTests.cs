@@ -115,9 +115,9 @@ namespace Tests.Shop006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheDresses
                 + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nclick DefaultPurchaseView/BtnWishList\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\n"
                 + "click Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil Panel_Shop(Clone)/CloseButtonController/BtnClose\nclick Panel_Shop(Clone)/CloseButtonController/BtnClose\n"
-                + "until Cell_Wishlist/Button\nclick Cell_Wishlist/Button\nuntil dress_gala_01/WishlistFlag\nscreen\n"
+                + "until Cell_Wishlist/Button\nclick Cell_Wishlist/Button\nuntil \"text \\\"Wish List\\\"  " + Shop + "RTHeader\"\nuntil dress_gala_01/WishlistFlag\nscreen\n"
                 + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nclick DefaultPurchaseView/BtnWishList\nuntil \"Removed from your wish list\"\nscreen\n"
-                + "click Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil Panel_Shop(Clone)/CloseButtonController/BtnClose\nclick Panel_Shop(Clone)/CloseButtonController/BtnClose\n"
+                + "click Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil Panel_Shop(Clone)/CloseButtonController/BtnClose\nuntil no dress_gala_01/WishlistFlag 5s\nscreen\nclick Panel_Shop(Clone)/CloseButtonController/BtnClose\n"
                 + "until Cell_Wishlist/Button\nclick Cell_Wishlist/Button\nuntil \"No items here yet\"\nscreen\nquit\n");
             string added = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
             Assert.Contains("text \"Added to your wish list\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", added);
@@ -127,6 +127,10 @@ namespace Tests.Shop006
             Assert.Contains("text \"On wish list\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/WishlistFlag/TxtWishlist", list);
             string removed = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
             Assert.Contains("text \"Removed from your wish list\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", removed);
+            // Back on the Wish List storefront, the dress's cell is no longer marked.
+            string back = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/CloseButtonController/BtnClose", StringComparison.Ordinal)));
+            Assert.Contains(Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/Btn", back);
+            Assert.DoesNotContain("dress_gala_01/WishlistFlag", back);
             // The Wish List storefront opened again is empty and says so.
             string empty = PlayerRun.LastScreen(output);
             Assert.Contains("text \"Items you add to your wish list show here.\"  " + Shop + "EmptyItemState/TxtSubtitle", empty);
