@@ -1,7 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using GARRAREX.Async;
+using GARRAREX.Utils;
 
 namespace GARRAREX.Sales
 {
@@ -49,46 +48,19 @@ namespace GARRAREX.Sales
 	{
 		public FlashSale.eScope scope;
 
-		private SpecialOffer m_Sale;
-
+		/// <summary>The offer, read into the sale data as it is set.</summary>
 		public SpecialOffer sale
 		{
-			get => m_Sale;
 			set
 			{
-				m_Sale = value;
 				var offer = new Dictionary<string, object> { { "itemID", value.itemID }, { "signature", value.signature }, { "image_override", value.image_override }, { "exp", value.exp } };
 				if (value.price != null)
 				{
 					offer["price"] = new Dictionary<string, object> { { "coins", value.price.coins }, { "gems", value.price.gems }, { "crowns", value.price.crowns } };
 				}
-				RunNow(InitialiseAsync(new Dictionary<string, object> { { JsonKey, new[] { offer } } }, null));
-			}
-		}
-
-		/// <summary>
-		/// Runs the reading to its end at once: the shop's item lookups it waits on are answered at once, the item
-		/// database being loaded before a sale is asked for (one still pending leaves the list without its item).
-		/// </summary>
-		private static void RunNow(IEnumerator routine)
-		{
-			var running = new Stack<IEnumerator>();
-			running.Push(routine);
-			while (running.Count > 0)
-			{
-				IEnumerator top = running.Peek();
-				if (top is IFuture { IsPending: true })
-				{
-					return;
-				}
-				if (!top.MoveNext())
-				{
-					running.Pop();
-				}
-				else if (top.Current is IEnumerator inner)
-				{
-					running.Push(inner);
-				}
+				// Read to its end at once (the wrapper steps into its nested routines): the shop's item lookups it waits on are
+				// answered at once, the item database being loaded before a sale is asked for (one still pending stops it there).
+				new RecursiveIteratorWrapper(InitialiseAsync(new Dictionary<string, object> { { JsonKey, new[] { offer } } }, null)).MoveNext();
 			}
 		}
 	}
