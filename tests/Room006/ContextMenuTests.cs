@@ -96,7 +96,7 @@ namespace Tests.Room006
 				Assert.Contains("text \"4,950\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", paid);
 
 				// The answered gift is no longer open: Interact opens the interaction page (no "cancel the one under way").
-				string output = player.End("wait 1s\npress space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#4\nuntil \"Choose what to do with Friend\"\nscreen\nquit\n");
+				string output = player.End("until \"Player sent you a gift\"\nwait 1s\npress space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#4\nuntil \"Choose what to do with Friend\"\nscreen\nquit\n");
 				Assert.Contains("until: saw \"Choose what to do with Friend\"", output);
 				Assert.DoesNotContain("Panel_Popup(Clone)", PlayerRun.LastScreen(output));
 			}

@@ -265,6 +265,7 @@ namespace GARRAREX.Groups.Chat
                         
             HistoryCell = null;
             LastDate = null;
+            LastCell = null;
             // DateTime.MinValue, so the first message checked for a timestamp always shows one.
             ShowTimeStamp = new DateTime();
             foreach (var messageEvent in messages)
