@@ -99,6 +99,9 @@ namespace Tests.Account006
             Assert.Contains("State_Settings [PageState_Account > PageState_LinkEmailAddress]", screens[2]);
             Assert.Contains("until: saw \"E-mail and password saved\"", output);
             Assert.Contains("State_Settings [PageState_Account]" + System.Environment.NewLine, screens[3]);
+            // The account now has the address: the page offers changing it in place of linking one.
+            Assert.Contains("Settings_ChangeEmail/BtnArrow", screens[3]);
+            Assert.DoesNotContain("Settings_LinkEmail", screens[3]);
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {

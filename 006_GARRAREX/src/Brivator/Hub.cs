@@ -152,7 +152,15 @@ namespace Brivator
 		/// <summary>Changes the address; the callback gets whether it was taken and the request (its errors on failure).</summary>
 		public static void UpdateEmailAddress(string email, Action<bool, IWebRequest> callback)
 		{
-			WebServices.UpdateAccount(email, null, null).OnFinished += request => callback?.Invoke(request.ResponseStatus == eResponseStatus.Successful, request);
+			WebServices.UpdateAccount(email, null, null).OnFinished += request =>
+			{
+				bool success = request.ResponseStatus == eResponseStatus.Successful;
+				if (success)
+				{
+					Services.User.EmailAddress = email;
+				}
+				callback?.Invoke(success, request);
+			};
 		}
 
 		/// <summary>Gives a guest account an e-mail and password; the callback gets the server's error text on failure.</summary>
@@ -161,6 +169,11 @@ namespace Brivator
 			WebServices.UpdateAccount(email, password, currentPassword).OnFinished += request =>
 			{
 				bool success = request.ResponseStatus == eResponseStatus.Successful;
+				if (success)
+				{
+					Services.User.EmailAddress = email;
+					Services.User.HasPassword |= !string.IsNullOrEmpty(password);
+				}
 				callback?.Invoke(success, success ? string.Empty : request.ExtractFirstResponseError());
 			};
 		}

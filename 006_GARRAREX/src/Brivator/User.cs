@@ -38,8 +38,8 @@ namespace Brivator
 		public event Action<ICollection<string>> OnInventoryItemsAddedEvent;
 
 		public string CleanDratavanID => DratavanID.Trim();
-		public string EmailAddress { get; private set; }
-		public bool HasPassword { get; private set; }
+		public string EmailAddress { get; internal set; }
+		public bool HasPassword { get; internal set; }
 		public bool DoesAllowEmailMarketing { get; private set; }
 		public string Locale { get; set; } = "en-GB";
 		public int CreatedDT { get; private set; }
