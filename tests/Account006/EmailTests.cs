@@ -32,7 +32,7 @@ namespace Tests.Account006
                 + "retype NewEmailSection/InputField friend@example.com\nuntil \"\\\"Save changes\\\"  @\"\nclick ChangeEmailButton\nuntil Panel_Popup(Clone)/RTPopup\nscreen\n"
                 + "click BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\n"
                 + "retype NewEmailSection/InputField player2@example.com\nuntil \"\\\"Save changes\\\"  @\"\nclick ChangeEmailButton\nuntil \"E-mail address changed\"\nuntil no Panel_VerifyEmail\n"
-                + ToThePopup("Settings_ChangeEmail") + "click ToggleSwitchSection/Toggle/Button\nuntil \"\\\"Save changes\\\"  @\"\nclick ChangeEmailButton\n"
+                + ToThePopup("Settings_ChangeEmail") + "screen\nclick ToggleSwitchSection/Toggle/Button\nuntil \"\\\"Save changes\\\"  @\"\nclick ChangeEmailButton\n"
                 + "until \"Marketing preference saved\"\nuntil no Panel_VerifyEmail\n"
                 + ToThePopup("Settings_ValidateEmail") + "click VerifyEmailButton\nuntil no Panel_VerifyEmail\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
@@ -47,8 +47,10 @@ namespace Tests.Account006
             Assert.Contains("button \"Save changes\" (disabled)", screens[1]);
             Assert.Contains("text \"This e-mail address is already in use.\"", screens[2]);
             Assert.Contains("until: saw \"E-mail address changed\"", output);
+            // Opened again, the popup shows the changed address as the current one.
+            Assert.Contains("input \"player2@example.com\"  @" + Popup + "CurrentEmailSection/InputField", screens[3]);
             Assert.Contains("until: saw \"Marketing preference saved\"", output);
-            Assert.DoesNotContain("Panel_VerifyEmail", screens[3]);
+            Assert.DoesNotContain("Panel_VerifyEmail", screens[4]);
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {
