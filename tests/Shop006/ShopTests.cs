@@ -316,13 +316,18 @@ namespace Tests.Shop006
         /// <summary>
         /// C10: the Avacoins storefront opens the coin store only once the platform's store has taken the server's coin
         /// packs; Steam's store waits for a Steam client, which is not here, so the game says the store is loading.
+        /// C12: the top bar's VIP opens the subscriptions (State_Subscription), which the same wait refuses.
         /// </summary>
         [Fact]
         public async Task TheCoinStoreWaitsForThePlatformsStore()
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click BtnVIP/Btn\nuntil PopupBodyView_Message(Clone)/TxtMain\nscreen\nclick PopupBottomView_LeftRightButtons(Clone)/BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\n"
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Avacoins/Button\nclick Cell_Avacoins/Button\nuntil PopupBodyView_Message(Clone)/TxtMain\nscreen\nquit\n");
+            string vip = output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)", StringComparison.Ordinal));
+            Assert.Contains("State_Subscription OnEnter", vip);
+            Assert.Contains("text \"The store is still loading. Please try again later.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", PlayerRun.LastScreen(vip));
             string refused = PlayerRun.LastScreen(output);
             Assert.Contains("text \"Error\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", refused);
             Assert.Contains("text \"The store is still loading. Please try again later.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", refused);
