@@ -161,6 +161,33 @@ namespace Tests.Room006
 		}
 
 		[Fact]
+		public async Task AHugOfferedFromThePlayersGame_ReachesTheOtherUsersGame_WhereItIsAccepted_AndBothPerformIt()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			const string Page = "@UGUI(Clone)/Canvas/Panel_LiveDrawer(Clone)/Drawer/ContentArea/Interactions/";
+			// The other user is a second game (friend@example.com), in the room first.
+			using PlayerRun friend = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1", "password2") + PlayerRun.InRoom);
+			await friend.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_\"");
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\nuntil Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\n"
+				+ "until Container/Cell(Clone)\nclick Container/Cell(Clone)#4\nuntil EnhancedGridCell(Clone)/Interactions\nclick EnhancedGridCell(Clone)/Interactions\n"
+				+ "until EnhancedGridCell(Clone)/interaction_hug_01\nclick EnhancedGridCell(Clone)/interaction_hug_01\nuntil \"Waiting for Friend to answer\"\n");
+			await player.SeenAsync("until: saw \"Waiting for Friend to answer\"");
+
+			// The other game shows the offer as the player's game sent it, and accepts it: it performs the receiving side.
+			friend.Send("until Interactions/Accept/BtnPositive\nscreen\nclick Interactions/Accept/BtnPositive\nuntil \"Hug with Player\"\nscreen\n");
+			string offered = PlayerRun.LastScreen(await friend.SeenAsync("=== screen: scene 'Main'"));
+			Assert.Contains("text \"Player offers you Hug\"  " + Page + "Accept/TxtAccept", offered);
+			Assert.Contains("text \"Hug with Player\"  " + Page + "Information/TxtInfo", PlayerRun.LastScreen(await friend.SeenAsync("=== screen: scene 'Main'", 2)));
+
+			// The answer reaches the player's game: it performs the initiating side.
+			string output = player.End("until \"Hug with Friend\"\nscreen\nquit\n");
+			Assert.Contains("text \"Hug with Friend\"  " + Page + "Information/TxtInfo", PlayerRun.LastScreen(output));
+			friend.End("quit\n");
+		}
+
+		[Fact]
 		public async Task AGiftFromTheOtherUserWaitsInTheInbox_OneIsDeclined_AndOneAccepted()
 		{
 			await using GameServer server = await GameServer.StartAsync();
