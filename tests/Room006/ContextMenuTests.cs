@@ -376,6 +376,29 @@ namespace Tests.Room006
 		}
 
 		[Fact]
+		public async Task AnOfferWhoseSenderLeaves_IsTakenOffThePlayersScreen()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1);
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
+			await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+			other.SendXtMessage("me", "is", new System.Collections.Hashtable
+			{
+				{ "u", new[] { "1001" } }, { "t", 2 }, { "w", false },
+				{ "d", new System.Collections.Hashtable { { "id", "interaction_hug_01" }, { "anim", "interaction_hug_01_initiate" } } },
+			});
+			player.Send("until \"Friend offers you Hug\"\n");
+			await player.SeenAsync("until: saw \"Friend offers you Hug\"");
+
+			// The sender leaves before an answer: his offer ends, and the page asking to accept it goes.
+			other.Disconnect();
+			string output = player.End("until no NameTag_1002\nuntil no \"Friend offers you Hug\" 10s\nscreen\nquit\n");
+			Assert.Contains("until: gone \"Friend offers you Hug\"", output);
+			Assert.DoesNotContain("Interactions/Accept/BtnPositive", PlayerRun.LastScreen(output));
+		}
+
+		[Fact]
 		public async Task IgnoringTheOtherUserForTheSession_DeclinesTheirOffer_AndEachOneAfter()
 		{
 			await using GameServer server = await GameServer.StartAsync();

@@ -96,13 +96,13 @@ namespace GARRAREX
 		}
 
 		/// <summary>
-		/// The result of an offer ("if", after its listeners heard it): one the player answered updates
-		/// the inbox; one the player sent is no longer open, and a gift he sent was paid for by the
+		/// The result of an offer ("if", after its listeners heard it): one the player answered, or one
+		/// received that ended unanswered (its sender left), updates the inbox; one the player sent is no longer open, and a gift he sent was paid for by the
 		/// server, so the balance is read again.
 		/// </summary>
 		public void OnResultReceived(LifeClient.InteractionFinalisedArgs result)
 		{
-			if (m_AnsweredOffers.Remove(result.offerID))
+			if (m_AnsweredOffers.Remove(result.offerID) || (result.offerID != null && m_ReceivedInteractions.Remove(result.offerID)))
 			{
 				InteractionNewEvent?.Invoke();
 				return;

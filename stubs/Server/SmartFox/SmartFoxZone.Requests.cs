@@ -130,7 +130,7 @@ namespace StubServer.SmartFox
             return message;
         }
 
-        /// <summary>A user's offers end with them: those sent to them fail for their senders.</summary>
+        /// <summary>A user's offers end with them: those sent to them fail for their senders, those they sent for their recipients.</summary>
         private void DropOffers(SfsUser user)
         {
             foreach (var offer in m_Offers.Values.Where(o => o.Sender == user || o.To == user.Name).ToList())
@@ -138,6 +138,8 @@ namespace StubServer.SmartFox
                 m_Offers.Remove(offer.Id);
                 if (offer.Sender != user && m_Users.GetValueOrDefault(offer.Sender.Name) == offer.Sender)
                     Reply(offer.Sender, Finalised(offer, ResultFailure, offer.To));
+                else if (offer.Sender == user && m_Users.GetValueOrDefault(offer.To) is SfsUser recipient && recipient != user)
+                    Reply(recipient, Finalised(offer, ResultFailure, user.Name));
             }
         }
 
