@@ -481,6 +481,13 @@ public partial class LifeClient
 		}
 		data.Controller = GetActionController(souqaId);
 		data.Update(lUser.GetVariables());
+		// A new look another user publishes (his outfit saved) dresses his avatar again.
+		if (lChanged != null && lChanged.ContainsKey(AVATAR_CONFIG_VARIABLE) && souqaId != Services.User.SouqaID && data.Controller != null && data.Controller.AvakinController != null)
+		{
+			var config = new Brivator.AvakinConfig(new Brivator.AvakinConfigJson(lUser.GetVariables()[AVATAR_CONFIG_VARIABLE] as string));
+			config.SetState(Brivator.AvakinConfig.VisibilityState.Reset);
+			data.Controller.AvakinController.SetConfig(config, true);
+		}
 
 		if (m_UserVariableBindings.TryGetValue(souqaId, out var bindings))
 		{

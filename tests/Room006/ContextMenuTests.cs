@@ -264,22 +264,28 @@ namespace Tests.Room006
 		}
 
 		[Fact]
-		public async Task InspectOutfitListsWhatTheOtherAvatarWears()
+		public async Task InspectOutfitListsWhatTheOtherAvatarWears_TheLookHePublishesLast()
 		{
 			await using GameServer server = await GameServer.StartAsync();
-			SmartFoxClient other = JoinWearing(server, "{\"name\": \"Friend\", \"character\": \"female01\", \"FaceDetails\": ["
-				+ "{\"key\": \"torso\", \"id\": \"top_silk_01\", \"filename\": \"torso_silk_01\"}, {\"key\": \"legs\", \"id\": \"trousers_basic_01\", \"filename\": \"legs_basic_01\"}]}");
+			static string Look(string top) => "{\"name\": \"Friend\", \"character\": \"female01\", \"FaceDetails\": [{\"key\": \"torso\", \"id\": \"top_" + top
+				+ "_01\", \"filename\": \"torso_" + top + "_01\"}, {\"key\": \"legs\", \"id\": \"trousers_basic_01\", \"filename\": \"legs_basic_01\"}]}";
+			SmartFoxClient other = JoinWearing(server, Look("tank"));
 			try
 			{
 				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
 				const string Items = "@UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/";
-				string output = player.End(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
-					+ "click Container/Cell(Clone)#6\nuntil trousers_basic_01/Btn\nscreen\nquit\n");
-				// The item picker lists the items of their outfit, with the price of each.
-				string look = PlayerRun.LastScreen(output);
-				Assert.Contains("game states: State_ItemPicker [State_ItemPickerAvakin]", look);
-				Assert.Contains("text \"300\"  " + Items + "top_silk_01/Purchase/GARRAREXCost/TxtValue", look);
-				Assert.Contains("button \"Wear\"  " + Items + "trousers_basic_01/Btn", look);
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
+				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+				// His avatar built, he saves another look (as an outfit saved or put on by the room's script publishes it).
+				other.SetUserVariables(new System.Collections.Hashtable { { "ac", Look("silk") } });
+				Sfs.PumpUntil(other, () => other.GetActiveRoom().GetUser("1002")?.GetVariable("ac") is string look && look.Contains("top_silk_01"));
+				string output = player.End("wait 1s\npress space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#6\nuntil trousers_basic_01/Btn\nscreen\nquit\n");
+				// The item picker lists the items of the outfit he wears now, with the price of each.
+				string shown = PlayerRun.LastScreen(output);
+				Assert.Contains("game states: State_ItemPicker [State_ItemPickerAvakin]", shown);
+				Assert.Contains("text \"300\"  " + Items + "top_silk_01/Purchase/GARRAREXCost/TxtValue", shown);
+				Assert.DoesNotContain("top_tank_01", shown);
+				Assert.Contains("button \"Wear\"  " + Items + "trousers_basic_01/Btn", shown);
 			}
 			finally
 			{
