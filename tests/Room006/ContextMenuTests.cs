@@ -389,6 +389,13 @@ namespace Tests.Room006
 			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
 			player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
 			await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+			// A rose waits in the inbox (the drawer's Gift button), and a hug asks to be accepted.
+			other.SendXtMessage("me", "is", new System.Collections.Hashtable
+			{
+				{ "u", new[] { "1001" } }, { "t", 1 }, { "w", false }, { "d", new System.Collections.Hashtable { { "id", "gift_rose" }, { "name", "Rose" } } },
+			});
+			player.Send("until cell_Gift\n");
+			await player.SeenAsync("until: saw \"cell_Gift\"");
 			other.SendXtMessage("me", "is", new System.Collections.Hashtable
 			{
 				{ "u", new[] { "1001" } }, { "t", 2 }, { "w", false },
@@ -397,11 +404,12 @@ namespace Tests.Room006
 			player.Send("until \"Friend offers you Hug\"\n");
 			await player.SeenAsync("until: saw \"Friend offers you Hug\"");
 
-			// The sender leaves before an answer: his offer ends, and the page asking to accept it goes.
+			// The sender leaves before an answer: his offers end, the page asking to accept the hug goes, and no gift waits.
 			other.Disconnect();
-			string output = player.End("until no NameTag_1002\nuntil no \"Friend offers you Hug\" 10s\nscreen\nquit\n");
+			string output = player.End("until no NameTag_1002\nuntil no \"Friend offers you Hug\" 10s\nuntil cell_Exit\nwait 10\nscreen\nquit\n");
 			Assert.Contains("until: gone \"Friend offers you Hug\"", output);
 			Assert.DoesNotContain("Interactions/Accept/BtnPositive", PlayerRun.LastScreen(output));
+			Assert.DoesNotContain("cell_Gift", PlayerRun.LastScreen(output));
 		}
 
 		[Fact]
