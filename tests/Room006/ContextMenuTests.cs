@@ -161,6 +161,33 @@ namespace Tests.Room006
 		}
 
 		[Fact]
+		public async Task AHugOfferedFromThePlayersGame_ReachesTheOtherUsersGame_WhereItIsAccepted_AndBothPerformIt()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			const string Page = "@UGUI(Clone)/Canvas/Panel_LiveDrawer(Clone)/Drawer/ContentArea/Interactions/";
+			// The other user is a second game (friend@example.com), in the room first.
+			using PlayerRun friend = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1", "password2") + PlayerRun.InRoom);
+			await friend.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_\"");
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\nuntil Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\n"
+				+ "until Container/Cell(Clone)\nclick Container/Cell(Clone)#4\nuntil EnhancedGridCell(Clone)/Interactions\nclick EnhancedGridCell(Clone)/Interactions\n"
+				+ "until EnhancedGridCell(Clone)/interaction_hug_01\nclick EnhancedGridCell(Clone)/interaction_hug_01\nuntil \"Waiting for Friend to answer\"\n");
+			await player.SeenAsync("until: saw \"Waiting for Friend to answer\"");
+
+			// The other game shows the offer as the player's game sent it, and accepts it: it performs the receiving side.
+			friend.Send("until Interactions/Accept/BtnPositive\nscreen\nclick Interactions/Accept/BtnPositive\nuntil \"Hug with Player\"\nscreen\n");
+			string offered = PlayerRun.LastScreen(await friend.SeenAsync("=== screen: scene 'Main'"));
+			Assert.Contains("text \"Player offers you Hug\"  " + Page + "Accept/TxtAccept", offered);
+			Assert.Contains("text \"Hug with Player\"  " + Page + "Information/TxtInfo", PlayerRun.LastScreen(await friend.SeenAsync("=== screen: scene 'Main'", 2)));
+
+			// The answer reaches the player's game: it performs the initiating side.
+			string output = player.End("until \"Hug with Friend\"\nscreen\nquit\n");
+			Assert.Contains("text \"Hug with Friend\"  " + Page + "Information/TxtInfo", PlayerRun.LastScreen(output));
+			friend.End("quit\n");
+		}
+
+		[Fact]
 		public async Task AGiftFromTheOtherUserWaitsInTheInbox_OneIsDeclined_AndOneAccepted()
 		{
 			await using GameServer server = await GameServer.StartAsync();
@@ -237,22 +264,28 @@ namespace Tests.Room006
 		}
 
 		[Fact]
-		public async Task InspectOutfitListsWhatTheOtherAvatarWears()
+		public async Task InspectOutfitListsWhatTheOtherAvatarWears_TheLookHePublishesLast()
 		{
 			await using GameServer server = await GameServer.StartAsync();
-			SmartFoxClient other = JoinWearing(server, "{\"name\": \"Friend\", \"character\": \"female01\", \"FaceDetails\": ["
-				+ "{\"key\": \"torso\", \"id\": \"top_silk_01\", \"filename\": \"torso_silk_01\"}, {\"key\": \"legs\", \"id\": \"trousers_basic_01\", \"filename\": \"legs_basic_01\"}]}");
+			static string Look(string top) => "{\"name\": \"Friend\", \"character\": \"female01\", \"FaceDetails\": [{\"key\": \"torso\", \"id\": \"top_" + top
+				+ "_01\", \"filename\": \"torso_" + top + "_01\"}, {\"key\": \"legs\", \"id\": \"trousers_basic_01\", \"filename\": \"legs_basic_01\"}]}";
+			SmartFoxClient other = JoinWearing(server, Look("tank"));
 			try
 			{
 				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
 				const string Items = "@UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/";
-				string output = player.End(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
-					+ "click Container/Cell(Clone)#6\nuntil trousers_basic_01/Btn\nscreen\nquit\n");
-				// The item picker lists the items of their outfit, with the price of each.
-				string look = PlayerRun.LastScreen(output);
-				Assert.Contains("game states: State_ItemPicker [State_ItemPickerAvakin]", look);
-				Assert.Contains("text \"300\"  " + Items + "top_silk_01/Purchase/GARRAREXCost/TxtValue", look);
-				Assert.Contains("button \"Wear\"  " + Items + "trousers_basic_01/Btn", look);
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
+				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+				// His avatar built, he saves another look (as an outfit saved or put on by the room's script publishes it).
+				other.SetUserVariables(new System.Collections.Hashtable { { "ac", Look("silk") } });
+				Sfs.PumpUntil(other, () => other.GetActiveRoom().GetUser("1002")?.GetVariable("ac") is string look && look.Contains("top_silk_01"));
+				string output = player.End("wait 1s\npress space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#6\nuntil trousers_basic_01/Btn\nscreen\nquit\n");
+				// The item picker lists the items of the outfit he wears now, with the price of each.
+				string shown = PlayerRun.LastScreen(output);
+				Assert.Contains("game states: State_ItemPicker [State_ItemPickerAvakin]", shown);
+				Assert.Contains("text \"300\"  " + Items + "top_silk_01/Purchase/GARRAREXCost/TxtValue", shown);
+				Assert.DoesNotContain("top_tank_01", shown);
+				Assert.Contains("button \"Wear\"  " + Items + "trousers_basic_01/Btn", shown);
 			}
 			finally
 			{
@@ -346,6 +379,37 @@ namespace Tests.Room006
 			{
 				other.Disconnect();
 			}
+		}
+
+		[Fact]
+		public async Task AnOfferWhoseSenderLeaves_IsTakenOffThePlayersScreen()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1);
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
+			await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+			// A rose waits in the inbox (the drawer's Gift button), and a hug asks to be accepted.
+			other.SendXtMessage("me", "is", new System.Collections.Hashtable
+			{
+				{ "u", new[] { "1001" } }, { "t", 1 }, { "w", false }, { "d", new System.Collections.Hashtable { { "id", "gift_rose" }, { "name", "Rose" } } },
+			});
+			player.Send("until cell_Gift\n");
+			await player.SeenAsync("until: saw \"cell_Gift\"");
+			other.SendXtMessage("me", "is", new System.Collections.Hashtable
+			{
+				{ "u", new[] { "1001" } }, { "t", 2 }, { "w", false },
+				{ "d", new System.Collections.Hashtable { { "id", "interaction_hug_01" }, { "anim", "interaction_hug_01_initiate" } } },
+			});
+			player.Send("until \"Friend offers you Hug\"\n");
+			await player.SeenAsync("until: saw \"Friend offers you Hug\"");
+
+			// The sender leaves before an answer: his offers end, the page asking to accept the hug goes, and no gift waits.
+			other.Disconnect();
+			string output = player.End("until no NameTag_1002\nuntil no \"Friend offers you Hug\" 10s\nuntil cell_Exit\nwait 10\nscreen\nquit\n");
+			Assert.Contains("until: gone \"Friend offers you Hug\"", output);
+			Assert.DoesNotContain("Interactions/Accept/BtnPositive", PlayerRun.LastScreen(output));
+			Assert.DoesNotContain("cell_Gift", PlayerRun.LastScreen(output));
 		}
 
 		[Fact]
