@@ -42,6 +42,8 @@ public class State_SpaceInfo : GameState
 
 		m_Panel = UIManager.Push<Panel_SpaceInfo>();
 		m_Panel.OnBtnPressedEvent_Dismiss = Close;
+		// The owner's thumbnail (the panel enables it for him) takes the apartment's picture in photo mode, handed back through AttachData.
+		m_Panel.OnBtnPressedEvent_ApartmentThumbnail = () => Services.GameStateManager.Push<State_PhotoMode>(State_PhotoSnapshot.ePhotoState.Apartment);
 		m_Panel.Setup(Services.Main.AreaState);
 
 		m_Panel.TitleController.Text = header.shopItem != null ? header.Title : header.nameOverride;
@@ -79,6 +81,15 @@ public class State_SpaceInfo : GameState
 		}
 
 		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, Close);
+	}
+
+	/// <summary>The apartment's picture from photo mode's apartment snapshot (its "use" pops photo mode with it) shows as the thumbnail.</summary>
+	public override void AttachData(object obj)
+	{
+		if (obj is UnityEngine.Texture2D texture && m_Panel != null)
+		{
+			m_Panel.SetApartmentThumbnail(texture);
+		}
 	}
 
 	protected override void OnExit()

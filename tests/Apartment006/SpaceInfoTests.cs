@@ -8,7 +8,7 @@ namespace Tests.Apartment006
     /// The space's info and settings from the drawer (G05) and making the apartment public (G03): in his own apartment
     /// the owner's drawer Space Info (State_SpaceInfo) shows its title, description, welcome message, visits and
     /// privacy, editable; the privacy arrows switch it to public and Save sends it (AreaSave); another player's search
-    /// for the owner's apartments then lists it public under its new name.
+    /// for the owner's apartments then lists it public under its new name. The owner's thumbnail takes the apartment's picture (N02).
     /// </summary>
     public class SpaceInfoTests
     {
@@ -52,9 +52,16 @@ namespace Tests.Apartment006
                 Assert.Contains("text \"(0)\"  " + Info + "TxtGlobalRatingCount", info);
                 Assert.DoesNotContain("GlobalStarBar/Stars/Star1/ImgHighlighted", info);
 
+                // The owner's thumbnail takes the apartment's picture in photo mode (its apartment snapshot); the picture used shows in Space Info.
+                string shot = await Screen(player, "click Panel_SpaceInfo(Clone)/BtnApartmentThumbnail\nuntil InfoPanel/BtnBack\nclick InfoPanel/BtnBack\nuntil no InfoPanel/BtnBack\n"
+                    + "click BtnTakePhoto\nuntil BtnMakeApartmentImage\nclick BtnMakeApartmentImage\nuntil RTPanel/ImgApartmentThumbnail\n", 2);
+                Assert.Contains("game states: State_SpaceInfo", shot);
+                Assert.DoesNotContain("State_PhotoMode", shot);
+                Assert.Contains("image \"Apartment_PPFX_0\" 1024x512", shot);
+
                 // Made public under a new name and saved: the screen closes, the server keeps both.
                 string saved = await Screen(player, "click BtnPrivacyNext\nuntil \"text \\\"Public\\\"  @UGUI(Clone)/Canvas/Panel_SpaceInfo\"\n"
-                    + "retype TitleIFController/InputField Sunny Loft\nclick Panel_SpaceInfo(Clone)/RTPanel/BtnRight\nuntil no State_SpaceInfo\nuntil no Panel_SpaceInfo\n", 2);
+                    + "retype TitleIFController/InputField Sunny Loft\nclick Panel_SpaceInfo(Clone)/RTPanel/BtnRight\nuntil no State_SpaceInfo\nuntil no Panel_SpaceInfo\n", 3);
                 Assert.Contains("game states: none (app state Live)", saved);
                 Assert.DoesNotContain("Panel_SpaceInfo", saved);
                 lock (module.Data.Lock)
