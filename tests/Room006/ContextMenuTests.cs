@@ -66,8 +66,11 @@ namespace Tests.Room006
 				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
 				const string Selection = "@UGUI(Clone)/Canvas/Panel_InteractionSelection(Clone)/RTPanel/";
 				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
-					+ "click Container/Cell(Clone)#5\nuntil Cells/Cell2\nclick Cells/Cell2\nuntil Selected/TxtItemName\nscreen\n");
-				string ring = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+					+ "click Container/Cell(Clone)#5\nuntil Cells/Cell2\nscreen\nclick Cells/Cell2\nuntil Selected/TxtItemName\nscreen\n");
+				string shown = await player.SeenAsync("=== screen: scene 'Main'", 2);
+				string ring = PlayerRun.LastScreen(shown);
+				// Before a pick the picker asks for one (its text, not its key).
+				Assert.Contains("text \"Pick a gift to send.\"  " + Selection + "None/TxtNoSelection", shown);
 				// The gifts the configuration offers, with their prices; the ring (500 gems) is more than the player's 100 gems.
 				Assert.Contains("game states: State_InteractionSelection", ring);
 				Assert.Contains("button \"Rose 50\"  " + Selection + "DragArea/GridParent/GridPrefab(Clone)/Cells/Cell1", ring);
@@ -91,7 +94,7 @@ namespace Tests.Room006
 				// is read again: the top bar shows the coins fallen by 50.
 				other.SendXtMessage("me", "ir", new System.Collections.Hashtable { { "o", offer["o"] }, { "r", 0 }, { "re", 0 } });
 				player.Send("until \"4,950\"\nscreen\n");
-				string paid = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
+				string paid = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 4));
 				Assert.Contains("game states: none (app state Live)", paid);
 				Assert.Contains("text \"4,950\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", paid);
 
