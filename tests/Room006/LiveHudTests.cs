@@ -41,9 +41,11 @@ namespace Tests.Room006
 				player.Send("click " + Drawer + "cell_Happy/Button\n");
 				Sfs.PumpUntil(other, () => MoodOf(other, "1001") == 3);
 
-				// Back returns to the front page.
-				string output = player.End("click " + Drawer + "cell_Back/Button\nuntil " + Drawer + "cell_Exit\nscreen\nquit\n");
+				// Back returns to the front page, whose Exit asks before leaving (its text, not its key).
+				string output = player.End("click " + Drawer + "cell_Back/Button\nuntil " + Drawer + "cell_Exit\nclick " + Drawer + "cell_Exit/Button\n"
+					+ "until PopupBodyView_Message(Clone)/TxtMain\nscreen\nquit\n");
 				Assert.Contains(Drawer + "cell_Mood/Button", PlayerRun.LastScreen(output));
+				Assert.Contains("text \"Are you sure you want to leave?\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", PlayerRun.LastScreen(output));
 			}
 			finally
 			{
