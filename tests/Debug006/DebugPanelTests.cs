@@ -22,13 +22,18 @@ namespace Tests.Debug006
 				+ "click Ads/Ads Age Gate\nuntil \"Are you old enough to be shown adverts?\" 60s\nclick PopupBottomView_LeftRightButtons(Clone)/BtnRight\n"
 				+ "until no State_AdsAgeGate 60s\nclick UI/Blur Background/Show Panel\nuntil Panel_BlurBackground(Clone)/CloseButtonController/BtnClose 60s\n"
 				+ "click Panel_BlurBackground(Clone)/CloseButtonController/BtnClose\nuntil no Panel_BlurBackground(Clone)/CloseButtonController 60s\n"
-				+ "click Minigame/Community Goals\nuntil \"minutes left\" 60s\nclick Developer/Login\nuntil Panel_LoginWelcome(Clone)/BtnLoginChoice 60s\nquit\n");
+				+ "click Minigame/Community Goals\nuntil \"minutes left\" 60s\nclick AudioMob/Play Rewarded Test\nclick Rewards/Reward Spin (Advert)\n"
+				+ "until \"button \\\"Watch a video to spin\\\" (disabled)  @UGUI(Clone)/Canvas/Panel_RewardSpinner(Clone)/actionButton\" 60s\nwait 1s\nclick Panel_RewardSpinner(Clone)/closeButton\nuntil no Panel_RewardSpinner(Clone) 60s\nclick Developer/Login\nuntil Panel_LoginWelcome(Clone)/BtnLoginChoice 60s\nquit\n");
 			Assert.Contains("Debug Panel will be initialized:True", output);
 			Assert.Contains("until: saw \"Are you old enough to be shown adverts?\"", output);
 			Assert.Contains("until: gone \"State_AdsAgeGate\"", output);
 			Assert.Contains("until: gone \"Panel_BlurBackground(Clone)/CloseButtonController\"", output);
 			Assert.Contains("until: saw \"minutes left\"", output);
 			Assert.Contains("until: saw \"Panel_LoginWelcome(Clone)/BtnLoginChoice\"", output);
+			// L07 from the panel: AudioMob's test advert finds no fill; the wheel made an advert wheel offers a video that never loads.
+			Assert.Contains("Ad fill unavailable. Closing AudioMob panel.", output);
+			Assert.Contains("AudioMob rewarded test: False", output);
+			Assert.Contains("until: saw \"button \"Watch a video to spin\" (disabled)  @UGUI(Clone)/Canvas/Panel_RewardSpinner(Clone)/actionButton\"", output);
 			string panel = PlayerRun.LastScreen(output);
 			Assert.Contains("[debugPanel(Clone)] (IMGUI)", panel);
 			Assert.Contains("button \"Spinner/PRINT Spinner Stack\"", panel);
