@@ -39,10 +39,13 @@ namespace Tests.Chat006
                 + "click Container/5001/Btn\nuntil Panels/MessagePanel/TxtContent\nuntil no Container/5001/ObjUnread/Label 30s\nscreen\n"
                 // Then deleted (after its question).
                 + "click Panel_Mail(Clone)/BtnDelete\nuntil \"text \\\"Delete this mail?\\\"\"\nclick Yes\nuntil no Container/5001/Btn\n"
+                // The game's own welcome mail too.
+                + "click Container/0/Btn\nuntil \"Welcome to your mailbox!\\\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/MessagePanel/TxtContent\"\nclick Panel_Mail(Clone)/BtnDelete\nuntil \"Delete this mail?\"\nclick Yes\nuntil no Container/0/Btn\n"
                 + "click BtnGifts/Button\nuntil Container/5002/Btn\nclick Container/5002/Btn\nuntil Panel_Mail(Clone)/BtnCollect\nclick Panel_Mail(Clone)/BtnCollect\n"
                 + "until \"You earned 250 Avacoins!\" 30s\nscreen\n"
                 + "click Panel_Mail(Clone)/BtnNew\nuntil Panel_MailNewMessage(Clone)/BtnSend\nclick BtnMoreFriends\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
-                + "until no Container/1002/Btn\nuntil \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/RecipientParent/1002/TxtName\"\ntype InputBody Hello from the mailbox\nclick Panel_MailNewMessage(Clone)/BtnSend\nuntil no Panel_MailNewMessage(Clone) 30s\nuntil \"Message sent\"\nscreen\nquit\n");
+                + "until no Container/1002/Btn\nuntil \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/RecipientParent/1002/TxtName\"\ntype InputBody Hello from the mailbox\nclick Panel_MailNewMessage(Clone)/BtnSend\nuntil no Panel_MailNewMessage(Clone) 30s\nuntil \"Message sent\"\nscreen\n"
+                + "click BtnMessages/Button\nuntil \"No mail\" 30s\nquit\n");
 
             string mailbox = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Container/5002/Btn\"")));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Mail", mailbox);
@@ -61,6 +64,8 @@ namespace Tests.Chat006
             Assert.Contains("until: saw \"text \"Friend\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/RecipientParent/1002/TxtName\"", output);
             Assert.Contains("until: gone \"Panel_MailNewMessage(Clone)\"", output);
             Assert.Contains("text \"Message sent\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", PlayerRun.LastScreen(output));
+            // Read again, the messages stay deleted (the welcome mail's delete asked LiteDB for the type's name, not its id).
+            Assert.Contains("until: saw \"No mail\" after", output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Mail(Clone)/Tabs/BtnMessages/Button")));
 
             // The friend's mailbox holds the mail; the player's reward is paid once.
             string friend = await Login(server, "friend@example.com", "password2");

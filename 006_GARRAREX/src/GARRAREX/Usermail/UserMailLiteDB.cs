@@ -264,7 +264,9 @@ public class UserMailLiteDB
 		{
 			return m_Mail.Delete(message.IdLong);
 		}
-		return m_Mail.DeleteMany(x => x.UserId == m_UserId && x.Auto && x.TypeId == (int)message.MailType) > 0;
+		// An int, not the enum: LiteDB's query maps an enum to its name, which no stored type id equals.
+		int typeId = (int)message.MailType;
+		return m_Mail.DeleteMany(x => x.UserId == m_UserId && x.Auto && x.TypeId == typeId) > 0;
 	}
 
 	/// <summary>Adds the welcome mail once (as an automatic, unread mail); true when it was added.</summary>
