@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using StubServer.Game;
 using Xunit;
 
 namespace Tests.Travel006
@@ -6,7 +7,7 @@ namespace Tests.Travel006
     /// <summary>
     /// A space's welcome (E09): a visitor entering someone's space is greeted by its welcome message (Panel_Welcome: the
     /// owner, the space's name and message) and OK closes it; the owner in his own space is not greeted, nor a visitor
-    /// who turned the apartments' welcome messages off in the settings.
+    /// who turned the apartments' welcome messages off in the settings. In a private space the welcome offers Report (O03).
     /// </summary>
     public class WelcomeTests
     {
@@ -24,6 +25,19 @@ namespace Tests.Travel006
             Assert.Contains("text \"Welcome to my loft!\"  " + Welcome + "welcomeMessageLabel", greeted);
             Assert.Contains("button \"OK\"  " + Welcome + "acceptButton", greeted);
             Assert.Contains("until: gone \"Panel_Welcome(Clone)\"", output);
+            Assert.DoesNotContain("reportButton", greeted);
+
+            // In a private space the welcome offers Report (UserReporting_UGC's enabled_welcome_message): the home's report.
+            GameWebModule module = GameWebModule.Of(server.App);
+            lock (module.Data.Lock)
+            {
+                module.Data.Areas["3001"].Header["t"] = "private";
+            }
+            string report = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until " + Welcome.Substring(1) + "reportButton\nclick reportButton\n"
+                + "until ApartmentReportType_Name\nscreen\nquit\n", "--deeplink avakinlife://area/3001");
+            string kinds = PlayerRun.LastScreen(report);
+            Assert.Contains("game states: State_UserReporting [State_UserReportingType]", kinds);
+            Assert.Contains("text \"What about this home are you reporting?\"", kinds);
         }
 
         [Fact]
