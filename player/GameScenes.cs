@@ -118,6 +118,8 @@ namespace Player
                 GameObject node = Child(loft, "WallNode0", "WallNode", "m_RoomIndex", 0);
                 node.transform.localPosition = new Vector3(0f, 3f, 9.8f);
                 node.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.1f);
+                // The scene's pathfinding (no graphs), which a visitor's refresh after the owner's save scans again.
+                new GameObject("AstarPath").AddComponent<AstarPath>().transform.SetParent(loft.transform, false);
             });
             // Avacraft's builder scene (avacraft/builder): blank too.
             SceneManager.RegisterScene("builder", () => new GameObject("builder"));

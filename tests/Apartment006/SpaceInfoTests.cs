@@ -81,6 +81,42 @@ namespace Tests.Apartment006
             Assert.Contains("text \"Public\"  " + Search + "TravelSceneInfo/accessTypeGo/accessTypeTxt", found);
             friend.End("quit\n");
         }
+        /// <summary>
+        /// A visitor in the loft while its owner edits it: the owner's save reloads the loft on his screen with the sofa put down
+        /// (G01), and the owner's making it private sends him out to the front end (G03).
+        /// </summary>
+        [Fact]
+        public async Task AVisitorInTheLoftSeesTheOwnersSavedSofaAndIsSentOutWhenItIsMadePrivate()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun player = PlayerRun.Start(server);
+            using PlayerRun friend = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click Panel_Frontend2(Clone)/ApartmentsCell\nuntil TravelSceneInfo/btnEnter\nclick btnEnter\n" + PlayerRun.InRoom);
+            friend.Send(FriendLogIn + PlayerRun.ToTheFrontEnd + "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
+                + "type Panel_TravelUserSearch(Clone)/InputField Player\nuntil TravelSceneInfo/sceneName\nwait 1s\nclick btnEnter\n" + PlayerRun.InRoom + "until NameTag_1001 90s\ntree\n");
+            Assert.DoesNotContain("ItemInformation, PlacementObject", PlayerRun.LastScreen(await friend.SeenAsync("scene 'DontDestroyOnLoad'"), "scene 'a_loft'"));
+            await Screen(player, "until NameTag_1002 90s\nuntil cell_EditApartment/Button\nclick cell_EditApartment/Button\nuntil Category_seating/Btn\nclick Category_seating/Btn\n"
+                + "until Item_sofa_basic_01/ImgBackground\ndrag Item_sofa_basic_01 900\nuntil no Category_seating/Btn\nclick Panel_EditApartment(Clone)/HitArea\n"
+                + "until FurnitureAdjust/Card/Slider\nclick EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\nuntil no Panel_ScreenBlend(Clone) 5s\n", 1);
+
+            // The visitor is told, and his loft reloads with the sofa.
+            string told = await Screen(friend, "until Panel_Popup(Clone)/RTPopup 60s\nuntil no Panel_LoadingScreen(Clone) 30s\n", 1);
+            Assert.Contains("text \"The owner has changed this space.\"", told);
+            Assert.DoesNotContain("Panel_LoadingScreen", told);
+            friend.Send("click PopupBottomView_LeftRightButtons(Clone)/BtnRight\nuntil no Panel_Popup(Clone)\ntree\n");
+            Assert.Contains("ItemInformation, PlacementObject", PlayerRun.LastScreen(await friend.SeenAsync("scene 'DontDestroyOnLoad'", 2), "scene 'a_loft'"));
+
+            // Made private: the visitor is told and sent out to the front end.
+            await Screen(player, "click Panel_Speech(Clone)/Overlay\nuntil cell_SpaceInfo/Button 10s\nclick cell_SpaceInfo/Button\nuntil Panel_SpaceInfo(Clone)/RTPanel/BtnRight\n"
+                + "click BtnPrivacyNext\nuntil \"text \\\"Private\\\"  @UGUI(Clone)/Canvas/Panel_SpaceInfo\"\nclick Panel_SpaceInfo(Clone)/RTPanel/BtnRight\nuntil no Panel_SpaceInfo\n", 2);
+            string kicked = await Screen(friend, "until Panel_Popup(Clone)/RTPopup 60s\n", 2);
+            Assert.Contains("text \"The owner has made this space private.\"", kicked);
+            string front = await Screen(friend, "click PopupBottomView_LeftRightButtons(Clone)/BtnRight\nuntil Panel_Frontend2(Clone)/TravelCell 60s\n", 3);
+            Assert.Contains("game states: State_FrontEnd", front);
+            friend.End("quit\n");
+            player.End("quit\n");
+        }
+
         [Fact]
         public async Task AVisitorsSpaceInfoOnlyShowsTheSpaceWithNothingToEditOrSave()
         {
