@@ -114,7 +114,8 @@ namespace Tests.Apartment006
             string front = await Screen(friend, "click PopupBottomView_LeftRightButtons(Clone)/BtnRight\nuntil Panel_Frontend2(Clone)/TravelCell 60s\n", 3);
             Assert.Contains("game states: State_FrontEnd", front);
             friend.End("quit\n");
-            player.End("quit\n");
+            // Out of the loft, the visitor is gone from the owner's screen.
+            Assert.Contains("until: gone \"NameTag_1002\"", player.End("until no NameTag_1002 30s\nquit\n"));
         }
 
         [Fact]

@@ -173,6 +173,12 @@ namespace GARRAREX
 			EventLog.Add("ExitScene");
 			await UniTask.Yield();
 			callback?.Invoke();
+			// The room goes with the scene: the others see the player leave (in the front end, as the
+			// tutorial's handler of a lost connection expects).
+			if (Services.LifeClient.ClientState != LifeClient.eClientState.Offline)
+			{
+				await Services.LifeClient.Disconnect();
+			}
 		}
 
 		/// <summary>
