@@ -41,6 +41,33 @@ namespace Tests.Chat006
 			}
 		}
 
+		/// <summary>The whispered player (a second player): the private tab counts the line; its list has the whisperer, whose row opens the whisper; her answer reaches him.</summary>
+		[Fact]
+		public async Task AWhisperedPlayer_OpensItFromThePrivateList_AndAnswers()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			const string Line = "\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/GroupsAndMessages/group chat #PRIVATE/";
+			using PlayerRun friend = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1\n", "password2\n") + PlayerRun.InRoom
+				+ "until NameTag_1001 180s\nuntil \"button \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/chatControls/LayoutGroup/PRIVATEButton\" 90s\n"
+				+ "click Panel_Chat(Clone)/chatControls/LayoutGroup/PRIVATEButton\nuntil Panel_Chat(Clone)/privateList/Player\nscreen\nclick Panel_Chat(Clone)/privateList/Player\n"
+				+ "until \"Psst friend" + Line + "\"\ntype Panel_Chat(Clone)/chatControls/InputField Hi back\nuntil \"Hi back" + Line + "\"\nscreen\n");
+			await friend.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_\"");
+
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			string sent = player.End(PlayerRun.LogIn + PlayerRun.InRoom + OpenPopup + "click Container/Cell(Clone)#3\nuntil \"You are whispering to Friend\"\n"
+				+ "type Panel_Chat(Clone)/chatControls/InputField Psst friend\nuntil \"Hi back" + Line + "\" 90s\nscreen\nquit\n");
+			Assert.Contains("text \"Hi back" + Line, PlayerRun.LastScreen(sent));
+
+			string heard = await friend.SeenAsync("=== screen: scene 'Main'", 2);
+			string list = PlayerRun.LastScreen(heard.Substring(0, heard.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Chat(Clone)/privateList/Player")));
+			Assert.Contains("button \"Player\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/privateList/Player", list);
+			string answered = PlayerRun.LastScreen(heard);
+			Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/titlePanel/TxtTitle", answered);
+			Assert.Contains("text \"Psst friend" + Line, answered);
+			friend.End("quit\n");
+		}
+
 		[Fact]
 		public async Task AUserWhoTakesNoPrivateMessages_CannotBeWhisperedTo()
 		{
