@@ -112,6 +112,36 @@ namespace Tests.Chat006
             Assert.Contains("until: saw \"button \"Are you there?\"\"", output);
         }
 
+        /// <summary>
+        /// Two players: the friend's game has the chat open when the player starts a DM with her; the chat opened again
+        /// lists it as a new message, it holds his line, and her answer reaches him.
+        /// </summary>
+        [Fact]
+        public async Task ADirectMessageStartedWhileTheFriendIsOnline_ReachesHerChat_AndHerAnswerComesBack()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Thread = "@UGUI(Clone)/Canvas/Panel_Conversation(Clone)/ThreadScroller/Scroller/Container/";
+            using PlayerRun friend = PlayerRun.Start(server, "--deeplink avakinlife://chat");
+            friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1\n", "password2\n") + "until Panel_Conversation(Clone)/BtnNew 90s\n");
+            await friend.SeenAsync("until: saw \"Panel_Conversation(Clone)/BtnNew\"");
+
+            using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://chat");
+            player.Send(PlayerRun.LogIn + StartDirectMessage + Send("Hello friend"));
+            await player.SeenAsync("until: saw \"button \"Hello friend\"\"");
+
+            friend.Send("click Panel_Conversation(Clone)/BtnExit\nuntil no Panel_Conversation(Clone)\ndeeplink avakinlife://chat\nuntil \"text \\\"Player\\\"  " + Thread + "\" 30s\nscreen\n"
+                + "click Container/t1/Button\nuntil \"button \\\"Hello friend\\\"\" 30s\n" + Send("Hi back"));
+            string heard = await friend.SeenAsync("until: saw \"button \"Hi back\"\"");
+            string listed = PlayerRun.LastScreen(heard);
+            Assert.Contains("text \"Player\"  " + Thread + "t1/TxtName", listed);
+            Assert.Contains("text \"New message\"  " + Thread + "t1/TxtLastMsg", listed);
+            Assert.Contains("until: saw \"button \"Hello friend\"\"", heard);
+
+            string answered = player.End("until \"button \\\"Hi back\\\"\" 30s\nquit\n");
+            Assert.Contains("until: saw \"button \"Hi back\"\"", answered);
+            friend.End("quit\n");
+        }
+
         static byte[] Concat(List<byte[]> parts)
         {
             var all = new List<byte>();

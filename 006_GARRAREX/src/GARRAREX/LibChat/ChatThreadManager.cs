@@ -136,6 +136,8 @@ namespace GARRAREX.LibChat
 				await CheckFriendsEnabled();
 				Brivator.FriendsManager.OnFriendStateChange -= OnFriendStateChange;
 				Brivator.FriendsManager.OnFriendStateChange += OnFriendStateChange;
+				LibChatEventSubscriptionRouter.Unsubscribe<RosterChangeEvent>(OnRosterChange);
+				LibChatEventSubscriptionRouter.Subscribe<RosterChangeEvent>(OnRosterChange);
 				ChatStatus = eState.Available;
 				FinishInitialisation(true);
 			}
@@ -171,6 +173,18 @@ namespace GARRAREX.LibChat
 			}
 		}
 
+		/// <summary>
+		/// A thread the player was added to (a DM or group another player started) is in the itinerary now: it becomes a
+		/// ChatThread (one of his own drafts, registered, then stands for it: RegisterThread).
+		/// </summary>
+		private void OnRosterChange(RosterChangeEvent rosterChange)
+		{
+			if (m_Connection?.SessionData != null && rosterChange.RosterAdded != null && rosterChange.RosterAdded.ContainsKey(m_Connection.SessionData.UserId))
+			{
+				ProcessThreads();
+			}
+		}
+
 		private void FinishInitialisation(bool success)
 		{
 			Action<bool> callback = m_InitialisationCallback;
@@ -189,6 +203,7 @@ namespace GARRAREX.LibChat
 		public void Close()
 		{
 			Brivator.FriendsManager.OnFriendStateChange -= OnFriendStateChange;
+			LibChatEventSubscriptionRouter.Unsubscribe<RosterChangeEvent>(OnRosterChange);
 			foreach (ChatThread thread in Threads)
 			{
 				thread.CleanUpData();
@@ -298,9 +313,14 @@ namespace GARRAREX.LibChat
 			}
 
 			TempThreads.Remove(thread);
-			if (FindChatThread(thread.Id) == null)
+			int known = Threads.FindIndex(t => t.Id == thread.Id);
+			if (known < 0)
 			{
 				Threads.Insert(0, thread);
+			}
+			else
+			{
+				Threads[known] = thread;
 			}
 			EmitGlobalEvent(eUpdateType.ThreadRemoved, draftId);
 			EmitGlobalEvent(eUpdateType.ThreadAdded, thread.Id);
