@@ -425,6 +425,14 @@ public partial class LifeClient
 			SmartFoxWrapper.Client.SetUserVariables(new Hashtable { { AVATAR_CONFIG_VARIABLE, config.CreateJsonAvakin(true, true) } });
 	}
 
+	/// <summary>The avatar config another user of the room publishes (the default avakin without one).</summary>
+	private static Brivator.AvakinConfig PublishedConfig(User lUser)
+	{
+		var config = new Brivator.AvakinConfig(new Brivator.AvakinConfigJson(lUser.GetVariables()[AVATAR_CONFIG_VARIABLE] as string));
+		config.SetState(Brivator.AvakinConfig.VisibilityState.Reset);
+		return config;
+	}
+
 	/// <summary>
 	/// Builds the avatar of another user of the room from the config they publish (the default
 	/// avakin without one), under the scene's actors, and gives it its controller and name tag.
@@ -434,9 +442,7 @@ public partial class LifeClient
 		string souqaId = lUser.GetName();
 		if (souqaId == Services.User.SouqaID || GetActionController(souqaId) != null || !m_RemoteAvatarsBuilding.Add(souqaId))
 			return;
-		var config = new Brivator.AvakinConfig(new Brivator.AvakinConfigJson(lUser.GetVariables()[AVATAR_CONFIG_VARIABLE] as string));
-		config.SetState(Brivator.AvakinConfig.VisibilityState.Reset);
-		Brivator.Avakin.CreateFromConfig(Brivator.AvakinController.eAvatarType.RemoteNonPlayer, config, souqaId, QualityOptions.LiveAvakinOthers, "Default", 25, (lAvakin, lProgress) =>
+		Brivator.Avakin.CreateFromConfig(Brivator.AvakinController.eAvatarType.RemoteNonPlayer, PublishedConfig(lUser), souqaId, QualityOptions.LiveAvakinOthers, "Default", 25, (lAvakin, lProgress) =>
 		{
 			if (lProgress != Brivator.AvakinController.eStateProgress.Finished)
 				return;
@@ -484,9 +490,7 @@ public partial class LifeClient
 		// A new look another user publishes (his outfit saved) dresses his avatar again.
 		if (lChanged != null && lChanged.ContainsKey(AVATAR_CONFIG_VARIABLE) && souqaId != Services.User.SouqaID && data.Controller != null && data.Controller.AvakinController != null)
 		{
-			var config = new Brivator.AvakinConfig(new Brivator.AvakinConfigJson(lUser.GetVariables()[AVATAR_CONFIG_VARIABLE] as string));
-			config.SetState(Brivator.AvakinConfig.VisibilityState.Reset);
-			data.Controller.AvakinController.SetConfig(config, true);
+			data.Controller.AvakinController.SetConfig(PublishedConfig(lUser), true);
 		}
 
 		if (m_UserVariableBindings.TryGetValue(souqaId, out var bindings))

@@ -97,8 +97,8 @@ namespace GARRAREX
 
 		/// <summary>
 		/// The result of an offer ("if", after its listeners heard it): one the player answered, or one
-		/// received that ended unanswered (its sender left), updates the inbox; one the player sent is no longer open, and a gift he sent was paid for by the
-		/// server, so the balance is read again.
+		/// received that ended unanswered (its sender left), updates the inbox; one the player sent is
+		/// no longer open, and a gift he sent was paid for by the server, so the balance is read again.
 		/// </summary>
 		public void OnResultReceived(LifeClient.InteractionFinalisedArgs result)
 		{

@@ -174,8 +174,8 @@ namespace GARRAREX.LibChat
 		}
 
 		/// <summary>
-		/// A thread the player was added to (a DM or group another player started) is in the itinerary now: it becomes a
-		/// ChatThread (one of his own drafts, registered, then stands for it: RegisterThread).
+		/// A thread the player was added to (a DM or group another player started) becomes a ChatThread; a draft of
+		/// his own for the same thread, registered later, takes its place in the list (RegisterThread).
 		/// </summary>
 		private void OnRosterChange(RosterChangeEvent rosterChange)
 		{

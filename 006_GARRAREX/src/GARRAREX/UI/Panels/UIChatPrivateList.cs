@@ -36,12 +36,13 @@ namespace GARRAREX.UI.Panels
 
 		private void Update()
 		{
-			if (m_Conversation == null || (!m_Dirty && m_Shown == m_Conversation.GetChatLogs().Count))
+			var logs = m_Conversation?.GetChatLogs();
+			if (logs == null || (!m_Dirty && m_Shown == logs.Count))
 			{
 				return;
 			}
 			m_Dirty = false;
-			m_Shown = m_Conversation.GetChatLogs().Count;
+			m_Shown = logs.Count;
 
 			for (int i = 0; i < m_Rows.Count; i++)
 			{
@@ -51,7 +52,6 @@ namespace GARRAREX.UI.Panels
 			m_RowTemplate.gameObject.SetActive(false);
 
 			var listed = new HashSet<string>();
-			var logs = m_Conversation.GetChatLogs();
 			for (int i = logs.Count - 1; i >= 0; i--)
 			{
 				ChatData data = logs[i];
@@ -65,8 +65,13 @@ namespace GARRAREX.UI.Panels
 				{
 					continue;
 				}
-				LifeUserData user = Services.LifeClient.GetUserData(userID);
-				string userName = !mine ? data.UserName : user != null ? user.DisplayName : userID;
+				// A whisper of his own names its recipient by the room's user data.
+				string userName = data.UserName;
+				if (mine)
+				{
+					LifeUserData user = Services.LifeClient.GetUserData(userID);
+					userName = user != null ? user.DisplayName : userID;
+				}
 
 				GARRAREXButton row = Instantiate(m_RowTemplate, m_RowTemplate.transform.parent);
 				row.gameObject.SetActive(true);
