@@ -121,7 +121,7 @@ namespace Player
             "  until no TEXT [Ns]     run until the screen no longer shows TEXT\n" +
             "  load SCENE             load a scene by name\n" +
             "  deeplink URL           hand in a deep link while running, as the OS does\n" +
-            "  tree                   print every object of the loaded scenes (and those kept across loads)\n" +
+            "  tree                   print every object of the loaded scenes (and those kept across loads), where it stands\n" +
             "  pause | resume         send the application to the background and back\n" +
             "  quit                   end the program";
 
@@ -356,7 +356,9 @@ namespace Player
         static void PrintNode(Transform t, string indent)
         {
             string comps = string.Join(", ", t.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name));
-            Console.WriteLine(indent + t.name + (t.gameObject.activeSelf ? "" : " (inactive)") + (comps.Length > 0 ? "  [" + comps + "]" : ""));
+            // Where an object of the world stands (as the scene view shows it), when it stands away from the origin.
+            string at = t is RectTransform || t.position == Vector3.zero ? "" : FormattableString.Invariant($"  at ({t.position.x:F1}, {t.position.y:F1}, {t.position.z:F1})");
+            Console.WriteLine(indent + t.name + (t.gameObject.activeSelf ? "" : " (inactive)") + (comps.Length > 0 ? "  [" + comps + "]" : "") + at);
             foreach (Transform c in t) PrintNode(c, indent + "  ");
         }
     }

@@ -70,13 +70,17 @@ public class NetworkUDPManager : MonoBehaviour
 	private Quaternion m_SentRotation;
 
 	/// <summary>
-	/// While the channel is open, the live avatar's position and facing go to the room's UDP side as
-	/// movement packets (MovementHighLatencyPacketBuilder's binary form), when they changed, at most
-	/// once a send interval, with its movement's walk-only and strafe flags.
+	/// While the channel is open, the other users' movement packets that the room's UDP side passes on
+	/// move their avatars (through each avatar's MovementPacketFIFO), and the live avatar's position and
+	/// facing go to it as movement packets (MovementHighLatencyPacketBuilder's binary form), when they
+	/// changed, at most once a send interval, with its movement's walk-only and strafe flags.
 	/// </summary>
 	private void Update()
 	{
-		if (m_Client == null || !m_Client.IsOpen || Time.time < m_NextMovementSend || !Services.Ref.LifeClient.Exists || Services.LifeClient.LiveAvatar == null)
+		if (m_Client == null || !m_Client.IsOpen || !Services.Ref.LifeClient.Exists)
+			return;
+		ReceiveMovement();
+		if (Time.time < m_NextMovementSend || Services.LifeClient.LiveAvatar == null)
 			return;
 		Transform avatar = Services.LifeClient.LiveAvatar.transform;
 		if (avatar.position == m_SentPosition && avatar.rotation == m_SentRotation)
@@ -88,6 +92,30 @@ public class NetworkUDPManager : MonoBehaviour
 		var packet = new MovementSystem.MovementHighLatencyPacketBuilder().WithPosition(m_SentPosition).WithRotation(m_SentRotation)
 			.WithWalkOnly(movement != null && movement.ContextGetWalkOnly()).WithStrafe(movement != null && movement.ContextGetStrafeActivated());
 		m_Client.Send(LifeClientShared.UdpPacketType.Movement, packet.AssemblePacketBinary());
+	}
+
+	/// <summary>
+	/// Each movement packet passed on (its sender's name, length first, then the packet) goes to the
+	/// sender's avatar's packet queue, which serves the blended poses to the avatar's transform.
+	/// </summary>
+	private void ReceiveMovement()
+	{
+		while (m_Client.TryReceive(out LifeClientShared.UdpPacketType lType, out byte[] lPayload))
+		{
+			if (lType != LifeClientShared.UdpPacketType.Movement || lPayload.Length < 1 + lPayload[0])
+				continue;
+			ActionController controller = Services.LifeClient.GetActionController(System.Text.Encoding.UTF8.GetString(lPayload, 1, lPayload[0]));
+			if (controller == null)
+				continue;
+			MovementSystem.MovementPacketFIFO fifo = controller.GetComponent<MovementSystem.MovementPacketFIFO>();
+			if (fifo == null)
+			{
+				fifo = controller.gameObject.AddComponent<MovementSystem.MovementPacketFIFO>();
+				Transform avatar = controller.transform;
+				fifo.OnServePacket = lPacket => avatar.SetPositionAndRotation(lPacket.GetPosition(), lPacket.GetRotation());
+			}
+			fifo.Enqueue(MovementSystem.MovementHighLatencyPacketBuilder.UnpackPacketBinary(lPayload[(1 + lPayload[0])..]));
+		}
 	}
 
 	private void OnDestroy()

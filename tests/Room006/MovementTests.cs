@@ -1,76 +1,44 @@
-using System.Collections.Generic;
+using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading.Tasks;
 using MovementSystem;
-using SmartFoxClientAPI;
 using StubServer.SmartFox;
-using Tests.Travel006;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.Room006
 {
 	/// <summary>
 	/// Moving the avatar with the keys (F01) in a room whose area moves avatars over UDP (the server's setting
-	/// SmartFox:UdpAreas): the other user in the room (a second SmartFox client, with the UDP socket the room told it
-	/// of) receives the player's movement packets, with the position the keys walked the avatar to.
+	/// SmartFox:UdpAreas): the other user in the room (a second player) sees the player's avatar stand where the keys
+	/// walked it, its movement passed on by the room's UDP side.
 	/// </summary>
 	public class MovementTests
 	{
 		[Fact]
-		public async Task TheForwardKeyWalksTheAvatar_AndTheOtherUserReceivesWhereItWent()
+		public async Task TheForwardKeyWalksTheAvatar_AndTheOtherUserSeesItWhereItWent()
 		{
 			await using GameServer server = await GameServer.StartAsync("--SmartFox:UdpAreas=1");
-			var heard = new List<Dictionary<string, object>>();
-			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
-			try
-			{
-				// The other user says hello on the room's UDP side with the key the room gave it.
-				Dictionary<string, object> udp = null;
-				Sfs.PumpUntil(other, () => { lock (heard) udp = heard.Find(h => (string)h["r"] == "udp"); return udp != null; });
-				using var socket = new UdpClient();
-				socket.Connect("127.0.0.1", System.Convert.ToInt32(udp["port"]));
-				byte[] hello = new byte[] { 1 }.Concat(Encoding.UTF8.GetBytes((string)udp["key"])).ToArray();
-				socket.Send(hello, hello.Length);
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			using PlayerRun friend = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+			friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1", "password2") + PlayerRun.InRoom + "until NameTag_1001 90s\n");
+			await friend.SeenAsync("until: saw \"NameTag_1001\"");
+			// Left shift then turns running off (walk only), and the strafe key (space) strafes.
+			player.Send("until NameTag_1002 90s\nwait 1s\n" + string.Concat(Enumerable.Repeat("press w\n", 30)) + "press leftshift\n"
+				+ string.Concat(Enumerable.Repeat("press w\n", 10)) + "wait 1s\npress space\nwait 1s\nscreen\n");
+			await player.SeenAsync("=== screen: scene 'Main'");
 
-				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
-				// Left shift then turns running off (walk only), and the strafe key (space) strafes.
-				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "wait 1s\n" + string.Concat(Enumerable.Repeat("press w\n", 30)) + "press leftshift\n"
-					+ string.Concat(Enumerable.Repeat("press w\n", 10)) + "wait 1s\npress space\nwait 1s\nscreen\n");
-				await player.SeenAsync("=== screen: scene 'Main'");
-
-				// The last packet relayed to the other user: from the player, the avatar walked forward from where it stood.
-				socket.Client.ReceiveTimeout = 1000;
-				byte[] relayed = null;
-				var from = new IPEndPoint(IPAddress.Any, 0);
-				try
-				{
-					while (true) relayed = socket.Receive(ref from);
-				}
-				catch (SocketException)
-				{
-					// No more packets.
-				}
-				Assert.NotNull(relayed);
-				Assert.Equal(2, relayed[0]);
-				Assert.Equal("1001", Encoding.UTF8.GetString(relayed, 2, relayed[1]));
-				Vector3 position = MovementHighLatencyPacketBuilder.UnpackPacketBinary(relayed.Skip(2 + relayed[1]).ToArray()).GetPosition();
-				Assert.True(position.z > 0.5f, "walked to " + position);
-				Assert.Equal(0f, position.x, 2);
-				Assert.True(MovementHighLatencyPacketBuilder.UnpackPacketBinary(relayed.Skip(2 + relayed[1]).ToArray()).GetWalkOnly());
-				Assert.Equal(position, MovementHighLatencyPacketBuilder.UnpackPacketBinary(SmartFoxServer.For(server.App).Zone.LastMovementOf("1001")).GetPosition());
-				// The movement prefab sets itself up from the configuration's MovementSystem entry (walk toggle, smart camera), read at the login.
-				string output = player.End("quit\n");
-				Assert.Contains("MovementConfigData: smartCamera: True", output);
-				Assert.Contains("Entered MovementStateStrafe", output);
-			}
-			finally
-			{
-				other.Disconnect();
-			}
+			// The other user's screen: the player's avatar walked forward from where it stood, as far as the player's own.
+			MovementHighLatencyPacketBuilder last = MovementHighLatencyPacketBuilder.UnpackPacketBinary(SmartFoxServer.For(server.App).Zone.LastMovementOf("1001"));
+			Assert.True(last.GetPosition().z > 1f, "walked to " + last.GetPosition());
+			Assert.True(last.GetWalkOnly());
+			friend.Send("wait 1s\ntree\n");
+			string seen = PlayerRun.LastScreen(await friend.SeenAsync("scene 'DontDestroyOnLoad'"), "scene 'Main'");
+			Assert.Contains(FormattableString.Invariant($"Avakin_1001  [AvakinController, Animation, ActionController, AnimationController, ItemInteraction, MovementPacketFIFO]  at ({last.GetPosition().x:F1}, {last.GetPosition().y:F1}, {last.GetPosition().z:F1})"), seen);
+			// The movement prefab sets itself up from the configuration's MovementSystem entry (walk toggle, smart camera), read at the login.
+			string output = player.End("quit\n");
+			Assert.Contains("MovementConfigData: smartCamera: True", output);
+			Assert.Contains("Entered MovementStateStrafe", output);
 		}
 
 		[Fact]

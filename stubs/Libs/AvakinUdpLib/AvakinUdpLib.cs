@@ -1,10 +1,11 @@
 // Stand-in for AvakinUdpLib (the in-house UDP movement channel library; not published): the logging
 // interface it reports through (AvakinUdpLib.Extensions.Logging, shaped like
 // Microsoft.Extensions.Logging), a UdpClientManager that opens a UDP socket to the room's UDP
-// endpoint and says hello with the session key, and the packet kinds shared with the server
+// endpoint, says hello with the session key and takes in what the room passes on, and the packet kinds shared with the server
 // (LifeClientShared). The server stand-in's UDP side serves the areas SmartFox:UdpAreas names; other scenes say
 // udp_enabled false.
 using System;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using AvakinUdpLib.Extensions.Logging;
@@ -93,6 +94,31 @@ namespace AvakinUdpLib.Client
             {
                 Write(LogLevel.Warning, $"UDP send failed: {e.Message}");
             }
+        }
+
+        /// <summary>The next datagram that has come in, split into its kind and payload; false when none is waiting.</summary>
+        public bool TryReceive(out UdpPacketType type, out byte[] payload)
+        {
+            type = 0;
+            payload = null;
+            if (m_Client == null || m_Client.Available == 0)
+                return false;
+            var from = new IPEndPoint(IPAddress.Any, 0);
+            byte[] datagram;
+            try
+            {
+                datagram = m_Client.Receive(ref from);
+            }
+            catch (SocketException e)
+            {
+                Write(LogLevel.Warning, $"UDP receive failed: {e.Message}");
+                return false;
+            }
+            if (datagram.Length == 0)
+                return false;
+            type = (UdpPacketType)datagram[0];
+            payload = datagram[1..];
+            return true;
         }
 
         public void Close()
