@@ -171,7 +171,7 @@ namespace Tests.Music006
 				string link = "--deeplink avakinlife://scene?extra_data=" + System.Uri.EscapeDataString("{\"Section\":\"Area\",\"Friend\":\"1091\",\"SFSAddr\":\"127.0.0.1:" + server.SmartFoxPort + "\"}");
 				using (PlayerRun player = PlayerRun.Start(server, link))
 				{
-					string room = await Screen(player, ListenerLogIn + PlayerRun.InRoom, 1);
+					string room = await Screen(player, ListenerLogIn + PlayerRun.InRoom + "until NameTag_1091/TxtName\n", 1);
 					Assert.Contains("NameTag_1091", room);
 					SendSyncPoint(owner, "party", "party_02", AvaBeatsSyncPoint.StreamState.PLAY, 5f);
 					string viewer = await Screen(player, "until \"Debug panel\" 60s\nclick Debug panel\nuntil \"Close debug panel\" 60s\n"

@@ -37,7 +37,7 @@ namespace Tests.Music006
 				string link = "--deeplink avakinlife://scene?extra_data=" + System.Uri.EscapeDataString("{\"Section\":\"Area\",\"Friend\":\"1091\",\"SFSAddr\":\"127.0.0.1:" + server.SmartFoxPort + "\"}");
 				using (PlayerRun player = PlayerRun.Start(server, link))
 				{
-					player.Send(ListenerLogIn + PlayerRun.InRoom + "screen\n");
+					player.Send(ListenerLogIn + PlayerRun.InRoom + "until NameTag_1091/TxtName\nscreen\n");
 					Assert.Contains("NameTag_1091", PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'")));
 
 					var point = new AvaBeatsSyncPoint { streamState = AvaBeatsSyncPoint.StreamState.Open, songId = "party_01", areaID = 3091,
@@ -74,7 +74,7 @@ namespace Tests.Music006
 				string link = "--deeplink avakinlife://scene?extra_data=" + System.Uri.EscapeDataString("{\"Section\":\"Area\",\"Friend\":\"1091\",\"SFSAddr\":\"127.0.0.1:" + server.SmartFoxPort + "\"}");
 				using (PlayerRun player = PlayerRun.Start(server, link))
 				{
-					player.Send(ListenerLogIn + PlayerRun.InRoom + "screen\n");
+					player.Send(ListenerLogIn + PlayerRun.InRoom + "until NameTag_1091/TxtName\nscreen\n");
 					Assert.Contains("NameTag_1091", PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'")));
 
 					var standby = new AvaBeatsSyncPoint { songId = "chill_01", areaID = 3091, stationID = "requests", sender = "1091" };
