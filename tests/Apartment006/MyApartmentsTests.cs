@@ -51,5 +51,27 @@ namespace Tests.Apartment006
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", room);
             player.End("quit\n");
         }
+
+        /// <summary>
+        /// A visitor in the owner's loft (the friend, entered from her search for the player's apartments): the owner's
+        /// My Apartments counts her among the loft's guests (the web API's apartment entries give the zone's count).
+        /// </summary>
+        [Fact]
+        public async Task TheOwnersMyApartmentsCountsAVisitorInTheLoftAsAGuest()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun friend = PlayerRun.Start(server);
+            friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1", "password2") + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
+                + "type Panel_TravelUserSearch(Clone)/InputField Player\nuntil TravelSceneInfo/sceneName\nwait 1s\nclick btnEnter\n" + PlayerRun.InRoom + "screen\n");
+            await friend.SeenAsync("=== screen: scene 'Main'");
+
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click Panel_Frontend2(Clone)/ApartmentsCell\nuntil TravelSceneInfo/btnEnter\nscreen\n");
+            string list = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+            Assert.Contains("text \"Visits 1\\nGuests: 1\"  " + Spots + "TravelSceneInfo/userCountTxt", list);
+            player.End("quit\n");
+            friend.End("quit\n");
+        }
     }
 }

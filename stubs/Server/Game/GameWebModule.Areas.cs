@@ -46,7 +46,7 @@ namespace StubServer.Game
                 {
                     ResetOutOfDate(area);
                 }
-                return GameReply.Ok(new JsonObject { ["areas"] = new JsonArray(areas.Select(a => { JsonObject header = a.Header.DeepClone().AsObject(); header["v"] = a.Visits; return (JsonNode)header; }).ToArray()) });
+                return GameReply.Ok(new JsonObject { ["areas"] = new JsonArray(areas.Select(a => { JsonObject header = a.Header.DeepClone().AsObject(); header["v"] = a.Visits; header["c"] = SmartFox.SmartFoxServer.For(m_App)?.Zone.UsersIn(int.Parse(a.Id)) ?? 0; return (JsonNode)header; }).ToArray()) });
             });
             WithSession("area/1/area/1/save", call => SaveArea(call, layout: false));
             WithSession("area/1/layout/1/save", call => SaveArea(call, layout: true));

@@ -1,6 +1,8 @@
 // Stand-in for the SmartFox zone's presence as the web API tells it in its friend entries: who is logged in to
 // the zone, and whether he is in an area's room.
+// Also how many are in an area's rooms, its guests as the web API's apartment entries give them ("c").
 using System.Collections.Concurrent;
+using System.Linq;
 
 namespace StubServer.SmartFox
 {
@@ -22,5 +24,8 @@ namespace StubServer.SmartFox
                 address = $"sf://{m_Host}:{user.Session.LocalPort}";
             return true;
         }
+
+        /// <summary>How many of the users logged in are in a room of the area of this id (its guests, as a travel list counts them).</summary>
+        public int UsersIn(int areaId) => m_Present.Values.Count(user => user.Room?.Area?.Id == areaId);
     }
 }
