@@ -92,6 +92,40 @@ namespace Tests.Social006
             }
         }
 
+        /// <summary>
+        /// Two players in a room, no friends: the friend takes friend requests from nobody on her privacy page, and the
+        /// player's menu on her turns its Add friend off (the zone passes her new "fr" to the room, which the game
+        /// checks live).
+        /// </summary>
+        [Fact]
+        public async Task APlayerWhoTurnsFriendRequestsOffInARoom_IsOfferedNoAddFriendThere()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string session = await FriendActionsTests.Session(server, "player@example.com", "password1");
+            Assert.Equal(HttpStatusCode.OK, (await FriendActionsTests.Call(server, "social/1/friend/1/delete", new { user_ids = new[] { "1002" } }, session)).Item1);
+            const string Cell = "  @UGUI(Clone)/Canvas/Panel_ContextMenu(Clone)/Panel/Popup/EnhancedScrollView/Container/Cell(Clone)";
+            using PlayerRun friend = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+            friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1\n", "password2\n") + PlayerRun.InRoom + "until NameTag_1001 180s\n");
+            await friend.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_\"");
+
+            using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+            player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\nscreen\n");
+            string offered = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+            Assert.Contains("button \"Add friend\"" + Cell, offered);
+
+            friend.Send("click BtnSettings/Btn\nuntil NavButtonView_Tab_Account\nclick NavButtonView_Tab_Account\nuntil Settings_UserPrivacy/BtnArrow\nwait 1s\n"
+                + "click Settings_UserPrivacy/BtnArrow\nuntil FriendRequest/Slider\ndrag FriendRequest/Slider 0\nuntil \"text \\\"Nobody\\\"\"\npress escape\nuntil no FriendRequest/Slider\n");
+            await friend.SeenAsync("until: gone \"FriendRequest/Slider\"");
+            string friendSession = await FriendActionsTests.Session(server, "friend@example.com", "password2");
+            (_, System.Text.Json.Nodes.JsonObject kept) = await FriendActionsTests.Call(server, "profile/1/entries/1/get", new { key = "privacy_settings" }, friendSession);
+            Assert.Equal(Nobody, kept["entries"]["privacy_settings"]["friend_request_from"].ToJsonString());
+            // Add friend, pressed, says so at once (its tooltip) and asks the server nothing.
+            string output = player.End("click Container/Cell(Clone)#2\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\nquit\n");
+            Assert.Contains("text \"This player takes no friend requests\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", PlayerRun.LastScreen(output));
+            Assert.DoesNotContain("social/1/friend/1/request failed", output);
+            friend.End("quit\n");
+        }
+
         static async Task SetFriendRequestsFrom(GameServer server, string jwt, string option)
         {
             var entries = System.Text.Json.Nodes.JsonNode.Parse("{\"privacy_settings\": {\"friend_request_from\": " + option + ", \"hide_online_status\": false}}");

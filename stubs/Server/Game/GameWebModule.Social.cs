@@ -53,6 +53,10 @@ namespace StubServer.Game
                 {
                     call.Account.UserEntries[entry.Key] = entry.Value?.DeepClone();
                 }
+                if (entries.ContainsKey("privacy_settings") || entries.ContainsKey("life_settings"))
+                {
+                    PublishPrivacy(call.Account);
+                }
                 return GameReply.Ok();
             });
             WithSession("profile/1/stats/1/get", call => GameReply.Ok(new JsonObject
@@ -64,6 +68,22 @@ namespace StubServer.Game
                     ["mail_sent"] = call.Data.Accounts.Values.Sum(a => a.Messages.Count(m => (long?)m["sender_id"] == call.Account.UserId)),
                 },
             }));
+        }
+
+        /// <summary>
+        /// Tells the room the player is in who may now whisper to him and send him friend requests (the zone's "pm" and
+        /// "fr", which it gave him at his login from the same entries), so the others' room menus follow his settings.
+        /// </summary>
+        private void PublishPrivacy(Account account)
+        {
+            var changes = new JsonObject
+            {
+                ["pm"] = (int?)account.UserEntries["life_settings"]?["PrivateMessage"] ?? 0,
+                ["fr"] = (int?)account.UserEntries["privacy_settings"]?["friend_request_from"] ?? 0,
+            };
+            string userName = account.UserId.ToString();
+            // Out of the data's lock: the zone takes its own lock.
+            System.Threading.Tasks.Task.Run(() => SmartFox.SmartFoxServer.For(m_App)?.Zone.SetUserVariables(userName, changes));
         }
 
         /// <summary>
