@@ -71,6 +71,33 @@ namespace Tests.Social006
             Assert.Empty(entries["entries"]["favourite_friends"]["value"].AsArray());
         }
 
+        /// <summary>
+        /// I05 in a room, two players: the friend's line reaches the player; he blocks her from his friends list there, and
+        /// her next line reaches him no more (the web API tells the zone his new blocked list, which it took only at login).
+        /// </summary>
+        [Fact]
+        public async Task APlayerBlockedInARoom_NoLongerReachesHimThere()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Line = "\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/GroupsAndMessages/group chat #PUBLIC/Scroller/Scroller/Container/UIChatMsg(Clone)/TxtMessage";
+            using PlayerRun friend = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+            friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1\n", "password2\n") + PlayerRun.InRoom + "until NameTag_1001 180s\n"
+                + "type Panel_Chat(Clone)/chatControls/InputField hello player\n");
+            using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+            player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until \"text \\\"hello player" + Line.Replace("\"", "\\\"") + "\" 90s\n"
+                + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nclick Unfriend\nuntil ButtonHolder/Remove\nclick ButtonHolder/Remove\n"
+                + "until \"button \\\"Block\\\"\"\nclick Block\nuntil ButtonHolder/Yes\nclick ButtonHolder/Yes\nuntil \"button \\\"Unblock\\\"\"\nclick Close\nuntil \"No friends yet\"\npress escape\nuntil no Panel_Friends(Clone)\n");
+            await player.SeenAsync("until: gone \"Panel_Friends(Clone)\"");
+
+            friend.Send("type Panel_Chat(Clone)/chatControls/InputField still there\nuntil \"text \\\"still there\\\"\"\n");
+            await friend.SeenAsync("until: saw \"text \"still there\"\"");
+            string output = player.End("wait 1s\nscreen\nquit\n");
+            string chat = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"hello player" + Line, chat);
+            Assert.DoesNotContain("still there", chat);
+            friend.End("quit\n");
+        }
+
         internal static async Task<string> Session(GameServer server, string email, string password)
         {
             (HttpStatusCode status, JsonObject body) = await Call(server, "auth/1/login/1/email", new { email, password });

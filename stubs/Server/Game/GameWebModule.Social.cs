@@ -294,6 +294,13 @@ namespace StubServer.Game
                         break;
                 }
             }
+            if (action == "block" || action == "unblock")
+            {
+                List<string> blocked = me.Blocked.Select(id => id.ToString()).ToList();
+                string userName = me.UserId.ToString();
+                // Out of the data's lock: the zone takes its own lock.
+                System.Threading.Tasks.Task.Run(() => SmartFox.SmartFoxServer.For(m_App)?.Zone.SetBlocked(userName, blocked));
+            }
             return GameReply.Ok(new JsonObject { ["friends"] = new JsonArray(others.Select(o => (JsonNode)FriendEntry(me, o)).ToArray()) });
         }
     }

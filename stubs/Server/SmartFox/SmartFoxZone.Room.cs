@@ -156,5 +156,20 @@ namespace StubServer.SmartFox
                 return true;
             }
         }
+
+        /// <summary>
+        /// Back office: the players this user now blocks, as the web API keeps them after he blocks or unblocks one (his game
+        /// tells the zone its list only as it logs in, "ub"); false when he is not logged in.
+        /// </summary>
+        public bool SetBlocked(string userName, IEnumerable<string> blocked)
+        {
+            lock (m_Lock)
+            {
+                if (!m_Users.TryGetValue(userName, out var user))
+                    return false;
+                user.Blocked = new HashSet<string>(blocked);
+                return true;
+            }
+        }
     }
 }
