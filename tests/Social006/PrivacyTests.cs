@@ -93,12 +93,12 @@ namespace Tests.Social006
         }
 
         /// <summary>
-        /// Two players in a room, no friends: the friend takes friend requests from nobody on her privacy page, and the
-        /// player's menu on her turns its Add friend off (the zone passes her new "fr" to the room, which the game
-        /// checks live).
+        /// Two players in a room, no friends: the friend takes friend requests from nobody and whispers from friends only
+        /// on her privacy page, and the player's menu on her refuses both (the zone passes her new "fr" and "pm" to the
+        /// room, which the game checks live).
         /// </summary>
         [Fact]
-        public async Task APlayerWhoTurnsFriendRequestsOffInARoom_IsOfferedNoAddFriendThere()
+        public async Task APlayerWhoTurnsFriendRequestsAndWhispersOffInARoom_IsOfferedNeitherThere()
         {
             await using GameServer server = await GameServer.StartAsync();
             string session = await FriendActionsTests.Session(server, "player@example.com", "password1");
@@ -114,15 +114,26 @@ namespace Tests.Social006
             Assert.Contains("button \"Add friend\"" + Cell, offered);
 
             friend.Send("click BtnSettings/Btn\nuntil NavButtonView_Tab_Account\nclick NavButtonView_Tab_Account\nuntil Settings_UserPrivacy/BtnArrow\nwait 1s\n"
-                + "click Settings_UserPrivacy/BtnArrow\nuntil FriendRequest/Slider\ndrag FriendRequest/Slider 0\nuntil \"text \\\"Nobody\\\"\"\npress escape\nuntil no FriendRequest/Slider\n");
-            await friend.SeenAsync("until: gone \"FriendRequest/Slider\"");
+                + "click Settings_UserPrivacy/BtnArrow\nuntil FriendRequest/Slider\ndrag FriendRequest/Slider 0\nuntil \"text \\\"Nobody\\\"\"\n"
+                + "drag PrivateMessages/Slider 0\nuntil \"Friends only\"\npress escape\nuntil no FriendRequest/Slider\npress escape\nuntil no Panel_Settings(Clone)\n");
+            await friend.SeenAsync("until: gone \"Panel_Settings(Clone)\"");
+            // Whispers from friends only are kept as her settings close.
             string friendSession = await FriendActionsTests.Session(server, "friend@example.com", "password2");
-            (_, System.Text.Json.Nodes.JsonObject kept) = await FriendActionsTests.Call(server, "profile/1/entries/1/get", new { key = "privacy_settings" }, friendSession);
-            Assert.Equal(Nobody, kept["entries"]["privacy_settings"]["friend_request_from"].ToJsonString());
-            // Add friend, pressed, says so at once (its tooltip) and asks the server nothing.
-            string output = player.End("click Container/Cell(Clone)#2\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\nquit\n");
-            Assert.Contains("text \"This player takes no friend requests\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", PlayerRun.LastScreen(output));
+            string kept = null;
+            for (int i = 0; i < 50 && kept != "1"; i++)
+            {
+                (_, System.Text.Json.Nodes.JsonObject entries) = await FriendActionsTests.Call(server, "profile/1/entries/1/get", new { key = "life_settings" }, friendSession);
+                kept = entries["entries"]?["life_settings"]?["PrivateMessage"]?.ToJsonString();
+                await Task.Delay(100);
+            }
+            Assert.Equal("1", kept);
+            // Add friend, pressed, says so at once (its tooltip) and asks the server nothing; Whisper is refused.
+            string output = player.End("click Container/Cell(Clone)#2\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\n"
+                + "click Container/Cell(Clone)#3\nuntil \"This player takes no private messages\"\nscreen\nquit\n");
+            Assert.Contains("text \"This player takes no friend requests\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", FriendsListTests.ScreenAfter(output, "until: saw \"Panel_TextTooltip(Clone)/TxtBody\""));
             Assert.DoesNotContain("social/1/friend/1/request failed", output);
+            Assert.Contains("until: saw \"This player takes no private messages\"", output);
+            Assert.DoesNotContain("You are whispering to Friend", PlayerRun.LastScreen(output));
             friend.End("quit\n");
         }
 
