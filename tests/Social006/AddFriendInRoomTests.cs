@@ -24,7 +24,7 @@ namespace Tests.Social006
 			try
 			{
 				string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\n"
-					+ "until Container/Cell(Clone)\nclick Container/Cell(Clone)#2\nuntil \"Friend request sent\"\nclick Panel_ContextMenu(Clone)/Panel/Main/BtnRight\nuntil Panel_ContextMenu(Clone)/Panel/Main/BtnLeft\n"
+					+ "until Container/Cell(Clone)\nclick Container/Cell(Clone)#2\nuntil \"Friend request sent\"\nscreen\nclick Panel_ContextMenu(Clone)/Panel/Main/BtnRight\nuntil Panel_ContextMenu(Clone)/Panel/Main/BtnLeft\n"
 					+ "press space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#1\nuntil Panel_Profile2(Clone)/DetailPanel/BtnAddFriend\n"
 					+ "until \"text \\\"6\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel\"\nuntil no Panel_Spinner(Clone)\nclick DetailPanel/BtnAddFriend\n"
 					+ "until BtnPending/Label\nscreen\nquit\n", "--deeplink avakinlife://area/1");
