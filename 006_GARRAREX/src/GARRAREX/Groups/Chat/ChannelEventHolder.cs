@@ -26,6 +26,7 @@ namespace GARRAREX.Groups.Chat
 		private readonly List<SentMessageTracker> m_Trackers = new List<SentMessageTracker>();
 		private string m_LastSeenKey;
 		private DateTime m_LastSeen;
+		private bool m_Read;
 
 		/// <summary>True while a screen shows the conversation (its events count as seen).</summary>
 		public bool IsSubscribed { get; private set; }
@@ -65,6 +66,7 @@ namespace GARRAREX.Groups.Chat
 			await m_Channel.UpdateEvents();
 			await UniTask.SwitchToMainThread();
 			m_LastSeen = long.TryParse(PlayerPrefs.GetString(m_LastSeenKey, "0"), out long ticks) ? new DateTime(ticks, DateTimeKind.Utc) : DateTime.MinValue;
+			m_Read = true;
 			Raise(eEventUpdate.Full);
 			m_OnUnreadCountChange.AttemptInvoke();
 		}
@@ -170,6 +172,10 @@ namespace GARRAREX.Groups.Chat
 			// A sent message's own event replaces its tracker.
 			var messageIds = new HashSet<string>(m_Channel.GetEvents().Select(e => e.Root.MessageID).Where(id => id != null));
 			m_Trackers.RemoveAll(t => messageIds.Contains(t.Root.MessageID));
+			// An event before the channel's first read is shown with it, by the full build that the read raises (a new
+			// message pending then would turn that build into a history build, which needs messages shown already).
+			if (!m_Read)
+				return;
 			Raise(eEventUpdate.ReceivedEvent);
 			if (IsSubscribed)
 			{
