@@ -163,5 +163,35 @@ namespace Tests.Chat006
             Assert.Equal(backend.UserIdOf("1002"), roster.RosterMembers.Members.Single().UserId);
             friend.Close();
         }
+
+        /// <summary>
+        /// Two players: the friend's chat opened again lists the group the player made with her, which tells who added
+        /// her and holds his line; when he removes her, her chat lets the group go.
+        /// </summary>
+        [Fact]
+        public async Task AGroupMadeWithTheFriend_ReachesHerChat_AndLeavesItWhenSheIsRemoved()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun friend = PlayerRun.Start(server, "--deeplink avakinlife://chat");
+            friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1\n", "password2\n") + "until Panel_Conversation(Clone)/BtnNew 90s\n");
+            await friend.SeenAsync("until: saw \"Panel_Conversation(Clone)/BtnNew\"");
+
+            using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://chat");
+            player.Send(PlayerRun.LogIn + "until Panel_Conversation(Clone)/BtnNew 90s\nclick BtnNew\nuntil BtnGroup\nclick BtnGroup\n"
+                + "until Container/1002/Btn 30s\nclick Container/1002/Btn\ntype InputGroupName Besties\nuntil \"button \\\"Create\\\"  @\" 30s\nclick BtnComplete\n"
+                + "until \"added Friend to the group\" 30s\nuntil no Panel_Spinner(Clone) 30s\ntype Conversation/InputField Hello group\nclick BtnSend\nuntil \"button \\\"Hello group\\\"\" 30s\n");
+            await player.SeenAsync("until: saw \"button \"Hello group\"\"");
+
+            friend.Send("click Panel_Conversation(Clone)/BtnExit\nuntil no Panel_Conversation(Clone)\ndeeplink avakinlife://chat\nuntil Container/t1/Button 30s\nclick Container/t1/Button\n"
+                + "until \"button \\\"Hello group\\\"\" 30s\nuntil \"Player added you to the group\" 30s\n");
+            string heard = await friend.SeenAsync("until: saw \"Player added you to the group\"");
+            Assert.Contains("until: saw \"button \"Hello group\"\"", heard);
+
+            player.End("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
+                + "click Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\n"
+                + "click ButtonSingleParent/ButtonPrefab(Clone)/Button#1\nuntil ButtonHolder/Remove\nclick ButtonHolder/Remove\nuntil \"Friend left the group\" 30s\nquit\n");
+            string removed = friend.End("until no Container/t1/Button 30s\nquit\n");
+            Assert.Contains("until: gone \"Container/t1/Button\"", removed);
+        }
     }
 }

@@ -175,13 +175,20 @@ namespace GARRAREX.LibChat
 
 		/// <summary>
 		/// A thread the player was added to (a DM or group another player started) becomes a ChatThread; a draft of
-		/// his own for the same thread, registered later, takes its place in the list (RegisterThread).
+		/// his own for the same thread, registered later, takes its place in the list (RegisterThread). A group he was
+		/// removed from (the library has let it go) is left as his own leave is.
 		/// </summary>
 		private void OnRosterChange(RosterChangeEvent rosterChange)
 		{
 			if (m_Connection?.SessionData != null && rosterChange.RosterAdded != null && rosterChange.RosterAdded.ContainsKey(m_Connection.SessionData.UserId))
 			{
 				ProcessThreads();
+			}
+			ChatThread removed = FindChatThread(rosterChange.ThreadId);
+			if (m_Connection?.SessionData != null && removed != null && rosterChange.RosterRemoved != null && rosterChange.RosterRemoved.Contains(m_Connection.SessionData.UserId))
+			{
+				DropThread(removed, eUpdateType.ThreadLeft);
+				EmitGlobalEvent(eUpdateType.ThreadRemoved, removed.Id);
 			}
 		}
 
