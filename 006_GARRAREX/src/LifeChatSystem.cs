@@ -131,9 +131,13 @@ public class LifeChatSystem
 		return conversation;
 	}
 
-	/// <summary>The chat panel, once the room's panels are up: its conversations are built and the room's one opens, showing the lines so far.</summary>
+	/// <summary>
+	/// The chat panel, once the room's panels are up: its conversations are built and the room's one opens, showing the
+	/// lines so far. The room's lines also go to the bubbles over the speakers' heads.
+	/// </summary>
 	public void SetupUI()
 	{
+		Services.UIManager?.Get<GARRAREX.UI.Panels.Panel_ChatBubble>()?.AddConversation(GetLifeConversation(eConversation.PUBLIC));
 		if (UI == null)
 			return;
 		UI.SetupConversation();

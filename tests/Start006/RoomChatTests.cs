@@ -35,5 +35,28 @@ namespace Tests.Start006
             Assert.Contains("input \"\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/chatControls/InputField", after);
             Assert.Contains("game states: none (app state Live)", after);
         }
+
+        /// <summary>
+        /// Two players in the room: the friend's screen shows the player's line in her chat list and in a bubble over his
+        /// head, named by him (Panel_ChatBubble takes the room's conversation when the chat is set up).
+        /// </summary>
+        [Fact]
+        public async Task ALineInTheRoom_ShowsOnTheOtherPlayersScreen_InHerChatAndInABubble()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            const string Bubble = "@UGUI(Clone)/Canvas/Panel_ChatBubble(Clone)/CachedRT/ChatBubbleGroupPrefab(Clone)/Content/BubblePrefab(Clone)/";
+            using PlayerRun friend = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+            friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1\n", "password2\n") + PlayerRun.InRoom);
+            await friend.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_\"");
+
+            using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+            player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "type Panel_Chat(Clone)/chatControls/InputField hello room\nuntil \"text \\\"hello room\\\"\" 30s\n");
+            await player.SeenAsync("until: saw \"text \"hello room\"\"");
+
+            string seen = PlayerRun.LastScreen(friend.End("until \"text \\\"hello room\\\"  " + Bubble + "TxtMessage\" 30s\nscreen\nquit\n"));
+            Assert.Contains("text \"hello room\"  " + ChatList, seen);
+            Assert.Contains("text \"Player\"  " + Bubble + "TxtName", seen);
+            player.End("quit\n");
+        }
     }
 }
