@@ -51,6 +51,11 @@
     { "ID": "bg_beach_01", "Name": "Beach", "CostType": "COINS", "Cost": 150, "Type": 2, "Category": 4, "BundleName": "bg_beach_01", "HasThumbnail": true },
     { "ID": "badge_explorer_01", "Name": "Explorer", "CostType": "COINS", "Cost": 0, "Type": 2, "Category": 3, "BundleName": "badge_explorer_01", "HasThumbnail": true },
     { "ID": "dress_merch_01", "Name": "Logo dress", "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 2, "Tags": [ 0, 3 ], "BundleName": "dress_gala_01", "FileVersion": 1, "HasThumbnail": true, "ProductURL": "nativeecom://7001" },
-    { "ID": "picture_frame_01", "Name": "Framed picture", "CostType": "COINS", "Cost": 100, "Type": 3, "Category": 9, "BundleName": "picture_frame_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true }
+    { "ID": "picture_frame_01", "Name": "Framed picture", "CostType": "COINS", "Cost": 100, "Type": 3, "Category": 9, "BundleName": "picture_frame_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "RN5lULICJo9Q", "Name": "Award top 1", "Hidden": true, "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0 ], "BundleName": "torso_basic_01", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "l3mBP9gVkjaS", "Name": "Award top 2", "Hidden": true, "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0 ], "BundleName": "torso_basic_01", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "KXyjnIQogvmT", "Name": "Award top 3", "Hidden": true, "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0 ], "BundleName": "torso_basic_01", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "GAuK6cBsGMQBmdcd", "Name": "Award top 4", "Hidden": true, "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0 ], "BundleName": "torso_basic_01", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "ofPStxYAjrD29wEq", "Name": "Prize box top", "Hidden": true, "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0 ], "BundleName": "torso_basic_01", "FileVersion": 1, "HasThumbnail": true }
   ]
 }
