@@ -25,7 +25,8 @@ namespace Tests.Debug006
 				+ "click Minigame/Community Goals\nuntil \"minutes left\" 60s\nclick AudioMob/Play Rewarded Test\nclick Rewards/Reward Spin (Advert)\n"
 				+ "until \"button \\\"Watch a video to spin\\\" (disabled)  @UGUI(Clone)/Canvas/Panel_RewardSpinner(Clone)/actionButton\" 60s\nwait 1s\nclick Panel_RewardSpinner(Clone)/closeButton\nuntil no Panel_RewardSpinner(Clone) 60s\n"
 				+ "click Rewards/Panel Award Item\nuntil \"text \\\"Gift\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/TitleText\" 60s\nclick Rewards/Panel Award Shop Items\n"
-				+ "until \"text \\\"Award top 1\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ShopItemUI/single/TxtName\" 60s\nclick Developer/Login\nuntil Panel_LoginWelcome(Clone)/BtnLoginChoice 60s\nquit\n");
+				+ "until \"text \\\"Award top 1\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ShopItemUI/single/TxtName\" 60s\n"
+				+ "click Shop Items/Show Single Item\nuntil Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/qEmZsGUIbroM/Btn 60s\nclick Developer/Login\nuntil Panel_LoginWelcome(Clone)/BtnLoginChoice 60s\nquit\n");
 			Assert.Contains("Debug Panel will be initialized:True", output);
 			Assert.Contains("until: saw \"Are you old enough to be shown adverts?\"", output);
 			Assert.Contains("until: gone \"State_AdsAgeGate\"", output);
@@ -36,9 +37,10 @@ namespace Tests.Debug006
 			Assert.Contains("Ad fill unavailable. Closing AudioMob panel.", output);
 			Assert.Contains("AudioMob rewarded test: False", output);
 			Assert.Contains("until: saw \"button \"Watch a video to spin\" (disabled)  @UGUI(Clone)/Canvas/Panel_RewardSpinner(Clone)/actionButton\"", output);
-			// The award panels show the items of the item database that the actions name by id.
+			// The award panels and the item picker show the items of the item database that the actions name by id.
 			Assert.Contains("until: saw \"text \"Gift\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/TitleText\"", output);
 			Assert.Contains("until: saw \"text \"Award top 1\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ShopItemUI/single/TxtName\"", output);
+			Assert.Contains("until: saw \"Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/qEmZsGUIbroM/Btn\"", output);
 			string panel = PlayerRun.LastScreen(output);
 			Assert.Contains("[debugPanel(Clone)] (IMGUI)", panel);
 			Assert.Contains("button \"Spinner/PRINT Spinner Stack\"", panel);
