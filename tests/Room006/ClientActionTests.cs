@@ -128,16 +128,18 @@ namespace Tests.Room006
 				Assert.Contains("text \"Are you sure you want to buy this item?\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/Text", confirm);
 				Assert.Contains("text \"300\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/GARRAREXCost/TxtValue", confirm);
 
-				// Bought: the script hears what was bought (the hint), and has the player read his balance again.
+				// Bought: the script hears what was bought (the hint), and has the player read his balance again (the
+				// server's, 50 coins more by then).
 				Assert.Equal(new List<object> { "top_silk_01" }, Script.Notified(other, heard, "shop/bought")["purchased_items"]);
 				lock (data.Lock) Assert.Contains("top_silk_01", data.Accounts[1001].Items);
+				lock (data.Lock) data.Accounts[1001].Coins += 50;
 				Assert.True(zone.SendActorActions("area_1_0", "shopkeeper", new JsonArray(
 					Script.Action("client_proxy", "client_refresh_balance", new JsonObject { ["award_type"] = "coin" }))));
-				player.Send("until \"4,700\"\nscreen\n");
-				Assert.Contains("text \"4,700\"  " + Coins, PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2)));
+				player.Send("until \"4,750\"\nscreen\n");
+				Assert.Contains("text \"4,750\"  " + Coins, PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2)));
 
 				// A reward the script pays: the award notification hands the player his new balance.
-				lock (data.Lock) data.Accounts[1001].Coins += 250;
+				lock (data.Lock) data.Accounts[1001].Coins += 200;
 				Assert.True(zone.SendActorActions("area_1_0", "shopkeeper", new JsonArray(
 					Script.Action("client_proxy", "client_award_notification", new JsonObject { ["balance"] = new JsonObject { ["coins"] = 4950, ["gems"] = 100 } }))));
 				string output = player.End("until \"4,950\"\nscreen\nquit\n");
