@@ -57,7 +57,8 @@ namespace Tests.Social006
         }
 
         /// <summary>
-        /// The username (I08): a name another player has is refused ("That name is taken.", no Change); a free one is
+        /// The username (I08): a name too short is refused by the editor, one with a word the text check refuses by the
+        /// web API's check (profane), a name another player has is refused ("That name is taken.", no Change); a free one is
         /// offered and taken (the web API's rename, free the first time): the editor and my profile show it, and the
         /// server keeps it. The next rename asks its price (500 coins) first and takes it.
         /// </summary>
@@ -67,13 +68,16 @@ namespace Tests.Social006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
                 + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nclick Username/Btn\nuntil EditUsername/Input\n"
-                + "type EditUsername/Input Friend\nuntil EditUsername/Fail/Label\nscreen\nretype EditUsername/Input Sunny\nuntil EditUsername/Success/Label\nscreen\n"
+                + "type EditUsername/Input Al\nuntil \"A name has 3 to 20 characters.\"\nretype EditUsername/Input rudeword\nuntil \"That name has a word that is not allowed.\"\n"
+                + "retype EditUsername/Input Friend\nuntil \"That name is taken.\"\nscreen\nretype EditUsername/Input Sunny\nuntil EditUsername/Success/Label\nscreen\n"
                 + "click EditUsername/BtnChange\nuntil \"Your name is now Sunny.\"\nscreen\nclick BtnRight\nclick Username/Btn\nuntil EditUsername/Input\n"
                 + "retype EditUsername/Input Breezy\nuntil EditUsername/Success/Label\nclick EditUsername/BtnChange\nuntil PopupBodyView_Purchase(Clone)/TxtBody\nscreen\n"
                 + "click Yes\nuntil \"Your name is now Breezy.\"\nclick BtnRight\nclick Panel_ProfileEdit2(Clone)/BtnClose\n"
                 + "until no Panel_ProfileEdit2(Clone)\nuntil \"text \\\"Breezy\\\"  " + Detail + "TxtName\"\nscreen\nquit\n");
 
-            string taken = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("typed into UGUI(Clone)/Canvas/Panel_ProfileEdit2(Clone)/EditUsername/Input", output.IndexOf("until: saw \"EditUsername/Fail/Label\"", System.StringComparison.Ordinal), System.StringComparison.Ordinal)));
+            string taken = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("typed into UGUI(Clone)/Canvas/Panel_ProfileEdit2(Clone)/EditUsername/Input", output.IndexOf("until: saw \"That name is taken.\"", System.StringComparison.Ordinal), System.StringComparison.Ordinal)));
+            Assert.Contains("until: saw \"A name has 3 to 20 characters.\"", output);
+            Assert.Contains("until: saw \"That name has a word that is not allowed.\"", output);
             Assert.Contains("text \"That name is taken.\"  " + Edit + "EditUsername/TxtError", taken);
             Assert.Contains("text \"Username\"  " + Edit + "TxtContentTitle", taken);
             Assert.Contains("button \"Change\" (disabled)  " + Edit + "EditUsername/BtnChange", taken);

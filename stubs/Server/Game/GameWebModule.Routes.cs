@@ -608,13 +608,15 @@ namespace StubServer.Game
                 return GameReply.Error(400, "username length");
             }
             bool taken = UsernameTaken(username);
+            // A name with a word the text check refuses is profane (the seed's "blocked_words"), and is not signed.
+            bool profane = Regex.Split(username, @"[^\p{L}\p{N}]+").Any(call.Data.BlockedWords.Contains);
             return GameReply.Ok(new JsonObject
             {
                 ["username"] = username,
                 ["processed_name"] = username,
                 ["taken"] = taken,
-                ["profane"] = false,
-                ["signature"] = taken ? null : UsernameSignature(username),
+                ["profane"] = profane,
+                ["signature"] = taken || profane ? null : UsernameSignature(username),
             });
         }
 
