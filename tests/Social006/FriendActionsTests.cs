@@ -72,6 +72,27 @@ namespace Tests.Social006
         }
 
         /// <summary>
+        /// I03 refused: the newcomer asks the player and takes it back while the player has his request open; the player's
+        /// Accept is refused by the server (409, no request left), and the details say so in a popup.
+        /// </summary>
+        [Fact]
+        public async Task AnAcceptOfARequestTakenBackMeanwhile_IsRefusedWithAPopup()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string newcomer = await Session(server, "newcomer@example.com", "password6");
+            Assert.Equal(HttpStatusCode.OK, (await Call(server, "social/1/friend/1/request", new { user_ids = new[] { "1001" } }, newcomer)).Item1);
+            using PlayerRun run = PlayerRun.Start(server);
+            run.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnFriends/Btn\nuntil BtnInvite\nclick BtnPending/Button\nuntil Container/1006/Btn\n"
+                + "click Container/1006/Btn\nuntil \"button \\\"Accept\\\"\"\n");
+            await run.SeenAsync("until: saw \"button \"Accept\"\"");
+            Assert.Equal(HttpStatusCode.OK, (await Call(server, "social/1/friend/1/cancel", new { user_ids = new[] { "1001" } }, newcomer)).Item1);
+            string output = run.End("click Accept\nuntil \"That could not be done. Please try again.\"\nscreen\nquit\n");
+            Assert.Contains("text \"That could not be done. Please try again.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", PlayerRun.LastScreen(output));
+            (_, JsonObject list) = await Call(server, "social/1/friend/1/list", null, newcomer);
+            Assert.Empty(list["friends"].AsArray());
+        }
+
+        /// <summary>
         /// I05 in a room, two players: the friend's line reaches the player; he blocks her from his friends list there, and
         /// her next line reaches him no more (the web API tells the zone his new blocked list, which it took only at login).
         /// </summary>
