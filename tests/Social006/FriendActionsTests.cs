@@ -93,6 +93,34 @@ namespace Tests.Social006
         }
 
         /// <summary>
+        /// I04's limit: a player with eleven friends, ten of them his favourites (the configuration's favourite_limit), makes
+        /// the eleventh his favourite from its details: it is refused, and a tooltip on the star says why.
+        /// </summary>
+        [Fact]
+        public async Task AFavouritePastTheLimitIsRefusedWithATooltip()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            long[] favourites = { 1003, 1004, 1005, 1006, 1090, 1091, 1092, 1031, 1032, 1033 };
+            lock (data.Lock)
+            {
+                foreach (long id in favourites)
+                {
+                    data.Accounts[1001].Friends.Add(id);
+                    data.Accounts[id].Friends.Add(1001);
+                }
+                data.Accounts[1001].UserEntries["favourite_friends"] = new JsonObject { ["value"] = new JsonArray(favourites.Select(id => (JsonNode)id.ToString()).ToArray()) };
+            }
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\n"
+                + "click BtnFavourite\nuntil \"Your favourites list is full.\"\nscreen\nquit\n");
+            Assert.Contains("until: saw \"Your favourites list is full.\"", output);
+            lock (data.Lock)
+            {
+                Assert.Equal(10, data.Accounts[1001].UserEntries["favourite_friends"]["value"].AsArray().Count);
+            }
+        }
+
+        /// <summary>
         /// I05 in a room, two players: the friend's line reaches the player; he blocks her from his friends list there, and
         /// her next line reaches him no more (the web API tells the zone his new blocked list, which it took only at login).
         /// </summary>
