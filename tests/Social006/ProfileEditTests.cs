@@ -102,6 +102,29 @@ namespace Tests.Social006
         }
 
         /// <summary>
+        /// I08's paid rename with too few coins: the friend (200 coins) renames free once; his next rename (500 coins) is
+        /// refused by the editor before any call, with the popup that offers the shop.
+        /// </summary>
+        [Fact]
+        public async Task ASecondRenameWithTooFewCoinsOffersTheShop()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, Groups006.GroupTests.LogInAs("friend@example.com", "password2") + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
+                + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nclick Username/Btn\nuntil EditUsername/Input\n"
+                + "type EditUsername/Input Sunny\nuntil EditUsername/Success/Label\nclick EditUsername/BtnChange\nuntil \"Your name is now Sunny.\"\nclick BtnRight\n"
+                + "click Username/Btn\nuntil EditUsername/Input\nretype EditUsername/Input Breezy\nuntil EditUsername/Success/Label\nclick EditUsername/BtnChange\n"
+                + "until \"Get more?\"\nscreen\nquit\n");
+            string popup = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Not enough funds\"", popup);
+            Assert.Contains("text \"You don't have enough Coins for this. Get more?\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", popup);
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.Equal("Sunny", data.Accounts[1002].Username);
+            }
+        }
+
+        /// <summary>
         /// The avakin's and the stream's pages (I08): the Character tab's Petkin row lists the player's petkins (his favourite
         /// chosen); another pressed offers Equip, which makes it his favourite (the row names it) and the server keeps it. The
         /// Pose row's dances list the owned salsa, equipped as the profile's pose. The
