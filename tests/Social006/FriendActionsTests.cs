@@ -94,7 +94,8 @@ namespace Tests.Social006
 
         /// <summary>
         /// I04's limit: a player with eleven friends, ten of them his favourites (the configuration's favourite_limit), makes
-        /// the eleventh his favourite from its details: it is refused, and a tooltip on the star says why.
+        /// the eleventh his favourite from its details: it is refused, and a tooltip on the star says why. Two friends
+        /// picked in the list then offer their group actions (I01's multi-select).
         /// </summary>
         [Fact]
         public async Task AFavouritePastTheLimitIsRefusedWithATooltip()
@@ -112,8 +113,12 @@ namespace Tests.Social006
                 data.Accounts[1001].UserEntries["favourite_friends"] = new JsonObject { ["value"] = new JsonArray(favourites.Select(id => (JsonNode)id.ToString()).ToArray()) };
             }
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\n"
-                + "click BtnFavourite\nuntil \"Your favourites list is full.\"\nscreen\nquit\n");
+                + "click BtnFavourite\nuntil \"Your favourites list is full.\"\nscreen\nclick Close\nuntil no Panel_FriendsDetail(Clone)\n"
+                + "click 1002/BtnSelection\nclick 1003/BtnSelection\nuntil \"2 selected\"\nscreen\nclick MultiSelectHeader/BtnAction\nuntil \"2 Users Selected\"\nscreen\nquit\n");
             Assert.Contains("until: saw \"Your favourites list is full.\"", output);
+            // Two picked: the header's action and the details' Message read as texts, not their keys.
+            Assert.Contains("button \"Group actions\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/BtnAction", FriendsListTests.ScreenAfter(output, "until: saw \"2 selected\""));
+            Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent/ButtonPrefab(Clone)/Button", PlayerRun.LastScreen(output));
             lock (data.Lock)
             {
                 Assert.Equal(10, data.Accounts[1001].UserEntries["favourite_friends"]["value"].AsArray().Count);
