@@ -49,5 +49,30 @@ namespace Tests.Social006
 				reporter.Disconnect();
 			}
 		}
+
+		/// <summary>
+		/// I03 in a room: the newcomer there has asked the player; the popup's friend entry offers to accept him ("Accept
+		/// friend"), which makes them friends and says so.
+		/// </summary>
+		[Fact]
+		public async Task ThePopupsAcceptFriendAcceptsARequestFromAPlayerThere()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			string asker = await FriendActionsTests.Session(server, "newcomer@example.com", "password6");
+			Assert.Equal(System.Net.HttpStatusCode.OK, (await FriendActionsTests.Call(server, "social/1/friend/1/request", new { user_ids = new[] { "1001" } }, asker)).Item1);
+			SmartFoxClient newcomer = Sfs.Join(server, "1006", 1);
+			try
+			{
+				string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\n"
+					+ "until \"Accept friend\"\nclick Container/Cell(Clone)#2\nuntil \"You are now friends with\"\nscreen\nquit\n", "--deeplink avakinlife://area/1");
+				Assert.Contains("until: saw \"You are now friends with\"", output);
+				(_, JsonObject list) = await FriendActionsTests.Call(server, "social/1/friend/1/list", null, asker);
+				Assert.Equal("friend", (string)list["friends"].AsArray().Single(f => (string)f["souqa_id"] == "1001")["state"]);
+			}
+			finally
+			{
+				newcomer.Disconnect();
+			}
+		}
 	}
 }
