@@ -72,6 +72,60 @@ namespace Tests.Social006
         }
 
         /// <summary>
+        /// I03 refused: the newcomer asks the player and takes it back while the player has his request open; the player's
+        /// Accept is refused by the server (409, no request left), and the details say so in a popup.
+        /// </summary>
+        [Fact]
+        public async Task AnAcceptOfARequestTakenBackMeanwhile_IsRefusedWithAPopup()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string newcomer = await Session(server, "newcomer@example.com", "password6");
+            Assert.Equal(HttpStatusCode.OK, (await Call(server, "social/1/friend/1/request", new { user_ids = new[] { "1001" } }, newcomer)).Item1);
+            using PlayerRun run = PlayerRun.Start(server);
+            run.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnFriends/Btn\nuntil BtnInvite\nclick BtnPending/Button\nuntil Container/1006/Btn\n"
+                + "click Container/1006/Btn\nuntil \"button \\\"Accept\\\"\"\n");
+            await run.SeenAsync("until: saw \"button \"Accept\"\"");
+            Assert.Equal(HttpStatusCode.OK, (await Call(server, "social/1/friend/1/cancel", new { user_ids = new[] { "1001" } }, newcomer)).Item1);
+            string output = run.End("click Accept\nuntil \"That could not be done. Please try again.\"\nscreen\nquit\n");
+            Assert.Contains("text \"That could not be done. Please try again.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", PlayerRun.LastScreen(output));
+            (_, JsonObject list) = await Call(server, "social/1/friend/1/list", null, newcomer);
+            Assert.Empty(list["friends"].AsArray());
+        }
+
+        /// <summary>
+        /// I04's limit: a player with eleven friends, ten of them his favourites (the configuration's favourite_limit), makes
+        /// the eleventh his favourite from its details: it is refused, and a tooltip on the star says why. Two friends
+        /// picked in the list then offer their group actions (I01's multi-select).
+        /// </summary>
+        [Fact]
+        public async Task AFavouritePastTheLimitIsRefusedWithATooltip()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            long[] favourites = { 1003, 1004, 1005, 1006, 1090, 1091, 1092, 1031, 1032, 1033 };
+            lock (data.Lock)
+            {
+                foreach (long id in favourites)
+                {
+                    data.Accounts[1001].Friends.Add(id);
+                    data.Accounts[id].Friends.Add(1001);
+                }
+                data.Accounts[1001].UserEntries["favourite_friends"] = new JsonObject { ["value"] = new JsonArray(favourites.Select(id => (JsonNode)id.ToString()).ToArray()) };
+            }
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\n"
+                + "click BtnFavourite\nuntil \"Your favourites list is full.\"\nscreen\nclick Close\nuntil no Panel_FriendsDetail(Clone)\n"
+                + "click 1002/BtnSelection\nclick 1003/BtnSelection\nuntil \"2 selected\"\nscreen\nclick MultiSelectHeader/BtnAction\nuntil \"2 Users Selected\"\nscreen\nquit\n");
+            Assert.Contains("until: saw \"Your favourites list is full.\"", output);
+            // Two picked: the header's action and the details' Message read as texts, not their keys.
+            Assert.Contains("button \"Group actions\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/BtnAction", FriendsListTests.ScreenAfter(output, "until: saw \"2 selected\""));
+            Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent/ButtonPrefab(Clone)/Button", PlayerRun.LastScreen(output));
+            lock (data.Lock)
+            {
+                Assert.Equal(10, data.Accounts[1001].UserEntries["favourite_friends"]["value"].AsArray().Count);
+            }
+        }
+
+        /// <summary>
         /// I05 in a room, two players: the friend's line reaches the player; he blocks her from his friends list there, and
         /// her next line reaches him no more (the web API tells the zone his new blocked list, which it took only at login).
         /// </summary>
