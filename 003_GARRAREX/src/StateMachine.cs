@@ -91,13 +91,13 @@ namespace GARRAREX
                 Pop(null, false);
             }
 
-            return (T)Push(new T(), lData, lPushState);
+            return (T)PushMade(new T(), lData, lPushState);
         }
 
         /// <summary>
-        /// Pushes a state made elsewhere.
+        /// Pushes a state made elsewhere (reached as Push, through StateMachineExtensions).
         /// </summary>
-        public State Push(State lState, object lData = null, PushState lPushState = PushState.DEFAULT)
+        internal State PushMade(State lState, object lData, PushState lPushState)
         {
             ++m_ProcessingDepth;
             try { return PushInternal(lState, lData, lPushState); }
@@ -363,6 +363,18 @@ namespace GARRAREX
                 m_StateMachine.OutputStateStack(lOutput);
                 lOutput.Append("]");
             }
+        }
+    }
+
+    /// <summary>
+    /// A state made elsewhere is pushed through this extension, so that the machine's one public Push is the generic
+    /// one: the game finds it by name (the NetActor panels' queued game states, GetMethod("Push")).
+    /// </summary>
+    public static class StateMachineExtensions
+    {
+        public static State Push(this StateMachine lMachine, State lState, object lData = null, StateMachine.PushState lPushState = StateMachine.PushState.DEFAULT)
+        {
+            return lMachine.PushMade(lState, lData, lPushState);
         }
     }
 }

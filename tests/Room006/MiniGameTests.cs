@@ -294,17 +294,19 @@ namespace Tests.Room006
 				int rose = shown.IndexOf("text \"Rose bouquet\"", StringComparison.Ordinal), crown = shown.IndexOf("text \"Golden crown\"", StringComparison.Ordinal);
 				Assert.True(rose > 0 && crown > rose, shown);
 
-				// Confirmed: the script hears it and the goals close.
-				player.Send("click Panel_CommunityGoals(Clone)/ConfirmButton\nuntil no Panel_CommunityGoals(Clone)\nscreen\n");
-				Assert.DoesNotContain("State_MiniGameCommunityGoals", PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2)));
-				Script.Notified(other, heard, "goals/ok");
-
-				// The next round's tutorial (State_MiniGameTutorial): its close button ends it, which the script hears.
+				// The next round's tutorial (State_MiniGameTutorial), sent while the goals are up, waits for them to close.
 				Assert.True(zone.SendActorActions("area_1_0", "goals", new JsonArray(Script.Action("ui_minigame_proxy", "open_ui_panel", new JsonObject
 				{
 					["panel"] = "minigame_tutorial", ["title"] = "Gifting round", ["cancel_button_ref"] = "goals/tutorial/closed",
 					["cards_data"] = new JsonArray(new JsonObject { ["title"] = "Give a gift", ["description"] = "Each gift counts." }),
 				}))));
+
+				// Confirmed: the script hears it and the goals close.
+				player.Send("wait 1s\nclick Panel_CommunityGoals(Clone)/ConfirmButton\nuntil no Panel_CommunityGoals(Clone)\nscreen\n");
+				Assert.DoesNotContain("State_MiniGameCommunityGoals", PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2)));
+				Script.Notified(other, heard, "goals/ok");
+
+				// Then the tutorial comes up: its close button ends it, which the script hears.
 				string output = player.End("until \"Give a gift\"\nclick Panel_MiniGameTutorial(Clone)/CloseButton\nuntil no State_MiniGameTutorial\nquit\n");
 				Assert.Contains("until: gone \"State_MiniGameTutorial\"", output);
 				Script.Notified(other, heard, "goals/tutorial/closed");

@@ -50,7 +50,7 @@ namespace GARRAREX
 				}
 			}
 
-			Push(lState, lData, lPushState);
+			this.Push(lState, lData, lPushState);
 			return true;
 		}
 
