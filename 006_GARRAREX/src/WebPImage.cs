@@ -99,9 +99,11 @@ public class WebPImage
 
 		State = eState.LOADING;
 		string lUrl = Globals.EvaluateCDNUrl(URL);
+		// An image the manager holds already answers inside Get, before its request is kept here.
+		m_Request = null;
 		m_Request = lResources.Get<Texture2D>(lUrl, Options, lFuture =>
 		{
-			if (m_Request != lFuture)
+			if (m_Request != null && m_Request != lFuture)
 			{
 				return;
 			}

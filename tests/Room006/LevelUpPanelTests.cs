@@ -51,9 +51,19 @@ namespace Tests.Room006
 					{
 						["action_id"] = Script.PanelActionId(other, heard, "levelup_panel", "client_ui_panel"),
 					}))));
-				string output = player.End("until no Panel_LevelUp(Clone) 20s\nscreen\nquit\n");
-				Assert.Contains("until: gone", output);
-				Assert.DoesNotContain("Panel_LevelUp", PlayerRun.LastScreen(output));
+				player.Send("until no Panel_LevelUp(Clone) 20s\nscreen\n");
+				Assert.DoesNotContain("Panel_LevelUp", PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2)));
+
+				// The next level: the same images, held by the game now, and the panel comes up again.
+				Assert.True(zone.SendActorActions("area_1_0", "levels", new JsonArray(
+					Script.Action("client_proxy", "client_ui_panel", new JsonObject
+					{
+						["panel"] = "levelup_panel", ["title_text"] = "Level up!", ["level"] = 6,
+						["backgroundImageUrl"] = "cdn://content/images/night_1001.webp",
+						["characterImgURL"] = "cdn://content/images/night_1002.webp",
+					}))));
+				string output = player.End("until \"text \\\"6\\\"  " + Panel + "Badge/TxtLevel\" 20s\nquit\n");
+				Assert.Contains("until: saw \"text \"6\"", output);
 			}
 			finally
 			{
