@@ -140,6 +140,19 @@ namespace Tests.Chat006
             friend.Close();
         }
 
+        /// <summary>A group name the server's text filter refuses: the game says so (Chat_GroupNameValidation) and makes no group.</summary>
+        [Fact]
+        public async Task AGroupNameTheFilterRefuses_IsToldAndNoGroupIsMade()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun run = PlayerRun.Start(server, "--deeplink avakinlife://chat");
+            string output = run.End(PlayerRun.LogIn + "until Panel_Conversation(Clone)/BtnNew 90s\nclick BtnNew\nuntil BtnGroup\nclick BtnGroup\n"
+                + "until Container/1002/Btn 30s\nclick Container/1002/Btn\ntype InputGroupName rudeword\nuntil PopupBodyView_Message(Clone)/TxtMain 30s\nscreen\nquit\n");
+            string refused = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"This group name can't be used. Try another one.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", refused);
+            Assert.Contains("button \"Create\" (disabled)  @UGUI(Clone)/Canvas/Panel_ConversationNew(Clone)/BtnComplete", refused);
+        }
+
         [Fact]
         public async Task AGroupTheFriendMade_ThePlayerLeavesAsAPlainMember_AndItsSettingsClose()
         {

@@ -79,6 +79,19 @@ namespace Tests.Chat006
             Assert.Equal(HttpStatusCode.Conflict, again);
         }
 
+        /// <summary>H10: a recipient search that matches no friend says so in the friend list (Mail_NoSearchResults).</summary>
+        [Fact]
+        public async Task ARecipientSearchMatchingNoFriend_SaysSo()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click BtnMail/Btn\nuntil Panel_Mail(Clone)/BtnNew 60s\nclick Panel_Mail(Clone)/BtnNew\nuntil Container/1002/Btn 30s\n"
+                + "type InputFilter zzz\nuntil FriendList/TxtEmpty 30s\nscreen\nquit\n");
+            string empty = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"No friends match your search.\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/FriendList/TxtEmpty", empty);
+            Assert.DoesNotContain("Container/1002/Btn", empty);
+        }
+
         [Fact]
         public async Task AFriendsMail_IsRepliedTo_AndReported()
         {
