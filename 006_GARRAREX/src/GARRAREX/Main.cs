@@ -170,6 +170,8 @@ namespace GARRAREX
 		public async UniTask ExitScene(DefaultCallback callback)
 		{
 			AppState = eAppState.Loading;
+			// Out of the scene the player is in no area (State_BeginTraveling then asks no leave).
+			AreaState = eAreaState.None;
 			EventLog.Add("ExitScene");
 			await UniTask.Yield();
 			callback?.Invoke();
