@@ -51,8 +51,11 @@ namespace Tests.Apartment006
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", room);
             // Left for the front end by the drawer's Exit and entered again: no "leave this space" asked, in the loft again.
             player.Send("click Panel_LiveDrawer(Clone)/Drawer/ContentArea/SquaredButtons/Container/cell_Exit/Button\nuntil ButtonHolder/Ok\nclick ButtonHolder/Ok\n"
-                + "until Panel_Frontend2(Clone)/ApartmentsCell 60s\nclick Panel_Frontend2(Clone)/ApartmentsCell\nuntil TravelSceneInfo/btnEnter\nclick btnEnter\n" + PlayerRun.InRoom + "screen\n");
-            string again = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 5));
+                + "until Panel_Frontend2(Clone)/ApartmentsCell 60s\nscreen\n");
+            // The player's avatar goes with the room: no name tag of his is left over the front end.
+            Assert.DoesNotContain("NameTag_1001", PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 5)));
+            player.Send("click Panel_Frontend2(Clone)/ApartmentsCell\nuntil TravelSceneInfo/btnEnter\nclick btnEnter\n" + PlayerRun.InRoom + "screen\n");
+            string again = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 6));
             Assert.Contains("game states: none (app state Live)", again);
             Assert.DoesNotContain("Leave this space and travel?", again);
             player.End("quit\n");

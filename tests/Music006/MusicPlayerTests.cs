@@ -138,6 +138,15 @@ namespace Tests.Music006
 					AvaBeatsSyncPoint caught = Heard(late, answers, p => true);
 					Assert.Equal(AvaBeatsSyncPoint.StreamState.STOP, caught.streamState);
 					Assert.Equal("chill_03", caught.songId);
+
+					// Played again, then the loft left for the front end (the player closed, the drawer's Exit): the music
+					// stops with the room (no heartbeat of its sync points goes on from the front end).
+					player.Send("click OwnerControls/BtnPlay\nuntil \"button \\\"Pause\\\"  " + Panel + "OwnerControls/BtnPlay\"\nclick Panel_MusicPlayer(Clone)/BtnClose\nuntil no Panel_MusicPlayer(Clone)\n"
+						+ "click Panel_LiveDrawer(Clone)/Drawer/ContentArea/SquaredButtons/Container/cell_Exit/Button\nuntil ButtonHolder/Ok\nclick ButtonHolder/Ok\n"
+						+ "until Panel_Frontend2(Clone)/ApartmentsCell 60s\nscreen\n");
+					string left = await player.SeenAsync("=== screen: scene 'Main'", 7);
+					int paused6 = left.LastIndexOf("=== screen: scene 'Main'", left.LastIndexOf("=== screen: scene 'Main'") - 1);
+					Assert.Contains("StopStreaming", left.Substring(paused6));
 					player.End("quit\n");
 				}
 			}

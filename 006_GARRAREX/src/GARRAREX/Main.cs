@@ -173,6 +173,12 @@ namespace GARRAREX
 			// Out of the scene the player is in no area (State_BeginTraveling then asks no leave).
 			AreaState = eAreaState.None;
 			EventLog.Add("ExitScene");
+			// The player's avatar goes with the scene (its name tag with it), and the room's music stops.
+			LiveAvatarCleanUp();
+			if (Services.Ref.AvaBeatsManager.Exists)
+			{
+				Services.AvaBeatsManager.QuitRadio();
+			}
 			await UniTask.Yield();
 			callback?.Invoke();
 			// The room goes with the scene: the others see the player leave (in the front end, as the
