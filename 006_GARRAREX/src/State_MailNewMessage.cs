@@ -57,7 +57,7 @@ public class State_MailNewMessage : GameState
 		m_Panel.OnRecipientPressed = RemoveRecipient;
 		m_Panel.OnCancelFriendPressed = () => m_Panel.SetFriendPanel(false);
 		m_Panel.OnAddFriendsPressed = () => m_Panel.SetFriendPanel(false);
-		m_Panel.OnMoreFriendsPressed = () => m_Panel.SetFriendPanel(!m_Panel.FriendSelectOpen);
+		m_Panel.OnMoreFriendsPressed = OnMoreFriendsPressed;
 		m_Panel.OnSendPressed = OnSendPressed;
 		m_Panel.OnClosePressed = OnClosePressed;
 		m_Panel.Initialise();
@@ -152,9 +152,23 @@ public class State_MailNewMessage : GameState
 			}
 		}
 
-		m_Panel.Reload(m_Shown.CastToInterface());
+		// The list's scroller runs only once the list is shown, so it is filled when it opens.
+		if (m_Panel.FriendSelectOpen)
+		{
+			m_Panel.Reload(m_Shown.CastToInterface());
+		}
 		m_Panel.SetAddInteractability(m_Shown.Count > 0);
 		UpdateSend();
+	}
+
+	private void OnMoreFriendsPressed()
+	{
+		bool open = !m_Panel.FriendSelectOpen;
+		m_Panel.SetFriendPanel(open);
+		if (open)
+		{
+			ReloadList();
+		}
 	}
 
 	private void OnCellCreated(SelectablePersonCell cell, int index)

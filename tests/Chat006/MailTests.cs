@@ -43,8 +43,9 @@ namespace Tests.Chat006
                 + "click Container/0/Btn\nuntil \"Welcome to your mailbox!\\\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/MessagePanel/TxtContent\"\nclick Panel_Mail(Clone)/BtnDelete\nuntil \"Delete this mail?\"\nclick Yes\nuntil no Container/0/Btn\n"
                 + "click BtnGifts/Button\nuntil Container/5002/Btn\nclick Container/5002/Btn\nuntil Panel_Mail(Clone)/BtnCollect\nclick Panel_Mail(Clone)/BtnCollect\n"
                 + "until \"You earned 250 Avacoins!\" 30s\nscreen\n"
-                + "click Panel_Mail(Clone)/BtnNew\nuntil Panel_MailNewMessage(Clone)/BtnSend\nclick BtnMoreFriends\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
-                + "until no Container/1002/Btn\nuntil \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/RecipientParent/1002/TxtName\"\ntype InputBody Hello from the mailbox\nclick Panel_MailNewMessage(Clone)/BtnSend\nuntil no Panel_MailNewMessage(Clone) 30s\nuntil \"Message sent\"\nscreen\n"
+                // The new mail opens with its friend list hidden; Add friends shows it with the friend, and again hides it.
+                + "click Panel_Mail(Clone)/BtnNew\nuntil Panel_MailNewMessage(Clone)/BtnSend\nscreen\nclick BtnMoreFriends\nuntil Container/1002/Btn 30s\nscreen\nclick Container/1002/Btn\n"
+                + "until no Container/1002/Btn\nclick BtnMoreFriends\nuntil no FriendList/BtnAdd\nuntil \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/RecipientParent/1002/TxtName\"\ntype InputBody Hello from the mailbox\nclick Panel_MailNewMessage(Clone)/BtnSend\nuntil no Panel_MailNewMessage(Clone) 30s\nuntil \"Message sent\"\nscreen\n"
                 + "click BtnMessages/Button\nuntil \"No mail\" 30s\nquit\n");
 
             string mailbox = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Container/5002/Btn\"")));
@@ -60,6 +61,12 @@ namespace Tests.Chat006
             Assert.True(earned > 0);
             string collected = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Panel_MailNewMessage(Clone)/BtnSend\"", earned)));
             Assert.Contains("You earned 250 Avacoins!", collected);
+            string opened = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/BtnMoreFriends")));
+            Assert.Contains("Panel_MailNewMessage(Clone)/BtnSend", opened);
+            Assert.DoesNotContain("Panel_MailNewMessage(Clone)/FriendList", opened);
+            string listed = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: gone \"Container/1002/Btn\"")));
+            Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/FriendList/Scroller/Scroller/Container/1002/TxtName", listed);
+            Assert.Contains("until: gone \"FriendList/BtnAdd\"", output);
             // The friend picked shows as the mail's recipient.
             Assert.Contains("until: saw \"text \"Friend\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/RecipientParent/1002/TxtName\"", output);
             Assert.Contains("until: gone \"Panel_MailNewMessage(Clone)\"", output);
@@ -85,7 +92,7 @@ namespace Tests.Chat006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click BtnMail/Btn\nuntil Panel_Mail(Clone)/BtnNew 60s\nclick Panel_Mail(Clone)/BtnNew\nuntil Container/1002/Btn 30s\n"
+                + "click BtnMail/Btn\nuntil Panel_Mail(Clone)/BtnNew 60s\nclick Panel_Mail(Clone)/BtnNew\nuntil Panel_MailNewMessage(Clone)/BtnSend\nclick BtnMoreFriends\nuntil Container/1002/Btn 30s\n"
                 + "type InputFilter zzz\nuntil FriendList/TxtEmpty 30s\nscreen\nquit\n");
             string empty = PlayerRun.LastScreen(output);
             Assert.Contains("text \"No friends match your search.\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/FriendList/TxtEmpty", empty);
