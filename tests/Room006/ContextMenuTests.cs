@@ -65,7 +65,8 @@ namespace Tests.Room006
 			{
 				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
 				const string Selection = "@UGUI(Clone)/Canvas/Panel_InteractionSelection(Clone)/RTPanel/";
-				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
+				// The welcome mail's notice comes first, so that it takes no press later (the bar closes after 5 idle seconds).
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until \"Player sent you a gift\" 90s\nuntil Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
 					+ "click Container/Cell(Clone)#5\nuntil Cells/Cell2\nscreen\nclick Cells/Cell2\nuntil Selected/TxtItemName\nscreen\n");
 				string shown = await player.SeenAsync("=== screen: scene 'Main'", 2);
 				string ring = PlayerRun.LastScreen(shown);
@@ -99,7 +100,7 @@ namespace Tests.Room006
 				Assert.Contains("text \"4,950\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", paid);
 
 				// The answered gift is no longer open: Interact opens the interaction page (no "cancel the one under way").
-				string output = player.End("until \"Player sent you a gift\"\nwait 1s\npress space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#4\nuntil \"Choose what to do with Friend\"\nscreen\nquit\n");
+				string output = player.End("press space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#4\nuntil \"Choose what to do with Friend\"\nscreen\nquit\n");
 				Assert.Contains("until: saw \"Choose what to do with Friend\"", output);
 				Assert.DoesNotContain("Panel_Popup(Clone)", PlayerRun.LastScreen(output));
 			}
