@@ -56,8 +56,20 @@ namespace StubServer.Game
             var look = new JsonObject { ["name"] = outfit["name"]?.DeepClone(), ["character"] = outfit["character"]?.DeepClone(), ["FaceDetails"] = details };
             var changes = new JsonObject { ["ac"] = look.ToJsonString() };
             string userName = account.UserId.ToString();
-            // Out of the data's lock: the zone takes its own lock, and reads the data under it.
-            System.Threading.Tasks.Task.Run(() => SmartFox.SmartFoxServer.For(m_App)?.Zone.SetUserVariables(userName, changes));
+            ToZone(zone => zone.SetUserVariables(userName, changes));
+        }
+
+        /// <summary>Hands a change to the SmartFox zone out of the data's lock: the zone takes its own lock, and reads the data under it.</summary>
+        private void ToZone(System.Action<SmartFox.SmartFoxZone> change)
+        {
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                SmartFox.SmartFoxZone zone = SmartFox.SmartFoxServer.For(m_App)?.Zone;
+                if (zone != null)
+                {
+                    change(zone);
+                }
+            });
         }
     }
 }

@@ -82,8 +82,7 @@ namespace StubServer.Game
                 ["fr"] = (int?)account.UserEntries["privacy_settings"]?["friend_request_from"] ?? 0,
             };
             string userName = account.UserId.ToString();
-            // Out of the data's lock: the zone takes its own lock.
-            System.Threading.Tasks.Task.Run(() => SmartFox.SmartFoxServer.For(m_App)?.Zone.SetUserVariables(userName, changes));
+            ToZone(zone => zone.SetUserVariables(userName, changes));
         }
 
         /// <summary>
@@ -298,8 +297,7 @@ namespace StubServer.Game
             {
                 List<string> blocked = me.Blocked.Select(id => id.ToString()).ToList();
                 string userName = me.UserId.ToString();
-                // Out of the data's lock: the zone takes its own lock.
-                System.Threading.Tasks.Task.Run(() => SmartFox.SmartFoxServer.For(m_App)?.Zone.SetBlocked(userName, blocked));
+                ToZone(zone => zone.SetBlocked(userName, blocked));
             }
             return GameReply.Ok(new JsonObject { ["friends"] = new JsonArray(others.Select(o => (JsonNode)FriendEntry(me, o)).ToArray()) });
         }
