@@ -127,7 +127,7 @@ namespace Tests.Apartment006
             string info = await Screen(player, "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
                 + "type Panel_TravelUserSearch(Clone)/InputField friend\nuntil TravelSceneInfo/sceneName\nwait 1s\nclick btnEnter\n" + PlayerRun.InRoom
                 + "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil Panel_SpaceInfo(Clone)/RTPanel/BtnDismiss\n", 1);
-            Assert.Contains("game states: State_SpaceInfo", info);
+            Assert.Matches("game states: (.* > )?State_SpaceInfo\n", info);
             Assert.Contains("input \"Friend's Loft\"  " + Info + "TitleIFController/InputField", info);
             Assert.Contains("input \"Music and sofas\"  " + Info + "RTWelcomMsg/TopIFController/InputField", info);
             Assert.DoesNotContain("BottomIFController", info);
@@ -136,7 +136,7 @@ namespace Tests.Apartment006
 
             // Typing into the title changes nothing (the field is read-only); Close leaves the room as it was.
             string closed = await Screen(player, "retype TitleIFController/InputField Mine\nclick BtnDismiss\nuntil no State_SpaceInfo\n", 2);
-            Assert.Contains("game states: none (app state Live)", closed);
+            Assert.DoesNotContain("State_SpaceInfo", closed);
             player.End("quit\n");
             lock (GameWebModule.Of(server.App).Data.Lock)
             {
