@@ -49,5 +49,23 @@ namespace Tests.Rewards006
             Assert.Contains("text \"???\"  " + Wheel + "wheelTransform/WS_0/Rotation/Text", after);
             Assert.DoesNotContain("Spin for free", after);
         }
+
+        [Fact]
+        public async Task AWheelSpunInAnotherGameIsFetchedAgainAndWaits()
+        {
+            // The same account spins in another game while this one shows the free wheel: this one's spin is refused (409)
+            // and the wheel it reopens is the server's, waiting for the next day.
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + DailyTaskTests.PastTheBonus + "click RewardSpinnerButton/Btn\nuntil \"button \\\"Spin for free\\\"  @\"\n");
+            await player.SeenAsync("until: saw \"button \"Spin for free\"  @\"");
+            PlayerRun.Run(server, PlayerRun.LogIn + "until Panel_Frontend2(Clone)/TravelCell 90s\nclick RewardSpinnerButton/Btn\nuntil \"button \\\"Spin for free\\\"  @\"\n"
+                + "click actionButton\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nquit\n");
+            string output = player.End("click actionButton\nuntil \"Next spin in\"\nscreen\nquit\n");
+            Assert.Contains("reward/1/spinner/1/claim failed: 409", output);
+            string after = PlayerRun.LastScreen(output);
+            Assert.Matches("button \"Next spin in (\\d+h \\d+m|\\d+m \\d+s)\" \\(disabled\\)  " + Regex.Escape(Wheel + "actionButton"), after);
+            Assert.DoesNotContain("Spin for free", after);
+        }
     }
 }

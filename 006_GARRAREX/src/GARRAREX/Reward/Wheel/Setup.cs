@@ -139,7 +139,7 @@ namespace GARRAREX.Reward.Wheel
 		/// <summary>
 		/// Spins: the server picks the prize. The answer's bonus is kept (Bonus), its balance taken, and the scope's wheel is dropped from the
 		/// manager (State_RewardWheel takes the wheel that follows from the bonus); callback hears
-		/// SUCCESS, REFRESH when the wheel was out of date (409), or FAILED. False when the wheel
+		/// SUCCESS, REFRESH when the wheel was out of date (409; the scope's wheel is fetched again first), or FAILED. False when the wheel
 		/// cannot be spun.
 		/// </summary>
 		public bool ClaimReward(Action<eConfigResponseState> callback)
@@ -165,7 +165,18 @@ namespace GARRAREX.Reward.Wheel
 					return;
 				}
 
-				callback?.Invoke(request.StatusCode == 409 ? eConfigResponseState.REFRESH : eConfigResponseState.FAILED);
+				if (request.StatusCode == 409)
+				{
+					// The server's wheel is another (spun elsewhere): it is fetched again before the wheel reopens with it.
+					WebServices.RewardSpinnerConfig(Scope).OnFinished = refreshed =>
+					{
+						ProcessWebRequest(refreshed);
+						callback?.Invoke(eConfigResponseState.REFRESH);
+					};
+					return;
+				}
+
+				callback?.Invoke(eConfigResponseState.FAILED);
 			};
 			return true;
 		}
