@@ -26,7 +26,8 @@ namespace Tests.Debug006
 				+ "until \"button \\\"Watch a video to spin\\\" (disabled)  @UGUI(Clone)/Canvas/Panel_RewardSpinner(Clone)/actionButton\" 60s\nwait 1s\nclick Panel_RewardSpinner(Clone)/closeButton\nuntil no Panel_RewardSpinner(Clone) 60s\n"
 				+ "click Rewards/Panel Award Item\nuntil \"text \\\"Gift\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/TitleText\" 60s\nclick Rewards/Panel Award Shop Items\n"
 				+ "until \"text \\\"Award top 1\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ShopItemUI/single/TxtName\" 60s\n"
-				+ "click Shop Items/Show Single Item\nuntil Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/qEmZsGUIbroM/Btn 60s\nclick Developer/Login\nuntil Panel_LoginWelcome(Clone)/BtnLoginChoice 60s\nquit\n");
+				+ "click Shop Items/Show Single Item\nuntil Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/qEmZsGUIbroM/Btn 60s\n"
+				+ "click Shop Items/Shop Item Preview\nuntil \"text \\\"Preview top 1\\\"  @UGUI(Clone)/Canvas/Panel_ShopItemViewer\" 60s\nclick Developer/Login\nuntil Panel_LoginWelcome(Clone)/BtnLoginChoice 60s\nquit\n");
 			Assert.Contains("Debug Panel will be initialized:True", output);
 			Assert.Contains("until: saw \"Are you old enough to be shown adverts?\"", output);
 			Assert.Contains("until: gone \"State_AdsAgeGate\"", output);
@@ -41,6 +42,8 @@ namespace Tests.Debug006
 			Assert.Contains("until: saw \"text \"Gift\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/TitleText\"", output);
 			Assert.Contains("until: saw \"text \"Award top 1\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ShopItemUI/single/TxtName\"", output);
 			Assert.Contains("until: saw \"Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/qEmZsGUIbroM/Btn\"", output);
+			// Shop Item Preview opens the item viewer on the first of the 29 items it names.
+			Assert.Contains("until: saw \"text \"Preview top 1\"  @UGUI(Clone)/Canvas/Panel_ShopItemViewer\"", output);
 			string panel = PlayerRun.LastScreen(output);
 			Assert.Contains("[debugPanel(Clone)] (IMGUI)", panel);
 			Assert.Contains("button \"Spinner/PRINT Spinner Stack\"", panel);
