@@ -67,5 +67,20 @@ namespace Tests.Rewards006
             Assert.Matches("button \"Next spin in (\\d+h \\d+m|\\d+m \\d+s)\" \\(disabled\\)  " + Regex.Escape(Wheel + "actionButton"), after);
             Assert.DoesNotContain("Spin for free", after);
         }
+
+        [Fact]
+        public async Task ASpinTheServerDoesNotAnswerIsToldAndTheWheelCloses()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + DailyTaskTests.PastTheBonus + "click RewardSpinnerButton/Btn\nuntil \"button \\\"Spin for free\\\"  @\"\n");
+            await player.SeenAsync("until: saw \"button \"Spin for free\"  @\"");
+            await server.App.StopAsync();
+            string output = player.End("click actionButton\nuntil PopupBottomView_LeftRightButtons(Clone)/BtnRight\nscreen\nquit\n");
+            string told = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Something went wrong\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", told);
+            Assert.Contains("text \"The wheel could not be spun. Please try again later.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", told);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay]\n", told);
+        }
     }
 }
