@@ -53,6 +53,12 @@ namespace GARRAREX.UI
 		};
 
 		/// <summary>
+		/// The menus whose own code takes them off the queue as they close (the feed's panel, the store, the
+		/// subscription) and never puts them on: the bar puts them on as it opens them.
+		/// </summary>
+		private static readonly HashSet<Type> s_QueuedByBar = new HashSet<Type> { Type.MarketFeed, Type.Currency, Type.Subscription };
+
+		/// <summary>
 		/// Raised with the new and the previous Current whenever Current changes.
 		/// </summary>
 		public static event Action<Type, Type> StateChangedEvent;
@@ -141,6 +147,10 @@ namespace GARRAREX.UI
 			}
 
 			m_OpenStates[type] = state;
+			if (s_QueuedByBar.Contains(type))
+			{
+				AddToQueue(type);
+			}
 			Services.GameStateManager.Push(state, data);
 		}
 
