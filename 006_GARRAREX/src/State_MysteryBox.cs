@@ -70,6 +70,8 @@ public class State_MysteryBox : GameState
 				Brivator.Localisation.GetText("MysteryBoxOpen"), Color.white, Color.black, () => OnOptionPressed(GemOptionId))
 			: null;
 		m_Panel.PushMysteryBoxOptions(coins, gems);
+		// The reward dismissed, the box spins again and its options come back for another opening.
+		m_Panel.OnPopupDismissEvent = () => m_Panel.PushMysteryBoxOptions(coins, gems);
 
 		Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed);
 	}

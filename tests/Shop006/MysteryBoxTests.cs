@@ -17,7 +17,7 @@ namespace Tests.Shop006
 
         /// <summary>
         /// C13: the box, its odds; opening it for gems the player lacks is refused as the shop refuses it, then it is
-        /// opened for coins: the price is taken and the prize is the player's.
+        /// opened for coins: the price is taken and the prize is the player's; the prize dismissed, it opens again.
         /// </summary>
         [Fact]
         public async Task TheBoxShowsItsOddsAndOpensOnAPrize()
@@ -28,7 +28,7 @@ namespace Tests.Shop006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheBox + "screen\n"
                 + "click Panel_MysteryBox(Clone)/BtnInfo\nuntil coins_500/txtPercentage 60s\nscreen\nclick Panel_MysteryBoxOdds(Clone)/CloseButtonController/BtnClose\nuntil no Panel_MysteryBoxOdds\n"
                 + "click OptionViewPrefabPaid/ButtonObj/Button#2\nuntil \"Not enough funds\"\nscreen\nclick Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_LeftRightButtons(Clone)/BtnLeft\nuntil no Panel_Popup(Clone)/RTPopup\n"
-                + "click OptionViewPrefabPaid/ButtonObj/Button\nuntil RewardViewPrefab(Clone)/TxtName 60s\nscreen\nquit\n");
+                + "click OptionViewPrefabPaid/ButtonObj/Button\nuntil RewardViewPrefab(Clone)/TxtName 60s\nscreen\nclick RewardViewPrefab(Clone)/BtnDismiss\nuntil \"button \\\"Open\\\"  @\" 30s\nscreen\nquit\n");
             string box = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_MysteryBox(Clone)/BtnInfo", StringComparison.Ordinal)));
             Assert.Contains("State_EarnCoins > State_MysteryBox", box);
             Assert.Contains("text \"Mystery Box\"  " + Box + "TxtTitle", box);
@@ -44,7 +44,7 @@ namespace Tests.Shop006
             string refused = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup(Clone)", StringComparison.Ordinal)));
             Assert.Contains("text \"Not enough funds\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupTopView_Generic(Clone)/TxtTitle", refused);
             Assert.Contains("text \"You don't have enough Gems to buy this item. Get more?\"", refused);
-            string opened = PlayerRun.LastScreen(output);
+            string opened = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_MysteryBox(Clone)/RewardViewHolder", StringComparison.Ordinal)));
             Assert.Contains("State_MysteryBox", opened);
             if (opened.Contains("text \"500\"  " + Box + "RewardViewHolder/RewardViewPrefab(Clone)/TxtName", StringComparison.Ordinal))
             {
@@ -61,6 +61,8 @@ namespace Tests.Shop006
                 Assert.Equal(5050 - 100, player.Coins);
                 Assert.Contains("dress_couture_01", player.Items);
             }
+            // The prize dismissed, the box offers to open again.
+            Assert.Contains("button \"Open\"  " + Box + "OptionViewHolder/OptionViewPrefabPaid/ButtonObj/Button", PlayerRun.LastScreen(output));
         }
     }
 }

@@ -8,7 +8,7 @@ namespace GARRAREX.UI.MysteryBox
 	/// <summary>
 	/// Shows the reward the box opened on: the item's name and picture or the coins or gems won,
 	/// with a new tag for the box's new items. The panel re-measures itself in OnPrepareShowEvent,
-	/// just before the view shows; dismissing hides it and raises OnDismissEvent.
+	/// just before the view shows; dismissing hides it and raises OnDismissEvent and the panel's OnPopupDismissEvent.
 	/// </summary>
 	public class MysteryBoxRewardView : MonoBehaviour
 	{
@@ -52,8 +52,13 @@ namespace GARRAREX.UI.MysteryBox
 
 		private void OnDismissPressed()
 		{
+			Panels.Panel_MysteryBox panel = GetComponentInParent<Panels.Panel_MysteryBox>();
 			gameObject.SetActive(false);
 			OnDismissEvent.AttemptInvoke();
+			if (panel != null)
+			{
+				panel.OnPopupDismissEvent.AttemptInvoke();
+			}
 		}
 	}
 }
