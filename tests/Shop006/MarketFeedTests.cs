@@ -40,16 +40,16 @@ namespace Tests.Shop006
 
         /// <summary>
         /// The feed's entries for one player are not shown to another: the seeded player's feed is empty. The top bar's
-        /// Market Feed opens the feed again, and pressed again closes it (no second feed over the first).
+        /// Market Feed closes the login's feed, opens the feed again, and pressed again closes it (no second feed over the first).
         /// </summary>
         [Fact]
         public async Task AnotherPlayersFeedHasNoneOfThem()
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
-                + "until Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil ContinueBtn\nscreen\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n"
+                + "until Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil ContinueBtn\nscreen\nclick BtnMarketFeed/Btn\nuntil no Panel_MarketFeed(Clone)\n"
                 + "click BtnMarketFeed/Btn\nuntil Panel_MarketFeed(Clone)/TweenTransform/BackBtn\nclick BtnMarketFeed/Btn\nuntil no Panel_MarketFeed(Clone)\nscreen\nquit\n");
-            string feed = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_MarketFeed(Clone)", StringComparison.Ordinal)));
+            string feed = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TopBar(Clone)/BtnMarketFeed", StringComparison.Ordinal)));
             Assert.Contains("button \"ContinueBtn\"  @UGUI(Clone)/Canvas/Panel_MarketFeed(Clone)/TweenTransform/ContinueBtn", feed);
             Assert.DoesNotContain("Silk season", feed);
             Assert.DoesNotContain("MarketFeedCell(Clone)", feed);

@@ -127,6 +127,14 @@ namespace GARRAREX.UI
 				return;
 			}
 
+			// The button's menu on top that the game opened itself (the front end's feed after the login) closes too.
+			State top = Services.GameStateManager.GetCurrentState<State>();
+			if (top != null && !m_OpenStates.ContainsValue(top) && s_StateNames.TryGetValue(type, out string name) && top.GetType().Name == name)
+			{
+				Services.GameStateManager.Pop();
+				return;
+			}
+
 			if (Current != Type.None)
 			{
 				CloseStates(Current);
