@@ -53,6 +53,12 @@ namespace GARRAREX.UI
 		};
 
 		/// <summary>
+		/// The menus whose own code takes them off the queue as they close (the feed's panel, the store, the
+		/// subscription) and never puts them on: the bar puts them on as it opens them.
+		/// </summary>
+		private static readonly HashSet<Type> s_QueuedByBar = new HashSet<Type> { Type.MarketFeed, Type.Currency, Type.Subscription };
+
+		/// <summary>
 		/// Raised with the new and the previous Current whenever Current changes.
 		/// </summary>
 		public static event Action<Type, Type> StateChangedEvent;
@@ -121,6 +127,14 @@ namespace GARRAREX.UI
 				return;
 			}
 
+			// The button's menu on top that the game opened itself (the front end's feed after the login) closes too.
+			State top = Services.GameStateManager.GetCurrentState<State>();
+			if (top != null && !m_OpenStates.ContainsValue(top) && s_StateNames.TryGetValue(type, out string name) && top.GetType().Name == name)
+			{
+				Services.GameStateManager.Pop();
+				return;
+			}
+
 			if (Current != Type.None)
 			{
 				CloseStates(Current);
@@ -141,6 +155,10 @@ namespace GARRAREX.UI
 			}
 
 			m_OpenStates[type] = state;
+			if (s_QueuedByBar.Contains(type))
+			{
+				AddToQueue(type);
+			}
 			Services.GameStateManager.Push(state, data);
 		}
 
