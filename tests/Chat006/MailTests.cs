@@ -33,6 +33,11 @@ namespace Tests.Chat006
         public async Task Mail_ReadsTheMailbox_CollectsTheRewardOnce_AndWritesToTheFriend()
         {
             await using GameServer server = await GameServer.StartAsync();
+            // The friend's game runs with her mailbox open while the player writes to her.
+            using PlayerRun friendRun = PlayerRun.Start(server);
+            friendRun.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1", "password2") + PlayerRun.ToTheFrontEnd
+                + "click BtnMail/Btn\nuntil Panel_Mail(Clone)/BtnNew 60s\n");
+            await friendRun.SeenAsync("until: saw \"Panel_Mail(Clone)/BtnNew\"");
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click BtnMail/Btn\nuntil \"Welcome to the neighbourhood!\" 60s\nscreen\n"
                 // The message opened shows in full and is read.
@@ -73,6 +78,10 @@ namespace Tests.Chat006
             Assert.Contains("text \"Message sent\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", PlayerRun.LastScreen(output));
             // Read again, the messages stay deleted (the welcome mail's delete asked LiteDB for the type's name, not its id).
             Assert.Contains("until: saw \"No mail\" after", output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Mail(Clone)/Tabs/BtnMessages/Button")));
+
+            // H10 seen by the friend: her running game lists the mail as it comes (the server's presence hint), unread.
+            string seen = PlayerRun.LastScreen(friendRun.End("until \"Hello from the mailbox\" 30s\nscreen\nquit\n"));
+            Assert.Contains("text \"Hello from the mailbox\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect/Scroller/Scroller/Container/", seen);
 
             // The friend's mailbox holds the mail; the player's reward is paid once.
             string friend = await Login(server, "friend@example.com", "password2");

@@ -51,13 +51,23 @@ namespace Tests.Groups006
         {
             await using GameServer server = await GameServer.StartAsync();
 
-            string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+            using PlayerRun ownerRun = PlayerRun.Start(server);
+            ownerRun.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click GroupsCell\nuntil \"Beach Club\"\nscreen\n" + ToTheNameStep
                 + "type NameInputField/InputField Beach Club\nuntil \"That group name is already taken.\"\nscreen\n"
                 + $"click {Popup}BtnLeft\nuntil no Panel_GroupPopup(Clone)\n" + CreateSunsetCrew + "screen\n"
                 + "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
                 + "click BtnFriendCode\nuntil Panel_GroupFriendCode(Clone)/CanvasGroup/InputField\ntype Panel_GroupFriendCode(Clone)/CanvasGroup/InputField F00001006\n"
-                + "click BtnSubmit\nuntil \"Invite sent!\"\nscreen\nquit\n");
+                + "click BtnSubmit\nuntil \"Invite sent!\"\nscreen\n");
+            await ownerRun.SeenAsync("until: saw \"Invite sent!\"");
+
+            string member = PlayerRun.Run(server, LogInAs("newcomer@example.com", "password6")
+                + "click GroupsCell\nuntil \"Beach Club\"\nclick Pending\nuntil State_GroupPending\nuntil no Panel_GroupSearch(Clone)/TxtTitle\n"
+                + "until \"Sunset Crew Invited\"\nscreen\nclick BtnView\nuntil BtnAccept\nwait 1s\nclick BtnAccept\n"
+                + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\nscreen\nquit\n");
+            // J04: the owner, his group's Manage page open all along, sees the newcomer join (the server's presence hint).
+            string owner = ownerRun.End("until \"Newcomer Member\" 30s\nscreen\nquit\n");
+            Assert.Contains("button \"Newcomer Member\"  @UGUI(Clone)/Canvas/Panel_GroupManagement(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn", PlayerRun.LastScreen(owner));
             // J01: the recommended groups are the server's groups the player is not in.
             string recommended = ScreenAfter(owner, "until: saw \"Beach Club\"");
             Assert.Contains("text \"Recommended groups\"", recommended);
@@ -80,14 +90,10 @@ namespace Tests.Groups006
             Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtName", page);
             Assert.Contains("text \"Owner (you)\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/Members/TextGroupRole", page);
             // J05: the friend code goes out grouped as the game shows it, and the invite is sent.
-            string sent = PlayerRun.LastScreen(owner);
+            string sent = ScreenAfter(owner, "until: saw \"Invite sent!\"");
             Assert.Contains("text \"Invite sent!\"", sent);
             Assert.Contains("button \"Player Owner (you)\"", sent);
 
-            string member = PlayerRun.Run(server, LogInAs("newcomer@example.com", "password6")
-                + "click GroupsCell\nuntil \"Beach Club\"\nclick Pending\nuntil State_GroupPending\nuntil no Panel_GroupSearch(Clone)/TxtTitle\n"
-                + "until \"Sunset Crew Invited\"\nscreen\nclick BtnView\nuntil BtnAccept\nwait 1s\nclick BtnAccept\n"
-                + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\nscreen\nquit\n");
             // J03: the invitation is listed under Pending; accepted, the group's page opens.
             Assert.Contains("button \"Sunset Crew Invited 1/50\"  @UGUI(Clone)/Canvas/Panel_GroupPending(Clone)", ScreenAfter(member, "until: saw \"Sunset Crew Invited\""));
             string joined = PlayerRun.LastScreen(member);

@@ -55,6 +55,7 @@ namespace GARRAREX
         private static int m_Challenge;
         private static DisabledFeatures m_DisabledFeatures;
         private static RelationLimits m_RelationLimits;
+        private static bool s_PresenceHintsSetUp;
 
         private int LoadPercentage { get; set; }
 
@@ -147,6 +148,15 @@ namespace GARRAREX
             ApplyConfiguration(configuration);
             ApplyRestrictedEntryData(configuration);
             ApplyUserRestrictedEntries(configuration, profileData);
+            // The mail, group and daily-task managers take the presence hints, once per run (each
+            // SetupPresenceServer adds one more subscription).
+            if (!s_PresenceHintsSetUp)
+            {
+                s_PresenceHintsSetUp = true;
+                Services.MessageManager.SetupPresenceServer();
+                Services.GroupManager.SetupPresenceServer();
+                TaskManager.SetupPresenceServer();
+            }
 
             Services.PetkinApi.Initialize();
 

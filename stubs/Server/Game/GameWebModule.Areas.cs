@@ -218,6 +218,7 @@ namespace StubServer.Game
                     return GroupError(409, "group full", "CLN-1006");
                 }
                 AddMember(group, call.Account.UserId);
+                HintMembers(call, group, "GroupMembers");
                 return GameReply.Ok(GroupRow(group));
             }));
             WithSession("grp/1/group/1/leave", call => WithGroup(call, group =>
@@ -225,6 +226,10 @@ namespace StubServer.Game
                 if (group.OwnerId == call.Account.UserId)
                 {
                     return GroupError(409, "owner cannot leave", "CLN-1003");
+                }
+                if (group.Members.Contains(call.Account.UserId))
+                {
+                    HintMembers(call, group, "GroupMembers");
                 }
                 return RemoveMember(group, call.Account.UserId) ? GameReply.Ok() : GroupError(404, "not a member", "CLN-1009");
             }));
@@ -235,6 +240,7 @@ namespace StubServer.Game
                     return GroupError(403, "not the owner", "CLN-1003");
                 }
                 call.Data.Groups.Remove(group.Id);
+                HintMembers(call, group, "GroupKicked");
                 return GameReply.Ok();
             }));
             WithSession("grp/1/member/1/list", call => WithGroup(call, group => GameReply.Ok(new JsonObject
@@ -250,6 +256,11 @@ namespace StubServer.Game
                 if (group.OwnerId != call.Account.UserId || userId == group.OwnerId)
                 {
                     return GroupError(403, "not allowed", "CLN-1003");
+                }
+                if (group.Members.Contains(userId))
+                {
+                    Hint(userId, "GroupKicked");
+                    HintMembers(call, group, "GroupMembers");
                 }
                 return RemoveMember(group, userId) ? GameReply.Ok() : GroupError(404, "not a member", "CLN-1009");
             }));
@@ -317,6 +328,18 @@ namespace StubServer.Game
                 return false;
             }
             return !call.Body.ContainsKey("privacy") || EnumName(call.Body["privacy"], PrivacyNames) == (string)group.Data["privacy"];
+        }
+
+        /// <summary>
+        /// Tells the group's members, but the caller, that it changed (his own game knows). The routes run under the
+        /// data's lock, so a game that reads again on the hint reads the change.
+        /// </summary>
+        private void HintMembers(GameCall call, Group group, string hint)
+        {
+            foreach (long member in group.Members.Where(m => m != call.Account.UserId))
+            {
+                Hint(member, hint);
+            }
         }
 
         private static void AddMember(Group group, long userId)

@@ -27,6 +27,7 @@ namespace StubServer.Game
                     string id = "jr" + call.Data.NextId();
                     request = new JsonObject { ["id"] = id, ["clan_id"] = group.Id, ["user_id"] = call.Account.UserId, ["status"] = "PENDING", ["sent_at"] = Now() };
                     group.JoinRequests[id] = request;
+                    Hint(group.OwnerId, "GroupJoinRequest");
                 }
                 return GameReply.Ok(request.DeepClone());
             }));
@@ -53,6 +54,7 @@ namespace StubServer.Game
                     return GroupError(409, "already in a group", "CLN-1012");
                 }
                 AddMember(group, userId);
+                HintMembers(call, group, "GroupMembers");
                 return GameReply.Ok(GroupRow(group));
             }));
             WithSession("grp/1/join_request/1/reject", call => WithJoinRequest(call, (group, request) =>
@@ -118,6 +120,7 @@ namespace StubServer.Game
                         string token = "inv" + call.Data.NextId();
                         invitation = new JsonObject { ["id"] = token, ["clan_id"] = group.Id, ["sender_id"] = call.Account.UserId, ["receiver_id"] = receiver, ["sent_at"] = Now() };
                         group.Invites[token] = invitation;
+                        Hint(receiver, "GroupInvite");
                     }
                     invitations.Add(invitation.DeepClone());
                 }
@@ -156,6 +159,7 @@ namespace StubServer.Game
                 }
                 group.Invites.Remove((string)invitation["id"]);
                 AddMember(group, call.Account.UserId);
+                HintMembers(call, group, "GroupMembers");
                 return GameReply.Ok(GroupRow(group));
             }));
             WithSession("grp/1/invite/1/reject", call => WithInvite(call, (group, invitation) =>

@@ -52,6 +52,7 @@ namespace StubServer.Game
                         mail["signature"] = Convert.ToHexString(HMACSHA256.HashData(m_BundleKey, Encoding.UTF8.GetBytes(data?.ToJsonString() ?? string.Empty)));
                     }
                     recipient.Messages.Add(mail);
+                    Hint(id, "Mail");
                     sent.Add(id);
                 }
             }

@@ -59,6 +59,9 @@ namespace StubServer.Game
             ToZone(zone => zone.SetUserVariables(userName, changes));
         }
 
+        /// <summary>Tells the player's running games (his message socket's sessions) to read that data again: an eHint name.</summary>
+        private void Hint(long userId, string hint) => LibChat.PipelineModule.Hint(m_App, userId, hint);
+
         /// <summary>Hands a change to the SmartFox zone out of the data's lock: the zone takes its own lock, and reads the data under it.</summary>
         private void ToZone(System.Action<SmartFox.SmartFoxZone> change)
         {

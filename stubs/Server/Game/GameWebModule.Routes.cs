@@ -728,6 +728,7 @@ namespace StubServer.Game
             {
                 // A bought gift carries no words of the sender's: its text is empty (a null one stops the game's mail list).
                 recipient.Messages.Add(Mail(call.Data, call.Account, "gift", "", new JsonObject { ["type"] = "item", ["item_id"] = item.Id }));
+                Hint(recipient.UserId, "GiftMail");
             }
             call.Account.Xp += 10;
             JsonObject reply = Balance(call.Account);

@@ -3,9 +3,13 @@
 // A chat envelope carries a LibChat Request to the same ChatBackend as /libchat; its Response goes back in a chat
 // envelope of the same id, and pushed LibChat packets in chat envelopes without one. Any other payload (presence,
 // friends, feed, …) is answered with an error envelope (code 1, INVALID_PAYLOAD): the stand-in serves only chat here.
+// Where the web API changes a player's data for him (a mail to him, his group), Hint sends each of his sessions a
+// presence envelope without an id (10 presence {1 hint}, an eHint name of the game's Presence.Client).
 // The player is the one whose web API session the X-Norravik-JWTSession header names; without one the answer is 401.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Net.WebSockets;
 using System.Threading;
 using System.Threading.Tasks;
@@ -19,6 +23,31 @@ namespace StubServer.LibChat
     {
         public const string Route = "/ws/1/pipeline/1/connect";
         private const int InvalidPayload = 1;
+        private static readonly ConditionalWeakTable<WebApplication, Dictionary<long, List<Func<byte[], Task>>>> s_Sessions = new ConditionalWeakTable<WebApplication, Dictionary<long, List<Func<byte[], Task>>>>();
+
+        /// <summary>Each user's open sessions on this server (each a sender of envelopes).</summary>
+        private static Dictionary<long, List<Func<byte[], Task>>> Sessions(WebApplication app) => s_Sessions.GetValue(app, _ => new Dictionary<long, List<Func<byte[], Task>>>());
+
+        /// <summary>Sends the user's open sessions on this server a presence envelope naming the hint.</summary>
+        public static void Hint(WebApplication app, long userId, string hint)
+        {
+            Dictionary<long, List<Func<byte[], Task>>> sessions = Sessions(app);
+            Func<byte[], Task>[] sends;
+            lock (sessions)
+            {
+                sends = sessions.TryGetValue(userId, out List<Func<byte[], Task>> list) ? list.ToArray() : Array.Empty<Func<byte[], Task>>();
+            }
+            var presence = new MemoryStream();
+            var output = new CodedOutputStream(presence);
+            output.WriteTag(1, WireFormat.WireType.LengthDelimited);
+            output.WriteString(hint);
+            output.Flush();
+            byte[] envelope = Envelope(null, 10, presence.ToArray());
+            foreach (Func<byte[], Task> send in sends)
+            {
+                _ = send(envelope);
+            }
+        }
 
         public static void Map(WebApplication app)
         {
@@ -38,11 +67,11 @@ namespace StubServer.LibChat
                 }
 
                 using var socket = await context.WebSockets.AcceptWebSocketAsync();
-                await ServeAsync(LibChatModule.For(app), socket, userId.ToString(), context.RequestAborted);
+                await ServeAsync(LibChatModule.For(app), socket, userId, Sessions(app), context.RequestAborted);
             });
         }
 
-        private static async Task ServeAsync(ChatBackend backend, WebSocket socket, string souqaId, CancellationToken cancel)
+        private static async Task ServeAsync(ChatBackend backend, WebSocket socket, long userId, Dictionary<long, List<Func<byte[], Task>>> sessions, CancellationToken cancel)
         {
             var sendLock = new SemaphoreSlim(1, 1);
 
@@ -62,7 +91,16 @@ namespace StubServer.LibChat
                 }
             }
 
-            var session = backend.Connect(souqaId, packet => SendAsync(ChatEnvelope(null, packet)));
+            var session = backend.Connect(userId.ToString(), packet => SendAsync(ChatEnvelope(null, packet)));
+            Func<byte[], Task> send = SendAsync;
+            lock (sessions)
+            {
+                if (!sessions.TryGetValue(userId, out List<Func<byte[], Task>> list))
+                {
+                    sessions[userId] = list = new List<Func<byte[], Task>>();
+                }
+                list.Add(send);
+            }
             try
             {
                 var buffer = new byte[64 * 1024];
@@ -96,6 +134,10 @@ namespace StubServer.LibChat
             }
             finally
             {
+                lock (sessions)
+                {
+                    sessions[userId].Remove(send);
+                }
                 session.Close();
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
+using GARRAREX.WebService.Models.Pipeline;
 using UnityEngine;
 
 namespace GARRAREX.Presence
@@ -40,7 +41,8 @@ namespace GARRAREX.Presence
 
 	/// <summary>
 	/// The player's presence over the message socket (WebServices.WebSocket): whether he is
-	/// connected, and the hints passed on to HintCallback. PresenceConfig's "enabled" turns it on.
+	/// connected, and the hints passed on to HintCallback (the socket's presence envelopes, each
+	/// naming one eHint). PresenceConfig's "enabled" turns it on.
 	/// The socket's presence messages about other players are not read yet, so GetUser knows nobody.
 	/// </summary>
 	[ServiceImplementation]
@@ -52,6 +54,7 @@ namespace GARRAREX.Presence
 		bool m_Enabled;
 		bool m_Debug;
 		bool m_Paused;
+		WebConnectionSubscriptionToken m_Subscription;
 
 		public Action<eHint> HintCallback;
 
@@ -61,9 +64,21 @@ namespace GARRAREX.Presence
 			config.GetValidEntry("enabled", out bool enabled, true);
 			m_Enabled = enabled;
 			m_Debug = debug;
+			if (m_Enabled && m_Subscription == null)
+			{
+				m_Subscription = WebServices.WebSocket.Subscribe(Envelope.PayloadOneofCase.Presence, OnPresence);
+			}
 			if (m_Debug)
 			{
 				LogService.Log($"Presence: enabled={m_Enabled}");
+			}
+		}
+
+		void OnPresence(Envelope envelope)
+		{
+			if (m_Enabled && Enum.TryParse(envelope.Presence.Hint, out eHint hint))
+			{
+				HintCallback?.Invoke(hint);
 			}
 		}
 

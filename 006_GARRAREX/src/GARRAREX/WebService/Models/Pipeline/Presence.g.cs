@@ -25,14 +25,14 @@ namespace GARRAREX.WebService.Models.Pipeline {
     static PresenceReflection() {
       byte[] descriptorData = global::System.Convert.FromBase64String(
           string.Concat(
-            "ChdwaXBlbGluZS9wcmVzZW5jZS5wcm90bxIIcGlwZWxpbmUiCgoIUHJlc2Vu",
-            "Y2UiMQoMRnJpZW5kc1N0YXRlEiEKB2ZyaWVuZHMYASADKAsyEC5waXBlbGlu",
-            "ZS5PbmxpbmUiCAoGT25saW5lQiaqAiNHQVJSQVJFWC5XZWJTZXJ2aWNlLk1v",
-            "ZGVscy5QaXBlbGluZWIGcHJvdG8z"));
+            "ChdwaXBlbGluZS9wcmVzZW5jZS5wcm90bxIIcGlwZWxpbmUiGAoIUHJlc2Vu",
+            "Y2USDAoEaGludBgBIAEoCSIxCgxGcmllbmRzU3RhdGUSIQoHZnJpZW5kcxgB",
+            "IAMoCzIQLnBpcGVsaW5lLk9ubGluZSIICgZPbmxpbmVCJqoCI0dBUlJBUkVY",
+            "LldlYlNlcnZpY2UuTW9kZWxzLlBpcGVsaW5lYgZwcm90bzM="));
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { },
           new pbr::GeneratedClrTypeInfo(null, null, new pbr::GeneratedClrTypeInfo[] {
-            new pbr::GeneratedClrTypeInfo(typeof(global::GARRAREX.WebService.Models.Pipeline.Presence), global::GARRAREX.WebService.Models.Pipeline.Presence.Parser, null, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::GARRAREX.WebService.Models.Pipeline.Presence), global::GARRAREX.WebService.Models.Pipeline.Presence.Parser, new[]{ "Hint" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::GARRAREX.WebService.Models.Pipeline.FriendsState), global::GARRAREX.WebService.Models.Pipeline.FriendsState.Parser, new[]{ "Friends" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::GARRAREX.WebService.Models.Pipeline.Online), global::GARRAREX.WebService.Models.Pipeline.Online.Parser, null, null, null, null, null)
           }));
@@ -76,6 +76,7 @@ namespace GARRAREX.WebService.Models.Pipeline {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public Presence(Presence other) : this() {
+      hint_ = other.hint_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -83,6 +84,18 @@ namespace GARRAREX.WebService.Models.Pipeline {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public Presence Clone() {
       return new Presence(this);
+    }
+
+    /// <summary>Field number for the "hint" field.</summary>
+    public const int HintFieldNumber = 1;
+    private string hint_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string Hint {
+      get { return hint_; }
+      set {
+        hint_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -100,6 +113,7 @@ namespace GARRAREX.WebService.Models.Pipeline {
       if (ReferenceEquals(other, this)) {
         return true;
       }
+      if (Hint != other.Hint) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -107,6 +121,7 @@ namespace GARRAREX.WebService.Models.Pipeline {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
+      if (Hint.Length != 0) hash ^= Hint.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -125,6 +140,10 @@ namespace GARRAREX.WebService.Models.Pipeline {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
+      if (Hint.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(Hint);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
       }
@@ -135,6 +154,10 @@ namespace GARRAREX.WebService.Models.Pipeline {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (Hint.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(Hint);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -145,6 +168,9 @@ namespace GARRAREX.WebService.Models.Pipeline {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
+      if (Hint.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(Hint);
+      }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
       }
@@ -156,6 +182,9 @@ namespace GARRAREX.WebService.Models.Pipeline {
     public void MergeFrom(Presence other) {
       if (other == null) {
         return;
+      }
+      if (other.Hint.Length != 0) {
+        Hint = other.Hint;
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -176,6 +205,10 @@ namespace GARRAREX.WebService.Models.Pipeline {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
+          case 10: {
+            Hint = input.ReadString();
+            break;
+          }
         }
       }
     #endif
@@ -195,6 +228,10 @@ namespace GARRAREX.WebService.Models.Pipeline {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
+          case 10: {
+            Hint = input.ReadString();
+            break;
+          }
         }
       }
     }
