@@ -586,13 +586,15 @@ public partial class LifeClient
 			await UniTask.Yield();
 	}
 
-	/// <summary>Leaves the room and the server; the connection reports DISCONNECTED.</summary>
+	/// <summary>Leaves the room and the server.</summary>
 	public async UniTask Disconnect()
 	{
 		ClientState = eClientState.Offline;
 		m_Connection?.Disconnect();
 		NetActorSystem?.OnDisconnect();
-		m_UserDataCollection.Clear();
+		// The connection's events are unhooked before it closes, so its DISCONNECTED is taken here: the
+		// room's users go, their avatars with them (and their entries of the context menu).
+		OnSceneStatus(StatusEvent.DISCONNECTED);
 		await UniTask.Yield();
 		OnDisconnected?.Invoke();
 	}

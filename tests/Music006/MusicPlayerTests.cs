@@ -147,6 +147,9 @@ namespace Tests.Music006
 					string left = await player.SeenAsync("=== screen: scene 'Main'", 7);
 					int paused6 = left.LastIndexOf("=== screen: scene 'Main'", left.LastIndexOf("=== screen: scene 'Main'") - 1);
 					Assert.Contains("StopStreaming", left.Substring(paused6));
+					// The room's other users go with it: no avatar of theirs is left behind.
+					player.Send("tree\n");
+					Assert.DoesNotContain("Avakin_1002", PlayerRun.LastScreen(await player.SeenAsync("scene 'DontDestroyOnLoad'"), "scene 'Main'"));
 					player.End("quit\n");
 				}
 			}
