@@ -110,13 +110,16 @@ namespace Tests.Social006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, Groups006.GroupTests.LogInAs("friend@example.com", "password2") + "click BtnProfile/Btn\nuntil Panel_Profile2(Clone)/DetailPanel/BtnEdit\n"
-                + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nclick Username/Btn\nuntil EditUsername/Input\n"
+                + "click DetailPanel/BtnEdit\nuntil Panel_ProfileEdit2(Clone)/CentralProfile\nscreen\nclick Username/Btn\nuntil EditUsername/Input\n"
                 + "type EditUsername/Input Sunny\nuntil EditUsername/Success/Label\nclick EditUsername/BtnChange\nuntil \"Your name is now Sunny.\"\nclick BtnRight\n"
                 + "click Username/Btn\nuntil EditUsername/Input\nretype EditUsername/Input Breezy\nuntil EditUsername/Success/Label\nclick EditUsername/BtnChange\n"
                 + "until \"Get more?\"\nscreen\nquit\n");
             string popup = PlayerRun.LastScreen(output);
             Assert.Contains("text \"Not enough funds\"", popup);
             Assert.Contains("text \"You don't have enough Coins for this. Get more?\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", popup);
+            // He chose no badge: the editor's Badge row names the one his name tag shows, and the rows after it (to Hobbies) are filled.
+            Assert.Contains("text \"Member\"  @UGUI(Clone)/Canvas/Panel_ProfileEdit2(Clone)/CentralProfile/CentralCells/Badge/TxtValue", output);
+            Assert.Contains("text \"#\"  @UGUI(Clone)/Canvas/Panel_ProfileEdit2(Clone)/CentralProfile/CentralCells/Hashtag/TxtValue", output);
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {

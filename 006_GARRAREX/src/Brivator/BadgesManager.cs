@@ -14,6 +14,8 @@ namespace Brivator
 	public class BadgesManager
 	{
 		private const string k_SelectedBadgeEntry = "selected_badge";
+		/// <summary>The badge of a player who chose none (the one his name tag shows).</summary>
+		private const string k_DefaultBadge = "fauoKM1Jk21bUuaS";
 
 		/// <summary>Raised when the local player's badge changes.</summary>
 		public event Action OnSelectedBadgeChangedEvent;
@@ -33,7 +35,7 @@ namespace Brivator
 
 		public ShopItem GetLocalPlayerSelectedBadge()
 		{
-			return GetBadgeWithID(SelectedBadge);
+			return GetBadgeWithID(string.IsNullOrEmpty(SelectedBadge) ? k_DefaultBadge : SelectedBadge);
 		}
 
 		public void LoadLocalUserSettings(Dictionary<string, object> entries)

@@ -96,6 +96,7 @@
     { "ID": "WcB1Zua0fC41BZpE", "Name": "Preview top 27", "Hidden": true, "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0 ], "BundleName": "torso_basic_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "H4ISNSMA7G9J", "Name": "Preview top 28", "Hidden": true, "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0 ], "BundleName": "torso_basic_01", "FileVersion": 1, "HasThumbnail": true },
     { "ID": "HSHTFUPWDYLQ", "Name": "Preview top 29", "Hidden": true, "CostType": "COINS", "Cost": 100, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0 ], "BundleName": "torso_basic_01", "FileVersion": 1, "HasThumbnail": true },
-    { "ID": "VeDXgfJ26sQlnwtZ", "Name": "Preview bundle", "Hidden": true, "CostType": "COINS", "Cost": 200, "Type": 2, "Category": 11, "BundleItems": [ "11cfe3cea5dd", "h5MfzamKmZ2z" ], "BundleName": "starter_bundle", "FileVersion": 1, "HasThumbnail": true }
+    { "ID": "VeDXgfJ26sQlnwtZ", "Name": "Preview bundle", "Hidden": true, "CostType": "COINS", "Cost": 200, "Type": 2, "Category": 11, "BundleItems": [ "11cfe3cea5dd", "h5MfzamKmZ2z" ], "BundleName": "starter_bundle", "FileVersion": 1, "HasThumbnail": true },
+    { "ID": "fauoKM1Jk21bUuaS", "Name": "Member", "Hidden": true, "CostType": "COINS", "Cost": 0, "Type": 2, "Category": 3, "BundleName": "badge_newcomer_01", "HasThumbnail": true }
   ]
 }
