@@ -169,7 +169,11 @@ public partial class LifeClient
 	{
 		m_RemoteAvatarsBuilding.Remove(lSouqaId);
 		if (lSouqaId != Services.User.SouqaID && GetActionController(lSouqaId) is ActionController left)
+		{
+			// Gone at once from the context menu (its interaction unregisters as it is disabled), not at the frame's end.
+			left.gameObject.SetActive(false);
 			Destroy(left.gameObject);
+		}
 		m_UserDataCollection.Remove(lSouqaId);
 		m_ActionControllerCollection.Remove(lSouqaId);
 		if (m_UserVariableBindings.TryGetValue(lSouqaId, out var bindings))

@@ -43,7 +43,13 @@ namespace GARRAREX
 				m_Menu = menu;
 				menu.Setup(OnEntrySelected, OnCurrentChanged);
 			}
-			menu.Initialise(MenuEntries());
+			List<InteractionEntry> entries = MenuEntries();
+			menu.Initialise(entries);
+			if (entries.Count == 0)
+			{
+				// Nothing left to show (the last one went): the bar closes, as it does when its entry has nothing left.
+				menu.ForceMinimise();
+			}
 		}
 
 		private List<InteractionEntry> MenuEntries()
