@@ -446,25 +446,24 @@ public partial class LifeClient
 		string souqaId = lUser.GetName();
 		if (souqaId == Services.User.SouqaID || GetActionController(souqaId) != null || !m_RemoteAvatarsBuilding.Add(souqaId))
 			return;
-		Brivator.Avakin.CreateFromConfig(Brivator.AvakinController.eAvatarType.RemoteNonPlayer, PublishedConfig(lUser), souqaId, QualityOptions.LiveAvakinOthers, "Default", 25, (lAvakin, lProgress) =>
+		string nickName = GetUserData(souqaId)?.DisplayName ?? souqaId;
+		GameObject avakin = Brivator.Avakin.CreateFromConfig(Brivator.AvakinController.eAvatarType.RemoteNonPlayer, PublishedConfig(lUser), souqaId, QualityOptions.LiveAvakinOthers, "Default", 25, (lAvakin, lProgress) =>
 		{
 			if (lProgress != Brivator.AvakinController.eStateProgress.Finished)
 				return;
 			// The user left (or the player did) while the avatar was built.
-			if (!m_RemoteAvatarsBuilding.Remove(souqaId))
-			{
+			if (!m_RemoteAvatarsBuilding.Remove(souqaId) && lAvakin != null)
 				lAvakin.GetComponent<Brivator.AvakinController>().KillMe();
-				return;
-			}
-			lAvakin.name = "Avakin_" + souqaId;
-			lAvakin.transform.SetParent(Services.Main.GetActorObjectsRoot());
-			ActionController controller = lAvakin.GetOrAddComponent<ActionController>();
-			controller.AvakinController = lAvakin.GetComponent<Brivator.AvakinController>();
-			controller.AnimationController = lAvakin.GetOrAddComponent<AnimationController>();
-			controller.NickName = GetUserData(souqaId)?.DisplayName ?? souqaId;
-			RegisterActionController(souqaId, controller);
-			AddAvakinInteractions(lAvakin, souqaId, controller.NickName);
 		}, false, "avakin_" + souqaId);
+		// The avatar is the room's at once, built in place: what comes with its user (his pet) finds and links to it.
+		avakin.name = "Avakin_" + souqaId;
+		avakin.transform.SetParent(Services.Main.GetActorObjectsRoot());
+		ActionController controller = avakin.GetOrAddComponent<ActionController>();
+		controller.AvakinController = avakin.GetComponent<Brivator.AvakinController>();
+		controller.AnimationController = avakin.GetOrAddComponent<AnimationController>();
+		controller.NickName = nickName;
+		RegisterActionController(souqaId, controller);
+		AddAvakinInteractions(avakin, souqaId, nickName);
 	}
 
 	/// <summary>The other users' avatars go with the room.</summary>

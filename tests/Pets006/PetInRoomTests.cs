@@ -89,6 +89,28 @@ namespace Tests.Pets006
 			}
 		}
 
+		[Fact]
+		public async Task AnotherUsersPet_FindsHisAvatarInTheRoom_AndLinksToIt()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			// The seeded player, with his Pup, is in the room when his friend's game comes in.
+			SmartFoxClient owner = Sfs.Join(server, "1001", 1);
+			try
+			{
+				using PlayerRun friend = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1", "password2") + PlayerRun.InRoom);
+				// Her game builds his pet and links it to his avatar (it found none while his avatar was still being built,
+				// so hiding him left his pet in view).
+				string output = friend.End("until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\nquit\n");
+				Assert.Contains("PetkinBundleAssetComponent initialising", output);
+				Assert.DoesNotContain("failed to find ActionController", output);
+			}
+			finally
+			{
+				owner.Disconnect();
+			}
+		}
+
 		/// <summary>How far forward the pet stands, as its answer gives its position.</summary>
 		static double Z(Dictionary<string, object> answer) => System.Convert.ToDouble(((IList<object>)answer["pos"])[2]);
 	}
