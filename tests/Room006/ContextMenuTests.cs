@@ -165,41 +165,6 @@ namespace Tests.Room006
 		}
 
 		[Fact]
-		public async Task APairedAnimationTheSenderCancels_IsWithdrawnFromTheOtherUser()
-		{
-			await using GameServer server = await GameServer.StartAsync();
-			var heard = new List<Dictionary<string, object>>();
-			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
-			try
-			{
-				other.SetUserVariables(new System.Collections.Hashtable { { "ft", new System.Collections.Hashtable { { "avakin-interactions", 1 } } } });
-				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
-				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
-					+ "click Container/Cell(Clone)#4\nuntil EnhancedGridCell(Clone)/Interactions\nclick EnhancedGridCell(Clone)/Interactions\n"
-					+ "until EnhancedGridCell(Clone)/interaction_hug_01\nclick EnhancedGridCell(Clone)/interaction_hug_01\nuntil \"Waiting for Friend to answer\"\n");
-				await player.SeenAsync("until: saw \"Waiting for Friend to answer\"");
-				string offer = null;
-				Sfs.PumpUntil(other, () =>
-				{
-					lock (heard) offer = heard.Find(h => (string)h["r"] == "io")?["o"] as string;
-					return offer != null;
-				});
-
-				// The player gives up waiting (the page's Cancel): the offer ends for the other user too.
-				player.Send("click Interactions/Information/BtnInfo\n");
-				Sfs.PumpUntil(other, () =>
-				{
-					lock (heard) return heard.Exists(h => (string)h["r"] == "if" && (string)h["o"] == offer && System.Convert.ToInt32(h["res"]) == 1);
-				});
-				player.End("quit\n");
-			}
-			finally
-			{
-				other.Disconnect();
-			}
-		}
-
-		[Fact]
 		public async Task AHugOfferedFromThePlayersGame_ReachesTheOtherUsersGame_WhereItIsAccepted_AndBothPerformIt()
 		{
 			await using GameServer server = await GameServer.StartAsync();

@@ -8,8 +8,6 @@ namespace GARRAREX
 			if (!string.IsNullOrEmpty(m_OtherUserSouqaId) && Services.Ref.InteractionManager.Exists)
 			{
 				Services.InteractionManager.CloseInteraction(m_OtherUserSouqaId);
-				// The zone ends the offers still open to them ("ic"), so their game takes them off its screen.
-				Services.SmartFoxWrapper.SendXt("me", "ic", new System.Collections.Hashtable { { "u", m_OtherUserSouqaId } });
 			}
 		}
 

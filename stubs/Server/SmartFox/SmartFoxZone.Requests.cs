@@ -130,21 +130,6 @@ namespace StubServer.SmartFox
             return message;
         }
 
-        /// <summary>
-        /// "ic" {u}: the sender gives up what he offered u and u has not answered (a paired animation; a gift, paid
-        /// for, stays): u gets "if" with a failure for each, as when the sender leaves.
-        /// </summary>
-        private void WithdrawOffers(SfsUser user, JsonObject data)
-        {
-            var to = data["u"]?.ToString();
-            foreach (var offer in m_Offers.Values.Where(o => o.Sender == user && o.To == to && o.Type != GiftType).ToList())
-            {
-                m_Offers.Remove(offer.Id);
-                if (m_Users.GetValueOrDefault(to) is SfsUser recipient)
-                    Reply(recipient, Finalised(offer, ResultFailure, user.Name));
-            }
-        }
-
         /// <summary>A user's offers end with them: those sent to them fail for their senders, those they sent for their recipients.</summary>
         private void DropOffers(SfsUser user)
         {

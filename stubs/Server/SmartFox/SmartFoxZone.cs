@@ -563,9 +563,6 @@ namespace StubServer.SmartFox
                 case "ir":
                     AnswerOffer(user, data);
                     break;
-                case "ic":
-                    WithdrawOffers(user, data);
-                    break;
                 case "ru":
                     AreaUpdated(user, data);
                     break;
