@@ -72,11 +72,12 @@ namespace Tests.Social006
         }
 
         /// <summary>
-        /// I03 refused: the newcomer asks the player and takes it back while the player has his request open; the player's
-        /// Accept is refused by the server (409, no request left), and the details say so in a popup.
+        /// I03 taken back: the newcomer asks the player and takes it back while the player has his request open; the
+        /// cancel reaches the running game at once (the details drop Accept), and an Accept sent after it is refused by
+        /// the server (409, no request left).
         /// </summary>
         [Fact]
-        public async Task AnAcceptOfARequestTakenBackMeanwhile_IsRefusedWithAPopup()
+        public async Task ARequestTakenBackMeanwhile_LeavesItsDetailsAndAnAcceptIsRefused()
         {
             await using GameServer server = await GameServer.StartAsync();
             string newcomer = await Session(server, "newcomer@example.com", "password6");
@@ -86,8 +87,11 @@ namespace Tests.Social006
                 + "click Container/1006/Btn\nuntil \"button \\\"Accept\\\"\"\n");
             await run.SeenAsync("until: saw \"button \"Accept\"\"");
             Assert.Equal(HttpStatusCode.OK, (await Call(server, "social/1/friend/1/cancel", new { user_ids = new[] { "1001" } }, newcomer)).Item1);
-            string output = run.End("click Accept\nuntil \"That could not be done. Please try again.\"\nscreen\nquit\n");
-            Assert.Contains("text \"That could not be done. Please try again.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", PlayerRun.LastScreen(output));
+            string output = run.End("until no \"button \\\"Accept\\\"\"\nscreen\nquit\n");
+            Assert.Contains("until: gone \"button \"Accept\"\"", output);
+            Assert.Contains("button \"Block\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)", PlayerRun.LastScreen(output));
+            string player = await Session(server, "player@example.com", "password1");
+            Assert.Equal(HttpStatusCode.Conflict, (await Call(server, "social/1/friend/1/approve", new { user_ids = new[] { "1006" } }, player)).Item1);
             (_, JsonObject list) = await Call(server, "social/1/friend/1/list", null, newcomer);
             Assert.Empty(list["friends"].AsArray());
         }

@@ -37,6 +37,30 @@ namespace Tests.Social006
             Assert.Contains("button \"Select (selected)\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1002/BtnSelection", selected);
         }
 
+        /// <summary>
+        /// I01–I03 while the list is open: another player's request reaches the player's Pending tab at once (the web
+        /// API pushes a friend envelope on his message socket, on which FriendsManager reads the list again), and his
+        /// taking it back clears it.
+        /// </summary>
+        [Fact]
+        public async Task ARequestAndItsCancelReachTheOpenPendingTabAtOnce()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun run = PlayerRun.Start(server);
+            run.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnFriends/Btn\nuntil BtnInvite\nclick BtnPending/Button\nuntil \"No friend requests\"\n");
+            await run.SeenAsync("until: saw \"No friend requests\"");
+            string asker = await FriendActionsTests.Session(server, "newcomer@example.com", "password6");
+            await FriendActionsTests.Call(server, "social/1/friend/1/request", new { user_ids = new[] { "1001" } }, asker);
+            run.Send("until Container/1006/Btn\nscreen\n");
+            await run.SeenAsync("until: saw \"Container/1006/Btn\"");
+            await FriendActionsTests.Call(server, "social/1/friend/1/cancel", new { user_ids = new[] { "1001" } }, asker);
+            string output = run.End("until \"No friend requests\"\nquit\n");
+
+            Assert.Contains("until: saw \"Container/1006/Btn\"", output);
+            Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn", PlayerRun.LastScreen(output));
+            Assert.Equal(2, output.Split("until: saw \"No friend requests\"").Length - 1);
+        }
+
         /// <summary>The screen print that follows the first line holding this text.</summary>
         internal static string ScreenAfter(string output, string text)
         {

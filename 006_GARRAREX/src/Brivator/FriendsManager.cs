@@ -4,6 +4,7 @@ using System.Linq;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.WebService;
+using GARRAREX.WebService.Models.Pipeline;
 
 namespace Brivator
 {
@@ -11,7 +12,8 @@ namespace Brivator
 	/// The player's friends, requests and blocked people, one Friend per Souqa id. LoadFriends reads
 	/// the list from the server; each action (request, approve, reject, cancel, block, unblock,
 	/// delete) goes to the server and, when it answers, moves the Friend to its new state and raises
-	/// OnFriendStateChange.
+	/// OnFriendStateChange. A friend envelope on the message socket (another player changed his
+	/// friendship with the player) reads the list again.
 	/// </summary>
 	public static class FriendsManager
 	{
@@ -38,6 +40,8 @@ namespace Brivator
 		public static event Action OnRequestsOrPendingChanged;
 
 		public static eListState State { get; private set; } = eListState.NotLoaded;
+
+		static WebConnectionSubscriptionToken s_FriendPushes;
 
 		public static List<Friend> FriendsList => InState(Friend.eState.friend);
 		public static List<Friend> BlockedList => InState(Friend.eState.blocked);
@@ -110,6 +114,7 @@ namespace Brivator
 
 		static async UniTaskVoid LoadFriendsAsync(bool limitsEnabled, bool hardCapOnLoad, Action callback)
 		{
+			s_FriendPushes ??= WebServices.WebSocket.Subscribe(Envelope.PayloadOneofCase.Friend, envelope => LoadFriends(limitsEnabled, null, true, false));
 			State = eListState.Loading;
 			IWebRequest request = await WebServices.FriendList(limitsEnabled, hardCapOnLoad).ToUniTask();
 			if (request.IsSuccess && request.ResponseData != null && request.ResponseData.TryGetValue("friends", out object list) && list is System.Collections.IEnumerable entries)

@@ -299,7 +299,24 @@ namespace StubServer.Game
                 string userName = me.UserId.ToString();
                 ToZone(zone => zone.SetBlocked(userName, blocked));
             }
+            foreach (Account other in others)
+            {
+                PushFriend(other, me);
+            }
             return GameReply.Ok(new JsonObject { ["friends"] = new JsonArray(others.Select(o => (JsonNode)FriendEntry(me, o)).ToArray()) });
+        }
+
+        /// <summary>Tells the player's message socket that his friendship with the other changed: friend {1 friend_id, 2 status} (the pipeline's RelationshipStatus).</summary>
+        private void PushFriend(Account account, Account other)
+        {
+            var body = new System.IO.MemoryStream();
+            var output = new Google.Protobuf.CodedOutputStream(body);
+            output.WriteTag(1, Google.Protobuf.WireFormat.WireType.Varint);
+            output.WriteInt64(other.UserId);
+            output.WriteTag(2, Google.Protobuf.WireFormat.WireType.Varint);
+            output.WriteEnum(Array.IndexOf(new[] { "none", "friend", "request", "pending", "blocked" }, RelationOf(account, other)));
+            output.Flush();
+            LibChat.PipelineModule.Push(m_App, account.UserId.ToString(), 12, body.ToArray());
         }
     }
 }

@@ -3,8 +3,10 @@
 // A chat envelope carries a LibChat Request to the same ChatBackend as /libchat; its Response goes back in a chat
 // envelope of the same id, and pushed LibChat packets in chat envelopes without one. Any other payload (presence,
 // friends, feed, …) is answered with an error envelope (code 1, INVALID_PAYLOAD): the stand-in serves only chat here.
+// The web API pushes a friend envelope (12 friend {1 friend_id, 2 status}) to a player whose friendship another changed.
 // The player is the one whose web API session the X-Norravik-JWTSession header names; without one the answer is 401.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Net.WebSockets;
 using System.Threading;
@@ -19,6 +21,22 @@ namespace StubServer.LibChat
     {
         public const string Route = "/ws/1/pipeline/1/connect";
         private const int InvalidPayload = 1;
+        private static readonly ConcurrentDictionary<WebApplication, ConcurrentDictionary<Func<byte[], Task>, string>> s_Sockets = new();
+
+        /// <summary>Pushes an envelope without id carrying this payload field to each pipeline socket the player has open.</summary>
+        public static void Push(WebApplication app, string souqaId, int field, byte[] body)
+        {
+            if (s_Sockets.TryGetValue(app, out var sockets))
+            {
+                foreach (var socket in sockets)
+                {
+                    if (socket.Value == souqaId)
+                    {
+                        _ = socket.Key(Envelope(null, field, body));
+                    }
+                }
+            }
+        }
 
         public static void Map(WebApplication app)
         {
@@ -38,11 +56,11 @@ namespace StubServer.LibChat
                 }
 
                 using var socket = await context.WebSockets.AcceptWebSocketAsync();
-                await ServeAsync(LibChatModule.For(app), socket, userId.ToString(), context.RequestAborted);
+                await ServeAsync(app, LibChatModule.For(app), socket, userId.ToString(), context.RequestAborted);
             });
         }
 
-        private static async Task ServeAsync(ChatBackend backend, WebSocket socket, string souqaId, CancellationToken cancel)
+        private static async Task ServeAsync(WebApplication app, ChatBackend backend, WebSocket socket, string souqaId, CancellationToken cancel)
         {
             var sendLock = new SemaphoreSlim(1, 1);
 
@@ -63,6 +81,9 @@ namespace StubServer.LibChat
             }
 
             var session = backend.Connect(souqaId, packet => SendAsync(ChatEnvelope(null, packet)));
+            var sockets = s_Sockets.GetOrAdd(app, _ => new ConcurrentDictionary<Func<byte[], Task>, string>());
+            Func<byte[], Task> push = SendAsync;
+            sockets[push] = souqaId;
             try
             {
                 var buffer = new byte[64 * 1024];
@@ -96,6 +117,7 @@ namespace StubServer.LibChat
             }
             finally
             {
+                sockets.TryRemove(push, out _);
                 session.Close();
             }
         }
