@@ -118,11 +118,17 @@ namespace Tests.Social006
             }
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\n"
                 + "click BtnFavourite\nuntil \"Your favourites list is full.\"\nscreen\nclick Close\nuntil no Panel_FriendsDetail(Clone)\n"
-                + "click 1002/BtnSelection\nclick 1003/BtnSelection\nuntil \"2 selected\"\nscreen\nclick MultiSelectHeader/BtnAction\nuntil \"2 Users Selected\"\nscreen\nquit\n");
+                + "click 1002/BtnSelection\nclick 1003/BtnSelection\nuntil \"2 selected\"\nscreen\nclick MultiSelectHeader/BtnAction\nuntil \"2 Users Selected\"\nscreen\n"
+                // All eleven picked (the last one below the list's view, after a drag), Message is over the limit (10).
+                + "press escape\nuntil no Panel_FriendsDetail(Clone)\nclick 1091/BtnSelection\nclick 1090/BtnSelection\nclick 1006/BtnSelection\nclick 1004/BtnSelection\n"
+                + "click 1031/BtnSelection\nclick 1032/BtnSelection\nclick 1092/BtnSelection\nclick 1033/BtnSelection\nuntil \"10 selected\"\n"
+                + "drag Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller 1500\nuntil 1005/BtnSelection\nclick 1005/BtnSelection\nuntil \"11 selected\"\n"
+                + "click MultiSelectHeader/BtnAction\nuntil \"11 Users Selected\"\nclick Message\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\nquit\n");
             Assert.Contains("until: saw \"Your favourites list is full.\"", output);
             // Two picked: the header's action and the details' Message read as texts, not their keys.
             Assert.Contains("button \"Group actions\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/BtnAction", FriendsListTests.ScreenAfter(output, "until: saw \"2 selected\""));
-            Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent/ButtonPrefab(Clone)/Button", PlayerRun.LastScreen(output));
+            Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent/ButtonPrefab(Clone)/Button", FriendsListTests.ScreenAfter(output, "until: saw \"2 Users Selected\""));
+            Assert.Contains("text \"You can pick up to 10 friends for this.\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", PlayerRun.LastScreen(output));
             lock (data.Lock)
             {
                 Assert.Equal(10, data.Accounts[1001].UserEntries["favourite_friends"]["value"].AsArray().Count);
