@@ -72,11 +72,12 @@ namespace Tests.Social006
         }
 
         /// <summary>
-        /// I03 refused: the newcomer asks the player and takes it back while the player has his request open; the player's
-        /// Accept is refused by the server (409, no request left), and the details say so in a popup.
+        /// I03 taken back: the newcomer asks the player and takes it back while the player has his request open; the
+        /// cancel reaches the running game at once (the details drop Accept), and an Accept sent after it is refused by
+        /// the server (409, no request left).
         /// </summary>
         [Fact]
-        public async Task AnAcceptOfARequestTakenBackMeanwhile_IsRefusedWithAPopup()
+        public async Task ARequestTakenBackMeanwhile_LeavesItsDetailsAndAnAcceptIsRefused()
         {
             await using GameServer server = await GameServer.StartAsync();
             string newcomer = await Session(server, "newcomer@example.com", "password6");
@@ -86,8 +87,11 @@ namespace Tests.Social006
                 + "click Container/1006/Btn\nuntil \"button \\\"Accept\\\"\"\n");
             await run.SeenAsync("until: saw \"button \"Accept\"\"");
             Assert.Equal(HttpStatusCode.OK, (await Call(server, "social/1/friend/1/cancel", new { user_ids = new[] { "1001" } }, newcomer)).Item1);
-            string output = run.End("click Accept\nuntil \"That could not be done. Please try again.\"\nscreen\nquit\n");
-            Assert.Contains("text \"That could not be done. Please try again.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", PlayerRun.LastScreen(output));
+            string output = run.End("until no \"button \\\"Accept\\\"\"\nscreen\nquit\n");
+            Assert.Contains("until: gone \"button \"Accept\"\"", output);
+            Assert.Contains("button \"Block\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)", PlayerRun.LastScreen(output));
+            string player = await Session(server, "player@example.com", "password1");
+            Assert.Equal(HttpStatusCode.Conflict, (await Call(server, "social/1/friend/1/approve", new { user_ids = new[] { "1006" } }, player)).Item1);
             (_, JsonObject list) = await Call(server, "social/1/friend/1/list", null, newcomer);
             Assert.Empty(list["friends"].AsArray());
         }
@@ -114,11 +118,17 @@ namespace Tests.Social006
             }
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\n"
                 + "click BtnFavourite\nuntil \"Your favourites list is full.\"\nscreen\nclick Close\nuntil no Panel_FriendsDetail(Clone)\n"
-                + "click 1002/BtnSelection\nclick 1003/BtnSelection\nuntil \"2 selected\"\nscreen\nclick MultiSelectHeader/BtnAction\nuntil \"2 Users Selected\"\nscreen\nquit\n");
+                + "click 1002/BtnSelection\nclick 1003/BtnSelection\nuntil \"2 selected\"\nscreen\nclick MultiSelectHeader/BtnAction\nuntil \"2 Users Selected\"\nscreen\n"
+                // All eleven picked (the last one below the list's view, after a drag), Message is over the limit (10).
+                + "press escape\nuntil no Panel_FriendsDetail(Clone)\nclick 1091/BtnSelection\nclick 1090/BtnSelection\nclick 1006/BtnSelection\nclick 1004/BtnSelection\n"
+                + "click 1031/BtnSelection\nclick 1032/BtnSelection\nclick 1092/BtnSelection\nclick 1033/BtnSelection\nuntil \"10 selected\"\n"
+                + "drag Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller 1500\nuntil 1005/BtnSelection\nclick 1005/BtnSelection\nuntil \"11 selected\"\n"
+                + "click MultiSelectHeader/BtnAction\nuntil \"11 Users Selected\"\nclick Message\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\nquit\n");
             Assert.Contains("until: saw \"Your favourites list is full.\"", output);
             // Two picked: the header's action and the details' Message read as texts, not their keys.
             Assert.Contains("button \"Group actions\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/BtnAction", FriendsListTests.ScreenAfter(output, "until: saw \"2 selected\""));
-            Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent/ButtonPrefab(Clone)/Button", PlayerRun.LastScreen(output));
+            Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent/ButtonPrefab(Clone)/Button", FriendsListTests.ScreenAfter(output, "until: saw \"2 Users Selected\""));
+            Assert.Contains("text \"You can pick up to 10 friends for this.\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", PlayerRun.LastScreen(output));
             lock (data.Lock)
             {
                 Assert.Equal(10, data.Accounts[1001].UserEntries["favourite_friends"]["value"].AsArray().Count);

@@ -5,6 +5,7 @@
 // friends, feed, …) is answered with an error envelope (code 1, INVALID_PAYLOAD): the stand-in serves only chat here.
 // Where the web API changes a player's data for him (a mail to him, his group), Hint sends each of his sessions a
 // presence envelope without an id (10 presence {1 hint}, an eHint name of the game's Presence.Client).
+// The web API pushes a friend envelope (12 friend {1 friend_id, 2 status}) to a player whose friendship another changed.
 // The player is the one whose web API session the X-Norravik-JWTSession header names; without one the answer is 401.
 using System;
 using System.Collections.Generic;
@@ -31,18 +32,32 @@ namespace StubServer.LibChat
         /// <summary>Sends the user's open sessions on this server a presence envelope naming the hint.</summary>
         public static void Hint(WebApplication app, long userId, string hint)
         {
+            var presence = new MemoryStream();
+            var output = new CodedOutputStream(presence);
+            output.WriteTag(1, WireFormat.WireType.LengthDelimited);
+            output.WriteString(hint);
+            output.Flush();
+            Push(app, userId, 10, presence.ToArray());
+        }
+
+        /// <summary>Pushes an envelope without id carrying this payload field to each pipeline socket the player has open.</summary>
+        public static void Push(WebApplication app, string souqaId, int field, byte[] body)
+        {
+            if (long.TryParse(souqaId, out long userId))
+            {
+                Push(app, userId, field, body);
+            }
+        }
+
+        private static void Push(WebApplication app, long userId, int field, byte[] body)
+        {
             Dictionary<long, List<Func<byte[], Task>>> sessions = Sessions(app);
             Func<byte[], Task>[] sends;
             lock (sessions)
             {
                 sends = sessions.TryGetValue(userId, out List<Func<byte[], Task>> list) ? list.ToArray() : Array.Empty<Func<byte[], Task>>();
             }
-            var presence = new MemoryStream();
-            var output = new CodedOutputStream(presence);
-            output.WriteTag(1, WireFormat.WireType.LengthDelimited);
-            output.WriteString(hint);
-            output.Flush();
-            byte[] envelope = Envelope(null, 10, presence.ToArray());
+            byte[] envelope = Envelope(null, field, body);
             foreach (Func<byte[], Task> send in sends)
             {
                 _ = send(envelope);
