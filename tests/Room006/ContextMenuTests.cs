@@ -65,9 +65,10 @@ namespace Tests.Room006
 			{
 				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
 				const string Selection = "@UGUI(Clone)/Canvas/Panel_InteractionSelection(Clone)/RTPanel/";
-				// The welcome mail's notice comes first, so that it takes no press later (the bar closes after 5 idle seconds).
-				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until \"Player sent you a gift\" 90s\nuntil Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
-					+ "click Container/Cell(Clone)#5\nuntil Cells/Cell2\nscreen\nclick Cells/Cell2\nuntil Selected/TxtItemName\nscreen\n");
+				// The bar is opened as soon as it shows (it closes after 5 idle seconds; its open list keeps it up), then the
+				// welcome mail's notice is waited for, so that it takes no press later.
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
+					+ "until \"Player sent you a gift\" 90s\nclick Container/Cell(Clone)#5\nuntil Cells/Cell2\nscreen\nclick Cells/Cell2\nuntil Selected/TxtItemName\nscreen\n");
 				string shown = await player.SeenAsync("=== screen: scene 'Main'", 2);
 				string ring = PlayerRun.LastScreen(shown);
 				// Before a pick the picker asks for one (its text, not its key).
@@ -80,7 +81,8 @@ namespace Tests.Room006
 				Assert.Contains("button \"Buy\" (disabled)  " + Selection + "Selected/BtnBuy", ring);
 
 				// The rose is within the coins: bought, it is offered to the other user.
-				player.Send("click Cells/Cell1\nwait 1s\nclick Selected/BtnBuy\nuntil no Panel_InteractionSelection(Clone)\nscreen\n");
+				// The bar's list is opened again at once, so that the bar is still up when the answer comes (late on a loaded machine).
+				player.Send("click Cells/Cell1\nwait 1s\nclick Selected/BtnBuy\nuntil no Panel_InteractionSelection(Clone)\nscreen\nwait 1s\npress space\nuntil Container/Cell(Clone)\n");
 				Dictionary<string, object> offer = null;
 				Sfs.PumpUntil(other, () =>
 				{
@@ -100,7 +102,7 @@ namespace Tests.Room006
 				Assert.Contains("text \"4,950\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", paid);
 
 				// The answered gift is no longer open: Interact opens the interaction page (no "cancel the one under way").
-				string output = player.End("press space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#4\nuntil \"Choose what to do with Friend\"\nscreen\nquit\n");
+				string output = player.End("click Container/Cell(Clone)#4\nuntil \"Choose what to do with Friend\"\nscreen\nquit\n");
 				Assert.Contains("until: saw \"Choose what to do with Friend\"", output);
 				Assert.DoesNotContain("Panel_Popup(Clone)", PlayerRun.LastScreen(output));
 			}
