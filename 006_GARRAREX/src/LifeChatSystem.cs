@@ -60,6 +60,12 @@ public class LifeChatSystem
 	/// <summary>The lines since the room was entered.</summary>
 	public IReadOnlyList<ChatData> Conversation => m_Conversation;
 
+	/// <summary>The conversations go with the chat panel (UIManager.DestroyAll), so a new panel builds its tabs afresh.</summary>
+	public LifeChatSystem()
+	{
+		GARRAREX.UI.Framework.UIManager.destroyAllEvent += m_LifeConversations.Clear;
+	}
+
 	public void SubmitPublicMessage(string lMessage)
 	{
 		if (!string.IsNullOrEmpty(lMessage))

@@ -53,7 +53,10 @@ namespace Tests.Apartment006
             player.Send("click Panel_LiveDrawer(Clone)/Drawer/ContentArea/SquaredButtons/Container/cell_Exit/Button\nuntil ButtonHolder/Ok\nclick ButtonHolder/Ok\n"
                 + "until Panel_Frontend2(Clone)/ApartmentsCell 60s\nscreen\n");
             // The player's avatar goes with the room: no name tag of his is left over the front end.
-            Assert.DoesNotContain("NameTag_1001", PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 5)));
+            string front = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 5));
+            Assert.DoesNotContain("NameTag_1001", front);
+            // The room's panels go with it too: no chat (nor bubbles, live indicator, context menu) over the front end.
+            Assert.DoesNotContain("Panel_Chat(Clone)", front);
             player.Send("click Panel_Frontend2(Clone)/ApartmentsCell\nuntil TravelSceneInfo/btnEnter\nclick btnEnter\n" + PlayerRun.InRoom + "screen\n");
             string again = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 6));
             Assert.Contains("game states: none (app state Live)", again);

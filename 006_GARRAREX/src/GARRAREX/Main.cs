@@ -175,6 +175,8 @@ namespace GARRAREX
 			EventLog.Add("ExitScene");
 			// The player's avatar goes with the scene (its name tag with it), and the room's music stops.
 			LiveAvatarCleanUp();
+			// The room's panels (chat, bubbles, live indicator, context menu, name tags) go with it, as a scene load takes them.
+			Services.UIManager.DestroyAll();
 			if (Services.Ref.AvaBeatsManager.Exists)
 			{
 				Services.AvaBeatsManager.QuitRadio();
