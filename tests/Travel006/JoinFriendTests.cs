@@ -54,7 +54,7 @@ namespace Tests.Travel006
                 using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/2");
                 player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
                     + "until Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent\nscreen\nclick Join\nuntil \"Leave this space and travel?\"\nclick Ok\n"
-                    + "until NameTag_1002/TxtName\nuntil NameTag_1001/TxtName\nscreen\n");
+                    + "until NameTag_1002/TxtName\nuntil NameTag_1001/TxtName\nuntil \"game states: none (app state Live)\"\nscreen\n");
                 // The details' screen, then the one printed in the friend's room.
                 string output = await player.SeenAsync("=== screen: scene 'Main'", 2);
                 Assert.Contains("text \"Online\"  @UGUI(Clone)/Canvas/Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtStatus", output);
