@@ -176,8 +176,8 @@ namespace GARRAREX.LibChat
 		/// <summary>
 		/// A thread the player was added to (a DM or group another player started) becomes a ChatThread; a draft of
 		/// his own for the same thread, registered later, takes its place in the list (RegisterThread). A group he was
-		/// removed from (the library has let it go) is left as his own leave is; another change of a known thread's
-		/// roster re-reads its members and tells of the thread as updated.
+		/// removed from (the library has let it go) is left as his own leave is; another member's removal from a known
+		/// thread re-reads its members and tells of the thread as updated.
 		/// </summary>
 		private void OnRosterChange(RosterChangeEvent rosterChange)
 		{
@@ -191,7 +191,7 @@ namespace GARRAREX.LibChat
 				DropThread(removed, eUpdateType.ThreadLeft);
 				EmitGlobalEvent(eUpdateType.ThreadRemoved, removed.Id);
 			}
-			else if (removed != null)
+			else if (removed != null && rosterChange.RosterRemoved != null && rosterChange.RosterRemoved.Count > 0)
 			{
 				removed.UpdateChatMemberList();
 				EmitGlobalEvent(eUpdateType.ThreadUpdated, removed.Id);
