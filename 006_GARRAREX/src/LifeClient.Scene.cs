@@ -66,8 +66,6 @@ public partial class LifeClient
 	private readonly Dictionary<string, List<ServerVariable>> m_UserVariableBindings = new Dictionary<string, List<ServerVariable>>();
 	private readonly Dictionary<string, Action<Hashtable>> m_UserVariableListeners = new Dictionary<string, Action<Hashtable>>();
 	private readonly Queue<Dictionary<string, object>> m_PendingActionData = new Queue<Dictionary<string, object>>();
-	/// <summary>The other users whose avatars are being built.</summary>
-	private readonly HashSet<string> m_RemoteAvatarsBuilding = new HashSet<string>();
 
 	private Area m_RefreshedArea;
 	private bool m_RefreshScene;
@@ -167,7 +165,6 @@ public partial class LifeClient
 
 	partial void OnSceneUserLeft(string lSouqaId)
 	{
-		m_RemoteAvatarsBuilding.Remove(lSouqaId);
 		if (lSouqaId != Services.User.SouqaID && GetActionController(lSouqaId) is ActionController left)
 		{
 			// Gone at once from the context menu (its interaction unregisters as it is disabled), not at the frame's end.
@@ -444,18 +441,12 @@ public partial class LifeClient
 	private void CreateRemoteAvatar(User lUser)
 	{
 		string souqaId = lUser.GetName();
-		if (souqaId == Services.User.SouqaID || GetActionController(souqaId) != null || !m_RemoteAvatarsBuilding.Add(souqaId))
+		if (souqaId == Services.User.SouqaID || GetActionController(souqaId) != null)
 			return;
 		string nickName = GetUserData(souqaId)?.DisplayName ?? souqaId;
-		GameObject avakin = Brivator.Avakin.CreateFromConfig(Brivator.AvakinController.eAvatarType.RemoteNonPlayer, PublishedConfig(lUser), souqaId, QualityOptions.LiveAvakinOthers, "Default", 25, (lAvakin, lProgress) =>
-		{
-			if (lProgress != Brivator.AvakinController.eStateProgress.Finished)
-				return;
-			// The user left (or the player did) while the avatar was built.
-			if (!m_RemoteAvatarsBuilding.Remove(souqaId) && lAvakin != null)
-				lAvakin.GetComponent<Brivator.AvakinController>().KillMe();
-		}, false, "avakin_" + souqaId);
-		// The avatar is the room's at once, built in place: what comes with its user (his pet) finds and links to it.
+		// The avatar is the room's at once, built in place: what comes with its user (his pet) finds and links to it,
+		// and it goes with him (or the room) as the others do, built or not.
+		GameObject avakin = Brivator.Avakin.CreateFromConfig(Brivator.AvakinController.eAvatarType.RemoteNonPlayer, PublishedConfig(lUser), souqaId, QualityOptions.LiveAvakinOthers, "Default", 25, null, false, "avakin_" + souqaId);
 		avakin.name = "Avakin_" + souqaId;
 		avakin.transform.SetParent(Services.Main.GetActorObjectsRoot());
 		ActionController controller = avakin.GetOrAddComponent<ActionController>();
@@ -469,7 +460,6 @@ public partial class LifeClient
 	/// <summary>The other users' avatars go with the room.</summary>
 	private void DestroyRemoteAvatars()
 	{
-		m_RemoteAvatarsBuilding.Clear();
 		foreach (ActionController controller in GetAllActionControllers())
 		{
 			if (controller != null && controller.SouqaId != Services.User.SouqaID)

@@ -316,7 +316,7 @@ namespace StubServer.Game
             output.WriteTag(2, Google.Protobuf.WireFormat.WireType.Varint);
             output.WriteEnum(Array.IndexOf(new[] { "none", "friend", "request", "pending", "blocked" }, RelationOf(account, other)));
             output.Flush();
-            LibChat.PipelineModule.Push(m_App, account.UserId.ToString(), 12, body.ToArray());
+            LibChat.PipelineModule.Push(m_App, account.UserId, 12, body.ToArray());
         }
     }
 }

@@ -41,15 +41,7 @@ namespace StubServer.LibChat
         }
 
         /// <summary>Pushes an envelope without id carrying this payload field to each pipeline socket the player has open.</summary>
-        public static void Push(WebApplication app, string souqaId, int field, byte[] body)
-        {
-            if (long.TryParse(souqaId, out long userId))
-            {
-                Push(app, userId, field, body);
-            }
-        }
-
-        private static void Push(WebApplication app, long userId, int field, byte[] body)
+        public static void Push(WebApplication app, long userId, int field, byte[] body)
         {
             Dictionary<long, List<Func<byte[], Task>>> sessions = Sessions(app);
             Func<byte[], Task>[] sends;

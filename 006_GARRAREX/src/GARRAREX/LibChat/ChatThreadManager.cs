@@ -185,16 +185,16 @@ namespace GARRAREX.LibChat
 			{
 				ProcessThreads();
 			}
-			ChatThread removed = FindChatThread(rosterChange.ThreadId);
-			if (m_Connection?.SessionData != null && removed != null && rosterChange.RosterRemoved != null && rosterChange.RosterRemoved.Contains(m_Connection.SessionData.UserId))
+			ChatThread thread = FindChatThread(rosterChange.ThreadId);
+			if (m_Connection?.SessionData != null && thread != null && rosterChange.RosterRemoved != null && rosterChange.RosterRemoved.Contains(m_Connection.SessionData.UserId))
 			{
-				DropThread(removed, eUpdateType.ThreadLeft);
-				EmitGlobalEvent(eUpdateType.ThreadRemoved, removed.Id);
+				DropThread(thread, eUpdateType.ThreadLeft);
+				EmitGlobalEvent(eUpdateType.ThreadRemoved, thread.Id);
 			}
-			else if (removed != null && rosterChange.RosterRemoved != null && rosterChange.RosterRemoved.Count > 0)
+			else if (thread != null && rosterChange.RosterRemoved != null && rosterChange.RosterRemoved.Count > 0)
 			{
-				removed.UpdateChatMemberList();
-				EmitGlobalEvent(eUpdateType.ThreadUpdated, removed.Id);
+				thread.UpdateChatMemberList();
+				EmitGlobalEvent(eUpdateType.ThreadUpdated, thread.Id);
 			}
 		}
 
