@@ -41,8 +41,11 @@ namespace Tests.Rewards006
             Assert.DoesNotContain("Container/5003", after);
 
             string player = await Chat006.MailTests.Login(server, "player@example.com", "password1");
-            (HttpStatusCode again, _) = await Chat006.MailTests.Call(server, "reward/1/reward/1/receive", new { reward_id = "email_verified_reward" }, player);
+            (HttpStatusCode again, _) = await Chat006.MailTests.Call(server, "reward/1/reward/1/receive", new { reward_id = "avakin_validate_account_email" }, player);
             Assert.Equal(HttpStatusCode.Conflict, again);
+            // Paid, the e-mail validation's challenge is complete, so the offers and the account page stop asking for it.
+            (_, JsonObject challenges) = await Chat006.MailTests.Call(server, "challenge/1/challenge/1/list", new { project = "AvakinLife", version = 0 }, player);
+            Assert.Contains("{\"name\":\"avakin_validate_account_email\",\"completed\":true}", challenges.ToJsonString());
         }
     }
 }
