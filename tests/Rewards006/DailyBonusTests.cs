@@ -9,7 +9,8 @@ namespace Tests.Rewards006
     /// The daily bonus as a person meets it: after the login the front end puts up the bonus (State_DailyBonus), which
     /// claims today's free day (reward/1/dailybonus/1/claim); the reward panel tells what was earned and its balance rises
     /// from the old one to the new; the day stays claimed, the front end no longer offers the bonus, and a login again the
-    /// same day is not offered it (no advert is ever loaded here, so no doubling is offered either).
+    /// same day is not offered it; a claim tried again is refused (no advert is ever loaded here, so no doubling is offered
+    /// either).
     /// </summary>
     public class DailyBonusTests
     {
@@ -50,6 +51,9 @@ namespace Tests.Rewards006
             output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\nscreen\nquit\n");
             Assert.DoesNotContain("State_DailyBonus OnEnter", output);
             Assert.DoesNotContain("Panel_DailyBonus", PlayerRun.LastScreen(output));
+            // Tried again all the same: the server refuses a second claim of the day (409).
+            string session = await Social006.FriendActionsTests.Session(server, "player@example.com", "password1");
+            Assert.Equal((System.Net.HttpStatusCode)409, (await Social006.FriendActionsTests.Call(server, "reward/1/dailybonus/1/claim", null, session)).Item1);
         }
     }
 }
