@@ -19,10 +19,13 @@ namespace Tests.Debug006
 			using (PlayerRun player = PlayerRun.Start(server))
 			{
 				player.Send(DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
-					+ "until \"Close debug panel\" 60s\nclick AssetValidator/Furniture\n");
+					+ "until \"Close debug panel\" 60s\nclick Developer/Benchmark\nclick AssetValidator/Furniture\n");
 				await player.SeenAsync("AssetValidator: Furniture run finished");
+				await player.SeenAsync("Benchmark: ");
 				output = player.End("quit\n");
 			}
+			// X01's Developer/Benchmark, pressed before the run, measures the frame rate for 5 s and logs it.
+			Assert.Matches("Benchmark: [0-9]+ frames in 5\\.[0-9] s, [0-9.]+ fps", output);
 			Assert.Contains("AssetValidator: Furniture run started", output);
 			Assert.Contains("TestRun - Asset: petkin_pup_01", output);
 			Assert.Contains("AssetValidator: Furniture run finished", output);
