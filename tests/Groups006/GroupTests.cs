@@ -231,6 +231,7 @@ namespace Tests.Groups006
             lock (data.Lock)
             {
                 data.Groups["g2"].Data["description"] = "Late-night parties and music";
+                data.Groups["g2"].Data["age_restricted"] = "RESTRICTED";
             }
 
             const string Selection = "Panel_GroupSelection(Clone)/PanelParent/Scroller/Scroller/Container/";
@@ -239,7 +240,8 @@ namespace Tests.Groups006
                 + "type InputName/InputField parties\nclick BtnLocation\nuntil \"" + Selection + "United States/Btn\"\nwait 1s\nscreen\n"
                 + "click \"" + Selection + "United States/Btn\"\nuntil no Panel_GroupSelection(Clone)\nclick BtnApply\nuntil \"1 found\"\nscreen\n"
                 + "click BtnFilters\nuntil Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/BtnLocation\nwait 1s\nclick BtnLocation\n"
-                + "until \"" + Selection + "Not set/Btn\"\nwait 1s\nclick \"" + Selection + "Not set/Btn\"\nuntil no Panel_GroupSelection(Clone)\nclick BtnApply\nuntil \"2 found\"\nscreen\nquit\n");
+                + "until \"" + Selection + "Not set/Btn\"\nwait 1s\nclick \"" + Selection + "Not set/Btn\"\nuntil no Panel_GroupSelection(Clone)\nclick BtnApply\nuntil \"2 found\"\nscreen\n"
+                + "click BtnFilters\nuntil Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/BtnLocation\nwait 1s\nclick BtnAgeVerified\nwait 1s\nclick BtnApply\nuntil \"1 found\"\nscreen\nquit\n");
             string locations = ScreenAfter(output, "until: saw \"" + Selection + "United States/Btn\"");
             Assert.Contains("text \"Filter by location\"  @UGUI(Clone)/Canvas/Panel_GroupSelection(Clone)", locations);
             Assert.Contains("Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/InputName/InputField", locations);
@@ -247,9 +249,12 @@ namespace Tests.Groups006
             Assert.Contains("button \"Night Owls Request to join 1/50\"", inUsa);
             Assert.Contains("text \"1 found\"", inUsa);
             Assert.DoesNotContain("Beach Club", inUsa);
-            string anywhere = PlayerRun.LastScreen(output);
+            string anywhere = ScreenAfter(output, "until: saw \"2 found\"");
             Assert.Contains("button \"Night Owls Request to join 1/50\"", anywhere);
             Assert.Contains("button \"Beach Club Open 1/50\"", anywhere);
+            string restricted = PlayerRun.LastScreen(output);
+            Assert.Contains("button \"Night Owls Request to join 1/50\"", restricted);
+            Assert.DoesNotContain("Beach Club", restricted);
         }
     }
 }

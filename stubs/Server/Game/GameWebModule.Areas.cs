@@ -181,7 +181,7 @@ namespace StubServer.Game
                 call.Data.Groups[group.Id] = group;
                 return GameReply.Ok(GroupRow(group));
             });
-            // Search: the query in the name or description, and each filter sent (language, location, tag, privacy).
+            // Search: the query in the name or description, and each filter sent (language, location, tag, age restriction, privacy).
             WithSession("grp/1/group/1/search", call => GameReply.Ok(new JsonObject
             {
                 ["clans"] = new JsonArray(call.Data.Groups.Values.Where(g => Listed(g, call)).Select(g => (JsonNode)GroupRow(g)).ToArray()),
@@ -324,6 +324,10 @@ namespace StubServer.Game
                 return false;
             }
             if (call.Body.ContainsKey("tag") && !(group.Data["tags"]?.AsArray() ?? new JsonArray()).Any(t => (string)t == call.Text("tag")))
+            {
+                return false;
+            }
+            if (call.Body.ContainsKey("age_restricted") && EnumName(call.Body["age_restricted"], AgeNames) != (string)group.Data["age_restricted"])
             {
                 return false;
             }
