@@ -66,6 +66,9 @@ namespace Tests.Chat006
             Assert.True(earned > 0);
             string collected = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Panel_MailNewMessage(Clone)/BtnSend\"", earned)));
             Assert.Contains("You earned 250 Avacoins!", collected);
+            // The balance rose by the reward: the seed's 5,000 and the daily bonus (under 100) made less than 5,250.
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock) Assert.True(data.Accounts[1001].Coins >= 5250, "coins " + data.Accounts[1001].Coins);
             string opened = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/BtnMoreFriends")));
             Assert.Contains("Panel_MailNewMessage(Clone)/BtnSend", opened);
             Assert.DoesNotContain("Panel_MailNewMessage(Clone)/FriendList", opened);
