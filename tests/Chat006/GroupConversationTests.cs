@@ -203,8 +203,14 @@ namespace Tests.Chat006
             string heard = await friend.SeenAsync("until: saw \"Player added you to the group\"");
             Assert.Contains("until: saw \"button \"Hello group\"\"", heard);
 
-            player.End("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
-                + "click Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\n"
+            // He renames it: her list names it anew (the thread's change read again).
+            player.Send("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
+                + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Edit group/Btn\"\nclick \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\n"
+                + "retype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\nclick Panel_ConversationGroupNameEdit(Clone)/BtnSave\nuntil no Panel_ConversationGroupNameEdit(Clone) 30s\n");
+            friend.Send("until \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/ThreadScroller/Scroller/Container/t1/TxtName\" 30s\n");
+            Assert.Contains("until: saw \"text \"Best friends\"", await friend.SeenAsync("Container/t1/TxtName\" "));
+
+            player.End("click Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\n"
                 + "click ButtonSingleParent/ButtonPrefab(Clone)/Button#1\nuntil ButtonHolder/Remove\nclick ButtonHolder/Remove\nuntil \"Friend left the group\" 30s\nquit\n");
             string removed = friend.End("until no Container/t1/Button 30s\nquit\n");
             Assert.Contains("until: gone \"Container/t1/Button\"", removed);

@@ -138,6 +138,8 @@ namespace GARRAREX.LibChat
 				Brivator.FriendsManager.OnFriendStateChange += OnFriendStateChange;
 				LibChatEventSubscriptionRouter.Unsubscribe<RosterChangeEvent>(OnRosterChange);
 				LibChatEventSubscriptionRouter.Subscribe<RosterChangeEvent>(OnRosterChange);
+				LibChatEventSubscriptionRouter.Unsubscribe<ThirdParty.LibChat.API.Events.EventTypes.Events.ThreadChangeEvent>(OnThreadChange);
+				LibChatEventSubscriptionRouter.Subscribe<ThirdParty.LibChat.API.Events.EventTypes.Events.ThreadChangeEvent>(OnThreadChange);
 				ChatStatus = eState.Available;
 				FinishInitialisation(true);
 			}
@@ -198,6 +200,24 @@ namespace GARRAREX.LibChat
 			}
 		}
 
+		/// <summary>
+		/// A thread's data changed on the server (another member renamed the group): its data is read again and the
+		/// thread told of as updated, so its cell and settings show its new name.
+		/// </summary>
+		private void OnThreadChange(ThirdParty.LibChat.API.Events.EventTypes.Events.ThreadChangeEvent threadChange)
+		{
+			ChatThread thread = FindChatThread(threadChange.ThreadId);
+			if (thread != null)
+			{
+				thread.GetThreadData(null, true).ContinueWith(_ =>
+				{
+					thread.OnUpdateAction.AttemptInvoke(ChatThread.eUpdateType.Thread);
+					thread.OnUpdateAction.AttemptInvoke(ChatThread.eUpdateType.GroupName);
+					EmitGlobalEvent(eUpdateType.ThreadUpdated, thread.Id);
+				}).Forget();
+			}
+		}
+
 		private void FinishInitialisation(bool success)
 		{
 			Action<bool> callback = m_InitialisationCallback;
@@ -217,6 +237,7 @@ namespace GARRAREX.LibChat
 		{
 			Brivator.FriendsManager.OnFriendStateChange -= OnFriendStateChange;
 			LibChatEventSubscriptionRouter.Unsubscribe<RosterChangeEvent>(OnRosterChange);
+			LibChatEventSubscriptionRouter.Unsubscribe<ThirdParty.LibChat.API.Events.EventTypes.Events.ThreadChangeEvent>(OnThreadChange);
 			foreach (ChatThread thread in Threads)
 			{
 				thread.CleanUpData();
