@@ -91,6 +91,9 @@ namespace Tests.Pets006
 			// A caption holding a word the server's check refuses is masked whole.
 			player.Send("retype CaptionInput a rudeword\nuntil \"input \\\"**********\\\"\" 60s\nscreen\n");
 			Assert.Contains("input \"**********\"  @" + Shot + "CaptionGo/CaptionInput", PlayerRun.LastScreen(await player.SeenAsync("input \"**********\"  @")));
+			// The filters' > shows the next of the PhotoFilters entry's filters.
+			player.Send("click UIFilters/BtnFilterRight\nuntil \"text \\\"1976\\\"\" 60s\nscreen\n");
+			Assert.Contains("text \"1976\"  @" + Shot + "UI/UIFilters/TxtFilter", PlayerRun.LastScreen(await player.SeenAsync("text \"1976\"  @")));
 
 			string output = player.End("click BtnSave\nuntil \"Photo saved\" 60s\nscreen\nquit\n");
 			Assert.Contains("CAPTURE: OnMediaSavedCallback: successful: True", output);
