@@ -61,6 +61,9 @@ namespace Tests
 
         readonly Process m_Player;
         readonly string m_Root;
+
+        /// <summary>The player's root folder (--root): its persistent data under "persistent".</summary>
+        public string Root => m_Root;
         readonly StringBuilder m_Output = new StringBuilder();
 
         PlayerRun(GameServer server, string arguments)

@@ -101,6 +101,9 @@ namespace Tests.Pets006
 			string saved = PlayerRun.LastScreen(output);
 			Assert.Contains("text \"Photo saved\"", saved);
 			Assert.Contains("game states: State_PhotoMode\n", saved);
+			// Saved under the default title's plain text, in the pictures folder or else the player's data folder.
+			string pictures = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
+			Assert.NotEmpty(System.IO.Directory.GetFiles(string.IsNullOrEmpty(pictures) ? System.IO.Path.Combine(player.Root, "persistent") : pictures, "Snapshot-*.png"));
 		}
 	}
 }
