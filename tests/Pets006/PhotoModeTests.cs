@@ -91,6 +91,9 @@ namespace Tests.Pets006
 			// A caption holding a word the server's check refuses is masked whole.
 			player.Send("retype CaptionInput a rudeword\nuntil \"input \\\"**********\\\"\" 60s\nscreen\n");
 			Assert.Contains("input \"**********\"  @" + Shot + "CaptionGo/CaptionInput", PlayerRun.LastScreen(await player.SeenAsync("input \"**********\"  @")));
+			// The filters' > shows the next of the PhotoFilters entry's filters.
+			player.Send("click UIFilters/BtnFilterRight\nuntil \"text \\\"1976\\\"\" 60s\nscreen\n");
+			Assert.Contains("text \"1976\"  @" + Shot + "UI/UIFilters/TxtFilter", PlayerRun.LastScreen(await player.SeenAsync("text \"1976\"  @")));
 
 			string output = player.End("click BtnSave\nuntil \"Photo saved\" 60s\nscreen\nquit\n");
 			Assert.Contains("CAPTURE: OnMediaSavedCallback: successful: True", output);
@@ -98,6 +101,9 @@ namespace Tests.Pets006
 			string saved = PlayerRun.LastScreen(output);
 			Assert.Contains("text \"Photo saved\"", saved);
 			Assert.Contains("game states: State_PhotoMode\n", saved);
+			// Saved under the default title's plain text, in the pictures folder or else the player's data folder.
+			string pictures = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
+			Assert.NotEmpty(System.IO.Directory.GetFiles(string.IsNullOrEmpty(pictures) ? System.IO.Path.Combine(player.Root, "persistent") : pictures, "Snapshot-*.png"));
 		}
 	}
 }
