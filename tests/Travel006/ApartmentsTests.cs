@@ -28,6 +28,11 @@ namespace Tests.Travel006
         public async Task OpenListsThePlayersApartmentsAFavouriteIsKeptAndTheSearchFindsAFriendsApartmentToEnter()
         {
             await using GameServer server = await GameServer.StartAsync();
+            StubServer.Game.GameWebModule module = StubServer.Game.GameWebModule.Of(server.App);
+            lock (module.Data.Lock)
+            {
+                module.Data.Areas["3091"].Header["t"] = "private";
+            }
             using PlayerRun player = PlayerRun.Start(server);
             player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
 
@@ -37,6 +42,8 @@ namespace Tests.Travel006
             Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", top20);
             Assert.Contains("button \"Player's Loft\"  " + Cells + "Btn", top20);
             Assert.Contains("text \"0/20\"  " + Cells + "Details/TxtUsers", top20);
+            // Another player's private apartment is not among them.
+            Assert.DoesNotContain("Deejay's Loft", top20);
             Assert.DoesNotContain("In favourites", top20);
 
             // No favourites yet.

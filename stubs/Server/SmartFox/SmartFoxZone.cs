@@ -497,7 +497,7 @@ namespace StubServer.SmartFox
                     break;
                 case "rrr":
                     var scene = (string)data["s"];
-                    var candidates = m_Areas.Values.Where(a => a.ScenePath == scene && !a.Hidden).ToList();
+                    var candidates = m_Areas.Values.Where(a => a.ScenePath == scene && !a.Hidden && (a.Owner == null || a.Owner == user.Name || !IsPrivate(a))).ToList();
                     if (candidates.Count == 0)
                     {
                         Reply(user, new JsonObject { ["r"] = "rrr", ["s"] = 0, ["e"] = "no_scene" });
@@ -587,7 +587,8 @@ namespace StubServer.SmartFox
                 var include = (bool?)data["include_hidden"] ?? false;
                 var path = (string)data["s"];
                 var filter = (string)data["fl"];
-                areas = areas.Where(a => include || !a.Hidden);
+                // A player's private area is listed to its owner only.
+                areas = areas.Where(a => (include || !a.Hidden) && (a.Owner == null || a.Owner == user.Name || !IsPrivate(a)));
                 if (path != null)
                     areas = areas.Where(a => a.ScenePath == path);
                 if (!string.IsNullOrEmpty(filter))
@@ -625,6 +626,9 @@ namespace StubServer.SmartFox
                 ["layout"] = area.Layout?.DeepClone(),
             };
         }
+
+        /// <summary>A player's area its owner made private (its access, "t", as the web API keeps it).</summary>
+        private static bool IsPrivate(SfsArea area) => area.Header?["t"] is JsonValue value && value.TryGetValue(out string text) && string.Equals(text, "private", StringComparison.OrdinalIgnoreCase);
 
         /// <summary>The room of this index, or the next one with space when it is full.</summary>
         private SfsRoom OpenRoom(SfsArea area, int roomIndex, out bool rerouted)
