@@ -24,6 +24,9 @@ namespace Tests.Social006
             await FriendActionsTests.Call(server, "profile/1/profile/1/set", new { location = "CAN", favourite_music = "Folk" }, friend);
             var items = System.Text.Json.Nodes.JsonNode.Parse("{\"profile_items\": {\"hashtag\": \"surf\", \"background\": \"\", \"pose\": \"\", \"petkin\": \"\"}, \"profile_stream_details\": {\"Outfit\": {\"priority\": 0, \"visible\": false}}}");
             await FriendActionsTests.Call(server, "profile/1/entries/1/set", new { entries = items }, friend);
+            // His badge (as the editor keeps it), shown in his stream.
+            var badge = System.Text.Json.Nodes.JsonNode.Parse("{\"selected_badge\": {\"id\": \"badge_newcomer_01\"}, \"profile_stream_details\": {\"Outfit\": {\"priority\": 0, \"visible\": false}, \"Badge\": {\"priority\": 1, \"visible\": true}}}");
+            await FriendActionsTests.Call(server, "profile/1/entries/1/set", new { entries = badge }, friend);
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click BtnProfile/Btn\nuntil DetailPanel/TxtFriendCode\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget0/TxtValue\"\n"
                 + "until \"text \\\"Happy\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/InfoWidgets/Widget3/TxtValue\"\nscreen\n"
@@ -65,6 +68,7 @@ namespace Tests.Social006
             Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/AvakinPanel/TxtName", his);
             // His stream as he ordered it: his outfit hidden.
             Assert.DoesNotContain("StreamPanel/Content/Outfit", his);
+            Assert.Contains("Panel_Profile2(Clone)/StreamPanel/Content/Badge", his);
             // He has called the server: when he was last seen.
             Assert.Matches(@"text ""Last seen \d+m""  @UGUI\(Clone\)/Canvas/Panel_Profile2\(Clone\)/DetailPanel/TxtLastSeen", his);
             Assert.Contains("button \"Message\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnMessage", his);

@@ -479,6 +479,8 @@ namespace StubServer.Game
             {
                 profile[field] = account.UserEntries[field].DeepClone();
             }
+            // The badge he chose (his user entry "selected_badge" {"id"}), which his profile's stream shows.
+            profile["selected_badge"] = account.UserEntries["selected_badge"]?["id"]?.DeepClone();
             if (account != call.Account && call.Body["keys"] is JsonArray keys)
             {
                 // Another player's user entries: those his profile asks for (profile items, visibility, stream, …).
