@@ -93,31 +93,5 @@ namespace Tests.Rewards006
             Assert.Contains("button \"Claim\"  " + Popup + "ButtonRight/Button", asked);
             Assert.Contains("until: saw \"open_tasks/Claimed/TxtRefreshTime\"", output);
         }
-
-        /// <summary>
-        /// XP that takes the player to level 2 while he is in a room (two purchases' XP, xp/1/xp/1/add) reaches the others
-        /// there as his new "lvl" (LifeUserData.Level, which the name tags made for him read; the zone set it only at his login).
-        /// </summary>
-        [Fact]
-        public async Task ALevelRiseInARoomReachesTheOthersThere()
-        {
-            await using GameServer server = await GameServer.StartAsync();
-            SmartFoxClientAPI.SmartFoxClient player = Travel006.Sfs.Join(server, "1001", 1), other = Travel006.Sfs.Join(server, "1002", 1);
-            try
-            {
-                Assert.Equal(1, System.Convert.ToInt32(other.GetActiveRoom().GetUser("1001").GetVariable("lvl")));
-                string session = await Social006.FriendActionsTests.Session(server, "player@example.com", "password1");
-                for (int i = 0; i < 2; i++)
-                {
-                    await Social006.FriendActionsTests.Call(server, "xp/1/xp/1/add", new { category = "avakinlife_xp_reward_buy_g4" }, session);
-                }
-                Travel006.Sfs.PumpUntil(other, () => System.Convert.ToInt32(other.GetActiveRoom().GetUser("1001").GetVariable("lvl")) == 2);
-            }
-            finally
-            {
-                player.Disconnect();
-                other.Disconnect();
-            }
-        }
-}
+    }
 }

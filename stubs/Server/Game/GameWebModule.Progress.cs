@@ -82,10 +82,6 @@ namespace StubServer.Game
                 account.Coins += coins;
                 account.Gems += gems;
                 main["LevelReward"] = new JsonObject { ["coins"] = coins, ["gems"] = gems, ["item"] = level["item"]?.DeepClone() };
-                // The zone's "lvl" of his (set at his login, read by the name tags made for him) follows his new level.
-                var changes = new JsonObject { ["lvl"] = (int)level["level"] };
-                string userName = account.UserId.ToString();
-                ToZone(zone => zone.SetUserVariables(userName, changes));
             }
             return new JsonObject { ["avakinlife"] = main, ["fashion"] = FashionXpOf(account) };
         }
