@@ -100,9 +100,13 @@ namespace Tests.Apartment006
             GameWebModule module = GameWebModule.Of(server.App);
             using PlayerRun player = PlayerRun.Start(server);
             player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
-            string offered = await Screen(player, ToTheEditor + "click Category_seating/Btn\nuntil Item_getmore\nclick Item_getmore\n"
+            // The drawer's search (its button, then the field it slides out) finds the chair not owned among the shop's items.
+            string searched = await Screen(player, ToTheEditor + "click SearchSlider/BtnSearch\nuntil SearchSlider/SearchInputField\ntype SearchInputField chair\n"
+                + "until Item_chair_wood_01/ImgBackground\n", 1);
+            Assert.Contains(Drawer + "ItemScroller/Scroller/Container/Item_chair_wood_01/ImgBackground", searched);
+            string offered = await Screen(player, "click Category_seating/Btn\nuntil Item_sofa_basic_01/ImgBackground\nuntil Item_getmore\nclick Item_getmore\n"
                 + "until Item_chair_wood_01/ImgBackground\nclick Item_chair_wood_01\nuntil chair_wood_01/Purchase/GARRAREXCost/TxtValue\n"
-                + "click chair_wood_01/Btn\nuntil PurchaseButton/Button\n", 1);
+                + "click chair_wood_01/Btn\nuntil PurchaseButton/Button\n", 2);
             Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing] > State_ItemPicker [State_ItemPickerItems]", offered);
             // The picker shows the chair with its price; the chair pressed, its window offers to buy it.
             Assert.Contains("text \"200\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/chair_wood_01/Purchase/GARRAREXCost/TxtValue", offered);
@@ -111,7 +115,7 @@ namespace Tests.Apartment006
 
             // Bought: the balance falls by its price, the chair is owned and the Buy is gone.
             string bought = await Screen(player, "click PurchaseButton/Button\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\n"
-                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\nuntil Purchased!\n", 2);
+                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\nuntil Purchased!\n", 3);
             Assert.DoesNotContain("PurchaseButton/Button", bought);
             lock (module.Data.Lock)
             {
@@ -122,11 +126,11 @@ namespace Tests.Apartment006
             // Back in the editor the top bar shows the fallen balance; the owned chair is dragged into the room, put down and saved.
             string balance = "text \\\"" + (coins - 200).ToString("#,0", CultureInfo.InvariantCulture) + "\\\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins";
             string back = await Screen(player, "click Panel_ItemPicker(Clone)/BtnBack\nuntil no Panel_ItemPicker(Clone)\nuntil Item_chair_wood_01/ImgBackground\n"
-                + "until \"" + balance + "\"\n", 3);
+                + "until \"" + balance + "\"\n", 4);
             Assert.Contains(balance.Replace("\\", ""), back);
-            string down = await Screen(player, "drag Item_chair_wood_01 900\nuntil no Category_seating/Btn\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n", 4);
+            string down = await Screen(player, "drag Item_chair_wood_01 900\nuntil no Category_seating/Btn\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n", 5);
             Assert.Contains("text \"Wooden chair\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/FurnitureAdjust/Card/Label", down);
-            string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 5);
+            string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 6);
             Assert.Contains("text \"Your home is saved.\"", saved);
             for (int i = 0; i < 300 && !LayoutHolds(module, "chair_wood_01"); i++)
             {
