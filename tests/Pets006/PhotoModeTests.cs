@@ -95,7 +95,9 @@ namespace Tests.Pets006
 			player.Send("click UIFilters/BtnFilterRight\nuntil \"text \\\"1976\\\"\" 60s\nscreen\n");
 			Assert.Contains("text \"1976\"  @" + Shot + "UI/UIFilters/TxtFilter", PlayerRun.LastScreen(await player.SeenAsync("text \"1976\"  @")));
 
-			string output = player.End("click BtnSave\nuntil \"Photo saved\" 60s\nscreen\nquit\n");
+			// A second shot named in its name field is saved under that name.
+			string output = player.End("click BtnSave\nuntil \"Photo saved\" 60s\nscreen\nclick BtnTakePhoto\nuntil UI/SnapshotNameInput 60s\n"
+				+ "type SnapshotNameInput Beach\nclick BtnSave\nuntil no Panel_PhotoSnapshot_Screenshot(Clone) 60s\nquit\n");
 			Assert.Contains("CAPTURE: OnMediaSavedCallback: successful: True", output);
 			Assert.DoesNotContain("Panel_Effects.SpawnXp", output);
 			string saved = PlayerRun.LastScreen(output);
@@ -104,6 +106,7 @@ namespace Tests.Pets006
 			// Saved under the default title's plain text, in the pictures folder or else the player's data folder.
 			string pictures = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
 			Assert.NotEmpty(System.IO.Directory.GetFiles(string.IsNullOrEmpty(pictures) ? System.IO.Path.Combine(player.Root, "persistent") : pictures, "Snapshot-*.png"));
+			Assert.NotEmpty(System.IO.Directory.GetFiles(string.IsNullOrEmpty(pictures) ? System.IO.Path.Combine(player.Root, "persistent") : pictures, "Beach-*.png"));
 		}
 	}
 }
