@@ -40,6 +40,8 @@ namespace Tests.Chat006
             await friendRun.SeenAsync("until: saw \"Panel_Mail(Clone)/BtnNew\"");
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click BtnMail/Btn\nuntil \"Welcome to the neighbourhood!\" 60s\nscreen\n"
+                // The info button explains the mail.
+                + "click BtnInfoRect/BtnInfo\nuntil \"Messages, gifts and invites sent to you arrive here.\" 30s\n"
                 // The message opened shows in full and is read.
                 + "click Container/5001/Btn\nuntil Panels/MessagePanel/TxtContent\nuntil no Container/5001/ObjUnread/Label 30s\nscreen\n"
                 // Then deleted (after its question).
@@ -81,6 +83,7 @@ namespace Tests.Chat006
             Assert.Contains("text \"Message sent\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", PlayerRun.LastScreen(output));
             // Read again, the messages stay deleted (the welcome mail's delete asked LiteDB for the type's name, not its id).
             Assert.Contains("until: saw \"No mail\" after", output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Mail(Clone)/Tabs/BtnMessages/Button")));
+            Assert.Contains("until: saw \"Messages, gifts and invites sent to you arrive here.\"", output);
 
             // H10 seen by the friend: her running game lists the mail as it comes (the server's presence hint), unread.
             string seen = PlayerRun.LastScreen(friendRun.End("until \"Hello from the mailbox\" 30s\nscreen\nquit\n"));
