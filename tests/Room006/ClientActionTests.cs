@@ -280,7 +280,17 @@ namespace Tests.Room006
 				Assert.Contains("text \"Photo contest\"", dialog);
 				Assert.Contains("Not now", dialog);
 				Script.Notified(other, heard, "party/join");
-				string output = player.End("until no \"Join the contest\"\nscreen\nquit\n");
+				player.Send("until no \"Join the contest\"\n");
+
+				// An item picker whose item carries a tooltip: the press on its subheader shows the tooltip's text.
+				Assert.True(zone.SendActorActions("area_1_0", "party", new JsonArray(
+					Script.Action("client_proxy", "client_ui_panel", new JsonObject { ["panel"] = "item_picker", ["selected_item"] = "silk",
+						["items"] = new JsonArray(new JsonObject { ["uuid"] = "top_silk_01", ["id"] = "silk", ["tooltip"] = "limited" }),
+						["tooltip_defs"] = new JsonObject { ["limited"] = new JsonObject { ["button_text"] = "Limited edition", ["title_text"] = "Limited", ["description_text"] = "Only during the party." } } }))));
+				player.Send("until \"Limited edition\"\nclick RTItemSubheader/BtnTooltip\nuntil \"Only during the party.\"\n");
+				await player.SeenAsync("until: saw \"Only during the party.\"");
+				string output = player.End("screen\nquit\n");
+				Assert.Contains("text \"Only during the party.\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", PlayerRun.LastScreen(output));
 				Assert.DoesNotContain("Join the contest", PlayerRun.LastScreen(output));
 			}
 			finally
