@@ -23,10 +23,10 @@ namespace Brivator
 		public const int MaximumUsernameLength = 20;
 
 		const string ChallengesKey = "hub_challenges";
-		const string DiscordURL = "https://discord.com/invite/avakinlife";
-		const string TwitterURL = "https://twitter.com/avakinlife";
-		const string StatusURL = "https://status.avakin.com";
-		const string StoreURL = "https://avakin.com/download";
+		const string DiscordURL = "https://example.com/discord";
+		const string TwitterURL = "https://example.com/twitter";
+		const string StatusURL = "https://example.com/status";
+		const string StoreURL = "https://example.com/download";
 
 		static HashSet<string> s_Challenges;
 
