@@ -6,7 +6,7 @@ namespace Tests.Account006
     /// <summary>
     /// A05: the notices a login can meet. With the server's login under maintenance, Log In puts up the maintenance
     /// screen (State_Maintenance) with the server's message; Retry asks the server again and, still closed, shows it
-    /// again; its exit goes back to the welcome screen. A locked account's login (423) shows the ban popup
+    /// again; its Discord opens the community's page; its exit goes back to the welcome screen. A locked account's login (423) shows the ban popup
     /// (State_LoginBanned) with the lock's reason and time left; its Ok goes back to the login.
     /// </summary>
     public class LoginNoticeTests
@@ -16,9 +16,10 @@ namespace Tests.Account006
         {
             await using GameServer server = await GameServer.StartAsync("--GameWeb:Maintenance:Login=true", "--GameWeb:Maintenance:Message=Back soon: we are mending the servers.");
             string output = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil State_Maintenance]\nscreen\n"
-                + "click RefreshButton\nuntil State_Maintenance]\nclick ExitButton\nuntil \"State_Login [State_LoginWelcome]\"\nscreen\nquit\n");
+                + "click DiscordButton\nclick RefreshButton\nuntil State_Maintenance]\nclick ExitButton\nuntil \"State_Login [State_LoginWelcome]\"\nscreen\nquit\n");
             Assert.Contains("text \"Back soon: we are mending the servers.\"  @UGUI(Clone)/Canvas/Panel_Maintenance(Clone)/MessageText", output);
             Assert.Contains("State_LoginWelcome > State_LoginMaintenance > State_Maintenance]", output);
+            Assert.Contains("Application.OpenURL: https://discord.com/", output);
             Assert.Contains("MaintenanceModeAsync - Checking maintenance mode: Recovering from maintenance", output);
             Assert.Equal(2, output.Split("Pushing Panel : Panel_Maintenance").Length - 1);
             string back = PlayerRun.LastScreen(output, "=== screen: scene 'LoginNew'");

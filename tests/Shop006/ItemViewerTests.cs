@@ -6,7 +6,8 @@ namespace Tests.Shop006
 {
     /// <summary>
     /// The item viewer's moods and furniture view, from the storefronts' search (the tourist owns neither item): eyes
-    /// show the Mood button (mood-affected slots), which moves the avatar to the next mood; a furniture item opens in the
+    /// show the Mood button (mood-affected slots), which moves the avatar to the next mood, and the zoom (out of the eyes' slot and
+    /// back in); a furniture item opens in the
     /// furniture camera mode with its name and price, and no Mood button. (A second search from the same storefront
     /// does not open here, so each is its own session.) An item with a brand (the Gala dress) shows the brand button,
     /// which opens the brand's page.
@@ -26,11 +27,15 @@ namespace Tests.Shop006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, LogInAsTourist + PlayerRun.ToTheFrontEnd + Search + "bright\nuntil \"1 results\"\nclick eyes_010/Btn\n"
-                + "until \"Bright eyes\" 60s\nuntil Panel_ShopItemViewer(Clone)/BtnMood\nscreen\nclick Panel_ShopItemViewer(Clone)/BtnMood\nscreen\nquit\n");
+                + "until \"Bright eyes\" 60s\nuntil Panel_ShopItemViewer(Clone)/BtnMood\nscreen\nclick Panel_ShopItemViewer(Clone)/BtnMood\n"
+                + "click Panel_ShopItemViewer(Clone)/BtnZoomOut\nuntil Panel_ShopItemViewer(Clone)/BtnZoomIn\nscreen\nquit\n");
             string eyes = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BtnMood", StringComparison.Ordinal)));
             Assert.Contains("State_ShopSearch > State_ItemPreview]", eyes);
             Assert.Contains("text \"Bright eyes\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/TxtItemName", eyes);
             Assert.Contains("button \"BtnMood\"  " + Viewer + "BtnMood", eyes);
+            Assert.Contains("button \"BtnZoomOut\"  " + Viewer + "BtnZoomOut", eyes);
+            // Zoomed out (the camera leaves the eyes' slot), the viewer offers the zoom back in.
+            Assert.DoesNotContain("BtnZoomOut", PlayerRun.LastScreen(output));
             // The next mood: the viewer stays, its Mood button with it.
             Assert.Contains("button \"BtnMood\"  " + Viewer + "BtnMood", PlayerRun.LastScreen(output));
         }
