@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
@@ -31,6 +32,18 @@ namespace Tests.Account006
             Assert.Contains("SteamAccess - no Steam user is logged on.", output);
             Assert.Contains("text \"Sign-in failed\"", PlayerRun.LastScreen(output, "=== screen: "));
             Assert.All(screens.Skip(1), screen => Assert.Contains("game states: State_Bootup > State_Login [State_LoginWelcome > State_LoginChoice]", screen));
+        }
+
+        /// <summary>A02/A03 back: the e-mail login's Back returns to the choice, the choice's Back to the welcome.</summary>
+        [Fact]
+        public async Task TheEmailLoginAndTheChoiceGoBack()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nclick Email\n"
+                + "until EmailInputField/InputField\nclick Panel_LoginViaEmail(Clone)/BtnBack\nuntil no Panel_LoginViaEmail(Clone)\nscreen\n"
+                + "until \"button \\\"Back\\\"  @UGUI(Clone)/Canvas/Panel_LoginChoice(Clone)/BtnBack\"\nclick Panel_LoginChoice(Clone)/BtnBack\nuntil no Panel_LoginChoice(Clone)\nscreen\nquit\n");
+            Assert.Contains("game states: State_Bootup > State_Login [State_LoginWelcome > State_LoginChoice]", PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked", StringComparison.Ordinal)), "=== screen: "));
+            Assert.Contains("game states: State_Bootup > State_Login [State_LoginWelcome]", PlayerRun.LastScreen(output, "=== screen: "));
         }
 
         [Fact]
