@@ -19,7 +19,7 @@ namespace Tests.Account006
                 + "click DiscordButton\nclick RefreshButton\nuntil State_Maintenance]\nclick ExitButton\nuntil \"State_Login [State_LoginWelcome]\"\nscreen\nquit\n");
             Assert.Contains("text \"Back soon: we are mending the servers.\"  @UGUI(Clone)/Canvas/Panel_Maintenance(Clone)/MessageText", output);
             Assert.Contains("State_LoginWelcome > State_LoginMaintenance > State_Maintenance]", output);
-            Assert.Contains("Application.OpenURL: https://discord.com/", output);
+            Assert.Contains("Application.OpenURL: https://example.com/discord", output);
             Assert.Contains("MaintenanceModeAsync - Checking maintenance mode: Recovering from maintenance", output);
             Assert.Equal(2, output.Split("Pushing Panel : Panel_Maintenance").Length - 1);
             string back = PlayerRun.LastScreen(output, "=== screen: scene 'LoginNew'");
