@@ -85,6 +85,12 @@ namespace Tests.Rewards006
             Assert.Contains("State_FTUETodoList", accepted);
             Assert.DoesNotContain("Panel_Speech", accepted);
             Assert.Contains("text \"Find a new look in the shop.\"  " + Panel + "TxtContentBody", accepted);
+
+            // Once accepted, the front end offers the list again by its To-do list button (Panel_Frontend2.OnBtnTodo).
+            string reopened = PlayerRun.Run(server, logIn + "until Panel_Frontend2(Clone)/BtnTodoList 90s\nclick Panel_Frontend2(Clone)/BtnTodoList\n"
+                + "until Panel_FTUETodoList(Clone)/BtnCTA 60s\nscreen\nquit\n");
+            Assert.Contains("button \"To-do list\"  @UGUI(Clone)/Canvas/Panel_Frontend2(Clone)/BtnTodoList", reopened);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_FTUETodoList", PlayerRun.LastScreen(reopened));
         }
 
         /// <summary>

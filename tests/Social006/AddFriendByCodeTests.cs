@@ -20,7 +20,7 @@ namespace Tests.Social006
         {
             await using GameServer server = await GameServer.StartAsync();
 
-            string sender = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheCodePage
+            string sender = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click Panel_Frontend2(Clone)/Items/Cell_Invite\n" + ToTheCodePage
                 + "type AddQuickLinkInput zzz999999\nclick AddQuickLinkButton\nuntil \"Something went wrong\"\n"
                 + "retype AddQuickLinkInput f00001001\nclick AddQuickLinkButton\nuntil \"That is your own friend code\"\n"
                 + "retype AddQuickLinkInput f00001006\nclick AddQuickLinkButton\nuntil \"Friend request sent\"\nscreen\n"
@@ -30,6 +30,8 @@ namespace Tests.Social006
             Assert.Contains("text \"F00001001\"  @UGUI(Clone)/Canvas/Panel_FriendOptions(Clone)/InitialPage/TxtFriendCode", sender);
             // I06: the invite link goes to the share sheet, which this machine lacks (it says so).
             Assert.Contains("NativeShare: no share sheet here, not shared: Come and play with me! avakinlife://frontend?referrer=1001", sender);
+            // The front end's Invite Friends (Panel_Frontend2.OnBtnInviteFriends) shares the same link first.
+            Assert.Equal(2, sender.Split("NativeShare: no share sheet here, not shared: Come and play with me!").Length - 1);
             Assert.Contains("until: saw \"Something went wrong\"", sender);
             Assert.Contains("until: saw \"That is your own friend code\"", sender);
             string sent = FriendsListTests.ScreenAfter(sender, "until: saw \"Friend request sent\"");
