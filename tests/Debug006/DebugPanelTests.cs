@@ -27,7 +27,9 @@ namespace Tests.Debug006
 				+ "click Rewards/Panel Award Item\nuntil \"text \\\"Gift\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/TitleText\" 60s\nclick Rewards/Panel Award Shop Items\n"
 				+ "until \"text \\\"Award top 1\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem(Clone)/ShopItemUI/single/TxtName\" 60s\n"
 				+ "click Shop Items/Show Single Item\nuntil Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/qEmZsGUIbroM/Btn 60s\n"
-				+ "click Shop Items/Shop Item Preview\nuntil \"text \\\"Preview top 1\\\"  @UGUI(Clone)/Canvas/Panel_ShopItemViewer\" 60s\nclick Developer/Login\nuntil Panel_LoginWelcome(Clone)/BtnLoginChoice 60s\nquit\n");
+				+ "click Shop Items/Shop Item Preview\nuntil \"text \\\"Preview top 1\\\"  @UGUI(Clone)/Canvas/Panel_ShopItemViewer\" 60s\nclick UI/Force App Updated\nclick Developer/Login\nuntil Panel_LoginWelcome(Clone)/BtnLoginChoice 60s\n"
+				+ DeveloperLogIn + "until Panel_Frontend2(Clone)/UpdateRect/BtnInfo 90s\nclick Panel_Frontend2(Clone)/UpdateRect/BtnUpdate\n"
+				+ "click Panel_Frontend2(Clone)/UpdateRect/BtnInfo\nuntil Panel_Changelog(Clone) 60s\nquit\n");
 			Assert.Contains("Debug Panel will be initialized:True", output);
 			Assert.Contains("until: saw \"Are you old enough to be shown adverts?\"", output);
 			Assert.Contains("until: gone \"State_AdsAgeGate\"", output);
@@ -44,6 +46,10 @@ namespace Tests.Debug006
 			Assert.Contains("until: saw \"Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/qEmZsGUIbroM/Btn\"", output);
 			// Shop Item Preview opens the item viewer on the first of the 29 items it names.
 			Assert.Contains("until: saw \"text \"Preview top 1\"  @UGUI(Clone)/Canvas/Panel_ShopItemViewer\"", output);
+			// UI/Force App Updated: the next front end shows the update banner; its Update opens the store's link
+			// (Panel_Frontend2.OnBtnUpdate), its What's new the changelog (OnBtnInfo).
+			Assert.Contains("Application.OpenURL: ", output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Frontend2(Clone)/UpdateRect/BtnUpdate", System.StringComparison.Ordinal)));
+			Assert.Contains("until: saw \"Panel_Changelog(Clone)\"", output);
 			string panel = PlayerRun.LastScreen(output);
 			Assert.Contains("[debugPanel(Clone)] (IMGUI)", panel);
 			Assert.Contains("button \"Spinner/PRINT Spinner Stack\"", panel);
