@@ -18,7 +18,8 @@ namespace Tests.Debug006
 		{
 			await using GameServer server = await GameServer.StartAsync();
 			string output = PlayerRun.Run(server, DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
-				+ "until \"Close debug panel\" 60s\nclick UI/Test - Pangram Text\nuntil Panel_UITestPangrams(Clone)/Text 60s\nscreen\nclick BtnTextNext\n"
+				+ "until \"Close debug panel\" 60s\nclick UI/Test - Pangram Text\nuntil Panel_UITestPangrams(Clone)/Text 60s\nscreen\nretype FontSizeInputField 0\npress enter\n"
+				+ "until \"input \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/FontSizeInputField\" 60s\nclick BtnTextNext\n"
 				+ "until \"Pack my box\" 60s\nclick BtnExit\nuntil no Panel_UITestPangrams 60s\n"
 				+ "click UI/TemplatesDemo\nuntil Panel_UITemplatesDemo(Clone)/TxtTitle 60s\nclick Panel_UITemplatesDemo(Clone)/BtnClose\nuntil no Panel_UITemplatesDemo 60s\n"
 				+ "click UI/ARABIC\nuntil Panel_Arabic(Clone)/Page1 60s\nclick BtnPage\nuntil Page2/EmojiTxt 60s\nscreen\nclick Panel_Arabic(Clone)/BtnClose\nuntil no Panel_Arabic 60s\n"
@@ -31,6 +32,8 @@ namespace Tests.Debug006
 			string pangrams = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/BtnTextNext", StringComparison.Ordinal)));
 			Assert.Contains("State_UITestPangrams", pangrams);
 			Assert.Contains("text \"The quick brown fox jumps over the lazy dog.\"  @UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/Text", pangrams);
+			// The font size typed ends its edit (Panel_UITestPangrams.OnFontSizeChanged): below 1 it is raised to 1.
+			Assert.Contains("until: saw \"input \"1\"  @UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/FontSizeInputField\"", output);
 			Assert.Contains("until: saw \"Pack my box\"", output);
 			Assert.Contains("until: gone \"Panel_UITestPangrams\"", output);
 			Assert.Contains("until: gone \"Panel_UITemplatesDemo\"", output);
