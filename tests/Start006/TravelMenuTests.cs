@@ -22,7 +22,7 @@ namespace Tests.Start006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots
-                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n" + ToTheSpots + "click Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\n" + PlayerRun.InRoom + "screen\n"
+                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n" + ToTheSpots + "click Panel_TravelSocialSpots(Clone)/BtnSortingOption\nuntil \"Name: Z to A\"\nclick \"Name: Z to A\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\nclick Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\n" + PlayerRun.InRoom + "screen\n"
                 + "click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"History\\\"\"\nclick BtnHistory\nuntil \"text \\\"History\\\"  " + Header + "\"\nuntil no \"button \\\"Beach\\\"\"\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\nquit\n");
             // The spot list: the zone's public areas, one cell each, under the travel states.
@@ -33,6 +33,10 @@ namespace Tests.Start006
             Assert.Contains("button \"Beach\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/2/Btn", spots);
             // The menu left by its Back and opened again: no travel state was left under it.
             Assert.DoesNotContain("State_Travel > State_Travel ", output);
+            // The spots' sort button, Name: Z to A: the list puts the Plaza first and the Avacraft spot last.
+            string sorted = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1/Btn", StringComparison.Ordinal)));
+            int plaza = sorted.IndexOf("button \"Plaza\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller", StringComparison.Ordinal);
+            Assert.True(plaza > 0 && plaza < sorted.IndexOf("button \"Avacraft\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller", StringComparison.Ordinal), "Z to A");
             // The spot picked: its details name it.
             Assert.Contains("until: saw \"text \"Plaza\"  " + Details + "sceneName\"", output);
             // The way on: the chosen spot travelled to, the room entered.
