@@ -44,11 +44,16 @@ namespace Tests.Avatar006
             // A new start shows the tank top worn; then the blouse is bought at the offer, worn and saved.
             string again = PlayerRun.Run(server, PlayerRun.LogIn + AgainToTheFrontEnd + ToTheTops + "screen\n"
                 + "click top_silk_01/Btn\nuntil " + Save + "\nclick BtnNext\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\n"
-                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\nuntil no " + Save + "\nscreen\nquit\n");
+                + "click Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\nuntil no " + Save + "\nscreen\n"
+                + "click Panel_ItemPicker(Clone)/BtnRecent\nuntil no top_knit_01/Btn\nscreen\nquit\n");
             string look = FirstScreenAfter(again, "until: saw \"top_tank_01/Btn\"");
             Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_tank_01/ImgSelected/Label", look);
             Assert.DoesNotContain("top_basic_01/ImgSelected", look);
-            string bought = PlayerRun.LastScreen(again);
+            string bought = PlayerRun.LastScreen(again.Substring(0, again.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/BtnRecent", System.StringComparison.Ordinal)));
+            // The picker's Recent lists the items picked, the blouse alone.
+            string recent = PlayerRun.LastScreen(again);
+            Assert.Contains("Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_silk_01/Btn", recent);
+            Assert.DoesNotContain("top_tank_01/Btn", recent);
             Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_silk_01/ImgSelected/Label", bought);
             Assert.DoesNotContain("Panel_ItemPickerPurchase", bought);
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
