@@ -150,7 +150,7 @@ namespace StubServer.LibChat
                     case Request.RequestOneofCase.ThreadHistory:
                         return WithMember(user, request.ThreadHistory.ThreadId, thread => History(session, thread, request.ThreadHistory));
                     case Request.RequestOneofCase.ThreadData:
-                        return WithMember(user, request.ThreadData.ThreadId, thread => ThreadData(thread, request.ThreadData));
+                        return WithMember(user, request.ThreadData.ThreadId, thread => ThreadData(session, thread, request.ThreadData));
                     case Request.RequestOneofCase.MessagePost:
                         return WithMember(user, request.MessagePost.ThreadId, thread =>
                         {
@@ -326,13 +326,14 @@ namespace StubServer.LibChat
             return new Response { ThreadHistory = new PubThread.History_Resp() };
         }
 
-        private Response ThreadData(ChatThreadRecord thread, PubThread.Data_Req request)
+        private Response ThreadData(ChatSession session, ChatThreadRecord thread, PubThread.Data_Req request)
         {
             if (request.OptionalDataPubCase == PubThread.Data_Req.OptionalDataPubOneofCase.DataPub)
             {
                 thread.DataPub = request.DataPub;
                 thread.DataUpdated = Now();
-                PushToMembers(thread, new Event { ThreadChange = new Event.Types.ThreadChange { ThreadId = thread.Id } });
+                // The session that made the change has it in its answer; the members' other sessions are told.
+                PushToMembers(thread, new Event { ThreadChange = new Event.Types.ThreadChange { ThreadId = thread.Id } }, except: session);
             }
 
             return new Response { ThreadData = new PubThread.Data_Resp { DataPub = thread.DataPub } };
@@ -602,11 +603,11 @@ namespace StubServer.LibChat
             }
         }
 
-        private void PushToMembers(ChatThreadRecord thread, Event e)
+        private void PushToMembers(ChatThreadRecord thread, Event e, ChatSession except = null)
         {
             foreach (var member in thread.Members.Keys)
             {
-                foreach (var session in SessionsOf(member))
+                foreach (var session in SessionsOf(member).Where(s => s != except))
                 {
                     session.Push(e.Clone());
                 }
