@@ -8,6 +8,7 @@ using GARRAREX.Utils.Extensions;
 using LibChat;
 using LibChat.API;
 using UnityEngine;
+using ThreadChangeEvent = ThirdParty.LibChat.API.Events.EventTypes.Events.ThreadChangeEvent;
 
 namespace GARRAREX.LibChat
 {
@@ -138,8 +139,8 @@ namespace GARRAREX.LibChat
 				Brivator.FriendsManager.OnFriendStateChange += OnFriendStateChange;
 				LibChatEventSubscriptionRouter.Unsubscribe<RosterChangeEvent>(OnRosterChange);
 				LibChatEventSubscriptionRouter.Subscribe<RosterChangeEvent>(OnRosterChange);
-				LibChatEventSubscriptionRouter.Unsubscribe<ThirdParty.LibChat.API.Events.EventTypes.Events.ThreadChangeEvent>(OnThreadChange);
-				LibChatEventSubscriptionRouter.Subscribe<ThirdParty.LibChat.API.Events.EventTypes.Events.ThreadChangeEvent>(OnThreadChange);
+				LibChatEventSubscriptionRouter.Unsubscribe<ThreadChangeEvent>(OnThreadChange);
+				LibChatEventSubscriptionRouter.Subscribe<ThreadChangeEvent>(OnThreadChange);
 				ChatStatus = eState.Available;
 				FinishInitialisation(true);
 			}
@@ -204,7 +205,7 @@ namespace GARRAREX.LibChat
 		/// A thread's data changed on the server (another member renamed the group): its data is read again and the
 		/// thread told of as updated, so its cell and settings show its new name.
 		/// </summary>
-		private void OnThreadChange(ThirdParty.LibChat.API.Events.EventTypes.Events.ThreadChangeEvent threadChange)
+		private void OnThreadChange(ThreadChangeEvent threadChange)
 		{
 			ChatThread thread = FindChatThread(threadChange.ThreadId);
 			if (thread != null)
@@ -237,7 +238,7 @@ namespace GARRAREX.LibChat
 		{
 			Brivator.FriendsManager.OnFriendStateChange -= OnFriendStateChange;
 			LibChatEventSubscriptionRouter.Unsubscribe<RosterChangeEvent>(OnRosterChange);
-			LibChatEventSubscriptionRouter.Unsubscribe<ThirdParty.LibChat.API.Events.EventTypes.Events.ThreadChangeEvent>(OnThreadChange);
+			LibChatEventSubscriptionRouter.Unsubscribe<ThreadChangeEvent>(OnThreadChange);
 			foreach (ChatThread thread in Threads)
 			{
 				thread.CleanUpData();
