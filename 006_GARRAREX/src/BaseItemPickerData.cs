@@ -70,7 +70,7 @@ public class BaseItemPickerData
 		}
 	}
 
-	public OwnedState OwnershipCheck = OwnedState.Owned;
+	public OwnedState OwnershipCheck;
 
 	public bool AllowLevelLockedItems = true;
 

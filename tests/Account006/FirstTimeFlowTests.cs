@@ -77,7 +77,7 @@ namespace Tests.Account006
                 Assert.Equal("Newbie", (string)confirmed["username"]);
                 Assert.False(string.IsNullOrEmpty(confirmed["username_signature"] as string));
 
-                // The item picker step (State_FTUECustomise over State_ItemPicker, Panel_FTUECustomise): the player's own items
+                // The item picker step (State_FTUECustomise over State_ItemPicker, Panel_FTUECustomise): the items, owned or not,
                 // of the category that carry the step's tag; the one worn goes to the script with the avakin's config.
                 Assert.True(zone.SendActorActions("area_1_0", "ftue", new JsonArray(
                     Script.Action("ftue_proxy", "ftue_item_picker_select", new JsonObject
