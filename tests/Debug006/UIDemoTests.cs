@@ -20,7 +20,8 @@ namespace Tests.Debug006
 			string output = PlayerRun.Run(server, DebugPanelTests.DeveloperLogIn + PlayerRun.ToTheFrontEnd + "until \"Debug panel\" 60s\nclick Debug panel\n"
 				+ "until \"Close debug panel\" 60s\nclick UI/Test - Pangram Text\nuntil Panel_UITestPangrams(Clone)/Text 60s\nscreen\nretype FontSizeInputField 0\npress enter\n"
 				+ "until \"input \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/FontSizeInputField\" 60s\nclick BtnTextNext\n"
-				+ "until \"Pack my box\" 60s\nclick BtnExit\nuntil no Panel_UITestPangrams 60s\n"
+				+ "until \"Pack my box\" 60s\nclick BtnFontSizeUp\nuntil \"input \\\"2\\\"  @UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/FontSizeInputField\" 60s\n"
+				+ "type LanguageDropdown French (fr)\nuntil \"Portez ce vieux whisky\" 60s\nclick BtnExit\nuntil no Panel_UITestPangrams 60s\n"
 				+ "click UI/TemplatesDemo\nuntil Panel_UITemplatesDemo(Clone)/TxtTitle 60s\nclick Panel_UITemplatesDemo(Clone)/BtnClose\nuntil no Panel_UITemplatesDemo 60s\n"
 				+ "click UI/ARABIC\nuntil Panel_Arabic(Clone)/Page1 60s\nclick BtnPage\nuntil Page2/EmojiTxt 60s\nscreen\nclick Panel_Arabic(Clone)/BtnClose\nuntil no Panel_Arabic 60s\n"
 				+ "click Developer/CheckAssetBundles\nuntil Panel_ScrollerTestMenu(Clone)/BtnLayout 60s\nclick BtnLayout\n"
@@ -35,6 +36,9 @@ namespace Tests.Debug006
 			// The font size typed ends its edit (Panel_UITestPangrams.OnFontSizeChanged): below 1 it is raised to 1.
 			Assert.Contains("until: saw \"input \"1\"  @UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/FontSizeInputField\"", output);
 			Assert.Contains("until: saw \"Pack my box\"", output);
+			// The font size's + (Panel_UITestPangrams.IncrementFontSizeLongPressBegin) steps it on by one; the language picked shows its sentence.
+			Assert.Contains("until: saw \"input \"2\"  @UGUI(Clone)/Canvas/Panel_UITestPangrams(Clone)/FontSizeInputField\"", output);
+			Assert.Contains("until: saw \"Portez ce vieux whisky\"", output);
 			Assert.Contains("until: gone \"Panel_UITestPangrams\"", output);
 			Assert.Contains("until: gone \"Panel_UITemplatesDemo\"", output);
 			string arabic = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Arabic(Clone)/BtnClose", StringComparison.Ordinal)));

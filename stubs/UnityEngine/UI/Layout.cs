@@ -365,6 +365,12 @@ namespace UnityEngine.UI
                     s.value = value;
                     return true;
                 }
+                // An option's text typed at a dropdown picks it, as a person who opens the list and presses the option does.
+                if (c is TMPro.TMP_Dropdown d && d.options.FindIndex(o => o.text == text) is int option && option >= 0)
+                {
+                    d.value = option;
+                    return true;
+                }
                 return false;
             });
         }
