@@ -111,7 +111,7 @@ namespace Player
             "commands:\n" +
             "  screen                 print the screen (panels with their texts, buttons, inputs; IMGUI controls; game states)\n" +
             "  click TARGET           click a button, toggle or other object by name, path (A/B/C) or label; or an IMGUI button by label\n" +
-            "  type TARGET TEXT       type TEXT into the input field TARGET (name or path) and end the edit\n" +
+            "  type TARGET TEXT       type TEXT into the input field TARGET (name or path) and end the edit; at a dropdown, pick the option TEXT\n" +
             "  retype TARGET TEXT     select the field's text and type TEXT over it\n" +
             "  drag TARGET VALUE      drag the handle of the slider TARGET (name or path) to VALUE\n" +
             "  press KEY              press a key (KeyCode name: escape, return, space, a, f1, ...)\n" +
