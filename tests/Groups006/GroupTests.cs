@@ -241,7 +241,8 @@ namespace Tests.Groups006
                 + "click \"" + Selection + "United States/Btn\"\nuntil no Panel_GroupSelection(Clone)\nclick BtnApply\nuntil \"1 found\"\nscreen\n"
                 + "click BtnFilters\nuntil Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/BtnLocation\nwait 1s\nclick BtnLocation\n"
                 + "until \"" + Selection + "Not set/Btn\"\nwait 1s\nclick \"" + Selection + "Not set/Btn\"\nuntil no Panel_GroupSelection(Clone)\nclick BtnApply\nuntil \"2 found\"\nscreen\n"
-                + "click BtnFilters\nuntil Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/BtnLocation\nwait 1s\nclick BtnAgeVerified\nwait 1s\nclick BtnApply\nuntil \"1 found\"\nscreen\nquit\n");
+                + "click BtnFilters\nuntil Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/BtnLocation\nwait 1s\nclick BtnAgeVerified\nwait 1s\nclick BtnApply\nuntil \"1 found\"\nscreen\n"
+                + "click Container/g2/AgeVerified\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\nquit\n");
             string locations = ScreenAfter(output, "until: saw \"" + Selection + "United States/Btn\"");
             Assert.Contains("text \"Filter by location\"  @UGUI(Clone)/Canvas/Panel_GroupSelection(Clone)", locations);
             Assert.Contains("Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/InputName/InputField", locations);
@@ -255,6 +256,8 @@ namespace Tests.Groups006
             string restricted = PlayerRun.LastScreen(output);
             Assert.Contains("button \"Night Owls Request to join 1/50\"", restricted);
             Assert.DoesNotContain("Beach Club", restricted);
+            // The age-restricted group's badge (GroupSearchCell.OnAgeVerifiedPressed) tells what it means.
+            Assert.Contains("text \"Only age-verified players can join this group.\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", restricted);
         }
     }
 }
