@@ -123,6 +123,38 @@ namespace Tests.Market006
         }
 
         /// <summary>
+        /// D01's pages: the game asks for as many listings a page as the served Avacraft marketplace entry's item_page_limit
+        /// (100, as none is served); with 97 older listings added to the four, the list has two pages: Next shows the oldest
+        /// alone ("2/2"), Previous the first page again.
+        /// </summary>
+        [Fact]
+        public async Task NextAndPreviousPageThroughTheListings()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                System.Text.Json.Nodes.JsonArray listings = data.UgcMarket["listings"].AsArray();
+                System.Text.Json.Nodes.JsonNode tee = System.Linq.Enumerable.First(listings, l => (string)l["item_id"] == "ugc_top_tshirt_01");
+                for (int i = 0; i < 97; i++)
+                {
+                    System.Text.Json.Nodes.JsonNode older = tee.DeepClone();
+                    older["item_id"] = "ugc_top_tshirt_old" + i;
+                    older["date_added"] = 1700000000L + i;
+                    listings.Add(older);
+                }
+            }
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Marketplace/Button\nclick Cell_Marketplace/Button\n"
+                + "until \"text \\\"1/2\\\"  " + Items + "TxtPageCount\"\nclick Panel_MarketplaceItems(Clone)/BtnNext\nuntil ugc_top_tshirt_old0/Btn\nscreen\n"
+                + "click Panel_MarketplaceItems(Clone)/BtnPrev\nuntil ugc_top_tshirt_01/Btn\nquit\n");
+            string second = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_MarketplaceItems(Clone)/BtnPrev", System.StringComparison.Ordinal)));
+            Assert.Contains("text \"2/2\"  " + Items + "TxtPageCount", second);
+            Assert.DoesNotContain("ugc_top_tshirt_01/Btn", second);
+            Assert.Contains("until: saw \"ugc_top_tshirt_01/Btn\"", output);
+        }
+
+        /// <summary>
         /// D04's for-sale items: the maker of listings (the seeded friend, account 1002, who listed the party dress and the
         /// jacket) has them among his items for sale (the ownerships the server keeps), so his marketplace shows them
         /// without a price, the others' items with theirs.
