@@ -31,7 +31,8 @@ namespace StubServer.Game
             Public("profile/1/username/1/suggest", SuggestUsernames);
 
             // Consents (also open to the consent-only session a 451 login hands out).
-            WithConsent("gdpr/1/consent/1/actionable", call => GameReply.Ok(new JsonObject { ["required_consents"] = ConsentList(call.Data.MissingConsents(call.Account)) }));
+            // Before any login (the new login's sign-up asks them first) every consent a new account gives.
+            Public("gdpr/1/consent/1/actionable", call => GameReply.Ok(new JsonObject { ["required_consents"] = ConsentList(call.Account == null ? call.Data.RequiredConsents : call.Data.MissingConsents(call.Account)) }));
             WithConsent("gdpr/1/consent/1/user", call => GameReply.Ok(new JsonObject { ["current_consents"] = UserConsentList(call.Data, call.Account) }));
             WithConsent("gdpr/1/consent/1/current", call => GameReply.Error(451, "consents", new JsonObject { ["consents"] = ConsentList(call.Data.RequiredConsents) }));
             WithConsent("gdpr/1/consent/1/post", PostConsents);
@@ -287,6 +288,11 @@ namespace StubServer.Game
             if (reply.Body?["entries"]?["GroupsConfig"]?["ChatConfig"] is JsonObject chat)
             {
                 chat["Endpoint"] = "ws://" + call.Context.Request.Host + GroupChat.GroupChatServer.Path;
+            }
+            // The new login (State_LoginStart) in place of the welcome, when GameWeb:LoginFlow:ShowNewLogin is true.
+            if (Setting("GameWeb:LoginFlow:ShowNewLogin") && reply.Body?["entries"] is JsonObject entries)
+            {
+                entries["LoginFlow"] = new JsonObject { ["ShowNewLogin"] = true };
             }
             return reply;
         }

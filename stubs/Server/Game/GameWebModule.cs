@@ -8,6 +8,7 @@
 // GameWeb:DataFolder (the folder holding Data/seed.json and cdn/), GameWeb:SessionHours, GameWeb:SmartFoxPort and
 // GameWeb:SmartFoxSslPort (the zone the restricted entries name when another host runs it), GameWeb:Tutorials (true:
 // the configuration served with cdn/config/tutorials.json over it, the tutorials and the to-do list on).
+// GameWeb:LoginFlow:ShowNewLogin (true: the restricted entries name LoginFlow, the new login in place of the welcome).
 using System;
 using System.Collections.Generic;
 using System.IO;
