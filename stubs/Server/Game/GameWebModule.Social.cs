@@ -130,6 +130,8 @@ namespace StubServer.Game
                 account.LinkedPlatforms[platform] = platformId;
             }
             account.LoginToken = Convert.ToBase64String(RandomNumberGenerator.GetBytes(24));
+            // The consents and the age the new login asked before the sign-up, kept as a login's are.
+            TakeConsents(call, account);
             call.Data.Accounts.Add(account.UserId, account);
             call.Account = account;
             return GameReply.Ok(new JsonObject

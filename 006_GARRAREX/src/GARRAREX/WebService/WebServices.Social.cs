@@ -55,6 +55,15 @@ namespace GARRAREX.WebService
 				parameters["email"] = loginDetails.Email;
 				parameters["password"] = loginDetails.Password;
 			}
+			// The consents and the age the new login asked first (State_LoginStart) go with the register, as with a login.
+			if (GDPRDataHandler.ConsentsAcceptedData.Count > 0)
+			{
+				parameters["consents"] = GDPRDataHandler.ConsentsAcceptedData.ToDictionary(consent => consent.Key, consent => (object)consent.Value);
+			}
+			foreach (KeyValuePair<string, object> extra in GDPRDataHandler.ExtraData)
+			{
+				parameters[extra.Key] = extra.Value;
+			}
 			// The new account is signed in at once: the answer carries its session as a login's does.
 			var request = new WebRequest("auth/1/account/1/register", parameters, Public_JSON);
 			request.OnResponse = Brivator.LoginHandler.ProcessLoginResponse;
