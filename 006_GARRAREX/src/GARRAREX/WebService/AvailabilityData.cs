@@ -18,7 +18,7 @@ namespace GARRAREX.WebService
 			public string Message;
 			/// <summary>Seconds the maintenance is announced to last; null when not known.</summary>
 			public long? TimeInMaintenance;
-			/// <summary>When the answer was given (Unix seconds).</summary>
+			/// <summary>When the answer came (Time.realtimeSinceStartup, seconds), which State_LoginStart's countdown counts from.</summary>
 			public long TimeStamp;
 			public int AppliedJitter;
 
@@ -40,7 +40,7 @@ namespace GARRAREX.WebService
 					{
 						TimeInMaintenance = time;
 					}
-					entry.GetValidEntry("timestamp", out TimeStamp);
+					TimeStamp = (long)UnityEngine.Time.realtimeSinceStartup;
 				}
 			}
 		}
