@@ -18,10 +18,12 @@ namespace Tests.Start006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "screen\ntype Panel_Chat(Clone)/chatControls/InputField hello room\n"
-                + "until \"text \\\"hello room\\\"\"\nscreen\nquit\n", "--deeplink avakinlife://area/1");
-            int typed = output.LastIndexOf("typed into", System.StringComparison.Ordinal);
+                + "until \"text \\\"hello room\\\"\"\nscreen\n" + EmojiPicked + "quit\n", "--deeplink avakinlife://area/1");
+            int typed = output.IndexOf("typed into UGUI(Clone)/Canvas/Panel_Chat(Clone)/chatControls/InputField", System.StringComparison.Ordinal);
             int first = output.LastIndexOf("=== screen: scene 'Main'", typed, System.StringComparison.Ordinal);
-            int second = output.LastIndexOf("=== screen: scene 'Main'", System.StringComparison.Ordinal);
+            int emoji = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Chat(Clone)/chatControls/EmojiButton", System.StringComparison.Ordinal);
+            Assert.True(emoji > typed, output);
+            int second = output.LastIndexOf("=== screen: scene 'Main'", emoji, System.StringComparison.Ordinal);
             Assert.True(first >= 0 && second > typed, output);
             // In the room, before typing: the public conversation is open and holds no such line.
             string before = output.Substring(first, typed - first);
@@ -30,11 +32,25 @@ namespace Tests.Start006
             Assert.DoesNotContain("hello room", before);
             Assert.Contains("typed into UGUI(Clone)/Canvas/Panel_Chat(Clone)/chatControls/InputField", output);
             // After: the line came back from the room and shows in the chat list; the input is empty again.
-            string after = output.Substring(second);
+            string after = output.Substring(second, emoji - second);
             Assert.Contains("text \"hello room\"  " + ChatList, after);
             Assert.Contains("input \"\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/chatControls/InputField", after);
             Assert.Contains("game states: none (app state Live)", after);
+            // The emoji button opens the selector (the served emoji package's faces); "wink" narrows it to one, which
+            // pressed lands in the chat input and is sent with the line typed after it.
+            string searched = output.Substring(emoji, output.IndexOf("clicked", emoji + 1, System.StringComparison.Ordinal) - emoji);
+            Assert.Contains("button \"\U0001F609\"  " + EmojiCell, searched);
+            Assert.DoesNotContain("button \"\U0001F600\"", searched);
+            Assert.Contains("until: saw \"input \"\U0001F609\"", output);
+            Assert.Contains("text \"\U0001F609hi\"  " + ChatList, output.Substring(output.LastIndexOf("=== screen: scene 'Main'", System.StringComparison.Ordinal)));
         }
+
+        const string EmojiCell = "@UGUI(Clone)/Canvas/Panel_Chat(Clone)/EmojiPanel/EmojiSelector/EmojiScroller/Scroller/Container/EnhancedGridCell(Clone)/ChatCell_SelectableEmoji(Clone)";
+
+        /// <summary>The chat's emoji button, a search, the face found pressed, then a line typed after it (Enter sends).</summary>
+        const string EmojiPicked = "click Panel_Chat(Clone)/chatControls/EmojiButton\ntype EmojiSelector/SearchTerm wink\nscreen\nclick \U0001F609\n"
+            + "until \"input \\\"\U0001F609\\\"  @UGUI(Clone)/Canvas/Panel_Chat(Clone)/chatControls/InputField\"\ntype Panel_Chat(Clone)/chatControls/InputField hi\n"
+            + "until \"text \\\"\U0001F609hi\\\"  " + ChatList + "\"\nscreen\n";
 
         /// <summary>
         /// Two players in the room: the friend's screen shows the player's line in her chat list and in a bubble over his

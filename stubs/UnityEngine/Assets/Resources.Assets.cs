@@ -228,7 +228,8 @@ namespace UnityEngine
                 if (f == null) continue;
                 if ((f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) && entry.Value is System.Text.Json.Nodes.JsonValue v && v.TryGetValue(out string name))
                 {
-                    Transform found = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name);
+                    // A name with a '/' is a path from the file's top object: an object elsewhere in the file, made before it.
+                    Transform found = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name) ?? (name.Contains('/') ? root.root.Find(name) : null);
                     if (found != null) f.SetValue(target, f.FieldType == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(f.FieldType));
                 }
                 else if (EntryType(f.FieldType) is Type asset && typeof(Object).IsAssignableFrom(asset) && asset != typeof(GameObject) && !typeof(Component).IsAssignableFrom(asset)

@@ -162,7 +162,8 @@ namespace TMPro
 
         public static TMP_Settings instance => s_Instance ?? (s_Instance = CreateInstance<TMP_Settings>());
         public static TMP_FontAsset defaultFontAsset { get; set; }
-        public static TMP_SpriteAsset defaultSpriteAsset { get; set; }
+        /// <summary>The settings' default sprite asset: a blank one, as the settings asset names one.</summary>
+        public static TMP_SpriteAsset defaultSpriteAsset { get; set; } = CreateInstance<TMP_SpriteAsset>();
         public static TMP_StyleSheet defaultStyleSheet { get; set; }
         public static List<TMP_FontAsset> fallbackFontAssets { get; set; } = new List<TMP_FontAsset>();
         public static bool matchMaterialPreset { get; set; } = true;
