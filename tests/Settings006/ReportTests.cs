@@ -63,6 +63,40 @@ namespace Tests.Settings006
             }
         }
 
+        /// <summary>
+        /// A friend wearing his own made jacket: his profile's look is the outfit he wears, so the reason for a made item is
+        /// offered, its step lists the jacket, and the report is sent with the jacket chosen.
+        /// </summary>
+        [Fact]
+        public async Task APlayerWearingAMadeItemIsReportedWithTheItemChosen()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                data.Accounts[1002].Objects["outfit_1002"]["data"]["FaceDetails"][2] = new JsonObject { ["key"] = "torso", ["id"] = "ugc_top_jacket_01", ["filename"] = "ugc_top_jacket_01" };
+            }
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheFriendsProfile
+                + "click BtnReport\nuntil Panel_UserReporting_Front(Clone)/BtnReport\nclick Panel_UserReporting_Front(Clone)/BtnReport\n"
+                + "until \"Wearing an offensive made item\"\nwait 2\nclick Wearing an offensive made item\n"
+                + "until \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Reason(Clone)/BtnContinue\"\nclick Panel_UserReporting_Reason(Clone)/BtnContinue\n"
+                + "until \"Black Biker Jacket\"\nscreen\nclick Black Biker Jacket\nuntil \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Avacraft(Clone)/BtnContinue\"\nclick Panel_UserReporting_Avacraft(Clone)/BtnContinue\n"
+                + "until Panel_UserReporting_Details(Clone)/InputField\ntype Panel_UserReporting_Details(Clone)/InputField His jacket shows a rude word\n"
+                + "until \"button \\\"Continue\\\"  @UGUI(Clone)/Canvas/Panel_UserReporting_Details(Clone)/BtnContinue\"\n"
+                + "click Panel_UserReporting_Details(Clone)/BtnContinue\nuntil Panel_UserReporting_Submit(Clone)/BtnSubmit\n"
+                + "click Panel_UserReporting_Submit(Clone)/BtnSubmit\nuntil Panel_UserReporting_Completed(Clone)/BtnClose\nscreen\nquit\n");
+            string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            Assert.Contains("State_UserReportingReasons > State_UserReportingAvacraft]", screens[0]);
+            Assert.Contains("text \"Thank you. Your report has been sent.\"", screens[1]);
+            lock (data.Lock)
+            {
+                JsonObject report = Assert.Single(data.Reports);
+                Assert.Equal("1002", (string)report["reported_user_id"]);
+                Assert.Equal("made_item", (string)report["behaviour"]);
+                Assert.Equal("ugc_top_jacket_01", (string)report["selected"]["avacraft_items"][0]);
+            }
+        }
+
         /// <summary>The Report of the details of a group the player is not in, once their bottom bar takes clicks; the kind "name" and Continue.</summary>
         const string ReportTheGroupsName = "until \"\\\"Report\\\"  @UGUI(Clone)/Canvas/Panel_GroupDetails\"\n"
             + "click BtnReport\nuntil GroupReportType_Name\nclick GroupReportType_Name\nuntil \"\\\"Continue\\\"  @\"\nclick BtnContinue\n"

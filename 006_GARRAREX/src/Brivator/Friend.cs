@@ -103,6 +103,11 @@ namespace Brivator
 			data.GetValidEntry("liked", out bool liked, LikedByUser);
 			LikedByUser = liked;
 			LoadProfileWidgets(data);
+			// The look his profile gives is the outfit he wears now.
+			if (Avakins.CurrentConfig != null)
+			{
+				CurrentConfig = Avakins.CurrentConfig;
+			}
 			LoadedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
 
