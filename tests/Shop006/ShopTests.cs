@@ -30,7 +30,7 @@ namespace Tests.Shop006
             // The storefronts: one cell each (no sale runs, so no Sales cell).
             string front = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopFrontend2(Clone)", StringComparison.Ordinal)));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_ShopMaster [State_ShopFrontend]", front);
-            foreach (string cell in new[] { "Clothing", "Bundles", "Apartments", "Wish List", "Avacoins" })
+            foreach (string cell in new[] { "Clothing", "Bundles", "Apartments", "Wish List", "Avacoins", "Brands" })
             {
                 Assert.Contains("button \"" + cell + "\"  @UGUI(Clone)/Canvas/Panel_ShopFrontend2(Clone)/ScrollRect/ContentGroup/", front);
             }
