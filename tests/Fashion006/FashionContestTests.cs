@@ -177,10 +177,17 @@ namespace Tests.Fashion006
         public async Task AnOutfitBreakingTheRulesOrAFeeAboveTheBalanceIsRefused()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTiers
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTiers
                 + "click \"Group : 1/Btn\"\nuntil AvakinTop/Btn\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\nclick Panel_ItemPicker(Clone)/BtnNext\n"
                 + "until \"Your avakin needs\"\nscreen\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\n"
-                + "click AvakinTop/Btn\nuntil top_basic_01/Btn\nclick top_basic_01/Btn\nuntil top_basic_01/ImgSelected/Label\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\n"
+                + "click AvakinTop/Btn\nuntil top_basic_01/Btn\n");
+            // The dressing ignores Enter while the avatar is being dressed: it is pressed once the top is on him.
+            const string Dressed = "for generating avakin";
+            string before = await player.SeenAsync("until: saw \"top_basic_01/Btn\"");
+            player.Send("click top_basic_01/Btn\nuntil top_basic_01/ImgSelected/Label\n");
+            await player.SeenAsync(Dressed, before.Split(Dressed).Length);
+            string output = player.End("click Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\n"
                 + "click \"Take Photo\"\nuntil Panel_FashionCompetitionSubmit(Clone)/Submit\nclick Submit\nuntil Panel_Popup(Clone)\nscreen\nquit\n");
             string badOutfit = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)", StringComparison.Ordinal)));
             Assert.Contains("text \"Your avakin needs a top or a dress to enter.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", badOutfit);
