@@ -179,7 +179,7 @@ namespace Tests.Shop006
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Bundles/Button\nclick Cell_Bundles/Button\nuntil BundleSingleCell(Clone)/Entry/TxtName\nscreen\n"
                 + "click BundleSingleCell(Clone)/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nuntil ShopItemSquaredCell_top_basic_01/Btn\nscreen\n"
                 + "click ShopItemSquaredCell_top_basic_01/Btn\nuntil BundleControlsText\nscreen\nclick Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil no Panel_ShopItemViewer(Clone)/BottomBarController\n"
-                + "click Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Purchased!\"\nscreen\nquit\n");
+                + "click Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nscreen\nclick BtnConfirm\nuntil \"Purchased!\"\nscreen\nquit\n");
             string store = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_BundleStorefront(Clone)/ScrollerRect", StringComparison.Ordinal)));
             Assert.Contains("State_ShopMaster [State_ShopFrontend > State_BundleStorefront]", store);
             Assert.Contains("text \"1 Bundles\"  " + Store + "TxtBundleCount", store);
@@ -202,6 +202,8 @@ namespace Tests.Shop006
             Assert.Contains("State_ShopBundlePreview > State_ItemPreview]", item);
             Assert.Contains("text \"Basic top\"  @UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/RightPanelGO/RtRightPanel/DefaultPurchaseView/TxtItemName", item);
             Assert.Contains("text \"1 / 2\"  @UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BundleControls/RTBundelControls/BundleControlsText", item);
+            string confirm = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/BtnConfirm", StringComparison.Ordinal)));
+            Assert.Contains("text \"Are you sure you want to buy this bundle?\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/Text", confirm);
             Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", PlayerRun.LastScreen(output));
             StubServer.Game.Account player = StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001];
             Assert.Contains("starter_bundle", player.Items);
