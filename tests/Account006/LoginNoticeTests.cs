@@ -7,7 +7,8 @@ namespace Tests.Account006
     /// A05: the notices a login can meet. With the server's login under maintenance, Log In puts up the maintenance
     /// screen (State_Maintenance) with the server's message; Retry asks the server again and, still closed, shows it
     /// again; its Discord opens the community's page; its exit goes back to the welcome screen. A locked account's login (423) shows the ban popup
-    /// (State_LoginBanned) with the lock's reason and time left; its Ok goes back to the login.
+    /// (State_LoginBanned) with the lock's reason and time left; its Ok goes back to the login, its Dispute opens the support
+    /// page with the lock.
     /// </summary>
     public class LoginNoticeTests
     {
@@ -32,11 +33,22 @@ namespace Tests.Account006
         {
             await using GameServer server = await GameServer.StartAsync();
             string login = PlayerRun.LogIn.Replace("player@example.com", "banned@example.com").Replace("password1", "password3");
-            string output = PlayerRun.Run(server, login + "until State_LoginBanned]\nscreen\nclick Ok\nuntil \"State_LoginViaEmail]\"\nscreen\nquit\n");
-            string banned = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked")), "=== screen: scene 'LoginNew'");
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(login + "until State_LoginBanned]\nscreen\nclick Ok\nuntil \"State_LoginViaEmail]\"\nscreen\n"
+                + "click SubmitButton\nuntil State_LoginBanned]\nclick Dispute\n");
+            string output = await player.SeenAsync("Application.OpenURL: ");
+            player.End("quit\n");
+            // Dispute (no session: the account is locked) sends the lock to support and opens its page.
+            Assert.Contains("Application.OpenURL: " + server.Url + "cdn/support/ticket.html?id=1", output);
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                Assert.Equal("1003", (string)Assert.Single(data.SupportTickets)["uid"]);
+            }
+            string banned = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Popup")), "=== screen: scene 'LoginNew'");
             Assert.Contains("text \"Your account is locked: a breach of the terms of service. It will be unlocked in ", banned);
             Assert.Contains("button \"Dispute\"", banned);
-            string back = PlayerRun.LastScreen(output, "=== screen: scene 'LoginNew'");
+            string back = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_LoginViaEmail(Clone)/SubmitButton")), "=== screen: scene 'LoginNew'");
             Assert.DoesNotContain("Panel_Popup", back);
         }
     }

@@ -9,19 +9,20 @@ namespace StubServer.Game
     {
         private void RegisterSettingsRoutes()
         {
-            WithSession("auth/1/helpshift/1/qrcode", HelpshiftLink);
+            Public("auth/1/helpshift/1/qrcode", HelpshiftLink);
         }
 
         /// <summary>
         /// auth/1/helpshift/1/qrcode: the form the game sends (app_id, uid, language, name, help_faq or help_section,
-        /// custom_fields as JSON) is kept as a support ticket of the player; the answer's url opens it.
+        /// custom_fields as JSON) is kept as a support ticket of the player (none signed in for a ban's Dispute: its uid names
+        /// him); the answer's url opens it.
         /// </summary>
         private GameReply HelpshiftLink(GameCall call)
         {
             var ticket = new JsonObject
             {
                 ["id"] = call.Data.SupportTickets.Count + 1,
-                ["user_id"] = call.Account.UserId,
+                ["user_id"] = call.Account?.UserId,
             };
             foreach (KeyValuePair<string, JsonNode> field in call.Body)
             {
