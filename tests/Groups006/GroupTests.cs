@@ -242,7 +242,9 @@ namespace Tests.Groups006
                 + "click BtnFilters\nuntil Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/BtnLocation\nwait 1s\nclick BtnLocation\n"
                 + "until \"" + Selection + "Not set/Btn\"\nwait 1s\nclick \"" + Selection + "Not set/Btn\"\nuntil no Panel_GroupSelection(Clone)\nclick BtnApply\nuntil \"2 found\"\nscreen\n"
                 + "click BtnFilters\nuntil Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/BtnLocation\nwait 1s\nclick BtnAgeVerified\nwait 1s\nclick BtnApply\nuntil \"1 found\"\nscreen\n"
-                + "click Container/g2/AgeVerified\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\nquit\n");
+                + "click Container/g2/AgeVerified\nuntil Panel_TextTooltip(Clone)/TxtBody\nscreen\n"
+                + "click g2/BtnView\nuntil BtnRequest\nwait 1s\nclick BtnRequest\nuntil \"Verify your age now?\"\nscreen\nclick Panel_GroupPopup(Clone)/AnimateTransform/AnimateCanvas/BtnRight\n"
+                + "until \"coming soon\"\nscreen\nclick Panel_AgeVerification(Clone)/CloseButton\nuntil no Panel_AgeVerification(Clone)\nquit\n");
             string locations = ScreenAfter(output, "until: saw \"" + Selection + "United States/Btn\"");
             Assert.Contains("text \"Filter by location\"  @UGUI(Clone)/Canvas/Panel_GroupSelection(Clone)", locations);
             Assert.Contains("Panel_GroupSearchFilter(Clone)/AnimateTransform/AnimateCanvas/InputName/InputField", locations);
@@ -253,11 +255,15 @@ namespace Tests.Groups006
             string anywhere = ScreenAfter(output, "until: saw \"2 found\"");
             Assert.Contains("button \"Night Owls Request to join 1/50\"", anywhere);
             Assert.Contains("button \"Beach Club Open 1/50\"", anywhere);
-            string restricted = PlayerRun.LastScreen(output);
+            string restricted = ScreenAfter(output, "until: saw \"Panel_TextTooltip(Clone)/TxtBody\"");
             Assert.Contains("button \"Night Owls Request to join 1/50\"", restricted);
             Assert.DoesNotContain("Beach Club", restricted);
             // The age-restricted group's badge (GroupSearchCell.OnAgeVerifiedPressed) tells what it means.
             Assert.Contains("text \"Only age-verified players can join this group.\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", restricted);
+            // A09: asking to join it offers to verify his age; the ID and face capture ways (State_AgeVerification) are coming soon.
+            Assert.Contains("text \"Only age-verified players can ask to join this group. Verify your age now?\"", ScreenAfter(output, "until: saw \"Verify your age now?\""));
+            Assert.Contains("text \"Verifying your age with an ID document or a face scan is coming soon.\"  @UGUI(Clone)/Canvas/Panel_AgeVerification(Clone)/ComingSoon/TxtInfo", ScreenAfter(output, "until: saw \"coming soon\""));
+            Assert.Contains("until: gone \"Panel_AgeVerification(Clone)\"", output);
         }
     }
 }
