@@ -51,6 +51,16 @@ public class State_AgeGating : GameState
 		m_Panel.SetLocked(GetIsAgeLocked());
 	}
 
+	/// <summary>The locked view counts down the time left on the lock.</summary>
+	protected override void ActiveUpdate()
+	{
+		if (m_Panel != null && GetIsAgeLocked())
+		{
+			TimeSpan left = TimeSpan.FromSeconds(long.Parse(PlayerPrefManager.GetString(k_LockedUntilKey, "0")) - DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+			m_Panel.SetTimerText(string.Format("{0:00}:{1:mm\\:ss}", (int)left.TotalHours, left));
+		}
+	}
+
 	protected override void OnExit()
 	{
 		Services.UIManager.Pop<Panel_AgeGating>();

@@ -27,6 +27,8 @@ namespace Tests.Account006
             // Locked: the entry view is gone, so there is no Continue to press.
             string locked = PlayerRun.LastScreen(young, "=== screen: scene 'LoginNew'");
             Assert.DoesNotContain("EnterAgeTransform/ContinueButton", locked);
+            // The lock's time left: under a day.
+            Assert.Matches("text \"23:59:[0-5][0-9]\"  @UGUI\\(Clone\\)/Canvas/Panel_AgeGating\\(Clone\\)/LockedTransform/TimerText", locked);
             Assert.Contains("State_LoginGDPR [State_AgeGating]]", locked);
 
             string old = PlayerRun.Run(server, ToTheGate + "type AgeSlider 20\nclick EnterAgeTransform/ContinueButton\n" + PlayerRun.FrontEnd + "quit\n");
