@@ -28,6 +28,13 @@ public class State_Consent : GameState
 		m_Panel.OnAcceptPressed = () => Answer(true);
 		m_Panel.OnRejectPressed = () => Answer(false);
 		m_Panel.OnBackPressed = () => m_Data.BackAction?.Invoke();
+		// The terms and the privacy policy each open in the legal text, as at the age gate.
+		consent.data.GetValidEntry("privacy_title_key", out string privacyTitleKey, null);
+		consent.data.GetValidEntry("privacy_url", out string privacyUrl, null);
+		m_Panel.TermsButtonEnabled = url != null;
+		m_Panel.PrivacyButtonEnabled = privacyUrl != null;
+		m_Panel.OnTermsOfServicePressed = () => State_AgeGating.PushLegalTextState(new Data_LegalText(titleKey, GDPRUtilities.EvaluatePolicyURL(url)));
+		m_Panel.OnPrivacyPolicyPressed = () => State_AgeGating.PushLegalTextState(new Data_LegalText(privacyTitleKey, GDPRUtilities.EvaluatePolicyURL(privacyUrl)));
 	}
 
 	protected override void OnExit()
