@@ -1,5 +1,8 @@
+using System;
 using GARRAREX;
 using GARRAREX.UI.Panels;
+using GARRAREX.WebService;
+using UnityEngine;
 using GARRAREX.Utils.Extensions;
 
 /// <summary>
@@ -55,6 +58,17 @@ public class State_Maintenance : GameState
 		bool lHideBack = m_Model.HideBackButton || m_Model.BackAction == null;
 		m_Panel.Setup(m_Model.AvailabilityData, OnBack, OnRetry, lHideBack);
 		m_Panel.SetRefreshButtonActiveState(true);
+	}
+
+	/// <summary>A maintenance of known length counts down its time left (from when the answer came), as the login's does.</summary>
+	protected override void ActiveUpdate()
+	{
+		WebServices.AvailabilityData lData = m_Model.AvailabilityData;
+		if (m_Panel != null && lData.TimeInMaintenance.HasValue)
+		{
+			TimeSpan lLeft = TimeSpan.FromSeconds(Math.Max(0, lData.TimeInMaintenance.Value - (Time.realtimeSinceStartup - lData.TimeStamp)));
+			m_Panel.SetTimeText(string.Format("{0:00}:{1:mm\\:ss}", (int)lLeft.TotalHours, lLeft));
+		}
 	}
 
 	private void OnRetry()

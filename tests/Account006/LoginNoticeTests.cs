@@ -28,6 +28,17 @@ namespace Tests.Account006
             Assert.Contains("game states: State_Bootup > State_Login [State_LoginWelcome]", back);
         }
 
+        /// <summary>A maintenance of known length shows its time left, counting down, in place of Retry.</summary>
+        [Fact]
+        public async Task AMaintenanceOfKnownLengthCountsDownItsTimeLeft()
+        {
+            await using GameServer server = await GameServer.StartAsync("--GameWeb:Maintenance:Login=true", "--GameWeb:Maintenance:Seconds=600");
+            string output = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil \"text \\\"00:09:\"\nscreen\nquit\n");
+            string screen = PlayerRun.LastScreen(output, "=== screen: scene 'LoginNew'");
+            Assert.Matches("text \"00:09:[0-5][0-9]\"  @UGUI\\(Clone\\)/Canvas/Panel_Maintenance\\(Clone\\)/TimeText", screen);
+            Assert.DoesNotContain("Panel_Maintenance(Clone)/RefreshButton", screen);
+        }
+
         [Fact]
         public async Task ALockedAccountsLoginShowsTheBanWithItsReason()
         {
