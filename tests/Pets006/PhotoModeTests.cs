@@ -57,7 +57,9 @@ namespace Tests.Pets006
 			SmartFoxClient friend = Start006.JoinRoomTests.JoinArea1(server, "1002");
 			try
 			{
-				string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\nclick " + Drawer + "cell_Snapshot/Button\n"
+				string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n"
+					// Photo mode lists the avatars standing when it starts: the friend's is there once the context menu offers him.
+					+ "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nclick " + Drawer + "cell_Snapshot/Button\n"
 					+ "until InfoPanel/BtnBack 60s\nclick InfoPanel/BtnBack\nuntil no InfoPanel/BtnBack 60s\nclick CanvasGroupBL/BtnHideAvakin\nuntil \"Hide avatars\" 60s\nscreen\nquit\n", "--deeplink avakinlife://area/1");
 				Assert.Contains("until: saw \"Hide avatars\"", output);
 				string hide = PlayerRun.LastScreen(output);
