@@ -54,10 +54,10 @@ public class State_AgeGating : GameState
 	/// <summary>The locked view counts down the time left on the lock.</summary>
 	protected override void ActiveUpdate()
 	{
-		if (m_Panel != null && GetIsAgeLocked())
+		long secondsLeft = GetLockSecondsLeft();
+		if (m_Panel != null && secondsLeft > 0)
 		{
-			TimeSpan left = TimeSpan.FromSeconds(long.Parse(PlayerPrefManager.GetString(k_LockedUntilKey, "0")) - DateTimeOffset.UtcNow.ToUnixTimeSeconds());
-			m_Panel.SetTimerText(string.Format("{0:00}:{1:mm\\:ss}", (int)left.TotalHours, left));
+			m_Panel.SetTimerText(Brivator.Generic.GetTimeRemainingText(secondsLeft));
 		}
 	}
 
@@ -152,8 +152,14 @@ public class State_AgeGating : GameState
 	/// <summary>The gate stays locked on this device until the lock set by a failed answer runs out.</summary>
 	public static bool GetIsAgeLocked()
 	{
-		string lockedUntil = PlayerPrefManager.GetString(k_LockedUntilKey, string.Empty);
-		return long.TryParse(lockedUntil, out long until) && DateTimeOffset.UtcNow.ToUnixTimeSeconds() < until;
+		return GetLockSecondsLeft() > 0;
+	}
+
+	/// <summary>Seconds until the lock set by a failed answer runs out (0 or less: not locked).</summary>
+	private static long GetLockSecondsLeft()
+	{
+		long.TryParse(PlayerPrefManager.GetString(k_LockedUntilKey, string.Empty), out long until);
+		return until - DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 	}
 
 	/// <summary>Locks the gate (when it is not locked already) and tells the player he can't go on.</summary>

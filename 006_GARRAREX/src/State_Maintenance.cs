@@ -1,9 +1,8 @@
-using System;
 using GARRAREX;
 using GARRAREX.UI.Panels;
+using GARRAREX.Utils.Extensions;
 using GARRAREX.WebService;
 using UnityEngine;
-using GARRAREX.Utils.Extensions;
 
 /// <summary>
 /// The maintenance screen (Panel_Maintenance) over whatever pushed it. Retry and Back each pop this
@@ -66,8 +65,7 @@ public class State_Maintenance : GameState
 		WebServices.AvailabilityData lData = m_Model.AvailabilityData;
 		if (m_Panel != null && lData.TimeInMaintenance.HasValue)
 		{
-			TimeSpan lLeft = TimeSpan.FromSeconds(Math.Max(0, lData.TimeInMaintenance.Value - (Time.realtimeSinceStartup - lData.TimeStamp)));
-			m_Panel.SetTimeText(string.Format("{0:00}:{1:mm\\:ss}", (int)lLeft.TotalHours, lLeft));
+			m_Panel.SetTimeText(Brivator.Generic.GetTimeRemainingText(lData.TimeInMaintenance.Value - (long)(Time.realtimeSinceStartup - lData.TimeStamp)));
 		}
 	}
 

@@ -79,8 +79,21 @@ namespace Brivator
 					parameters["id"] = details.Id;
 					break;
 			}
-			// The consents the player answered after a 451 (State_LoginGDPR) go with the next login, with the
-			// data their states gathered (date of birth, claimed age); a locked account's login drops that data.
+			// The consents the player answered after a 451 (State_LoginGDPR) go with the next login; a locked
+			// account's login drops that data.
+			AddConsents(parameters);
+
+			var request = (WebRequest)WebServices.CreateRequest(route, parameters, eWebRequestType.RawJSONContent | eWebRequestType.Microservice);
+			request.OnResponse = ProcessLoginResponse;
+			return WebServices.SubmitRequest(request);
+		}
+
+		/// <summary>
+		/// The consents the player accepted, with the data their states gathered (date of birth, claimed age), as a
+		/// login or a register sends them.
+		/// </summary>
+		internal static void AddConsents(Dictionary<string, object> parameters)
+		{
 			if (GDPRDataHandler.ConsentsAcceptedData.Count > 0)
 			{
 				var consents = new Dictionary<string, object>();
@@ -94,10 +107,6 @@ namespace Brivator
 			{
 				parameters[extra.Key] = extra.Value;
 			}
-
-			var request = (WebRequest)WebServices.CreateRequest(route, parameters, eWebRequestType.RawJSONContent | eWebRequestType.Microservice);
-			request.OnResponse = ProcessLoginResponse;
-			return WebServices.SubmitRequest(request);
 		}
 
 		/// <summary>

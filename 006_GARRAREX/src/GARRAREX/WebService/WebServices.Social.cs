@@ -56,14 +56,7 @@ namespace GARRAREX.WebService
 				parameters["password"] = loginDetails.Password;
 			}
 			// The consents and the age the new login asked first (State_LoginStart) go with the register, as with a login.
-			if (GDPRDataHandler.ConsentsAcceptedData.Count > 0)
-			{
-				parameters["consents"] = GDPRDataHandler.ConsentsAcceptedData.ToDictionary(consent => consent.Key, consent => (object)consent.Value);
-			}
-			foreach (KeyValuePair<string, object> extra in GDPRDataHandler.ExtraData)
-			{
-				parameters[extra.Key] = extra.Value;
-			}
+			Brivator.LoginHandler.AddConsents(parameters);
 			// The new account is signed in at once: the answer carries its session as a login's does.
 			var request = new WebRequest("auth/1/account/1/register", parameters, Public_JSON);
 			request.OnResponse = Brivator.LoginHandler.ProcessLoginResponse;
