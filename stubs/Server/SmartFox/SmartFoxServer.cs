@@ -2,7 +2,7 @@
 // 9599 speaking the same plain protocol) for the SmartFox client stand-in (stubs/Libs/SmartFox). Each
 // frame is a 4-byte big-endian length and that many bytes of UTF-8 JSON; see SmartFoxClient.cs for the
 // messages. Zone "Life" only; rooms, users, messages, variables and NetActor actions live in
-// SmartFoxZone, in memory.
+// SmartFoxZone, in memory; its back office (a room script's part) answers on the web server's /smartfox/admin/*.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,6 +16,7 @@ using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
 
@@ -66,6 +67,55 @@ namespace StubServer.SmartFox
             s_Servers.AddOrUpdate(app, server);
             app.Lifetime.ApplicationStarted.Register(server.Start);
             app.Lifetime.ApplicationStopping.Register(server.Stop);
+            MapAdmin(app, zone);
+        }
+
+        /// <summary>
+        /// The zone's back office over HTTP, /smartfox/admin/*, for a person to play a room script's part: each route one
+        /// back-office call with its arguments as a JSON body, answering what the call answers; "replies" lists what the
+        /// players' clients sent back in a room (their notifications and NetActor events).
+        /// </summary>
+        private static void MapAdmin(WebApplication app, SmartFoxZone zone)
+        {
+            var admin = app.MapGroup("/smartfox/admin");
+            admin.MapPost("/actor-actions", (JsonObject body) =>
+                Results.Ok(zone.SendActorActions((string)body["room"], (string)body["actor"], body["actions"] as JsonArray ?? new JsonArray())));
+            admin.MapPost("/client-action", (JsonObject body) =>
+                Results.Ok(zone.SendClientAction((string)body["user"], (string)body["action"], body["parameters"] as JsonObject ?? new JsonObject())));
+            admin.MapPost("/destinations", (JsonObject body) =>
+                Results.Ok(zone.OfferDestinations((string)body["user"], (string)body["title"], (body["areas"] as JsonArray ?? new JsonArray()).Select(a => (int)a).ToArray())));
+            admin.MapPost("/custom-advert", (JsonObject body) =>
+                Results.Ok(zone.OfferCustomAdvert((string)body["user"], (string)body["title"], (string)body["description"], (string)body["reward"])));
+            admin.MapGet("/custom-advert/{user}", (string user) => Results.Ok(zone.HasCustomAdvertOpen(user)));
+            admin.MapPost("/gated-space", (JsonObject body) => Results.Ok(zone.OfferGatedSpace((string)body["user"], (int)body["area"])));
+            admin.MapPost("/user-variables", (JsonObject body) =>
+                Results.Ok(zone.SetUserVariables((string)body["user"], body["variables"] as JsonObject ?? new JsonObject())));
+            admin.MapPost("/blocked", (JsonObject body) =>
+                Results.Ok(zone.SetBlocked((string)body["user"], (body["blocked"] as JsonArray ?? new JsonArray()).Select(b => (string)b))));
+            admin.MapPost("/ban", (JsonObject body) =>
+            {
+                zone.Ban((string)body["user"]);
+                return Results.Ok();
+            });
+            admin.MapPost("/drop", (JsonObject body) => Results.Ok(zone.Drop((string)body["user"])));
+            admin.MapPost("/message", (JsonObject body) =>
+            {
+                zone.SendAdminMessage((string)body["message"]);
+                return Results.Ok();
+            });
+            admin.MapPost("/draining", (JsonObject body) =>
+            {
+                zone.SetDraining((bool)body["draining"]);
+                return Results.Ok();
+            });
+            admin.MapGet("/rooms/{room}/users", (string room) => Results.Ok(zone.UsersIn(room)));
+            admin.MapGet("/rooms/{room}/replies", (string room) =>
+                Results.Ok(new JsonObject
+                {
+                    ["notified"] = new JsonArray(zone.NotifiedIn(room).Select(n => (JsonNode)n).ToArray()),
+                    ["events"] = new JsonArray(zone.EventsIn(room).Select(e => (JsonNode)e).ToArray()),
+                }));
+            admin.MapGet("/users/{user}/movement", (string user) => Results.Ok(zone.LastMovementOf(user)));
         }
 
         /// <summary>The shop items a player owns as the web API keeps them; null when the user id is not an account.</summary>

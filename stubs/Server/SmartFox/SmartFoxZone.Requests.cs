@@ -1,8 +1,8 @@
 // Stand-in for the game's SmartFox zone "Life": the "me" requests of the room beyond the join (see
 // SmartFoxZone.cs): the players' user variables, avatar-to-avatar offers ("is"/"ir", answered with
-// "io" and "if"), NetActor events ("pe"), an area saved by its owner ("ru", answered with "rs"), a
-// move through a room's transition node ("tu"), the leave before travelling ("le") and the chat
-// reactions ("crx"), all in memory.
+// "io" and "if"), NetActor events ("pe") and the players' notifications ("pqa" actions with a "ref")
+// kept per room, an area saved by its owner ("ru", answered with "rs"), a move through a room's
+// transition node ("tu"), the leave before travelling ("le") and the chat reactions ("crx"), all in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,6 +55,29 @@ namespace StubServer.SmartFox
         {
             lock (m_Lock)
                 return m_Rooms.Values.Where(r => r.Name == roomName).SelectMany(r => r.Events).Select(e => (JsonObject)e.DeepClone()).ToList();
+        }
+
+        /// <summary>Back office: the players' notifications (their queued actions with a "ref") sent in a room, oldest first.</summary>
+        public IReadOnlyList<JsonObject> NotifiedIn(string roomName)
+        {
+            lock (m_Lock)
+                return m_Rooms.Values.Where(r => r.Name == roomName).SelectMany(r => r.Notified).Select(n => (JsonObject)n.DeepClone()).ToList();
+        }
+
+        /// <summary>Keeps the user's queued actions that carry a "ref" in his room, as the room's script would hear them.</summary>
+        private static void KeepNotified(SfsUser user, JsonArray queued)
+        {
+            var room = user.Room;
+            foreach (var action in queued.OfType<JsonObject>().Where(a => a["ref"] != null))
+            {
+                room.Notified.Add(new JsonObject
+                {
+                    ["u"] = user.Name, ["ref"] = action["ref"].DeepClone(), ["p"] = action["p"]?.DeepClone(),
+                    ["ts"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+                });
+                if (room.Notified.Count > EventLogLength)
+                    room.Notified.RemoveAt(0);
+            }
         }
 
         /// <summary>The variables a user starts with: the web API's, else the name alone.</summary>

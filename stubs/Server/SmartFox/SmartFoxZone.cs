@@ -64,6 +64,8 @@ namespace StubServer.SmartFox
         public int LastActionId;
         /// <summary>The NetActor events ("pe") sent in the room, oldest first.</summary>
         public List<JsonObject> Events = new();
+        /// <summary>The players' notifications (queued actions with a "ref") sent in the room, oldest first.</summary>
+        public List<JsonObject> Notified = new();
 
         public JsonObject ToJson(bool withUsers)
         {
@@ -526,6 +528,7 @@ namespace StubServer.SmartFox
                     if (user.Room == null || data["actions"] is not JsonArray queued)
                         break;
                     user.LastActions = (JsonArray)queued.DeepClone();
+                    KeepNotified(user, queued);
                     AnswerDestinationPick(user, queued);
                     AnswerCustomAdvert(user, queued);
                     AnswerVoice(user, queued);
