@@ -151,8 +151,14 @@ public partial class LifeClient : MonoBehaviour
 		return m_Connection != null ? m_Connection.GetPlatformData() : new Hashtable();
 	}
 
+	/// <summary>The chat languages offered (the configuration's "SFSLanguages": "languages", "max_count"), then those picked on this device.</summary>
 	public void LoadSettings()
 	{
+		if (Services.Configuration.GetValue("SFSLanguages", out Dictionary<string, object> languages) && languages.GetValidEntry("languages", out Dictionary<string, object>[] entries))
+		{
+			languages.GetValidEntry("max_count", out int maxCount, 1);
+			LanguageSelection.Load(entries, maxCount);
+		}
 		LanguageSelection.SetSelection(PlayerPrefs.GetString("sfs_languages", string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
 	}
 

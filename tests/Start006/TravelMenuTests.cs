@@ -10,6 +10,7 @@ namespace Tests.Start006
     /// menu's Social entry (State_TravelFront asks the server stand-in's SmartFox zone for its scene list, `me/rl`,
     /// connecting first), a spot of the list (State_TravelSocialSpots) and Enter; State_BeginTraveling joins that area's
     /// room (its loading screen up meanwhile) and the screen shows the room. The spots' History lists those entered; the menu's Friends lists the friends with their apartments.
+    /// The spots' chat language (the configuration's list), once picked, leaves the spots of the other languages out of the list.
     /// </summary>
     public class TravelMenuTests
     {
@@ -24,7 +25,9 @@ namespace Tests.Start006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n" + ToTheSpots + "click Panel_TravelSocialSpots(Clone)/BtnSortingOption\nuntil \"Name: Z to A\"\nclick \"Name: Z to A\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\nclick Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\n" + PlayerRun.InRoom + "screen\n"
                 + "click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"History\\\"\"\nclick BtnHistory\nuntil \"text \\\"History\\\"  " + Header + "\"\nuntil no \"button \\\"Beach\\\"\"\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
-                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\nquit\n");
+                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\n"
+                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Plaza\\\"\"\nclick BtnLanguage\nuntil Container/fr/Btn\nclick Français\n"
+                + "until \"button \\\"Français\\\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage\"\nclick Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Beach\\\"\"\nscreen\nquit\n");
             // The spot list: the zone's public areas, one cell each, under the travel states.
             int list = output.IndexOf("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Travel > State_TravelFront > State_TravelSocialSpots", StringComparison.Ordinal);
             Assert.True(list > 0, "the spot list's screen");
@@ -50,15 +53,22 @@ namespace Tests.Start006
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", screen);
             Assert.DoesNotContain("Panel_TravelSocialSpots", screen);
             // From the room, the spots' History lists the spot entered alone; Back leaves the list for the menu.
-            string history = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BackBtn", StringComparison.Ordinal)));
+            string history = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/TypeItems/FriendsItem/Btn", StringComparison.Ordinal)));
             Assert.Contains("button \"Plaza\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1/Btn", history);
             Assert.DoesNotContain("Container/2/Btn", history);
             Assert.Contains("until: gone \"Panel_TravelSocialSpots(Clone)\"", output);
             // From the room, the travel menu's Friends lists each friend with his apartments' count, the first one's open.
-            string friends = PlayerRun.LastScreen(output);
+            string friends = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage", StringComparison.Ordinal)));
             Assert.Contains("> State_TravelFront > State_TravelSocialSpots", friends);
             Assert.Contains("button \"Friend (1)\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1002/Btn", friends);
             Assert.Contains("button \"Friend's Loft\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/3001/Btn", friends);
+            // E02 chat language: the spots' language button lists the served languages; Français picked names the button, and the
+            // list opened again holds the French Beach without the English Plaza.
+            Assert.Contains("clicked UGUI(Clone)/Canvas/Panel_LanguageSFS(Clone)/PanelParent/Scroller/Scroller/Container/fr/Btn", output);
+            Assert.Contains("until: saw \"button \"Français\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage\"", output);
+            string french = PlayerRun.LastScreen(output);
+            Assert.Contains("button \"Beach\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/2/Btn", french);
+            Assert.DoesNotContain("button \"Plaza\"", french);
         }
     }
 }

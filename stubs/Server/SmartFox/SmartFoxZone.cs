@@ -41,6 +41,8 @@ namespace StubServer.SmartFox
         public string Owner;
         public string[] Tags = Array.Empty<string>();
         public bool Hidden;
+        /// <summary>The chat language of a zone's spot (an ISO code; null for any): listed to those who chat in it.</summary>
+        public string Language;
         public DateTime Created = DateTime.UtcNow;
         /// <summary>The header and layout the web API keeps for a player's area (null for the zone's own).</summary>
         public JsonObject Header;
@@ -107,8 +109,8 @@ namespace StubServer.SmartFox
         {
             m_Secret = secret;
             m_Host = host;
-            AddArea(new SfsArea { Id = 1, Name = "Plaza", ScenePath = "public/plaza", Tags = new[] { "public" } });
-            AddArea(new SfsArea { Id = 2, Name = "Beach", ScenePath = "public/beach", Tags = new[] { "public" } });
+            AddArea(new SfsArea { Id = 1, Name = "Plaza", ScenePath = "public/plaza", Tags = new[] { "public" }, Language = "en" });
+            AddArea(new SfsArea { Id = 2, Name = "Beach", ScenePath = "public/beach", Tags = new[] { "public" }, Language = "fr" });
             // Avacraft's builder scene (the configuration's Avacraft "scene_deeplink"); not listed with the public spots.
             AddArea(new SfsArea { Id = 3, Name = "Avacraft", ScenePath = "avacraft/builder", Tags = new[] { "avacraft" } });
             // The VIP Lounge, a gated space (SmartFoxZone.Gated.cs): entered through its door, not listed.
@@ -593,6 +595,9 @@ namespace StubServer.SmartFox
                     areas = areas.Where(a => a.ScenePath == path);
                 if (!string.IsNullOrEmpty(filter))
                     areas = areas.Where(a => a.Name.Contains(filter, StringComparison.OrdinalIgnoreCase));
+                // The chat languages the player picked ("cl" of his platform data) leave out the spots of the others.
+                if (user.PlatformData?["cl"] is JsonArray languages)
+                    areas = areas.Where(a => a.Language == null || languages.Any(l => (string)l == a.Language));
                 areas = areas.Skip((int?)data["o"] ?? 0).Take((int?)data["l"] is int l && l > 0 ? l : int.MaxValue);
             }
             var scenes = new JsonArray(areas.Select(a => (JsonNode)AreaJson(a, 0)).ToArray());
