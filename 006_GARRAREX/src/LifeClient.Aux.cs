@@ -66,7 +66,8 @@ public partial class LifeClient
 
 	/// <summary>
 	/// The area's values ("d"), asked for or broadcast by its owner: the room music follows them, and
-	/// the request radio (its "playlist") and drive mode are handed them too.
+	/// the request radio (its "playlist") and drive mode are handed them too, and so are EvleNo's camera
+	/// framing (with first person and avatar size/speed) and free camera, as its loader hands them on.
 	/// </summary>
 	private void OnAreaAuxData(Dictionary<string, object> lJsonData)
 	{
@@ -82,6 +83,8 @@ public partial class LifeClient
 
 		Valmetix.Radio.OnAuxData(values);
 		Valmetix.Drive.OnAuxData(values);
+		EvleNo.CameraFraming.OnAuxData(values);
+		EvleNo.FreeCam.OnAuxData(values);
 	}
 
 	private static int CountPlacedItemsWithTag(int lTagIndex)

@@ -62,6 +62,9 @@ namespace StubServer.SmartFox
             var zone = new SmartFoxZone(secret, host) { AreaSource = id => WebArea(app, id), AreaVisited = id => WebVisit(app, id), UserSource = name => WebUser(app, name), AreaIdsSource = () => WebAreaIds(app), GiftPayment = (name, gift) => long.TryParse(name, out var userId) && Game.GameWebModule.Of(app)?.PayForGift(userId, gift) == true, ItemsSource = name => WebItems(app, name) };
             zone.PetkinSource = name => Game.GameWebModule.Of(app)?.FavouritePetkin(name);
             zone.UdpAreas.UnionWith((config["SmartFox:UdpAreas"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse));
+            foreach (var area in config.GetSection("SmartFox:Aux").GetChildren())
+                foreach (var field in area.GetChildren())
+                    zone.SetAuxData(int.Parse(area.Key), field.Key, field.Value);
             var server = new SmartFoxServer(zone, config.GetValue("SmartFox:Port", 9600), config.GetValue("SmartFox:SslPort", 9599));
             s_Servers.AddOrUpdate(app, server);
             app.Lifetime.ApplicationStarted.Register(server.Start);

@@ -1,7 +1,8 @@
 // Stand-in for the game's SmartFox zone "Life": an area's aux data, the named values the room keeps beside its scene
 // (the room music's sync point under "avabeats"). "aux" ({"id": area}) answers the area's values ("d"); "saux"
 // ({"id": area, "f": field, "v": value, "b": broadcast}) sets one, from the area's owner only, and with "b" sends it
-// at once to the others in his room as an "aux" answer holding that field.
+// at once to the others in his room as an "aux" answer holding that field. The settings' "SmartFox:Aux:AREA:FIELD"
+// give an area its first values (EvleNo's "text" first person, "avtune" size/speed, "action" free camera, …).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -22,6 +23,17 @@ namespace StubServer.SmartFox
             }
         }
 
+        /// <summary>Sets one of the area's values.</summary>
+        public void SetAuxData(int areaId, string field, JsonNode value)
+        {
+            lock (m_AuxData)
+            {
+                if (!m_AuxData.TryGetValue(areaId, out var values))
+                    m_AuxData[areaId] = values = new JsonObject();
+                values[field] = value;
+            }
+        }
+
         /// <summary>"aux": the asked area's values.</summary>
         private void AnswerAux(SfsUser user, JsonObject data)
         {
@@ -37,12 +49,7 @@ namespace StubServer.SmartFox
             if (string.IsNullOrEmpty(field) || !m_Areas.TryGetValue(areaId, out var area) || area.Owner != user.Name)
                 return;
             JsonNode value = data["v"]?.DeepClone();
-            lock (m_AuxData)
-            {
-                if (!m_AuxData.TryGetValue(areaId, out var values))
-                    m_AuxData[areaId] = values = new JsonObject();
-                values[field] = value;
-            }
+            SetAuxData(areaId, field, value);
             if ((bool?)data["b"] == true && user.Room?.Area == area)
             {
                 foreach (var member in user.Room.Users.Where(m => m != user))
