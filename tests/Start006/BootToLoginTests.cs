@@ -43,6 +43,7 @@ namespace Tests.Start006
             Assert.Contains("State_InitialiseGame > State_BootupError", output);
             Assert.Contains("PingCheck: failed (1)", output);
             Assert.Contains(" services. Please check your connection", output);
+            Assert.Contains("button \"Retry\"  @UGUI(Clone)/Canvas/Panel_BootupError(Clone)/BtnRetry", output);
             Assert.Contains("clicked UGUI(Clone)/Canvas/Panel_BootupError(Clone)/BtnRetry", output);
             Assert.Contains("PingCheck: failed (2)", output);
         }
