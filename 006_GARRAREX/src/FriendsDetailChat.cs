@@ -42,7 +42,7 @@ public class FriendsDetailChat : FriendsDetailData
 
         if (OnRemoveFromGroupAction != null && CanRemoveFromGroup())
         {
-            data.Add(new Data(Data.eAction.Custom, LocalisationKeys.ChatRemoveUserTitle, m_Sprites.GetSprite("icon_group_remove"), 1)
+            data.Add(new Data(Data.eAction.Custom, LocalisationKeys.ChatRemoveUserTitle.LocaliseWithReplacement("<USERNAME>", Friend.Nickname), m_Sprites.GetSprite("icon_group_remove"), 1)
                 .SetColor(FriendsDetailData.DeclineColor)
                 .SetPrimary()
                 .SetCallback(OnRemoveFromGroupPressed));

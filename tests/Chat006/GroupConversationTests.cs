@@ -59,11 +59,13 @@ namespace Tests.Chat006
                 + "click \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\nretype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\n"
                 + "click Panel_ConversationGroupNameEdit(Clone)/BtnSave\nuntil no Panel_ConversationGroupNameEdit(Clone) 30s\nuntil \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/ChatGroup/TxtName\" 30s\n"
                 // The friend removed: her details' Remove, confirmed; the conversation tells of it.
-                + "click Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\n"
+                + "click Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\nuntil \"Remove Friend?\"\n"
                 + "click ButtonSingleParent/ButtonPrefab(Clone)/Button#1\nuntil ButtonHolder/Remove\nclick ButtonHolder/Remove\nuntil \"Friend left the group\" 30s\n"
                 + "until no Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n");
             output = await run.SeenAsync("until: gone \"Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName\"");
             Assert.Contains("until: saw \"Friend left the group\"", output);
+            // Her details' remove button names her.
+            Assert.Contains("until: saw \"Remove Friend?\"", output);
             // The settings' member list lets her go at once (the roster change re-reads the thread's members).
             Assert.Contains("until: gone \"Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName\"", output);
             string settings = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Panel_FriendsDetail(Clone)")));
