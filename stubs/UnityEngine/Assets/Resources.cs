@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.CoreModule): Resources, TextAsset and blank placeholders for
 // missing assets (a component type gives a GameObject with that component, its serialized engine-object
-// fields filled with blank children; lists stay empty).
+// fields filled with blank children, save those hidden from the inspector; lists stay empty).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -116,6 +116,8 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+                    // An object reference hidden from the inspector is one the editor never sets: the code sets it, or it stays empty.
+                    if (f.IsDefined(typeof(HideInInspector), true) && typeof(Object).IsAssignableFrom(f.FieldType)) continue;
                     if (f.GetValue(target) != null && !(f.GetValue(target) is Object existing && existing == null)) continue;
                     object value = Blank(f.FieldType, f.Name, target as Component, depth);
                     if (value != null) f.SetValue(target, value);
