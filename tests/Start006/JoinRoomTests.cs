@@ -59,6 +59,8 @@ namespace Tests.Start006
                 Assert.Contains("[SFS] Logged in to Social Zone.", output);
                 Assert.Contains("SmartFox status ENTERING_SCENE", output);
                 Assert.Contains("ProcessTime State_BeginTraveling - 1:", output);
+                // Every button on the way set itself up to its end (its hover image has its Image).
+                Assert.DoesNotContain("GARRAREXButton.cs:line 553", output);
                 // The screen in the room: no travel or front-end state left, the player's name tag over their avatar, the room's chat.
                 string screen = PlayerRun.LastScreen(output);
                 Assert.Contains("game states: none (app state Live)", screen);
