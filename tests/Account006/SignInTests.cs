@@ -78,14 +78,15 @@ namespace Tests.Account006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, EmailTests.SignUp + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_LinkEmail\nwait 1s\n"
-                + "click Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\nuntil \"button \\\"LinkAccount\\\"  @\"\nclick LinkAccount\nuntil PageState_LinkEmailAddress]\nuntil \"Your e-mail address\"\nscreen\n"
+                + "click Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\nuntil \"button \\\"Link account\\\"  @\"\nclick Link account\nuntil PageState_LinkEmailAddress]\nuntil \"Your e-mail address\"\nscreen\n"
                 + "click Panel_Settings(Clone)/TweenTarget/BackButton\nuntil no PageState_LinkEmailAddress\nuntil Settings_Logout/BtnArrow\n"
-                + "click Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\nuntil LogOutAnyway\nscreen\nuntil \"button \\\"LogOutAnyway\\\"  @\"\nclick LogOutAnyway\n"
+                + "click Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\nuntil \"Log out anyway\"\nscreen\nuntil \"button \\\"Log out anyway\\\"  @\"\nclick Log out anyway\n"
                 + "until \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnGuest\nscreen\nclick BtnGuest\n"
                 + "until Panel_Consent(Clone)/AcceptButton\nclick AcceptButton\nuntil EnterAgeTransform/ContinueButton\ntype AgeSlider 20\nclick EnterAgeTransform/ContinueButton\n" + PlayerRun.FrontEnd + "quit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains(screens, screen => screen.Contains("text \"Your e-mail address\"") && screen.Contains("State_Settings [PageState_Account > PageState_LinkEmailAddress]"));
-            Assert.Contains(screens, screen => screen.Contains("text \"You may lose this account\"") && screen.Contains("button \"LogOutAnyway\" (disabled)"));
+            // The popup's buttons say what they do (they showed their keys, LinkAccount and LogOutAnyway).
+            Assert.Contains(screens, screen => screen.Contains("text \"You may lose this account\"") && screen.Contains("button \"Link account\"") && screen.Contains("button \"Log out anyway\" (disabled)"));
             Assert.Contains(screens, screen => screen.Contains("button \"Guest\"  @UGUI(Clone)/Canvas/Panel_LoginChoice(Clone)/BtnGuest"));
             Assert.Contains("until: saw \"State_Bootup > State_FrontEnd\"", output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_LoginChoice(Clone)/BtnGuest")));
             // The answers that login carried are kept: its next login is not asked again.

@@ -74,7 +74,7 @@ namespace Tests.Apartment006
             await using GameServer server = await GameServer.StartAsync();
             using PlayerRun friend = PlayerRun.Start(server);
             friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1", "password2") + PlayerRun.ToTheFrontEnd
-                + "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
+                + "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearchItem/Btn\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
                 + "type Panel_TravelUserSearch(Clone)/InputField Player\nuntil TravelSceneInfo/sceneName\nwait 1s\nclick btnEnter\n" + PlayerRun.InRoom + "screen\n");
             await friend.SeenAsync("=== screen: scene 'Main'");
 

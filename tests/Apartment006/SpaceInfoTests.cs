@@ -75,7 +75,7 @@ namespace Tests.Apartment006
             // The friend's search for the player's apartments: the loft, public, under its new name.
             using PlayerRun friend = PlayerRun.Start(server);
             friend.Send(FriendLogIn + PlayerRun.ToTheFrontEnd);
-            string found = await Screen(friend, "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
+            string found = await Screen(friend, "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearchItem/Btn\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
                 + "type Panel_TravelUserSearch(Clone)/InputField Player\nuntil TravelSceneInfo/sceneName\n", 1);
             Assert.Contains("text \"Sunny Loft\"  " + Search + "TravelSceneInfo/sceneName", found);
             Assert.Contains("text \"Public\"  " + Search + "TravelSceneInfo/accessTypeGo/accessTypeTxt", found);
@@ -92,7 +92,7 @@ namespace Tests.Apartment006
             using PlayerRun player = PlayerRun.Start(server);
             using PlayerRun friend = PlayerRun.Start(server);
             player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click Panel_Frontend2(Clone)/ApartmentsCell\nuntil TravelSceneInfo/btnEnter\nclick btnEnter\n" + PlayerRun.InRoom);
-            friend.Send(FriendLogIn + PlayerRun.ToTheFrontEnd + "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
+            friend.Send(FriendLogIn + PlayerRun.ToTheFrontEnd + "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearchItem/Btn\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
                 + "type Panel_TravelUserSearch(Clone)/InputField Player\nuntil TravelSceneInfo/sceneName\nwait 1s\nclick btnEnter\n" + PlayerRun.InRoom + "until NameTag_1001 90s\ntree\n");
             Assert.DoesNotContain("ItemInformation, PlacementObject", PlayerRun.LastScreen(await friend.SeenAsync("scene 'DontDestroyOnLoad'"), "scene 'a_loft'"));
             await Screen(player, "until NameTag_1002 90s\nuntil cell_EditApartment/Button\nclick cell_EditApartment/Button\nuntil Category_seating/Btn\nclick Category_seating/Btn\n"
@@ -124,7 +124,7 @@ namespace Tests.Apartment006
             await using GameServer server = await GameServer.StartAsync();
             using PlayerRun player = PlayerRun.Start(server);
             player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
-            string info = await Screen(player, "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
+            string info = await Screen(player, "click Panel_Frontend2(Clone)/TravelCell\nuntil UserSearchItem/Btn\nclick UserSearchItem/Btn\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
                 + "type Panel_TravelUserSearch(Clone)/InputField friend\nuntil TravelSceneInfo/sceneName\nwait 1s\nclick btnEnter\n" + PlayerRun.InRoom
                 + "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil Panel_SpaceInfo(Clone)/RTPanel/BtnDismiss\n", 1);
             Assert.Matches("game states: (.* > )?State_SpaceInfo\n", info);

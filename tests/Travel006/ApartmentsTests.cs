@@ -65,25 +65,28 @@ namespace Tests.Travel006
             Assert.DoesNotContain("Player's Loft", favourites);
 
             // The search by a friend's name: an unknown name is told, the friend's name lists their apartment.
-            string unknown = await Screen(player, "click BackBtn\nclick UserSearch\nuntil Panel_TravelUserSearch(Clone)/InputField\n"
-                + "type Panel_TravelUserSearch(Clone)/InputField Nobody\nuntil \"No friend of yours\"\n", 5);
+            // E01's search tile and E03's search page before a search say what they are (they showed their keys).
+            string first = await Screen(player, "click BackBtn\nclick UserSearchItem/Btn\nuntil Panel_TravelUserSearch(Clone)/InputField\nuntil MessageContainer/MessageText\n", 5);
+            Assert.Contains("button \"Search players\"  @UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/TypeItems/UserSearchItem/Btn", first);
+            Assert.Contains("text \"Type a friend's name to find their apartments.\"  " + Search + "MessageContainer/MessageText", first);
+            string unknown = await Screen(player, "type Panel_TravelUserSearch(Clone)/InputField Nobody\nuntil \"No friend of yours\"\n", 6);
             Assert.Contains("text \"No friend of yours has that name.\"  " + Search + "MessageContainer/MessageText", unknown);
             Assert.Contains("> State_TravelFront > State_TravelUserSearch", unknown);
-            string found = await Screen(player, "retype Panel_TravelUserSearch(Clone)/InputField friend\nuntil TravelSceneInfo/sceneName\n", 6);
+            string found = await Screen(player, "retype Panel_TravelUserSearch(Clone)/InputField friend\nuntil TravelSceneInfo/sceneName\n", 7);
             Assert.Contains("button \"Friend's Loft\"  " + Search + "SideBarScroller/Scroller/Container/3001/Btn", found);
             Assert.Contains("text \"Friend's Loft\"  " + Search + "TravelSceneInfo/sceneName", found);
             Assert.Contains("text \"Music and sofas\"  " + Search + "TravelSceneInfo/sceneDescription", found);
             Assert.DoesNotContain("MessageContainer/MessageText", found);
 
             // Enter (the search field lets go of the keyboard a moment after the typing): the apartment's room, the player's name tag in it.
-            string room = await Screen(player, "wait 1s\nclick btnEnter\n" + PlayerRun.InRoom, 7);
+            string room = await Screen(player, "wait 1s\nclick btnEnter\n" + PlayerRun.InRoom, 8);
             Assert.Contains("game states: none (app state Live)", room);
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", room);
             Assert.DoesNotContain("Panel_TravelUserSearch", room);
 
             // From the room, Open's History lists the space entered (the top 20 seen first, then gone).
             string history = await Screen(player, "click BtnTravel/Btn\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Player's Loft\\\"\"\nclick HistoryBtn\n"
-                + "until no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Friend's Loft\\\"\"\n", 8);
+                + "until no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Friend's Loft\\\"\"\n", 9);
             Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", history);
             string output = player.End("quit\n");
             Assert.Contains("SmartFox status ENTERING_SCENE", output);
