@@ -9,8 +9,8 @@ namespace Tests.Account006
     /// A10 and A12: "New Avakin" on the welcome screen loads the sign-up (State_NewUser: the default avakins from the
     /// restricted entries, then State_NewUserSelection). Customise opens the item picker on its categories, Tops lists the
     /// sign-up's tagged items and a press puts one on; Done comes back. The player picks the male preset and types a name that is
-    /// taken (refused: Continue stays disabled), then a free one; Continue shows the confirmation with the name and the
-    /// legal texts (the terms from the CDN, State_LegalText); Let's go registers (State_NewUserRegister: the account,
+    /// too short, one with a refused word and one taken (each refused, with its reason: Continue stays disabled), then a free
+    /// one; Continue shows the confirmation with the name and the legal texts (the terms from the CDN, State_LegalText); Let's go registers (State_NewUserRegister: the account,
     /// its session and the chosen avakin); the main scene loads as the new account's, and the welcome reward
     /// (State_NewUserReward) awards its coins.
     /// </summary>
@@ -24,7 +24,9 @@ namespace Tests.Account006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil State_NewUserSelection]\n"
                 + "click Customise\nuntil AvakinTop/Btn\nscreen\nclick AvakinTop/Btn\nuntil top_tank_01/Btn\nclick top_tank_01/Btn\nuntil Wearing\nscreen\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil no Panel_ItemPicker(Clone)\n"
-                + "click male_00/Button\nuntil \"input \\\"Avakin\"\nscreen\nclick BtnRandomise\nwait 1s\nscreen\nretype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
+                + "click male_00/Button\nuntil \"input \\\"Avakin\"\nscreen\nclick BtnRandomise\nwait 1s\nscreen\n"
+                + "retype Username/CanvasGroup/InputField Jo\nuntil \"at least 3 characters\"\nscreen\nretype Username/CanvasGroup/InputField rudeword\nuntil \"is not allowed\"\nscreen\n"
+                + "retype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
                 + "retype Username/CanvasGroup/InputField Rookie\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\n"
                 + "click BtnTerms\nuntil \"Terms of Service (server stand-in)\"\nscreen\nclick Panel_LegalText(Clone)/BackButton\nwait 1s\nclick BtnContinue\n"
                 + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nscreen\nclick Panel_NewUserReward(Clone)/BtnContinue\nuntil Panel_DailyBonus\nquit\n");
@@ -36,6 +38,10 @@ namespace Tests.Account006
             screens = screens.Skip(2).ToArray();
             // The server's suggested name fills the field; Randomise puts another in its place.
             Assert.NotEqual(System.Text.RegularExpressions.Regex.Match(screens[0], "input \"(Avakin[0-9]+)\"").Groups[1].Value, System.Text.RegularExpressions.Regex.Match(screens[1], "input \"(Avakin[0-9]+)\"").Groups[1].Value);
+            screens = screens.Skip(2).ToArray();
+            // A name too short, then one with a refused word, each told why (the texts showed their keys).
+            Assert.Contains("text \"Your name needs at least 3 characters.\"  @" + Selection + "SelectionGo/Username/ErrorParent/ErrorTxt", screens[0]);
+            Assert.Contains("text \"That name is not allowed. Please try another one.\"  @" + Selection + "SelectionGo/Username/ErrorParent/ErrorTxt", screens[1]);
             screens = screens.Skip(2).ToArray();
 
             // The male preset chosen, a taken name refused.

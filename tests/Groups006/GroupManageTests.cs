@@ -201,10 +201,13 @@ namespace Tests.Groups006
             string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + GroupTests.ToTheNameStep
                 + GroupTests.CreateSunsetCrew + GroupTests.InviteTheNewcomer
                 + "click sent/Button\nuntil Container/1006/Btn\nwait 1s\nscreen\nclick Container/1006/Btn\nuntil \"Cancel invite\"\nwait 1s\nclick Cancel invite\n"
-                + "until " + GroupTests.Popup + "BtnRight\nwait 1s\nclick " + GroupTests.Popup + "BtnRight\nuntil no Container/1006/Btn\nscreen\nquit\n");
+                + "until " + GroupTests.Popup + "BtnRight\nuntil \"Cancel Newcomer's invitation?\"\nscreen\nwait 1s\nclick " + GroupTests.Popup + "BtnRight\nuntil no Container/1006/Btn\nscreen\nquit\n");
             // The invitation sent is listed under the sent invites; cancelled, it is gone, and the newcomer holds none.
             Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_GroupManagement(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn",
                 GroupTests.ScreenAfter(owner, "until: saw \"Container/1006/Btn\""));
+            // The cancel asks first, in words (it showed the keys GroupsCancelInviteTitle and GroupsCancelInviteBody).
+            string asked = GroupTests.ScreenAfter(owner, "until: saw \"Cancel Newcomer's invitation?\"");
+            Assert.True(asked.Contains("text \"Cancel Newcomer's invitation?\"") && asked.Contains("text \"They will no longer be able to join through this invitation.\""), asked);
             Assert.Contains("until: gone \"Container/1006/Btn\"", owner);
             string newcomer = await Chat006.MailTests.Login(server, "newcomer@example.com", "password6");
             (_, JsonObject list) = await Chat006.MailTests.Call(server, "grp/1/invite/1/user_list", null, newcomer);

@@ -64,7 +64,7 @@ namespace Tests.Groups006
             string member = PlayerRun.Run(server, LogInAs("newcomer@example.com", "password6")
                 + "click GroupsCell\nuntil \"Beach Club\"\nclick Pending\nuntil State_GroupPending\nuntil no Panel_GroupSearch(Clone)/TxtTitle\n"
                 + "until \"Sunset Crew Invited\"\nscreen\nclick BtnView\nuntil BtnAccept\nwait 1s\nclick BtnAccept\n"
-                + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\nscreen\nquit\n");
+                + $"until {Popup}BtnRight\nuntil \"Join this group?\"\nscreen\nwait 1s\nclick {Popup}BtnRight\nuntil State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\nscreen\nquit\n");
             // J04: the owner, his group's Manage page open all along, sees the newcomer join (the server's presence hint).
             string owner = ownerRun.End("until \"Newcomer Member\" 30s\nscreen\nquit\n");
             Assert.Contains("button \"Newcomer Member\"  @UGUI(Clone)/Canvas/Panel_GroupManagement(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn", PlayerRun.LastScreen(owner));
@@ -96,6 +96,9 @@ namespace Tests.Groups006
 
             // J03: the invitation is listed under Pending; accepted, the group's page opens.
             Assert.Contains("button \"Sunset Crew Invited 1/50\"  @UGUI(Clone)/Canvas/Panel_GroupPending(Clone)", ScreenAfter(member, "until: saw \"Sunset Crew Invited\""));
+            // The acceptance asks first, in words (it showed the keys GroupsJoinGroupTitle and GroupsJoinGroupBody).
+            string asked = ScreenAfter(member, "until: saw \"Join this group?\"");
+            Assert.True(asked.Contains("text \"Join this group?\"") && asked.Contains("text \"You will see its members and chat with them.\""), asked);
             string joined = PlayerRun.LastScreen(member);
             Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupMain(Clone)/TxtName", joined);
             Assert.Contains("State_Groups [State_GroupExisting", joined);
@@ -152,7 +155,7 @@ namespace Tests.Groups006
 
             // J04: the owner removes the newcomer from the member list, then leaves as the only member, which disbands the group.
             string again = ownerAgain.End("click Manage\nuntil Container/1006/Btn\nwait 1s\nscreen\nclick Container/1006/Btn\nuntil State_FriendsDetails\nwait 1s\nclick Remove from group\n"
-                + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil no Container/1006/Btn\nclick Leave group\nuntil \"button \\\"Disband\\\"\"\nwait 1s\n"
+                + $"until {Popup}BtnRight\nuntil \"Remove Newcomer?\"\nscreen\nwait 1s\nclick {Popup}BtnRight\nuntil no Container/1006/Btn\nclick Leave group\nuntil \"button \\\"Disband\\\"\"\nscreen\nwait 1s\n"
                 + $"click {Popup}BtnRight\nuntil State_GroupNew\nuntil \"Beach Club\"\nscreen\nquit\n");
             string seen = ScreenAfter(again, "until: saw \"Hi from Newcomer\"");
             Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)", seen);
@@ -161,6 +164,10 @@ namespace Tests.Groups006
             Assert.Contains("button \"Newcomer Member\"", members);
             Assert.Contains("text \"2/50 members\"  @UGUI(Clone)/Canvas/Panel_GroupManagement(Clone)/TxtCount", members);
             Assert.Contains("until: gone \"Container/1006/Btn\"", again);
+            // The removal and the disband ask first, in words (they showed the keys GroupsRemoveUserBody, GroupsLeaveGroupTitle and GroupsDisbandGroupBody).
+            Assert.Contains("text \"They will leave the group and can only join again if invited.\"", ScreenAfter(again, "until: saw \"Remove Newcomer?\""));
+            string disband = ScreenAfter(again, "until: saw \"button \"Disband\"\"");
+            Assert.True(disband.Contains("text \"Leave this group?\"") && disband.Contains("text \"You are the last member, so leaving disbands the group for good.\""), disband);
             // Disbanded, the group is gone: the groups screen is the one for a player without a group, and no list offers it.
             string after = PlayerRun.LastScreen(again);
             Assert.Contains("State_Groups [State_GroupNew [State_GroupSearch]]", after);

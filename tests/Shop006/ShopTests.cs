@@ -137,7 +137,7 @@ namespace Tests.Shop006
             Assert.DoesNotContain("dress_gala_01/", empty);
         }
     
-        /// <summary>C04: the viewer's Gift, the friend picked, Send, the confirmation: the friend owns the dress, the player paid.</summary>
+        /// <summary>C04: the viewer's Gift, the friend picked, Send, the confirmation: the friend owns the dress, the player paid; a second gift of it is refused.</summary>
         [Fact]
         public async Task AnItemIsGiftedToAFriend()
         {
@@ -146,7 +146,9 @@ namespace Tests.Shop006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheDresses
                 + "click dress_gala_01/Btn\nuntil DefaultPurchaseView/BtnGift\nclick DefaultPurchaseView/BtnGift\nuntil FriendSelectorCell(Clone)/Btn\n"
                 + "click FriendSelectorCell(Clone)/Btn\nuntil \"button \\\"Send\\\"  @\"\nscreen\nclick Panel_FriendSelector(Clone)/BtnNext\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nscreen\n"
-                + "click BtnConfirm\nuntil \"text \\\"75\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\nquit\n");
+                + "click BtnConfirm\nuntil \"text \\\"75\\\"  " + Viewer + "GARRAREXCurrency/currencyList/Gems\"\nscreen\n"
+                + "click DefaultPurchaseView/BtnGift\nuntil FriendSelectorCell(Clone)/Btn\nclick FriendSelectorCell(Clone)/Btn\nuntil \"button \\\"Send\\\"  @\"\n"
+                + "click Panel_FriendSelector(Clone)/BtnNext\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nclick BtnConfirm\nuntil Panel_Popup(Clone)/RTPopup\nscreen\nquit\n");
             string selector = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FriendSelector(Clone)/BtnNext", StringComparison.Ordinal)));
             Assert.Contains("State_ItemPreview] > State_FriendSelector", selector);
             Assert.Contains("button \"Friend\"  @UGUI(Clone)/Canvas/Panel_FriendSelector(Clone)/Scroller/Scroller/Container/FriendSelectorCell(Clone)/Btn", selector);
@@ -154,7 +156,9 @@ namespace Tests.Shop006
             Assert.Contains("text \"Are you sure you want to gift this item?\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/Text", confirm);
             Assert.Contains("button \"Gift\"  @UGUI(Clone)/Canvas/Panel_PurchaseItem(Clone)/BtnConfirm", confirm);
             // The friend has the dress; the player paid for it and does not own it.
-            Assert.Contains("State_Shop > State_ItemPreview]", PlayerRun.LastScreen(output));
+            Assert.Contains("State_Shop > State_ItemPreview]", PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnGift", StringComparison.Ordinal))));
+            // Gifted again, the dress is refused (the server's 409): the popup says the item is owned (it showed the key ShopGiftOwned).
+            Assert.Contains("text \"This item is already owned.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBodyView_Message(Clone)/TxtMain", PlayerRun.LastScreen(output));
             var data = StubServer.Game.GameWebModule.Of(server.App).Data;
             Assert.Contains("dress_gala_01", data.Accounts[1002].Items);
             Assert.Equal(75, data.Accounts[1001].Gems);

@@ -7,7 +7,7 @@ namespace Tests.Social006
     /// <summary>
     /// I01, the friends list as a person opens it: the top bar's Friends button (TopBarManager pushes State_Friends,
     /// FriendsManager.LoadFriends reads the server stand-in's list) shows the seeded friend; the Pending and Blocked
-    /// tabs their empty lists; a search over the names finds the friend; ticking a row selects it.
+    /// tabs their empty lists; a search over the names finds the friend, another finds nobody; ticking a row selects it.
     /// </summary>
     public class FriendsListTests
     {
@@ -19,6 +19,7 @@ namespace Tests.Social006
                 + "click BtnFriends/Btn\nuntil Container/1002/Btn\nscreen\n"
                 + "click BtnPending/Button\nuntil \"No friend requests\"\nclick BtnBlocked/Button\nuntil \"Nobody blocked\"\n"
                 + "click BtnFriend/Button\nuntil Container/1002/Btn\ntype SearchController/Input fri\nuntil \"1 found\"\nscreen\n"
+                + "retype SearchController/Input zzz\nuntil \"0 found\"\nscreen\n"
                 + "press escape\nuntil BtnInvite\nclick 1002/BtnSelection\nuntil \"1 selected\"\nscreen\nquit\n");
 
             string list = ScreenAfter(output, "until: saw \"Container/1002/Btn\"");
@@ -31,6 +32,8 @@ namespace Tests.Social006
             string search = ScreenAfter(output, "until: saw \"1 found\"");
             Assert.Contains("text \"Search users\"", search);
             Assert.Contains("Container/1002/Btn", search);
+            // A search that finds nobody says so (it showed the key Friends_Empty_Search).
+            Assert.Contains("text \"Nobody matches your search\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/EmptyState/TxtTitle", ScreenAfter(output, "until: saw \"0 found\""));
 
             string selected = PlayerRun.LastScreen(output);
             Assert.Contains("text \"(1 selected)\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/TxtSelectionCount", selected);
