@@ -11,7 +11,7 @@ namespace Tests.Room006
 	/// <summary>
 	/// F08 the level-up pop-up a room's script sends (a "client_proxy" NetActor's client_ui_panel "levelup_panel"):
 	/// once its pictures are loaded from the CDN, Panel_LevelUp shows the level and its titles, page two after the
-	/// intro; the script closes it (client_close_ui with the action's id).
+	/// intro; the script closes it (client_close_ui with the action's id), and so does its Continue.
 	/// </summary>
 	public class LevelUpPanelTests
 	{
@@ -62,8 +62,12 @@ namespace Tests.Room006
 						["backgroundImageUrl"] = "cdn://content/images/night_1001.webp",
 						["characterImgURL"] = "cdn://content/images/night_1002.webp",
 					}))));
-				string output = player.End("until \"text \\\"6\\\"  " + Panel + "Badge/TxtLevel\" 20s\nquit\n");
+				// Its Continue closes it once the intro's last fade has played (the fade runs on its own: the sequence it is
+				// appended to has played already).
+				string output = player.End("until \"text \\\"6\\\"  " + Panel + "Badge/TxtLevel\" 20s\nuntil Panel_LevelUp(Clone)/Page2/TxtSubTitle 20s\nwait 4s\n"
+					+ "click Panel_LevelUp(Clone)/BtnContinue\nuntil no Panel_LevelUp(Clone) 20s\nquit\n");
 				Assert.Contains("until: saw \"text \"6\"", output);
+				Assert.Contains("until: gone \"Panel_LevelUp(Clone)\"", output);
 			}
 			finally
 			{

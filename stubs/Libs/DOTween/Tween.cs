@@ -224,9 +224,10 @@ namespace DG.Tweening
             m_Ease = Ease.Linear;
         }
 
+        /// <summary>Adds a tween at a time; a sequence that has started is locked (as DOTween's): the tween plays on its own.</summary>
         internal void Add(float start, Tween tween)
         {
-            if (tween == null)
+            if (tween == null || m_Started)
             {
                 return;
             }
@@ -243,6 +244,10 @@ namespace DG.Tweening
 
         internal void AddCallback(float at, TweenCallback callback)
         {
+            if (m_Started)
+            {
+                return;
+            }
             m_Items.Add(new Item { Start = at, Callback = callback });
             m_Duration = Mathf.Max(m_Duration, at);
         }
