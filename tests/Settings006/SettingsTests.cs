@@ -19,7 +19,7 @@ namespace Tests.Settings006
         const string Row = "@UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/";
 
         /// <summary>
-        /// O01: French as the language (the restart popup), the fixed-angle camera, the dark theme, no music, Low quality
+        /// O01: French as the language (the restart popup), the fixed-angle camera, the dark theme, no music, Medium then Low quality
         /// (the mouse page opens over Controls and Back returns there with its sliders as they were), full screen (which
         /// lets the resolution be picked), a keyboard turn speed, a shortcut changed and reset, and no friend-request
         /// pushes; the Android-only screen edges row is not shown. Closing the settings sends the push categories and the
@@ -39,7 +39,8 @@ namespace Tests.Settings006
                 + "until \"State_Settings [PageState_General]\"\nuntil \"button \\\"Fixed angle\\\"\"\nscreen\n"
                 + "click NavButtonView_Tab_Audio\nuntil Settings_Music/ToggleWidget/Button\nclick Settings_Music/ToggleWidget/Button\nwait 5\n"
                 + "click NavButtonView_Tab_Controls\nuntil Settings_Quality_PC\n"
-                + "click Settings_Quality_PC/BtnArrow\nuntil QualitySettings_0\nclick QualitySettings_0/BtnCheckmark\nuntil \"Low ✓\"\nscreen\n"
+                + "click Settings_Quality_PC/BtnArrow\nuntil QualitySettings_0\nclick QualitySettings_1/BtnCheckmark\nuntil \"Medium ✓\"\n"
+                + "click QualitySettings_0/BtnCheckmark\nuntil \"Low ✓\"\nscreen\n"
                 + "click BackButton\nuntil \"State_Settings [PageState_Controls]\"\nuntil Settings_Mouse/BtnArrow\nclick Settings_Mouse/BtnArrow\n"
                 + "until \"[PageState_Controls > PageState_Mouse]\"\nclick BackButton\nuntil \"State_Settings [PageState_Controls]\"\nscreen\n"
                 + "click Settings_DisplayFullscreenMode/BtnArrow\nuntil ScreenMode_FullScreenWindow/BtnCheckmark\nclick ScreenMode_FullScreenWindow/BtnCheckmark\nuntil \"Full screen ✓\"\n"
@@ -58,6 +59,8 @@ namespace Tests.Settings006
             Assert.Contains("text \"Controls\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/PageTitleText", screens[2]);
             Assert.Contains("until: saw \"[PageState_Controls > PageState_Mouse]\"", first);
             Assert.Contains("until: saw \"Dark ✓\"", first);
+            // Medium is taken (the device's best, read as the login applies the settings, no longer clamps it to Low).
+            Assert.Contains("until: saw \"Medium ✓\"", first);
             Assert.DoesNotContain("Avoid rounded corners", screens[1]);
             Assert.Contains("text \"Medium\"  " + Row + "Settings_InterfaceScale/LabelText", screens[3]);
             Assert.Contains("button \"1920 x 1080 @60Hz\"  " + Row + "Settings_DisplayResolution/BtnArrow", screens[4]);

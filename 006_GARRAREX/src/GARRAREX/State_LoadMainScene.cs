@@ -596,6 +596,8 @@ namespace GARRAREX
             }
 
             LifeSettings.LoadSettings(Main.m_Settings);
+            // After the device blacklist above, as Initialise requires: the settings just read are applied.
+            Services.QualitySettingsController.Initialise();
 
             // This is used in the Android app to undo the temporary frame rate setting due to boost usage.
             Services.Configuration.TryToRevertFrameRate();
