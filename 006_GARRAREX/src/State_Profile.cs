@@ -362,6 +362,7 @@ public class State_Profile : GameState
 
 	private void OnFriendResponse(FriendsManager.UIResponseState state)
 	{
+		Services.UIManager.PopSpinner("FriendResponse");
 		if (state != FriendsManager.UIResponseState.Success)
 		{
 			FriendShared.DisplayPopup(PopupDataFactory.eButtonType.Confirm, LocalisationKeys.ActionNotCompleteMessage.Localise());

@@ -9,7 +9,7 @@ namespace Tests.Social006
     /// his name, friend code, mood as the server keeps it, collection counts, which the editor's Collection row hides,
     /// and Edit); the Profile button of a friend's details loads the friend's from the server stand-in
     /// (FriendsManager.LoadProfile) with his country, music, hashtag, time as a member, last seen, counts and the actions on him
-    /// (message, report, block) and no Edit.
+    /// (message, report, block) and no Edit; I05 from it: Block and Unblock, each answer taking its spinner away, then Close.
     /// </summary>
     public class ProfileTests
     {
@@ -33,7 +33,10 @@ namespace Tests.Social006
                 + "click DetailPanel/BtnEdit\nuntil CollectionStats/Btn\nclick CollectionStats/Btn\nuntil False/Btn\nclick False/Btn\nuntil \"text \\\"Hidden\\\"  @\"\n"
                 + "click Panel_ProfileEdit2(Clone)/BtnClose\nuntil no Panel_ProfileEdit2(Clone)\nscreen\nclick Panel_Profile2(Clone)/BtnClose\nwait 1s\n"
                 + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Unfriend\nclick ButtonGroupParent/ButtonPrefab(Clone)/Button\n"
-                + "until \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName\"\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel\"\nuntil \"text \\\"0 Days\\\"  @\"\nuntil \"text \\\"Folk\\\"  @\"\nscreen\nquit\n");
+                + "until \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/TxtName\"\nuntil \"text \\\"1\\\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/ProfileCardWidget/TxtLevel\"\nuntil \"text \\\"0 Days\\\"  @\"\nuntil \"text \\\"Folk\\\"  @\"\nscreen\n"
+                // I05 from his profile: Block (its spinner goes with the answer), then Unblock, and the profile is left.
+                + "click DetailPanel/BtnBlock\nuntil ButtonHolder/Yes\nclick ButtonHolder/Yes\nuntil DetailPanel/BtnUnblock/Btn\nuntil no Panel_Spinner(Clone) 10s\n"
+                + "click DetailPanel/BtnUnblock/Btn\nuntil DetailPanel/BtnBlock\nuntil no Panel_Spinner(Clone) 10s\nclick Panel_Profile2(Clone)/BtnClose\nuntil no Panel_Profile2(Clone) 10s\nquit\n");
 
             string mine = FriendsListTests.ScreenAfter(output, "until: saw \"DetailPanel/TxtFriendCode\"");
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Profile", mine);
@@ -75,6 +78,10 @@ namespace Tests.Social006
             Assert.Contains("button \"Block\"  @UGUI(Clone)/Canvas/Panel_Profile2(Clone)/DetailPanel/BtnBlock", his);
             Assert.DoesNotContain("DetailPanel/BtnEdit", his);
             Assert.DoesNotContain("TxtFriendCode", his);
+
+            // Blocked and unblocked from his profile: the spinner of each answer goes (State_Profile pops it), and Close leaves.
+            Assert.Equal(2, output.Split("until: gone \"Panel_Spinner(Clone)\"").Length - 1);
+            Assert.Contains("until: gone \"Panel_Profile2(Clone)\"", output);
         }
     }
 }
