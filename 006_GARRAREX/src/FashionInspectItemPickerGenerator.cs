@@ -27,6 +27,8 @@ public static class FashionInspectItemPickerGenerator
 			ItemPickerState = ItemPickerState.Inspect,
 			Sort = SortState.None,
 			InitialData = initialData,
+			// Back closes the picker (its exit shows the top bar again), and the room resumes.
+			OnBackPressed = (config, exit) => exit(true),
 			AvakinController = Services.LifeClient.LiveAvatar != null ? Services.LifeClient.LiveAvatar.Avakin : null,
 			ConfigHolder = Services.User.CurrentConfig.Config.Clone(),
 			Camera = Services.CameraManager.GetCamera(Services.CameraManager.GetActiveExclusiveCameraType())

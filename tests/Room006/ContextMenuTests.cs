@@ -285,13 +285,18 @@ namespace Tests.Room006
 				// His avatar built, he saves another look (as an outfit saved or put on by the room's script publishes it).
 				other.SetUserVariables(new System.Collections.Hashtable { { "ac", Look("silk") } });
 				Sfs.PumpUntil(other, () => other.GetActiveRoom().GetUser("1002")?.GetVariable("ac") is string look && look.Contains("top_silk_01"));
-				string output = player.End("wait 1s\npress space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#6\nuntil trousers_basic_01/Btn\nscreen\nquit\n");
+				string output = player.End("wait 1s\npress space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#6\nuntil trousers_basic_01/Btn\nscreen\n"
+					+ "click Panel_ItemPicker(Clone)/BtnBack\nuntil no Panel_ItemPicker(Clone) 10s\nuntil \"game states: none (app state Live)\"\nquit\n");
 				// The item picker lists the items of the outfit he wears now, with the price of each.
 				string shown = PlayerRun.LastScreen(output);
 				Assert.Contains("game states: State_ItemPicker [State_ItemPickerAvakin]", shown);
 				Assert.Contains("text \"300\"  " + Items + "top_silk_01/Purchase/GARRAREXCost/TxtValue", shown);
 				Assert.DoesNotContain("top_tank_01", shown);
 				Assert.Contains("button \"Wear\"  " + Items + "trousers_basic_01/Btn", shown);
+				// Back closes the picker and returns to the room.
+				string back = output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/BtnBack", System.StringComparison.Ordinal));
+				Assert.Contains("until: gone \"Panel_ItemPicker(Clone)\"", back);
+				Assert.Contains("until: saw \"game states: none (app state Live)\"", back);
 			}
 			finally
 			{
