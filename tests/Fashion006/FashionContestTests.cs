@@ -143,19 +143,37 @@ namespace Tests.Fashion006
 
         /// <summary>
         /// K02: entering the bronze contest: its rules, dressing in a top it allows, the photo and the entry card, Submit;
-        /// the entry is kept (Continue), and the contest's tier shows it entered when the contests are opened again.
+        /// the entry is kept (Continue), and the contest's tier shows it entered when the contests are opened again; then the
+        /// gold contest in the gala dress its requirement names (a dress, which the outfit rules take as the top's alternative).
         /// </summary>
         [Fact]
         public async Task EnterAContestDressedToItsRules()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTiers
-                + "click \"Group : 0/Btn\"\nuntil \"Dress up\"\nclick \"Dress up\"\nuntil AvakinTop/Btn\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\n"
-                + "click AvakinTop/Btn\nuntil top_basic_01/Btn\nclick top_basic_01/Btn\nuntil top_basic_01/ImgSelected/Label\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil \"button \\\"Enter Contest\\\"\"\n"
-                + "click Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\nclick \"Take Photo\"\n"
-                + "until Panel_FashionCompetitionSubmit(Clone)/Submit\nscreen\nclick Submit\nuntil Panel_FashionCompetitionSubmit(Clone)/Continue\nscreen\n"
-                + "click Panel_FashionCompetitionSubmit(Clone)/Continue\nuntil no Panel_FashionCompetitionSubmit(Clone)\nuntil Panel_Frontend2(Clone)/FashionContestCell\n"
-                + ToTheTiers + "until \"Group : 0/EnteredGo\"\nscreen\nquit\n");
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock) data.Accounts[1001].Items.Add("dress_gala_01");
+            string output;
+            using (PlayerRun player = PlayerRun.Start(server))
+            {
+                player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTiers
+                    + "click \"Group : 0/Btn\"\nuntil \"Dress up\"\nclick \"Dress up\"\nuntil AvakinTop/Btn\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\n"
+                    + "click AvakinTop/Btn\nuntil top_basic_01/Btn\nclick top_basic_01/Btn\nuntil top_basic_01/ImgSelected/Label\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil \"button \\\"Enter Contest\\\"\"\n"
+                    + "click Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\nclick \"Take Photo\"\n"
+                    + "until Panel_FashionCompetitionSubmit(Clone)/Submit\nscreen\nclick Submit\nuntil Panel_FashionCompetitionSubmit(Clone)/Continue\nscreen\n"
+                    + "click Panel_FashionCompetitionSubmit(Clone)/Continue\nuntil no Panel_FashionCompetitionSubmit(Clone)\nuntil Panel_Frontend2(Clone)/FashionContestCell\n"
+                    + ToTheTiers + "until \"Group : 0/EnteredGo\"\nscreen\n"
+                    // Gold asks for the gala dress (bought earlier): worn, it meets the tier and the outfit rules (a dress).
+                    + "click \"Group : 2/Btn\"\nuntil \"Dress up\"\nclick \"Dress up\"\nuntil AvakinOutfit/Btn\nclick AvakinOutfit/Btn\nuntil dress_gala_01/Btn\n");
+                // The dressing ignores Enter while the avatar is being dressed: it is pressed once the dress is on him.
+                const string Dressed = "for generating avakin";
+                string before = await player.SeenAsync("until: saw \"dress_gala_01/Btn\"");
+                player.Send("click dress_gala_01/Btn\nuntil \"button \\\"Create Outfit\\\"\"\n");
+                await player.SeenAsync(Dressed, before.Split(Dressed).Length);
+                output = player.End("click Panel_ItemPicker(Clone)/BtnNext\nuntil \"button \\\"Enter Contest\\\"\"\n"
+                    + "click Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\nclick \"Take Photo\"\nuntil Panel_FashionCompetitionSubmit(Clone)/Submit\n"
+                    + "click Submit\nuntil Panel_FashionCompetitionSubmit(Clone)/Continue\nclick Panel_FashionCompetitionSubmit(Clone)/Continue\nuntil no Panel_FashionCompetitionSubmit(Clone)\n"
+                    + "until Panel_Frontend2(Clone)/FashionContestCell\n" + ToTheTiers + "until \"Group : 2/EnteredGo\"\nquit\n");
+            }
             // The entry card: the contest, its dates, the fee (free).
             string card = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionCompetitionSubmit(Clone)/Submit", StringComparison.Ordinal)));
             Assert.Contains("text \"Summer Style\"  " + Submit + "TxtTitle", card);
@@ -167,6 +185,8 @@ namespace Tests.Fashion006
             Assert.DoesNotContain("button \"Submit\"", entered);
             // The bronze tier is entered.
             Assert.Contains("text \"Entered\"  " + Tiers + "Grid/Group : 0/EnteredGo/Label", PlayerRun.LastScreen(output));
+            // And the gold tier, in the gala dress.
+            Assert.Contains("until: saw \"Group : 2/EnteredGo\"", output);
         }
 
         /// <summary>
