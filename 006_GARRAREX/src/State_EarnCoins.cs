@@ -112,6 +112,11 @@ public class State_EarnCoins : GameState
 					Services.DeepLinkingService.ProcessDeepLinkAsync(data.DeepLinkURL);
 				}
 				break;
+			case EarnCoinsManager.EarnCoinsType.LinkGP:
+				// Linked as the settings' Account page links Google.
+				Services.UIManager.PushSpinner("AttemptLinkExternal");
+				m_Panel.StartCoroutine(GoogleAccess.LinkAccountCoroutine(OnLinkAccount));
+				break;
 			default:
 				// Offers without their own screen here (account links, video offers) open through
 				// their deep link when the configuration gives one.
@@ -125,6 +130,23 @@ public class State_EarnCoins : GameState
 				}
 				break;
 		}
+	}
+
+	/// <summary>
+	/// As the Account page: the sign-in's details are linked on the server, else the game says the account could not be
+	/// linked.
+	/// </summary>
+	private void OnLinkAccount(bool success, LoginDetails loginDetails)
+	{
+		if (success)
+		{
+			Hub.LinkExternalAccount(loginDetails, null);
+		}
+		else
+		{
+			PopupController.ShowMessageNew(PopupDataFactory.eButtonType.Confirm, null, Localisation.GetText("FailedLinkExternalAccountMessage"), null, null, false, false);
+		}
+		Services.UIManager.PopSpinner("AttemptLinkExternal");
 	}
 
 	/// <summary>

@@ -8,8 +8,8 @@ namespace Tests.Rewards006
     /// Earning free coins as a person looks for them: the top bar's Free button opens State_EarnCoins, which lists the
     /// offers of the configuration's EarnCoinsConfig that this player can take; the offer wall and the video offer are
     /// left out (the offer-wall and ad SDKs here offer nothing and never have an ad); the info button shows a note on the
-    /// offers until its button closes it, the email offer opens the e-mail popup over them, and the reward wheel's offer
-    /// opens the login wheel.
+    /// offers until its button closes it, the email offer opens the e-mail popup over them, Link Google Play tries Google's
+    /// sign-in (signed out here: "could not be linked"), and the reward wheel's offer opens the login wheel.
     /// </summary>
     public class EarnCoinsTests
     {
@@ -22,7 +22,9 @@ namespace Tests.Rewards006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + DailyTaskTests.PastTheBonus
                 + "click BtnFree/Btn\nuntil \"button \\\"Reward Wheel\\\"  @UGUI(Clone)/Canvas/Panel_EarnCoins\"\nscreen\n"
                 + "click Panel_EarnCoins(Clone)/BtnInfo\nuntil Popup/PopupButton\nscreen\nclick Popup/PopupButton\nuntil Panel_EarnCoins(Clone)/BtnInfo\n"
-                + "until \"button \\\"Verify your email\\\"  @\"\nclick Verify your email\nuntil Panel_VerifyEmail(Clone)/Content/BtnClose\nscreen\nclick Panel_VerifyEmail(Clone)/Content/BtnClose\nuntil no Panel_VerifyEmail(Clone)\nuntil \"button \\\"Reward Wheel\\\"  @UGUI(Clone)/Canvas/Panel_EarnCoins\"\n"
+                + "until \"button \\\"Verify your email\\\"  @\"\nclick Verify your email\nuntil Panel_VerifyEmail(Clone)/Content/BtnClose\nscreen\nclick Panel_VerifyEmail(Clone)/Content/BtnClose\nuntil no Panel_VerifyEmail(Clone)\n"
+                + "until \"button \\\"Link Google Play\\\"  @\"\nclick Link Google Play\nuntil \"The account could not be linked.\"\n"
+                + "click Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_LeftRightButtons(Clone)/BtnRight\nuntil no Panel_Popup(Clone)\nuntil \"button \\\"Reward Wheel\\\"  @UGUI(Clone)/Canvas/Panel_EarnCoins\"\n"
                 + "click Container/EntryView(Clone)/Button#1\nuntil \"button \\\"Spin for free\\\"  @\"\nscreen\nquit\n");
             string list = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_EarnCoins", StringComparison.Ordinal)));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_EarnCoins", list);
@@ -39,6 +41,8 @@ namespace Tests.Rewards006
             // The email offer: the e-mail popup (State_VerifyEmail) over the offers, its Send verification offered.
             string email = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_VerifyEmail(Clone)/Content/BtnClose", StringComparison.Ordinal)));
             Assert.Contains("button \"Send verification e-mail\"  @UGUI(Clone)/Canvas/Panel_VerifyEmail(Clone)/Content/VerifyEmailButton", email);
+            // Link Google Play links as the settings' Account page does: Google's sign-in answers signed out, and the game says so.
+            Assert.Contains("until: saw \"The account could not be linked.\"", output);
             // The wheel's offer: the login wheel over the offers.
             string wheel = PlayerRun.LastScreen(output);
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_EarnCoins > State_RewardWheel", wheel);
