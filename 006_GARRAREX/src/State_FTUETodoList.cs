@@ -278,5 +278,7 @@ public class State_FTUETodoList : State
 	private void OnClosePressed()
 	{
 		m_OwningManager.Pop();
+		// The list's tutorial (the list is its state) goes with it, left to do.
+		Services.UIManager.Pop<GARRAREX.UI.Panel_Tutorial>(true);
 	}
 }

@@ -8,7 +8,7 @@ namespace Tests.Rewards006
     /// GameWeb:Tutorials), a player with the Plaza's tutorial left (tourist@example.com) is shown the list at the front
     /// end (State_FTUETodoList: the item, its text and Go); the item's tutorial (the served tutorial data) opens over
     /// the list and runs step by step: two lines, then the step on Go, whose press follows the item's link into the
-    /// Plaza and ends the tutorial. The server keeps the finished tutorial, so at the next login the front end runs its
+    /// Plaza and ends the tutorial (closed instead, the list takes its tutorial with it). The server keeps the finished tutorial, so at the next login the front end runs its
     /// queue and asks the tour's first prompt (he has not answered yet); Yes opens the list with the shop left to do.
     /// </summary>
     public class TodoListTests
@@ -22,6 +22,11 @@ namespace Tests.Rewards006
         {
             await using GameServer server = await GameServer.StartAsync("--GameWeb:Tutorials=true");
             string logIn = PlayerRun.LogIn.Replace("player@example.com", "tourist@example.com").Replace("password1", "password33");
+            // The list closed before its tutorial is done takes the tutorial with it (left to do: the next login shows both again).
+            string closed = PlayerRun.Run(server, logIn + "until Panel_FTUETodoList(Clone)/BtnCTA 90s\nuntil \"Welcome to your to-do list\" 60s\n"
+                + "click Panel_FTUETodoList(Clone)/BtnClose\nuntil no Panel_FTUETodoList(Clone)\nuntil no Panel_Tutorial(Clone) 10s\nquit\n");
+            Assert.Contains("until: gone \"Panel_Tutorial(Clone)\"", closed);
+
             string output;
             using (PlayerRun tourist = PlayerRun.Start(server))
             {
