@@ -66,7 +66,7 @@ namespace Tests
         public string Root => m_Root;
         readonly StringBuilder m_Output = new StringBuilder();
 
-        PlayerRun(GameServer server, string arguments)
+        PlayerRun(GameServer server, string arguments, int processors = 0)
         {
             string root = m_Root = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
             var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Player.dll")}\" --root \"{root}\" --quiet {arguments}")
@@ -77,6 +77,11 @@ namespace Tests
                 WorkingDirectory = AppContext.BaseDirectory,
             };
             start.Environment["WEB_API_ENDPOINT"] = server?.Url ?? NobodyThere();
+            if (processors > 0)
+            {
+                // The device the game measures (SystemInfo.processorCount) has this many cores.
+                start.Environment["DOTNET_PROCESSOR_COUNT"] = processors.ToString();
+            }
             m_Player = Process.Start(start);
             m_Player.OutputDataReceived += (_, e) => Keep(e.Data);
             m_Player.ErrorDataReceived += (_, e) => Keep(e.Data);
@@ -98,9 +103,9 @@ namespace Tests
         public static PlayerRun Start(GameServer server, string arguments = "") => new PlayerRun(server, arguments);
 
         /// <summary>Runs the player with these commands to their end and gives back what it printed.</summary>
-        public static string Run(GameServer server, string commands, string arguments = "")
+        public static string Run(GameServer server, string commands, string arguments = "", int processors = 0)
         {
-            using (PlayerRun player = Start(server, arguments))
+            using (PlayerRun player = new PlayerRun(server, arguments, processors))
             {
                 return player.End(commands);
             }

@@ -16,6 +16,9 @@ namespace Tests.Settings006
         public const string ToTheSettings = "click BtnSettings/Btn\nuntil Panel_Settings\n";
 
         /// <summary>The path of a row of the settings' list.</summary>
+        /// <summary>A device with the cores that let the quality go above Low (DeviceIdentifier's processor steps), whatever runs the test.</summary>
+        const int Processors = 8;
+
         const string Row = "@UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/";
 
         /// <summary>
@@ -52,7 +55,7 @@ namespace Tests.Settings006
                 + "click PopupBottomView_LeftRightButtons(Clone)/BtnRight\nuntil \"text \\\"F1\\\"  " + Row + "Controls_KeySelect_Profile/ValueText\"\nclick BackButton\nuntil \"State_Settings [PageState_Controls]\"\n"
                 + "click NavButtonView_Tab_PushNotifications\n"
                 + "until Settings_FriendRequests\nclick Settings_FriendRequests/ToggleWidget/Button\nwait 5\nclick BtnClose\nuntil no Panel_Settings\nwait 1s\nquit\n",
-                "--root \"" + root + "\"");
+                "--root \"" + root + "\"", Processors);
             string[] screens = first.Split("=== screen: ").Skip(2).ToArray();
             Assert.Contains("text \"Restart the game to see it in the new language.\"", screens[0]);
             Assert.Contains("button \"Low ✓\"", screens[2]);
@@ -79,7 +82,7 @@ namespace Tests.Settings006
 
             string second = PlayerRun.Run(server, PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\n" + ToTheSettings + "screen\n"
                 + "click NavButtonView_Tab_Controls\nuntil Settings_Quality_PC\nclick Settings_Quality_PC/BtnArrow\nuntil QualitySettings_0\nscreen\nquit\n",
-                "--root \"" + root + "\"");
+                "--root \"" + root + "\"", Processors);
             Assert.Contains("localisation/fr.json", second);
             Assert.Contains("asset_db/Database1/LifeFrench.db2", second);
             Assert.Contains("text \"Terminer le tutoriel\"  @UGUI(Clone)/Canvas/Panel_Frontend2(Clone)/TxtAchievementTitle", second);
