@@ -51,6 +51,8 @@ namespace Tests.Debug006
 			await player.SeenAsync("player: scene 'LoginNew' loaded");
 			using var client = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 60000 };
 			Assert.Equal("error: Expected ']' to close filter expression", Ask(client, "/**/[active"));
+			// An unclosed call: the parser stops at the end of the tokens (it recursed past it, a stack overflow).
+			Assert.Equal("error: Expected ']' to close filter expression", Ask(client, "/**/Btn/[and("));
 			Assert.Equal("error: Exception of type 'System.Exception' was thrown.", Ask(client, "Canvas/SubmitButton"));
 			player.End("quit\n");
 		}

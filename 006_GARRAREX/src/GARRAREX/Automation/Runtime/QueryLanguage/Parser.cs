@@ -139,7 +139,10 @@ namespace GARRAREX.Automation.Runtime.QueryLanguage
     {
       IExpression expression = null;
 
-      reader.MoveNext();
+      if (!reader.MoveNext())
+      {
+        return expression;
+      }
       var token = reader.Current;
       if (token.Type == TokenType.String ||
         token.Type == TokenType.Number ||
