@@ -27,7 +27,9 @@ namespace Tests.Account006
                 + "click male_00/Button\nuntil \"input \\\"Avakin\"\nscreen\nclick BtnRandomise\nwait 1s\nscreen\nretype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
                 + "retype Username/CanvasGroup/InputField Rookie\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\n"
                 + "click BtnTerms\nuntil \"Terms of Service (server stand-in)\"\nscreen\nclick Panel_LegalText(Clone)/BackButton\nwait 1s\nclick BtnContinue\n"
-                + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nscreen\nclick Panel_NewUserReward(Clone)/BtnContinue\nuntil Panel_DailyBonus\nquit\n");
+                + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nscreen\nclick Panel_NewUserReward(Clone)/BtnContinue\nuntil Panel_DailyBonus\n"
+                + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\n"
+                + "until \"sent you a message\" 30s\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             // Customise opens the item picker on the categories the item database's hierarchy names (Done comes back).
             Assert.Contains("button \"Tops\"  @UGUI(Clone)/Canvas/Panel_ItemPickerCategories(Clone)/ItemScroller/Scroller/Container/AvakinTop/Btn", screens[0]);
@@ -63,6 +65,8 @@ namespace Tests.Account006
                 // The sign-up asks and sends neither the terms nor the age (its legal step only shows the texts): the server keeps none.
                 Assert.True(account.Consents.Count == 0 && account.ClaimedAge == null && account.DateOfBirth == null);
             }
+            // The game's own welcome mail, new in the mailbox, is told from the game (it had no sender: "Unknown").
+            Assert.Contains("button \"Avakin Life sent you a message\"  @UGUI(Clone)/Canvas/Panel_Notification(Clone)/Background", PlayerRun.LastScreen(output));
         }
     }
 }

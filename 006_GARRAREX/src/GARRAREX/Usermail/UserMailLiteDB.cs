@@ -286,7 +286,9 @@ public class UserMailLiteDB
 				{ "auto", true },
 				{ "read", false },
 				{ "date_sent", sent },
-				{ "mail_data", Brivator.Localisation.GetText(WelcomeMailKey) }
+				{ "mail_data", Brivator.Localisation.GetText(WelcomeMailKey) },
+				// The game's own mail names its sender as a system mail does (MessageManager's notice reads it first).
+				{ "params_data", new Dictionary<string, object> { { "extra", new Dictionary<string, object> { { "display_name", GARRAREX.LocalisationKeys.Avakinlife.Localise() } } } } }
 			};
 			var record = new UserMailRecord(0, (int)UserMailRecord.MailType.Message, m_UserId, false, true, data.GetJsonString());
 			m_Mail.Upsert(record);
