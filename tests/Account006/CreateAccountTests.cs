@@ -72,7 +72,7 @@ namespace Tests.Account006
                 Assert.True(account.Consents.Count == 0 && account.ClaimedAge == null && account.DateOfBirth == null);
             }
             // The game's own welcome mail, new in the mailbox, is told from the game (it had no sender: "Unknown").
-            Assert.Contains("button \"Avakin Life sent you a message\"  @UGUI(Clone)/Canvas/Panel_Notification(Clone)/Background", PlayerRun.LastScreen(output));
+            Assert.Contains("button \"The team sent you a message\"  @UGUI(Clone)/Canvas/Panel_Notification(Clone)/Background", PlayerRun.LastScreen(output));
         }
     }
 }

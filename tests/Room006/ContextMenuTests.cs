@@ -68,11 +68,11 @@ namespace Tests.Room006
 				// The bar is opened as soon as it shows (it closes after 5 idle seconds; its open list keeps it up), then the
 				// welcome mail's notice is waited for, so that it takes no press later.
 				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n"
-					+ "until \"Avakin Life sent you a gift\" 90s\nclick Container/Cell(Clone)#5\nuntil Cells/Cell2\nscreen\nclick Cells/Cell2\nuntil Selected/TxtItemName\nscreen\n");
+					+ "until \"The team sent you a gift\" 90s\nclick Container/Cell(Clone)#5\nuntil Cells/Cell2\nscreen\nclick Cells/Cell2\nuntil Selected/TxtItemName\nscreen\n");
 				string shown = await player.SeenAsync("=== screen: scene 'Main'", 2);
 				string ring = PlayerRun.LastScreen(shown);
 				// The seed's e-mail verification mail is told from the game, not from the player himself.
-				Assert.Contains("until: saw \"Avakin Life sent you a gift\"", shown);
+				Assert.Contains("until: saw \"The team sent you a gift\"", shown);
 				// Before a pick the picker asks for one (its text, not its key).
 				Assert.Contains("text \"Pick a gift to send.\"  " + Selection + "None/TxtNoSelection", shown);
 				// The gifts the configuration offers, with their prices; the ring (500 gems) is more than the player's 100 gems.
