@@ -29,6 +29,8 @@ namespace Tests.Account006
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Settings [PageState_Account]", screens[0]);
             Assert.Contains("button \"Share code: 1001\"  @" + Page + "Settings_ShareableUserCode/BtnButton", screens[0]);
             Assert.Contains("button \"Get my Discord code\"  @" + Page + "Settings_GetDiscordCode/BtnButton", screens[0]);
+            // A09: no voucher (only the store's pack gives one, and no store here sells it), so no Verify my age row.
+            Assert.DoesNotContain("Settings_AgeVerification", screens[0]);
             // The toast is up for a moment only: seen while it was.
             Assert.Contains("until: saw \"Copied to the clipboard\"", output);
             string code = System.Text.RegularExpressions.Regex.Match(screens[1], "button \"Discord code: ([0-9A-F]+)\"").Groups[1].Value;

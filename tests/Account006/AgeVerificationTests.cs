@@ -6,7 +6,7 @@ namespace Tests.Account006
 {
     /// <summary>
     /// A09: a player whose profile carries an age-verification status (not verified), whose claimed age lets him verify
-    /// and who holds a verification voucher has the account page's Verify my age row; it opens State_AgeVerificationSteam
+    /// and who holds a verification voucher (set by the test: only a purchase gives one) has the account page's Verify my age row; it opens State_AgeVerificationSteam
     /// (Panel_AgeVerificationSteam) on the age estimation with Start (the voucher pays for it, so no Buy), and Start has
     /// the server start the flow, which takes his voucher and shows the code for his phone. The phone's face estimation
     /// ends the flow; back in the game the page shows him verified.
@@ -18,6 +18,12 @@ namespace Tests.Account006
         {
             const string Page = "@UGUI(Clone)/Canvas/Panel_AgeVerificationSteam(Clone)/";
             await using GameServer server = await GameServer.StartAsync();
+            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+            lock (data.Lock)
+            {
+                // The voucher only the store's pack gives (no store here sells one): this test's own, set on the server.
+                data.AgeVerification["1001"]["vouchers"] = 1;
+            }
             using PlayerRun player = PlayerRun.Start(server);
             player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + AccountSettingsTests.ToTheAccountPage
                 + "until Settings_AgeVerification/BtnButton\nwait 1s\nscreen\nclick Settings_AgeVerification/BtnButton\n"
@@ -32,7 +38,6 @@ namespace Tests.Account006
             Assert.Contains("button \"Start\"  " + Page + "StartBtnGO", page);
             Assert.DoesNotContain(Page + "PurchaseBtnGO", page);
             Assert.Contains("text \"Scan the code with your phone to verify your age.\"  " + Page + "Left/AgeEstimationReady/TxtInfo", prints[^1]);
-            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             string flow;
             lock (data.Lock)
             {
