@@ -24,7 +24,7 @@ namespace Tests.Settings006
         /// lets the resolution be picked), a keyboard turn speed, a shortcut changed and reset, and no friend-request
         /// pushes; the Android-only screen edges row is not shown. Closing the settings sends the push categories and the
         /// settings entry to the server. The next start (same device) reads the French texts and item database and shows the
-        /// choices kept.
+        /// choices kept; Deutsch chosen there, the start after reads the English ones in their place and English is chosen back.
         /// </summary>
         [Fact]
         public async Task TheLanguageQualityAndPushCategoriesAreKeptAcrossANewStart()
@@ -75,7 +75,10 @@ namespace Tests.Settings006
             }
 
             string second = PlayerRun.Run(server, PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\n" + ToTheSettings + "screen\n"
-                + "click NavButtonView_Tab_Controls\nuntil Settings_Quality_PC\nclick Settings_Quality_PC/BtnArrow\nuntil QualitySettings_0\nscreen\nquit\n",
+                + "click NavButtonView_Tab_Controls\nuntil Settings_Quality_PC\nclick Settings_Quality_PC/BtnArrow\nuntil QualitySettings_0\nscreen\n"
+                + "click BackButton\nuntil \"State_Settings [PageState_Controls]\"\nclick NavButtonView_Tab_General\nuntil Settings_Language/BtnArrow\n"
+                + "click Settings_Language/BtnArrow\nuntil LanguageSettings_German\nclick LanguageSettings_German/BtnCheckmark\nuntil ButtonHolder/Confirm\nclick ButtonHolder/Confirm\n"
+                + "until \"State_Settings [PageState_General]\"\nclick BtnClose\nuntil no Panel_Settings\nwait 1s\nquit\n",
                 "--root \"" + root + "\"");
             Assert.Contains("localisation/fr.json", second);
             Assert.Contains("asset_db/Database1/LifeFrench.db2", second);
@@ -84,6 +87,19 @@ namespace Tests.Settings006
             Assert.Contains("text \"Général\"  @", screens[0]);
             Assert.Contains("button \"Français\"  @", screens[0]);
             Assert.Contains("button \"Basse ✓\"", screens[1]);
+
+            // Deutsch, which has no texts or item database of its own: the CDN's English ones stand in, so the next start
+            // reaches the front end, and the language is switched back.
+            string third = PlayerRun.Run(server, PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\n" + ToTheSettings
+                + "click Settings_Language/BtnArrow\nuntil LanguageSettings_English\nscreen\nclick LanguageSettings_English/BtnCheckmark\nuntil ButtonHolder/Confirm\nscreen\n"
+                + "click ButtonHolder/Confirm\nuntil \"State_Settings [PageState_General]\"\nclick BtnClose\nuntil no Panel_Settings\nwait 1s\nquit\n",
+                "--root \"" + root + "\"");
+            Assert.Contains("localisation/de.json?v=1 finished with status Success_Downloaded", third);
+            Assert.Contains("asset_db/Database1/LifeGerman.db2", third);
+            screens = third.Split("=== screen: ").Skip(2).ToArray();
+            Assert.Contains("button \"Deutsch ✓\"  " + Row + "LanguageSettings_German/BtnCheckmark", screens[0]);
+            Assert.Contains("text \"Restart the game to see it in the new language.\"", screens[1]);
+            Assert.Contains("until: gone \"Panel_Settings\"", third);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 // Stand-in for the game's web API and CDN (006_GARRAREX's WebServices and its file downloads): answers the routes the
 // game calls ("service/1/resource/1/action", a JSON body in, a JSON object out) from GameData, and serves the CDN's
-// files (localisation, item database, configuration) under /cdn/ from the cdn folder beside this file.
+// files (localisation, item database, configuration) under /cdn/ from the cdn folder beside this file (the English
+// texts and item database for a language without its own).
 // Every route except the few a player calls before signing in needs a session: the X-Norravik-JWTSession header
 // with a token this server issued, whose session is still open (401 otherwise).
 // Settings (appsettings, environment GameWeb__X or --GameWeb:X=...): GameWeb:Maintenance:Login and
@@ -77,6 +78,11 @@ namespace StubServer.Game
         {
             string root = Path.GetFullPath(CdnFolder);
             string file = Path.GetFullPath(Path.Combine(root, path ?? string.Empty));
+            if (!File.Exists(file) && System.Text.RegularExpressions.Regex.IsMatch(path ?? string.Empty, @"^(localisation/[\w-]+\.json|content/asset_db/Database\d+/Life\w+\.db2)$"))
+            {
+                // A language the game offers with no file of its own: the English texts or item database in its place (a placeholder, as missing art is).
+                file = Path.Combine(Path.GetDirectoryName(file), path.EndsWith(".json", StringComparison.Ordinal) ? "en.json" : "LifeEnglish.db2");
+            }
             if (!file.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) || !File.Exists(file))
             {
                 return Results.NotFound();
