@@ -83,7 +83,8 @@ namespace StubServer.Game
         }
 
         /// <summary>
-        /// The listings that carry every tag asked for (comma-separated "tags"), sorted by "sort_by" ("date_added" or
+        /// The listings that carry, of each kind of tag asked for (comma-separated "tags"; the kind is the part before the
+        /// first "_", as the game groups them), one of its values, sorted by "sort_by" ("date_added" or
         /// "price", a leading minus for descending), one page of "limit" from "offset"; "result_total" counts them all.
         /// Each listing carries its item id and creator in "metadata_blob" (a JSON text) and its tags as [{"name"}].
         /// </summary>
@@ -91,7 +92,7 @@ namespace StubServer.Game
         {
             string[] tags = (call.Text("tags") ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
             IEnumerable<JsonObject> listings = MarketListings(call)
-                .Where(listing => tags.All(tag => listing["tags"].AsArray().Any(node => (string)node == tag)));
+                .Where(listing => tags.GroupBy(tag => tag.Split('_')[0]).All(kind => kind.Any(tag => listing["tags"].AsArray().Any(node => (string)node == tag))));
             string sortBy = call.Text("sort_by") ?? "-date_added";
             string key = sortBy.TrimStart('-');
             listings = sortBy.StartsWith("-", StringComparison.Ordinal)
