@@ -105,6 +105,10 @@ namespace Tests.Chat006
         {
             await using GameServer server = await GameServer.StartAsync();
             const string AddUsers = "Panel_ConversationAddUsers(Clone)/Scroller/Scroller/Container/1002/Btn";
+            const string Members = "Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/";
+            using PlayerRun friend = PlayerRun.Start(server, "--deeplink avakinlife://chat");
+            friend.Send(PlayerRun.LogIn.Replace("player@example.com", "friend@example.com").Replace("password1\n", "password2\n") + "until Panel_Conversation(Clone)/BtnNew 90s\n");
+            await friend.SeenAsync("until: saw \"Panel_Conversation(Clone)/BtnNew\"");
             using PlayerRun run = PlayerRun.Start(server, "--deeplink avakinlife://chat");
             // Made with the friend, she is removed, then added back from the settings' Add friends.
             run.Send(PlayerRun.LogIn + "until Panel_Conversation(Clone)/BtnNew 90s\nclick BtnNew\nuntil BtnGroup\nclick BtnGroup\n"
@@ -118,6 +122,12 @@ namespace Tests.Chat006
             string output = await run.SeenAsync("until: saw \"Friend was added to the group\"");
             Assert.Contains("until: saw \"Friend was added to the group\"", output);
 
+            // The friend's game, running, opens the group and its settings (she a plain member there), then closes them.
+            friend.Send("click Panel_Conversation(Clone)/BtnExit\nuntil no Panel_Conversation(Clone)\ndeeplink avakinlife://chat\nuntil Container/t1/Button 30s\nclick Container/t1/Button\n"
+                + "until \"text \\\"Besties\\\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/TxtThreadName\" 30s\nclick Panel_Conversation(Clone)/BtnSettings\n"
+                + "until " + Members + "1001/TxtStatus 30s\nclick Panel_ConversationEdit(Clone)/BtnExit\nuntil no Panel_ConversationEdit(Clone)\n");
+            await friend.SeenAsync("until: gone \"Panel_ConversationEdit(Clone)\"");
+
             // The owner leaves: asked first to name the new owner, the friend is made owner and the player is out.
             run.Send("until no Panel_ConversationAddUsers(Clone)\nclick Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Leave group/Btn\"\nclick \"Leave group/Btn\"\n"
                 + "until \"Choose the group's new owner before you leave.\"\nclick ButtonHolder/Continue\nuntil \"Choose the new owner\" 30s\nuntil " + AddUsers + " 30s\n"
@@ -129,18 +139,30 @@ namespace Tests.Chat006
             Assert.Contains("until: gone \"Panel_ConversationEdit(Clone)\"", output);
             run.End("quit\n");
 
+            // Her settings opened again make her the admin (the hand-over's roster change): she renames the group.
+            string herGame = friend.End("until \"Player left the group\" 30s\nclick Panel_Conversation(Clone)/BtnSettings\nuntil " + Members + "1002/TxtStatus 30s\n"
+                + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Edit group/Btn\"\nscreen\nclick \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\n"
+                + "retype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\nclick Panel_ConversationGroupNameEdit(Clone)/BtnSave\n"
+                + "until \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/ChatGroup/TxtName\" 30s\nquit\n");
+            string admin = PlayerRun.LastScreen(herGame);
+            Assert.Contains("text \"Admin\"  @UGUI(Clone)/Canvas/" + Members + "1002/TxtStatus", admin);
+            Assert.Contains("Panel_ConversationEdit(Clone)/MenuOptionGo/MenuOptionParent/Delete group/Btn", admin);
+            Assert.Contains("until: saw \"text \"Best friends\"", herGame);
+
             ChatBackend backend = LibChatModule.For(server.App);
             Assert.Equal(1, backend.RequestCounts[Request.RequestOneofCase.ClientGroupAuth]);
             ChatSession mine = backend.Connect("1001", bytes => Task.CompletedTask);
             Response left = Response.Parser.ParseFrom(mine.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
             Assert.DoesNotContain(left.ItineraryThreads.Threads, t => t.ThreadType == global::Chat.Obj.Thread.Types.Spec.Types.Type.Group);
             mine.Close();
-            ChatSession friend = backend.Connect("1002", bytes => Task.CompletedTask);
-            Response hers = Response.Parser.ParseFrom(friend.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
+            ChatSession friendSession = backend.Connect("1002", bytes => Task.CompletedTask);
+            Response hers = Response.Parser.ParseFrom(friendSession.Handle(new Request { ItineraryThreads = new PubItinerary.Threads_Req() }.ToByteArray()));
             string threadId = hers.ItineraryThreads.Threads.Single(t => t.ThreadType == global::Chat.Obj.Thread.Types.Spec.Types.Type.Group).ThreadId;
-            Response roster = Response.Parser.ParseFrom(friend.Handle(new Request { RosterMembers = new global::Chat.Api.Pub.Roster.Members_Req { ThreadId = threadId } }.ToByteArray()));
+            Response roster = Response.Parser.ParseFrom(friendSession.Handle(new Request { RosterMembers = new global::Chat.Api.Pub.Roster.Members_Req { ThreadId = threadId } }.ToByteArray()));
             Assert.Equal(global::Chat.Obj.RosterUser.Types.AuthLevel.Owner, roster.RosterMembers.Members.Single().Opts.Auth);
-            friend.Close();
+            Response data = Response.Parser.ParseFrom(friendSession.Handle(new Request { ThreadGet = new PubThread.Get_Req { ThreadIds = { threadId } } }.ToByteArray()));
+            Assert.Contains("Best friends", data.ThreadGet.Results[0].Thread.DataPub.ToStringUtf8());
+            friendSession.Close();
         }
 
         /// <summary>A group name the server's text filter refuses: the game says so (Chat_GroupNameValidation) and makes no group.</summary>

@@ -470,6 +470,7 @@ namespace StubServer.LibChat
             return new Response { ClientGroupRemove = new PubClient.GroupRemove_Resp() };
         }
 
+        /// <summary>Owners change members' levels; every member hears of it as a message and as a roster change carrying the new levels (the library's roster takes them).</summary>
         private Response GroupAuth(ChatUserRecord user, ChatThreadRecord thread, PubClient.GroupAuth_Req request)
         {
             if (thread.Type != SpecType.Group || thread.Members[user.Id].Auth != AuthLevel.Owner)
@@ -485,6 +486,7 @@ namespace StubServer.LibChat
                 AnnounceMessage(thread, message);
             }
 
+            PushRosterChange(thread, thread.Members.Keys.ToList(), request.Operations.Select(o => o.UserId).Where(thread.Members.ContainsKey).Distinct().ToList(), null);
             return new Response { ClientGroupAuth = new PubClient.GroupAuth_Resp() };
         }
 
