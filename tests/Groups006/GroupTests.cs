@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -7,8 +8,9 @@ namespace Tests.Groups006
     /// <summary>
     /// J01, J02, J05 and J03 as two people do them on one server: the player opens Groups from the front end (the
     /// recommended groups), creates a group (a taken name is refused, a free one goes through description, language,
-    /// interests, options, overview and the purchase prompt to the group's page), and invites the newcomer by friend
-    /// code from the Manage page; the newcomer finds the invitation under Pending and accepts it from its details.
+    /// interests, options, overview and the purchase prompt to the group's page, its cost taken from his coins), and invites
+    /// the newcomer by friend code from the Manage page; the newcomer, refused a group of his own for want of coins, finds
+    /// the invitation under Pending and accepts it from its details.
     /// </summary>
     public class GroupTests
     {
@@ -16,6 +18,9 @@ namespace Tests.Groups006
             PlayerRun.LogIn.Replace("player@example.com", email).Replace("password1", password) + PlayerRun.ToTheFrontEnd;
 
         internal const string Popup = "Panel_GroupPopup(Clone)/AnimateTransform/AnimateCanvas/";
+
+        /// <summary>The top bar's coins.</summary>
+        const string Coins = "@UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue";
 
         /// <summary>One pick in the interest list: its category opened, then the interest.</summary>
         static string Interest(int slot, string category, string interest) =>
@@ -52,22 +57,31 @@ namespace Tests.Groups006
             await using GameServer server = await GameServer.StartAsync();
 
             using PlayerRun ownerRun = PlayerRun.Start(server);
-            ownerRun.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
+            ownerRun.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "screen\n"
                 + "click GroupsCell\nuntil \"Beach Club\"\nscreen\n" + ToTheNameStep
                 + "type NameInputField/InputField Beach Club\nuntil \"That group name is already taken.\"\nscreen\n"
                 + $"click {Popup}BtnLeft\nuntil no Panel_GroupPopup(Clone)\n" + CreateSunsetCrew + "screen\n"
                 + "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
                 + "click BtnFriendCode\nuntil Panel_GroupFriendCode(Clone)/CanvasGroup/InputField\ntype Panel_GroupFriendCode(Clone)/CanvasGroup/InputField F00001006\n"
                 + "click BtnSubmit\nuntil \"Invite sent!\"\nscreen\n");
-            await ownerRun.SeenAsync("until: saw \"Invite sent!\"");
+            string before = System.Text.RegularExpressions.Regex.Match(await ownerRun.SeenAsync("until: saw \"Invite sent!\""), "text \"([0-9,]+)\"  " + System.Text.RegularExpressions.Regex.Escape(Coins)).Groups[1].Value;
 
+            // The newcomer, with fewer coins than a group costs, is refused at the purchase step; he leaves the creation.
+            string toThePurchase = CreateSunsetCrew.Substring(0, CreateSunsetCrew.IndexOf("until \"button \\\"Tap to continue", StringComparison.Ordinal)).Replace("Sunset Crew", "Newcomers").Replace("click Purchase\n", "screen\nclick Purchase\n");
             string member = PlayerRun.Run(server, LogInAs("newcomer@example.com", "password6")
-                + "click GroupsCell\nuntil \"Beach Club\"\nclick Pending\nuntil State_GroupPending\nuntil no Panel_GroupSearch(Clone)/TxtTitle\n"
+                + "click GroupsCell\nuntil \"Beach Club\"\n" + ToTheNameStep + toThePurchase + "until \"Not enough funds\"\nscreen\n"
+                + "click PopupBottomView_LeftRightButtons(Clone)/BtnLeft\nuntil no Panel_Popup(Clone)/RTPopup\nclick Panel_GroupCreateBackground(Clone)/BtnExit\n"
+                + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil no Panel_GroupCreateBackground(Clone)\n"
+                + "click Pending\nuntil State_GroupPending\nuntil no Panel_GroupSearch(Clone)/TxtTitle\n"
                 + "until \"Sunset Crew Invited\"\nscreen\nclick BtnView\nuntil BtnAccept\nwait 1s\nclick BtnAccept\n"
                 + $"until {Popup}BtnRight\nwait 1s\nclick {Popup}BtnRight\nuntil State_GroupExisting\nuntil Panel_GroupMain(Clone)/Members/TextGroupRole\nscreen\nquit\n");
             // J04: the owner, his group's Manage page open all along, sees the newcomer join (the server's presence hint).
-            string owner = ownerRun.End("until \"Newcomer Member\" 30s\nscreen\nquit\n");
-            Assert.Contains("button \"Newcomer Member\"  @UGUI(Clone)/Canvas/Panel_GroupManagement(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn", PlayerRun.LastScreen(owner));
+            // J02: the group's cost (500 coins, the configuration's) came off his coins: back on the front end the top bar shows them.
+            string after = (long.Parse(before, NumberStyles.AllowThousands, CultureInfo.InvariantCulture) - 500).ToString("#,0", CultureInfo.InvariantCulture);
+            string owner = ownerRun.End("until \"Newcomer Member\" 30s\nscreen\nclick Panel_GroupTab(Clone)/BtnClose/Button\nuntil no State_Groups\n"
+                + "until \"text \\\"" + after + "\\\"  " + Coins + "\" 10s\nquit\n");
+            Assert.Contains("button \"Newcomer Member\"  @UGUI(Clone)/Canvas/Panel_GroupManagement(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn", ScreenAfter(owner, "until: saw \"Newcomer Member\""));
+            Assert.Contains("until: saw \"text \"" + after + "\"  " + Coins + "\"", owner);
             // J01: the recommended groups are the server's groups the player is not in.
             string recommended = ScreenAfter(owner, "until: saw \"Beach Club\"");
             Assert.Contains("text \"Recommended groups\"", recommended);
@@ -93,6 +107,11 @@ namespace Tests.Groups006
             string sent = ScreenAfter(owner, "until: saw \"Invite sent!\"");
             Assert.Contains("text \"Invite sent!\"", sent);
             Assert.Contains("button \"Player Owner (you)\"", sent);
+
+            // J02: the purchase step asks the configured cost; the newcomer, short of it, gets the game's refusal.
+            Assert.Contains("text \"500\"  @UGUI(Clone)/Canvas/" + Popup + "CostGameObject/CostElement/TxtValue", ScreenAfter(member, "until: saw \"button \"Purchase\"\""));
+            string refused = ScreenAfter(member, "until: saw \"Not enough funds\"");
+            Assert.Contains("text \"You don't have enough Coins for this. Get more?\"", refused);
 
             // J03: the invitation is listed under Pending; accepted, the group's page opens.
             Assert.Contains("button \"Sunset Crew Invited 1/50\"  @UGUI(Clone)/Canvas/Panel_GroupPending(Clone)", ScreenAfter(member, "until: saw \"Sunset Crew Invited\""));

@@ -144,7 +144,7 @@ namespace StubServer.Game
         // Groups as the game's GroupManager reads them: a list row is {"clan": the group's fields, "meta": {"member_count"}},
         // the player's own group {"role", "clan", "meta"} (role NOT_A_MEMBER without one), members {"user_id", "joined_at",
         // "role"}. Refusals carry the group service's codes (GroupError): CLN-1001 name taken, CLN-1012 already in a group,
-        // CLN-1037 no such group, CLN-1006 group full.
+        // CLN-1037 no such group, CLN-1006 group full, CLN-1025 a balance short of the creation's cost.
         private void RegisterGroupRoutes()
         {
             WithSession("grp/1/group/1/current", call =>
@@ -173,6 +173,13 @@ namespace StubServer.Game
                 {
                     return GroupError(409, "name taken", "CLN-1001");
                 }
+                // The configured cost (GroupsConfig.CreateConfig, in coins) is taken from his balance; short of it, CLN-1025.
+                long cost = (long?)FileReply("config/restricted_entries.json").Body?["entries"]?["GroupsConfig"]?["CreateConfig"]?["Cost"] ?? 0;
+                if (call.Account.Coins < cost)
+                {
+                    return GroupError(402, "insufficient funds", "CLN-1025");
+                }
+                call.Account.Coins -= cost;
                 var group = new Group { Id = "g" + call.Data.NextId(), Name = name, OwnerId = call.Account.UserId, Data = new JsonObject() };
                 SetGroupFields(group, call.Body);
                 group.Data["creator_id"] = call.Account.UserId;
