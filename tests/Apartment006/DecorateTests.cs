@@ -10,7 +10,7 @@ namespace Tests.Apartment006
     /// State_EditApartment on the furniture picker; the owned sofa dragged out of the Seating drawer is held (the Valmetix
     /// height, turn and size card shows), made larger, put down with a click in the room and saved (the layout the
     /// server keeps holds it with its size); back in the editor on a new visit, the Placed drawer lists it. An item not
-    /// owned is offered for sale (the item picker), bought there, then placed and saved. Then painting a floor and a
+    /// owned is offered for sale (the item picker), bought there, then placed, picked up again, moved and saved. Then painting a floor and a
     /// wall, switching rooms, moving a held piece by pointer and hanging a picture on the wall node, each saved in the layout.
     /// </summary>
     public class DecorateTests
@@ -128,15 +128,25 @@ namespace Tests.Apartment006
             string back = await Screen(player, "click Panel_ItemPicker(Clone)/BtnBack\nuntil no Panel_ItemPicker(Clone)\nuntil Item_chair_wood_01/ImgBackground\n"
                 + "until \"" + balance + "\"\n", 4);
             Assert.Contains(balance.Replace("\\", ""), back);
-            string down = await Screen(player, "drag Item_chair_wood_01 900\nuntil no Category_seating/Btn\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n", 5);
+            string down = await Screen(player, "drag Item_chair_wood_01 900\nuntil no Category_seating/Btn\ndrag Panel_EditApartment(Clone)/HitArea 100\n"
+                + "click Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n", 5);
             Assert.Contains("text \"Wooden chair\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/FurnitureAdjust/Card/Label", down);
-            string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 6);
+            // Clicked where it stands, the placed chair is picked up again by its placeholder's collider (the card makes way), moved further and put down.
+            string held = await Screen(player, "click Panel_EditApartment(Clone)/HitArea\nuntil no FurnitureAdjust/Card/Slider 10s\n", 6);
+            Assert.DoesNotContain("FurnitureAdjust/Card/Slider", held);
+            string saved = await Screen(player, "drag Panel_EditApartment(Clone)/HitArea 250\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n"
+                + "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 7);
             Assert.Contains("text \"Your home is saved.\"", saved);
             for (int i = 0; i < 300 && !LayoutHolds(module, "chair_wood_01"); i++)
             {
                 await Task.Delay(100);
             }
             Assert.True(LayoutHolds(module, "chair_wood_01"));
+            lock (module.Data.Lock)
+            {
+                // Saved where it was moved, about 5 m ahead.
+                Assert.Matches("\"pos\":\\[0\\.0,-1\\.55,(4\\.99|5\\.0)[0-9]*\\]", module.Data.Areas["3002"].Layout.ToJsonString());
+            }
             player.End("quit\n");
         }
 
