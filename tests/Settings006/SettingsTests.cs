@@ -99,7 +99,7 @@ namespace Tests.Settings006
             string third = PlayerRun.Run(server, PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\n" + ToTheSettings
                 + "click Settings_Language/BtnArrow\nuntil LanguageSettings_English\nscreen\nclick LanguageSettings_English/BtnCheckmark\nuntil ButtonHolder/Confirm\nscreen\n"
                 + "click ButtonHolder/Confirm\nuntil \"State_Settings [PageState_General]\"\nclick BtnClose\nuntil no Panel_Settings\nwait 1s\nquit\n",
-                "--root \"" + root + "\"");
+                "--root \"" + root + "\"", Processors);
             Assert.Contains("localisation/de.json?v=1 finished with status Success_Downloaded", third);
             Assert.Contains("asset_db/Database1/LifeGerman.db2", third);
             screens = third.Split("=== screen: ").Skip(2).ToArray();
