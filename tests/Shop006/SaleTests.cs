@@ -21,7 +21,7 @@ namespace Tests.Shop006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, ItemViewerTests.LogInAsTourist + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Sales/Button\nuntil Cell_Clothing/NewObject/TxtNew\nuntil Cell_Clothing/SaleObject/TxtSale\nscreen\n"
-                + "click Cell_Sales/Button\nuntil Panel_Speech(Clone)/Overlay\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\nuntil top_knit_01/SaleBanner/TxtSale\nscreen\n"
+                + "click Cell_Sales/Button\nuntil top_knit_01/SaleBanner/TxtSale\nscreen\n"
                 + "click Panel_Shop(Clone)/CloseButtonController/BtnClose\nuntil Cell_Clothing/Button\nclick Cell_Clothing/Button\nuntil Container/Tops/Btn\nclick Container/Tops/Btn\n"
                 + "until \"Up to 25% off\"\nuntil top_knit_01/SaleBanner/TxtSale\nscreen\n"
                 + "click top_knit_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nclick DefaultPurchaseView/BtnWishList\nuntil Panel_TextTooltip(Clone)/TxtBody\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nclick BtnConfirm\n"

@@ -16,7 +16,7 @@ namespace Tests.Shop006
 
         /// <summary>From the front end to the dresses of the Clothing storefront.</summary>
         internal const string ToTheDresses = "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick Cell_Clothing/Button\n"
-            + "until Panel_Speech(Clone)/Overlay\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\nclick Container/Dresses/Btn\nuntil dress_gala_01/Btn\n";
+            + "click Container/Dresses/Btn\nuntil dress_gala_01/Btn\n";
 
         [Fact]
         public async Task TheStorefrontsLeadToACategorysItemsWithTheirPrices()
@@ -221,9 +221,9 @@ namespace Tests.Shop006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick SearchController/BtnSearch\n"
                 + "type Panel_ShopFrontend2(Clone)/BottomBarController/SearchController/Input gala\nuntil \"1 results\"\nscreen\n"
-                + "until Panel_Speech(Clone)/Overlay\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\nwait 1s\n"
+                + "wait 1s\n"
                 + "retype Panel_Shop(Clone)/BottomBarController/SearchController/Input couture\nuntil \"'couture'\"\nscreen\nquit\n");
-            string found = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/Overlay", StringComparison.Ordinal)));
+            string found = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"'couture'\"", StringComparison.Ordinal)));
             Assert.Contains("State_ShopMaster [State_ShopFrontend > State_ShopSearch]", found);
             Assert.Contains("button \"'gala'\"  " + Shop + "RTCategoryScroller/CategoryScroller/Scroller/Container/", found);
             Assert.Contains("text \"1 results\"  " + Shop + "TxtSearchResults", found);
@@ -248,7 +248,7 @@ namespace Tests.Shop006
             const string Sale = "@UGUI(Clone)/Canvas/Panel_LightningSale(Clone)/";
             using PlayerRun run = PlayerRun.Start(server);
             run.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Apartments/Button\nclick Cell_Apartments/Button\nuntil Panel_Speech(Clone)/Overlay\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech\n"
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Apartments/Button\nclick Cell_Apartments/Button\n"
                 + "click apartment_studio_01/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nuntil Panel_ShopBillboard(Clone)/TagTxt\nscreen\nclick Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\n"
                 + "until \"button \\\"Buy\\\"  " + Sale + "GridTop\" 60s\nscreen\nclick PrefabLarge(Clone)/Button\nuntil Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase\nscreen\n"
                 + "click Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nclick BtnConfirm\nuntil \"Would you like to see it in the shop?\"\nscreen\n"
