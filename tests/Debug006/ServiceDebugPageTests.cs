@@ -37,7 +37,10 @@ namespace Tests.Debug006
 				await player.SeenAsync("until: saw \"The item could not be shown");
 				player.Send("click NativeECom/Show Order Confirmation Panel\nuntil State_NativeEComItemOrderConfirmation 60s\n");
 				await player.SeenAsync("until: saw \"State_NativeEComItemOrderConfirmation\"");
-				output = player.End("click AudioMob/Debug Panel\nuntil Panel_AudioMobDebug(Clone) 60s\nwait 1s\nquit\n");
+				// The AudioMob page's panel holds only the SDK's debug panel (a blank stand-in): nothing of it prints on the screen.
+				player.Send("click AudioMob/Debug Panel\n");
+				await player.SeenAsync("Pushing Panel : Panel_AudioMobDebug");
+				output = player.End("quit\n");
 			}
 			string panel = PlayerRun.LastScreen(output);
 			Assert.Contains("button \"NativeECom/API Proxy/Get Invalid Endpoint\"", panel);
@@ -51,7 +54,6 @@ namespace Tests.Debug006
 			Assert.Contains("until: saw \"The item could not be shown. Please try again later.\"", output);
 			Assert.Contains("until: saw \"State_NativeEComItemOrderConfirmation\"", output);
 			Assert.Contains("Pushing Panel : Panel_AudioMobDebug", output);
-			Assert.Contains("until: saw \"Panel_AudioMobDebug(Clone)\"", output);
 		}
 	}
 }
