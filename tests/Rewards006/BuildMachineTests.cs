@@ -23,7 +23,7 @@ namespace Tests.Rewards006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Panel_Frontend2(Clone)/BuildMachineCell\nuntil \"Idle\" 30s\nscreen\nclick Panel_BuildMachine(Clone)/BtnBack\nuntil no Panel_BuildMachine(Clone)\n"
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick Cell_Clothing/Button\n"
-                + "click Container/Tops/Btn\nuntil top_knit_01/Btn\nclick top_knit_01/Btn\n"
+                + "until Container/Tops/Btn\nclick Container/Tops/Btn\nuntil top_knit_01/Btn\nclick top_knit_01/Btn\n"
                 + "until DefaultPurchaseView/BtnBuild\nwait 1s\nclick DefaultPurchaseView/BtnBuild\nuntil \"Build 120\" 30s\nscreen\n"
                 + "click BtnFull\nuntil \" left\" 30s\nscreen\nuntil Collect 60s\nscreen\nclick BtnFull\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 30s\nscreen\nquit\n");
 

@@ -19,7 +19,7 @@ namespace Tests.Shop006
             await using GameServer server = await GameServer.StartAsync();
             using PlayerRun player = PlayerRun.Start(server);
             player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Apartments/Button\nclick Cell_Apartments/Button\n"
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Apartments/Button\nclick Cell_Apartments/Button\nuntil apartment_studio_01/Btn\n"
                 + "click apartment_studio_01/Btn\nuntil BottomBarController/QuickJoin\nclick BottomBarController/QuickJoin\n" + PlayerRun.InRoom
                 + "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil Panel_SpaceInfo(Clone)/RTPanel/BtnDismiss\nscreen\n");
             string info = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));

@@ -16,7 +16,7 @@ namespace Tests.Shop006
 
         /// <summary>From the front end to the dresses of the Clothing storefront.</summary>
         internal const string ToTheDresses = "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick Cell_Clothing/Button\n"
-            + "click Container/Dresses/Btn\nuntil dress_gala_01/Btn\n";
+            + "until Container/Dresses/Btn\nclick Container/Dresses/Btn\nuntil dress_gala_01/Btn\n";
 
         [Fact]
         public async Task TheStorefrontsLeadToACategorysItemsWithTheirPrices()
@@ -248,7 +248,7 @@ namespace Tests.Shop006
             const string Sale = "@UGUI(Clone)/Canvas/Panel_LightningSale(Clone)/";
             using PlayerRun run = PlayerRun.Start(server);
             run.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Apartments/Button\nclick Cell_Apartments/Button\n"
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Apartments/Button\nclick Cell_Apartments/Button\nuntil apartment_studio_01/Btn\n"
                 + "click apartment_studio_01/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nuntil Panel_ShopBillboard(Clone)/TagTxt\nscreen\nclick Panel_ShopBillboard(Clone)/BtnPurchase\nuntil BtnConfirm\nclick BtnConfirm\n"
                 + "until \"button \\\"Buy\\\"  " + Sale + "GridTop\" 60s\nscreen\nclick PrefabLarge(Clone)/Button\nuntil Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase\nscreen\n"
                 + "click Panel_QuickShop(Clone)/FrontUITrans/BtnPurchase\nuntil Panel_PurchaseItem(Clone)/BtnConfirm\nclick BtnConfirm\nuntil \"Would you like to see it in the shop?\"\nscreen\n"

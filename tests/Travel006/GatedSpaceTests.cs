@@ -46,7 +46,7 @@ namespace Tests.Travel006
             // Closed; the blouse bought in the shop (the web API's purchase), the shop left for the room.
             string bought = await Screen(player, "click Panel_GatedSpaceRequirements(Clone)/BtnClose\nuntil no Panel_GatedSpaceRequirements(Clone)\n"
                 + "click Panel_TopBar(Clone)/BtnShop/Btn\nuntil Cell_Clothing/Button\nclick Cell_Clothing/Button\n"
-                + "click Container/Tops/Btn\nuntil top_silk_01/Btn\n"
+                + "until Container/Tops/Btn\nclick Container/Tops/Btn\nuntil top_silk_01/Btn\n"
                 + "click top_silk_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Purchased!\"\n"
                 + "click ButtonHolder/Cancel\nuntil no Panel_Popup(Clone)/RTPopup\nclick Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\n"
                 + "until Panel_Shop(Clone)/CloseButtonController/BtnClose\nclick Panel_Shop(Clone)/CloseButtonController/BtnClose\nuntil Cell_Clothing/Button\n"
