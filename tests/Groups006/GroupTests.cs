@@ -111,6 +111,13 @@ namespace Tests.Groups006
 
         const string ToTheChat = "click Chat\nuntil State_GroupChat\nuntil Panel_GroupChat(Clone)/Input\n";
 
+        /// <summary>The group-chat stand-in holds each answer this long, as a slow server (0: at once).</summary>
+        static async Task ChatAnswersAfterAsync(GameServer server, int milliseconds)
+        {
+            using var http = new System.Net.Http.HttpClient();
+            (await http.PostAsync(server.Url + "groupchat/admin/delay/" + milliseconds, null)).EnsureSuccessStatusCode();
+        }
+
         internal const string InviteTheNewcomer = "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
             + "click BtnFriendCode\nuntil Panel_GroupFriendCode(Clone)/CanvasGroup/InputField\ntype Panel_GroupFriendCode(Clone)/CanvasGroup/InputField F00001006\n"
             + "click BtnSubmit\nuntil \"Invite sent!\"\n";
@@ -140,18 +147,24 @@ namespace Tests.Groups006
             newcomer.Send(LogInAs("newcomer@example.com", "password6") + TheNewcomerAccepts + ToTheChat
                 + "until \"Hello from Player\"\ntype Panel_GroupChat(Clone)/Input Hi from Newcomer\nuntil \"Hi from Newcomer\"\n" + SenderNamed("Player") + "screen\n");
             await newcomer.SeenAsync(NamedPlayer);
+            // The chat server now answers slowly (2 s a command, as over a slow network): the owner types his answer at once as
+            // his chat opens, before it has read its history; the newcomer answers again.
+            await ChatAnswersAfterAsync(server, 2000);
             using PlayerRun ownerAgain = PlayerRun.Start(server);
-            ownerAgain.Send(PlayerRun.LogIn + AgainToTheGroup + ToTheChat + "until \"Hi from Newcomer\"\n" + SenderNamed("Newcomer") + "screen\n"
-                + "type Panel_GroupChat(Clone)/Input Bye from Player\nuntil \"Bye from Player\"\n");
-            await ownerAgain.SeenAsync("until: saw \"Bye from Player\"");
-            string member = newcomer.End("until \"Bye from Player\"\nscreen\nquit\n");
+            ownerAgain.Send(PlayerRun.LogIn + AgainToTheGroup + ToTheChat + "type Panel_GroupChat(Clone)/Input Bye from Player\nuntil \"Bye from Player\"\n"
+                + "until \"Hi from Newcomer\"\n" + SenderNamed("Newcomer") + "screen\n");
+            newcomer.Send("until \"Bye from Player\"\nscreen\ntype Panel_GroupChat(Clone)/Input Later from Newcomer\nuntil \"Later from Newcomer\"\n");
+            ownerAgain.Send("until \"Later from Newcomer\" 30s\nscreen\n");
+            await ownerAgain.SeenAsync("until: saw \"Later from Newcomer\"");
+            await ChatAnswersAfterAsync(server, 0);
+            string member = newcomer.End("quit\n");
             string chat = ScreenAfter(member, NamedPlayer);
             // The other member's line comes with a header naming its sender.
             Assert.Contains("button \"Player\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)", chat);
             Assert.Contains("button \"Hello from Player", chat);
             Assert.Contains("button \"Hi from Newcomer", chat);
             // The owner's answer comes in while the newcomer has the chat open.
-            Assert.Contains("button \"Bye from Player", PlayerRun.LastScreen(member));
+            Assert.Contains("button \"Bye from Player", ScreenAfter(member, "until: saw \"Bye from Player\""));
 
             // J04: the owner removes the newcomer from the member list, then leaves as the only member, which disbands the group.
             string again = ownerAgain.End("click Manage\nuntil Container/1006/Btn\nwait 1s\nscreen\nclick Container/1006/Btn\nuntil State_FriendsDetails\nwait 1s\nclick Remove from group\n"
@@ -160,6 +173,10 @@ namespace Tests.Groups006
             string seen = ScreenAfter(again, "until: saw \"Hi from Newcomer\"");
             Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)", seen);
             Assert.Contains("button \"Hi from Newcomer", seen);
+            // The owner's line, sent before his chat had read its history, shows once to him (also as the older lines come in),
+            // and the newcomer's next line comes in.
+            Assert.Single(seen.Split('\n'), line => line.Contains("button \"Bye from Player"));
+            Assert.Single(ScreenAfter(again, "until: saw \"Later from Newcomer\"").Split('\n'), line => line.Contains("button \"Bye from Player"));
             string members = ScreenAfter(again, "until: saw \"Container/1006/Btn\"");
             Assert.Contains("button \"Newcomer Member\"", members);
             Assert.Contains("text \"2/50 members\"  @UGUI(Clone)/Canvas/Panel_GroupManagement(Clone)/TxtCount", members);

@@ -31,7 +31,8 @@ namespace GARRAREX.Groups.Chat
 		/// <summary>True while a screen shows the conversation (its events count as seen).</summary>
 		public bool IsSubscribed { get; private set; }
 
-		public bool LoadingHistoricalEvents { get; private set; }
+		/// <summary>True while the channel's events are read: from the start until the first read is in, then while older ones are asked for.</summary>
+		public bool LoadingHistoricalEvents { get; private set; } = true;
 
 		/// <summary>False once a request for older events brought nothing.</summary>
 		public bool AllowHistoricalRequest { get; private set; } = true;
@@ -63,10 +64,23 @@ namespace GARRAREX.Groups.Chat
 		{
 			ChannelInfo info = await m_Channel.GetInfoAsync();
 			m_LastSeenKey = ZString.Format(LastSeenKeyFormat, info != null ? info.ID : string.Empty);
-			await m_Channel.UpdateEvents();
+			// No event shows before this read: one that a slow server answers after the client's limit is asked again.
+			while (true)
+			{
+				try
+				{
+					await m_Channel.UpdateEvents();
+					break;
+				}
+				catch (TimeoutException exception)
+				{
+					m_Logger.Log(LogLevel.Warn, "UpdateEvents timed out", exception);
+				}
+			}
 			await UniTask.SwitchToMainThread();
 			m_LastSeen = long.TryParse(PlayerPrefs.GetString(m_LastSeenKey, "0"), out long ticks) ? new DateTime(ticks, DateTimeKind.Utc) : DateTime.MinValue;
 			m_Read = true;
+			LoadingHistoricalEvents = false;
 			Raise(eEventUpdate.Full);
 			m_OnUnreadCountChange.AttemptInvoke();
 		}
