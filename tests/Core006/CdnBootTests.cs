@@ -74,11 +74,13 @@ namespace Tests.Core006
             Assert.True(Localisation.IsKeyLocalised("PleaseWait"));
             Assert.NotEqual("PleaseWait", Localisation.GetText("PleaseWait"));
 
-            // A language the CDN has no file for fails the load, and the boot retries it.
+            // A language the CDN has no texts of its own for is served the English ones in their place.
+            string english = Localisation.GetText("PleaseWait");
             Localisation.InitialLocalisation(Localisation.Language.Korean);
-            IFuture missing = Localisation.Load(Localisation.eLocalisationGroups.Life, Globals.LocalizationVersion);
-            Pump(() => missing.IsDone);
-            Assert.True(missing.IsFailure);
+            IFuture placeholder = Localisation.Load(Localisation.eLocalisationGroups.Life, Globals.LocalizationVersion);
+            Pump(() => placeholder.IsDone);
+            Assert.True(placeholder.IsSuccess);
+            Assert.Equal(english, Localisation.GetText("PleaseWait"));
             Localisation.InitialLocalisation(Localisation.Language.English);
         }
     }
