@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Cysharp.Threading.Tasks;
 using GARRAREX;
 using GARRAREX.Async;
@@ -304,11 +305,10 @@ public partial class LifeClient
 		return lController != null;
 	}
 
+	/// <summary>The room's action controllers, the player's own first (photo mode's hide list skips the first as the player's).</summary>
 	public ActionController[] GetAllActionControllers()
 	{
-		var controllers = new ActionController[m_ActionControllerCollection.Count];
-		m_ActionControllerCollection.Values.CopyTo(controllers, 0);
-		return controllers;
+		return m_ActionControllerCollection.OrderBy(pair => pair.Key != Services.User.SouqaID).Select(pair => pair.Value).ToArray();
 	}
 
 	public ActorController GetActorController(string lName)
