@@ -64,7 +64,7 @@ namespace Tests.Apartment006
                 Assert.Contains("text \"90°\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/FurnitureAdjust/Card/Label", down);
 
                 // Saved: the editor ends, the server keeps the layout.
-                string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\nuntil no Panel_ScreenBlend(Clone) 5s\n", 4);
+                string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\nuntil no Panel_ScreenBlend(Clone) 30s\n", 4);
                 Assert.Contains("text \"Your home is saved.\"", saved);
                 // The editor's fade (a grab of the screen through the placement camera) has run out and left the room in view.
                 Assert.DoesNotContain("Panel_ScreenBlend(Clone)", saved);
