@@ -268,7 +268,8 @@ public class State_FTUETodoList : State
 	{
 		List<TodoData> items = Items;
 		string deeplink = m_SelectedIndex < items.Count ? items[m_SelectedIndex].CTADeeplink : null;
-		m_OwningManager.Pop();
+		// The link leads on, so the state below is not resumed (the front end would first run the rest of its queue).
+		m_OwningManager.Pop(null, string.IsNullOrEmpty(deeplink));
 		if (!string.IsNullOrEmpty(deeplink))
 		{
 			Services.DeepLinkingService.ProcessDeepLinkAsync(deeplink);

@@ -1384,7 +1384,7 @@ public class State_FrontEnd : GameStateWithStateMachine
 			{
 				LogPopupHandler(FrontEndActions.FTUEAutoShow, "Processing", true);
 				Services.GameStateManager.Push<State_FTUETodoList>();
-				ClearFrontEndActionQueue();
+				StopFrontendBlockingDeeplinks();
 			}
 			else
 			{

@@ -66,8 +66,8 @@ namespace Tests.Apartment006
                 // Saved: the editor ends, the server keeps the layout.
                 string saved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\nuntil no Panel_ScreenBlend(Clone) 30s\n", 4);
                 Assert.Contains("text \"Your home is saved.\"", saved);
-                // The editor's fade (a grab of the screen through the placement camera) has run out and left the room in view.
-                Assert.DoesNotContain("Panel_ScreenBlend(Clone)", saved);
+                // The editor's fade (a grab of the screen through the placement camera) has run out and left the room in view. (Its pop may be logged after the screen.)
+                Assert.DoesNotContain("Canvas/Panel_ScreenBlend(Clone)", saved);
                 // Its message tapped away: the room's drawer, which the editor hid, is back (its Edit cell).
                 Assert.Contains("cell_EditApartment/Button", await Screen(player, "click Panel_Speech(Clone)/Overlay\nuntil cell_EditApartment/Button 10s\n", 5));
                 for (int i = 0; i < 300 && !HoldsTheSofa(module); i++)

@@ -22,10 +22,14 @@ namespace Tests.Rewards006
         {
             await using GameServer server = await GameServer.StartAsync("--GameWeb:Tutorials=true");
             string logIn = PlayerRun.LogIn.Replace("player@example.com", "tourist@example.com").Replace("password1", "password33");
-            // The list closed before its tutorial is done takes the tutorial with it (left to do: the next login shows both again).
+            // The list closed before its tutorial is done takes the tutorial with it (left to do: the next login shows both again),
+            // and the front end goes on with the rest of its queue (the day's bonus, the market feed) to its display.
             string closed = PlayerRun.Run(server, logIn + "until Panel_FTUETodoList(Clone)/BtnCTA 90s\nuntil \"Welcome to your to-do list\" 60s\n"
-                + "click Panel_FTUETodoList(Clone)/BtnClose\nuntil no Panel_FTUETodoList(Clone)\nuntil no Panel_Tutorial(Clone) 10s\nquit\n");
+                + "click Panel_FTUETodoList(Clone)/BtnClose\nuntil no Panel_FTUETodoList(Clone)\nuntil no Panel_Tutorial(Clone) 10s\n"
+                + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 60s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\n"
+                + "until Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil Panel_Frontend2(Clone)/TravelCell 60s\nscreen\nquit\n");
             Assert.Contains("until: gone \"Panel_Tutorial(Clone)\"", closed);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay]", PlayerRun.LastScreen(closed));
 
             string output;
             using (PlayerRun tourist = PlayerRun.Start(server))
@@ -68,19 +72,18 @@ namespace Tests.Rewards006
             Assert.DoesNotContain("Panel_Tutorial", plaza);
 
             // The next login: the Plaza's tutorial is done (kept by the server), the in-scene tutorials with it, so the
-            // front end runs its queue (the daily bonus, the market feed) and then asks the player, who has not answered
+            // front end runs its queue (the day's bonus and the market feed were seen in the first session) and then asks the player, who has not answered
             // the tour yet, whether he wants it; Yes opens the list with the Plaza ticked and the shop left to do.
             string again;
             using (PlayerRun player = PlayerRun.Start(server))
             {
-                await ToThePrompt(player, logIn + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil no Panel_AwardItem(Clone)\nuntil Panel_DailyBonus(Clone)/BtnExit\nscreen\nclick BtnExit\nuntil ContinueBtn\nclick ContinueBtn\nuntil no Panel_MarketFeed(Clone)\n");
+                await ToThePrompt(player, logIn + "until Panel_Frontend2(Clone)/TravelCell 90s\n");
                 again = player.End("screen\nclick Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton\nuntil Panel_FTUETodoList(Clone)/BtnCTA 60s\n"
                     + "until no Panel_Speech(Clone) 60s\nscreen\nquit\n");
             }
             int yes = again.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton", System.StringComparison.Ordinal);
             Assert.True(yes > 0, "the tour's prompt was not shown");
-            string bonus = PlayerRun.LastScreen(again.Substring(0, again.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyBonus(Clone)", System.StringComparison.Ordinal)));
-            Assert.DoesNotContain("Panel_FTUETodoList", bonus);
+            Assert.DoesNotContain("Panel_FTUETodoList", again.Substring(0, yes));
             string prompt = PlayerRun.LastScreen(again.Substring(0, yes));
             Assert.Contains("Would you like a tour?", prompt);
             Assert.Contains("button \"Yes\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/ButtonsParent/AcceptButton", prompt);
