@@ -19,6 +19,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -78,7 +79,7 @@ namespace StubServer.Game
         {
             string root = Path.GetFullPath(CdnFolder);
             string file = Path.GetFullPath(Path.Combine(root, path ?? string.Empty));
-            if (!File.Exists(file) && System.Text.RegularExpressions.Regex.IsMatch(path ?? string.Empty, @"^(localisation/[\w-]+\.json|content/asset_db/Database\d+/Life\w+\.db2)$"))
+            if (!File.Exists(file) && Regex.IsMatch(path ?? string.Empty, @"^(localisation/[\w-]+\.json|content/asset_db/Database\d+/Life\w+\.db2)$"))
             {
                 // A language the game offers with no file of its own: the English texts or item database in its place (a placeholder, as missing art is).
                 file = Path.Combine(Path.GetDirectoryName(file), path.EndsWith(".json", StringComparison.Ordinal) ? "en.json" : "LifeEnglish.db2");
