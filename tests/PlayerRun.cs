@@ -210,6 +210,8 @@ namespace Tests
                 File.WriteAllText(Path.Combine(logs, Path.GetFileName(m_Root) + ".log"), Output);
             }
             m_Player.Dispose();
+            // The root holds the run's downloads (tens of MB): a suite of runs would fill the disk.
+            if (Directory.Exists(m_Root)) Directory.Delete(m_Root, true);
         }
     }
 }

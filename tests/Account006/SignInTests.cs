@@ -65,6 +65,7 @@ namespace Tests.Account006
                 Assert.Contains(" session is no longer valid. Please log in again.\"", PlayerRun.LastScreen(refused, "=== screen: scene 'LoginNew'"));
                 Assert.Contains("until: saw \"State_Login [State_LoginWelcome\"", refused);
             }
+            System.IO.Directory.Delete(root, true);
         }
 
         /// <summary>

@@ -106,6 +106,7 @@ namespace Tests.Settings006
             Assert.Contains("button \"Deutsch ✓\"  " + Row + "LanguageSettings_German/BtnCheckmark", screens[0]);
             Assert.Contains("text \"Restart the game to see it in the new language.\"", screens[1]);
             Assert.Contains("until: gone \"Panel_Settings\"", third);
+            Directory.Delete(root, true);
         }
 
         /// <summary>
