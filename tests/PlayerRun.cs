@@ -211,7 +211,10 @@ namespace Tests
             }
             m_Player.Dispose();
             // The root holds the run's downloads (tens of MB): a suite of runs would fill the disk.
-            if (Directory.Exists(m_Root)) Directory.Delete(m_Root, true);
+            if (Directory.Exists(m_Root))
+            {
+                Directory.Delete(m_Root, true);
+            }
         }
     }
 }

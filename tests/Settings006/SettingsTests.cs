@@ -15,10 +15,10 @@ namespace Tests.Settings006
         /// <summary>From the front end to the settings' general tab.</summary>
         public const string ToTheSettings = "click BtnSettings/Btn\nuntil Panel_Settings\n";
 
-        /// <summary>The path of a row of the settings' list.</summary>
         /// <summary>A device with the cores that let the quality go above Low (DeviceIdentifier's processor steps), whatever runs the test.</summary>
         const int Processors = 8;
 
+        /// <summary>The path of a row of the settings' list.</summary>
         const string Row = "@UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_Scroller(Clone)/Scroller/Container/";
 
         /// <summary>
