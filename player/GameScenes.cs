@@ -172,7 +172,8 @@ namespace Player
             system.transform.SetParent(new GameObject("Root").transform, false);
             var unity = new GameObject("CamerasUnity");
             unity.transform.SetParent(system.transform, false);
-            Child(unity, "CAM_U_LIVE", "CameraSystem2.CameraPhysical", "m_name", "CAM_U_LIVE");
+            // The room's own camera is the scene's main one (Camera.main) while it is live; photo mode's legacy camera below is, while it is on.
+            Child(unity, "CAM_U_LIVE", "CameraSystem2.CameraPhysical", "m_name", "CAM_U_LIVE").tag = "MainCamera";
             // The legacy orbit camera (Legacy game area) that photo mode takes over: its orbit and photo-mode parts, under its anchor.
             var legacy = new GameObject("CAM_U_LEGACY");
             legacy.SetActive(false);

@@ -99,14 +99,16 @@ namespace Tests.EvleNo
         public async Task TheAreasAuxDataTurnsFirstPersonAndTheSizeOn()
         {
             // E4: the Plaza's aux data (the server's settings) asks for first person with its eye offsets and for our own
-            // size/speed factor; entering it, the game hands them to the camera framing, which hands them on.
-            await using GameServer server = await GameServer.StartAsync("--SmartFox:Aux:1:text=1,0.2,0.3", "--SmartFox:Aux:1:avtune=1.5");
+            // size/speed factor; entering it, the game hands them to the camera framing, which hands them on. Its action=on
+            // flies the room's live camera (the scene's main one).
+            await using GameServer server = await GameServer.StartAsync("--SmartFox:Aux:1:text=1,0.2,0.3", "--SmartFox:Aux:1:avtune=1.5", "--SmartFox:Aux:1:action=on");
             string root = Root();
             using (PlayerRun player = PlayerRun.Start(server, "--root " + root + " --deeplink avakinlife://area/1"))
             {
                 player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
-                string output = await player.SeenAsync("SizeSpeed: take");
+                string output = await player.SeenAsync("[EvleNo] FreeCam");
                 Assert.Contains("EvleNo: first person on wanted=True", output);
+                Assert.Contains("[EvleNo] FreeCam on CAM_U_LIVE", output);
                 string answers = await AskAsync(player, root, "firstperson", "size");
                 Assert.Contains("eye=0.200 0.300", answers);
                 Assert.Contains("Own=1.5", answers);
