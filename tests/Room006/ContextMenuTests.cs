@@ -282,23 +282,28 @@ namespace Tests.Room006
 			{
 				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
 				const string Items = "@UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/";
+				const string Drawer = "Panel_LiveDrawer(Clone)/Drawer/ContentArea/SquaredButtons/Container/";
 				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
 				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
 				// His avatar built, he saves another look (as an outfit saved or put on by the room's script publishes it).
 				other.SetUserVariables(new System.Collections.Hashtable { { "ac", Look("silk") } });
 				Sfs.PumpUntil(other, () => other.GetActiveRoom().GetUser("1002")?.GetVariable("ac") is string look && look.Contains("top_silk_01"));
 				string output = player.End("wait 1s\npress space\nuntil Container/Cell(Clone)\nclick Container/Cell(Clone)#6\nuntil trousers_basic_01/Btn\nscreen\n"
-					+ "click Panel_ItemPicker(Clone)/BtnBack\nuntil no Panel_ItemPicker(Clone) 10s\nuntil \"game states: none (app state Live)\"\nquit\n");
+					+ "click Panel_ItemPicker(Clone)/BtnBack\nuntil no Panel_ItemPicker(Clone) 10s\nuntil \"game states: none (app state Live)\"\nuntil " + Drawer + "cell_Exit 10s\n"
+					+ "click " + Drawer + "cell_Exit/Button\nuntil ButtonHolder/Ok 10s\nclick ButtonHolder/Ok\nuntil no Panel_LiveDrawer(Clone)\nuntil State_FrontEnd 60s\nquit\n");
 				// The item picker lists the items of the outfit he wears now, with the price of each.
-				string shown = PlayerRun.LastScreen(output);
+				string back = output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/BtnBack", System.StringComparison.Ordinal));
+				string shown = PlayerRun.LastScreen(output.Substring(0, output.Length - back.Length));
 				Assert.Contains("game states: State_ItemPicker [State_ItemPickerAvakin]", shown);
 				Assert.Contains("text \"300\"  " + Items + "top_silk_01/Purchase/GARRAREXCost/TxtValue", shown);
 				Assert.DoesNotContain("top_tank_01", shown);
 				Assert.Contains("button \"Wear\"  " + Items + "trousers_basic_01/Btn", shown);
 				// Back closes the picker and returns to the room.
-				string back = output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/BtnBack", System.StringComparison.Ordinal));
 				Assert.Contains("until: gone \"Panel_ItemPicker(Clone)\"", back);
 				Assert.Contains("until: saw \"game states: none (app state Live)\"", back);
+				// The drawer the picker hid comes back with the room, and its Exit (its popup's Ok) leaves the room for the front end.
+				Assert.Contains("until: saw \"" + Drawer + "cell_Exit\"", back);
+				Assert.Contains("until: saw \"State_FrontEnd\"", back);
 			}
 			finally
 			{

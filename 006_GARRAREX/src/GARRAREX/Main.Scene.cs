@@ -122,20 +122,21 @@ namespace GARRAREX
 		}
 
 		/// <summary>
-		/// Locks the HUD for the owner (hidden as well when hideHUB) until the owner unlocks it;
-		/// the HUD shows again once nobody holds it.
+		/// Locks (hides) the HUD for the owner until the owner unlocks it; the HUD shows again once nobody holds it.
+		/// The flag never decides whether it hides or shows (State_ItemPicker and State_NewUserReward lock with true and
+		/// unlock with false; read as at once or not, it has no transition to choose here).
 		/// </summary>
-		public void LockHUB(object owner, bool hideHUB = true)
+		public void LockHUB(object owner, bool instant = true)
 		{
-			if (m_HUBLocks.Add(owner) && hideHUB && Services.Ref.UILiveHUD.Exists)
+			if (m_HUBLocks.Add(owner) && Services.Ref.UILiveHUD.Exists)
 			{
 				Services.UILiveHUD.Display(false);
 			}
 		}
 
-		public void UnLockHUB(object owner, bool showHUB = true)
+		public void UnLockHUB(object owner, bool instant = true)
 		{
-			if (m_HUBLocks.Remove(owner) && m_HUBLocks.Count == 0 && showHUB && Services.Ref.UILiveHUD.Exists)
+			if (m_HUBLocks.Remove(owner) && m_HUBLocks.Count == 0 && Services.Ref.UILiveHUD.Exists)
 			{
 				Services.UILiveHUD.Display(true);
 			}
