@@ -304,6 +304,9 @@ namespace Tests.Room006
 				// The drawer the picker hid comes back with the room, and its Exit (its popup's Ok) leaves the room for the front end.
 				Assert.Contains("until: saw \"" + Drawer + "cell_Exit\"", back);
 				Assert.Contains("until: saw \"State_FrontEnd\"", back);
+				// Every button on the way (the whisper's speech bubble, the picker's, the exit popup's) set itself up to its end: its
+				// hover image has its Image (GARRAREXButton.cs:553; the test's player prints no stack, so no exception at all up to the front end).
+				Assert.DoesNotContain("NullReferenceException", output.Remove(output.IndexOf("until: saw \"State_FrontEnd\"", System.StringComparison.Ordinal)));
 			}
 			finally
 			{

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.CoreModule): Resources, TextAsset and blank placeholders for
 // missing assets (a component type gives a GameObject with that component, its serialized engine-object
-// fields filled with blank children, save those hidden from the inspector; lists stay empty).
+// fields filled with blank children, save those hidden from the inspector, an …Img object with its Image; lists stay empty).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -144,7 +144,8 @@ namespace UnityEngine
                     owner.transform.m_Children.Add(child.transform);
                     if (owner.gameObject.IsLive) World.OnParentChanged(child);
                     if (owner.transform is RectTransform) child.ReplaceTransformWithRect();
-                    if (type == typeof(GameObject)) return child;
+                    // An object named as an image (…Img, as a button's hover image) is one: it has the Image its code looks up.
+                    if (type == typeof(GameObject)) return name.EndsWith("Img") ? child.AddComponent<UI.Image>().gameObject : child;
                     Component c = typeof(Transform).IsAssignableFrom(type)
                         ? (type == typeof(RectTransform) ? (Component)child.ReplaceTransformWithRect() : child.transform)
                         : child.AddComponent(type);
