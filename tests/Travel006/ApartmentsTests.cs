@@ -9,13 +9,14 @@ namespace Tests.Travel006
     /// 20 of the zone's players' areas (`me/rl`), the favourites (details by id) and the history; a space picked there
     /// is made a favourite (kept in the user entry "Favourites"); the travel menu's search (State_TravelUserSearch)
     /// finds a friend's apartments by the friend's name (TravelManager, the web API's area headers) and enters one
-    /// through State_BeginTraveling.
+    /// through State_BeginTraveling. A friend's apartment is made a favourite from the travel menu's Friends too.
     /// </summary>
     public class ApartmentsTests
     {
         const string Open = "@UGUI(Clone)/Canvas/Panel_TravelOpen(Clone)/";
         const string Cells = Open + "SideBarRect/SideBar/EnhancedScroller/Container/Cell(Clone)/";
         const string Search = "@UGUI(Clone)/Canvas/Panel_TravelUserSearch(Clone)/";
+        const string Friends = "@UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/";
 
         /// <summary>Sends the commands (ending with a screen print) and gives back the screen they end on.</summary>
         static async Task<string> Screen(PlayerRun player, string commands, int screens)
@@ -88,7 +89,20 @@ namespace Tests.Travel006
             string history = await Screen(player, "click BtnTravel/Btn\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Player's Loft\\\"\"\nclick HistoryBtn\n"
                 + "until no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Friend's Loft\\\"\"\n", 9);
             Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", history);
+
+            // The travel menu's Friends: the friend's loft, a favourite already, taken off and made one again by its
+            // details' Favourite; Open's Favourites list it.
+            string toggled = await Screen(player, "click Panel_TravelOpen(Clone)/BackBtn\nuntil no Panel_TravelOpen(Clone)\nclick FriendsItem/Btn\n"
+                + "until \"text \\\"Friend's Loft\\\"  " + Friends + "TravelSceneInfo/sceneName\"\nclick TravelSceneInfo/btnFavourite\nuntil \"Removed from your favourites\" 10s\n"
+                + "click TravelSceneInfo/btnFavourite\nuntil \"Added to your favourites\" 10s\n", 10);
+            Assert.Contains("button \"Favourite\"  " + Friends + "TravelSceneInfo/btnFavourite", toggled);
+            Assert.Contains("text \"Added to your favourites\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", toggled);
+            string listed = await Screen(player, "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Open\nuntil \"button \\\"Player's Loft\\\"\"\n"
+                + "click Favourites\nuntil no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Friend's Loft\\\"\"\n", 11);
+            Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", listed);
+            Assert.Contains("{\"owner_id\":1002,\"area_id\":3001}", await FavouritesAsync(server));
             string output = player.End("quit\n");
+            Assert.Contains("until: saw \"Removed from your favourites\"", output);
             Assert.Contains("SmartFox status ENTERING_SCENE", output);
             // The found loft's picture is asked at the content folder's images (the item's images are relative to it).
             Assert.Contains("/cdn/content/images/apartment_loft_01.webp", output);
