@@ -47,6 +47,8 @@ namespace Tests.Shop006
             }
             Assert.Contains("text \"25\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/dress_gala_01/PELDENEXCost/TxtValue", dresses);
             Assert.DoesNotContain("top_basic_01/", dresses);
+            // A category with items shows no blank button of the empty-category state beside them.
+            Assert.DoesNotContain("EmptyCategoryState/Button", dresses);
             // Sort: the orders on offer, the current one first; by price, high to low, the Silk blouse (300) comes before the Knitted top (120).
             string sorts = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Sorting(Clone)", StringComparison.Ordinal)));
             Assert.Contains("text \"Default\"  @UGUI(Clone)/Canvas/Panel_Sorting(Clone)/PanelParent/TxtSortingCurrent", sorts);
