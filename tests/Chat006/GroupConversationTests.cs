@@ -227,6 +227,13 @@ namespace Tests.Chat006
             string heard = await friend.SeenAsync("until: saw \"Player added you to the group\"");
             Assert.Contains("until: saw \"button \"Hello group\"\"", heard);
 
+            // Her reading his line (her cursor moves) is no typing: his conversation shows none. Her typing shows, and goes when she stops.
+            player.Send("until \"Someone is typing\" 5s\n");
+            Assert.Contains("until: timed out after 5 s waiting for \"Someone is typing\"", await player.SeenAsync("Someone is typing\""));
+            friend.Send("type Conversation/InputField Are you there\n");
+            player.Send("until \"Someone is typing\" 30s\nuntil no \"Someone is typing\" 30s\n");
+            Assert.Contains("until: saw \"Someone is typing\"", await player.SeenAsync("until: gone \"Someone is typing\""));
+
             // He renames it: her list names it anew (the thread's change read again).
             player.Send("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
                 + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Edit group/Btn\"\nclick \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\n"

@@ -1436,6 +1436,11 @@ namespace GARRAREX.LibChat
         }
         private void OnTypingEvent(TypingEvent typingEvent)
         {
+            // A member's read cursor moving comes as a TypingEvent too (the library's HandleCursorChangeNotification): it is no typing.
+            if (typingEvent.EventType != global::LibChat.API.EventType.Typing)
+            {
+                return;
+            }
             m_UIUpdate = false;
             ChatTyping.HandleIsTyping(typingEvent);
         }
