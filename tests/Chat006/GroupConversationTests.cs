@@ -234,12 +234,21 @@ namespace Tests.Chat006
             player.Send("until \"Someone is typing\" 30s\nuntil no \"Someone is typing\" 30s\n");
             Assert.Contains("until: saw \"Someone is typing\"", await player.SeenAsync("until: gone \"Someone is typing\""));
 
-            // He renames it: her list names it anew (the thread's change read again).
+            // He renames it: his list and the title of the conversation name it anew, and so do hers (the thread's change read again).
+            const string Renamed = "text \"Best friends\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/";
             player.Send("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
                 + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Edit group/Btn\"\nclick \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\n"
-                + "retype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\nclick Panel_ConversationGroupNameEdit(Clone)/BtnSave\nuntil no Panel_ConversationGroupNameEdit(Clone) 30s\n");
-            friend.Send("until \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/ThreadScroller/Scroller/Container/t1/TxtName\" 30s\n");
-            Assert.Contains("until: saw \"text \"Best friends\"", await friend.SeenAsync("Container/t1/TxtName\" "));
+                + "retype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\nclick Panel_ConversationGroupNameEdit(Clone)/BtnSave\nuntil no Panel_ConversationGroupNameEdit(Clone) 30s\n"
+                + "click Panel_ConversationEdit(Clone)/BtnExit\nuntil no Panel_ConversationEdit(Clone)\nuntil \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/ThreadScroller\" 30s\nscreen\n"
+                + "click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n");
+            string renamed = PlayerRun.LastScreen(await player.SeenAsync("until: saw \"Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName\"", 2));
+            Assert.Contains(Renamed + "ThreadScroller/Scroller/Container/t1/TxtName", renamed);
+            Assert.Contains(Renamed + "TxtThreadName", renamed);
+            friend.Send("until \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/ThreadScroller/Scroller/Container/t1/TxtName\" 30s\n"
+                + "until \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/TxtThreadName\" 30s\n");
+            string hers = await friend.SeenAsync("TxtThreadName\" ");
+            Assert.Contains("until: saw \"text \"Best friends\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/ThreadScroller", hers);
+            Assert.Contains("until: saw \"text \"Best friends\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/TxtThreadName", hers);
 
             player.End("click Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\n"
                 + "click ButtonSingleParent/ButtonPrefab(Clone)/Button#1\nuntil ButtonHolder/Remove\nclick ButtonHolder/Remove\nuntil \"Friend left the group\" 30s\nquit\n");

@@ -330,10 +330,12 @@ namespace StubServer.LibChat
         {
             if (request.OptionalDataPubCase == PubThread.Data_Req.OptionalDataPubOneofCase.DataPub)
             {
+                // A group's first data (its maker names it) is in the maker's answer: the members' other sessions are told. A change
+                // (a rename) is told to every session, the renaming one too, as the library and the game's thread manager take it from the event.
+                ChatSession maker = thread.DataPub.IsEmpty ? session : null;
                 thread.DataPub = request.DataPub;
                 thread.DataUpdated = Now();
-                // The session that made the change has it in its answer; the members' other sessions are told.
-                PushToMembers(thread, new Event { ThreadChange = new Event.Types.ThreadChange { ThreadId = thread.Id } }, except: session);
+                PushToMembers(thread, new Event { ThreadChange = new Event.Types.ThreadChange { ThreadId = thread.Id } }, except: maker);
             }
 
             return new Response { ThreadData = new PubThread.Data_Resp { DataPub = thread.DataPub } };

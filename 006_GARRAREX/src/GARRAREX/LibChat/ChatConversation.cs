@@ -121,6 +121,10 @@ namespace GARRAREX.LibChat
 
 		private void OnThreadUpdate(ChatThread.eUpdateType updateType)
 		{
+			if (updateType == ChatThread.eUpdateType.GroupName)
+			{
+				m_Panel.OnThreadRenamed(m_Thread);
+			}
 			if (updateType != ChatThread.eUpdateType.IsTyping)
 			{
 				return;

@@ -112,6 +112,17 @@ namespace GARRAREX.LibChat
 			m_Conversation.SetThread(thread);
 		}
 
+		/// <summary>
+		/// A renamed group's title takes its new name, as its settings' name does; a direct message keeps its friend's.
+		/// </summary>
+		public void OnThreadRenamed(ChatThread thread)
+		{
+			if (thread == m_ActiveThread && thread.ThreadType != ThreadType.DirectMessage)
+			{
+				m_TxtThreadName.text = thread.Name;
+			}
+		}
+
 		public void OpenNewThreadPanel()
 		{
 			m_NewThreadPanel.SetActive(true);
