@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Brivator;
 using Cysharp.Text;
 using GARRAREX.UI.Components;
+using GARRAREX.Utils.Extensions;
 using UnityEngine;
 using static GARRAREX.Services;
 
@@ -56,6 +57,14 @@ public class MessageBasePanel : MonoBehaviour
 		}
 		if (m_TxtSender != null)
 		{
+			// A system sender (State_Mail.OnCellCreated's ids and flags) is named by the mail's extras, as the list names him.
+			if ((senderId == "2" || senderId == "6" || m_Data.Message.FromModerator || m_Data.Message.FromAdmin)
+				&& m_Data.Message.Extras != null && m_Data.Message.Extras.GetValidEntry("display_name", out string displayName))
+			{
+				m_Sender = null;
+				m_TxtSender.text = displayName;
+				return;
+			}
 			m_Sender = FriendsManager.GetPerson(senderId) ?? new Friend(senderId);
 			Friend sender = m_Sender;
 			m_TxtSender.text = sender.Nickname ?? "...";

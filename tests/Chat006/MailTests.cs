@@ -47,21 +47,35 @@ namespace Tests.Chat006
                 // Then deleted (after its question).
                 + "click Panel_Mail(Clone)/BtnDelete\nuntil \"text \\\"Delete this mail?\\\"\"\nclick Yes\nuntil no Container/5001/Btn\n"
                 // The game's own welcome mail too.
-                + "click Container/0/Btn\nuntil \"Welcome to your mailbox!\\\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/MessagePanel/TxtContent\"\nclick Panel_Mail(Clone)/BtnDelete\nuntil \"Delete this mail?\"\nclick Yes\nuntil no Container/0/Btn\n"
-                + "click BtnGifts/Button\nuntil Container/5002/Btn\nclick Container/5002/Btn\nuntil Panel_Mail(Clone)/BtnCollect\nclick Panel_Mail(Clone)/BtnCollect\n"
+                + "click Container/0/Btn\nuntil \"Welcome to your mailbox!\\\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/MessagePanel/TxtContent\"\nscreen\nclick Panel_Mail(Clone)/BtnDelete\nuntil \"Delete this mail?\"\nclick Yes\nuntil no Container/0/Btn\n"
+                + "click BtnGifts/Button\nuntil Container/5002/Btn\n"
+                // The team's gift (the verified address's) opened, then the friend's gift, collected.
+                + "click Container/5003/Btn\nuntil Panels/GiftPanel/TxtSender\nscreen\n"
+                + "click Container/5002/Btn\nuntil \"A gift for you\\\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/GiftPanel/TxtContent\"\nclick Panel_Mail(Clone)/BtnCollect\n"
                 + "until \"You earned 250 Avacoins!\" 30s\nscreen\n"
                 // The new mail opens with its friend list hidden; Add friends shows it with the friend, and again hides it.
                 + "click Panel_Mail(Clone)/BtnNew\nuntil Panel_MailNewMessage(Clone)/BtnSend\nscreen\nclick BtnMoreFriends\nuntil Container/1002/Btn 30s\nscreen\nclick Container/1002/Btn\n"
                 + "until no Container/1002/Btn\nclick BtnMoreFriends\nuntil no FriendList/BtnAdd\nuntil \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/RecipientParent/1002/TxtName\"\ntype InputBody Hello from the mailbox\nclick Panel_MailNewMessage(Clone)/BtnSend\nuntil no Panel_MailNewMessage(Clone) 30s\nuntil \"Message sent\"\nscreen\n"
                 + "click BtnMessages/Button\nuntil \"No mail\" 30s\nquit\n");
 
-            string mailbox = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Container/5002/Btn\"")));
+            string mailbox = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Mail(Clone)/BtnDelete")));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Mail", mailbox);
             Assert.Contains("text \"Welcome to the neighbourhood!\"", mailbox);
             Assert.Contains("until: gone \"Container/5001/ObjUnread/Label\"", output);
             Assert.Contains("text \"Welcome to the neighbourhood!\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/MessagePanel/TxtContent", mailbox);
             Assert.Contains("text \"(unread)\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect/Scroller/Scroller/Container/0/ObjUnread/Label", mailbox);
             Assert.DoesNotContain("EmptyListState", mailbox);
+            // The game's own welcome mail and the team's gift come from the system sender: the list and the opened mail name
+            // the team (its extra's display name, as State_Mail names a system sender), and the welcome mail offers no reply.
+            Assert.Contains("text \"The team\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect/Scroller/Scroller/Container/0/TxtName", mailbox);
+            int welcome = output.IndexOf("until: saw \"Welcome to your mailbox!");
+            Assert.True(welcome > 0);
+            string welcomeOpened = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Mail(Clone)/BtnDelete", welcome)));
+            Assert.Contains("text \"The team\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/MessagePanel/TxtSender", welcomeOpened);
+            Assert.DoesNotContain("Panel_Mail(Clone)/BtnReply", welcomeOpened);
+            string teamGift = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect/Scroller/Scroller/Container/5002/Btn")));
+            Assert.Contains("text \"The team\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect/Scroller/Scroller/Container/5003/TxtName", teamGift);
+            Assert.Contains("text \"The team\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/GiftPanel/TxtSender", teamGift);
             Assert.Contains("until: saw \"text \"Delete this mail?\"\"", output);
             Assert.Contains("until: gone \"Container/5001/Btn\"", output);
             int earned = output.IndexOf("until: saw \"You earned 250 Avacoins!\"");

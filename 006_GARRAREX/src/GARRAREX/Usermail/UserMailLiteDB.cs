@@ -287,7 +287,8 @@ public class UserMailLiteDB
 				{ "read", false },
 				{ "date_sent", sent },
 				{ "mail_data", Brivator.Localisation.GetText(WelcomeMailKey) },
-				// The game's own mail names its sender as a system mail does (MessageManager's notice reads it first).
+				// The game's own mail comes from the system sender (id 2, as State_Mail reads it) and names him as a system mail does (MessageManager's notice reads it first).
+				{ "sender_id", 2 },
 				{ "params_data", new Dictionary<string, object> { { "extra", new Dictionary<string, object> { { "display_name", GARRAREX.LocalisationKeys.Avakinlife.Localise() } } } } }
 			};
 			var record = new UserMailRecord(0, (int)UserMailRecord.MailType.Message, m_UserId, false, true, data.GetJsonString());
