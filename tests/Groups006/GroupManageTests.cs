@@ -11,7 +11,7 @@ namespace Tests.Groups006
     /// friends; with another member in the group, leaving asks him to hand the group over, and the member picked becomes
     /// its owner while he leaves. J04 settings: the group page's Edit (State_GroupSettings) changes and saves them. J03/J04
     /// join requests: a group that requires approval takes the newcomer's request, which its owner accepts; an invitation
-    /// sent is cancelled from the sent invites.
+    /// sent is cancelled from the sent invites, and leaves the Pending list of the invitee's running game.
     /// </summary>
     public class GroupManageTests
     {
@@ -198,9 +198,15 @@ namespace Tests.Groups006
         public async Task TheOwnerRevokesAnInvitation()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + GroupTests.ToTheNameStep
-                + GroupTests.CreateSunsetCrew + GroupTests.InviteTheNewcomer
-                + "click sent/Button\nuntil Container/1006/Btn\nwait 1s\nscreen\nclick Container/1006/Btn\nuntil \"Cancel invite\"\nwait 1s\nclick Cancel invite\n"
+            using PlayerRun ownerRun = PlayerRun.Start(server);
+            ownerRun.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + GroupTests.ToTheNameStep
+                + GroupTests.CreateSunsetCrew + GroupTests.InviteTheNewcomer);
+            await ownerRun.SeenAsync("until: saw \"Invite sent!\"");
+            // The newcomer's game runs with the invitation under Pending while the owner cancels it.
+            using PlayerRun newcomerRun = PlayerRun.Start(server);
+            newcomerRun.Send(GroupTests.LogInAs("newcomer@example.com", "password6") + "deeplink avakinlife://groups/Pending\nuntil State_GroupPending 30s\nuntil \"Sunset Crew Invited\"\n");
+            await newcomerRun.SeenAsync("until: saw \"Sunset Crew Invited\"");
+            string owner = ownerRun.End("click sent/Button\nuntil Container/1006/Btn\nwait 1s\nscreen\nclick Container/1006/Btn\nuntil \"Cancel invite\"\nwait 1s\nclick Cancel invite\n"
                 + "until " + GroupTests.Popup + "BtnRight\nuntil \"Cancel Newcomer's invitation?\"\nscreen\nwait 1s\nclick " + GroupTests.Popup + "BtnRight\nuntil no Container/1006/Btn\nscreen\nquit\n");
             // The invitation sent is listed under the sent invites; cancelled, it is gone, and the newcomer holds none.
             Assert.Contains("button \"Newcomer\"  @UGUI(Clone)/Canvas/Panel_GroupManagement(Clone)/ScrollerRect/Scroller/Scroller/Container/1006/Btn",
@@ -209,6 +215,10 @@ namespace Tests.Groups006
             string asked = GroupTests.ScreenAfter(owner, "until: saw \"Cancel Newcomer's invitation?\"");
             Assert.True(asked.Contains("text \"Cancel Newcomer's invitation?\"") && asked.Contains("text \"They will no longer be able to join through this invitation.\""), asked);
             Assert.Contains("until: gone \"Container/1006/Btn\"", owner);
+            // His running game drops it from Pending without a new login (the revoke's presence hint, GroupInvite, has it read his invitations again).
+            string pending = newcomerRun.End("until no \"Sunset Crew Invited\" 30s\nscreen\nquit\n");
+            Assert.Contains("until: gone \"Sunset Crew Invited\"", pending);
+            Assert.Contains("State_GroupPending", PlayerRun.LastScreen(pending));
             string newcomer = await Chat006.MailTests.Login(server, "newcomer@example.com", "password6");
             (_, JsonObject list) = await Chat006.MailTests.Call(server, "grp/1/invite/1/user_list", null, newcomer);
             Assert.Empty(list["invitations"].AsArray());

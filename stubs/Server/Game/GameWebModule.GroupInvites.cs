@@ -178,6 +178,8 @@ namespace StubServer.Game
                     return GameReply.Error(403, "not allowed");
                 }
                 group.Invites.Remove((string)invitation["id"]);
+                // The invitee's running game reads his invitations again (GroupManager), so the revoked one leaves his Pending list.
+                Hint((long)invitation["receiver_id"], "GroupInvite");
                 return GameReply.Ok(new JsonObject { ["invitation"] = invitation });
             }));
         }
