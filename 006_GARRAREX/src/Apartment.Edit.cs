@@ -425,6 +425,18 @@ public partial class Apartment
 		StartCoroutine(LoadSceneRoutine(System.IO.Path.GetFileNameWithoutExtension(assetDef.ScenePath ?? string.Empty), callback));
 	}
 
+	/// <summary>Unloads the area's scene that LoadScene loaded (leaving it); OnSceneUnloadedEvent follows.</summary>
+	public void UnloadScene()
+	{
+		if (sceneRoot == null)
+		{
+			return;
+		}
+		SceneManager.UnloadSceneAsync(sceneRoot.scene);
+		sceneRoot = null;
+		OnSceneUnloadedEvent?.Invoke();
+	}
+
 	private IEnumerator LoadSceneRoutine(string sceneName, Action<GameObject> callback)
 	{
 		yield return SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);

@@ -82,6 +82,17 @@ namespace Tests.Apartment006
                     Assert.Contains("\"pos\":[0.0,-1.05,5.0]", module.Data.Areas["3002"].Layout.ToJsonString());
                     Assert.Matches("\"rot\":\\[0\\.0,(90|89\\.9)[0-9.]*,0\\.0\\]", module.Data.Areas["3002"].Layout.ToJsonString());
                 }
+                // Left for the front end by the drawer's Exit and entered again: one loft scene (the first went on leaving), the sofa in it once,
+                // where it was saved, and the editor's Save takes it (nothing overlaps).
+                player.Send("click Panel_LiveDrawer(Clone)/Drawer/ContentArea/SquaredButtons/Container/cell_Exit/Button\nuntil ButtonHolder/Ok\nclick ButtonHolder/Ok\n"
+                    + "until Panel_Frontend2(Clone)/ApartmentsCell 60s\n" + ToTheEditor + "tree\n");
+                string tree = PlayerRun.LastScreen(await player.SeenAsync("scene 'DontDestroyOnLoad'"), "scene 'Main'");
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(tree, "\nscene 'a_loft'"));
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(tree, "PlacementObject"));
+                Assert.Matches("PlacementObject\\]  at \\(0\\.0, -1\\.[01], 5\\.0\\)", tree);
+                string resaved = await Screen(player, "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\" 10s\n", 6);
+                Assert.DoesNotContain("Some items overlap", resaved);
+                Assert.Contains("game states: none (app state Live)", resaved);
                 player.End("quit\n");
             }
 

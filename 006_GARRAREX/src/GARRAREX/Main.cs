@@ -177,6 +177,11 @@ namespace GARRAREX
 			LiveAvatarCleanUp();
 			// The room's panels (chat, bubbles, live indicator, context menu, name tags) go with it, as a scene load takes them.
 			Services.UIManager.DestroyAll();
+			// The area's scene, loaded beside Main on the entry, goes too (else the next entry finds it and places the layout in it again).
+			if (Services.Ref.Apartment.Exists)
+			{
+				Services.Apartment.UnloadScene();
+			}
 			if (Services.Ref.AvaBeatsManager.Exists)
 			{
 				Services.AvaBeatsManager.QuitRadio();
