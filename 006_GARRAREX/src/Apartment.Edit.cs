@@ -425,10 +425,10 @@ public partial class Apartment
 		StartCoroutine(LoadSceneRoutine(System.IO.Path.GetFileNameWithoutExtension(assetDef.ScenePath ?? string.Empty), callback));
 	}
 
-	/// <summary>Unloads the area's scene that LoadScene loaded (leaving it); OnSceneUnloadedEvent follows.</summary>
+	/// <summary>Unloads the area's scene that LoadScene loaded (leaving it); OnSceneUnloadedEvent follows. No area's scene: nothing.</summary>
 	public void UnloadScene()
 	{
-		if (sceneRoot == null)
+		if (sceneRoot == null || sceneRoot.scene == gameObject.scene)
 		{
 			return;
 		}
