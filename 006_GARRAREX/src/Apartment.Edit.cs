@@ -417,11 +417,12 @@ public partial class Apartment
 	}
 
 	/// <summary>
-	/// Loads the area's scene beside the running ones; its first root becomes sceneRoot and is
+	/// Loads the area's scene beside the running ones (the one loaded before unloaded); its first root becomes sceneRoot and is
 	/// handed to callback (null when the scene has no root).
 	/// </summary>
 	public void LoadScene(AreaAssetDef assetDef, Action<GameObject> callback)
 	{
+		UnloadScene();
 		StartCoroutine(LoadSceneRoutine(System.IO.Path.GetFileNameWithoutExtension(assetDef.ScenePath ?? string.Empty), callback));
 	}
 
