@@ -192,6 +192,11 @@ namespace GARRAREX.Fashion
 				}
 
 				m_Submission.Contest.UserEntry = new Contests.ContestEntry(entry);
+				// The fee is taken: the answer's "balance" is the player's balance after it.
+				if (request.ResponseData.GetValidEntry("balance", out Dictionary<string, object> balance))
+				{
+					Services.User.UpdateBalance(balance);
+				}
 				if (m_SubmitPanel != null)
 				{
 					m_SubmitPanel.HideAllButtons();

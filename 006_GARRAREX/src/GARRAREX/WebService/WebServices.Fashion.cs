@@ -10,7 +10,7 @@ namespace GARRAREX.WebService
 			return Submit("fashion/1/contest/1/validate", new Dictionary<string, object> { { "contest_id", contestId }, { "items", items.ToArray() } });
 		}
 
-		/// <summary>Enters an outfit and its photo (PNG) into a contest; the answer holds the player's "entry".</summary>
+		/// <summary>Enters an outfit and its photo (PNG) into a contest; the answer holds the player's "entry" and the "balance" after the fee.</summary>
 		public static IWebRequest FashionContestSubmit(int contestId, List<string> items, byte[] image)
 		{
 			return Submit("fashion/1/contest/1/submit", new Dictionary<string, object>
