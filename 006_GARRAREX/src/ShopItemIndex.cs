@@ -28,8 +28,8 @@ public sealed class ShopItemIndex
 	public static readonly ShopItemIndex FloorsCategory = Get("floors", eType.Category);
 	public static readonly ShopItemIndex WallHangingCategory = Get("wallhanging", eType.Category);
 	public static readonly ShopItemIndex AnimationCategory = Get("animation", eType.Category);
-	public static readonly ShopItemIndex FemaleCategory = Get("female", eType.Category);
-	public static readonly ShopItemIndex MaleCategory = Get("male", eType.Category);
+	public static readonly ShopItemIndex FemaleCategory = Get("female01", eType.Category);
+	public static readonly ShopItemIndex MaleCategory = Get("male01", eType.Category);
 
 	public static readonly ShopItemIndex PoseSubcategory = Get("pose", eType.SubCategory);
 	public static readonly ShopItemIndex DanceSubcategory = Get("dance", eType.SubCategory);

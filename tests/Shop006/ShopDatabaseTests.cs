@@ -37,7 +37,7 @@ namespace Tests.Shop006
             ShopItem dress = pending.Get();
             Assert.Equal(ShopItem.Types.eCostType.Gems, dress.CostType);
             Assert.Equal(25, dress.SaleCost);
-            Assert.Equal("female", dress.CategoryAsString);
+            Assert.Equal("female01", dress.CategoryAsString);
             Assert.Equal(ShopItem.eGender.FEMALE, dress.Gender);
             Assert.Equal("Front Row", shop.GetBrandItem(dress.BrandID).Name);
             Assert.Equal(1, shop.BrandIDToItemCount[dress.BrandID]);

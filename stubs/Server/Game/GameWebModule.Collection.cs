@@ -3,7 +3,7 @@
 // detail panel shows). They are counted from the items the player owns by their places in the item database the CDN
 // serves (content/asset_db/Database1/LifeEnglish.db2), as the game's PurchaseManager.UpdateUserCollectionStats
 // sorts a purchase: the category "apartment", the category "petkins", and the type "Avakin" in the categories
-// "female" and "male" (clothes).
+// "female01" and "male01" (clothes).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -44,7 +44,7 @@ namespace StubServer.Game
             return new JsonObject
             {
                 ["apartments"] = owned.Count(p => p.Category == "apartment"),
-                ["clothes"] = owned.Count(p => p.Type == "Avakin" && (p.Category == "female" || p.Category == "male")),
+                ["clothes"] = owned.Count(p => p.Type == "Avakin" && (p.Category == "female01" || p.Category == "male01")),
                 ["petkins"] = owned.Count(p => p.Category == "petkins"),
             };
         }

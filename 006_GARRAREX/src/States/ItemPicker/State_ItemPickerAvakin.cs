@@ -60,7 +60,8 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 
 	/// <summary>
 	/// The purchase offer's Buy (State_ItemPicker.OnPurchaseComplete): the items bought, tried on until now, count as
-	/// worn, so the save goes on with them.
+	/// worn, so the save goes on with them; the list shows them worn and the opener hears the outfit as after a press
+	/// (a contest checks its requirements again), as State_ItemPicker re-selects after a removal.
 	/// </summary>
 	private void CountBoughtItems(PurchaseManager.ePurchaseState state, IEnumerable<IItemPickerItem> items)
 	{
@@ -70,8 +71,10 @@ public class State_ItemPickerAvakin : State_ItemPickerItemBase
 		}
 		foreach (IItemPickerItem item in items)
 		{
-			m_DataHolder.GetCurrent().Equip(item);
+			m_DataHolder.Equip(true, item);
 		}
+		ItemPickerExternalHandler.SetSelected(GetSelected());
+		m_DataHolder.OnItemSelected?.Invoke(State_ItemPicker.CurrentItem, GetSelected());
 	}
 
 	/// <summary>

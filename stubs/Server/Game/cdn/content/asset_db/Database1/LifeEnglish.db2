@@ -1,6 +1,6 @@
 {
   "Types": [ "Avakin", "Areas", "Virtual", "Furniture" ],
-  "Categories": [ "female", "male", "apartment", "badge", "background", "petkins", "animation", "walls", "floors", "wallhanging", "furniture", "bundle" ],
+  "Categories": [ "female01", "male01", "apartment", "badge", "background", "petkins", "animation", "walls", "floors", "wallhanging", "furniture", "bundle" ],
   "Subcategories": [ "torso", "legs", "outfit", "skin", "pose", "dance", "set", "interaction", "interpose", "tattoos", "head", "ears", "eyes", "eyebrows", "mouths", "hands", "underwear", "seating" ],
   "Tags": [ "female", "male", "SHOPSUBTYPE_casual", "SHOPSUBTYPE_formal", "BRANDS_front_row", "FEATURE_Fashion_Game_Bronze", "avabeats_radio" ],
   "BundlePaths": [ "assets/avakin/female01/", "Areas/Apartment/", "content/furniture/" ],

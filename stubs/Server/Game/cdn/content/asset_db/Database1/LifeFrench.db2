@@ -1,6 +1,6 @@
 {
   "Types": [ "Avakin", "Areas", "Virtual", "Furniture" ],
-  "Categories": [ "female", "male", "apartment", "badge", "background", "petkins", "animation", "walls", "floors", "wallhanging" ],
+  "Categories": [ "female01", "male01", "apartment", "badge", "background", "petkins", "animation", "walls", "floors", "wallhanging" ],
   "Subcategories": [ "torso", "legs", "dress", "skin", "pose", "dance", "set", "interaction", "interpose", "tattoos", "head", "ears", "eyes", "eyebrows", "mouths", "hands", "underwear" ],
   "Tags": [ "female", "male", "SHOPSUBTYPE_casual", "SHOPSUBTYPE_formal", "BRANDS_front_row" ],
   "BundlePaths": [ "assets/avakin/female01/", "Areas/Apartment/" ],
