@@ -15,6 +15,7 @@ namespace Tests.Fashion006
     {
         const string Tiers = "@UGUI(Clone)/Canvas/Panel_FashionCompetitionTiers(Clone)/";
         const string Submit = "@UGUI(Clone)/Canvas/Panel_FashionCompetitionSubmit(Clone)/";
+        const string Coins = "@UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue";
         const string ToTheTiers = "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonContest\nclick \"Enter a Contest\"\nuntil Panel_FashionCompetitionFront(Clone)/Contest/Btn\n"
             + "click Contest/Btn\nuntil \"Group : 2/Btn\"\n";
         const string Details = "@UGUI(Clone)/Canvas/Panel_FashionVotingDetails(Clone)/";
@@ -144,14 +145,13 @@ namespace Tests.Fashion006
         /// <summary>
         /// K02: entering the bronze contest: its rules, dressing in a top it allows, the photo and the entry card, Submit;
         /// the entry is kept (Continue), and the contest's tier shows it entered when the contests are opened again; then the
-        /// gold contest in the gala dress its requirement names (a dress, which the outfit rules take as the top's alternative).
+        /// gold contest in the gala dress its requirement names (a dress, which the outfit rules take as the top's alternative),
+        /// bought from the requirement's own item list; its fee leaves the top bar's coins.
         /// </summary>
         [Fact]
         public async Task EnterAContestDressedToItsRules()
         {
             await using GameServer server = await GameServer.StartAsync();
-            StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
-            lock (data.Lock) data.Accounts[1001].Items.Add("dress_gala_01");
             string output;
             using (PlayerRun player = PlayerRun.Start(server))
             {
@@ -162,16 +162,19 @@ namespace Tests.Fashion006
                     + "until Panel_FashionCompetitionSubmit(Clone)/Submit\nscreen\nclick Submit\nuntil Panel_FashionCompetitionSubmit(Clone)/Continue\nscreen\n"
                     + "click Panel_FashionCompetitionSubmit(Clone)/Continue\nuntil no Panel_FashionCompetitionSubmit(Clone)\nuntil Panel_Frontend2(Clone)/FashionContestCell\n"
                     + ToTheTiers + "until \"Group : 0/EnteredGo\"\nscreen\n"
-                    // Gold asks for the gala dress (bought earlier): worn, it meets the tier and the outfit rules (a dress).
-                    + "click \"Group : 2/Btn\"\nuntil \"Dress up\"\nclick \"Dress up\"\nuntil AvakinOutfit/Btn\nclick AvakinOutfit/Btn\nuntil dress_gala_01/Btn\n");
+                    // Gold asks for the gala dress: its requirement's Show items lists it; tried on and bought there, it is worn and
+                    // meets the tier and the outfit rules (a dress).
+                    + "click \"Group : 2/Btn\"\nuntil \"Show items\"\nclick \"Show items\"\nuntil dress_gala_01/Btn\nscreen\n");
                 // The dressing ignores Enter while the avatar is being dressed: it is pressed once the dress is on him.
                 const string Dressed = "for generating avakin";
                 string before = await player.SeenAsync("until: saw \"dress_gala_01/Btn\"");
-                player.Send("click dress_gala_01/Btn\nuntil \"button \\\"Create Outfit\\\"\"\n");
+                player.Send("click dress_gala_01/Btn\nuntil PurchaseButton/Button\n");
                 await player.SeenAsync(Dressed, before.Split(Dressed).Length);
-                output = player.End("click Panel_ItemPicker(Clone)/BtnNext\nuntil \"button \\\"Enter Contest\\\"\"\n"
+                output = player.End("click PurchaseButton/Button\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\nclick Yes\nuntil \"button \\\"Create Outfit\\\"\"\nscreen\n"
+                    + "click Panel_ItemPicker(Clone)/BtnNext\nuntil \"button \\\"Enter Contest\\\"\"\n"
                     + "click Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\nclick \"Take Photo\"\nuntil Panel_FashionCompetitionSubmit(Clone)/Submit\n"
-                    + "click Submit\nuntil Panel_FashionCompetitionSubmit(Clone)/Continue\nclick Panel_FashionCompetitionSubmit(Clone)/Continue\nuntil no Panel_FashionCompetitionSubmit(Clone)\n"
+                    + "click Submit\nuntil Panel_FashionCompetitionSubmit(Clone)/Continue\nuntil \"text \\\"4,850\\\"  " + Coins + "\" 10s\nscreen\n"
+                    + "click Panel_FashionCompetitionSubmit(Clone)/Continue\nuntil no Panel_FashionCompetitionSubmit(Clone)\n"
                     + "until Panel_Frontend2(Clone)/FashionContestCell\n" + ToTheTiers + "until \"Group : 2/EnteredGo\"\nquit\n");
             }
             // The entry card: the contest, its dates, the fee (free).
@@ -184,7 +187,19 @@ namespace Tests.Fashion006
             Assert.Contains("button \"Continue\"  " + Submit + "Continue", entered);
             Assert.DoesNotContain("button \"Submit\"", entered);
             // The bronze tier is entered.
-            Assert.Contains("text \"Entered\"  " + Tiers + "Grid/Group : 0/EnteredGo/Label", PlayerRun.LastScreen(output));
+            Assert.Contains("text \"Entered\"  " + Tiers + "Grid/Group : 0/EnteredGo/Label",
+                PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked " + Tiers.Substring(1) + "Grid/Group : 2/Btn", StringComparison.Ordinal))));
+            // The gold requirement's own list offers the gala dress; bought there, it is worn and the requirement met.
+            const string Items = "@UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/";
+            int pressed = output.IndexOf("clicked " + Items.Substring(1) + "dress_gala_01/Btn", StringComparison.Ordinal);
+            Assert.True(pressed > 0, "the gala dress in its requirement's list");
+            Assert.Contains("button \"Wear\"  " + Items + "dress_gala_01/Btn", PlayerRun.LastScreen(output.Substring(0, pressed)));
+            string bought = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/BtnNext", StringComparison.Ordinal)));
+            Assert.Contains("text \"Wearing\"  " + Items + "dress_gala_01/ImgSelected/Label", bought);
+            Assert.Contains("button \"Create Outfit\"  @UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/BtnNext", bought);
+            // Its fee (200) is taken from the coins the top bar shows (5,050).
+            string paid = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionCompetitionSubmit(Clone)/Continue", StringComparison.Ordinal)));
+            Assert.Contains("text \"4,850\"  " + Coins, paid);
             // And the gold tier, in the gala dress.
             Assert.Contains("until: saw \"Group : 2/EnteredGo\"", output);
         }
