@@ -123,8 +123,7 @@ namespace GARRAREX
 
 		/// <summary>
 		/// Locks (hides) the HUD for the owner until the owner unlocks it; the HUD shows again once nobody holds it.
-		/// The flag never decides whether it hides or shows (State_ItemPicker and State_NewUserReward lock with true and
-		/// unlock with false; read as at once or not, it has no transition to choose here).
+		/// The callers' flag (true to lock, false to unlock) has no transition to choose here.
 		/// </summary>
 		public void LockHUB(object owner, bool instant = true)
 		{
