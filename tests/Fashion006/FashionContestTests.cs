@@ -157,16 +157,19 @@ namespace Tests.Fashion006
             {
                 player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheTiers
                     + "click \"Group : 0/Btn\"\nuntil \"Dress up\"\nclick \"Dress up\"\nuntil AvakinTop/Btn\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\n"
-                    + "click AvakinTop/Btn\nuntil top_basic_01/Btn\nclick top_basic_01/Btn\nuntil top_basic_01/ImgSelected/Label\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil \"button \\\"Enter Contest\\\"\"\n"
-                    + "click Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\nclick \"Take Photo\"\n"
+                    + "click AvakinTop/Btn\nuntil top_basic_01/Btn\n");
+                // The dressing ignores Enter while the avatar is being dressed: it is pressed once the top, then the dress, is on him.
+                const string Dressed = "for generating avakin";
+                string top = await player.SeenAsync("until: saw \"top_basic_01/Btn\"");
+                player.Send("click top_basic_01/Btn\nuntil top_basic_01/ImgSelected/Label\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil \"button \\\"Enter Contest\\\"\"\n");
+                await player.SeenAsync(Dressed, top.Split(Dressed).Length);
+                player.Send("click Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\nclick \"Take Photo\"\n"
                     + "until Panel_FashionCompetitionSubmit(Clone)/Submit\nscreen\nclick Submit\nuntil Panel_FashionCompetitionSubmit(Clone)/Continue\nscreen\n"
                     + "click Panel_FashionCompetitionSubmit(Clone)/Continue\nuntil no Panel_FashionCompetitionSubmit(Clone)\nuntil Panel_Frontend2(Clone)/FashionContestCell\n"
                     + ToTheTiers + "until \"Group : 0/EnteredGo\"\nscreen\n"
                     // Gold asks for the gala dress: its requirement's Show items lists it; tried on and bought there, it is worn and
                     // meets the tier and the outfit rules (a dress).
                     + "click \"Group : 2/Btn\"\nuntil \"Show items\"\nclick \"Show items\"\nuntil dress_gala_01/Btn\nscreen\n");
-                // The dressing ignores Enter while the avatar is being dressed: it is pressed once the dress is on him.
-                const string Dressed = "for generating avakin";
                 string before = await player.SeenAsync("until: saw \"dress_gala_01/Btn\"");
                 player.Send("click dress_gala_01/Btn\nuntil PurchaseButton/Button\n");
                 await player.SeenAsync(Dressed, before.Split(Dressed).Length);
