@@ -123,7 +123,7 @@ namespace GARRAREX
 
 		/// <summary>
 		/// Locks (hides) the HUD for the owner until the owner unlocks it; the HUD shows again once nobody holds it.
-		/// The callers' flag (true to lock, false to unlock) has no transition to choose here.
+		/// The callers' flag is not read: they pass either value to lock and to unlock, and each lock hides the HUD.
 		/// </summary>
 		public void LockHUB(object owner, bool instant = true)
 		{
