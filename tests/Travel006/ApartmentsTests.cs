@@ -33,6 +33,9 @@ namespace Tests.Travel006
             lock (module.Data.Lock)
             {
                 module.Data.Areas["3091"].Header["t"] = "private";
+                // A second friend, with one apartment (the list of two friends was sorted as spaces and threw).
+                module.Data.Accounts[1001].Friends.Add(1055);
+                module.Data.Accounts[1055].Friends.Add(1001);
             }
             using PlayerRun player = PlayerRun.Start(server);
             player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
@@ -90,17 +93,23 @@ namespace Tests.Travel006
                 + "until no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Friend's Loft\\\"\"\n", 9);
             Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", history);
 
-            // The travel menu's Friends: the friend's loft, a favourite already, taken off and made one again by its
-            // details' Favourite; Open's Favourites list it.
+            // The travel menu's Friends: both friends; the second one's studio made a favourite by its details'
+            // Favourite, the friend's loft, a favourite already, taken off and made one again; Open's Favourites list both.
             string toggled = await Screen(player, "click Panel_TravelOpen(Clone)/BackBtn\nuntil no Panel_TravelOpen(Clone)\nclick FriendsItem/Btn\n"
-                + "until \"text \\\"Friend's Loft\\\"  " + Friends + "TravelSceneInfo/sceneName\"\nclick TravelSceneInfo/btnFavourite\nuntil \"Removed from your favourites\" 10s\n"
+                + "until \"text \\\"Friend's Loft\\\"  " + Friends + "TravelSceneInfo/sceneName\"\nclick Stella (1)\nuntil \"text \\\"Stella's Studio\\\"  " + Friends + "TravelSceneInfo/sceneName\"\n"
+                + "click TravelSceneInfo/btnFavourite\nuntil \"Added to your favourites\" 10s\nclick Friend (1)\nuntil \"text \\\"Friend's Loft\\\"  " + Friends + "TravelSceneInfo/sceneName\"\n"
+                + "click TravelSceneInfo/btnFavourite\nuntil \"Removed from your favourites\" 10s\n"
                 + "click TravelSceneInfo/btnFavourite\nuntil \"Added to your favourites\" 10s\n", 10);
+            Assert.Contains("button \"Friend (1)\"  " + Friends + "SideBarScroller/Scroller/Container/1002/Btn", toggled);
+            Assert.Contains("button \"Stella (1)\"  " + Friends + "SideBarScroller/Scroller/Container/1055/Btn", toggled);
             Assert.Contains("button \"Favourite\"  " + Friends + "TravelSceneInfo/btnFavourite", toggled);
             Assert.Contains("text \"Added to your favourites\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", toggled);
             string listed = await Screen(player, "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Open\nuntil \"button \\\"Player's Loft\\\"\"\n"
-                + "click Favourites\nuntil no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Friend's Loft\\\"\"\n", 11);
+                + "click Favourites\nuntil no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Friend's Loft\\\"\"\nuntil \"button \\\"Stella's Studio\\\"\"\n", 11);
             Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", listed);
+            Assert.Contains("button \"Stella's Studio\"  " + Cells + "Btn", listed);
             Assert.Contains("{\"owner_id\":1002,\"area_id\":3001}", await FavouritesAsync(server));
+            Assert.Contains("{\"owner_id\":1055,\"area_id\":3020}", await FavouritesAsync(server));
             string output = player.End("quit\n");
             Assert.Contains("until: saw \"Removed from your favourites\"", output);
             Assert.Contains("SmartFox status ENTERING_SCENE", output);

@@ -53,9 +53,10 @@ namespace GARRAREX
 			return State == eTravelState.Social || State == eTravelState.Games || State == eTravelState.Friends;
 		}
 
+		/// <summary>The given sorts compare spaces only (TravelSpotData), so only the spaces' list is sorted.</summary>
 		public bool ShowSort()
 		{
-			return State == eTravelState.Social || State == eTravelState.Friends;
+			return State == eTravelState.Social;
 		}
 
 		/// <summary>Only the lists whose visits the travel history keeps.</summary>
