@@ -23,9 +23,11 @@ namespace Tests.Market006
                 + "click Panel_Marketplace(Clone)/BtnFilter\nuntil colour_filter/Btn\nclick colour_filter/Btn\nuntil \"button \\\"Black\\\"\"\nclick Black\n"
                 + "until \"button \\\"Apply\\\"  @\"\nclick Apply\nuntil no Panel_MarketplaceFilters\nuntil ugc_top_jacket_01/Btn\nscreen\n"
                 + "click Panel_Marketplace(Clone)/BtnFilter\nuntil style_filter/Btn\nclick style_filter/Btn\nuntil \"button \\\"Punk\\\"\"\nclick Punk\n"
-                + "until \"button \\\"Apply\\\"  @\"\nclick Apply\nuntil no Panel_MarketplaceFilters\nuntil no ugc_dress_party_01/Btn\nscreen\nquit\n").Split("=== screen: scene 'Main'");
-            Assert.True(prints.Length > 4, string.Join("", prints));
-            string screen = prints[^4];
+                + "until \"button \\\"Apply\\\"  @\"\nclick Apply\nuntil no Panel_MarketplaceFilters\nuntil no ugc_dress_party_01/Btn\nscreen\n"
+                + "click Panel_Marketplace(Clone)/BtnFilter\nuntil colour_filter/Btn\nclick colour_filter/Btn\nuntil \"button \\\"Black\\\"\"\nclick Black\n"
+                + "until \"button \\\"Apply\\\"  @\"\nclick Apply\nuntil no Panel_MarketplaceFilters\nuntil \"No items here yet\"\nscreen\nquit\n").Split("=== screen: scene 'Main'");
+            Assert.True(prints.Length > 5, string.Join("", prints));
+            string screen = prints[^5];
             Assert.Contains("State_ShopMaster [State_ShopFrontend > State_Marketplace [State_MarketplaceItemBase]]", screen);
             Assert.Contains("text \"Marketplace\"  @UGUI(Clone)/Canvas/Panel_Marketplace(Clone)/TxtTitle", screen);
             int tee = screen.IndexOf(Items + "ItemScroller/Scroller/Container/ugc_top_tshirt_01/Btn", System.StringComparison.Ordinal);
@@ -34,22 +36,27 @@ namespace Tests.Market006
             int dress = screen.IndexOf(Items + "ItemScroller/Scroller/Container/ugc_dress_party_01/Btn", System.StringComparison.Ordinal);
             Assert.True(tee >= 0 && tee < jacket && jacket < gown && gown < dress, screen);
             Assert.Contains("text \"1/1\"  " + Items + "TxtPageCount", screen);
+            Assert.DoesNotContain("No items here yet", screen);
             // The colour filter (Filter, Colours, Red, Apply) browses again with the colour's tag: the red dress only.
-            string filtered = prints[^3];
+            string filtered = prints[^4];
             Assert.Contains(Items + "ItemScroller/Scroller/Container/ugc_dress_party_01/Btn", filtered);
             Assert.DoesNotContain("ugc_dress_evening_01", filtered);
             Assert.Contains("button \"Filter 1\"  @UGUI(Clone)/Canvas/Panel_Marketplace(Clone)/BtnFilter", filtered);
             // Two colours are alternatives: Red and Black list the red dress and the black jacket.
-            string twoColours = prints[^2];
+            string twoColours = prints[^3];
             Assert.Contains(Items + "ItemScroller/Scroller/Container/ugc_dress_party_01/Btn", twoColours);
             Assert.Contains(Items + "ItemScroller/Scroller/Container/ugc_top_jacket_01/Btn", twoColours);
             Assert.DoesNotContain("ugc_top_tshirt_01", twoColours);
             Assert.Contains("button \"Filter 2\"", twoColours);
             // Another filter narrows: with the Punk style, the jacket alone.
-            string narrowed = prints[^1];
+            string narrowed = prints[^2];
             Assert.Contains(Items + "ItemScroller/Scroller/Container/ugc_top_jacket_01/Btn", narrowed);
             Assert.DoesNotContain("ugc_dress_party_01", narrowed);
             Assert.Contains("button \"Filter 3\"", narrowed);
+            // Black taken off again, Red and Punk find nothing: the list's empty holder says so.
+            string none = prints[^1];
+            Assert.Contains("text \"No items here yet\"  " + Items + "ItemScroller/EmptyListInfo/TxtNoItems", none);
+            Assert.DoesNotContain("ItemScroller/Scroller/Container/ugc_", none);
         }
 
         /// <summary>
