@@ -23,7 +23,7 @@ namespace Tests.Start006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots
-                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n" + ToTheSpots + "click Panel_TravelSocialSpots(Clone)/BtnSortingOption\nuntil \"Name: Z to A\"\nclick \"Name: Z to A\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\nclick Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\n" + PlayerRun.InRoom + "screen\n"
+                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n" + ToTheSpots + "click Panel_TravelSocialSpots(Clone)/BtnSortingOption\nuntil \"Name: Z to A\"\nclick \"Name: Z to A\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\nclick Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\nscreen\n" + PlayerRun.InRoom + "screen\n"
                 + "click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"History\\\"\"\nclick BtnHistory\nuntil \"text \\\"History\\\"  " + Header + "\"\nuntil no \"button \\\"Beach\\\"\"\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Plaza\\\"\"\nclick BtnLanguage\nuntil Container/fr/Btn\nclick Français\n"
@@ -46,6 +46,9 @@ namespace Tests.Start006
             Assert.Contains("State Travel Spot - AreaID:1 SocialTitle:Plaza Title:Plaza", output);
             Assert.Contains("State_BeginTraveling OnEnter", output);
             Assert.Contains("until: saw \"Panel_LoadingScreen(Clone)/TxtPercent\"", output);
+            // Its tip (a LoadingMessage_ or ToolTip_ key, none with a text here) falls back to "Loading…", never the key.
+            string loading = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"game states: none (app state Live)\"", StringComparison.Ordinal)));
+            Assert.Contains("text \"Loading…\"  @UGUI(Clone)/Canvas/Panel_LoadingScreen(Clone)/TxtMessage", loading);
             Assert.Contains("SmartFox status ENTERING_SCENE", output);
             // The screen in the room: no travel or front-end state left, the player's name tag over their avatar.
             string screen = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TopBar(Clone)/BtnTravel/Btn", StringComparison.Ordinal)));

@@ -541,7 +541,7 @@ namespace GARRAREX.UI.Panels
 					int num2 = UnityEngine.Random.Range(1, 6);
 					text = ZString.Format<int>("ToolTip_{0:0}", num2);
 				}
-				text = Brivator.Localisation.GetText(text);
+				text = Brivator.Localisation.IsKeyLocalised(text) ? Brivator.Localisation.GetText(text) : string.Empty;
 				// A key with no translation falls back to "Loading".
 				if (string.IsNullOrEmpty(text))
 				{
