@@ -127,10 +127,13 @@ namespace Tests.Fashion006
             const string Scored = "until ContestantA/UserDetailsGo/UserDetails_Name\nuntil no ContestantA/UserDetailsGo/UserDetails_Name\n";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonVoting\nclick Vote\nuntil Panel_FashionVotingFront(Clone)/BtnJudge\nclick Judge\n"
-                + SkipReady + "click \"Vote for A\"\n" + Scored + SkipReady + "click \"Vote for A\"\nuntil Panel_FashionBonus(Clone)/GiftBox1\n"
+                + SkipReady + "click Skip\nuntil res_night_1006.webp 10s\nuntil \"Vote for A\"\nscreen\n" + SkipReady + "click \"Vote for A\"\n" + Scored + SkipReady + "click \"Vote for A\"\nuntil Panel_FashionBonus(Clone)/GiftBox1\n"
                 + "click \"Gift 1\"\nuntil Panel_FashionBonus(Clone)/ButtonContinue\nclick Continue\n" + SkipReady + "click \"Vote for A\"\n"
                 + "until Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText\nuntil no Panel_FashionVotingDetails(Clone)\nscreen\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\n"
                 + "click Judge\nuntil Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText\nscreen\nquit\n");
+            // Skip shows another pair (the one skipped, Friend's and NoConsent's looks, is judged later).
+            string skipped = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionVotingDetails(Clone)/ContestantA/Button", StringComparison.Ordinal)));
+            Assert.Contains("image \"res_night_1006.webp\" 1x1 middle #00000000  " + Details + "ContestantB/FashionImage", skipped);
             // Three others' entries make three pairs: after the third vote none is left.
             string none = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/Overlay", StringComparison.Ordinal)));
             Assert.Contains("text \"No looks left to vote on. \"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", none);

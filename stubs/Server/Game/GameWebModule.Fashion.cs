@@ -140,7 +140,8 @@ namespace StubServer.Game
                 entries.Add(entry);
                 return GameReply.Ok(new JsonObject { ["entry"] = entry.DeepClone(), ["balance"] = Balance(call.Account) });
             });
-            // {"contest_id"} -> {"entries": [two entries of others, a pair the player has not judged]}; none left: an empty list.
+            // {"contest_id", "skip_id", "skip_other_id" (the pair skipped)} -> {"entries": [two entries of others, a pair the player has not judged,
+            // another than the one skipped where there is one]}; none left: an empty list.
             WithSession("fashion/1/vote/1/pair", call =>
             {
                 JsonObject contest = FashionContest(call.Data, call.Long("contest_id"), out JsonObject group);
@@ -155,17 +156,24 @@ namespace StubServer.Game
                 List<JsonObject> others = (contest["entries"]?.AsArray().OfType<JsonObject>() ?? Enumerable.Empty<JsonObject>())
                     .Where(e => (long)e["user_id"] != call.Account.UserId).ToList();
                 HashSet<string> voted = m_FashionVotedPairs.TryGetValue(call.Account.UserId, out HashSet<string> v) ? v : new HashSet<string>();
+                long skipA = call.Long("skip_id"), skipB = call.Long("skip_other_id");
+                string skipped = (long)contest["id"] + "/" + Math.Min(skipA, skipB) + "/" + Math.Max(skipA, skipB);
+                JsonArray again = new JsonArray(); // the pair skipped, given again when no other is left
                 for (int a = 0; a < others.Count; a++)
                 {
                     for (int b = a + 1; b < others.Count; b++)
                     {
                         if (!voted.Contains(FashionPair(contest, others[a], others[b])))
                         {
-                            return GameReply.Ok(new JsonObject { ["entries"] = new JsonArray(FashionPublic(others[a]), FashionPublic(others[b])) });
+                            again = new JsonArray(FashionPublic(others[a]), FashionPublic(others[b]));
+                            if (FashionPair(contest, others[a], others[b]) != skipped)
+                            {
+                                return GameReply.Ok(new JsonObject { ["entries"] = again });
+                            }
                         }
                     }
                 }
-                return GameReply.Ok(new JsonObject { ["entries"] = new JsonArray() });
+                return GameReply.Ok(new JsonObject { ["entries"] = again });
             });
             // {"contest_id", "entry_id" (chosen), "other_id"} -> {"voting"}: the chosen entry scores a point; a pair is judged once (409).
             WithSession("fashion/1/vote/1/cast", call =>

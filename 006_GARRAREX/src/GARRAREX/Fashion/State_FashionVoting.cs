@@ -87,8 +87,8 @@ namespace GARRAREX.Fashion
 			m_DetailsPanel.OnExitAction = Exit;
 			m_DetailsPanel.OnInfoAction = OnInfo;
 			m_DetailsPanel.OnVoteAction = OnVote;
-			m_DetailsPanel.OnSkipAction = (a, b) => NextPair(false);
-			m_DetailsPanel.OnScoreAction = NextPair;
+			m_DetailsPanel.OnSkipAction = (a, b) => NextPair(false, a, b);
+			m_DetailsPanel.OnScoreAction = forceScore => NextPair(forceScore);
 			m_DetailsPanel.SetContestDetails(m_Contest);
 			NextPair(true);
 		}
@@ -102,8 +102,8 @@ namespace GARRAREX.Fashion
 			}
 		}
 
-		/// <summary>The next pair to judge; with none left, says so and goes back to the contest's front. The earned bonus comes first.</summary>
-		private void NextPair(bool forceScore)
+		/// <summary>The next pair to judge (another pair than the one skipped, where there is one); with none left, says so and goes back to the contest's front. The earned bonus comes first.</summary>
+		private void NextPair(bool forceScore, ContestEntry skippedA = null, ContestEntry skippedB = null)
 		{
 			if (m_DetailsPanel == null || m_Busy)
 			{
@@ -117,7 +117,7 @@ namespace GARRAREX.Fashion
 
 			m_Busy = true;
 			Services.UIManager.PushSpinner(IdKey);
-			WebServices.FashionVotePair(m_Contest.ContestID).OnFinished = request =>
+			WebServices.FashionVotePair(m_Contest.ContestID, skippedA?.EntryID ?? 0, skippedB?.EntryID ?? 0).OnFinished = request =>
 			{
 				m_Busy = false;
 				Services.UIManager.PopSpinner(IdKey);

@@ -21,10 +21,10 @@ namespace GARRAREX.WebService
 			});
 		}
 
-		/// <summary>Two entries of a contest for the player to judge ("entries"; an empty list when none is left).</summary>
-		public static IWebRequest FashionVotePair(int contestId)
+		/// <summary>Two entries of a contest for the player to judge, another pair than the one skipped where there is one ("entries"; an empty list when none is left).</summary>
+		public static IWebRequest FashionVotePair(int contestId, long skipId = 0, long skipOtherId = 0)
 		{
-			return Submit("fashion/1/vote/1/pair", new Dictionary<string, object> { { "contest_id", contestId } });
+			return Submit("fashion/1/vote/1/pair", new Dictionary<string, object> { { "contest_id", contestId }, { "skip_id", skipId }, { "skip_other_id", skipOtherId } });
 		}
 
 		/// <summary>A vote for one entry over the other; the answer holds the player's "voting" progress.</summary>
