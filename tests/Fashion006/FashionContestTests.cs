@@ -28,11 +28,14 @@ namespace Tests.Fashion006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonContest\nclick Panel_FashionFront(Clone)/BtnInfo\nuntil Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText\nscreen\n"
+                + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonContest\nuntil \"Friend's look\" 10s\nscreen\nclick Panel_FashionFront(Clone)/BtnInfo\nuntil Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText\nscreen\n"
                 + "click \"Tap to continue\"\nuntil \"Vote on other\"\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\nclick \"Enter a Contest\"\nuntil Panel_FashionCompetitionFront(Clone)/Contest/Btn\n"
                 + "click Contest/Btn\nuntil \"Group : 2/Btn\"\nuntil Panel_FashionCompetitionFront(Clone)/Contest/Image\nscreen\n"
                 + "click \"Group : 2/Btn\"\nuntil Requirement(Clone)/Unsatisfied/Label\nuntil State_ItemPickerCategories\nscreen\n"
                 + "click \"Dress up\"\nuntil AvakinTop/Btn\nclick AvakinTop/Btn\nuntil top_basic_01/Btn\nscreen\nquit\n");
+            // K01: the fashion front features the best look of the contest whose results are out (Retro's: Friend's).
+            Assert.Contains("text \"Friend's look\"  @UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/Cell_FashionFeatured/TextName",
+                PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/BtnInfo", StringComparison.Ordinal))));
             // K01: the fashion front's info button shows its two pages.
             Assert.Contains("text \"Enter a contest: dress to its tier's rules, take your photo and submit your look.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", output);
             // K01: the group open for entries and its three tiers, free or with their fees.
