@@ -28,11 +28,14 @@ namespace Tests.Fashion006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonContest\nclick Panel_FashionFront(Clone)/BtnInfo\nuntil Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText\nscreen\n"
+                + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonContest\nuntil \"Friend's look\" 10s\nscreen\nclick Panel_FashionFront(Clone)/BtnInfo\nuntil Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText\nscreen\n"
                 + "click \"Tap to continue\"\nuntil \"Vote on other\"\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\nclick \"Enter a Contest\"\nuntil Panel_FashionCompetitionFront(Clone)/Contest/Btn\n"
                 + "click Contest/Btn\nuntil \"Group : 2/Btn\"\nuntil Panel_FashionCompetitionFront(Clone)/Contest/Image\nscreen\n"
                 + "click \"Group : 2/Btn\"\nuntil Requirement(Clone)/Unsatisfied/Label\nuntil State_ItemPickerCategories\nscreen\n"
                 + "click \"Dress up\"\nuntil AvakinTop/Btn\nclick AvakinTop/Btn\nuntil top_basic_01/Btn\nscreen\nquit\n");
+            // K01: the fashion front features the best look of the contest whose results are out (Retro's: Friend's).
+            Assert.Contains("text \"Friend's look\"  @UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/Cell_FashionFeatured/TextName",
+                PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/BtnInfo", StringComparison.Ordinal))));
             // K01: the fashion front's info button shows its two pages.
             Assert.Contains("text \"Enter a contest: dress to its tier's rules, take your photo and submit your look.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", output);
             // K01: the group open for entries and its three tiers, free or with their fees.
@@ -127,10 +130,13 @@ namespace Tests.Fashion006
             const string Scored = "until ContestantA/UserDetailsGo/UserDetails_Name\nuntil no ContestantA/UserDetailsGo/UserDetails_Name\n";
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click Fashion\nuntil Panel_FashionFront(Clone)/ButtonVoting\nclick Vote\nuntil Panel_FashionVotingFront(Clone)/BtnJudge\nclick Judge\n"
-                + SkipReady + "click \"Vote for A\"\n" + Scored + SkipReady + "click \"Vote for A\"\nuntil Panel_FashionBonus(Clone)/GiftBox1\n"
+                + SkipReady + "click Skip\nuntil res_night_1006.webp 10s\nuntil \"Vote for A\"\nscreen\n" + SkipReady + "click \"Vote for A\"\n" + Scored + SkipReady + "click \"Vote for A\"\nuntil Panel_FashionBonus(Clone)/GiftBox1\n"
                 + "click \"Gift 1\"\nuntil Panel_FashionBonus(Clone)/ButtonContinue\nclick Continue\n" + SkipReady + "click \"Vote for A\"\n"
                 + "until Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText\nuntil no Panel_FashionVotingDetails(Clone)\nscreen\nclick \"Tap to continue\"\nuntil no Panel_Speech(Clone)\n"
                 + "click Judge\nuntil Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText\nscreen\nquit\n");
+            // Skip shows another pair (the one skipped, Friend's and NoConsent's looks, is judged later).
+            string skipped = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionVotingDetails(Clone)/ContestantA/Button", StringComparison.Ordinal)));
+            Assert.Contains("image \"res_night_1006.webp\" 1x1 middle #00000000  " + Details + "ContestantB/FashionImage", skipped);
             // Three others' entries make three pairs: after the third vote none is left.
             string none = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Speech(Clone)/Overlay", StringComparison.Ordinal)));
             Assert.Contains("text \"No looks left to vote on. \"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", none);
