@@ -139,6 +139,8 @@ namespace Tests.Apartment006
             string back = await Screen(player, "click Panel_ItemPicker(Clone)/BtnBack\nuntil no Panel_ItemPicker(Clone)\nuntil Item_chair_wood_01/ImgBackground\n"
                 + "until \"" + balance + "\"\n", 4);
             Assert.Contains(balance.Replace("\\", ""), back);
+            // The picker's release of the HUD leaves the editor without the room's drawer.
+            Assert.DoesNotContain("Panel_LiveDrawer(Clone)", back);
             string down = await Screen(player, "drag Item_chair_wood_01 900\nuntil no Category_seating/Btn\ndrag Panel_EditApartment(Clone)/HitArea 100\n"
                 + "click Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n", 5);
             Assert.Contains("text \"Wooden chair\"  @UGUI(Clone)/Canvas/Panel_EditApartment(Clone)/FurnitureAdjust/Card/Label", down);
@@ -148,6 +150,8 @@ namespace Tests.Apartment006
             string saved = await Screen(player, "drag Panel_EditApartment(Clone)/HitArea 250\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n"
                 + "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 7);
             Assert.Contains("text \"Your home is saved.\"", saved);
+            // Its message tapped away, the room's drawer is back.
+            Assert.Contains("cell_EditApartment/Button", await Screen(player, "click Panel_Speech(Clone)/Overlay\nuntil cell_EditApartment/Button 10s\n", 8));
             for (int i = 0; i < 300 && !LayoutHolds(module, "chair_wood_01"); i++)
             {
                 await Task.Delay(100);

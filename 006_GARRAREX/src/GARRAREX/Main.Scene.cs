@@ -122,7 +122,8 @@ namespace GARRAREX
 		}
 
 		/// <summary>
-		/// Locks (hides) the HUD for the owner until the owner unlocks it; the HUD shows again once nobody holds it.
+		/// Locks (hides) the HUD for the owner until the owner unlocks it; the HUD shows again once nobody holds it,
+		/// save in the apartment editor, which hides it itself until it ends (EditApartmentToLiveMode shows it).
 		/// The callers' flag is not read: they pass either value to lock and to unlock, and each lock hides the HUD.
 		/// </summary>
 		public void LockHUB(object owner, bool instant = true)
@@ -135,7 +136,7 @@ namespace GARRAREX
 
 		public void UnLockHUB(object owner, bool instant = true)
 		{
-			if (m_HUBLocks.Remove(owner) && m_HUBLocks.Count == 0 && Services.Ref.UILiveHUD.Exists)
+			if (m_HUBLocks.Remove(owner) && m_HUBLocks.Count == 0 && AppState != eAppState.Edit && Services.Ref.UILiveHUD.Exists)
 			{
 				Services.UILiveHUD.Display(true);
 			}
