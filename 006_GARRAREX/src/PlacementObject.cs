@@ -171,13 +171,22 @@ public class PlacementObject : MonoBehaviour
 		}
 	}
 
-	/// <summary>The world box around the object's renderers (its position alone when it has none).</summary>
+	/// <summary>
+	/// The world box around the object's renderers; with none (a placeholder piece), around its colliders
+	/// (its position alone when it has neither).
+	/// </summary>
 	public Bounds GetWorldBounds()
 	{
 		Renderer[] renderers = GetComponentsInChildren<Renderer>(true);
 		if (renderers.Length == 0)
 		{
-			return new Bounds(transform.position, Vector3.zero);
+			Collider[] colliders = GetComponentsInChildren<Collider>(true);
+			Bounds box = colliders.Length > 0 ? colliders[0].bounds : new Bounds(transform.position, Vector3.zero);
+			foreach (Collider collider in colliders)
+			{
+				box.Encapsulate(collider.bounds);
+			}
+			return box;
 		}
 		Bounds bounds = renderers[0].bounds;
 		for (int i = 1; i < renderers.Length; ++i)

@@ -10,7 +10,8 @@ namespace Tests.Apartment006
     /// State_EditApartment on the furniture picker; the owned sofa dragged out of the Seating drawer is held (the Valmetix
     /// height, turn and size card shows), made larger, put down with a click in the room and saved (the layout the
     /// server keeps holds it with its size); back in the editor on a new visit, the Placed drawer lists it. An item not
-    /// owned is offered for sale (the item picker), bought there, then placed, picked up again, moved and saved. Then painting a floor and a
+    /// owned is offered for sale (the item picker), bought there, then placed, picked up again, moved and saved (Save refuses the sofa put
+    /// down overlapping it, and takes it set apart). Then painting a floor and a
     /// wall, switching rooms, moving a held piece by pointer and hanging a picture on the wall node, each saved in the layout.
     /// </summary>
     public class DecorateTests
@@ -147,11 +148,20 @@ namespace Tests.Apartment006
             // Clicked where it stands, the placed chair is picked up again by its placeholder's collider (the card makes way), moved further and put down.
             string held = await Screen(player, "click Panel_EditApartment(Clone)/HitArea\nuntil no FurnitureAdjust/Card/Slider 10s\n", 6);
             Assert.DoesNotContain("FurnitureAdjust/Card/Slider", held);
-            string saved = await Screen(player, "drag Panel_EditApartment(Clone)/HitArea 250\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n"
-                + "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 7);
+            // The owned sofa put down 0.6 m before it (their boxes intersect): Save refuses.
+            string overlap = await Screen(player, "drag Panel_EditApartment(Clone)/HitArea 250\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n"
+                + "click Category_seating/Btn\nuntil Item_sofa_basic_01/ImgBackground\ndrag Item_sofa_basic_01 900\nuntil no Category_seating/Btn\n"
+                + "drag Panel_EditApartment(Clone)/HitArea 211\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n"
+                + "click EditApartmentSideButton_save/Button\nuntil \"Some items overlap\" 10s\n", 7);
+            Assert.Contains("text \"Some items overlap or are out of place. Move them before you finish.\"", overlap);
+            // The sofa picked up and set apart (about 3.3 m ahead): both are saved.
+            string saved = await Screen(player, "click Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_LeftRightButtons(Clone)/BtnRight\nuntil no Panel_Popup(Clone)\n"
+                + "click Panel_EditApartment(Clone)/HitArea\nuntil no FurnitureAdjust/Card/Slider 10s\ndrag Panel_EditApartment(Clone)/HitArea 100\n"
+                + "click Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n"
+                + "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 8);
             Assert.Contains("text \"Your home is saved.\"", saved);
             // Its message tapped away, the room's drawer is back.
-            Assert.Contains("cell_EditApartment/Button", await Screen(player, "click Panel_Speech(Clone)/Overlay\nuntil cell_EditApartment/Button 10s\n", 8));
+            Assert.Contains("cell_EditApartment/Button", await Screen(player, "click Panel_Speech(Clone)/Overlay\nuntil cell_EditApartment/Button 10s\n", 9));
             for (int i = 0; i < 300 && !LayoutHolds(module, "chair_wood_01"); i++)
             {
                 await Task.Delay(100);
@@ -159,8 +169,9 @@ namespace Tests.Apartment006
             Assert.True(LayoutHolds(module, "chair_wood_01"));
             lock (module.Data.Lock)
             {
-                // Saved where it was moved, about 5 m ahead.
+                // Saved where it was moved, about 5 m ahead; the sofa about 3.3 m ahead.
                 Assert.Matches("\"pos\":\\[0\\.0,-1\\.55,(4\\.99|5\\.0)[0-9]*\\]", module.Data.Areas["3002"].Layout.ToJsonString());
+                Assert.Matches("\"itemID\":\"sofa_basic_01\"[^}]*\"pos\":\\[[^,]+,[^,]+,3\\.29", module.Data.Areas["3002"].Layout.ToJsonString());
             }
             player.End("quit\n");
         }
