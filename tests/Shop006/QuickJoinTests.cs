@@ -30,6 +30,10 @@ namespace Tests.Shop006
             Assert.Contains("input \"" + (stella ? "Stella's Studio" : "Stan's Studio") + "\"  " + Info + "TitleIFController/InputField", info);
             Assert.DoesNotContain("SFSSceneListError", info);
             player.End("quit\n");
+
+            // Stella, an owner of the studios, logs in to the front end (the seed gives her an avatar).
+            string owner = PlayerRun.Run(server, PlayerRun.LogIn.Replace("player@", "shopc1@").Replace("password1", "password55") + PlayerRun.FrontEnd + "screen\nquit\n");
+            Assert.Contains("game states: State_Bootup > State_FrontEnd", PlayerRun.LastScreen(owner));
         }
     }
 }
