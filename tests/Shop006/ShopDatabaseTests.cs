@@ -7,7 +7,8 @@ namespace Tests.Shop006
 {
     /// <summary>
     /// The shop's item database as the CDN stand-in serves it: items, brands and lookup names read into the
-    /// Shop service, requests made before the read waiting for it, and an item's price on and off sale.
+    /// Shop service, requests made before the read waiting for it, an item's price on and off sale, and each item for
+    /// sale in the web API's catalogue.
     /// </summary>
     [Collection("Shop006")]
     public class ShopDatabaseTests
@@ -43,6 +44,12 @@ namespace Tests.Shop006
             Assert.Equal(1, shop.BrandIDToItemCount[dress.BrandID]);
             Assert.Equal(dress.Type, ShopItemIndex.AvakinType.Index());
             Assert.Null(shop.GetItemSync("not_in_database"));
+            // Each item it offers for sale (not hidden, no bundle, a price) is in the web API's catalogue, so its purchase finds it (the radio's answered 404).
+            var catalogue = StubServer.Game.GameData.Load(file.Replace("cdn/content/asset_db/Database1/LifeEnglish.db2", "Data/seed.json")).Catalogue;
+            foreach (ShopItem item in shop.GetAllItemsAsync().Get())
+            {
+                Assert.True(item.Hidden || item.IsBundle || item.Cost <= 0 || catalogue.ContainsKey(item.ID), item.ID + " is not in the catalogue");
+            }
 
             dress.OnSale = true;
             dress.SalePrice = 20;
