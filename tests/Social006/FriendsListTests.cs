@@ -7,7 +7,7 @@ namespace Tests.Social006
     /// <summary>
     /// I01, the friends list as a person opens it: the top bar's Friends button (TopBarManager pushes State_Friends,
     /// FriendsManager.LoadFriends reads the server stand-in's list) shows the seeded friend; the Pending and Blocked
-    /// tabs their empty lists; a search over the names finds the friend, another finds nobody, and the search's Back shows the list again; ticking a row selects it.
+    /// tabs their empty lists; a search over the names finds the friend, another finds nobody, and the search's Back shows the list again with the field emptied; ticking a row selects it.
     /// </summary>
     public class FriendsListTests
     {
@@ -20,7 +20,8 @@ namespace Tests.Social006
                 + "click BtnPending/Button\nuntil \"No friend requests\"\nclick BtnBlocked/Button\nuntil \"Nobody blocked\"\n"
                 + "click BtnFriend/Button\nuntil Container/1002/Btn\ntype SearchController/Input fri\nuntil \"1 found\"\nscreen\n"
                 + "retype SearchController/Input zzz\nuntil \"0 found\"\nscreen\n"
-                + "click Panel_Friends(Clone)/BtnBack\nuntil BtnInvite 10s\nscreen\nclick 1002/BtnSelection\nuntil \"1 selected\"\nscreen\nquit\n");
+                + "click Panel_Friends(Clone)/BtnBack\nuntil BtnInvite 10s\nscreen\nclick 1002/BtnSelection\nuntil \"1 selected\"\nscreen\n"
+                + "type SearchController/Input fri\nuntil \"1 found\" 10s\nquit\n");
 
             string list = ScreenAfter(output, "until: saw \"Container/1002/Btn\"");
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Friends", list);
@@ -39,6 +40,9 @@ namespace Tests.Social006
             string back = ScreenAfter(output, "until: saw \"BtnInvite\"");
             Assert.Contains("button \"Friend\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1002/Btn", back);
             Assert.DoesNotContain("Panel_Friends(Clone)/BtnBack", back);
+            // Back empties the search field (it kept "zzz"), so the next search is by its own text.
+            Assert.Contains("input \"\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/SearchRect/SearchController/Input", back);
+            Assert.Contains("until: saw \"1 found\"", output.Substring(output.IndexOf("until: saw \"1 selected\"")));
 
             string selected = PlayerRun.LastScreen(output);
             Assert.Contains("text \"(1 selected)\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/TxtSelectionCount", selected);

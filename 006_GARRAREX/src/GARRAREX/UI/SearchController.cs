@@ -40,7 +40,7 @@ namespace GARRAREX.UI
 		/// Expands or collapses the bar; clear empties the text. Instant has no meaning without
 		/// animation here: the size changes at once.
 		/// </summary>
-		public void SetState(bool expanded, bool clear = false, bool instant = false)
+		public void SetState(bool expanded, bool instant = false, bool clear = false)
 		{
 			if (clear && m_Input != null)
 			{
@@ -77,7 +77,7 @@ namespace GARRAREX.UI
 
 		public void OnBtnClear()
 		{
-			SetState(false, true, false);
+			SetState(false, false, true);
 		}
 
 		private void OnSelected(string text)
