@@ -513,8 +513,10 @@ public partial class LifeClient
 	private void OnDestroy()
 	{
 		if (Services.Ref.SmartFoxWrapper.Exists)
+		{
 			Services.SmartFoxWrapper.OnUserVariablesUpdate -= UpdateUserData;
-		m_Connection?.Disconnect();
+			m_Connection?.Disconnect();
+		}
 		ServiceLocator.Instance.UnregisterInstance(this);
 	}
 

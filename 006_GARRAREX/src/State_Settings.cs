@@ -163,8 +163,9 @@ public class State_Settings : GameStateWithStateMachine
 		base.OnExit();
 
 		// The settings changed on the pages are kept in the "life_settings" user entry, which
-		// the next main-scene load reads back.
-		Services.LifeClient.SaveSettings();
+		// the next main-scene load reads back (the LifeClient's own only while it lives: a logout
+		// closes the settings after the main scene has gone).
+		if (Services.Ref.LifeClient.Exists) Services.LifeClient.SaveSettings();
 		Services.UserEntry.Set("life_settings", UserEntryService.Options.Default, GARRAREX.Main.m_Settings);
 		Services.UserEntry.Push();
 

@@ -71,7 +71,10 @@ namespace Tests.Account006
             Assert.Contains("State_Settings [PageState_Account]" + System.Environment.NewLine, screens[3]);
             // PlanetPlay linked: the page shows it once opened again.
             Assert.Contains("button \"Connected to PlanetPlay\" (disabled)  @" + Page + "Settings_UnlinkPlanetPlay/BtnButton", screens[4]);
-            Assert.Contains("until: saw \"State_Bootup > State_FrontEnd\"", output.Substring(output.IndexOf("Logout - clear pre-registration data")));
+            string logout = output.Substring(output.IndexOf("Logout - clear pre-registration data"));
+            Assert.Contains("until: saw \"State_Bootup > State_FrontEnd\"", logout);
+            // Logging out throws nothing (LifeClient.OnDestroy disconnected after the SmartFox wrapper had gone).
+            Assert.DoesNotContain("Exception", logout.Remove(logout.IndexOf("until: saw \"State_Login [State_LoginWelcome]\"")));
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {
