@@ -1,8 +1,9 @@
 // The game's scenes (006): LoginNew, SignupNew, Main and Frontend, with the roots their code expects, and the
 // areas' scenes (blank). The systems bootstrap (SystemsBootstrap with its scene objects) is made with the first of
 // them and kept across scene loads; each scene adds its own MonoBehaviour (LoginBootstrap, NewUserBootstrap, Main;
-// Main also the game's SmartFoxWrapper, LifeClient, Apartment, ApartmentFileHandler, ContextInteractionManager,
-// TutorialManager, the live camera rig, PetkinApi and NUXManager). Serialized fields get blank placeholders, as
+// Main also the game's SmartFoxWrapper, TutorialManager, LifeClient, Apartment, ApartmentFileHandler,
+// ContextInteractionManager, the live camera rig, PetkinApi and NUXManager; the roots go in this order when the scene
+// closes, so the tutorial manager lets go of LifeClient's event before LifeClient unregisters). Serialized fields get blank placeholders, as
 // the engine gives a scene's missing assets. A class of the game's start that is not in the build yet leaves its
 // root empty, with a warning.
 using System;
@@ -46,7 +47,7 @@ namespace Player
                 Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeNothing")));
                 Set(Root("CAM_U_SIGNUP", "CameraSystem2.CameraPhysical").GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_SIGNUP");
             });
-            SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); Root("EarnCoinsManager", "Brivator.EarnCoinsManager"); Root("NodeManager", "NodeManager"); Root("InteractionHighlightSystem", "GARRAREX.InteractionHighlightSystem"); });
+            SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); Root("EarnCoinsManager", "Brivator.EarnCoinsManager"); Root("NodeManager", "NodeManager"); Root("InteractionHighlightSystem", "GARRAREX.InteractionHighlightSystem"); });
             // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses and animates.
             // Its camera: an anchor holding the camera of type Frontend with its front-end mode, and the Unity camera that mode
             // takes (CAM_U_FRONTEND, the main camera).

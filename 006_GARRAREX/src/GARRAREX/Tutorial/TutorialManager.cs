@@ -160,7 +160,7 @@ namespace GARRAREX.Tutorial
             ProcessCancelToken?.Dispose();
 
             MaintenanceMonitor.MaintenanceStatusChangedEventHandler -= OnMaintenanceStatusChanged;
-            if (Services.Ref.LifeClient.Exists) Services.LifeClient.OnDisconnected -= OnSFSConnectionLost;
+            Services.LifeClient.OnDisconnected -= OnSFSConnectionLost;
         }
 
         private static void OnSFSConnectionLost()
