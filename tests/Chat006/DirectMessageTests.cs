@@ -137,9 +137,13 @@ namespace Tests.Chat006
             Assert.Contains("text \"New message\"  " + Thread + "t1/TxtLastMsg", listed);
             Assert.Contains("until: saw \"button \"Hello friend\"\"", heard);
 
-            string answered = player.End("until \"button \\\"Hi back\\\"\" 30s\nquit\n");
+            // The DM's settings are headed by the friend in it, on both sides.
+            const string Header = "\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/ChatGroup/TxtName";
+            static string Settings(string name) => "click Panel_Conversation(Clone)/BtnSettings\nuntil \"text \\\"" + name + "\\" + Header + "\" 10s\n";
+            string answered = player.End("until \"button \\\"Hi back\\\"\" 30s\n" + Settings("Friend") + "quit\n");
             Assert.Contains("until: saw \"button \"Hi back\"\"", answered);
-            friend.End("quit\n");
+            Assert.Contains("until: saw \"text \"Friend" + Header, answered);
+            Assert.Contains("until: saw \"text \"Player" + Header, friend.End(Settings("Player") + "quit\n"));
         }
 
         static byte[] Concat(List<byte[]> parts)

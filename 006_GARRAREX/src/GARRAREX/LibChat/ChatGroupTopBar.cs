@@ -1,11 +1,13 @@
+using Brivator;
 using GARRAREX.UI.Components;
+using LibChat.API;
 using UnityEngine;
 
 namespace GARRAREX.LibChat
 {
 	/// <summary>
-	/// The header of a thread's settings screen: the thread's name, kept up to date while the
-	/// thread is renamed.
+	/// The header of a thread's settings screen: the thread's name (a direct message's is the
+	/// friend's, as its cell names it), kept up to date while the thread is renamed.
 	/// </summary>
 	public class ChatGroupTopBar : MonoBehaviour
 	{
@@ -23,15 +25,29 @@ namespace GARRAREX.LibChat
 			}
 			m_Thread = thread;
 			m_Thread.OnUpdateAction += OnUpdateAction;
-			m_TxtName.text = m_Thread.Name;
+			SetName();
 		}
 
 		private void OnUpdateAction(ChatThread.eUpdateType updateType)
 		{
 			if (updateType == ChatThread.eUpdateType.GroupName)
 			{
-				m_TxtName.text = m_Thread.Name;
+				SetName();
 			}
+		}
+
+		private void SetName()
+		{
+			long userId = m_Thread.ThreadType == ThreadType.DirectMessage ? m_Thread.DirectMessageUsersId() : -1L;
+			Friend friend = userId >= 0L ? FriendsManager.GetPerson(userId) ?? new Friend(userId.ToString(), Friend.eState.none) : null;
+			if (friend == null)
+			{
+				m_TxtName.text = m_Thread.Name;
+				return;
+			}
+			FriendsManager.AddPerson(friend);
+			m_TxtName.text = "...";
+			friend.GetNickname(() => { if (this != null) m_TxtName.text = friend.Nickname; });
 		}
 
 		private void OnDestroy()
