@@ -156,9 +156,12 @@ namespace Tests.Groups006
             await using GameServer server = await GameServer.StartAsync();
 
             string owner = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click GroupsCell\nuntil \"Beach Club\"\n" + ToTheNameStep
-                + CreateSunsetCrew + ToTheChat + "wait 1s\ntype Panel_GroupChat(Clone)/Input Hello from Player\nuntil \"Hello from Player\"\nwait 1s\nscreen\n"
+                + CreateSunsetCrew + ToTheChat + "wait 1s\ntype Panel_GroupChat(Clone)/Input Hello from Player\nwait 0.1s\ntype Panel_GroupChat(Clone)/Input At sunset\nuntil \"Hello from Player\"\nwait 1s\nscreen\n"
                 + InviteTheNewcomer + "quit\n");
-            Assert.Contains("button \"Hello from Player", ScreenAfter(owner, "until: saw \"Hello from Player\""));
+            // Two lines sent back to back (of one second, as the server times them) show both, in the order sent. (The second
+            // goes a moment after the first: the chat client's sends, both under way at once, can overtake each other.)
+            const string SentInOrder = "button \"Hello from Player[^\n]*\n[^\n]*button \"At sunset";
+            Assert.Matches(SentInOrder, ScreenAfter(owner, "until: saw \"Hello from Player\""));
 
             // The newcomer joins, writes and stays in the chat; the owner comes back, finds his line and answers.
             const string NamedPlayer = "until: saw \"button \"Player\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)\"";
@@ -176,8 +179,13 @@ namespace Tests.Groups006
             ownerAgain.Send("until \"Later from Newcomer\" 30s\nscreen\n");
             await ownerAgain.SeenAsync("until: saw \"Later from Newcomer\"");
             await ChatAnswersAfterAsync(server, 0);
-            string member = newcomer.End("quit\n");
+            // Two more from the owner, likewise, come in to the newcomer, who has the chat open: both, in the order sent.
+            ownerAgain.Send("type Panel_GroupChat(Clone)/Input Two at once\nwait 0.1s\ntype Panel_GroupChat(Clone)/Input In order\n");
+            string member = newcomer.End("until \"Two at once\" 20s\nuntil \"In order\" 20s\nscreen\nquit\n");
+            Assert.Matches("button \"Two at once[^\n]*\n[^\n]*button \"In order", PlayerRun.LastScreen(member));
             string chat = ScreenAfter(member, NamedPlayer);
+            // The newcomer, come later, reads both of the owner's first lines, in their order.
+            Assert.Matches(SentInOrder, chat);
             // The other member's line comes with a header naming its sender.
             Assert.Contains("button \"Player\"  @UGUI(Clone)/Canvas/Panel_GroupChat(Clone)", chat);
             Assert.Contains("button \"Hello from Player", chat);
