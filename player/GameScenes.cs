@@ -3,9 +3,9 @@
 // them and kept across scene loads; each scene adds its own MonoBehaviour (LoginBootstrap, NewUserBootstrap, Main;
 // Main also the game's SmartFoxWrapper, TutorialManager, LifeClient, Apartment, ApartmentFileHandler,
 // ContextInteractionManager, the live camera rig, PetkinApi and NUXManager; the roots go in this order when the scene
-// closes, so the tutorial manager lets go of LifeClient's event before LifeClient unregisters). Serialized fields get blank placeholders, as
-// the engine gives a scene's missing assets. A class of the game's start that is not in the build yet leaves its
-// root empty, with a warning.
+// closes, so the tutorial manager lets go of LifeClient's event before LifeClient unregisters). Serialized fields
+// get blank placeholders, as the engine gives a scene's missing assets. A class of the game's start that is not in
+// the build yet leaves its root empty, with a warning.
 using System;
 using System.Collections.Generic;
 using GARRAREX;

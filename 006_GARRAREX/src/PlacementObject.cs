@@ -178,20 +178,17 @@ public class PlacementObject : MonoBehaviour
 	public Bounds GetWorldBounds()
 	{
 		Renderer[] renderers = GetComponentsInChildren<Renderer>(true);
-		if (renderers.Length == 0)
+		Bounds[] boxes = renderers.Length > 0
+			? System.Array.ConvertAll(renderers, renderer => renderer.bounds)
+			: System.Array.ConvertAll(GetComponentsInChildren<Collider>(true), collider => collider.bounds);
+		if (boxes.Length == 0)
 		{
-			Collider[] colliders = GetComponentsInChildren<Collider>(true);
-			Bounds box = colliders.Length > 0 ? colliders[0].bounds : new Bounds(transform.position, Vector3.zero);
-			foreach (Collider collider in colliders)
-			{
-				box.Encapsulate(collider.bounds);
-			}
-			return box;
+			return new Bounds(transform.position, Vector3.zero);
 		}
-		Bounds bounds = renderers[0].bounds;
-		for (int i = 1; i < renderers.Length; ++i)
+		Bounds bounds = boxes[0];
+		for (int i = 1; i < boxes.Length; ++i)
 		{
-			bounds.Encapsulate(renderers[i].bounds);
+			bounds.Encapsulate(boxes[i]);
 		}
 		return bounds;
 	}

@@ -39,13 +39,18 @@ namespace GARRAREX.LibChat
 		private void SetName()
 		{
 			long userId = m_Thread.ThreadType == ThreadType.DirectMessage ? m_Thread.DirectMessageUsersId() : -1L;
-			Friend friend = userId >= 0L ? FriendsManager.GetPerson(userId) ?? new Friend(userId.ToString(), Friend.eState.none) : null;
-			if (friend == null)
+			if (userId < 0L)
 			{
 				m_TxtName.text = m_Thread.Name;
 				return;
 			}
-			FriendsManager.AddPerson(friend);
+			// A direct message is named by the person in it, as ChatDetails names it.
+			Friend friend = FriendsManager.GetPerson(userId.ToString());
+			if (friend == null)
+			{
+				friend = new Friend(userId.ToString(), Friend.eState.none);
+				FriendsManager.AddPerson(friend);
+			}
 			m_TxtName.text = "...";
 			friend.GetNickname(() => { if (this != null) m_TxtName.text = friend.Nickname; });
 		}

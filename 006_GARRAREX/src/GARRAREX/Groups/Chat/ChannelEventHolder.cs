@@ -37,7 +37,10 @@ namespace GARRAREX.Groups.Chat
 		/// <summary>False once a request for older events brought nothing.</summary>
 		public bool AllowHistoricalRequest { get; private set; } = true;
 
-		/// <summary>The channel's events, oldest first (a new list each time); those of one second (the times are whole seconds) by their ids, which the server gives in order.</summary>
+		/// <summary>
+		/// The channel's events, oldest first (a new list each time); those of one second (the times are whole
+		/// seconds) by their ids, which the server gives in order.
+		/// </summary>
 		public List<IEvent> GetEvents => m_Channel.GetEvents().OrderBy(e => e.Root.Timestamp).ThenBy(e => e.Root.ID, StringComparer.Ordinal).ToList();
 
 		/// <summary>The messages sent and not confirmed yet, as events.</summary>
