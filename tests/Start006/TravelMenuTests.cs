@@ -23,7 +23,7 @@ namespace Tests.Start006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots
-                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n" + ToTheSpots + "click Panel_TravelSocialSpots(Clone)/BtnSortingOption\nuntil \"Name: Z to A\"\nclick \"Name: Z to A\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\nclick Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\nscreen\n" + PlayerRun.InRoom + "screen\n"
+                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n" + ToTheSpots + "click Panel_TravelSocialSpots(Clone)/BtnSortingOption\nuntil \"Name: Z to A\"\nclick \"Name: Z to A\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\nclick Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nscreen\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\nscreen\n" + PlayerRun.InRoom + "screen\n"
                 + "click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"History\\\"\"\nclick BtnHistory\nuntil \"text \\\"History\\\"  " + Header + "\"\nuntil no \"button \\\"Beach\\\"\"\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Plaza\\\"\"\nclick BtnLanguage\nuntil Container/fr/Btn\nclick Français\n"
@@ -42,6 +42,9 @@ namespace Tests.Start006
             Assert.True(plaza > 0 && plaza < sorted.IndexOf("button \"Avacraft\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller", StringComparison.Ordinal), "Z to A");
             // The spot picked: its details name it.
             Assert.Contains("until: saw \"text \"Plaza\"  " + Details + "sceneName\"", output);
+            // Its capacity is the zone's room capacity, the players it fills a room to.
+            string details = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/TravelSceneInfo/btnEnter", StringComparison.Ordinal)));
+            Assert.Contains("text \"" + StubServer.SmartFox.SmartFoxServer.For(server.App).Zone.RoomCapacity + "\"  " + Details + "userCapacityTxt", details);
             // The way on: the chosen spot travelled to, the room entered.
             Assert.Contains("State Travel Spot - AreaID:1 SocialTitle:Plaza Title:Plaza", output);
             Assert.Contains("State_BeginTraveling OnEnter", output);

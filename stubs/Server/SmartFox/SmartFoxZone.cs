@@ -620,6 +620,9 @@ namespace StubServer.SmartFox
             // The zone's own spaces (no owner) are named in their header as the game names a social spot (HeaderData.SocialSpotName).
             if (area.Owner == null && header["name_override_literal"] == null)
                 header["name_override_literal"] = area.Name;
+            // Their capacity (HeaderData's "MaxUsers", which the players' spaces carry) is the zone's room capacity.
+            if (area.Owner == null && header["MaxUsers"] == null)
+                header["MaxUsers"] = RoomCapacity;
             // The apartment's shop item (the game saves it as the area's "item_id") names its scene.
             if (header["shop_item_id"] == null && area.Header?["item_id"] is JsonValue item)
                 header["shop_item_id"] = item.DeepClone();
