@@ -524,7 +524,8 @@ public class PlacementSystem : MonoBehaviour
 	/// <summary>Moves the held object onto the hit zone floor or onto another object's surface.</summary>
 	private void MoveHeldObject(RaycastHit hit)
 	{
-		PlacementObject surfaceObject = ObjectOf(hit);
+		SurfaceCollider surface = hit.collider.GetComponent<SurfaceCollider>();
+		PlacementObject surfaceObject = surface != null ? surface.ContainerObject : null;
 		ApartmentZone zone = hit.collider.GetComponentInParent<ApartmentZone>();
 		if (surfaceObject != null && surfaceObject != m_PlacementObject)
 		{

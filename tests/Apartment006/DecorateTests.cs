@@ -154,14 +154,20 @@ namespace Tests.Apartment006
                 + "drag Panel_EditApartment(Clone)/HitArea 211\nclick Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n"
                 + "click EditApartmentSideButton_save/Button\nuntil \"Some items overlap\" 10s\n", 7);
             Assert.Contains("text \"Some items overlap or are out of place. Move them before you finish.\"", overlap);
+            // Picked up and put down with the pointer on the chair's side (its ray meets the chair before the floor; the boxes 0.5 m apart): Save refuses too.
+            string side = await Screen(player, "click Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_LeftRightButtons(Clone)/BtnRight\nuntil no Panel_Popup(Clone)\n"
+                + "click Panel_EditApartment(Clone)/HitArea\nuntil no FurnitureAdjust/Card/Slider 10s\ndrag Panel_EditApartment(Clone)/HitArea 235\n"
+                + "click Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n"
+                + "click EditApartmentSideButton_save/Button\nuntil \"Some items overlap\" 10s\n", 8);
+            Assert.Contains("text \"Some items overlap or are out of place. Move them before you finish.\"", side);
             // The sofa picked up and set apart (about 3.3 m ahead): both are saved.
             string saved = await Screen(player, "click Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_LeftRightButtons(Clone)/BtnRight\nuntil no Panel_Popup(Clone)\n"
                 + "click Panel_EditApartment(Clone)/HitArea\nuntil no FurnitureAdjust/Card/Slider 10s\ndrag Panel_EditApartment(Clone)/HitArea 100\n"
                 + "click Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\n"
-                + "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 8);
+                + "click EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 9);
             Assert.Contains("text \"Your home is saved.\"", saved);
             // Its message tapped away, the room's drawer is back.
-            Assert.Contains("cell_EditApartment/Button", await Screen(player, "click Panel_Speech(Clone)/Overlay\nuntil cell_EditApartment/Button 10s\n", 9));
+            Assert.Contains("cell_EditApartment/Button", await Screen(player, "click Panel_Speech(Clone)/Overlay\nuntil cell_EditApartment/Button 10s\n", 10));
             for (int i = 0; i < 300 && !LayoutHolds(module, "chair_wood_01"); i++)
             {
                 await Task.Delay(100);
