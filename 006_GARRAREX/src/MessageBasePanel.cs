@@ -47,19 +47,21 @@ public class MessageBasePanel : MonoBehaviour
 		}
 
 		string senderId = m_Data.Message.SenderID;
+		// A system sender: State_Mail.OnCellCreated's ids and flags.
+		bool system = senderId == "2" || senderId == "6" || m_Data.Message.FromModerator || m_Data.Message.FromAdmin;
 		if (m_TxtDate != null)
 		{
 			m_TxtDate.text = GARRAREX.Utils.UnixTime.DateTimeSeed.AddMilliseconds(m_Data.Message.SentDate).ToString(Localisation.DateFormat);
 		}
 		if (m_ImgSender != null)
 		{
-			m_ImgSender.LoadImage(ZString.Format("user://{0}", senderId));
+			// A player's picture comes from the profile pictures, as the list's cell takes it; a system sender gets the badge (or his mail's logo).
+			m_ImgSender.LoadImage(system ? State_Mail.GetDisplayLogo(m_Data.Message.Extras, "local://Mail/admin_badge") : ZString.Format("profileimg://{0}", senderId));
 		}
 		if (m_TxtSender != null)
 		{
-			// A system sender (State_Mail.OnCellCreated's ids and flags) is named by the mail's extras, as the list names him.
-			if ((senderId == "2" || senderId == "6" || m_Data.Message.FromModerator || m_Data.Message.FromAdmin)
-				&& m_Data.Message.Extras != null && m_Data.Message.Extras.GetValidEntry("display_name", out string displayName))
+			// A system sender is named by the mail's extras, as the list names him.
+			if (system && m_Data.Message.Extras != null && m_Data.Message.Extras.GetValidEntry("display_name", out string displayName))
 			{
 				m_Sender = null;
 				m_TxtSender.text = displayName;

@@ -65,6 +65,11 @@ namespace Tests.Chat006
             Assert.Contains("text \"Welcome to the neighbourhood!\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/MessagePanel/TxtContent", mailbox);
             Assert.Contains("text \"(unread)\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect/Scroller/Scroller/Container/0/ObjUnread/Label", mailbox);
             Assert.DoesNotContain("EmptyListState", mailbox);
+            // Report shows only for a mail selected (the friend's), not on the first mailbox screen.
+            Assert.Contains("button \"Report\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/BtnReport", mailbox);
+            Assert.DoesNotContain("Panel_Mail(Clone)/BtnReport", PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Mail(Clone)/BtnInfoRect/BtnInfo"))));
+            // An opened mail's top bar takes the player's picture through the profile pictures and the team's badge, as the list does.
+            Assert.DoesNotContain("Unknown scheme for user://", output);
             // The game's own welcome mail and the team's gift come from the system sender: the list and the opened mail name
             // the team (its extra's display name, as State_Mail names a system sender), and the welcome mail offers no reply.
             Assert.Contains("text \"The team\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect/Scroller/Scroller/Container/0/TxtName", mailbox);
@@ -76,6 +81,8 @@ namespace Tests.Chat006
             string teamGift = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect/Scroller/Scroller/Container/5002/Btn")));
             Assert.Contains("text \"The team\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/ScrollerRect/Scroller/Scroller/Container/5003/TxtName", teamGift);
             Assert.Contains("text \"The team\"  @UGUI(Clone)/Canvas/Panel_Mail(Clone)/Panels/GiftPanel/TxtSender", teamGift);
+            // The team's mail is flagged as an admin's (sender_flags), so it offers no Report.
+            Assert.DoesNotContain("Panel_Mail(Clone)/BtnReport", teamGift);
             Assert.Contains("until: saw \"text \"Delete this mail?\"\"", output);
             Assert.Contains("until: gone \"Container/5001/Btn\"", output);
             int earned = output.IndexOf("until: saw \"You earned 250 Avacoins!\"");

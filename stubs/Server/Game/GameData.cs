@@ -236,10 +236,10 @@ namespace StubServer.Game
             {
                 data.Rewards.Add(reward.Key, reward.Value.DeepClone().AsObject());
             }
-            // Mail waiting at the start, in the game's Message form (GameWebModule.Mail.cs); "from" 2, the game's system sender, is no account.
+            // Mail waiting at the start, in the game's Message form (GameWebModule.Mail.cs); "from" 2, the game's system sender, is no account (an admin).
             foreach (JsonNode node in seed["mail"]?.AsArray() ?? new JsonArray())
             {
-                data.Accounts[(long)node["to"]].Messages.Add(GameWebModule.Mail(data, data.Accounts.GetValueOrDefault((long)node["from"]) ?? new Account { UserId = (long)node["from"] }, (string)node["mail_type"], node["mail_data"], node["params_data"]));
+                data.Accounts[(long)node["to"]].Messages.Add(GameWebModule.Mail(data, data.Accounts.GetValueOrDefault((long)node["from"]) ?? new Account { UserId = (long)node["from"], Admin = true }, (string)node["mail_type"], node["mail_data"], node["params_data"]));
             }
             foreach (JsonNode node in seed["market_feed"]?.AsArray() ?? new JsonArray())
             {

@@ -1,5 +1,5 @@
 // Stand-in for the game's web API (006_GARRAREX's WebServices): the mail service's routes. Each account's mail is kept
-// in the game's own Message form ({"message_id", "sender_id", "sender_nickname", "mail_type", "mail_data",
+// in the game's own Message form ({"message_id", "sender_id", "sender_nickname", "sender_flags", "mail_type", "mail_data",
 // "params_data", "date_sent", "read", "deleted"}, an invite also its "signature"); the seed's "mail" lists mail already waiting ({"to", "from",
 // "mail_type", "mail_data", "params_data"}). A reward attached to a mail (params_data.reward_list, ids of the seed's
 // "rewards") is collected once by its receiver: 404 for a reward no mail of hers holds, 409 once collected.
@@ -30,6 +30,7 @@ namespace StubServer.Game
             return new JsonObject
             {
                 ["message_id"] = data.NextId(), ["sender_id"] = sender.UserId, ["sender_nickname"] = sender.Username,
+                ["sender_flags"] = new JsonObject { ["admin"] = sender.Admin },
                 ["mail_type"] = type, ["mail_data"] = mailData?.DeepClone(), ["params_data"] = paramsData?.DeepClone(),
                 ["date_sent"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), ["read"] = false, ["deleted"] = false,
             };
