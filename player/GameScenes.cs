@@ -85,10 +85,10 @@ namespace Player
             });
             // The areas the server stand-in offers (public/plaza, public/beach, the players' apartments/loft): their art is missing, so each scene is one blank root.
             foreach (string area in new[] { "plaza", "beach", "loft" }) SceneManager.RegisterScene(area, () => new GameObject(area));
-            // The loft apartment item's scene (Areas/Apartment/a_loft): one room's placement zone, and the placement and wall-hanging systems that edit it.
-            SceneManager.RegisterScene("a_loft", () =>
+            // The loft and studio apartment items' scenes (Areas/Apartment/a_loft, a_studio): one room's placement zone, and the placement and wall-hanging systems that edit it.
+            foreach (string apartment in new[] { "a_loft", "a_studio" }) SceneManager.RegisterScene(apartment, () =>
             {
-                GameObject loft = new GameObject("a_loft");
+                GameObject loft = new GameObject(apartment);
                 Child(loft, "Room0Zone", "ApartmentZone", "m_Capacity", 50);
                 foreach (string system in new[] { "PlacementSystem", "WallHangingSystem" })
                 {
@@ -126,8 +126,6 @@ namespace Player
             SceneManager.RegisterScene("builder", () => new GameObject("builder"));
             // The gated VIP Lounge (public/lounge): blank too.
             SceneManager.RegisterScene("lounge", () => new GameObject("lounge"));
-            // The studio apartment item's scene (Areas/Apartment/a_studio), where its players' studios are visited: blank too.
-            SceneManager.RegisterScene("a_studio", () => new GameObject("a_studio"));
             PlayerScreen.GameStateStack = GameStates;
         }
 

@@ -105,6 +105,37 @@ namespace Tests.Apartment006
             again.End("quit\n");
         }
 
+        /// <summary>
+        /// In a studio (G01): Stella in her own studio (its scene as the loft's) opens the editor from the drawer, puts her owned chair
+        /// down about 3.3 m ahead and saves; left for the front end and entered again, the chair stands where it was saved.
+        /// </summary>
+        [Fact]
+        public async Task StellaPutsHerChairDownInHerStudioAndSavesAndItStandsThereOnHerNextVisit()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            GameWebModule module = GameWebModule.Of(server.App);
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn.Replace("player@", "shopc1@").Replace("password1", "password55") + PlayerRun.ToTheFrontEnd);
+            string editor = await Screen(player, ToTheEditor + "click Category_seating/Btn\nuntil Item_chair_wood_01/ImgBackground\n", 1);
+            Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing]", editor);
+            string saved = await Screen(player, "drag Item_chair_wood_01 900\nuntil no Category_seating/Btn\ndrag Panel_EditApartment(Clone)/HitArea 100\n"
+                + "click Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\nclick EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 2);
+            Assert.Contains("text \"Your home is saved.\"", saved);
+            for (int i = 0; i < 300 && module.Data.Areas["3020"].Layout == null; i++)
+            {
+                await Task.Delay(100);
+            }
+            lock (module.Data.Lock)
+            {
+                Assert.Matches("\"itemID\":\"chair_wood_01\"[^}]*\"pos\":\\[0\\.0,-1\\.55,3\\.29", module.Data.Areas["3020"].Layout.ToJsonString());
+            }
+            player.Send("click Panel_Speech(Clone)/Overlay\nuntil cell_EditApartment/Button 10s\nclick Panel_LiveDrawer(Clone)/Drawer/ContentArea/SquaredButtons/Container/cell_Exit/Button\n"
+                + "until ButtonHolder/Ok\nclick ButtonHolder/Ok\nuntil Panel_Frontend2(Clone)/ApartmentsCell 60s\n" + ToTheEditor + "tree\n");
+            string tree = PlayerRun.LastScreen(await player.SeenAsync("scene 'DontDestroyOnLoad'"), "scene 'Main'");
+            Assert.Matches("\nscene 'a_studio'\n[^\n]*\n    Room0Zone[^\n]*\n      Container\n[^\n]*PlacementObject[^\n]*at \\(0\\.0, -1\\.[56], 3\\.3\\)", tree);
+            player.End("quit\n");
+        }
+
         [Fact]
         public async Task AnItemNotOwnedIsBoughtInTheItemPickerThenPlacedAndSaved()
         {
