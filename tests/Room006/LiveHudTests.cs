@@ -72,9 +72,21 @@ namespace Tests.Room006
 				Assert.Contains("text \"Animations\"  @UGUI(Clone)/Canvas/" + Picker + "TxtTitle", categories);
 				Assert.Contains("button \"Dances\"  @UGUI(Clone)/Canvas/" + Cells + "DanceItemPicker_Category_Dances/Btn", categories);
 
+				// A search lists what matches; its Clear empties the field and the whole list (Salsa, Hug) returns.
+				player.Send("type " + Picker + "SearchController/Input sal\nuntil DanceItemPicker_Item_Salsa\nscreen\n");
+				string searched = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				Assert.DoesNotContain("DanceItemPicker_Item_Hug", searched);
+				Assert.Contains("button \"Clear\"  @UGUI(Clone)/Canvas/" + Picker + "SearchController/BtnClear", searched);
+				player.Send("click " + Picker + "SearchController/BtnClear\nuntil DanceItemPicker_Item_Hug\nscreen\n");
+				string cleared = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
+				Assert.Contains("input \"\"  @UGUI(Clone)/Canvas/" + Picker + "SearchController/Input", cleared);
+				Assert.Contains("button \"Salsa\"  @UGUI(Clone)/Canvas/" + Cells + "DanceItemPicker_Item_Salsa", cleared);
+				Assert.Contains("button \"Hug\"  @UGUI(Clone)/Canvas/" + Cells + "DanceItemPicker_Item_Hug", cleared);
+				player.Send("click " + Picker + "BtnBack\nuntil DanceItemPicker_Category_Poses\n");
+
 				// Dances: the folders, the player's own dance (the seed's Salsa) under "My dances"; pressed, it plays to the room.
 				player.Send("click DanceItemPicker_Category_Dances/Btn\nuntil DanceItemPicker_Item_Salsa\nclick DanceItemPicker_Item_Salsa\nuntil " + Picker + "BtnFavourite\nscreen\n");
-				string dances = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
+				string dances = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 4));
 				Assert.Contains("text \"No favourites yet\"", dances);
 				Assert.Contains("button \"My dances\"", dances);
 				Assert.Contains("button \"Add to favourites\"  @UGUI(Clone)/Canvas/" + Picker + "BtnFavourite", dances);
@@ -91,7 +103,7 @@ namespace Tests.Room006
 
 				// Favoured: the button turns, the Favourites folder lists it, and the user entry is saved on the server.
 				player.Send("click " + Picker + "BtnFavourite\nuntil \"Remove from favourites\"\nscreen\n");
-				string favoured = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
+				string favoured = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 5));
 				Assert.DoesNotContain("No favourites yet", favoured);
 				Assert.Equal(2, favoured.Split("DanceItemPicker_Item_Salsa").Length - 1);
 				// The save reaches the server after the button turns.

@@ -7,7 +7,8 @@ namespace GARRAREX.UI
 {
 	/// <summary>
 	/// A search bar that collapses to a button of CollapseSize wide and expands over its parent's
-	/// width. Submitting the text (return or the search button) reports it through OnSearchPressed.
+	/// width. Submitting the text (return or the search button) reports it through OnSearchPressed,
+	/// as the clear button reports the emptied text.
 	/// </summary>
 	public class SearchController : MonoBehaviour
 	{
@@ -78,6 +79,7 @@ namespace GARRAREX.UI
 		public void OnBtnClear()
 		{
 			SetState(false, false, true);
+			OnSubmit(string.Empty);
 		}
 
 		private void OnSelected(string text)
