@@ -8,7 +8,8 @@ namespace Tests.Shop006
     /// The item viewer's moods and furniture view, from the storefronts' search (the tourist owns neither item): eyes
     /// show the Mood button (mood-affected slots), which moves the avatar to the next mood, and the zoom (out of the eyes' slot and
     /// back in); a furniture item opens in the
-    /// furniture camera mode with its name and price, and no Mood button. (A second search from the same storefront
+    /// furniture camera mode with its name and price, and no Mood button; back in the results, the wooden floor loads its
+    /// bundle onto the stage too. (A second search from the same storefront
     /// does not open here, so each is its own session.) An item with a brand (the Gala dress) shows the brand button,
     /// which opens the brand's page.
     /// </summary>
@@ -44,13 +45,27 @@ namespace Tests.Shop006
         public async Task FurnitureOpensInTheFurnitureView()
         {
             await using GameServer server = await GameServer.StartAsync();
-            string output = PlayerRun.Run(server, LogInAsTourist + PlayerRun.ToTheFrontEnd + Search + "chair\nuntil chair_wood_01/Btn\nclick chair_wood_01/Btn\n"
-                + "until \"Wooden chair\" 60s\nuntil DefaultPurchaseView/BtnBuy\nscreen\nquit\n");
+            string output;
+            using (PlayerRun player = PlayerRun.Start(server))
+            {
+                player.Send(LogInAsTourist + PlayerRun.ToTheFrontEnd + Search + "wood\nuntil floor_wood_01/Btn\nclick chair_wood_01/Btn\n"
+                    + "until \"Wooden chair\" 60s\nuntil DefaultPurchaseView/BtnBuy\nscreen\n");
+                await player.SeenAsync("ItemViewer changed state: Active");
+                // Back to the results, the wooden floor (a wall or floor shows its bundle's texture on the preview model).
+                player.Send("click Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil no Panel_ShopItemViewer(Clone)\nclick floor_wood_01/Btn\n"
+                    + "until \"Wooden floor\" 60s\n");
+                await player.SeenAsync("ItemViewer changed state: Active", 2);
+                output = player.End("quit\n");
+            }
             string chair = PlayerRun.LastScreen(output);
             Assert.Contains("Camera: Mode Change Happened - Mode:ItemViewerFurniture", output);
             Assert.Contains("text \"200\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/ObjPurchaseInfo/Cost/TxtValue", chair);
             Assert.Contains("button \"Buy\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", chair);
             Assert.DoesNotContain("BtnMood", chair);
+            // The floor's bundle is in the CDN's platform folder and its mainAsset is on the stage, as the chair's.
+            Assert.Contains("standalone/content/furniture/floor_wood_01.assetbundle finished with status Success_Downloaded", output);
+            Assert.DoesNotContain("Error: Resource Request", output);
+            Assert.DoesNotContain("Error: ItemViewer - ", output);
         }
 
         [Fact]
