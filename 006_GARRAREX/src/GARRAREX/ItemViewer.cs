@@ -330,12 +330,12 @@ namespace GARRAREX
 			{
 				case "walls":
 				case "Walls":
-					model = CreatePreviewModel(m_WallPreviewModel, item, bundle.LoadAsset<Texture2D>("mainAsset"));
+					model = CreatePreviewModel(m_WallPreviewModel, item, assetRequest.asset as Texture2D);
 					type = Temp.ItemInformation.Type.Wall;
 					break;
 				case "floors":
 				case "Floors":
-					model = CreatePreviewModel(m_FloorPreviewModel, item, bundle.LoadAsset<Texture2D>("mainAsset"));
+					model = CreatePreviewModel(m_FloorPreviewModel, item, assetRequest.asset as Texture2D);
 					type = Temp.ItemInformation.Type.Floor;
 					break;
 				default:
