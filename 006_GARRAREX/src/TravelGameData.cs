@@ -72,7 +72,8 @@ public class SceneTravelGameData : TravelGameData
 	{
 		base.Deserialise(data);
 		data.GetValidEntry("AreaId", out int areaId, -1);
-		Area area = new Area { areaId = areaId, title = Name };
+		// Its header names it as the zone's spots name themselves (the list's details and Enter read it).
+		Area area = new Area { areaId = areaId, title = Name, header = new HeaderData { Title = Name, nameOverride = Name, descriptionOverride = Description } };
 		SceneData = new SpaceInfoDataObject(area);
 	}
 }

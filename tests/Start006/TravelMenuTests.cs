@@ -11,6 +11,7 @@ namespace Tests.Start006
     /// connecting first), a spot of the list (State_TravelSocialSpots) and Enter; State_BeginTraveling joins that area's
     /// room (its loading screen up meanwhile) and the screen shows the room. The spots' History lists those entered; the menu's Friends lists the friends with their apartments.
     /// The spots' chat language (the configuration's list), once picked, leaves the spots of the other languages out of the list.
+    /// The menu's Games lists the served games: a link's Enter follows it (the fashion front), a scene's joins its area.
     /// </summary>
     public class TravelMenuTests
     {
@@ -23,11 +24,15 @@ namespace Tests.Start006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots
-                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n" + ToTheSpots + "click Panel_TravelSocialSpots(Clone)/BtnSortingOption\nuntil \"Name: Z to A\"\nclick \"Name: Z to A\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\nclick Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\nscreen\n" + PlayerRun.InRoom + "screen\n"
+                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n"
+                + "click Panel_Frontend2(Clone)/TravelCell\nuntil GamesItem/Btn\nclick GamesItem/Btn\nuntil \"button \\\"Fashion Contest\\\"\"\nscreen\nclick \"Fashion Contest\"\nuntil \"text \\\"Fashion Contest\\\"  " + Details + "sceneName\"\nclick Enter\n"
+                + "until Panel_FashionFront(Clone)/ButtonContest\nscreen\nclick Panel_FashionFront(Clone)/BtnExit\nuntil no Panel_FashionFront(Clone)\nclick Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n" + ToTheSpots + "click Panel_TravelSocialSpots(Clone)/BtnSortingOption\nuntil \"Name: Z to A\"\nclick \"Name: Z to A\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\nclick Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\nscreen\n" + PlayerRun.InRoom + "screen\n"
                 + "click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"History\\\"\"\nclick BtnHistory\nuntil \"text \\\"History\\\"  " + Header + "\"\nuntil no \"button \\\"Beach\\\"\"\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Plaza\\\"\"\nclick BtnLanguage\nuntil Container/fr/Btn\nclick Français\n"
-                + "until \"button \\\"Français\\\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage\"\nclick Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Beach\\\"\"\nscreen\nquit\n");
+                + "until \"button \\\"Français\\\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage\"\nclick Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Beach\\\"\"\nscreen\n"
+                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick GamesItem/Btn\nuntil \"button \\\"Beach Games\\\"\"\nclick \"Beach Games\"\nuntil \"text \\\"Beach Games\\\"  " + Details + "sceneName\"\nclick Enter\n"
+                + "until Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton(Clone)/ButtonHolder/Ok\nclick Ok\n" + PlayerRun.InRoom + "screen\nquit\n");
             // The spot list: the zone's public areas, one cell each, under the travel states.
             int list = output.IndexOf("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Travel > State_TravelFront > State_TravelSocialSpots", StringComparison.Ordinal);
             Assert.True(list > 0, "the spot list's screen");
@@ -69,9 +74,24 @@ namespace Tests.Start006
             // list opened again holds the French Beach without the English Plaza.
             Assert.Contains("clicked UGUI(Clone)/Canvas/Panel_LanguageSFS(Clone)/PanelParent/Scroller/Scroller/Container/fr/Btn", output);
             Assert.Contains("until: saw \"button \"Français\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage\"", output);
-            string french = PlayerRun.LastScreen(output);
+            string french = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/TypeItems/GamesItem/Btn", StringComparison.Ordinal)));
             Assert.Contains("button \"Beach\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/2/Btn", french);
             Assert.DoesNotContain("button \"Plaza\"", french);
+            // E01/E02 Games: the menu's Games tile lists the served games by name; the link's Enter opens the fashion front
+            // (avakinlife://fashion), the scene's joins its area (the Beach, area 2) from the room, past the leave prompt.
+            const string Spots = "@UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/";
+            string games = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/avakinlife://fashion/Btn", StringComparison.Ordinal)));
+            Assert.Contains("button \"Games\"  @UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/TypeItems/GamesItem/Btn", games);
+            Assert.Contains("text \"Games\"  " + Spots + "ScreenHeader/TxtTitle", games);
+            Assert.Contains("button \"Beach Games\"  " + Spots + "SideBarScroller/Scroller/Container/2/Btn", games);
+            Assert.Contains("button \"Fashion Contest\"  " + Spots + "SideBarScroller/Scroller/Container/avakinlife://fashion/Btn", games);
+            Assert.Contains("> State_TravelFront > State_TravelSocialSpots", games);
+            string fashion = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/BtnExit", StringComparison.Ordinal)));
+            Assert.Contains("button \"Enter a Contest\"  @UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/ButtonContest/Button", fashion);
+            Assert.Contains("> State_Fashion", fashion);
+            Assert.Contains("State Travel Spot - AreaID:2 SocialTitle:Beach Games Title:Beach Games", output);
+            Assert.Contains("ProcessTime State_BeginTraveling - 2:", output);
+            Assert.Contains("game states: none (app state Live)", PlayerRun.LastScreen(output));
         }
     }
 }

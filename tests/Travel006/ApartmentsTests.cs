@@ -1,11 +1,13 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
 
 namespace Tests.Travel006
 {
     /// <summary>
-    /// Players' apartments as a person finds them (E03): the travel menu's Open entry (State_TravelOpen) lists the top
+    /// Players' apartments as a person finds them (E03): the travel menu's Open entry (State_TravelOpen) starts on the
+    /// served featured apartments (one entered joins it) and lists the top
     /// 20 of the zone's players' areas (`me/rl`), the favourites (details by id) and the history; a space picked there
     /// is made a favourite (kept in the user entry "Favourites"); the travel menu's search (State_TravelUserSearch)
     /// finds a friend's apartments by the friend's name (TravelManager, the web API's area headers) and enters one
@@ -40,8 +42,16 @@ namespace Tests.Travel006
             using PlayerRun player = PlayerRun.Start(server);
             player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd);
 
-            // The travel menu's Open entry: the top 20 players' apartments, the first one picked.
-            string top20 = await Screen(player, "click Panel_Frontend2(Clone)/TravelCell\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Friend's Loft\\\"\"\n", 1);
+            // The travel menu's Open entry starts on the served featured apartments (the friend's loft, Stan's studio).
+            string featured = await Screen(player, "click Panel_Frontend2(Clone)/TravelCell\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Stan's Studio\\\"\"\n", 1);
+            Assert.Contains("> State_TravelFront > State_TravelOpen", featured);
+            Assert.Contains("button \"Featured\"  " + Open + "Categories/FeaturedBtn", featured);
+            Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", featured);
+            Assert.Contains("button \"Stan's Studio\"  " + Cells + "Btn", featured);
+            Assert.DoesNotContain("Player's Loft", featured);
+
+            // Top 20: the players' apartments, the first one picked.
+            string top20 = await Screen(player, "click Top 20\nuntil \"button \\\"Player's Loft\\\"\"\n", 2);
             Assert.Contains("> State_TravelFront > State_TravelOpen", top20);
             Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", top20);
             Assert.Contains("button \"Player's Loft\"  " + Cells + "Btn", top20);
@@ -51,12 +61,12 @@ namespace Tests.Travel006
             Assert.DoesNotContain("In favourites", top20);
 
             // No favourites yet.
-            string none = await Screen(player, "click Favourites\nuntil \"No favourites yet\"\n", 2);
+            string none = await Screen(player, "click Favourites\nuntil \"No favourites yet\"\n", 3);
             Assert.DoesNotContain("Friend's Loft", none);
             Assert.Contains("button \"Favourite\" (disabled)  " + Open + "BtnFavourite", none);
 
             // Back on the top 20, the friend's loft picked and made a favourite: its cell shows it.
-            string marked = await Screen(player, "click Top 20\nuntil \"button \\\"Friend's Loft\\\"\"\nclick Friend's Loft\nclick Favourite\nuntil \"In favourites\"\n", 3);
+            string marked = await Screen(player, "click Top 20\nuntil \"button \\\"Friend's Loft\\\"\"\nclick Friend's Loft\nclick Favourite\nuntil \"In favourites\"\n", 4);
             int friend = marked.IndexOf("button \"Friend's Loft\"", StringComparison.Ordinal), own = marked.IndexOf("button \"Player's Loft\"", StringComparison.Ordinal);
             int mark = marked.IndexOf("text \"In favourites\"  " + Cells + "FavouriteFill/Label", StringComparison.Ordinal);
             Assert.True(friend >= 0 && own > friend && mark > friend && mark < own, marked);
@@ -64,33 +74,33 @@ namespace Tests.Travel006
 
             // The favourites now list that space alone (the top 20, also marked, is gone first: under load the
             // favourites' details may take longer than a moment to come).
-            string favourites = await Screen(player, "click Favourites\nuntil no \"button \\\"Player's Loft\\\"\"\nuntil \"In favourites\"\n", 4);
+            string favourites = await Screen(player, "click Favourites\nuntil no \"button \\\"Player's Loft\\\"\"\nuntil \"In favourites\"\n", 5);
             Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", favourites);
             Assert.DoesNotContain("Player's Loft", favourites);
 
             // The search by a friend's name: an unknown name is told, the friend's name lists their apartment.
             // E01's search tile and E03's search page before a search say what they are (they showed their keys).
-            string first = await Screen(player, "click BackBtn\nclick UserSearchItem/Btn\nuntil Panel_TravelUserSearch(Clone)/InputField\nuntil MessageContainer/MessageText\n", 5);
+            string first = await Screen(player, "click BackBtn\nclick UserSearchItem/Btn\nuntil Panel_TravelUserSearch(Clone)/InputField\nuntil MessageContainer/MessageText\n", 6);
             Assert.Contains("button \"Search players\"  @UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/TypeItems/UserSearchItem/Btn", first);
             Assert.Contains("text \"Type a friend's name to find their apartments.\"  " + Search + "MessageContainer/MessageText", first);
-            string unknown = await Screen(player, "type Panel_TravelUserSearch(Clone)/InputField Nobody\nuntil \"No friend of yours\"\n", 6);
+            string unknown = await Screen(player, "type Panel_TravelUserSearch(Clone)/InputField Nobody\nuntil \"No friend of yours\"\n", 7);
             Assert.Contains("text \"No friend of yours has that name.\"  " + Search + "MessageContainer/MessageText", unknown);
             Assert.Contains("> State_TravelFront > State_TravelUserSearch", unknown);
-            string found = await Screen(player, "retype Panel_TravelUserSearch(Clone)/InputField friend\nuntil TravelSceneInfo/sceneName\n", 7);
+            string found = await Screen(player, "retype Panel_TravelUserSearch(Clone)/InputField friend\nuntil TravelSceneInfo/sceneName\n", 8);
             Assert.Contains("button \"Friend's Loft\"  " + Search + "SideBarScroller/Scroller/Container/3001/Btn", found);
             Assert.Contains("text \"Friend's Loft\"  " + Search + "TravelSceneInfo/sceneName", found);
             Assert.Contains("text \"Music and sofas\"  " + Search + "TravelSceneInfo/sceneDescription", found);
             Assert.DoesNotContain("MessageContainer/MessageText", found);
 
             // Enter (the search field lets go of the keyboard a moment after the typing): the apartment's room, the player's name tag in it.
-            string room = await Screen(player, "wait 1s\nclick btnEnter\n" + PlayerRun.InRoom, 8);
+            string room = await Screen(player, "wait 1s\nclick btnEnter\n" + PlayerRun.InRoom, 9);
             Assert.Contains("game states: none (app state Live)", room);
             Assert.Contains("text \"Player\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1001/TxtName", room);
             Assert.DoesNotContain("Panel_TravelUserSearch", room);
 
-            // From the room, Open's History lists the space entered (the top 20 seen first, then gone).
-            string history = await Screen(player, "click BtnTravel/Btn\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Player's Loft\\\"\"\nclick HistoryBtn\n"
-                + "until no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Friend's Loft\\\"\"\n", 9);
+            // From the room, Open's History lists the space entered (the featured seen first, then gone).
+            string history = await Screen(player, "click BtnTravel/Btn\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Stan's Studio\\\"\"\nclick HistoryBtn\n"
+                + "until no \"button \\\"Stan's Studio\\\"\"\nuntil \"button \\\"Friend's Loft\\\"\"\n", 10);
             Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", history);
 
             // The travel menu's Friends: both friends; the second one's studio made a favourite by its details'
@@ -99,17 +109,28 @@ namespace Tests.Travel006
                 + "until \"text \\\"Friend's Loft\\\"  " + Friends + "TravelSceneInfo/sceneName\"\nclick Stella (1)\nuntil \"text \\\"Stella's Studio\\\"  " + Friends + "TravelSceneInfo/sceneName\"\n"
                 + "click TravelSceneInfo/btnFavourite\nuntil \"Added to your favourites\" 10s\nclick Friend (1)\nuntil \"text \\\"Friend's Loft\\\"  " + Friends + "TravelSceneInfo/sceneName\"\n"
                 + "click TravelSceneInfo/btnFavourite\nuntil \"Removed from your favourites\" 10s\n"
-                + "click TravelSceneInfo/btnFavourite\nuntil \"Added to your favourites\" 10s\n", 10);
+                + "click TravelSceneInfo/btnFavourite\nuntil \"Added to your favourites\" 10s\n", 11);
             Assert.Contains("button \"Friend (1)\"  " + Friends + "SideBarScroller/Scroller/Container/1002/Btn", toggled);
             Assert.Contains("button \"Stella (1)\"  " + Friends + "SideBarScroller/Scroller/Container/1055/Btn", toggled);
             Assert.Contains("button \"Favourite\"  " + Friends + "TravelSceneInfo/btnFavourite", toggled);
             Assert.Contains("text \"Added to your favourites\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", toggled);
-            string listed = await Screen(player, "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Open\nuntil \"button \\\"Player's Loft\\\"\"\n"
-                + "click Favourites\nuntil no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Friend's Loft\\\"\"\nuntil \"button \\\"Stella's Studio\\\"\"\n", 11);
+            string listed = await Screen(player, "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Open\nuntil \"button \\\"Stan's Studio\\\"\"\n"
+                + "click Favourites\nuntil no \"button \\\"Stan's Studio\\\"\"\nuntil \"button \\\"Friend's Loft\\\"\"\nuntil \"button \\\"Stella's Studio\\\"\"\n", 12);
             Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", listed);
             Assert.Contains("button \"Stella's Studio\"  " + Cells + "Btn", listed);
             Assert.Contains("{\"owner_id\":1002,\"area_id\":3001}", await FavouritesAsync(server));
             Assert.Contains("{\"owner_id\":1055,\"area_id\":3020}", await FavouritesAsync(server));
+
+            // Featured again: Stan's studio picked and entered (from the loft, past the leave prompt) joins it.
+            string entered = await Screen(player, "click FeaturedBtn\nuntil no \"button \\\"Stella's Studio\\\"\"\nuntil \"button \\\"Stan's Studio\\\"\"\nclick \"Stan's Studio\"\nclick Panel_TravelOpen(Clone)/BtnEnter\n"
+                + "until Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton(Clone)/ButtonHolder/Ok\nclick Ok\n" + PlayerRun.InRoom, 13);
+            Assert.Contains("game states: none (app state Live)", entered);
+            StubServer.SmartFox.SmartFoxZone zone = StubServer.SmartFox.SmartFoxServer.For(server.App).Zone;
+            for (int i = 0; i < 600 && !zone.UsersIn("area_3021_0").Contains("1001"); i++)
+            {
+                await Task.Delay(100);
+            }
+            Assert.Contains("1001", zone.UsersIn("area_3021_0"));
             string output = player.End("quit\n");
             Assert.Contains("until: saw \"Removed from your favourites\"", output);
             Assert.Contains("SmartFox status ENTERING_SCENE", output);
