@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.AssetBundleModule): a bundle file that the program ships as data (the
 // bundle signature "UnityFS", then JSON with "assets": each asset by name, a text asset as its text, a prefab as a
-// `.prefab` file's JSON, a texture as {"texture": [width, height]}) hands out those assets; a bundle of other bytes, or an asset it does not name, stays a blank
-// placeholder.
+// `.prefab` file's JSON, a texture as {"texture": [width, height]}) hands out those assets; a bundle of other bytes, or
+// an asset it does not name, stays a blank placeholder.
 using System;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -27,7 +27,7 @@ namespace UnityEngine
             }
             if (asset is JsonValue text && type.IsAssignableFrom(typeof(TextAsset)))
                 return new TextAsset((string)text) { name = name };
-            if (asset?["texture"] is JsonArray size && type.IsAssignableFrom(typeof(Texture2D)))
+            if (asset is JsonObject texture && texture["texture"] is JsonArray size && type.IsAssignableFrom(typeof(Texture2D)))
                 return new Texture2D((int)size[0], (int)size[1]) { name = name };
             if (asset is JsonObject prefab && type.IsAssignableFrom(typeof(GameObject)))
             {
