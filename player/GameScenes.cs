@@ -88,27 +88,27 @@ namespace Player
             // The loft and studio apartment items' scenes (Areas/Apartment/a_loft, a_studio): one room's placement zone, and the placement and wall-hanging systems that edit it.
             foreach (string apartment in new[] { "a_loft", "a_studio" }) SceneManager.RegisterScene(apartment, () =>
             {
-                GameObject loft = new GameObject(apartment);
-                Child(loft, "Room0Zone", "ApartmentZone", "m_Capacity", 50);
+                GameObject root = new GameObject(apartment);
+                Child(root, "Room0Zone", "ApartmentZone", "m_Capacity", 50);
                 foreach (string system in new[] { "PlacementSystem", "WallHangingSystem" })
                 {
                     var go = new GameObject(system);
-                    go.transform.SetParent(loft.transform, false);
+                    go.transform.SetParent(root.transform, false);
                     Placeholder.Fill(go.AddComponent(Find(system)));
                 }
                 // The placement system's camera is the main camera while the editor shows the room through it (the screen blend grabs the screen through it).
-                loft.transform.Find("PlacementSystem/Camera").tag = "MainCamera";
+                root.transform.Find("PlacementSystem/Camera").tag = "MainCamera";
                 // A second room's zone (shown once the apartment's header gives it two active rooms); the first room's paintable floor and wall,
                 // boxes below and ahead of the placement camera (the placement system's, at the scene's origin looking along +z) whose colliders
                 // the pointer's rays hit; and the paint system that paints them.
-                Child(loft, "Room1Zone", "ApartmentZone", "m_RoomIndex", 1);
-                Surface(loft, "Floor0", new Vector3(0f, -1.5f, 5f), new Vector3(10f, 0.2f, 10f));
-                Surface(loft, "Wall0", new Vector3(0f, 1f, 10f), new Vector3(10f, 5f, 0.2f));
-                Child(loft, "PaintSystem", "PaintSystem", "m_Active", false);
+                Child(root, "Room1Zone", "ApartmentZone", "m_RoomIndex", 1);
+                Surface(root, "Floor0", new Vector3(0f, -1.5f, 5f), new Vector3(10f, 0.2f, 10f));
+                Surface(root, "Wall0", new Vector3(0f, 1f, 10f), new Vector3(10f, 5f, 0.2f));
+                Child(root, "PaintSystem", "PaintSystem", "m_Active", false);
                 // The first room's zone floor (its highlight's collider), just below the paintable floor: a held piece goes where the pointer's ray hits it.
                 // The highlight lies on that floor's top, where a new piece starts.
                 var highlight = new GameObject("HighlightZone");
-                Transform zone = loft.transform.Find("Room0Zone");
+                Transform zone = root.transform.Find("Room0Zone");
                 highlight.transform.SetParent(zone, false);
                 highlight.transform.localPosition = new Vector3(0f, -1.55f, 5f);
                 BoxCollider zoneFloor = highlight.AddComponent<BoxCollider>();
@@ -116,11 +116,11 @@ namespace Player
                 zoneFloor.size = new Vector3(10f, 0.1f, 10f);
                 Set(zone.GetComponent(Find("ApartmentZone")), "m_HighlightZone", highlight);
                 // A wall node high on the first room's wall, in front of the paintable wall, where a wall hanging goes; its box is what the pointer's ray hits.
-                GameObject node = Child(loft, "WallNode0", "WallNode", "m_RoomIndex", 0);
+                GameObject node = Child(root, "WallNode0", "WallNode", "m_RoomIndex", 0);
                 node.transform.localPosition = new Vector3(0f, 3f, 9.8f);
                 node.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.1f);
                 // The scene's pathfinding (no graphs), which a visitor's refresh after the owner's save scans again.
-                new GameObject("AstarPath").AddComponent<AstarPath>().transform.SetParent(loft.transform, false);
+                new GameObject("AstarPath").AddComponent<AstarPath>().transform.SetParent(root.transform, false);
             });
             // Avacraft's builder scene (avacraft/builder): blank too.
             SceneManager.RegisterScene("builder", () => new GameObject("builder"));

@@ -163,10 +163,11 @@ namespace StubServer.Game
                 {
                     for (int b = a + 1; b < others.Count; b++)
                     {
-                        if (!voted.Contains(FashionPair(contest, others[a], others[b])))
+                        string pair = FashionPair(contest, others[a], others[b]);
+                        if (!voted.Contains(pair))
                         {
                             again = new JsonArray(FashionPublic(others[a]), FashionPublic(others[b]));
-                            if (FashionPair(contest, others[a], others[b]) != skipped)
+                            if (pair != skipped)
                             {
                                 return GameReply.Ok(new JsonObject { ["entries"] = again });
                             }
