@@ -122,17 +122,24 @@ namespace Tests.Chat006
             Assert.Equal(HttpStatusCode.Conflict, again);
         }
 
-        /// <summary>H10: a recipient search that matches no friend says so in the friend list (Mail_NoSearchResults).</summary>
+        /// <summary>
+        /// H10: a recipient search that matches no friend says so in the friend list (Mail_NoSearchResults), and a search
+        /// that then matches lists the friend without it.
+        /// </summary>
         [Fact]
         public async Task ARecipientSearchMatchingNoFriend_SaysSo()
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
                 + "click BtnMail/Btn\nuntil Panel_Mail(Clone)/BtnNew 60s\nclick Panel_Mail(Clone)/BtnNew\nuntil Panel_MailNewMessage(Clone)/BtnSend\nclick BtnMoreFriends\nuntil Container/1002/Btn 30s\n"
-                + "type InputFilter zzz\nuntil FriendList/TxtEmpty 30s\nscreen\nquit\n");
-            string empty = PlayerRun.LastScreen(output);
-            Assert.Contains("text \"No friends match your search.\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/FriendList/TxtEmpty", empty);
+                + "type InputFilter xyzq\nuntil \"No friends match your search.\" 30s\nscreen\nretype InputFilter fri\nuntil Container/1002/Btn 30s\nscreen\nquit\n");
+            string empty = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("until: saw \"Container/1002/Btn\"", output.IndexOf("until: saw \"No friends match"))));
+            Assert.Contains("text \"No friends match your search.\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/FriendList/Scroller/EmptyListInfo/TxtEmpty", empty);
             Assert.DoesNotContain("Container/1002/Btn", empty);
+            // The list's empty holder shows only while the list is empty: the friend found, the text is gone.
+            string found = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_MailNewMessage(Clone)/FriendList/Scroller/Scroller/Container/1002/TxtName", found);
+            Assert.DoesNotContain("No friends match your search.", found);
         }
 
         [Fact]
