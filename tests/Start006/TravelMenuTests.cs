@@ -25,7 +25,7 @@ namespace Tests.Start006
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n"
-                + "click Panel_Frontend2(Clone)/TravelCell\nuntil GamesItem/Btn\nclick GamesItem/Btn\nuntil \"button \\\"Fashion Contest\\\"\"\nscreen\nclick \"Fashion Contest\"\nuntil \"text \\\"Fashion Contest\\\"  " + Details + "sceneName\"\nclick Enter\n"
+                + "click Panel_Frontend2(Clone)/TravelCell\nuntil GamesItem/Btn\nclick GamesItem/Btn\nuntil \"button \\\"Fashion Contest\\\"\"\nscreen\nclick \"Fashion Contest\"\nuntil \"text \\\"Fashion Contest\\\"  " + Details + "sceneName\"\nscreen\nclick Enter\n"
                 + "until Panel_FashionFront(Clone)/ButtonContest\nscreen\nclick Panel_FashionFront(Clone)/BtnExit\nuntil no Panel_FashionFront(Clone)\nclick Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n" + ToTheSpots + "click Panel_TravelSocialSpots(Clone)/BtnSortingOption\nuntil \"Name: Z to A\"\nclick \"Name: Z to A\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\nclick Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nscreen\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\nscreen\n" + PlayerRun.InRoom + "screen\n"
                 + "click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"History\\\"\"\nclick BtnHistory\nuntil \"text \\\"History\\\"  " + Header + "\"\nuntil no \"button \\\"Beach\\\"\"\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\n"
@@ -50,6 +50,10 @@ namespace Tests.Start006
             // Its capacity is the zone's room capacity, the players it fills a room to.
             string details = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/TravelSceneInfo/btnEnter", output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1/Btn", StringComparison.Ordinal), StringComparison.Ordinal)));
             Assert.Contains("text \"" + StubServer.SmartFox.SmartFoxServer.For(server.App).Zone.RoomCapacity + "\"  " + Details + "userCapacityTxt", details);
+            // Its Enter and its players' count; no age verify button beside Enter (the spot has no age gating).
+            Assert.Contains("button \"Enter\"  " + Details + "btnEnter", details);
+            Assert.Contains("text \"Players: 0\"  " + Details + "userCountTxt", details);
+            Assert.DoesNotContain(Details + "btnVerify", details);
             // The way on: the chosen spot travelled to, the room entered.
             Assert.Contains("State Travel Spot - AreaID:1 SocialTitle:Plaza Title:Plaza", output);
             Assert.Contains("State_BeginTraveling OnEnter", output);
@@ -89,6 +93,15 @@ namespace Tests.Start006
             Assert.Contains("button \"Beach Games\"  " + Spots + "SideBarScroller/Scroller/Container/2/Btn", games);
             Assert.Contains("button \"Fashion Contest\"  " + Spots + "SideBarScroller/Scroller/Container/avakinlife://fashion/Btn", games);
             Assert.Contains("> State_TravelFront > State_TravelSocialSpots", games);
+            // The games' details: Enter and no age verify button beside it (the first, Beach Games, shown as the list opens);
+            // the link's no players' count (none kept from the game before).
+            Assert.Contains("text \"Beach Games\"  " + Details + "sceneName", games);
+            Assert.DoesNotContain(Details + "btnVerify", games);
+            string link = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/TravelSceneInfo/btnEnter", StringComparison.Ordinal)));
+            Assert.Contains("text \"Fashion Contest\"  " + Details + "sceneName", link);
+            Assert.Contains("button \"Enter\"  " + Details + "btnEnter", link);
+            Assert.DoesNotContain(Details + "btnVerify", link);
+            Assert.DoesNotContain(Details + "userCountTxt", link);
             string fashion = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/BtnExit", StringComparison.Ordinal)));
             Assert.Contains("button \"Enter a Contest\"  @UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/ButtonContest/Button", fashion);
             Assert.Contains("> State_Fashion", fashion);
