@@ -105,7 +105,13 @@ public class State_TravelFront : GameState
 				break;
 			case eTravelType.Games:
 				Services.Configuration.GetValue("Travel", out GARRAREX.ConfigurationClasses.Travel travel);
-				OpenList(TravelStateData.eTravelState.Games, travel?.TravelGameInfo, type);
+				// The scene games get their areas as the zone has them (players, capacity), as the spots do.
+				List<SceneTravelGameData> scenes = travel?.TravelGameInfo?.OfType<SceneTravelGameData>().ToList() ?? new List<SceneTravelGameData>();
+				Services.TravelManager.GetPublicApartments(response =>
+				{
+					response.SpaceInfo.ForEach(space => scenes.Find(scene => scene.SceneData.AreaId == space.AreaId)?.SetArea(space.Area));
+					OpenList(TravelStateData.eTravelState.Games, travel?.TravelGameInfo, type);
+				}, scenes.Select(scene => scene.SceneData.AreaId).ToArray());
 				break;
 			case eTravelType.Friends:
 				OpenList(TravelStateData.eTravelState.Friends, Brivator.FriendsManager.FriendsList, type);

@@ -72,8 +72,17 @@ public class SceneTravelGameData : TravelGameData
 	{
 		base.Deserialise(data);
 		data.GetValidEntry("AreaId", out int areaId, -1);
-		// Its header names it as the zone's spots name themselves (the list's details and Enter read it).
-		Area area = new Area { areaId = areaId, title = Name, header = new HeaderData { Title = Name, nameOverride = Name, descriptionOverride = Description } };
+		SetArea(new Area { areaId = areaId, title = Name, header = new HeaderData() });
+	}
+
+	/// <summary>
+	/// Takes the zone's data of its area (its players, capacity, gating), as a spot has it; its header names it as
+	/// the zone's spots name themselves (the list's details and Enter read it), with the game's name and description.
+	/// </summary>
+	public void SetArea(Area area)
+	{
+		area.header.Title = area.header.nameOverride = Name;
+		area.header.descriptionOverride = Description;
 		SceneData = new SpaceInfoDataObject(area);
 	}
 }

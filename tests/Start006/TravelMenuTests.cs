@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using SmartFoxClientAPI;
 using Xunit;
 
 namespace Tests.Start006
@@ -11,7 +12,8 @@ namespace Tests.Start006
     /// connecting first), a spot of the list (State_TravelSocialSpots) and Enter; State_BeginTraveling joins that area's
     /// room (its loading screen up meanwhile) and the screen shows the room. The spots' History lists those entered; the menu's Friends lists the friends with their apartments.
     /// The spots' chat language (the configuration's list), once picked, leaves the spots of the other languages out of the list.
-    /// The menu's Games lists the served games: a link's Enter follows it (the fashion front), a scene's joins its area.
+    /// The menu's Games lists the served games: a link's Enter follows it (the fashion front), a scene's joins its area;
+    /// a scene's details show its area's capacity and players as the spot's do, with a friend there (a second run) and without.
     /// </summary>
     public class TravelMenuTests
     {
@@ -30,8 +32,8 @@ namespace Tests.Start006
                 + "click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"History\\\"\"\nclick BtnHistory\nuntil \"text \\\"History\\\"  " + Header + "\"\nuntil no \"button \\\"Beach\\\"\"\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Plaza\\\"\"\nclick BtnLanguage\nuntil Container/fr/Btn\nclick Français\n"
-                + "until \"button \\\"Français\\\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage\"\nclick Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Beach\\\"\"\nscreen\n"
-                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick GamesItem/Btn\nuntil \"button \\\"Beach Games\\\"\"\nclick \"Beach Games\"\nuntil \"text \\\"Beach Games\\\"  " + Details + "sceneName\"\nclick Enter\n"
+                + "until \"button \\\"Français\\\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage\"\nclick Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Beach\\\"\"\nclick Beach\nuntil \"text \\\"Beach\\\"  " + Details + "sceneName\"\nscreen\n"
+                + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick GamesItem/Btn\nuntil \"button \\\"Beach Games\\\"\"\nclick \"Beach Games\"\nuntil \"text \\\"Beach Games\\\"  " + Details + "sceneName\"\nscreen\nclick Enter\n"
                 + "until Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton(Clone)/ButtonHolder/Ok\nclick Ok\n" + PlayerRun.InRoom + "screen\nquit\n");
             // The spot list: the zone's public areas, one cell each, under the travel states.
             int list = output.IndexOf("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Travel > State_TravelFront > State_TravelSocialSpots", StringComparison.Ordinal);
@@ -95,6 +97,36 @@ namespace Tests.Start006
             Assert.Contains("State Travel Spot - AreaID:2 SocialTitle:Beach Games Title:Beach Games", output);
             Assert.Contains("ProcessTime State_BeginTraveling - 2:", output);
             Assert.Contains("game states: none (app state Live)", PlayerRun.LastScreen(output));
+            // E01/E02 a scene game's details hold the zone's data of its area as the spot's do (Social → Beach): its
+            // capacity and players, with no one on the Beach and with a friend there (7: the count's multiplier).
+            string beachGames = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/TravelSceneInfo/btnEnter", StringComparison.Ordinal)));
+            Assert.Contains("text \"Beach\"  " + Details + "sceneName", french);
+            Assert.Contains("text \"Beach Games\"  " + Details + "sceneName", beachGames);
+            string capacity = "text \"" + StubServer.SmartFox.SmartFoxServer.For(server.App).Zone.RoomCapacity + "\"  " + Details + "userCapacityTxt";
+            foreach (string shown in new[] { capacity, "text \"Players: 0\"  " + Details + "userCountTxt" })
+            {
+                Assert.Contains(shown, french);
+                Assert.Contains(shown, beachGames);
+            }
+            SmartFoxClient friend = Tests.Travel006.Sfs.Join(server, "1002", 2);
+            try
+            {
+                output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\nclick Panel_Frontend2(Clone)/TravelCell\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"Beach\\\"\"\nclick Beach\nuntil \"text \\\"Beach\\\"  " + Details + "sceneName\"\nscreen\n"
+                    + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick GamesItem/Btn\nuntil \"button \\\"Beach Games\\\"\"\nclick \"Beach Games\"\nuntil \"text \\\"Beach Games\\\"  " + Details + "sceneName\"\nscreen\nquit\n");
+            }
+            finally
+            {
+                friend.Disconnect();
+            }
+            string beach = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BackBtn", StringComparison.Ordinal)));
+            beachGames = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Beach\"  " + Details + "sceneName", beach);
+            Assert.Contains("text \"Beach Games\"  " + Details + "sceneName", beachGames);
+            foreach (string shown in new[] { capacity, "text \"Players: 7\"  " + Details + "userCountTxt" })
+            {
+                Assert.Contains(shown, beach);
+                Assert.Contains(shown, beachGames);
+            }
         }
     }
 }
