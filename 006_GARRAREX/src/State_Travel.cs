@@ -13,6 +13,8 @@ public class State_Travel : GameState
 	public static bool? DebugUseNewTravelScreens;
 
 	private object m_Data;
+	/// <summary>Its place on the stack: the travel screens are the states above it.</summary>
+	private int m_Depth;
 
 	public State_Travel()
 	{
@@ -26,6 +28,7 @@ public class State_Travel : GameState
 
 	protected override void OnEnter()
 	{
+		m_Depth = m_OwningManager.StateCount - 1;
 		// The screens are pushed at the next update, once this state is active: pushed from here, it
 		// would be left active under them and never resumed (so never left) when they close.
 		bool useNew = DebugUseNewTravelScreens ?? (!Services.Configuration.GetValue("Travel", out GARRAREX.ConfigurationClasses.Travel travel) || travel == null || travel.UseNewScreens);
@@ -46,5 +49,10 @@ public class State_Travel : GameState
 
 	protected override void OnExit()
 	{
+		// Popped from under its screens (PopExact: TravelManager.DismissTravel, a game's link), it takes them with it.
+		while (m_OwningManager.StateCount > m_Depth)
+		{
+			m_OwningManager.Pop(null);
+		}
 	}
 }

@@ -11,7 +11,7 @@ namespace Tests.Start006
     /// connecting first), a spot of the list (State_TravelSocialSpots) and Enter; State_BeginTraveling joins that area's
     /// room (its loading screen up meanwhile) and the screen shows the room. The spots' History lists those entered; the menu's Friends lists the friends with their apartments.
     /// The spots' chat language (the configuration's list), once picked, leaves the spots of the other languages out of the list.
-    /// The menu's Games lists the served games: a link's Enter follows it (the fashion front), a scene's joins its area.
+    /// The menu's Games lists the served games: a link's Enter leaves travel and follows it (the fashion front), a scene's joins its area.
     /// </summary>
     public class TravelMenuTests
     {
@@ -26,13 +26,16 @@ namespace Tests.Start006
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n"
                 + "click Panel_Frontend2(Clone)/TravelCell\nuntil GamesItem/Btn\nclick GamesItem/Btn\nuntil \"button \\\"Fashion Contest\\\"\"\nscreen\nclick \"Fashion Contest\"\nuntil \"text \\\"Fashion Contest\\\"  " + Details + "sceneName\"\nclick Enter\n"
-                + "until Panel_FashionFront(Clone)/ButtonContest\nscreen\nclick Panel_FashionFront(Clone)/BtnExit\nuntil no Panel_FashionFront(Clone)\nclick Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\n" + ToTheSpots + "click Panel_TravelSocialSpots(Clone)/BtnSortingOption\nuntil \"Name: Z to A\"\nclick \"Name: Z to A\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\nclick Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nscreen\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\nscreen\n" + PlayerRun.InRoom + "screen\n"
+                + "until Panel_FashionFront(Clone)/ButtonContest\nscreen\nclick Panel_FashionFront(Clone)/BtnExit\nuntil no Panel_FashionFront(Clone)\nscreen\n" + ToTheSpots + "click Panel_TravelSocialSpots(Clone)/BtnSortingOption\nuntil \"Name: Z to A\"\nclick \"Name: Z to A\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\nclick Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nscreen\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\nscreen\n" + PlayerRun.InRoom + "screen\n"
                 + "click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"History\\\"\"\nclick BtnHistory\nuntil \"text \\\"History\\\"  " + Header + "\"\nuntil no \"button \\\"Beach\\\"\"\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Plaza\\\"\"\nclick BtnLanguage\nuntil Container/fr/Btn\nclick Français\n"
                 + "until \"button \\\"Français\\\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage\"\nclick Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Beach\\\"\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick GamesItem/Btn\nuntil \"button \\\"Beach Games\\\"\"\nclick \"Beach Games\"\nuntil \"text \\\"Beach Games\\\"  " + Details + "sceneName\"\nclick Enter\n"
-                + "until Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton(Clone)/ButtonHolder/Ok\nclick Ok\n" + PlayerRun.InRoom + "screen\nquit\n");
+                + "until Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton(Clone)/ButtonHolder/Ok\nclick Ok\n" + PlayerRun.InRoom + "screen\n"
+                + "click BtnTravel/Btn\nuntil GamesItem/Btn\nclick GamesItem/Btn\nuntil \"button \\\"Fashion Contest\\\"\"\nclick \"Fashion Contest\"\nuntil \"text \\\"Fashion Contest\\\"  " + Details + "sceneName\"\nclick Enter\n"
+                + "until Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton(Clone)/ButtonHolder/Ok\nclick Ok\nuntil Panel_FashionFront(Clone)/ButtonContest 90s\nscreen\nclick Panel_FashionFront(Clone)/BtnExit\nuntil no Panel_FashionFront(Clone)\nscreen\n"
+                + "click Panel_Frontend2(Clone)/TravelCell\nuntil SocialItem/Btn\nscreen\nclick Social\nuntil \"button \\\"Beach\\\"\"\nclick Beach\nuntil \"text \\\"Beach\\\"  " + Details + "sceneName\"\nclick Enter\n" + PlayerRun.InRoom + "screen\nquit\n");
             // The spot list: the zone's public areas, one cell each, under the travel states.
             int list = output.IndexOf("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Travel > State_TravelFront > State_TravelSocialSpots", StringComparison.Ordinal);
             Assert.True(list > 0, "the spot list's screen");
@@ -77,7 +80,7 @@ namespace Tests.Start006
             // list opened again holds the French Beach without the English Plaza.
             Assert.Contains("clicked UGUI(Clone)/Canvas/Panel_LanguageSFS(Clone)/PanelParent/Scroller/Scroller/Container/fr/Btn", output);
             Assert.Contains("until: saw \"button \"Français\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage\"", output);
-            string french = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/TypeItems/GamesItem/Btn", StringComparison.Ordinal)));
+            string french = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/TypeItems/GamesItem/Btn", output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_LanguageSFS(Clone)", StringComparison.Ordinal), StringComparison.Ordinal)));
             Assert.Contains("button \"Beach\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/2/Btn", french);
             Assert.DoesNotContain("button \"Plaza\"", french);
             // E01/E02 Games: the menu's Games tile lists the served games by name; the link's Enter opens the fashion front
@@ -92,9 +95,29 @@ namespace Tests.Start006
             string fashion = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/BtnExit", StringComparison.Ordinal)));
             Assert.Contains("button \"Enter a Contest\"  @UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/ButtonContest/Button", fashion);
             Assert.Contains("> State_Fashion", fashion);
+            // The link's Enter leaves travel (State_Travel popped takes its screens with it): from the front end the fashion
+            // front is over the front end alone, its Exit comes back to the front end, whose Travel cell opens the menu again.
+            const string Front = "game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay]";
+            Assert.Contains(Front + " > State_Fashion\n", fashion);
+            int exit = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/BtnExit", StringComparison.Ordinal);
+            Assert.Contains(Front + "\n", PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Frontend2(Clone)/TravelCell", exit, StringComparison.Ordinal))));
+            Assert.Contains(Front + " > State_Travel > State_TravelFront > State_TravelSocialSpots\n", PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnSortingOption", exit, StringComparison.Ordinal))));
             Assert.Contains("State Travel Spot - AreaID:2 SocialTitle:Beach Games Title:Beach Games", output);
             Assert.Contains("ProcessTime State_BeginTraveling - 2:", output);
             Assert.Contains("game states: none (app state Live)", PlayerRun.LastScreen(output));
+            // From a room too: past the leave prompt the fashion front is over the front end alone, its Exit comes back to
+            // the front end, the Travel cell opens the menu with its tiles, and Social, the Beach and Enter join it.
+            int roomExit = output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/BtnExit", StringComparison.Ordinal);
+            Assert.True(roomExit > exit, "the fashion front left from a room");
+            Assert.Contains("game states: State_FrontEnd [State_FrontEndDisplay] > State_Fashion\n", PlayerRun.LastScreen(output.Substring(0, roomExit)));
+            int roomTravel = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Frontend2(Clone)/TravelCell", roomExit, StringComparison.Ordinal);
+            Assert.True(roomTravel > 0, "the front end's Travel cell pressed");
+            Assert.Contains("game states: State_FrontEnd [State_FrontEndDisplay]\n", PlayerRun.LastScreen(output.Substring(0, roomTravel)));
+            string menu = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/TypeItems/SocialItem/Btn", roomTravel, StringComparison.Ordinal)));
+            Assert.Contains("game states: State_FrontEnd [State_FrontEndDisplay] > State_Travel > State_TravelFront\n", menu);
+            Assert.Contains("button \"Social\"  @UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/TypeItems/SocialItem/Btn", menu);
+            Assert.Contains("button \"Games\"  @UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/TypeItems/GamesItem/Btn", menu);
+            Assert.Contains("State Travel Spot - AreaID:2 SocialTitle:Beach Title:Beach", output.Substring(roomTravel));
         }
     }
 }
