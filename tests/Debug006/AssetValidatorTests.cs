@@ -7,13 +7,19 @@ namespace Tests.Debug006
 {
 	/// <summary>
 	/// X05: the debug panel's AssetValidator/Furniture runs the furniture checks over the item database's furniture (the
-	/// seeded petkin, whose bundle is missing) and writes its CSV report under Tests/Furniture in the player's folder.
+	/// seeded petkin too, from its own bundle in the Petkin folder) and writes its CSV report under Tests/Furniture in the player's folder.
 	/// </summary>
 	public class AssetValidatorTests
 	{
 		[Fact]
-		public async Task TheFurnitureRunWritesItsReport_AFailedLoadIsReported()
+		public async Task TheFurnitureRunWritesItsReport_ThePetkinLoadsLikeTheFurniture()
 		{
+			// The run adds its rows to a report it finds there, so an earlier run's rows go first.
+			string folder = Path.Combine(AppContext.BaseDirectory, "Tests", "Furniture");
+			if (Directory.Exists(folder))
+			{
+				Directory.Delete(folder, true);
+			}
 			await using GameServer server = await GameServer.StartAsync();
 			string output;
 			using (PlayerRun player = PlayerRun.Start(server))
@@ -29,11 +35,11 @@ namespace Tests.Debug006
 			Assert.Contains("AssetValidator: Furniture run started", output);
 			Assert.Contains("TestRun - Asset: petkin_pup_01", output);
 			Assert.Contains("AssetValidator: Furniture run finished", output);
-			string[] reports = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Tests", "Furniture"), "Report.csv", SearchOption.AllDirectories);
+			string[] reports = Directory.GetFiles(folder, "Report.csv", SearchOption.AllDirectories);
 			Assert.NotEmpty(reports);
 			string report = File.ReadAllText(reports[0]);
 			Assert.StartsWith("AssetID,AssetBundleName,Loading,", report);
-			Assert.Contains("petkin_pup_01,petkin_pup_01,", report);
+			Assert.Contains("petkin_pup_01,petkin_pup_01,PASS,PASS,PASS,PASS,LOD transform is missing;CENTER transform is missing;", report);
 			Assert.Contains("sofa_basic_01,sofa_basic_01,PASS,PASS,PASS,PASS,LOD transform is missing;CENTER transform is missing;", report);
 		}
 	}

@@ -9,7 +9,7 @@ namespace Tests.Shop006
     /// show the Mood button (mood-affected slots), which moves the avatar to the next mood, and the zoom (out of the eyes' slot and
     /// back in); a furniture item opens in the
     /// furniture camera mode with its name and price, and no Mood button; back in the results, the wooden floor loads its
-    /// bundle onto the stage too. (A second search from the same storefront
+    /// bundle onto the stage too, and a search from the results for the Pup loads the petkin's bundle. (A second search from the same storefront
     /// does not open here, so each is its own session.) An item with a brand (the Gala dress) shows the brand button,
     /// which opens the brand's page.
     /// </summary>
@@ -55,6 +55,11 @@ namespace Tests.Shop006
                 player.Send("click Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil no Panel_ShopItemViewer(Clone)\nclick floor_wood_01/Btn\n"
                     + "until \"Wooden floor\" 60s\n");
                 await player.SeenAsync("ItemViewer changed state: Active", 2);
+                // Back again, a search from the results for the Pup: the petkin's viewer loads its bundle on the stage the floor left.
+                player.Send("click Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil no Panel_ShopItemViewer(Clone)\n"
+                    + "click Panel_Shop(Clone)/BottomBarController/SearchController/BtnSearch\ntype Panel_Shop(Clone)/BottomBarController/SearchController/Input pup\n"
+                    + "until petkin_pup_01/Btn\nclick petkin_pup_01/Btn\nuntil \"Pup\" 60s\n");
+                await player.SeenAsync("ItemViewer changed state: Active", 3);
                 output = player.End("quit\n");
             }
             string chair = PlayerRun.LastScreen(output);
@@ -66,6 +71,9 @@ namespace Tests.Shop006
             Assert.Contains("standalone/content/furniture/floor_wood_01.assetbundle finished with status Success_Downloaded", output);
             Assert.DoesNotContain("Error: Resource Request", output);
             Assert.DoesNotContain("Error: ItemViewer - ", output);
+            // The Pup's bundle is the petkin's own (the Petkin folder, .pkn), loaded by the viewer the furniture left off.
+            Assert.Contains("standalone/Petkin/petkin_pup_01.pkn finished with status Success_Downloaded", output);
+            Assert.DoesNotContain("the game object 'ItemViewer' is inactive", output);
         }
 
         [Fact]

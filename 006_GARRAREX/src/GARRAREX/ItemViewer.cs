@@ -74,6 +74,8 @@ namespace GARRAREX
 			{
 				return;
 			}
+			// The stage shows what it loads: a petkin's viewer calls this with the stage still off.
+			gameObject.SetActive(true);
 			m_LoadCoroutine = StartCoroutine(LoadItemCoroutine(item, enterFromLeft, callback, ++m_LoadVersion));
 		}
 

@@ -3,8 +3,8 @@
   "Categories": [ "female01", "male01", "apartment", "badge", "background", "petkins", "animation", "walls", "floors", "wallhanging", "furniture", "bundle" ],
   "Subcategories": [ "torso", "legs", "outfit", "skin", "pose", "dance", "set", "interaction", "interpose", "tattoos", "head", "ears", "eyes", "eyebrows", "mouths", "hands", "underwear", "seating" ],
   "Tags": [ "female", "male", "SHOPSUBTYPE_casual", "SHOPSUBTYPE_formal", "BRANDS_front_row", "FEATURE_Fashion_Game_Bronze", "avabeats_radio" ],
-  "BundlePaths": [ "assets/avakin/female01/", "Areas/Apartment/", "content/furniture/" ],
-  "BundleExtensions": [ ".female01", ".assetbundle" ],
+  "BundlePaths": [ "assets/avakin/female01/", "Areas/Apartment/", "content/furniture/", "Petkin/" ],
+  "BundleExtensions": [ ".female01", ".assetbundle", ".pkn" ],
   "Brands": [
     { "ID": "brand_front_row", "Name": "Front Row", "Tag": "BRANDS_front_row" }
   ],
@@ -45,7 +45,7 @@
     { "ID": "petkin_kitten_01", "Name": "Kitten", "CostType": "COINS", "Cost": 400, "Type": 2, "Category": 5, "BundleName": "petkin_kitten_01", "HasThumbnail": true },
     { "ID": "starter_bundle", "Name": "Starter", "CostType": "COINS", "Cost": 200, "Type": 2, "Category": 11, "BundleItems": [ "top_basic_01", "trousers_basic_01" ], "BundleName": "starter_bundle", "FileVersion": 1, "HasThumbnail": true, "Images": [ "images/starter_bundle.webp" ] },
     { "ID": "top_knit_01", "Name": "Knitted top", "New": true, "CostType": "COINS", "Cost": 120, "Type": 0, "Category": 0, "Subcategory": 0, "Tags": [ 0, 3 ], "BundleName": "torso_silk_01", "FileVersion": 1, "HasThumbnail": true, "BuildItem": true, "BuildTime": 3 },
-    { "ID": "petkin_pup_01", "Name": "Pup", "CostType": "COINS", "Cost": 500, "Type": 3, "Category": 5, "BundleName": "petkin_pup_01", "FileVersion": 1, "HasThumbnail": true, "PetkinParams": { "Petkin": "petkin_pup_01" } },
+    { "ID": "petkin_pup_01", "Name": "Pup", "CostType": "COINS", "Cost": 500, "Type": 3, "Category": 5, "BundleName": "petkin_pup_01", "BundlePath": 3, "BundleExtension": 2, "FileVersion": 1, "HasThumbnail": true, "PetkinParams": { "Petkin": "petkin_pup_01" } },
     { "ID": "floor_wood_01", "Name": "Wooden floor", "CostType": "COINS", "Cost": 150, "Type": 3, "Category": 8, "BundleName": "floor_wood_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
     { "ID": "wall_brick_01", "Name": "Brick wall", "CostType": "COINS", "Cost": 150, "Type": 3, "Category": 7, "BundleName": "wall_brick_01", "BundlePath": 2, "BundleExtension": 1, "FileVersion": 1, "HasThumbnail": true },
     { "ID": "bg_beach_01", "Name": "Beach", "CostType": "COINS", "Cost": 150, "Type": 2, "Category": 4, "BundleName": "bg_beach_01", "HasThumbnail": true },
