@@ -74,7 +74,7 @@ namespace GARRAREX
 			{
 				return;
 			}
-			// The stage shows what it loads: a petkin's viewer calls this with the stage still off.
+			// The stage shows what it loads: the shop's petkin path (State_ShopItemViewer.OnPetkinItemSelected) calls this with it off.
 			gameObject.SetActive(true);
 			m_LoadCoroutine = StartCoroutine(LoadItemCoroutine(item, enterFromLeft, callback, ++m_LoadVersion));
 		}
