@@ -7,7 +7,7 @@ namespace Tests.Debug006
 {
 	/// <summary>
 	/// X05: the debug panel's AssetValidator/Furniture runs the furniture checks over the item database's furniture (the
-	/// seeded petkin too, from its own bundle in the Petkin folder) and writes its CSV report under Tests/Furniture in the player's folder.
+	/// seeded petkins too, the Pup and the Kitten, each from its own bundle in the Petkin folder) and writes its CSV report under Tests/Furniture in the player's folder.
 	/// </summary>
 	public class AssetValidatorTests
 	{
@@ -34,12 +34,14 @@ namespace Tests.Debug006
 			Assert.Matches("Benchmark: [0-9]+ frames in 5\\.[0-9] s, [0-9.]+ fps", output);
 			Assert.Contains("AssetValidator: Furniture run started", output);
 			Assert.Contains("TestRun - Asset: petkin_pup_01", output);
+			Assert.Contains("TestRun - Asset: petkin_kitten_01", output);
 			Assert.Contains("AssetValidator: Furniture run finished", output);
 			string[] reports = Directory.GetFiles(folder, "Report.csv", SearchOption.AllDirectories);
 			Assert.NotEmpty(reports);
 			string report = File.ReadAllText(reports[0]);
 			Assert.StartsWith("AssetID,AssetBundleName,Loading,", report);
 			Assert.Contains("petkin_pup_01,petkin_pup_01,PASS,PASS,PASS,PASS,LOD transform is missing;CENTER transform is missing;", report);
+			Assert.Contains("petkin_kitten_01,petkin_kitten_01,PASS,PASS,PASS,PASS,LOD transform is missing;CENTER transform is missing;", report);
 			Assert.Contains("sofa_basic_01,sofa_basic_01,PASS,PASS,PASS,PASS,LOD transform is missing;CENTER transform is missing;", report);
 		}
 	}

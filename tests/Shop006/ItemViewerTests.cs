@@ -9,7 +9,7 @@ namespace Tests.Shop006
     /// show the Mood button (mood-affected slots), which moves the avatar to the next mood, and the zoom (out of the eyes' slot and
     /// back in); a furniture item opens in the
     /// furniture camera mode with its name and price, and no Mood button; back in the results, the wooden floor loads its
-    /// bundle onto the stage too, and a search from the results for the Pup loads the petkin's bundle. (A second search from the same storefront
+    /// bundle onto the stage too, and a search from the results for the Pup loads the petkin's bundle, then one for the Kitten its own. (A second search from the same storefront
     /// does not open here, so each is its own session.) An item with a brand (the Gala dress) shows the brand button,
     /// which opens the brand's page.
     /// </summary>
@@ -60,9 +60,14 @@ namespace Tests.Shop006
                     + "click Panel_Shop(Clone)/BottomBarController/SearchController/BtnSearch\ntype Panel_Shop(Clone)/BottomBarController/SearchController/Input pup\n"
                     + "until petkin_pup_01/Btn\nclick petkin_pup_01/Btn\nuntil \"Pup\" 60s\n");
                 await player.SeenAsync("ItemViewer changed state: Active", 3);
-                output = player.End("quit\n");
+                // Back again, a second on (the game's secondsBetweenSearches), a search for the Kitten: the other petkin loads its own bundle too.
+                player.Send("click Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil no Panel_ShopItemViewer(Clone)\nwait 1s\n"
+                    + "retype Panel_Shop(Clone)/BottomBarController/SearchController/Input kitten\nuntil petkin_kitten_01/Btn\nclick petkin_kitten_01/Btn\n"
+                    + "until \"Kitten\" 60s\nuntil DefaultPurchaseView/BtnBuy\n");
+                await player.SeenAsync("ItemViewer changed state: Active", 4);
+                output = player.End("screen\nquit\n");
             }
-            string chair = PlayerRun.LastScreen(output);
+            string chair = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
             Assert.Contains("Camera: Mode Change Happened - Mode:ItemViewerFurniture", output);
             Assert.Contains("text \"200\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/ObjPurchaseInfo/Cost/TxtValue", chair);
             Assert.Contains("button \"Buy\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", chair);
@@ -74,6 +79,13 @@ namespace Tests.Shop006
             // The Pup's bundle is the petkin's own (the Petkin folder, .pkn), loaded by the viewer the furniture left off.
             Assert.Contains("standalone/Petkin/petkin_pup_01.pkn finished with status Success_Downloaded", output);
             Assert.DoesNotContain("the game object 'ItemViewer' is inactive", output);
+            // The Kitten, a petkin as the Pup, loads its own bundle in the viewer with its name, price and Buy, not the unknown-item panel.
+            string kitten = PlayerRun.LastScreen(output);
+            Assert.Contains("standalone/Petkin/petkin_kitten_01.pkn finished with status Success_Downloaded", output);
+            Assert.Contains("text \"Kitten\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/TxtItemName", kitten);
+            Assert.Contains("text \"400\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/ObjPurchaseInfo/Cost/TxtValue", kitten);
+            Assert.Contains("button \"Buy\"  " + Viewer + "RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", kitten);
+            Assert.DoesNotContain("Panel_ShopUnknownItem", output);
         }
 
         [Fact]
