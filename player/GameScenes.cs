@@ -30,7 +30,7 @@ namespace Player
         {
             SceneManager.RegisterScene("LoginNew", () => { Systems(); Root("LoginBootstrap", "GARRAREX.LoginBootstrap"); });
             // The sign-up: its bootstrap (its dressing room a blank FrontendScene) and the sign-up camera under its anchor (type SignUp, its
-            // mode, the Unity camera CAM_U_SIGNUP).
+            // modes, the Unity camera CAM_U_SIGNUP).
             SceneManager.RegisterScene("SignupNew", () =>
             {
                 Systems();
@@ -46,6 +46,9 @@ namespace Player
                 // The mode a camera enters at its Start (CameraBase's starting mode, Nothing).
                 Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeNothing")));
                 Set(Root("CAM_U_SIGNUP", "CameraSystem2.CameraPhysical").GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_SIGNUP");
+                // Customise's item picker: its item viewer mode, which swaps the sign-up camera to its own lens (CAM_U_FRONTEND_SIGNUP).
+                Placeholder.Fill(camera.AddComponent(Find("CameraSystem2.CameraModeItemViewer")));
+                Set(Root("CAM_U_FRONTEND_SIGNUP", "CameraSystem2.CameraPhysical").GetComponent(Find("CameraSystem2.CameraPhysical")), "m_name", "CAM_U_FRONTEND_SIGNUP");
             });
             SceneManager.RegisterScene("Main", () => { Systems(); Root("SmartFoxWrapper", "SmartFoxWrapper"); Root("TutorialManager", "GARRAREX.Tutorial.TutorialManager"); Root("LifeClient", "LifeClient"); Root("Apartment", "Apartment"); Root("ApartmentFileHandler", "ApartmentFileHandler"); Root("ContextInteractionManager", "GARRAREX.ContextInteractionManager"); LiveCamera(); Root("PetkinApi", "PetkinApi"); Root("NUXManager", "NUXManager"); Root("Main", "GARRAREX.Main"); Root("EarnCoinsManager", "Brivator.EarnCoinsManager"); Root("NodeManager", "NodeManager"); Root("InteractionHighlightSystem", "GARRAREX.InteractionHighlightSystem"); });
             // The front end's dressing room, loaded beside Main: its root, the player's avatar standing in it and the avakin it dresses and animates.

@@ -8,7 +8,7 @@ namespace Tests.Account006
     /// <summary>
     /// A10 and A12: "New Avakin" on the welcome screen loads the sign-up (State_NewUser: the default avakins from the
     /// restricted entries, then State_NewUserSelection). Customise opens the item picker on its categories, Tops lists the
-    /// sign-up's tagged items and a press puts one on; Done comes back. The player picks the male preset and types a name that is
+    /// sign-up's tagged items and a press puts one on, as Bottoms' does (with no exception); Done comes back. The player picks the male preset and types a name that is
     /// too short, one with a refused word and one taken (each refused, with its reason: Continue stays disabled), then a free
     /// one; Continue shows the confirmation with the name and the legal texts (the terms from the CDN, State_LegalText); Let's go registers (State_NewUserRegister: the account,
     /// its session and the chosen avakin); the main scene loads as the new account's, and the welcome reward
@@ -23,7 +23,9 @@ namespace Tests.Account006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, "until \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil State_NewUserSelection]\n"
-                + "click Customise\nuntil AvakinTop/Btn\nscreen\nclick AvakinTop/Btn\nuntil top_tank_01/Btn\nclick top_tank_01/Btn\nuntil Wearing\nscreen\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil no Panel_ItemPicker(Clone)\n"
+                + "click Customise\nuntil AvakinTop/Btn\nscreen\nclick AvakinTop/Btn\nuntil top_tank_01/Btn\nclick top_tank_01/Btn\nuntil Wearing\nscreen\n"
+                + "click Panel_ItemPicker(Clone)/BtnBack\nuntil AvakinBottoms/Btn\nclick AvakinBottoms/Btn\nuntil trousers_basic_01/Btn\nclick trousers_basic_01/Btn\nuntil trousers_basic_01/ImgSelected/Label\nscreen\n"
+                + "click Panel_ItemPicker(Clone)/BtnNext\nuntil no Panel_ItemPicker(Clone)\n"
                 + "click male_00/Button\nuntil \"input \\\"Avakin\"\nscreen\nclick BtnRandomise\nwait 1s\nscreen\n"
                 + "retype Username/CanvasGroup/InputField Jo\nuntil \"at least 3 characters\"\nscreen\nretype Username/CanvasGroup/InputField rudeword\nuntil \"is not allowed\"\nscreen\n"
                 + "retype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
@@ -37,7 +39,13 @@ namespace Tests.Account006
             Assert.Contains("button \"Tops\"  @UGUI(Clone)/Canvas/Panel_ItemPickerCategories(Clone)/ItemScroller/Scroller/Container/AvakinTop/Btn", screens[0]);
             // Tops lists the sign-up's tagged items (the preset is female), not owned before the register; a press puts one on.
             Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_tank_01/ImgSelected/Label", screens[1]);
-            screens = screens.Skip(2).ToArray();
+            // Back to the categories, Bottoms' Basic trousers go on too.
+            Assert.Contains("text \"Basic trousers\"  @UGUI(Clone)/Canvas/Panel_ItemPicker(Clone)/ItemWindow/TxtItemName", screens[2]);
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/trousers_basic_01/ImgSelected/Label", screens[2]);
+            // The first pick turns the sign-up camera to its item viewer mode; no pick, nor the rest of the flow to the front end, throws.
+            Assert.DoesNotContain("Exception", output.Remove(output.IndexOf("until: saw \"sent you a message\"")));
+            Assert.Contains("Camera: Mode Change Happened - Mode:ItemViewer", output);
+            screens = screens.Skip(3).ToArray();
             // The server's suggested name fills the field; Randomise puts another in its place.
             Assert.NotEqual(System.Text.RegularExpressions.Regex.Match(screens[0], "input \"(Avakin[0-9]+)\"").Groups[1].Value, System.Text.RegularExpressions.Regex.Match(screens[1], "input \"(Avakin[0-9]+)\"").Groups[1].Value);
             screens = screens.Skip(2).ToArray();
