@@ -12,6 +12,7 @@ namespace Tests.Start006
     /// connecting first), a spot of the list (State_TravelSocialSpots) and Enter; State_BeginTraveling joins that area's
     /// room (its loading screen up meanwhile) and the screen shows the room. The spots' History lists those entered; the menu's Friends lists the friends with their apartments.
     /// The spots' chat language (the configuration's list), once picked, leaves the spots of the other languages out of the list.
+    /// The spots' search lists its matches alone, its Clear all of them again; a search with no match leaves blank details.
     /// The menu's Games lists the served games: a link's Enter leaves travel and follows it (the fashion front), a scene's joins its area;
     /// a scene's details show its area's capacity and players as the spot's do, with a friend there (a second run) and without.
     /// </summary>
@@ -32,7 +33,10 @@ namespace Tests.Start006
                 + "click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"History\\\"\"\nclick BtnHistory\nuntil \"text \\\"History\\\"  " + Header + "\"\nuntil no \"button \\\"Beach\\\"\"\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Plaza\\\"\"\nclick BtnLanguage\nuntil Container/fr/Btn\nclick Français\n"
-                + "until \"button \\\"Français\\\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage\"\nclick Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Beach\\\"\"\nclick Beach\nuntil \"text \\\"Beach\\\"  " + Details + "sceneName\"\nscreen\n"
+                + "until \"button \\\"Français\\\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage\"\nclick Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Beach\\\"\"\n"
+                + "type Panel_TravelSocialSpots(Clone)/SearchController/Input ach\nuntil no \"button \\\"Avacraft\\\"\"\nscreen\nclick Panel_TravelSocialSpots(Clone)/SearchController/BtnClear\nuntil \"button \\\"Avacraft\\\"\"\nscreen\n"
+                + "click Panel_TravelSocialSpots(Clone)/BtnLanguage\nuntil Container/fr/Btn\nscreen\nclick Panel_LanguageSFS(Clone)/PanelParent/BtnClose\nuntil no Panel_LanguageSFS(Clone)\n"
+                + "type Panel_TravelSocialSpots(Clone)/SearchController/Input qqq\nuntil no \"button \\\"Beach\\\"\"\nscreen\nclick Panel_TravelSocialSpots(Clone)/SearchController/BtnClear\nuntil \"button \\\"Beach\\\"\"\nclick Beach\nuntil \"text \\\"Beach\\\"  " + Details + "sceneName\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick GamesItem/Btn\nuntil \"button \\\"Beach Games\\\"\"\nclick \"Beach Games\"\nuntil \"text \\\"Beach Games\\\"  " + Details + "sceneName\"\nscreen\nclick Enter\n"
                 + "until Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton(Clone)/ButtonHolder/Ok\nclick Ok\n" + PlayerRun.InRoom + "screen\n"
                 + "click BtnTravel/Btn\nuntil GamesItem/Btn\nclick GamesItem/Btn\nuntil \"button \\\"Fashion Contest\\\"\"\nclick \"Fashion Contest\"\nuntil \"text \\\"Fashion Contest\\\"  " + Details + "sceneName\"\nclick Enter\n"
@@ -82,6 +86,33 @@ namespace Tests.Start006
             Assert.Contains("> State_TravelFront > State_TravelSocialSpots", friends);
             Assert.Contains("button \"Friend (1)\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1002/Btn", friends);
             Assert.Contains("button \"Friend's Loft\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/3001/Btn", friends);
+            // E02 search, in the French list (the Beach, the Avacraft spot): "ach" lists the Beach alone and hides the language
+            // button while the bar is open; the bar's Clear empties it, lists every spot again (the first one's details) and
+            // brings the language button back, which opens the picker. A search that matches no spot ("qqq") leaves blank
+            // details: no capacity, no players' count (the Beach's details after it show them again, as the French list's
+            // asserts below hold).
+            const string Search = "@UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SearchController/";
+            int clear = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SearchController/BtnClear", StringComparison.Ordinal);
+            Assert.True(clear > 0, "the search bar's Clear pressed");
+            string found = PlayerRun.LastScreen(output.Substring(0, clear));
+            Assert.Contains("input \"ach\"  " + Search + "Input", found);
+            Assert.Contains("button \"Beach\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/2/Btn", found);
+            Assert.DoesNotContain("button \"Avacraft\"", found);
+            Assert.DoesNotContain("Panel_TravelSocialSpots(Clone)/BtnLanguage", found);
+            string cleared = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage", clear, StringComparison.Ordinal)));
+            Assert.Contains("input \"\"  " + Search + "Input", cleared);
+            Assert.Contains("text \"Avacraft\"  " + Details + "sceneName", cleared);
+            Assert.Contains("button \"Avacraft\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/3/Btn", cleared);
+            Assert.Contains("button \"Beach\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/2/Btn", cleared);
+            Assert.Contains("button \"Français\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage", cleared);
+            string picker = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_LanguageSFS(Clone)/PanelParent/BtnClose", StringComparison.Ordinal)));
+            Assert.Contains("button \"English\"  @UGUI(Clone)/Canvas/Panel_LanguageSFS(Clone)/PanelParent/Scroller/Scroller/Container/en/Btn", picker);
+            Assert.Contains("button \"Français ✓\"  @UGUI(Clone)/Canvas/Panel_LanguageSFS(Clone)/PanelParent/Scroller/Scroller/Container/fr/Btn", picker);
+            string none = PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SearchController/BtnClear", StringComparison.Ordinal)));
+            Assert.Contains("input \"qqq\"  " + Search + "Input", none);
+            Assert.DoesNotContain("SideBarScroller/Scroller/Container/", none);
+            Assert.DoesNotContain(Details + "userCapacityTxt", none);
+            Assert.DoesNotContain(Details + "userCountTxt", none);
             // E02 chat language: the spots' language button lists the served languages; Français picked names the button, and the
             // list opened again holds the French Beach without the English Plaza.
             Assert.Contains("clicked UGUI(Clone)/Canvas/Panel_LanguageSFS(Clone)/PanelParent/Scroller/Scroller/Container/fr/Btn", output);
