@@ -35,7 +35,7 @@ namespace Tests.Rewards006
                 + "until Panel_DailyTaskRewards(Clone)/Body/BtnClaim\nscreen\nclick Panel_DailyTaskRewards(Clone)/Body/BtnClaim\n"
                 + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nscreen\nclick ContinueButton\nwait 1s\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nscreen\nclick ContinueButton\n"
                 + "until State_Levelup\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nscreen\nclick ContinueButton\nwait 1s\nuntil \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\"\nscreen\n"
-                + "click ContinueButton\nuntil BtnAccept\nwait 1s\nscreen\nclick BtnAccept\nwait 1s\nscreen\nquit\n");
+                + "click ContinueButton\nuntil BtnAccept\nwait 1s\nscreen\nclick BtnAccept\nuntil no Panel_AppRate(Clone)\nscreen\nquit\n");
             // The list: the visit counted, the opening of the list too; both done and claimable, the main task not begun.
             string list = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_DailyTask(Clone)", StringComparison.Ordinal)));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_DailyTask", list);
