@@ -17,7 +17,7 @@ namespace Tests.Account006
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, ToTheResetPanel
-                + "type BodyPanel/EmailInputField/InputField nobody@example.com\nclick ConfirmButton/Button\nuntil Panel_Popup(Clone)/RTPopup\nscreen\nclick Ok\n"
+                + "type BodyPanel/EmailInputField/InputField nobody@example.com\nclick ConfirmButton/Button\nuntil Panel_Popup(Clone)/RTPopup\nuntil \"could not reset the password\"\nscreen\nclick Ok\n"
                 + "retype BodyPanel/EmailInputField/InputField player@example.com\nclick ConfirmButton/Button\nuntil \"sent an e-mail\"\nscreen\nquit\n");
             Assert.Contains("text \"We could not reset the password. Check the e-mail address and try again.\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", output);
             string sent = PlayerRun.LastScreen(output, "=== screen: scene 'LoginNew'");
