@@ -30,7 +30,7 @@ namespace Player
         {
             SceneManager.RegisterScene("LoginNew", () => { Systems(); Root("LoginBootstrap", "GARRAREX.LoginBootstrap"); });
             // The sign-up: its bootstrap (its dressing room a blank FrontendScene) and the sign-up camera under its anchor (type SignUp, its
-            // modes, the Unity camera CAM_U_SIGNUP).
+            // modes, the Unity camera CAM_U_SIGNUP and its item viewer's).
             SceneManager.RegisterScene("SignupNew", () =>
             {
                 Systems();
