@@ -70,8 +70,12 @@ namespace Tests.Travel006
             SmartFoxClient visitor = Sfs.Join(server, "1002", 3002);
             try
             {
-                player.Send("until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\nclick Kick\n"
-                    + "until PopupBottomView_LeftRightButtons(Clone)/BtnRight\nscreen\n");
+                // The visitor is there and the bar is on him; the key is taken once the bar has risen (a quarter of a
+                // second, which the screen does not show); Kick is in its popup before it is clicked; the owner's popup
+                // has its text before the screen is printed.
+                player.Send("until NameTag_1002/TxtName\nuntil \"text \\\"Friend\\\"  @UGUI(Clone)/Canvas/Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\"\n"
+                    + "wait 1s\npress space\nuntil \"button \\\"Kick\\\"  @UGUI(Clone)/Canvas/Panel_ContextMenu(Clone)/Panel/Popup\"\nclick Kick\n"
+                    + "until PopupBottomView_LeftRightButtons(Clone)/BtnRight\nuntil \"Friend was asked to leave.\"\nscreen\n");
                 string told = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 2));
                 Assert.Contains("text \"Friend was asked to leave.\"  " + Popup + "PopupBodyView_Message(Clone)/TxtMain", told);
                 Assert.DoesNotContain("NameTag_1002", told);
