@@ -8,7 +8,8 @@ namespace Tests.Account006
     /// <summary>
     /// A10 and A12: "New Avakin" on the welcome screen loads the sign-up (State_NewUser: the default avakins from the
     /// restricted entries, then State_NewUserSelection). Customise opens the item picker on its categories, Tops lists the
-    /// sign-up's tagged items and a press puts one on, as Bottoms' does (with no exception); Done comes back. The player picks the male preset and types a name that is
+    /// sign-up's tagged items and a press puts one on, as Bottoms' does (with no exception); Done comes back. The player picks the male preset (its
+    /// Customise lists the Basic top and trousers too) and types a name that is
     /// too short, one with a refused word and one taken (each refused, with its reason: Continue stays disabled), then a free
     /// one; Continue shows the confirmation with the name and the legal texts (the terms from the CDN, State_LegalText); Let's go registers (State_NewUserRegister: the account,
     /// its session and the chosen avakin); the main scene loads as the new account's, and the welcome reward
@@ -27,6 +28,9 @@ namespace Tests.Account006
                 + "click Panel_ItemPicker(Clone)/BtnBack\nuntil AvakinBottoms/Btn\nclick AvakinBottoms/Btn\nuntil trousers_basic_01/Btn\nclick trousers_basic_01/Btn\nuntil trousers_basic_01/ImgSelected/Label\nscreen\n"
                 + "click Panel_ItemPicker(Clone)/BtnNext\nuntil no Panel_ItemPicker(Clone)\n"
                 + "click male_00/Button\nuntil \"input \\\"Avakin\"\nscreen\nclick BtnRandomise\nwait 1s\nscreen\n"
+                + "click Customise\nuntil AvakinTop/Btn\nclick AvakinTop/Btn\nuntil top_basic_01/Btn 20s\nclick top_basic_01/Btn\nuntil top_basic_01/ImgSelected/Label 20s\n"
+                + "click Panel_ItemPicker(Clone)/BtnBack\nuntil AvakinBottoms/Btn\nclick AvakinBottoms/Btn\nuntil trousers_basic_01/Btn 20s\nclick trousers_basic_01/Btn\nuntil trousers_basic_01/ImgSelected/Label 20s\nscreen\n"
+                + "click Panel_ItemPicker(Clone)/BtnNext\nuntil no Panel_ItemPicker(Clone)\n"
                 + "retype Username/CanvasGroup/InputField Jo\nuntil \"at least 3 characters\"\nscreen\nretype Username/CanvasGroup/InputField rudeword\nuntil \"is not allowed\"\nscreen\n"
                 + "retype Username/CanvasGroup/InputField Player\nuntil \"That name is taken\"\nscreen\n"
                 + "retype Username/CanvasGroup/InputField Rookie\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\n"
@@ -48,7 +52,10 @@ namespace Tests.Account006
             screens = screens.Skip(3).ToArray();
             // The server's suggested name fills the field; Randomise puts another in its place.
             Assert.NotEqual(System.Text.RegularExpressions.Regex.Match(screens[0], "input \"(Avakin[0-9]+)\"").Groups[1].Value, System.Text.RegularExpressions.Regex.Match(screens[1], "input \"(Avakin[0-9]+)\"").Groups[1].Value);
-            screens = screens.Skip(2).ToArray();
+            // The male preset's Customise lists the Basic top and the Basic trousers too (it listed nothing), each put on.
+            Assert.Contains("until: saw \"top_basic_01/ImgSelected/Label\"", output);
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/trousers_basic_01/ImgSelected/Label", screens[2]);
+            screens = screens.Skip(3).ToArray();
             // A name too short, then one with a refused word, each told why (the texts showed their keys).
             Assert.Contains("text \"Your name needs at least 3 characters.\"  @" + Selection + "SelectionGo/Username/ErrorParent/ErrorTxt", screens[0]);
             Assert.Contains("text \"That name is not allowed. Please try another one.\"  @" + Selection + "SelectionGo/Username/ErrorParent/ErrorTxt", screens[1]);
