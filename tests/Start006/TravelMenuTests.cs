@@ -11,6 +11,7 @@ namespace Tests.Start006
     /// menu's Social entry (State_TravelFront asks the server stand-in's SmartFox zone for its scene list, `me/rl`,
     /// connecting first), a spot of the list (State_TravelSocialSpots) and Enter; State_BeginTraveling joins that area's
     /// room (its loading screen up meanwhile) and the screen shows the room. The spots' History lists those entered; the menu's Friends lists the friends with their apartments.
+    /// There a friend's apartment's details show its access type; a search and the open friend pressed again leave blank details, with none.
     /// The spots' chat language (the configuration's list), once picked, leaves the spots of the other languages out of the list.
     /// The spots' search lists its matches alone, its Clear all of them again; a search with no match leaves blank details.
     /// The menu's Games lists the served games: a link's Enter leaves travel and follows it (the fashion front), a scene's joins its area;
@@ -32,6 +33,8 @@ namespace Tests.Start006
                 + "until Panel_FashionFront(Clone)/ButtonContest\nscreen\nclick Panel_FashionFront(Clone)/BtnExit\nuntil no Panel_FashionFront(Clone)\nscreen\n" + ToTheSpots + "click Panel_TravelSocialSpots(Clone)/BtnSortingOption\nuntil \"Name: Z to A\"\nclick \"Name: Z to A\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\nclick Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "sceneName\"\nscreen\nclick Enter\nuntil Panel_LoadingScreen(Clone)/TxtPercent 20s\nscreen\n" + PlayerRun.InRoom + "screen\n"
                 + "click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"History\\\"\"\nclick BtnHistory\nuntil \"text \\\"History\\\"  " + Header + "\"\nuntil no \"button \\\"Beach\\\"\"\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick FriendsItem/Btn\nuntil \"button \\\"Friend (1)\\\"\"\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\n"
+                + "type Panel_TravelSocialSpots(Clone)/SearchController/Input qqq\nuntil no \"button \\\"Friend (1)\\\"\"\nscreen\nclick Panel_TravelSocialSpots(Clone)/SearchController/BtnClear\nuntil \"button \\\"Friend (1)\\\"\"\nscreen\n"
+                + "click Friend (1)\nuntil \"text \\\"Friend's Loft\\\"  " + Details + "sceneName\"\nscreen\n"
                 + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Plaza\\\"\"\nclick BtnLanguage\nuntil Container/fr/Btn\nclick Français\n"
                 + "until \"button \\\"Français\\\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BtnLanguage\"\nclick Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Beach\\\"\"\n"
                 + "type Panel_TravelSocialSpots(Clone)/SearchController/Input ach\nuntil no \"button \\\"Avacraft\\\"\"\nscreen\nclick Panel_TravelSocialSpots(Clone)/SearchController/BtnClear\nuntil \"button \\\"Avacraft\\\"\"\nscreen\n"
@@ -63,6 +66,8 @@ namespace Tests.Start006
             Assert.Contains("button \"Enter\"  " + Details + "btnEnter", details);
             Assert.Contains("text \"Players: 0\"  " + Details + "userCountTxt", details);
             Assert.DoesNotContain(Details + "btnVerify", details);
+            // A spot's details show no access type (the spots' lists hide it).
+            Assert.DoesNotContain(Details + "accessTypeTxt", details);
             // The way on: the chosen spot travelled to, the room entered.
             Assert.Contains("State Travel Spot - AreaID:1 SocialTitle:Plaza Title:Plaza", output);
             Assert.Contains("State_BeginTraveling OnEnter", output);
@@ -86,13 +91,32 @@ namespace Tests.Start006
             Assert.Contains("> State_TravelFront > State_TravelSocialSpots", friends);
             Assert.Contains("button \"Friend (1)\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1002/Btn", friends);
             Assert.Contains("button \"Friend's Loft\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/3001/Btn", friends);
+            // The friend's loft's details show its access type, "Public"; a search there matches no friend and leaves blank
+            // details, its Clear presses the open friend again (he folds up) and leaves them blank: no access type either;
+            // the friend pressed shows his loft's details again, "Public" with them.
+            const string Public = "text \"Public\"  " + Details + "accessTypeTxt";
+            int friendsSearch = output.IndexOf("typed into UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SearchController/Input", StringComparison.Ordinal);
+            Assert.True(friendsSearch > 0, "the Friends' search typed");
+            Assert.Contains(Public, PlayerRun.LastScreen(output.Substring(0, friendsSearch)));
+            int friendsClear = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SearchController/BtnClear", friendsSearch, StringComparison.Ordinal);
+            string friendsNone = PlayerRun.LastScreen(output.Substring(0, friendsClear));
+            Assert.Contains("input \"qqq\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SearchController/Input", friendsNone);
+            Assert.DoesNotContain(Details + "sceneName", friendsNone);
+            Assert.DoesNotContain(Details + "accessTypeTxt", friendsNone);
+            string folded = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1002/Btn", friendsClear, StringComparison.Ordinal)));
+            Assert.Contains("button \"Friend (1)\"  @UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SideBarScroller/Scroller/Container/1002/Btn", folded);
+            Assert.DoesNotContain("Container/3001/Btn", folded);
+            Assert.DoesNotContain(Details + "sceneName", folded);
+            Assert.DoesNotContain(Details + "accessTypeTxt", folded);
+            Assert.Contains("text \"Friend's Loft\"  " + Details + "sceneName", friends);
+            Assert.Contains(Public, friends);
             // E02 search, in the French list (the Beach, the Avacraft spot): "ach" lists the Beach alone and hides the language
             // button while the bar is open; the bar's Clear empties it, lists every spot again (the first one's details) and
             // brings the language button back, which opens the picker. A search that matches no spot ("qqq") leaves blank
             // details: no capacity, no players' count (the Beach's details after it show them again, as the French list's
             // asserts below hold).
             const string Search = "@UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SearchController/";
-            int clear = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SearchController/BtnClear", StringComparison.Ordinal);
+            int clear = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/SearchController/BtnClear", friendsClear + 1, StringComparison.Ordinal);
             Assert.True(clear > 0, "the search bar's Clear pressed");
             string found = PlayerRun.LastScreen(output.Substring(0, clear));
             Assert.Contains("input \"ach\"  " + Search + "Input", found);
@@ -138,6 +162,8 @@ namespace Tests.Start006
             Assert.Contains("button \"Enter\"  " + Details + "btnEnter", link);
             Assert.DoesNotContain(Details + "btnVerify", link);
             Assert.DoesNotContain(Details + "userCountTxt", link);
+            Assert.DoesNotContain(Details + "accessTypeTxt", games);
+            Assert.DoesNotContain(Details + "accessTypeTxt", link);
             string fashion = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/BtnExit", StringComparison.Ordinal)));
             Assert.Contains("button \"Enter a Contest\"  @UGUI(Clone)/Canvas/Panel_FashionFront(Clone)/ButtonContest/Button", fashion);
             Assert.Contains("> State_Fashion", fashion);
