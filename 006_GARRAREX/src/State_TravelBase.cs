@@ -44,14 +44,20 @@ public abstract class State_TravelBase : GameState
 		m_CurrentSelectedData = null;
 	}
 
-	/// <summary>Picks the cell's entry; false when the cell has none.</summary>
+	/// <summary>Picks the cell's entry and moves the mark from the last pick's cell to it; false when the cell has none.</summary>
 	protected virtual bool OnCellSelected(TravelScrollItem selectedCell)
 	{
 		if (selectedCell == null || selectedCell.ItemData == null)
 		{
 			return false;
 		}
+		TravelScrollItem previousCell = GetCell(m_CurrentSelectedData);
+		if (previousCell != null)
+		{
+			previousCell.ToggleSelected(false);
+		}
 		m_CurrentSelectedData = selectedCell.ItemData;
+		selectedCell.ToggleSelected(true);
 		return true;
 	}
 

@@ -121,9 +121,30 @@ namespace Tests.Travel006
             Assert.Contains("{\"owner_id\":1002,\"area_id\":3001}", await FavouritesAsync(server));
             Assert.Contains("{\"owner_id\":1055,\"area_id\":3020}", await FavouritesAsync(server));
 
-            // Featured again: Stan's studio picked and entered (from the loft, past the leave prompt) joins it.
-            string entered = await Screen(player, "click FeaturedBtn\nuntil no \"button \\\"Stella's Studio\\\"\"\nuntil \"button \\\"Stan's Studio\\\"\"\nclick \"Stan's Studio\"\nclick Panel_TravelOpen(Clone)/BtnEnter\n"
-                + "until Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton(Clone)/ButtonHolder/Ok\nclick Ok\n" + PlayerRun.InRoom, 13);
+            // Top 20, then Featured: the screen has no details, "Selected" alone shows where Enter goes; the first
+            // space comes marked and each space picked takes the mark from the one before (it stayed on the first).
+            int screens = 12;
+            async Task<string> Pick(string space)
+            {
+                string shown = await Screen(player, "click \"" + space + "\"\n", ++screens);
+                // The pick comes once the cell's button has played its press.
+                for (int i = 0; i < 300 && Marked(shown) != space; i++)
+                {
+                    shown = await Screen(player, "", ++screens);
+                }
+                return shown;
+            }
+            Assert.Equal("Friend's Loft", Marked(await Screen(player, "click Top 20\nuntil \"button \\\"Player's Loft\\\"\"\n", ++screens)));
+            Assert.Equal("Stella's Studio", Marked(await Pick("Stella's Studio")));
+            Assert.Equal("Stan's Studio", Marked(await Pick("Stan's Studio")));
+            Assert.Equal("Friend's Loft", Marked(await Screen(player, "click FeaturedBtn\nuntil no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Stan's Studio\\\"\"\n", ++screens)));
+            Assert.Equal("Stan's Studio", Marked(await Pick("Stan's Studio")));
+            Assert.Equal("Friend's Loft", Marked(await Pick("Friend's Loft")));
+            Assert.Equal("Stan's Studio", Marked(await Pick("Stan's Studio")));
+
+            // Enter on Stan's studio, the marked one (from the loft, past the leave prompt), joins it.
+            string entered = await Screen(player, "click Panel_TravelOpen(Clone)/BtnEnter\n"
+                + "until Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton(Clone)/ButtonHolder/Ok\nclick Ok\n" + PlayerRun.InRoom, ++screens);
             Assert.Contains("game states: none (app state Live)", entered);
             StubServer.SmartFox.SmartFoxZone zone = StubServer.SmartFox.SmartFoxServer.For(server.App).Zone;
             for (int i = 0; i < 600 && !zone.UsersIn("area_3021_0").Contains("1001"); i++)
@@ -143,6 +164,15 @@ namespace Tests.Travel006
             {
                 Assert.Equal(1, data.Areas["3001"].Visits);
             }
+        }
+
+        /// <summary>The space whose cell shows "Selected" (the button just above the mark); null unless one cell alone shows it.</summary>
+        static string Marked(string screen)
+        {
+            string[] lines = screen.Split('\n');
+            int[] marks = Enumerable.Range(0, lines.Length).Where(i => lines[i].Contains("text \"Selected\"  " + Cells + "SelectHighlight/Label")).ToArray();
+            string above = marks.Length == 1 && marks[0] > 0 ? lines[marks[0] - 1].Trim() : "";
+            return above.StartsWith("button \"") && above.EndsWith("  " + Cells + "Btn") ? above.Substring(8, above.IndexOf('"', 8) - 8) : null;
         }
 
         /// <summary>The user entry "Favourites" the server keeps for the seeded player, as JSON text, once it has one (5 s at most).</summary>
