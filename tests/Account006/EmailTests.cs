@@ -70,7 +70,8 @@ namespace Tests.Account006
         /// A13: an account made by the sign-up has no e-mail, so its account page offers Link e-mail (PageState_LinkEmailAddress):
         /// the address typed twice, then a password typed twice; an address another account holds is refused (the
         /// failure popup, back to the address), a free one is linked with the password ("E-mail and password saved"). The
-        /// front end's E-mail settings open their own link form for it (State_LinkEmail).
+        /// front end's E-mail settings open their own link form for it (State_LinkEmail). After a logout, the linked
+        /// account logs in by its e-mail with no guest account's overwrite question.
         /// </summary>
         [Fact]
         public async Task AnAccountWithoutAnEmailLinksAFreeAddressAndAPassword()
@@ -88,7 +89,10 @@ namespace Tests.Account006
                 + "until Panel_Popup(Clone)/RTPopup\nscreen\nclick BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\nclick Back\nuntil \"Your e-mail address\"\n"
                 + "retype " + Field + "1 rookie@example.com\nretype " + Field + "2 rookie@example.com\n"
                 + Confirm + "until \"Choose a password\"\ntype " + Field + "1 rookiepass1\ntype " + Field + "2 rookiepass1\n" + Confirm
-                + "until \"E-mail and password saved\"\nuntil no PageState_LinkEmailAddress\nscreen\nquit\n");
+                + "until \"E-mail and password saved\"\nuntil no PageState_LinkEmailAddress\nscreen\n"
+                + "click Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\nuntil \"State_Login [State_LoginWelcome]\" 90s\nclick Log In\nuntil Panel_LoginChoice(Clone)/BtnEmail\nscreen\n"
+                + "click Email\nuntil EmailInputField/InputField\ntype EmailInputField/InputField rookie@example.com\ntype PasswordInputField/InputField rookiepass1\nclick SubmitButton\n"
+                + "until Panel_Consent(Clone)/AcceptButton\nclick AcceptButton\nuntil EnterAgeTransform/ContinueButton\ntype AgeSlider 20\nclick EnterAgeTransform/ContinueButton\n" + PlayerRun.FrontEnd + "quit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             // The front end's E-mail settings offer the same link (State_LinkEmail): the address, a password, Save.
             Assert.Contains("input \"\"  @UGUI(Clone)/Canvas/Panel_LinkEmail(Clone)/Content/PasswordSection/InputField", screens[0]);
@@ -104,6 +108,13 @@ namespace Tests.Account006
             // The account now has the address: the page offers changing it in place of linking one.
             Assert.Contains("Settings_ChangeEmail/BtnArrow", screens[3]);
             Assert.DoesNotContain("Settings_LinkEmail", screens[3]);
+            // Linked, it is no guest any more: after a logout the login's choice offers no Guest, and the e-mail login
+            // asks no question about overwriting a guest account (the kept guest token went with the link).
+            Assert.Contains("game states: State_Bootup > State_Login [State_LoginWelcome > State_LoginChoice]", screens[4]);
+            Assert.DoesNotContain("Panel_LoginChoice(Clone)/BtnGuest", screens[4]);
+            string login = output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_LoginViaEmail(Clone)/SubmitButton"));
+            Assert.DoesNotContain("guest account that is not linked", login);
+            Assert.Contains("until: saw \"State_Bootup > State_FrontEnd\"", login);
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {

@@ -173,6 +173,7 @@ namespace Brivator
 				{
 					Services.User.EmailAddress = email;
 					Services.User.HasPassword |= !string.IsNullOrEmpty(password);
+					Services.LoginHandler.ForgetLinkedGuestToken();
 				}
 				callback?.Invoke(success, success ? string.Empty : request.ExtractFirstResponseError());
 			};

@@ -174,6 +174,16 @@ namespace Brivator
 			}
 		}
 
+		/// <summary>The signed-in guest account got an e-mail: its token is no longer kept as the guest token.</summary>
+		public void ForgetLinkedGuestToken()
+		{
+			if (HasUnlinkedGuestAccount)
+			{
+				m_GuestToken = string.Empty;
+				SaveGARRAREXTokenData();
+			}
+		}
+
 		/// <summary>
 		/// Loads the signed-in player's profile into Services.User and takes the session fields it
 		/// carries (user id, debug flags, Helpshift HMAC, client token). Null when the profile could
