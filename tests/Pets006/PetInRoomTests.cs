@@ -12,8 +12,8 @@ namespace Tests.Pets006
 {
 	/// <summary>
 	/// M01 the pet in a room: the player's favourite petkin comes into the room with him (the room's "petkin" NetActor,
-	/// owned by him), which the room's other user is sent too; the player's client builds it and links it to his avatar,
-	/// and the pet walks after the avatar when the keys walk it.
+	/// owned by him, once his avatar is there), which the room's other user is sent too; the player's client builds it and
+	/// links it to his avatar, by a link at launch as through travel, and the pet walks after the avatar when the keys walk it.
 	/// </summary>
 	public class PetInRoomTests
 	{
@@ -56,8 +56,28 @@ namespace Tests.Pets006
 				Assert.True(walkedZ > startZ + 0.5, "the pet went from z " + startZ + " to " + walkedZ);
 
 				// He leaves: the pet goes with him.
-				player.End("quit\n");
+				Assert.DoesNotContain("failed to find ActionController", player.End("quit\n"));
 				Sfs.PumpUntil(other, () => { lock (heard) return heard.Exists(h => (string)h["r"] == "destroy_actors" && Newtonsoft.Json.JsonConvert.SerializeObject(h).Contains("petkin_1001")); });
+
+				// Through travel (a new start): Travel, Social, the Plaza, Enter, on the connection the menu opened, then on to the
+				// Beach. In each room the pet comes to his avatar, finds it and links to it (his client made the avatar after the
+				// join: the pet came with his avatar's init), is built and follows him; the rooms' replies hold no error.
+				lock (heard) heard.Clear();
+				SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+				const string Details = "@UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/TravelSceneInfo/sceneName\"\n";
+				using PlayerRun traveller = PlayerRun.Start(server);
+				traveller.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click Panel_Frontend2(Clone)/TravelCell\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"Plaza\\\"\"\n"
+					+ "click Plaza\nuntil \"text \\\"Plaza\\\"  " + Details + "click Enter\n" + PlayerRun.InRoom);
+				Assert.False(Script.Notified(other, heard, "petkin/1001").ContainsKey("error"));
+				Assert.Null(Script.Notified(other, heard, "petkin/1001/follow")["error"]);
+				traveller.Send("click BtnTravel/Btn\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"Beach\\\"\"\nclick Beach\nuntil \"text \\\"Beach\\\"  " + Details + "click Enter\n"
+					+ "until Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton(Clone)/ButtonHolder/Ok\nclick Ok\n");
+				for (int i = 0; i < 600 && !zone.NotifiedIn("area_2_0").Any(n => (string)n["ref"] == "petkin/1001/follow"); i++)
+					await Task.Delay(100);
+				Assert.Contains(zone.NotifiedIn("area_2_0"), n => (string)n["ref"] == "petkin/1001" && n["p"]["error"] == null);
+				Assert.DoesNotContain("failed to find ActionController", traveller.End("quit\n"));
+				foreach (string room in new[] { "area_1_0", "area_2_0" })
+					Assert.DoesNotContain(zone.NotifiedIn(room), n => n.ToJsonString().Contains("Failed to find ActionController"));
 			}
 			finally
 			{
@@ -93,8 +113,11 @@ namespace Tests.Pets006
 		public async Task AnotherUsersPet_FindsHisAvatarInTheRoom_AndLinksToIt()
 		{
 			await using GameServer server = await GameServer.StartAsync();
-			// The seeded player, with his Pup, is in the room when his friend's game comes in.
-			SmartFoxClient owner = Sfs.Join(server, "1001", 1);
+			// The seeded player, with his Pup, is in the room when his friend's game comes in (his client placed his avatar, its init; his pet came to it).
+			var ownerHeard = new List<Dictionary<string, object>>();
+			SmartFoxClient owner = Sfs.Join(server, "1001", 1, ownerHeard);
+			owner.SendXtMessage("me", "pqa", new System.Collections.Hashtable { { "actions", new System.Collections.ArrayList { new System.Collections.Hashtable { { "a", "init" } } } } });
+			Sfs.PumpUntil(owner, () => { lock (ownerHeard) return ownerHeard.Exists(h => (string)h["r"] == "create_actors" && Newtonsoft.Json.JsonConvert.SerializeObject(h).Contains("petkin_1001")); });
 			try
 			{
 				using PlayerRun friend = PlayerRun.Start(server, "--deeplink avakinlife://area/1");

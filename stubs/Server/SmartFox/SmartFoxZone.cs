@@ -381,7 +381,9 @@ namespace StubServer.SmartFox
             Broadcast(room, new JsonObject { ["t"] = "uER", ["room"] = room.Id, ["user"] = user.ToJson() }, user);
             if (room.Actors.Count > 0)
                 Reply(user, ActorsMessage("create_actors", room, room.Actors.Keys));
-            BringPetkin(user, room);
+            // His pet comes to his avatar: at once when his client has it already (he has acted in a room of the zone: a room switch, travel on), else once it places it here (its "init", "pqa").
+            if (user.LastActions != null)
+                BringPetkin(user, room);
         }
 
         private void LeaveRoom(SfsUser user)
@@ -536,6 +538,8 @@ namespace StubServer.SmartFox
                     AnswerVoice(user, queued);
                     foreach (var member in user.Room.Users.Where(m => m != user))
                         Reply(member, new JsonObject { ["r"] = "pqa", ["u"] = user.Name, ["actions"] = queued.DeepClone() });
+                    if (queued.OfType<JsonObject>().Any(a => (string)a["a"] == "init"))
+                        BringPetkin(user, user.Room);
                     break;
                 case "pqa_all":
                     if (user.Room == null)
