@@ -26,11 +26,15 @@ namespace Tests.Shop006
                 + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nuntil Cell_Avacoins/SaleObject/TxtSale\nscreen\n" + ToTheDresses.Substring(ToTheDresses.IndexOf("click Cell_Clothing", StringComparison.Ordinal)) + "screen\n"
                 + "click Container/Tops/Btn\nuntil top_silk_01/Btn\nclick ControlParent/SortObject\nuntil \"Price: high to low\"\nscreen\nclick \"Price: high to low\"\nuntil no Panel_Sorting(Clone)/PanelParent\nscreen\n"
                 + "click ControlParent/FiltersObject\nuntil currencyParent/Btn\nclick currencyParent/Btn\nuntil \"button \\\"Gems\\\"\"\nclick Gems\nuntil \"Currency Gems\"\nscreen\nclick BtnApply\nuntil EmptyItemState/Button\nuntil \"Filters (1): Gems\"\nscreen\n"
-                + "click EmptyItemState/Button\nuntil top_silk_01/Btn\nclick ControlParent/OwnershipObject\nuntil Panel_Ownership(Clone)/PanelParent\nclick Panel_Ownership(Clone)/PanelParent/ListParent/Prefab(Clone)/Btn#2\nuntil top_basic_01/Btn\nscreen\nquit\n");
+                + "click EmptyItemState/Button\nuntil top_silk_01/Btn\nclick ControlParent/OwnershipObject\nuntil Panel_Ownership(Clone)/PanelParent\nclick Panel_Ownership(Clone)/PanelParent/ListParent/Prefab(Clone)/Btn#2\nuntil top_basic_01/Btn\nscreen\n"
+                + "click Panel_Shop(Clone)/CloseButtonController/BtnClose\nuntil Cell_Furniture/Button\nclick Cell_Furniture/Button\nuntil chair_wood_01/Btn\nscreen\nclick chair_wood_01/Btn\nuntil DefaultPurchaseView/BtnBuy\nscreen\n"
+                + "click DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"Purchased!\"\nscreen\nclick Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack\nuntil Panel_Shop(Clone)/CloseButtonController/BtnClose\n"
+                + "click Panel_Shop(Clone)/CloseButtonController/BtnClose\nuntil Cell_Petkins/Button\nclick Cell_Petkins/Button\nuntil \"text \\\"Petkins\\\"  @UGUI(Clone)/Canvas/Panel_Shop\"\nuntil Panel_Shop(Clone)/BottomBarController/ControlParent/OwnershipObject\nclick ControlParent/OwnershipObject\n"
+                + "until Panel_Ownership(Clone)/PanelParent\nclick Panel_Ownership(Clone)/PanelParent/ListParent/Prefab(Clone)/Btn#2\nuntil petkin_pup_01/Btn\nuntil petkin_kitten_01/Btn\nscreen\nquit\n");
             // The storefronts: one cell each (no sale runs, so no Sales cell).
             string front = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopFrontend2(Clone)", StringComparison.Ordinal)));
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_ShopMaster [State_ShopFrontend]", front);
-            foreach (string cell in new[] { "Clothing", "Bundles", "Apartments", "Wish List", "Avacoins", "Brands" })
+            foreach (string cell in new[] { "Clothing", "Bundles", "Apartments", "Furniture", "Petkins", "Wish List", "Avacoins", "Brands" })
             {
                 Assert.Contains("button \"" + cell + "\"  @UGUI(Clone)/Canvas/Panel_ShopFrontend2(Clone)/ScrollRect/ContentGroup/", front);
             }
@@ -66,11 +70,27 @@ namespace Tests.Shop006
             Assert.Contains("button \"Currency Gems\"  @UGUI(Clone)/Canvas/Panel_Filters(Clone)/FiltersScroller/Scroller/Container/currencyParent/Btn", filters);
             Assert.Contains("button \"Coins\"  @UGUI(Clone)/Canvas/Panel_Filters(Clone)/FiltersScroller/Scroller/Container/currency/ElementParent/ElementPrefab(Clone)", filters);
             // Ownership: the owned tops in place of the unowned.
-            string owned = PlayerRun.LastScreen(output);
+            string owned = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/CloseButtonController/BtnClose", StringComparison.Ordinal)));
             Assert.Contains(Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/top_basic_01/Btn", owned);
             Assert.Contains(Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/top_tank_01/Btn", owned);
             Assert.DoesNotContain("top_silk_01/", owned);
             Assert.Contains("button \"Gender Female\"  " + Shop + "BottomBarController/ControlParent/GenderToggle", owned);
+            // Furniture lists the item database's furniture (the owned sofa aside); a cell opens the viewer, whose Buy buys it.
+            string furniture = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/chair_wood_01/Btn", StringComparison.Ordinal)));
+            Assert.Contains("text \"Furniture\"  " + Shop + "RTHeader/RTTxtHeader/TxtHeader", furniture);
+            Assert.Contains("text \"300\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/radio_avabeats_01/PELDENEXCost/TxtValue", furniture);
+            Assert.Contains("text \"200\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/chair_wood_01/PELDENEXCost/TxtValue", furniture);
+            string chair = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/RightPanelGO/RtRightPanel/DefaultPurchaseView/BtnBuy", StringComparison.Ordinal)));
+            Assert.Contains("State_Shop > State_ItemPreview]", chair);
+            Assert.Contains("text \"Wooden chair\"  @UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/RightPanelGO/RtRightPanel/DefaultPurchaseView/TxtItemName", chair);
+            string bought = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopItemViewer(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
+            Assert.Contains("text \"Purchased!\"  @UGUI(Clone)/Canvas/Panel_Overlay(Clone)/UxElement/Text", bought);
+            Assert.Contains("chair_wood_01", StubServer.Game.GameWebModule.Of(server.App).Data.Accounts[1001].Items);
+            // Petkins lists the Pup and the Kitten (owned by this player, so under Owned).
+            string pets = PlayerRun.LastScreen(output);
+            Assert.Contains("text \"Petkins\"  " + Shop + "RTHeader/RTTxtHeader/TxtHeader", pets);
+            Assert.Contains("text \"500\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/petkin_pup_01/PELDENEXCost/TxtValue", pets);
+            Assert.Contains("text \"400\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/petkin_kitten_01/PELDENEXCost/TxtValue", pets);
         }
     
         [Fact]
