@@ -381,7 +381,8 @@ namespace StubServer.SmartFox
             Broadcast(room, new JsonObject { ["t"] = "uER", ["room"] = room.Id, ["user"] = user.ToJson() }, user);
             if (room.Actors.Count > 0)
                 Reply(user, ActorsMessage("create_actors", room, room.Actors.Keys));
-            // His pet comes to his avatar: at once when his client has it already (he has acted in a room of the zone: a room switch, travel on), else once it places it here (its "init", "pqa").
+            // His pet comes to his avatar: at once when his client has it already (he has acted in a room of the zone: a room
+            // switch, travel on), else once it places it here (its "init", "pqa").
             if (user.LastActions != null)
                 BringPetkin(user, room);
         }
