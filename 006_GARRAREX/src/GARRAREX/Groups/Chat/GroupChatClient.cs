@@ -375,7 +375,8 @@ namespace GARRAREX.Groups.Chat
             }
 
             AddHistoryRequest();
-            return ChatScrollData;
+            // A message that came in as the older ones loaded follows the last one shown.
+            return await GenerateChatDataNewMessage();
         }
 
         private void OnMessagePressed(GroupChatMessage message)
