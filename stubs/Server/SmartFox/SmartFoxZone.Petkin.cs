@@ -1,10 +1,10 @@
 // Stand-in for the game's SmartFox zone "Life": the pet that follows a player in a room. A player with a favourite petkin
 // (the web API's user entry "favourite_petkin", a petkin item he owns) brings it into each room he enters, once his avatar
-// is there (its "init", which his client sends once it has made and placed it; the pet's client looks its owner up once): the room's
-// script creates its NetActor ("petkin_<user>", the game's "petkin" component with the owner, the pet's item and the
-// "action_ref" "petkin/<user>" his client answers once the pet is built; its "navigation" component, told to follow
-// the owner's avatar, "petkin/<user>/follow" answered with where the pet stands), kept and replayed like the others,
-// and takes it away when he leaves.
+// is there (its "init", which his client sends once it has made and placed it; the pet's client looks its owner up
+// once): the room's script creates its NetActor ("petkin_<user>", the game's "petkin" component with the owner, the
+// pet's item and the "action_ref" "petkin/<user>" his client answers once the pet is built; its "navigation" component,
+// told to follow the owner's avatar, "petkin/<user>/follow" answered with where the pet stands), kept and replayed like
+// the others, and takes it away when he leaves.
 using System;
 using System.Text.Json.Nodes;
 
