@@ -26,8 +26,9 @@ namespace Tests.Settings006
         /// (the mouse page opens over Controls and Back returns there with its sliders as they were), full screen (which
         /// lets the resolution be picked), a keyboard turn speed, a shortcut changed and reset, and no friend-request
         /// pushes; the Android-only screen edges row is not shown. Closing the settings sends the push categories and the
-        /// settings entry to the server. The next start (same device) reads the French texts and item database and shows the
-        /// choices kept; Deutsch chosen there, the start after reads the English ones in their place and English is chosen back.
+        /// settings entry to the server. The next start (same device) reads the French texts (over the English ones, so the shop's
+        /// Clothing shows no key) and item database (the English one's items) and shows the choices kept; Deutsch chosen there, the
+        /// start after reads the English ones in their place and English is chosen back.
         /// </summary>
         [Fact]
         public async Task TheLanguageQualityAndPushCategoriesAreKeptAcrossANewStart()
@@ -80,7 +81,10 @@ namespace Tests.Settings006
                 Assert.Equal(8, (int)data.Accounts[1001].UserEntries["life_settings"]["KbdOrbitSensitivity"]);
             }
 
-            string second = PlayerRun.Run(server, PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\n" + ToTheSettings + "screen\n"
+            string second = PlayerRun.Run(server, PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\n"
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick Cell_Clothing/Button\nuntil Container/Tops/Btn\nclick Container/Tops/Btn\nuntil top_knit_01/Btn 20s\nscreen\n"
+                + "click Panel_Shop(Clone)/CloseButtonController/BtnClose\nuntil no Panel_Shop(Clone)\nclick Panel_ShopFrontend2(Clone)/BottomBarController/BtnBack\nuntil no Panel_ShopFrontend2(Clone)\n"
+                + ToTheSettings + "screen\n"
                 + "click NavButtonView_Tab_Controls\nuntil Settings_Quality_PC\nclick Settings_Quality_PC/BtnArrow\nuntil QualitySettings_0\nscreen\n"
                 + "click BackButton\nuntil \"State_Settings [PageState_Controls]\"\nclick NavButtonView_Tab_General\nuntil Settings_Language/BtnArrow\n"
                 + "click Settings_Language/BtnArrow\nuntil LanguageSettings_German\nclick LanguageSettings_German/BtnCheckmark\nuntil ButtonHolder/Confirm\nclick ButtonHolder/Confirm\n"
@@ -90,9 +94,15 @@ namespace Tests.Settings006
             Assert.Contains("asset_db/Database1/LifeFrench.db2", second);
             Assert.Contains("text \"Terminer le tutoriel\"  @UGUI(Clone)/Canvas/Panel_Frontend2(Clone)/TxtAchievementTitle", second);
             screens = second.Split("=== screen: ").Skip(2).ToArray();
-            Assert.Contains("text \"Général\"  @", screens[0]);
-            Assert.Contains("button \"Français\"  @", screens[0]);
-            Assert.Contains("button \"Basse ✓\"", screens[1]);
+            // The texts fr.json lacks show in English, not as their keys, and the item database holds the English one's items.
+            Assert.Contains("text \"Clothing\"  @UGUI(Clone)/Canvas/Panel_Shop(Clone)/RTHeader/RTTxtHeader/TxtHeader", screens[0]);
+            Assert.Contains("button \"Tops\"  @UGUI(Clone)/Canvas/Panel_Shop(Clone)/RTCategoryScroller/CategoryScroller/Scroller/Container/Tops/Btn", screens[0]);
+            Assert.Contains("top_silk_01/Btn", screens[0]);
+            Assert.DoesNotContain("ItemPicker_Tag_", screens[0]);
+            Assert.Contains("text \"Général\"  @", screens[1]);
+            Assert.Contains("button \"Français\"  @", screens[1]);
+            Assert.Contains("text \"Language\"  " + Row + "Settings_Language/TxtTitle", screens[1]);
+            Assert.Contains("button \"Basse ✓\"", screens[2]);
 
             // Deutsch, which has no texts or item database of its own: the CDN's English ones stand in, so the next start
             // reaches the front end, and the language is switched back.

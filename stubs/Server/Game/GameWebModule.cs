@@ -88,6 +88,16 @@ namespace StubServer.Game
             {
                 return Results.NotFound();
             }
+            if (path.StartsWith("localisation/", StringComparison.Ordinal) && Path.GetFileName(file) != "en.json")
+            {
+                // A language's own texts over the English ones: a key its file lacks shows in English (a placeholder, as above), not as the key.
+                JsonObject texts = JsonNode.Parse(File.ReadAllText(Path.Combine(root, "localisation", "en.json"))).AsObject();
+                foreach (KeyValuePair<string, JsonNode> entry in JsonNode.Parse(File.ReadAllText(file)).AsObject())
+                {
+                    texts[entry.Key] = entry.Value?.DeepClone();
+                }
+                return Results.Text(texts.ToJsonString(), "application/json");
+            }
             if (path == "config/config.json")
             {
                 string text = File.ReadAllText(file).Replace("127.0.0.1:5080", context.Request.Host.Value);
