@@ -86,8 +86,8 @@ namespace Player
                 // Where the front end shows the favourite petkin (beside the avatar); pressing it opens the pet's tab.
                 Root("PetkinFEContainer", "PetkinFEContainer").transform.SetParent(scene.transform, false);
             });
-            // The areas the server stand-in offers (public/plaza, public/beach, the players' apartments/loft): their art is missing, so each scene is one blank root.
-            foreach (string area in new[] { "plaza", "beach", "loft" }) SceneManager.RegisterScene(area, () => new GameObject(area));
+            // The public areas the server stand-in offers (public/plaza, public/beach): their art is missing, so each scene is one blank root.
+            foreach (string area in new[] { "plaza", "beach" }) SceneManager.RegisterScene(area, () => new GameObject(area));
             // The loft and studio apartment items' scenes (Areas/Apartment/a_loft, a_studio): one room's placement zone, and the placement and wall-hanging systems that edit it.
             foreach (string apartment in new[] { "a_loft", "a_studio" }) SceneManager.RegisterScene(apartment, () =>
             {

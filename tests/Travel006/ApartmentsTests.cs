@@ -152,6 +152,10 @@ namespace Tests.Travel006
                 await Task.Delay(100);
             }
             Assert.Contains("1001", zone.UsersIn("area_3021_0"));
+            // Open's Public, Loft: the public lofts of the loft item's scene, the friend's beside the player's.
+            string lofts = await Screen(player, "click BtnTravel/Btn\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Stan's Studio\\\"\"\nclick PublicBtn\nuntil \"button \\\"Studio\\\"\"\n"
+                + "click Loft\nclick Panel_TravelOpen(Clone)/BtnEnter\nuntil \"button \\\"Player's Loft\\\"\"\n", ++screens);
+            Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", lofts);
             string output = player.End("quit\n");
             Assert.Contains("until: saw \"Removed from your favourites\"", output);
             Assert.Contains("SmartFox status ENTERING_SCENE", output);

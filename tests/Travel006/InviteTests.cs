@@ -21,7 +21,7 @@ namespace Tests.Travel006
             SmartFoxClient friend = Sfs.Join(server, "1002", 3001);
             try
             {
-                string invite = "{\"area_id\":3001,\"room_index\":0,\"owner\":\"1002\",\"scene\":\"apartments/loft\"}";
+                string invite = "{\"area_id\":3001,\"room_index\":0,\"owner\":\"1002\",\"scene\":\"Areas/Apartment/a_loft\"}";
                 string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\nscreen\nquit\n",
                     "--deeplink avakinlife://scene?extra_data=" + Uri.EscapeDataString(invite));
                 Assert.Contains("State_BeginTraveling OnEnter", output);
