@@ -13,7 +13,8 @@ namespace Tests.Account006
     /// too short, one with a refused word and one taken (each refused, with its reason: Continue stays disabled), then a free
     /// one; Continue shows the confirmation with the name and the legal texts (the terms from the CDN, State_LegalText); Let's go registers (State_NewUserRegister: the account,
     /// its session and the chosen avakin); the main scene loads as the new account's, and the welcome reward
-    /// (State_NewUserReward) awards its coins.
+    /// (State_NewUserReward) awards its coins. Logged out (a guest's Log out anyway), a second sign-up (Ok to replace the guest) in the same run gets
+    /// its own welcome reward: each account's challenges are its own, not the last account's.
     /// </summary>
     public class CreateAccountTests
     {
@@ -37,7 +38,12 @@ namespace Tests.Account006
                 + "click BtnTerms\nuntil \"Terms of Service (server stand-in)\"\nscreen\nclick Panel_LegalText(Clone)/BackButton\nwait 1s\nclick BtnContinue\n"
                 + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nscreen\nclick Panel_NewUserReward(Clone)/BtnContinue\nuntil Panel_DailyBonus\n"
                 + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\n"
-                + "until \"sent you a message\" 30s\nscreen\nquit\n");
+                + "until \"sent you a message\" 30s\nscreen\n"
+                + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_Logout/BtnArrow\nclick Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\n"
+                + "until \"button \\\"Log out anyway\\\"  @\"\nclick Log out anyway\nuntil \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil \"guest account will be lost\"\nclick Ok\nuntil \"input \\\"Avakin\"\n"
+                + "retype Username/CanvasGroup/InputField Wrenfield\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\nclick BtnContinue\n"
+                + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nscreen\nclick Panel_NewUserReward(Clone)/BtnContinue\n"
+                + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil no Panel_DailyBonus(Clone)\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             // Customise opens the item picker on the categories the item database's hierarchy names (Done comes back).
             Assert.Contains("button \"Tops\"  @UGUI(Clone)/Canvas/Panel_ItemPickerCategories(Clone)/ItemScroller/Scroller/Container/AvakinTop/Btn", screens[0]);
@@ -87,7 +93,19 @@ namespace Tests.Account006
                 Assert.True(account.Consents.Count == 0 && account.ClaimedAge == null && account.DateOfBirth == null);
             }
             // The game's own welcome mail, new in the mailbox, is told from the game (it had no sender: "Unknown").
-            Assert.Contains("button \"The team sent you a message\"  @UGUI(Clone)/Canvas/Panel_Notification(Clone)/Background", PlayerRun.LastScreen(output));
+            Assert.Contains("button \"The team sent you a message\"  @UGUI(Clone)/Canvas/Panel_Notification(Clone)/Background", PlayerRun.LastScreen(output.Remove(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TopBar(Clone)/BtnSettings/Btn"))));
+
+            // Logged out, a second sign-up in the same run gets its own welcome reward (the last account's claim was taken for its own).
+            Assert.DoesNotContain("NewUserRegisterCoins : Already Claimed", output);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd > State_NewUserReward", PlayerRun.LastScreen(output));
+            Assert.Contains("text \"Welcome to the game!\"", PlayerRun.LastScreen(output));
+            Assert.Contains("text \"500\"  @UGUI(Clone)/Canvas/Panel_NewUserReward(Clone)/RewardLayoutGroup/RTCoins/TxtCoins", PlayerRun.LastScreen(output));
+            lock (data.Lock)
+            {
+                StubServer.Game.Account account = data.Accounts.Values.Single(a => a.Username == "Wrenfield");
+                Assert.Contains("avakin_new_user_register_coin", account.AwardedRewards);
+                Assert.Equal(550, account.Coins);
+            }
         }
     }
 }

@@ -31,6 +31,7 @@ namespace Brivator
 		/// </summary>
 		public static async UniTask LoadChallengeData(string project, int version)
 		{
+			s_Projects.Remove(project);
 			IWebRequest request = WebServices.ChallengeList(project, version);
 			await request.UniTask;
 			if (request.ResponseStatus != eResponseStatus.Success)
@@ -50,11 +51,13 @@ namespace Brivator
 		}
 
 		/// <summary>
-		/// Rebuilds ChallengeList from the loaded projects and takes their completed challenges.
+		/// Rebuilds ChallengeList from the loaded projects and takes their completed challenges in
+		/// place of the last account's.
 		/// </summary>
 		public static void ProcessList()
 		{
 			ChallengeList.Clear();
+			s_Completed.Clear();
 			foreach (ChallengeData data in s_Projects.Values)
 			{
 				ChallengeList.Add(data);
@@ -65,10 +68,6 @@ namespace Brivator
 						if (challenge.Completed)
 						{
 							s_Completed.Add(challenge.Name);
-						}
-						else if (s_Completed.Contains(challenge.Name))
-						{
-							challenge.Completed = true;
 						}
 					}
 				}
