@@ -126,6 +126,10 @@ public class State_TravelFront : GameState
 			case eTravelType.UserSearch:
 				Services.GameStateManager.Push<State_TravelUserSearch>(new TravelStateData(TravelStateData.eTravelState.UserSearch, null, Title(type), type.ToString(), () => Services.GameStateManager.Pop(null)));
 				break;
+			case eTravelType.ApartmentShop:
+				// The shop on its Apartments storefront, as the shop's own link (avakinlife://shop/apartments, ShopHandler) opens it.
+				Services.GameStateManager.Push<State_ShopMaster>(new State_ShopMaster.AttachmentData { EntranceType = ShopUtils.eShopEntranceType.Storefront, DeeplinkData = new State_ShopMaster.DeeplinkData { Category = "apartments" } });
+				break;
 			default:
 				LogService.LogWarning($"State_TravelFront: {type} has no screen here");
 				break;

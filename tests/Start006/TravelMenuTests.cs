@@ -16,6 +16,7 @@ namespace Tests.Start006
     /// The spots' search lists its matches alone, its Clear all of them again; a search with no match leaves blank details.
     /// The menu's Games lists the served games: a link's Enter leaves travel and follows it (the fashion front), a scene's joins its area;
     /// a scene's details show its area's capacity and players as the spot's do, with a friend there (a second run) and without.
+    /// The menu's Apartment shop and its travel link open the shop on its Apartments storefront; its Close comes back to the menu.
     /// </summary>
     public class TravelMenuTests
     {
@@ -205,14 +206,19 @@ namespace Tests.Start006
             try
             {
                 output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\nclick Panel_Frontend2(Clone)/TravelCell\nuntil SocialItem/Btn\nclick Social\nuntil \"button \\\"Beach\\\"\"\nclick Beach\nuntil \"text \\\"Beach\\\"  " + Details + "sceneName\"\nscreen\n"
-                    + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick GamesItem/Btn\nuntil \"button \\\"Beach Games\\\"\"\nclick \"Beach Games\"\nuntil \"text \\\"Beach Games\\\"  " + Details + "sceneName\"\nscreen\nquit\n");
+                    + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick GamesItem/Btn\nuntil \"button \\\"Beach Games\\\"\"\nclick \"Beach Games\"\nuntil \"text \\\"Beach Games\\\"  " + Details + "sceneName\"\nscreen\n"
+                    + "click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick ApartmentShopItem/Btn\nuntil apartment_studio_01/Btn\nscreen\nclick apartment_studio_01/Btn\nuntil Panel_ShopBillboard(Clone)/BtnPurchase\nscreen\n"
+                    + "click Panel_ShopBillboard(Clone)/BottomBarController/BtnBack\nuntil no Panel_ShopBillboard(Clone)\nclick Panel_Shop(Clone)/CloseButtonController/BtnClose\nuntil no Panel_Shop(Clone)\nscreen\n"
+                    + "click Panel_TravelFront(Clone)/BackBtn\nuntil no Panel_TravelFront(Clone)\ndeeplink avakinlife://travel/ApartmentShop\nuntil apartment_studio_01/Btn\nscreen\nquit\n");
             }
             finally
             {
                 friend.Disconnect();
             }
             string beach = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelSocialSpots(Clone)/BackBtn", StringComparison.Ordinal)));
-            beachGames = PlayerRun.LastScreen(output);
+            int shopTile = output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/TypeItems/ApartmentShopItem/Btn", StringComparison.Ordinal);
+            Assert.True(shopTile > 0, "the menu's Apartment shop tile pressed");
+            beachGames = PlayerRun.LastScreen(output.Substring(0, shopTile));
             Assert.Contains("text \"Beach\"  " + Details + "sceneName", beach);
             Assert.Contains("text \"Beach Games\"  " + Details + "sceneName", beachGames);
             foreach (string shown in new[] { capacity, "text \"Players: 7\"  " + Details + "userCountTxt" })
@@ -220,6 +226,27 @@ namespace Tests.Start006
                 Assert.Contains(shown, beach);
                 Assert.Contains(shown, beachGames);
             }
+            // E01 the menu's "Apartment shop" tile opens the shop on its Apartments storefront over the menu, as the shop's own
+            // link (avakinlife://shop/apartments) does: the studio with its price (the player owns the loft); a cell opens the
+            // apartment's page with its Buy; the page's Back and the shop's Close come back to the menu. The travel link
+            // (avakinlife://travel/ApartmentShop) opens the same storefront.
+            const string Shop = "@UGUI(Clone)/Canvas/Panel_Shop(Clone)/";
+            const string Studio = "text \"2,000\"  " + Shop + "ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/apartment_studio_01/PELDENEXCost/TxtValue";
+            Assert.Contains("button \"Apartment shop\"  @UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/TypeItems/ApartmentShopItem/Btn", beachGames);
+            string storefront = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_Shop(Clone)/ItemScroller/Scroller/Container/EnhancedGridCell(Clone)/apartment_studio_01/Btn", StringComparison.Ordinal)));
+            Assert.Contains("> State_Travel > State_TravelFront > State_ShopMaster [State_Shop]\n", storefront);
+            Assert.Contains("text \"Apartments\"  " + Shop + "RTHeader/RTTxtHeader/TxtHeader", storefront);
+            Assert.Contains(Studio, storefront);
+            string apartment = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/BottomBarController/BtnBack", StringComparison.Ordinal)));
+            Assert.Contains("State_ShopMaster [State_Shop > State_ShopApartmentPreview]", apartment);
+            Assert.Contains("text \"Studio\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/RTTitle/LETitle/TxtTitle", apartment);
+            Assert.Contains("button \"Buy\"  @UGUI(Clone)/Canvas/Panel_ShopBillboard(Clone)/BtnPurchase", apartment);
+            string closed = PlayerRun.LastScreen(output.Substring(0, output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TravelFront(Clone)/BackBtn", shopTile, StringComparison.Ordinal)));
+            Assert.Contains("> State_Travel > State_TravelFront\n", closed);
+            Assert.DoesNotContain("Panel_Shop", closed);
+            string linked = PlayerRun.LastScreen(output);
+            Assert.Contains("> State_Travel > State_TravelFront > State_ShopMaster [State_Shop]\n", linked);
+            Assert.Contains(Studio, linked);
         }
     }
 }
