@@ -13,7 +13,8 @@ namespace Tests.Account006
     /// too short, one with a refused word and one taken (each refused, with its reason: Continue stays disabled), then a free
     /// one; Continue shows the confirmation with the name and the legal texts (the terms from the CDN, State_LegalText); Let's go registers (State_NewUserRegister: the account,
     /// its session and the chosen avakin); the main scene loads as the new account's, and the welcome reward
-    /// (State_NewUserReward) awards its coins. Logged out (a guest's Log out anyway), a second sign-up (Ok to replace the guest) in the same run gets
+    /// (State_NewUserReward) awards its coins; the shop sells it the Basic top. Logged out (a guest's Log out anyway), a second sign-up (Ok to replace the guest) in the same run
+    /// is a fresh one's (no top bar; its Customise wears nothing the last account owned, and a pick is worn) and gets
     /// its own welcome reward: each account's challenges are its own, not the last account's.
     /// </summary>
     public class CreateAccountTests
@@ -39,8 +40,12 @@ namespace Tests.Account006
                 + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nscreen\nclick Panel_NewUserReward(Clone)/BtnContinue\nuntil Panel_DailyBonus\n"
                 + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\n"
                 + "until \"sent you a message\" 30s\nscreen\n"
+                + "click Panel_Frontend2(Clone)/ShopCell\nuntil Cell_Clothing/Button\nclick Cell_Clothing/Button\nuntil Container/Tops/Btn\nclick Container/Tops/Btn\nuntil top_basic_01/Btn\nclick top_basic_01/Btn\n"
+                + "until DefaultPurchaseView/BtnBuy\nclick DefaultPurchaseView/BtnBuy\nuntil BtnConfirm\nclick BtnConfirm\nuntil \"button \\\"Owned\\\" (disabled)\"\n"
+                + "click BottomBarController/BtnBack\nuntil Panel_Shop(Clone)/CloseButtonController/BtnClose\nclick Panel_Shop(Clone)/CloseButtonController/BtnClose\nuntil Cell_Clothing/Button\n"
                 + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_Logout/BtnArrow\nclick Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\n"
                 + "until \"button \\\"Log out anyway\\\"  @\"\nclick Log out anyway\nuntil \"State_Login [State_LoginWelcome]\" 90s\nclick New Avakin\nuntil \"guest account will be lost\"\nclick Ok\nuntil \"input \\\"Avakin\"\n"
+                + "click Customise\nuntil AvakinTop/Btn\nclick AvakinTop/Btn\nuntil top_tank_01/Btn\nscreen\nclick top_tank_01/Btn\nuntil top_tank_01/ImgSelected/Label\nscreen\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil no Panel_ItemPicker(Clone)\n"
                 + "retype Username/CanvasGroup/InputField Wrenfield\nuntil \"Let's go\\\"  @\"\nclick BtnContinue\nuntil UsernameConfirmationGo/UsernameTxt\nclick BtnContinue\n"
                 + PlayerRun.FrontEnd + "until Panel_NewUserReward(Clone)/BtnContinue\nscreen\nclick Panel_NewUserReward(Clone)/BtnContinue\n"
                 + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil no Panel_DailyBonus(Clone)\nquit\n");
@@ -81,20 +86,27 @@ namespace Tests.Account006
             Assert.Contains("text \"500\"  @UGUI(Clone)/Canvas/Panel_NewUserReward(Clone)/RewardLayoutGroup/RTCoins/TxtCoins", screens[2]);
             Assert.Contains("Popping Panel : Panel_NewUserReward(Clone)", output);
 
-            // The server kept the account: its name, the avakin chosen (male) and the reward (its coins, beside the daily bonus).
+            // The server kept the account: its name, the avakin chosen (male) and the reward (its coins, beside the daily bonus, less the Basic top it bought).
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {
                 StubServer.Game.Account account = data.Accounts.Values.Single(a => a.Username == "Rookie");
                 Assert.Contains(account.Objects.Values, o => (string)o["type"] == "AvakinBody" && o["data"].ToJsonString().Contains("male01"));
                 Assert.Contains("avakin_new_user_register_coin", account.AwardedRewards);
-                Assert.True(account.Coins >= 500);
+                Assert.Equal(450, account.Coins);
+                Assert.Contains("top_basic_01", account.Items);
                 // The sign-up asks and sends neither the terms nor the age (its legal step only shows the texts): the server keeps none.
                 Assert.True(account.Consents.Count == 0 && account.ClaimedAge == null && account.DateOfBirth == null);
             }
             // The game's own welcome mail, new in the mailbox, is told from the game (it had no sender: "Unknown").
             Assert.Contains("button \"The team sent you a message\"  @UGUI(Clone)/Canvas/Panel_Notification(Clone)/Background", PlayerRun.LastScreen(output.Remove(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TopBar(Clone)/BtnSettings/Btn"))));
 
+            // Logged out, a second sign-up in the same run is a fresh one's: no top bar (the last account's stayed, with its coins), and its Customise
+            // wears nothing the last account owned (the preset's Basic top showed "Wearing"); a pick is worn.
+            screens = output.Substring(output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_LoginWelcome(Clone)/BtnNewUser", output.IndexOf("clicked UGUI(Clone)/Canvas/Panel_TopBar(Clone)/BtnSettings/Btn"))).Split("=== screen: ");
+            Assert.DoesNotContain("Panel_TopBar(Clone)", screens[1] + screens[2]);
+            Assert.DoesNotContain("top_basic_01/ImgSelected/Label", screens[1]);
+            Assert.Contains("text \"Wearing\"  @UGUI(Clone)/Canvas/Panel_ItemPickerItems(Clone)/ItemScroller/Scroller/Container/top_tank_01/ImgSelected/Label", screens[2]);
             // Logged out, a second sign-up in the same run gets its own welcome reward (the last account's claim was taken for its own).
             Assert.DoesNotContain("NewUserRegisterCoins : Already Claimed", output);
             Assert.Contains("game states: State_Bootup > State_FrontEnd > State_NewUserReward", PlayerRun.LastScreen(output));

@@ -202,6 +202,9 @@ namespace Brivator
 			WebServices.Logout();
 			WebServices.Session.JWTSessionToken = null;
 			WebServices.Session.Reset();
+			// The account's items and its top bar (protected, so kept across scenes) go with it: the next main scene pushes a new bar.
+			Services.User.ForgetOwnedItems();
+			Services.UIManager.Pop(Services.UIManager.TopBarManager.Panel, immediate: true);
 			if (clearData)
 			{
 				LoginHelper.ClearLoginPrefs();

@@ -208,6 +208,9 @@ namespace Brivator
 		/// <summary>Forgets an owned item (e.g. a consumed one); false when it was not owned.</summary>
 		public bool RemoveOwnedItem(string itemId) => itemId != null && m_OwnedItemIds.Remove(itemId);
 
+		/// <summary>The account logged out: its items are no longer the player's (a sign-up's avatar owns none; a login's profile lists its own).</summary>
+		public void ForgetOwnedItems() => m_OwnedItemIds.Clear();
+
 		/// <summary>Reads the marketing opt-in again from the profile.</summary>
 		public async UniTask RefreshMarketingPreference()
 		{
