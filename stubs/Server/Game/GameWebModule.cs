@@ -74,6 +74,16 @@ namespace StubServer.Game
             return module;
         }
 
+        /// <summary>The JSON object of a file laid over another: each of its entries in place of the other's.</summary>
+        private static JsonObject Overlay(JsonObject under, string file)
+        {
+            foreach (KeyValuePair<string, JsonNode> entry in JsonNode.Parse(File.ReadAllText(file)).AsObject())
+            {
+                under[entry.Key] = entry.Value?.DeepClone();
+            }
+            return under;
+        }
+
         /// <summary>A CDN file; the configuration names this host where it names the default one (127.0.0.1:5080).</summary>
         private IResult ServeFile(string path, HttpContext context)
         {
@@ -91,12 +101,7 @@ namespace StubServer.Game
             if (path.StartsWith("localisation/", StringComparison.Ordinal) && Path.GetFileName(file) != "en.json")
             {
                 // A language's own texts over the English ones: a key its file lacks shows in English (a placeholder, as above), not as the key.
-                JsonObject texts = JsonNode.Parse(File.ReadAllText(Path.Combine(root, "localisation", "en.json"))).AsObject();
-                foreach (KeyValuePair<string, JsonNode> entry in JsonNode.Parse(File.ReadAllText(file)).AsObject())
-                {
-                    texts[entry.Key] = entry.Value?.DeepClone();
-                }
-                return Results.Text(texts.ToJsonString(), "application/json");
+                return Results.Text(Overlay(JsonNode.Parse(File.ReadAllText(Path.Combine(root, "localisation", "en.json"))).AsObject(), file).ToJsonString(), "application/json");
             }
             if (path == "config/config.json")
             {
@@ -104,12 +109,7 @@ namespace StubServer.Game
                 if (Setting("GameWeb:Tutorials"))
                 {
                     // The tutorials and the new player's to-do list switched on: config/tutorials.json over the configuration.
-                    JsonObject config = JsonNode.Parse(text).AsObject();
-                    foreach (KeyValuePair<string, JsonNode> entry in JsonNode.Parse(File.ReadAllText(Path.Combine(root, "config", "tutorials.json"))).AsObject())
-                    {
-                        config[entry.Key] = entry.Value?.DeepClone();
-                    }
-                    text = config.ToJsonString();
+                    text = Overlay(JsonNode.Parse(text).AsObject(), Path.Combine(root, "config", "tutorials.json")).ToJsonString();
                 }
                 return Results.Text(text, "application/json");
             }
