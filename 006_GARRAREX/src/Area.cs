@@ -25,7 +25,7 @@ public class Area
 
 	/// <summary>
 	/// Reads an area from the zone's JSON: "id", "n" (name), "o" (owner), "c" (users),
-	/// "age_ms", "header" and "layout" (its "f" entry lists the furniture ids).
+	/// "age_ms", "ra" (the mean rating), "header" and "layout" (its "f" entry lists the furniture ids).
 	/// </summary>
 	public static Area GenerateAreaFromSmartFox(Dictionary<string, object> json)
 	{
@@ -39,6 +39,7 @@ public class Area
 		json.GetValidEntry("o", out area.ownerId, null);
 		json.GetValidEntry("c", out area.userCount, 0);
 		json.GetValidEntry("age_ms", out area.age, 0L);
+		json.GetValidEntry("ra", out area.rating, 0f);
 		area.lastUpdated = DateTime.UtcNow.AddMilliseconds(-area.age);
 		area.header = HeaderData.CreateHeaderData(json);
 		if (string.IsNullOrEmpty(area.ownerId) && area.header != null)

@@ -11,7 +11,8 @@ namespace Tests.Travel006
     /// 20 of the zone's players' areas (`me/rl`), the favourites (details by id) and the history; a space picked there
     /// is made a favourite (kept in the user entry "Favourites"); the travel menu's search (State_TravelUserSearch)
     /// finds a friend's apartments by the friend's name (TravelManager, the web API's area headers) and enters one
-    /// through State_BeginTraveling. A friend's apartment is made a favourite from the travel menu's Friends too.
+    /// through State_BeginTraveling. A friend's apartment is made a favourite from the travel menu's Friends too. Under
+    /// Rating, the top 20 and the public apartments come by their mean rating (the zone's "ra"), highest first.
     /// </summary>
     public class ApartmentsTests
     {
@@ -152,10 +153,21 @@ namespace Tests.Travel006
                 await Task.Delay(100);
             }
             Assert.Contains("1001", zone.UsersIn("area_3021_0"));
-            // Open's Public, Loft: the public lofts of the loft item's scene, the friend's beside the player's.
-            string lofts = await Screen(player, "click BtnTravel/Btn\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Stan's Studio\\\"\"\nclick PublicBtn\nuntil \"button \\\"Studio\\\"\"\n"
+            // There, Space Info's fifth star rates Stan's studio; another player rated the player's loft 2. Open's Top 20 (under
+            // Rating, the default) lists the spaces by their mean rating, highest first, the unrated after them (it was in id order).
+            lock (module.Data.Lock)
+            {
+                module.Data.Areas["3002"].Ratings[1002] = 2;
+            }
+            string rated = await Screen(player, "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil \"text \\\"(0)\\\"\"\nclick UserRatingStarBar/Stars/Star5/Button\nuntil \"text \\\"(1)\\\"\"\n"
+                + "click Panel_SpaceInfo(Clone)/RTPanel/BtnDismiss\nuntil no Panel_SpaceInfo(Clone)\nclick BtnTravel/Btn\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Stan's Studio\\\"\"\n"
+                + "click Top 20\nuntil \"button \\\"Player's Loft\\\"\"\n", ++screens);
+            Assert.Equal(new[] { "Stan's Studio", "Player's Loft", "Friend's Loft", "Stella's Studio" }, Listed(rated));
+            // Open's Public, Loft: the public lofts of the loft item's scene, the friend's beside the player's, by rating too.
+            string lofts = await Screen(player, "click PublicBtn\nuntil no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Studio\\\"\"\n"
                 + "click Loft\nclick Panel_TravelOpen(Clone)/BtnEnter\nuntil \"button \\\"Player's Loft\\\"\"\n", ++screens);
             Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", lofts);
+            Assert.Equal(new[] { "Player's Loft", "Friend's Loft" }, Listed(lofts));
             string output = player.End("quit\n");
             Assert.Contains("until: saw \"Removed from your favourites\"", output);
             Assert.Contains("SmartFox status ENTERING_SCENE", output);
@@ -177,6 +189,12 @@ namespace Tests.Travel006
             int[] marks = Enumerable.Range(0, lines.Length).Where(i => lines[i].Contains("text \"Selected\"  " + Cells + "SelectHighlight/Label")).ToArray();
             string above = marks.Length == 1 && marks[0] > 0 ? lines[marks[0] - 1].Trim() : "";
             return above.StartsWith("button \"") && above.EndsWith("  " + Cells + "Btn") ? above.Substring(8, above.IndexOf('"', 8) - 8) : null;
+        }
+
+        /// <summary>The spaces the list's cells show, in their order.</summary>
+        static string[] Listed(string screen)
+        {
+            return screen.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("button \"") && l.EndsWith("  " + Cells + "Btn")).Select(l => l.Substring(8, l.IndexOf('"', 8) - 8)).ToArray();
         }
 
         /// <summary>The user entry "Favourites" the server keeps for the seeded player, as JSON text, once it has one (5 s at most).</summary>

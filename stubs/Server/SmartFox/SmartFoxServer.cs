@@ -161,6 +161,7 @@ namespace StubServer.SmartFox
                     Header = header,
                     Layout = area.Layout?.DeepClone(),
                     Visits = area.Visits,
+                    Rating = area.Ratings.Count == 0 ? 0 : area.Ratings.Values.Average(),
                 };
             }
         }

@@ -11,10 +11,10 @@ namespace StubServer.SmartFox
         /// <summary>The ids of the players' areas the web API keeps (read at each scene list); null when there is none.</summary>
         public Func<IEnumerable<int>> AreaIdsSource { get; set; }
 
-        /// <summary>The zone's own areas and the players' areas, by id.</summary>
+        /// <summary>The zone's own areas and the players' areas (read again, so their ratings show), by id.</summary>
         private IEnumerable<SfsArea> ListedAreas()
         {
-            var players = (AreaIdsSource?.Invoke() ?? Enumerable.Empty<int>()).Where(id => !m_Areas.ContainsKey(id)).ToList();
+            var players = (AreaIdsSource?.Invoke() ?? Enumerable.Empty<int>()).ToList();
             foreach (var id in players)
                 FindArea(id);
             return m_Areas.Values.OrderBy(a => a.Id);

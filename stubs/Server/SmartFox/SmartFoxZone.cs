@@ -49,6 +49,8 @@ namespace StubServer.SmartFox
         public JsonNode Layout;
         /// <summary>How many times other players than its owner entered it (a player's area).</summary>
         public int Visits;
+        /// <summary>Its mean rating over the players who rated it, as the web API keeps it (0 for none).</summary>
+        public double Rating;
     }
 
     public sealed class SfsRoom
@@ -352,6 +354,7 @@ namespace StubServer.SmartFox
             known.Header = fresh.Header;
             known.Layout = fresh.Layout;
             known.Visits = fresh.Visits;
+            known.Rating = fresh.Rating;
             return known;
         }
 
@@ -635,7 +638,7 @@ namespace StubServer.SmartFox
             return new JsonObject
             {
                 ["id"] = area.Id, ["n"] = area.Name, ["s"] = area.ScenePath, ["o"] = area.Owner, ["t"] = access,
-                ["at"] = new JsonArray(area.Tags.Select(t => (JsonNode)t).ToArray()), ["v"] = area.Visits,
+                ["at"] = new JsonArray(area.Tags.Select(t => (JsonNode)t).ToArray()), ["v"] = area.Visits, ["ra"] = area.Rating,
                 ["ri"] = roomIndex, ["c"] = m_Rooms.Values.Where(r => r.Area == area).Sum(r => r.Users.Count),
                 ["age_ms"] = (long)(DateTime.UtcNow - area.Created).TotalMilliseconds,
                 ["h"] = header,

@@ -88,16 +88,19 @@ namespace Assets.Scripts.UI.Data
 			});
 		}
 
-		/// <summary>Instances of one kind of space (its area path), a page of count from offset.</summary>
+		/// <summary>
+		/// Instances of one kind of space (its area path), a page of count from offset, by filter
+		/// ("Recent": newest first; otherwise by rating).
+		/// </summary>
 		public void GetCustomApartment(UnityAction<SpaceInfoDataRequest.SpaceInfoDataResponse> callback, string areaPath, string filter, int count, int offset)
 		{
 			SpaceInfoDataRequest request = StartSpaceRequest(callback, eSpaceInfoRequestStatus.NoAreasFound);
 			Services.LifeClient.RequestSceneList(areaPath, null, count, offset, (areas, response, json, obj) =>
 			{
 				List<Area> found = areas;
-				if (found != null && filter == "Recent")
+				if (found != null)
 				{
-					found = found.OrderByDescending(a => a.lastUpdated).ToList();
+					found = (filter == "Recent" ? found.OrderByDescending(a => a.lastUpdated) : found.OrderByDescending(a => a.rating)).ToList();
 				}
 				request.Complete(found, response != LifeClient.eSceneListResponse.Failure);
 			});
