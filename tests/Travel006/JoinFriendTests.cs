@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using SmartFoxClientAPI;
@@ -43,6 +44,9 @@ namespace Tests.Travel006
         /// From the friend's details (a room's top bar Friends, the friend): the friends list says where he is (the
         /// server's entry: online, the zone's address while he is in a room), so the details show him online in a room,
         /// and Join (the game's leave prompt, Ok) takes the player from the Beach to him in the Plaza; the friend sees him come.
+        /// The friend goes on to his loft and Join takes the player there too: back in the front end, Open's History lists
+        /// the loft (first, the newest) beside the Plaza joined through him and the Beach entered by id; Favourite marks it,
+        /// Enter joins it.
         /// </summary>
         [Fact]
         public async Task TheFriendsDetailsJoinTakesThePlayerFromTheBeachToTheFriendInThePlaza()
@@ -64,6 +68,28 @@ namespace Tests.Travel006
                 Assert.Contains("text \"Friend\"  @UGUI(Clone)/Canvas/Panel_NameTags(Clone)/CachedRT/NameTag_1002/TxtName", screen);
                 Sfs.PumpUntil(friend, () => friend.GetActiveRoom().GetUser("1001") != null);
                 Assert.Equal("area_1_0", friend.GetActiveRoom().GetName());
+
+                friend.SendXtMessage("me", "rr", new Hashtable { { "id", 3001 }, { "ri", 0 } });
+                Sfs.PumpUntil(friend, () => friend.GetActiveRoom()?.GetName() == "area_3001_0");
+                player.Send("click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\nuntil Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent\n"
+                    + "click Join\nuntil \"Leave this space and travel?\"\nclick Ok\nuntil \"text \\\"Friend's Loft\\\"  @UGUI(Clone)/Canvas/Panel_Welcome(Clone)\"\n"
+                    + "click cell_Exit/Button\nuntil Panel_Popup(Clone)/RTPopup/RTComponentHolder/PopupBottomView_ColoredButton(Clone)/ButtonHolder/Ok\nclick Ok\n"
+                    + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil no Panel_DailyBonus(Clone)\n"
+                    + "click Panel_Frontend2(Clone)/TravelCell\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Stan's Studio\\\"\"\nclick HistoryBtn\nuntil no \"button \\\"Stan's Studio\\\"\"\n"
+                    + "until \"button \\\"Friend's Loft\\\"\"\nuntil \"button \\\"Beach\\\"\"\nscreen\nclick Favourite\nuntil \"In favourites\"\nscreen\n");
+                const string cells = "@UGUI(Clone)/Canvas/Panel_TravelOpen(Clone)/SideBarRect/SideBar/EnhancedScroller/Container/Cell(Clone)/";
+                string history = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
+                int loft = history.IndexOf("button \"Friend's Loft\"  " + cells + "Btn", StringComparison.Ordinal);
+                int selected = history.IndexOf("text \"Selected\"  " + cells + "SelectHighlight/Label", StringComparison.Ordinal);
+                int plaza = history.IndexOf("button \"Plaza\"  " + cells + "Btn", StringComparison.Ordinal);
+                int beach = history.IndexOf("button \"Beach\"  " + cells + "Btn", StringComparison.Ordinal);
+                Assert.True(loft >= 0 && selected > loft && plaza > selected && beach > loft, history);
+                string favourite = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 4));
+                int mark = favourite.IndexOf("text \"In favourites\"  " + cells + "FavouriteFill/Label", StringComparison.Ordinal);
+                Assert.True(mark > favourite.IndexOf("button \"Friend's Loft\"", StringComparison.Ordinal) && mark < favourite.IndexOf("button \"Plaza\"", StringComparison.Ordinal), favourite);
+                Sfs.PumpUntil(friend, () => friend.GetActiveRoom().GetUser("1001") == null);
+                player.Send("click Panel_TravelOpen(Clone)/BtnEnter\n" + PlayerRun.InRoom);
+                Sfs.PumpUntil(friend, () => friend.GetActiveRoom().GetUser("1001") != null);
                 player.End("quit\n");
             }
             finally

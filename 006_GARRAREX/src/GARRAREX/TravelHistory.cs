@@ -80,12 +80,13 @@ namespace GARRAREX
 		}
 
 		/// <summary>
-		/// Records a travel to the space; the second call, once the space is joined (area given),
-		/// only moves it to the front again.
+		/// Records a travel to the space; the second call, once the space is joined, records the
+		/// area given (a join by friend has no area id before it) or moves it to the front again.
 		/// </summary>
-		public void AddHistory(State_BeginTraveling.SceneJoinData joinData, object area = null)
+		public void AddHistory(State_BeginTraveling.SceneJoinData joinData, Area area = null)
 		{
-			if (joinData == null || joinData.AreaId <= 0)
+			int areaId = area != null ? area.areaId : joinData?.AreaId ?? 0;
+			if (joinData == null || areaId <= 0)
 			{
 				return;
 			}
@@ -93,8 +94,8 @@ namespace GARRAREX
 			bool mine = !string.IsNullOrEmpty(joinData.OwnerId) && Services.Ref.User.Exists
 				&& (joinData.OwnerId == Services.User.SouqaID || joinData.OwnerId == Services.User.UserID.ToString());
 			List<JoinData> list = s_History[mine ? SceneType.Mine : SceneType.Public];
-			list.RemoveAll(j => j.AreaId == joinData.AreaId);
-			list.Insert(0, new JoinData { AreaId = joinData.AreaId, VisitedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+			list.RemoveAll(j => j.AreaId == areaId);
+			list.Insert(0, new JoinData { AreaId = areaId, VisitedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
 			if (list.Count > k_MaxPerType)
 			{
 				list.RemoveRange(k_MaxPerType, list.Count - k_MaxPerType);
