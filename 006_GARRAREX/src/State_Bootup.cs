@@ -31,6 +31,8 @@ public class State_Bootup : GameState
 
 	protected override void OnReset()
 	{
+		// The last flow's states are gone: so are their panels (a logged-out account's offer over which Settings was pressed, …).
+		Services.UIManager.DestroyAll();
 		Start();
 	}
 

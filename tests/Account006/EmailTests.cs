@@ -71,7 +71,9 @@ namespace Tests.Account006
         /// the address typed twice, then a password typed twice; an address another account holds is refused (the
         /// failure popup, back to the address), a free one is linked with the password ("E-mail and password saved"). The
         /// front end's E-mail settings open their own link form for it (State_LinkEmail). After a logout, the linked
-        /// account logs in by its e-mail with no guest account's overwrite question.
+        /// account logs in by its e-mail with no guest account's overwrite question. It is signed up after an e-mail account's
+        /// logout (the shopper's, from the Settings pressed over his offer): the login screen holds none of his panels, and the
+        /// new account has none of his address.
         /// </summary>
         [Fact]
         public async Task AnAccountWithoutAnEmailLinksAFreeAddressAndAPassword()
@@ -80,7 +82,9 @@ namespace Tests.Account006
             const string Field = "PageView_InputFieldForm(Clone)/InputFieldsHolder/InputFieldView(Clone)/InputField#";
             const string Confirm = "wait 5\nuntil \"\\\"Button\\\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/ConfirmButton/Button\"\n"
                 + "click PageView_InputFieldForm(Clone)/ConfirmButton/Button\n";
-            string output = PlayerRun.Run(server, SignUp
+            string output = PlayerRun.Run(server, Tests.Shop006.OfferTests.LogInAsShopper + "until Panel_OnDemand(Clone)/CategoryParent/IAPv2/TxtTitle 90s\n"
+                + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_Logout/BtnArrow\nclick Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\n"
+                + "until \"State_Login [State_LoginWelcome]\" 90s\nscreen\n" + SignUp
                 + "click EmailVerificationSettingsRect/Btn\nuntil Panel_EmailVerificationSettings\nclick LinkEmailRectT/Btn\nuntil Panel_LinkEmail(Clone)/Content/LinkEmailButton\nscreen\n"
                 + "click Panel_LinkEmail(Clone)/Content/BtnClose\nuntil no Panel_LinkEmail\nclick Panel_EmailVerificationSettings(Clone)/BtnClose\nuntil no Panel_EmailVerificationSettings\n"
                 + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_LinkEmail\nwait 1s\nscreen\n"
@@ -94,11 +98,18 @@ namespace Tests.Account006
                 + "click Email\nuntil EmailInputField/InputField\ntype EmailInputField/InputField rookie@example.com\ntype PasswordInputField/InputField rookiepass1\nclick SubmitButton\n"
                 + "until Panel_Consent(Clone)/AcceptButton\nclick AcceptButton\nuntil EnterAgeTransform/ContinueButton\ntype AgeSlider 20\nclick EnterAgeTransform/ContinueButton\n" + PlayerRun.FrontEnd + "quit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            // The shopper logged out: the login screen holds none of his panels (his offer and the settings over it stayed).
+            Assert.Contains("game states: State_Bootup > State_Login [State_LoginWelcome]", screens[0]);
+            Assert.DoesNotContain("Panel_OnDemand", screens[0]);
+            Assert.DoesNotContain("Panel_Settings", screens[0]);
+            screens = screens.Skip(1).ToArray();
             // The front end's E-mail settings offer the same link (State_LinkEmail): the address, a password, Save.
             Assert.Contains("input \"\"  @UGUI(Clone)/Canvas/Panel_LinkEmail(Clone)/Content/PasswordSection/InputField", screens[0]);
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_EmailVerificationSettings > State_LinkEmail", screens[0]);
             screens = screens.Skip(1).ToArray();
+            // Signed up after the shopper's logout, the account has none of his address (it offered Verify and Change e-mail).
             Assert.Contains("text \"Link an e-mail address\"", screens[0]);
+            Assert.DoesNotContain("Settings_ValidateEmail", screens[0]);
             Assert.Contains("text \"New e-mail address\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/InputFieldsHolder/InputFieldView(Clone)/TxtLabel", screens[1]);
             Assert.Contains("text \"By saving, you agree to the Terms of Service and the Privacy Policy.\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/InputFieldsHolder/TermsOfServicePrivacyPolicySection(Clone)/TMP", screens[1]);
             Assert.Contains("text \"The e-mail and password could not be saved.\"", screens[2]);

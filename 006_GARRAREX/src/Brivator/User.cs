@@ -90,7 +90,7 @@ namespace Brivator
 			data.GetValidEntry("username", out string nickname, Nickname);
 			Nickname = nickname;
 			ProcessedNickname = nickname;
-			data.GetValidEntry("email", out string email, EmailAddress);
+			data.GetValidEntry("email", out string email);
 			EmailAddress = email;
 			data.GetValidEntry("has_password", out bool hasPassword, !string.IsNullOrEmpty(email));
 			HasPassword = hasPassword;
