@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -25,6 +28,46 @@ namespace Tests.Account006
             Assert.Contains("State_LoginGDPR [State_Consent]] > State_LegalText", output);
             Assert.Equal(2, output.Split("Pushing Panel : Panel_Consent").Length - 1);
             Assert.Contains("game states: State_Bootup > State_FrontEnd", PlayerRun.LastScreen(output));
+        }
+
+        /// <summary>
+        /// A02/O01: in French and in Deutsch (picked in the settings, then a new start on the same device) the consent's
+        /// texts, which the CDN holds in English alone, show the English ones in their place: the terms in the consent,
+        /// each button its text; Accept lets the login go on.
+        /// </summary>
+        [Fact]
+        public async Task InALanguageWithoutTermsOfItsOwnTheEnglishTermsShow()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string root = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
+            string device = "--root \"" + root + "\"";
+            const string Terms = "to keep your account to yourself.\\n\"  @UGUI(Clone)/Canvas/";
+            string legal = PlayerRun.LogIn.Replace("player@example.com", "consent@example.com").Replace("password1", "password4")
+                + "until \"Terms of Service (server stand-in)\"\nscreen\nclick TermsButton\nuntil \"" + Terms.Replace("\"", "\\\"") + "Panel_LegalText\"\nscreen\n"
+                + "click Panel_LegalText(Clone)/BackButton\nuntil no Panel_LegalText(Clone)\nclick PrivacyPolicyButton\nuntil \"Privacy Policy (server stand-in)\"\nscreen\n"
+                + "click Panel_LegalText(Clone)/BackButton\nuntil no Panel_LegalText(Clone)\n";
+            // The player picks the language in the settings and logs out.
+            string Pick(string language) => Settings006.SettingsTests.ToTheSettings + "click Settings_Language/BtnArrow\nuntil " + language + "\nclick " + language + "/BtnCheckmark\n"
+                + "until ButtonHolder/Confirm\nclick ButtonHolder/Confirm\nuntil \"State_Settings [PageState_General]\"\nclick NavButtonView_Tab_Account\nuntil Settings_UnlinkMarketplace/BtnButton\n"
+                + "click Settings_Logout/BtnArrow\nuntil \"button \\\"Logout\\\"  @UGUI(Clone)/Canvas/Panel_Popup\"\nclick Logout\nuntil \"State_Login [State_LoginWelcome]\" 90s\nquit\n";
+            PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + Pick("LanguageSettings_French"), device);
+            // In French the consent's Back returns to the e-mail login, where the player logs in to pick Deutsch.
+            string french = PlayerRun.Run(server, legal + "click Panel_Consent(Clone)/BackButton\nuntil no Panel_Consent(Clone)\nretype EmailInputField/InputField player@example.com\n"
+                + "retype PasswordInputField/InputField password1\nclick SubmitButton\n" + PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\n" + Pick("LanguageSettings_German"), device);
+            string german = PlayerRun.Run(server, legal + "click AcceptButton\n" + PlayerRun.FrontEnd + "screen\nquit\n", device);
+            Directory.Delete(root, true);
+            foreach ((string output, string tag) in new[] { (french, "fr"), (german, "de") })
+            {
+                string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+                Assert.Contains("cdn/legal/terms_" + tag + ".txt finished with status Success_Downloaded", output);
+                Assert.Contains("cdn/legal/privacy_" + tag + ".txt finished with status Success_Downloaded", output);
+                // The consent shows the terms (not "The game could not start (error 3)"), its buttons the terms and the privacy policy.
+                Assert.Contains(Terms + "Panel_Consent(Clone)/Scroller/Container/Cell(Clone)/Text", screens[0]);
+                Assert.Contains(Terms + "Panel_LegalText(Clone)/Scroller/Container/Cell(Clone)/Text", screens[1]);
+                Assert.Contains("text \"Privacy Policy (server stand-in)\\n\\nThe server stand-in keeps", screens[2]);
+            }
+            Assert.Contains("text \"Conditions d'utilisation\"  @UGUI(Clone)/Canvas/Panel_Consent(Clone)/TitleText", french);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd", PlayerRun.LastScreen(german));
         }
     }
 }

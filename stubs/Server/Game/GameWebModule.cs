@@ -89,10 +89,11 @@ namespace StubServer.Game
         {
             string root = Path.GetFullPath(CdnFolder);
             string file = Path.GetFullPath(Path.Combine(root, path ?? string.Empty));
-            if (!File.Exists(file) && Regex.IsMatch(path ?? string.Empty, @"^(localisation/[\w-]+\.json|content/asset_db/Database\d+/Life\w+\.db2)$"))
+            if (!File.Exists(file) && Regex.IsMatch(path ?? string.Empty, @"^(localisation/[\w-]+\.json|content/asset_db/Database\d+/Life\w+\.db2|legal/\w+_[A-Za-z-]*\.txt)$"))
             {
-                // A language the game offers with no file of its own: the English texts or item database in its place (a placeholder, as missing art is).
-                file = Path.Combine(Path.GetDirectoryName(file), path.EndsWith(".json", StringComparison.Ordinal) ? "en.json" : "LifeEnglish.db2");
+                // A language the game offers with no file of its own: the English texts, item database or legal text in its place (a placeholder, as missing art is).
+                file = path.EndsWith(".txt", StringComparison.Ordinal) ? Regex.Replace(file, @"_[A-Za-z-]*\.txt$", "_en.txt")
+                    : Path.Combine(Path.GetDirectoryName(file), path.EndsWith(".json", StringComparison.Ordinal) ? "en.json" : "LifeEnglish.db2");
             }
             if (!file.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) || !File.Exists(file))
             {
