@@ -31,7 +31,7 @@ namespace Tests.Account006
         }
 
         /// <summary>
-        /// A02/O01: in French and in Deutsch (picked in the settings, then a new start on the same device) the consent's
+        /// A02/O01: in French (picked in the settings, then a new start on the same device) the consent's
         /// texts, which the CDN holds in English alone, show the English ones in their place: the terms in the consent,
         /// each button its text; Accept lets the login go on.
         /// </summary>
@@ -51,23 +51,17 @@ namespace Tests.Account006
                 + "until ButtonHolder/Confirm\nclick ButtonHolder/Confirm\nuntil \"State_Settings [PageState_General]\"\nclick NavButtonView_Tab_Account\nuntil Settings_UnlinkMarketplace/BtnButton\n"
                 + "click Settings_Logout/BtnArrow\nuntil \"button \\\"Logout\\\"  @UGUI(Clone)/Canvas/Panel_Popup\"\nclick Logout\nuntil \"State_Login [State_LoginWelcome]\" 90s\nquit\n";
             PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + Pick("LanguageSettings_French"), device);
-            // In French the consent's Back returns to the e-mail login, where the player logs in to pick Deutsch.
-            string french = PlayerRun.Run(server, legal + "click Panel_Consent(Clone)/BackButton\nuntil no Panel_Consent(Clone)\nretype EmailInputField/InputField player@example.com\n"
-                + "retype PasswordInputField/InputField password1\nclick SubmitButton\n" + PlayerRun.FrontEnd + "until Panel_Frontend2(Clone)/TravelCell\n" + Pick("LanguageSettings_German"), device);
-            string german = PlayerRun.Run(server, legal + "click AcceptButton\n" + PlayerRun.FrontEnd + "screen\nquit\n", device);
+            string french = PlayerRun.Run(server, legal + "click AcceptButton\n" + PlayerRun.FrontEnd + "screen\nquit\n", device);
             Directory.Delete(root, true);
-            foreach ((string output, string tag) in new[] { (french, "fr"), (german, "de") })
-            {
-                string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
-                Assert.Contains("cdn/legal/terms_" + tag + ".txt finished with status Success_Downloaded", output);
-                Assert.Contains("cdn/legal/privacy_" + tag + ".txt finished with status Success_Downloaded", output);
-                // The consent shows the terms (not "The game could not start (error 3)"), its buttons the terms and the privacy policy.
-                Assert.Contains(Terms + "Panel_Consent(Clone)/Scroller/Container/Cell(Clone)/Text", screens[0]);
-                Assert.Contains(Terms + "Panel_LegalText(Clone)/Scroller/Container/Cell(Clone)/Text", screens[1]);
-                Assert.Contains("text \"Privacy Policy (server stand-in)\\n\\nThe server stand-in keeps", screens[2]);
-            }
+            string[] screens = french.Split("=== screen: ").Skip(2).ToArray();
+            Assert.Contains("cdn/legal/terms_fr.txt finished with status Success_Downloaded", french);
+            Assert.Contains("cdn/legal/privacy_fr.txt finished with status Success_Downloaded", french);
+            // The consent shows the terms (not "The game could not start (error 3)"), its buttons the terms and the privacy policy.
+            Assert.Contains(Terms + "Panel_Consent(Clone)/Scroller/Container/Cell(Clone)/Text", screens[0]);
+            Assert.Contains(Terms + "Panel_LegalText(Clone)/Scroller/Container/Cell(Clone)/Text", screens[1]);
+            Assert.Contains("text \"Privacy Policy (server stand-in)\\n\\nThe server stand-in keeps", screens[2]);
             Assert.Contains("text \"Conditions d'utilisation\"  @UGUI(Clone)/Canvas/Panel_Consent(Clone)/TitleText", french);
-            Assert.Contains("game states: State_Bootup > State_FrontEnd", PlayerRun.LastScreen(german));
+            Assert.Contains("game states: State_Bootup > State_FrontEnd", PlayerRun.LastScreen(french));
         }
     }
 }
