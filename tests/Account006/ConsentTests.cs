@@ -46,11 +46,11 @@ namespace Tests.Account006
                 + "until \"Terms of Service (server stand-in)\"\nscreen\nclick TermsButton\nuntil \"" + Terms.Replace("\"", "\\\"") + "Panel_LegalText\"\nscreen\n"
                 + "click Panel_LegalText(Clone)/BackButton\nuntil no Panel_LegalText(Clone)\nclick PrivacyPolicyButton\nuntil \"Privacy Policy (server stand-in)\"\nscreen\n"
                 + "click Panel_LegalText(Clone)/BackButton\nuntil no Panel_LegalText(Clone)\n";
-            // The player picks the language in the settings and logs out.
-            string Pick(string language) => Settings006.SettingsTests.ToTheSettings + "click Settings_Language/BtnArrow\nuntil " + language + "\nclick " + language + "/BtnCheckmark\n"
+            // The player picks French in the settings and logs out.
+            PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + Settings006.SettingsTests.ToTheSettings
+                + "click Settings_Language/BtnArrow\nuntil LanguageSettings_French\nclick LanguageSettings_French/BtnCheckmark\n"
                 + "until ButtonHolder/Confirm\nclick ButtonHolder/Confirm\nuntil \"State_Settings [PageState_General]\"\nclick NavButtonView_Tab_Account\nuntil Settings_UnlinkMarketplace/BtnButton\n"
-                + "click Settings_Logout/BtnArrow\nuntil \"button \\\"Logout\\\"  @UGUI(Clone)/Canvas/Panel_Popup\"\nclick Logout\nuntil \"State_Login [State_LoginWelcome]\" 90s\nquit\n";
-            PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + Pick("LanguageSettings_French"), device);
+                + "click Settings_Logout/BtnArrow\nuntil \"button \\\"Logout\\\"  @UGUI(Clone)/Canvas/Panel_Popup\"\nclick Logout\nuntil \"State_Login [State_LoginWelcome]\" 90s\nquit\n", device);
             string french = PlayerRun.Run(server, legal + "click AcceptButton\n" + PlayerRun.FrontEnd + "screen\nquit\n", device);
             Directory.Delete(root, true);
             string[] screens = french.Split("=== screen: ").Skip(2).ToArray();

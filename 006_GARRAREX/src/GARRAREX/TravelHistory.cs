@@ -85,7 +85,7 @@ namespace GARRAREX
 		/// </summary>
 		public void AddHistory(State_BeginTraveling.SceneJoinData joinData, Area area = null)
 		{
-			int areaId = area != null ? area.areaId : joinData?.AreaId ?? 0;
+			int areaId = area?.areaId ?? joinData?.AreaId ?? 0;
 			if (joinData == null || areaId <= 0)
 			{
 				return;

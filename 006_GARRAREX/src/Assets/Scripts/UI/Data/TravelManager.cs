@@ -82,10 +82,16 @@ namespace Assets.Scripts.UI.Data
 				List<Area> found = areas?.Where(a => !string.IsNullOrEmpty(a.ownerId) && (!adultsOnly || (a.header != null && a.header.Gating.HasAgeGating))).ToList();
 				if (found != null)
 				{
-					found = (filter == "Recent" ? found.OrderByDescending(a => a.lastUpdated) : found.OrderByDescending(a => a.rating)).Take(count).ToList();
+					found = ByFilter(found, filter).Take(count).ToList();
 				}
 				request.Complete(found, response != LifeClient.eSceneListResponse.Failure);
 			});
+		}
+
+		/// <summary>The spaces by filter: "Recent" newest first; otherwise by rating.</summary>
+		private static IEnumerable<Area> ByFilter(List<Area> areas, string filter)
+		{
+			return filter == "Recent" ? areas.OrderByDescending(a => a.lastUpdated) : areas.OrderByDescending(a => a.rating);
 		}
 
 		/// <summary>
@@ -100,7 +106,7 @@ namespace Assets.Scripts.UI.Data
 				List<Area> found = areas;
 				if (found != null)
 				{
-					found = (filter == "Recent" ? found.OrderByDescending(a => a.lastUpdated) : found.OrderByDescending(a => a.rating)).ToList();
+					found = ByFilter(found, filter).ToList();
 				}
 				request.Complete(found, response != LifeClient.eSceneListResponse.Failure);
 			});
