@@ -162,12 +162,13 @@ namespace Tests.Travel006
             string rated = await Screen(player, "until cell_SpaceInfo/Button\nclick cell_SpaceInfo/Button\nuntil \"text \\\"(0)\\\"\"\nclick UserRatingStarBar/Stars/Star5/Button\nuntil \"text \\\"(1)\\\"\"\n"
                 + "click Panel_SpaceInfo(Clone)/RTPanel/BtnDismiss\nuntil no Panel_SpaceInfo(Clone)\nclick BtnTravel/Btn\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Stan's Studio\\\"\"\n"
                 + "click Top 20\nuntil \"button \\\"Player's Loft\\\"\"\n", ++screens);
-            Assert.Equal(new[] { "Stan's Studio", "Player's Loft", "Friend's Loft", "Stella's Studio" }, Listed(rated));
+            // Each cell shows its space's mean rating in stars, the unrated none.
+            Assert.Equal(new[] { "Stan's Studio 5", "Player's Loft 2", "Friend's Loft 0", "Stella's Studio 0" }, Rated(rated));
             // Open's Public, Loft: the public lofts of the loft item's scene, the friend's beside the player's, by rating too.
             string lofts = await Screen(player, "click PublicBtn\nuntil no \"button \\\"Player's Loft\\\"\"\nuntil \"button \\\"Studio\\\"\"\n"
                 + "click Loft\nclick Panel_TravelOpen(Clone)/BtnEnter\nuntil \"button \\\"Player's Loft\\\"\"\n", ++screens);
             Assert.Contains("button \"Friend's Loft\"  " + Cells + "Btn", lofts);
-            Assert.Equal(new[] { "Player's Loft", "Friend's Loft" }, Listed(lofts));
+            Assert.Equal(new[] { "Player's Loft 2", "Friend's Loft 0" }, Rated(lofts));
             string output = player.End("quit\n");
             Assert.Contains("until: saw \"Removed from your favourites\"", output);
             Assert.Contains("SmartFox status ENTERING_SCENE", output);
@@ -191,10 +192,16 @@ namespace Tests.Travel006
             return above.StartsWith("button \"") && above.EndsWith("  " + Cells + "Btn") ? above.Substring(8, above.IndexOf('"', 8) - 8) : null;
         }
 
-        /// <summary>The spaces the list's cells show, in their order.</summary>
-        static string[] Listed(string screen)
+        /// <summary>The spaces the list's cells show, in their order, each with the stars its cell shows.</summary>
+        static string[] Rated(string screen)
         {
-            return screen.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("button \"") && l.EndsWith("  " + Cells + "Btn")).Select(l => l.Substring(8, l.IndexOf('"', 8) - 8)).ToArray();
+            var cells = new System.Collections.Generic.List<(string Space, int Stars)>();
+            foreach (string line in screen.Split('\n').Select(l => l.Trim()))
+            {
+                if (line.StartsWith("button \"") && line.EndsWith("  " + Cells + "Btn")) cells.Add((line.Substring(8, line.IndexOf('"', 8) - 8), 0));
+                else if (line.StartsWith("text \"★\"  " + Cells + "StarBar/Stars/Star") && cells.Count > 0) cells[^1] = (cells[^1].Space, cells[^1].Stars + 1);
+            }
+            return cells.Select(c => c.Space + " " + c.Stars).ToArray();
         }
 
         /// <summary>The user entry "Favourites" the server keeps for the seeded player, as JSON text, once it has one (5 s at most).</summary>
