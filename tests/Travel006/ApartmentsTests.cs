@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
@@ -195,7 +196,7 @@ namespace Tests.Travel006
         /// <summary>The spaces the list's cells show, in their order, each with the stars its cell shows.</summary>
         static string[] Rated(string screen)
         {
-            var cells = new System.Collections.Generic.List<(string Space, int Stars)>();
+            var cells = new List<(string Space, int Stars)>();
             foreach (string line in screen.Split('\n').Select(l => l.Trim()))
             {
                 if (line.StartsWith("button \"") && line.EndsWith("  " + Cells + "Btn")) cells.Add((line.Substring(8, line.IndexOf('"', 8) - 8), 0));

@@ -77,15 +77,15 @@ namespace Tests.Travel006
                     + "until \"button \\\"Tap to continue\\\"  @UGUI(Clone)/Canvas/Panel_AwardItem\" 90s\nclick Panel_AwardItem(Clone)/ContinueButton\nuntil Panel_DailyBonus(Clone)/BtnExit\nclick BtnExit\nuntil no Panel_DailyBonus(Clone)\n"
                     + "click Panel_Frontend2(Clone)/TravelCell\nuntil OpenItem/Btn\nclick Open\nuntil \"button \\\"Stan's Studio\\\"\"\nclick HistoryBtn\nuntil no \"button \\\"Stan's Studio\\\"\"\n"
                     + "until \"button \\\"Friend's Loft\\\"\"\nuntil \"button \\\"Beach\\\"\"\nscreen\nclick Favourite\nuntil \"In favourites\"\nscreen\n");
-                const string cells = "@UGUI(Clone)/Canvas/Panel_TravelOpen(Clone)/SideBarRect/SideBar/EnhancedScroller/Container/Cell(Clone)/";
+                const string Cells = "@UGUI(Clone)/Canvas/Panel_TravelOpen(Clone)/SideBarRect/SideBar/EnhancedScroller/Container/Cell(Clone)/";
                 string history = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 3));
-                int loft = history.IndexOf("button \"Friend's Loft\"  " + cells + "Btn", StringComparison.Ordinal);
-                int selected = history.IndexOf("text \"Selected\"  " + cells + "SelectHighlight/Label", StringComparison.Ordinal);
-                int plaza = history.IndexOf("button \"Plaza\"  " + cells + "Btn", StringComparison.Ordinal);
-                int beach = history.IndexOf("button \"Beach\"  " + cells + "Btn", StringComparison.Ordinal);
+                int loft = history.IndexOf("button \"Friend's Loft\"  " + Cells + "Btn", StringComparison.Ordinal);
+                int selected = history.IndexOf("text \"Selected\"  " + Cells + "SelectHighlight/Label", StringComparison.Ordinal);
+                int plaza = history.IndexOf("button \"Plaza\"  " + Cells + "Btn", StringComparison.Ordinal);
+                int beach = history.IndexOf("button \"Beach\"  " + Cells + "Btn", StringComparison.Ordinal);
                 Assert.True(loft >= 0 && selected > loft && plaza > selected && beach > loft, history);
                 string favourite = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 4));
-                int mark = favourite.IndexOf("text \"In favourites\"  " + cells + "FavouriteFill/Label", StringComparison.Ordinal);
+                int mark = favourite.IndexOf("text \"In favourites\"  " + Cells + "FavouriteFill/Label", StringComparison.Ordinal);
                 Assert.True(mark > favourite.IndexOf("button \"Friend's Loft\"", StringComparison.Ordinal) && mark < favourite.IndexOf("button \"Plaza\"", StringComparison.Ordinal), favourite);
                 Sfs.PumpUntil(friend, () => friend.GetActiveRoom().GetUser("1001") == null);
                 player.Send("click Panel_TravelOpen(Clone)/BtnEnter\n" + PlayerRun.InRoom);
