@@ -253,7 +253,8 @@ namespace ChatClient
             {
                 // The close is bounded by StatusChangeHandlerTimeout, 1 second by default. Having
                 // no connection to close is an expected outcome.
-                await _Reconnector.ScheduleCloseConnectionAsync(new CancellationTokenSource(_Config.StatusChangeHandlerTimeout).Token);
+                using var timeout = new CancellationTokenSource(_Config.StatusChangeHandlerTimeout);
+                await _Reconnector.ScheduleCloseConnectionAsync(timeout.Token);
             }
             catch (NoConnectionFoundException)
             {
@@ -283,7 +284,7 @@ namespace ChatClient
                     {
                         try
                         {
-                            var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                            using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(5));
                             await CheckEventsUpToDate(timeout.Token);
                         }
                         catch (Exception exc)

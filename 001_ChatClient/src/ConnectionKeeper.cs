@@ -66,6 +66,7 @@ namespace ChatClient
                 // stopped, so repeated starts do nothing.
                 if (_Status == ConnectionStatus.Stopped)
                 {
+                    _Status = ConnectionStatus.Disconnected;
                     StartReconnectionWorker();
                 }
             }
@@ -364,7 +365,10 @@ namespace ChatClient
                     _Logger.Log(LogLevel.Debug, $"Closing the underlying connection.", null);
                     // The closer gets its own timeout token, not linked to the stop token, so a
                     // close during shutdown still gets its full time.
-                    await _ConnectionCloser.Invoke(connection, new CancellationTokenSource(_DisconnectionTimeout).Token);
+                    using (var closeCts = new CancellationTokenSource(_DisconnectionTimeout))
+                    {
+                        await _ConnectionCloser.Invoke(connection, closeCts.Token);
+                    }
                     _Logger.Log(LogLevel.Debug, $"The underlying connection properly closed.", null);
                 }
                 catch (Exception exc)
@@ -418,16 +422,26 @@ namespace ChatClient
                 }
                 catch (Exception exc)
                 {
-                    _Logger.Log(LogLevel.Error, "Status changed handled failed: {exc}.", exc);
+                    _Logger.Log(LogLevel.Error, $"Status changed handled failed: {exc}.", exc);
                 }
             }
         }
 
         private async Task FireStatusChangedEventAsync(ConnectionStatus status)
         {
-            if (StatusChanged != null)
+            var handlers = StatusChanged;
+            if (handlers != null)
             {
-                await StatusChanged(new StatusEventArgs(status));
+                var args = new StatusEventArgs(status);
+                var all = Task.WhenAll(handlers.GetInvocationList().Cast<Func<StatusEventArgs, Task>>().Select(h => h(args)));
+                try
+                {
+                    await all;
+                }
+                catch when (all.Exception != null)
+                {
+                    throw all.Exception;
+                }
             }
         }
 
