@@ -443,6 +443,8 @@ namespace ChatClient
             {
                 _Logger.Log(LogLevel.Error, $"Unexpected GapFillerWorker failure: {e}.", e);
             }
+
+            cts.Dispose();
         }
 
         /// <summary>
