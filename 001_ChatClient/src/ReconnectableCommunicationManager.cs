@@ -337,9 +337,19 @@ namespace ChatClient
             // close or event goes unhandled.
             var cm = await _Connector((manager) =>
             {
+                if (manager == null)
+                {
+                    return;
+                }
+
                 manager.ClosedAsync += OnClosedAsync;
                 manager.EventReceivedAsync += OnEventReceivedAsync;
             }, cancellationToken);
+
+            if (cm == null)
+            {
+                throw new System.InvalidOperationException("The connector could not establish a connection.");
+            }
 
             var conn = new AuthorizedCommunicationManager(_Logger, _Authorizer, cm);
 
