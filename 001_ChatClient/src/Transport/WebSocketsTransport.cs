@@ -161,7 +161,15 @@ namespace ChatClient.Transport
 
             ClientWebSocket ws = new ClientWebSocket();
             // Connect errors propagate as thrown and are not wrapped in TransportException.
-            await ws.ConnectAsync(new Uri(endpoint), token);
+            try
+            {
+                await ws.ConnectAsync(new Uri(endpoint), token);
+            }
+            catch
+            {
+                ws.Dispose();
+                throw;
+            }
 
             return new WebSocketsTransport(logger, ws);
         }
