@@ -167,41 +167,52 @@ namespace GARRAREX.Android
             else
             {
                 GetZipPath(lFullPath, ref m_RecursivePathSegments);
-                m_RecursiveStreamStack.Push(File.OpenRead(m_RecursivePathSegments[0]));
+                if (File.Exists(m_RecursivePathSegments[0]))
+                    m_RecursiveStreamStack.Push(File.OpenRead(m_RecursivePathSegments[0]));
             }
             
-            long lSize = 0;
+            long lSize = m_RecursiveStreamStack.Count > 0 && m_RecursiveStreamStack.Peek() != null ? m_RecursiveStreamStack.Peek().Length : 0;
+            var lFailed = false;
             // Each pass descends one archive level and reuses the segment array for the remainder,
             // until no remainder is left.
-            while (m_RecursiveStreamStack.Count > 0 && m_RecursiveStreamStack.Peek() != null && m_RecursivePathSegments != null && string.IsNullOrEmpty(m_RecursivePathSegments[1]) == false)
+            while (lFailed == false && m_RecursiveStreamStack.Count > 0 && m_RecursiveStreamStack.Peek() != null && m_RecursivePathSegments != null && string.IsNullOrEmpty(m_RecursivePathSegments[1]) == false)
             {
+                GetZipPath(m_RecursivePathSegments[1], ref m_RecursivePathSegments);
+
                 try
                 {
                     var lZipFile = new ZipFile(m_RecursiveStreamStack.Peek());
                     lZipFile.IsStreamOwner = true;
                     
                     m_RecursiveZipFileStack.Push(lZipFile);
-                    var lEntry = lZipFile.GetEntry(m_RecursivePathSegments[1]);
+                    var lEntry = lZipFile.GetEntry(m_RecursivePathSegments[0]);
                     if (lEntry != null)
                     {
                         m_RecursiveStreamStack.Push(lZipFile.GetInputStream(lEntry));
                         // The size of the deepest entry opened decides how many bytes are read.
                         lSize = lEntry.Size;
                     }
+                    else
+                    {
+                        lFailed = true;
+                    }
                 }
                 catch (System.Exception e)
                 {
                     LogService.Log(ZString.Format("RecursiveRead::GetZipEntryStream - Exception: {0}", e.Message));
                     lData = null;
+                    lFailed = true;
                 }
-
-                GetZipPath(m_RecursivePathSegments[1], ref m_RecursivePathSegments);
             }
             
-            if (m_RecursiveStreamStack.Count > 0 && m_RecursiveStreamStack.Peek() != null)
+            if (lFailed == false && m_RecursiveStreamStack.Count > 0 && m_RecursiveStreamStack.Peek() != null)
             {
                 lData = new byte[lSize];
                 m_RecursiveStreamStack.Peek().Read(lData, 0, lData.Length);
+            }
+            else
+            {
+                lData = null;
             }
 
             // Streams are disposed first, then each ZipFile opened per level is closed.
