@@ -70,6 +70,7 @@ namespace GARRAREX.Async.Tasks
                     {
                         LogService.LogError(ZString.Format("UnityCorountineTask : threw an Exception : {0} - {1}", lException.Message, lException.StackTrace));
                         Reject(lException);
+                        yield break;
                     }
 
                     yield return lInnerCoroutine.Current;
@@ -190,6 +191,7 @@ namespace GARRAREX.Async.Tasks
                     {
                         LogService.LogError(ZString.Format("UnityCorountineTask : threw an Exception : {0} - {1}", lException.Message, lException.StackTrace));
                         Reject(lException);
+                        yield break;
                     }
 
                     yield return lInnerCoroutine.Current;

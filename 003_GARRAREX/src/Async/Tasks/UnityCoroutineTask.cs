@@ -82,6 +82,7 @@ namespace GARRAREX.Async.Tasks
                     {
                         LogService.LogError(ZString.Format("UnityCorountineTask : threw an Exception : {0} - {1}", lException.Message, lException.StackTrace));
                         Reject(lException);
+                        yield break;
                     }
 
                     // Passing Current through lets the inner coroutine yield Unity wait objects as
@@ -211,6 +212,7 @@ namespace GARRAREX.Async.Tasks
                     {
                         LogService.LogError(ZString.Format("UnityCorountineTask : threw an Exception : {0} - {1}", lException.Message, lException.StackTrace));
                         Reject(lException);
+                        yield break;
                     }
 
                     yield return lInnerCoroutine.Current;
@@ -339,6 +341,7 @@ namespace GARRAREX.Async.Tasks
                     {
                         LogService.LogError(ZString.Format("UnityCorountineTask : threw an Exception : {0} - {1}", lException.Message, lException.StackTrace));
                         Reject(lException);
+                        yield break;
                     }
 
                     yield return lInnerCoroutine.Current;
