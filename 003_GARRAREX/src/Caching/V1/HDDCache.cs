@@ -86,11 +86,11 @@ namespace GARRAREX.Caching.V1 {
             // manifest name before the manifest is read.
             InitializeSettings();
             try {
-                float startTime = Time.time * 1000;
+                float startTime = Time.realtimeSinceStartup * 1000;
                 ReadManifest();
-                float totalTime = Time.time * 1000 - startTime;
-                // Time.time is in seconds, so this scales it to milliseconds. The threshold is 4.5
-                // s.
+                float totalTime = Time.realtimeSinceStartup * 1000 - startTime;
+                // Time.realtimeSinceStartup is in seconds, so this scales it to milliseconds. The
+                // threshold is 4.5 s.
                 if (totalTime > 4500) {
                     LogError(ZString.Format("ReadManifest experienced significant delay of {0} mS", totalTime));
                 }
@@ -114,6 +114,7 @@ namespace GARRAREX.Caching.V1 {
         public virtual ICache.StatusCode ReadManifest() {
             lock (m_CacheManifest) {
                 m_CacheManifest.Clear();
+                m_CacheLRUList.Clear();
                 m_CacheStats.MemoryUsageInBytes = 0;
             }
             string path = ZString.Format("{0}/{1}/{2}", m_CacheDirectory, m_CacheBucket, m_ManifestPath);
@@ -263,12 +264,12 @@ namespace GARRAREX.Caching.V1 {
                 }
                 bool result = true;
                 if (lOptions.HasETag && string.CompareOrdinal(entry.m_ETag, lOptions.ETag) != 0) {
-                    result = false;
+                    return false;
                 }
                 // An m_Expiration of -1 means the entry never expires. Otherwise it is compared as
                 // Unix time.
                 if (lOptions.UseExpiration && entry.m_Expiration > -1 && entry.m_Expiration < UnixTime.Now()) {
-                    result = false;
+                    return false;
                 }
                 if (result) {
                     // The disk is only checked once the metadata checks have passed.
@@ -491,7 +492,7 @@ namespace GARRAREX.Caching.V1 {
                 }
             }
             
-            if (!update) {
+            if (!update && (lValue != null || !m_CacheManifest.ContainsKey(lHash))) {
                 // check for compression options
                 tEntryHeader.m_Format = m_Options.m_Compressed ? 1 : 0;
 
@@ -674,9 +675,10 @@ namespace GARRAREX.Caching.V1 {
             // 900 and stops.
             if (m_Options.m_CapcityInBytes > 0 && m_CacheLRUList.Count > 0) {
                 // clean up old cache data
-                while (m_CacheStats.MemoryUsageInBytes > m_Options.m_CapcityInBytes) {
+                while (m_CacheStats.MemoryUsageInBytes > m_Options.m_CapcityInBytes && m_CacheLRUList.Count > 0) {
                     uint hash = m_CacheLRUList[0];
                     Invalidate(hash); 
+                    m_CacheLRUList.Remove(hash);
                 }
             }
         }

@@ -455,7 +455,7 @@ namespace GARRAREX.Caching.V2
                             LogError("Incorrect CRC");
                     }
 
-                    if( !identicalEntry )
+                    if( !identicalEntry && (data != null || !m_CacheManifest.ContainsKey( hash )) )
                     {
                         headerNew.m_Format = m_Options.m_Compressed ? (byte)EntryCompression.SNAPPY_COMPRESSION : (byte)EntryCompression.NONE;
 
