@@ -495,7 +495,7 @@ namespace GARRAREX.Caching.V1
 
             try
             {
-                lStream = new FileStream(lPath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read, 16 * 1024, FileOptions.SequentialScan);
+                lStream = new FileStream(lPath, FileMode.Create, FileAccess.Write, FileShare.Read, 16 * 1024, FileOptions.SequentialScan);
                 lSuccess = true;
             }
             catch (Exception)
@@ -520,7 +520,10 @@ namespace GARRAREX.Caching.V1
             Stream lWriteHandle;
             Write(lKey, lOptions, out lWriteHandle);
 
-            lWriteHandle.Write(lData, 0, lData.Length);
+            using (lWriteHandle)
+            {
+                lWriteHandle.Write(lData, 0, lData.Length);
+            }
 
             return 0;
         }
