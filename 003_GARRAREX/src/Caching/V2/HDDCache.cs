@@ -77,9 +77,9 @@ namespace GARRAREX.Caching.V2
             
             try
             {
-                float startMs = UnityEngine.Time.time * 1000;
+                float startMs = UnityEngine.Time.realtimeSinceStartup * 1000;
                 ReadManifest();
-                float totalMs = (UnityEngine.Time.time*1000) - startMs;
+                float totalMs = (UnityEngine.Time.realtimeSinceStartup*1000) - startMs;
                 if (totalMs > 4500)
                 {
                     LogError(ZString.Format("ReadManifest experienced significant delay of {0} mS", totalMs));
@@ -122,6 +122,7 @@ namespace GARRAREX.Caching.V2
                 try
                 {
                     m_CacheManifest.Clear();
+                    m_CacheLRUList.Clear();
                     m_CacheStats.MemoryUsageInBytes = 0;
 
                     string filepath = ZString.Format("{0}/{1}/{2}", m_CacheDirectory, m_CacheBucket, m_ManifestPath);
@@ -173,7 +174,7 @@ namespace GARRAREX.Caching.V2
 
                                     // perform an insertion sort.
                                     int i = 0;
-                                    while(( i < m_CacheLRUList.Count) && (header.m_TimeStamp <= m_CacheManifest[m_CacheLRUList[i]].m_TimeStamp)) ++i;
+                                    while(( i < m_CacheLRUList.Count) && (header.m_TimeStamp >= m_CacheManifest[m_CacheLRUList[i]].m_TimeStamp)) ++i;
                                     m_CacheLRUList.Insert(i, header.m_Hash);
                                     
                                     m_CacheStats.MemoryUsageInBytes += header.m_CachedSizeInBytes;
@@ -274,7 +275,7 @@ namespace GARRAREX.Caching.V2
         {
             using( ReadPerformanceMarker.Auto() )
             {
-                m_RWLock.EnterReadLock();
+                m_RWLock.EnterWriteLock();
                 try
                 {
                     ICache.ReadResult result = new ICache.ReadResult()
@@ -394,7 +395,7 @@ namespace GARRAREX.Caching.V2
                 }
                 finally
                 {
-                    m_RWLock.ExitReadLock();
+                    m_RWLock.ExitWriteLock();
                 }
             }
         }
@@ -403,6 +404,9 @@ namespace GARRAREX.Caching.V2
         {
             using( WritePerformanceMarker.Auto() )
             {
+                m_RWLock.EnterWriteLock();
+                try
+                {
                 ICache.StatusCode status = ICache.StatusCode.OK;
                 bool               identicalEntry = false;
 
@@ -514,6 +518,11 @@ namespace GARRAREX.Caching.V2
                 ReduceToCapcity();
                 WriteManifest();
                 return status;
+                }
+                finally
+                {
+                    m_RWLock.ExitWriteLock();
+                }
             }
         }
 
@@ -616,7 +625,7 @@ namespace GARRAREX.Caching.V2
             {
                 // Evicts from the front until the total fits. With a capacity of 1000, usage of
                 // 1300, and 200- and 250-byte entries at the front, two deletes leave 850.
-                while( m_CacheStats.MemoryUsageInBytes > m_Options.m_CapcityInBytes )
+                while( m_CacheStats.MemoryUsageInBytes > m_Options.m_CapcityInBytes && m_CacheLRUList.Count > 0 )
                 {
                     var key = m_CacheLRUList[0];
                     Delete( key );
@@ -633,7 +642,7 @@ namespace GARRAREX.Caching.V2
                 long now = UnixTime.Now();
                 for( int i = (m_CacheLRUList.Count - 1); i >= 0; --i )
                 {
-                    var entryHeader = m_CacheManifest[m_CacheLRUList[0]];
+                    var entryHeader = m_CacheManifest[m_CacheLRUList[i]];
                     if( (now - entryHeader.m_TimeStamp) >= m_Options.m_MaxAgeInSeconds )
                     {
                         Delete( entryHeader.m_Hash );
