@@ -325,7 +325,7 @@ namespace GARRAREX.Caching.V2
                 int entrySizeInBytes = 0;
                 entrySizeInBytes += sizeof(UInt32);
                 entrySizeInBytes += sizeof(int);
-                if (!string.IsNullOrEmpty(m_Key))
+                if (!string.IsNullOrEmpty(m_Key) && m_Key.Length <= k_KeyMaxSizeInBytes)
                 {
                     entrySizeInBytes += m_Key.Length;
                 }
@@ -358,9 +358,16 @@ namespace GARRAREX.Caching.V2
                 if (!string.IsNullOrEmpty(m_Key))
                 {
                     var keyCharArray = m_Key.ToCharArray();
+                    var keyLength = keyCharArray.Length;
+                    // An over-long key is stored as absent, so readers never see a prefix above
+                    // the limit.
+                    if (keyLength > k_KeyMaxSizeInBytes)
+                    {
+                        keyLength = 0;
+                    }
                     // The prefix is a character count, to match ReadChars when reading.
-                    lWriteStream.Write(keyCharArray.Length);
-                    if (keyCharArray.Length > 0)
+                    lWriteStream.Write(keyLength);
+                    if (keyLength > 0)
                     {
                         lWriteStream.Write(keyCharArray);
                     }
