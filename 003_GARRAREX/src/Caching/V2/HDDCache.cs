@@ -615,6 +615,7 @@ namespace GARRAREX.Caching.V2
                 m_CacheLRUList.Add( lHash );
 
                 lEntryHeader.m_TimeStamp = UnixTime.Now();
+                m_CacheManifest[lHash] = lEntryHeader;
             }
         }
 

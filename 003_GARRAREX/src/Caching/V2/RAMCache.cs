@@ -59,7 +59,7 @@ namespace GARRAREX.Caching.V2
         public ICache.ReadResult Read(uint hash, in ICache.ReadOptions options)
         {
             ICache.ReadResult readResult = new ICache.ReadResult() { Status = ICache.StatusCode.NOT_FOUND, Source = ICache.Source.RAM_CACHE };
-            m_Lock.EnterReadLock();
+            m_Lock.EnterWriteLock();
             try
             {
                 m_CacheStats.IncrementAttemptCount();
@@ -102,6 +102,7 @@ namespace GARRAREX.Caching.V2
                     {
                         m_CacheStats.IncrementHitCount();
                         TouchedCacheEntry(ref entry.Header);
+                        m_EntryCollection[hash] = entry;
                         readResult.Status = ICache.StatusCode.OK;
                         readResult.Header = entry.Header;
                         // Memory has no file, so a FILEPATH request turns the status into
@@ -125,7 +126,7 @@ namespace GARRAREX.Caching.V2
             }
             finally
             {
-                m_Lock.ExitReadLock();
+                m_Lock.ExitWriteLock();
             }
 
             return readResult;
@@ -178,12 +179,24 @@ namespace GARRAREX.Caching.V2
         }
 
         /// <summary>
-        /// Takes no lock because Write calls it while holding the write lock, and a
-        /// ReaderWriterLockSlim with default settings refuses recursive entry. A missing hash also
-        /// returns OK.
+        /// Takes the write lock only when the calling thread does not already hold it, because Write
+        /// calls it while holding the write lock, and a ReaderWriterLockSlim with default settings
+        /// refuses recursive entry. A missing hash also returns OK.
         /// </summary>
         public ICache.StatusCode Delete(uint hash)
         {
+            if (!m_Lock.IsWriteLockHeld)
+            {
+                m_Lock.EnterWriteLock();
+                try
+                {
+                    return Delete(hash);
+                }
+                finally
+                {
+                    m_Lock.ExitWriteLock();
+                }
+            }
             ICache.StatusCode statusCode = ICache.StatusCode.OK;
             if (m_EntryCollection.TryGetValue(hash, out Entry entry))
             {
@@ -254,7 +267,7 @@ namespace GARRAREX.Caching.V2
             var now = UnixTime.Now();
             for (int i = m_EntryLRUList.Count - 1; i >= 0; i--)
             {
-                var entry = m_EntryCollection[m_EntryLRUList[0]];
+                var entry = m_EntryCollection[m_EntryLRUList[i]];
                 if (now - entry.Header.m_TimeStamp < m_CacheOptions.m_MaxAgeInSeconds)
                 {
                     continue;
