@@ -43,9 +43,9 @@ namespace GARRAREX.Caching.V2
 
         public void SetAppCacheGlobalEnableFlag(bool appCacheEnabled)
         {
-            // Continues only if the flag is still false. Once it is true, later calls return
+            // Continues only when enabling and the flag is still false. Once it is true, later calls return
             // immediately and manifests are not reloaded.
-            if (!APPCache.GlobalEnableFlag.CompareAndSet(false, appCacheEnabled))
+            if (!appCacheEnabled || !APPCache.GlobalEnableFlag.CompareAndSet(false, appCacheEnabled))
             {
                 return;
             }
