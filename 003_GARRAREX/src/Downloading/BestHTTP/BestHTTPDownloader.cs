@@ -54,7 +54,7 @@ namespace GARRAREX.Downloading.BestHTTP
 
 		public BestHTTPDownloader(CancellationToken cancellationToken = default)
 		{
-			m_RWLock = new ReaderWriterLockSlim();
+			m_RWLock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
 			m_Statistics = new DownloaderStatistics(nameof(BestHTTPDownloader));
 			m_AggregateDownloadBitRateMeter = new AggregateBitRateMeter();
 			m_DownloadList = new List<DownloadTask>();
@@ -102,8 +102,8 @@ namespace GARRAREX.Downloading.BestHTTP
 			lDownload.m_ForceLogging = options.ForceLogging;
 			lDownload.DownloadState = Download.State.INITIAL;
 
-			// The write lock guards only this Add against other threads; RunLoop reads and removes
-			// entries without taking it.
+			// The write lock guards this Add against other threads; RunLoop holds it while it reads
+			// and removes entries.
 			m_RWLock.EnterWriteLock();
 			try
 			{
@@ -215,6 +215,9 @@ namespace GARRAREX.Downloading.BestHTTP
 			{
 				// Every removal below uses RemoveAt(i--), so the next pass of the loop reads the
 				// entry that moved into slot i.
+				m_RWLock.EnterWriteLock();
+				try
+				{
 				for (int i = 0; i < m_DownloadList.Count; ++i)
 				{
 					DownloadTask lDownload = m_DownloadList[i];
@@ -381,6 +384,12 @@ namespace GARRAREX.Downloading.BestHTTP
 						lDownload.m_Download.DownloadState = Download.State.UNKNOWN_ERROR;
 						lDownload.Future.Resolve(lDownload.m_Download);
 					}
+				}
+
+				}
+				finally
+				{
+					m_RWLock.ExitWriteLock();
 				}
 
 				// Sampled once per pass, after every task has been handled.
@@ -574,6 +583,8 @@ namespace GARRAREX.Downloading.BestHTTP
 					else
 					{
 						LogService.LogError(ZString.Format("BestHTTPDownloader :: unhandled response code - {0}", lStatusCode));
+						lDownload.DownloadState = Download.State.UNKNOWN_ERROR;
+						lDownload.DownloadErrorMsg = "Response Status Code - " + lStatusCode;
 					}
 
 					break;
@@ -606,6 +617,8 @@ namespace GARRAREX.Downloading.BestHTTP
 						default:
 						{
 							LogService.LogError(ZString.Format("BestHTTPDownloader :: unhandled response code - {0}", lStatusCode));
+							lDownload.DownloadState = Download.State.UNKNOWN_ERROR;
+							lDownload.DownloadErrorMsg = "Response Status Code - " + lStatusCode;
 							break;
 						}
 					}
@@ -623,6 +636,8 @@ namespace GARRAREX.Downloading.BestHTTP
 				default:
 				{
 					LogService.LogError(ZString.Format("BestHTTPDownloader :: unhandled response code - {0}", lStatusCode));
+					lDownload.DownloadState = Download.State.UNKNOWN_ERROR;
+					lDownload.DownloadErrorMsg = "Response Status Code - " + lStatusCode;
 					break;
 				}
 			}
