@@ -108,7 +108,7 @@ namespace GARRAREX.Downloading
 			// Hooked only when the downloader took at least one protocol.
 			if(registeredHandler)
 			{
-				downloader.GetStatistics().OnFileDownloadedEvent += OnFileDownloaded;
+				downloader.GetStatistics().OnFileDownloadedEvent += (url, bytesDownloaded, duration) => OnFileDownloaded?.Invoke(url, bytesDownloaded, duration);
 			}
 		}
 
@@ -172,7 +172,7 @@ namespace GARRAREX.Downloading
 		{
 			// A string that is not a valid URI returns an already rejected future instead of
 			// throwing, and the callback is given to that future.
-			if(!Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out Uri uri))
+			if(!Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out Uri uri) || !uri.IsAbsoluteUri)
 			{
 				var future = Future<Download>.Create(callback);
 
