@@ -64,7 +64,8 @@ namespace GARRAREX.Downloading
 
 		public void Reset()
 		{
-			// Attempt, BytesDownloaded and DownloadedBitRate are not reset here.
+			// BytesDownloaded and DownloadedBitRate are not reset here.
+			Attempt.Reset ();
 			NotFound.Reset ();
 			NotModified.Reset ();
 			ServerError.Reset ();
