@@ -122,6 +122,7 @@ namespace GARRAREX.Downloading.FileSystem
                                     {
                                         // Any non-empty error string is reported as NOT_FOUND,
                                         // whatever its cause.
+                                        downloadTask.InternalRequest.Dispose();
                                         m_Statistics.NotFound.Increment();
                                         downloadTask.Download.DownloadState = Download.State.NOT_FOUND;
                                     }
