@@ -15,9 +15,12 @@ namespace Experimental
             if (lValue is string s)
             {
                 // A leading '#' goes to Unity's HTML colour parser, so "#FF0000" gives opaque red.
-                if (s[0] == '#')
+                if (s.Length > 0 && s[0] == '#')
                 {
-                    ColorUtility.TryParseHtmlString(s, out Color decodedColor);
+                    if (!ColorUtility.TryParseHtmlString(s, out Color decodedColor))
+                    {
+                        return Color.magenta;
+                    }
 
                     return decodedColor;
                 }
