@@ -52,7 +52,8 @@ namespace Experimental
 
         /// <summary>
         /// Only forwards bindings register listeners in DataBinding.Bind, so backwards ones are
-        /// skipped. Unbind(true) also clears the override address.
+        /// not unbound; only their override-path listener is removed. Unbind(true) also clears
+        /// the override address.
         /// </summary>
         private void OnDestroy()
         {
@@ -63,6 +64,11 @@ namespace Experimental
             {
                 if (binding.m_Direction == DataBindingDirection.BACKWARDS)
                 {
+                    if (dataBindingServiceRef.Exists && !string.IsNullOrEmpty(binding.OverrideAddress))
+                    {
+                        DataPath op = new DataPath(binding.OverrideAddress);
+                        dataBindingServiceRef.Reference.GetBucket(op.Bucket)?.RemoveDataListener(op.Path, binding);
+                    }
                     continue;
                 }
 
@@ -80,6 +86,12 @@ namespace Experimental
             foreach (var dataBinding in m_DataBindings)
             {
                
+                if (!string.IsNullOrEmpty(dataBinding.OverrideAddress))
+                {
+                    DataPath oldPath = new DataPath(dataBinding.OverrideAddress);
+                    dataBindingServiceRef.Reference.GetBucket(oldPath.Bucket)?.RemoveDataListener(oldPath.Path, dataBinding);
+                }
+
                 if (!string.IsNullOrEmpty(bindingAddress))
                 {
                     string da = dataBinding.m_DataAddress;
