@@ -52,7 +52,7 @@ namespace Experimental
                             // The key is the type name, so one component can hold one field per
                             // binding type. Dictionary.Add throws on a second field of the same
                             // type.
-                            lDataBindingMap.Add(fi.FieldType.Name, membInt);
+                            lDataBindingMap.Add(fi.FieldType.Name.ToLower(), membInt);
                         }
                     }
                 }
