@@ -162,7 +162,7 @@ namespace Experimental
                 foreach (var path in removedPaths)
                 {
                     _data.Remove(path);
-                    OnDataRemoved(new DataRemovedEventArgs(dataPath));
+                    OnDataRemoved(new DataRemovedEventArgs(path));
                 }
             }
         }
@@ -224,7 +224,7 @@ namespace Experimental
             {
                 if (kvp.Key.StartsWith(sourceDataPath))
                 {
-                    var copyDataPath = kvp.Key.Replace(sourceDataPath, targetDataPath);
+                    var copyDataPath = ZString.Concat(targetDataPath, kvp.Key.Substring(sourceDataPath.Length));
                     copies[copyDataPath] = kvp.Value;
 
                     foundEntryAtSourceRoot = true;
@@ -267,7 +267,7 @@ namespace Experimental
             {
                 if (kvp.Key.StartsWith(sourceDataPath))
                 {
-                    var copyDataPath = kvp.Key.Replace(sourceDataPath, targetDataPath);
+                    var copyDataPath = ZString.Concat(targetDataPath, kvp.Key.Substring(sourceDataPath.Length));
                     copies[kvp.Key] = new KeyValuePair<string, object>(copyDataPath, kvp.Value);
                 }
             }

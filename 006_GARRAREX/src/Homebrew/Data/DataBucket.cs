@@ -146,7 +146,7 @@ namespace Homebrew.Data
                 foreach (var removeDataPath in dataPathToRemove)
                 {
                     _data.Remove(removeDataPath);
-                    OnDataRemoved(new DataRemovedEventArgs(dataPath));
+                    OnDataRemoved(new DataRemovedEventArgs(removeDataPath));
                 }
             }
         }
@@ -271,7 +271,7 @@ namespace Homebrew.Data
                 {
                     if (key.Key.StartsWith(cleanSource))
                     {
-                        var newKey = key.Key.Replace(cleanSource, cleanTarget);
+                        var newKey = ZString.Concat(cleanTarget, key.Key.Substring(cleanSource.Length));
                         copy[newKey] = key.Value;
                         found = true;
                     }
@@ -332,7 +332,7 @@ namespace Homebrew.Data
                 {
                     if (key.Key.StartsWith(cleanSource))
                     {
-                        var newKey = key.Key.Replace(cleanSource, cleanTarget);
+                        var newKey = ZString.Concat(cleanTarget, key.Key.Substring(cleanSource.Length));
                         move[key.Key] = new KeyValuePair<string, object>(newKey, key.Value);
                     }
 
