@@ -18,10 +18,10 @@ namespace Experimental
             // leading '@': "@ui/title" gives index 3, length 2, Bucket "ui". With no '/' the clamp
             // gives an empty Bucket, so IsValid is false.
             var lastIndex = lDataPath.IndexOf('/');
-            var length = lastIndex - 1;
+            var length = lastIndex - (lDataPath.StartsWith("@", StringComparison.Ordinal) ? 1 : 0);
             length = Mathf.Clamp(length, 0, int.MaxValue);
             
-            bool isStatic = lDataPath.Contains("@");
+            bool isStatic = lDataPath.StartsWith("@", StringComparison.Ordinal);
             
             Bucket = lDataPath.Substring(isStatic ? 1 : 0, length);
             Path = lDataPath.Substring(lastIndex + 1);
