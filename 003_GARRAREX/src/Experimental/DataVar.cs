@@ -10,7 +10,7 @@ namespace Experimental
         private          T             m_Value;
 
         /// <summary>
-        /// Throws instead of returning false, so a read only ever yields true.
+        /// Returns false when no value is currently resolved.
         /// </summary>
         public bool HasValue
         {
@@ -18,7 +18,7 @@ namespace Experimental
             {
                 if (!m_HasValue)
                 {
-                    throw new Exception();
+                    return false;
                 }
 
                 return m_HasValue;
