@@ -31,8 +31,9 @@ namespace Experimental
             }
             catch (System.Exception)
             {
-                // On failure, the elements converted before it are still returned.
+                // On failure, null is returned, so the caller reports a failed bind.
                 LogService.LogError("Error converting Array of Type " + typeof(T));
+                return null;
             }
 
             return returnVal.ToArray();

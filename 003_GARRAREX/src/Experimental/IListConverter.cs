@@ -48,8 +48,9 @@ namespace Experimental
             }
             catch (Exception e)
             {
-                // After a failure, the returned list still holds the items converted before it.
+                // After a failure, null is returned, so the caller reports a failed bind.
                 LogService.LogError("Invalid Cast " + e.Message);
+                return null;
             }
 
 
