@@ -92,7 +92,7 @@ namespace GARRAREX.Expressions
             // default InvokeFunction and return null.
             context.EvaluateParameter = (name, expressionContext) =>
             {
-                if(dataContext.TryGetValue(name, out object parameter))
+                if(dataContext != null && dataContext.TryGetValue(name, out object parameter))
                 {
                     return parameter;
                 }
@@ -114,7 +114,7 @@ namespace GARRAREX.Expressions
             {
                 // A Hashtable indexer returns null for a missing key, so this overload treats
                 // absent parameters like the Dictionary one.
-                return dataContext[name];
+                return dataContext?[name];
             };
 
             return this.mAST.Evaluate(context);
