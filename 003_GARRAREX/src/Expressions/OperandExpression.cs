@@ -28,7 +28,7 @@ namespace GARRAREX.Expressions
 					mValue = Int32.Parse(token.Text);
 					break;
 				case Token.REAL:
-					mValue = Double.Parse(token.Text);
+					mValue = Double.Parse(token.Text, System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case Token.STRING:
 					mValue = token.Text;
