@@ -12,7 +12,7 @@ namespace GARRAREX.Expressions
 		public delegate void TokenConsumer(Token op);
 
 		/// <summary>
-		/// Scratch buffer for operator and quoted-string text, fixed at 256 characters per token.
+		/// Scratch buffer for operator and quoted-string text, initially 256 characters and grown for longer quoted strings.
 		/// </summary>
 		private char[] mValue = new char[256];
 
@@ -124,7 +124,7 @@ namespace GARRAREX.Expressions
 		/// </summary>
 		private Token ReadNumber()
 		{
-			int type = Token.INT;
+			int type = mText[mOffset - 1] == '.' ? Token.REAL : Token.INT;
 			// The first character was already consumed by GetNextToken, so the token includes it.
 			// A leading '-' stays part of the number, e.g. -3.
 			int start = mOffset - 1 ;
@@ -291,9 +291,13 @@ namespace GARRAREX.Expressions
 							// escape character causes next character to
 							// be slurped into the string
 							mOffset++;
+							if (mOffset >= mText.Length)
+								throw new FormatException("Invalid escape at end of string");
 						}
 
 						// slurp character into the string
+						if (mValueLength == mValue.Length)
+							Array.Resize(ref mValue, mValue.Length * 2);
 						mValue[mValueLength++] = mText[mOffset++];
 					}
 					return mPrev=new Token(Token.STRING, new string (mValue, 0, mValueLength));
