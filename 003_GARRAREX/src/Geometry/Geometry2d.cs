@@ -27,7 +27,7 @@ namespace GARRAREX.Geometry
 
             // A negative d means clockwise vertices, so every inequality is mirrored.
             if (d < 0)
-                return (d1 <= 0) && ((d1 + d2) >= d);
+                return (d1 <= 0) && (d2 <= 0) && ((d1 + d2) >= d);
             else
                 return (d1 > 0) && (d2 > 0) && ((d1 + d2) <= d);
         }
