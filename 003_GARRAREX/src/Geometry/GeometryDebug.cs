@@ -14,6 +14,8 @@ namespace GARRAREX.Geometry
         {
             // Each edge is drawn once. Vertices become z = 0 before the matrix applies, and lines
             // last for duration seconds.
+            if(matrix == default(Matrix4x4)) matrix = Matrix4x4.identity;
+            if(color == default(Color)) color = Color.white;
             for(int i = 0; i < poly.edges.Length; ++i)
             {
                 Debug.DrawLine(
