@@ -62,9 +62,9 @@ namespace GARRAREX.Telemetry.Reporters
                 }
             }
 
-            // The threshold is the header plus a one-character line break. Anything longer means
+            // The threshold is the header plus the platform line break. Anything longer means
             // at least one metric line was appended.
-            if (m_Output.Length > Header.Length + 1)
+            if (m_Output.Length > Header.Length + System.Environment.NewLine.Length)
             {
                 LogService.Log("Telemetry", m_Output.ToString());
             }
