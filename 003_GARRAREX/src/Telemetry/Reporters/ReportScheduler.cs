@@ -25,7 +25,7 @@ namespace GARRAREX.Telemetry.Reporters
             // The interval is truncated to whole milliseconds, for example 1.7 ms becomes 1 ms.
             long reportInterval = (long) m_Interval.TotalMilliseconds;
             
-            UniTask.RunOnThreadPool(RunReportAsync(reportInterval).Forget, true);
+            UniTask.RunOnThreadPool(() => RunReportAsync(reportInterval).Forget(), true);
         }
 
         private async UniTaskVoid RunReportAsync(long delay)
