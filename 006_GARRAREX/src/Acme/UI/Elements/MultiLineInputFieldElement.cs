@@ -32,12 +32,14 @@ namespace Acme.UI.Elements
         {
             base.SetCharacterLimit(characters);
             RefreshCharLimitText();
+            RefreshRightPadding();
         }
 
         public void SetDisplayCharacterLimit(bool visible)
         {
             m_DisplayCharacterLimit = visible;
             RefreshCharLimitText();
+            RefreshRightPadding();
         }
 
         #endregion
@@ -60,17 +62,10 @@ namespace Acme.UI.Elements
         {
             base.UpdateElement();
 
-            var defaultPadding = 38f;
-
-            // Right padding makes room for whichever is wider, the icon or the counter. E.g. an
-            // icon of 48 and a counter of 60 give 60 + 32 = 92. With neither shown, the default of
-            // 38 is used.
-            var xPadding = Mathf.Max(m_ImgIcon.gameObject.activeSelf ? m_RTIconButton.rect.width : 0,
-               m_TxtCharacterLimit.gameObject.activeSelf ? m_RTCharacterLimit.rect.width : 0);
-            xPadding = xPadding > 0 ? xPadding + 32 : defaultPadding;
+            RefreshCharLimitText();
 
             m_RTInputField.SetLeft(38f);
-            m_RTInputField.SetRight(xPadding);
+            RefreshRightPadding();
 
             //Input field Anchor
             var topPadding = m_RTLabel.gameObject.activeSelf ? m_RTLabel.rect.height + 16 : 0;
@@ -83,7 +78,6 @@ namespace Acme.UI.Elements
             m_BtnIcon.targetGraphic.enabled = m_IsIconButton;
 
             RefreshBorder();
-            RefreshCharLimitText();
 
             m_HelpText.UpdateElement();
         }
@@ -123,12 +117,27 @@ namespace Acme.UI.Elements
             m_TxtCharacterLimit.SetSizeToPreferredSize();
         }
 
+        private void RefreshRightPadding()
+        {
+            var defaultPadding = 38f;
+
+            // Right padding makes room for whichever is wider, the icon or the counter. E.g. an
+            // icon of 48 and a counter of 60 give 60 + 32 = 92. With neither shown, the default of
+            // 38 is used.
+            var xPadding = Mathf.Max(m_ImgIcon.gameObject.activeSelf ? m_RTIconButton.rect.width : 0,
+               m_TxtCharacterLimit.gameObject.activeSelf ? m_RTCharacterLimit.rect.width : 0);
+            xPadding = xPadding > 0 ? xPadding + 32 : defaultPadding;
+
+            m_RTInputField.SetRight(xPadding);
+        }
+
         #endregion
 
         #region Events
         private void OnInputFieldValueChanged(string text)
         {
             RefreshCharLimitText();
+            RefreshRightPadding();
         }
 
         private void OnInputFieldEndEdit(string text)
