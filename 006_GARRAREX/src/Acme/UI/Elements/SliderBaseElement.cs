@@ -35,7 +35,7 @@ namespace Acme.UI.Elements
         [Range(0, 1)]
         protected float m_Value = 0;
         
-        [HideIf("@m_StepCount == 1")]
+        [HideIf("@!m_UseSteps")]
         [BoxGroup("State Defaults", center: true)]
         [SerializeField]
         [Range(1, 100)]
