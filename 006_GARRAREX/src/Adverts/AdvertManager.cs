@@ -527,7 +527,7 @@ namespace Adverts
       Dictionary<string, string> eventValues = new Dictionary<string, string>()
       {
         {
-          "country", MaxSdkUnityEditor.GetSdkConfiguration().CountryCode
+          "country", MaxSdk.GetSdkConfiguration().CountryCode
         },
         {
           "ad_unit", adUnitId
