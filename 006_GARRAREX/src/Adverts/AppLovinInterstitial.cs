@@ -233,7 +233,7 @@ namespace Adverts
                         Debug.Log($"Unable to find Interstitial AdUnit");
                         return false;
                     }
-                    if (!MaxSdkUnityEditor.IsInterstitialReady(adUnitId))
+                    if (!MaxSdk.IsInterstitialReady(adUnitId))
                     {
                         Debug.Log($"MaxSDK Interstitial Is Not Ready");
                         // This stays the reported network until the next loaded event replaces it
@@ -379,7 +379,7 @@ namespace Adverts
             // and nothing loads.
             if (!String.IsNullOrEmpty(adUnitId))
             {
-                MaxSdkUnityEditor.LoadInterstitial(adUnitId);
+                MaxSdk.LoadInterstitial(adUnitId);
             }
             else
             {
@@ -423,7 +423,7 @@ namespace Adverts
         {
             string adUnitId = PlacementIdFinder.FindInterstitialAdUnit();
             AdvertManager.AdvertCrumb(MethodBase.GetCurrentMethod().Name, LogType.Log);
-            if (!MaxSdkUnityEditor.IsInterstitialReady(adUnitId))
+            if (!MaxSdk.IsInterstitialReady(adUnitId))
             {
                 return false;
             }
@@ -431,7 +431,7 @@ namespace Adverts
             Debug.Log("AppLovin::ShowInterstitial");
             AdvertManager.AdvertCrumb("AppLovin::ShowInterstitial " + adUnitId, LogType.Log);
 
-            MaxSdkUnityEditor.ShowInterstitial(adUnitId);
+            MaxSdk.ShowInterstitial(adUnitId);
             MetricsManager.Create<GARRAREX.Metrics.InterstitialAdvert.InterstitialAdvertVideoStarted>().Send();
 
             // Showing must be set before ShowInterstitial returns, because ShowSceneInterstitial
@@ -574,7 +574,7 @@ namespace Adverts
 
             Dictionary<string, string> additionalParams = new Dictionary<string, string>
                 {
-                    { "country" , MaxSdkUnityEditor.GetSdkConfiguration().CountryCode},
+                    { "country" , MaxSdk.GetSdkConfiguration().CountryCode},
                     { "ad_unit" , adUnitId },
                     { "ad_type" , "Interstitial" },
                     { "placement" , adInfo.Placement }
