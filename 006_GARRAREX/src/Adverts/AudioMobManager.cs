@@ -266,6 +266,10 @@ namespace Adverts
                 Services.VideoCaptureManager.StartCaptureCallback -= OnVideoCaptureStarted;
                 Services.VideoCaptureManager.AboutToStartCaptureCallback -= OnVideoCaptureAboutToStart;
             }
+            if (Services.Ref.Main.Exists)
+            {
+                Services.Main.OnAppStateChanged -= OnAppStateChanged;
+            }
             TopBarManager.StateChangedEvent -= TopBarStateChangedEvent;
             Services.Broadcaster.Unregister(LogOutReceiver, BroadcastEvent.UserDataLoaded);
             
@@ -587,9 +591,9 @@ namespace Adverts
                 _EarnCoinsConfig = new AudioMobEarnCoinsConfig().SetDefault(false);
             }
 
-            _SkippableConfig = new AudioMobSkippableConfig().SetDefault(false);
-            _VacuumGemsConfig = new AudioMobVacuumGemsConfig().SetDefault(false);
-            _EarnCoinsConfig = new AudioMobEarnCoinsConfig().SetDefault(false);
+            _SkippableConfig = _SkippableConfig ?? new AudioMobSkippableConfig().SetDefault(false);
+            _VacuumGemsConfig = _VacuumGemsConfig ?? new AudioMobVacuumGemsConfig().SetDefault(false);
+            _EarnCoinsConfig = _EarnCoinsConfig ?? new AudioMobEarnCoinsConfig().SetDefault(false);
             
             LogConfigValues();
         }
