@@ -228,7 +228,7 @@ namespace Audio
             LogService.Log($"{System.Reflection.MethodBase.GetCurrentMethod().Name}");
 
             // A current stream is stopped only when the new URL differs. Requesting the same URL
-            // keeps the current state, and PlayStream resumes it if paused.
+            // makes PlayStream resume it if paused, or replace it otherwise.
             if (url != MusicURLOnline && !string.IsNullOrEmpty(MusicURLOnline))
             {
                 FadeOut();
@@ -260,12 +260,20 @@ namespace Audio
             else if (GetAudioType(url) != AudioType.UNKNOWN)
             {
                 LogService.Log("Starts UWRAudioStream " + url);
+                m_AudioType = GetAudioType(url);
+                if (null != m_AudioStream)
+                {
+                    m_AudioStream.Dispose();
+                    m_AudioSourceCache.clip = null;
+                    m_Played = false;
+                }
                 // If the stream reports an error right after creation, it is tried once more.
                 // ERROR is reported only when both attempts fail.
                 m_AudioStream = new UWRAudioStream(Globals.EvaluateCDNUrl(url), m_AudioType);
 
                 if (m_AudioStream.HasErrored())
                 {
+                    m_AudioStream.Dispose();
                     m_AudioStream = new UWRAudioStream(Globals.EvaluateCDNUrl(url), m_AudioType);
                     if (m_AudioStream.HasErrored())
                     {
@@ -407,9 +415,10 @@ namespace Audio
 
                     if (newTime > 0 && newTime < _lastObservedTime && last) {
                         _lastObservedTime = -1;
+                        string finishedUrl = MusicURLOnline;
                         FadeOut();
                         StopStreaming();
-                        TrackFinishedCallback.AttemptInvoke(MusicURLOnline);
+                        TrackFinishedCallback.AttemptInvoke(finishedUrl);
                         _lastTrigger = Time.realtimeSinceStartup;
                     }
                 }
