@@ -90,10 +90,10 @@ public class AudioManager : MonoBehaviour
         public void SetLPFOverride(float value)
         {
             m_lpfOverride = value;
-            // The override can only pull the current target down. With a target of 22000 and an
-            // override of 200, the target becomes 200. Later menu and duck targets are also
-            // clamped by m_lpfOverride.
-            m_lpfSmoothFloat.SetTarget(Mathf.Min(m_lpfSmoothFloat.GetTarget(), m_lpfOverride));
+            // The target is the menu or normal cutoff, clamped by the override. With a base of
+            // 22000 and an override of 200, the target becomes 200. Later menu and duck targets
+            // are also clamped by m_lpfOverride.
+            m_lpfSmoothFloat.SetTarget(Mathf.Min(m_MenuAudio ? MIX_LOW_PASS_ON : MIX_LOW_PASS_OFF, m_lpfOverride));
         }
 
         public float GetLPFOverride()
@@ -104,7 +104,7 @@ public class AudioManager : MonoBehaviour
         public void ResetLPFOverride()
         {
             m_lpfOverride = MIX_LOW_PASS_OFF;
-            m_lpfSmoothFloat.SetTarget(Mathf.Min(m_lpfSmoothFloat.GetTarget(), m_lpfOverride));
+            m_lpfSmoothFloat.SetTarget(Mathf.Min(m_MenuAudio ? MIX_LOW_PASS_ON : MIX_LOW_PASS_OFF, m_lpfOverride));
         }
 
         public void Init()
@@ -156,10 +156,14 @@ public class AudioManager : MonoBehaviour
             SetAudioMix(true);
 
             // Duck requests are ignored while muted, so the duck is reapplied here if any holders
-            // remain when the mute lifts.
+            // remain when the mute lifts, and released otherwise.
             if (m_duckLock.Count > 0)
             {
                 OnLockDuckState();
+            }
+            else
+            {
+                OnUnlockDuckState();
             }
         }
 
@@ -511,12 +515,12 @@ public class AudioManager : MonoBehaviour
     public static double GetBarLength(uint bpm, uint beatsPerBarNumerator, uint beatsPerBarDenominator)
     {
         /*
-         * EXAMPLE: 124 bpm at 5/4 time - 60/124 * 5 * (5/4)
-         *                                60/124 * 1.25 * 5
-         *                                60/124 * 6.25
+         * EXAMPLE: 124 bpm at 5/4 time - 60/124 * 5 * (4/4)
+         *                                60/124 * 5 * 1
+         *                                60/124 * 5
          */
 
-        return 60.0d / (double)bpm * (double)beatsPerBarNumerator * ((double)beatsPerBarNumerator / (double)beatsPerBarDenominator);
+        return 60.0d / (double)bpm * (double)beatsPerBarNumerator * (4.0d / (double)beatsPerBarDenominator);
     }
 
     private void CameraAnchorChangedCallback(CameraAnchor anchor)
