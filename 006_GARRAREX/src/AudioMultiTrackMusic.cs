@@ -440,8 +440,8 @@ public class AudioMultiTrackMusic : MonoBehaviour
 
         double audioNow = AudioSettings.dspTime;
         double loopNow = audioNow + PRE_LOAD_SAFE_TIME;
-        // For example, with a 3 s intro the loops are scheduled 3 s after audioNow.
-        double loopStartEnd = (m_startSource != null) ? audioNow + m_startDuration : loopNow;
+        // For example, with a 3 s intro the loops are scheduled 3 s after the intro's start at loopNow.
+        double loopStartEnd = (m_startSource != null) ? loopNow + m_startDuration : loopNow;
 
         bool noStartClip = false;
         if(m_startSource)
@@ -547,6 +547,10 @@ public class AudioMultiTrackMusic : MonoBehaviour
             case eMultiTrackMusicState.Starting:
             {
                 m_startSource.Stop();
+                foreach(AudioSource track_ in m_loopTrackClipsSources)
+                {
+                    track_.Stop();
+                }
                 m_state = eMultiTrackMusicState.Stopped;
                 break;
             }
