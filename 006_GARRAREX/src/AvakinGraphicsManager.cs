@@ -207,7 +207,7 @@ public class AvakinGraphicsManager
     /// </summary>
     private void AvakinCountsWindow()
     {
-        var builder = ZString.CreateStringBuilder();
+        using var builder = ZString.CreateStringBuilder();
 
         // The "real" counts come from live AvakinController components, while genCount comes from
         // the tracked counters.
