@@ -237,7 +237,7 @@ public class AvakinInteractionEvent : BaseInteractionEvent
                     {
                         // Feedback is only shown on success. Failures are silent here.
                         if (state == FriendsManager.UIResponseState.Success)
-                            Services.UIManager.ShowFeedback(LocalisationKeys.FeedbackAddedAsFriend.LocaliseWithReplacement("<USERNAME>", userData.DisplayName));
+                            Services.UIManager.ShowFeedback(LocalisationKeys.FeedbackAddedAsFriend.LocaliseWithReplacement("<USERNAME>", userData?.DisplayName ?? m_Nickname));
                     });
                 }
                 else
@@ -246,7 +246,7 @@ public class AvakinInteractionEvent : BaseInteractionEvent
                     {
                         switch (state)
                         {
-                            case FriendsManager.UIResponseState.Success: Services.UIManager.ShowFeedback(LocalisationKeys.FeedbackFriendRequestSent.LocaliseWithReplacement("<USERNAME>", userData.DisplayName)); break;
+                            case FriendsManager.UIResponseState.Success: Services.UIManager.ShowFeedback(LocalisationKeys.FeedbackFriendRequestSent.LocaliseWithReplacement("<USERNAME>", userData?.DisplayName ?? m_Nickname)); break;
                             // Other response states show no feedback.
                             case FriendsManager.UIResponseState.FailedDisabled: Services.UIManager.ShowFeedback(LocalisationKeys.FriendRequestDisabled.Localise()); break;
                         }
