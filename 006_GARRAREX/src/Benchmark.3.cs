@@ -88,11 +88,15 @@ public partial class Benchmark : MonoBehaviour, IOnServiceRegistered
             // Random.Range excludes its upper bound.
             if(!item.Hidden && item.CostType != ShopItem.Types.eCostType.Crowns && Random.Range(0, 15) == 0)
             {
-                item.OnSale = true;
                 // Rounding up keeps the sale price at or above 80% of cost, e.g. cost 7 × 0.8 =
                 // 5.6 becomes 6.
-                item.SalePrice = (int)System.Math.Ceiling(item.Cost * Random.Range(0.8f, 0.95f));
-                item.SalePercent = GetSalePercent(item.SalePrice, item.Cost);
+                int salePrice = (int)System.Math.Ceiling(item.Cost * Random.Range(0.8f, 0.95f));
+                if (salePrice < item.Cost)
+                {
+                    item.OnSale = true;
+                    item.SalePrice = salePrice;
+                    item.SalePercent = GetSalePercent(salePrice, item.Cost);
+                }
             }
         }
     }
