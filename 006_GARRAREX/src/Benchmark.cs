@@ -161,6 +161,7 @@ public partial class Benchmark : MonoBehaviour, IOnServiceRegistered
         shopItems.Add(itemFuture.Get());
 
         //Add Debug panel option to check it
+        List<ShopItem> awardItemList = shopItems;
         BrunoMikoski.DebugTools.DebugPanel.AddAction("Rewards/Panel Award Item", () =>
         {
             Panel_AwardItem panel = Services.UIManager.Push<Panel_AwardItem>();
@@ -194,7 +195,7 @@ public partial class Benchmark : MonoBehaviour, IOnServiceRegistered
             // player's current XP level.
             rewards.Add(new LevelUpClaimData(Services.XPManager.Level, levelUpImageData));
             rewards.Add(new CurrencyClaimData("bmachine_super", 1));
-            rewards.Add(new ShopClaimData(shopItems));
+            rewards.Add(new ShopClaimData(awardItemList));
             rewards.Add(new CurrencyClaimData("gems", 30));
             rewards.Add(new BadgeClaimData(badgeImageData));
             
