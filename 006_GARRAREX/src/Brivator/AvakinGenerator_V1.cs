@@ -860,13 +860,6 @@ namespace Brivator
                 // Frames keep passing here until the count is back to zero.
                 yield return null;
 
-                for (int i = 0; i < resourceLoadList.Count; ++i)
-                {
-                    if (resourceLoadList[i].IsDone)
-                    {
-                        m_pendingResourceLoadCount--;
-                    }
-                }
             }
 
             // Cancel point one: nothing has been generated yet, so there is nothing to destroy.
@@ -1302,6 +1295,9 @@ namespace Brivator
                     // the request's GameObject.
                     if (lRequest.m_GameObject == null)
                     {
+                        lIntegrationData.Destroy();
+                        lRequest.m_AsyncResult.AttemptCancel();
+                        m_GeneratePreviousInstanceID = -1;
                         yield break;
                     }
 
