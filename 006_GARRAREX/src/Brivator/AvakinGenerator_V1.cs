@@ -547,6 +547,10 @@ namespace Brivator
                         catch (Exception e)
                         {
                             LogService.LogError(e.ToString());
+                            if (!lRequest.m_AsyncResult.IsDone)
+                            {
+                                lRequest.m_AsyncResult.Reject(e);
+                            }
                             break;
                         }
                         // Hands each value GenerateProcess yields (null, or a nested IEnumerator
@@ -557,7 +561,7 @@ namespace Brivator
                 }
 
                 // Reached when GenerateProcess ended without resolving, rejecting or cancelling
-                // its future, for example after an exception caught above.
+                // its future.
                 if (!lRequest.m_AsyncResult.IsDone)
                 {
                     LogService.LogError("AvakinGenerator Coroutine Finished but AsyncResult isn't complete");

@@ -401,6 +401,7 @@ namespace Brivator
         {
             if (m_State != State.UNINITIALIZED)
             {
+                mCancellationTokenSource.Cancel();
                 mTextureStreamingSystem.Dispose();
                 
                 CleanAllWhoMeshesMaterials();
@@ -521,12 +522,25 @@ namespace Brivator
             DebugLog(true, "");
             DebugLog(true, "QueueRequest " + lRequest.m_serialNumber + " " + lRequest.m_ResType + " gameObject " + lRequest.m_GameObject.name + " instance id" + lRequest.m_GameObject.GetInstanceID() + " user id " + lRequest.UserId + " " + lRequest.m_IntegrationData.m_TextureCollection.m_DynamicTextures.Count + " dynamic textures in current integration data");
 
-            GenerateResourceListAsync(lRequest, GetSupportedTextureFormatConfiguration().SupportedTextureFormatMask).Forget();
+            StartResourceListAsync(lRequest, GetSupportedTextureFormatConfiguration().SupportedTextureFormatMask).Forget();
 
             m_RequestQueue.Add(lRequest);
             // List.Sort is not stable, so requests with equal priority may not keep their arrival
             // order.
             m_RequestQueue.Sort(SortRequestByPriority);
+        }
+
+        private async UniTaskVoid StartResourceListAsync(Request lRequest, TextureFormatMask supportedTextureFormats)
+        {
+            try
+            {
+                await GenerateResourceListAsync(lRequest, supportedTextureFormats);
+            }
+            catch (Exception ex)
+            {
+                LogService.LogError(LogChannel, ex.ToString());
+                lRequest.m_Dependencies.Reject(ex);
+            }
         }
 
         private static int SortRequestByPriority(Request lA, Request lB)
@@ -658,6 +672,10 @@ namespace Brivator
                     catch (Exception ex)
                     {
                         LogService.LogError(LogChannel, ex.ToString());
+                        if (m_ActiveRequest != null && !m_ActiveRequest.m_AsyncResult.IsDone)
+                        {
+                            m_ActiveRequest.m_AsyncResult.Reject(ex);
+                        }
                     }
                 }
             }
@@ -923,6 +941,12 @@ namespace Brivator
             foreach (var itemId in itemIdList)
             {
                 UgcItem ugcItem = await GARRAREX.Services.UgcItemController.GetItem(itemId);
+                if (ugcItem == null)
+                {
+                    // Blit gray if we're missing anything
+                    AvakinUnityPlugin.AvakinGenerator_FillTexture(textureType, textureOutput, true, ugcItem, drawAllItems);
+                    continue;
+                }
                 await ugcItem.AwaitLoading();
 
                 // Load the AO texture
@@ -1002,6 +1026,7 @@ namespace Brivator
             // loaded stay in the cache for later requests.
             if (lRequest.m_AsyncResult.IsCancelled)
             {
+                telemetryEvent.Dispose();
                 return;
             }
 
@@ -1082,6 +1107,7 @@ namespace Brivator
             {
                 LogService.LogError(ZString.Format("AvakinGeneratorTask Failed - {0} - {1}", lGenerateTask.GetFailure().Message, lGenerateTask.GetFailure().StackTrace));
                 lRequest.m_AsyncResult.Reject(lGenerateTask.GetFailure());
+                telemetryEvent.Dispose();
                 // Resetting to -1 makes the next generate clear the plugin's internal cache even
                 // if it targets the same GameObject as this failed one.
                 m_GeneratePreviousInstanceID = -1;
@@ -1435,6 +1461,9 @@ namespace Brivator
                 {
                     if (lRequest.m_GameObject == null)
                     {
+                        lRequest.m_AsyncResult.AttemptCancel();
+                        lIntegrationData.Destroy();
+                        m_GeneratePreviousInstanceID = -1;
                         return;
                     }
 
@@ -2072,7 +2101,7 @@ namespace Brivator
 
                             // An empty bundleList produces an empty chain.
                             // LoadSingleResourceChainAsync then loads nothing, and
-                            // PreloadResourceListAsync assumes UrlChain[0] exists.
+                            // PreloadResourceListAsync skips it.
                             ResourceIdentifier resource = new ResourceIdentifier
                             {
                                 Type = ResourceType.Standard,
@@ -2136,7 +2165,7 @@ namespace Brivator
             for (int i = 0; i < resources.Count; i++)
             {
                 ResourceIdentifier resource = resources[i];
-                if (resource.Type == ResourceType.Standard)
+                if (resource.Type == ResourceType.Standard && resource.UrlChain.Length > 0)
                 {
                     var resourceOptions = ResourceOptions.Default()
                                           .SetVersion(resource.Version)
