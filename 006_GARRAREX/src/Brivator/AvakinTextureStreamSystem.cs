@@ -647,8 +647,13 @@ namespace Brivator
                         if (textureHandle.UnityTexture == null)
                         {
                             DebugAssert.Assert(false, "Texture has been destroyed without being removed from the streaming system");
-                            DebugAssert.Assert(mTextureStreams.Remove(textureHandle), "Failed to remove texture stream from list");
+                            var removed = mTextureStreams.Remove(textureHandle);
+                            DebugAssert.Assert(removed, "Failed to remove texture stream from list");
+                            if (removed)
+                                mMemoryUsageInBytes -= Texture2DExtension.GetSizeInBytes(textureHandle.SourceWidth >> textureHandle.CurrentMipLevel, textureHandle.SourceHeight >> textureHandle.CurrentMipLevel, textureHandle.SourceFormat);
                             mFileIO.FileDeleteAsync(textureHandle.CacheKey).Forget();
+                            op.Task = UniTask.FromResult(TextureStreamResult.Success);
+                            activeOperations[idx] = op;
                             continue;
                         }
 
@@ -943,10 +948,15 @@ namespace Brivator
 
                 // The completion is signalled from a thread-pool thread, and callers go on to
                 // touch Unity textures, which must happen on the main thread.
-                await fileOperation.CompletionSource.Task;
-
-                // ensure we're back on the main thread before returning
-                await UniTask.SwitchToMainThread();
+                try
+                {
+                    await fileOperation.CompletionSource.Task;
+                }
+                finally
+                {
+                    // ensure we're back on the main thread before returning
+                    await UniTask.SwitchToMainThread();
+                }
             }
             
             public async UniTask FileWriteAsync(FileDescription description)
@@ -1057,7 +1067,10 @@ namespace Brivator
                         // The token is checked again after the thread switch, so no file is
                         // touched once cancellation has been requested.
                         if (cancellationToken.IsCancellationRequested)
+                        {
+                            CancelFileOperation(fileOperation);
                             break;
+                        }
                         
                         switch (fileOperation.OperationType)
                         {
@@ -1098,6 +1111,17 @@ namespace Brivator
                             break;
                     }
                 }
+
+                // Operations still queued are released and their awaiters are cancelled.
+                while (mFileOperations.Reader.TryRead(out var pendingOperation))
+                    CancelFileOperation(pendingOperation);
+            }
+
+            private static void CancelFileOperation(FileOperation fileOperation)
+            {
+                if (fileOperation.OperationType == FileOperation.Type.Write && fileOperation.FileDescription.Data.IsCreated)
+                    fileOperation.FileDescription.Data.Dispose();
+                fileOperation.CompletionSource.TrySetCanceled();
             }
             
             private bool FileWrite(FileOperation fileOperation)

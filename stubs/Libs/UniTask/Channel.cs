@@ -1,4 +1,4 @@
-// Stand-in for UniTask's channels (Cysharp.Threading.Tasks.Channel): an unbounded single-reader queue, written with TryWrite and read with ReadAsync, over System.Threading.Channels.
+// Stand-in for UniTask's channels (Cysharp.Threading.Tasks.Channel): an unbounded single-reader queue, written with TryWrite and read with ReadAsync or TryRead, over System.Threading.Channels.
 using System.Threading;
 
 namespace Cysharp.Threading.Tasks
@@ -38,6 +38,8 @@ namespace Cysharp.Threading.Tasks
         {
             return m_Inner.ReadAsync(cancellationToken).AsTask().AsUniTask();
         }
+
+        public bool TryRead(out T item) => m_Inner.TryRead(out item);
     }
 
     public class ChannelWriter<T>
