@@ -263,6 +263,7 @@ namespace Brivator
             m_SenderMessage = lMessage;
             m_Subject = lSubject;
             m_SentDate = lSentDate;
+            m_FlagAdmin = admin;
             Unread = true;
 
             m_Type = eMessageType.normal;
