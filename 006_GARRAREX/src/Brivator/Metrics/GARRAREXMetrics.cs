@@ -173,9 +173,9 @@ namespace Brivator.Metrics
 
 		public void ClearTrackers()
 		{
-			// Only the platform map is cleared. TrackerList, which events are sent to, keeps its
-			// entries.
+			// Clears both the platform map and TrackerList, which events are sent to.
 			Trackers.Clear();
+			TrackerList.Clear();
 		}
 
 		async UniTask<Dictionary<string, object>> LoadMetricAmounts()
@@ -293,9 +293,12 @@ namespace Brivator.Metrics
 			
 			void CalculateConsecutiveAppOpensAdmin()
 			{
-				if ((currentDT - firstAppOpenDT).Hours <= 3)
+				var firstOpen = DateTimeOffset.FromUnixTimeSeconds((int)m_metricAmounts[UAMetricTypes.FirstAppOpenTime]).UtcDateTime;
+				var lastOpen = DateTimeOffset.FromUnixTimeSeconds((int)m_metricAmounts[UAMetricTypes.LastAppOpenTime]).UtcDateTime;
+				var now = DateTimeOffset.FromUnixTimeSeconds(UnixTime.Now()).UtcDateTime;
+				if ((now - firstOpen).TotalHours <= 3)
 				{
-					int hourDifference = (currentDT - lastAppOpenDT).Hours;
+					int hourDifference = (int)(now - lastOpen).TotalHours;
 					
 					LogService.Log($"hours since last open = {hourDifference}");
 					if (hourDifference == 1)
