@@ -235,6 +235,7 @@ namespace Brivator {
          // first. Otherwise an entry with the same ContentfulID in that placement is replaced.
          if (removeExisting) {
             for (int i = 0; i < data.Count; i++) {
+               m_DataList.RemoveAll(x => x.Placement == data[i].Placement);
                RemoveData(data[i].Placement);
             }
          } else {
@@ -249,6 +250,7 @@ namespace Brivator {
                   var list = GetData[data[i].Placement];
                   int index = list.FindIndex(x => x.ContentfulID == data[i].ContentfulID);
                   if (index >= 0) {
+                     m_DataList.Remove(list[index]);
                      list.RemoveAt(index);
                   }
                }
@@ -667,7 +669,7 @@ namespace Brivator {
          var sb = new System.Text.StringBuilder();
          sb.AppendLine("Found New Feature ID: " + m_FoundNewFeatureID);
          int timesSeen = 0;
-         if (m_LifetimeFrequencyDict.ContainsKey(m_FoundNewFeatureID))
+         if (m_FoundNewFeatureID != null && m_LifetimeFrequencyDict.ContainsKey(m_FoundNewFeatureID))
          {
             timesSeen += m_LifetimeFrequencyDict[m_FoundNewFeatureID];
          }
@@ -680,7 +682,9 @@ namespace Brivator {
       /// </summary>
       public void ResetNewFeatureUsage()
       {
-         m_LifetimeFrequencyDict.Remove(m_FoundNewFeatureID);
+         if (m_FoundNewFeatureID != null) {
+            m_LifetimeFrequencyDict.Remove(m_FoundNewFeatureID);
+         }
          var jsonData = JsonWriter.Serialize(m_LifetimeFrequencyDict);
          PlayerPrefManager.Set(PlayerPrefKeys.OnDemandLifeTimeData, jsonData);
          UpdateNewFeatureUsage();
@@ -788,13 +792,13 @@ namespace Brivator {
       }
 
       /// <summary>
-      /// Excluded when the lifetime count has reached the cap (Forever is not considered here).
+      /// Excluded when the lifetime count has reached the cap (Forever data is exempt from this).
       /// Item data is also excluded when it has no item_id, the item cannot be found, it is owned,
       /// or it is a bundle that is unavailable.
       /// </summary>
       private bool ExcludeData(OnDemandData data) {
          bool exclude = false;
-         if (m_LifetimeFrequencyDict.ContainsKey(data.ContentfulID) && m_LifetimeFrequencyDict[data.ContentfulID] >= data.LifetimeFrequency) {
+         if (!data.Forever && m_LifetimeFrequencyDict.ContainsKey(data.ContentfulID) && m_LifetimeFrequencyDict[data.ContentfulID] >= data.LifetimeFrequency) {
             exclude = true;
          } else if (data.Category == OnDemandData.eCategory.Item) {
             ShopItem item = null;
