@@ -65,6 +65,7 @@ namespace Brivator.PetkinV2
                     var lAnimName = name;
                     var lClip = clip;
                     var lStateAnimString = Petkin.AnimState.eAnimState.none;
+                    isTwitchAnim = false;
                     // The first enum member, in declaration order, whose name appears in the key
                     // wins, e.g. "anim_walk_2" maps to walk.
                     foreach (var lState in lPetAnimStates)
