@@ -110,6 +110,7 @@ namespace Brivator
 			else
 			{
 				LogService.Log("G - LOADAVAKINPROFILE UPDATE NOT REQUIRED");
+				m_State = eState.ProfileLoaded;
 				// Cached and fresh: the chain runs synchronously, before this method returns.
 				if (m_LoadProfileCallback != null)
 				{
@@ -151,13 +152,13 @@ namespace Brivator
 		{
 			if (m_LoadAvakinCallback != null)
 			{
-				if (lFriend.AvakinCount > 0 && lFriend.CurrentConfig != null)
+				if (lFriend != null && lFriend.AvakinCount > 0 && lFriend.CurrentConfig != null)
 				{
 					lFriend.CurrentConfig.Config.AvakinCreate(AvakinController.eAvatarType.NonScene, m_SouqaId, m_Setting, "Default", 100, m_LoadAvakinCallback);
 				}
 				else
 				{
-					// No avatar or no current config: the avatar callback gets null with
+					// No person, no avatar or no current config: the avatar callback gets null with
 					// eStateProgress.None.
 					m_LoadAvakinCallback(null, AvakinController.eStateProgress.None);
 				}
