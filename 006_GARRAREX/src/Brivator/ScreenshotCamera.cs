@@ -164,15 +164,20 @@ namespace Brivator
             RenderTexture rt = CreateRenderTexture(resolution, msaaSamples, depthBufferBits);
             Texture2D output = CreateTexture2d(resolution);
             
-            camera.targetTexture = rt;
-            camera.Render();
-            camera.targetTexture = null;
-            
-            CopyTexture(rt, ref output);
-            SaveTexturePng(output, outputFilePath);
-            
-            DestroySafe(rt);
-            DestroySafe(output);
+            try
+            {
+                camera.targetTexture = rt;
+                camera.Render();
+                camera.targetTexture = null;
+                
+                CopyTexture(rt, ref output);
+                SaveTexturePng(output, outputFilePath);
+            }
+            finally
+            {
+                DestroySafe(rt);
+                DestroySafe(output);
+            }
         }
     }
 }
