@@ -24,7 +24,7 @@ namespace Brivator.UI.Panels.Components
         public bool DisableOnTouch;
         public bool RemoveDotOnTouch;
 
-        private readonly string _hexColour;
+        private string _hexColour;
         private Color _spriteColour;
 
         private int _prevDotLabelCount;
@@ -179,6 +179,7 @@ namespace Brivator.UI.Panels.Components
         }
 
         public void SetIconColour(string hexColour) {
+            _hexColour = hexColour;
             _spriteColour = ParseHexColour(hexColour);
         }
         
