@@ -139,10 +139,18 @@ namespace Brivator.UI.Panels.Components
                     m_Data.m_GeneratedCellCount = 0;
                 }
                 
-                // The insert index is worked out before the callback runs, from the list as it
-                // stands now.
-                Services.AnimationStore.GetOwnedAnimationsBySubCategoryAsync(m_Data.m_LastSelectedCategory.Id, (Future<List<AnimationItem>> future) => {
+                // The insert index is worked out again when the callback runs, from the list as it
+                // stands then; results for a category that is no longer open are dropped.
+                LiveDrawerScrollerButtonData category = m_Data.m_LastSelectedCategory;
+                Services.AnimationStore.GetOwnedAnimationsBySubCategoryAsync(category.Id, (Future<List<AnimationItem>> future) => {
                     List<AnimationItem> items = future.Get();
+
+                    if (m_Data.m_LastSelectedCategory != category || m_Data.m_GeneratedCellCount > 0)
+                    {
+                        return;
+                    }
+
+                    idx = m_Data.m_CellData.IndexOf(category) + 1;
 
                     if (items != null && items.Count > 0)
                     {
