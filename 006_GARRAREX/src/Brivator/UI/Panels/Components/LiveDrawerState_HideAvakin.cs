@@ -143,10 +143,10 @@ namespace Brivator.UI.Panels.Components
             
             var actors = PhotoModeHelper.Instance.GetActorList();
             var value = true;
-            // This undoes the skipped first actor. For example, cell 0 reads actor 1.
-            var id = index + (m_StopHideSelf ? 1 : 0);
+            // The actor is matched by the cell's DratavanID, so a changed actor list cannot shift it.
+            var id = actors.FindIndex(user => user.Controller.DratavanID == m_Data.m_CellData[index].Id);
             
-            if (actors[id] != null )
+            if (id >= 0 && actors[id] != null )
             {
                 // Selected means hidden: an inactive avatar shows as selected. A null actor entry
                 // also shows as selected.
