@@ -340,7 +340,7 @@ namespace Brivator.UI.Panels.Components
 					},
 					{
 						"isBot",
-						userData.Bot != 0
+						userData != null && userData.Bot != 0
 					},
 					{
 						"item",
@@ -651,11 +651,11 @@ namespace Brivator.UI.Panels.Components
 				{
 					if (state == FriendsManager.UIResponseState.Success)
 					{
-						GARRAREX.Services.UIManager.ShowFeedback(GARRAREX.LocalisationKeys.FeedbackAddedAsFriend.LocaliseWithReplacement("<USERNAME>", userData.DisplayName));
+						GARRAREX.Services.UIManager.ShowFeedback(GARRAREX.LocalisationKeys.FeedbackAddedAsFriend.LocaliseWithReplacement("<USERNAME>", userData?.DisplayName ?? GARRAREX.Services.UIInteractionHUD.OtherUserName));
 					}
 				});
 			}
-			else if (userData.FriendRequestsFrom == PrivacySettings.eOptions.Nobody)
+			else if (userData != null ? userData.FriendRequestsFrom == PrivacySettings.eOptions.Nobody : FriendsManager.GetPerson(userId)?.UserEntry.FriendRequestFrom == PrivacySettings.eOptions.Nobody)
 			{
 				m_DisplayedToolTip = Panel_TextTooltip.Spawn(m_View.AddButtonRectTransform, null, null, GARRAREX.LocalisationKeys.FriendRequestDisabled, delegate
 				{
@@ -682,7 +682,7 @@ namespace Brivator.UI.Panels.Components
 					switch (state)
 					{
 					case FriendsManager.UIResponseState.Success:
-						GARRAREX.Services.UIManager.ShowFeedback(GARRAREX.LocalisationKeys.FeedbackFriendRequestSent.LocaliseWithReplacement("<USERNAME>", userData.DisplayName));
+						GARRAREX.Services.UIManager.ShowFeedback(GARRAREX.LocalisationKeys.FeedbackFriendRequestSent.LocaliseWithReplacement("<USERNAME>", userData?.DisplayName ?? GARRAREX.Services.UIInteractionHUD.OtherUserName));
 						break;
 					case FriendsManager.UIResponseState.Failed:
 						m_View.ToggleAddFriend(false, false, string.Empty);
