@@ -117,7 +117,11 @@ namespace Brivator.UI.Panels.Components
             _data.OnPressedEvent = OnPressedHandle;
             // Selection flags are set on the data before Populate, so the new cells show the
             // current mood.
-            UpdateMood(Services.LifeClient.LiveAvatar.Avakin.Mood);
+            var avatar = Services.LifeClient.LiveAvatar;
+            if (avatar != null && avatar.Avakin != null)
+            {
+                UpdateMood(avatar.Avakin.Mood);
+            }
             // Populate returns true when the column count changed, and the content view is
             // requested again in that case.
             if (_view.Populate(_data.List))
