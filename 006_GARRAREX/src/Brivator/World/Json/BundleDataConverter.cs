@@ -181,7 +181,7 @@ namespace Brivator.World.Json
             writer.WritePropertyName("m_Paths");
             // The reader only accepts this value as a JSON array, which it reads as shorts and
             // narrows back to bytes.
-            serializer.Serialize(writer, data.pathfindingData, typeof(short[]));
+            serializer.Serialize(writer, data.pathfindingData == null ? null : Array.ConvertAll(data.pathfindingData, b => (short)b), typeof(short[]));
 
             writer.WriteEndObject();
 
