@@ -105,6 +105,9 @@ namespace Brivator.World.Json
 							break;
 					}
 
+					// A value token ends the current property, so its name no longer applies
+					propertyName = null;
+
 					// Just assume that no more objects need to be read in
 					if (depth < 0)
 					{
