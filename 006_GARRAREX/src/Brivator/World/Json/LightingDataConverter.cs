@@ -40,10 +40,18 @@ namespace Brivator.World.Json
         {
             var data = (existingValue == null) ? default : (LightingData)existingValue;
             string propertyName = string.Empty;
-            // Keeps reading until the reader is exhausted rather than stopping at this object's
-            // end.
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return data;
+            }
+            int depth = reader.Depth;
+            // Keeps reading until this object's end.
             while (reader.Read())
             {
+                if (reader.TokenType == JsonToken.EndObject && reader.Depth == depth)
+                {
+                    break;
+                }
                 // Tokens with no Value, such as StartObject, StartArray and Null, are skipped. As
                 // a result the default branch only sees valued tokens like strings, and a color
                 // written as an object is never read.
