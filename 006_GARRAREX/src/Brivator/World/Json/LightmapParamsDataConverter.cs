@@ -4,6 +4,7 @@ using Brivator.World.Data;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace Brivator.World.Json
@@ -58,10 +59,10 @@ namespace Brivator.World.Json
             };
 
             int.TryParse(tokens[startIndex + 1], out data.lightmapIndex);
-            float.TryParse(tokens[startIndex + 2], out data.lightmapScaleOffset.x);
-            float.TryParse(tokens[startIndex + 3], out data.lightmapScaleOffset.y);
-            float.TryParse(tokens[startIndex + 4], out data.lightmapScaleOffset.z);
-            float.TryParse(tokens[startIndex + 5], out data.lightmapScaleOffset.w);
+            float.TryParse(tokens[startIndex + 2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out data.lightmapScaleOffset.x);
+            float.TryParse(tokens[startIndex + 3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out data.lightmapScaleOffset.y);
+            float.TryParse(tokens[startIndex + 4], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out data.lightmapScaleOffset.z);
+            float.TryParse(tokens[startIndex + 5], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out data.lightmapScaleOffset.w);
 
             return data;
         }
@@ -78,7 +79,7 @@ namespace Brivator.World.Json
         private object ReadArray(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             var dataString = (string)reader.Value;
-            var tokens = dataString.Split(',');
+            var tokens = dataString.Length == 0 ? new string[0] : dataString.Split(',');
             var list = new List<LightmapParamsData>();
             // Steps six tokens at a time. If the count is not a multiple of six, the last Parse
             // indexes past the end and throws.
@@ -92,7 +93,7 @@ namespace Brivator.World.Json
         private object ReadList(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             var dataString = (string)reader.Value;
-            var tokens = dataString.Split(',');
+            var tokens = dataString.Length == 0 ? new string[0] : dataString.Split(',');
             // Needs a public parameterless constructor, so an interface type such as IList<T>
             // itself cannot be created here.
             var list = (IList<LightmapParamsData>)Activator.CreateInstance(objectType);
@@ -119,7 +120,7 @@ namespace Brivator.World.Json
         private void WriteSingle(JsonWriter writer, object value, JsonSerializer serializer)
         {
             var data = (LightmapParamsData)value;
-            var dataString = ZString.Format("{0},{1},{2},{3},{4},{5}", data.rendererPath, data.lightmapIndex, data.lightmapScaleOffset.x, data.lightmapScaleOffset.y, data.lightmapScaleOffset.z, data.lightmapScaleOffset.w);
+            var dataString = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5}", data.rendererPath, data.lightmapIndex, data.lightmapScaleOffset.x, data.lightmapScaleOffset.y, data.lightmapScaleOffset.z, data.lightmapScaleOffset.w);
             writer.WriteValue(dataString);
         }
 
@@ -135,7 +136,7 @@ namespace Brivator.World.Json
                 {
                     dataString.Append(",");
                 }
-                dataString.AppendFormat("{0},{1},{2},{3},{4},{5}", data[tokenIndex].rendererPath, data[tokenIndex].lightmapIndex, data[tokenIndex].lightmapScaleOffset.x, data[tokenIndex].lightmapScaleOffset.y, data[tokenIndex].lightmapScaleOffset.z, data[tokenIndex].lightmapScaleOffset.w);
+                dataString.AppendFormat(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5}", data[tokenIndex].rendererPath, data[tokenIndex].lightmapIndex, data[tokenIndex].lightmapScaleOffset.x, data[tokenIndex].lightmapScaleOffset.y, data[tokenIndex].lightmapScaleOffset.z, data[tokenIndex].lightmapScaleOffset.w);
             }
             writer.WriteValue(dataString.ToString());
         }
