@@ -104,10 +104,14 @@ namespace Brivator.World.Json
         {
             var data = (existingValue == null) ? default : (RoomNodeData)existingValue;
             string propertyName = string.Empty;
-            // Keeps reading until the reader is exhausted; the node's closing brace does not end
-            // the loop.
+            int startDepth = reader.Depth;
+            // Keeps reading until the node's closing brace at the starting depth.
             while (reader.Read())
             {
+                if (reader.TokenType == JsonToken.EndObject && reader.Depth == startDepth)
+                {
+                    break;
+                }
                 // Track the name so we know what value we are parsing
                 if (reader.TokenType == JsonToken.PropertyName)
                 {
@@ -115,13 +119,13 @@ namespace Brivator.World.Json
                     continue;
                 }
 
-                // propertyName is not cleared after dispatch, so later tokens such as the node's
-                // EndObject are also passed to the last matched function. This is why each reader
-                // checks the token type first.
+                // propertyName is cleared after dispatch, so only the property's value is passed to
+                // the matched function. Each reader still checks the token type first.
                 if (m_readFuncs.TryGetValue(propertyName, out var readFunc))
                 {
                     readFunc(reader, serializer, ref data);
                 }
+                propertyName = string.Empty;
             }
             return data;
         }
@@ -178,8 +182,8 @@ namespace Brivator.World.Json
                 while (reader.Read() && (reader.TokenType != JsonToken.EndArray))
                 {
                     // Numbers and booleans are kept as their text. A JSON null element has no
-                    // Value, so ToString throws.
-                    paramList.Add(reader.Value.ToString());
+                    // Value, so it is kept as null.
+                    paramList.Add(reader.Value?.ToString());
                 }
                 data.@params = paramList.ToArray();
             }
