@@ -111,7 +111,8 @@ public class Button_FE_Reconversion : MonoBehaviour
         IsLoaded = true;
         iconImg.LoadImage(urlPath, success =>
         {
-            // A failed image load hides the button.
+            // A failed image load hides the button and lets the next Show load it again.
+            IsLoaded = success;
             gameObject.SetActive(success);
             Animate();
         });
