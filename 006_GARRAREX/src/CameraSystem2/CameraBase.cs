@@ -587,7 +587,7 @@ public sealed class CameraBase : MonoBehaviour, ICameraBase
 			m_currentYaw = Mathf.Clamp(m_currentYaw, m_currentSettings.YawClampsMin, m_currentSettings.YawClampsMax);
 			m_currentPitch = Mathf.Clamp(m_currentPitch, m_currentSettings.PitchClampsMin, m_currentSettings.PitchClampsMax);
 			m_currentRoll = Mathf.Clamp(m_currentRoll, m_currentSettings.RollClampsMin, m_currentSettings.RollClampsMax);
-			m_cameraBaseTransform.localRotation = Quaternion.Euler(new Vector3(m_currentYaw, m_currentPitch, m_currentRoll));
+			m_cameraBaseTransform.localRotation = Quaternion.Euler(new Vector3(m_currentPitch, m_currentYaw, m_currentRoll));
 		}
 	}
 
@@ -714,7 +714,7 @@ public sealed class CameraBase : MonoBehaviour, ICameraBase
 		eCameraModes currentModeType = GetCurrentModeType();
 		if (!(m_physicalCamera == null) && m_physicalCamera.isActiveAndEnabled && currentModeType != eCameraModes.endEnum)
 		{
-			float num = m_currentSettings.m_MaxOffset - m_currentSettings.m_MinOffset + m_currentSettings.m_MinOffset;
+			float num = (m_currentSettings.m_MaxOffset - m_currentSettings.m_MinOffset) * m_zoomMultiplier + m_currentSettings.m_MinOffset;
 			// The settings value is scaled by minus a third of the screen width and by the aspect
 			// multiplier. For example, 0.1 at 1920x1080 gives 0.1 * -640 * 0.75 = -48.
 			num *= (float)(-Screen.width) / 3f * m_currentOffsetAspectMultiplier;
