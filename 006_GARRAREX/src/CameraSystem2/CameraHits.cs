@@ -42,6 +42,7 @@ namespace CameraSystem2
 
                 if (m_enableHits && state.HasLookAt)
                 {
+                    m_previousEnableHits = m_enableHits;
                     Vector3 cameraPos;
                     Vector3 lookat;
                     cameraPos = context.m_correctedPosition = state.CorrectedPosition;
@@ -120,10 +121,10 @@ namespace CameraSystem2
                 {
 
                     // No position correction is applied in this branch. Contexts are reset only
-                    // when the flag differs from the value recorded on this branch's previous
+                    // when the flag differs from the value recorded on the previous
                     // pass.
                     if (m_previousEnableHits != m_enableHits)
-                        context.InvalidateHits();
+                        InvalidateHits();
                     Vector3 cameraPos;
                     Vector3 lookat;
                     Vector3 intermediatePosition;
