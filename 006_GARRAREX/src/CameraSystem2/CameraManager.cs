@@ -1319,6 +1319,7 @@ namespace CameraSystem2
                 if (!m_fallbackUnityCamera || !m_fallbackCameraOrbit)
                 {
                     SignalFallbackCameraOrbitSceneLoaded();
+                    m_fallbackCameraOrbitEnabled = true;
                 }
                 if (m_fallbackCameraOrbit == null)
                 {
@@ -1972,7 +1973,7 @@ namespace CameraSystem2
         {
             var activeExclusiveCamera = ((ICameraManager)Services.CameraManager).GetActiveExclusiveCamera();
             var activeCameraMode = activeExclusiveCamera.GetCurrentModeType();
-            if (activeExclusiveCamera.CameraType != eCameraType.Live || activeCameraMode != eCameraModes.ThirdPerson)
+            if (activeExclusiveCamera.CameraType == eCameraType.Live && activeCameraMode == eCameraModes.ThirdPerson)
             {
                 var thirdPersonMode = activeExclusiveCamera.GetMode<CameraModeThirdPerson>(eCameraModes.ThirdPerson);
                 thirdPersonMode.EnableLockOnViaPosition(LookAt, 0.7f, 0.0f, false, true);
@@ -1985,7 +1986,7 @@ namespace CameraSystem2
         {
             var activeExclusiveCamera = ((ICameraManager)Services.CameraManager).GetActiveExclusiveCamera();
             var activeCameraMode = activeExclusiveCamera.GetCurrentModeType();
-            if (activeExclusiveCamera.CameraType != eCameraType.Live || activeCameraMode != eCameraModes.ThirdPerson)
+            if (activeExclusiveCamera.CameraType == eCameraType.Live && activeCameraMode == eCameraModes.ThirdPerson)
             {
                 var thirdPersonMode = activeExclusiveCamera.GetMode<CameraModeThirdPerson>(eCameraModes.ThirdPerson);
                 thirdPersonMode.DisableLockOn(snap);
