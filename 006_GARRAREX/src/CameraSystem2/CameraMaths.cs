@@ -85,7 +85,7 @@ namespace CameraSystem2
         public static float PitchFromVector(Vector3 vector)
         {
             vector.Normalize();
-            return Vector2.SignedAngle(new Vector2(-vector.y, 1), Vector2.up);
+            return Vector2.SignedAngle(new Vector2(-vector.y, new Vector2(vector.x, vector.z).magnitude), Vector2.up);
         }
 
         /// <summary>
