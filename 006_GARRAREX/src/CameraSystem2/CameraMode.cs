@@ -306,9 +306,8 @@ namespace CameraSystem2
 			if (forceUpdate || scrollValue != 0)
 			{
 				Ray ray = m_cameraBase.PhysicalCamera.GetUnityCamera().ScreenPointToRay(screenPosition);
-				// ScreenPointToRay returns a unit direction, so the cast reaches one unit from the
-				// camera.
-				bool overLevelObject = Physics.RaycastNonAlloc(ray, m_raycastHits, ray.direction.magnitude, (int)m_cameraBase.HitsLayerMask) > 0;
+				// The cast reaches as far as the camera's far clip plane.
+				bool overLevelObject = Physics.RaycastNonAlloc(ray, m_raycastHits, m_cameraBase.PhysicalCamera.GetUnityCamera().farClipPlane, (int)m_cameraBase.HitsLayerMask) > 0;
 
 				if (!overLevelObject && !Services.UIManager.IsInputOverUnityUI(Input.mousePosition))
 				{
