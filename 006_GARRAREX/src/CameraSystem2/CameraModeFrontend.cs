@@ -166,6 +166,7 @@ namespace CameraSystem2
                 // The sensitivity is clamped to 0..1 before it picks a speed from the Min, base
                 // and Max values.
                 float sensitivity = Mathf.Clamp01(LifeSettings.KbdOrbitSensitivityMultiplier);
+                m_keysPressedThisFrame = false;
 
                 // Each side only counts while the opposite key is not pressed, so holding both
                 // keys sets no new target.
@@ -184,7 +185,11 @@ namespace CameraSystem2
                     m_keysPressedThisFrame = true;
                 }
 
-                if (!m_keysPressedThisFrame) m_dampingYaw = DampingWhenKeysReleased;
+                if (!m_keysPressedThisFrame)
+                {
+                    m_dampingYaw = DampingWhenKeysReleased;
+                    m_targetYaw = 0f;
+                }
 
                 // The spring-damper result is a yaw rate. Scaling it by dt makes the turn per
                 // frame follow frame time: a rate of 15 at dt 0.02 turns 0.3.
