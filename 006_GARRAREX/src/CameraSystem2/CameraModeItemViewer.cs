@@ -160,6 +160,7 @@ namespace CameraSystem2
             // is enabled.
             float dt = Time.deltaTime;
             float sensitivity = Mathf.Clamp01(LifeSettings.KbdOrbitSensitivityMultiplier);
+            m_keysPressedThisFrame = false;
 
             // Each side only counts while the opposite key is not pressed, so holding both keys
             // sets no new target.
@@ -178,7 +179,11 @@ namespace CameraSystem2
                 m_keysPressedThisFrame = true;
             }
 
-            if (!m_keysPressedThisFrame) m_dampingYaw = DampingWhenKeysReleased;
+            if (!m_keysPressedThisFrame)
+            {
+                m_dampingYaw = DampingWhenKeysReleased;
+                m_targetYaw = 0f;
+            }
 
             // The result is a yaw rate, scaled by dt so the turn per frame follows frame time. For
             // example, a rate of 15 at dt 0.02 turns 0.3.
