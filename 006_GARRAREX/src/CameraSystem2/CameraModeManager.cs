@@ -118,7 +118,10 @@ namespace CameraSystem2
                 {
                     m_modeStack.Push(modeType);
                 }
-                m_modes[m_currentModeType].OnEnter();
+                if (m_currentModeType != eCameraModes.endEnum)
+                {
+                    m_modes[m_currentModeType].OnEnter();
+                }
                 return true;
             }
 
@@ -205,6 +208,12 @@ namespace CameraSystem2
                     break;
             }
             
+            // These values feed the repeat check in ChangeMode.
+            m_lastModeSwitchType = m_modeSwitchType;
+            m_lastFlushStackOnNextReplace = m_flushStackOnNextReplace;
+            m_modeSwitchType = ModeChangePolicy.NoChangePending;
+            m_flushStackOnNextReplace = false;
+
             if (m_wantedModeType != eCameraModes.endEnum)
             {
 
@@ -240,11 +249,6 @@ namespace CameraSystem2
                 
                 OnModeChanged.AttemptInvoke(newMode);
             }
-            // These values feed the repeat check in ChangeMode.
-            m_lastModeSwitchType = m_modeSwitchType;
-            m_lastFlushStackOnNextReplace = m_flushStackOnNextReplace;
-            m_modeSwitchType = ModeChangePolicy.NoChangePending;
-            m_flushStackOnNextReplace = false;
         }
 
         public void Tick(float dt)
