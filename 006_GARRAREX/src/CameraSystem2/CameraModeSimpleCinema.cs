@@ -129,7 +129,14 @@ namespace CameraSystem2
 		        m_snap = true;
 	        }
 	        
-            m_tripodRootPositionSmoother.Update(dt);
+            if (m_snap)
+            {
+                m_tripodRootPositionSmoother.Snap();
+            }
+            else
+            {
+                m_tripodRootPositionSmoother.Update(dt);
+            }
 
             // Render Update
             if (m_lookAtTransform)
@@ -201,7 +208,14 @@ namespace CameraSystem2
         
         private void UpdateTripodOffset(float dt)
         {
-            m_offsetSmoother.Update(dt);
+            if (m_snap)
+            {
+                m_offsetSmoother.Snap();
+            }
+            else
+            {
+                m_offsetSmoother.Update(dt);
+            }
             Vector3 offset = m_offsetSmoother.GetCurrent();
             // Only x and y are used, along the tripod's right and up. The offset therefore shifts
             // the view sideways and vertically, and z has no effect.
@@ -418,10 +432,18 @@ namespace CameraSystem2
             yaw = CameraMaths.YawFromVector(fromTripodToLookAt);
             pitch = CameraMaths.PitchFromVector(fromTripodToLookAt);
             
-            // The angle smoothers are snapped, so in look-at mode easing comes only from the
-            // look-at position smoother.
+            // The yaw and pitch smoothers are snapped, so in look-at mode their easing comes only
+            // from the look-at position smoother.
             m_smoothYaw.Snap(yaw);
             m_smoothPitch.Snap(pitch);
+            if (m_snap)
+            {
+                m_smoothRoll.Snap();
+            }
+            else
+            {
+                m_smoothRoll.Update(dt);
+            }
 
             if (!hitSphere)
             {
@@ -449,9 +471,9 @@ namespace CameraSystem2
             float directionMagnitude = direction.magnitude;
             
             // Capped at the current gap, so the camera only moves toward the look-at point and
-            // never past the root. For example, with a target of 10 and a gap of 4 the tripod
-            // stays at the root. With a target of 3 it sits 3 units from the look-at point.
-            float maxDistance = Mathf.Min(m_distanceSmoother.GetTarget(), directionMagnitude);
+            // never past the root. For example, with a distance of 10 and a gap of 4 the tripod
+            // stays at the root. With a distance of 3 it sits 3 units from the look-at point.
+            float maxDistance = Mathf.Min(m_distanceSmoother.GetCurrent(), directionMagnitude);
             if (directionMagnitude < maxDistance)
             {
                 m_tripod.transform.position = tripodRoot;
