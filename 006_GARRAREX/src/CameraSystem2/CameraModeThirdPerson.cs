@@ -562,7 +562,7 @@ namespace CameraSystem2
 		{
 			CameraSetting setting = m_cameraBase.TargetCameraSettings;
 			// The zoom factor is clamped to 0..1 before it is forwarded.
-			m_cameraBase.ZoomFactor = Mathf.Clamp(m_cameraBase.ZoomFactor + delta * Time.deltaTime, 0f, 1f); 
+			m_cameraBase.ZoomFactor = Mathf.Clamp(m_cameraBase.ZoomFactor + delta, 0f, 1f); 
 			m_virtualCamera.SetFreelookZoom(m_cameraBase.ZoomFactor, setting.MagnitudeClampsMin * Valmetix.Drive.CameraReach, setting.MagnitudeClampsMax * Valmetix.Drive.CameraReach);
 		}
 		
@@ -670,13 +670,13 @@ namespace CameraSystem2
 		}
 		
 		/// <summary>
-		/// Began maps to MouseDown, Ended and Canceled to MouseRelease, and Moved and Stationary to
+		/// Began maps to MousePressed, Ended and Canceled to MouseRelease, and Moved and Stationary to
 		/// MouseDrag.
 		/// </summary>
 		eMouseEvent TouchPhaseToMouseEvent(TouchPhase touchPhase)
 		{
 			if (touchPhase == TouchPhase.Began)
-				return eMouseEvent.MouseDown;
+				return eMouseEvent.MousePressed;
 			else if (touchPhase == TouchPhase.Ended || touchPhase == TouchPhase.Canceled)
 				return eMouseEvent.MouseRelease;
 			else
@@ -1366,6 +1366,10 @@ namespace CameraSystem2
 		{
 			// This object is owned by the mode: DisableLockOn destroys it. On a parentless object,
 			// localPosition is the world position.
+			if(m_lockOnGameObject)
+			{
+				GameObject.Destroy(m_lockOnGameObject);
+			}
 			m_lockOnGameObject = new GameObject("CameraLockOn");
 			m_lockOnGameObject.transform.localPosition = position;
 			
@@ -1450,13 +1454,14 @@ namespace CameraSystem2
 				m_virtualCamera.Snap();
 			}
 			
-			// Unity destroys objects at the end of the frame. After that, m_lockOnTransform tests
-			// false and ProcessLockOn stops running.
+			// Unity destroys objects at the end of the frame. Clearing m_lockOnTransform here
+			// stops ProcessLockOn from running.
 			if(m_lockOnGameObject)
 			{
 				GameObject.Destroy(m_lockOnGameObject);
 				m_lockOnGameObject = null;
 			}
+			m_lockOnTransform = null;
 			
 			DisableAllAutoRotation(false);
 			DisableUserMovement(false);	
