@@ -43,7 +43,7 @@ namespace CameraSystem2
 
 			// The non-virtual camera does not need enabling/disabling normally
 			// however, it is enabled/disabled by the 'CameraManager::EnterUGUICameraMode' methods
-			m_virtualCamera.enabled = true;
+			m_virtualCamera.enabled = false;
 		}
 
 		/// <summary>
