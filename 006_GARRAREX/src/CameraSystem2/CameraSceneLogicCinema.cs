@@ -37,6 +37,23 @@ namespace CameraSystem2
 
 		public override void OnLeaveScene()
 		{
+			if (m_cinemaIsOn)
+			{
+				if (Services.Ref.UIManager.Exists)
+				{
+					Services.UIManager.CameraEvents.OnPressEvent -= CancelCinemaCamera;
+				}
+				// show the floating name tags
+				Services.UILiveHUD.ForceHideNameTags(false, this);
+
+				Services.CameraManager.LeaveCinemaSeatingMode();
+
+				GameObject.Destroy(m_screenObject);
+
+				m_previousSitting = false;
+				m_cancelCinemaCamera = false;
+				m_cinemaIsOn = false;
+			}
 			m_sceneSupportsCinemaCamera = false;
 		}
 
