@@ -244,7 +244,7 @@ namespace CameraSystem2
             // Tween the zoom distance, the height, the angle of orbit, the rotation offest, the orbit offset, the height offset
             // Lerp immediately or over time between the camera settings where one value is sent through the easing function and the other recieves it directly,
             // Tween Distance, Height, Offset and Rotation
-            if (!(m_autoAlignYaw))
+            if (!(m_autoAlignYaw || m_forcedToStopAutoAlignYaw))
             {
                 m_currentCameraSettings.m_MinX = m_EaseInOut(m_startSettings.m_MinX, m_endSettings.m_MinX, delta);
                 m_currentCameraSettings.m_MaxX = m_EaseInOut(m_startSettings.m_MaxX, m_endSettings.m_MaxX, delta);
