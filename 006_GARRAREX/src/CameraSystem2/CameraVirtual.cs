@@ -435,8 +435,8 @@ namespace CameraSystem2
         // To reliably test this code, switch m_editComposer to true.
         public void SetFreelookScreenOffsetPercent(float screenX, float screenY)
         {
-            // The composer body runs only while m_editComposer is false.
-            if (m_editComposer == false)
+            // The composer body runs only while m_editComposer is true.
+            if (m_editComposer == true)
             {
                 DebugAssert.Assert(m_virtualCameraType == eCameraVirtualCameraType.FreeLook, "SetFreelookScreenOffset : It's not a Freelook camera dude!");
 
