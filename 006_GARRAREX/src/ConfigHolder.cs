@@ -568,6 +568,7 @@ public class ConfigHolder
 			skinColorDialog.SetConfirmCallback(new Action<Color>(selectedColor =>
 			{
 				newRoot.GetItem("skin").Color = selectedColor;
+				updated = true;
 				confirmed = true;
 			})
 			);
