@@ -60,6 +60,7 @@ public class DailyTaskCell : EnhancedScrollerCellView
     
     public void Initialise(TaskManager.Task task)
     {
+        m_ProgressSequence?.Kill();
         m_ProgressSequence = null;
         m_Task = task;
 
@@ -148,9 +149,9 @@ public class DailyTaskCell : EnhancedScrollerCellView
             return;
         }
         
-        // Reaching the condition exactly means the task is claimable. Anything else shows the bar
+        // Reaching or passing the condition means the task is claimable. Anything else shows the bar
         // at the last viewed value.
-        if (lastProgress != m_Task.Condition)
+        if (lastProgress < m_Task.Condition)
         {
             m_Progress.SetActive(true);
             m_TxtProgress.text = lastProgress + "/" + m_Task.Condition;
@@ -216,8 +217,8 @@ public class DailyTaskCell : EnhancedScrollerCellView
 
             m_TxtProgress.text = m_Task.Progress + "/" + m_Task.Condition;
 
-            // The claim state follows only when progress equals the condition exactly.
-            if (m_Task.Progress == m_Task.Condition)
+            // The claim state follows once progress reaches or passes the condition.
+            if (m_Task.Progress >= m_Task.Condition)
             {
                 EnterClaimState();
             }
