@@ -43,6 +43,8 @@ public class DailyTaskPopup : MonoBehaviour
     /// </summary>
     public void ShowPopup(string title,string message,ButtonData rightButton, ButtonData leftButton)
     {
+        if (DOTween.IsTweening(this))
+            this.gameObject.SetActive(false);
         Initialise(title,message);
         InitialiseButtons(rightButton,leftButton);
         this.gameObject.SetActive(true);
@@ -181,6 +183,7 @@ public class DailyTaskPopup : MonoBehaviour
 			// Has button data been provided, if not there's no point doing anything else
             if (!data.Enabled)
 			{
+				SetPressedAction(null);
 				Hide();
 				return;
 			}
