@@ -485,9 +485,10 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
                             break;
                     }
 
-                    priorityList.Add(new KeyValuePair<ShopItem, float>(item, score));
                 }
             }
+
+            priorityList.Add(new KeyValuePair<ShopItem, float>(item, score));
         }
 
         // -1 = first item higher, 0 items are equal, 1 = second item higher
@@ -497,8 +498,8 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
         var list = new List<IItemPickerItem>();
 
         // The first pass takes owned items, skipping any already in the sequence. The second pass
-        // fills the remaining slots with unowned items. An item can appear in priorityList more
-        // than once, which is why duplicates are checked. If m_SuggestionCount was never set, it
+        // fills the remaining slots with unowned items. Duplicates are still checked as a
+        // safeguard. If m_SuggestionCount was never set, it
         // stays 0 and the result is empty.
         for (int idx = 0; idx < priorityList.Count; ++idx)
         {
@@ -717,15 +718,15 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
                         value = Services.XPManager.Level < item.Level;
                         break;
                     case FilterRule.eKey.Affordable:
-                        // The value is true when SaleCost exceeds the matching balance, and for
+                        // The value is true when SaleCost is within the matching balance, and for
                         // any cost type other than coins or gems.
                         switch (item.CostType)
                         {
                             case ShopItem.Types.eCostType.Coins:
-                                value = item.SaleCost > User.Currency.Coins;
+                                value = item.SaleCost <= User.Currency.Coins;
                                 break;
                             case ShopItem.Types.eCostType.Gems:
-                                value = item.SaleCost > User.Currency.Gems;
+                                value = item.SaleCost <= User.Currency.Gems;
                                 break;
                             default:
                                 value = true;
