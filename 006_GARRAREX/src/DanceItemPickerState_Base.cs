@@ -121,7 +121,7 @@ public abstract class DanceItemPickerState_Base : State
 			GARRAREX.Services.LifeClient.LiveAvatar.Avakin.ToggleAnimationPlaying(true);
 		}
 		GARRAREX.Services.LifeClient.LiveAvatar.PlayAnimationImmediate(item.BundleName, loop);
-		DanceItemPickerDataHolder.SendMetrics(DanceItemPickerDataHolder.eMetricEvent.Item_Play, category, scope, item.BundleName);
+		DanceItemPickerDataHolder.SendMetrics(DanceItemPickerDataHolder.eMetricEvent.Item_Play, item.BundleName, category, scope, folder);
 		m_DataHolder.m_StateData.m_OnNewAnimPlayedEvent.AttemptInvoke(item);
 		string subcategoryAsString = item.ItemBundle.SubcategoryAsString;
 		// Each play counts once toward a daily task. Action and emote share "single_action", and
