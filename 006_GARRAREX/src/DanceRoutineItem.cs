@@ -177,7 +177,7 @@ public class DanceRoutineItem : MonoBehaviour
 
     private void OnThumbnailLoadedCallback(Inventory.Interfaces.IThumbnailItem item)
     {
-        if (item == null || item.Thumbnail == null)
+        if (item == null || item.Thumbnail == null || !ReferenceEquals(item, m_AssociatedItem))
         {
             return;
         }
