@@ -44,6 +44,7 @@ public class DanceRoutineUserSettings
         if (request.ResponseData == null)
         {
             LogService.LogError("Avakin", $"{nameof(LoadAnimationSequencesAsync)} - Response Data was null");
+            return;
         }
 
         if (request.ResponseData.GetValidEntry("error", out string error, null) && !string.IsNullOrEmpty(error))
@@ -136,6 +137,11 @@ public class DanceRoutineUserSettings
             if (clipIndex < 0)
             {
                 clipIndex = 0;
+            }
+
+            if (clipIndex >= shopItem.AnimationParams.AnimationItems.Count())
+            {
+                continue;
             }
 
             string bundleName = shopItem.AnimationParams.AnimationItems[clipIndex].BundleName;
