@@ -48,6 +48,7 @@ namespace Tests.Settings006
                 + "deeplink avakinlife://buildmachine\nuntil State_BuildMachine\n"
                 + "deeplink avakinlife://checkoutpaymentnotify?itemIds=7&event=checkout&outcome=FAIL\nuntil State_NativeEComItemOrderFailed\nscreen\n"
                 + "deeplink avakinlife://http/https%3A%2F%2Fexample.com%2Fnews\ndeeplink avakinlife://external/settings\nwait 5\n"
+                + "deeplink avakinlife://external/other\nwait 5\n"
                 + "deeplink avakinlife://travel/SocialSpot\nuntil \"button \\\"Plaza\\\"\"\nscreen\n"
                 + "deeplink avakinlife://checkoutpaymentnotify?itemIds=7001&event=checkout&outcome=SUCCESS\nuntil Panel_NativeEComItemOrderConfirmation(Clone)/BtnOk\nscreen\n"
                 + "click Panel_NativeEComItemOrderConfirmation(Clone)/BtnOk\nuntil no Panel_NativeEComItemOrderConfirmation\nquit\n");
@@ -57,6 +58,8 @@ namespace Tests.Settings006
             Assert.Contains("text \"Your order could not be completed\"", screens[0]);
             Assert.Contains("Application.OpenURL: https://example.com/news", output);
             Assert.Contains("PlatformSettingOpener: no app settings page on LinuxPlayer", output);
+            // An external link of another kind opens nothing, not the settings a link before it asked for.
+            Assert.Single(output.Split('\n'), line => line.Contains("PlatformSettingOpener: no app settings page"));
             Assert.Contains(" > State_Travel > State_TravelFront > State_TravelSocialSpots", screens[1]);
             Assert.Contains("text \"Logo tee\"  @UGUI(Clone)/Canvas/Panel_NativeEComItemOrderConfirmation(Clone)/NameTMP", screens[2]);
         }

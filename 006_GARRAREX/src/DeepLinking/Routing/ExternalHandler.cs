@@ -35,6 +35,7 @@ namespace DeepLinking.Routing
 
         public void Reset()
         {
+            m_RouteType = RouteType.None;
         }
 
         public bool LoadParametersofURL(string[] lPathSegments, string url)
