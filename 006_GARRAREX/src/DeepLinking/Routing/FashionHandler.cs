@@ -182,7 +182,7 @@ namespace DeepLinking.Routing
                         {
                             // For "fashion/group/42" the group id is 42. Without a third segment
                             // it stays 0.
-                            m_GroupId = int.Parse(lPathSegments[2]);
+                            int.TryParse(lPathSegments[2], out m_GroupId);
                         }
 
                         break;
