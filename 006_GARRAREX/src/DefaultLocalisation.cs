@@ -481,7 +481,7 @@ internal class DefaultLocalisation
         m_FrenchDictionary = dictionary3;
         Dictionary<string, string> dictionary4 = new Dictionary<string, string>();
         dictionary4.Add("ContinueButton", "Continua");
-        dictionary4.Add("ConnectionFailedInternet", "Connessione a Internet è al momento disponibile, Si prega di verificare la connessione a Internet");
+        dictionary4.Add("ConnectionFailedInternet", "Connessione a Internet non è al momento disponibile, Si prega di verificare la connessione a Internet");
         dictionary4.Add("ConnectionFailedWebservice", "Il collegamento al Server Avakin non è attualmente disponibile, verifica la connessione di rete");
         dictionary4.Add("ConnectionFailedGameServer", "Avakin Life richiede una connessione internet stabile. Controlla la tua connessione a internet.");
         dictionary4.Add("ConnectionFailedAssetLoader", "Download non riuscito\n\n <ASSET_FILENAME> \nImpossibile scaricare, controllare la connessione di rete");
@@ -821,7 +821,7 @@ internal class DefaultLocalisation
         dictionary9.Add("Accept", "수락");
         dictionary9.Add("VendorList", "공급업체 목록");
         dictionary9.Add("VendorListUpdated", "공급업체 목록(업데이트됨)");
-        dictionary9.Add("AppsFlyer_DataShare_Checkbox_Title", "AppsFlyerの広告パートナーとデータを共有する");
+        dictionary9.Add("AppsFlyer_DataShare_Checkbox_Title", "AppsFlyer 광고 파트너와 데이터 공유");
         dictionary9.Add("Subscription_TermsofService", "서비스 약관");
         dictionary9.Add("Subscription_PrivacyPolicy", "개인 정보 보호 정채");
         dictionary9.Add("Consent_Reject_Required", "게임 진행에 꼭 필요한 요건입니다. 계속 플레이하길 원하시면, 꼭 동의하셔야 합니다.");
@@ -840,7 +840,7 @@ internal class DefaultLocalisation
         dictionary9.Add("SaveAndContinue", "저장 후 계속 진행");
         dictionary9.Add("PrivacySettings", "개인정보 보호 설정");
         dictionary9.Add("ConsentForMoreInformation", "광고 파트너에 대한 자세한 정보는 당사의 개인정보 처리방침에 링크된 각 광고 파트너의 개인정보 처리방침을 참고하시길 바랍니다.");
-        dictionary9.Add("OptionalVendors", "オプションのベンダー：");
+        dictionary9.Add("OptionalVendors", "선택 서비스 제공업체:");
         dictionary9.Add("TermsCondition", "이용 약관 및 조건");
         dictionary9.Add("GGWP_CMP_Title", "GGWP 주식회사");
         dictionary9.Add("GGWP_CMP_Description", "게임 콘텐츠 검열 및 커뮤니티 관리 플랫폼.");
