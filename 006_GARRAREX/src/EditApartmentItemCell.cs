@@ -209,9 +209,9 @@ public class EditApartmentItemCell : EnhancedUI.EnhancedScroller.EnhancedScrolle
 
     private void OnImageLoaded(bool success)
     {
-        // The load can finish after the cell has been reused as a get-more tile, and this check
-        // keeps the thumbnail off that tile.
-        if (m_Data != null && !m_Data.m_IsGetMore)
+        // The load can finish after the cell has been reused as a get-more or local tile, and this
+        // check keeps the thumbnail off those tiles.
+        if (m_Data != null && !m_Data.m_IsGetMore && !m_Data.m_IsLocal)
         {
 			m_ImgThumbnail.gameObject.SetActive(success);
             
