@@ -72,8 +72,14 @@ public class EditApartmentShopItemDrawer : MonoBehaviour
     #region Methods
     private void OnDestroy()
 	{
-		// If the drawer is destroyed while search is expanded, prompts would otherwise stay
-		// disabled. This only runs if the prompt manager still exists.
+		// If the drawer is destroyed while search is expanded, keyboard controls and prompts
+		// would otherwise stay disabled. Prompts are only restored if the prompt manager still exists.
+		if (SearchExpanded || DOTween.IsTweening(m_SearchSlider))
+		{
+			m_SearchSlider.DOKill();
+			CameraManager.EnableKeyboardControls();
+		}
+
 		if (Ref.PromptManager.Exists == true)
 		{
 			PromptManager.EnableButtonPrompts(this);
