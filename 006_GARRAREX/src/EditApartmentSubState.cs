@@ -723,6 +723,7 @@ public abstract class EditApartmentSubState : State
 						shopItems.Sort(ItemPickerSort.CompareOwned);
 						callback.AttemptInvoke(shopItems);
 					}));
+					return;
 				}
 
 				callback.AttemptInvoke(null);
@@ -947,7 +948,7 @@ public abstract class EditApartmentSubState : State
 
 				// Only the cells after the get-more cell go to the item picker. For example, with
 				// the get-more cell at 3 and 10 cells, indices 4 to 9 give a list of 6.
-				int startIndex = Mathf.Max(0, m_SubStateData.m_GetMoreCellIdx) + 1;
+				int startIndex = m_SubStateData.m_GetMoreCellIdx + 1;
 				List<ShopItem> listOfShopItems =
 					new(m_SubStateData.m_ItemScrollerCellData.Count - startIndex);
 				for (; startIndex < m_SubStateData.m_ItemScrollerCellData.Count; startIndex++)
