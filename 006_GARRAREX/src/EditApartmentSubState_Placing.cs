@@ -85,6 +85,7 @@ public class EditApartmentSubState_Placing : EditApartmentSubState
         PlacementSystem.Instance.m_OnShowHoldSpinnerEvent -= m_Panel.ShowHoldSpinner;
         PlacementSystem.Instance.m_OnPetkinAddedOrRemovedEvent -= RefreshPetkinCategoryLabel;
         PlacementSystem.Instance.m_OnUpdateFillBarEvent -= UpdateFillBar;
+        PlacementSystem.Instance.m_ToggleCameraModeEvent -= ToggleCameraMode;
         PlacementSystem.Instance.FailedPlacement -= FailedPlacement;
     }
 
