@@ -128,11 +128,15 @@ public class EnhancedGridCell : EnhancedScrollerCellView
         }
 
         GameObject cellObj = null;
+        Dictionary<string, int> usedCounts = new Dictionary<string, int>();
 
         for (int i = 0; i < cellIdentifiers.Count; i++)
         {
             int index = 0;
-            if (m_SpawnedObjects[cellIdentifiers[i]].Count <= i)
+            int used = 0;
+            usedCounts.TryGetValue(cellIdentifiers[i], out used);
+            usedCounts[cellIdentifiers[i]] = used + 1;
+            if (m_SpawnedObjects[cellIdentifiers[i]].Count <= used)
             {
                 LogService.Log("FRESH CELL "+cellIdentifiers[i]);
                 cellObj = SpawnCell(templateCells[cellIdentifiers[i]].gameObject, templateID);
@@ -145,13 +149,14 @@ public class EnhancedGridCell : EnhancedScrollerCellView
             {
                 LogService.Log("Cached CELL " + cellIdentifiers[i]);
 
-                cellObj = m_SpawnedObjects[cellIdentifiers[i]][i].gameObject;
+                cellObj = m_SpawnedObjects[cellIdentifiers[i]][used].gameObject;
 
-                index = i;
+                index = used;
             }
 
             
             cellObj.gameObject.SetActive(true);
+            cellObj.transform.SetSiblingIndex(i);
             LogService.Log("Count " + m_SpawnedObjects[cellIdentifiers[i]].Count.ToString());
 
 
