@@ -106,6 +106,12 @@ public class EventFeedElement : FeedElement
 
     private void OnDestroy()
     {
+        if (m_LiveSequence != null)
+        {
+            m_LiveSequence.Kill();
+            m_LiveSequence = null;
+        }
+
         DisposeImage();
     }
 
@@ -151,19 +157,7 @@ public class EventFeedElement : FeedElement
             case EventData.State.InProgress:
                 m_CurrentObject = m_Holder.GetObject(Live);
 
-                // Created once per element and kept across Initialise calls. One cycle is fade out
-                // 0.75s, fade in 0.75s, hold 2s, i.e. 3.5s, repeated indefinitely by -1.
-                if(m_LiveSequence == null)
-                {
-                    m_LiveSequence = DOTween.Sequence();
-
-                    m_LiveSequence.Append(m_TxtLive.DOFade(0f, 0.75f));
-                    m_LiveSequence.Append(m_TxtLive.DOFade(1f, 0.75f));
-                    m_LiveSequence.AppendInterval(2f);
-
-                    m_LiveSequence.SetLoops(-1);
-                    m_LiveSequence.Play();
-                }
+                StartLiveSequence();
 
                 UpdateTimer();
                 break;
@@ -207,6 +201,23 @@ public class EventFeedElement : FeedElement
         }
     }
 
+    private void StartLiveSequence()
+    {
+        // Created once per element and kept across Initialise calls. One cycle is fade out
+        // 0.75s, fade in 0.75s, hold 2s, i.e. 3.5s, repeated indefinitely by -1.
+        if (m_LiveSequence == null)
+        {
+            m_LiveSequence = DOTween.Sequence();
+
+            m_LiveSequence.Append(m_TxtLive.DOFade(0f, 0.75f));
+            m_LiveSequence.Append(m_TxtLive.DOFade(1f, 0.75f));
+            m_LiveSequence.AppendInterval(2f);
+
+            m_LiveSequence.SetLoops(-1);
+            m_LiveSequence.Play();
+        }
+    }
+
     private void UpdateTimer()
     {
         if (m_EventData == null)
@@ -223,6 +234,19 @@ public class EventFeedElement : FeedElement
             case EventData.State.InProgress:
                 if (m_CurrentObject != null)
                 {
+                    if (m_CurrentObject.Id != Live)
+                    {
+                        m_CurrentObject.ToggleObjects(false);
+
+                        m_CurrentObject = m_Holder.GetObject(Live);
+
+                        m_CurrentObject.ToggleObjects(true);
+
+                        m_ImgBorder.color = m_CurrentObject.Colour;
+
+                        StartLiveSequence();
+                    }
+
                     TimeSpan timeLeft = m_EventData.EndDate - WebServices.ServerTime;
 
                     // Each unit is a truncated component, e.g. 1d 5h left shows "1" day, 0d 3h 40m
@@ -285,6 +309,11 @@ public class EventFeedElement : FeedElement
 
     void OnWebpLoaded(bool success, WebPImage image)
     {
+        if (image != m_WebpImage)
+        {
+            return;
+        }
+
         m_Spinner.SetActive(false);
 
         if (success == true)

@@ -82,6 +82,12 @@ namespace GARRAREX.UI
 
         private void OnDestroy()
         {
+            if (m_LiveSequence != null)
+            {
+                m_LiveSequence.Kill();
+                m_LiveSequence = null;
+            }
+
             DisposeImage();
         }
 
@@ -121,17 +127,7 @@ namespace GARRAREX.UI
             if (m_State == EventData.State.Active)
             {
                 m_CurrentObject = m_Holder.GetObject(Live);
-                // The pulse is built once and loops forever (-1). One cycle is 0.75 s fade out,
-                // 0.75 s fade in and a 2 s hold, 3.5 s in all.
-                if (m_LiveSequence == null)
-                {
-                    m_LiveSequence = DG.Tweening.DOTween.Sequence();
-                    m_LiveSequence.Append(m_TxtLive.DOFade(0.0f, 0.75f));
-                    m_LiveSequence.Append(m_TxtLive.DOFade(1.0f, 0.75f));
-                    m_LiveSequence.AppendInterval(2.0f);
-                    m_LiveSequence.SetLoops(-1);
-                    m_LiveSequence.Play();
-                }
+                StartLiveSequence();
                 UpdateTimer();
             }
             else
@@ -184,6 +180,21 @@ namespace GARRAREX.UI
             }
         }
 
+        private void StartLiveSequence()
+        {
+            // The pulse is built once and loops forever (-1). One cycle is 0.75 s fade out,
+            // 0.75 s fade in and a 2 s hold, 3.5 s in all.
+            if (m_LiveSequence == null)
+            {
+                m_LiveSequence = DG.Tweening.DOTween.Sequence();
+                m_LiveSequence.Append(m_TxtLive.DOFade(0.0f, 0.75f));
+                m_LiveSequence.Append(m_TxtLive.DOFade(1.0f, 0.75f));
+                m_LiveSequence.AppendInterval(2.0f);
+                m_LiveSequence.SetLoops(-1);
+                m_LiveSequence.Play();
+            }
+        }
+
         private void UpdateTimer()
         {
             if (m_ContestData == null)
@@ -197,6 +208,15 @@ namespace GARRAREX.UI
             {
                 if (m_CurrentObject != null)
                 {
+                    // A tile shown as Soon switches to the Live set when the contest opens.
+                    if (m_CurrentObject.Id != Live)
+                    {
+                        m_CurrentObject.ToggleObjects(false);
+                        m_CurrentObject = m_Holder.GetObject(Live);
+                        m_CurrentObject.ToggleObjects(true);
+                        m_ImgBorder.color = m_CurrentObject.Colour;
+                        StartLiveSequence();
+                    }
                     TimeSpan timeRemaining = m_ContestData.ContestEventDate(ContestGroup.DateType.Submit).EndTime - WebServices.ServerTime;
                     // With a day or more left, only the day count is shown and refreshes stop
                     // until the next Initialise. For example, 2 days 5 hours shows 2.
@@ -251,6 +271,11 @@ namespace GARRAREX.UI
 
         private void OnWebpLoaded(bool success, WebPImage image)
         {
+            if (image != m_WebpImage)
+            {
+                return;
+            }
+
             if (success)
             {
                 // Clamp stops the edge pixels from wrapping.
