@@ -75,7 +75,7 @@ public class FriendShared
 
         // Friend is no longer in a valid scene. Abort
         if (!friend.InLifeScene)
-            return true;
+            return false;
 
         // Join the scene they are in.
         {

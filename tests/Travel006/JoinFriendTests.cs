@@ -98,6 +98,21 @@ namespace Tests.Travel006
             }
         }
 
+        /// <summary>
+        /// From the friend's details in the front end, the friend in no room: Join says he can't be joined there and
+        /// the player stays in the front end.
+        /// </summary>
+        [Fact]
+        public async Task TheFriendsDetailsJoinOfAFriendInNoRoomSaysHeCannotBeJoined()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click BtnFriends/Btn\nuntil Container/1002/Btn\nclick Container/1002/Btn\n"
+                + "until Panel_FriendsDetail(Clone)/AnimateTran/ButtonGroupParent\nclick Join\nuntil \"You can't join this friend where they are right now.\" 20s\nscreen\nquit\n");
+            Assert.Contains("until: saw \"You can't join this friend where they are right now.\"", output);
+            Assert.DoesNotContain("State_BeginTraveling", output);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd", PlayerRun.LastScreen(output));
+        }
+
         [Fact]
         public async Task AFriendInNoRoomCannotBeJoinedAndThePlayerStaysInTheFrontEnd()
         {
