@@ -78,6 +78,7 @@ namespace GARRAREX.Advertising
         private bool m_isAdsRoutineRunning = false;
         private CancellationTokenSource m_cancellationToken;
         private FeedItem m_currentDisplayingItem;
+        private FeedItem m_currentDisplayingBannerItem;
         private string m_impressionUID;
         private float screenDistance = 32f;
         private float timeOnLevelLoaded = 0;
@@ -147,6 +148,19 @@ namespace GARRAREX.Advertising
             }
 
             GDPRDataHandler.OnUserConsentChangedEvent -= OnGDPRUserConsentChanged;
+            GadsmeEvents.PlacementLoadedEvent -= GadsmePlacementLoaded;
+            GadsmeEvents.PlacementViewableEvent -= GadsmePlacementViewable;
+            GadsmeEvents.PlacementVisibleEvent -= GadsmePlacementVisible;
+            GadsmeEvents.PlacementFailedEvent -= GadsmePlacementFailed;
+            GadsmeEvents.PlacementClickedEvent -= GadsmePlacementClicked;
+            GadsmeEvents.AdContentLoadedEvent -= GadsmeAdContentLoaded;
+            GadsmeEvents.AdContentViewableEvent -= GadsmeAdContentViewable;
+            GadsmeEvents.AdContentVisibleEvent -= GadsmeAdContentVisible;
+            GadsmeEvents.AdContentFailedEvent -= GadsmeAdContentFailed;
+            GadsmeEvents.AdContentClickedEvent -= GadsmeAdContentClicked;
+            GadsmeEvents.ImpressionEvent -= GadsmeImpressionEvent;
+            GadsmeEvents.PlacementNoAdEvent -= GadsmePlacementNoAd;
+            GadsmeEvents.AdContentNoAdEvent -= GadsmeAdContentNoAd;
         }
 
         private void OnApartmentUnloaded()
@@ -503,7 +517,7 @@ namespace GARRAREX.Advertising
                         await displayingItem.LoadImageAsync(false, cancellationToken);
                         displayingItem.RegisterImageLock(this);
                         m_GadsmeBanners.UpdateTvScreenMaterialsWithFeedItem(displayingItem);
-                        m_currentDisplayingItem = displayingItem;
+                        m_currentDisplayingBannerItem = displayingItem;
                     }
                 }
 
@@ -516,7 +530,7 @@ namespace GARRAREX.Advertising
         
         /// <summary>
         /// The lock is released before the image is disposed. A second call does nothing, because
-        /// the field is set to null.
+        /// the fields are set to null.
         /// </summary>
         public void ReleaseCurrentDisplayItem()
         {
@@ -525,6 +539,13 @@ namespace GARRAREX.Advertising
                 m_currentDisplayingItem.ReleaseImageLock(this);
                 m_currentDisplayingItem.DisposeImage();
                 m_currentDisplayingItem = null;
+            }
+
+            if (m_currentDisplayingBannerItem != null)
+            {
+                m_currentDisplayingBannerItem.ReleaseImageLock(this);
+                m_currentDisplayingBannerItem.DisposeImage();
+                m_currentDisplayingBannerItem = null;
             }
         }
 
@@ -545,6 +566,7 @@ namespace GARRAREX.Advertising
             // The token is cancelled first, so the feed loop stops before the collections it uses
             // are cleaned up and set to null.
             ResetCancellationToken();
+            ReleaseCurrentDisplayItem();
             
             if (m_GadsmeVideos != null)
             {
