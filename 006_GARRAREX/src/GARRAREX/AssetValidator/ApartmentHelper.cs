@@ -124,6 +124,8 @@ namespace GARRAREX.AssetValidator
                     // The division is done before the multiply. The index always stays below
                     // nodes.Count because jdx < capuresPerRoom.
                     GraphNode node = nodes[nodes.Count / capuresPerRoom * jdx];
+                    if (node == null)
+                        continue;
 
                     // Camera height is 1.8 units above the walkable node.
                     Vector3 position = (Vector3)node.position + (Vector3.up * 1.8f);
