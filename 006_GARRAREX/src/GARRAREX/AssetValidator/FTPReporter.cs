@@ -43,6 +43,7 @@ namespace GARRAREX.AssetValidator
                     request.UseBinary = true;
                     request.Credentials = m_Credentials;
                     var response = request.GetResponse();
+                    response.Close();
                 }
                 catch (Exception e)
                 {
@@ -67,10 +68,12 @@ namespace GARRAREX.AssetValidator
                 request.UseBinary = true;
                 request.Credentials = m_Credentials;
 
-                var response = (FtpWebResponse)request.GetResponse();
+                using (var response = (FtpWebResponse)request.GetResponse())
                
-                var stream = new StreamReader(response.GetResponseStream());
-                result = stream.ReadToEnd();
+                using (var stream = new StreamReader(response.GetResponseStream()))
+                {
+                    result = stream.ReadToEnd();
+                }
             }
             catch (Exception e)
             {
