@@ -19,7 +19,10 @@ namespace GARRAREX.Automation.Runtime.QueryLanguage
 
     public Value Evaluate(IContext context)
     {
-      context.TryGetFunction(mFunctionName, out Func<Value[], Value> function);
+      if (!context.TryGetFunction(mFunctionName, out Func<Value[], Value> function) || function == null)
+      {
+        throw new InvalidOperationException($"Unknown function '{mFunctionName}'.");
+      }
       
       // Arguments are evaluated left to right on every call and handed to the function as one
       // array.
