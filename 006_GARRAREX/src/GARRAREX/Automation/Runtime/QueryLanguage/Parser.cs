@@ -132,7 +132,7 @@ namespace GARRAREX.Automation.Runtime.QueryLanguage
     }
 
     /// <summary>
-    /// Prefix form: And/Or are followed by their two operands, a Function token by Size arguments,
+    /// Prefix form: Equals/And/Or are followed by their two operands, a Function token by Size arguments,
     /// e.g. And, a, b means a &amp;&amp; b. An unrecognised token gives null.
     /// </summary>
     private static IExpression ParseExpression(TokenReader reader)
@@ -156,6 +156,7 @@ namespace GARRAREX.Automation.Runtime.QueryLanguage
         expression = new VariableExpression(token.Value);
       }
       else if (
+        token.Type == TokenType.Equals ||
         token.Type == TokenType.And ||
         token.Type == TokenType.Or
        )
