@@ -16,9 +16,10 @@ namespace GARRAREX.Automation.Runtime.QueryLanguage
     {
       var context = new NodeContext(node);
       
-      var result = mExpression.Evaluate(context);
+      var result = mExpression?.Evaluate(context);
       
-      result.TryGetValue(out bool matchValue);
+      bool matchValue = false;
+      result?.TryGetValue(out matchValue);
 
       return matchValue;
     }
