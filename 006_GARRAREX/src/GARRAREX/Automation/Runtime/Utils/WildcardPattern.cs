@@ -11,7 +11,7 @@ namespace GARRAREX.Automation.Runtime.Utils
     {
       // '.' is escaped before '?' becomes '.', so "a?.b*" turns into "^a.\.b.*$" and the dot stays
       // literal.
-      pattern = "^" + pattern.Replace(".", "\\.").Replace("?", ".").Replace("*", ".*") + "$";
+      pattern = "^" + Regex.Escape(pattern).Replace("\\?", ".").Replace("\\*", ".*") + "$";
 
       regex = new Regex(pattern, RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.Singleline);
     }
