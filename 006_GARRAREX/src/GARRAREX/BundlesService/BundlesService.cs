@@ -128,6 +128,7 @@ namespace GARRAREX.BundlesService
 				// Cleared before the request, so after a failed forced refresh the old cache is
 				// served again.
 				ForceRefresh = false;
+				ShopItem.eGender queryGender = GenderData;
 				Dictionary<string, object> jsonObject = new Dictionary<string, object>
 				{
 					{"profile", Services.Main.UserData}
@@ -163,7 +164,7 @@ namespace GARRAREX.BundlesService
 					if (dataDictionary.GetValidEntry("bundles", out Dictionary<string, object>[] bundlesData))
 					{
 						// Create a BundleServiceData for each entry
-						BundleData = new List<BundleServiceData>(bundlesData.Length);
+						List<BundleServiceData> loadedBundles = new List<BundleServiceData>(bundlesData.Length);
 
 						int totalPacks = bundlesData.Length;
 						int doneCount  = 0;
@@ -197,11 +198,19 @@ namespace GARRAREX.BundlesService
 
 								if (!missingItem)
 								{
-									BundleData.Add(bundleData);
+									loadedBundles.Add(bundleData);
 								}
 							}
 						}
 
+						// The gender changed while loading, so these results are not cached.
+						if (GenderData != queryGender)
+						{
+							context.Resolve(loadedBundles);
+							yield break;
+						}
+
+						BundleData = loadedBundles;
 						yield return ProcessBundles();
 
 						context.Resolve(BundleData);
