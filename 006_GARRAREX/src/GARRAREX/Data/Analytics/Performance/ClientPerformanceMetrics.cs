@@ -237,6 +237,11 @@ namespace GARRAREX.Data.Analytics.Performance
             {
                 Services.Main.OnAppStateChanged -= OnAppStateChange;
             }
+
+            if (Services.Ref.DownloadManager.Exists)
+            {
+                Services.DownloadManager.OnFileDownloaded -= OnFileDownloaded;
+            }
             
             // m_Enabled is cleared as well as the session flag. Calling Initialise alone
             // afterwards gives a session whose events are all dropped, so Configuration must run
