@@ -128,8 +128,15 @@ namespace GARRAREX.Data.Analytics.Performance
 
 		private ClientPerfRespose ReadResponse(byte[] response)
 		{
-			var jsonString = Encoding.UTF8.GetString(response);
-			return JsonReader.Deserialize<ClientPerfRespose>(jsonString);
+			try
+			{
+				var jsonString = Encoding.UTF8.GetString(response);
+				return JsonReader.Deserialize<ClientPerfRespose>(jsonString);
+			}
+			catch (Exception)
+			{
+				return null;
+			}
 		}
 		
 		private void LogUnrecoverableErrors(ClientPerfRespose response)
