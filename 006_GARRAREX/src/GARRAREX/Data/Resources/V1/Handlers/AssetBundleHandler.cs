@@ -203,6 +203,7 @@ namespace GARRAREX.Data.Resources.V1.Handlers
                     _AssetBundle.Unload(true);
                 }
 
+                uwr?.Dispose();
                 lResourceRequest.m_Resource = null;
                 lResourceRequest.m_State = ResourceRequest.State.COMPLETE;
                 LogService.Log(ZString.Format(
@@ -235,6 +236,7 @@ namespace GARRAREX.Data.Resources.V1.Handlers
                     _AssetBundle.Unload(true);
                 }
 
+                uwr?.Dispose();
                 lResourceRequest.m_State = ResourceRequest.State.CANCELLED;
                 LogService.Log(ZString.Format(
                     "[AssetBundleHandler] ( {0} ) - ResourceRequest.State.CANCELLED",
@@ -264,6 +266,7 @@ namespace GARRAREX.Data.Resources.V1.Handlers
                 LogService.Log(ZString.Format("[AssetBundleHandler] ( {0} ) -DownloadHandlerAssetBundle.GetContent( )", bundleName));
             }
             LogService.Log(ZString.Format("[AssetBundleHandler] ( {0} ) - lAssetBundle Initialised", bundleName));
+            uwr?.Dispose();
 
             // A null bundle from either path ends the build as FAILED with a reason.
             if (lAssetBundle == null)
@@ -328,7 +331,7 @@ namespace GARRAREX.Data.Resources.V1.Handlers
         /// </summary>
         private static bool SequenceStartsWith(byte[] lData, byte[] lCompareData)
         {
-            if (lData != null && lData.Length < lCompareData.Length)
+            if (lData == null || lData.Length < lCompareData.Length)
             {
                 return false;
             }

@@ -264,7 +264,7 @@ namespace GARRAREX.Data.Resources.V2.Handlers
             var yes = true;
             for (var i = 0; i < lCompareData.Length; i++)
             {
-                if (i >= lData.Length || lData[i] != lCompareData[i])
+                if (lData == null || i >= lData.Length || lData[i] != lCompareData[i])
                 {
                     yes = false;
                     break;
