@@ -254,7 +254,7 @@ namespace GARRAREX.Data.Resources.V1.Handlers
         private static void ApplyVisualCacheDebugging(Texture2D lTexture2D, ResourceRequest.Source lSource)
         {
             //We cannot edit a compressed texture
-            if (!ImageUtils.IsEditableFormat(lTexture2D.format))
+            if (ImageUtils.IsEditableFormat(lTexture2D.format))
             {
                 Color lColor = Color.white;
                 switch (lSource)
