@@ -165,6 +165,7 @@ namespace GARRAREX.Data.Resources.V2.Handlers
                 }
 
                 lBuildRequest = null;
+                uwr?.Dispose();
                 uwr = null;
                 lResourceRequest.m_Resource = null;
                 lResourceRequest.m_State = ResourceRequest.State.COMPLETE;
@@ -191,6 +192,7 @@ namespace GARRAREX.Data.Resources.V2.Handlers
                 }
 
                 lBuildRequest = null;
+                uwr?.Dispose();
                 uwr = null;
                 // The bundle is unloaded and no resource is set, so waiting callers see CANCELLED.
                 lResourceRequest.m_State = ResourceRequest.State.CANCELLED;
@@ -222,6 +224,7 @@ namespace GARRAREX.Data.Resources.V2.Handlers
                 lResourceRequest.m_State = ResourceRequest.State.FAILED;
                 lResourceRequest.FailureReason = "Asset Bundle was null";
                 LogService.Log($"[AssetBundleHandler] ( {abDebugURL} ) - ResourceRequest.State.FAILED!");
+                uwr?.Dispose();
                 return;
             }
 
@@ -231,6 +234,7 @@ namespace GARRAREX.Data.Resources.V2.Handlers
             }
 
             lBuildRequest = null;
+            uwr?.Dispose();
             uwr = null;
             // The request now owns the open bundle. It stays loaded until Unload is called with
             // it.
