@@ -712,6 +712,7 @@ namespace GARRAREX.Data.Resources.V2
                                     lResourceRequest.m_State == ResourceRequest.State.DOWNTIME)
                                 {
                                     lResourceRequest.m_State = ResourceRequest.State.INITIAL;
+                                    ReleaseChannel(ref lResourceRequest, m_RequestChannelMask);
                                 }
                             }
 
