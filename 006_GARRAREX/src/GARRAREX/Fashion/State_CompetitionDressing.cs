@@ -584,6 +584,7 @@ namespace GARRAREX.Fashion
             {
                 bool validate = false;
                 bool equip = false;
+                shopItem = null;
                 // Actions per slot. "Remove" reverts. "Check" keeps the worn item only if it is
                 // tier-valid. "Validate" and an item id equip only a tier-valid item. "Equip"
                 // equips without a tier check. "Ignore" leaves the slot alone.
@@ -1317,7 +1318,6 @@ namespace GARRAREX.Fashion
                 ItemPickerData itemPickerData = await CreateRequirementData();
                 
                 Services.UIManager.PopSpinner(Id);
-                m_StateMachine.Push<State_ItemPicker>(itemPickerData);
                 m_StateMachine.Push<State_ItemPicker>(itemPickerData);
             }
         }
