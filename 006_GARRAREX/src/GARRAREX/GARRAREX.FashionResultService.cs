@@ -453,11 +453,10 @@ namespace GARRAREX
 				var lQuery = Query.EQ("_id", new BsonValue(lContestId));
 				m_AsyncCollection.FindOne(lQuery, (lResult) =>
 				{
-					if (!lResult.IsSuccess || lResult.Get() == null)
+					if (!lResult.IsSuccess || lResult.Get() == null || lResult.Get().TTL <= UnixTime.Now())
 					{
-						// A miss or a failed read queues the contest for the batch loop, which
-						// resolves this future later. The TTL is not compared here; a row that is
-						// found is returned as stored.
+						// A miss, an expired row or a failed read queues the contest for the batch
+						// loop, which resolves this future later.
 						m_RequestQueue.Add(new Request()
 						{
 							Id = lContestId,
@@ -473,7 +472,7 @@ namespace GARRAREX
 			{
 				m_AsyncCollectionSQLite.FindOne("select * from FashionLeaderboardCache where ContestID = ? LIMIT 1", (lResult) =>
 				{
-					if (!lResult.IsSuccess || lResult.Get() == null)
+					if (!lResult.IsSuccess || lResult.Get() == null || lResult.Get().TTL <= UnixTime.Now())
 					{
 						m_RequestQueue.Add(new Request()
 						{
