@@ -946,6 +946,15 @@ namespace GARRAREX.GamesFramework
                     if (element.Value.GetReferenceCount() <= 0)
                     {
                         lResourcesToRemove.Add(element.Key);
+                        AnimationSetInfo lAnimSet = element.Value.GetValue() as AnimationSetInfo;
+                        if (lAnimSet != null)
+                        {
+                            for (int j = 0; j < lAnimSet.ClipInfos.Count; ++j)
+                                UnityEngine.Object.Destroy(lAnimSet.ClipInfos[j].Clip);
+                        }
+                        AnimationClipInfo lClipInfo = element.Value.GetValue() as AnimationClipInfo;
+                        if (lClipInfo != null)
+                            UnityEngine.Object.Destroy(lClipInfo.Clip);
                     }
                 }
 
@@ -974,7 +983,7 @@ namespace GARRAREX.GamesFramework
 				LockwoodBundleFile lPrimaryFile_Temp = bundle.FindFileByTag("primary");
 				// Without a name, only a primary-tagged file ending in .l3d is accepted. Any other
 				// primary file yields null.
-				if (lPrimaryFile_Temp.Name.EndsWith(".l3d"))
+				if (lPrimaryFile_Temp != null && lPrimaryFile_Temp.Name.EndsWith(".l3d"))
 					lPrimaryFile = lPrimaryFile_Temp;
             }
             else
