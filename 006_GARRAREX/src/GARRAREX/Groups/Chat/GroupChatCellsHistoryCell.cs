@@ -40,11 +40,17 @@ namespace GARRAREX.Groups.Chat
                 return;
             
             LoadingHistory = true;
-            await OnRequestHistory.Invoke();
-            // The cell is one-shot. Once loaded, it collapses to size 0 and its view stays hidden.
-            ShowElement = false;
-            LoadingHistory = false;
-            CellSize = 0;
+            try
+            {
+                await OnRequestHistory.Invoke();
+                // The cell is one-shot. Once loaded, it collapses to size 0 and its view stays hidden.
+                ShowElement = false;
+                CellSize = 0;
+            }
+            finally
+            {
+                LoadingHistory = false;
+            }
         }
     }
     
@@ -94,10 +100,13 @@ namespace GARRAREX.Groups.Chat
         {
             // The request only goes out after one frame plus 200 ms, so a cell that is only
             // briefly visible is cancelled before it asks.
+            var token = CancelToken.Token;
             await UniTask.DelayFrame(1, PlayerLoopTiming.Update, CancelToken.Token);
             m_ImgSpinner.gameObject.SetActive(true);
             await UniTask.Delay(200, cancellationToken: CancelToken.Token);
             await Cell.TriggerEvent();
+            if (token.IsCancellationRequested)
+                return;
             // After loading, ShowElement is false, so the view hides itself.
             gameObject.SetActive(Cell.ShowElement);
         }
