@@ -28,6 +28,7 @@ namespace GARRAREX.Groups
 
         public void Initialise(GroupChatAdminCell data, float conversationWidth)
         {
+            Cleanup();
             Cell = data;
             m_TxtMessage.OverrideMaxExtent = new Vector2(conversationWidth, 0);
 
@@ -81,12 +82,12 @@ namespace GARRAREX.Groups
         private async UniTask LoadUserName()
         {
             // Get player name
-            if (string.IsNullOrEmpty(GetUserName()))
+            if (Cell.Person != null && string.IsNullOrEmpty(GetUserName()))
             {
                 bool acquiredName = false;
                 Cell.Person.GetNickname(() => { acquiredName = true; });
 
-                await UniTask.WaitUntil(() => acquiredName);
+                await UniTask.WaitUntil(() => acquiredName, cancellationToken: m_CancelToken.Token);
             }
         }
 
