@@ -82,6 +82,9 @@ namespace GARRAREX.Groups
                 m_BtnProfile.gameObject.SetActive(false);
                 m_TxtUserName.gameObject.SetActive(false);
                 
+                // Load Profile Picture
+                LoadProfilePicture();
+                
                 m_LayoutGroup.childAlignment = TextAnchor.MiddleRight;
                 m_LayoutGroup.padding = m_PaddingRight;
                 // The avatar is moved last so it sits at the right edge in the horizontal layout.
