@@ -54,9 +54,9 @@ namespace GARRAREX.Groups
             if (pathSegments.Length > 2)
             {
                 GroupId = pathSegments[2];
-                // A third segment that parses as int, e.g. "12345", becomes UserId and clears
+                // A third segment that parses as long, e.g. "12345", becomes UserId and clears
                 // GroupId.
-                if (int.TryParse(GroupId, out var id))
+                if (long.TryParse(GroupId, out var id))
                 {
                     UserId = id;
                     GroupId = string.Empty;
