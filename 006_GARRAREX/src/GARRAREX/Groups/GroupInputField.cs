@@ -364,9 +364,11 @@ namespace GARRAREX.Groups
                 return;
             }
 
-            while (true)
+            CancellationToken token = CancelToken != null ? CancelToken.Token : CancellationToken.None;
+
+            while (!token.IsCancellationRequested)
             {
-                await UniTask.DelayFrame(1, PlayerLoopTiming.Update);
+                await UniTask.DelayFrame(1, PlayerLoopTiming.Update, token);
                 // The scrollbar is shown only when content overflows, i.e. size below 1. The loop
                 // ends only through cancellation.
                 m_Scrollbar.gameObject.SetActive(m_Scrollbar.size < 1f);
