@@ -108,6 +108,7 @@ namespace GARRAREX.Groups
         {
             // Shutting down here does not leave the chat, because leaveGroup is false.
             ShutdownChatClient(false).Forget();
+            Services.Client.HintCallback -= PresenceHintUpdate;
             DebugUnregister();
         }
 
@@ -584,6 +585,7 @@ namespace GARRAREX.Groups
                 SetErrorMessage(Services.User.DebugClient
                     ? $"Error: Search - {error} - {message} - {code}"
                     : code);
+                SearchFilter.SetSearchHash(string.Empty);
                 return false;
             }
 
@@ -623,7 +625,10 @@ namespace GARRAREX.Groups
 
             var request = WebServices.GroupJoinRequestUserList();
             await request.ToUniTask();
-            Services.UIManager.PopSpinner(nameof(GroupManager));
+            if (pushSpinner)
+            {
+                Services.UIManager.PopSpinner(nameof(GroupManager));
+            }
             var error = ValidateRequest(request, out var errorData, true);
             if (error != RequestError.None)
             {
@@ -771,7 +776,10 @@ namespace GARRAREX.Groups
 
             var request = WebServices.GroupUserPendingInvitations();
             await request.ToUniTask();
-            Services.UIManager.PopSpinner(nameof(GroupManager));
+            if (pushSpinner)
+            {
+                Services.UIManager.PopSpinner(nameof(GroupManager));
+            }
             var error = ValidateRequest(request, out var errorData);
             if (error != RequestError.None)
             {
