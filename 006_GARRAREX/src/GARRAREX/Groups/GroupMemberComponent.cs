@@ -67,6 +67,11 @@ namespace GARRAREX.Groups
         {
             // Prefers the processed name, then the raw name. If both are empty the "..."
             // placeholder stays.
+            if (this == null)
+            {
+                return;
+            }
+
             if (string.IsNullOrEmpty(Member.UserNameProcessed) == false)
             {
                 TextName.text = Member.UserNameProcessed;
