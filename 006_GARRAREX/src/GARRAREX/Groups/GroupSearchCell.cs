@@ -70,7 +70,7 @@ namespace GARRAREX.Groups
 
         private void LateUpdate()
         {
-            if (Data.IsDirty == false)
+            if (Data == null || Data.IsDirty == false)
             {
                 return;
             }
