@@ -155,7 +155,7 @@ namespace GARRAREX.Groups
 
                         if (headerData.SelectionData[j].Selected)
                         {
-                            scrollerIndex = i + j;
+                            scrollerIndex = m_ScrollerData.Count;
                         }
 
                         m_ScrollerData.Add(entry);
@@ -170,7 +170,7 @@ namespace GARRAREX.Groups
 
                 if (data[i].Selected)
                 {
-                    scrollerIndex = i;
+                    scrollerIndex = m_ScrollerData.Count - 1;
                 }
             }
 
