@@ -175,7 +175,7 @@ namespace GARRAREX.Groups
                 return true;
             }
             
-            if (Data.GroupData.SentInviteList.Any(invite => invite.UserID == userId))
+            if (Data.GroupData.SentInviteList.Any(invite => invite.ReceiverId == userId))
             {
                 HighlightUser(eStates.Sent, userId).Forget();
                 return true;
@@ -203,6 +203,10 @@ namespace GARRAREX.Groups
                 await UniTask.DelayFrame(2);
 
                 var userIndex = m_ScrollData.FindIndex(x => x.Id == userId);
+                if (userIndex < 0)
+                {
+                    return;
+                }
                 await Panel.ScrollerJumpToData(userIndex);
                 OnPersonPressed(m_ScrollData[userIndex]);
             }
