@@ -77,6 +77,7 @@ namespace GARRAREX.Groups
 		{
 			base.OnExit();
             
+			Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
 			Services.ApplicationTabHandler.DeregisterTabDelegate(Panel, Panel.HandleTabPress);
 			Services.GroupManager.GroupUpdateAction -= OnGroupUpdateAction;
 			Services.UIManager.Pop<Panel_GroupTab>();
