@@ -244,6 +244,10 @@ namespace GARRAREX.Groups
 				{
 					SetState(eStates.Recommended).Forget();
 				}
+				else
+				{
+					SetState(eStates.SearchResults).Forget();
+				}
 				OnFiltersPressed();
 				// The deeplink is cleared once handled so OnResume and OnReset do not act on it
 				// again.
