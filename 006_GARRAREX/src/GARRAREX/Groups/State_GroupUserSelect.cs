@@ -453,6 +453,11 @@ namespace GARRAREX.Groups
             
                 GenerateData(true, true);
             }
+            else if (!string.IsNullOrEmpty(FilterUserName))
+            {
+                FilterUserName = null;
+                GenerateData(true, true);
+            }
         }
         
         private void OnFriendStateChange(Friend friend, Friend.eState stateFrom, Friend.eState stateTo, bool userAction)
