@@ -85,6 +85,13 @@ namespace GARRAREX.IAP
         private void OnDestroy()
         {
             StopCoroutine(CheckForExpiringOffers());
+            OnDemandManager.IsReadyEvent -= OnDemandManagerReady;
+        }
+
+        private void OnDemandManagerReady()
+        {
+            OnDemandManager.IsReadyEvent -= OnDemandManagerReady;
+            Services.Main.OnDemandManager.AddPlacements(m_PopupData, false);
         }
         
         #endregion
@@ -456,9 +463,10 @@ namespace GARRAREX.IAP
                 {
                     if (Services.Main.OnDemandManager == null || !Services.Main.OnDemandManager.IsLoaded)
                     {
-                        // The lambda reads m_PopupData when the event fires, not when it is
+                        // The handler reads m_PopupData when the event fires, not when it is
                         // subscribed.
-                        OnDemandManager.IsReadyEvent += () => Services.Main.OnDemandManager.AddPlacements(m_PopupData, false);
+                        OnDemandManager.IsReadyEvent -= OnDemandManagerReady;
+                        OnDemandManager.IsReadyEvent += OnDemandManagerReady;
                     }
                     else
                     {
