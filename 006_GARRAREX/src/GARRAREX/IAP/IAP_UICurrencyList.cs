@@ -120,7 +120,7 @@ namespace GARRAREX.IAP
         private void InstantiatePrefab(IAP_UICurrency prefab, int value, Wallet.CurrencyDefinition definition)
         {
             // A line is dropped when its definition has an empty icon path.
-            if (definition == null || !string.IsNullOrEmpty(definition.SmallIconPath))
+            if (definition != null && !string.IsNullOrEmpty(definition.SmallIconPath))
             {
                 var instance = Instantiate(prefab, transform);
                 instance.transform.SetAsFirstSibling();
