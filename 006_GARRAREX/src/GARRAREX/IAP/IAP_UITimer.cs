@@ -94,6 +94,8 @@ namespace GARRAREX.IAP
             _shouldUpdate = true;
             _shouldDisable = false;
             
+            gameObject.SetActive(true);
+            
             // SetData may set _shouldDisable or clear _shouldUpdate, so both are checked only
             // after it runs.
             SetData();
