@@ -102,6 +102,8 @@ namespace GARRAREX.Json
 			TokenHandlerDelegate del;
 			if ( this.m_tokenHandlers.TryGetValue( type, out del ) )
 				del(token);
+			else if ( token is IList<object> )
+				ParseObjectArray(token);
 			else if ( type.IsArray || token is IList )
 				ParseGenericArray(token);
 		}
