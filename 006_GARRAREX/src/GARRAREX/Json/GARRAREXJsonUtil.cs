@@ -45,7 +45,7 @@ namespace GARRAREX.Json
 		public static string GetJsonFieldName( FieldInfo fInfo )
 		{
 			var attr = GetCustomAttribute<JsonPropertyAttribute>( fInfo );
-			if ( attr == null )
+			if ( attr == null || attr.PropertyName == null )
 				return fInfo.Name;
 			else
 				return attr.PropertyName;
