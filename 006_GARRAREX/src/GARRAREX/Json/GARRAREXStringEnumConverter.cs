@@ -119,8 +119,12 @@ namespace GARRAREX.Json
 			Type enumType = e.GetType();
 			InitMap( enumType );
 
-			// Every named constant has an entry once InitMap has run for its type.
-			string strValue = ToValue( enumType, value );
+			// Every named constant has an entry once InitMap has run for its type. A combination
+			// of flags is written as its mapped names joined by commas.
+			string strValue = m_toValueMap[enumType].ContainsKey( value ) ?
+							  ToValue( enumType, value ) :
+							  string.Join( ", ", result.Split( new[] { ", " }, StringSplitOptions.None )
+									.Select( n => ToValue( enumType, Enum.Parse( enumType, n ) ) ) );
 			writer.WriteValue( strValue );
 		}
 
@@ -128,6 +132,11 @@ namespace GARRAREX.Json
 		/// <param name="enumType"> Performs only if the type has never been called again. </param>
 		private void InitMap( Type enumType )
 		{
+			if ( m_fromValueMap == null )
+				m_fromValueMap = new Dictionary<Type, Dictionary<string, object>>();
+			if ( m_toValueMap == null )
+				m_toValueMap = new Dictionary<Type, Dictionary<object, string>>();
+
 			if ( m_fromValueMap.ContainsKey( enumType ) )
 				return;
 
