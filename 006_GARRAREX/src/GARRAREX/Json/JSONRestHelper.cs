@@ -195,7 +195,9 @@ namespace GARRAREX.Json
             {
                 m_stack.Push(list.GetEnumerator());
                 m_tokens.Enqueue(new KeyValuePair<JsonToken, object>(JsonToken.StartArray, null));
+                return;
             }
+            throw new JsonException("Invalid json - unsupported value type " + token.GetType());
         }
         
     }
