@@ -69,6 +69,7 @@ namespace GARRAREX.LibChat
 
 		private ChatCellMessageData m_Data;
 		private Sequence m_AnimateSequence;
+		private int? m_HorizontalPaddingLeft;
 
 		public RectTransform MessageBubbleRect => m_RectBubble;
 
@@ -130,6 +131,8 @@ namespace GARRAREX.LibChat
 			{
 				m_LayoutGroup.childAlignment = TextAnchor.MiddleRight;
 				m_LayoutGroup.padding = m_PaddingRight;
+				if (m_HorizontalPaddingLeft.HasValue)
+					m_HorizontalLayoutGroup.padding = new RectOffset(m_HorizontalPaddingLeft.Value, m_HorizontalLayoutGroup.padding.right, m_HorizontalLayoutGroup.padding.top, m_HorizontalLayoutGroup.padding.bottom);
 
 				//Make sure interact state is correct
 				m_Button.SetInteractable(AllowButtonInteractive());
@@ -144,6 +147,8 @@ namespace GARRAREX.LibChat
 
 				// Only the left padding is zeroed. The RectOffset order is left, right, top,
 				// bottom, so the other three sides keep their values.
+				if (!m_HorizontalPaddingLeft.HasValue)
+					m_HorizontalPaddingLeft = m_HorizontalLayoutGroup.padding.left;
 				m_HorizontalLayoutGroup.padding = new RectOffset(0, m_HorizontalLayoutGroup.padding.right, m_HorizontalLayoutGroup.padding.top, m_HorizontalLayoutGroup.padding.bottom);
 
 				//Make sure interactalbe state is correct
