@@ -90,7 +90,11 @@ namespace GARRAREX.LibChat
 		private void LoadUserName()
 		{
 			//Username will be loaded async, default to an empty string
-			if (string.IsNullOrEmpty(m_Data.ChatMember.UserName))
+			if (m_Data.ChatMember == null)
+			{
+				SetUserName("");
+			}
+			else if (string.IsNullOrEmpty(m_Data.ChatMember.UserName))
 			{
 				SetUserName("");
 
@@ -119,6 +123,8 @@ namespace GARRAREX.LibChat
 		{
 			if (m_Data.ChatMember != null)
 			{
+				m_ImgProfile.gameObject.SetActive(true);
+
 				//Show loading spinner then grab the profile
 				if (m_Data.ChatMember.UserId.HasValue == false)
 					m_ImgProfile.LoadDefault();
