@@ -64,6 +64,7 @@ namespace GARRAREX.LibChat
 
 		private async UniTask HandleJoinMessage()
 		{
+			CancellationToken token = m_CancelToken.Token;
 			// A non-null admin means the member was added by someone rather than joining alone.
 			if (m_Data.AdminWhoAddedTheUser != null)
 			{
@@ -80,6 +81,8 @@ namespace GARRAREX.LibChat
 					// If the added user was someone else, show the text that says who you were added to the group by.
 					Localisation.RemoveReplacement("<USERNAME>");
 					string name = await m_Data.AdminWhoAddedTheUser.GetUserName();
+					if (token.IsCancellationRequested)
+						return;
 					m_Text.SetProcessedText(ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText("Chat_YouAddedToGroup"),
 						new KeyValuePair<string, string>("<USERNAME>", name)));
 				}
@@ -87,7 +90,11 @@ namespace GARRAREX.LibChat
 				{
 					// User added someone to the group
 					string name = await m_Data.Member.GetUserName();
+					if (token.IsCancellationRequested)
+						return;
 					string adminName = await m_Data.AdminWhoAddedTheUser.GetUserName();
+					if (token.IsCancellationRequested)
+						return;
 					Localisation.RemoveReplacement("<USERNAME>");
 					Localisation.RemoveReplacement("<USERNAME_ADDED>");
 
@@ -102,6 +109,8 @@ namespace GARRAREX.LibChat
 			else
 			{
 				string name = await m_Data.Member.GetUserName();
+				if (token.IsCancellationRequested)
+					return;
 				Localisation.RemoveReplacement("<USERNAME>");
 
 				m_Text.SetProcessedText(ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText("Chat_UserJoinedGroup"), 
@@ -111,12 +120,15 @@ namespace GARRAREX.LibChat
 
 		private async UniTask HandleLeaveMessage()
 		{
+			CancellationToken token = m_CancelToken.Token;
 			// Leave normally uses the user id they have stored in their tuple
 			// so there will be no username to use, instead leave them with default text
 			if(!m_Data.Member.HasUserName)
 				m_Text.SetProcessedText("...");
 
 			string name = await m_Data.Member.GetUserName();
+			if (token.IsCancellationRequested)
+				return;
 			Localisation.RemoveReplacement("<USERNAME>");
 			
 			m_Text.SetProcessedText(ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText("Chat_UserLeftGroup"), 
@@ -125,6 +137,7 @@ namespace GARRAREX.LibChat
 
 		private async UniTask HandleAuthChangeMessage()
 		{
+			CancellationToken token = m_CancelToken.Token;
 			// When a user gets set to admin.
 			if (m_Data.From == global::LibChat.API.AuthLevel.AUTH_USER && m_Data.To == global::LibChat.API.AuthLevel.AUTH_ADMIN)
 			{
@@ -136,6 +149,8 @@ namespace GARRAREX.LibChat
 				else
 				{
 					string name = await m_Data.Member.GetUserName();
+					if (token.IsCancellationRequested)
+						return;
 					Localisation.RemoveReplacement("<USERNAME>");
 					
 					m_Text.SetProcessedText(ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText("Chat_AuthChangeUser"), 
