@@ -57,6 +57,7 @@ namespace GARRAREX.LibChat
 			switch (state)
 			{
 				case WebConnectionState.IDLE:
+					StopHideSequence();
 					m_Blocker.SetActive(true);
 					m_Banner.gameObject.SetActive(true);
 					m_Banner.color = m_ColorDisconnected;
