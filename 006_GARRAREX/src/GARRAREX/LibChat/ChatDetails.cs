@@ -160,6 +160,7 @@ namespace GARRAREX.LibChat
                 m_TxtStatus.text = LocalisationKeys.ChatAvakinCount.LocaliseWithReplacement("<COUNT>",
                     m_Thread.UserList.Count.ToString());
                 m_TxtStatus.color = Color.grey;
+                m_TxtStatus.gameObject.SetActive(true);
             }
             else
             {
@@ -217,6 +218,7 @@ namespace GARRAREX.LibChat
         {
             if (m_Friend == null) return;
 
+            m_TxtStatus.gameObject.SetActive(true);
             // A friend in the same scene counts as online even when the Online flag is false.
             if (m_Friend.Online || m_Friend.IsInSameScene)
             {
@@ -248,6 +250,7 @@ namespace GARRAREX.LibChat
 
             Services.Shop.GetItemAsync(m_Friend.UserEntry.CurrentBadgeId, (future) =>
             {
+                if (m_Friend == null || userId != m_Friend.UserID) return;
                 var item = future.Get();
                 m_Badge.gameObject.SetActive(item != null);
                 if (item != null) m_Badge.Initialise(item, m_Friend.Exp.Level);
