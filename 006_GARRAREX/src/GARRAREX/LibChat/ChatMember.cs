@@ -19,6 +19,7 @@ namespace GARRAREX.LibChat
         public bool IsPlayer { get; }
         public bool HasUserName => !string.IsNullOrEmpty(UserName);
         public Action<string, string> OnNameUpdated ;
+        private bool _lookupFinished;
 
         public ChatMember(long? userId, string chatId, Color color)
         {
@@ -44,13 +45,14 @@ namespace GARRAREX.LibChat
                 return ProcessedUserName ?? UserName;
             }
 
-            // With no user id or a failed lookup, this wait never completes.
-            await UniTask.WaitUntil(() => HasUserName);
+            // With no user id or a failed lookup, this wait ends without a name.
+            await UniTask.WaitUntil(() => HasUserName || _lookupFinished || UserId == null);
             return ProcessedUserName ?? UserName;
         }
         
         private void OnUsernameLookup(Future<UsernameService.UsernameData> response)
         {
+            _lookupFinished = true;
             if (response != null && response.IsSuccess)
             {
                 UserName = response.Get().Name;
