@@ -249,6 +249,7 @@ namespace GARRAREX.LibChat
             if (registerTask == null)
             {
                 LogService.LogError(ZString.Format("Error: User cannot generate {0} thread", ThreadType));
+                InternalState = eInternalState.Unregistered;
                 yield break;
             }
             yield return new WaitUntil(() => registerTask.IsDone);
@@ -1035,8 +1036,9 @@ namespace GARRAREX.LibChat
                     // A new temporary post borrows the newest displayable message's Tsn and
                     // timestamp, so it sorts after it and groups against it like a real follow-up
                     // message.
-                    tpMessage.Tsn = LastMessage.Tsn;
-                    long lastAt = LastMessage.At;
+                    var lastMessage = LastMessage;
+                    tpMessage.Tsn = lastMessage?.Tsn ?? 0;
+                    long lastAt = lastMessage?.At ?? 0;
 
                     AddUIData(tpMessage, ref lastUser, ref m_UIData, ref lastAt, textObj, openReactions, openMessageOptions);
                 }
