@@ -238,8 +238,7 @@ namespace GARRAREX.LibChat
                 // Auto-open or create a conversation
                 if (m_NewThreadData != null)
                 {
-                    OnThreadCellPressed(m_NewThreadData);
-                    m_NewThreadData = null;
+                    ShowOrCreateConversation();
                 }
 
                 //Register back method
@@ -544,7 +543,7 @@ namespace GARRAREX.LibChat
             LogService.Log(LogSystems.Chat, $"Requesting Itinerary");
             Task<bool> task = await Services.LibChatManager.RequestItineraryAsync(direction);
             m_Panel.IsFetchingItinerary = false;
-            if (task.IsCompleted)
+            if (task.Status == TaskStatus.RanToCompletion)
             {
                 if (task.Result)
                 {
@@ -637,6 +636,7 @@ namespace GARRAREX.LibChat
             }
             else
             {
+                m_ThreadScrollerData = new List<ThreadCellData>();
                 m_Panel.UpdateThreadScroller(null, false, -1);
             }
         }
