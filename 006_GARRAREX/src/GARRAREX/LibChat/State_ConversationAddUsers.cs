@@ -173,9 +173,9 @@ namespace GARRAREX.LibChat
                             {
                                 AddPersonToList(normal, filter);
                             }
-
-                            m_Panel.SetUserCount(m_ScrollData.Count, true);
                         }
+
+                        m_Panel.SetUserCount(m_ScrollData.Count, true);
                     }
 
                     break;
