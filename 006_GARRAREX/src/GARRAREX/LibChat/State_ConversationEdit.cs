@@ -192,7 +192,7 @@ namespace GARRAREX.LibChat
 
 		private void LeaveThread()
 		{
-			// Members without admin rights, and either side of a direct message, leave through the
+			// Every member, admin or not, and either side of a direct message, leaves through the
 			// chat manager. The callback then shows feedback or an error.
 			if (!m_EditThread.HasAdminRights(Services.User.UserID) || m_EditThread.ThreadType == ThreadType.DirectMessage)
 			{
@@ -200,8 +200,7 @@ namespace GARRAREX.LibChat
 			}
 			else
 			{
-				OnLeaveThreadCallback(true);
-				m_OwningManager.PopExact<State_ConversationEdit>();
+				Services.LibChatManager.ChatManager.LeaveThread(m_EditThread, OnLeaveThreadCallback);
 			}
 		}
 
@@ -541,7 +540,14 @@ namespace GARRAREX.LibChat
 
 		private void OnUpdatedUserCompleted()
 		{
-			GenerateGroupScrollData();
+			if (m_EditThread.ThreadType == ThreadType.DirectMessage)
+			{
+				GenerateDmScrollData();
+			}
+			else
+			{
+				GenerateGroupScrollData();
+			}
 			ReloadScroller(true, true);
 		}
 
