@@ -484,7 +484,6 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
                             score += item.OnSale ? pairWeight : 0f;
                             break;
                     }
-
                 }
             }
 
@@ -498,9 +497,8 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
         var list = new List<IItemPickerItem>();
 
         // The first pass takes owned items, skipping any already in the sequence. The second pass
-        // fills the remaining slots with unowned items. Duplicates are still checked as a
-        // safeguard. If m_SuggestionCount was never set, it
-        // stays 0 and the result is empty.
+        // fills the remaining slots with unowned items, skipping duplicates. If m_SuggestionCount
+        // was never set, it stays 0 and the result is empty.
         for (int idx = 0; idx < priorityList.Count; ++idx)
         {
             if (list.Count >= m_SuggestionCount)

@@ -64,10 +64,9 @@ namespace Experimental
             {
                 if (binding.m_Direction == DataBindingDirection.BACKWARDS)
                 {
-                    if (dataBindingServiceRef.Exists && !string.IsNullOrEmpty(binding.OverrideAddress))
+                    if (dataBindingServiceRef.Exists)
                     {
-                        DataPath op = new DataPath(binding.OverrideAddress);
-                        dataBindingServiceRef.Reference.GetBucket(op.Bucket)?.RemoveDataListener(op.Path, binding);
+                        RemoveOverrideListener(binding);
                     }
                     continue;
                 }
@@ -86,11 +85,7 @@ namespace Experimental
             foreach (var dataBinding in m_DataBindings)
             {
                
-                if (!string.IsNullOrEmpty(dataBinding.OverrideAddress))
-                {
-                    DataPath oldPath = new DataPath(dataBinding.OverrideAddress);
-                    dataBindingServiceRef.Reference.GetBucket(oldPath.Bucket)?.RemoveDataListener(oldPath.Path, dataBinding);
-                }
+                RemoveOverrideListener(dataBinding);
 
                 if (!string.IsNullOrEmpty(bindingAddress))
                 {
@@ -115,6 +110,15 @@ namespace Experimental
                     LogService.LogError($"Setting ovverride data adress {dataBinding.m_DataAddress} Override {dataBinding.OverrideAddress}");
                     dataBinding.SetOverrideAddress(bindingAddress);
                 }
+            }
+        }
+
+        private void RemoveOverrideListener(DataBinding binding)
+        {
+            if (!string.IsNullOrEmpty(binding.OverrideAddress))
+            {
+                DataPath overridePath = new DataPath(binding.OverrideAddress);
+                dataBindingServiceRef.Reference.GetBucket(overridePath.Bucket)?.RemoveDataListener(overridePath.Path, binding);
             }
         }
 

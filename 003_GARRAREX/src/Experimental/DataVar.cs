@@ -16,11 +16,6 @@ namespace Experimental
         {
             get
             {
-                if (!m_HasValue)
-                {
-                    return false;
-                }
-
                 return m_HasValue;
             }
         }

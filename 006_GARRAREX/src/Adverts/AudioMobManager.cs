@@ -591,10 +591,6 @@ namespace Adverts
                 _EarnCoinsConfig = new AudioMobEarnCoinsConfig().SetDefault(false);
             }
 
-            _SkippableConfig = _SkippableConfig ?? new AudioMobSkippableConfig().SetDefault(false);
-            _VacuumGemsConfig = _VacuumGemsConfig ?? new AudioMobVacuumGemsConfig().SetDefault(false);
-            _EarnCoinsConfig = _EarnCoinsConfig ?? new AudioMobEarnCoinsConfig().SetDefault(false);
-            
             LogConfigValues();
         }
 

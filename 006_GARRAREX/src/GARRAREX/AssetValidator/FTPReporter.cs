@@ -69,7 +69,6 @@ namespace GARRAREX.AssetValidator
                 request.Credentials = m_Credentials;
 
                 using (var response = (FtpWebResponse)request.GetResponse())
-               
                 using (var stream = new StreamReader(response.GetResponseStream()))
                 {
                     result = stream.ReadToEnd();

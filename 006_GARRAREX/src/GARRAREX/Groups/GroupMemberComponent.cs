@@ -65,13 +65,13 @@ namespace GARRAREX.Groups
 
         private void SetDisplayName()
         {
-            // Prefers the processed name, then the raw name. If both are empty the "..."
-            // placeholder stays.
             if (this == null)
             {
                 return;
             }
 
+            // Prefers the processed name, then the raw name. If both are empty the "..."
+            // placeholder stays.
             if (string.IsNullOrEmpty(Member.UserNameProcessed) == false)
             {
                 TextName.text = Member.UserNameProcessed;

@@ -194,14 +194,7 @@ namespace GARRAREX.LibChat
 		{
 			// Every member, admin or not, and either side of a direct message, leaves through the
 			// chat manager. The callback then shows feedback or an error.
-			if (!m_EditThread.HasAdminRights(Services.User.UserID) || m_EditThread.ThreadType == ThreadType.DirectMessage)
-			{
-				Services.LibChatManager.ChatManager.LeaveThread(m_EditThread, OnLeaveThreadCallback);
-			}
-			else
-			{
-				Services.LibChatManager.ChatManager.LeaveThread(m_EditThread, OnLeaveThreadCallback);
-			}
+			Services.LibChatManager.ChatManager.LeaveThread(m_EditThread, OnLeaveThreadCallback);
 		}
 
 		private void DeleteGroupThread() { Services.LibChatManager.ChatManager.DeleteGroupThread(m_EditThread, OnDeleteGroupThreadCallback); }
