@@ -55,8 +55,11 @@ namespace Tests.Chat006
             const string Edit = "@UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/";
             run.Send("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
                 + "click Panel_ConversationEdit(Clone)/ToggleNotification/Button\nwait 1s\nclick Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Leave group\"\nscreen\n"
-                // Renamed from the menu's Edit group (the name is checked by the server's filter, then saved).
-                + "click \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\nretype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\n"
+                // Renamed from the menu's Edit group (the name is checked by the server's filter, then saved); a name the
+                // filter refuses is told, and the group's own name typed back is no longer called unusable.
+                + "click \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\nretype Panel_ConversationGroupNameEdit(Clone)/InputName rudeword\n"
+                + "until \"This name can't be used\" 30s\nretype Panel_ConversationGroupNameEdit(Clone)/InputName Besties\nuntil no \"This name can't be used\" 10s\n"
+                + "retype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\n"
                 + "click Panel_ConversationGroupNameEdit(Clone)/BtnSave\nuntil no Panel_ConversationGroupNameEdit(Clone) 30s\nuntil \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/ChatGroup/TxtName\" 30s\n"
                 // The friend removed: her details' Remove, confirmed; the conversation tells of it.
                 + "click Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\nuntil \"Remove Friend?\"\n"
@@ -64,6 +67,8 @@ namespace Tests.Chat006
                 + "until no Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n");
             output = await run.SeenAsync("until: gone \"Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName\"");
             Assert.Contains("until: saw \"Friend left the group\"", output);
+            Assert.Contains("until: saw \"This name can't be used\"", output);
+            Assert.Contains("until: gone \"This name can't be used\"", output);
             // Her details' remove button names her.
             Assert.Contains("until: saw \"Remove Friend?\"", output);
             // The settings' member list lets her go at once (the roster change re-reads the thread's members).

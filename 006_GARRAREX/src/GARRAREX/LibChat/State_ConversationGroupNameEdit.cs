@@ -94,7 +94,7 @@ namespace GARRAREX.LibChat
 			}
 
 			m_Panel.HideWarning();
-			return !m_TempGroupName.Equals(m_EditThread.Name) || !m_EditThread.ThreadData.IconColorMatch(m_TempIconColors);
+			return !m_TempGroupName.Equals(m_EditThread.Name) || (m_EditThread.ThreadData == null ? m_TempIconColors != null : !m_EditThread.ThreadData.IconColorMatch(m_TempIconColors));
 		}
 
 		private async UniTask SaveAndExitAsync()
@@ -181,6 +181,7 @@ namespace GARRAREX.LibChat
 			if (m_EditThread.Name == groupName)
 			{
 				m_TempGroupName = groupName;
+				m_IsGroupNameValid = true;
 				if (previousDisplayLength != m_TempGroupName.Length)
 				{
 					m_Panel.SetInputText(m_EditThread.Name);
