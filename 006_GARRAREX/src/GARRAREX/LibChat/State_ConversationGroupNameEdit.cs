@@ -199,7 +199,7 @@ namespace GARRAREX.LibChat
 				m_IsGroupNameValid = true;
 				m_Panel.SaveButtonInteractable(AllowSaveChanges());
 			}
-			else if (m_TempGroupName != groupName)
+			else if (m_TempGroupName != groupName || !m_IsGroupNameValid)
 			{
 				// Validate name
 				m_Panel.SetInputInteractive(false, true);

@@ -305,6 +305,7 @@ namespace GARRAREX.LibChat
 
             if (Brivator.FriendsManager.FriendsCount == 0)
             {
+                m_TotalUserCount = 0;
                 return;
             }
 
@@ -332,6 +333,11 @@ namespace GARRAREX.LibChat
 
             if (friends.Count == 0)
             {
+                if (!filterName)
+                {
+                    m_TotalUserCount = m_PeopleData.Count;
+                }
+
                 return;
             }
 
@@ -484,7 +490,7 @@ namespace GARRAREX.LibChat
             }
 
             // Do not check if the name has already been checked
-            if(m_TempGroupName == groupName)
+            if(m_TempGroupName == groupName && (m_IsGroupNameValid || m_IsValidatingName))
             {
                 m_Panel.SetContinueBtnInteractive(CanCreateThread());
                 return;
