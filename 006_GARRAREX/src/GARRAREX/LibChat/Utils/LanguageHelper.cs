@@ -28,7 +28,7 @@ namespace GARRAREX.LibChat.Utils
                     break;
 
                 case SystemLanguage.Belarusian:
-                    returnStr = "by";
+                    returnStr = "be";
                     break;
 
                 case SystemLanguage.Bulgarian:
