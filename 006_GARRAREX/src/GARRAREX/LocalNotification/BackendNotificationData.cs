@@ -2,6 +2,7 @@ using Cysharp.Text;
 using GARRAREX.Utils.Extensions;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace GARRAREX.LocalNotification
@@ -49,7 +50,7 @@ namespace GARRAREX.LocalNotification
 			{
 				try
 				{
-					m_ScheduledAt = DateTime.Parse(scheduledAtText);
+					m_ScheduledAt = DateTime.Parse(scheduledAtText, null, DateTimeStyles.AdjustToUniversal);
 				}
 				catch (Exception ex)
 				{
