@@ -24,6 +24,12 @@ namespace GARRAREX.LocalNotification
         
         private static ILocalNotification m_Instance;
 
+        [Serializable]
+        private class PersistedIds
+        {
+            public List<int> Ids = new List<int>();
+        }
+
         private void Start()
         {
             Initialise();
@@ -143,11 +149,11 @@ namespace GARRAREX.LocalNotification
             }
             else
             {
-                toPersist = JsonUtility.FromJson<List<int>>(PlayerPrefManager.GetString(key));
+                toPersist = JsonUtility.FromJson<PersistedIds>(PlayerPrefManager.GetString(key)).Ids;
             }
             
             toPersist.Add(notificationIdentifier);
-            PlayerPrefManager.Set(key, JsonUtility.ToJson(toPersist), true);
+            PlayerPrefManager.Set(key, JsonUtility.ToJson(new PersistedIds { Ids = toPersist }), true);
         }
 
         /// <summary>
@@ -160,7 +166,7 @@ namespace GARRAREX.LocalNotification
             if (!PlayerPrefManager.HasKey(forKey))
                 return;
             
-            List<int> toPersist = JsonUtility.FromJson<List<int>>(PlayerPrefManager.GetString(forKey));
+            List<int> toPersist = JsonUtility.FromJson<PersistedIds>(PlayerPrefManager.GetString(forKey)).Ids;
             // Iterates a copy because Remove changes the list. Each duplicate in the copy removes
             // one occurrence.
             foreach (var id in toPersist.ToArray())
@@ -173,7 +179,7 @@ namespace GARRAREX.LocalNotification
                 }
             }
             
-            PlayerPrefManager.Set(forKey, JsonUtility.ToJson(toPersist), true);
+            PlayerPrefManager.Set(forKey, JsonUtility.ToJson(new PersistedIds { Ids = toPersist }), true);
         }
 
         public bool NotificationDelivered(int id)
