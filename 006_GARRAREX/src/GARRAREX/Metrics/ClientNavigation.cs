@@ -144,8 +144,11 @@ namespace GARRAREX.Metrics
             // is leaving.
             if (!enter)
             {
-                // Pops the top of the stack whatever source is being exited.
-                ClientNavigationUtils.PopSource();
+                // Pops the top of the stack whatever source is being exited; an empty stack has nothing to pop.
+                if (ClientNavigationUtils.CurrentSource != eSource.none)
+                {
+                    ClientNavigationUtils.PopSource();
+                }
                 UpdatePath(source.ToString(), false);
             }
 
