@@ -38,7 +38,7 @@ namespace GARRAREX.Metrics
 		/// <summary>
 		/// Only values 0 to 2 have a name in the list. None is -1 and has no entry.
 		/// </summary>
-		private void SetUserIdType(UserIdType value) { parameters["user_id_type"] = _usedIdTypes[(int)value]; }
+		private void SetUserIdType(UserIdType value) { if (value != UserIdType.None) parameters["user_id_type"] = _usedIdTypes[(int)value]; }
 		private void SetTimestamp (long timestamp) { parameters["timestamp"] = timestamp; }
 		private void SetGameSessionId(string value) {parameters["game_session_id"] = value;}
 		private void SetVendorIdHash(string value) {parameters["vendor_id_hash"] = value;}
