@@ -496,8 +496,11 @@ public class PhotoModeHelper : MonoBehaviour, ICameraScreenDragListener
         {
             for (int i = 0; i < m_ActorList.Count; i++)
             {
-                m_ActorList[i].Controller.ActivatePhotoCollider(false);
-                m_ActorList[i].Controller.ActivateCollider(true);
+                if (m_ActorList[i] != null)
+                {
+                    m_ActorList[i].Controller.ActivatePhotoCollider(false);
+                    m_ActorList[i].Controller.ActivateCollider(true);
+                }
             }
             m_ActorList.Clear();
         }
@@ -552,7 +555,7 @@ public class PhotoModeHelper : MonoBehaviour, ICameraScreenDragListener
         for (int i = 0; i < m_ActorList.Count; i++)
         {
             // Actors match on the hit collider's own object, and a diving actor can't be toggled.
-            if (m_ActorList[i].gameObject == raycastGo &&
+            if (m_ActorList[i] != null && m_ActorList[i].gameObject == raycastGo &&
                 m_ActorList[i].Controller.GetComponent<AnimationController>().AnimState != AnimationController.eAnimState.Dive)
             {
                 // Expressions follow the new play state.
