@@ -143,7 +143,10 @@ namespace GARRAREX.Snapshot
             string filepath = ZString.Format("{0}/{1}", path, m_SaveData.m_Title);
 
             if ( File.Exists(filepath) )
+            {
+                OnMediaSavedCallback(false, filepath);
                 return;
+            }
 
             try
             {
@@ -200,6 +203,7 @@ namespace GARRAREX.Snapshot
             {
                 OnMediaSavedCallback(false, string.Empty);
                 Services.UIManager.Pop(m_NeverAskPopup);
+                m_NeverAskPopup = null;
             }, false);
             // Stays open while the user is in settings; the Granted branch or Cancel removes it.
             popupData.AutoDismiss = false;
@@ -209,7 +213,7 @@ namespace GARRAREX.Snapshot
 
         static void RequestNativePermissions()
         {
-            NativeGallery.Permission permission = NativeGallery.RequestPermission(NativeGallery.PermissionType.Write, NativeGallery.MediaType.Video);
+            NativeGallery.Permission permission = NativeGallery.RequestPermission(NativeGallery.PermissionType.Write, NativeGallery.MediaType.Image);
             
             LogService.Log(ZString.Format("CAPTURE: RequestNativePermissions: permission: {0}", permission ));
 
