@@ -203,22 +203,22 @@ namespace GARRAREX.Snapshot
                 {
                     foreach (var fuzzyDisable in filter.FuzzyDisable)
                     {
-                        bool didMatchDevice = fuzzyDisable.Device != null && SystemInfo.deviceModel.Contains(fuzzyDisable.Device.ToLower());
+                        bool didMatchDevice = fuzzyDisable.Device != null && SystemInfo.deviceModel.ToLower().Contains(fuzzyDisable.Device.ToLower());
                         bool didMatchGpu = fuzzyDisable.Gpu != null && SystemInfo.graphicsDeviceName.ToLower().Contains(fuzzyDisable.Gpu.ToLower());
 
                         // When an entry names both a device and a GPU, the filter is disabled only
                         // if both match.
                         if (!string.IsNullOrEmpty(fuzzyDisable.Device) && !string.IsNullOrEmpty(fuzzyDisable.Gpu))
                         {
-                            return !(didMatchDevice && didMatchGpu);
+                            if (didMatchDevice && didMatchGpu) return false;
                         }
                         else if (!string.IsNullOrEmpty(fuzzyDisable.Device))
                         {
-                            return !didMatchDevice;
+                            if (didMatchDevice) return false;
                         }
                         else if (!string.IsNullOrEmpty(fuzzyDisable.Gpu))
                         {
-                            return !didMatchGpu;
+                            if (didMatchGpu) return false;
                         }
                     }
                 }
@@ -438,6 +438,10 @@ namespace GARRAREX.Snapshot
                 {
                     if (m_TextureAlpha == null || m_TextureAlpha.width != width || m_TextureAlpha.height != height)
                     {
+                        if (m_TextureAlpha != null)
+                        {
+                            Destroy(m_TextureAlpha);
+                        }
                         m_TextureAlpha = new Texture2D(width, height, TextureFormat.ARGB32, false);
                     }
                     tex = m_TextureAlpha;
@@ -577,6 +581,7 @@ namespace GARRAREX.Snapshot
 
                 if (mainCamera == null)
                 {
+                    Destroy(cameraPrefab);
                     return null;
                 }
 
