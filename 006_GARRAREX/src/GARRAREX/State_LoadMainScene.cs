@@ -537,7 +537,14 @@ namespace GARRAREX
             {
                 // The wait is capped at 30 seconds. On timeout, WithCancellation ends the await
                 // with OperationCanceledException.
-                await Services.EnhancedGraphicsController.LoadConfiguration().WithCancellation(ct.Timeout(timeout));
+                try
+                {
+                    await Services.EnhancedGraphicsController.LoadConfiguration().WithCancellation(ct.Timeout(timeout));
+                }
+                catch (OperationCanceledException)
+                {
+                    LogService.LogError("Enhanced graphics configuration load timed out.");
+                }
             }
 
             ct.Reset();
@@ -1032,8 +1039,8 @@ namespace GARRAREX
                 }
             }
 
-            // Equal counts, including none of either, give "both".
-            string userGender = femaleConfigs == maleConfigs ? "both" : femaleConfigs > 0 ? "female" : "male";
+            // Owning avatars of both genders gives "both".
+            string userGender = femaleConfigs > 0 && maleConfigs > 0 ? "both" : femaleConfigs > 0 ? "female" : "male";
 
             string currentAvaGender = "";
             if (Services.User.CurrentConfig != null)
