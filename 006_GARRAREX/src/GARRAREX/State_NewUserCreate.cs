@@ -90,7 +90,7 @@ namespace GARRAREX
                     StateAvakinWait().Forget();
                     break;
                 case State.Complete:
-                    m_LoadingScreen.UpdatePercent(100.0f);
+                    m_LoadingScreen?.UpdatePercent(100.0f);
                     StateComplete();
                     break;
                 default:
@@ -183,6 +183,11 @@ namespace GARRAREX
                     m_OwningManager.PopExact<State_NewUserCreate>();
                     m_LaunchData.TriggerFailure();
                 }
+            }
+            else
+            {
+                m_OwningManager.PopExact<State_NewUserCreate>();
+                m_LaunchData.TriggerFailure();
             }
             timeline.Dispose();
         }
