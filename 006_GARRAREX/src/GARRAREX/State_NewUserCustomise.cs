@@ -28,6 +28,8 @@ namespace GARRAREX
 
         private bool IsProcessConfig { get; set; } = false;
 
+        private Panel_LoadingTransition LoadingTransition { get; set; }
+
         private string CategoryID { get; set; }
         private string CurrentCategory { get; set; }
         private string CurrentSubCategory { get; set; }
@@ -70,6 +72,7 @@ namespace GARRAREX
         {
             base.OnExit();
             
+            BaseItemPickerDataHolder.OnItemDataFiltered -= HandleItemDataFiltered;
             Services.UIManager.Pop<Panel_NewUserCustomise>(true);
         }
 
@@ -121,7 +124,9 @@ namespace GARRAREX
             data.Snap = ItemPickerData.SnapType.SnapToFirst;
             data.NextButtonText = LocalisationKeys.Next.Localise();
             data.NoItemsText = LocalisationKeys.ItemPickerNoItems.Localise();
-            BaseItemPickerDataHolder.OnItemDataFiltered += () => panelLoadingTransition?.TriggerDelay();
+            LoadingTransition = panelLoadingTransition;
+            BaseItemPickerDataHolder.OnItemDataFiltered -= HandleItemDataFiltered;
+            BaseItemPickerDataHolder.OnItemDataFiltered += HandleItemDataFiltered;
 
             var setupData = new ItemPickerSetupData
             {
@@ -213,8 +218,19 @@ namespace GARRAREX
             // Stays set for the whole await, so repeat Next presses are ignored while a check
             // runs.
             IsProcessConfig = true;
-            await ProcessConfigValidation();
-            IsProcessConfig = false;
+            try
+            {
+                await ProcessConfigValidation();
+            }
+            finally
+            {
+                IsProcessConfig = false;
+            }
+        }
+
+        private void HandleItemDataFiltered()
+        {
+            LoadingTransition?.TriggerDelay();
         }
 
         private async UniTask ProcessConfigValidation()

@@ -100,6 +100,7 @@ namespace GARRAREX
 
         protected override void OnExit()
         {
+            BaseItemPickerDataHolder.OnItemDataFiltered -= PopFilterSpinner;
             Services.UIManager.Pop<Panel_NewUserSelection>(true);
             Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
         }
@@ -343,7 +344,8 @@ namespace GARRAREX
             data.Snap = ItemPickerData.SnapType.SnapToFirst;
             data.NextButtonText = LocalisationKeys.Done.Localise();
             data.NoItemsText = Localisation.GetText("ItemPicker_NoItems");
-            BaseItemPickerDataHolder.OnItemDataFiltered += () => Services.UIManager.PopSpinner("Filter");
+            BaseItemPickerDataHolder.OnItemDataFiltered -= PopFilterSpinner;
+            BaseItemPickerDataHolder.OnItemDataFiltered += PopFilterSpinner;
 
             var setupData = new ItemPickerSetupData
             {
@@ -416,6 +418,8 @@ namespace GARRAREX
             };
             transitionPanel.Play(false);
         }
+
+        private static void PopFilterSpinner() => Services.UIManager.PopSpinner("Filter");
 
         private static void OnTermsPressed()
         {
