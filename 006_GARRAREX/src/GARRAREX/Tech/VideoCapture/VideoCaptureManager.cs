@@ -74,7 +74,7 @@ namespace GARRAREX.Tech.VideoCapture
         /// </summary>
         protected void LateUpdate()
         {
-            if (m_isRecording)
+            if (m_isRecording && m_sourceUnityCamera != null)
             {
                 UpdateCamera(m_sourceUnityCamera);
             }
@@ -98,7 +98,8 @@ namespace GARRAREX.Tech.VideoCapture
 
                 m_WaitingForCaptureToStart = false;
                 SuspendCapture = false;
-                StartCaptureVideo(camera, captureResolution, bitrate, enableAudioCapture, useCamera, saveResultCallback);
+                if (m_isRecording)
+                    StartCaptureVideo(camera, captureResolution, bitrate, enableAudioCapture, useCamera, saveResultCallback);
             }
         }
         
@@ -174,6 +175,11 @@ namespace GARRAREX.Tech.VideoCapture
 
                 // Callbacks accumulate until a result is delivered, then the list is cleared.
                 m_saveResultCallback += saveResultCallback;
+            }
+            else
+            {
+                m_isRecording = false;
+                saveResultCallback.AttemptInvoke(false, "", "VIDEO_CAPTURE: StartCapture : camera == null");
             }
         }
 
@@ -273,6 +279,7 @@ namespace GARRAREX.Tech.VideoCapture
             // Unsupported hardware reports a failure and starts nothing.
             if (!DeviceSupportsVideoCapture())
             {
+                m_saveResultCallback += saveResultCallback;
                 OnVideoCaptureFailure("", "VIDEO_CAPTURE: StartCapture : DeviceSupportsVideoCapture( ) == false");
                 return;
             }
