@@ -24,7 +24,7 @@ namespace GARRAREX.Testing
         {
             base.PopulateFields(dict, detailed);
             dict["Interactable"] = Interactable;
-            dict["TargetGraphic"] = TargetGraphic.ToString();
+            dict["TargetGraphic"] = TargetGraphic != null ? TargetGraphic.ToString() : null;
         }
     }
 }
