@@ -145,7 +145,7 @@ namespace GARRAREX.Tutorial
         /// </summary>
         public bool GivesRewards()
         {
-                foreach (Dictionary<string, object> step  in StepData)
+                foreach (Dictionary<string, object> step  in StepData ?? new List<Dictionary<string, object>>())
                 {
                         step.GetValidEntry("Enabled", out bool stepEnabled, true);
 
@@ -168,7 +168,7 @@ namespace GARRAREX.Tutorial
         {
                 List<string>  returnData = new List<string>();
                 
-                foreach (Dictionary<string, object> step  in StepData)
+                foreach (Dictionary<string, object> step  in StepData ?? new List<Dictionary<string, object>>())
                 {
                         step.GetValidEntry("Enabled", out bool stepEnabled, true);
 
@@ -419,7 +419,7 @@ namespace GARRAREX.Tutorial
                         TutorialType.Button => Enabled && Button != null && Button!.isActiveAndEnabled,
                         TutorialType.Image  => Enabled && Image != null,
                         TutorialType.HitArea=> Enabled && HitArea != null,
-                        TutorialType.Info   => Enabled && Localisation.Count > 0,
+                        TutorialType.Info   => Enabled && HasLocalisation(),
                         TutorialType.Reward => Enabled && !string.IsNullOrEmpty(Reward) && !HasCollectReward(),
                         _                   => false
                 };
@@ -546,7 +546,7 @@ namespace GARRAREX.Tutorial
         
         public bool HasLocalisation()
         {
-                return Localisation.Count > 0;
+                return Localisation != null && Localisation.Count > 0;
         }
 
         /// <summary>
