@@ -349,7 +349,7 @@ namespace GARRAREX.Tutorial
             await future.ToUniTask();
             
             // On failure the list is left as it is and tutorial data still loads.
-            if (!future.IsDone)
+            if (!future.IsSuccess)
             {
                 DebugAssert.Message("Failed to load tutorial progression data");
                 return UserStatus.NoTutorialData;
@@ -706,10 +706,11 @@ namespace GARRAREX.Tutorial
         
         private async UniTask ProcessState()
         {
+            var token = ProcessCancelToken.Token;
             while (true)
             {
                 // Polls every 100 ms for an active tracked state.
-                await UniTask.Delay(100);
+                await UniTask.Delay(100, cancellationToken: token);
                 if (StateTracker.Count == 0) continue;
                 
                 var currentState = Services.GameStateManager.GetCurrentState<State>();
@@ -722,7 +723,7 @@ namespace GARRAREX.Tutorial
                     // state is running. Each pass takes at least 700 ms.
                     while (true)
                     {
-                        await UniTask.Delay(500);
+                        await UniTask.Delay(500, cancellationToken: token);
                         
                         var stateWait = tutorialSetup.IsStateWait(out string stateWaitName);
                         if (stateWait)
@@ -731,7 +732,7 @@ namespace GARRAREX.Tutorial
                             continue;
                         }
                         
-                        await UniTask.Delay(100);
+                        await UniTask.Delay(100, cancellationToken: token);
                         var panelWait = tutorialSetup.IsPanelWait(out string panelWaitName);
                         if (panelWait)
                         {
@@ -739,7 +740,7 @@ namespace GARRAREX.Tutorial
                             continue;
                         }
                         
-                        await UniTask.Delay(100);
+                        await UniTask.Delay(100, cancellationToken: token);
                         if (currentState.Internal != State.InternalState.Running) continue;
                         
                         break;
@@ -903,6 +904,7 @@ namespace GARRAREX.Tutorial
             if (settings != null)
             {
                 settings.GetValidEntry("user_settings", out Dictionary<string,object> userSetting,null);
+                userSetting ??= new Dictionary<string,object>();
                 userSetting["sc"] = false;
                 settings["user_settings"] = userSetting;
                 settings["StreamingQuestion"] = new Dictionary<string,object>{{"showed", false}};
