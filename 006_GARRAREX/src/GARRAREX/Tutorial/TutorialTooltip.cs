@@ -172,7 +172,7 @@ namespace GARRAREX.Tutorial
 
         /// <summary>
         /// A tooltip corner past a panel edge moves the tooltip by that overshoot, measured in UI
-        /// camera screen coordinates. Corners are read once, before any move.
+        /// camera screen coordinates. Corners are read again before each corner is checked.
         /// </summary>
         private void CheckScreenBoundaries(RectTransform screenRect)
         {
@@ -186,6 +186,7 @@ namespace GARRAREX.Tutorial
             
             for (var i = 0; i < tooltipCorners.Length; i++)
             {
+                m_TooltipRect.GetWorldCorners(tooltipCorners);
                 if (tooltipCorners[i].x < screenCorners[0].x)
                 {
                     var tooltipCorner = Services.UIManager.UICamera.WorldToScreenPoint(tooltipCorners[i]);
