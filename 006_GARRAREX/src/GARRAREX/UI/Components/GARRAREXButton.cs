@@ -635,24 +635,24 @@ namespace GARRAREX.UI.Components
 
             m_LastReleaseTime = 0;
 
-            DOTween.Kill(m_PressTween);
+            m_PressTween?.Kill();
             m_PressTween = null;
 
-            DOTween.Kill(m_ReleaseTween);
+            m_ReleaseTween?.Kill();
             m_ReleaseTween = null;
-            DOTween.Kill(m_ReleaseHoverTween);
+            m_ReleaseHoverTween?.Kill();
             m_ReleaseHoverTween = null;
 
-            DOTween.Kill(m_HoverTween);
+            m_HoverTween?.Kill();
             m_HoverTween = null;
 
-            DOTween.Kill(m_HoverBorderTween);
+            m_HoverBorderTween?.Kill();
             m_HoverBorderTween = null;
 
-            DOTween.Kill(m_HoverExitTween);
+            m_HoverExitTween?.Kill();
             m_HoverExitTween = null;
 
-            DOTween.Kill(m_HoverBorderExitTween);
+            m_HoverBorderExitTween?.Kill();
             m_HoverBorderExitTween = null;
 
             if (m_HoverHighlightBorder != null)
@@ -935,7 +935,7 @@ namespace GARRAREX.UI.Components
             }
             if (m_TweenTarget != null)
             {
-                DOTween.Kill(m_PressTween);
+                m_PressTween?.Kill();
                 // Without m_OverrideScaleAmount the press always scales to 0.9 whatever
                 // m_PressScaleAmount holds.
                 float scale = m_OverrideScaleAmount ? m_PressScaleAmount : PRESS_SCALE_AMOUNT;
@@ -949,7 +949,7 @@ namespace GARRAREX.UI.Components
 
         private void OnPressTweenComplete()
         {
-            DOTween.Kill(m_PressTween);
+            m_PressTween?.Kill();
             m_PressTween = null;
 
             // Handles a release that came while the press tween ran; ReleaseTween returned early
@@ -1013,9 +1013,9 @@ namespace GARRAREX.UI.Components
         {
             if (m_HoverHighlightBorder != null)
             {
-                m_HoverHighlightBorder.color = m_HoverHighlightBorder.color.SetAlpha(show ? 1 : 0);
+                DOTween.Kill(m_HoverHighlightBorder);
 
-                m_HoverBorderExitTween = m_HoverHighlightBorder.DOColor(m_HoverHighlightBorder.color, show ? HOVER_DURATION_TRUE : HOVER_DURATION_FALSE);
+                m_HoverBorderExitTween = m_HoverHighlightBorder.DOColor(m_HoverHighlightBorder.color.SetAlpha(show ? 1 : 0), show ? HOVER_DURATION_TRUE : HOVER_DURATION_FALSE);
             }
         }
 
@@ -1098,7 +1098,7 @@ namespace GARRAREX.UI.Components
             m_Pressing = false;
             m_PointerUp = false;
 
-            DOTween.Kill(m_PressTween);
+            m_PressTween?.Kill();
             m_PressTween = null;
 
             if (invoke && !isDouble)
@@ -1152,6 +1152,7 @@ namespace GARRAREX.UI.Components
             // leaves a half-faded group.
             DOTween.Kill(m_DisableTween, true);
             DOTween.Kill(m_DisableCanvasGroup, true);
+            PopulateDisableEffect();
             // Reads as (CanvasGroup with a group) || Alternative; Alternative relies on
             // PopulateDisableEffect having created the group.
             if (m_DisableType == eDisableType.CanvasGroup && m_DisableCanvasGroup != null || m_DisableType == eDisableType.Alternative)
