@@ -140,10 +140,11 @@ namespace GARRAREX.UI.Components
 
                 // The value is stored before the group is told, because the group's select-all
                 // recalculation reads this checkbox's new state.
+                bool wasSelected = Selected;
                 m_Value = state;
 
                 // The group adds 1 for Selected and subtracts 1 for any other new state.
-                if (m_ParentGroup != null)
+                if (m_ParentGroup != null && wasSelected != Selected)
                     m_ParentGroup.OnChildrenValueChange(m_Value == eState.Selected);
 
                 // Public event
