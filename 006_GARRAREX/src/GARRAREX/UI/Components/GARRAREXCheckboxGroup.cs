@@ -29,6 +29,11 @@ namespace GARRAREX.UI.Components
         private int m_SelectedCount;
 
         private bool m_Initialized = false;
+
+        /// <summary>
+        /// True while the select-all state is being synchronised from the children
+        /// </summary>
+        private bool m_UpdatingSelectAll = false;
         #endregion
 
         #region Control
@@ -55,7 +60,11 @@ namespace GARRAREX.UI.Components
 
             // Update all check box state
             if (m_SelectAllCheckbox != null)
+            {
+                m_UpdatingSelectAll = true;
                 m_SelectAllCheckbox.SetStateValue(GetState());
+                m_UpdatingSelectAll = false;
+            }
         }
 
         /// <summary>
@@ -66,7 +75,8 @@ namespace GARRAREX.UI.Components
         {
             // Else set all children to the same value
             for (int i = 0; i < m_Children.Count; i++)
-                m_Children[i].SetSelected(selected);
+                if (m_Children[i] != null)
+                    m_Children[i].SetSelected(selected);
         }
 
         /// <summary>
@@ -126,6 +136,9 @@ namespace GARRAREX.UI.Components
         /// <param name="selected"></param>
         private void OnSelectAllValueChanged(bool selected)
         {
+            if (m_UpdatingSelectAll)
+                return;
+
             SetChildrenValue(selected);
         }
         #endregion
@@ -138,17 +151,24 @@ namespace GARRAREX.UI.Components
         private GARRAREXCheckbox.eState GetState()
         {
             var toggleVelue = false;
+            var hasReference = false;
 
-            // The last child sets the reference value, and any other child that differs makes the
+            // The last non-null child sets the reference value, and any other child that differs makes the
             // result Indeterminate. For example, [Selected, Selected, NotSelected] gives
             // Indeterminate. An empty list gives NotSelected.
             for (int i = m_Children.Count - 1; i >= 0; --i)
             {
-                if (i == m_Children.Count - 1)
+                if (m_Children[i] == null)
+                {
+                    continue;
+                }
+
+                if (!hasReference)
                 {
                     toggleVelue = m_Children[i].Selected;
+                    hasReference = true;
                 }
-                else if (m_Children[i] != null && m_Children[i].Selected != toggleVelue)
+                else if (m_Children[i].Selected != toggleVelue)
                 {
                     // Both values are in conflict state is indeterminate
                     return GARRAREXCheckbox.eState.Indeterminate;
@@ -177,6 +197,7 @@ namespace GARRAREX.UI.Components
                 SetSelectAll(m_SelectAllCheckbox);
             }
             
+            m_SelectedCount = 0;
             for (int i = 0; i < m_Children.Count; i++)
             {
                 if (m_Children[i] == null)
@@ -185,6 +206,9 @@ namespace GARRAREX.UI.Components
                 }
 
                 m_Children[i].SetParent(this);
+
+                if (m_Children[i].Selected)
+                    ++m_SelectedCount;
             }
 
             m_Initialized = true;
