@@ -196,6 +196,9 @@ namespace GARRAREX.UI.Components
         {
             base.OnEnable();
 
+            // Any coroutine from before a disable was stopped with it.
+            m_UpdateColourCR = null;
+
             // A pick that arrived before the component was enabled is applied now.
             if (false == m_PointerPosition.HasValue)
                 return;
@@ -268,8 +271,8 @@ namespace GARRAREX.UI.Components
         /// <returns></returns>
         private Vector2 GetAdjustedUV(Vector2 uv, Vector4 mask)
         {
-            uv.x = mask.x + (uv.x * (mask.w - mask.x));
-            uv.y = mask.y + (uv.y * (mask.z - mask.y));
+            uv.x = mask.x + (uv.x * (mask.z - mask.x));
+            uv.y = mask.y + (uv.y * (mask.w - mask.y));
             return uv;
         }
 
