@@ -145,8 +145,8 @@ namespace GARRAREX.UI.Components
         {
             return m_TemplateCells.Find(item =>
             {
-                return item.cellIdentifier.Equals(cellID);
-            }) ?? m_TemplateCells[0];
+                return item != null && item.cellIdentifier.Equals(cellID);
+            }) ?? m_TemplateCells.Find(item => item != null);
         }
 
         /// <summary>
