@@ -81,7 +81,7 @@ namespace GARRAREX.UI.Components
 				dict["TextureUVFlipY"] = TextureUVFlipY;
 				dict["ReleaseDynamicSpriteOnDisable"] = ReleaseDynamicSpriteOnDisable;
 				dict["PreserveSliceAspect"] = PreserveSliceAspect;
-				dict["UVRect"] = UVRect;
+				dict["UVRect"] = UVRect.ToString();
 			}
 		}
 
@@ -1040,6 +1040,7 @@ namespace GARRAREX.UI.Components
 		private void SetLocalSVGInternal(SVGSO svgSO, bool disposeSetSvg, bool disposeUri)
 		{
 			Dispose(true, true, true, disposeSetSvg, true, disposeUri);
+			m_SetSVGSO = svgSO;
 
 			if (svgSO != null)
 			{
@@ -1109,6 +1110,7 @@ namespace GARRAREX.UI.Components
 			catch (Exception e)
 			{
 				LogService.LogError(ZString.Format("GARRAREXImage.LoadImageInternal - Failed to parse image url ({0}) - {1}", path, e.Message));
+				callback.AttemptInvoke(false);
 				return;
 			}
 
@@ -1209,7 +1211,7 @@ namespace GARRAREX.UI.Components
 									if (task.Success)
 									{
 										// Update texture
-										SetDynamicSprite(task.Get());
+										SetDynamicSpriteInternal(task.Get(), false);
 									}
 
 									// setLoadingState is false because the dynamic sprite's
@@ -1332,7 +1334,7 @@ namespace GARRAREX.UI.Components
 								// This must come after SetTexture. SetTexture runs Dispose, which
 								// unloads whatever m_ProfileUserId names, so setting the id first
 								// would unload the image just received.
-								m_ProfileUserId = m_ProfileLoadId;
+								m_ProfileUserId = userId;
 								m_ProfileLoadId = string.Empty;
 
 								ImageLoaded(sprite != null, callback, settings);
@@ -1643,6 +1645,8 @@ namespace GARRAREX.UI.Components
 				m_ProfileUserId = null;
 			}
 
+			m_ProfileLoadId = string.Empty;
+
 			if (m_DynamicSpriteLoadTask != null)
 			{
 				m_DynamicSpriteLoadTask.Dispose();
@@ -1778,6 +1782,7 @@ namespace GARRAREX.UI.Components
 				yield return null;
 			}
 
+			m_WaitForSpriteTextureCR = null;
 			SetVerticesDirty();
 		}
 
@@ -2076,6 +2081,8 @@ namespace GARRAREX.UI.Components
 			{
 				texture.wrapMode = expectedMode;
 			}
+
+			s_UVTransformMatrix = GetUVMatrix(m_TextureUVRotation, new Vector4(0, 0, 1, 1));
 
 			switch (type)
 			{
