@@ -177,7 +177,7 @@ namespace GARRAREX.UI.Components
                 dict["ContentType"] = ContentType.ToString();
                 dict["InputType"] = InputType.ToString();
                 dict["LineType"] = LineType.ToString();
-                dict["CharacterValidation"] = CharacterValidation;
+                dict["CharacterValidation"] = CharacterValidation.ToString();
                 dict["AllowEmoji"] = AllowEmoji;
                 dict["EmojiLimit"] = EmojiLimit;
                 dict["SubmitOnlyOnEnter"] = SubmitOnlyOnEnter;

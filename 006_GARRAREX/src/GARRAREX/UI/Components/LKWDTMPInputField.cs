@@ -66,7 +66,7 @@ namespace GARRAREX.UI.Components {
         dict["ContentType"] = ContentType.ToString();
         dict["InputType"] = InputType.ToString();
         dict["LineType"] = LineType.ToString();
-        dict["CharacterValidation"] = CharacterValidation;
+        dict["CharacterValidation"] = CharacterValidation.ToString();
         dict["LockBackButton"] = LockBackButton;
         dict["AllowEmoji"] = AllowEmoji;
         dict["EmojiLimit"] = EmojiLimit;
