@@ -77,6 +77,7 @@ namespace GARRAREX.UI.Components
                 Vector2 newSize = GetComponent<RectTransform>().sizeDelta;
                 newSize.x = m_MaxWidth;
                 GetComponent<RectTransform>().sizeDelta = newSize;
+                preferredWidth = m_MaxWidth;
             }
         }
     }
