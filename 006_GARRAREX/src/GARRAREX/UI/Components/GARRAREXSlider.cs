@@ -51,6 +51,7 @@ namespace GARRAREX.UI.Components
 
         public override void OnPointerUp(UnityEngine.EventSystems.PointerEventData eventData)
         {
+            base.OnPointerUp(eventData);
             if (m_SmoothWholeNumber)
             {
                 // Math.Round rounds halves to even, so 2.5 becomes 2 and 3.5 becomes 4. Assigning
