@@ -248,7 +248,7 @@ namespace GARRAREX.UI.Components
 		public void AnimateNumeralText(int from, int to, float duration, Ease ease = Ease.Linear)
 		{
 			text = from.ToString();
-			m_TextAnimationValue = 0f;
+			m_TextAnimationValue = from;
 			// Each step shows the floored value, so 41.7 displays as "41".
 			DOTween.To(()=> m_TextAnimationValue, x=> { m_TextAnimationValue = x; text = Mathf.FloorToInt(m_TextAnimationValue).ToString(); }, to, duration).SetEase(ease).Play();
 		}
