@@ -354,7 +354,7 @@ namespace GARRAREX.UI.Components
         public void AnimateNumeralText(int from, int to, float duration, Ease ease = Ease.Linear)
         {
             text = from.ToString();
-            m_TextAnimationValue = 0f;
+            m_TextAnimationValue = from;
             
             DOTween.To(() => m_TextAnimationValue, (x) =>
             {
@@ -388,7 +388,7 @@ namespace GARRAREX.UI.Components
 
         public override void CalculateLayoutInputVertical()
         {
-            base.CalculateLayoutInputHorizontal();
+            base.CalculateLayoutInputVertical();
             if(m_AutoRefreshMaxExtent)
             {
                 RefreshMaxExtent();
@@ -657,7 +657,7 @@ namespace GARRAREX.UI.Components
                 m_IsRTLWrappingDirty = m_ProcessedText.Value.IsRTL;
             }
 
-            if (!m_IsRenderingTextDirty)
+            if (!m_IsRenderingTextDirty && !m_IsRTLWrappingDirty)
             {
                 return;
             }
