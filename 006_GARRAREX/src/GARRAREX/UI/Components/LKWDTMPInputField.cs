@@ -298,6 +298,7 @@ namespace GARRAREX.UI.Components {
     Coroutine m_InputFocusedCoroutine;
 
     protected override void Awake() {
+      base.Awake();
       if (m_TextComponent != null) {
         if (m_TextComponent is GARRAREXTextMeshProUGUI text) {
           text.CheckRTL = true;
@@ -318,6 +319,10 @@ namespace GARRAREX.UI.Components {
 
       if (Services.Ref.PromptManager.Exists) {
         Services.PromptManager.EnableButtonPrompts(this);
+      }
+
+      if (IsSelected && Services.Ref.CameraManager.Exists) {
+        Services.CameraManager.EnableKeyboardControls();
       }
 
       base.OnDestroy();
@@ -362,6 +367,15 @@ namespace GARRAREX.UI.Components {
 
       // Stops the wait for refocus, so a disabled field cannot re-run OnSelected later.
       ActivateFocusCoroutine(false);
+
+      if (DeselectCoroutine != null) {
+        DeselectCoroutine = null;
+        Services.ApplicationTabHandler.EnableTabbing(this);
+        Services.CameraManager.EnableKeyboardControls();
+        Services.PromptManager.EnableButtonPrompts(this);
+        IsSelected = false;
+        OnSelectedEvent.AttemptInvoke(false);
+      }
     }
 
     public override void OnSelect(BaseEventData eventData) {
