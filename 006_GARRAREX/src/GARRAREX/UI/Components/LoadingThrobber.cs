@@ -31,7 +31,10 @@ namespace GARRAREX.UI.Components
                 // Spins a full turn every ROTATION_SPEED seconds, forever and at constant speed.
                 // FastBeyond360 makes the -360 target a real turn rather than no change.
                 if (active)
+                {
+                    m_Throbber.DOKill();
                     m_Throbber.DOLocalRotate(m_Rotation, ROTATION_SPEED, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1);
+                }
                 else
                     m_Throbber.DOKill(true);
             }

@@ -60,6 +60,7 @@ namespace GARRAREX.UI.Panels
                 m_LoadingThrobber.gameObject.SetActive(true);
                 // One full turn per second at a linear rate, looping forever (-1). FastBeyond360
                 // makes -360 a full turn rather than no rotation.
+                m_LoadingThrobber.DOKill();
                 m_LoadingThrobber.DORotate(new Vector3(0, 0, -360), 1f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1);
             }
             else
