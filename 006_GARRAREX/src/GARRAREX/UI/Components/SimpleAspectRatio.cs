@@ -41,7 +41,7 @@ namespace GARRAREX.UI.Components
 
             // When the ratio is left at zero, it comes from the image texture as width over
             // height, so 512x256 gives 2. Without an image it falls back to square.
-            if (m_AspectMode == AspectRatioFitter.AspectMode.EnvelopeParent && m_AspectRatio == 0)
+            if (m_AspectRatio == 0)
             {
                 GARRAREXImage image = GetComponent<GARRAREXImage>();
                 if (image != null)
