@@ -59,9 +59,9 @@ namespace GARRAREX.UI.Components
                 else
                 {
                     m_Stars[i].SetActive(true);
-                    // Without animation, the finish handler runs once per star, so the
-                    // show-finished event fires once for each star.
-                    OnShowAnimFinished();
+                    // Without animation, the finish handler runs once, after the last star.
+                    if (i == m_Stars.Count - 1)
+                        OnShowAnimFinished();
                 }
             }
         }
@@ -86,7 +86,8 @@ namespace GARRAREX.UI.Components
                 else
                 {
                     m_Stars[i].SetActive(false);
-                    OnHideAnimFinished();
+                    if (i == m_Stars.Count - 1)
+                        OnHideAnimFinished();
                 }
             }
         }
