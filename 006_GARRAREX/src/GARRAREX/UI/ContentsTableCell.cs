@@ -106,6 +106,7 @@ namespace GARRAREX.UI
                         // Otherwise the unload would target the new id and leave the old
                         // subscription in place.
                         DestroyProfileImageTexture();
+                        DestroyTexture();
                         if (UIUtils.GetUserIdFromImagePath(out m_userId, cellSettings.ImageSettings.ImagePath) == true)
                         {
                             // The default picture is shown at full colour only when Load returns
@@ -227,7 +228,7 @@ namespace GARRAREX.UI
         private void OnImageLoadedEvent(bool lRequestResult, WebPImage image)
         {
             // A null image leaves the image object inactive, as Initialise left it.
-            if (image != null)
+            if (image != null && string.IsNullOrEmpty(m_userId))
             {
                 if(m_image != null)
                 {
