@@ -93,6 +93,10 @@ namespace GARRAREX.UI.CustomAdvert
 			if (!string.IsNullOrEmpty(data.MainImageUrl))
 			{
 				isRewarded = true;
+				if (m_MainWebP != null)
+				{
+					m_MainWebP.DisposeTexture();
+				}
 				m_MainWebP = new WebPImage(data.MainImageUrl);
 
 				m_MainWebP.LoadImage(SetImageCallback);
@@ -109,6 +113,10 @@ namespace GARRAREX.UI.CustomAdvert
 
 			if (!string.IsNullOrEmpty(data.CornerImageUrl))
 			{
+				if (m_CornerWebP != null)
+				{
+					m_CornerWebP.DisposeTexture();
+				}
 				m_CornerWebP = new WebPImage(data.CornerImageUrl);
 
 				m_CornerWebP.LoadImage(SetCornerImageCallback);
@@ -208,6 +216,18 @@ namespace GARRAREX.UI.CustomAdvert
 		public void OnButtonPressed()
 		{
 			OnButtonPressedEvent.AttemptInvoke();
+		}
+
+		private void OnDestroy()
+		{
+			if (m_MainWebP != null)
+			{
+				m_MainWebP.DisposeTexture();
+			}
+			if (m_CornerWebP != null)
+			{
+				m_CornerWebP.DisposeTexture();
+			}
 		}
 
 		#region Helper Methods
