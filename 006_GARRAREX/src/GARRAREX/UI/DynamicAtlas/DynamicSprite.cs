@@ -117,6 +117,10 @@ namespace GARRAREX.UI.DynamicAtlas
             // new sprite.
             if (changes.Texture || changes.UV)
             {
+                if (m_Sprite != null)
+                {
+                    UnityEngine.Object.Destroy(m_Sprite);
+                }
                 m_Sprite = GetSprite();
                 SpriteRefreshedEventHandler?.Invoke(this);
             }
@@ -130,6 +134,10 @@ namespace GARRAREX.UI.DynamicAtlas
         private void OnReleased(TextureSegment segment)
         {
             // The next Sprite read rebuilds it, which gives null unless the segment is loaded.
+            if (m_Sprite != null)
+            {
+                UnityEngine.Object.Destroy(m_Sprite);
+            }
             m_Sprite = null;
             SpriteRefreshedEventHandler?.Invoke(this);
         }
