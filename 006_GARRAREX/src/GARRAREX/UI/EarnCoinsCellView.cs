@@ -112,7 +112,10 @@ namespace GARRAREX.UI
             // this data fires.
             data.OnInteractabilityChanged = () =>
             {
-                Interactable = data.Interactable;
+                if (m_Data == data)
+                {
+                    Interactable = data.Interactable;
+                }
             };
         }
 
@@ -155,8 +158,14 @@ namespace GARRAREX.UI
                     loadingRT.DOSpin(2f).Goto(loadingTweenStartPoint);
                 }
 
+                EarnCoinsCellData requestData = m_Data;
                 LoadImageDelegate?.Invoke((Texture2D _texture, bool _success) =>
                 {
+                    if (m_Data != requestData)
+                    {
+                        return;
+                    }
+
                     if (_success == true)
                     {
                         // Re-entry with a loaded texture takes the else branch, which shows the
