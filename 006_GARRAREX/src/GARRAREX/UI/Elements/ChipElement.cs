@@ -56,6 +56,7 @@ namespace GARRAREX.UI.Elements
             if (m_RTCloseButton.gameObject.activeSelf != visible)
             {
                 m_RTCloseButton.gameObject.SetActive(visible);
+                SetLayoutDirty();
             }
         }
 
