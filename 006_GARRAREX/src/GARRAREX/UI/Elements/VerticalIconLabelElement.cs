@@ -57,6 +57,7 @@ namespace GARRAREX.UI.Elements
         public void SetIcon(string url, bool whiteIcon = false)
         {
             m_ImgIcon.LoadImage(url);
+            m_WhiteIcon = whiteIcon;
             SetDirty();
         }
 
