@@ -89,6 +89,10 @@ namespace GARRAREX.UI.Emoji
 
         public void SetLoadTask(DynamicAtlasHandler<EmojiSegment>.ImageLoadTask task)
         {
+            // A different task first releases the segment held under the current task.
+            if (m_LoadTask != task)
+                OnEmojiSegmentReleased(m_EmojiSegment);
+
             m_LoadTask = task;
             // The segment is applied only if the task already holds one.
             if (task.Get() != null)
@@ -146,7 +150,10 @@ namespace GARRAREX.UI.Emoji
                 if (component is EmojiText emojiText)
                     emojiText.SetVerticesDirty();
                 else if (component is TextMeshProUGUI textMeshPro)
+                {
                     textMeshPro.UpdateMeshPadding();
+                    textMeshPro.SetVerticesDirty();
+                }
             }
         }
 
