@@ -279,6 +279,11 @@ namespace GARRAREX.UI.Emoji
         {
             m_EmojiAtlasHandler?.Dispose();
             CloseZipFile();
+            if (Services.Ref.SmartFoxWrapper.Exists)
+            {
+                Services.SmartFoxWrapper.OnEnterRoom -= OnEnterRoom;
+                Services.SmartFoxWrapper.OnLeaveRoom -= OnLeaveRoom;
+            }
         }
 
 #endregion
@@ -1438,6 +1443,7 @@ namespace GARRAREX.UI.Emoji
             {
                 spriteAsset.name = atlas.Name;
                 spriteAsset.spriteSheet = atlas.GetTexture();
+                mat.SetTexture(ShaderUtilities.ID_MainTex, spriteAsset.spriteSheet);
                 m_SpriteAssetsLookup.Add(atlas, spriteAsset);
             }
 
