@@ -40,15 +40,19 @@ namespace GARRAREX.UI.Emoji
             // a sequence can never start with one.
             if (m_CurrentCharCount > 1)
             {
+                bool followsValidNode = m_ValidNodeCharCount + m_IgnoredSpecialCharCount == m_CurrentCharCount - 1;
+
                 if (IgnoreJoiner && c == Joiner)
                 {
-                    m_IgnoredSpecialCharCount++;
+                    if (followsValidNode)
+                        m_IgnoredSpecialCharCount++;
                     return true;
                 }
 
                 if (IgnoreValidator && c == Validator)
                 {
-                    m_IgnoredSpecialCharCount++;
+                    if (followsValidNode)
+                        m_IgnoredSpecialCharCount++;
                     return true;
                 }
             }
