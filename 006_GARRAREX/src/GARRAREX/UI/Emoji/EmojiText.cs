@@ -1388,7 +1388,10 @@ namespace GARRAREX.UI.Emoji
                 }
                 else
                 {
-                    DestroyImmediate(m_CanvasRenderer.gameObject);
+                    if (m_CanvasRenderer != null)
+                    {
+                        DestroyImmediate(m_CanvasRenderer.gameObject);
+                    }
                 }
             }
             
