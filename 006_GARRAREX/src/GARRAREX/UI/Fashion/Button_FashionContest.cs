@@ -119,6 +119,7 @@ namespace GARRAREX.UI.Fashion
 
             if (contest.EntryFee > 0)
             {
+                m_Cost.SetActive(true);
                 m_GARRAREXCost.Initialise(ShopItem.Types.eCostType.Coins, contest.EntryFee, false);
             }
             else
