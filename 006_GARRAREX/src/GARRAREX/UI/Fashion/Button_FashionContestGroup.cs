@@ -255,6 +255,7 @@ namespace GARRAREX.UI.Fashion
                         StopCoroutine(m_RunningCoroutine);
                         m_RunningCoroutine = null;
                     }
+                    yield break;
                 }
             }
         }
