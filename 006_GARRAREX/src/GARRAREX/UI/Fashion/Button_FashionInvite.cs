@@ -60,10 +60,15 @@ namespace GARRAREX.UI.Fashion
         private void OnDisable()
         {
             RemoveProfilePicture(true);
+            m_LoadedId = string.Empty;
         }
 
         public void Setup(Friend friend, System.Action<Button_FashionInvite, Friend> onSelected)
         {
+            if (m_Friend != null && m_Friend.SouqaID != friend.SouqaID && m_Friend.SouqaID == m_LoadedId)
+            {
+                RemoveProfilePicture(true);
+            }
             m_Friend = friend;
             m_TextOnline.text = m_Friend.Online ? Localisation.GetText("Online") : ZString.Format("{0}: {1}", Localisation.GetText("LastSeenTitle"), m_Friend.LastSeenString) ;
             // Offline rows use the line image's colour for the status text.
