@@ -61,6 +61,7 @@ namespace GARRAREX.UI.Fashion
         private GameObject m_VoteBadge;
         private WebPImage m_WebPImage;
         private Coroutine m_HintIconCoroutine;
+        private Coroutine m_UsernameCoroutine;
 
         public bool ShowLoadSpinner
         {
@@ -107,7 +108,9 @@ namespace GARRAREX.UI.Fashion
             // The hint is hidden instantly, with a zero duration, for the new pair.
             m_HintIcon.CrossFadeAlpha(0.0f, 0, true);
 
-            StartCoroutine(SetUsernameCoroutine());
+            if (m_UsernameCoroutine != null)
+                StopCoroutine(m_UsernameCoroutine);
+            m_UsernameCoroutine = StartCoroutine(SetUsernameCoroutine());
         }
 
         public void SetCardSprite(Sprite cardSprite, Sprite crownSprite)
