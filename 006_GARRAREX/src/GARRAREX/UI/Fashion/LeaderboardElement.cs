@@ -53,10 +53,10 @@ namespace GARRAREX.UI.Fashion
 
         public void Initialise(LeaderboardEntry entry, Action<LeaderboardElement, LeaderboardEntry> action, bool is43Device = false)
         {
+            RemoveProfilePicture();
             m_Entry = entry;
             gameObject.SetActive(true);
             LoadUserName();
-            LoadProfilePicture();
 
             //Enable Selection
             m_Canvas.alpha = 1;
@@ -97,8 +97,8 @@ namespace GARRAREX.UI.Fashion
         {
             // With no entry, any pending name lookup for the previous user is ignored when it
             // returns.
-            m_Entry = null;
             RemoveProfilePicture();
+            m_Entry = null;
             OnElementSelected = null;
             OnInviteAction = action;
             // The invite row can't be selected; only the invite button responds.
