@@ -42,6 +42,10 @@ namespace GARRAREX.UI.Fashion
         public void Initialise(StarPowerEntry entry, Action clickAction)
         {
             m_OnClickAction = clickAction;
+            if (entry != null)
+            {
+                RemoveProfilePicture();
+            }
             m_Entry = entry;
 
             // A null entry only replaces the click action; texts and picture keep whatever the
@@ -118,8 +122,11 @@ namespace GARRAREX.UI.Fashion
             }
             //The picture we have does not belong to us - kill it
             Services.ProfileImgManager.Unload(this, userID, OnProfilePictureDownloadedCallback);
-            // Unlike LeaderboardElement, this row always falls back to the default picture.
-            SetDefaultProfilePicture();
+            // Unlike LeaderboardElement, this row falls back to the default picture when its own picture fails.
+            if (m_Entry != null && m_Entry.UserID.ToString() == userID)
+            {
+                SetDefaultProfilePicture();
+            }
         }
 
         private void LoadUserName()
