@@ -46,7 +46,7 @@ namespace GARRAREX.UI.Framework
             // Enter Down records the foreground interactable panel; Enter Up
             // re-resolves and fires only if the same panel is still foreground.
             if(Input.GetKeyDown(UnityEngine.KeyCode.Return))
-            { HandleSubmitPressed(); return; }
+                HandleSubmitPressed();
 
             if(Input.GetKeyUp(UnityEngine.KeyCode.Return))
                 HandleSubmitReleased();
