@@ -81,6 +81,7 @@ namespace GARRAREX.UI.Framework
 
 		public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
 		{
+			m_RaycastResults.Clear();
 			if (m_RootCanvas == null || !m_RootCanvas.enabled || m_Panels.Count == 0)
 			{
 				return;
@@ -134,6 +135,7 @@ namespace GARRAREX.UI.Framework
 
 			m_RaycastResults.Clear();
 			m_FoundGraphics.Clear();
+			int startCount = resultAppendList.Count;
 
 			for (int i = 0; i < m_Panels.Count; i++)
 			{
@@ -258,8 +260,8 @@ namespace GARRAREX.UI.Framework
 						screenPosition = eventData.position, 
 						index = resultAppendList.Count, 
 						depth = m_RaycastResults[i].depth, 
-						sortingLayer = m_Panels[0].Canvas.sortingLayerID, 
-						sortingOrder = m_Panels[0].Canvas.sortingOrder
+						sortingLayer = m_RaycastResults[i].canvas.sortingLayerID, 
+						sortingOrder = m_RaycastResults[i].canvas.sortingOrder
 					};
 
 					resultAppendList.Add(raycastResult);
@@ -268,7 +270,7 @@ namespace GARRAREX.UI.Framework
 
 			// When no registered panel reports a hit, the standard lookup over the whole canvas
 			// runs instead.
-			if (resultAppendList.Count == 0)
+			if (resultAppendList.Count == startCount)
 			{
 				base.Raycast(eventData, resultAppendList);
 			}
