@@ -108,8 +108,10 @@ namespace GARRAREX.UI.Framework
 			
 			var priority = GetPriority( data.Type );
 			
-			m_Stack[priority].Remove(data);
-			m_CurrentNotifications--;
+			if (m_Stack[priority].Remove(data))
+			{
+				m_CurrentNotifications--;
+			}
 
 			if (pushNext)
 			{
@@ -228,7 +230,9 @@ namespace GARRAREX.UI.Framework
 			{
 				if(entry.Value.Count > 0)
 				{
+					int countBefore = entry.Value.Count;
 					entry.Value.RemoveIf(x => x.Tag == tag);
+					m_CurrentNotifications -= countBefore - entry.Value.Count;
 				}
 			}
 			
@@ -257,6 +261,7 @@ namespace GARRAREX.UI.Framework
 			{
 				entry.Value.Clear();
 			}
+			m_CurrentNotifications = 0;
 			
 			if (includeScheduled && m_Schedules.Count > 0)
 			{
