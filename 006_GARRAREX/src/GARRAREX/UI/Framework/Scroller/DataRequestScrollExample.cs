@@ -19,7 +19,7 @@ namespace GARRAREX.UI.Framework.Scroller
         /// </summary>
         public void StartDataRequest(GARRAREXScrollDataRequestHandler.DataRequestType requestType)
         {
-            DataRequest(requestType);
+            DataRequest?.Invoke(requestType);
         }
 
         public void FinishedRequest(GARRAREXScrollDataRequestHandler.DataRequestType requestType)
