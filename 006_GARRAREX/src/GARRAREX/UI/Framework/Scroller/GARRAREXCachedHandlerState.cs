@@ -78,7 +78,7 @@ namespace GARRAREX.UI.Framework.Scroller
 
                 int dataCount = m_ViewController.VisibleHandlers[j].DataCount;
                 List<GARRAREXHandlerCell> activeCells = m_ViewController.VisibleHandlers[j].HandlerLayout.ActiveCells;
-                if (handlerDataIndex >= m_StartIndex)
+                if (handlerDataIndex >= m_SartHandlerIndex)
                 {
                     for (int k = 0; k < activeCells.Count; ++k)
                     {
