@@ -124,6 +124,7 @@ namespace GARRAREX.UI.Framework.Scroller
             else
             {
                 LogService.LogError("No drQag cell found!");
+                m_DraggingHandlerParent = m_DraggingCell.m_Cell.ParentHandler;
                 EndDrag();
             }
         }
@@ -308,6 +309,7 @@ namespace GARRAREX.UI.Framework.Scroller
             {
                 List<GARRAREXHandlerCell> activeCells = m_DraggingHandlerParent.HandlerLayout.ActiveCells;
                 bool hasHandlerChanged = false;
+                int draggedDataIndex = m_DraggingCell.m_Cell.DataIndex;
 
                 // Positions are offset by half the handler's cross size. Each cell's threshold is
                 // then shifted by half its own size against the direction of movement.
@@ -351,8 +353,9 @@ namespace GARRAREX.UI.Framework.Scroller
 
                         if (dataSwap)
                         {
-                            DraggedCellDataIndex = activeCells[i].m_Cell.DataIndex;
-                            m_ViewController.ScrollController.SwapData(activeCells[i].m_Cell.DataIndex, m_DraggingCell.m_Cell.DataIndex);
+                            m_ViewController.ScrollController.SwapData(activeCells[i].m_Cell.DataIndex, draggedDataIndex);
+                            draggedDataIndex = activeCells[i].m_Cell.DataIndex;
+                            DraggedCellDataIndex = draggedDataIndex;
                             hasHandlerChanged = true;
                         }
                     }
