@@ -640,7 +640,7 @@ namespace GARRAREX.UI.Framework.Scroller
 
                 if ((i + 1) < visibleHandlers.Count && m_ViewDataIndexing[visibleHandlers[i + 1].CellIndex] > cellIndex)
                 {
-                    int cellOffset = m_ViewDataIndexing[visibleHandlers[i + 1].CellIndex] -
+                    int cellOffset = cellIndex -
                                      m_ViewDataIndexing[visibleHandlers[i].CellIndex];
                     return visibleHandlers[i].HandlerLayout.ActiveCells[cellOffset].m_Cell;
                 }
@@ -738,7 +738,7 @@ namespace GARRAREX.UI.Framework.Scroller
         
         public int StartHandlerDataIndex(int cellIdx)
         {
-            int startIndex = m_ViewDataIndexing.GetRange(0, cellIdx + 1).Sum();
+            int startIndex = m_ViewDataIndexing[cellIdx];
 
             LogService.Log($"StartHandlerDataIndex from cell {cellIdx} sum {startIndex}");
 
