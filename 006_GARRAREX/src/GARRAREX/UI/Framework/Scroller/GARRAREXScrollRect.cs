@@ -382,7 +382,7 @@ namespace GARRAREX.UI.Framework.Scroller
             {
                 // The trigger is half the viewport size, with a 15 unit margin on each side. For
                 // example, with a 400 high viewport it scrolls only when dragPosition is below
-                // -185 or above 215.
+                // -185 or above 185.
                 if (dragPosition + (endPositionTrigger - 15) < 0)
                 {
                     scrollRequired = true;
@@ -400,7 +400,7 @@ namespace GARRAREX.UI.Framework.Scroller
                     }
                 }
             }
-            else if (dragPosition - (endPositionTrigger + 15) > 0)
+            else if (dragPosition - (endPositionTrigger - 15) > 0)
             {
                 scrollRequired = true;
                 if (m_ScrollController.IsHorizontal)
