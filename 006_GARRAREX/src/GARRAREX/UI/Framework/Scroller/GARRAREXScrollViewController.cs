@@ -785,7 +785,7 @@ namespace GARRAREX.UI.Framework.Scroller
         /// </summary>
         public void ScrollToNeighbourPage(bool leftSide, bool snap = false, float tweenTime = 0.25f, float cellOffset = 0)
         {
-            var currentCell = _GetCellIndexAtPosition(m_ScrollRect.ScrollPosition + (ViewWidth / 2), m_StartCellIndex, m_EndCellIndex);
+            var currentCell = _GetCellIndexAtPosition(m_ScrollRect.ScrollPosition + (ViewHeight / 2), m_StartCellIndex, m_EndCellIndex);
             // The target stays within 0..ViewOffsets.Count-1, so at either end the current cell is
             // used.
             if (leftSide && currentCell > 0)
