@@ -358,10 +358,11 @@ namespace GARRAREX.UI.Framework.Scroller
                 m_HandlerLayout.ActiveCells[i].CurrentState = GARRAREXHandlerCell.HandlerCellState.Recycled;
             }
 
-            for (int i = 0; i < m_HandlerLayout.ActiveCells.Count; i++)
+            var cellsToRecycle = new List<GARRAREXHandlerCell>(m_HandlerLayout.ActiveCells);
+            for (int i = 0; i < cellsToRecycle.Count; i++)
             {
                 // The local is declared inside the loop, so each callback captures its own cell.
-                var recycledCell = m_HandlerLayout.ActiveCells[i];
+                var recycledCell = cellsToRecycle[i];
                 var tween = recycledCell.Animator.AnimateCellState();
                 if (tween != null)
                 {
