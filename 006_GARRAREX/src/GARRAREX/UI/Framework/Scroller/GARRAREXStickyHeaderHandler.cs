@@ -158,17 +158,18 @@ namespace GARRAREX.UI.Framework.Scroller
             var dif = (scrollPos - (m_ViewController.ScrollController.ViewOffsets[cellIndex] - viewHandlerSize));
             
             Vector2 handlerSize = new Vector2(m_ScrollController.IsHorizontal ? viewHandlerSize : diemnsions.x, m_ScrollController.IsHorizontal ? diemnsions.y : viewHandlerSize);
+            var axisSize = m_ScrollController.IsHorizontal ? viewHandler.Size.x : viewHandler.Size.y;
             if (dif + cellOffset < 0)
             {
                 viewHandlerSize = 0;
-                cellOffset = m_ViewController.ScrollController.ViewOffsets[cellIndex] - scrollPos - viewHandler.Size.y;
+                cellOffset = m_ViewController.ScrollController.ViewOffsets[cellIndex] - scrollPos - axisSize;
             }
 
             if (!stickHandler)
             {
                 // A released header is parked at minus its own size, just outside the top, once it
                 // has scrolled past. Until then it stays at its natural position.
-                cellOffset = dif - viewHandler.Size.y > 0 ? 0 - viewHandler.Size.y : m_ViewController.ScrollController.ViewOffsets[cellIndex] - scrollPos - viewHandler.Size.y;
+                cellOffset = dif - axisSize > 0 ? 0 - axisSize : m_ViewController.ScrollController.ViewOffsets[cellIndex] - scrollPos - axisSize;
             }
                     
             // The offset is negated on the vertical axis to move the header downward.
