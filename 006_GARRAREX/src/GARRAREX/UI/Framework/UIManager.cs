@@ -498,7 +498,7 @@ namespace GARRAREX.UI.Framework
 
             GameObject s = new GameObject("Dynamic Sprite Atlas Manager");
             s.transform.SetParent(transform);
-            m_DynamicSpriteAtlasManager = topbarGo.AddComponent<DynamicAtlas.DynamicSpriteAtlasManager>();
+            m_DynamicSpriteAtlasManager = s.AddComponent<DynamicAtlas.DynamicSpriteAtlasManager>();
         }
 
         public void UIManagerEventHandlers(string lActionURI, IDictionary<string, object> lPayload)
@@ -681,6 +681,7 @@ namespace GARRAREX.UI.Framework
             MaintenanceMonitor.MaintenanceStatusChangedEventHandler -= OnMaintenanceStatusChanged;
             SceneLoader.SceneLoading -= OnSceneLoaded;
             ScreenRecordingBaseClass.RecordingStateChangedEventHandler -= OnRecordScreenStateChanged;
+            LKWDUIModel.modelEnabledCallback -= UIModelEnabledCallback;
             ControlLockManager.Destroy();
             _controlLockOwners.Clear();
         }
@@ -1087,10 +1088,9 @@ namespace GARRAREX.UI.Framework
             {
                 // A type's list is dropped once its last instance goes, so type lookups never see
                 // an empty list.
-                if (m_PanelDict[type].Count - 1 == 0)
+                m_PanelDict[type].Remove(panel);
+                if (m_PanelDict[type].Count == 0)
                     m_PanelDict.Remove(type);
-                else
-                    m_PanelDict[type].Remove(panel);
             }
 
             m_PanelLocationDict[panel.PanelLocation].Remove(panel);
