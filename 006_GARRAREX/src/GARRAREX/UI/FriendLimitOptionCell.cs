@@ -38,5 +38,10 @@ namespace GARRAREX.UI
 			CellPressedEventHandler.AttemptInvoke(Index);
 			m_PressDelay = null;
 		}
+
+		void OnDisable()
+		{
+			m_PressDelay = null;
+		}
 	}
 }
