@@ -77,5 +77,27 @@ namespace Tests.UI006
             Assert.Equal(new[] { "only" }, Shown(scroller));
             Assert.DoesNotContain("item 1", PlayerScreen.Print());
         }
+
+        [Fact]
+        public void AGridKeepsOneItemARowWhenNarrowerThanACellAndARowStartsAtItsFirstItem()
+        {
+            EngineLoop.Reset();
+            var go = new GameObject("Grid", typeof(RectTransform));
+            GARRAREX.UI.GARRAREXGridScrollData grid = go.AddComponent<GARRAREX.UI.GARRAREXGridScrollData>();
+            void Set(string field, object value) => typeof(GARRAREX.UI.GARRAREXGridScrollData)
+                .GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(grid, value);
+            Set("m_BestFit", true);
+            Set("m_CellSize", new Vector2(300f, 300f));
+            Set("m_MinSpacing", 10f);
+
+            // A view narrower than one cell still shows one item a row.
+            grid.AdjustForBestFit(new Rect(0f, 0f, 250f, 400f));
+            Assert.Equal(1, grid.ElementsPerRow);
+
+            // 1000 wide fits 3 a row: item 4 is in the row that starts at item 3.
+            grid.AdjustForBestFit(new Rect(0f, 0f, 1000f, 400f));
+            Assert.Equal(3, grid.ElementsPerRow);
+            Assert.Equal(3, grid.StartOfRowIndex(4));
+        }
     }
 }

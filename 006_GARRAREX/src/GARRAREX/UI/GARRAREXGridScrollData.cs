@@ -163,7 +163,7 @@ namespace GARRAREX.UI
                 }
             }
             else
-                rowStartIndex = Mathf.FloorToInt(startingIndex / ElementsPerRow);
+                rowStartIndex = Mathf.FloorToInt(startingIndex / ElementsPerRow) * ElementsPerRow;
             
             return rowStartIndex;
         }
@@ -192,20 +192,20 @@ namespace GARRAREX.UI
         {
             for (int i = 0; i < m_GridCells.Count; i++)
             {
-                m_GridCells[i].UpdateData(this, CurrentDataIndex(i));
+                m_GridCells[i].UpdateData(this, CurrentDataIndex(m_GridCells[i].CellDataIndex));
             }
         }
 
         /// <summary>
         /// Row index to its first item index by summing earlier rows: with [3, 2, 3], row 2 starts
-        /// at 5. dataIndex may not exceed the number of rows.
+        /// at 5, and a row past the last (a recycled view's old row) gives 8.
         /// </summary>
         private int CurrentDataIndex(int dataIndex)
         {
             int startIndex = 0;
             if (m_CellCount.Count > 0)
             {
-                for (int i = 0; i < dataIndex; i++)
+                for (int i = 0; i < dataIndex && i < m_CellCount.Count; i++)
                     startIndex += m_CellCount[i];
             }
             else
@@ -346,7 +346,7 @@ namespace GARRAREX.UI
                 if (m_MinSpacing != 0)
                 {
                     float totalCellSize = (m_AdjustedCellCount * cellSize) + (Spacing * (m_AdjustedCellCount + 1));
-                    while (totalCellSize > totalSize)
+                    while (totalCellSize > totalSize && m_AdjustedCellCount > 1)
                     {
                         m_AdjustedCellCount--;
                         totalCellSize = (m_AdjustedCellCount * cellSize) + (Spacing * (m_AdjustedCellCount + 1));
