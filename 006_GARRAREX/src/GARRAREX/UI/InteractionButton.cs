@@ -62,6 +62,11 @@ namespace GARRAREX.UI
 
         public void Initialise(InteractionEntry baseEvent, Action callback)
         {
+            if (m_Entry != null)
+            {
+                m_Entry.DirtyCallback -= OnDirtied;
+            }
+
             m_Entry = baseEvent;
             m_Entry.Event.CheckForActiveChange();
 
