@@ -86,7 +86,7 @@ namespace GARRAREX.UI
 
             // Invisible children are checked too, so their active state is current even though no
             // cell shows them.
-            List<InteractionEntry> invisibleChildren = m_Interaction.InvisibleEntry;
+            List<InteractionEntry> invisibleChildren = m_Interaction != null ? m_Interaction.InvisibleEntry : new List<InteractionEntry>();
 
             for (int i = 0; i < invisibleChildren.Count; i++)
             {
@@ -142,7 +142,7 @@ namespace GARRAREX.UI
 
         private void Reload()
         {
-            Resize( m_Interaction.VisibleChildren.Count );
+            Resize( m_Interaction != null ? m_Interaction.VisibleChildren.Count : 0 );
 
             ReloadScroller();
         }
@@ -206,6 +206,12 @@ namespace GARRAREX.UI
 
             if (interaction != null)
             {
+                if (interaction != m_Interaction)
+                {
+                    RemoveListeners(m_Interaction);
+                    AddListeners(interaction);
+                }
+
                 m_Interaction = interaction;
 
                 // this != null catches a destroyed component, since the callback can arrive after
@@ -222,6 +228,37 @@ namespace GARRAREX.UI
             if (this != null && gameObject.activeSelf && m_Interaction == entry)
             {
                 Reload();
+            }
+        }
+
+        private void OnDestroy()
+        {
+            RemoveListeners(m_Interaction);
+            m_Interaction = null;
+        }
+
+        private void AddListeners(InteractionEntry entry)
+        {
+            entry.DirtyCallback += OnInteractionChanged;
+            var avakinInteraction = entry.GetChildEventOfType<AvakinInteractionEvent>();
+
+            if (avakinInteraction != null)
+            {
+                Services.LifeClient.RegisterUserVariableListener(avakinInteraction.SouqaId, OnInteractionChanged);
+            }
+        }
+
+        private void RemoveListeners(InteractionEntry entry)
+        {
+            if (entry == null)
+                return;
+
+            entry.DirtyCallback -= OnInteractionChanged;
+            var avakinInteraction = entry.GetChildEventOfType<AvakinInteractionEvent>();
+
+            if (avakinInteraction != null && Services.Ref.LifeClient.Exists)
+            {
+                Services.LifeClient.DeregisterUserVariableListener(avakinInteraction.SouqaId, OnInteractionChanged);
             }
         }
 
