@@ -41,6 +41,11 @@ namespace GARRAREX.UI
 
         public void Initialise(ItemPickerCategory data, Action<ItemPickerCategory> callback)
         {
+            if (m_Data != null)
+            {
+                OnLoadingStateChangedEventHandler.AttemptInvoke(m_Data.Id, false);
+            }
+
             m_Data = data;
             m_OnPressed = callback;
 
