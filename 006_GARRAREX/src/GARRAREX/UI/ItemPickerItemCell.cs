@@ -129,7 +129,8 @@ namespace GARRAREX.UI
 
         private void OnThumbnailLoaded(IThumbnailItem item)
         {
-            OnLoadingStateChangedEventHandler.AttemptInvoke(Data.ID, false);
+            if (item == Data)
+                OnLoadingStateChangedEventHandler.AttemptInvoke(Data.ID, false);
             // The cell may have been rebound to another item before the load finished. A thumbnail
             // for an item the cell no longer shows is discarded.
             if (item.Thumbnail != null && item == Data)
