@@ -148,6 +148,7 @@ namespace GARRAREX.UI.CustomAdvert
 			{
 				// FastBeyond360 keeps the -360 target as a full turn; the loop then repeats one
 				// turn per second.
+				m_RTLoading.DOKill();
 				m_RTLoading.DOLocalRotate(new Vector3(0f, 0f, -360f), 1f, RotateMode.FastBeyond360)
 				           .SetLoops(-1)
 				           .SetEase(Ease.Linear);

@@ -89,6 +89,7 @@ namespace GARRAREX.UI.MysteryBox
             m_RTLoading.gameObject.SetActive(loading);
             if (loading)
             {
+                m_RTLoading.DOKill();
                 // -360 with FastBeyond360 gives one full clockwise turn per second. A loop count
                 // of -1 repeats forever.
                 m_RTLoading.DOLocalRotate(new Vector3(0f, 0f, -360f), 1f, RotateMode.FastBeyond360)
