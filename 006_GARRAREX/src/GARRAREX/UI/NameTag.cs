@@ -361,7 +361,7 @@ namespace GARRAREX.UI
                 LogService.LogWarning(ZString.Format("'{0}' attempted to reset the gradient colour when owned by '{1}'", roleOwner, m_RoleOwner));
                 return;
             }
-            m_nameTagBackground.SetBackgroundGradient(colour1, colour2);
+            m_nameTagBackground.SetBackgroundGradient(colour1, colour2, direction);
         }
 
         public void SetBackgroundColour(Color colour, string roleOwner = null)

@@ -78,8 +78,9 @@ namespace GARRAREX.UI
             }
         }
         
-        public void SetBackgroundGradient(Color colour1, Color colour2)
+        public void SetBackgroundGradient(Color colour1, Color colour2, LinearGradientMeshEffect.eDirection direction = LinearGradientMeshEffect.eDirection.Up)
         {
+            m_defaultBackgroundGradient.Direction = direction;
             m_defaultBackgroundGradient.SetColours(colour1, colour2);
             SetType(eNameToBackgroundType.DefaultGradient);
         }
