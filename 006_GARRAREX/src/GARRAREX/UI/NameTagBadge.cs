@@ -141,7 +141,9 @@ namespace GARRAREX.UI {
                 m_Badge.Initialise(badgeItem, level);
 
                 m_CurrentType = eType.XP;
-                SetGOActiveByType(m_CurrentType);
+                if(!IsLoading) {
+                    SetGOActiveByType(m_CurrentType);
+                }
             });
         }
 
@@ -172,6 +174,10 @@ namespace GARRAREX.UI {
             }
 
             m_ImgRoleBackground.color = backgroundColour;
+
+            if(!IsLoading) {
+                SetGOActiveByType(m_CurrentType);
+            }
         }
 
         private void OnImgRoleIconLoaded(bool success) {
