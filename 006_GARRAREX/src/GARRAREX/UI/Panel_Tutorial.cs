@@ -295,6 +295,7 @@ namespace GARRAREX.UI
                 DebugAssert.Message("No RectTransform found for tutorial step - forcing next step");
 
                 // Apply a Button Action to force the next step
+                SetButtonInteraction(true);
                 ButtonAction();
                 return;
             }
