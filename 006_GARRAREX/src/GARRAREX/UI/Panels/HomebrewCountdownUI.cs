@@ -67,6 +67,7 @@ namespace GARRAREX.UI.Panels
             m_CountUp = data.CountUp;
             m_FormatTime = data.FormatTime;
             m_FormatString = data.FormatString;
+            m_ParsedFormat.Clear();
             if (!string.IsNullOrEmpty(m_FormatString))
             {
                 // Each ':'-separated segment adds one prefix, and the segment count picks two or
