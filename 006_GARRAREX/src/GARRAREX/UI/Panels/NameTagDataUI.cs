@@ -159,9 +159,9 @@ namespace GARRAREX.UI.Panels
             {
                 // The animation group flashes: it fades in, then the appended step fades it back
                 // out.
-                Sequence fadeAniamtion = DoFadeAnimation(m_AnimationBadgeGroup, 0f, 1f, m_BadgeAnimationDelay, m_BaseImageToTransparentDuration);
-                fadeAniamtion.SetDelay(m_BaseImageDelayBetweenColours);
-                fadeAniamtion.Append(m_AnimationBadgeGroup.DOFade(0f, m_BaseImageToOpaqueDuration));
+                Sequence fadeAniamtion = DoFadeAnimation(m_AnimationBadgeGroup, 0f, 1f, m_BadgeAnimationDelay, m_BaseImageToOpaqueDuration);
+                fadeAniamtion.AppendInterval(m_BaseImageDelayBetweenColours);
+                fadeAniamtion.Append(m_AnimationBadgeGroup.DOFade(0f, m_BaseImageToTransparentDuration));
             }
         }
 
