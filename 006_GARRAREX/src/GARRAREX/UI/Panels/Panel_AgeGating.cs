@@ -257,8 +257,8 @@ namespace GARRAREX.UI.Panels
 
             // At the maximum the label gets a plus sign, e.g. a maximum of 18 shows "18+".
             m_SliderAgeText.text = AgeData.UserAge != MaxSliderAge ? AgeData.UserAge.ToString() : $"{MaxSliderAge}+";
-            // Any slider change enables Continue. The slider's own bounds keep the value in range.
-            SetContinueButtonInteractable(true);
+            // Continue is enabled only while the slider age passes validation.
+            SetContinueButtonInteractable(IsDateValid());
         }
 
         public void OnContinueButtonPressed()
