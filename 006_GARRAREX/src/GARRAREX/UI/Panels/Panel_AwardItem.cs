@@ -621,9 +621,10 @@ namespace GARRAREX.UI.Panels
             // current reward has no advert data nothing is inserted and false is returned.
             m_Rewards.Insert(m_CurrentRewardIndex + 1, advertRewardClaimData);
 
-            // This adds the inserted reward's amount to the pending totals before it is displayed,
-            // so its balance display subtracts it too. Rewards already shown are claimed and are
-            // skipped.
+            // This rebuilds the pending totals, the inserted reward's amount included, before it is
+            // displayed, so its balance display subtracts it too. Rewards already shown are claimed
+            // and are skipped.
+            _rewardAmount.Clear();
             GenerateRewardAmount();
             DisplayNextReward();
 
@@ -739,6 +740,7 @@ namespace GARRAREX.UI.Panels
             Services.ApplicationBackHandler.DeregisterBackDelegate(gameObject, false);
 
             m_Rewards?.Clear();
+            _rewardAmount.Clear();
             m_RewardsPopulated = false;
 
             m_TitleText.text = string.Empty;
@@ -1427,7 +1429,8 @@ namespace GARRAREX.UI.Panels
             // HandleOnFinishedAnimatingShopItems enables their continue button.
             mainImageSequence.Append(m_MainImageParent.transform.DOScale(1.0f, ImageScaleDownDuration).SetEase(Ease.OutCubic)).OnComplete(()=>
             {
-                if (m_Rewards[m_CurrentRewardIndex].Type != global::BaseClaimData.RewardType.ShopItem)
+                var currentReward = GetCurrentReward();
+                if (currentReward != null && currentReward.Type != global::BaseClaimData.RewardType.ShopItem)
                 {
                     m_ContinueButton.SetInteractable(true);
                 }
