@@ -96,7 +96,7 @@ public class Panel_BuildMachine : Panel
             m_ImgLoading.gameObject.SetActive(loading);
 
             if (loading)
-                m_ImgLoading.rectTransform.DOLocalRotate(new Vector3(0, 0, -360), 1f, RotateMode.Fast).SetEase(Ease.Linear).SetLoops(-1);
+                m_ImgLoading.rectTransform.DOLocalRotate(new Vector3(0, 0, -360), 1f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1);
             else
                 m_ImgLoading.rectTransform.DOKill();
         }
