@@ -196,6 +196,8 @@ namespace GARRAREX.UI.Panels
         /// <param name="settings">The settings.</param>
         public void SetupPanel(CareerWorkRotaPanelSettings settings)
         {
+            UnhookServerVariables();
+
             if (SetupFromSettingsData(settings))
             {
                 m_titleText.text = m_currentSettings.TitleText;
@@ -278,7 +280,39 @@ namespace GARRAREX.UI.Panels
             m_WaitingUserScroller.Delegate = m_WaitingUserListProvider;
             m_WaitingUserScroller.ReloadData();
 
+            if (m_currentSettings != null)
+            {
+                HookServerVariables();
+                OnServerVariableChange();
+            }
+
             base.OnBeforeShow(showAnimation);
+        }
+
+        private void HookServerVariables()
+        {
+            UnhookServerVariables();
+
+            if (m_currentSettings == null)
+                return;
+
+            if (m_currentSettings.ActiveListVariable != null)
+                m_currentSettings.ActiveListVariable.OnChanged += OnServerVariableChange;
+
+            if (m_currentSettings.WaitingListVariable != null)
+                m_currentSettings.WaitingListVariable.OnChanged += OnServerVariableChange;
+        }
+
+        private void UnhookServerVariables()
+        {
+            if (m_currentSettings == null)
+                return;
+
+            if (m_currentSettings.ActiveListVariable != null)
+                m_currentSettings.ActiveListVariable.OnChanged -= OnServerVariableChange;
+
+            if (m_currentSettings.WaitingListVariable != null)
+                m_currentSettings.WaitingListVariable.OnChanged -= OnServerVariableChange;
         }
 
         #region Private Methods
@@ -430,8 +464,11 @@ namespace GARRAREX.UI.Panels
         {
             base.OnAfterHide();
 
+            UnhookServerVariables();
+
             // HideAction runs only after the base hide has completed.
-            m_currentSettings.HideAction.AttemptInvoke();
+            if (m_currentSettings != null)
+                m_currentSettings.HideAction.AttemptInvoke();
         }
 
         #endregion
