@@ -227,6 +227,8 @@ namespace GARRAREX.UI.Panels
 
             Services.Broadcaster.Unregister(RefreshChatPanelPositionAfterStatePop);
 
+            Main.WindowSizeChangedEventHandler.RemoveListener(OnWindowSizeChanged);
+
             // Releases the shared background sprite loaded by CreateChatPanel.
             Resources.UnloadAsset(m_backgroundSprite);
             m_backgroundSprite = null;
@@ -849,22 +851,27 @@ namespace GARRAREX.UI.Panels
             // conversation.
             var conversationButton = m_chatControls.gameObject.GetComponentOfChild<UIChatGroupTabsButton>(ZString.Format("LayoutGroup/{0}Button", conversation.GroupID));
             var buttonCtrl = conversationButton.GetComponent<Button>();
+            if (m_tabClickActions.TryGetValue(buttonCtrl, out var previousAction))
+            {
+                buttonCtrl.onClick.RemoveListener(previousAction);
+            }
 
             // The private tab opens the member list to pick a user rather than a conversation.
             if (conversation.GroupType == LifeChatSystem.eConversation.PRIVATE)
             {
-                buttonCtrl.onClick.AddListener(() =>
+                m_tabClickActions[buttonCtrl] = () =>
                     {
                         SwitchToPanel(eActivateChatPanel.PrivateMembers, string.Empty, conversation.GroupType);
-                    });
+                    };
             }
             else
             {
-                buttonCtrl.onClick.AddListener(() =>
+                m_tabClickActions[buttonCtrl] = () =>
                     {
                         SwitchToPanel(eActivateChatPanel.ChatConversation, string.Empty, conversation.GroupType);
-                    });
+                    };
             }
+            buttonCtrl.onClick.AddListener(m_tabClickActions[buttonCtrl]);
             conversationButton.conversation = conversation;
 
             return conversationButton;
@@ -1393,5 +1400,6 @@ namespace GARRAREX.UI.Panels
         [SerializeField]
         private RectTransform m_TextEntryBoxTransform;
         private Sprite m_backgroundSprite;
+        private readonly Dictionary<Button, UnityAction> m_tabClickActions = new Dictionary<Button, UnityAction>();
     }
 }
