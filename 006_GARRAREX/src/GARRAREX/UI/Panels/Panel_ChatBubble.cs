@@ -65,7 +65,7 @@ namespace GARRAREX.UI.Panels
                         Vector3 pos = camera.WorldToViewportPoint(targetPos);
                         // A negative viewport z means the point is behind the camera, so it is
                         // rejected even when x and y fall in range.
-                        if (Mathf.Abs(pos.x) <= 1.0f && Mathf.Abs(pos.y) <= 1.0f && pos.z >= 0.0f)
+                        if (pos.x >= 0.0f && pos.x <= 1.0f && pos.y >= 0.0f && pos.y <= 1.0f && pos.z >= 0.0f)
                         {
                             //On screen
                             t.SetActive(true);
