@@ -118,6 +118,8 @@ namespace GARRAREX.UI.Panels
             {
                 // The body is decoded as UTF-8.
                 text = Encoding.UTF8.GetString(download.Get().Data);
+                m_AcceptButton.m_DisableCanvasGroup.interactable = true;
+                m_RejectButton.m_DisableCanvasGroup.interactable = true;
             }
             else
             {
