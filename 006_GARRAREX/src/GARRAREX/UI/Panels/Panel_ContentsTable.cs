@@ -234,16 +234,20 @@ namespace GARRAREX.UI.Panels
 			string timerIconColourHex	= null;
 
 			var coloursArray			= JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>[]>(m_currentSettings.UiColours);
-			// Each entry is searched for both keys, and the out values are reassigned every pass.
-			// With several entries, the last entry searched decides both colours.
+			// Each entry is searched for both keys. A value found in one entry is kept unless a
+			// later entry also holds that key.
 			foreach (var colour in coloursArray)
 			{
 				if (colour == null)
 				{
 					continue;
 				}
-				DictionaryExtension.GetValidEntry(colour, "timer_text_colour", out timerTextColourHex);
-				DictionaryExtension.GetValidEntry(colour, "timer_icon_colour", out timerIconColourHex);
+				string foundTextHex;
+				string foundIconHex;
+				DictionaryExtension.GetValidEntry(colour, "timer_text_colour", out foundTextHex);
+				DictionaryExtension.GetValidEntry(colour, "timer_icon_colour", out foundIconHex);
+				if (foundTextHex != null) { timerTextColourHex = foundTextHex; }
+				if (foundIconHex != null) { timerIconColourHex = foundIconHex; }
 			}
 
 			// from the hex codes (if present), correct the original colours
@@ -387,6 +391,7 @@ namespace GARRAREX.UI.Panels
 				m_countdownTime.SetClockImageVisibility(m_currentSettings.HeaderSettings.ShowTimerIcon);
 				m_countdownTime.SetUIColours(m_defaultTimerTextColour, m_defaultTimerIconColour);
 				m_countdownTime.SetCellWidth(m_currentSettings.HeaderSettings.TimerCellWidth);
+				m_countdownTime.OnTimeIsUpEvent	-= HandleOnTimeIsUpEvent;
 				m_countdownTime.OnTimeIsUpEvent	+= HandleOnTimeIsUpEvent;
 				m_countdownTime.SetVisibility(true);
 				m_countdownTime.StartTimer(timeToEnd);
