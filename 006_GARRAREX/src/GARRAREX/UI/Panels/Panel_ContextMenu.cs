@@ -181,7 +181,7 @@ namespace GARRAREX.UI.Panels
                     // is always inset by the chat width.
                     m_Rect.offsetMin = new Vector2(m_LiveSidePanel.Offset, m_Rect.offsetMin.y);
                 }
-                m_Rect.offsetMax = new Vector2(- m_Chat.rectTransform.rect.width, m_Rect.offsetMin.y);
+                m_Rect.offsetMax = new Vector2(- m_Chat.rectTransform.rect.width, m_Rect.offsetMax.y);
             }
             else
             {
@@ -348,7 +348,7 @@ namespace GARRAREX.UI.Panels
 
             if(Services.LifeClient.LiveAvatar.Action.ContextMenuControlLock)
             {
-                ChangeAnimState(AnimState.Minimised);
+                ChangeAnimState(AnimState.Minimise);
                 return;
             }
 
