@@ -71,7 +71,7 @@ namespace GARRAREX.UI.Panels
                 // keep writing uvRect after destroy.
                 foreach (var tween in m_UVTweenList)
                 {
-                    DOTween.Kill(tween);
+                    tween.Kill();
                 }
             }
         }
