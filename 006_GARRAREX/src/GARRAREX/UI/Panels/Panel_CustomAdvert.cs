@@ -75,18 +75,21 @@ namespace GARRAREX.UI.Panels
 
         if (panelSetupData.FooterImageURL != null)
         {
+          m_FooterWebP?.DisposeTexture();
           m_FooterWebP = new WebPImage(panelSetupData.FooterImageURL, false, 2);
           m_FooterWebP.LoadImage(SetFooterImageCallback);
         }
 
         if (panelSetupData.BackgroundImageURL != null)
         {
+          m_BackgroundWebP?.DisposeTexture();
           m_BackgroundWebP = new WebPImage(panelSetupData.BackgroundImageURL, false, 2);
           m_BackgroundWebP.LoadImage(SetImageCallback);
         }
 
         if (panelSetupData.LeftImageURL != null)
         {
+          m_LeftWebP?.DisposeTexture();
           m_LeftWebP = new WebPImage(panelSetupData.LeftImageURL, false, 2);
           m_LeftWebP.LoadImage(SetLeftImageCallback);
         }
@@ -234,6 +237,15 @@ namespace GARRAREX.UI.Panels
     }
 
 
+
+    protected override void OnDestroy()
+    {
+      base.OnDestroy();
+      // The textures belong to the resource manager's cache, so they are released, not destroyed.
+      m_BackgroundWebP?.DisposeTexture();
+      m_FooterWebP?.DisposeTexture();
+      m_LeftWebP?.DisposeTexture();
+    }
 
     public void OnBackPressed()
     {
