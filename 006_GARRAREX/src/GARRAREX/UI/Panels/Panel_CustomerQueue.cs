@@ -194,6 +194,12 @@ namespace GARRAREX.UI.Panels
     #region Input Events
     private void OnServerVariableChange()
     {
+      if (this == null)
+      {
+        UnhookServerVariables();
+        return;
+      }
+
       PushServerVarToDataModel(m_currentSettings.ActiveListVariable, m_ActiveUserListProvider.DataModel);
       PushServerVarToDataModel(m_currentSettings.WaitingListVariable, m_WaitingUserListProvider.DataModel);
 
@@ -297,6 +303,7 @@ namespace GARRAREX.UI.Panels
 
     private bool SetupFromSettingsData(CustomerQueuePanelSettings settings)
     {
+      UnhookServerVariables();
       m_currentSettings = null;
 
       if (settings == null)
@@ -309,6 +316,24 @@ namespace GARRAREX.UI.Panels
       return m_currentSettings != null;
     }
     
+    private void UnhookServerVariables()
+    {
+      if (m_currentSettings == null)
+      {
+        return;
+      }
+
+      if (m_currentSettings.ActiveListVariable != null)
+      {
+        m_currentSettings.ActiveListVariable.OnChanged -= OnServerVariableChange;
+      }
+
+      if (m_currentSettings.WaitingListVariable != null)
+      {
+        m_currentSettings.WaitingListVariable.OnChanged -= OnServerVariableChange;
+      }
+    }
+
     private void OnCloseButtonClicked()
     {
       if (m_currentSettings != null && m_currentSettings.FinishAction != null)
