@@ -144,7 +144,7 @@ namespace GARRAREX.UI.Panels
             }
 
             Vector2 clickWithOffset = Vector2.zero;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(this.transform as RectTransform, Input.mousePosition, Canvas.worldCamera, out clickWithOffset);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(this.transform as RectTransform, clickPos, Canvas.worldCamera, out clickWithOffset);
             // Halved because the local point is measured from the panel's centre.
             Vector2 canvasSize = (StreamingFiles.OnAndroid ? CachedTrans.rect.size : Services.UIManager.ScreenSize) / 2f;
 
