@@ -77,7 +77,7 @@ public class Panel_Effects : Panel
     {
         base.OnBeforeDestroy();
 
-        for(int i = 0; i < m_SpawnedXpObjects.Count; i++)
+        for(int i = m_SpawnedXpObjects.Count - 1; i >= 0; i--)
         {
             m_SpawnedXpObjects[i].ForceCallback();
         }
@@ -149,10 +149,11 @@ public class Panel_Effects : Panel
                 var image = SpriteAtlasService.GetSpriteByPath(customImageURL);
 
                 // A missing atlas sprite returns before the animation starts, so no icons spawn
-                // and onComplete is never invoked.
+                // and onComplete is invoked at once.
                 if (image == null)
                 {
                     LogService.LogError("SpawnAward - Sprite not found for 'customImageURl': " + customImageURL);
+                    onComplete.AttemptInvoke();
                     return;
                 }
 
@@ -238,7 +239,10 @@ public class Panel_Effects : Panel
                 // On failure the image is dropped, and the icons keep the prefab's own sprite.
                 if (!success)
                 {
-                    m_CustomImage.DisposeTexture();
+                    if (m_CustomImage != null)
+                    {
+                        m_CustomImage.DisposeTexture();
+                    }
                     m_CustomImage = null;
                 }
                 else
@@ -322,7 +326,7 @@ public class Panel_Effects : Panel
         
         // Each spawned icon's TimedMonoObject.OnComplete calls task.Increment; the callback is
         // handed to the task along with the icon count.
-        Task task = new Task(total, callback);
+        Task task = new Task(total + ((type == eSpawnType.XP || type == eSpawnType.MINIGAME_XP) && amount % total > 0 ? 1 : 0), callback);
 
         for ( int i = 0; i < total; ++i )
         {
