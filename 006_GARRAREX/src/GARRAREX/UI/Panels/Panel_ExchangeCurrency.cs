@@ -155,6 +155,18 @@ namespace GARRAREX.UI.Panels
 				m_toImage.DisposeTexture();
 				m_toImage = null;
 			}
+
+			if( m_fromSprite != null)
+			{
+				UnityEngine.Object.Destroy(m_fromSprite);
+				m_fromSprite = null;
+			}
+
+			if( m_toSprite != null)
+			{
+				UnityEngine.Object.Destroy(m_toSprite);
+				m_toSprite = null;
+			}
 		}
 		
 		private void SetButtonText( Button button, string message )
