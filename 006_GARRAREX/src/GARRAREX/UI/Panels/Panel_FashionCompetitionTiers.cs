@@ -69,6 +69,16 @@ namespace GARRAREX.UI.Panels
             // The cell list is replaced before the empty check, so RefreshCells still runs on a
             // null or empty group. In that case the title and description keep their previous
             // text.
+            if (m_Cells != null)
+            {
+                for (int i = 0; i < m_Cells.Count; i++)
+                {
+                    if (m_Cells[i] != null)
+                    {
+                        GameObject.Destroy(m_Cells[i].gameObject);
+                    }
+                }
+            }
             m_Cells = new List<Button_FashionContest>();
             if (contestGroup == null || contestGroup.ContestList == null || contestGroup.ContestList.Count <= 0)
             {
