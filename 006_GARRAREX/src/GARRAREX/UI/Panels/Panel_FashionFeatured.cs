@@ -69,9 +69,10 @@ namespace GARRAREX.UI.Panels
                 m_Entry.LoadData();
             }
             EventDate eventDate = null;
-            // A phase button is only switched off here, never back on. It stays as it was when its
-            // phase is open, or when the next date exists and is not upcoming. An interactable
-            // state left from an earlier enable carries over.
+            // Each phase button is switched on here, then off when its phase is closed and the next
+            // date is missing or upcoming. It stays on when its phase is open, or when the next
+            // date exists and is not upcoming.
+            m_BtnContest.interactable = true;
             if (!Services.FashionManager.Available(Contests.ContestGroup.DateType.Submit))
             {
                 eventDate = Services.FashionManager.Upcoming(Contests.ContestGroup.DateType.Submit);
@@ -81,6 +82,7 @@ namespace GARRAREX.UI.Panels
                 }
             }
 
+            m_BtnVote.interactable = true;
             if (!Services.FashionManager.Available(Contests.ContestGroup.DateType.Voting))
             {
                 eventDate = Services.FashionManager.Upcoming(Contests.ContestGroup.DateType.Voting);
@@ -90,6 +92,7 @@ namespace GARRAREX.UI.Panels
                 }
             }
 
+            m_BtnLeaderboard.interactable = true;
             if (!Services.FashionManager.Available(Contests.ContestGroup.DateType.Results))
             {
                 eventDate = Services.FashionManager.Upcoming(Contests.ContestGroup.DateType.Results);
