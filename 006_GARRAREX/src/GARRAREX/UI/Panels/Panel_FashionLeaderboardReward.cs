@@ -280,6 +280,7 @@ namespace GARRAREX.UI.Panels
             // Disposes any earlier texture before a new load replaces the reference, and restores
             // the card border and crown.
             RemoveResultTexture();
+            m_PreviewLoaded = true;
             LoadResultTexture(m_Contest.UserEntry);
             yield return new WaitUntil(() => { return m_PreviewLoaded; });
 
@@ -337,6 +338,10 @@ namespace GARRAREX.UI.Panels
 
         void LoadTextureCallback(bool success, WebPImage image)
         {
+            if (!success)
+            {
+                RemoveResultTexture();
+            }
             m_PreviewLoaded = true;
             m_PreviewLoadingGo.SetActive(false);
         }
