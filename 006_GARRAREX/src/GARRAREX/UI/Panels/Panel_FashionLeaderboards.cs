@@ -391,7 +391,7 @@ namespace GARRAREX.UI.Panels
       if (!(cell is LeaderboardElement))
         return;
       // A null entry means a padded row, which shows an invite cell numbered from 1.
-      LeaderboardEntry index1 = this.m_CurrentBoard.GetIndex(index);
+      LeaderboardEntry index1 = this.m_CurrentBoard?.GetIndex(index);
       LeaderboardElement leaderboardElement = cell as LeaderboardElement;
       if (!((UnityEngine.Object) leaderboardElement != (UnityEngine.Object) null))
         return;
