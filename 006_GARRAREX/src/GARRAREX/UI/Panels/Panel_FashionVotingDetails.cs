@@ -394,7 +394,7 @@ namespace GARRAREX.UI.Panels
 
                         // On overshoot the value is clamped and stored as the start for the next
                         // round.
-                        if (m_BonusFill.fillAmount > aimAmount)
+                        if (m_BonusFill.fillAmount >= aimAmount)
                         {
                             m_BonusFill.fillAmount = aimAmount;
                             m_FillAmount = aimAmount;
