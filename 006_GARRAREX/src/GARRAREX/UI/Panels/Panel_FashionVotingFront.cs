@@ -119,6 +119,10 @@ namespace GARRAREX.UI.Panels
         /// </summary>
         private void OnWebpLoaded(bool success, WebPImage image)
         {
+            if (image != m_WebpImage)
+            {
+                return;
+            }
             if (success)
             {
                 OnTextureLoaded(image.Texture);
