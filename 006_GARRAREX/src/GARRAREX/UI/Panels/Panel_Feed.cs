@@ -172,7 +172,10 @@ namespace GARRAREX.UI.Panels
                     {
                         // Restores the position saved for that type in Initialise, then clears the
                         // flag so it applies only once.
-                        m_Scroller.ScrollPosition = m_PreviousScrollPos[m_ScrollTypeToResetTo];
+                        if (m_PreviousScrollPos.TryGetValue(m_ScrollTypeToResetTo, out float savedPos))
+                        {
+                            m_Scroller.ScrollPosition = savedPos;
+                        }
                         m_ScrollTypeToResetTo = CellType.None;
                     }
                 }
@@ -192,6 +195,8 @@ namespace GARRAREX.UI.Panels
             {
                 // Empty panel
                 m_Empty.SetActive(false);
+
+                ToggleScrollBar(true);
             }
         }
 
@@ -362,7 +367,7 @@ namespace GARRAREX.UI.Panels
         /// <param name="state"></param>
         private void ToggleScrollBar(bool state)
         {
-            if (m_StructureData.HasScrollBar)
+            if (state && m_StructureData.HasScrollBar)
             {
                 // Show on
                 m_RectScrollBar.GetChild(0).gameObject.SetActive(true);
@@ -391,7 +396,7 @@ namespace GARRAREX.UI.Panels
 
             // An empty feed builds no cells to reach the threshold in GetCellView, so the first
             // request is fired here.
-            if (m_Data.Count <= 0)
+            if (m_Data.Count <= 0 && m_RefreshBottomAction != null)
             {
                 TriggerUpdate();
             }
