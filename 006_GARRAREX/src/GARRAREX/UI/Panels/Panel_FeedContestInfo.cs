@@ -62,7 +62,7 @@ namespace GARRAREX.UI.Panels
             // pop-up while it is active.
             Services.ApplicationBackHandler.RegisterBackDelegate(gameObject, OnBtnBack);
 
-            // Only the first enable schedules the reset here. Later resets come from Initialise.
+            // Enable schedules the reset here only while one is pending. Other resets come from Initialise.
             if (!m_HasCheckedScrollPos)
             {
                 StartCoroutine(DelayedScrollReset());
@@ -128,11 +128,15 @@ namespace GARRAREX.UI.Panels
                 m_ScrollParentRect.sizeDelta = new Vector2(m_ScrollParentRect.sizeDelta.x, 610);
             }
 
-            // A coroutine needs an active object. When inactive, the first OnEnable does the reset
+            // A coroutine needs an active object. When inactive, the next OnEnable does the reset
             // instead.
             if (gameObject.activeInHierarchy)
             {
                 StartCoroutine(DelayedScrollReset());
+            }
+            else
+            {
+                m_HasCheckedScrollPos = false;
             }
         }
         
