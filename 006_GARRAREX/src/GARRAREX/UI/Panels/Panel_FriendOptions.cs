@@ -204,6 +204,7 @@ namespace GARRAREX.UI.Panels
 		{
 			m_Title.text = string.Empty;
 			m_InitialPage.gameObject.SetActive( false );
+			m_QRPage.gameObject.SetActive( false );
 			m_NetworkPage.gameObject.SetActive( false );
 			m_CopyButton.gameObject.SetActive( false );
 			m_AddViaCodePage.gameObject.SetActive( true );
