@@ -156,7 +156,7 @@ namespace GARRAREX.UI.Panels
         
         public void ShowAppUpdate()
         {
-            bool needsUpdate = Generic.IsAppVersionOutOfDate("2.23.0", Hub.LatestAppVersion);
+            bool needsUpdate = Generic.IsAppVersionOutOfDate(Application.version, Hub.LatestAppVersion);
             // The banner's own height becomes the shift for both item rects, e.g. a 120-unit tall
             // banner puts both at y = 120.
             float offset = m_UpdateRect.sizeDelta.y;
