@@ -128,6 +128,12 @@ namespace GARRAREX.UI.Panels
 
         private void SetImageCallback(bool successful, WebPImage image)
         {
+            if (this == null)
+            {
+                image.DisposeTexture();
+                return;
+            }
+
             if (successful)
             {
                 // The old thumbnail is released before the field is overwritten, so only one
