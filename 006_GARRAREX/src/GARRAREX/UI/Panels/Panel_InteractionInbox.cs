@@ -18,6 +18,7 @@ namespace GARRAREX.UI.Panels
     {
         private List<LifeClient.InteractionOfferedArgs> m_Interactions = new List<LifeClient.InteractionOfferedArgs>();
         private bool m_BlockImageSet = false;
+        private WebPImage m_PendingImage;
         public Animator m_PanelAnimator;
         public RawImage m_Icon;
         
@@ -77,6 +78,7 @@ namespace GARRAREX.UI.Panels
         {
             base.OnAfterHide();
             InteractionManager.InteractionNewEvent -= onInteractionNewEvent;
+            Services.LifeClient.OnInteractionFinalised -= onInteractionFinalised;
             // Textures of both the current and the revealed document are disposed when the panel
             // hides.
             if (m_Document != null)
@@ -148,6 +150,8 @@ namespace GARRAREX.UI.Panels
 
             // m_ParticleIDX is reset above so that the next "particles" animation events spawn
             // stars, then confetti, and nothing after that.
+            m_BlockImageSet = false;
+            m_PendingImage = m_Document.image;
             if (m_Document.image.Texture != null)
             {
                 SetIconTexture(m_Document.image.Texture);
@@ -360,7 +364,7 @@ namespace GARRAREX.UI.Panels
             {
                 // m_BlockImageSet keeps a revealed image from appearing before "populate". Clamp
                 // wrap mode is applied either way.
-                if (!m_BlockImageSet)
+                if (!m_BlockImageSet && image == m_PendingImage)
                 {
                     if (image != null)
                         SetIconTexture(image.Texture);
@@ -405,6 +409,7 @@ namespace GARRAREX.UI.Panels
                 }
 
                 m_BlockImageSet = true;
+                m_PendingImage = m_RevealedDocument.image;
                 m_Icon.gameObject.SetActive(false);
                 m_RevealedDocument.image.LoadImage(loadImageCallback);
                 m_PanelAnimator.Play("Reveal");
