@@ -386,6 +386,13 @@ namespace GARRAREX.UI.Panels
             // Example: 25 items with prices gives ceil(25 / 12) = 3 pages. An empty list gives 0
             // pages and no dots.
             int pageCount = Mathf.CeilToInt((float)m_Pickable.Count / (float)m_CellCount);
+            if (m_PageIcons != null)
+            {
+                for (int i = 0; i < m_PageIcons.Length; i++)
+                {
+                    Destroy(m_PageIcons[i].gameObject);
+                }
+            }
             m_PageIcons = new GARRAREXButton[pageCount];
             for (int i = 0; i < pageCount; i++)
             {
@@ -424,7 +431,7 @@ namespace GARRAREX.UI.Panels
 
         public void StepPage(bool increment)
         {
-            int page = Mathf.Clamp(m_CurrentPage + (increment ? 1 : -1), 0, m_PageIcons.Length - 1);
+            int page = Mathf.Clamp(m_CurrentPage + (increment ? 1 : -1), 0, Mathf.Max(0, m_PageIcons.Length - 1));
             SetPage(page, true);
         }
 
@@ -501,6 +508,7 @@ namespace GARRAREX.UI.Panels
             }
             else
             {
+                m_TransitionGrid.gameObject.SetActive(true);
                 OnTransitionFinished();
             }
 
