@@ -18,6 +18,16 @@ namespace GARRAREX.UI.Panels
             BundleImage.material = m_BundleItemMaterial;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (m_BundleItemMaterial != null)
+            {
+                Destroy(m_BundleItemMaterial);
+                m_BundleItemMaterial = null;
+            }
+        }
+
         public void OnNoClick()
         {
             Services.UIManager.Pop(this);
