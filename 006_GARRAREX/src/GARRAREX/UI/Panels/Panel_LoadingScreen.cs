@@ -144,6 +144,7 @@ namespace GARRAREX.UI.Panels
 		protected override void Awake()
 		{
 			base.Awake();
+			Panel_LoadingScreen.s_LiveCount++;
 			this.m_LoadingQueue = new Queue<Panel_LoadingScreen.LoadingStep>();
 			this.m_ImgBg = base.transform.FindComponent<GARRAREXImage>("ImgBg");
 			Transform transform = base.transform.Find("People");
@@ -191,8 +192,9 @@ namespace GARRAREX.UI.Panels
 		}
 
 		/// <summary>
-		/// The external-handling flag is reset, so the next loading screen locks notifications
-		/// again unless told otherwise. The shared load event is finished here.
+		/// When the last live loading screen is destroyed, the external-handling flag is reset, so
+		/// the next loading screen locks notifications again unless told otherwise, and the shared
+		/// load event is finished.
 		/// </summary>
 		protected override void OnDestroy()
 		{
@@ -202,8 +204,13 @@ namespace GARRAREX.UI.Panels
 			{
 				Services.UIManager.NotificationManager.Unlock(base.gameObject);
 			}
-			Panel_LoadingScreen.LoadingScreenHandledExternally = false;
-			Panel_LoadingScreen.LoadEvent.Finish();
+			Panel_LoadingScreen.s_LiveCount--;
+			if (Panel_LoadingScreen.s_LiveCount <= 0)
+			{
+				Panel_LoadingScreen.s_LiveCount = 0;
+				Panel_LoadingScreen.LoadingScreenHandledExternally = false;
+				Panel_LoadingScreen.LoadEvent.Finish();
+			}
 			this.PulseLoadingMessage(false);
 		}
 
@@ -247,7 +254,7 @@ namespace GARRAREX.UI.Panels
 					i++;
 				}
 				float num3 = 0f;
-				if (loadingStep.FutureList.Length != 0)
+				if (loadingStep.FutureList != null)
 				{
 					// When all futures are done, the step is dequeued and progress snaps to its
 					// RangeStep; it never moves back.
@@ -682,6 +689,8 @@ namespace GARRAREX.UI.Panels
 		/// destroy.
 		/// </summary>
 		public static bool LoadingScreenHandledExternally = false;
+
+		private static int s_LiveCount;
 
 		private bool m_ShowRandomMessages;
 
