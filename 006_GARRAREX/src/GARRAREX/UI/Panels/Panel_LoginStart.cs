@@ -287,8 +287,8 @@ namespace GARRAREX.UI.Panels
             // Update age text.
             m_SliderAgeText.text = AgeData.UserAge == MaxSliderAge ? MaxSliderAge + "+" : AgeData.UserAge.ToString();
 
-            // make sure new user button is interactable.
-            SetNewUserButtonInteractable(true);
+            // Update whether the new user button is interactable.
+            SetNewUserButtonInteractable(IsDateValid());
         }
         
         #region Unity Events
