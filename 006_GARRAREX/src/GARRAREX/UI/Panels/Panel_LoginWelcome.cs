@@ -237,17 +237,20 @@ namespace GARRAREX.UI.Panels
 
         private async UniTask AnimationPolaroids(bool delay)
         {
+	        CancellationToken token = m_CancelToken.Token;
 	        m_PolaroidA.Dispose();
 	        Future loadFuture = m_PolaroidA.LoadImage(PolaroidPaths[m_PolaroidPathIndex]);
 	        IncrementPathIndex();
 	        await loadFuture;
+	        if (token.IsCancellationRequested) return;
 
 	        if (delay)
 	        {
-		        await UniTask.Delay(TimeSpan.FromSeconds(2));
+		        await UniTask.Delay(TimeSpan.FromSeconds(2), cancellationToken: token).SuppressCancellationThrow();
 	        }
 
 	        await PausedPolaroids();
+	        if (token.IsCancellationRequested) return;
 
 	        MovePolaroidBegin();
         }
@@ -255,9 +258,10 @@ namespace GARRAREX.UI.Panels
         private async UniTask PausedPolaroids()
         {
 	        // Polled every 2 seconds, so resuming can take up to that long to take effect.
-	        while (m_PolaroidPaused)
+	        CancellationToken token = m_CancelToken.Token;
+	        while (m_PolaroidPaused && !token.IsCancellationRequested)
 	        {
-		        await UniTask.Delay(TimeSpan.FromSeconds(2));
+		        await UniTask.Delay(TimeSpan.FromSeconds(2), cancellationToken: token).SuppressCancellationThrow();
 	        }
         }
         
@@ -302,11 +306,11 @@ namespace GARRAREX.UI.Panels
 	        m_PhotoMoveOut = DOTween.Sequence();
 	        m_PhotoMoveOut.Insert(0f, rect.DOAnchorPos(new Vector2(-((m_PanelRect.rect.width / 2f) + 300f), Random.Range(-250, 250)), TweenTime));
 	        m_PhotoMoveOut.SetTarget(rect);
-	        m_PhotoMoveIn.Insert(0f, rect.DORotate(PolaroidRot, TweenTime));
-	        m_PhotoMoveIn.Insert(0f, rect.DOScale(PolaroidScale, TweenTime));
-	        m_PhotoMoveIn.SetTarget(rect);
+	        m_PhotoMoveOut.Insert(0f, rect.DORotate(PolaroidRot, TweenTime));
+	        m_PhotoMoveOut.Insert(0f, rect.DOScale(PolaroidScale, TweenTime));
+	        m_PhotoMoveOut.SetTarget(rect);
 	        m_PhotoMoveOut.AppendCallback(callback);
-	        m_PhotoMoveIn.SetEase(Ease.InSine);
+	        m_PhotoMoveOut.SetEase(Ease.InSine);
 	        m_PhotoMoveOut.SetLoops(1);
 	        m_PhotoMoveOut.Play();
         }
