@@ -132,7 +132,7 @@ namespace GARRAREX.UI.Panels
             {
                 for (int i = 0; i < m_panels.Count; ++i)
                 {
-                    Destroy(m_panels[i]);
+                    Destroy(m_panels[i].gameObject);
                 }
 
                 m_panels.Clear();
