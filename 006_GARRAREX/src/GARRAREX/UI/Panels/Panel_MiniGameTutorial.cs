@@ -165,7 +165,7 @@ namespace GARRAREX.UI.Panels
 					for (int i = 0; i < cardsSettingsArray.Length; i++)
 					{
 						MiniGameTutorialCardUI.Settings cardsSettings = MiniGameTutorialCardUI.Settings.Load(cardsSettingsArray[i]);
-						if (cardsSettingsArray != null)
+						if (cardsSettings != null)
 						{
 							settings.TutorialCardsData.Add(cardsSettings);
 						}
