@@ -131,7 +131,7 @@ namespace GARRAREX.UI.Panels
                         Vector3 lScreenSpace = lCamera.WorldToViewportPoint(lPosition);
                         // Negative z means the point is behind the camera, where viewport
                         // coordinates would be mirrored.
-                        if (Mathf.Abs(lScreenSpace.x) <= 1.0f && Mathf.Abs(lScreenSpace.y) <= 1.0f && lScreenSpace.z >= 0)
+                        if (lScreenSpace.x >= 0f && lScreenSpace.x <= 1.0f && lScreenSpace.y >= 0f && lScreenSpace.y <= 1.0f && lScreenSpace.z >= 0)
                         {
                             iNameTag.SetInShowDistance(true);
                             // Viewport coordinates run from 0 to 1 and are centred on the panel.
