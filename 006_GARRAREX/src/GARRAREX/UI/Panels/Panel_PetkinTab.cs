@@ -113,6 +113,8 @@ namespace GARRAREX.UI.Panels
 
 		private bool m_BtnInfoTweenLoop;
 
+		private Sequence m_BtnInfoSeq;
+
 		private int m_TutorialIndex = -1;
 
 		private void Start()
@@ -272,10 +274,16 @@ namespace GARRAREX.UI.Panels
 		{
 			if (tween)
 			{
+				if (m_BtnInfoSeq != null && m_BtnInfoSeq.IsActive())
+				{
+					m_BtnInfoSeq.Rewind();
+					m_BtnInfoSeq.Kill();
+				}
 				m_BtnInfoTweenLoop = true;
 				float y = m_RTBtnInfo.anchoredPosition.y;
 				float num = y + 64f;
 				Sequence s = DOTween.Sequence();
+				m_BtnInfoSeq = s;
 				s.Append(m_RTBtnInfo.DOAnchorPosY(num, 0.25f).SetEase(Ease.OutCubic));
 				s.Append(m_RTBtnInfo.DOAnchorPosY(y, 0.25f).SetEase(Ease.InCubic));
 				s.Append(m_RTBtnInfo.DOAnchorPosY(num, 0.25f).SetEase(Ease.OutCubic));
@@ -287,6 +295,10 @@ namespace GARRAREX.UI.Panels
 					if (m_BtnInfoTweenLoop)
 					{
 						s.Restart();
+					}
+					else
+					{
+						s.Kill();
 					}
 				});
 				// Without this, the sequence would be killed on completion and Restart would have
@@ -327,6 +339,7 @@ namespace GARRAREX.UI.Panels
 			if (m_TutorialIndex < m_TutorialPage.Length)
 			{
 				CanvasGroup page = m_TutorialPage[m_TutorialIndex];
+				page.gameObject.SetActive(value: true);
 				page.DOFade(1f, 0.2f).SetEase(Ease.Linear).OnComplete(delegate
 				{
 					page.gameObject.SetActive(value: true);
