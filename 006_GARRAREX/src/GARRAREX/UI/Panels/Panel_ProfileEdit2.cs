@@ -161,6 +161,8 @@ namespace GARRAREX.UI.Panels
             // An empty ID returns here, leaving the current ID and image untouched.
             if (string.IsNullOrEmpty(userID))
                 return;
+            if (!string.IsNullOrEmpty(this.m_CurrentUserID))
+                Services.ProfileImgManager.Unload(this, this.m_CurrentUserID, new System.Action<string, UnityEngine.Texture2D>(this.OnProfilePictureDownloadedCallback));
             this.m_CurrentUserID = userID;
             // The image stays hidden until there is a texture. When Load returns true, the default
             // image is shown as a placeholder until the download arrives.
