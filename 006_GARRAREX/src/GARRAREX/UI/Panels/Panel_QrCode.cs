@@ -49,9 +49,9 @@ namespace GARRAREX.UI.Panels
             IWebRequest webRequest = WebServices.LookupBranchLink(m_DecodedData);
             yield return webRequest.WaitForCompletionEnumerator();
             // Expects a "branch_response" dictionary whose "data" entry holds "friendcode".
-            var test = webRequest.ResponseData["branch_response"] as Dictionary<string, object>;
+            webRequest.ResponseData.GetValidEntry("branch_response", out Dictionary<string, object> test);
 
-            if (test.ContainsKey("data"))
+            if (test != null && test.ContainsKey("data"))
             {
                 string friendCode = (test["data"] as Dictionary<string, object>)["friendcode"] as string;
             }
