@@ -309,12 +309,12 @@ namespace GARRAREX.UI.Panels
                 {
                     // For interaction, the partner is turned to face the first avatar and placed
                     // 160 units back on z. The other pair subcategories sit at the origin.
-                    m_Model2.transform.Rotate(new Vector3(0, 1, 0), 180);
+                    m_Model2.transform.localRotation = Quaternion.Euler(0, 180, 0);
                     m_Model2.transform.localPosition = new Vector3(0, 0, -160);
                 }
                 else
                 {
-                    m_Model2.transform.Rotate(Vector3.zero);
+                    m_Model2.transform.localRotation = Quaternion.identity;
                     m_Model2.transform.localPosition = Vector3.zero;
                 }
 
