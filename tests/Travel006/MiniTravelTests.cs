@@ -116,9 +116,17 @@ namespace Tests.Travel006
                 Assert.Contains("text \"Go to the salon?\"  " + Salon + "infoText", offered);
                 Assert.Contains("text \"Go\"  " + Salon + "acceptText", offered);
                 Assert.Matches("text \"(10:00|09:[0-5][0-9])\"  " + System.Text.RegularExpressions.Regex.Escape(Salon) + "timeRemainingText", offered);
-                string output = player.End("click Panel_SalonTeleport(Clone)/acceptButton\nuntil no Panel_SalonTeleport(Clone)\nquit\n");
-                Assert.Contains("until: gone", output);
+                player.Send("click Panel_SalonTeleport(Clone)/acceptButton\nuntil no Panel_SalonTeleport(Clone)\n");
+                Assert.Contains("until: gone", await player.SeenAsync("until: gone \"Panel_SalonTeleport(Clone)\""));
                 Assert.NotNull(Room006.Script.Notified(friend, heard, "salon/accept"));
+
+                // An offer with no start time shows 00:00.
+                Assert.True(zone.SendClientAction("1001", "client_ui_panel", new System.Text.Json.Nodes.JsonObject
+                {
+                    ["panel"] = "salon_teleport", ["title_text"] = "Salon", ["user_id"] = "1002", ["accept_ref"] = "salon/accept", ["decline_ref"] = "salon/decline",
+                }));
+                string output = player.End("until Panel_SalonTeleport(Clone)/acceptButton\nscreen\nquit\n");
+                Assert.Contains("text \"00:00\"  " + Salon + "timeRemainingText", PlayerRun.LastScreen(output));
             }
             finally
             {

@@ -59,8 +59,22 @@ public class Panel_SalonTeleport : DialogPanel
         base.Awake();
     }
 
+    private void UnhookStartTimeVariable()
+    {
+        if (m_currentSettings != null && m_currentSettings.StartTimeVariable != null)
+        {
+            m_currentSettings.StartTimeVariable.OnChanged -= OnStartTimeVariableChange;
+        }
+    }
+
     public void SetupPanel(SalonTeleportPanelSettings settings)
     {
+        UnhookStartTimeVariable();
+        if (m_timeRemainingCoroutine != null)
+        {
+            StopCoroutine(m_timeRemainingCoroutine);
+            m_timeRemainingCoroutine = null;
+        }
         if(SetupFromSettingsData(settings))
         {
             m_titleText.text = m_currentSettings.TitleText;
@@ -137,11 +151,12 @@ public class Panel_SalonTeleport : DialogPanel
             }
         }
         m_timeRemainingText.text = "00:00";
+        m_timeRemainingCoroutine = null;
     }
 
     private void OnStartTimeVariableChange()
     {
-        if (m_currentSettings.StartTimeVariable.HasValue())
+        if (m_currentSettings.StartTimeVariable != null && m_currentSettings.StartTimeVariable.HasValue())
         {
             // Both values are in milliseconds. For example, 1,000,000 − 940,000 = 60,000 ms, which
             // shows as 01:00.
@@ -258,6 +273,12 @@ public class Panel_SalonTeleport : DialogPanel
         // Needs SetupPanel to have set settings with a ClearAction. If either is null, this
         // throws.
         m_currentSettings.ClearAction();
+    }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        UnhookStartTimeVariable();
     }
 
     public class SalonTeleportPanelSettings
