@@ -126,7 +126,7 @@ public class Panel_Screen : Panel
         var trans = m_View.GetComponent<RectTransform>();
         if (trans != null)
         {
-            trans.localPosition = Vector3.one;
+            trans.localPosition = Vector3.zero;
             trans.localScale = Vector3.one;
         }
 
