@@ -132,6 +132,7 @@ namespace GARRAREX.UI.Panels
                     RenderTexture.active = renderTexture;
                     // The captured texture is owned here and freed by DestroyTexture, which
                     // OnDestroy also calls.
+                    DestroyTexture();
                     m_BlendTexture = new Texture2D(width, height, TextureFormat.RGB24, false);
                     m_BlendTexture.ReadPixels(new Rect(0, 0, width, height), 0, 0);
                     m_BlendTexture.Apply();
