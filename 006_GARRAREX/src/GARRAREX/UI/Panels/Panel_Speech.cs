@@ -268,6 +268,10 @@ namespace GARRAREX.UI.Panels
                 // Example: with only OnAccept set, dismissing runs OnAccept.
                 m_OnDismissCallback = data.OnDismiss ?? m_OnDeclineCallback;
             }
+            else
+            {
+                m_OnDismissCallback = data.OnDismiss;
+            }
 
             // The character image loads before the misc icon coroutine starts. The DisposeImage
             // inside this call therefore cannot release the icon requested by this Setup.
@@ -311,7 +315,7 @@ namespace GARRAREX.UI.Panels
             }
 
             // Text width is the body width, minus every layout group's horizontal padding and
-            // minus each visible side element plus one spacing. Example: body 800, two groups
+            // minus each visible or requested side element plus one spacing. Example: body 800, two groups
             // padded 20+20 each, stream 60 with spacing 10: 800-40-40-70 = 650.
             float maxWidth = m_BodyRect.rect.width;
 
@@ -326,7 +330,7 @@ namespace GARRAREX.UI.Panels
             {
                 maxWidth -= ((RectTransform)m_Stream.transform).rect.width + layoutGroupSpacing;
             }
-            if (m_MiscIcon.activeSelf)
+            if (!string.IsNullOrEmpty(data.MiscIconURL))
             {
                 maxWidth -= ((RectTransform)m_MiscIcon.transform).rect.width + layoutGroupSpacing;
             }
@@ -379,6 +383,8 @@ namespace GARRAREX.UI.Panels
 
                 if (!hasValidImageURL)
                 {
+                    m_NUXCharacterWebPImage.DisposeTexture();
+                    m_NUXCharacterWebPImage = null;
                     m_Image.SetLocalWebPImage(m_DefaultWebpImageSO, OnLocalWebPImageLoaded);
                     return;
                 }
@@ -436,6 +442,10 @@ namespace GARRAREX.UI.Panels
             }
             else if (lIconURL.Contains("cdn://") || lIconURL.Contains("http://") || lIconURL.Contains("https://"))
             {
+                if (m_MiscIconWebPImage != null)
+                {
+                    m_MiscIconWebPImage.DisposeTexture();
+                }
                 m_MiscIconWebPImage = new WebPImage(lIconURL, false, 2);
                 lWaitingForImage = true;
                 m_MiscIconWebPImage.LoadImage((bool success, WebPImage img) =>
@@ -595,7 +605,10 @@ namespace GARRAREX.UI.Panels
                 LogService.Log("No Data ID");
             }
 
-            m_OnDeclineCallback.AttemptInvoke();
+            if (m_OnDeclineCallback != m_OnDismissCallback)
+            {
+                m_OnDeclineCallback.AttemptInvoke();
+            }
             Dismiss();
         }
 
