@@ -173,7 +173,7 @@ namespace GARRAREX.UI.Panels
             });
         }
         /// <summary>
-        /// Checked through CheckTexture, which also requires an assigned sprite and the default
+        /// Checked through CheckWebPImage, which also requires an assigned sprite and the default
         /// render type.
         /// </summary>
         public void TestLocalWebP(Action<bool, string> callback)
@@ -183,7 +183,7 @@ namespace GARRAREX.UI.Panels
 
             LoadUrl(caller, url, (success, msg) =>
             {
-                if (success && !CheckTexture(caller, out msg))
+                if (success && !CheckWebPImage(caller, out msg))
                     success = false;
 
                 callback?.Invoke(success, msg);
