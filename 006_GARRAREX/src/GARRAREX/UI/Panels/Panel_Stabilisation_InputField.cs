@@ -68,11 +68,14 @@ namespace GARRAREX.UI.Panels
                     return false;
                 }
 
-                // Lowering the limit to 8 must trim the 16-char text. The limit stays at 8 after
-                // the test.
+                // Lowering the limit to 8 must trim the 16-char text. The original limit is
+                // restored after the check.
+                int originalLimit = m_IFEmoji.characterLimit;
                 m_IFEmoji.characterLimit = 8;
+                bool clampFailed = m_IFEmoji.text.Length > 8;
+                m_IFEmoji.characterLimit = originalLimit;
 
-                if (m_IFEmoji.text.Length > 8)
+                if (clampFailed)
                 {
                     msg = "Emoji character limit clamping failed";
                     return false;
@@ -157,9 +160,11 @@ namespace GARRAREX.UI.Panels
 
             bool invoked = false;
 
-            // This listener is never removed, so each run adds another.
-            m_IFSubmitOnEnterOnly.onEndEdit.AddListener(_ => invoked = true);
+            // This listener is removed once the append has been simulated.
+            UnityEngine.Events.UnityAction<string> listener = _ => invoked = true;
+            m_IFSubmitOnEnterOnly.onEndEdit.AddListener(listener);
             SimulateAppend(m_IFSubmitOnEnterOnly, "Test - SubmitOnEnterOnly");
+            m_IFSubmitOnEnterOnly.onEndEdit.RemoveListener(listener);
 
             if (invoked)
             {
