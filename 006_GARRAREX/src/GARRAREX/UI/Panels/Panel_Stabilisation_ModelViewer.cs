@@ -69,7 +69,7 @@ namespace GARRAREX.UI.Panels
 
             // SizeZ must be at least the z distance between the model and this panel. For example,
             // a model at z -50 and a panel at 0 need SizeZ of 50 or more.
-            if (SizeZ < Mathf.Abs(m_UIModel.ModelGameObject.transform.localPosition.z - transform.position.z))
+            if (SizeZ < Mathf.Abs(m_UIModel.ModelGameObject.transform.position.z - transform.position.z))
             {
                 msg = "Size Z is incorrect";
                 return false;
