@@ -85,7 +85,7 @@ namespace GARRAREX.UI.Panels
 
             for (int i = 0; i < 5; ++i)
             {
-                scrollDownDistance += 45 + (scrollDownIndex + i) * 5;
+                scrollDownDistance += 45 + (randomScroll + i) * 5;
             }
 
             m_SingleScroller.EnhancedScrollerComponent.ScrollPosition = startPixelHeight + scrollDownDistance;
@@ -121,6 +121,9 @@ namespace GARRAREX.UI.Panels
             {
                 if (scrollerCells[i] == null)
                     continue;
+
+                if (startingIndex + i >= m_SingleScrollerData.Count)
+                    break;
 
                 string expected = m_SingleScrollerData[startingIndex + i].CellText;
                 string identExpected = m_SingleScrollerData[startingIndex + i].CellIdentifier;
@@ -179,7 +182,7 @@ namespace GARRAREX.UI.Panels
                 {
                     int active = currentGridCell + j;
 
-                    if (m_GridScrollerData.Count - 1 <= active)
+                    if (m_GridScrollerData.Count <= active)
                         break;
 
                     string expected = m_GridScrollerData[active].CellText;
