@@ -231,12 +231,26 @@ namespace GARRAREX.UI.Panels
             m_TravelBaseLoadingSpinner.SetActive(true);
             m_ImgThumbnail.enabled = false;
             
-            item.AdditionalImageParams.LoadImage(index, OnLoadedThumbnail, null);
+            if (index >= item.AdditionalImageParams.ImageURLList.Count)
+            {
+                index = 0;
+            }
+
+            bool overrideLoaded = false;
+            item.AdditionalImageParams.LoadImage(index, (baseSuccess, baseImage) =>
+            {
+                // The base image never replaces an override image that has already been shown.
+                if (!overrideLoaded)
+                {
+                    OnLoadedThumbnail(baseSuccess, baseImage);
+                }
+            }, null);
             
             Action<bool, WebPImage> loadedOverrideHandler = (success, image) =>
             {
                 if (success)
                 {
+                    overrideLoaded = true;
                     OnLoadedThumbnail(success, image);
                 }
                 //Fallback if we fail to load the override image
