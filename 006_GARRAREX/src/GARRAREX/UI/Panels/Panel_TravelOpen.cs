@@ -307,6 +307,7 @@ namespace GARRAREX.UI.Panels
 
             // Setup features filter
             ToggleFilterButtons(true);
+            ToggleNoFavourites(false);
             TogglePageButtons(true, pageNumber, maxPageNumber);
             
             // Setup list area
