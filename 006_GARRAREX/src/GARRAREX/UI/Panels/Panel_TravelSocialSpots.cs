@@ -250,6 +250,7 @@ namespace GARRAREX.UI.Panels
         {
             if (state)
             {
+                m_SearchController.gameObject.SetActive(true);
                 InitialiseSearchBar();
                 return;
             }
