@@ -188,9 +188,9 @@ namespace GARRAREX.UI.Panels
                 m_rHandle     = StartCoroutine(UpdateValue_Routine());
             }
             
-            // On the animated path m_CurrentValue still holds the starting value at this point.
+            // The target is compared, so the animated path reports as its count starts.
             // Any type with a maximum, Counter included, reports true here.
-            if (m_CurrentValue >= m_MaxValue)
+            if (m_TargetValue >= m_MaxValue)
             {
                 m_lCallback?.Invoke(true);
             }
@@ -637,6 +637,7 @@ namespace GARRAREX.UI.Panels
             // The next Show then fades in again with the final value.
             if ( m_rHandle != null )
             {
+                if (m_ViewTween != null) m_ViewTween.Kill(false);
                 m_ViewTween = null;
                 gameObject.SetActive(false);
                 ChangeState( ViewState.Hide );
