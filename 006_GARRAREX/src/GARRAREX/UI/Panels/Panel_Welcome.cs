@@ -397,9 +397,9 @@ namespace GARRAREX.UI.Panels
                                 m_currentHeaderData.shopItem.AdditionalImageParams.UnloadImages(this);
                             });
                         }
-
-                        onFinished?.Invoke();
                     }
+
+                    onFinished?.Invoke();
                 };
 
                 // Load main image (perhaps an override image is set and we should load that instead)
@@ -478,8 +478,12 @@ namespace GARRAREX.UI.Panels
         {
             if (successful)
             {
+                // Unload current snapshot texture
+                UnloadSnapShot();
+
                 // Store on local value
                 m_thumbnail = image.Texture;
+                m_unloadCallback = delegate (Texture2D a) { image.DisposeTexture(); };
 
                 // Change dimensions of our area image to fit snapshot size
                 float width = (float)m_thumbnail.width / (float)m_thumbnail.height;
@@ -505,18 +509,19 @@ namespace GARRAREX.UI.Panels
             // Just in case...
             if (m_thumbnail != null)
             {
-                // The owner's callback runs first, then the photo service release, which is
-                // skipped when the service doesn't exist. Clearing m_thumbnail makes a second call
-                // a no-op.
+                // The owner's callback releases the texture. The photo service release runs only
+                // when there is no callback and the service exists. Clearing m_thumbnail makes a
+                // second call a no-op.
                 m_unloadCallback.AttemptInvoke(m_thumbnail);
 
                 // Let PhotoService handle lifecycle
-                if (Services.Ref.PhotoServiceManager.Exists)
+                if (m_unloadCallback == null && Services.Ref.PhotoServiceManager.Exists)
                 {
                     Services.PhotoServiceManager.ReleaseMediaEntry(m_thumbnail);
                 }
 
                 m_thumbnail = null;
+                m_unloadCallback = null;
             }
         }
     }
