@@ -98,6 +98,33 @@ namespace Tests.Room006
 			}
 		}
 
+		[Fact]
+		public async Task AShiftWithoutAStartTimeShowsItsRotaWithoutACountdown()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+			await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+			// The script binds no start time: the rota still shows the shift.
+			Assert.True(zone.SetUserVariables("1001", new JsonObject { ["cafe_active"] = Rota(("1001", "cafe_barista", "cafe_working")) }));
+			Assert.True(zone.SendActorActions("area_1_0", "cafe", new JsonArray(
+				Script.Action("client_proxy", "add"),
+				Script.Action("client_proxy", "client_ui_panel", new JsonObject
+				{
+					["panel"] = "workrota_dialog",
+					["title_text"] = "Plaza Café shift",
+					["binding_target"] = "1001",
+					["active_user_list_binding"] = "cafe_active",
+					["localization_map"] = new JsonObject { ["cafe_barista"] = "Barista" },
+				}))));
+			string output = player.End("until \"Plaza Café shift\"\nuntil ActiveUserScroller/Container/cellPrefab(Clone)/TxtRole 20s\nscreen\nquit\n");
+			string rota = PlayerRun.LastScreen(output);
+			Assert.Contains("text \"Barista\"  @UGUI(Clone)/Canvas/Panel_WorkRota(Clone)/ActiveList/ActiveUserScroller/Container/cellPrefab(Clone)/TxtRole", rota);
+			Assert.DoesNotContain("timeRemainingText", rota);
+		}
+
 		/// <summary>A queue's rows as the script keeps them on a user variable: [{user_id, status_key}, …].</summary>
 		static string Queue(params (string user, string status)[] rows)
 		{

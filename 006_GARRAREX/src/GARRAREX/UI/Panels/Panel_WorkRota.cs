@@ -178,6 +178,7 @@ namespace GARRAREX.UI.Panels
 
         public void OnAcceptPressed()
         {
+            UnsubscribeFromSettings();
             Services.UIManager.Pop(this);
         }
 
@@ -222,7 +223,7 @@ namespace GARRAREX.UI.Panels
         {
             // With no start value, or a start time already reached, any running countdown is
             // stopped and the text is hidden.
-            if (m_currentSettings.StartTimeVariable.HasValue())
+            if (m_currentSettings.StartTimeVariable != null && m_currentSettings.StartTimeVariable.HasValue())
             {
                 var lDiff = m_currentSettings.StartTimeVariable.GetLong() - m_currentSettings.ServerTimeNow;
 
@@ -231,13 +232,12 @@ namespace GARRAREX.UI.Panels
                     m_timeRemaining = TimeSpan.FromMilliseconds(lDiff);
                     m_timeRemainingText.enabled = true;
                     
-                    // Only one countdown runs at a time. A later change only replaces
-                    // m_timeRemaining, and the running loop picks up the new value.
-                    if (m_timeRemainingCoroutine == null)
-                    {
-                        m_timeRemainingCoroutine = TimeRemainingCoroutine();
-                        StartCoroutine(m_timeRemainingCoroutine);
-                    }
+                    // Only one countdown runs at a time. A later change stops any previous
+                    // countdown and starts a new one from the new m_timeRemaining.
+                    if (m_timeRemainingCoroutine != null)
+                        StopCoroutine(m_timeRemainingCoroutine);
+                    m_timeRemainingCoroutine = TimeRemainingCoroutine();
+                    StartCoroutine(m_timeRemainingCoroutine);
 
                     return;
                 }
@@ -345,6 +345,7 @@ namespace GARRAREX.UI.Panels
         protected override void OnBackPressed(bool visible)
         {
             m_currentSettings?.FinishAction?.Invoke();
+            UnsubscribeFromSettings();
             
             base.OnBackPressed(visible);
         }
@@ -356,6 +357,7 @@ namespace GARRAREX.UI.Panels
         private bool SetupFromSettingsData(WorkRotaPanelSettings settings)
         {
             // Reset.
+            UnsubscribeFromSettings();
             m_currentSettings = null;
 
             // Check the data is valid.
@@ -371,7 +373,23 @@ namespace GARRAREX.UI.Panels
         private void OnCloseButtonClicked()
         {
             m_currentSettings?.FinishAction?.Invoke();
+            UnsubscribeFromSettings();
             Services.UIManager.Pop(this);
+        }
+
+        private void UnsubscribeFromSettings()
+        {
+            if (m_currentSettings == null)
+                return;
+
+            if (m_currentSettings.StartTimeVariable != null)
+                m_currentSettings.StartTimeVariable.OnChanged -= OnStartTimeVariableChange;
+
+            if (m_currentSettings.ActiveListVariable != null)
+                m_currentSettings.ActiveListVariable.OnChanged -= OnServerVariableChange;
+
+            if (m_currentSettings.WaitingListVariable != null)
+                m_currentSettings.WaitingListVariable.OnChanged -= OnServerVariableChange;
         }
     }
 }
