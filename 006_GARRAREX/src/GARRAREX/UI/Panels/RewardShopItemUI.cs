@@ -94,6 +94,9 @@ namespace GARRAREX.UI.Panels
             m_ObjectToAnimateFrom       = null;
 
             //kill any children
+            var singleItem              = transform.Find("single");
+            if (singleItem != null)
+                Destroy(singleItem.gameObject);
             if (m_LayoutGroup.transform.childCount > 0)
             {
                 // Destroy takes effect at the end of the frame, so childCount stays the same
@@ -294,7 +297,7 @@ namespace GARRAREX.UI.Panels
                 if(scrollAnimate && i >= Math.Floor(totalViewable))
                 {
                     scrollAnimate = false;
-                    DOTween.To(() => m_Scrollbar.value, (float x) => m_Scrollbar.value = x,  1, (instantiatedItems.Count-i)*0.2f).SetEase(Ease.Linear);
+                    DOTween.To(() => m_Scrollbar.value, (float x) => m_Scrollbar.value = x,  1, (instantiatedItems.Count-i)*0.2f).SetEase(Ease.Linear).SetTarget(m_Scrollbar);
                 }
             }
 
