@@ -38,7 +38,7 @@ namespace GARRAREX.UI.Panels
             DataIndex  = dataIndex;
             CellSize   = size;
             CellText   = text;
-            CellOffset = 0.5f;
+            CellOffset = cellOffset;
         }
     }
 }
