@@ -185,7 +185,9 @@ namespace GARRAREX.UI {
 			if (person.SouqaID != Services.User.SouqaID) {
 				var friend = person as Friend;
 
-				if (friend.Online) {
+				if (friend == null) {
+					m_TxtLastSeen.text = string.Empty;
+				} else if (friend.Online) {
 					m_TxtLastSeen.text = ("<color=#00ff96ff>{0}</color>").F(Localisation.GetText("Online"));
 				} else {
 					m_TxtLastSeen.text = ("{0} {1}").F(Localisation.GetText("LastSeenTitle"), ("<color=#ffffff80>{0}</color>").F(friend.LastSeenString));
@@ -309,6 +311,14 @@ namespace GARRAREX.UI {
 
 		public void LoadProfilePicture(Person person) {
 			AnimatedProfilePicture.OnLoadProfile(m_ImgProfile, person?.CleanSouqaID);
+
+			if (!string.IsNullOrEmpty(m_CurrentSouqaId)) {
+				if (Services.ProfileImgManager != null) {
+					Services.ProfileImgManager.Unload(this, m_CurrentSouqaId, OnProfilePictureDownloadedCallback);
+				}
+
+				m_CurrentSouqaId = string.Empty;
+			}
 
 			if (person != null) {
                 m_CurrentSouqaId = person.CleanSouqaID;
