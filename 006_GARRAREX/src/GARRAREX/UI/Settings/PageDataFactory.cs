@@ -423,7 +423,7 @@ namespace GARRAREX.UI.Settings
         }
         private static PageData GetLinkEmailAccount()
         {
-            return new PageData_Scroller(ePage.Tab_Account, "Account", "LinkEmailTitle_Email", true, false);
+            return new PageData_Scroller(ePage.Form_LinkEmailAddress, "Account", "LinkEmailTitle_Email", true, false);
         }
         //Reset Share Code  Code
         private static PageData GetResetFriendCode()
