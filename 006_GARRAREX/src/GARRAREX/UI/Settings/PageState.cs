@@ -41,6 +41,7 @@ namespace GARRAREX.UI.Settings
 			if(m_PageView == null)
 			{
 				PopCurrentState();
+				return;
 			}
 
 			Panel.RefreshCanvases();
