@@ -107,6 +107,7 @@ namespace GARRAREX.UI.Settings
             if (val && !LifeSettings.SFX)
             {
                 LifeSettings.SFX = true;
+                Services.AudioManager.SetSFX(true);
                 // val is true here, so the SFX cell is redrawn as on.
                 UpdateScrollerCellValue("Settings_SFX", val);
             }
