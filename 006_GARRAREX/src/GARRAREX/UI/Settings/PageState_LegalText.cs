@@ -32,7 +32,7 @@ namespace GARRAREX.UI.Settings
             base.OnExit();
 
             MusicManager.DeregisterSceneMenuMusicObject(this);
-            Services.AudioManager.Mute(this, AudioManager.AudioType.Ambient_Items);
+            Services.AudioManager.UnMute(this, AudioManager.AudioType.Ambient_Items);
         }
 
         protected void LoadTextFromUrl(string url)
