@@ -93,9 +93,9 @@ namespace GARRAREX.UI.Settings
         
         private void ChangeResolution(int index)
         {
-            // Compares with the resolution actually in use, not the pending selection. Only the
+            // Compares with the pending selection, not the resolution actually in use. Only the
             // checkmarks and SelectedResolution change here.
-            if (!Services.QualitySettingsController.IsCurrentResolution(m_FilteredResolutions[index]))
+            if (!m_FilteredResolutions[index].Equals(SelectedResolution))
             {
                 UpdateCellValue(CurrentIndex, false);
                 UpdateCellValue(index, true);
