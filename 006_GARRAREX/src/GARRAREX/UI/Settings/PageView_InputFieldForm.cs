@@ -49,7 +49,9 @@ namespace GARRAREX.UI.Settings
 
         public GARRAREXTextMeshProUGUI GenerateTMP(string text)
         {
-            GARRAREXTextMeshProUGUI newObject = Instantiate(new GameObject(), m_InputFieldsHolder).AddComponent<GARRAREXTextMeshProUGUI>();
+            GameObject textObject = new GameObject();
+            textObject.transform.SetParent(m_InputFieldsHolder, false);
+            GARRAREXTextMeshProUGUI newObject = textObject.AddComponent<GARRAREXTextMeshProUGUI>();
             newObject.text = text;
             return newObject;
         }
