@@ -309,6 +309,8 @@ namespace GARRAREX.UI
                 // Assets from Resources.Load are released with UnloadAsset rather than destroyed.
                 Resources.UnloadAsset(m_LoadedIcon);
                 m_LoadedIcon = null;
+                m_ImgBanner.texture = null;
+                m_ImgBanner.gameObject.SetActive(false);
             }
         }
 
