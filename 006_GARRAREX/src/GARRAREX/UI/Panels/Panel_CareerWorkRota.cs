@@ -293,9 +293,6 @@ namespace GARRAREX.UI.Panels
         {
             UnhookServerVariables();
 
-            if (m_currentSettings == null)
-                return;
-
             if (m_currentSettings.ActiveListVariable != null)
                 m_currentSettings.ActiveListVariable.OnChanged += OnServerVariableChange;
 
