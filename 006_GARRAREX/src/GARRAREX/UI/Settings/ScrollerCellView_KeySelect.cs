@@ -29,6 +29,7 @@ namespace GARRAREX.UI.Settings
 
                 base.Initialize(textData);
                 // Paired with the unsubscribe in OnDestroy so a destroyed row stops redrawing.
+                Services.PromptManager.OnPromptsUpdated -= OnPromptsChanged;
                 Services.PromptManager.OnPromptsUpdated += OnPromptsChanged;
             }
         }
