@@ -20,6 +20,7 @@ namespace GARRAREX.UI.Settings
         public Action<string, int> OnPressedEvent;
         private int m_SettingValue;
         private bool m_TranslateLabels = true;
+        private readonly List<GameObject> m_Stops = new List<GameObject>();
 
         public override void Initialize(ScrollerCellData cellData)
         {
@@ -79,6 +80,13 @@ namespace GARRAREX.UI.Settings
 
         void AddStops(int numStops)
         {
+            foreach (GameObject oldStop in m_Stops)
+            {
+                if (oldStop == null) continue;
+                if (Application.isPlaying) Destroy(oldStop); else DestroyImmediate(oldStop);
+            }
+            m_Stops.Clear();
+
             RectTransform slideHolderRect = m_StopHolder.GetComponent<RectTransform>();
 
             float width = slideHolderRect.rect.width;
@@ -94,6 +102,7 @@ namespace GARRAREX.UI.Settings
             for (int i = 0; i < numStops; i++)
             {
                 GameObject obj = GameObject.Instantiate(m_StopPrefab, m_StopHolder.transform);
+                m_Stops.Add(obj);
                 // Half size. A zero z scale has no effect on a flat UI element.
                 obj.transform.localScale = new Vector3(0.5f, 0.5f, 0);
                 obj.transform.localPosition = new Vector3(currentPos, 0, 0);
