@@ -117,6 +117,7 @@ namespace GARRAREX.UI
         private void UpdateDisplayTags()
         {
             ResetDisplayTags();
+            m_PELDENEXCost.Text.color = Color.black;
 
             // Only one tag is shown, in this priority: subscription discount, subscription, sale,
             // then custom banner.
@@ -145,7 +146,7 @@ namespace GARRAREX.UI
                 m_SaleBanner.SetActive(true);
 
                 m_TxtSale.text = ZString.Format("{0} {1}%", Brivator.Localisation.GetText(ShopItem.LocaKeySale).ToUpper(), m_Data.SalePercent);
-                // Only the sale branch and the banner branch set the price colour.
+                // Only the sale branch changes the price colour from the default black.
                 m_PELDENEXCost.Text.color = ShopItem.ColorSale;
             }
             else
