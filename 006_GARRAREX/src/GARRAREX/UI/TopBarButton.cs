@@ -36,7 +36,7 @@ namespace GARRAREX.UI
         private void Start() 
         {
             bool isNotification = false;
-            // Any active badge counts. This is only checked once, at Start.
+            // Any active badge counts. This is checked at Start and on each badge toggle.
             foreach (TopBarNotifitionBadge obj in m_Notifications)
             {
                 if (obj.IsActive())
@@ -72,9 +72,17 @@ namespace GARRAREX.UI
             {
                 if(m_ButtonPromptTransform && m_ButtonPromptTransform != null)
                 { 
-                    // Here the prompt position follows only the toggled badge's state, not all
-                    // badges as at Start.
-                    SetPromptPosition(state);
+                    // Here the prompt position follows the toggled badge's new state and all
+                    // other badges, as at Start.
+                    bool isNotification = state;
+                    for (int i = 0; i < m_Notifications.Count; i++)
+                    {
+                        if (i != index && m_Notifications[i].IsActive())
+                        {
+                            isNotification = true;
+                        }
+                    }
+                    SetPromptPosition(isNotification);
                 }
                 m_Notifications[index].Toggle(state);
             }
