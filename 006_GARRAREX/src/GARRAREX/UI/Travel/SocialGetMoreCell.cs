@@ -20,16 +20,18 @@ namespace GARRAREX.UI.Travel
 		public void Initialise(TypedCellData<List<TypedCellData<Assets.Scripts.UI.Data.SpaceInfoDataObject>>> items)
 		{
 			m_ItemData = items;
+			this.Data = null;
 		}
 
 		public void Initialise(TravelGetMoreData data)
 		{
 			this.Data = data;
+			m_ItemData = null;
 		}
 
 		/// <summary>
-		/// Neither Initialise clears the other field, so a cell given both forwards the tap to
-		/// both.
+		/// Each Initialise clears the other field, so the tap goes only to the data given
+		/// last.
 		/// </summary>
 		public void OnBtnPressed()
 		{
