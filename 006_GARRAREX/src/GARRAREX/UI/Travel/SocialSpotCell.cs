@@ -90,9 +90,10 @@ namespace GARRAREX.UI.Travel
 				}
 			}
 
-			m_SubscriberOnlyIcon.SetActive(item.Data.HeaderData.Gating.HasSubscriptionGating);
-			m_MinXPLevelIcon.gameObject.SetActive(item.Data.HeaderData.Gating.HasLevelGating);
-			m_MinAgeRestrictedIcon.gameObject.SetActive(item.Data.HeaderData.Gating.HasAgeGating);
+			m_SubscriberOnlyIcon.SetActive(item.Data.HeaderData?.Gating.HasSubscriptionGating == true);
+			m_MinXPLevelIcon.gameObject.SetActive(item.Data.HeaderData?.Gating.HasLevelGating == true);
+			m_MinAgeRestrictedIcon.gameObject.SetActive(item.Data.HeaderData?.Gating.HasAgeGating == true);
+			SetLockedData(item.Data);
 			LoadSeasonalImage(item.Data.ScenePath);
 		}
 
@@ -119,9 +120,9 @@ namespace GARRAREX.UI.Travel
 						}
 					}
 
-					m_SubscriberOnlyIcon.SetActive(data.Data.HeaderData.Gating.HasSubscriptionGating);
-					m_MinXPLevelIcon.gameObject.SetActive(data.Data.HeaderData.Gating.HasLevelGating);
-					m_MinAgeRestrictedIcon.gameObject.SetActive(data.Data.HeaderData.Gating.HasAgeGating);
+					m_SubscriberOnlyIcon.SetActive(data.Data.HeaderData?.Gating.HasSubscriptionGating == true);
+					m_MinXPLevelIcon.gameObject.SetActive(data.Data.HeaderData?.Gating.HasLevelGating == true);
+					m_MinAgeRestrictedIcon.gameObject.SetActive(data.Data.HeaderData?.Gating.HasAgeGating == true);
 					SetLockedData(data.Data);
 					LoadSeasonalImage(data.Data.ScenePath);
 					break;
@@ -224,6 +225,7 @@ namespace GARRAREX.UI.Travel
 		public void Initialise(TypedCellData<DeepLinkTravelGameData> item)
 		{
 			m_ItemData = item;
+			TravelSpotBase = null;
 			m_XL.SetActive(false);
 			m_ImgSeasonal.gameObject.SetActive(false);
 
@@ -303,7 +305,7 @@ namespace GARRAREX.UI.Travel
 		/// </summary>
 		void SetLockedData(Assets.Scripts.UI.Data.SpaceInfoDataObject data)
 		{
-			var moderationData = data.HeaderData.Moderation;
+			var moderationData = data.HeaderData?.Moderation;
 
 			if (moderationData is { IsRestricted: true })
 			{
@@ -416,6 +418,11 @@ namespace GARRAREX.UI.Travel
 					area.header.snapshotUuid = string.Empty;
 					// With snapshotUuid cleared, later loads of this space skip the snapshot and
 					// go to the override URI or shop item.
+					if (area.header.shopItem == null)
+					{
+						m_ImgThumbnail.SetLoadingState(false);
+						HideImage();
+					}
 					LoadThumbnail(area.header.shopItem);
 				}
 			});
