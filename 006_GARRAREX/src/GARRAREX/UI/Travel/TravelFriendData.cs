@@ -75,7 +75,7 @@ namespace GARRAREX.UI.Travel
 		public void LoadButtonText(Action<string> callback)
 		{
 			OnButtonTextLoaded = callback;
-			if (!LoadApartmentCount() && !LoadUserName())
+			if (!LoadApartmentCount() & !LoadUserName())
 			{
 				GenerateButtonText();
 			}
