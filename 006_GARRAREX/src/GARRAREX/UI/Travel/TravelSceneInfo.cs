@@ -182,7 +182,7 @@ namespace GARRAREX.UI.Travel
         /// </summary>
         public void SetLockedData(SpaceInfoDataObject data)
         {
-            var moderationData = data?.HeaderData.Moderation;
+            var moderationData = data?.HeaderData?.Moderation;
             if (moderationData != null && moderationData.IsRestricted)
             {
                 ModerationData              = data.HeaderData.Moderation;
@@ -341,6 +341,7 @@ namespace GARRAREX.UI.Travel
                     SceneTexture2D = texture;
                     _sceneLoading.SetActive(false);
                     _sceneImage.SetTexture(SceneTexture2D);
+                    _sceneImage.enabled = true;
                     ScaleAspectRatio(texture);
                     return;
                 }
