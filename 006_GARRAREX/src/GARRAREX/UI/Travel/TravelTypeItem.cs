@@ -41,6 +41,7 @@ namespace GARRAREX.UI.Travel
 
 		public void ResetAlpha()
 		{
+			StopAllCoroutines();
 			m_canvasGroup.alpha = 1;
 		}
 
@@ -51,7 +52,7 @@ namespace GARRAREX.UI.Travel
 		public GARRAREXTextMeshProUGUI SetupItem(Action<TravelTypeItem> callback)
 		{
 			m_Callback = callback;
-			m_canvasGroup.alpha = 1;
+			ResetAlpha();
 			SetupItem();
 	        Services.Configuration.GetValue("Travel", out GARRAREX.ConfigurationClasses.Travel travel);
 	        // Disabled in configuration, the Games tile is blocked and made non-interactable.
