@@ -263,7 +263,7 @@ namespace GARRAREX.UserReporting
             }
 
             LogService.LogWarning($"UserReportData : GetCompletedMessage : type {level} not found - {(blocked ? "blocked" : "not blocked")}");
-            return LocaDefaultCompleteMessage;
+            return blocked ? LocaDefaultBlockedCompleteMessage : LocaDefaultCompleteMessage;
         }
 
         private static string GenerateKey(eReportLevel level, bool blocked)
@@ -496,7 +496,7 @@ namespace GARRAREX.UserReporting
             {
                 string language = Localisation.m_LanguageType[(int)Localisation.GetLanguage];
 
-                if (!countData.GetValidEntry(language, out m_DetailTextCount, 0) && countData.HasValidKey("Default"))
+                if (!countData.GetValidEntry(language, out m_DetailTextCount, m_DetailTextCount) && countData.HasValidKey("Default"))
                 {
                     countData.GetValidEntry("Default", out m_DetailTextCount, 0);
                 }
