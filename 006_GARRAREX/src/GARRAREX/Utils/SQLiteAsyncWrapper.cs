@@ -282,7 +282,7 @@ namespace GARRAREX.Utils
 		{
 			lock(this.m_DB.SyncObject())
 			{
-				return m_DB.Execute(ZString.Format("delete from {0} where {1} in ?", m_TableName, lKey), lValue);
+				return m_DB.Execute(ZString.Format("delete from {0} where {1} in (?)", m_TableName, lKey), lValue);
 			}
 		}
 
