@@ -52,7 +52,9 @@ namespace GARRAREX.Utils.Unicode
 				if(i + 1 < text.Length && Char.IsSurrogatePair(text[i], text[i + 1]))
 				{
 					value = SurrogatePairToInt(text[i], text[i + 1]);
+					m_StringBuilder.Append(ZString.Format("\\u{0:X4}\\u{1:X4}", (int)text[i], (int)text[i + 1]));
 					i++;
+					continue;
 				}
 				else
 				{
@@ -187,7 +189,7 @@ namespace GARRAREX.Utils.Unicode
 					// previous one.
 					if(startIndex.HasValue && startIndex.Value + 4 != match.Index)
 					{
-						m_StringBuilder.Remove(startIndex.Value, toRemove);
+						m_StringBuilder.Remove(startIndex.Value + 4 - toRemove - totalRemoved, toRemove);
 						
 						totalRemoved += toRemove;
 						
