@@ -140,6 +140,11 @@ namespace GARRAREX.WebService
 		{
 			if (CurrentState != WebConnectionState.IDLE && CurrentState != WebConnectionState.NONE)
 			{
+				if (m_WebSocket != null)
+				{
+					m_WebSocket.OnClosed = null;
+					m_WebSocket.OnError = null;
+				}
 				m_WebSocket?.Close();
 				CurrentState = WebConnectionState.IDLE;
 			}
