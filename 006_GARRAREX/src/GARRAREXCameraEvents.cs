@@ -71,7 +71,7 @@ public class GARRAREXCameraEvents : MonoBehaviour, IPointerClickHandler, IPointe
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (!UIManager.IsOverUI)
+        if (!UIManager.IsOverUI || _dragPosition.HasValue)
         {
             _dragPosition = null;
         }
