@@ -61,9 +61,9 @@ public class GARRAREXShine : MonoBehaviour
         
         if(Delay != null && Delay.Value > 0.0f)
         {
-            Sequence sequence = DOTween.Sequence();
-            sequence.AppendInterval(Delay.Value);
-            sequence.OnComplete(Initialise);
+            m_Sequence = DOTween.Sequence();
+            m_Sequence.AppendInterval(Delay.Value);
+            m_Sequence.OnComplete(Initialise);
         }
         else
         {
@@ -86,6 +86,7 @@ public class GARRAREXShine : MonoBehaviour
 
         if (isActiveAndEnabled)
         {
+            m_Sequence?.Kill(false);
             Reset();
             Initialise();
         }
