@@ -76,6 +76,7 @@ public class GARRAREXThumbstick : MonoBehaviour
                                 // The finger id is kept so later frames follow that one touch.
                                 m_FingerID = touch.fingerId;
                                 m_IsPressed = true;
+                                break;
                             }
                         }
                     }
