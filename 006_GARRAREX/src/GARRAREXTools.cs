@@ -21,7 +21,7 @@ public static class GARRAREXTools
             return mGlobalVolume;
         }
         set {
-            if (mGlobalVolume != value)
+            if (!mLoaded || mGlobalVolume != value)
             {
                 // A set marks the value as loaded, so a later read does not replace it with the
                 // stored one.
