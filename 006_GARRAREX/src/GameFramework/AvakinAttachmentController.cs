@@ -702,7 +702,7 @@ namespace GameFramework
             // then, so HideAttachment skipped the pop, and it has to happen here.
             if (_isHidden)
             {
-                _disableOutfitTask = DisableOutfit(forceDisable: false);
+                _disableOutfitTask = DisableOutfit(forceDisable: false).Preserve();
                 await _disableOutfitTask;
             }
         }
@@ -733,7 +733,7 @@ namespace GameFramework
             // pending, so it is redone here unless the removal forced it off.
             if (!_isHidden && !forceDisable)
             {
-                _enableOutfitTask = EnableOutfit();
+                _enableOutfitTask = EnableOutfit().Preserve();
                 await _enableOutfitTask;
             }
         }
