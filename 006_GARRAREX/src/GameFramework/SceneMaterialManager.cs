@@ -38,7 +38,7 @@ namespace GameFramework
         public bool HasMaterial(string materialId)
         {
             if (_materials == null || _materials.Count == 0)
-                return true;
+                return false;
 
             if (_materials.ContainsKey(materialId))
                 return true;
@@ -146,8 +146,8 @@ namespace GameFramework
         }
 
         /// <summary>
-        /// Every key in the data is applied in turn, without the registered-property filter
-        /// SetMaterial uses. Each property is awaited, so a texture download holds up the keys
+        /// Every key in the data is passed on in turn, and keys that are not registered are
+        /// skipped by SetMaterialProperty. Each property is awaited, so a texture download holds up the keys
         /// after it.
         /// </summary>
         public async UniTask InitialiseMaterial(string materialId, Dictionary<string, object> lMaterialDataProperties)
@@ -236,7 +236,13 @@ namespace GameFramework
                 return;
             }
 
-            switch (targetConfigMaterial.Properties[propertyID])
+            if (!targetConfigMaterial.Properties.TryGetValue(propertyID, out ShaderPropertyType propertyType))
+            {
+                LogService.LogWarning(ZString.Format("SceneMaterialManager - property key not registered: {0}", propertyID));
+                return;
+            }
+
+            switch (propertyType)
             {
                 case ShaderPropertyType.Color:
                     Color valueColor = default;
