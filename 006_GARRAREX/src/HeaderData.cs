@@ -687,7 +687,7 @@ public class HeaderData
         }
         else
         {
-            areaHeaderData.Title = title;
+            areaHeaderData.m_title = title;
         }
 
         #region Video channel values
@@ -828,7 +828,7 @@ public class HeaderData
             if (RestrictedReason == DefaultReason)
                 return LocalisationKeys.LockApartmentMessageDefault.Localise();
 
-            var key = Localisation.GetText(ZString.Format(LocaDescriptionKey, RestrictedReason));
+            var key = ZString.Format(LocaDescriptionKey, RestrictedReason);
             return GetLocalisation(key, LocalisationKeys.LockApartmentMessageDefault);
         }
 
