@@ -129,13 +129,13 @@ namespace Helpshift.Brivator
                 customIssueFieldDataJSON = GetBannedUserCustomIssueFieldsJSON(lockElementData);
             }
 
-            // Form body built by plain concatenation, in this order; values are appended exactly
-            // as given.
+            // Form body built by plain concatenation, in this order; the name and custom_fields
+            // values are percent-escaped.
             StringBuilder sb = new StringBuilder();
             sb.Append("app_id=" + HelpshiftAppID);
             sb.Append("&uid=" + userId);
             sb.Append("&language=" + m_SDKLocale);
-            sb.Append("&name=" + userId);
+            sb.Append("&name=" + Uri.EscapeDataString(username ?? string.Empty));
             sb.Append("&user_auth_token=" + WebServices.Session.HelpshiftHMAC);
 
             // faqId takes precedence, so sectionId is ignored when both are set.
@@ -157,7 +157,7 @@ namespace Helpshift.Brivator
             {
                 sb.Append("&custom_fields=");
                 var jsonData = JsonWriter.Serialize(customIssueFieldDataJSON);
-                sb.Append(jsonData);
+                sb.Append(Uri.EscapeDataString(jsonData));
             }
 
             // The same HMAC travels in the form body as user_auth_token and in the X-Norravik-HS-Hmac
