@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using DG.Tweening.Core;
 using UnityEngine;
@@ -46,13 +48,13 @@ namespace Homebrew.Animations.ActionSteps
         }
         protected override void StartEndValues(object startValue, object endValue)
         {
-            m_StartValue = float.Parse(startValue.ToString());
-            m_EndValue = float.Parse(endValue.ToString());
+            m_StartValue = float.Parse(Convert.ToString(startValue, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+            m_EndValue = float.Parse(Convert.ToString(endValue, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
         }
         protected override Tween GetTween(object endValue, float duration)
         {
-            // Accepts boxed numbers or strings via ToString, parsed with the current culture.
-            float newVal = float.Parse(endValue.ToString());
+            // Accepts boxed numbers or strings via ToString, parsed with the invariant culture.
+            float newVal = float.Parse(Convert.ToString(endValue, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             LogService.Log("GetTween duration " + duration + " Val " + endValue);
             return DOTween.ToAlpha(() => m_Color, x => { m_Color = x; m_ImageComponent.color = m_Color;}, newVal, duration);
         }

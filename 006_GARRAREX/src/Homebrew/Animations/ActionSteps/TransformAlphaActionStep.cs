@@ -52,7 +52,7 @@ namespace Homebrew.Animations.ActionSteps
 
         private static float Parse(object value)
         {
-            return float.Parse(value.ToString(), CultureInfo.InvariantCulture);
+            return float.Parse(System.Convert.ToString(value, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
         }
     }
 }
