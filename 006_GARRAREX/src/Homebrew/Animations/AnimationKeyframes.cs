@@ -60,7 +60,7 @@ namespace Homebrew.Animations
                         break;
                     case "Alpha":
                         AnimationAction alphaStep = null;
-                        switch (animTrans.gameObject.GetType().Name)
+                        switch (animTrans.GetComponent("GARRAREXImage") != null ? "GARRAREXImage" : animTrans.GetComponent("GARRAREXTextMeshProUGUI") != null ? "GARRAREXText" : string.Empty)
                         {
                             case "GARRAREXImage":
                                 alphaStep = new ActionSteps.GARRAREXImageAlphaActionStep();
