@@ -44,6 +44,7 @@ namespace Homebrew.Animations
         public bool Playing { get; private set; }
 
         private Tween m_CurrentTween = null;
+        private List<Tween> m_ActiveTweens = new List<Tween>();
         private CanvasGroup m_CanvasGroup = null;
         private Vector3 m_WorldPosition;
         private Vector3[] m_WorldCorners;
@@ -175,14 +176,15 @@ namespace Homebrew.Animations
         void PlayParallelTweens()
         {
             Vector3 previoustargetvalue = Vector3.zero;
+            int remaining = m_ParallelData.Count;
             for (int i = 0; i < m_ParallelData.Count; i++)
             {
-                // The lambda shares the single loop variable i, which equals Count once the loop
-                // ends. With no sequential steps, the first parallel tween to finish ends the
-                // sequence.
+                // Each lambda counts down a shared total. With no sequential steps, the sequence
+                // ends only when the last parallel tween finishes.
                 DoTween(m_ParallelData[i], ref previoustargetvalue, () =>
                 {
-                    if (m_SequenceData.Count <= 0 && i >= m_ParallelData.Count)
+                    remaining--;
+                    if (m_SequenceData.Count <= 0 && remaining <= 0)
                     {
                         OnFinishSequence();
                     }
@@ -198,6 +200,14 @@ namespace Homebrew.Animations
             {
                 m_CurrentTween.Kill();
             }
+            foreach (Tween tween in m_ActiveTweens)
+            {
+                if (tween.IsActive())
+                {
+                    tween.Kill();
+                }
+            }
+            m_ActiveTweens.Clear();
             Reset();
         }
         void CheckCanvasGroup()
@@ -222,7 +232,9 @@ namespace Homebrew.Animations
                             LogService.Log("Scale Set init m_OrigSizeDelta " + m_OrigSizeDelta.ToString() + " Value " + ((Vector2)initVal.Value).ToString());
                             // Multiplies the cached size per axis: 200x100 with (0.5, 2) gives
                             // 100x200.
-                            m_TrargetTransform.sizeDelta = m_OrigSizeDelta * ((Vector2)initVal.Value);
+                            Vector2 initSize = m_OrigSizeDelta * ((Vector2)initVal.Value);
+                            m_TrargetTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, initSize.x);
+                            m_TrargetTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, initSize.y);
                         }
                         break;
                     case "Rotation":
@@ -265,8 +277,8 @@ namespace Homebrew.Animations
             {
                 previousTargetValue = animData.TargetValue;
             }
-            // Works out to AnimationTime * timeReduction. Fade and Size below use the unscaled
-            // time and delay instead.
+            // Works out to AnimationTime * timeReduction. Every step below uses these scaled
+            // values.
             float time = (animData.AnimationTime-animData.AnimationTime* m_TimeModifier);
             float delay = (animData.AnimationDelay -animData.AnimationDelay* m_TimeModifier);
             LogService.Log("DO TWEEN " + animData.AnimationType);
@@ -313,7 +325,7 @@ namespace Homebrew.Animations
                 case "Fade":
                     {
                         CheckCanvasGroup();
-                        m_CurrentTween = m_CanvasGroup.DOFade(previousTargetValue.x, animData.AnimationTime).SetEase(animData.EasingType).SetDelay(animData.AnimationDelay).OnComplete(() =>
+                        m_CurrentTween = m_CanvasGroup.DOFade(previousTargetValue.x, time).SetEase(animData.EasingType).SetDelay(delay).OnComplete(() =>
                         {
                             OnComplete.Invoke();
                         });
@@ -321,7 +333,7 @@ namespace Homebrew.Animations
                     break;
                 case "Size":
                     {
-                        m_CurrentTween = m_TrargetTransform.DOSizeDelta(previousTargetValue, animData.AnimationTime).SetEase(animData.EasingType).SetDelay(animData.AnimationDelay).OnComplete(() =>
+                        m_CurrentTween = m_TrargetTransform.DOSizeDelta(previousTargetValue, time).SetEase(animData.EasingType).SetDelay(delay).OnComplete(() =>
                              {
                                  OnComplete.Invoke();
                              });
@@ -337,6 +349,12 @@ namespace Homebrew.Animations
                         });
                     }
                     break;
+            }
+
+            if (m_CurrentTween != null && !m_ActiveTweens.Contains(m_CurrentTween))
+            {
+                m_ActiveTweens.RemoveAll(t => !t.IsActive());
+                m_ActiveTweens.Add(m_CurrentTween);
             }
 
             // DOTween never fires OnComplete for infinite loops, so a looping step never advances
