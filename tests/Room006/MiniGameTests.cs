@@ -365,5 +365,28 @@ namespace Tests.Room006
 				other.Disconnect();
 			}
 		}
+
+		[Fact]
+		public async Task AHomebrewPanelShows_WhenAnObjectWithoutAnIdNamesATemplateTheGameLacks()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+			await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+			// The banner's template is not in the game and the banner has no ID: it is built as given, beside the title.
+			var layout = new JsonObject
+			{
+				["Objects"] = new JsonArray(
+					new JsonObject { ["TemplateID"] = "hunt_banner" },
+					new JsonObject { ["ID"] = "HbTitle", ["Components"] = new JsonArray(new JsonObject { ["ElementType"] = "lkwdtext", ["Text"] = "Treasure hunt" }) }),
+			};
+			Assert.True(zone.SendActorActions("area_1_0", "hunt", new JsonArray(
+				Script.Action("homebrew_ui_proxy", "add", new JsonObject { ["bucket_name"] = "hunt" }),
+				Script.Action("homebrew_ui_proxy", "push_homebrew_panel", new JsonObject { ["panel_id"] = "hunt_intro", ["back_button_ref"] = "hunt/intro", ["panel_layout"] = layout.ToJsonString() }))));
+			string output = player.End("until \"Treasure hunt\"\nscreen\nquit\n");
+			Assert.Contains("text \"Treasure hunt\"  @UGUI(Clone)/Canvas/hunt#hunt_intro/HbTitle", PlayerRun.LastScreen(output));
+		}
 	}
 }

@@ -77,7 +77,7 @@ namespace Homebrew.Core
                 }
                 else
                 {
-                    LogService.LogError(ZString.Format("Homebrew object '{0}' cannot find template: {1}", objectData["ID"], objectData["TemplateID"]));
+                    LogService.LogError(ZString.Format("Homebrew object '{0}' cannot find template: {1}", objectData.ContainsKey("ID") ? objectData["ID"] : "", objectData["TemplateID"]));
                 }
             }
 
@@ -435,12 +435,21 @@ namespace Homebrew.Core
                     }
                 }
 
+                if (objectData.ContainsKey("UseRefSize"))
+                {
+                    SetParentOverride(UseReferencedFixedSize);
+                }
+
                 if (objectData.ContainsKey("Components"))
                 {
                     IEnumerable<HomebrewObjectData> children = ParseComponentsData(objectData["Components"] as IEnumerable<object>, activeDataPath);
                     foreach (HomebrewObjectData child in children)
                     {
                         Children.Add(child);
+                    }
+                    if (objectData.ContainsKey("UseRefSize"))
+                    {
+                        SetParentOverride(UseReferencedFixedSize);
                     }
                     // Returning here means that, when "Components" is present, the active data
                     // path is carried by each component through its "Active" entry rather than by
