@@ -803,6 +803,8 @@ namespace Homebrew.Core
                 return;
             }
             var dataPath = ExtractArrayDataPath(payload, "array_add", panelID);
+            if (dataPath == null)
+                return;
 
             var panelData = UIManager.HomebrewManager.DataBucketController.GetBucket(bucket) 
                 ?? UIManager.HomebrewManager.DataBucketController.RegisterBucket(bucket);
@@ -831,6 +833,8 @@ namespace Homebrew.Core
                 return;
             }
             var dataPath = ExtractArrayDataPath(payload, "array_insert", panelID);
+            if (dataPath == null)
+                return;
 
             var panelData = UIManager.HomebrewManager.DataBucketController.GetBucket(bucket) 
                 ?? UIManager.HomebrewManager.DataBucketController.RegisterBucket(bucket);
@@ -860,6 +864,8 @@ namespace Homebrew.Core
             payload.GetValidEntry("index", out int index);
             payload.GetValidEntry("strict_replace", out bool strictReplace);
             var dataPath = ExtractArrayDataPath(payload, "array_replace", panelID);
+            if (dataPath == null)
+                return;
 
             var panelData = UIManager.HomebrewManager.DataBucketController.GetBucket(bucket);
             panelData.ArrayReplace(dataPath, value, index, strictReplace);
@@ -898,6 +904,8 @@ namespace Homebrew.Core
             payload.GetValidEntry("only_first", out bool onlyFirst, true);
             payload.GetValidEntry("strict_replace", out bool strictReplace);
             var dataPath = ExtractArrayDataPath(payload, "array_replace_by_value", panelID);
+            if (dataPath == null)
+                return;
 
             var panelData = UIManager.HomebrewManager.DataBucketController.GetBucket(bucket) 
                 ?? UIManager.HomebrewManager.DataBucketController.RegisterBucket(bucket);
@@ -914,6 +922,8 @@ namespace Homebrew.Core
             payload.GetValidEntry("panel_id", out string panelID);
             payload.GetValidEntry("index", out int index);
             var dataPath = ExtractArrayDataPath(payload, "array_remove", panelID);
+            if (dataPath == null)
+                return;
 
             var panelData = UIManager.HomebrewManager.DataBucketController.GetBucket(bucket) 
                 ?? UIManager.HomebrewManager.DataBucketController.RegisterBucket(bucket);
@@ -942,6 +952,8 @@ namespace Homebrew.Core
             // element is removed.
             payload.GetValidEntry("only_first", out bool onlyFirst, true);
             var dataPath = ExtractArrayDataPath(payload, "array_remove_by_value", panelID);
+            if (dataPath == null)
+                return;
 
             var panelData = UIManager.HomebrewManager.DataBucketController.GetBucket(bucket) 
                 ?? UIManager.HomebrewManager.DataBucketController.RegisterBucket(bucket);
