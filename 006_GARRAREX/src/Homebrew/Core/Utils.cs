@@ -428,7 +428,7 @@ namespace Homebrew.Core
                 int arrayKeyIndex = arrayDataPathRoot.EndsWith(DataPathSep) ? arrayDataPathRoot.Length : arrayDataPathRoot.Length + 1;
                 string indexStr = arrayDataPath.Substring(arrayKeyIndex);
                 int indexEnd = indexStr.IndexOf(DataPathSep);
-                arrayIndex = Convert.ToInt32(indexStr.Substring(0, indexEnd));
+                arrayIndex = Convert.ToInt32(indexEnd > -1 ? indexStr.Substring(0, indexEnd) : indexStr);
             }
             else
             {
@@ -475,6 +475,7 @@ namespace Homebrew.Core
                         {
                             string newDataPath = Convert.ToString(payload[substitutionKey]);
                             dataPath = dataPath.Replace(ZString.Concat('{', substitutionKey, '}'), newDataPath);
+                            startIndex = substituteStart + newDataPath.Length;
                             if (startIndex < dataPath.Length - 1)
                             {
                                 continue;
@@ -490,6 +491,10 @@ namespace Homebrew.Core
                             LogService.LogError(
                                 $"Homebrew data path substitution key {substitutionKey} cannot be found in payload for '{dataPath}'");
                         }
+                    }
+                    else
+                    {
+                        substituteStart = -1;
                     }
                 }    
 
