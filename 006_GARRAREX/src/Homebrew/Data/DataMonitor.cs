@@ -407,6 +407,11 @@ namespace Homebrew.Data
                         {
                             contextBindings.Remove(oldAttributeBinding);
                         }
+
+                        if (_dataPathAttributeBindings.TryGetValue(oldAttributeBinding.DataPath, out List<AttributeBinding> reboundBindings))
+                        {
+                            reboundBindings.Remove(oldAttributeBinding);
+                        }
                     }
                     else
                     {
