@@ -166,7 +166,10 @@ namespace Homebrew.Elements
                     cornerWidthIsPercentage = true;
                 }
 
-                cornerImageWidth = Convert.ToString(cornerImageWidthValue);
+                if (!cornerWidthIsPercentage)
+                {
+                    cornerImageWidth = Convert.ToString(cornerImageWidthValue);
+                }
                 elementData.Remove("CornerImageWidth");
             }
             
@@ -184,7 +187,10 @@ namespace Homebrew.Elements
                     cornerHeightIsPercentage = true;
                 }
 
-                cornerImageHeight = Convert.ToString(cornerImageHeightValue);
+                if (!cornerHeightIsPercentage)
+                {
+                    cornerImageHeight = Convert.ToString(cornerImageHeightValue);
+                }
                 elementData.Remove("CornerImageHeight");
             }
 
