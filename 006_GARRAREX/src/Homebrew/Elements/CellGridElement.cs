@@ -553,9 +553,9 @@ namespace Homebrew.Elements
                     // With a literal or absent Page no Page event arrives, so the first count
                     // event must do the first refresh.
                     refreshButtons |= _pageInitDone && _cellAttributeBindings == null; //check if no bindings bound page is page is 0
-                    // A changed count only needs a redraw here when the new last item falls on the
-                    // visible page.
-                    refreshButtons |= _arrayCount != previousCount && _cellAttributeBindings != null && IsIndexVisible(_arrayCount - 1); //check the last visible element has a different count 
+                    // A changed count only needs a redraw here when the added or removed items
+                    // overlap the visible page.
+                    refreshButtons |= _arrayCount != previousCount && _cellAttributeBindings != null && System.Math.Min(previousCount, _arrayCount) < _endIndex && System.Math.Max(previousCount, _arrayCount) > _startIndex; //check the changed items overlap the visible page 
                     // A shrinking array can empty cells on the current page without moving the
                     // window.
                     refreshButtons |= _arrayCount < previousCount; //fewer elements possibly scrolled empty
