@@ -70,7 +70,10 @@ namespace Homebrew.Elements
 
     public override AttributeBinding ReplaceAttributeBinding(string attribute, string dataPath)
     {
-      _valueDataPath = dataPath;
+      if (attribute == "Value")
+      {
+        _valueDataPath = dataPath;
+      }
       return base.ReplaceAttributeBinding(attribute, dataPath);
     }
 
