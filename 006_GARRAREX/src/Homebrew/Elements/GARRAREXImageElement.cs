@@ -202,7 +202,12 @@ namespace Homebrew.Elements
 
 			if (_isMask)
 			{
-				_imageComponent.gameObject.AddComponent<Mask>().showMaskGraphic = false;
+				var mask = _imageComponent.gameObject.GetComponent<Mask>();
+				if (mask == null)
+				{
+					mask = _imageComponent.gameObject.AddComponent<Mask>();
+				}
+				mask.showMaskGraphic = false;
 			}
 
 			if (_flipX)
