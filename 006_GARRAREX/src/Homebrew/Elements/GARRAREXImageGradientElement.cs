@@ -74,9 +74,8 @@ namespace Homebrew.Elements
 							else
 							{
 								// Missing stops are spaced evenly: with 3 colours, the stops are
-								// 0, 0.5 and 1. A single colour with no Stop gives 0 × (1/0),
-								// which is NaN.
-								colour.Position = i * (1.0f / (colourArray.Length - 1));
+								// 0, 0.5 and 1. A single colour with no Stop is placed at 0.
+								colour.Position = colourArray.Length > 1 ? i * (1.0f / (colourArray.Length - 1)) : 0f;
 							}
 
 							m_ColourStops.Add(colour);
