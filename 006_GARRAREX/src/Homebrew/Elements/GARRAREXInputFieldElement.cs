@@ -280,15 +280,15 @@ namespace Homebrew.Elements
                         else if (ContentType == UnityEngine.UI.InputField.ContentType.IntegerNumber || ContentType == UnityEngine.UI.InputField.ContentType.Pin) // number requires specifically parsing as an integer!
                         {
                             // Empty numeric input becomes int.MinValue, for example -2147483648.
-                            // Other text that is not a number makes Convert throw.
-                            inputValue = string.IsNullOrEmpty(inputValue) ? int.MinValue.ToString() : inputValue;
+                            // Other text that does not parse as an integer, such as "-", is treated the same.
+                            inputValue = !int.TryParse(inputValue, out _) ? int.MinValue.ToString() : inputValue;
                             bucket.AddOrReplace(_inputDataPath, Convert.ToInt32(inputValue));
                         }
                         else if (ContentType == UnityEngine.UI.InputField.ContentType.DecimalNumber)  // decimal requires specifically parsing as a float!
                         {
-                            // Empty decimal input becomes float.MinValue, round-tripped through
+                            // Empty or unparsable decimal input becomes float.MinValue, round-tripped through
                             // its string form.
-                            inputValue = string.IsNullOrEmpty(inputValue) ? float.MinValue.ToString() : inputValue;
+                            inputValue = !float.TryParse(inputValue, out _) ? float.MinValue.ToString() : inputValue;
                             bucket.AddOrReplace(_inputDataPath, Convert.ToSingle(inputValue));
                         }
                         else
@@ -302,12 +302,12 @@ namespace Homebrew.Elements
                     {
                         // This repeats the empty check because the bucket step is skipped when no
                         // data path is bound.
-                        inputValue = string.IsNullOrEmpty(inputValue) ? int.MinValue.ToString() : inputValue;
+                        inputValue = !int.TryParse(inputValue, out _) ? int.MinValue.ToString() : inputValue;
                         data.Add("input_value", Convert.ToInt32(inputValue));
                     }
                     else if (ContentType == UnityEngine.UI.InputField.ContentType.DecimalNumber)
                     {
-                        inputValue = string.IsNullOrEmpty(inputValue) ? float.MinValue.ToString() : inputValue;
+                        inputValue = !float.TryParse(inputValue, out _) ? float.MinValue.ToString() : inputValue;
                         data.Add("input_value", Convert.ToSingle(inputValue));
                     }
                     else
