@@ -67,7 +67,7 @@ namespace Homebrew.Elements
 
             if (m_ScrollerCellView != null)
             {
-                PopulateComponent(m_ScrollerCellView);
+                m_ScrollerCellView.CellIdentifier = m_CellIdentifier;
             }
         }
     }
