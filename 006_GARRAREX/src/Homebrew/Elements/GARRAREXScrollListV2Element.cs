@@ -76,9 +76,9 @@ namespace Homebrew.Elements
                 if (path != null && Homebrew.Core.Utils.ValidDataPath(path, true, true))
                 {
                     // The root and list keys bind to the array's count rather than the array
-                    // itself. Every binding made here passes RootDataPath as its second argument.
+                    // itself. Only those pass RootDataPath as their second argument; other keys pass their own key.
                     AttributeBinding binding = new AttributeBinding(kvp.Key == RootDataPath || kvp.Key == DataListAttribute ? Utils.PrepareArrayCountDataPath(path) : path,
-                        RootDataPath, OnDataEvent, ContextID);
+                        kvp.Key == RootDataPath || kvp.Key == DataListAttribute ? RootDataPath : kvp.Key, OnDataEvent, ContextID);
                     AttributeBindings.Add(binding);
                 }
             }
