@@ -188,7 +188,7 @@ namespace Homebrew.Elements
         private static Pair<int, int> ClampBestFitSize(int min, int max)
         {
             // (5, 150) gives (10, 100). For an inverted range such as (120, 80), both become 80.
-            min = Mathf.Clamp(min, 10, Mathf.Max(10, max));
+            min = Mathf.Clamp(min, 10, Mathf.Clamp(max, 10, 100));
             max = Mathf.Clamp(max, Mathf.Min(min, 100), 100);
             return new Pair<int,int>(min, max);
         }
@@ -328,16 +328,16 @@ namespace Homebrew.Elements
             if (!string.IsNullOrEmpty(_roundNumber) && double.TryParse(text, out double number))
             {
                 // Math.Round rounds half to even, so "2.5" gives "2". Any other mode still
-                // truncates through the int cast, so "-3.7" gives "-3". double.TryParse uses the
+                // truncates through the long cast, so "-3.7" gives "-3". double.TryParse uses the
                 // current culture.
                 double roundedNumber = _roundNumber switch
                 {
-                    "floor" => (float)Math.Floor(number),
-                    "ceil" => (float)Math.Ceiling(number),
-                    "nearest" => (float)Math.Round(number),
+                    "floor" => Math.Floor(number),
+                    "ceil" => Math.Ceiling(number),
+                    "nearest" => Math.Round(number),
                     _ => number
                 };
-                text = Convert.ToString((int)roundedNumber);
+                text = Convert.ToString((long)roundedNumber);
             }
 
             if (!string.IsNullOrEmpty(_formatNumber))
