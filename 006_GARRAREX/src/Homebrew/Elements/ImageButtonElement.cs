@@ -230,7 +230,7 @@ namespace Homebrew.Elements
         {
             base.ButtonInteractable(active);
             
-            _childImageElement.SetAlpha(Interactable ? 1f : 0.3f);
+            _childImageElement?.SetAlpha(Interactable ? 1f : 0.3f);
             _childForeImageElement?.SetAlpha(Interactable ? 1f : 0.3f);
         }
 
