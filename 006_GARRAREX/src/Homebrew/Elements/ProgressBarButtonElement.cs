@@ -212,6 +212,11 @@ namespace Homebrew.Elements
             _foreImageElement.FillOrigin = _fillMethod == GARRAREXImage.eSlicedFillMethod.Horizontal ? (int)Image.OriginHorizontal.Left : (int)Image.OriginVertical.Bottom;
             _foreImageElement.SetImage(_fillImage);
             _backImageElement.SetImage(_backImage);
+            _foreImageElement.FillDelay = _fillDelay;
+            _foreImageElement.FillDuration = _fillDuration;
+            // The image is not populated yet, so the fill goes in as its data (its setter needs the component).
+            _foreImageElement.UpdateElement(new Dictionary<string, object> { ["FillAmount"] = _maxCount == 0 ? 1f : Mathf.Clamp((float)_fillCount / (float)_maxCount, 0f, 1f) });
+            BuildLabel();
         }
 
         /// <summary>
