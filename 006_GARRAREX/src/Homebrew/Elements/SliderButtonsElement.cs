@@ -208,9 +208,9 @@ namespace Homebrew.Elements
             {
                 var positionOffset = _stepPositionOffset.Split(',');
                 // Only the X part is negated, so the decrement button at the opposite end mirrors
-                // the increment offset: "12%,4" becomes "-12%,4" and "0,0" becomes "0%,0". The
+                // the increment offset: "12%,4" becomes "-12%,4" and "12,4" becomes "-12,4". The
                 // string must contain a comma and an integer X, with or without %.
-                positionOffset[0] = (positionOffset[0].Replace("%", "").ToInt32() * -1).ToString() + "%";
+                positionOffset[0] = (positionOffset[0].Replace("%", "").ToInt32() * -1).ToString() + (positionOffset[0].Contains("%") ? "%" : "");
                 buttonsPositionOffset = positionOffset[0] + "," + positionOffset[1];
             }
 
