@@ -99,8 +99,8 @@ namespace Homebrew.Elements
 						_value = elementData[key].ParseFloatData();
 						break;
 					// Value wins over NormValue whatever the key order. Otherwise the value is the
-					// fraction times MaxValue (1 when absent), e.g. NormValue 0.25 with MaxValue 8
-					// gives 2. MinValue plays no part.
+					// fraction of the range from MinValue (0 when absent) to MaxValue (1 when absent),
+					// e.g. NormValue 0.25 with MinValue 4 and MaxValue 8 gives 5.
 					case "NormValue":
 						if (elementData.ContainsKey("Value")) 
 						{
@@ -108,7 +108,8 @@ namespace Homebrew.Elements
 						}
 						var norm  = elementData[key].ParseFloatData();
 						var upper = elementData.ContainsKey("MaxValue") ? elementData["MaxValue"].ParseFloatData() : 1;
-						_value = norm * upper;
+						var lower = elementData.ContainsKey("MinValue") ? elementData["MinValue"].ParseFloatData() : 0;
+						_value = lower + norm * (upper - lower);
 						break;
 					case "WholeNumbers":
 						_wholeNumbers = Convert.ToBoolean(elementData[key]);

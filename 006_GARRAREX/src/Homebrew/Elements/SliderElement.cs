@@ -139,8 +139,8 @@ namespace Homebrew.Elements
 			        case "Value":
 				        _value = elementData[key].ParseFloatData();
 				        break;
-			        // Value wins over NormValue; otherwise the fraction is scaled by MaxValue,
-			        // default 1.
+			        // Value wins over NormValue; otherwise the fraction is taken over MinValue
+			        // (default 0) to MaxValue (default 1).
 			        case "NormValue":
 				        if (elementData.ContainsKey("Value")) 
 				        {
@@ -148,7 +148,8 @@ namespace Homebrew.Elements
 				        }
 				        var norm = elementData[key].ParseFloatData();
 				        var upper = elementData.ContainsKey("MaxValue") ? elementData["MaxValue"].ParseFloatData() : 1;
-				        _value = norm * upper;
+				        var lower = elementData.ContainsKey("MinValue") ? elementData["MinValue"].ParseFloatData() : 0;
+				        _value = lower + norm * (upper - lower);
 				        break;
 			        case "WholeNumbers":
 				        _wholeNumbers = Convert.ToBoolean(elementData[key]);
@@ -247,7 +248,7 @@ namespace Homebrew.Elements
             // Unity derives the value from the fraction over the range, e.g. min 0, max 10 and 0.3
             // give 3.
             _normValue                   = normValue;
-            _sliderComponent.normalizedValue = _normValue;
+            _sliderComponent.SetValueWithoutNotify(UnityEngine.Mathf.Lerp(_sliderComponent.minValue, _sliderComponent.maxValue, _normValue));
             _value                       = _sliderComponent.value;
         }
 
