@@ -139,7 +139,7 @@ namespace Homebrew.Elements
         {
             base.ButtonInteractable(active);
             // Read after the base call; a non-interactable button is drawn at 30% alpha.
-            _childImageElement.SetAlpha(Interactable ? 1 : 0.3f);
+            _childImageElement?.SetAlpha(Interactable ? 1 : 0.3f);
         }
     }
 }
