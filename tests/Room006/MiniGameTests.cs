@@ -388,5 +388,41 @@ namespace Tests.Room006
 			string output = player.End("until \"Treasure hunt\"\nscreen\nquit\n");
 			Assert.Contains("text \"Treasure hunt\"  @UGUI(Clone)/Canvas/hunt#hunt_intro/HbTitle", PlayerRun.LastScreen(output));
 		}
+
+		[Fact]
+		public async Task AHomebrewTogglesFirstClickIsTold()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+				var layout = new JsonObject
+				{
+					["Objects"] = new JsonArray(
+						new JsonObject { ["ID"] = "HbSound", ["Components"] = new JsonArray(new JsonObject { ["ElementType"] = "togglebutton" }) }),
+				};
+				Assert.True(zone.SendActorActions("area_1_0", "hunt", new JsonArray(
+					Script.Action("homebrew_ui_proxy", "add", new JsonObject { ["bucket_name"] = "hunt" }),
+					Script.Action("homebrew_ui_proxy", "push_homebrew_panel", new JsonObject
+					{
+						["panel_id"] = "hunt_intro", ["back_button_ref"] = "hunt/intro", ["panel_layout"] = layout.ToJsonString(),
+					}))));
+
+				// The first click switches the toggle on, and the script hears it.
+				player.Send("until HbSound\nclick HbSound\n");
+				Assert.Equal(true, Script.Notified(other, heard, "hunt/intro")["toggle_value"]);
+				player.End("quit\n");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
 	}
 }

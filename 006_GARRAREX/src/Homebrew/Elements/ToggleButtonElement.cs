@@ -290,13 +290,16 @@ namespace Homebrew.Elements
             _toggleComponent.onValueChanged.AddListener((value) =>
             {
                 // The flag is never reset, even when the listener is replaced. So only the first
-                // change in this element's lifetime is skipped.
+                // change in this element's lifetime can be skipped, and only when it matches the
+                // stored value.
                 if (!_isInitialised)
                 {
                     // Skip the initial value here
                     _isInitialised = true;
-                    _value = value;
-                    return;
+                    if (value == _value)
+                    {
+                        return;
+                    }
                 }
 
                 _value = value;
