@@ -657,6 +657,7 @@ namespace Homebrew
 				UIManager.AddPanelToHierarchy(panelToShow, null);
 			}
 			// Appended last, so it becomes the current panel.
+			_visiblePanels.Remove(panelToShow);
 			_visiblePanels.Add(panelToShow);
 
 			return (panelToShow, null);
