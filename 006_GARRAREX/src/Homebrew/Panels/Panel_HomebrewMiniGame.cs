@@ -36,7 +36,7 @@ namespace Homebrew.Panels
         /// While this key is non-empty, OnBack runs it as a response instead of closing the panel
         /// or notifying the server.
         /// </summary>
-        private string _backResponseKey = DEFAULT_BACK_RESPONSE_KEY;
+        private string _backResponseKey = "";
         private const string DEFAULT_BACK_RESPONSE_KEY = "close_all";
         
         private GameObject _panelRoot;
