@@ -83,8 +83,6 @@ namespace Homebrew.Responses
 						error = ZString.Format("Homebrew response invalid copy array '{0}' by element '{1}' as array '{2}' does not exist", _response, elementID, target);
 						LogService.LogError(error);
 					}
-				
-					LogService.Log(ZString.Format("Homebrew response copy array '{0}' by element '{1}'", _response, elementID));
 				}
 			}
 			else
