@@ -64,9 +64,13 @@ namespace Homebrew.Responses
 				
 				if (args.Length >= 3)
 				{
-					// Convert.ToBoolean accepts "true" or "false" in any case and throws on any
-					// other text.
-					_isPulse = Convert.ToBoolean(args[2]);
+					// bool.TryParse accepts "true" or "false" in any case; any other text leaves
+					// the response invalid.
+					if (!bool.TryParse(args[2], out _isPulse))
+					{
+						LogService.LogError(ZString.Format("Homebrew response loading_screen '{0}' requires 'true' or 'false' for pulse", _response));
+						_valid = false;
+					}
 				}
 			}
 		}
