@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Cysharp.Text;
 using Homebrew.Core;
 using Homebrew.Data;
@@ -48,9 +49,9 @@ namespace Homebrew.Responses
                     // Only the panel ID is resolved here. The element ID and index are resolved on
                     // each run in Execute.
                     string cleanDataPath = Homebrew.Core.Utils.CleanDataPath(args[i], null, panelID, -1);
-                    // Parsed with the current culture; a non-numeric amount throws FormatException
+                    // Parsed with the invariant culture; a non-numeric amount throws FormatException
                     // in the constructor.
-                    float value = Convert.ToSingle(args[i + 1]);
+                    float value = Convert.ToSingle(args[i + 1], CultureInfo.InvariantCulture);
                     // Repeating the same path within one response throws ArgumentException.
                     _dataPathValues.Add(cleanDataPath, value);
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Cysharp.Text;
 using GARRAREX;
 using Homebrew.Core;
@@ -40,9 +41,9 @@ namespace Homebrew.Responses
                 if (Homebrew.Core.Utils.ValidDataPath(args[i]))
                 {
                     string dataPath = Homebrew.Core.Utils.CleanDataPath(args[i], null, panelID);
-                    // Convert.ToSingle parses with the current culture and throws FormatException
+                    // Convert.ToSingle parses with the invariant culture and throws FormatException
                     // on non-numeric text, during construction.
-                    float multiplicator = Convert.ToSingle(args[i + 1]);
+                    float multiplicator = Convert.ToSingle(args[i + 1], CultureInfo.InvariantCulture);
                     // Add throws on a repeated data path, so each path may appear once.
                     _dataPathValues.Add(dataPath, multiplicator);
                 }
