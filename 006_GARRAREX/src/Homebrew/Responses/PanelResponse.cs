@@ -356,13 +356,15 @@ namespace Homebrew.Responses
             string tempString = "";
 
             bool breakOutOfString = false;
+            int depth = 0;
 
             foreach (string str in split)
             {
-                if (str.Contains("("))
+                if (str.Contains("(") && !breakOutOfString)
                 {
                     // If we have the first bit 
                     tempString = str;
+                    depth = str.Count(c => c == '(') - str.Count(c => c == ')');
                     if (str.EndsWith(")"))
                     {
                         outList.Add(tempString);
@@ -378,8 +380,9 @@ namespace Homebrew.Responses
                 {
                     // We are inside the bunch of parameters
                     tempString += "," + str;
+                    depth += str.Count(c => c == '(') - str.Count(c => c == ')');
 
-                    if (str.EndsWith(")"))
+                    if (str.EndsWith(")") && depth <= 0)
                     {
                         // Break out of the parameters
                         breakOutOfString = false;
