@@ -59,7 +59,7 @@ namespace Homebrew.Responses
                     var sourceArrayDataPath = Homebrew.Core.Utils.PrepareDataPath(Homebrew.Core.Utils.CleanDataPath(_sourceDataPath, elementID, dataPathIndex: dataPathIndex), payload);
 
                     // The item count is read from the array's own count entry. If that entry is
-                    // missing, an error is logged but Error stays null.
+                    // missing, an error is logged and returned as Error.
                     var sourceArrayCountDataPath = Utils.PrepareArrayCountDataPath(sourceArrayDataPath);
                     if (bucket.FindValidEntry(sourceArrayCountDataPath, out int count))
                     {
@@ -93,7 +93,8 @@ namespace Homebrew.Responses
                     }
                     else
                     {
-                        LogService.LogError(ZString.Format("Homebrew response set array '{0}' by element '{1}' failed to find array: {2}", _response, elementID, sourceArrayDataPath));
+                        error = ZString.Format("Homebrew response set array '{0}' by element '{1}' failed to find array: {2}", _response, elementID, sourceArrayDataPath);
+                        LogService.LogError(error);
                     }
                 }
             }
