@@ -127,8 +127,11 @@ public class LKWDUIInputRotator : MonoBehaviour
         // m_current follows the target through the spring and is applied as degrees about local Y
         // each frame.
         Maths.SimpleSpringDamperExact(ref m_current, ref m_velocity, m_target, m_damping,Time.deltaTime);
-        // Needs a rotation target; HasRotationTarget reports whether one is set.
-        m_ObjectToRotate.Rotate(new Vector3(0.0f, m_current, 0.0f));
+        // Rotates only when a rotation target is set.
+        if (HasRotationTarget)
+        {
+            m_ObjectToRotate.Rotate(new Vector3(0.0f, m_current, 0.0f));
+        }
 
         // Cleared each frame, so input must be renewed every frame to hold the target.
         m_draggedThisUpdate = false;
