@@ -252,7 +252,8 @@ public class LinearGradientMeshEffect : BaseMeshEffect
                 for (int i = 0; i < vh.currentVertCount; ++i)
                 {
                     vh.PopulateUIVertex(ref vert, i);
-                    vertBounds.Encapsulate(vert.position);
+                    if (i == 0) vertBounds = new Bounds(vert.position, Vector3.zero);
+                    else vertBounds.Encapsulate(vert.position);
                 }
                 rect = new Rect(vertBounds.min, vertBounds.size);
                 break;
@@ -530,10 +531,11 @@ public class LinearGradientMeshEffect : BaseMeshEffect
     {
         while (true)
         {
-            if(CachedRT.hasChanged)
+            if(CachedRT.hasChanged || (m_CustomBoundsRT != null && m_CustomBoundsRT.hasChanged))
             {
                 Refresh();
                 CachedRT.hasChanged = false;
+                if (m_CustomBoundsRT != null) m_CustomBoundsRT.hasChanged = false;
             }
 
             yield return null;
