@@ -177,6 +177,7 @@ public class LiveDrawerState_DanceItemPicker : StateWithStateMachine
         if (m_SequencePanel != null)
         {
             UIManager.Pop(m_SequencePanel);
+            m_SequencePanel = null;
         }
 
         // Also drops a pending first-push subscription, so a late filter event cannot push into an
@@ -347,6 +348,7 @@ public class LiveDrawerState_DanceItemPicker : StateWithStateMachine
                     if (m_SequencePanel != null)
                     {
                         UIManager.Pop(m_SequencePanel);
+                        m_SequencePanel = null;
                     }
 
                     return;
