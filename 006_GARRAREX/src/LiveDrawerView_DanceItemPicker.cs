@@ -342,8 +342,8 @@ public class LiveDrawerView_DanceItemPicker : LiveDrawerView
     #region Preview
     public void ShowPreview( RectTransform rt, ShopItem item )
     {
-        // The preview is created once and reused. After DismissPreview destroys it, Unity's null
-        // check turns true at frame end and the next call creates a new one.
+        // The preview is created once and reused. DismissPreview destroys it and clears the
+        // reference, so the next call creates a new one.
         if( null == m_Preview )
         {
             m_Preview = Instantiate( m_PreviewPrefab, transform );
@@ -387,6 +387,7 @@ public class LiveDrawerView_DanceItemPicker : LiveDrawerView
             return;
 
         Destroy( m_Preview.gameObject );
+        m_Preview = null;
 
         Panel_LiveDrawer panel = UIManager.GetActive<Panel_LiveDrawer>();
         if( null != panel )
