@@ -314,7 +314,7 @@ namespace MovementSystem
             MovementHighLatencyPacketBuilder testBinary = MovementHighLatencyPacketBuilder.UnpackPacketBinary(
                 new MovementHighLatencyPacketBuilder()
                     .WithPosition( new Vector3( 111.0f, 222.0f, 333.0f ) )
-                    .WithRotation( new Quaternion( 444.0f, 555.0f, 666.0f, 777.0f ) )
+                    .WithRotation( new Quaternion( 444.0f, 555.0f, 666.0f, 777.0f ).normalized )
                     .WithAnimationState( 255 )
                     .WithAnimationSpeed( 999.0f )
                     .WithWorldStick( new Vector3( 666.0f, 0.0f, 999.0f ) )
@@ -323,7 +323,7 @@ namespace MovementSystem
                     .AssemblePacketBinary() );
             GARRAREX.DebugAssert.Assert( testBinary != null );
             GARRAREX.DebugAssert.Assert( testBinary.GetPosition() == new Vector3( 111.0f, 222.0f, 333.0f ) );
-            GARRAREX.DebugAssert.Assert( testBinary.GetRotation() == new Quaternion( 444.0f, 555.0f, 666.0f, 777.0f ) );
+            GARRAREX.DebugAssert.Assert( testBinary.GetRotation() == new Quaternion( 444.0f, 555.0f, 666.0f, 777.0f ).normalized );
             GARRAREX.DebugAssert.Assert( testBinary.GetAnimationState() == 255 );
             GARRAREX.DebugAssert.Assert( testBinary.GetAnimationSpeed() == 999.0f );
             GARRAREX.DebugAssert.Assert( testBinary.GetWorldStick() == new Vector3( 666.0f, 0.0f, 999.0f ) );
