@@ -326,7 +326,7 @@ namespace MovementSystem
         }
 
         /// <summary>
-        /// Returns the closest point on an open polyline AND the unit tangent of the
+        /// Returns the closest point on a closed polyline AND the unit tangent of the
         /// segment that contains that point.
         /// </summary>
         private static Vector2 ClosestPointOnPolylineWithTangent(List<Vector2> pts, Vector2 p,
@@ -337,13 +337,12 @@ namespace MovementSystem
             Vector2 best   = pts[0];
 
             int count = pts.Count;
-            // Only the open segments from pts[0] to pts[count−1] are tested. The closing edge from
-            // the last point back to the first never produces the closest point. pts must hold at
-            // least one point.
-            for (int i = 0; i < count - 1; i++)
+            // Every segment from pts[0] to pts[count−1] is tested, including the closing edge from
+            // the last point back to the first. pts must hold at least one point.
+            for (int i = 0; i < count; i++)
             {
                 Vector2 segStart = pts[i];
-                Vector2 segDir   = pts[i + 1] - segStart;
+                Vector2 segDir   = pts[(i + 1) % count] - segStart;
                 float   segLenSq = segDir.sqrMagnitude;
 
                 Vector2 candidate;
