@@ -81,6 +81,7 @@ namespace MovementSystem
 			m_lastPacket = null;       
 			m_lastArrivalTime = null;
 			m_timeSinceLastServe = 0f;
+			m_lastInterpPacket = null;
 		}
 
 		//------------------------------------------------------------------
