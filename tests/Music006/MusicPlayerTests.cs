@@ -160,6 +160,19 @@ namespace Tests.Music006
 			}
 		}
 
+		/// <summary>The owner pauses a track, then the game goes to the background: the track stays paused.</summary>
+		[Fact]
+		public async Task APausedTrackStaysPausedWhenTheGameGoesToTheBackground()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			using PlayerRun player = PlayerRun.Start(server);
+			player.Send(DjLogIn + PlayerRun.ToTheFrontEnd + ToTheMusicPlayer + "click Party Hits/BtnPlay\nuntil \"button \\\"Pause\\\"  " + Panel + "OwnerControls/BtnPlay\"\n"
+				+ "until no \"text \\\"0:00\\\"  " + Panel + "Scrubber/TextTrackTime\"\nclick OwnerControls/BtnPlay\nuntil \"button \\\"Play\\\"  " + Panel + "OwnerControls/BtnPlay\"\npause\nwait 1\nscreen\n");
+			string background = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
+			Assert.Contains("button \"Play\"  " + Panel + "OwnerControls/BtnPlay", background);
+			player.End("resume\nquit\n");
+		}
+
 		/// <summary>A sync point the owner sends (broadcast to his room) as the game sends it.</summary>
 		static void SendSyncPoint(SmartFoxClient owner, string station, string song, AvaBeatsSyncPoint.StreamState state, float position)
 		{

@@ -524,6 +524,8 @@ using Main = GARRAREX.Main;
 
 		private void StartHeartBeat()
 		{
+			if (_heartbeatRunning)
+				return;
 			_heartbeatRunning = true;
 			StartCoroutine(SyncHeartBeat());
 		}
@@ -568,6 +570,7 @@ using Main = GARRAREX.Main;
 		
 		private void RegisterForStateChanges()
 		{
+			StreamService.TrackStateChange -= TrackStateChange;
 			StreamService.TrackStateChange += TrackStateChange;
 		}
 				
@@ -841,10 +844,12 @@ using Main = GARRAREX.Main;
 
 		private IEnumerator GetUrlHead(string url)
 		{
-			UnityWebRequest req = UnityWebRequest.Head(url);
-			yield return req.Send();
+			using (UnityWebRequest req = UnityWebRequest.Head(url))
+			{
+				yield return req.Send();
 
-			LogService.Log($"<AvaBeats> Playlist Test: Response for {url} = {req.responseCode}");
+				LogService.Log($"<AvaBeats> Playlist Test: Response for {url} = {req.responseCode}");
+			}
 		}
 
 		private void UpdateTrackList(Dictionary<string, object>[] trackList)
@@ -1258,8 +1263,8 @@ using Main = GARRAREX.Main;
 			}
 
 			// Seed 0 means shuffle off and a positive seed means on. The integer Range excludes
-			// 1000, so seeds run from 0 to 999.
-			_mShuffleSeed= _mShuffleSeed <= 0 ? UnityEngine.Random.Range(0, 1000) : 0;
+			// 1000, so seeds run from 1 to 999.
+			_mShuffleSeed= _mShuffleSeed <= 0 ? UnityEngine.Random.Range(1, 1000) : 0;
             LogService.Log($"Shuffle is now {IsShuffleEnabled} with seed {_mShuffleSeed}");
 			GenerateTrackOrder();
 
@@ -1289,7 +1294,7 @@ using Main = GARRAREX.Main;
 				{
 					// Each index is inserted at a seeded random position. The integer Range
 					// excludes its upper bound.
-					TrackOrder.Insert(UnityEngine.Random.Range(0, TrackOrder.Count), i);
+					TrackOrder.Insert(UnityEngine.Random.Range(0, TrackOrder.Count + 1), i);
 				}
 			}
 
@@ -1326,7 +1331,8 @@ using Main = GARRAREX.Main;
 					? AvaBeatsSyncPoint.StreamState.STOP
 					: AvaBeatsSyncPoint.StreamState.PLAY);
 
-				Pause(false);
+				if (!IsPaused)
+					Pause(false);
 			}
 			else
 			{
