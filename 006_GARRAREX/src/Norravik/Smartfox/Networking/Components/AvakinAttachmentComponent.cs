@@ -15,6 +15,7 @@ namespace Norravik.Smartfox.Networking.Components
 		public const string ACTION_AVAKIN_ATTACHMENT_REMOVE = "avakin_attachment_remove";
 		
 		private AvakinAttachmentController _avakinAttachmentController;
+		private bool _initializationAborted;
 
 		protected override IEnumerator Initialize(Dictionary<string, object> jsonData, ExecutionContext context)
 		{
@@ -22,6 +23,7 @@ namespace Norravik.Smartfox.Networking.Components
 			if (!jsonData.GetValidEntry("avakin_id", out attachmentData.ActorID))
 			{
 				LogService.LogWarning("AnchorComponent: No valid avakin_id specified for actor", null, "C:\\Users\\Developer\\Perforce\\LifeClient_2_23_0\\Assets\\Scripts\\Smartfox\\Networking\\Components\\AvakinAttachmentComponent.cs");
+				_initializationAborted = true;
 				yield break;
 			}
 
@@ -105,10 +107,15 @@ namespace Norravik.Smartfox.Networking.Components
 		protected override async UniTask PostInitialization()
 		{
 			// Initialize assigns the controller only after all the JSON is parsed, so this polls
-			// one frame at a time until the field is set.
-			while (_avakinAttachmentController == null)
+			// one frame at a time until the field is set or Initialize has exited without it.
+			while (_avakinAttachmentController == null && !_initializationAborted)
 			{
 				await UniTask.Yield();
+			}
+
+			if (_avakinAttachmentController == null)
+			{
+				return;
 			}
 
 			await _avakinAttachmentController.PostInitialization();
