@@ -46,12 +46,11 @@ namespace Norravik.Smartfox.Networking.Components
 
             var transformTask = GetObject(lAction);
 
-            // The coroutine resumes only after the lookup succeeds. GetObject returns null after
-            // logging instead of throwing, so failed lookups still finish here.
-            yield return new WaitUntil(() => transformTask.Status == UniTaskStatus.Succeeded);
+            // The coroutine resumes once the lookup has finished, whether it succeeded or faulted.
+            yield return new WaitUntil(() => transformTask.Status != UniTaskStatus.Pending);
 
-            // The task has already succeeded, so the continuation runs at once and assigns the
-            // transform before the null check below.
+            // The task has already finished, so the continuation runs at once and, on success,
+            // assigns the transform before the null check below.
             transformTask.ContinueWith((Transform lTargetTrans) => { lTargetTransform = lTargetTrans; });
             // Null means GetObject already logged why the lookup failed.
             if (lTargetTransform == null) yield break;
@@ -121,14 +120,14 @@ namespace Norravik.Smartfox.Networking.Components
 
                 if (lAction.m_Params.GetValidEntry("material_index", out int materialIndex))
                 {
-                    var sharedMaterials = targetRenderer.materials;
+                    var sharedMaterials = targetRenderer.sharedMaterials;
 
                     if (materialIndex >= 0 && materialIndex < sharedMaterials.Length && sharedMaterials[materialIndex] != null)
                     {
                         sharedMaterials[materialIndex] = sceneMaterial;
                         // The edited copy must be assigned back or the renderer keeps its old
                         // slots.
-                        targetRenderer.materials = sharedMaterials;
+                        targetRenderer.sharedMaterials = sharedMaterials;
                     }
                     else
                     {
@@ -164,7 +163,7 @@ namespace Norravik.Smartfox.Networking.Components
             }
             Transform lTargetTransform = null;
             var transformTask = GetObject(lAction);
-            yield return new WaitUntil(() => transformTask.Status == UniTaskStatus.Succeeded);
+            yield return new WaitUntil(() => transformTask.Status != UniTaskStatus.Pending);
             transformTask.ContinueWith((Transform lTargetTrans) => { lTargetTransform = lTargetTrans; });
             if (lTargetTransform == null) yield break;
 
@@ -172,12 +171,12 @@ namespace Norravik.Smartfox.Networking.Components
 
             if (lAction.m_Params.GetValidEntry("material_index", out int materialIndex))
             {
-                var sharedMaterials = targetRenderer.materials;
+                var sharedMaterials = targetRenderer.sharedMaterials;
 
                 if (materialIndex >= 0 && materialIndex < sharedMaterials.Length && sharedMaterials[materialIndex] != null)
                 {
                     sharedMaterials[materialIndex] = material;
-                    targetRenderer.materials = sharedMaterials;
+                    targetRenderer.sharedMaterials = sharedMaterials;
                 }
                 else
                 {

@@ -155,15 +155,15 @@ namespace Norravik.Smartfox.Networking.Components
 				
 				Renderer rRenderer = rendererTransform.GetComponent<Renderer>();
 
-				// Renderer.materials returns a copy of the array, so the edited array must be
+				// Renderer.sharedMaterials returns a copy of the array, so the edited array must be
 				// assigned back.
 				if (lAction.m_Params.GetValidEntry("material_index", out int materialIndex))
 				{
-					Material[] rendererMaterials = rRenderer.materials;
+					Material[] rendererMaterials = rRenderer.sharedMaterials;
 					if (materialIndex >= 0 && materialIndex < rendererMaterials.Length && rendererMaterials[materialIndex] != null)
 					{
 						rendererMaterials[materialIndex] = imageMaterial;
-						rRenderer.materials = rendererMaterials;
+						rRenderer.sharedMaterials = rendererMaterials;
 					}
 					else
 						LogService.LogError($"Slide Show - Material of index: {materialIndex} not found on transform: {rendererTransform.name} when trying to {ACTION_SET_MATERIAL}");
