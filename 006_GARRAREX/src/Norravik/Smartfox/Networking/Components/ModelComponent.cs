@@ -481,6 +481,10 @@ namespace Norravik.Smartfox.Networking.Components
 		[NetActionProcessor("model_play_particle")]
 		private IEnumerator ActionPlayParticle(ExecutionContext context, LifeAction lAction)
 		{
+			if (m_MeshGo == null)
+			{
+				yield break;
+			}
 			if (lAction.m_Params.GetValidEntry("particle", out Dictionary<string, object> particleData))
 			{
 				ModelPlayParticle(context, particleData, m_MeshGo.transform, ACTION_PLAY_PARTICLE);
@@ -522,7 +526,8 @@ namespace Norravik.Smartfox.Networking.Components
 			// Returns null unless the named clip is currently playing.
 			if (IsPlayingAnimation(animationName))
 			{
-				return m_AnimationState.time;
+				AnimationState state = (m_AnimationState != null && m_AnimationState.enabled && m_AnimationState.clip == m_Animation.GetClip(animationName)) ? m_AnimationState : m_Animation[animationName];
+				return state.time;
 			}
 			return null;
 		}
@@ -584,7 +589,7 @@ namespace Norravik.Smartfox.Networking.Components
 			{
 				m_AnimationState = m_Animation.PlayQueued(m_IdleAnimationName, QueueMode.PlayNow);
 				lockwoodWrapMode = m_IdleAnimationWrapMode;
-				speed = m_LastAnimationSpeed;
+				speed = 1f;
 			}
 			// A Default mode returns without setting speed or time, so the state plays from its
 			// start.
