@@ -253,6 +253,7 @@ namespace Norravik.Smartfox.Networking.Components
 				yield break;
 			}
 			
+			m_SlideShowTextures.Clear();
 			for (int i = 0; i < lImages.Length; i++)
 			{
 				// The loads run unawaited and may finish in any order. Keying by index keeps each
@@ -260,11 +261,13 @@ namespace Norravik.Smartfox.Networking.Components
 				GetTexture(lImages[i], i);
 			}
 
-			StartCoroutine(Timeout(10));
+			m_LoadTexturesTimeout = false;
+			Coroutine lTimeoutRoutine = StartCoroutine(Timeout(10));
 			
 			// Failed loads never add an entry, so with any failure only the 10 second timeout ends
 			// this wait.
 			yield return new WaitUntil(() => m_SlideShowTextures.Count == lImages.Length || m_LoadTexturesTimeout);
+			StopCoroutine(lTimeoutRoutine);
 
 			if (m_LoadTexturesTimeout)
 			{
@@ -316,7 +319,7 @@ namespace Norravik.Smartfox.Networking.Components
 			    (context.Mode.Value != eNetActionExecutionMode.FASTFORWARD))
 			{
 				yield return new WaitForSeconds(lStartDelay);
-				m_StartDelay = lStartDelay;
+				m_StartDelay = lStartDelay * 1000;
 			}
 
 			// Autoplay
@@ -341,7 +344,7 @@ namespace Norravik.Smartfox.Networking.Components
 		private async Cysharp.Threading.Tasks.UniTask SlideShowLoop(CancellationToken cancellationToken)
 		{
 			m_SlideShowPlaying = true;
-			while(m_SlideShowImages != null && m_SlideShowPlaying)
+			while(m_SlideShowImages != null && m_SlideShowPlaying && !cancellationToken.IsCancellationRequested)
 			{
 				bool hasStarted = false;
 				int newPosition = 0;
@@ -500,8 +503,11 @@ namespace Norravik.Smartfox.Networking.Components
 			}
 			
 			// Reset to dark with no texture, so a stopped show leaves nothing visible.
-			SetTextureColor(FadeOutColor, 0f);
-			imageMaterial.SetTexture(m_MaterialRef, null);
+			if (imageMaterial != null)
+			{
+				SetTextureColor(FadeOutColor, 0f);
+				imageMaterial.SetTexture(m_MaterialRef, null);
+			}
 		}
 		
 		private async Cysharp.Threading.Tasks.UniTask SetTextureColor(Color color, float fadeTime)
@@ -520,7 +526,7 @@ namespace Norravik.Smartfox.Networking.Components
 				Texture2D loadedTexture2D = result.Get();
 				if (loadedTexture2D != null)
 				{
-					m_SlideShowTextures.Add(index, loadedTexture2D);
+					m_SlideShowTextures[index] = loadedTexture2D;
 				}
 				else
 				{
@@ -555,6 +561,10 @@ namespace Norravik.Smartfox.Networking.Components
 			// Stops the loop so it no longer drives the material after this component is
 			// destroyed.
 			StopSlideShow();
+			if (imageMaterial != null)
+			{
+				Destroy(imageMaterial);
+			}
 		}
 	}
 }
