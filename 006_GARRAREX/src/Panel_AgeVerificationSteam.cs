@@ -63,6 +63,7 @@ public class Panel_AgeVerificationSteam : Panel
 	public Action OnRetryAction;
 
     private Sprite m_SpritePattern;
+    private Sprite m_QRSprite;
 
     public bool IsBackButtonActive => m_BackButton.activeInHierarchy;
 
@@ -85,7 +86,9 @@ public class Panel_AgeVerificationSteam : Panel
 		set
 		{
 			QRCode.gameObject.SetActive(true);
+			DestroyQRSprite();
 			Sprite sprite = Sprite.Create(new Texture2D(256, 256), new Rect(0, 0, 256, 256), new Vector2(0.5f, 0.5f));
+			m_QRSprite = sprite;
 			QRCode.sprite = sprite;
 			// Pixels written here appear only after Apply uploads them.
 			QRCode.sprite.texture.SetPixels32(value);
@@ -149,6 +152,7 @@ public class Panel_AgeVerificationSteam : Panel
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
+		DestroyQRSprite();
         
         // The null check covers a pattern resource that failed to load in Awake.
         if(m_SpritePattern != null)
@@ -164,6 +168,17 @@ public class Panel_AgeVerificationSteam : Panel
 	private void OnApplicationFocus(bool hasFocus)
 	{
 		OnPausedAction.AttemptInvoke(!hasFocus);
+	}
+
+	private void DestroyQRSprite()
+	{
+		if (m_QRSprite == null)
+		{
+			return;
+		}
+		Destroy(m_QRSprite.texture);
+		Destroy(m_QRSprite);
+		m_QRSprite = null;
 	}
 
 	private void SetPatternImages()
