@@ -174,6 +174,7 @@ public class Panel_CommunityGoals : Panel_BaseMiniGame
 		
 		InitialiseMilestoneGoals();
 
+		SortingOrderChangedEvent -= OnSortingOrderChanged;
 		SortingOrderChangedEvent += OnSortingOrderChanged;
 	}
 
@@ -223,6 +224,11 @@ public class Panel_CommunityGoals : Panel_BaseMiniGame
 		{
 			m_Settings.VisibleTimer = visibleTimer;
 			SetTimerVisibility(m_Settings.VisibleTimer);
+			if (visibleTimer && m_UpdateTimerCoroutine == null)
+			{
+				if (m_CountdownTimer == null) InitialiseTimer();
+				else m_UpdateTimerCoroutine = StartCoroutine(UpdateTimer());
+			}
 		}
 		
 		// Update time remaining if you need to restart the countdown.
@@ -301,7 +307,7 @@ public class Panel_CommunityGoals : Panel_BaseMiniGame
 
 		if (m_Markers != null) 
 		{
-			for (int i = 0; i < m_Markers.Count; i++)   m_Markers[i].gameObject.SetActive(true);
+			for (int i = 0; i < m_Markers.Count; i++)   m_Markers[i].gameObject.SetActive(false);
 		}
 
 		if (m_CardTween != null)
@@ -581,6 +587,7 @@ public class Panel_CommunityGoals : Panel_BaseMiniGame
 	    // Starts from unit scale so repeated focusing always animates the same way.
 	    card.transform.localScale = Vector3.one;
 	    
+		if (m_CardTween != null) m_CardTween.Kill();
 		m_CardTween = DOTween.Sequence();
 		
 		m_CardTween.onComplete = () =>
@@ -645,7 +652,7 @@ public class Panel_CommunityGoals : Panel_BaseMiniGame
 			{
 				m_TimerText.text = LocalisationKeys.FeedMinutesLeft.LocaliseWithReplacement(TimeKey, t.Minutes.ToString());
 			}
-			else if (t.Seconds >= 0) 
+			else if (t.Seconds > 0) 
 			{
 				m_TimerText.text = LocalisationKeys.FeedSecondsLeft.LocaliseWithReplacement(TimeKey, t.Seconds.ToString());
 			}
