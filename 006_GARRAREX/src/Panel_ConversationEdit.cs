@@ -248,6 +248,11 @@ public class Panel_ConversationEdit : Panel
                     GenerateButton(SpriteLeave, Localisation.GetText("Chat_LeaveGroup"), false, OnBtnLeavePressed, true, index);
                 }
 
+                for (var i = index + 1; i < m_ChatSettingsButtons.Count; i++)
+                {
+                    m_ChatSettingsButtons[i].gameObject.SetActive(false);
+                }
+
                 break;
         }
     }
