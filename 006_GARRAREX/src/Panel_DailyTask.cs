@@ -32,6 +32,8 @@ public class Panel_DailyTask : Panel
 
     private List<DailyTaskCell> m_Cells = new List<DailyTaskCell>(8);
 
+    private Sequence m_PulseSequence;
+
     public override eBackgroundFaderType BackgroundFaderType => eBackgroundFaderType.Black;
 
     public RectTransform MainProgressTransform => m_MainProgress.Rect;
@@ -102,9 +104,12 @@ public class Panel_DailyTask : Panel
         {
             // Reset to scale 1 so repeated calls pulse from normal size: up to 1.15 over 0.25s,
             // then back over 0.35s.
+            if (m_PulseSequence != null && m_PulseSequence.IsActive())
+                m_PulseSequence.Kill();
             m_MainProgress.Rect.localScale = Vector3.one;
             
             Sequence sequence = DOTween.Sequence();
+            m_PulseSequence = sequence;
             sequence.Append(m_MainProgress.Rect.DOScale(new Vector3(1.15f, 1.15f, 1.15f), 0.25f).SetEase(Ease.InOutSine));
             sequence.Append(m_MainProgress.Rect.DOScale(Vector3.one, 0.35f).SetEase(Ease.InOutSine));
             sequence.Play();
