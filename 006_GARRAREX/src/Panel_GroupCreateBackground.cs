@@ -52,8 +52,8 @@ public class Panel_GroupCreateBackground : Panel
     {
         base.OnDestroy();
         
-        DOTween.Kill(TweenIn);
-        DOTween.Kill(TweenOut);
+        TweenIn?.Kill();
+        TweenOut?.Kill();
         DOTween.Kill(TweenCanvasGroupId);
         
         ApplicationBackHandler.DeregisterBackDelegate(gameObject);
@@ -78,7 +78,7 @@ public class Panel_GroupCreateBackground : Panel
     private void AnimateOut(int index)
     {
         // Killing the previous sequence first leaves only the latest fade-out running.
-        DOTween.Kill(TweenOut);
+        TweenOut?.Kill();
         TweenOut = DOTween.Sequence();
         
         TweenOut.Append(
@@ -88,7 +88,7 @@ public class Panel_GroupCreateBackground : Panel
     
     private void AnimationIn(int index)
     {
-        DOTween.Kill(TweenIn);
+        TweenIn?.Kill();
         TweenIn = DOTween.Sequence();
         
         TweenIn.Append(
