@@ -115,7 +115,7 @@ public class Panel_GroupDetails : Panel
         
         var sequence = DOTween.Sequence().SetId(TweenName);
         sequence.Append(m_PanelParent.DOAnchorPosY(anchoredY, TweenTimeOut));
-        sequence.Insert(0f, m_PanelCG.DOFade(1f, TweenTimeOut));
+        sequence.Insert(0f, m_PanelCG.DOFade(0f, TweenTimeOut));
         sequence.OnComplete(() =>
         {
             m_BottomBarCG.interactable = true;
