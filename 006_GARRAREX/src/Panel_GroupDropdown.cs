@@ -129,6 +129,7 @@ public class Panel_GroupDropdown : Panel
         if (Input.GetAxis("Mouse ScrollWheel") != 0f )
         {
             Close();
+            return;
         }
         
         // Past this point, only frames with a new key or mouse press or an active touch are
