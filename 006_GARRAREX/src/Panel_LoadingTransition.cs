@@ -59,7 +59,7 @@ public class Panel_LoadingTransition : Panel
 		UnloadLogoResource();
 
 		// The sequence is killed so no tween keeps driving objects that are being destroyed.
-		DOTween.Kill(AnimationSequence);
+		DOTween.Kill(this);
 	}
 
 	//  PUBLICS -------------------------------------------------------- //
@@ -96,7 +96,7 @@ public class Panel_LoadingTransition : Panel
 		{
 			// Any running sequence is replaced by a new one holding only the exit half. Nothing
 			// happens unless Play asked to wait for the trigger.
-			DOTween.Kill(AnimationSequence);
+			DOTween.Kill(this);
 			AnimationSequence = DOTween.Sequence();
 			AnimationSequence.SetTarget(this);
 			
