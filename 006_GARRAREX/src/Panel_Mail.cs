@@ -452,6 +452,8 @@ public class Panel_Mail : Panel
 						{
 							m_BtnViewInShop.SetActive(false);
 							m_BtnProfileEdit.SetActive(false);
+							m_BtnAccept.SetActive(false);
+							m_BtnDecline.SetActive(false);
 							break;
 						}
 						
