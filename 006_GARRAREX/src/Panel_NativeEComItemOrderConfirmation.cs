@@ -63,7 +63,7 @@ public class Panel_NativeEComItemOrderConfirmation : Panel
     void Update()
     {
         // Only the first touch is read, and mouse clicks are not handled.
-        if(0 == Input.touches.Length)
+        if(0 == Input.touches.Length || Input.touches[0].phase != TouchPhase.Began)
         {
             return;
         }
