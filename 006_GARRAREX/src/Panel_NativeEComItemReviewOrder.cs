@@ -253,7 +253,7 @@ public class Panel_NativeEComItemReviewOrder : Panel
 
     void Update()
     {
-        if(0 == Input.touches.Length)
+        if(0 == Input.touches.Length || Input.touches[0].phase != TouchPhase.Began)
         {
            return;
         }
