@@ -120,12 +120,10 @@ public class Panel_Popup : Panel
 			sequence.Append(m_RTPopup.DOScale(0f, 0.25f).From());
 			break;
 		case PopupData.eShowTween.Bounce:
-			sequence.Append(m_RTPopup.DOScale(0f, 0.25f).From().SetEase(Ease.OutBounce)
-				.OnComplete(OnTweenShowFinished));
+			sequence.Append(m_RTPopup.DOScale(0f, 0.25f).From().SetEase(Ease.OutBounce));
 			break;
 		case PopupData.eShowTween.Slide:
-			sequence.Append(m_RTPopup.DOLocalMoveY(GetPositionFromSide(Panel.eSide.Top).y, 0.75f).From().SetEase(Ease.OutBounce)
-				.OnComplete(OnTweenShowFinished));
+			sequence.Append(m_RTPopup.DOLocalMoveY(GetPositionFromSide(Panel.eSide.Top).y, 0.75f).From().SetEase(Ease.OutBounce));
 			break;
 		}
 		sequence.Play();
