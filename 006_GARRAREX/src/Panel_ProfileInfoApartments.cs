@@ -123,10 +123,17 @@ public class Panel_ProfileInfoApartments : Panel_ProfileInfoBase
             SubTitle.text = Localisation.GetText("ApartmentInfoWidget_ApartmentSubtitle");
         }
 
+        if (m_LastItem != null && m_LastItem != data)
+        {
+            m_LastItem.Item.GetItem().AdditionalImageParams.UnloadImages(null);
+            m_LastItem = null;
+        }
+
         // Starts at 1 because slot 0 belongs to the snapshot.
         m_ApartmentImageIndex = 1;
         if (item.AdditionalImageParams != null)
         {
+            m_LastItem = data;
             item.AdditionalImageParams.LoadAllImages(LoadImagesCallback, this);
         }
 
@@ -145,6 +152,8 @@ public class Panel_ProfileInfoApartments : Panel_ProfileInfoBase
     {
         if (texture != null)
         {
+            if (m_ApartmentPhoto != null && m_ApartmentPhoto != texture)
+                PhotoServiceManager.ReleaseMediaEntry(m_ApartmentPhoto);
             m_ApartmentPhoto = texture;
             m_ApartmentImages[0].texture = texture;
             m_ApartmentImages[0].color = Color.white;
@@ -177,14 +186,6 @@ public class Panel_ProfileInfoApartments : Panel_ProfileInfoBase
             m_ApartmentImages[m_ApartmentImageIndex].color = Color.white;
             m_ApartmentImages[m_ApartmentImageIndex].DOFade(0, 0.5f).From();
             m_ApartmentImageIndex++;
-        }
-
-        // This runs only once every slot is filled. If fewer images load, Cleanup is not run here
-        // and m_LastItem stays unchanged.
-        if (m_ApartmentImageIndex == m_ApartmentImages.Count)
-        {
-            Cleanup();
-            m_LastItem = m_CurrentItem;
         }
     }
     #endregion
