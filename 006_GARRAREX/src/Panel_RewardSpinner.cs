@@ -303,6 +303,7 @@ public class Panel_RewardSpinner : Panel
 
         DOTween.Kill(_seqPreSpin);
         DOTween.Kill(_seqRotate);
+        _seqRotate = null;
         DOTween.Kill(_seqVideoUnavailable);
 
         if (destroyChildren)
