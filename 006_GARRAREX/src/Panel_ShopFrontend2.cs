@@ -132,12 +132,13 @@ public class Panel_ShopFrontend2 : Panel_ShopFrontendBase
             return;
         }
         
-        foreach (var entry in CategoryGroup)
+        foreach (var entry in CategoryGroup.ToList())
         {
             // A group is destroyed only when removing the sales cell left it empty.
             if (entry.Value.DeleteCell(ShopUtils.CategoryIDSales) && entry.Value.CellCount == 0)
             {
                 Destroy(entry.Value.gameObject);
+                CategoryGroup.Remove(entry.Key);
             }
         }
     }
