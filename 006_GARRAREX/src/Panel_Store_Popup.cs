@@ -88,6 +88,7 @@ public class Panel_Store_Popup : Panel
     private List<ShopItem> m_ItemList = null;
 
     private ShopItem m_HeldItem;
+    private GARRAREXButton m_CrownBonus = null;
 
     public override GARRAREX.UI.Panels.eBackgroundFaderType BackgroundFaderType => GARRAREX.UI.Panels.eBackgroundFaderType.Black;
 
@@ -110,8 +111,8 @@ public class Panel_Store_Popup : Panel
         // animated transform/group are killed separately so none of them runs against a destroyed
         // panel.
         DOTween.Kill(this);
-        DOTween.Kill(m_LoadingTween);
-        DOTween.Kill(m_GenerateSequence);
+        m_LoadingTween?.Kill();
+        m_GenerateSequence?.Kill();
 
         DOTween.Kill(m_AnimateTran);
         DOTween.Kill(m_AnimateGroup);
@@ -150,6 +151,11 @@ public class Panel_Store_Popup : Panel
         {
             UIManager.Pop<Panel_Store_Popup>(true);
             return;
+        }
+
+        if (m_Data != null)
+        {
+            m_Data.OnRefreshUI -= OnRefreshUI;
         }
 
         m_Data = data;
@@ -196,6 +202,12 @@ public class Panel_Store_Popup : Panel
 
             // The crown bonus button is only added when the fallback grant has a positive crown
             // amount.
+            if (m_CrownBonus != null)
+            {
+                Destroy(m_CrownBonus.gameObject);
+                m_CrownBonus = null;
+            }
+
             if (m_Data.Goody.FallbackCurrencyData.Crowns > 0)
             {
                 SetupFallbackUI();
@@ -219,6 +231,7 @@ public class Panel_Store_Popup : Panel
     {
         // A new button is created and appended at the end on every call.
         var crown = Instantiate(m_CrownBonusPrefab, CurrenciesHolder.transform);
+        m_CrownBonus = crown;
         crown.transform.SetAsLastSibling();
         crown.onClick.AddListener(() =>
         {
@@ -299,7 +312,8 @@ public class Panel_Store_Popup : Panel
 
         // Width is the cells plus 5-unit gaps; 3 items gives 3*220 + 2*5 = 670. When the viewport
         // is wider than that, it shrinks to fit and scrolling is clamped.
-        var scrollSize = items * CELL_SIZE + (items - 1) * 5;
+        var count = m_ItemList.Count;
+        var scrollSize = Mathf.Max(0, count * CELL_SIZE + (count - 1) * 5);
         if (m_ItemScrollRectTransform.sizeDelta.x > scrollSize)
         {
             var newScroll = m_ItemScrollRectTransform.sizeDelta;
