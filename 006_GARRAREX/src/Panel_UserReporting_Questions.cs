@@ -153,9 +153,9 @@ public class Panel_UserReporting_Questions : GARRAREX.UI.Panels.Panel
         
         foreach (ReportResponse item in m_ResponseData)
         {
-            // The pressed response is flagged and every other response is cleared, which is what
-            // NextQuestion reads back.
-            item.Selected = scrollData.ReportBase == item;
+            // The pressed response is flagged unless it is being deselected, and every other
+            // response is cleared, which is what NextQuestion reads back.
+            item.Selected = m_Selected != scrollData && scrollData.ReportBase == item;
         }
 
         // Pressing the selected option again clears the selection.
