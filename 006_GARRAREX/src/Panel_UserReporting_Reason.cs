@@ -66,8 +66,9 @@ public class Panel_UserReporting_Reason : GARRAREX.UI.Panels.Panel
            
         }
 
-        // Unlike the questions panel, no earlier subscription is removed first, so each call adds
-        // another handler.
+        // As in the questions panel, any earlier subscription is removed first, so only one
+        // handler is ever attached.
+        m_Scroller.CellHandling -= ScrollerCellHandler;
         m_Scroller.CellHandling += ScrollerCellHandler;
         m_Scroller.ScrollData<GARRAREXSingleScrollData>().AddCellInformation(m_ScrollData.Cast<iEnhancedScrollerCellInformation>().ToList());
         m_Scroller.Reload(m_ScrollData.Count);
