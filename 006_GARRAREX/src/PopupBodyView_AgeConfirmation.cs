@@ -85,7 +85,7 @@ public class PopupBodyView_AgeConfirmation : PopupComponentView
 			// "mm/dd/yyyy" the month goes in slot 0 and the day in slot 1.
 			m_DateIdx = (ddIndex > mmIndex ? 1 : 0) + (ddIndex > yyyyIndex ? 1 : 0);
 			m_MonthIdx = (mmIndex > ddIndex ? 1 : 0) + (mmIndex > yyyyIndex ? 1 : 0);
-			m_YearIdx = (yyyyIndex > mmIndex ? 1 : 0) + (yyyyIndex > mmIndex ? 1 : 0);
+			m_YearIdx = (yyyyIndex > mmIndex ? 1 : 0) + (yyyyIndex > ddIndex ? 1 : 0);
 		}
 
 		float width = 0;
