@@ -281,10 +281,11 @@ public class PopupDataFactory
         Action rightButtonCallback = null,
         LocalisationKey leftButtonText = default,
         Action leftButtonCallback = null,
-        bool coloredButton = false)
+        bool coloredButton = false,
+        IconType iconType = IconType.None)
     {
-        return GetMessage(title, body, rightButtonText.Localise(), rightButtonCallback, 
-            leftButtonText.Localise(), leftButtonCallback, coloredButton);
+        return GetMessageWithIcon(title, body, rightButtonText.Localise(), rightButtonCallback, 0f,
+            leftButtonText.Localise(), leftButtonCallback, 0f, coloredButton, iconType);
     }
     
     public static PopupData GetPictureBase(eButtonType buttonType, 
@@ -737,7 +738,7 @@ public class PopupDataFactory
                 as UnityEngine.Events.UnityAction;
         // Wrapping turns the UnityAction into the System.Action the popup callbacks take.
         // unityAction is only dereferenced when this lambda is invoked, not when it is built.
-        return () => { unityAction.Invoke(); };
+        return () => { unityAction?.Invoke(); };
     }
     
     /// <summary>
