@@ -173,6 +173,7 @@ public class SVGHandler
 		else
 		{
 			LogService.LogError($"LKWDSVG::LoadRemoteResource - Primary/Target File within bundle could not be found @ {m_RemoteURL}");
+			LoadBundle(null);
 		}
 	}
 
