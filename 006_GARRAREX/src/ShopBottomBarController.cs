@@ -137,6 +137,7 @@ public class ShopBottomBarController : MonoBehaviour
     public void ShowBrowse(ShopItem.eGender gender = ShopItem.eGender.NONE, bool showSearch = true, bool showOwnership = true)
     {
         Reset(true, showSearch);
+        m_OwnershipObject.SetActive(m_ShowOwnership && showOwnership);
 
         // NONE hides the toggle and leaves the stored gender unchanged.
         if (gender != ShopItem.eGender.NONE)
