@@ -303,6 +303,7 @@ namespace Smartfox.Networking.Components
                 }
 
                 ParticleManager.Spawn(spawnParams);
+                yield break;
             }
 
             GARRAREX.LogService.LogError("Avakin asset animation action failed. Could not find either a 'anim_path' or 'anim_state' parameter.");
