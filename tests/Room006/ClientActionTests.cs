@@ -181,6 +181,38 @@ namespace Tests.Room006
 			}
 		}
 
+		/// <summary>
+		/// An "avatar_proxy" change of the player's current look that names no body, outfit or token is refused with an
+		/// error, and his saved look stays as it was (no blank default look is put on him and saved).
+		/// </summary>
+		[Fact]
+		public async Task TheRoomsScriptsLookWithNoOutfit_IsRefused_AndThePlayersSavedLookIsKept()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 1, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+				player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until NameTag_1002/TxtName\n");
+				await player.SeenAsync("until: saw \"NameTag_1002/TxtName\"");
+
+				Assert.True(zone.SendActorActions("area_1_0", "look", new JsonArray(
+					Script.Action("avatar_proxy", "add", new JsonObject { ["avatar_proxy"] = "1001" }),
+					Script.Action("avatar_proxy", "avatar_set_current_config", new JsonObject { ["action_ref"] = "look/set" }))));
+				Dictionary<string, object> answer = Script.Notified(other, heard, "look/set");
+				Assert.NotNull(answer.GetValueOrDefault("error"));
+				player.End("quit\n");
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+			lock (data.Lock) Assert.Contains("\"top_basic_01\"", data.Accounts[1001].Objects["outfit_1001"].ToJsonString());
+		}
+
 		/// <summary>A token as the room's script hands one (an unsigned JWT whose payload is the data).</summary>
 		static string Token(JsonObject data)
 		{

@@ -561,7 +561,7 @@ namespace Smartfox.Networking.Components
             lAction.m_Params.GetValidEntry("action_ref", out string actionRef);
             lAction.m_Params.GetValidEntry("avakin_jwt", out string avakinJwt);
             string error = null;
-            if (fullConfig == null && outfitConfig == null && avakinJwt == null)
+            if ((fullConfig == null || outfitConfig == null) && string.IsNullOrEmpty(avakinJwt))
             {
                 error = "ActionSetCurrentConfig requires 'body_jwt', 'outfit_items' or 'outfit_jwt' or avakin_jwt";
                 LogService.LogError(error);
@@ -897,6 +897,7 @@ namespace Smartfox.Networking.Components
                     LogService.Log("ActionSetConfig payload param 'gender' is missing or not a string. Reverting config to last known user config.");
                     ActionController.AvakinController.ChangeConfig(_originalConfig);
                     _originalConfig = null;
+                    _appliedConfig = null;
                 }
                 else
                 {
