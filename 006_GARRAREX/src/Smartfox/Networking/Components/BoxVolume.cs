@@ -41,10 +41,11 @@ namespace Smartfox.Networking.Components
 		public override bool Contains(Vector3 lPosition, float lScaleFactor)
 		{
 			var relativePos = Quaternion.Inverse(_rotation) * (lPosition - _center); // Get the position relative to the volume.
+			var halfExtents = _extents * (0.5f * lScaleFactor);
 			// Points exactly on a face count as inside.
-			return Mathf.Abs(relativePos.x) <= _extents.x &&
-					Mathf.Abs(relativePos.y) <= _extents.y &&
-					Mathf.Abs(relativePos.z) <= _extents.z; // If on all axis the position is within the bounds, we are inside.
+			return Mathf.Abs(relativePos.x) <= halfExtents.x &&
+					Mathf.Abs(relativePos.y) <= halfExtents.y &&
+					Mathf.Abs(relativePos.z) <= halfExtents.z; // If on all axis the position is within the bounds, we are inside.
 		}
 	}
 }
