@@ -53,7 +53,13 @@ namespace Smartfox.Networking.Components
 				// UniTask can be consumed only once.
 				var task = InitGameObject(assetPath, fileVersion, visible, transform).Preserve();
 
-				await task;
+				try
+				{
+					await task;
+				}
+				catch (Exception)
+				{
+				}
 
 				if (task.Status == UniTaskStatus.Succeeded)
 				{
@@ -105,7 +111,7 @@ namespace Smartfox.Networking.Components
 			if (visible == false)
 				mainTransform.localScale = Vector3.zero; // We are operating tween like visibility to the object hence 0 scale.
 
-			mainTransform.SetParent(parentTransform);
+			mainTransform.SetParent(parentTransform, false);
 			// Places the asset at the parent's origin with no added rotation.
 			mainTransform.localPosition = Vector3.zero;
 			mainTransform.localRotation = Quaternion.identity;
@@ -159,6 +165,12 @@ namespace Smartfox.Networking.Components
 		[NetActionProcessor(ACTION_SET_VISIBLE)]
 		private IEnumerator ActionSetVisible(ExecutionContext context, LifeAction action)
 		{
+			if (_bundleGo == null)
+			{
+				LogService.LogError($"BundleAssetComponent has no loaded asset for {ACTION_SET_VISIBLE}");
+				yield break;
+			}
+
 			// ToCoroutine makes the action finish only after the visibility change completes.
 			yield return ModelSetVisible(context, action.m_Params, _bundleGo, _initialScale, _visualEffects, ACTION_SET_VISIBLE).ToCoroutine();
 		}
@@ -166,6 +178,12 @@ namespace Smartfox.Networking.Components
 		[NetActionProcessor(ACTION_PLAY_PARTICLE)]
 		private IEnumerator ActionPlayParticle(ExecutionContext context, LifeAction action)
 		{
+			if (_bundleGo == null)
+			{
+				LogService.LogError($"BundleAssetComponent has no loaded asset for {ACTION_PLAY_PARTICLE}");
+				yield break;
+			}
+
 			// Particle playback is not awaited, so the action ends at once.
 			ModelPlayParticle(context, action.m_Params, _bundleGo, ACTION_PLAY_PARTICLE);
 

@@ -119,7 +119,11 @@ namespace Smartfox.Networking.Components {
 			
 			// Load prefab from bundle
 			var loadTask = BundleAssetComponent.InitGameObject(bundleUrl, bundleVersion, visible, transform).Preserve();
-			await loadTask;
+			try {
+				await loadTask;
+			}
+			catch (Exception) {
+			}
             if (loadTask.Status != UniTaskStatus.Succeeded)
             {
 	            LogService.LogError("BundleAssetComponent failed to initialise when loading.");
@@ -252,6 +256,11 @@ namespace Smartfox.Networking.Components {
 
 		[NetActionProcessor(ACTION_SET_VISIBLE)]
 		protected IEnumerator ActionSetVisible(ExecutionContext context, LifeAction action) {
+			if (_petkinGo == null) {
+				LogService.LogError($"PetkinComponent has no loaded asset for {ACTION_SET_VISIBLE}");
+				yield break;
+			}
+
 			action.m_Params.GetValidEntry("visible", out bool visible, true);
 			
 			// Hide Petkin avatar when active
@@ -262,6 +271,11 @@ namespace Smartfox.Networking.Components {
 		
 		[NetActionProcessor(ACTION_PLAY_PARTICLE)]
 		protected IEnumerator ActionPlayParticle(ExecutionContext context, LifeAction action) {
+			if (_petkinGo == null) {
+				LogService.LogError($"PetkinComponent has no loaded asset for {ACTION_PLAY_PARTICLE}");
+				yield break;
+			}
+
 			BundleAssetComponent.ModelPlayParticle(context, action.m_Params, _petkinGo, ACTION_PLAY_PARTICLE);
 			yield break;
 		}
