@@ -52,6 +52,11 @@ namespace Smartfox.Networking.Components
 				if (actor != null)
 				{
 					var referenceTransform = actor.transform.Find(lPath);
+					if (referenceTransform == null)
+					{
+						LogService.LogError(ZString.Format("ACTION_CAMERA_TRACK_TARGET failed to find transform at path {0}", lPath));
+						yield break;
+					}
 
 					var followJointTransform = referenceTransform.Find("follow_joint");
 					var camRotatorTransform = referenceTransform.Find("follow_joint/cam_rotator");
@@ -146,6 +151,7 @@ namespace Smartfox.Networking.Components
 			// while a view is already active would otherwise store the moved camera's position,
 			// and reset would return there. It is held relative to the player, so reset follows
 			// the player if they moved meanwhile.
+			bool firstModification = !m_ModifyingCameraView;
 			if (!m_ModifyingCameraView)
 			{
 				m_OriginalCameraPosition = GetCameraPositionRelativeToPlayer();
@@ -159,6 +165,13 @@ namespace Smartfox.Networking.Components
 			var cameraCollision = physCam.GetCameraCollision();
 			var cameraAutoCorrect = physCam.GetCameraAutoCorrect();
 			var lookAt = physCam.GetLookAtObject();
+
+			// The look-at target from before the first modification is stored so
+			// ResetCameraRoutine can restore it.
+			if (firstModification)
+			{
+				m_OriginalCameraLookAtTransform = lookAt.LookAt;
+			}
 
 			// set default state
 			cameraOrbit.enabled = false;
@@ -246,8 +259,6 @@ namespace Smartfox.Networking.Components
 			else
 			{
 				lookAt.enabled = true;
-				// The previous look-at target is stored so ResetCameraRoutine can restore it.
-				m_OriginalCameraLookAtTransform = lookAt.LookAt;
 				lookAt.LookAt = (lTransform.parent);
 				lookAt.UseLateUpdate = true;
 				m_IsCamLookAtEnabled = true;
