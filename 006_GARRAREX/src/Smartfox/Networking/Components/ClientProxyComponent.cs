@@ -94,9 +94,11 @@ namespace Smartfox.Networking.Components
 	    // camera changed lens settings
 	    private bool m_isCinematicMode;
 	    private float m_previousDutch;
+	    private bool m_HasOriginalLens;
 	    
 	    // wait for camera lookat coroutine
 	    private IEnumerator m_WaitForCameraLookAtCoroutine;
+	    private readonly List<IEnumerator> m_PendingCameraLookAtWaits = new List<IEnumerator>();
         
 #pragma warning disable CS0649
         protected override IEnumerator Initialize(Dictionary<string, object> lJsonData, ExecutionContext context)
@@ -201,7 +203,8 @@ namespace Smartfox.Networking.Components
                 m_isCinematicMode = false;
             }
 
-            ActionDefaultLensSettings(null, null);
+            if (m_HasOriginalLens && Services.Ref.CameraManager.Exists)
+                ActionDefaultLensSettings(null, null).MoveNext();
         }
         
         [NetActionProcessorAttribute("client_enter_camera_look_at")]
@@ -272,11 +275,12 @@ namespace Smartfox.Networking.Components
 	    
 	    private void CheckCameraCompleteRef(LifeAction action, CameraSystem2.ICameraManager camManager, bool simpleCinematicCamera = true)
 	    {
-		    // The server is told about "complete_ref" only when it asks for it. Only the most
-		    // recent wait is stored, so a leave can stop it.
+		    // The server is told about "complete_ref" only when it asks for it. Every pending
+		    // wait is stored, so a leave can stop them.
 		    if (action.m_Params.GetValidEntry("complete_ref", out string completeRef))
 		    {
 			    m_WaitForCameraLookAtCoroutine = WaitForCameraLookAt(camManager, completeRef, simpleCinematicCamera);
+			    m_PendingCameraLookAtWaits.Add(m_WaitForCameraLookAtCoroutine);
 			    StartCoroutine(m_WaitForCameraLookAtCoroutine);
 		    }
 	    }
@@ -322,6 +326,11 @@ namespace Smartfox.Networking.Components
 			    StopCoroutine(m_WaitForCameraLookAtCoroutine);
 			    m_WaitForCameraLookAtCoroutine = null;
 		    }
+		    foreach (var pendingWait in m_PendingCameraLookAtWaits)
+		    {
+			    StopCoroutine(pendingWait);
+		    }
+		    m_PendingCameraLookAtWaits.Clear();
 		    
 		    action.m_Params.GetValidEntry( "snap", out bool snap, false );
 		    Services.CameraManager.LeaveCinematicLookAtMode(snap);
@@ -344,10 +353,14 @@ namespace Smartfox.Networking.Components
 		    
 		    // Store original values to allow resets...
 		    var originalValues = camera.GetLens();
-		    m_previousFov = originalValues.FieldOfView;
-		    m_previousNearClip = originalValues.NearClipPlane;
-		    m_previousFarClip = originalValues.FarClipPlane;
-		    m_previousDutch = originalValues.Dutch;
+		    if (!m_HasOriginalLens)
+		    {
+			    m_previousFov = originalValues.FieldOfView;
+			    m_previousNearClip = originalValues.NearClipPlane;
+			    m_previousFarClip = originalValues.FarClipPlane;
+			    m_previousDutch = originalValues.Dutch;
+			    m_HasOriginalLens = true;
+		    }
 
 		    originalValues.FieldOfView = fov;
 		    originalValues.NearClipPlane = nearClipPlane;
@@ -374,6 +387,7 @@ namespace Smartfox.Networking.Components
 		    currentValues.Dutch = m_previousDutch;
 
 		    camera.SetLens(currentValues);
+		    m_HasOriginalLens = false;
 
 		    yield break;
 	    }
