@@ -357,14 +357,14 @@ namespace Smartfox.Networking.Components
 
             while (taskCompleted < taskTotal)
             {
-                taskCompleted = tasks.Count(task => task.Status == UniTaskStatus.Succeeded);
+                taskCompleted = tasks.Count(task => task.Status != UniTaskStatus.Pending);
 
                 if (showLoading)
                 {
-                    loadingScreen.UpdatePercent((float)taskCompleted / taskTotal * 100);
+                    loadingScreen.UpdatePercent((float)tasks.Count(task => task.Status == UniTaskStatus.Succeeded) / taskTotal * 100);
                 }
 
-                // Polls once per frame until every task has succeeded.
+                // Polls once per frame until every task has finished.
                 yield return null;
             }
 
