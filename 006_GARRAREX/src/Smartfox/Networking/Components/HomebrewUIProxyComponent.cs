@@ -377,7 +377,11 @@ public class HomebrewUIProxyComponent : Norravik.Smartfox.Networking.Components.
         {
             // loop over the template list to assimilate the response - we can't guarantee
             // the order and it's fairly easy to un-coordinate
-            yield return FetchTemplateUrls(templateUrlList);
+            var templateTask = FetchTemplateUrls(templateUrlList);
+            while (templateTask.Status == UniTaskStatus.Pending)
+            {
+                yield return null;
+            }
         }
         
         // Parse push command
@@ -518,7 +522,11 @@ public class HomebrewUIProxyComponent : Norravik.Smartfox.Networking.Components.
         {
             // loop over the template list to assimilate the response - we can't guarantee
             // the order and it's fairly easy to un-coordinate
-            yield return FetchTemplateUrls(templateUrlList);
+            var templateTask = FetchTemplateUrls(templateUrlList);
+            while (templateTask.Status == UniTaskStatus.Pending)
+            {
+                yield return null;
+            }
         }
 
         var fetchTask = FetchLayout(lAction.m_Params,
@@ -730,7 +738,11 @@ public class HomebrewUIProxyComponent : Norravik.Smartfox.Networking.Components.
         {
             // Server CDN
             lAction.m_Params.GetValidEntry("template_urls", out string[] templateUrlList);
-            yield return FetchTemplateUrls(templateUrlList);
+            var templateTask = FetchTemplateUrls(templateUrlList);
+            while (templateTask.Status == UniTaskStatus.Pending)
+            {
+                yield return null;
+            }
         }
         else
         {
