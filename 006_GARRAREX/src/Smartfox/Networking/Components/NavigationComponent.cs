@@ -440,7 +440,7 @@ namespace Smartfox.Networking.Components
                 {
                     // Only the found actor's transform is kept, so the follow tracks its live
                     // position.
-                    target = target_actor.GetComponent<NavigationComponent>().transform;
+                    target = target_actor.transform;
                 }
                 
                 if (target == null)
