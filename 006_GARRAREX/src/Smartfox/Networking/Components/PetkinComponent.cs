@@ -224,12 +224,16 @@ namespace Smartfox.Networking.Components {
 					var supportingBundleUrl = GetBundleURL(trimmedValue);
 					// The support bundle uses the shop item's FileVersion, not the payload's
 					// file_version.
-					var supportingTask = BundleAssetComponent.LoadAssetBundle(supportingBundleUrl, _petkinItem.FileVersion);
+					var supportingTask = BundleAssetComponent.LoadAssetBundle(supportingBundleUrl, _petkinItem.FileVersion).Preserve();
 					await supportingTask;
 					var supportingBundle = supportingTask.GetAwaiter().GetResult();
 					if (supportingBundle != null)
 					{
 						var supportingJsonDataAsset = supportingBundle.LoadAsset<TextAsset>("JData");
+						if (supportingJsonDataAsset == null) {
+							LogService.LogError($"Failed to load JData from support bundle: {trimmedValue}");
+							return;
+						}
 						var supportingProperties = JsonReader.Deserialize<Dictionary<string, string>>(supportingJsonDataAsset.text);
 						var audioController = gameObject.AddComponent<PetkinAudioController>();
 						audioController.Init(supportingProperties, supportingBundle);
@@ -284,7 +288,9 @@ namespace Smartfox.Networking.Components {
 		protected IEnumerator ActionSetLaying(ExecutionContext context, LifeAction action) {
 			action.m_Params.GetValidEntry("is_laying", out bool isLaying, true);
 			
-			_petkinAnimationController.SetLaying(isLaying);
+			if (_petkinAnimationController != null) {
+				_petkinAnimationController.SetLaying(isLaying);
+			}
 			
 			yield break;
 		}
