@@ -75,6 +75,24 @@ namespace Smartfox.Networking.Components
                     if (lContentNodeTransform == null)
                     {
                         LogService.LogError($"Camera Component - Transform was not found at: {lAssetPath}  when trying to set_material");
+                        yield break;
+                    }
+
+                    _camera = lContentNodeTransform.gameObject.AddComponent<Camera>();
+                    _camera.targetDisplay = 3;
+                    _camera.enabled = false;
+
+                    if (lAction.m_Params.GetValidEntry("settings", out Dictionary<string, object> lSceneCameraSettings))
+                    {
+                        UpdateCameraSettings(_camera, lSceneCameraSettings);
+                    }
+                    else
+                    {
+                        Dictionary<string, object> lDefaultCameraSettings = new()
+                        {
+                            { "visible_layers", new[] { "Default", "Actors" } }
+                        };
+                        UpdateCameraSettings(_camera, lDefaultCameraSettings);
                     }
                 }
                 else if (rendererPath.CustomStartsWith("actor://"))
@@ -214,10 +232,17 @@ namespace Smartfox.Networking.Components
         [NetActionProcessor(ACTION_STOP_LIVE_FEED)]
         private IEnumerator ActionStopLiveFeed(ExecutionContext context, LifeAction lAction)
         {
+            if (_camera == null)
+            {
+                LogService.LogError($"Camera Component - camera has not been added yet.");
+                yield break;
+            }
+
             _camera.targetTexture = null;
             if (_liveRenderTexture != null)
             {
                 _liveRenderTexture.Release();
+                Destroy(_liveRenderTexture);
                 _liveRenderTexture = null;
             }
 
@@ -269,9 +294,9 @@ namespace Smartfox.Networking.Components
                 Services.LifeClient.NotifyRemoteNoPos(successRef);
             }, imageSize, tempLayerName, materialIds, playerNicks, duration, overlayImage);
 
-            // The coroutine stays open until the capture task succeeds, so the action is not
+            // The coroutine stays open until the capture task finishes, so the action is not
             // finished before the photo and its callback are done.
-            yield return new WaitUntil(() => task.Status == Cysharp.Threading.Tasks.UniTaskStatus.Succeeded);
+            yield return new WaitUntil(() => task.Status != Cysharp.Threading.Tasks.UniTaskStatus.Pending);
         }
 
         private void OnShareCompleted(ShareResult result, string target)
@@ -383,6 +408,8 @@ namespace Smartfox.Networking.Components
 
         private Texture2D RenderCameraFrameToTexture(Camera cam, RectInt captureArea, Texture2D texture, string tempLayerName, string[] visibleAvakins = null)
         {
+            var lPreviousTarget = cam.targetTexture;
+            bool lWasEnabled = cam.enabled;
             cam.enabled = true;
             // A temporary render texture is used for the shot and released below, so the
             // persistent live-feed texture is not reused for the photo.
@@ -411,14 +438,14 @@ namespace Smartfox.Networking.Components
                 ToggleTempGroupLayer(visibleAvakins);
                 _movedAvakins = null;
             }
-            cam.targetTexture = null;
+            cam.targetTexture = lPreviousTarget;
 
             LogService.Log("SceneCameraComponent - Applying Texture");
             texture.Apply();
             RenderTexture.ReleaseTemporary(renderTexture);
             LogService.Log("SceneCameraComponent - Texture Applied");
 
-            cam.enabled = false;
+            cam.enabled = lWasEnabled;
 
             return texture;
         }
@@ -499,6 +526,11 @@ namespace Smartfox.Networking.Components
         private void OnDestroy()
         {
             Destroy(_camera);
+            if (_liveRenderTexture != null)
+            {
+                Destroy(_liveRenderTexture);
+                _liveRenderTexture = null;
+            }
             // Moves any players still on the temp layer back.
             if (_movedAvakins != null)
             {
