@@ -112,12 +112,11 @@ namespace Smartfox.Networking.Components.UI
                 return;
             }
 
-            // An unparsable "sort_state" leaves sortState as default(SortState), the enum's zero
-            // value, not BundleAtoZ.
+            // An unparsable "sort_state" leaves sortState at its BundleAtoZ default.
             var sortState = SortState.BundleAtoZ;
             if (action.m_Params.GetValidEntry("sort_state", out string sortStateString))
             {
-                Enum.TryParse(sortStateString, out sortState);
+                if (Enum.TryParse(sortStateString, out SortState parsedSortState)) sortState = parsedSortState;
             }
 
             // This is awaited before pushing, so the state receives a ready editable avatar.
