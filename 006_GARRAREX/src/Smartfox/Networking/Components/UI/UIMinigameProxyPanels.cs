@@ -648,7 +648,7 @@ namespace Smartfox.Networking.Components.UI
 
 					    if( panel_OnDemand == null )
 					    {
-						    ClosePanel(panel_OnDemand);
+						    ClosePanel(panel);
 							return;
 					    }
 						
