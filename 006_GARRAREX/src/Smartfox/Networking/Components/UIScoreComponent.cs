@@ -392,12 +392,12 @@ namespace Smartfox.Networking.Components
             if (lAction.m_Params.GetValidEntry<string>("touch_ref", out var lTouchRef))
             {
                 _touchRef = lTouchRef;
-                _panelUIScore.SetTouchClickAction(OnTouch);
+                _panelUIScore?.SetTouchClickAction(OnTouch);
             }
 
             if (lAction.m_Params.GetValidEntry<string>("cancel_ref", out var cancelRef))
             {
-                _panelUIScore.SetCancelClickAction(() =>
+                _panelUIScore?.SetCancelClickAction(() =>
                 {
                     Services.LifeClient.NotifyRemote(cancelRef);
                 });
@@ -417,10 +417,10 @@ namespace Smartfox.Networking.Components
                 switch (lRef)
                 {
                     case "touch":
-                        _panelUIScore.ClearTouchClickAction();
+                        _panelUIScore?.ClearTouchClickAction();
                         break;
                     case "cancel":
-                        _panelUIScore.ClearCancelClickAction();
+                        _panelUIScore?.ClearCancelClickAction();
                         break;
                 }
             }
@@ -430,7 +430,7 @@ namespace Smartfox.Networking.Components
         private IEnumerator ActionUpdateIcon(ExecutionContext context, LifeAction lAction)
         {
             if (lAction.m_Params.GetValidEntry<string>("image_url", out var lIconRef))
-                _panelUIScore.UpdateIcon(lIconRef);
+                _panelUIScore?.UpdateIcon(lIconRef);
 
             yield break;
         }
@@ -471,7 +471,7 @@ namespace Smartfox.Networking.Components
         [NetActionProcessor(ACTION_GLOW)]
         private IEnumerator ActionGlow(ExecutionContext context, LifeAction lAction)
         {
-            _panelUIScore.StartGlowAnimation();
+            _panelUIScore?.StartGlowAnimation();
             yield break;
         }
         
