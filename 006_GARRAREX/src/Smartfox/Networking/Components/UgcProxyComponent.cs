@@ -127,21 +127,20 @@ namespace Smartfox.Networking.Components
             System.Collections.Generic.Dictionary<string, object> mOutfit = null;
             string mOutfitJwt = null;
             UniTask task;
-            // These locals are declared outside the conditions because the second operand of each
-            // || may not run, and an out variable declared inline there would not be definitely
-            // assigned. Inputs are tried in order: item lists, then outfit dictionaries, then JWT
-            // strings.
-            if (action.m_Params.GetValidEntry("female_items", out string[] feItems) ||
+            // These locals are declared outside the conditions and start as null. Both operands
+            // of each | always run, so the female and male entries are both read. Inputs are tried
+            // in order: item lists, then outfit dictionaries, then JWT strings.
+            if (action.m_Params.GetValidEntry("female_items", out string[] feItems) |
                 action.m_Params.GetValidEntry("male_items",  out mItems))
             {
                 task = _outfitController.AddOutfit(outfitId, feItems, mItems, priority, iItems, applyExclusions, dpEnable);
             }
-            else if (action.m_Params.GetValidEntry("female_outfit", out System.Collections.Generic.Dictionary<string, object> feOutfit) ||
+            else if (action.m_Params.GetValidEntry("female_outfit", out System.Collections.Generic.Dictionary<string, object> feOutfit) |
                      action.m_Params.GetValidEntry("male_outfit",   out mOutfit))
             {
                 task = _outfitController.AddOutfit(outfitId, feOutfit, mOutfit, priority, iItems, applyExclusions, dpEnable);
             }
-            else if (action.m_Params.GetValidEntry("female_outfit_jwt", out string feOutfitJwt) ||
+            else if (action.m_Params.GetValidEntry("female_outfit_jwt", out string feOutfitJwt) |
                      action.m_Params.GetValidEntry("male_outfit_jwt",   out mOutfitJwt))
             {
                 task = _outfitController.AddOutfit(outfitId, feOutfitJwt, mOutfitJwt, priority, iItems, applyExclusions, dpEnable);
@@ -229,17 +228,17 @@ namespace Smartfox.Networking.Components
             System.Collections.Generic.Dictionary<string, object> mOutfit = null;
             string mOutfitJwt = null;
             UniTask task;
-            if (action.m_Params.GetValidEntry("female_items", out string[] feItems) ||
+            if (action.m_Params.GetValidEntry("female_items", out string[] feItems) |
                 action.m_Params.GetValidEntry("male_items",  out mItems))
             {
                 task = _outfitController.AddDynamicOutfit(outfitId, feItems, mItems, priority, iItems, applyExclusions, dpEnable);
             }
-            else if (action.m_Params.GetValidEntry("female_outfit", out System.Collections.Generic.Dictionary<string, object> feOutfit) ||
+            else if (action.m_Params.GetValidEntry("female_outfit", out System.Collections.Generic.Dictionary<string, object> feOutfit) |
                      action.m_Params.GetValidEntry("male_outfit",   out mOutfit))
             {
                 task = _outfitController.AddDynamicOutfit(outfitId, feOutfit, mOutfit, priority, iItems, applyExclusions, dpEnable);
             }
-            else if (action.m_Params.GetValidEntry("female_outfit_jwt", out string feOutfitJwt) ||
+            else if (action.m_Params.GetValidEntry("female_outfit_jwt", out string feOutfitJwt) |
                      action.m_Params.GetValidEntry("male_outfit_jwt",   out mOutfitJwt))
             {
                 task = _outfitController.AddDynamicOutfit(outfitId, feOutfitJwt, mOutfitJwt, priority, iItems, applyExclusions, dpEnable);
@@ -480,6 +479,7 @@ namespace Smartfox.Networking.Components
                     var error = ZString.Format("UGC proxy component failed to setup thumbnail generation '{0}'", itemId);
                     LogService.LogError(error);
                     OnError(error);
+                    yield break;
                 }
                 _jobRunner = task.GetAwaiter().GetResult();
             }
