@@ -27,6 +27,7 @@ namespace Smartfox.Networking.Components
 
         private bool _volumesEnabled;
         private bool _isEnabled;
+        private int _trackerGeneration;
 
         /// <summary>
         /// A value of -1 means no animation set is pushed on entry or popped on exit.
@@ -140,8 +141,8 @@ namespace Smartfox.Networking.Components
                 _outfitMaleItems = new List<string>(outfitMaleItemRef);
             }
 
-            lJsonData.GetValidEntry("outfit_priority", out _outfitPriority);
-            lJsonData.GetValidEntry("outfit_animation", out _outfitAnimation);
+            lJsonData.GetValidEntry("outfit_priority", out _outfitPriority, _outfitPriority);
+            lJsonData.GetValidEntry("outfit_animation", out _outfitAnimation, _outfitAnimation);
 
             lJsonData.GetValidEntry("trigger_on_stop", out _triggerOnStop, false);
 
@@ -190,10 +191,11 @@ namespace Smartfox.Networking.Components
             var foundSet = new HashSet<INetActor>();
             var collisionResults = new Collider[ColliderResultsSize];
             int maxCollisionCount = 0;
+            int generation = ++_trackerGeneration;
 
-            // The loop ends when either flag turns false. OnEnable or ActionEnable start a new
-            // one.
-            while (_volumesEnabled && _isEnabled)
+            // The loop ends when either flag turns false or a newer tracker is started. OnEnable
+            // or ActionEnable start a new one.
+            while (_volumesEnabled && _isEnabled && generation == _trackerGeneration)
             {
                 //skip processing if the client is paused (i.e. throttled)
                 if (GARRAREX.Services.LifeClient.NetActorSystem.Mode != NetActorSystem.SystemMode.Active)
