@@ -248,5 +248,21 @@ namespace Tests.Start006
             Assert.Contains("> State_Travel > State_TravelFront > State_ShopMaster [State_Shop]\n", linked);
             Assert.Contains(Studio, linked);
         }
+
+        /// <summary>The player's connection dropped on the spot list (at the front end): Social asked again connects again and lists the spots.</summary>
+        [Fact]
+        public async Task AfterTheConnectionDroppedTheSpotsConnectAgain()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + ToTheSpots);
+            await player.SeenAsync("=== screen: scene 'Main'");
+            Assert.True(StubServer.SmartFox.SmartFoxServer.For(server.App).Zone.Drop("1001"));
+            await player.SeenAsync("SmartFox status CONNECTION_LOST");
+            string output = player.End("click Panel_TravelSocialSpots(Clone)/BackBtn\nuntil no Panel_TravelSocialSpots(Clone)\nclick Social\nuntil \"button \\\"Plaza\\\"\" 30s\nquit\n");
+            string after = output.Substring(output.IndexOf("SmartFox status CONNECTION_LOST", StringComparison.Ordinal));
+            Assert.Contains("SmartFox status AUTHORIZED", after);
+            Assert.Contains("until: saw \"button \"Plaza\"\"", after);
+        }
     }
 }

@@ -315,6 +315,7 @@ namespace Smartfox {
             }
 
             // DISCONNECTED is always reported first, followed by one more specific reason.
+            State = SfsState.DISCONNECTED;
             m_StatusCB(StatusEvent.DISCONNECTED, null);
             switch (lError) {
                 case eSFSError.ConnectionFailed:
