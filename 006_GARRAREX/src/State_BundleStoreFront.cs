@@ -63,7 +63,7 @@ public class State_BundleStorefront : State
         m_Panel.CloseButtonController.gameObject.SetActive(m_AttachedData.useClose);
 
         // The spinner stays up until bundle status processing finishes in
-        // BundleServiceQueriedAsync.
+        // BundleServiceQueriedAsync, or until the state exits.
         GARRAREX.Services.UIManager.PushSpinner(m_Panel.gameObject);
 
         BundleMetrics.RecordEvent(BundleMetrics.Opened, GARRAREX.Services.UserStats.IAPBought.ToString());
@@ -83,6 +83,7 @@ public class State_BundleStorefront : State
         {
             GARRAREX.Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
             GARRAREX.Services.UINavigationHandler.DeregisterDelegate(m_Panel, m_Panel.HandleUINavigation);
+            GARRAREX.Services.UIManager.PopSpinner(m_Panel.gameObject);
 
             GARRAREX.Services.UIManager.Pop(m_Panel);
             m_Panel = null;
@@ -131,6 +132,11 @@ public class State_BundleStorefront : State
     {
         await ShopUtils.ProcessBundleItemsStatusAsync(bundleServiceData);
 
+        if (m_Panel == null)
+        {
+            return;
+        }
+
         GARRAREX.Services.UIManager.PopSpinner(m_Panel.gameObject);
         
         // An empty result shows an error popup whose confirm button leaves through BackPressed. No
@@ -161,6 +167,11 @@ public class State_BundleStorefront : State
             {
                 m_Bundles.Add(shopItem);
             }
+        }
+
+        if (m_Panel == null)
+        {
+            return;
         }
 
         BundleMetrics.RecordEvent(BundleMetrics.NumberServed, m_Bundles.Count.ToString(), null, m_Bundles.Count);
@@ -332,6 +343,7 @@ public class State_BundleStorefront : State
         data.CopyCallbacks(m_AttachedData);
 
         BundleMetrics.SelectionPosition = itemIndex;
+        currentIndex = itemIndex;
 
         BundleMetrics.RecordEvent(BundleMetrics.Selected, itemIndex.ToString(), BundleMetrics.GetPriceBanding(item.Cost));
         BundleMetrics.SelectionCountBeforePurchase++;
