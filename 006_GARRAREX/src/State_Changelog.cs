@@ -204,6 +204,12 @@ public class State_Changelog : GameState
 
 	private void OnChangelogLoadedCallback(Future<byte[]> lResult, string lVersion)
 	{
+		// The download callback can arrive after OnExit has cleared the panel.
+		if (m_Panel == null)
+		{
+			return;
+		}
+
 		// Success!
 		if (lResult.IsSuccess)
 		{
