@@ -48,6 +48,11 @@ public class State_CompetitionRules : State
 
 	protected override void OnExit()
 	{
+		if (m_Data.CurrentRequest != null)
+		{
+			m_Data.CurrentRequest.OnFinished -= OnLoadingFinished;
+		}
+
 		if (m_Panel != null)
 		{
 			Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject);
@@ -76,6 +81,7 @@ public class State_CompetitionRules : State
 		{
 			m_Panel.ToggleLoading(true);
 
+			m_Data.CurrentRequest.OnFinished -= OnLoadingFinished;
 			m_Data.CurrentRequest.OnFinished += OnLoadingFinished;
 		}
 		else
