@@ -86,9 +86,9 @@ public class State_DailyBonus : GameState
             Services.UIManager.NotificationManager.Unlock(this);
         }
 
-        m_Setup.OnCloseAction.AttemptInvoke();
+        m_Setup?.OnCloseAction.AttemptInvoke();
 
-        m_Adverts.RemoveObserver(OnAdvertAction);
+        m_Adverts?.RemoveObserver(OnAdvertAction);
 
         Services.UIManager.Pop<GARRAREX.UI.Panels.Panel_DailyBonus>();
     }
@@ -171,8 +171,10 @@ public class State_DailyBonus : GameState
                         m_Data.ClaimReward(OnDisplayClaimPanel, null);
                         break;
                     case BonusData.eStatus.Expired:
+                        m_Selected = null;
                         break;
                     case BonusData.eStatus.Video:
+                        m_Selected = null;
                         break;
                     default:
                         break;
@@ -238,7 +240,7 @@ public class State_DailyBonus : GameState
                 break;
             case Advert.eAdState.EXPIRED:
                 // GARRAREX - 7748 - Show feedback to the player if the Advert expires.
-                m_Selected.LockButton(true);
+                m_Selected?.LockButton(true);
 
                 LoadAdvert();
                 break;
