@@ -308,7 +308,7 @@ public class State_DailyTask : GameStateWithStateMachine
         
         // Checked after every claim callback, so the claim that completes the main task opens the
         // reward screen.
-        if (TaskManager.DailyTaskMainTask.Complete)
+        if (TaskManager.DailyTaskMainTask is { Complete: true })
             OnMainRewardPressed();
     }
 
@@ -444,7 +444,7 @@ public class State_DailyTask : GameStateWithStateMachine
         bool noPlaceholderBlock = TaskManager.DailyTasks.All(t => t.Id != taskData.Id);
         // A task that left TaskManager.DailyTasks is dropped from the list by fading out and
         // rebuilding sorted.
-        if (noPlaceholderBlock)
+        if (noPlaceholderBlock && m_Panel != null)
         {
             m_Panel.FadeScroller(0f, RebuildData);
         }
@@ -585,7 +585,7 @@ public class State_DailyTask : GameStateWithStateMachine
         // Other completions are ignored here.
         if (taskCompleted.ActionType == "open_daily_tasks")
         {
-            TypedCellData<TaskManager.Task> data = m_Data.Find(d => d.Id == taskCompleted.Id);
+            TypedCellData<TaskManager.Task> data = m_Data?.Find(d => d.Id == taskCompleted.Id);
             if (data != null)
             {
                 UpdateCellLastProgress(m_Panel.GetCell<DailyTaskCell>(taskCompleted.Id), m_Data.IndexOf(data));
