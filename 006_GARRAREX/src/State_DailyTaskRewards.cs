@@ -18,6 +18,7 @@ public class State_DailyTaskRewards : State
 
     private Panel_AwardItem m_PanelAward;
     private OnRewardClaimed m_OnRewardClaimed;
+    private bool m_ClaimPending;
     
     public State_DailyTaskRewards()
     {
@@ -33,6 +34,7 @@ public class State_DailyTaskRewards : State
     
     protected override void OnEnter()
     {
+        m_ClaimPending = false;
         m_Panel = Services.UIManager.Push<Panel_DailyTaskRewards>();
         m_Panel.OnClaimPressed = OnClaimPressed;
         m_Panel.OnClosePressed = OnClosePressed;
@@ -53,6 +55,10 @@ public class State_DailyTaskRewards : State
 
     private void OnClaimPressed()
     {
+        if (m_ClaimPending)
+            return;
+        m_ClaimPending = true;
+
         // Stays disabled, since this state pops when the claim returns.
         m_Panel.SetClaimInteractability(false);
 
@@ -71,10 +77,10 @@ public class State_DailyTaskRewards : State
         // The award panel only shows when the main task no longer reads complete after the claim.
         if (!TaskManager.DailyTaskMainTask.Complete && m_StoreGoody != null)
         {
-            m_PanelAward = Services.UIManager.Push<Panel_AwardItem>();
             List<BaseClaimData> rewards = m_StoreGoody.GenerateAwardData();
             if (rewards.Count > 0)
             {
+                m_PanelAward = Services.UIManager.Push<Panel_AwardItem>();
                 m_PanelAward.Initialise(Brivator.Localisation.GetText("MyTask_RewardTitle"), rewards);
                 m_PanelAward.OnPanelDestroyedCallback = () =>
                 {
@@ -87,6 +93,10 @@ public class State_DailyTaskRewards : State
                     }
                 };
             }
+            else if (Services.XPManager.LevelReward != null)
+            {
+                Services.GameStateManager.Push<State_Levelup>(true, StateMachine.PushState.Queue);
+            }
         }
 
         Services.GARRAREXMetrics.IncrementAppMetric(UAMetricTypes.DailyTaskRewardClaimed);
@@ -94,6 +104,7 @@ public class State_DailyTaskRewards : State
         m_OnRewardClaimed?.Invoke();
         m_OwningManager.Pop();
         m_StoreGoody = null;
+        m_ClaimPending = false;
     }
 
     private void OnClosePressed()
