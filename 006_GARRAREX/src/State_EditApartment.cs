@@ -43,6 +43,8 @@ public class State_EditApartment : GameStateWithStateMachine
 	/// </summary>
 	private static States.ItemPicker.SortState m_SortState = States.ItemPicker.SortState.EditApartment;
 
+	private bool m_FilteredWhileSuspended;
+
 	public enum eEditMode
 	{
 		Null = -1,
@@ -113,6 +115,11 @@ public class State_EditApartment : GameStateWithStateMachine
 		}
 		base.OnResume();
 		State_EditApartment.m_OnEnabledEvent.AttemptInvoke();
+		if (this.m_FilteredWhileSuspended)
+		{
+			this.m_FilteredWhileSuspended = false;
+			this.SetDataHolderDelay(this.m_SubStateData.m_DataHolder).Forget();
+		}
 	}
 
 	protected override void OnSuspend()
@@ -122,10 +129,9 @@ public class State_EditApartment : GameStateWithStateMachine
 			this.m_Panel.Hide(false, false);
 		}
 		base.OnSuspend();
-		// Unhooked so a filter that finishes while suspended cannot push the panel or enter
-		// Placing mode behind another state.
+		// A filter that finishes while suspended is held by OnInitialFilter until OnResume, so it
+		// cannot push the panel or enter Placing mode behind another state.
 		States.ItemPicker.BaseItemPickerDataHolder.OnItemDataBeginFiltering -= this.PushSpinner;
-		States.ItemPicker.BaseItemPickerDataHolder.OnItemDataFiltered -= this.OnInitialFilter;
 	}
 
 	protected override void OnReset()
@@ -360,6 +366,11 @@ public class State_EditApartment : GameStateWithStateMachine
 	/// </summary>
 	private void OnInitialFilter()
 	{
+		if (this.Internal == InternalState.Suspended)
+		{
+			this.m_FilteredWhileSuspended = true;
+			return;
+		}
 		Services.UIManager.PopSpinner("Load");
 		ItemPickerData itemPickerData = this.m_SubStateData.m_DataHolder?.GetCurrent();
 		// Returns while still subscribed, so the next filter event tries again.
