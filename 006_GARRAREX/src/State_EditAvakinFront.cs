@@ -556,9 +556,9 @@ public class State_EditAvakinFront : State
 
         m_EditableAvakin.Unequip("set", false);
 
-        // This path unequips "set" and saves. When the save finishes, OnAnimationPressed runs
-        // again and pushes a fresh animation picker.
-        SaveAvakin(OnAnimationPressed).Forget();
+        // This path unequips "set" and saves. When the save finishes, OnAnimationSaved pops the
+        // spinner and updates the action bar.
+        SaveAvakin(OnAnimationSaved).Forget();
     }
 
     void OnAnimationBackPressed(AvakinConfig config, System.Action<bool> action)
