@@ -685,10 +685,12 @@ public class State_FrontEnd : GameStateWithStateMachine
 		// Unsubscribe first, so the handler runs at most once per subscription.
 		PushwooshNotificator.PushTokenChangedEventHandler -= OnPushTokenChanged;
 
-		// An empty token is only logged; the unregister below still goes ahead with it.
+		// An empty token is logged, and the handler waits for the next token event.
 		if (string.IsNullOrEmpty(pushToken))
 		{
 			LogService.LogError("Maintenance - Empty push token received.");
+			PushwooshNotificator.PushTokenChangedEventHandler += OnPushTokenChanged;
+			return;
 		}
 
 		// Read again, since the id may have been removed while waiting for the token.
