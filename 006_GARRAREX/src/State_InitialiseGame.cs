@@ -356,17 +356,26 @@ public class State_InitialiseGame : State_BaseBootup
 			UsercentricsHelper.NotifyBootComplete();
 
 			// Run is an IEnumerator coroutine, so the UniTask is polled once per frame instead of
-			// being awaited.
-			var loadConfigTask = Services.Configuration.LoadConfig();
-			while ((loadConfigTask.Status == UniTaskStatus.Pending))
+			// being awaited. A failed load shows the error and, after Retry, loads again.
+			bool loaded;
+			do
 			{
-				yield return null;
-			}
+				var loadConfigTask = Services.Configuration.LoadConfig();
+				while ((loadConfigTask.Status == UniTaskStatus.Pending))
+				{
+					yield return null;
+				}
 
-			if (!loadConfigTask.GetAwaiter().GetResult())
-			{
-				CompleteBootupError(eMajorLoadingPoints.LocalLaunchParams);
-			}
+				loaded = loadConfigTask.GetAwaiter().GetResult();
+				if (!loaded)
+				{
+					yield return ShowBootupError(eMajorLoadingPoints.LocalLaunchParams);
+				}
+				else
+				{
+					CompleteBootupError(eMajorLoadingPoints.LocalLaunchParams);
+				}
+			} while (!loaded);
 
 			// Telemetry setup reads the configuration, so it must follow applying it.
 			StateApplyConfiguration();
@@ -488,7 +497,7 @@ public class State_InitialiseGame : State_BaseBootup
 			GolemService.CachingEnabled = cachingEnabled;
 		}
 
-		if (configuration.GetValue("disable_auto_signin", out bool value))
+		if (configuration.GetValue("disable_auto_signin", out bool value) && value)
 		{
 			Brivator.LoginHelper.ClearLoginPrefs();
 		}
@@ -534,7 +543,7 @@ public class State_InitialiseGame : State_BaseBootup
 			Services.LiveProfiler.EnableBudgetProfiler();
 		}
 
-		if (configuration.GetValue("clear_cache", out bool value5))
+		if (configuration.GetValue("clear_cache", out bool value5) && value5)
 		{
 			LogService.LogWarning(ZString.Format("Cache Clean Cause: {0}", "DeepLinking"));
 			Caching.ClearCache();

@@ -39,13 +39,13 @@ namespace Tests.Start006
         [Fact]
         public void WithoutTheServerTheBootStopsOnItsErrorScreenAndRetryTriesAgain()
         {
-            string output = PlayerRun.Run(null, "until State_BootupError 90s\nscreen\nclick BtnRetry\nuntil \"PingCheck: failed (2)\"\nscreen\nquit\n");
+            string output = PlayerRun.Run(null, "until State_BootupError 90s\nscreen\nclick BtnRetry\nuntil \"LocalLaunchParams: failed (2)\"\nscreen\nquit\n");
             Assert.Contains("State_InitialiseGame > State_BootupError", output);
-            Assert.Contains("PingCheck: failed (1)", output);
-            Assert.Contains(" services. Please check your connection", output);
+            Assert.Contains("LocalLaunchParams: failed (1)", output);
+            Assert.Contains(" is temporarily unavailable", output);
             Assert.Contains("button \"Retry\"  @UGUI(Clone)/Canvas/Panel_BootupError(Clone)/BtnRetry", output);
             Assert.Contains("clicked UGUI(Clone)/Canvas/Panel_BootupError(Clone)/BtnRetry", output);
-            Assert.Contains("PingCheck: failed (2)", output);
+            Assert.Contains("until: saw \"LocalLaunchParams: failed (2)\"", output);
         }
     }
 }
