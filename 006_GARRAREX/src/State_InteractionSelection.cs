@@ -375,8 +375,13 @@ public class State_InteractionSelection : GameState
 
             // Runs asynchronously. The panel's selection details are filled in only when the rule
             // checks finish.
+            InteractionDocument selected = m_Selected;
             IsSelectionAllowed(m_Selected.id, avakinConfig, m_Data.Nickname, future=>
             {
+                if (m_Panel == null || m_Selected != selected)
+                {
+                    return;
+                }
                 (bool interactable, string interactionError) = future.Get();
 
                 string buttonText = null;
@@ -454,6 +459,7 @@ public class State_InteractionSelection : GameState
                         // filled with the target's nickname.
                         Localisation.AddReplacement("<USERNAME>", nickname);
                         context.Resolve((false, Localisation.GetText("Interaction_OtherUnderdressed")));
+                        yield break;
                     }
                     else
                     {   // Check the current user against the rule.
@@ -465,6 +471,7 @@ public class State_InteractionSelection : GameState
                         if (!resultFuture.Get().success)
                         {
                             context.Resolve((false, Localisation.GetText("Interaction_SelfUnderdressed")));
+                            yield break;
                         }
                     }
                 }
