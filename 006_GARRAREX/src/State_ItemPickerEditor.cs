@@ -544,6 +544,10 @@ public class State_ItemPickerEditor : GameStateWithStateMachine
 
 	private void OnCategoryPressed()
 	{
+		m_LastCellMaker = OnCategoryCellCreated;
+		m_LastCellPressed = OnCategoryIdPressed;
+		m_LastTitle = "Disabled Category";
+
 		m_Panel.OnCellCreated = OnCategoryCellCreated;
 
 		m_Panel.EnableFilter( "Disabled Category" );
@@ -562,6 +566,15 @@ public class State_ItemPickerEditor : GameStateWithStateMachine
 		}
 
 		m_Panel.Reload( m_CurrentListData.CastToInterface<BaseCellData>() );
+	}
+
+	private void OnCategoryIdPressed( string id )
+	{
+		ItemPickerCategory category = ItemPickerCategoryData.GetCategories().Find( (c) => c.Id == id );
+		if( category != null )
+		{
+			OnCategoryCellPressed( category );
+		}
 	}
 
 	private void OnCategoryCellPressed( ItemPickerCategory category )
@@ -790,7 +803,7 @@ public class State_ItemPickerEditor : GameStateWithStateMachine
 		{
 			if( configs[i].Config.Gender == desiredGender )
 			{
-				return configs[i].Config;
+				return configs[i].Config.Clone();
 			}
 		}
 
@@ -863,6 +876,15 @@ public class State_ItemPickerEditor : GameStateWithStateMachine
 				}
 
 				continue;
+			}
+
+			TypedCellData<ItemPickerCategory> pickerCategory = m_SafeListData[i] as TypedCellData<ItemPickerCategory>;
+			if(pickerCategory != null && pickerCategory.Data != null)
+			{
+				if(pickerCategory.Data.Id.Contains(searchTerm) && !matches.Contains(pickerCategory.Data.Id))
+				{
+					matches.Add(pickerCategory.Data.Id);
+				}
 			}
 		}
 
