@@ -175,11 +175,15 @@ public class State_LoginBanned : State_LoginBase
 
         // Refreshes once a second. It stops once GetBannedText clears m_UpdatedReason, and it is
         // also cancelled in OnExit.
-        while (m_UpdatedReason)
+        CancellationToken token = m_CancelToken.Token;
+        while (m_UpdatedReason && token.IsCancellationRequested == false)
         {
             messageView.SetMainText(Brivator.Localisation.GetText(GetBannedText()));
 
-            await UniTask.Delay(1000);
+            if (await UniTask.Delay(1000, cancellationToken: token).SuppressCancellationThrow())
+            {
+                return;
+            }
         }
     }
 
