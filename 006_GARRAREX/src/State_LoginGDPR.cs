@@ -76,11 +76,21 @@ public class State_LoginGDPR : StateWithStateMachine
 			Consents = availableConsents;
 		}
 		
+		// Without consent data (a failed request, or none in the response) the flow is cancelled.
+		if (Consents == null)
+		{
+			RequestCancel();
+			return;
+		}
+
 		ConsentList = Consents.ToList() ;
 		// Start at -1 so the first GetNextConsent call shows index 0. Re-entering the state always
 		// restarts from the first consent.
 		ConsentIndex = -1;
-		GetNextConsent();
+		if (!GetNextConsent())
+		{
+			RequestComplete();
+		}
 	}
 
 	/// <summary>
@@ -106,6 +116,7 @@ public class State_LoginGDPR : StateWithStateMachine
 			if (lconfig.Order.Contains(consent.Key))
 			{
 				OnConsentContinue(true);
+				return;
 			}
 		}
 
