@@ -73,6 +73,7 @@ public class State_LoginPermission : State_LoginBase
 		{
 			case eState.None:
 				// Leave this run of the state - something went wrong
+				ShowLoginOptions();
 				break;
 			case eState.Granted:
 				// Ensure any old don't ask popup is closed
