@@ -24,7 +24,7 @@ public class State_LoginUser : State_LoginBase
 
     /// <summary>
     /// Counts retries, not attempts. The loop runs for i = 0..MaxRetryLoginAttempts, so a value of
-    /// 1 gives two login requests in total.
+    /// 1 gives at most two login requests, the second only when the first had no response.
     /// </summary>
     private const int MaxRetryLoginAttempts = 1;
 
@@ -384,12 +384,13 @@ public class State_LoginUser : State_LoginBase
             }
             
             LogService.LogError($"State_LoginUser::ResponseStatus: {m_LoginRequest.ResponseStatus.ToString()} Attempt {i.ToString()}");
-            // if this is the last attempt
-            if (i >= MaxRetryLoginAttempts)
+            // if this is the last attempt, or the server sent a response
+            if (i >= MaxRetryLoginAttempts || m_LoginRequest.StatusCode != HTTPStatusCode.NULL)
             {
                 LogService.LogError($"State_LoginUser::ResponseStatus: {m_LoginRequest.ResponseStatus.ToString()} - FAILURE!");
                 State_Login.SetLoadingPercentage(100, "Failed To Login");
                 HandleFailedResponse();
+                return;
             }
         }
     }
