@@ -64,7 +64,8 @@ public class State_LoginWelcome : State_LoginBase
     protected override void OnExit()
     {
         GARRAREX.Services.UIManager.Pop<Panel_LoginWelcome>(true);
-        m_EnabledTimer.Dispose();
+        m_EnabledTimer?.Dispose();
+        m_EnabledTimer = null;
     }
 
     protected override void OnSuspend()
@@ -149,6 +150,8 @@ public class State_LoginWelcome : State_LoginBase
         else
         {
             // Subscribe before LocateUser so a result raised during the call is not missed.
+            Location.UserLocatedEventHandler -= UserLocatedEventHandler;
+            Location.UserLocationFailedEventHandler -= UserLocationFailedEventHandler;
             Location.UserLocatedEventHandler += UserLocatedEventHandler;
             Location.UserLocationFailedEventHandler += UserLocationFailedEventHandler;
             Location.LocateUser();
@@ -157,15 +160,17 @@ public class State_LoginWelcome : State_LoginBase
 
     private static void UserLocatedEventHandler(object sender, Location.LocationEventAgs locationEventAgs)
     {
-        // Each handler removes only itself, so a later located event does not send the metric
+        // Each handler removes both handlers, so a later location event does not send the metric
         // again.
         Location.UserLocatedEventHandler -= UserLocatedEventHandler;
+        Location.UserLocationFailedEventHandler -= UserLocationFailedEventHandler;
         new LoginLanding(GARRAREX.WebService.Session.SessionData.GameSessionID, HostPlatform.GetPlatform().ToString(), Location.CountryCode, BuildData.BuildVersion).Send();
     }
     
     private static void UserLocationFailedEventHandler(object sender, EventArgs locationEventAgs)
     {
         Location.UserLocationFailedEventHandler -= UserLocationFailedEventHandler;
+        Location.UserLocatedEventHandler -= UserLocatedEventHandler;
         // "Error" stands in for the country code, so a landing is still recorded when location
         // fails.
         new LoginLanding(GARRAREX.WebService.Session.SessionData.GameSessionID, HostPlatform.GetPlatform().ToString(), "Error", BuildData.BuildVersion).Send();
