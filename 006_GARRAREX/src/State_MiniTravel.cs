@@ -175,8 +175,8 @@ public class State_MiniTravel : GameState
         m_Data = stateData;
 
         // One cell per entry, in the same order, so a cell index is also an entry index.
-        m_CellData = new List<MiniTravelCell.CellData>(m_Data.EntryDataList.Count);
-        for (int j = 0; j < m_Data.EntryDataList.Count; j++)
+        m_CellData = new List<MiniTravelCell.CellData>(m_Data.EntryDataList?.Count ?? 0);
+        for (int j = 0; m_Data.EntryDataList != null && j < m_Data.EntryDataList.Count; j++)
         {
             var data = m_Data.EntryDataList[j];
             var cellData = new MiniTravelCell.CellData()
@@ -249,6 +249,7 @@ public class State_MiniTravel : GameState
         }
 
         m_Selected = m_Data.Selected;
+        RefreshEntry();
         m_Panel.RefreshScroller(m_Data.EntryDataList.Count);
     }
 
