@@ -361,7 +361,7 @@ public class State_MysteryBoxOdds : GameState
                     Id = loot;
                     IsExclusive = exclusiveItems.ContainsKey(Id);
                 }
-                else if (int.TryParse(loot, out var amount))
+                else if ((Currency != null) && int.TryParse(loot, out var amount))
                 {
                     // A currency id combines currency and amount, for example a "coins" entry of
                     // 500 becomes "coins_500".
