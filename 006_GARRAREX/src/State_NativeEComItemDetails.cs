@@ -719,6 +719,7 @@ public class State_NativeEComItemDetails : GameState
         catch (Exception exception)
         {
             LogService.LogError(exception.ToString());
+            Panel.SetNativeEComLoginButtonLock(false);
 
             var title = Localisation.GetText("NativeEComOrder_SomethingWentWrong_Title");
             var body = Localisation.GetText("NativeEComOrder_SomethingWentWrong_Body");
