@@ -55,19 +55,33 @@ public class State_NativeEComItemOrderConfirmation : GameState
     }
 
     /// <summary>
-    /// The top bar is hidden here and restored in OnExit. The panel and pref cleanup happen only if
-    /// the item fetch returns a value.
+    /// The top bar is hidden here and restored in OnExit. The panel is shown only if the item fetch
+    /// returns a value; otherwise the prefs are cleaned up and the shop is exited.
     /// </summary>
     private async void Setup(ulong productID)
     {
         UIManager.TopBarManager.ToggleVisiblity("NativeEComItemOrderConfirmation", false);
 
-        NativeEComShopItem? item = await NativeECom.GetSingleShopItem(productID);
+        NativeEComShopItem? item = null;
+        try
+        {
+            item = await NativeECom.GetSingleShopItem(productID);
+        }
+        catch (Exception)
+        {
+            item = null;
+        }
         if (item != null)
         {
             SetupPanel(item.Value, Data.AvakinItemWasAwarded, Data.GuestCheckout);
 
             CleanupPlayerPrefs();
+        }
+        else
+        {
+            CleanupPlayerPrefs();
+            UIManager.TopBarManager.ToggleVisiblity("NativeEComItemOrderConfirmation", true);
+            Data.ExitShopAction?.Invoke();
         }
     }
     
