@@ -86,9 +86,8 @@ public class State_NewUser : StateWithStateMachine
 			LogService.LogError(ZString.Format("Exception thrown {0} initialising remote state order config", ex.ToString()), null);
 		}
 
-		// Only a null list falls back. A remote list whose names all fail to parse stays empty and
-		// is used as it is.
-		if (StateMapping == null)
+		// A null list, or one with fewer than two entries, falls back to the default.
+		if (StateMapping == null || StateMapping.Count < 2)
 		{
 			InitialiseDefaultStateOrderConfig();
 		}
