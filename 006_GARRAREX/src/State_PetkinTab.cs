@@ -91,6 +91,7 @@ public class State_PetkinTab : GameState
 			UIManager.PopSpinner(m_Panel.gameObject);
 			Services.ApplicationBackHandler.DeregisterBackDelegate(m_Panel.gameObject, false);
 			UIManager.Pop(m_Panel, true);
+			m_Panel = null;
 		}
 	}
 
@@ -157,6 +158,11 @@ public class State_PetkinTab : GameState
 	/// </summary>
 	private void OnPetkinLoadComplete(bool success, PetkinAttributeData attribute)
 	{
+		if (m_Panel == null)
+		{
+			return;
+		}
+
 		UIManager.PopSpinner(m_Panel.gameObject);
 
 		if (success)
@@ -208,6 +214,11 @@ public class State_PetkinTab : GameState
 	{
 		// Cleared whatever the outcome, so the next back press pops instead of saving again.
 		m_NewName = string.Empty;
+
+		if (m_PetkinAttributeData == null)
+		{
+			return;
+		}
 
 		if (request.ResponseStatus == eResponseStatus.Failed)
 		{
