@@ -260,6 +260,11 @@ public class State_PhotoSnapshot : State
 		Texture2D texture = CaptureSnapshot.GenerateSnapshot(m_PhotoState, m_Panel.CurrentFilter, CaptureSnapshot.eCameraToUse.World, m_GreenScreenEnabled);
 		if (texture != null)
 		{
+			// The capture may hand back the same texture again, refilled; only another one is destroyed.
+			if (texture != m_Screenshot)
+			{
+				DestroyTexture();
+			}
 			m_Screenshot = texture;
 			m_Panel.AfterCaptureShot(m_Screenshot);
 		}
@@ -308,9 +313,12 @@ public class State_PhotoSnapshot : State
 	{
 		UIManager.PopSpinner(m_Panel.gameObject);
 
-		PhotoServiceManager.IncrementScreenshotsSavedCount();
+		if (success)
+		{
+			PhotoServiceManager.IncrementScreenshotsSavedCount();
 
-		OnClosePressed();
+			OnClosePressed();
+		}
 	}
 
 	private void OnSharePhotoPressed()
