@@ -96,6 +96,11 @@ public class State_PhotoViewer : StateWithStateMachine
 		DestroyTexture();
 		CaptureHelper.ClearTemporaryImages();
 
+		if (m_Panel == null)
+		{
+			return;
+		}
+
 		UIManager.TopBarManager.ToggleVisiblity("photo_viewer", true);
 		UIManager.NotificationManager.Unlock(this);
 		MaintenanceMonitor.MaintenanceStatusChangedEventHandler -= OnMaintenanceStatusChanged;
