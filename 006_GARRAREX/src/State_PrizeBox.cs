@@ -34,6 +34,7 @@ public class State_PrizeBox : GameState
 		if (m_Data?.m_Rewards == null || m_Data.m_Rewards.Count == 0)
 		{
 			m_OwningManager.Pop();
+			return;
 		}
 
 		m_Panel = UIManager.Push<Panel_PrizeBox>();
