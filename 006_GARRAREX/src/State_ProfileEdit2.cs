@@ -868,7 +868,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 		string typeName = type.ToString();
 		var tuple = CreateParentDropDown(!string.IsNullOrEmpty(overrideId) ? overrideId : typeName.ToLower(), animations, typeName, CreatePoseItemData, User.UserEntry.CurrentPoseId, out snapIndex);
 		m_CurrentContentData.Add(tuple.Item1);
-		if (snapIndex > 0)
+		if (tuple.Item2.Exists((ProfileBaseSelectableData d) => { return d.Selected; }))
 		{
 			tuple.Item1.UpdateSelected(true);
 			m_CurrentContentData.AddRange(tuple.Item2);
@@ -1528,6 +1528,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 	private UsernameData m_UsernameData;
 	private void UsernameAvailabilityCallback(UsernameData usernameData, int? statusCode)
 	{
+		m_UsernameData = null;
 		if (usernameData != null)
 		{
 			m_UsernameData = usernameData;
