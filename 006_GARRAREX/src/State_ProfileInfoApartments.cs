@@ -445,7 +445,7 @@ public class State_ProfileInfoApartments : State_ProfileInfoBase<Panel_ProfileIn
         {
 			// The header is looked up among the owned apartments and kept on the selection for
 			// later presses.
-			HeaderData header = OwnedApartments.FindOwnedApartment(x => x.shopItem.ID == m_CurrentSelection.Item.Id);
+			HeaderData header = OwnedApartments.FindOwnedApartment(x => x.shopItem != null && x.shopItem.ID == m_CurrentSelection.Item.Id);
             m_CurrentSelection.AssignHeader(header);
         }
 
@@ -542,7 +542,7 @@ public class State_ProfileInfoApartments : State_ProfileInfoBase<Panel_ProfileIn
 
 		ShopItem item = m_CurrentSelection.Item.GetItem();
 
-		HeaderData header = OwnedApartments.FindOwnedApartment(x => x.shopItem.ID == item.ID);
+		HeaderData header = OwnedApartments.FindOwnedApartment(x => x.shopItem != null && x.shopItem.ID == item.ID);
         // The purchase may not have added the header yet. WaitUntil re-checks every frame, and the
         // spinner stays up until the header appears.
         if (header == null)
@@ -552,7 +552,7 @@ public class State_ProfileInfoApartments : State_ProfileInfoBase<Panel_ProfileIn
 
 			//Poll for the header data.  Wasn't retrieved from the re-request, or needed to be manually added to the OwnedItems
 			yield return new WaitUntil(HeaderDataExists);
-			header = OwnedApartments.FindOwnedApartment(x => x.shopItem.ID == item.ID);
+			header = OwnedApartments.FindOwnedApartment(x => x.shopItem != null && x.shopItem.ID == item.ID);
 		}
 
 		//Update selection
