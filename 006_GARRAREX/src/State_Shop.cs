@@ -493,6 +493,7 @@ public class State_Shop : State {
         // Cycles through the tabs. From the last tab it wraps to 0, and with none selected (-1) it
         // starts at 0. With 3 tabs and index 2 selected, the next is 0.
         var nextIndex = index + 1 < m_TabData.Count ? index + 1 : 0;
+        RestoreCurrencyFilter();
         OnTabChanged(m_TabData[nextIndex]);
     }
 
@@ -1520,7 +1521,7 @@ public class State_Shop : State {
                 // false is returned, so the caller can jump to the deepest category that did
                 // resolve. The cache is cleared either way, so a stale deep link is never replayed
                 // on a later refresh.
-                for (var i = 0; i < current.Route.Count; i++) {
+                for (var i = 0; i < m_TempRouteCache.Count; i++) {
                     var index = i;
                     var categories = GetChildrenCategories(current, current.GetLast(), first.Id != ShopUtils.CategoryIDBrands);
                     if (categories != null && index < m_TempRouteCache.Count) {
