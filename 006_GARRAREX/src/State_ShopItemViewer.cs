@@ -59,8 +59,8 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		m_Panel.ShowDefaultPurchaseView();
 		m_Panel.PurchaseView.HidePurchaseView();
 
-		// This spinner is removed only in the callback after the first preview item has been
-		// selected.
+		// This spinner is removed in the callback after the first preview item has been
+		// selected, or at once when there is no preview item.
 		Services.UIManager.PushSpinner("ShopItem", "");
 		m_Panel.BottomBarController.Reset(false, false, false, false, false, false);
 
@@ -102,9 +102,14 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 				Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed, false);
 			});
 		}
-		else if (jkj.BlendIn)
+		else
 		{
-			Panel_ScreenBlend.ScreenBlend(Panel_ScreenBlend.eFadeType.Out, 0.15f, false, null, null);
+			if (jkj.BlendIn)
+			{
+				Panel_ScreenBlend.ScreenBlend(Panel_ScreenBlend.eFadeType.Out, 0.15f, false, null, null);
+			}
+			Services.UIManager.PopSpinner("ShopItem");
+			Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed, false);
 		}
 	}
 
@@ -1549,11 +1554,8 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		               slot.Equals("dance", StringComparison.OrdinalIgnoreCase) ||
 		               slot.Equals("set", StringComparison.OrdinalIgnoreCase);
 
-		var path = item.AnimationParams.AnimationItems[index].BundleName;
-		m_EditableAvakin.Controller.PlayAction(path, loopable);
-
 		// The panel lists only clips that are not _in/_out/_intro/_outro transitions. The index
-		// argument itself counts into the unfiltered AnimationItems.
+		// argument counts into this filtered list.
 		var paths = new List<string>(item.AnimationParams.AnimationItems.Count);
 		for (int i = 0; i < item.AnimationParams.AnimationItems.Count; i++)
 		{
@@ -1566,6 +1568,9 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 				paths.Add(ai.BundleName);
 			}
 		}
+
+		var path = paths.Count > 0 ? paths[index] : item.AnimationParams.AnimationItems[index].BundleName;
+		m_EditableAvakin.Controller.PlayAction(path, loopable);
 
 		SpawnAnimationPanel(index, paths, m_EditableAvakin.Controller.gameObject, (index2) =>
 		{
