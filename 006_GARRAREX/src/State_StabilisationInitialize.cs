@@ -203,9 +203,8 @@ public class State_StabilisationInitialize : State
             Services.ResourceManager.CachingEnabled = !cachingDisabled;
         }
 
-        // Only whether the key reads as a bool is tested. A value of false also clears the saved
-        // login.
-        if (config.GetValue<bool>("disable_auto_signin", out bool disableAutoSignIn) == true)
+        // The saved login is cleared only when the key reads as true.
+        if (config.GetValue<bool>("disable_auto_signin", out bool disableAutoSignIn) == true && disableAutoSignIn)
         {
             LoginHelper.ClearLoginPrefs();
         }
@@ -249,9 +248,9 @@ public class State_StabilisationInitialize : State
             Services.LiveProfiler.EnableBudgetProfiler();
         }
         
-        // As with disable_auto_signin, any bool value, including false, clears Unity's cache and
+        // As with disable_auto_signin, only a value of true clears Unity's cache and
         // every shared cache.
-        if (config.GetValue<bool>("clear_cache", out bool clearCache))
+        if (config.GetValue<bool>("clear_cache", out bool clearCache) && clearCache)
         {
             LogService.LogWarning(ZString.Format("Cache Clean Cause: {0}", "DeepLinking"));
 
