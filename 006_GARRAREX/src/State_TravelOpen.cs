@@ -350,6 +350,8 @@ public class State_TravelOpen : State_TravelBase
   private void OnTop20Loaded(SpaceInfoDataRequest.SpaceInfoDataResponse response)
   {
     this.m_Panel.ToggleLoadingSpinner(false);
+    if (this.m_CurrentCategory != State_TravelOpen.CategoryType.Top20 && this.m_CurrentCategory != State_TravelOpen.CategoryType.Top20_18Plus)
+      return;
     // Clears any empty-favourites message left over from the Favourites tab.
     this.m_Panel.HideNoFavourites();
     switch (response.Status)
