@@ -257,6 +257,11 @@ public class State_TravelUserSearch : State
         }
         else
         {
+            if (TravelManager.WebRequestActive)
+            {
+                TravelManager.CancelCurrentRequest();
+            }
+
             CurrentSelection = null;
             Panel.Reload(null);
         }
