@@ -189,6 +189,11 @@ public class State_UserReporting : GameStateWithStateMachine
     {
         base.OnExit();
 
+        if (StateData == null)
+        {
+            return;
+        }
+
         if (StateData.PanelBase != null)
         {
             Services.ApplicationBackHandler.DeregisterBackDelegate(StateData.PanelBase.gameObject);    
