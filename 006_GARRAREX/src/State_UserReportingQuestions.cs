@@ -178,7 +178,7 @@ public class State_UserReportingQuestions : GameState
                 return;
 
             case "popup":
-                if (reportData.Extra == null || (reportData.Extra.GetValidEntry("loca", out string popupLoca) && String.IsNullOrEmpty(popupLoca)))
+                if (reportData.Extra == null || !reportData.Extra.GetValidEntry("loca", out string popupLoca) || String.IsNullOrEmpty(popupLoca))
                 {
                     StateData.OnExit.AttemptInvoke();
                     return;
