@@ -339,6 +339,8 @@ namespace States.FTUE
                 if (StateData.ShowNextButton)
                 {
                     new LoginNewAvakinCustom(string.Empty, string.Empty, string.Empty, "back").Send();
+                    EditableAvatar.ChangeAvakin(RevertConfig);
+                    Services.LifeClient.LiveAvatar.OverrideConfig = false;
                     // Invoked directly, so OnBackAction must be set whenever show_next_button is
                     // true.
                     StateData.OnBackAction.Invoke();
