@@ -69,7 +69,7 @@ namespace States.FTUE
             Services.UIManager.Pop<Panel_FTUESelectAvatar>(true);
             DisplayLiveAvatar(true);
 
-            StateData.HideAvatars();
+            StateData?.HideAvatars();
         }
 
         private async UniTask Initialise()
@@ -93,7 +93,7 @@ namespace States.FTUE
             // With no earlier pick the first avatar is pre-selected, otherwise the matching one.
             // No sound plays, but a "view" metric is still logged. An unknown id gives null, which
             // is logged and ignored.
-            SelectAvakin(string.IsNullOrEmpty(StateData.SelectedId) ? StateData.AvatarList.FirstOrDefault() : StateData.AvatarList.FirstOrDefault(avakin => avakin.Id == StateData.SelectedId), false);
+            SelectAvakin(string.IsNullOrEmpty(StateData.SelectedId) ? StateData.AvatarList?.FirstOrDefault() : StateData.AvatarList?.FirstOrDefault(avakin => avakin.Id == StateData.SelectedId), false);
 
             InitPanel();
         }
@@ -162,7 +162,7 @@ namespace States.FTUE
             if (StateData.CheckConfigChange)
             {
                 var selectedAvakin = StateData.GetAvakin(StateData.SelectedId);
-                var selectedConfig = selectedAvakin.AvakinData.Holder.Config;
+                var selectedConfig = selectedAvakin?.AvakinData.Holder.Config;
                 if (StateData.SelectedConfig != null && !StateData.SelectedConfig.Equals(selectedConfig))
                 {
                     StateData.Localisation.GetValidEntry("change_avatar_text", out string changeConfigMessage, "MISSING_TEXT");
@@ -298,7 +298,7 @@ namespace States.FTUE
 
         private async UniTask WaitForSelectableAvatars()
         {
-            await UniTask.WaitUntil(() => StateData.AvatarList.All(avakin => avakin.IsReady));
+            await UniTask.WaitUntil(() => StateData.AvatarList?.All(avakin => avakin.IsReady) ?? true);
         }
 
         private void DisplayLiveAvatar(bool visible)
@@ -474,6 +474,7 @@ namespace States.FTUE
 
             public void ShowAvatars()
             {
+                if (AvatarList == null) return;
                 foreach (var avakin in AvatarList)
                 {
                     // The earlier pick's slot shows the live avatar, so the player sees their
@@ -492,6 +493,7 @@ namespace States.FTUE
 
             public void HideAvatars()
             {
+                if (AvatarList == null) return;
                 foreach (var avakin in AvatarList)
                 {
                     avakin.Hide(Parent);
@@ -500,12 +502,12 @@ namespace States.FTUE
 
             public AvatarSelectData GetAvakin(AvakinController controller)
             {
-                return AvatarList.FirstOrDefault(avakin => avakin.UIAvatar.Controller == controller);
+                return AvatarList?.FirstOrDefault(avakin => avakin.UIAvatar.Controller == controller);
             }
 
             public AvatarSelectData GetAvakin(string id)
             {
-                return AvatarList.FirstOrDefault(avakin => avakin.Id == id);
+                return AvatarList?.FirstOrDefault(avakin => avakin.Id == id);
             }
         }
 
