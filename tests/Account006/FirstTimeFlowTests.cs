@@ -149,6 +149,35 @@ namespace Tests.Account006
         }
 
 
+        /// <summary>A11: a name the script hands in that is taken still opens the username step (a free name is offered instead).</summary>
+        [Fact]
+        public async Task AGivenNameThatIsTakenStillOpensTheUsernameStep()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+            using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+            player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+            await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+            // A first step without a name (its suggestions fetched) is left by its back button; the second hands in a taken name.
+            var step = new JsonObject
+            {
+                ["config"] = new JsonObject(),
+                ["confirm_action_ref"] = "ftue/username/confirm",
+                ["back_action_ref"] = "ftue/username/back",
+                ["localisation"] = new JsonObject { ["info_text"] = "Choose your name", ["step_count"] = "(2/3)" },
+            };
+            Assert.True(zone.SendActorActions("area_1_0", "ftue", new JsonArray(Script.Action("ftue_proxy", "add"), Script.Action("ftue_proxy", "ftue_username_select", (JsonObject)step.DeepClone()))));
+            player.Send("until \"Choose your name (2/3)\"\nclick Panel_FTUEUsername(Clone)/BtnBack\nuntil no Panel_FTUEUsername(Clone)\n");
+            await player.SeenAsync("until: gone \"Panel_FTUEUsername(Clone)\"");
+            step["username"] = "Player";
+            Assert.True(zone.SendActorActions("area_1_0", "ftue", new JsonArray(Script.Action("ftue_proxy", "ftue_username_select", step))));
+            string output = player.End("until \"Choose your name (2/3)\"\nscreen\nquit\n");
+            Assert.Contains("until: saw \"Choose your name (2/3)\"", output.Substring(output.IndexOf("until: gone \"Panel_FTUEUsername(Clone)\"")));
+            Assert.Contains("game states: State_FTUEUsername", PlayerRun.LastScreen(output));
+        }
+
+
         /// <summary>A candidate avatar for the script's avatar generation: its id and its avakin's config (a head, a top and trousers).</summary>
         static JsonObject Candidate(string id, string character, string head) => new JsonObject
         {

@@ -114,8 +114,8 @@ namespace States.FTUE
 						}
 					}
 
-					// Keeps yielding until the callback has run and a validated result is stored.
-					while (UsernameData == null || isPending)
+					// Keeps yielding until the callback has run.
+					while (isPending)
 					{
 						yield return null;
 					}
