@@ -212,6 +212,7 @@ namespace States.ItemPicker
 			if (m_InitialItems == null)
 			{
 				var isUgcInitComplete = UgcItemController.IsInitComplete;
+				var current = m_Current;
 				// The init flag is captured once, so the spinner is popped only if it was pushed,
 				// even when UGC init completes during the await.
 				if (! isUgcInitComplete)
@@ -219,12 +220,20 @@ namespace States.ItemPicker
 					UIManager.PushSpinner("LoadingInitialItems");
 				}
 
-				m_InitialItems = await GetInitialItemList(m_Current);
+				var initialItems = await GetInitialItemList(current);
 
 				if (! isUgcInitComplete)
 				{
 					UIManager.PopSpinner("LoadingInitialItems");
 				}
+
+				// A newer change of current data runs its own fetch and filter.
+				if (current != m_Current)
+				{
+					return;
+				}
+
+				m_InitialItems = initialItems;
 			}
 
 			// The hash is regenerated after the await so it reflects the settings the items were
