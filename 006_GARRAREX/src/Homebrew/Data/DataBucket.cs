@@ -228,7 +228,7 @@ namespace Homebrew.Data
                 {
                     Merge(valueDictionary, newPath);
                 }
-                else if (arrayValue is object[] valueArrayObject)
+                else if (arrayValue is IReadOnlyList<object> valueArrayObject)
                 {
                     // remap the data path as key-value pairs
                     MergeArray(valueArrayObject, newPath);
@@ -370,7 +370,7 @@ namespace Homebrew.Data
             var strippedDataPath = dataPath.StartsWith("@bucket/") ? dataPath.Substring("@bucket/".Length) : dataPath;
             if (strippedDataPath.StartsWith("bucket/"))
             {
-                strippedDataPath = dataPath.Substring("bucket/".Length);
+                strippedDataPath = strippedDataPath.Substring("bucket/".Length);
             }
             return strippedDataPath;
         }
