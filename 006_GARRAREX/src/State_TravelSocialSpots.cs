@@ -671,7 +671,7 @@ public class State_TravelSocialSpots : State
             bool verified = Services.User.IsAgeVerified;
 
             // No gating, or a verified user, shows Enter. Gated and unverified shows the verify
-            // button when display is off, and hides the button when display is on. Spots without
+            // button when display is on, and a disabled Enter when display is off. Spots without
             // header data always show Enter.
             showButton = !restricted || !displaySetting || verified;
             enterButton = !restricted || verified;

@@ -30,8 +30,9 @@ namespace Homebrew.Elements
         {
             ElementType = elementType;
             ElementID = elementID;
-            // A parent ID starting with "Element" means this element is nested in another element.
-            // The element is then its own context, but it sends responses under the parent's ID.
+            // A parent ID starting with "Element" means this element is nested in another element,
+            // and is then its own context. An element with a generated "Element" ID sends responses
+            // under its parent's ID.
             ContextID = parentID.StartsWith("Element") ? elementID : parentID;
             ResponseID = elementID.StartsWith("Element") ? parentID : elementID;
             PanelRef = panelRef;
