@@ -71,10 +71,7 @@ public class GARRAREXCameraEvents : MonoBehaviour, IPointerClickHandler, IPointe
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (!UIManager.IsOverUI || _dragPosition.HasValue)
-        {
-            _dragPosition = null;
-        }
+        _dragPosition = null;
     }
 
     public void OnDrag(PointerEventData eventData)

@@ -50,7 +50,6 @@ public class Panel_ProfileInfoApartments : Panel_ProfileInfoBase
 
     private int m_ApartmentImageIndex;
     private Texture2D m_ApartmentPhoto;
-    private State_ProfileInfoApartments.ProfileApartmentData m_CurrentItem;
     private State_ProfileInfoApartments.ProfileApartmentData m_LastItem;
 
     public Action OnVisitPressed;
@@ -69,7 +68,6 @@ public class Panel_ProfileInfoApartments : Panel_ProfileInfoBase
 
     public void UpdateInfoPanel(State_ProfileInfoApartments.ProfileApartmentData data, bool validHeader)
     {
-        m_CurrentItem = data;
         var item = data.Item.GetItem();
         // The header title is used only when the header is valid and the title is non-empty;
         // otherwise the item's catalogue name is shown.

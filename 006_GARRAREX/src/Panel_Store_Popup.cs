@@ -200,13 +200,14 @@ public class Panel_Store_Popup : Panel
             m_CurrencyList.Setup(m_Data);
             m_CurrencyList.SetupNoAdvert();
 
-            // The crown bonus button is only added when the fallback grant has a positive crown
-            // amount.
             if (m_CrownBonus != null)
             {
                 Destroy(m_CrownBonus.gameObject);
                 m_CrownBonus = null;
             }
+
+            // The crown bonus button is only added when the fallback grant has a positive crown
+            // amount.
 
             if (m_Data.Goody.FallbackCurrencyData.Crowns > 0)
             {

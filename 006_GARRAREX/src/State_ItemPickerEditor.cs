@@ -570,7 +570,7 @@ public class State_ItemPickerEditor : GameStateWithStateMachine
 
 	private void OnCategoryIdPressed( string id )
 	{
-		ItemPickerCategory category = ItemPickerCategoryData.GetCategories().Find( (c) => c.Id == id );
+		ItemPickerCategory category = ItemPickerCategoryData.GetCategory( id );
 		if( category != null )
 		{
 			OnCategoryCellPressed( category );

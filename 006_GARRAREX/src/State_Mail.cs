@@ -605,7 +605,8 @@ public class State_Mail : GARRAREX.GameStateWithStateMachine
 		GARRAREX.Services.Configuration.GetValue("DisabledFeatures", out disabledFeatures);
 		GARRAREX.Services.Configuration.GetValue("UserReporting_UGC", out userReportConfigs);
 		// Report is offered only on a real tab, with reporting enabled in config, a single
-		// selection, a mail that is not auto-generated, and a sender that is not a bot, admin or moderator.
+		// selection, a mail that is not auto-generated, and a sender that is not a bot, admin or
+		// moderator.
 		m_Panel.SetReport(
 			m_MessageType != eMessageType.Multi && m_MessageType != eMessageType.None && m_MessageType != eMessageType.Empty
 			&& userReportConfigs.Enabled && !disabledFeatures.user_reporting_mail && m_SingleSelection != null

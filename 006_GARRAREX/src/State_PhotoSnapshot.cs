@@ -260,7 +260,8 @@ public class State_PhotoSnapshot : State
 		Texture2D texture = CaptureSnapshot.GenerateSnapshot(m_PhotoState, m_Panel.CurrentFilter, CaptureSnapshot.eCameraToUse.World, m_GreenScreenEnabled);
 		if (texture != null)
 		{
-			// The capture may hand back the same texture again, refilled; only another one is destroyed.
+			// The capture may hand back the same texture again, refilled; only another one is
+			// destroyed.
 			if (texture != m_Screenshot)
 			{
 				DestroyTexture();

@@ -24,7 +24,7 @@ public class State_UserReportingDetails : GameState
         StateData.State = State_UserReporting.eState.Details;
         m_Panel = UIManager.Push<Panel_UserReporting_Details>(StateData.PanelRelationships);
 
-        m_Panel.Initialise(StateData.ReportData != null ? StateData.ReportData.Title : default, StateData.Data.Settings.DetailTextCount, StateData.Data.UserName);
+        m_Panel.Initialise(StateData.ReportData?.Title, StateData.Data.Settings.DetailTextCount, StateData.Data.UserName);
         m_Panel.Action_BtnBack = StateData.OnBack;
         m_Panel.Action_BtnContinue = OnContinueAction;
     }

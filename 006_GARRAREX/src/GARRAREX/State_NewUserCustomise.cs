@@ -95,10 +95,10 @@ namespace GARRAREX
         {
             var data = new ItemPickerData("Avakin");
             
-            Panel_LoadingTransition panelLoadingTransition = Services.UIManager.Get<Panel_LoadingTransition>();
+            LoadingTransition = Services.UIManager.Get<Panel_LoadingTransition>();
             // A missing panel is only logged. The filter handler below uses ?., so the delay is
             // then skipped.
-            if (panelLoadingTransition == null) 
+            if (LoadingTransition == null) 
                 LogService.LogError("Loading transition panel not found.");
             
             EditableAvakin avakin = NewUserData.GetEditableAvakin;
@@ -124,7 +124,6 @@ namespace GARRAREX
             data.Snap = ItemPickerData.SnapType.SnapToFirst;
             data.NextButtonText = LocalisationKeys.Next.Localise();
             data.NoItemsText = LocalisationKeys.ItemPickerNoItems.Localise();
-            LoadingTransition = panelLoadingTransition;
             BaseItemPickerDataHolder.OnItemDataFiltered -= HandleItemDataFiltered;
             BaseItemPickerDataHolder.OnItemDataFiltered += HandleItemDataFiltered;
 

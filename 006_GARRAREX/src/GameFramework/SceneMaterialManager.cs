@@ -146,9 +146,9 @@ namespace GameFramework
         }
 
         /// <summary>
-        /// Every key in the data is passed on in turn, and keys that are not registered are
-        /// skipped by SetMaterialProperty. Each property is awaited, so a texture download holds up the keys
-        /// after it.
+        /// Every key in the data is passed on in turn, and keys that are not registered are skipped
+        /// by SetMaterialProperty. Each property is awaited, so a texture download holds up the
+        /// keys after it.
         /// </summary>
         public async UniTask InitialiseMaterial(string materialId, Dictionary<string, object> lMaterialDataProperties)
         {

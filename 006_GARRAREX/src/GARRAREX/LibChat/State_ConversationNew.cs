@@ -331,16 +331,6 @@ namespace GARRAREX.LibChat
                 }
             }
 
-            if (friends.Count == 0)
-            {
-                if (!filterName)
-                {
-                    m_TotalUserCount = m_PeopleData.Count;
-                }
-
-                return;
-            }
-
             friends.Sort(CompareOnlineTimes);
 
             for (int x = 0; x < friends.Count; ++x)

@@ -144,7 +144,8 @@ namespace GARRAREX.Metrics
             // is leaving.
             if (!enter)
             {
-                // Pops the top of the stack whatever source is being exited; an empty stack has nothing to pop.
+                // Pops the top of the stack whatever source is being exited; an empty stack has
+                // nothing to pop.
                 if (ClientNavigationUtils.CurrentSource != eSource.none)
                 {
                     ClientNavigationUtils.PopSource();

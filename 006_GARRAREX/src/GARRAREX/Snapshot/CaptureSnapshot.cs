@@ -210,15 +210,24 @@ namespace GARRAREX.Snapshot
                         // if both match.
                         if (!string.IsNullOrEmpty(fuzzyDisable.Device) && !string.IsNullOrEmpty(fuzzyDisable.Gpu))
                         {
-                            if (didMatchDevice && didMatchGpu) return false;
+                            if (didMatchDevice && didMatchGpu)
+                            {
+                                return false;
+                            }
                         }
                         else if (!string.IsNullOrEmpty(fuzzyDisable.Device))
                         {
-                            if (didMatchDevice) return false;
+                            if (didMatchDevice)
+                            {
+                                return false;
+                            }
                         }
                         else if (!string.IsNullOrEmpty(fuzzyDisable.Gpu))
                         {
-                            if (didMatchGpu) return false;
+                            if (didMatchGpu)
+                            {
+                                return false;
+                            }
                         }
                     }
                 }

@@ -121,9 +121,6 @@ namespace GARRAREX.UI
                         else
                         {
                             m_image.gameObject.SetActive(false); // Disable the image gameobject while we update it with the downloaded image
-                            // The previous web texture is released before the out parameter
-                            // replaces m_webPImage. After that it could no longer be reached.
-                            DestroyTexture();
                             UIUtils.LoadContentImageFromURL(out m_webPImage, cellSettings.ImageSettings.ImagePath, OnImageLoadedEvent, ImageOptions.ColorRange.REDUCED, ImageOptions.Scale.FULL);
                         }
                     }

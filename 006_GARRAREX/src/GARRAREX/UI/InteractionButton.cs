@@ -70,10 +70,7 @@ namespace GARRAREX.UI
             m_Entry = baseEvent;
             m_Entry.Event.CheckForActiveChange();
 
-            // Removing before adding keeps at most one subscription when the same entry is
-            // initialised again on a reused cell. Only Avakin interaction events get dirty
-            // notifications here.
-            m_Entry.DirtyCallback -= OnDirtied;
+            // Only Avakin interaction events get dirty notifications here.
 
             if (m_Entry.Event is AvakinInteractionEvent avakinEvent)
             {

@@ -61,16 +61,7 @@ namespace GARRAREX.UI
             m_PreviousInteraction = m_Interaction;
             m_Interaction = interactions;
 
-            if (m_PreviousInteraction != null)
-            {
-                m_PreviousInteraction.DirtyCallback -= OnInteractionChanged;
-                var previousAvakinInteraction = m_PreviousInteraction.GetChildEventOfType<AvakinInteractionEvent>();
-
-                if (previousAvakinInteraction != null)
-                {
-                    Services.LifeClient.DeregisterUserVariableListener(previousAvakinInteraction.SouqaId, OnInteractionChanged);
-                }
-            }
+            RemoveListeners(m_PreviousInteraction);
 
             if (m_Interaction != null)
             {

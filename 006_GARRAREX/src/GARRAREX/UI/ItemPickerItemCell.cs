@@ -129,11 +129,13 @@ namespace GARRAREX.UI
 
         private void OnThumbnailLoaded(IThumbnailItem item)
         {
-            if (item == Data)
-                OnLoadingStateChangedEventHandler.AttemptInvoke(Data.ID, false);
-            // The cell may have been rebound to another item before the load finished. A thumbnail
-            // for an item the cell no longer shows is discarded.
-            if (item.Thumbnail != null && item == Data)
+            // The cell may have been rebound to another item before the load finished. A load for
+            // an item the cell no longer shows is neither reported nor shown.
+            if (item != Data)
+                return;
+
+            OnLoadingStateChangedEventHandler.AttemptInvoke(Data.ID, false);
+            if (item.Thumbnail != null)
             {
                 m_ImgIcon.gameObject.SetActive(true);
                 m_ImgIcon.texture = item.Thumbnail;

@@ -296,22 +296,13 @@ namespace GARRAREX.UI {
 		/// </summary>
 		private void RemoveProfilePicture() {
 			AnimatedProfilePicture.OnRemoveProfile(m_ImgProfile);
-
-			if (!string.IsNullOrEmpty(m_CurrentSouqaId)) {
-				if (Services.ProfileImgManager != null) {
-					Services.ProfileImgManager.Unload(this, m_CurrentSouqaId, OnProfilePictureDownloadedCallback);
-				}
-
-				m_CurrentSouqaId = string.Empty;
-			}
+			UnloadProfilePicture();
 
 			m_ImgProfile.texture = null;
 			m_ImgProfile.gameObject.SetActive(false);
 		}
 
-		public void LoadProfilePicture(Person person) {
-			AnimatedProfilePicture.OnLoadProfile(m_ImgProfile, person?.CleanSouqaID);
-
+		private void UnloadProfilePicture() {
 			if (!string.IsNullOrEmpty(m_CurrentSouqaId)) {
 				if (Services.ProfileImgManager != null) {
 					Services.ProfileImgManager.Unload(this, m_CurrentSouqaId, OnProfilePictureDownloadedCallback);
@@ -319,6 +310,11 @@ namespace GARRAREX.UI {
 
 				m_CurrentSouqaId = string.Empty;
 			}
+		}
+
+		public void LoadProfilePicture(Person person) {
+			AnimatedProfilePicture.OnLoadProfile(m_ImgProfile, person?.CleanSouqaID);
+			UnloadProfilePicture();
 
 			if (person != null) {
                 m_CurrentSouqaId = person.CleanSouqaID;

@@ -152,7 +152,6 @@ namespace GARRAREX.UI
             else
             {
                 SetDisplayBanner(m_Data.ShopCellBanner());
-                m_PELDENEXCost.Text.color = Color.black;
             }
 
             // The recommended tag is only visible to debug clients.

@@ -144,8 +144,8 @@ namespace GARRAREX.WebService
 				{
 					m_WebSocket.OnClosed = null;
 					m_WebSocket.OnError = null;
+					m_WebSocket.Close();
 				}
-				m_WebSocket?.Close();
 				CurrentState = WebConnectionState.IDLE;
 			}
 		}

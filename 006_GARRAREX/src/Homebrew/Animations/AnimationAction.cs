@@ -1,5 +1,6 @@
 using DG.Tweening;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -106,6 +107,12 @@ namespace Homebrew.Animations
         protected abstract Tween GetTween(object endValue, float duration);
 
         protected abstract void StartEndValues(object startValue, object endValue);
+
+        // A boxed number or a text, read in the invariant culture.
+        protected static float Parse(object value)
+        {
+            return float.Parse(System.Convert.ToString(value, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+        }
 
         #endregion Methods 
     }

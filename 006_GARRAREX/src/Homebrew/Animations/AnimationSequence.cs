@@ -192,14 +192,10 @@ namespace Homebrew.Animations
             }
         }
         /// <summary>
-        /// m_CurrentTween holds only the tween that DoTween created last.
+        /// Kills every tween DoTween started that is still active, then resets.
         /// </summary>
         public void Kill()
         {
-            if (m_CurrentTween != null)
-            {
-                m_CurrentTween.Kill();
-            }
             foreach (Tween tween in m_ActiveTweens)
             {
                 if (tween.IsActive())

@@ -735,11 +735,6 @@ namespace Homebrew.Elements
             return 0 <= offsetIndex && offsetIndex < _cellButtonElements.Count;
         }
 
-        private bool IsIndexVisible(int index)
-        {
-            return _startIndex <= index && index < _endIndex;
-        }
-
         public void NextPage()
         {
             // The page is changed and drawn before it is written back. If the write returns as a

@@ -202,12 +202,7 @@ namespace Homebrew.Elements
 
 			if (_isMask)
 			{
-				var mask = _imageComponent.gameObject.GetComponent<Mask>();
-				if (mask == null)
-				{
-					mask = _imageComponent.gameObject.AddComponent<Mask>();
-				}
-				mask.showMaskGraphic = false;
+				_imageComponent.gameObject.GetOrAddComponent<Mask>().showMaskGraphic = false;
 			}
 
 			if (_flipX)

@@ -280,14 +280,15 @@ namespace Homebrew.Elements
                         else if (ContentType == UnityEngine.UI.InputField.ContentType.IntegerNumber || ContentType == UnityEngine.UI.InputField.ContentType.Pin) // number requires specifically parsing as an integer!
                         {
                             // Empty numeric input becomes int.MinValue, for example -2147483648.
-                            // Other text that does not parse as an integer, such as "-", is treated the same.
+                            // Other text that does not parse as an integer, such as "-", is treated
+                            // the same.
                             inputValue = !int.TryParse(inputValue, out _) ? int.MinValue.ToString() : inputValue;
                             bucket.AddOrReplace(_inputDataPath, Convert.ToInt32(inputValue));
                         }
                         else if (ContentType == UnityEngine.UI.InputField.ContentType.DecimalNumber)  // decimal requires specifically parsing as a float!
                         {
-                            // Empty or unparsable decimal input becomes float.MinValue, round-tripped through
-                            // its string form.
+                            // Empty or unparsable decimal input becomes float.MinValue, round-tripped
+                            // through its string form.
                             inputValue = !float.TryParse(inputValue, out _) ? float.MinValue.ToString() : inputValue;
                             bucket.AddOrReplace(_inputDataPath, Convert.ToSingle(inputValue));
                         }
@@ -300,7 +301,7 @@ namespace Homebrew.Elements
                     // ensure numbers are parsed as a number!
                     if (ContentType == UnityEngine.UI.InputField.ContentType.IntegerNumber || ContentType == UnityEngine.UI.InputField.ContentType.Pin)
                     {
-                        // This repeats the empty check because the bucket step is skipped when no
+                        // This repeats the parse check because the bucket step is skipped when no
                         // data path is bound.
                         inputValue = !int.TryParse(inputValue, out _) ? int.MinValue.ToString() : inputValue;
                         data.Add("input_value", Convert.ToInt32(inputValue));

@@ -76,9 +76,11 @@ namespace Homebrew.Elements
                 if (path != null && Homebrew.Core.Utils.ValidDataPath(path, true, true))
                 {
                     // The root and list keys bind to the array's count rather than the array
-                    // itself. Only those pass RootDataPath as their second argument; other keys pass their own key.
-                    AttributeBinding binding = new AttributeBinding(kvp.Key == RootDataPath || kvp.Key == DataListAttribute ? Utils.PrepareArrayCountDataPath(path) : path,
-                        kvp.Key == RootDataPath || kvp.Key == DataListAttribute ? RootDataPath : kvp.Key, OnDataEvent, ContextID);
+                    // itself. Only those pass RootDataPath as their second argument; other keys
+                    // pass their own key.
+                    bool isCountKey = kvp.Key == RootDataPath || kvp.Key == DataListAttribute;
+                    AttributeBinding binding = new AttributeBinding(isCountKey ? Utils.PrepareArrayCountDataPath(path) : path,
+                        isCountKey ? RootDataPath : kvp.Key, OnDataEvent, ContextID);
                     AttributeBindings.Add(binding);
                 }
             }

@@ -214,8 +214,9 @@ namespace Homebrew.Elements
             _backImageElement.SetImage(_backImage);
             _foreImageElement.FillDelay = _fillDelay;
             _foreImageElement.FillDuration = _fillDuration;
-            // The image is not populated yet, so the fill goes in as its data (its setter needs the component).
-            _foreImageElement.UpdateElement(new Dictionary<string, object> { ["FillAmount"] = _maxCount == 0 ? 1f : Mathf.Clamp((float)_fillCount / (float)_maxCount, 0f, 1f) });
+            // The image is not populated yet, so the fill goes in as its data (its setter needs
+            // the component).
+            _foreImageElement.UpdateElement(new Dictionary<string, object> { ["FillAmount"] = NormalisedFill });
             BuildLabel();
         }
 
@@ -327,10 +328,11 @@ namespace Homebrew.Elements
         /// The ratio is clamped to the range 0–1. For example, 3 of 4 gives 0.75, 5 of 4 gives 1,
         /// and a max of 0 shows a full bar.
         /// </summary>
+        private float NormalisedFill => _maxCount == 0 ? 1f : Mathf.Clamp((float)_fillCount / (float)_maxCount, 0f, 1f);
+
         private void CalculateFill()
         {
-            float normFillCount = _maxCount == 0 ? 1f : Mathf.Clamp((float)_fillCount / (float)_maxCount, 0f, 1f);
-           _foreImageElement.FillAmount = normFillCount;
+           _foreImageElement.FillAmount = NormalisedFill;
 
         }
 

@@ -99,8 +99,8 @@ namespace Homebrew.Elements
 						_value = elementData[key].ParseFloatData();
 						break;
 					// Value wins over NormValue whatever the key order. Otherwise the value is the
-					// fraction of the range from MinValue (0 when absent) to MaxValue (1 when absent),
-					// e.g. NormValue 0.25 with MinValue 4 and MaxValue 8 gives 5.
+					// fraction of the range from MinValue (0 when absent) to MaxValue (1 when
+					// absent), e.g. NormValue 0.25 with MinValue 4 and MaxValue 8 gives 5.
 					case "NormValue":
 						if (elementData.ContainsKey("Value")) 
 						{

@@ -245,8 +245,8 @@ namespace Homebrew.Elements
 
         private void SetNormValue(float normValue)
         {
-            // Unity derives the value from the fraction over the range, e.g. min 0, max 10 and 0.3
-            // give 3.
+            // The value is the fraction over the range, e.g. min 0, max 10 and 0.3 give 3. It is
+            // set without firing onValueChanged.
             _normValue                   = normValue;
             _sliderComponent.SetValueWithoutNotify(UnityEngine.Mathf.Lerp(_sliderComponent.minValue, _sliderComponent.maxValue, _normValue));
             _value                       = _sliderComponent.value;

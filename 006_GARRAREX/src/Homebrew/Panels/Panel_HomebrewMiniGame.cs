@@ -37,7 +37,6 @@ namespace Homebrew.Panels
         /// or notifying the server.
         /// </summary>
         private string _backResponseKey = "";
-        private const string DEFAULT_BACK_RESPONSE_KEY = "close_all";
         
         private GameObject _panelRoot;
 

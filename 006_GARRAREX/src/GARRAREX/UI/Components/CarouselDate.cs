@@ -45,8 +45,8 @@ public class CarouselDate : EnhancedScrollerCellView
 	#region Public Methods
 
 		/// <summary>
-		/// With update false only the references are stored and the scroll handler registered; the first fill waits one frame before
-		/// refreshing.
+		/// With update false only the references are stored and the scroll handler registered; the
+		/// first fill waits one frame before refreshing.
 		/// </summary>
 		public void Init(ScrollEntry entry, EnhancedScroller scroller, bool firstTime, bool update)
 		{

@@ -138,12 +138,13 @@ namespace GARRAREX.UI.Components
                 if (state == eState.Selected && m_ParentGroup != null && m_ParentGroup.SelectionLimitReached())
                     return;
 
+                bool wasSelected = Selected;
                 // The value is stored before the group is told, because the group's select-all
                 // recalculation reads this checkbox's new state.
-                bool wasSelected = Selected;
                 m_Value = state;
 
-                // The group adds 1 for Selected and subtracts 1 for any other new state.
+                // The group is told only when Selected flips: it adds 1 for Selected and subtracts
+                // 1 otherwise.
                 if (m_ParentGroup != null && wasSelected != Selected)
                     m_ParentGroup.OnChildrenValueChange(m_Value == eState.Selected);
 

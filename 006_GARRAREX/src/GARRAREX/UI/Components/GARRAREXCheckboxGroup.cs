@@ -153,8 +153,8 @@ namespace GARRAREX.UI.Components
             var toggleVelue = false;
             var hasReference = false;
 
-            // The last non-null child sets the reference value, and any other child that differs makes the
-            // result Indeterminate. For example, [Selected, Selected, NotSelected] gives
+            // The last non-null child sets the reference value, and any other child that differs
+            // makes the result Indeterminate. For example, [Selected, Selected, NotSelected] gives
             // Indeterminate. An empty list gives NotSelected.
             for (int i = m_Children.Count - 1; i >= 0; --i)
             {

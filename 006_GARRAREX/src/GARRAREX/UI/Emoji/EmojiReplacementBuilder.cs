@@ -40,7 +40,7 @@ namespace GARRAREX.UI.Emoji
             // a sequence can never start with one.
             if (m_CurrentCharCount > 1)
             {
-                bool followsValidNode = m_ValidNodeCharCount + m_IgnoredSpecialCharCount == m_CurrentCharCount - 1;
+                bool followsValidNode = ValideNodeCharCount == m_CurrentCharCount - 1;
 
                 if (IgnoreJoiner && c == Joiner)
                 {

@@ -245,16 +245,12 @@ namespace GARRAREX.UI.Fashion
             {
                 m_TextTimer.text = Services.FashionManager.GetTime(ed.TimeLeft(), state);
                 yield return new WaitForSeconds(1);
-                // Once the submit window closes, the text switches to "ended" and the coroutine
-                // stops itself through its stored handle.
+                // Once the submit window closes, the text switches to "ended", the stored handle is
+                // cleared and the coroutine ends.
                 if (!ed.Live())
                 {
                     m_TextTimer.text = Brivator.Localisation.GetText("Fashion_Ended");
-                    if(m_RunningCoroutine != null)
-                    {
-                        StopCoroutine(m_RunningCoroutine);
-                        m_RunningCoroutine = null;
-                    }
+                    m_RunningCoroutine = null;
                     yield break;
                 }
             }

@@ -95,9 +95,9 @@ namespace GARRAREX.UI.Fashion
 
         public void InitialiseInvite(int rank, Action action, bool is43Device = false)
         {
+            RemoveProfilePicture();
             // With no entry, any pending name lookup for the previous user is ignored when it
             // returns.
-            RemoveProfilePicture();
             m_Entry = null;
             OnElementSelected = null;
             OnInviteAction = action;

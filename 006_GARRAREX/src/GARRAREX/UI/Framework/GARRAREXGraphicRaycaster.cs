@@ -133,7 +133,6 @@ namespace GARRAREX.UI.Framework
 				}
 			}
 
-			m_RaycastResults.Clear();
 			m_FoundGraphics.Clear();
 			int startCount = resultAppendList.Count;
 

@@ -230,9 +230,7 @@ namespace GARRAREX.UI.Framework
 			{
 				if(entry.Value.Count > 0)
 				{
-					int countBefore = entry.Value.Count;
-					entry.Value.RemoveIf(x => x.Tag == tag);
-					m_CurrentNotifications -= countBefore - entry.Value.Count;
+					m_CurrentNotifications -= entry.Value.RemoveIf(x => x.Tag == tag);
 				}
 			}
 			

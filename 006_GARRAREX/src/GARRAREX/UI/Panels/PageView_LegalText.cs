@@ -58,9 +58,9 @@ namespace GARRAREX.UI.Panels
             if(enabled)
             {
                 m_LoadingThrobber.gameObject.SetActive(true);
+                m_LoadingThrobber.DOKill();
                 // One full turn per second at a linear rate, looping forever (-1). FastBeyond360
                 // makes -360 a full turn rather than no rotation.
-                m_LoadingThrobber.DOKill();
                 m_LoadingThrobber.DORotate(new Vector3(0, 0, -360), 1f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1);
             }
             else

@@ -246,15 +246,7 @@ namespace GARRAREX.UI.Panels
 
 
                 // Either list changing on the server rebuilds both lists and their layout.
-                if (m_currentSettings.ActiveListVariable != null)
-                {
-                    m_currentSettings.ActiveListVariable.OnChanged += OnServerVariableChange;
-                }
-
-                if (m_currentSettings.WaitingListVariable != null)
-                {
-                    m_currentSettings.WaitingListVariable.OnChanged += OnServerVariableChange;
-                }
+                HookServerVariables();
 
                 // Fills the lists at once, without waiting for the first server change.
                 OnServerVariableChange();
@@ -289,6 +281,8 @@ namespace GARRAREX.UI.Panels
             base.OnBeforeShow(showAnimation);
         }
 
+        #region Private Methods
+
         private void HookServerVariables()
         {
             UnhookServerVariables();
@@ -311,8 +305,6 @@ namespace GARRAREX.UI.Panels
             if (m_currentSettings.WaitingListVariable != null)
                 m_currentSettings.WaitingListVariable.OnChanged -= OnServerVariableChange;
         }
-
-        #region Private Methods
 
         private void OnServerVariableChange()
         {

@@ -242,12 +242,8 @@ namespace GARRAREX.UI.Panels
 				{
 					continue;
 				}
-				string foundTextHex;
-				string foundIconHex;
-				DictionaryExtension.GetValidEntry(colour, "timer_text_colour", out foundTextHex);
-				DictionaryExtension.GetValidEntry(colour, "timer_icon_colour", out foundIconHex);
-				if (foundTextHex != null) { timerTextColourHex = foundTextHex; }
-				if (foundIconHex != null) { timerIconColourHex = foundIconHex; }
+				DictionaryExtension.GetValidEntry(colour, "timer_text_colour", out timerTextColourHex, timerTextColourHex);
+				DictionaryExtension.GetValidEntry(colour, "timer_icon_colour", out timerIconColourHex, timerIconColourHex);
 			}
 
 			// from the hex codes (if present), correct the original colours

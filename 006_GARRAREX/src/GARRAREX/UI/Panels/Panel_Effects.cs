@@ -326,7 +326,9 @@ public class Panel_Effects : Panel
         
         // Each spawned icon's TimedMonoObject.OnComplete calls task.Increment; the callback is
         // handed to the task along with the icon count.
-        Task task = new Task(total + ((type == eSpawnType.XP || type == eSpawnType.MINIGAME_XP) && amount % total > 0 ? 1 : 0), callback);
+        // Only XP spawns one more icon for what the even split leaves over.
+        int remaining = (type == eSpawnType.XP || type == eSpawnType.MINIGAME_XP) ? amount % total : 0;
+        Task task = new Task(total + (remaining > 0 ? 1 : 0), callback);
 
         for ( int i = 0; i < total; ++i )
         {
@@ -340,15 +342,10 @@ public class Panel_Effects : Panel
             yield return SpawnEffect( task, direction, type, sPos, fPos, setup, spawnText );
         }
 
-        if (type == eSpawnType.XP || type == eSpawnType.MINIGAME_XP)
+        if (remaining > 0)
         {
-            int remaining = amount % total;
-
-            if (remaining > 0)
-            {
-                string remainingText = "+" + remaining + "Xp";
-                yield return SpawnEffect( task, direction, type, sPos, fPos, setup, remainingText );
-            }
+            string remainingText = "+" + remaining + "Xp";
+            yield return SpawnEffect( task, direction, type, sPos, fPos, setup, remainingText );
         }
 
         if (playAudio)

@@ -66,9 +66,6 @@ namespace GARRAREX.UI.Panels
 
         public void GenerateList(ContestGroup contestGroup)
         {
-            // The cell list is replaced before the empty check, so RefreshCells still runs on a
-            // null or empty group. In that case the title and description keep their previous
-            // text.
             if (m_Cells != null)
             {
                 for (int i = 0; i < m_Cells.Count; i++)
@@ -79,6 +76,9 @@ namespace GARRAREX.UI.Panels
                     }
                 }
             }
+            // The cell list is replaced before the empty check, so RefreshCells still runs on a
+            // null or empty group. In that case the title and description keep their previous
+            // text.
             m_Cells = new List<Button_FashionContest>();
             if (contestGroup == null || contestGroup.ContestList == null || contestGroup.ContestList.Count <= 0)
             {

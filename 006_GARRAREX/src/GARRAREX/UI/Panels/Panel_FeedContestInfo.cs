@@ -34,7 +34,7 @@ namespace GARRAREX.UI.Panels
         
         private System.Action m_CloseCallback; // call back to clear to stop close register bug 
 
-        private bool m_HasCheckedScrollPos; // Whether the scroll position has been reset once
+        private bool m_HasCheckedScrollPos; // Whether the latest scroll reset has run
 
         protected override void Awake()
         {
@@ -62,7 +62,8 @@ namespace GARRAREX.UI.Panels
             // pop-up while it is active.
             Services.ApplicationBackHandler.RegisterBackDelegate(gameObject, OnBtnBack);
 
-            // Enable schedules the reset here only while one is pending. Other resets come from Initialise.
+            // Enable schedules the reset here only while one is pending. Other resets come from
+            // Initialise.
             if (!m_HasCheckedScrollPos)
             {
                 StartCoroutine(DelayedScrollReset());

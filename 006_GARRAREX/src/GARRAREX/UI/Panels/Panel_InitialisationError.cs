@@ -153,8 +153,8 @@ namespace GARRAREX.UI.Panels
 
         private void DidPressBackButton()
         {
-            // The label exists from Awake even while hidden, so its text is used only once it is shown,
-            // for example "Panel_InitialisationError_" followed by that text.
+            // The label exists from Awake even while hidden, so its text is used only once it is
+            // shown, for example "Panel_InitialisationError_" followed by that text.
             if (m_ErrorCode != null && m_ErrorCode.gameObject.activeSelf && !string.IsNullOrEmpty(m_ErrorCode.text))
             {
                 Services.Broadcaster.SendStateEvent(ZString.Format("Panel_InitialisationError_{0}", m_ErrorCode.text));

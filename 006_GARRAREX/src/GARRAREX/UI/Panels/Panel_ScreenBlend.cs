@@ -130,9 +130,9 @@ namespace GARRAREX.UI.Panels
                     
                     camera.Render();
                     RenderTexture.active = renderTexture;
+                    DestroyTexture();
                     // The captured texture is owned here and freed by DestroyTexture, which
                     // OnDestroy also calls.
-                    DestroyTexture();
                     m_BlendTexture = new Texture2D(width, height, TextureFormat.RGB24, false);
                     m_BlendTexture.ReadPixels(new Rect(0, 0, width, height), 0, 0);
                     m_BlendTexture.Apply();

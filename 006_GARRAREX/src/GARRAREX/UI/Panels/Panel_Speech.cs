@@ -314,9 +314,9 @@ namespace GARRAREX.UI.Panels
                 StartCoroutine(LoadMiscIconRoutine(data.MiscIconURL));
             }
 
-            // Text width is the body width, minus every layout group's horizontal padding and
-            // minus each visible or requested side element plus one spacing. Example: body 800, two groups
-            // padded 20+20 each, stream 60 with spacing 10: 800-40-40-70 = 650.
+            // Text width is the body width, minus every layout group's horizontal padding and minus
+            // each visible or requested side element plus one spacing. Example: body 800, two
+            // groups padded 20+20 each, stream 60 with spacing 10: 800-40-40-70 = 650.
             float maxWidth = m_BodyRect.rect.width;
 
             for (int i = 0; i < m_LayoutGroups.Length; i++)
@@ -590,7 +590,8 @@ namespace GARRAREX.UI.Panels
         }
 
         /// <summary>
-        /// This is also the back-key handler. The decline callback runs before Dismiss.
+        /// This is also the back-key handler. The decline callback runs before Dismiss, unless it
+        /// is also the dismiss callback, which Dismiss runs.
         /// </summary>
         public void OnDecline()
         {

@@ -106,10 +106,7 @@ namespace GARRAREX.UI.Settings
             // Turning on New Message alert is the equivalent of turning on SFX.
             if (val && !LifeSettings.SFX)
             {
-                LifeSettings.SFX = true;
-                Services.AudioManager.SetSFX(true);
-                // val is true here, so the SFX cell is redrawn as on.
-                UpdateScrollerCellValue("Settings_SFX", val);
+                OnSFXChange(true);
             }
             
         }

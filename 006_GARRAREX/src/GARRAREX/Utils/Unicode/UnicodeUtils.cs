@@ -48,18 +48,8 @@ namespace GARRAREX.Utils.Unicode
 			
 			for(int i = 0; i < text.Length; i++)
 			{
-				int value;
-				if(i + 1 < text.Length && Char.IsSurrogatePair(text[i], text[i + 1]))
-				{
-					value = SurrogatePairToInt(text[i], text[i + 1]);
-					m_StringBuilder.Append(ZString.Format("\\u{0:X4}\\u{1:X4}", (int)text[i], (int)text[i + 1]));
-					i++;
-					continue;
-				}
-				else
-				{
-					value = text[i];
-				}
+				// A character outside the basic plane is written as its two surrogate halves.
+				int value = text[i];
 				
 				// When set, space, LF and CR are kept as they are.
 				if(escapeWhiteSpaces)

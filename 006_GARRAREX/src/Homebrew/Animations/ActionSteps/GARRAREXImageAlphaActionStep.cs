@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Globalization;
 using DG.Tweening;
 using DG.Tweening.Core;
 using UnityEngine;
@@ -48,13 +46,13 @@ namespace Homebrew.Animations.ActionSteps
         }
         protected override void StartEndValues(object startValue, object endValue)
         {
-            m_StartValue = float.Parse(Convert.ToString(startValue, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
-            m_EndValue = float.Parse(Convert.ToString(endValue, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+            m_StartValue = Parse(startValue);
+            m_EndValue = Parse(endValue);
         }
         protected override Tween GetTween(object endValue, float duration)
         {
             // Accepts boxed numbers or strings via ToString, parsed with the invariant culture.
-            float newVal = float.Parse(Convert.ToString(endValue, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+            float newVal = Parse(endValue);
             LogService.Log("GetTween duration " + duration + " Val " + endValue);
             return DOTween.ToAlpha(() => m_Color, x => { m_Color = x; m_ImageComponent.color = m_Color;}, newVal, duration);
         }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 
@@ -48,11 +47,6 @@ namespace Homebrew.Animations.ActionSteps
         protected override Tween GetTween(object endValue, float duration)
         {
             return DOTween.To(() => m_CanvasGroup.alpha, x => m_CanvasGroup.alpha = x, Parse(endValue), duration);
-        }
-
-        private static float Parse(object value)
-        {
-            return float.Parse(System.Convert.ToString(value, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
         }
     }
 }

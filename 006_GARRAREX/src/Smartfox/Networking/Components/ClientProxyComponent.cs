@@ -96,8 +96,6 @@ namespace Smartfox.Networking.Components
 	    private float m_previousDutch;
 	    private bool m_HasOriginalLens;
 	    
-	    // wait for camera lookat coroutine
-	    private IEnumerator m_WaitForCameraLookAtCoroutine;
 	    private readonly List<IEnumerator> m_PendingCameraLookAtWaits = new List<IEnumerator>();
         
 #pragma warning disable CS0649
@@ -279,9 +277,9 @@ namespace Smartfox.Networking.Components
 		    // wait is stored, so a leave can stop them.
 		    if (action.m_Params.GetValidEntry("complete_ref", out string completeRef))
 		    {
-			    m_WaitForCameraLookAtCoroutine = WaitForCameraLookAt(camManager, completeRef, simpleCinematicCamera);
-			    m_PendingCameraLookAtWaits.Add(m_WaitForCameraLookAtCoroutine);
-			    StartCoroutine(m_WaitForCameraLookAtCoroutine);
+			    var wait = WaitForCameraLookAt(camManager, completeRef, simpleCinematicCamera);
+			    m_PendingCameraLookAtWaits.Add(wait);
+			    StartCoroutine(wait);
 		    }
 	    }
 
@@ -321,11 +319,6 @@ namespace Smartfox.Networking.Components
 	    {
 		    // Stopping the pending wait keeps a "complete_ref" notification from being sent after
 		    // the look-at has already ended.
-		    if (m_WaitForCameraLookAtCoroutine != null)
-		    {
-			    StopCoroutine(m_WaitForCameraLookAtCoroutine);
-			    m_WaitForCameraLookAtCoroutine = null;
-		    }
 		    foreach (var pendingWait in m_PendingCameraLookAtWaits)
 		    {
 			    StopCoroutine(pendingWait);
