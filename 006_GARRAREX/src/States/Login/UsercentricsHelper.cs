@@ -246,8 +246,11 @@ namespace States.Login
                     LogService.LogError("Could not find corresponding service key to " + item.dataProcessor + " : " + item.templateId + ", is this integrated correctly?");
                     continue;
                 }
-                // Every known template in the inbound list must also be in currentItems. Otherwise
-                // First throws InvalidOperationException.
+                // A known template in the inbound list that is not in currentItems is skipped.
+                if (currentItems.All(x => x.templateId != item.templateId))
+                {
+                    continue;
+                }
                 var current = currentItems.First(x => x.templateId == item.templateId);
                 var newValue = inboundChanges.First(x => x.templateId == item.templateId);
                 // For a template ID listed more than once in ServiceKeys, the first tuple's Item3
