@@ -208,6 +208,7 @@ namespace States.Marketplace
             m_CameraPickerType = BaseItemPickerData.PickerType.None;
             AdjustableEvents(false);
             OneShotEvents(false);
+            MaintenanceMonitor.MaintenanceStatusChangedEventHandler -= OnMaintenance;
 
             if (_panelMarketplace != null)
                 UIManager.Pop(_panelMarketplace, true);
@@ -519,8 +520,14 @@ namespace States.Marketplace
             ResetCamera();
             // Re-reads the screen size every CameraResetDelay seconds (2). The callback re-arms
             // the timer, so it keeps running until OnExit stops it.
+            if (_timer != null)
+            {
+                _timer.Stop();
+                _timer.Remove();
+            }
             _timer = new Brivator.Timer(CameraResetDelay, OnScreenRecheck);
             _timer.Start();
+            OneShotEvents(false);
             OneShotEvents(true);
         }
 
