@@ -28,7 +28,7 @@ namespace States.Shop.External
                 ShowUpdateShippingAddressFailedPopup();
             }
 
-            if (!returnVal.HasValue)
+            if (result.StatusCode == 200 && !returnVal.HasValue)
             {
                 ShowUpdateShippingAddressFailedPopup();
             }
@@ -65,7 +65,7 @@ namespace States.Shop.External
                 ShowPrepareOrderFailedPopup();
             }
 
-            if (!returnVal.HasValue)
+            if (result.StatusCode == 200 && !returnVal.HasValue)
             {
                 ShowPrepareOrderFailedPopup();
             }
