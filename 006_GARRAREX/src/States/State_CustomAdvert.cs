@@ -348,7 +348,7 @@ namespace States
             // packs are initialised.
             while (waitForStoreCount < 60)
             {
-                if (Services.StoreFront.IsCoinPacksInitialised())
+                if (_continueFetchingIap && Services.StoreFront.IsCoinPacksInitialised())
                 {
                     _iapData = Services.StoreFront.FindViaUniqueID(uniqueID);
                     break;
