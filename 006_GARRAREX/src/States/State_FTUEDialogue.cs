@@ -36,6 +36,8 @@ namespace States
 
             private const string IdKey = "State_FTUEDialogue";
 
+            private int _entryVersion;
+
             public State_FTUEDialogue()
             {
                 Id = IdKey;
@@ -57,7 +59,12 @@ namespace States
             {
                 //stops wall street panel transition being cancelled by loading screen
                 //paying for gold cube in wall street. loading screen pops out on purchase
+                int entry = ++_entryVersion;
                 await UniTask.WaitUntil(() => !UIManager.IsActive<Panel_LoadingScreen>());
+                if (entry != _entryVersion)
+                {
+                    return;
+                }
 
                 // Null when AttachData received no object or an object of another type.
                 if (StateData == null)
@@ -118,6 +125,8 @@ namespace States
 
             protected override void OnExit()
             {
+                _entryVersion++;
+
                 //deregister android back call
                 if (!ReferenceEquals(Panel, null))
                 {
