@@ -69,7 +69,11 @@ public class SuggestedUsernames {
 			}
 		}
 
-		if (m_PendingUsernameCallback != null || !PendingRequest) {
+		if (!PendingRequest) {
+			FetchUsernames();
+		}
+
+		if (m_PendingUsernameCallback != null && m_PendingUsernameCallback != callback) {
 			LogError("TryGetUsername - There is a pending callback, waiting for a response from the backend");
 			return false;
 		}
@@ -110,11 +114,14 @@ public class SuggestedUsernames {
 		}
 		else {
 			ServiceError = true;
-			m_PendingUsernameCallback?.Invoke(null);
+			var callback = m_PendingUsernameCallback;
+			m_PendingUsernameCallback = null;
+			callback?.Invoke(null);
 		}
 	}
 
 	public static bool AlreadyValidated(string username, out UsernameData usernameData) {
-		return m_SuggestedUsernameLookup.TryGetValue(username, out usernameData);
+		usernameData = null;
+		return m_SuggestedUsernameLookup != null && m_SuggestedUsernameLookup.TryGetValue(username, out usernameData);
 	}
 }
