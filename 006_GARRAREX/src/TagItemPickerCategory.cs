@@ -145,8 +145,8 @@ public class TagItemPickerCategory : ItemPickerCategory
             // Fallback tops the result up to extraApartments items in total, never beyond it.
             // Example: extraApartments 5, 2 tagged items, 7 untagged items gives 5 kept fallbacks,
             // needs 5, and 3 fallbacks added for 5 in total. Since needs never exceeds
-            // fallBackItems.Count, placed stays in range.
-            var needs = Math.Min(count, fallBackItems.Count);
+            // result.Count plus fallBackItems.Count, placed stays in range.
+            var needs = Math.Min(count, result.Count + fallBackItems.Count);
             var placed = 0;
             while (result.Count < needs)
             {
