@@ -120,7 +120,7 @@ public class TapjoyHandler : IConditionalService
         if (UsercentricsHelper.HasConsented(UsercentricsHelper.ConsentedServiceEnum.tapjoy))
         {
             LogService.Log(Logs, "[Tapjoy] User has provided consent to behavioural advertising.");
-            TJPrivacyPolicy.GetPrivacyPolicy().SetUserConsent(TJStatus.FALSE);
+            TJPrivacyPolicy.GetPrivacyPolicy().SetUserConsent(TJStatus.TRUE);
 
             Usercentrics.Instance.GetTCFData(new UnityAction<TCFData>((tcfData) => LogService.Log(Logs,"TCF Data: " + tcfData)));
         }
