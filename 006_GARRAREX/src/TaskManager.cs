@@ -419,7 +419,7 @@ public static class TaskManager
                 break;
             case eDuplicateState.Last:
 
-                if (m_DupeIdList[taskId].Last() == key)
+                if (m_DupeIdList[taskId].LastOrDefault() == key)
                     return true;
 
                 break;
@@ -448,7 +448,7 @@ public static class TaskManager
 
     /// <summary>
     /// Tasks are matched by task_id and updated in place, so existing Task objects and their view
-    /// state survive a refresh. Tasks the server no longer lists are dropped at the end.
+    /// state survive a refresh. Tasks the server no longer lists are dropped before the change event.
     /// </summary>
     private static void ProcessDailyTasks(Dictionary<string, object> data)
     {
@@ -483,6 +483,8 @@ public static class TaskManager
             DailyTaskMainTask.Deserialize(mainTaskData);
         }
 
+        DailyTasks.RemoveIf(task2 => !retrievedIds.Contains(task2.Id));
+
         OnDailyTasksChanged.AttemptInvoke();
 
         // Reading RecentlyBecameComplete inside the filter clears it, so each completion event
@@ -492,7 +494,6 @@ public static class TaskManager
             OnDailyTasksComplete.AttemptInvoke(task);
         }
 
-        DailyTasks.RemoveIf(task2 => !retrievedIds.Contains(task2.Id));
         // This runs after pruning so that removed tasks cannot set the expiry timer.
         ProcessExpiringTasks();
     }
@@ -505,7 +506,9 @@ public static class TaskManager
     private static void ProcessExpiringTasks()
     {
         NextExpiringTask = null;
+        CancelExpireCheckToken?.Cancel();
         CancelExpireCheckToken?.Dispose();
+        CancelExpireCheckToken = null;
 
         foreach (var task in DailyTasks)
         {
