@@ -73,6 +73,8 @@ namespace UI.Framework
                 if (_lockOwnerMap.TryGetValue(lockItem, out var lockOwnerList))
                 {
                     lockOwnerList.Add(owner);
+                    if (lockItem == Fullscreen) SetLocks(FullscreenLocks, owner);
+                    else if (lockItem == Hud) SetLocks(HudLocks, owner);
                 }
                 else
                 {
@@ -122,7 +124,7 @@ namespace UI.Framework
             var returnLocks = new HashSet<string>();
             foreach (string lockItem in lockList)
             {
-                if (lockItem.StartsWith(AvakinInteraction) || lockItem.StartsWith(SidebarFront) || lockItem.StartsWith(TopBarButton))
+                if ((lockItem.StartsWith(AvakinInteraction) || lockItem.StartsWith(SidebarFront) || lockItem.StartsWith(TopBarButton)) && !lockItem.StartsWith("sidebar_front_"))
                 {
                     string[] paramList = lockItem.Split(':', StringSplitOptions.RemoveEmptyEntries);
                     if (paramList.Length >= 2)
@@ -189,6 +191,8 @@ namespace UI.Framework
                                 break;
                         }
                     }
+                    else if (lockItem == Fullscreen) UnsetLocks(FullscreenLocks, owner);
+                    else if (lockItem == Hud) UnsetLocks(HudLocks, owner);
                 }
             }
         }
