@@ -12,7 +12,7 @@ namespace UI.Framework
     {
         public void Lock(string owner, bool hideLiveAvatar = false)
         {
-            _owners.Add(owner);
+            if (!_owners.Add(owner)) return;
             // Returns when another owner already holds the lock, so a later hideLiveAvatar value
             // has no effect.
             if (_owners.Count > 1) return;
