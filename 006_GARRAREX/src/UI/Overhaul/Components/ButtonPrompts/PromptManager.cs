@@ -150,8 +150,8 @@ namespace UI.Overhaul.Components.ButtonPrompts
                 case PromptType.Move_Right: return new ValueTuple<KeyCode, string>( dKeyCode, "MoveRight");
                 case PromptType.Run_Walk_Toggle: return new Pair(KeyCode.LeftShift, "RunWalkToggle");
                 
-                case PromptType.Rotate_Camera_Left: return new Pair(KeyCode.RightArrow, "RotateCameraLeft");
-                case PromptType.Rotate_Camera_Right: return new Pair(KeyCode.LeftArrow, "RotateCameraRight");
+                case PromptType.Rotate_Camera_Left: return new Pair(KeyCode.LeftArrow, "RotateCameraLeft");
+                case PromptType.Rotate_Camera_Right: return new Pair(KeyCode.RightArrow, "RotateCameraRight");
                 case PromptType.Tilt_Camera_Up: return new Pair(KeyCode.UpArrow, "TiltCameraUp");
                 case PromptType.Tilt_Camera_Down: return new Pair(KeyCode.DownArrow, "TiltCameraDown");
                 case PromptType.Zoom_In: return new Pair(KeyCode.PageUp, "ZoomIn");
