@@ -147,7 +147,7 @@ namespace UI.Overhaul.Panel.CountdownTimer
         {
             // Each new second restarts the animation. The old sequence is killed without jumping
             // to its end.
-            DOTween.Kill(_animationSequence, false);
+            _animationSequence?.Kill(false);
 
             // With fade-out, alpha goes from 1 to 0; otherwise it goes from 0 to 1.
             float fromAlpha  = _animationFadeOut ? 1f : 0f;
@@ -272,7 +272,7 @@ namespace UI.Overhaul.Panel.CountdownTimer
             }
             
             DOTween.Kill(timerText);
-            DOTween.Kill(_animationSequence);
+            _animationSequence?.Kill();
         }
     }
 }
