@@ -25,6 +25,7 @@ namespace Ugc.Dynamic
         private readonly Dictionary<string, object> _scale;
         private readonly Dictionary<string, object> _translate;
         private readonly DataPathTracker _dataPathTracker = new();
+        private readonly HashSet<string> _changedDataPaths = new();
         private Action _notifyRebuild;
 
         public DynamicMaterial(string materialId, IReadOnlyDictionary<string, object> material, string itemId, ICollection<AttributeBinding> attributeBindings, Action notifyRebuild)
@@ -116,15 +117,15 @@ namespace Ugc.Dynamic
             switch (valueRaw)
             {
                 case float floatValue:
-                    target.Add(attribute, floatValue);
+                    target[attribute] = floatValue;
                     break;
 
                 case int intValue:
-                    target.Add(attribute, intValue);
+                    target[attribute] = intValue;
                     break;
 
                 case double doubleValue:
-                    target.Add(attribute, doubleValue);
+                    target[attribute] = doubleValue;
                     break;
 
                 case string dataPath when Homebrew.Core.Utils.ValidDataPath(dataPath):
@@ -148,6 +149,7 @@ namespace Ugc.Dynamic
         /// </summary>
         private void OnChange(DataEvent dataEvent, string avakinId, string bucketName, string attribute, string dataPath, string contextId, object value)
         {
+            var changed = true;
             if (value == null)
             {
                 switch (contextId)
@@ -178,7 +180,8 @@ namespace Ugc.Dynamic
                 switch (contextId)
                 {
                     case TextureAttribute:
-                        if (value is not string valueString || _base.TryGetValue(TextureAttribute, out var lastTexture) && lastTexture.ToString() == valueString) return;
+                        if (value is not string valueString) return;
+                        if (_base.TryGetValue(TextureAttribute, out var lastTexture) && lastTexture.ToString() == valueString) { changed = false; break; }
                         _base[TextureAttribute] = valueString;
                         break;
 
@@ -186,22 +189,26 @@ namespace Ugc.Dynamic
                         // Convert.ToSingle lets a stored int or double literal be compared with
                         // the incoming float. A bound value that is not a float returns early and
                         // is not counted.
-                        if (value is not float floatScaleValue || _scale.TryGetValue(attribute, out var lastScale) && Math.Abs(Convert.ToSingle(lastScale) - floatScaleValue) < float.Epsilon) return;
+                        if (value is not float floatScaleValue) return;
+                        if (_scale.TryGetValue(attribute, out var lastScale) && Math.Abs(Convert.ToSingle(lastScale) - floatScaleValue) < float.Epsilon) { changed = false; break; }
                         _scale[attribute] = floatScaleValue;
                         break;
 
                     case TranslateAttribute:
-                        if (value is not float floatTranslateValue || _translate.TryGetValue(attribute, out var lastTranslate) && Math.Abs(Convert.ToSingle(lastTranslate) - floatTranslateValue) < float.Epsilon) return;
+                        if (value is not float floatTranslateValue) return;
+                        if (_translate.TryGetValue(attribute, out var lastTranslate) && Math.Abs(Convert.ToSingle(lastTranslate) - floatTranslateValue) < float.Epsilon) { changed = false; break; }
                         _translate[attribute] = floatTranslateValue;
                         break;
 
                     case RotationAttribute:
-                        if (value is not float floatRotValue || _base.TryGetValue(RotationAttribute, out var lastRot) && Math.Abs(Convert.ToSingle(lastRot) - floatRotValue) < float.Epsilon) return;
+                        if (value is not float floatRotValue) return;
+                        if (_base.TryGetValue(RotationAttribute, out var lastRot) && Math.Abs(Convert.ToSingle(lastRot) - floatRotValue) < float.Epsilon) { changed = false; break; }
                         _base[RotationAttribute] = floatRotValue;
                         break;
 
                     case ColourTintAttribute:
-                        if (value is not string textValue || _base.TryGetValue(ColourTintAttribute, out var lastColourTint) && lastColourTint.ToString() == textValue) return;
+                        if (value is not string textValue) return;
+                        if (_base.TryGetValue(ColourTintAttribute, out var lastColourTint) && lastColourTint.ToString() == textValue) { changed = false; break; }
                         _base[ColourTintAttribute] = textValue;
                         break;
 
@@ -213,7 +220,8 @@ namespace Ugc.Dynamic
             // A rebuild happens only when every binding on this path has reported since the last
             // reset. For example, if scale x and y are bound to one path, Track runs twice. The
             // first callback then returns false, and the second returns true and resets.
-            if (_dataPathTracker.Found(dataPath))
+            if (changed) _changedDataPaths.Add(Homebrew.Core.Utils.CleanDataPath(dataPath));
+            if (_dataPathTracker.Found(dataPath) && _changedDataPaths.Remove(Homebrew.Core.Utils.CleanDataPath(dataPath)))
             {
                 _notifyRebuild?.Invoke();
             }
