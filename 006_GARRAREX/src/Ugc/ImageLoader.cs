@@ -61,6 +61,11 @@ namespace Ugc
 			}
 			if (_image == null)
 			{
+				if (_isLoading)
+				{
+					_loadCallbacks += onFinishedCallback;
+					return;
+				}
 				LoadImage(onFinishedCallback);
 				return;
 			}
@@ -72,18 +77,30 @@ namespace Ugc
 			// The placeholder URL is never fetched. The callback fires with the image still unset.
 			if (Url != "avacraft://placeholder")
 			{
+				_isLoading = true;
+				_loadCallbacks = callback;
 				Services.ResourceManager.Get(Url, _imageOptions, result =>
 				{
+					_isLoading = false;
 					if (result.IsSuccess)
 					{
-						_image = result.Get();
-						_image.wrapMode = TextureWrapMode.Clamp;
+						if (_owners.Count > 0)
+						{
+							_image = result.Get();
+							_image.wrapMode = TextureWrapMode.Clamp;
+						}
+						else
+						{
+							Services.ResourceManager.Unload(result.Get());
+						}
 					}
 					else
 					{
 						LogService.LogError(ZString.Format("Unable to load image '{0}'. Falling back to default.", Url));
 					}
-					callback.AttemptInvoke();
+					var callbacks = _loadCallbacks;
+					_loadCallbacks = null;
+					callbacks.AttemptInvoke();
 				});
 			}
 			else
@@ -135,5 +152,7 @@ namespace Ugc
 		}
 		
 		private Texture2D _image;
+		private bool _isLoading;
+		private Action _loadCallbacks;
 	}
 }
