@@ -65,7 +65,7 @@ namespace Ugc.Marketplace
             foreach (var marketplaceItem in marketplaceItems)
             {
                 // Extract the item metadata from the JSON blob
-                var itemMetadataBlob = marketplaceItem["metadata_blob"] as string;
+                var itemMetadataBlob = marketplaceItem.TryGetValue("metadata_blob", out var metadataBlobValue) ? metadataBlobValue as string : null;
                 if (itemMetadataBlob == null) continue;
                 
                 // Parse the item metadata JSON blob
