@@ -92,9 +92,9 @@ namespace Ugc.Marketplace
             "{\"Id\": \"Dress_M\",\"Key\": \"SHOPTYPE_dress\",\"Keys\":[\"DressParty_M\",\"DressEvening_M\",\"SubAll_M\"],\"Type\": \"3\",\"Gender\": 2}," +
             "{\"Id\": \"DressParty_M\",\"Key\": \"SHOPSUBTYPE_party\",\"Type\": \"3\"}," +
             "{\"Id\": \"DressEvening_M\",\"Key\": \"SHOPSUBTYPE_evening\",\"Type\": \"3\"}," +
-            "{\"Id\": \"Outfit_M\",\"Key\": \"SHOPTYPE_outfit\",\"Keys\":[\"OutfitStyledOutfits_M\",\"SubAll\"],\"Type\": \"3\"}," +
+            "{\"Id\": \"Outfit_M\",\"Key\": \"SHOPTYPE_outfit\",\"Keys\":[\"OutfitStyledOutfits_M\",\"SubAll_M\"],\"Type\": \"3\"}," +
             "{\"Id\": \"OutfitStyledOutfits_M\",\"Key\": \"SHOPSUBTYPE_styled_outfits\",\"Type\": \"3\"}," +
-            "{\"Id\": \"Top_M\",\"Key\": \"SHOPTYPE_top\",\"Keys\":[\"TopJacket_M\",\"TopSweater_M\",\"TopTShirts_M\",\"TopShirts_M\",\"TopCroppedTop_M\",\"SubAll\"],\"Type\": \"3\"}," +
+            "{\"Id\": \"Top_M\",\"Key\": \"SHOPTYPE_top\",\"Keys\":[\"TopJacket_M\",\"TopSweater_M\",\"TopTShirts_M\",\"TopShirts_M\",\"TopCroppedTop_M\",\"SubAll_M\"],\"Type\": \"3\"}," +
             "{\"Id\":\"TopJacket_M\",\"Key\":\"SHOPSUBTYPE_jacket\",\"Type\":\"3\"},"+
             "{\"Id\":\"TopSweater_M\",\"Key\": \"SHOPSUBTYPE_sweater\",\"Type\": \"3\"}," +
             "{\"Id\": \"TopTShirts_M\",\"Key\": \"SHOPSUBTYPE_t_shirt\",\"Type\": \"3\"}," +
@@ -106,7 +106,7 @@ namespace Ugc.Marketplace
             "{\"Id\":\"BottomsShorts_M\",\"Key\":\"SHOPSUBTYPE_shorts\",\"Type\":\"3\"}," +
             "{\"Id\": \"BottomsTrousers_M\",\"Key\": \"SHOPSUBTYPE_trousers\",\"Type\": \"3\"}," +
             "{\"Id\":\"Swimwear_M\",\"Key\":\"SHOPTYPE_swimwear\",\"Type\":\"3\",\"AltIcon\":true}," +
-            "{\"Id\": \"Accessory_M\",\"Key\": \"SHOPTYPE_accessory\",\"Keys\":[\"AccessoryWings_M\",\"SubAll\"],\"Type\": \"3\"}," +
+            "{\"Id\": \"Accessory_M\",\"Key\": \"SHOPTYPE_accessory\",\"Keys\":[\"AccessoryWings_M\",\"SubAll_M\"],\"Type\": \"3\"}," +
             "{\"Id\": \"AccessoryWings_M\",\"Key\": \"SHOPSUBTYPE_wings\",\"Type\": \"3\"}" +
             "]}";
         
@@ -259,7 +259,10 @@ namespace Ugc.Marketplace
             await UniTask.SwitchToThreadPool();
             var responseDict = await FetchMarketplaceItems(tags, sortState, itemPageLimit, itemPageOffset);
             if (responseDict == null)
+            {
+                await UniTask.SwitchToMainThread();
                 return _items;
+            }
 
             // Pull out the item total from the response before we get the item data, it may exceed the local item limit (i.e. every page button needs to be 'render-able')
             if (responseDict.TryGetValue("result_total", out var responseItemTotal))
