@@ -117,6 +117,7 @@ namespace Ugc
                 // GetResult is valid here because WhenAll has completed and the tasks were
                 // preserved.
                 var ugcItem = ugcTask.GetAwaiter().GetResult();
+                if (ugcItem == null) continue;
                 await ugcItem.AwaitBundleLoading();
 
                 var bundleBytes = await ugcItem.TemplateVariant.Bundle.GetBytes();
