@@ -375,6 +375,7 @@ namespace Ugc
                 tasks.Add(task);
             }
             await UniTask.WhenAll(tasks);
+            await UniTask.SwitchToMainThread();
             Services.User.UpdateInventoryItems(_ownedItemIds);
             
             var hasRemovedItems = false;
