@@ -91,6 +91,11 @@ namespace Ugc
             {
                 foreach (var itemId in itemIds)
                 {
+                    if (IsHeldByOtherAvakin(avakinId, itemId))
+                    {
+                        continue;
+                    }
+
                     // A temp id sits in either the applied map or the disposable cache, so the
                     // disposable cache is only tried when the applied map had no entry.
                     if (!_appliedItems.Remove(itemId))
@@ -103,11 +108,29 @@ namespace Ugc
             _avakinTempItems.Remove(avakinId);
         }
 
+        private bool IsHeldByOtherAvakin(string avakinId, string itemId)
+        {
+            foreach (var pair in _avakinTempItems)
+            {
+                if (pair.Key != avakinId && pair.Value.Contains(itemId))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
         public void RemoveTempItem(string avakinId, string itemId)
         {
             if (_avakinTempItems.TryGetValue(avakinId, out var itemIds))
             {
                 itemIds.Remove(itemId);
+
+                if (IsHeldByOtherAvakin(avakinId, itemId))
+                {
+                    return;
+                }
 
                 if (!_appliedItems.Remove(itemId))
                 {
