@@ -25,6 +25,7 @@ namespace Ugc
 
         private readonly Dictionary<string, OutfitType> _outfitIds = new Dictionary<string, OutfitType>();
         private readonly Dictionary<string, DynamicItem> _dynamicItems = new Dictionary<string, DynamicItem>();
+        private readonly Dictionary<string, string> _dynamicItemOutfits = new Dictionary<string, string>();
         private readonly Dictionary<string, OutfitDefinition> _outfitDefinitions = new Dictionary<string, OutfitDefinition>();
         private readonly Dictionary<string, AttributeBinding> _outfitBindings = new Dictionary<string, AttributeBinding>();
 
@@ -68,6 +69,7 @@ namespace Ugc
                 dynamicItem.Destroy();
             }
             _dynamicItems.Clear();
+            _dynamicItemOutfits.Clear();
 
             _dataWatcher?.Destroy();
         }
@@ -104,6 +106,28 @@ namespace Ugc
             if (_outfitBindings.TryGetValue(outfitId, out var attributeBinding))
             {
                 _dataWatcher.RemoveAttributeBinding(attributeBinding);
+            }
+        }
+
+        private void RemoveDynamicItems(string outfitId)
+        {
+            var itemIds = new List<string>();
+            foreach (var kvp in _dynamicItemOutfits)
+            {
+                if (kvp.Value == outfitId)
+                {
+                    itemIds.Add(kvp.Key);
+                }
+            }
+            foreach (var itemId in itemIds)
+            {
+                _dynamicItemOutfits.Remove(itemId);
+                if (_dynamicItems.TryGetValue(itemId, out var dynamicItem))
+                {
+                    _dataWatcher.RemoveAttributeBindings(dynamicItem.GetAttributeBindings());
+                    dynamicItem.Destroy();
+                    _dynamicItems.Remove(itemId);
+                }
             }
         }
 
@@ -276,6 +300,7 @@ namespace Ugc
                         }
 
                         _dynamicItems[dynamicItemId] = dynamicItem;
+                        _dynamicItemOutfits[dynamicItemId] = outfitId;
 
                         _dataWatcher.AddAttributeBindings(dynamicItem.GetAttributeBindings());
 
@@ -422,6 +447,7 @@ namespace Ugc
                             _dataWatcher.RemoveAttributeBinding(outfitBinding);
                             _outfitBindings.Remove(outfitId);
                         }
+                        RemoveDynamicItems(outfitId);
                     }
                 }
             }
@@ -429,6 +455,10 @@ namespace Ugc
 
         public void HideUnderwear(bool state)
         {
+            if (!CheckReady(nameof(HideUnderwear)))
+            {
+                return;
+            }
             _avakinController.HideUnderwear(state);
         }
 
@@ -452,7 +482,7 @@ namespace Ugc
         {
             if (attribute == HideUnderwearAttribute && value is bool toggleUnderwear)
             {
-                _avakinController.HideUnderwear(toggleUnderwear);
+                HideUnderwear(toggleUnderwear);
             }
         }
 
