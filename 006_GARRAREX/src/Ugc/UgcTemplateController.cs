@@ -117,6 +117,8 @@ namespace Ugc
 							ZString.Format(
 								"UGC Template Controller - Failed to fetch template lookup from Golem with status '{0}', code '{1}' url '{2}' and error: '{3}'",
 								request.ResponseStatus, request.StatusCode, request.API, request.ExtractResponseErrors()));
+						await UniTask.SwitchToMainThread();
+						_initState = InitState.Finished;
 						break;
 					}
 
@@ -215,6 +217,7 @@ namespace Ugc
 			// This could happen whilst we have been awaiting.
 			if (_templateVariants.TryGetValue(templateUrls.Variant, out templateVariant))
 			{
+				templateVariantArchive.Dispose();
 				return templateVariant;
 			}
 
@@ -228,6 +231,7 @@ namespace Ugc
 					LogService.LogError(
 						ZString.Format("UGC Template Controller - Failed to download template set '{0}' from: '{1}'",
 							templateId, templateUrls.Set));
+					templateVariantArchive.Dispose();
 					return null;
 				}
 
@@ -312,6 +316,10 @@ namespace Ugc
 				if (_attemptRefreshCount <= AttemptRefreshLimit)
 				{
 					_attemptRefreshCount++;
+					if (_initState == InitState.Finished)
+					{
+						_initState = InitState.Uninitialised;
+					}
 					LogService.LogWarning(
 						ZString.Format(
 							"UGC Template Controller - Failed to lookup template: '{0}'. Attempting '{1}' of '{2}' at '{3}'",
