@@ -12,6 +12,7 @@ namespace Ugc.Utils
 	{
 		private readonly Queue<IQueueJob> _jobQueue = new Queue<IQueueJob>();
 		private bool _isRunning = false;
+		private bool _stopRequested = false;
 
 		public virtual void Destroy()
 		{
@@ -36,6 +37,7 @@ namespace Ugc.Utils
 
 		public void Start()
 		{
+			_stopRequested = false;
 			if (_isRunning)
 			{
 				return;
@@ -51,7 +53,7 @@ namespace Ugc.Utils
 		/// </summary>
 		public void Stop()
 		{
-			_isRunning = false;
+			_stopRequested = true;
 		}
 
 		private async UniTask Run()
@@ -61,7 +63,7 @@ namespace Ugc.Utils
 				IQueueJob queueJob = _jobQueue.Dequeue();
 				await Process(queueJob);
 
-				if (!_isRunning)
+				if (_stopRequested)
 				{
 					break;
 				}
