@@ -10,9 +10,11 @@ namespace GARRAREX.Utils
         /// </summary>
         public static void TriggerGC()
         {
-            var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            var activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-            activity.Call("TriggerGarbageCollection");
+            using (var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (var activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+            {
+                activity.Call("TriggerGarbageCollection");
+            }
         }
     }
 }
