@@ -190,7 +190,13 @@ namespace VideoCapture
 				return;
 			}
 
+			if (_targetCamera != null)
+			{
+				_targetCamera.cullingMask = _currentCullingMask;
+			}
+
 			_targetCamera = newCamera;
+			_currentCullingMask = _targetCamera.cullingMask;
 			_targetCamera.cullingMask = LayerMask.GetMask(_visibleLayers);
 			VideoCaptureManager.ChangeCaptureCamera(_targetCamera);
 			_targetCamera.cullingMask = _targetCamera.cullingMask | _defaultCullingMask;
