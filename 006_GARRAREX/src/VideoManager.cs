@@ -122,9 +122,10 @@ public class VideoManager : MonoBehaviour
 			
 				// The director is optional and does not affect the success flag.
 				videoManagerData.GetValidEntry("m_Director", out string directorPath);
-				if (directorPath != null)
+				Transform directorTransform = directorPath != null ? root.Find(directorPath) : null;
+				if (directorTransform != null)
 				{
-					videoManager.m_Director = root.Find(directorPath).GetComponent<PlayableDirector>();	
+					videoManager.m_Director = directorTransform.GetComponent<PlayableDirector>();	
 				}
 			}
 		}
