@@ -37,6 +37,12 @@ public partial class Yoti
         YotiFaceCaptureData = null;
         if (YotiFaceGO != null)
         {
+            var faceImage = YotiFaceGO.GetComponent<Image>();
+            if (faceImage != null && faceImage.sprite != null)
+            {
+                Destroy(faceImage.sprite.texture);
+                Destroy(faceImage.sprite);
+            }
             Destroy(YotiFaceGO);
         }
     }
