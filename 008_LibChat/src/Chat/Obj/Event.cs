@@ -268,25 +268,42 @@ public sealed class Event : pb::IMessage<Event> {
     }
     switch (other.EventCase) {
       case EventOneofCase.Delivery:
-        // Merging takes the other event's payload by reference; it does not clone it or merge into
-        // it. Afterwards both events hold the same sub-message object, so a change made through
-        // one is seen through the other. A payload held here under a different case is dropped.
-        Delivery = other.Delivery;
+        // The payload is merged into our own instance, so the two events never share one; a
+        // payload held here under a different case is dropped.
+        if (Delivery == null) {
+          Delivery = new global::Chat.Obj.Event.Types.Delivery();
+        }
+        Delivery.MergeFrom(other.Delivery);
         break;
       case EventOneofCase.CursorChange:
-        CursorChange = other.CursorChange;
+        if (CursorChange == null) {
+          CursorChange = new global::Chat.Obj.Event.Types.CursorChange();
+        }
+        CursorChange.MergeFrom(other.CursorChange);
         break;
       case EventOneofCase.Typing:
-        Typing = other.Typing;
+        if (Typing == null) {
+          Typing = new global::Chat.Obj.Event.Types.Typing();
+        }
+        Typing.MergeFrom(other.Typing);
         break;
       case EventOneofCase.RosterChange:
-        RosterChange = other.RosterChange;
+        if (RosterChange == null) {
+          RosterChange = new global::Chat.Obj.Event.Types.RosterChange();
+        }
+        RosterChange.MergeFrom(other.RosterChange);
         break;
       case EventOneofCase.NewPost:
-        NewPost = other.NewPost;
+        if (NewPost == null) {
+          NewPost = new global::Chat.Obj.Event.Types.NewPost();
+        }
+        NewPost.MergeFrom(other.NewPost);
         break;
       case EventOneofCase.ThreadChange:
-        ThreadChange = other.ThreadChange;
+        if (ThreadChange == null) {
+          ThreadChange = new global::Chat.Obj.Event.Types.ThreadChange();
+        }
+        ThreadChange.MergeFrom(other.ThreadChange);
         break;
     }
   }
@@ -1345,8 +1362,8 @@ public sealed class Event : pb::IMessage<Event> {
             }
             switch (other.ChangeCase) {
               case ChangeOneofCase.Added:
-                // As in Event, the other entry's Added or Removed object is taken by reference, so
-                // both entries then share it.
+                // The other entry's Added or Removed object is taken by reference, so both entries
+                // then share it.
                 Added = other.Added;
                 break;
               case ChangeOneofCase.Removed:

@@ -256,8 +256,16 @@ namespace Chat.Api.Pub
             switch (other.PacketCase)
             {
                 case PacketOneofCase.Event:
-                    Event = other.Event;
+                {
+                    global::Chat.Obj.Event merged = new global::Chat.Obj.Event();
+                    if (packetCase_ == PacketOneofCase.Event)
+                    {
+                        merged.MergeFrom(Event);
+                    }
+                    merged.MergeFrom(other.Event);
+                    Event = merged;
                     break;
+                }
             }
         }
 
