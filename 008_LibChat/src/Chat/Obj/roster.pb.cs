@@ -205,9 +205,12 @@ namespace Chat.Obj {
       }
       switch (other.OptionalCursorCase) {
         case OptionalCursorOneofCase.Cursor:
-          // The cursor is taken by reference, not cloned, so both messages then share one Cursor
-          // instance.
-          Cursor = other.Cursor;
+          // The cursor is merged into our own instance, so the two messages never share one
+          // Cursor instance.
+          if (Cursor == null) {
+            Cursor = new global::Chat.Obj.Cursor();
+          }
+          Cursor.MergeFrom(other.Cursor);
           break;
       }
 
