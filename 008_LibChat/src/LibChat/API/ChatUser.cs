@@ -132,8 +132,10 @@ namespace LibChat.API
             {
                 ExternalId = null;
             }
-
-            ExternalId = externalId;
+            else
+            {
+                ExternalId = externalId;
+            }
             Users.TryAdd(id, this);
         }
 
