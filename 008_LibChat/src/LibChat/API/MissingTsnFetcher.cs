@@ -164,7 +164,7 @@ namespace LibChat.API
         /// <summary>
         /// Takes the current message tsn of the new message and the the tsn that it is compared to (lastTsn) and inserts the middle values to the MissingTsnRange
         /// </summary>
-        public void InsertTsnGaps(int tsn, int tsnComparitor, bool forwards)
+        public void InsertTsnGaps(long tsn, long tsnComparitor, bool forwards)
         {
             // Forwards, the values strictly between the two are added, e.g. comparator 10 and tsn
             // 14 adds 11, 12 and 13.

@@ -106,12 +106,12 @@ namespace LibChat.API
 
             // Bounds widen by one each side, so adjacent values count as inside, e.g. {5,6}
             // accepts 4 and 7 but not 8; min is clamped at 0.
-            int min = (int)(_tsnGaps.Min) - 1;
+            long min = _tsnGaps.Min - 1;
             if (min < 0)
             {
                 min = 0;
             }
-            int max = (int)(_tsnGaps.Max) + 1;
+            long max = _tsnGaps.Max + 1;
 
             long tsnCount = end - start + 1;
             // True if any value from start to end overlaps the widened bounds.

@@ -107,7 +107,7 @@ public class ThreadHistory
         
         //now we handle missing tsns.
         //we remove the tsns in the tsn gap if we have gotten a message with the associated tsn.
-        _missingTsnFetcher!.RemoveFromTsnGaps((int)baseMessage.Tsn);
+        _missingTsnFetcher!.RemoveFromTsnGaps(baseMessage.Tsn);
         
         // the reason we check for Max_Tsn and min_tsn is because different chats start tsns at 2,1 or 0 but never any less. So we use this to say 
         //if there are more than 1 tsn between the highest and the incoming tsn then add that tsn gap to _missingTsnFetcher
@@ -116,14 +116,14 @@ public class ThreadHistory
         {
             // Arguments are upper tsn, then lower tsn. The flag is true when Messages is empty or
             // the tsn is past its highest key.
-            _missingTsnFetcher.InsertTsnGaps((int)baseMessage.Tsn, (int)HighTsn, IsHistoricMessage(baseMessage.Tsn));
+            _missingTsnFetcher.InsertTsnGaps(baseMessage.Tsn, HighTsn, IsHistoricMessage(baseMessage.Tsn));
         }
         //same thing as above but for the lowTsn
         if (_lowTsn > 0 && _lowTsn - baseMessage.Tsn > 1 && baseMessage.Tsn >= _thread!.MinTsn)
         {
             // For example, with _lowTsn 50 and an incoming tsn of 45, tsns 46 to 49 are marked
             // missing.
-            _missingTsnFetcher.InsertTsnGaps((int)_lowTsn, (int)baseMessage.Tsn,
+            _missingTsnFetcher.InsertTsnGaps(_lowTsn, baseMessage.Tsn,
                 IsHistoricMessage(baseMessage.Tsn));
         } else if (baseMessage.Tsn < _thread!.MinTsn)
         {
