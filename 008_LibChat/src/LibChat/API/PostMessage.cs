@@ -33,7 +33,7 @@ namespace LibChat.API
                 {
                     // With no Payload, the latest Replace update's payload is used.
                     var messageUpdate = Updates?.LastOrDefault(x => x.MessageType == MessageType.Replace);
-                    if (messageUpdate?.Payload != null)
+                    if (messageUpdate?.Payload != null && messageUpdate.Payload.Length > 0)
                     {
                         // Copied into Payload so the recursive read parses it, and later reads
                         // skip the Updates search.
