@@ -181,10 +181,12 @@ public class ThreadHistory
                 if (Messages.ContainsKey(msg.Tsn))
                 {
                     var flush = true;
-                    for (var i = (int)msg.Tsn + 1; i < Messages.Count; i++)
+                    var previousTsn = msg.Tsn;
+                    foreach (var nextTsn in Messages.Keys.Where(k => k > msg.Tsn))
                     {
-                        if (i - Messages[i - 1].Tsn > 1)
+                        if (nextTsn - previousTsn > 1)
                             flush = false;
+                        previousTsn = nextTsn;
                     }
                     //flush if there is no tsn gaps 
                     if (flush)
@@ -192,6 +194,7 @@ public class ThreadHistory
                         _missingTsnFetcher!.RemoveFromTsnGaps(baseMessage.Tsn);
                         FlushPrimaryMessageBuffer();
                         overFetchedMessages = false;
+                        return;
                     }
                 }
 
@@ -231,13 +234,13 @@ public class ThreadHistory
                     HandleDuplicatedMessage(isDuplicatedMessage, isFutureMessage, msg);
                 }
                 //we need to update the userlist of how many users we have and who they are
-                else if (msg.MessageType == MessageType.Join && !IsHistoricMessage(msg.Tsn))
+                else if (msg.MessageType == MessageType.Join && Messages.Count > 0 && IsHistoricMessage(msg.Tsn))
                 {
                     //there should be no problem with this cast
                     var joinMessage = (JoinMessage)msg;
-                    // Only joins with a tsn past the highest key in Messages, or joins arriving
-                    // while Messages is empty, reach the roster. Loaded history therefore does not
-                    // recount members.
+                    // Only joins with a tsn past the highest key in Messages reach the roster.
+                    // Loaded history, the first batch into an empty Messages too, therefore does
+                    // not recount members.
                     if (joinMessage.AuthLevel is not null)
                     {
                         //We no longer have a problem with the user roster not being updated
