@@ -53,7 +53,8 @@ public class ThreadHistoryFetcher
     {
         // This must be set before sending, because assimilation compares buffered visible messages
         // against it.
-        InitialRequestedHistoryCount = count;
+        if (!_isRequestingHistory)
+            InitialRequestedHistoryCount = count;
         await GetHistoryAsync(count, maxTsn, minTsn, false, false);
         _currentHistoryTimeoutInMs = 0;
         // Polls every 500 ms for up to 10000 ms. Chained requests reset the counter, which
@@ -145,7 +146,15 @@ public class ThreadHistoryFetcher
             if(minTsn != 0)
                 req.ThreadHistory.MinTsn = (ulong) minTsn;
                 
-            return await _libChatConnection!.SendMessage(req, _thread, 0);
+            try
+            {
+                return await _libChatConnection!.SendMessage(req, _thread, 0);
+            }
+            catch
+            {
+                _isRequestingHistory = false;
+                throw;
+            }
         }
 
         // Null means a request was already in flight and this one was not sent.
