@@ -127,6 +127,7 @@ namespace LibChat.API
 					if (_messageQueue.TryDequeue(out var checkedReq))
 						await this.PostMessage(checkedReq);
 			}
+			else _messageQueue.Enqueue(req);
 		}
 
 		/// <summary>
