@@ -134,9 +134,10 @@ namespace LibChat.API
             // always throws.
             while (poll != _options.DMCreatePollingCount)
             {
-                if (DMCreateIds[userId] != null)
+                if (DMCreateIds.TryGetValue(userId, out var createdThread) && createdThread != null)
                 {
-                    DMCreateIds.TryRemove(userId, out newThread);
+                    newThread = createdThread;
+                    DMCreateIds.TryRemove(userId, out _);
                     break;
                 }
 
@@ -206,19 +207,24 @@ namespace LibChat.API
                         await _lockers[threadId].WaitAsync();
                     }
 
-                    var thread = await _cache.GetCacheItem<Thread>(CachingConstants.CacheType.Thread, threadId);
-                    if (thread != null)
+                    try
                     {
-                        // Threads read from the cache have no connection or services until they
-                        // are attached here.
-                        thread.InitialiseDependencies(_connection, _cache, _info, _sessionData, _logger, _options, _transport, _user, this);
-                        if (thread.ThreadType == ThreadType.DirectMessage)
-                            await thread.GetDirectMessageDratavanIds();
+                        var thread = await _cache.GetCacheItem<Thread>(CachingConstants.CacheType.Thread, threadId);
+                        if (thread != null)
+                        {
+                            // Threads read from the cache have no connection or services until they
+                            // are attached here.
+                            thread.InitialiseDependencies(_connection, _cache, _info, _sessionData, _logger, _options, _transport, _user, this);
+                            if (thread.ThreadType == ThreadType.DirectMessage)
+                                await thread.GetDirectMessageDratavanIds();
 
-                        cached.Add(thread);
+                            cached.Add(thread);
+                        }
                     }
-
-                    _lockers[threadId].SafeRelease();
+                    finally
+                    {
+                        _lockers[threadId].SafeRelease();
+                    }
                 }
             }
 
@@ -228,11 +234,6 @@ namespace LibChat.API
             // No server request when the cache held every id or only the cache was wanted.
             if (cachedThreads.Length == threadIds.Length || onlyCheckCache)
             {
-                foreach (var threadId in threadIds)
-                {
-                    _lockers[threadId].SafeRelease();
-                }
-
                 return cachedThreads;
             }
 
@@ -325,7 +326,6 @@ namespace LibChat.API
                 threads.Add(thread);
 
                 _cache.PutCacheItem(CachingConstants.CacheType.Thread, thread, thread.Id);
-                _lockers[getResult.Thread.Id].SafeRelease();
             }
 
             return threads.ToArray();
