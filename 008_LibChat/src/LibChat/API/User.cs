@@ -88,8 +88,8 @@ namespace LibChat.API
             if (dir == 1)
             {
                 require.ItineraryThreads.Limit = (uint) _options.ItineraryFetchSize;
-                // With 40 threads loaded, the offset is 41.
-                require.ItineraryThreads.Offset = (uint) (Itinerary.Count + 1);
+                // With 40 threads loaded, the offset is 40.
+                require.ItineraryThreads.Offset = (uint) Itinerary.Count;
             }
 
             var response = await _connection.SendMessage(require);
