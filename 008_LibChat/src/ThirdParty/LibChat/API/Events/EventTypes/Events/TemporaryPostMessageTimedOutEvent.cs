@@ -13,7 +13,7 @@ namespace ThirdParty.LibChat.API.Events.EventTypes.Events
     /// </summary>
     public class TemporaryPostMessageTimedOutEvent : BaseEvent
     {
-        private string TrackingId { get; } // the tracking id generated in the UI
+        public string TrackingId { get; } // the tracking id generated in the UI
 
         /// <summary>
         /// The tracking id is stored as given, with no checks. It is the id the UI generated, which
