@@ -178,6 +178,32 @@ namespace Tests.Account006
         }
 
 
+        /// <summary>A11: a free name the script hands in on the first username step (no suggestions fetched before) opens the step with that name.</summary>
+        [Fact]
+        public async Task AGivenNameOnTheFirstUsernameStepOpensIt()
+        {
+            await using GameServer server = await GameServer.StartAsync();
+            SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+            using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+            player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+            await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+            Assert.True(zone.SendActorActions("area_1_0", "ftue", new JsonArray(Script.Action("ftue_proxy", "add"), Script.Action("ftue_proxy", "ftue_username_select", new JsonObject
+            {
+                ["config"] = new JsonObject(),
+                ["username"] = "Newbie",
+                ["confirm_action_ref"] = "ftue/username/confirm",
+                ["back_action_ref"] = "ftue/username/back",
+                ["localisation"] = new JsonObject { ["info_text"] = "Choose your name", ["step_count"] = "(2/3)" },
+            }))));
+            string output = player.End("until \"Choose your name (2/3)\"\nscreen\nquit\n");
+            Assert.Contains("until: saw \"Choose your name (2/3)\"", output);
+            string shown = PlayerRun.LastScreen(output);
+            Assert.Contains("game states: State_FTUEUsername", shown);
+            Assert.Contains("input \"Newbie\"  @UGUI(Clone)/Canvas/Panel_FTUEUsername(Clone)/Username/CanvasGroup/InputField", shown);
+        }
+
+
         /// <summary>A candidate avatar for the script's avatar generation: its id and its avakin's config (a head, a top and trousers).</summary>
         static JsonObject Candidate(string id, string character, string head) => new JsonObject
         {
