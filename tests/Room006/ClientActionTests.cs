@@ -75,6 +75,30 @@ namespace Tests.Room006
 		}
 
 		[Fact]
+		public async Task TwoOwnersOfTheHudLock_GiveTheDrawerBackOnceBothLetGo()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom + "until " + Drawer + "cell_Exit\n");
+			await player.SeenAsync("until: saw \"" + Drawer + "cell_Exit\"");
+
+			// Two parts of the script each lock the HUD away (the drawer goes), then each lets go, the first one first.
+			Assert.True(zone.SendActorActions("area_1_0", "script", new JsonArray(
+				Script.Action("client_proxy", "add"),
+				Script.Action("client_proxy", "client_set_controllock", new JsonObject { ["lock_list"] = new JsonArray("hud"), ["owner"] = "intro" }),
+				Script.Action("client_proxy", "client_set_controllock", new JsonObject { ["lock_list"] = new JsonArray("hud"), ["owner"] = "quiz" }))));
+			player.Send("until no " + Drawer + "cell_Exit\n");
+			await player.SeenAsync("until: gone \"" + Drawer + "cell_Exit\"");
+
+			Assert.True(zone.SendActorActions("area_1_0", "script", new JsonArray(
+				Script.Action("client_proxy", "client_unset_controllock", new JsonObject { ["lock_list"] = new JsonArray("hud"), ["owner"] = "intro" }),
+				Script.Action("client_proxy", "client_unset_controllock", new JsonObject { ["lock_list"] = new JsonArray("hud"), ["owner"] = "quiz" }))));
+			string output = player.End("until " + Drawer + "cell_Exit 20s\nquit\n");
+			Assert.Equal(2, output.Split("until: saw \"" + Drawer + "cell_Exit\"").Length - 1);
+		}
+
+		[Fact]
 		public async Task TheRoomsScriptAddsASideBarButton_WhosePressItHears()
 		{
 			await using GameServer server = await GameServer.StartAsync();
@@ -251,6 +275,31 @@ namespace Tests.Room006
 			}
 			player.End("quit\n");
 			Assert.True(kept, "the profile outfit and the task's progress were not kept");
+		}
+
+		[Fact]
+		public async Task TheRoomsScriptCountsADailyTask_KeyedToSkipARepeatOfItsLastKey()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
+			using PlayerRun player = PlayerRun.Start(server, "--deeplink avakinlife://area/1");
+			player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
+			await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+
+			// The check-in task's first count, keyed so that a repeat of the same key would be skipped (duplicate_state Last).
+			Assert.True(zone.SendActorActions("area_1_0", "party", new JsonArray(
+				Script.Action("client_proxy", "add"),
+				Script.Action("client_proxy", "client_update_daily_task", new JsonObject { ["task"] = "open_daily_tasks", ["amount"] = 1, ["key"] = "fountain", ["duplicate_state"] = "Last" }))));
+			var waited = System.Diagnostics.Stopwatch.StartNew();
+			bool counted = false;
+			while (!counted && waited.Elapsed < System.TimeSpan.FromSeconds(60))
+			{
+				await Task.Delay(100);
+				lock (data.Lock) counted = data.Accounts[1001].TaskProgress.GetValueOrDefault("open_tasks") == 1;
+			}
+			player.End("quit\n");
+			Assert.True(counted, "the task's first count with a key was not kept");
 		}
 
 		[Fact]
