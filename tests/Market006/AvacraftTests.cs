@@ -122,6 +122,42 @@ namespace Tests.Market006
 			}
 		}
 
+		/// <summary>
+		/// D05: a dynamic outfit's item whose material scales its texture by numbers (x and y given as they are) is made
+		/// from its template all the same, and the avatar generated wearing it.
+		/// </summary>
+		[Fact]
+		public async Task ADynamicItemsMaterialWithAGivenScaleIsWorn()
+		{
+			await using GameServer server = await GameServer.StartAsync();
+			SmartFoxZone zone = SmartFoxServer.For(server.App).Zone;
+			var heard = new List<Dictionary<string, object>>();
+			SmartFoxClient other = Sfs.Join(server, "1002", 3, heard);
+			try
+			{
+				using PlayerRun player = PlayerRun.Start(server);
+				player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "click Panel_Frontend2(Clone)/AvacraftCell\n" + PlayerRun.InRoom);
+				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
+				var material = new JsonObject { ["scale"] = new JsonObject { ["x"] = 2, ["y"] = 2 } };
+				var dynamicItem = new JsonObject { ["id"] = "builder_tee", ["template_id"] = "@bucket/template", ["materials"] = new JsonObject { ["main"] = material } };
+				Assert.True(zone.SendActorActions("area_3_0", "builder", new JsonArray(
+					Script.Action("ugc_proxy", "add", new JsonObject { ["ugc_proxy"] = "1001" }),
+					Script.Action("homebrew_ui_proxy", "add", new JsonObject { ["bucket_name"] = "builder" }),
+					Script.Action("homebrew_ui_proxy", "update_bucket", new JsonObject { ["data"] = new JsonObject { ["template"] = "top_tee" } }),
+					Script.Action("ugc_proxy", "ugc_add_dynamic_outfit", new JsonObject
+					{
+						["id"] = "builder_dynamic", ["data_bucket"] = "builder", ["female_items"] = new JsonArray("builder_tee"),
+						["male_items"] = new JsonArray("builder_tee"), ["items"] = new JsonObject { ["builder_tee"] = dynamicItem },
+					}))));
+				Assert.True(await GeneratedAfter(player, "UGC Template Controller fetching template 'top_tee'"), player.Output);
+				Assert.DoesNotContain("failed to add dynamic outfit", player.End("quit\n"));
+			}
+			finally
+			{
+				other.Disconnect();
+			}
+		}
+
 		/// <summary>Whether the player printed the text and then generated the avatar again.</summary>
 		static async Task<bool> GeneratedAfter(PlayerRun player, string text)
 		{
