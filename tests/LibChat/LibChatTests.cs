@@ -356,5 +356,51 @@ namespace Tests.LibChat
             Assert.Equal(3, pings);
             Assert.Single(timeouts.Events);
         });
+
+        [Fact]
+        public void OlderHistoryLeavesTheRosterAsTheServerKeepsIt() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var (groupId, bob) = Group(backend, Bob, Me, Cat);
+            var remove = new PubClient.GroupRemove_Req { ThreadId = groupId };
+            remove.UserIds.Add(backend.UserIdOf(Cat));
+            Assert.Equal(Error.None, bob.Send(new Request { ClientGroupRemove = remove }).Error);
+            var auth = new PubClient.GroupAuth_Req { ThreadId = groupId };
+            auth.Operations.Add(new PubClient.GroupAuth_Req.Types.Operation { UserId = backend.UserIdOf(Me), Level = global::Chat.Obj.RosterUser.Types.AuthLevel.Owner });
+            Assert.Equal(Error.None, bob.Send(new Request { ClientGroupAuth = auth }).Error);
+            for (var i = 1; i <= 25; i++)
+            {
+                Post(bob, groupId, $"{{\"version\":1,\"n\":{i}}}");
+            }
+
+            var me = await ChatClient.StartAsync(backend, Me);
+            var thread = await (await me.Connection.Threads.GetThreadAsync(groupId)).Open();
+            await thread.GetInitialHistoryAsync(10);
+            await thread.GetHistoryAsync(10, thread.Messages.Keys.Min() - 1);
+
+            Assert.Contains(thread.Messages.Values, m => m.MessageType == MessageType.Join);
+            Assert.DoesNotContain(thread.ThreadRoster.Roster.Keys, u => u.Id == backend.UserIdOf(Cat));
+            Assert.Equal(AuthLevel.Owner, thread.ThreadRoster.Roster.Single(r => r.Key.Id == backend.UserIdOf(Me)).Value.AuthLevel);
+            await thread.Close();
+        });
+
+        [Fact]
+        public void TheNextItineraryPageStartsAtTheFirstThreadNotLoaded() => MainThread.Run(async () =>
+        {
+            var backend = new ChatBackend();
+            var bob = backend.Connect(Bob, _ => Task.CompletedTask);
+            var add = new PubClient.GroupAdd_Req { UserIds = { backend.UserIdOf(Me) } };
+            for (var i = 0; i < 82; i++)
+            {
+                add.ThreadId = bob.Send(new Request { ClientGroupCreate = new PubClient.GroupCreate_Req() }).ClientGroupCreate.ThreadId;
+                Assert.Equal(Error.None, bob.Send(new Request { ClientGroupAdd = add }).Error);
+            }
+
+            var me = await ChatClient.StartAsync(backend, Me);
+            await me.Connection.User.GetInitialItineraryAsync();
+            Assert.Equal(80, me.Connection.User.Itinerary.Count);
+            Assert.True(await me.Connection.User.GetItinerary());
+            Assert.Equal(82, me.Connection.User.Itinerary.Count);
+        });
     }
 }
