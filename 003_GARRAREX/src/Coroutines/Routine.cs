@@ -5,9 +5,10 @@ namespace GARRAREX.Coroutines
 {
     /// <summary>
     /// A coroutine run by CoroutineService: it can be paused, resumed and stopped, and it ends
-    /// early once its owner behaviour is gone.
+    /// early once its owner behaviour is gone. A coroutine that yields it waits until it has
+    /// finished or been stopped.
     /// </summary>
-    public sealed class Routine
+    public sealed class Routine : CustomYieldInstruction
     {
         private readonly IEnumerator m_Enumerator;
         private readonly MonoBehaviour m_Owner;
@@ -29,6 +30,8 @@ namespace GARRAREX.Coroutines
         public bool IsStopped { get; private set; }
 
         public bool IsFinished { get; private set; }
+
+        public override bool keepWaiting => !IsFinished && !IsStopped;
 
         /// <summary>
         /// False once an owner was given and it has been destroyed or disabled.
