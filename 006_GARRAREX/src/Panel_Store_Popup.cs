@@ -153,6 +153,7 @@ public class Panel_Store_Popup : Panel
             return;
         }
 
+        // Any earlier offer is unhooked first, so initialising again never subscribes twice.
         if (m_Data != null)
         {
             m_Data.OnRefreshUI -= OnRefreshUI;
@@ -208,7 +209,6 @@ public class Panel_Store_Popup : Panel
 
             // The crown bonus button is only added when the fallback grant has a positive crown
             // amount.
-
             if (m_Data.Goody.FallbackCurrencyData.Crowns > 0)
             {
                 SetupFallbackUI();
@@ -219,8 +219,6 @@ public class Panel_Store_Popup : Panel
 
         if(m_Data.HasTimeLeft)
         {
-            // Remove before add so initialising again with the same offer never subscribes twice.
-            m_Data.OnRefreshUI -= OnRefreshUI;
             m_Data.OnRefreshUI += OnRefreshUI;
         }
 

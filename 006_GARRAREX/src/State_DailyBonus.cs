@@ -171,8 +171,6 @@ public class State_DailyBonus : GameState
                         m_Data.ClaimReward(OnDisplayClaimPanel, null);
                         break;
                     case BonusData.eStatus.Expired:
-                        m_Selected = null;
-                        break;
                     case BonusData.eStatus.Video:
                         m_Selected = null;
                         break;

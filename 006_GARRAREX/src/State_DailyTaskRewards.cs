@@ -104,7 +104,6 @@ public class State_DailyTaskRewards : State
         m_OnRewardClaimed?.Invoke();
         m_OwningManager.Pop();
         m_StoreGoody = null;
-        m_ClaimPending = false;
     }
 
     private void OnClosePressed()

@@ -682,16 +682,15 @@ public class State_FrontEnd : GameStateWithStateMachine
 
 	private static void OnPushTokenChanged(string pushToken)
 	{
-		// Unsubscribe first, so the handler runs at most once per subscription.
-		PushwooshNotificator.PushTokenChangedEventHandler -= OnPushTokenChanged;
-
-		// An empty token is logged, and the handler waits for the next token event.
+		// An empty token is logged, and the handler stays subscribed for the next token event.
 		if (string.IsNullOrEmpty(pushToken))
 		{
 			LogService.LogError("Maintenance - Empty push token received.");
-			PushwooshNotificator.PushTokenChangedEventHandler += OnPushTokenChanged;
 			return;
 		}
+
+		// Unsubscribe now, so the handler runs at most once per subscription.
+		PushwooshNotificator.PushTokenChangedEventHandler -= OnPushTokenChanged;
 
 		// Read again, since the id may have been removed while waiting for the token.
 		string maintenanceId = PlayerPrefManager.GetString(PlayerPrefKeys.MaintenanceRegistration);

@@ -62,7 +62,7 @@ public class State_NativeEComItemOrderConfirmation : GameState
     {
         UIManager.TopBarManager.ToggleVisiblity("NativeEComItemOrderConfirmation", false);
 
-        NativeEComShopItem? item = null;
+        NativeEComShopItem? item;
         try
         {
             item = await NativeECom.GetSingleShopItem(productID);

@@ -1528,11 +1528,7 @@ public class State_ProfileEdit2 : StateWithStateMachine
 	private UsernameData m_UsernameData;
 	private void UsernameAvailabilityCallback(UsernameData usernameData, int? statusCode)
 	{
-		m_UsernameData = null;
-		if (usernameData != null)
-		{
-			m_UsernameData = usernameData;
-		}
+		m_UsernameData = usernameData;
 
 		bool success = false;
 		if(m_UsernameData != null)

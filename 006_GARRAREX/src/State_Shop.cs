@@ -1524,7 +1524,7 @@ public class State_Shop : State {
                 for (var i = 0; i < m_TempRouteCache.Count; i++) {
                     var index = i;
                     var categories = GetChildrenCategories(current, current.GetLast(), first.Id != ShopUtils.CategoryIDBrands);
-                    if (categories != null && index < m_TempRouteCache.Count) {
+                    if (categories != null) {
                         var attemptedDeeplinkCategory = categories.Find(c => c.Id == m_TempRouteCache[index].Id);
                         if (attemptedDeeplinkCategory == null) {
                             success = false;

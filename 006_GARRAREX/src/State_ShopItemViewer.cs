@@ -92,17 +92,14 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		{
 			// The back handler is registered only after the first item has loaded, so back cannot
 			// fire while that load is still in progress.
-			OnItemSelected(jkj.PreviewItem, (future) =>
-			{
-				if (jkj.BlendIn)
-				{
-					Panel_ScreenBlend.ScreenBlend(Panel_ScreenBlend.eFadeType.Out, 0.15f, false, null, null);
-				}
-				Services.UIManager.PopSpinner("ShopItem");
-				Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnBackPressed, false);
-			});
+			OnItemSelected(jkj.PreviewItem, (future) => OnPreviewReady());
 		}
 		else
+		{
+			OnPreviewReady();
+		}
+
+		void OnPreviewReady()
 		{
 			if (jkj.BlendIn)
 			{

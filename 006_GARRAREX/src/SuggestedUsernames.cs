@@ -69,9 +69,7 @@ public class SuggestedUsernames {
 			}
 		}
 
-		if (!PendingRequest) {
-			FetchUsernames();
-		}
+		FetchUsernames();
 
 		if (m_PendingUsernameCallback != null && m_PendingUsernameCallback != callback) {
 			LogError("TryGetUsername - There is a pending callback, waiting for a response from the backend");

@@ -448,7 +448,8 @@ public static class TaskManager
 
     /// <summary>
     /// Tasks are matched by task_id and updated in place, so existing Task objects and their view
-    /// state survive a refresh. Tasks the server no longer lists are dropped before the change event.
+    /// state survive a refresh. Tasks the server no longer lists are dropped before the change
+    /// event.
     /// </summary>
     private static void ProcessDailyTasks(Dictionary<string, object> data)
     {

@@ -285,16 +285,16 @@ namespace Ugc
 				return null;
 			}
 
-			// Resetting Finished makes the next Init send a new request. If one is already in
-			// progress, Init waits for it instead.
-			if (_initState == InitState.Finished)
-			{
-				_initState = InitState.Uninitialised;
-			}
-
 			var hasLimited = false;
 			do
 			{
+				// Resetting Finished makes the next Init send a new request. If one is already in
+				// progress, Init waits for it instead.
+				if (_initState == InitState.Finished)
+				{
+					_initState = InitState.Uninitialised;
+				}
+
 				await Init();
 
 				if (_templateUrlMap.TryGetValue(templateId, out TemplateUrls templateUrls))
@@ -316,10 +316,6 @@ namespace Ugc
 				if (_attemptRefreshCount <= AttemptRefreshLimit)
 				{
 					_attemptRefreshCount++;
-					if (_initState == InitState.Finished)
-					{
-						_initState = InitState.Uninitialised;
-					}
 					LogService.LogWarning(
 						ZString.Format(
 							"UGC Template Controller - Failed to lookup template: '{0}'. Attempting '{1}' of '{2}' at '{3}'",

@@ -71,7 +71,6 @@ namespace GARRAREX.UI
             m_Entry.Event.CheckForActiveChange();
 
             // Only Avakin interaction events get dirty notifications here.
-
             if (m_Entry.Event is AvakinInteractionEvent avakinEvent)
             {
                 m_Entry.DirtyCallback += OnDirtied;

@@ -70,8 +70,8 @@ namespace GARRAREX.UI
             // Releases the previous icon, since the cell is reused for another category.
             m_ImgIcon.Dispose();
 
-            // Listeners get true before loading starts and false when the load ends or the cell is
-            // destroyed, so each load reports a finish.
+            // Listeners get true before loading starts and false when the load ends, the cell is
+            // re-initialised or destroyed, so each load reports a finish.
             OnLoadingStateChangedEventHandler.AttemptInvoke(m_Data.Id, true);
 
             m_ImgIcon.LoadImage(path, OnThumbnailLoad);

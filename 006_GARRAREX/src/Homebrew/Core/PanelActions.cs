@@ -804,7 +804,9 @@ namespace Homebrew.Core
             }
             var dataPath = ExtractArrayDataPath(payload, "array_add", panelID);
             if (dataPath == null)
+            {
                 return;
+            }
 
             var panelData = UIManager.HomebrewManager.DataBucketController.GetBucket(bucket) 
                 ?? UIManager.HomebrewManager.DataBucketController.RegisterBucket(bucket);
@@ -834,7 +836,9 @@ namespace Homebrew.Core
             }
             var dataPath = ExtractArrayDataPath(payload, "array_insert", panelID);
             if (dataPath == null)
+            {
                 return;
+            }
 
             var panelData = UIManager.HomebrewManager.DataBucketController.GetBucket(bucket) 
                 ?? UIManager.HomebrewManager.DataBucketController.RegisterBucket(bucket);
@@ -865,7 +869,9 @@ namespace Homebrew.Core
             payload.GetValidEntry("strict_replace", out bool strictReplace);
             var dataPath = ExtractArrayDataPath(payload, "array_replace", panelID);
             if (dataPath == null)
+            {
                 return;
+            }
 
             var panelData = UIManager.HomebrewManager.DataBucketController.GetBucket(bucket);
             panelData.ArrayReplace(dataPath, value, index, strictReplace);
@@ -905,7 +911,9 @@ namespace Homebrew.Core
             payload.GetValidEntry("strict_replace", out bool strictReplace);
             var dataPath = ExtractArrayDataPath(payload, "array_replace_by_value", panelID);
             if (dataPath == null)
+            {
                 return;
+            }
 
             var panelData = UIManager.HomebrewManager.DataBucketController.GetBucket(bucket) 
                 ?? UIManager.HomebrewManager.DataBucketController.RegisterBucket(bucket);
@@ -923,7 +931,9 @@ namespace Homebrew.Core
             payload.GetValidEntry("index", out int index);
             var dataPath = ExtractArrayDataPath(payload, "array_remove", panelID);
             if (dataPath == null)
+            {
                 return;
+            }
 
             var panelData = UIManager.HomebrewManager.DataBucketController.GetBucket(bucket) 
                 ?? UIManager.HomebrewManager.DataBucketController.RegisterBucket(bucket);
@@ -953,7 +963,9 @@ namespace Homebrew.Core
             payload.GetValidEntry("only_first", out bool onlyFirst, true);
             var dataPath = ExtractArrayDataPath(payload, "array_remove_by_value", panelID);
             if (dataPath == null)
+            {
                 return;
+            }
 
             var panelData = UIManager.HomebrewManager.DataBucketController.GetBucket(bucket) 
                 ?? UIManager.HomebrewManager.DataBucketController.RegisterBucket(bucket);

@@ -407,18 +407,11 @@ namespace Homebrew.Data
                         {
                             contextBindings.Remove(oldAttributeBinding);
                         }
-
-                        if (_dataPathAttributeBindings.TryGetValue(oldAttributeBinding.DataPath, out List<AttributeBinding> reboundBindings))
-                        {
-                            reboundBindings.Remove(oldAttributeBinding);
-                        }
                     }
-                    else
+
+                    if (_dataPathAttributeBindings.TryGetValue(oldAttributeBinding.DataPath, out List<AttributeBinding> dataPathBindings))
                     {
-                        if (_dataPathAttributeBindings.TryGetValue(oldAttributeBinding.DataPath, out List<AttributeBinding> dataPathBindings))
-                        {
-                            dataPathBindings.Remove(oldAttributeBinding);
-                        }
+                        dataPathBindings.Remove(oldAttributeBinding);
                     }
 
                     elementBindings.RemoveAt(index);

@@ -165,8 +165,7 @@ namespace Homebrew.Elements
                     cornerImageWidthValue = cornerWidthValue * 0.01f;
                     cornerWidthIsPercentage = true;
                 }
-
-                if (!cornerWidthIsPercentage)
+                else
                 {
                     cornerImageWidth = Convert.ToString(cornerImageWidthValue);
                 }
@@ -186,8 +185,7 @@ namespace Homebrew.Elements
                     cornerImageHeightValue = cornerHeightValue * 0.01f;
                     cornerHeightIsPercentage = true;
                 }
-
-                if (!cornerHeightIsPercentage)
+                else
                 {
                     cornerImageHeight = Convert.ToString(cornerImageHeightValue);
                 }

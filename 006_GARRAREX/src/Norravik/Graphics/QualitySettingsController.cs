@@ -381,8 +381,7 @@ namespace Norravik.Graphics
 				for (int i = 0; i < Brivator.Avakin.AvakinSettings.Count; ++i)
 				{
 					// Only settings whose name maps to a dictionary entry are overridden.
-					if (valmetixSettingsOverrideConfig.TryGetValue(Brivator.Avakin.AvakinSettings[i].m_Name, out var valmetixOverrideEntry) &&
-						(valmetixOverrideEntry as Dictionary<string, object>) is {} valmetixBodyOverride)
+					if (valmetixSettingsOverrideConfig.GetValidEntry(Brivator.Avakin.AvakinSettings[i].m_Name, out Dictionary<string, object> valmetixBodyOverride))
 					{
 						valmetixBodyOverride.GetValidEntry("force_shiny_level", out int shinyLevel);
 						valmetixBodyOverride.GetValidEntry("use_full_pbr_texture_size", out bool useFullPbrSize);

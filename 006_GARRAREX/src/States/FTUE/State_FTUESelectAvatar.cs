@@ -93,7 +93,7 @@ namespace States.FTUE
             // With no earlier pick the first avatar is pre-selected, otherwise the matching one.
             // No sound plays, but a "view" metric is still logged. An unknown id gives null, which
             // is logged and ignored.
-            SelectAvakin(string.IsNullOrEmpty(StateData.SelectedId) ? StateData.AvatarList?.FirstOrDefault() : StateData.AvatarList?.FirstOrDefault(avakin => avakin.Id == StateData.SelectedId), false);
+            SelectAvakin(string.IsNullOrEmpty(StateData.SelectedId) ? StateData.AvatarList?.FirstOrDefault() : StateData.GetAvakin(StateData.SelectedId), false);
 
             InitPanel();
         }

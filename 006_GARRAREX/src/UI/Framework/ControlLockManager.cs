@@ -73,8 +73,14 @@ namespace UI.Framework
                 if (_lockOwnerMap.TryGetValue(lockItem, out var lockOwnerList))
                 {
                     lockOwnerList.Add(owner);
-                    if (lockItem == Fullscreen) SetLocks(FullscreenLocks, owner);
-                    else if (lockItem == Hud) SetLocks(HudLocks, owner);
+                    if (lockItem == Fullscreen)
+                    {
+                        SetLocks(FullscreenLocks, owner);
+                    }
+                    else if (lockItem == Hud)
+                    {
+                        SetLocks(HudLocks, owner);
+                    }
                 }
                 else
                 {
@@ -191,8 +197,14 @@ namespace UI.Framework
                                 break;
                         }
                     }
-                    else if (lockItem == Fullscreen) UnsetLocks(FullscreenLocks, owner);
-                    else if (lockItem == Hud) UnsetLocks(HudLocks, owner);
+                    else if (lockItem == Fullscreen)
+                    {
+                        UnsetLocks(FullscreenLocks, owner);
+                    }
+                    else if (lockItem == Hud)
+                    {
+                        UnsetLocks(HudLocks, owner);
+                    }
                 }
             }
         }

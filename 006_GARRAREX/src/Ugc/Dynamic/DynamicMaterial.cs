@@ -11,7 +11,7 @@ namespace Ugc.Dynamic
     /// <summary>
     /// Builds the config for one material. Literal values go straight into _base. Data-path values
     /// become bindings whose callbacks update _base. A rebuild is requested once every binding
-    /// tracked for a path has reported.
+    /// tracked for a path has reported and one of them changed a value.
     /// </summary>
     public class DynamicMaterial
     {
@@ -218,10 +218,12 @@ namespace Ugc.Dynamic
             }
 
             // A rebuild happens only when every binding on this path has reported since the last
-            // reset. For example, if scale x and y are bound to one path, Track runs twice. The
-            // first callback then returns false, and the second returns true and resets.
-            if (changed) _changedDataPaths.Add(Homebrew.Core.Utils.CleanDataPath(dataPath));
-            if (_dataPathTracker.Found(dataPath) && _changedDataPaths.Remove(Homebrew.Core.Utils.CleanDataPath(dataPath)))
+            // reset and at least one of those reports changed a value. For example, if scale x and
+            // y are bound to one path, Track runs twice. The first callback then returns false, and
+            // the second returns true and resets.
+            var cleanDataPath = Homebrew.Core.Utils.CleanDataPath(dataPath);
+            if (changed) _changedDataPaths.Add(cleanDataPath);
+            if (_dataPathTracker.Found(dataPath) && _changedDataPaths.Remove(cleanDataPath))
             {
                 _notifyRebuild?.Invoke();
             }

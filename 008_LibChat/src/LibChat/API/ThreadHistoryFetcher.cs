@@ -10,7 +10,7 @@ namespace LibChat.API;
 
 /// <summary>
 /// Allows one history request at a time, guarded by _isRequestingHistory. The flag is cleared by
-/// FinishedFetching when ThreadHistory flushes, or by the timeout.
+/// FinishedFetching when ThreadHistory flushes, by the timeout, or when sending the request throws.
 /// </summary>
 public class ThreadHistoryFetcher
 {

@@ -120,8 +120,8 @@ namespace GARRAREX.UI.Components
 		{
 			// Keeps both bounds within 10 to 100. Example: (5, 50) gives (10, 50), and (60, 40)
 			// gives (40, 40).
-			min = Mathf.Clamp(min, 10, Mathf.Clamp(max, 10, 100));
-			max = Mathf.Clamp(max, Mathf.Min(min, 100), 100);
+			max = Mathf.Clamp(max, 10, 100);
+			min = Mathf.Clamp(min, 10, max);
 			return new Pair<int, int>(min, max);
 		}
 

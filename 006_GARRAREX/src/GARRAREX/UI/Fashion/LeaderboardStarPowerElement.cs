@@ -122,8 +122,8 @@ namespace GARRAREX.UI.Fashion
             }
             //The picture we have does not belong to us - kill it
             Services.ProfileImgManager.Unload(this, userID, OnProfilePictureDownloadedCallback);
-            // Unlike LeaderboardElement, this row falls back to the default picture when its own
-            // picture fails.
+            // A failed load of this row's own picture falls back to the default; a stale one
+            // leaves the picture as it is.
             if (m_Entry != null && m_Entry.UserID.ToString() == userID)
             {
                 SetDefaultProfilePicture();

@@ -246,11 +246,6 @@ namespace GARRAREX.UI.Framework
 				// Only graphics nearer than the closest blocking object are reported.
 				if (result < num)
 				{
-					if (m_Panels.Count <= 0)
-					{
-						continue;
-					}
-					
 					var raycastResult = new RaycastResult
 					{
 						gameObject = gameObject, 

@@ -66,7 +66,6 @@ namespace GARRAREX.UI.Panels
             _BannerDeltaSidebarX = 0.0f;
             _SpinnerRect.gameObject.SetActive(false);
             TweenPanel(true, false);
-            _IsHidden = true;
             _IsOpen   = false;
             // Any playback status change or failure hides the spinner.
             Audiomob.AudiomobPlugin.Instance.OnAdPlaybackStatusChanged += OnAdPlaybackStatusChanged;

@@ -239,11 +239,7 @@ public class Panel_Effects : Panel
                 // On failure the image is dropped, and the icons keep the prefab's own sprite.
                 if (!success)
                 {
-                    if (m_CustomImage != null)
-                    {
-                        m_CustomImage.DisposeTexture();
-                    }
-                    m_CustomImage = null;
+                    DisposeImage();
                 }
                 else
                 {
@@ -324,10 +320,10 @@ public class Panel_Effects : Panel
             setup.OnComplete.AttemptInvoke();
         };
         
-        // Each spawned icon's TimedMonoObject.OnComplete calls task.Increment; the callback is
-        // handed to the task along with the icon count.
         // Only XP spawns one more icon for what the even split leaves over.
         int remaining = (type == eSpawnType.XP || type == eSpawnType.MINIGAME_XP) ? amount % total : 0;
+        // Each spawned icon's TimedMonoObject.OnComplete calls task.Increment; the callback is
+        // handed to the task along with the icon count.
         Task task = new Task(total + (remaining > 0 ? 1 : 0), callback);
 
         for ( int i = 0; i < total; ++i )

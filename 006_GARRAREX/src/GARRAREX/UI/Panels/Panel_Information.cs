@@ -128,13 +128,7 @@ namespace GARRAREX.UI.Panels
 
         private void SetImageCallback(bool successful, WebPImage image)
         {
-            if (this == null)
-            {
-                image.DisposeTexture();
-                return;
-            }
-
-            if (successful)
+            if (successful && this != null)
             {
                 // The old thumbnail is released before the field is overwritten, so only one
                 // texture is held at a time.
@@ -154,8 +148,8 @@ namespace GARRAREX.UI.Panels
             }
             else
             {
-                // On failure the download's texture is disposed, and any thumbnail already shown
-                // stays as it was.
+                // On failure, or once the panel is destroyed, the download's texture is disposed,
+                // and any thumbnail already shown stays as it was.
                 image.DisposeTexture();
             }
         }

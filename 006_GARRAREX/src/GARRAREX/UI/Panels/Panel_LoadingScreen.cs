@@ -144,7 +144,7 @@ namespace GARRAREX.UI.Panels
 		protected override void Awake()
 		{
 			base.Awake();
-			Panel_LoadingScreen.s_LiveCount++;
+			Panel_LoadingScreen.m_LiveCount++;
 			this.m_LoadingQueue = new Queue<Panel_LoadingScreen.LoadingStep>();
 			this.m_ImgBg = base.transform.FindComponent<GARRAREXImage>("ImgBg");
 			Transform transform = base.transform.Find("People");
@@ -204,10 +204,10 @@ namespace GARRAREX.UI.Panels
 			{
 				Services.UIManager.NotificationManager.Unlock(base.gameObject);
 			}
-			Panel_LoadingScreen.s_LiveCount--;
-			if (Panel_LoadingScreen.s_LiveCount <= 0)
+			Panel_LoadingScreen.m_LiveCount--;
+			if (Panel_LoadingScreen.m_LiveCount <= 0)
 			{
-				Panel_LoadingScreen.s_LiveCount = 0;
+				Panel_LoadingScreen.m_LiveCount = 0;
 				Panel_LoadingScreen.LoadingScreenHandledExternally = false;
 				Panel_LoadingScreen.LoadEvent.Finish();
 			}
@@ -690,7 +690,7 @@ namespace GARRAREX.UI.Panels
 		/// </summary>
 		public static bool LoadingScreenHandledExternally = false;
 
-		private static int s_LiveCount;
+		private static int m_LiveCount;
 
 		private bool m_ShowRandomMessages;
 

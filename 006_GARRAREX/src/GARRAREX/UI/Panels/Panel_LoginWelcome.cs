@@ -308,7 +308,6 @@ namespace GARRAREX.UI.Panels
 	        m_PhotoMoveOut.SetTarget(rect);
 	        m_PhotoMoveOut.Insert(0f, rect.DORotate(PolaroidRot, TweenTime));
 	        m_PhotoMoveOut.Insert(0f, rect.DOScale(PolaroidScale, TweenTime));
-	        m_PhotoMoveOut.SetTarget(rect);
 	        m_PhotoMoveOut.AppendCallback(callback);
 	        m_PhotoMoveOut.SetEase(Ease.InSine);
 	        m_PhotoMoveOut.SetLoops(1);

@@ -478,24 +478,7 @@ namespace GARRAREX.UI.Panels
         {
             if (successful)
             {
-                // Unload current snapshot texture
-                UnloadSnapShot();
-
-                // Store on local value
-                m_thumbnail = image.Texture;
-                m_unloadCallback = delegate (Texture2D a) { image.DisposeTexture(); };
-
-                // Change dimensions of our area image to fit snapshot size
-                float width = (float)m_thumbnail.width / (float)m_thumbnail.height;
-                RectTransform rectTransform = m_thumbnailImage.GetComponent<RectTransform>();
-                Vector2 sizeDelta = rectTransform.sizeDelta;
-                sizeDelta.x = sizeDelta.y * width;
-                rectTransform.sizeDelta = sizeDelta;
-
-                // Set snapshot texture to image
-                m_thumbnailImage.SetTexture(m_thumbnail, null, false);
-
-                m_thumbnailImage.gameObject.SetActive(true);
+                SetSnapShotTextureTo(image.Texture, delegate (Texture2D a) { image.DisposeTexture(); });
                 return;
             }
 

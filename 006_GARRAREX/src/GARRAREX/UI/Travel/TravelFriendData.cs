@@ -75,7 +75,9 @@ namespace GARRAREX.UI.Travel
 		public void LoadButtonText(Action<string> callback)
 		{
 			OnButtonTextLoaded = callback;
-			if (!LoadApartmentCount() & !LoadUserName())
+			bool apartmentPending = LoadApartmentCount();
+			bool namePending = LoadUserName();
+			if (!apartmentPending && !namePending)
 			{
 				GenerateButtonText();
 			}

@@ -382,7 +382,7 @@ namespace Smartfox.Networking.Components{
 				yield break;
 			}
 			
-			messages = Array.FindAll( messages, msg => msg != "" );
+			messages = messages.RemoveIf( msg => msg == "" );
 			if( messages.Length == 0 ){
 				// Nothing to show. Exit early.
 				yield break;

@@ -152,7 +152,7 @@ namespace Smartfox.Networking.Components
 			// and reset would return there. It is held relative to the player, so reset follows
 			// the player if they moved meanwhile.
 			bool firstModification = !m_ModifyingCameraView;
-			if (!m_ModifyingCameraView)
+			if (firstModification)
 			{
 				m_OriginalCameraPosition = GetCameraPositionRelativeToPlayer();
 				m_ModifyingCameraView = true;

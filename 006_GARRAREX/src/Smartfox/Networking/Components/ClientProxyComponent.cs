@@ -317,7 +317,7 @@ namespace Smartfox.Networking.Components
 	    [NetActionProcessorAttribute("client_leave_camera_look_at")]
 	    private IEnumerator ActionLeaveCameraLookAt( ExecutionContext context, LifeAction action )
 	    {
-		    // Stopping the pending wait keeps a "complete_ref" notification from being sent after
+		    // Stopping the pending waits keeps a "complete_ref" notification from being sent after
 		    // the look-at has already ended.
 		    foreach (var pendingWait in m_PendingCameraLookAtWaits)
 		    {

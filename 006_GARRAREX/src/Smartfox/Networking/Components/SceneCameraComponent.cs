@@ -78,22 +78,7 @@ namespace Smartfox.Networking.Components
                         yield break;
                     }
 
-                    _camera = lContentNodeTransform.gameObject.AddComponent<Camera>();
-                    _camera.targetDisplay = 3;
-                    _camera.enabled = false;
-
-                    if (lAction.m_Params.GetValidEntry("settings", out Dictionary<string, object> lSceneCameraSettings))
-                    {
-                        UpdateCameraSettings(_camera, lSceneCameraSettings);
-                    }
-                    else
-                    {
-                        Dictionary<string, object> lDefaultCameraSettings = new()
-                        {
-                            { "visible_layers", new[] { "Default", "Actors" } }
-                        };
-                        UpdateCameraSettings(_camera, lDefaultCameraSettings);
-                    }
+                    AddCamera(lContentNodeTransform, lAction);
                 }
                 else if (rendererPath.CustomStartsWith("actor://"))
                 {
@@ -143,26 +128,8 @@ namespace Smartfox.Networking.Components
                         LogService.LogError($"Camera Component  - Transform was not found on Path: {lAssetPath} on Actor: {lActorId} when trying to set_material");
                         yield break;
                     }
-                    
-                    _camera = lContentNodeTransform.gameObject.AddComponent<Camera>();
-                    // The camera starts disabled and is only enabled for a live feed or a single
-                    // photo render; display index 3 keeps it off the main display (index 0).
-                    _camera.targetDisplay = 3;
-                    _camera.enabled = false;
-                    
-                    if(lAction.m_Params.GetValidEntry("settings", out Dictionary<string, object> cameraSettings))
-                    {
-                        UpdateCameraSettings(_camera, cameraSettings);
-                    }
-                    else
-                    {
-                        // Without settings, the camera sees only the Default and Actors layers.
-                        Dictionary<string, object> lCameraSettings = new()
-                        {
-                            { "visible_layers", new[] { "Default", "Actors" } }
-                        };
-                        UpdateCameraSettings(_camera, lCameraSettings);
-                    }
+
+                    AddCamera(lContentNodeTransform, lAction);
                 }
                 else
                 {
@@ -172,6 +139,29 @@ namespace Smartfox.Networking.Components
             else
             {
                 LogService.LogError(ZString.Format("Slide Show - renderer_path does not contain a path", rendererPath));
+            }
+        }
+
+        private void AddCamera(Transform lContentNodeTransform, LifeAction lAction)
+        {
+            _camera = lContentNodeTransform.gameObject.AddComponent<Camera>();
+            // The camera starts disabled and is only enabled for a live feed or a single
+            // photo render; display index 3 keeps it off the main display (index 0).
+            _camera.targetDisplay = 3;
+            _camera.enabled = false;
+
+            if(lAction.m_Params.GetValidEntry("settings", out Dictionary<string, object> cameraSettings))
+            {
+                UpdateCameraSettings(_camera, cameraSettings);
+            }
+            else
+            {
+                // Without settings, the camera sees only the Default and Actors layers.
+                Dictionary<string, object> lCameraSettings = new()
+                {
+                    { "visible_layers", new[] { "Default", "Actors" } }
+                };
+                UpdateCameraSettings(_camera, lCameraSettings);
             }
         }
 

@@ -589,7 +589,6 @@ namespace Norravik.Smartfox.Networking.Components
 			{
 				m_AnimationState = m_Animation.PlayQueued(m_IdleAnimationName, QueueMode.PlayNow);
 				lockwoodWrapMode = m_IdleAnimationWrapMode;
-				speed = 1f;
 			}
 			// A Default mode returns without setting speed or time, so the state plays from its
 			// start.
