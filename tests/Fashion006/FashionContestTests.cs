@@ -167,9 +167,10 @@ namespace Tests.Fashion006
                 // The dressing ignores Enter while the avatar is being dressed: it is pressed once the top, then the dress, is on him.
                 const string Dressed = "for generating avakin";
                 string top = await player.SeenAsync("until: saw \"top_basic_01/Btn\"");
-                player.Send("click top_basic_01/Btn\nuntil top_basic_01/ImgSelected/Label\nclick Panel_ItemPicker(Clone)/BtnNext\nuntil \"button \\\"Enter Contest\\\"\"\n");
+                player.Send("click top_basic_01/Btn\nuntil top_basic_01/ImgSelected/Label\n");
                 await player.SeenAsync(Dressed, top.Split(Dressed).Length);
-                player.Send("click Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\nclick \"Take Photo\"\n"
+                player.Send("click Panel_ItemPicker(Clone)/BtnNext\nuntil \"button \\\"Enter Contest\\\"\"\n"
+                    + "click Panel_ItemPicker(Clone)/BtnNext\nuntil Panel_FashionCompetitionPhoto(Clone)/BtnPhoto\nclick \"Take Photo\"\n"
                     + "until Panel_FashionCompetitionSubmit(Clone)/Submit\nscreen\nclick Submit\nuntil Panel_FashionCompetitionSubmit(Clone)/Continue\nscreen\n"
                     + "click Panel_FashionCompetitionSubmit(Clone)/Continue\nuntil no Panel_FashionCompetitionSubmit(Clone)\nuntil Panel_Frontend2(Clone)/FashionContestCell\n"
                     + ToTheTiers + "until \"Group : 0/EnteredGo\"\nscreen\n"
