@@ -42,10 +42,10 @@ namespace Tests.Rewards006
             bool coins = prize.Groups[2].Value == "Avacoins";
             Assert.Contains(coins ? new[] { 10, 25, 50, 100 } : new[] { 2, 5 }, a => a == amount);
             Assert.Contains(string.Format("text \"{0:N0}\"  {1}currencyUI/currencyList/{2}/currencyUI/counterUI/TxtValue", (coins ? 5050 : 100) + amount, Wheel, coins ? "Coins" : "Gems"), award);
-            // The wheel after the spin: its values hidden, no spin until the next day (hours and minutes, or minutes and
-            // seconds in the last hour of the day).
+            // The wheel after the spin: its values hidden, no spin until the next day (hours and minutes, minutes and
+            // seconds in the last hour of the day, seconds alone in its last minute).
             string after = PlayerRun.LastScreen(output);
-            Assert.Matches("button \"Next spin in (\\d+h \\d+m|\\d+m \\d+s)\" \\(disabled\\)  " + Regex.Escape(Wheel + "actionButton"), after);
+            Assert.Matches("button \"Next spin in (\\d+h \\d+m|\\d+m \\d+s|\\d+s)\" \\(disabled\\)  " + Regex.Escape(Wheel + "actionButton"), after);
             Assert.Contains("text \"???\"  " + Wheel + "wheelTransform/WS_0/Rotation/Text", after);
             Assert.DoesNotContain("Spin for free", after);
         }
@@ -64,7 +64,7 @@ namespace Tests.Rewards006
             string output = player.End("click actionButton\nuntil \"Next spin in\"\nscreen\nquit\n");
             Assert.Contains("reward/1/spinner/1/claim failed: 409", output);
             string after = PlayerRun.LastScreen(output);
-            Assert.Matches("button \"Next spin in (\\d+h \\d+m|\\d+m \\d+s)\" \\(disabled\\)  " + Regex.Escape(Wheel + "actionButton"), after);
+            Assert.Matches("button \"Next spin in (\\d+h \\d+m|\\d+m \\d+s|\\d+s)\" \\(disabled\\)  " + Regex.Escape(Wheel + "actionButton"), after);
             Assert.DoesNotContain("Spin for free", after);
         }
 
