@@ -7,8 +7,8 @@ namespace Tests.Debug006
 	/// X09: the services' debug pages, as the debug panel lists the methods of the objects registered with it: consent
 	/// (UserCentrics), e-commerce (NativeECom's API proxy, answered by the server, its invalid endpoint refused), age verification, Yoti's (an active
 	/// [DebuggableClass] behaviour: the camera query and the validation without a capture), the e-commerce page's item (one the
-	/// server does not sell: its error) and its order confirmation link (taken by the game's link handler), and the audio
-	/// adverts' debug panel.
+	/// server does not sell: its error) and its order confirmation link (taken by the game's link handler; for that item the
+	/// confirmation leaves again), and the audio adverts' debug panel.
 	/// </summary>
 	public class ServiceDebugPageTests
 	{
@@ -35,8 +35,8 @@ namespace Tests.Debug006
 				await player.SeenAsync("until: saw \"No Image Capture Data\"");
 				player.Send("click NativeECom/Show Item Detail Panel\nuntil \"The item could not be shown. Please try again later.\" 60s\n");
 				await player.SeenAsync("until: saw \"The item could not be shown");
-				player.Send("click NativeECom/Show Order Confirmation Panel\nuntil State_NativeEComItemOrderConfirmation 60s\n");
-				await player.SeenAsync("until: saw \"State_NativeEComItemOrderConfirmation\"");
+				player.Send("click NativeECom/Show Order Confirmation Panel\n");
+				await player.SeenAsync("State_NativeEComItemOrderConfirmation OnExit");
 				// The AudioMob page's panel holds only the SDK's debug panel (a blank stand-in): nothing of it prints on the screen.
 				player.Send("click AudioMob/Debug Panel\n");
 				await player.SeenAsync("Pushing Panel : Panel_AudioMobDebug");
@@ -52,7 +52,8 @@ namespace Tests.Debug006
 			Assert.Contains("GetAndroidFrontCameraHardwareSupportLevel Not Supported On ", output);
 			Assert.Contains("text \"Failed - (No Image Capture Data)\"  @UGUI(Clone)/Canvas/Panel_Popup(Clone)", output);
 			Assert.Contains("until: saw \"The item could not be shown. Please try again later.\"", output);
-			Assert.Contains("until: saw \"State_NativeEComItemOrderConfirmation\"", output);
+			Assert.Contains("State_NativeEComItemOrderConfirmation OnEnter", output);
+			Assert.Contains("State_NativeEComItemOrderConfirmation OnExit", output);
 			Assert.Contains("Pushing Panel : Panel_AudioMobDebug", output);
 		}
 	}
