@@ -235,8 +235,8 @@ public class Panel_ProfileInfoApartments : Panel_ProfileInfoBase
 
     #region Private Functions
     /// <summary>
-    /// Releases the snapshot texture and unloads the extra images of m_LastItem. It also runs from
-    /// the base OnDestroy.
+    /// Releases the snapshot texture and unloads the extra images of m_LastItem. It runs from the
+    /// base OnDestroy.
     /// </summary>
     protected override void Cleanup() 
     {

@@ -55,8 +55,8 @@ public class State_NativeEComItemOrderConfirmation : GameState
     }
 
     /// <summary>
-    /// The top bar is hidden here and restored in OnExit. The panel is shown only if the item fetch
-    /// returns a value; otherwise the prefs are cleaned up and the shop is exited.
+    /// The top bar is hidden here and restored in OnExit. The prefs are cleaned up either way. The
+    /// panel is shown only if the item fetch returns a value; otherwise the shop is exited.
     /// </summary>
     private async void Setup(ulong productID)
     {
@@ -71,15 +71,13 @@ public class State_NativeEComItemOrderConfirmation : GameState
         {
             item = null;
         }
+        CleanupPlayerPrefs();
         if (item != null)
         {
             SetupPanel(item.Value, Data.AvakinItemWasAwarded, Data.GuestCheckout);
-
-            CleanupPlayerPrefs();
         }
         else
         {
-            CleanupPlayerPrefs();
             UIManager.TopBarManager.ToggleVisiblity("NativeEComItemOrderConfirmation", true);
             Data.ExitShopAction?.Invoke();
         }

@@ -25,7 +25,6 @@ namespace Ugc
 
         private readonly Dictionary<string, OutfitType> _outfitIds = new Dictionary<string, OutfitType>();
         private readonly Dictionary<string, DynamicItem> _dynamicItems = new Dictionary<string, DynamicItem>();
-        private readonly Dictionary<string, string> _dynamicItemOutfits = new Dictionary<string, string>();
         private readonly Dictionary<string, OutfitDefinition> _outfitDefinitions = new Dictionary<string, OutfitDefinition>();
         private readonly Dictionary<string, AttributeBinding> _outfitBindings = new Dictionary<string, AttributeBinding>();
 
@@ -69,7 +68,6 @@ namespace Ugc
                 dynamicItem.Destroy();
             }
             _dynamicItems.Clear();
-            _dynamicItemOutfits.Clear();
 
             _dataWatcher?.Destroy();
         }
@@ -112,22 +110,19 @@ namespace Ugc
         private void RemoveDynamicItems(string outfitId)
         {
             var itemIds = new List<string>();
-            foreach (var kvp in _dynamicItemOutfits)
+            foreach (var kvp in _dynamicItems)
             {
-                if (kvp.Value == outfitId)
+                if (kvp.Value.OutfitId == outfitId)
                 {
                     itemIds.Add(kvp.Key);
                 }
             }
             foreach (var itemId in itemIds)
             {
-                _dynamicItemOutfits.Remove(itemId);
-                if (_dynamicItems.TryGetValue(itemId, out var dynamicItem))
-                {
-                    _dataWatcher.RemoveAttributeBindings(dynamicItem.GetAttributeBindings());
-                    dynamicItem.Destroy();
-                    _dynamicItems.Remove(itemId);
-                }
+                var dynamicItem = _dynamicItems[itemId];
+                _dataWatcher.RemoveAttributeBindings(dynamicItem.GetAttributeBindings());
+                dynamicItem.Destroy();
+                _dynamicItems.Remove(itemId);
             }
         }
 
@@ -300,7 +295,6 @@ namespace Ugc
                         }
 
                         _dynamicItems[dynamicItemId] = dynamicItem;
-                        _dynamicItemOutfits[dynamicItemId] = outfitId;
 
                         _dataWatcher.AddAttributeBindings(dynamicItem.GetAttributeBindings());
 

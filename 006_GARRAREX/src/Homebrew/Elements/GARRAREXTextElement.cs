@@ -188,8 +188,8 @@ namespace Homebrew.Elements
         private static Pair<int, int> ClampBestFitSize(int min, int max)
         {
             // (5, 150) gives (10, 100). For an inverted range such as (120, 80), both become 80.
-            min = Mathf.Clamp(min, 10, Mathf.Clamp(max, 10, 100));
-            max = Mathf.Clamp(max, Mathf.Min(min, 100), 100);
+            max = Mathf.Clamp(max, 10, 100);
+            min = Mathf.Clamp(min, 10, max);
             return new Pair<int,int>(min, max);
         }
 

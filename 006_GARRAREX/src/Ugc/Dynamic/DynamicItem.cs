@@ -18,6 +18,7 @@ namespace Ugc.Dynamic
         public readonly string Id;
         private int count;
         public bool ApplyExclusions { get; }
+        public string OutfitId => _outfitId;
         private readonly List<AttributeBinding> _attributeBindings = new();
         private readonly Dictionary<string, DynamicMaterial> _materials = new();
         private readonly Dictionary<string, object> _itemConfig = new();
