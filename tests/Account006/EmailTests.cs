@@ -82,8 +82,12 @@ namespace Tests.Account006
             const string Field = "PageView_InputFieldForm(Clone)/InputFieldsHolder/InputFieldView(Clone)/InputField#";
             const string Confirm = "wait 5\nuntil \"\\\"Button\\\"  @UGUI(Clone)/Canvas/Panel_Settings(Clone)/TweenTarget/ContentHolder/PageView_InputFieldForm(Clone)/ConfirmButton/Button\"\n"
                 + "click PageView_InputFieldForm(Clone)/ConfirmButton/Button\n";
-            string output = PlayerRun.Run(server, Tests.Shop006.OfferTests.LogInAsShopper + "until Panel_OnDemand(Clone)/CategoryParent/IAPv2/TxtTitle 90s\n"
-                + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\nuntil Settings_Logout/BtnArrow\nclick Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\n"
+            using PlayerRun player = PlayerRun.Start(server);
+            player.Send(Tests.Shop006.OfferTests.LogInAsShopper + "until Panel_OnDemand(Clone)/CategoryParent/IAPv2/TxtTitle 90s\n"
+                + "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Account\n");
+            // The account page fills again when the marketplace link's status comes in; a press during that reload is lost.
+            await player.SeenAsync("Marketplace account link status");
+            string output = player.End("until Settings_Logout/BtnArrow\nclick Settings_Logout/BtnArrow\nuntil Panel_Popup(Clone)/RTPopup\nclick Logout\n"
                 + "until \"State_Login [State_LoginWelcome]\" 90s\nscreen\n" + SignUp
                 + "click EmailVerificationSettingsRect/Btn\nuntil Panel_EmailVerificationSettings\nclick LinkEmailRectT/Btn\nuntil Panel_LinkEmail(Clone)/Content/LinkEmailButton\nscreen\n"
                 + "click Panel_LinkEmail(Clone)/Content/BtnClose\nuntil no Panel_LinkEmail\nclick Panel_EmailVerificationSettings(Clone)/BtnClose\nuntil no Panel_EmailVerificationSettings\n"

@@ -148,7 +148,7 @@ namespace Tests.Chat006
 
             // Her settings opened again make her the admin (the hand-over's roster change): she renames the group.
             string herGame = friend.End("until \"Player left the group\" 30s\nclick Panel_Conversation(Clone)/BtnSettings\nuntil " + Members + "1002/TxtStatus 30s\n"
-                + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Edit group/Btn\"\nscreen\nclick \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\n"
+                + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Delete group/Btn\"\nscreen\nclick \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\n"
                 + "retype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\nclick Panel_ConversationGroupNameEdit(Clone)/BtnSave\n"
                 + "until \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/ChatGroup/TxtName\" 30s\nquit\n");
             string admin = PlayerRun.LastScreen(herGame);
