@@ -1,9 +1,0 @@
-using UnityEngine;
-
-namespace GARRAREX.Utils.Swizzles
-{
-    public static partial class Swizzle
-    {
-        
-    }
-}
