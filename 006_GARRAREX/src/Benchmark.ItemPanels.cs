@@ -17,7 +17,7 @@ using UnityEngine;
 
 namespace GARRAREX;
 
-// The third part of GARRAREX.Benchmark (with GARRAREX/Benchmark.cs and Benchmark.2.cs).
+// A part of GARRAREX.Benchmark (its main file is GARRAREX/Benchmark.cs).
 public partial class Benchmark : MonoBehaviour, IOnServiceRegistered
 {
     private void TestDisableChat()
