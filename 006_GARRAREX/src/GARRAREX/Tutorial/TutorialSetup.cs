@@ -1,6 +1,0 @@
-namespace GARRAREX.Tutorial
-{
-    public partial class TutorialSetup
-    {
-    }
-}
