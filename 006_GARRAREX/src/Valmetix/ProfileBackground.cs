@@ -27,27 +27,25 @@ namespace Valmetix
 				return;
 			}
 			string souqa = (person != null) ? person.CleanSouqaID : null;
-			bool flag = item != null && item.ID == "zzJBCustomBgrnd1" && !string.IsNullOrEmpty(souqa);
-			ProfileBackground component = ProfileBackground.Find(background, flag);
-			bool flag2 = component == null;
-			if (!flag2)
+			bool showCustom = item != null && item.ID == "zzJBCustomBgrnd1" && !string.IsNullOrEmpty(souqa);
+			ProfileBackground overlay = ProfileBackground.Find(background, showCustom);
+			if (overlay != null)
 			{
-				if (flag)
+				if (showCustom)
 				{
-					component.Show(souqa);
+					overlay.Show(souqa);
 				}
 				else
 				{
-					component.Hide();
+					overlay.Hide();
 				}
 			}
 		}
 
 		public static string UploadFile(string path)
 		{
-			bool uploading = ProfileBackground.s_Uploading;
 			string result;
-			if (uploading)
+			if (ProfileBackground.s_Uploading)
 			{
 				result = "An upload is already running.";
 			}
@@ -55,22 +53,21 @@ namespace Valmetix
 			{
 				string problem;
 				byte[] raw = ProfileBackground.Prepare(path, out problem);
-				bool flag = raw == null;
-				if (flag)
+				if (raw == null)
 				{
 					ProfileBackground.Feedback(problem);
 					result = problem + " — " + path;
 				}
 				else
 				{
-					string text = AnimatedProfilePicture.IsGif(raw) ? "image/gif" : (ProfileBackground.LooksLikePng(raw) ? "image/png" : "image/jpeg");
+					string contentType = AnimatedProfilePicture.IsGif(raw) ? "image/gif" : (ProfileBackground.LooksLikePng(raw) ? "image/png" : "image/jpeg");
 					ProfileBackground.s_Uploading = true;
 					UIManager uimanager = Services.UIManager;
 					if (uimanager != null)
 					{
 						uimanager.PushSpinner("valmetix_profile_background", "", null);
 					}
-					var httprequest = WebServices.UploadMedia(WebServices.MediaImageType.profile_background, raw, delegate (IWebRequest reply)
+					var uploadRequest = WebServices.UploadMedia(WebServices.MediaImageType.profile_background, raw, delegate (IWebRequest reply)
 					{
 						object value = null;
 						string url = (reply != null && reply.ResponseData != null && reply.ResponseData.TryGetValue("url", out value)) ? (value as string) : null;
@@ -82,28 +79,27 @@ namespace Valmetix
 						else
 						{
 							string imageId = (reply.ResponseData.TryGetValue("image_id", out value) ? (value as string) : null);
-							HTTPRequest httprequest2 = new HTTPRequest(uri, HTTPMethods.Put, delegate (HTTPRequest original, HTTPResponse response)
+							HTTPRequest putRequest = new HTTPRequest(uri, HTTPMethods.Put, delegate (HTTPRequest original, HTTPResponse response)
 							{
-								int num = (response != null) ? response.StatusCode : 0;
-								bool flag2 = num == 200 && text == "image/gif" && !string.IsNullOrEmpty(imageId);
-								if (flag2)
+								int status = (response != null) ? response.StatusCode : 0;
+								if (status == 200 && contentType == "image/gif" && !string.IsNullOrEmpty(imageId))
 								{
 									ProfileBackground.RememberGif(imageId, raw);
 								}
-								ProfileBackground.Finish(num);
+								ProfileBackground.Finish(status);
 							});
-							httprequest2.RemoveHeaders();
-							httprequest2.SetHeader("Content-Type", text);
-							httprequest2.RawData = raw;
-							httprequest2.Timeout = TimeSpan.FromSeconds(120.0);
-							httprequest2.Send();
+							putRequest.RemoveHeaders();
+							putRequest.SetHeader("Content-Type", contentType);
+							putRequest.RawData = raw;
+							putRequest.Timeout = TimeSpan.FromSeconds(120.0);
+							putRequest.Send();
 						}
 					});
-					if (httprequest == null)
+					if (uploadRequest == null)
 					{
 						ProfileBackground.Finish(0);
 					}
-					result = "Uploading " + text + " (" + (raw.Length / 1024).ToString() + "KB).";
+					result = "Uploading " + contentType + " (" + (raw.Length / 1024).ToString() + "KB).";
 				}
 			}
 			return result;
@@ -111,16 +107,13 @@ namespace Valmetix
 
 		public static void OnCellThumbnail(RawImage image, ShopItem item)
 		{
-			bool flag = image == null;
-			if (!flag)
+			if (image != null)
 			{
-				bool flag2 = ProfileBackground.s_Cells.Remove(image);
-				if (flag2)
+				if (ProfileBackground.s_Cells.Remove(image))
 				{
 					image.uvRect = new Rect(0f, 0f, 1f, 1f);
 				}
-				bool flag3 = item != null && item.ID == "zzJBCustomBgrnd1";
-				if (flag3)
+				if (item != null && item.ID == "zzJBCustomBgrnd1")
 				{
 					ProfileBackground.s_Cells.Add(image);
 					ProfileBackground.ShowCellStill(image);
@@ -130,27 +123,23 @@ namespace Valmetix
 
 		public static void OnPurchaseBar(ProfileEditPurchaseBar bar, ShopItem item, State_ProfileEdit2.ButtonTypes type)
 		{
-			bool flag = bar == null;
-			if (!flag)
+			if (bar != null)
 			{
-				Transform transform = bar.transform.Find("ValmetixUploadBackground");
-				bool flag2 = !(item != null && item.ID == "zzJBCustomBgrnd1" && type == State_ProfileEdit2.ButtonTypes.Background);
-				if (flag2)
+				Transform uploadBar = bar.transform.Find("ValmetixUploadBackground");
+				if (!(item != null && item.ID == "zzJBCustomBgrnd1" && type == State_ProfileEdit2.ButtonTypes.Background))
 				{
-					bool flag3 = transform != null;
-					if (flag3)
+					if (uploadBar != null)
 					{
-						transform.gameObject.SetActive(false);
+						uploadBar.gameObject.SetActive(false);
 					}
 				}
 				else
 				{
-					GameObject gameObject = (transform != null) ? transform.gameObject : ProfileBackground.CreateUploadBar(bar);
-					bool flag4 = gameObject != null;
-					if (flag4)
+					GameObject uploadBarObject = (uploadBar != null) ? uploadBar.gameObject : ProfileBackground.CreateUploadBar(bar);
+					if (uploadBarObject != null)
 					{
 						ProfileBackground.s_Bar = bar;
-						gameObject.SetActive(true);
+						uploadBarObject.SetActive(true);
 					}
 				}
 			}
@@ -160,22 +149,19 @@ namespace Valmetix
 		{
 			ProfileBackground.s_ShowBackground = showBackground;
 			ProfileEditCells profileEditCells = (panel != null) ? panel.GetCentralCell(State_ProfileEdit2.ButtonTypes.Pose) : null;
-			bool flag = profileEditCells == null;
-			if (flag)
+			if (profileEditCells == null)
 			{
 				ProfileBackground.Report("Upload row skipped: pose cell not ready.");
 			}
 			else
 			{
-				Transform transform = profileEditCells.transform.parent.Find("ValmetixUploadBackgroundRow");
-				bool flag2 = GARRAREX.Services.Shop.GetItemSync("zzJBCustomBgrnd1") != null;
-				bool flag3 = transform != null || !flag2;
-				if (flag3)
+				Transform existingRow = profileEditCells.transform.parent.Find("ValmetixUploadBackgroundRow");
+				bool shopHasCustom = GARRAREX.Services.Shop.GetItemSync("zzJBCustomBgrnd1") != null;
+				if (existingRow != null || !shopHasCustom)
 				{
-					bool flag4 = transform != null;
-					if (flag4)
+					if (existingRow != null)
 					{
-						transform.gameObject.SetActive(flag2);
+						existingRow.gameObject.SetActive(shopHasCustom);
 					}
 				}
 				else
@@ -210,8 +196,7 @@ namespace Valmetix
 
 		private static void OnUploadRow(ProfileEditCells row)
 		{
-			bool flag = ProfileBackground.s_Uploading || row == null;
-			if (!flag)
+			if (!(ProfileBackground.s_Uploading || row == null))
 			{
 				Action<string> showBackground = ProfileBackground.s_ShowBackground;
 				if (showBackground != null)
@@ -236,23 +221,21 @@ namespace Valmetix
 
 		private static bool BarReady()
 		{
-			Transform transform = (ProfileBackground.s_Bar != null) ? ProfileBackground.s_Bar.transform.Find("ValmetixUploadBackground") : null;
-			return transform != null && transform.gameObject.activeInHierarchy;
+			Transform uploadBar = (ProfileBackground.s_Bar != null) ? ProfileBackground.s_Bar.transform.Find("ValmetixUploadBackground") : null;
+			return uploadBar != null && uploadBar.gameObject.activeInHierarchy;
 		}
 
 		private static ProfileBackground Find(GARRAREXImage background, bool create)
 		{
-			Transform transform = background.transform.Find("ValmetixProfileBackground");
-			bool flag = transform != null;
+			Transform existing = background.transform.Find("ValmetixProfileBackground");
 			ProfileBackground result;
-			if (flag)
+			if (existing != null)
 			{
-				result = transform.GetComponent<ProfileBackground>();
+				result = existing.GetComponent<ProfileBackground>();
 			}
 			else
 			{
-				bool flag2 = !create;
-				if (flag2)
+				if (!create)
 				{
 					result = null;
 				}
@@ -284,19 +267,14 @@ namespace Valmetix
 
 		private void Show(string souqa)
 		{
-			ProfileBackground profileBackground = this;
-			int num = profileBackground.m_Request + 1;
-			profileBackground.m_Request = num;
-			int request = num;
+			int request = ++this.m_Request;
 			this.m_Souqa = souqa;
 			ProfileBackground.s_Live.Add(this);
 			ProfileBackground.GetMeta(souqa, delegate (ProfileBackgroundMeta meta)
 			{
-				bool flag = this == null || request != this.m_Request;
-				if (!flag)
+				if (!(this == null || request != this.m_Request))
 				{
-					bool flag2 = meta == null;
-					if (flag2)
+					if (meta == null)
 					{
 						this.Clear();
 					}
@@ -311,9 +289,8 @@ namespace Valmetix
 		private void Display(ProfileBackgroundMeta meta, int request)
 		{
 			string gif = meta.animated ? ProfileBackground.GifUrlOf(meta) : null;
-			string text = gif ?? (meta.animated ? meta.sheet_url : meta.url);
-			bool flag = this.m_Texture != null && this.m_Url == text;
-			if (flag)
+			string url = gif ?? (meta.animated ? meta.sheet_url : meta.url);
+			if (this.m_Texture != null && this.m_Url == url)
 			{
 				this.m_Meta = meta;
 			}
@@ -321,18 +298,15 @@ namespace Valmetix
 			{
 				ProfileBackground.GetPicture(meta.url, delegate (Texture2D still)
 				{
-					bool flag2 = this == null || request != this.m_Request || (this.m_Meta == meta && (this.m_Gif != null || this.m_Sheet));
-					if (!flag2)
+					if (!(this == null || request != this.m_Request || (this.m_Meta == meta && (this.m_Gif != null || this.m_Sheet))))
 					{
-						bool flag3 = still != null;
-						if (flag3)
+						if (still != null)
 						{
 							this.Use(meta, meta.url, still, false);
 						}
 						else
 						{
-							bool animated = meta.animated;
-							if (!animated)
+							if (!meta.animated)
 							{
 								this.Clear();
 							}
@@ -341,8 +315,7 @@ namespace Valmetix
 				});
 				if (meta.animated)
 				{
-					bool flag2 = gif == null;
-					if (flag2)
+					if (gif == null)
 					{
 						this.ShowSheet(meta, request, "has no gif URL");
 					}
@@ -350,14 +323,11 @@ namespace Valmetix
 					{
 						ProfileBackground.FetchGif(gif, delegate (byte[] data)
 						{
-							bool flag3 = this == null || request != this.m_Request;
-							bool flag4 = !flag3;
-							if (flag4)
+							if (!(this == null || request != this.m_Request))
 							{
 								string problem;
 								GifAnimation gifAnimation = ProfileBackground.OpenGif(data, out problem);
-								bool flag5 = gifAnimation == null;
-								if (flag5)
+								if (gifAnimation == null)
 								{
 									this.ShowSheet(meta, request, problem);
 								}
@@ -377,8 +347,7 @@ namespace Valmetix
 			ProfileBackground.Report("Gif not used (" + problem);
 			ProfileBackground.GetPicture(meta.sheet_url, delegate (Texture2D sheet)
 			{
-				bool flag = !(this == null || request != this.m_Request || sheet == null);
-				if (flag)
+				if (!(this == null || request != this.m_Request || sheet == null))
 				{
 					this.Use(meta, meta.sheet_url, sheet, true);
 				}
@@ -389,11 +358,11 @@ namespace Valmetix
 		{
 			this.ClearGif();
 			this.m_Gif = gif;
-			Texture2D texture2D = new Texture2D(gif.Width, gif.Height, TextureFormat.RGBA32, false);
-			texture2D.wrapMode = TextureWrapMode.Clamp;
-			texture2D.filterMode = FilterMode.Bilinear;
-			texture2D.name = "avkgif";
-			this.m_GifTexture = texture2D;
+			Texture2D texture = new Texture2D(gif.Width, gif.Height, TextureFormat.RGBA32, false);
+			texture.wrapMode = TextureWrapMode.Clamp;
+			texture.filterMode = FilterMode.Bilinear;
+			texture.name = "avkgif";
+			this.m_GifTexture = texture;
 			this.m_Gif.Next();
 			this.Upload();
 			this.m_GifTimer = 0f;
@@ -428,13 +397,11 @@ namespace Valmetix
 				this.m_Gif.Next();
 				caughtUp++;
 			}
-			bool flag = this.m_GifTimer >= this.m_Gif.DelayOf(this.m_Gif.Current);
-			if (flag)
+			if (this.m_GifTimer >= this.m_Gif.DelayOf(this.m_Gif.Current))
 			{
 				this.m_GifTimer = 0f;
 			}
-			bool flag2 = caughtUp > 0;
-			if (flag2)
+			if (caughtUp > 0)
 			{
 				this.Upload();
 			}
@@ -449,16 +416,13 @@ namespace Valmetix
 		private void ClearGif()
 		{
 			this.m_Gif = null;
-			bool flag = this.m_GifTexture != null;
-			if (flag)
+			if (this.m_GifTexture != null)
 			{
-				bool flag2 = this.m_Image != null && this.m_Image.texture == this.m_GifTexture;
-				if (flag2)
+				if (this.m_Image != null && this.m_Image.texture == this.m_GifTexture)
 				{
 					this.m_Image.texture = null;
 				}
-				bool flag3 = this.m_Texture == this.m_GifTexture;
-				if (flag3)
+				if (this.m_Texture == this.m_GifTexture)
 				{
 					this.m_Texture = null;
 				}
@@ -469,9 +433,8 @@ namespace Valmetix
 
 		private static string GifUrlOf(ProfileBackgroundMeta meta)
 		{
-			bool flag = !meta.url.EndsWith(".jpg", StringComparison.Ordinal);
 			string result;
-			if (flag)
+			if (!meta.url.EndsWith(".jpg", StringComparison.Ordinal))
 			{
 				result = null;
 			}
@@ -512,8 +475,7 @@ namespace Valmetix
 			this.m_Url = null;
 			this.m_Texture = null;
 			this.m_Sheet = false;
-			bool flag = this.m_Image != null;
-			if (flag)
+			if (this.m_Image != null)
 			{
 				this.m_Image.texture = null;
 				this.m_Image.enabled = false;
@@ -523,30 +485,25 @@ namespace Valmetix
 
 		private void Update()
 		{
-			bool flag = this.m_Image == null || this.m_Meta == null;
-			if (!flag)
+			if (!(this.m_Image == null || this.m_Meta == null))
 			{
-				bool flag2 = this.m_Gif != null;
-				if (flag2)
+				if (this.m_Gif != null)
 				{
 					this.UpdateGif();
 					this.Fit();
 				}
 				else
 				{
-					bool flag3 = this.m_Texture == null;
-					if (flag3)
+					if (this.m_Texture == null)
 					{
 						this.Clear();
 					}
 					else
 					{
-						bool sheet = this.m_Sheet;
-						if (sheet)
+						if (this.m_Sheet)
 						{
 							this.m_Timer += Time.unscaledDeltaTime;
-							bool flag4 = this.m_Timer >= this.m_Meta.delay;
-							if (flag4)
+							if (this.m_Timer >= this.m_Meta.delay)
 							{
 								this.m_Timer = ((this.m_Timer >= this.m_Meta.delay * 2f) ? 0f : (this.m_Timer - this.m_Meta.delay));
 								this.m_Frame = (this.m_Frame + 1) % this.m_Meta.frames;
@@ -562,24 +519,21 @@ namespace Valmetix
 		{
 			Rect rect = this.m_Image.rectTransform.rect;
 			Rect uv = new Rect(0f, 0f, 1f, 1f);
-			float num = (float)this.m_Texture.width / (float)this.m_Texture.height;
-			bool sheet = this.m_Sheet;
-			if (sheet)
+			float ratio = (float)this.m_Texture.width / (float)this.m_Texture.height;
+			if (this.m_Sheet)
 			{
 				uv = ProfileBackground.FrameUv(this.m_Meta, this.m_Texture, this.m_Frame);
-				num = (float)this.m_Meta.frame_width / (float)this.m_Meta.frame_height;
+				ratio = (float)this.m_Meta.frame_width / (float)this.m_Meta.frame_height;
 			}
-			bool flag = this.m_Gif != null;
-			if (flag)
+			if (this.m_Gif != null)
 			{
 				FilterMode filterMode = (Mathf.Max(rect.width / (float)this.m_Gif.Width, rect.height / (float)this.m_Gif.Height) >= 2f) ? FilterMode.Point : FilterMode.Bilinear;
-				bool flag2 = this.m_GifTexture.filterMode != filterMode;
-				if (flag2)
+				if (this.m_GifTexture.filterMode != filterMode)
 				{
 					this.m_GifTexture.filterMode = filterMode;
 				}
 			}
-			this.m_Image.uvRect = ProfileBackground.CoverUv(uv, num, rect);
+			this.m_Image.uvRect = ProfileBackground.CoverUv(uv, ratio, rect);
 		}
 
 		private void OnDestroy()
@@ -594,17 +548,14 @@ namespace Valmetix
 		private static void GetMeta(string souqa, Action<ProfileBackgroundMeta> done)
 		{
 			ProfileBackground.CachedMeta cached;
-			bool flag = ProfileBackground.s_Meta.TryGetValue(souqa, out cached);
-			if (flag)
+			if (ProfileBackground.s_Meta.TryGetValue(souqa, out cached))
 			{
-				bool flag2 = cached.waiting != null;
-				if (flag2)
+				if (cached.waiting != null)
 				{
 					cached.waiting.Add(done);
 					return;
 				}
-				bool flag3 = Time.realtimeSinceStartup - cached.time < MetaSeconds;
-				if (flag3)
+				if (Time.realtimeSinceStartup - cached.time < MetaSeconds)
 				{
 					done(cached.meta);
 					return;
@@ -621,8 +572,7 @@ namespace Valmetix
 			new HTTPRequest(new Uri(PrivateServer.ApiBase + "/profile_background/" + Uri.EscapeDataString(souqa)), HTTPMethods.Get, delegate (HTTPRequest original, HTTPResponse response)
 			{
 				ProfileBackgroundMeta meta = null;
-				bool flag4 = response != null && response.StatusCode == 200 && !string.IsNullOrEmpty(response.DataAsText);
-				if (flag4)
+				if (response != null && response.StatusCode == 200 && !string.IsNullOrEmpty(response.DataAsText))
 				{
 					try
 					{
@@ -633,8 +583,7 @@ namespace Valmetix
 						meta = null;
 					}
 				}
-				bool flag5 = !ProfileBackground.Valid(meta);
-				if (flag5)
+				if (!ProfileBackground.Valid(meta))
 				{
 					meta = null;
 				}
@@ -654,25 +603,23 @@ namespace Valmetix
 
 		private static Rect CoverUv(Rect inner, float ratio, Rect rect)
 		{
-			bool flag = ratio <= 0f || rect.width <= 0f || rect.height <= 0f;
 			Rect result;
-			if (flag)
+			if (ratio <= 0f || rect.width <= 0f || rect.height <= 0f)
 			{
 				result = inner;
 			}
 			else
 			{
-				float num = rect.width / rect.height;
-				bool flag2 = ratio > num;
-				if (flag2)
+				float rectRatio = rect.width / rect.height;
+				if (ratio > rectRatio)
 				{
-					float num2 = inner.width * num / ratio;
-					result = new Rect(inner.x + (inner.width - num2) / 2f, inner.y, num2, inner.height);
+					float width = inner.width * rectRatio / ratio;
+					result = new Rect(inner.x + (inner.width - width) / 2f, inner.y, width, inner.height);
 				}
 				else
 				{
-					float num3 = inner.height * ratio / num;
-					result = new Rect(inner.x, inner.y + (inner.height - num3) / 2f, inner.width, num3);
+					float height = inner.height * ratio / rectRatio;
+					result = new Rect(inner.x, inner.y + (inner.height - height) / 2f, inner.width, height);
 				}
 			}
 			return result;
@@ -680,30 +627,27 @@ namespace Valmetix
 
 		private static Rect FrameUv(ProfileBackgroundMeta meta, Texture2D texture, int frame)
 		{
-			float num = (float)meta.frame_width / (float)texture.width;
-			float num2 = (float)meta.frame_height / (float)texture.height;
-			float num3 = 0.5f / (float)texture.width;
-			float num4 = 0.5f / (float)texture.height;
-			int num5 = frame % meta.columns;
-			int num6 = frame / meta.columns;
-			return new Rect((float)num5 * num + num3, 1f - (float)(num6 + 1) * num2 + num4, num - 2f * num3, num2 - 2f * num4);
+			float uvWidth = (float)meta.frame_width / (float)texture.width;
+			float uvHeight = (float)meta.frame_height / (float)texture.height;
+			float halfTexelU = 0.5f / (float)texture.width;
+			float halfTexelV = 0.5f / (float)texture.height;
+			int column = frame % meta.columns;
+			int row = frame / meta.columns;
+			return new Rect((float)column * uvWidth + halfTexelU, 1f - (float)(row + 1) * uvHeight + halfTexelV, uvWidth - 2f * halfTexelU, uvHeight - 2f * halfTexelV);
 		}
 
 		private static void ShowCellStill(RawImage image)
 		{
 			string souqa = Services.User?.CleanSouqaID;
-			bool flag = string.IsNullOrEmpty(souqa);
-			if (!flag)
+			if (!string.IsNullOrEmpty(souqa))
 			{
 				ProfileBackground.GetMeta(souqa, delegate (ProfileBackgroundMeta meta)
 				{
-					bool flag2 = meta == null;
-					if (!flag2)
+					if (meta != null)
 					{
 						ProfileBackground.GetPicture(meta.url, delegate (Texture2D still)
 						{
-							bool flag3 = still != null && image != null && ProfileBackground.s_Cells.Contains(image);
-							if (flag3)
+							if (still != null && image != null && ProfileBackground.s_Cells.Contains(image))
 							{
 								image.texture = still;
 								image.uvRect = ProfileBackground.CoverUv(new Rect(0f, 0f, 1f, 1f), (float)still.width / (float)still.height, image.rectTransform.rect);
@@ -717,25 +661,21 @@ namespace Valmetix
 
 		private static bool Valid(ProfileBackgroundMeta meta)
 		{
-			bool flag = meta == null || !meta.uploaded || string.IsNullOrEmpty(meta.url);
 			bool result;
-			if (flag)
+			if (meta == null || !meta.uploaded || string.IsNullOrEmpty(meta.url))
 			{
 				result = false;
 			}
 			else
 			{
-				bool animated = meta.animated;
-				if (animated)
+				if (meta.animated)
 				{
-					bool flag2 = string.IsNullOrEmpty(meta.sheet_url) || meta.frames < 2 || meta.columns <= 0 || meta.rows <= 0 || meta.frames > meta.columns * meta.rows || meta.frame_width <= 0 || meta.frame_height <= 0;
-					if (flag2)
+					if (string.IsNullOrEmpty(meta.sheet_url) || meta.frames < 2 || meta.columns <= 0 || meta.rows <= 0 || meta.frames > meta.columns * meta.rows || meta.frame_width <= 0 || meta.frame_height <= 0)
 					{
 						meta.animated = false;
 					}
 				}
-				bool flag3 = meta.delay < 0.02f;
-				if (flag3)
+				if (meta.delay < 0.02f)
 				{
 					meta.delay = 0.1f;
 				}
@@ -746,20 +686,18 @@ namespace Valmetix
 
 		private static void GetPicture(string url, Action<Texture2D> done)
 		{
-			Texture2D texture2D;
-			bool flag = ProfileBackground.s_Textures.TryGetValue(url, out texture2D) && texture2D != null;
-			if (flag)
+			Texture2D cached;
+			if (ProfileBackground.s_Textures.TryGetValue(url, out cached) && cached != null)
 			{
 				ProfileBackground.Touch(url);
-				done(texture2D);
+				done(cached);
 			}
 			else
 			{
-				List<Action<Texture2D>> list;
-				bool flag2 = ProfileBackground.s_Loading.TryGetValue(url, out list);
-				if (flag2)
+				List<Action<Texture2D>> waiting;
+				if (ProfileBackground.s_Loading.TryGetValue(url, out waiting))
 				{
-					list.Add(done);
+					waiting.Add(done);
 				}
 				else
 				{
@@ -769,31 +707,29 @@ namespace Valmetix
 					};
 					new HTTPRequest(new Uri(url), HTTPMethods.Get, delegate (HTTPRequest original, HTTPResponse response)
 					{
-						List<Action<Texture2D>> list3 = ProfileBackground.s_Loading[url];
+						List<Action<Texture2D>> callbacks = ProfileBackground.s_Loading[url];
 						ProfileBackground.s_Loading.Remove(url);
-						Texture2D texture2D2 = null;
-						bool flag3 = response != null && response.StatusCode == 200 && response.Data != null && response.Data.Length != 0;
-						if (flag3)
+						Texture2D loaded = null;
+						if (response != null && response.StatusCode == 200 && response.Data != null && response.Data.Length != 0)
 						{
-							Texture2D texture2D3 = new Texture2D(2, 2, TextureFormat.RGBA32, false);
-							bool flag4 = texture2D3.LoadImage(response.Data, true);
-							if (flag4)
+							Texture2D decoded = new Texture2D(2, 2, TextureFormat.RGBA32, false);
+							if (decoded.LoadImage(response.Data, true))
 							{
-								texture2D3.wrapMode = TextureWrapMode.Clamp;
-								texture2D3.filterMode = FilterMode.Bilinear;
-								texture2D3.name = "avkbg";
-								ProfileBackground.s_Textures[url] = texture2D3;
+								decoded.wrapMode = TextureWrapMode.Clamp;
+								decoded.filterMode = FilterMode.Bilinear;
+								decoded.name = "avkbg";
+								ProfileBackground.s_Textures[url] = decoded;
 								ProfileBackground.Touch(url);
-								texture2D2 = texture2D3;
+								loaded = decoded;
 							}
 							else
 							{
-								UnityEngine.Object.Destroy(texture2D3);
+								UnityEngine.Object.Destroy(decoded);
 							}
 						}
-						foreach (Action<Texture2D> action2 in list3)
+						foreach (Action<Texture2D> callback in callbacks)
 						{
-							action2(texture2D2);
+							callback(loaded);
 						}
 						ProfileBackground.Trim();
 					})
@@ -808,22 +744,19 @@ namespace Valmetix
 		{
 			problem = null;
 			GifAnimation gifAnimation = GifAnimation.Parse(data, 2073600);
-			bool flag = data == null;
-			if (flag)
+			if (data == null)
 			{
 				problem = "gif empty";
 			}
 			else
 			{
-				bool flag2 = gifAnimation == null;
-				if (flag2)
+				if (gifAnimation == null)
 				{
 					problem = ((data.Length >= 10 && (long)((int)data[6] | (int)data[7] << 8) * (long)((int)data[8] | (int)data[9] << 8) > 2073600L) ? ("gif bigger than " + 2073600.ToString() + "px") : "gif unusable");
 				}
 				else
 				{
-					bool flag3 = gifAnimation.PixelsPerSecond > (float)((!Application.isMobilePlatform) ? 16000000 : 5000000);
-					if (flag3)
+					if (gifAnimation.PixelsPerSecond > (float)((!Application.isMobilePlatform) ? 16000000 : 5000000))
 					{
 						problem = "gif decodes to " + (gifAnimation.PixelsPerSecond / 1000000f).ToString("0.0") + "M pixels a second";
 						gifAnimation = null;
@@ -835,30 +768,27 @@ namespace Valmetix
 
 		internal static void FetchGif(string url, Action<byte[]> done)
 		{
-			byte[] array;
-			bool flag = ProfileBackground.s_Gifs.TryGetValue(url, out array);
-			if (flag)
+			byte[] cached;
+			if (ProfileBackground.s_Gifs.TryGetValue(url, out cached))
 			{
-				ProfileBackground.KeepGif(url, array);
-				done(array);
+				ProfileBackground.KeepGif(url, cached);
+				done(cached);
 			}
 			else
 			{
-				string text = ProfileBackground.CachedFile(url);
-				byte[] array2 = ProfileBackground.ReadCache(text);
-				bool flag2 = array2 != null;
-				if (flag2)
+				string file = ProfileBackground.CachedFile(url);
+				byte[] stored = ProfileBackground.ReadCache(file);
+				if (stored != null)
 				{
-					ProfileBackground.KeepGif(url, array2);
-					done(array2);
+					ProfileBackground.KeepGif(url, stored);
+					done(stored);
 				}
 				else
 				{
-					List<Action<byte[]>> list;
-					bool flag3 = ProfileBackground.s_GifLoading.TryGetValue(url, out list);
-					if (flag3)
+					List<Action<byte[]>> waiting;
+					if (ProfileBackground.s_GifLoading.TryGetValue(url, out waiting))
 					{
-						list.Add(done);
+						waiting.Add(done);
 					}
 					else
 					{
@@ -868,18 +798,17 @@ namespace Valmetix
 						};
 						new HTTPRequest(new Uri(url), HTTPMethods.Get, delegate (HTTPRequest original, HTTPResponse response)
 						{
-							List<Action<byte[]>> list2 = ProfileBackground.s_GifLoading[url];
+							List<Action<byte[]>> callbacks = ProfileBackground.s_GifLoading[url];
 							ProfileBackground.s_GifLoading.Remove(url);
-							byte[] array3 = (response != null && response.StatusCode == 200 && response.Data != null && response.Data.Length != 0) ? response.Data : null;
-							bool flag4 = array3 != null;
-							if (flag4)
+							byte[] downloaded = (response != null && response.StatusCode == 200 && response.Data != null && response.Data.Length != 0) ? response.Data : null;
+							if (downloaded != null)
 							{
-								ProfileBackground.KeepGif(url, array3);
-								ProfileBackground.WriteCache(text, array3);
+								ProfileBackground.KeepGif(url, downloaded);
+								ProfileBackground.WriteCache(file, downloaded);
 							}
-							foreach (Action<byte[]> action2 in list2)
+							foreach (Action<byte[]> callback in callbacks)
 							{
-								action2(array3);
+								callback(downloaded);
 							}
 						})
 						{
@@ -909,24 +838,22 @@ namespace Valmetix
 
 		private static string CachedFile(string url)
 		{
-			string text = url.Substring(url.LastIndexOf('/') + 1);
-			bool flag = text.Length < 5 || !text.EndsWith(".gif", StringComparison.Ordinal);
+			string name = url.Substring(url.LastIndexOf('/') + 1);
 			string result;
-			if (flag)
+			if (name.Length < 5 || !name.EndsWith(".gif", StringComparison.Ordinal))
 			{
 				result = null;
 			}
 			else
 			{
-				foreach (char c in text)
+				foreach (char c in name)
 				{
-					bool flag2 = !char.IsLetterOrDigit(c) && c != '_' && c != '-' && c != '.';
-					if (flag2)
+					if (!char.IsLetterOrDigit(c) && c != '_' && c != '-' && c != '.')
 					{
 						return null;
 					}
 				}
-				result = Path.Combine(Application.temporaryCachePath, "valmetix_profile_gifs", text);
+				result = Path.Combine(Application.temporaryCachePath, "valmetix_profile_gifs", name);
 			}
 			return result;
 		}
@@ -936,16 +863,15 @@ namespace Valmetix
 			byte[] result;
 			try
 			{
-				bool flag = file == null || !File.Exists(file);
-				if (flag)
+				if (file == null || !File.Exists(file))
 				{
 					result = null;
 				}
 				else
 				{
-					byte[] array = File.ReadAllBytes(file);
+					byte[] data = File.ReadAllBytes(file);
 					File.SetLastWriteTimeUtc(file, DateTime.UtcNow);
-					result = ((array.Length != 0) ? array : null);
+					result = ((data.Length != 0) ? data : null);
 				}
 			}
 			catch (Exception)
@@ -957,46 +883,41 @@ namespace Valmetix
 
 		private static void WriteCache(string file, byte[] data)
 		{
-			bool flag = file == null || data == null;
-			if (!flag)
+			if (!(file == null || data == null))
 			{
 				try
 				{
 					string directoryName = Path.GetDirectoryName(file);
 					Directory.CreateDirectory(directoryName);
-					string text = file + ".new";
-					File.WriteAllBytes(text, data);
-					bool flag2 = File.Exists(file);
-					if (flag2)
+					string newFile = file + ".new";
+					File.WriteAllBytes(newFile, data);
+					if (File.Exists(file))
 					{
 						File.Delete(file);
 					}
-					File.Move(text, file);
+					File.Move(newFile, file);
 					FileInfo[] files = new DirectoryInfo(directoryName).GetFiles("*.gif");
-					long num = 0L;
+					long total = 0L;
 					foreach (FileInfo fileInfo in files)
 					{
-						num += fileInfo.Length;
+						total += fileInfo.Length;
 					}
-					bool flag3 = num <= 67108864L;
-					if (!flag3)
+					if (total > 67108864L)
 					{
 						Array.Sort<FileInfo>(files, delegate (FileInfo first, FileInfo second)
 						{
 							return first.LastWriteTimeUtc.CompareTo(second.LastWriteTimeUtc);
 						});
-						foreach (FileInfo fileInfo2 in files)
+						foreach (FileInfo fileInfo in files)
 						{
-							bool flag4 = num <= 50331648L;
-							if (flag4)
+							if (total <= 50331648L)
 							{
 								break;
 							}
-							bool flag5 = fileInfo2.FullName != file;
-							if (flag5)
+							if (fileInfo.FullName != file)
 							{
-								num -= fileInfo2.Length;
-								fileInfo2.Delete();
+								total -= fileInfo.Length;
+								fileInfo.Delete();
 							}
 						}
 					}
@@ -1018,8 +939,7 @@ namespace Valmetix
 		{
 			foreach (ProfileBackground profileBackground in ProfileBackground.s_Live)
 			{
-				bool flag = profileBackground != null && profileBackground.m_Texture == texture;
-				if (flag)
+				if (profileBackground != null && profileBackground.m_Texture == texture)
 				{
 					return true;
 				}
@@ -1027,8 +947,7 @@ namespace Valmetix
 			ProfileBackground.s_Cells.RemoveWhere((RawImage cell) => cell == null);
 			foreach (RawImage rawImage in ProfileBackground.s_Cells)
 			{
-				bool flag2 = rawImage.texture == texture;
-				if (flag2)
+				if (rawImage.texture == texture)
 				{
 					return true;
 				}
@@ -1039,32 +958,29 @@ namespace Valmetix
 		private static void Trim()
 		{
 			ProfileBackground.s_Live.RemoveWhere((ProfileBackground player) => player == null);
-			int num = ProfileBackground.s_Recent.Count - 4;
+			int excess = ProfileBackground.s_Recent.Count - 4;
 			for (int i = 0; i < ProfileBackground.s_Recent.Count; i++)
 			{
-				bool flag = num <= 0;
-				if (flag)
+				if (excess <= 0)
 				{
 					break;
 				}
-				string text = ProfileBackground.s_Recent[i];
-				Texture2D texture2D;
-				bool flag2 = !ProfileBackground.s_Textures.TryGetValue(text, out texture2D) || texture2D == null;
-				if (flag2)
+				string url = ProfileBackground.s_Recent[i];
+				Texture2D texture;
+				if (!ProfileBackground.s_Textures.TryGetValue(url, out texture) || texture == null)
 				{
-					ProfileBackground.s_Textures.Remove(text);
+					ProfileBackground.s_Textures.Remove(url);
 					ProfileBackground.s_Recent.RemoveAt(i--);
-					num--;
+					excess--;
 				}
 				else
 				{
-					bool flag3 = ProfileBackground.IsLive(texture2D);
-					if (!flag3)
+					if (!ProfileBackground.IsLive(texture))
 					{
-						ProfileBackground.s_Textures.Remove(text);
+						ProfileBackground.s_Textures.Remove(url);
 						ProfileBackground.s_Recent.RemoveAt(i--);
-						UnityEngine.Object.Destroy(texture2D);
-						num--;
+						UnityEngine.Object.Destroy(texture);
+						excess--;
 					}
 				}
 			}
@@ -1072,37 +988,34 @@ namespace Valmetix
 
 		private static GameObject CreateUploadBar(ProfileEditPurchaseBar bar)
 		{
-			Transform transform = bar.transform.Find("ValmetixProfileBackgroundReceiver");
-			bool flag = transform == null;
+			Transform source = bar.transform.Find("ValmetixProfileBackgroundReceiver");
 			GameObject result;
-			if (flag)
+			if (source == null)
 			{
 				ProfileBackground.Report("Upload bar skipped: no clone source.");
 				result = null;
 			}
 			else
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(transform.gameObject, transform.parent);
+				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(source.gameObject, source.parent);
 				gameObject.name = "ValmetixUploadBackground";
-				gameObject.transform.SetSiblingIndex(transform.GetSiblingIndex() + 1);
-				Button component = gameObject.GetComponent<Button>();
-				bool flag2 = component != null;
-				if (flag2)
+				gameObject.transform.SetSiblingIndex(source.GetSiblingIndex() + 1);
+				Button button = gameObject.GetComponent<Button>();
+				if (button != null)
 				{
-					component.onClick = new Button.ButtonClickedEvent();
-					component.onClick.AddListener(new UnityAction(ProfileBackground.OnUploadPressed));
-					component.interactable = true;
+					button.onClick = new Button.ButtonClickedEvent();
+					button.onClick.AddListener(new UnityAction(ProfileBackground.OnUploadPressed));
+					button.interactable = true;
 				}
 				foreach (CanvasGroup canvasGroup in gameObject.GetComponentsInChildren<CanvasGroup>(true))
 				{
 					canvasGroup.alpha = 1f;
 				}
-				foreach (GARRAREXImage lkwdimage in gameObject.GetComponentsInChildren<GARRAREXImage>(true))
+				foreach (GARRAREXImage image in gameObject.GetComponentsInChildren<GARRAREXImage>(true))
 				{
-					bool flag3 = lkwdimage.name == "EquipIcon";
-					if (flag3)
+					if (image.name == "EquipIcon")
 					{
-						lkwdimage.LoadImage("res://ui/overhaul/sprites/common/Camera", null, null);
+						image.LoadImage("res://ui/overhaul/sprites/common/Camera", null, null);
 					}
 				}
 				ProfileBackground.Report("Upload bar added to the shop.");
@@ -1113,15 +1026,12 @@ namespace Valmetix
 
 		private static void OnUploadPressed()
 		{
-			bool uploading = ProfileBackground.s_Uploading;
-			bool flag = !uploading;
-			if (flag)
+			if (!ProfileBackground.s_Uploading)
 			{
 				try
 				{
 					string path;
-					RuntimePlatform platform = Application.platform;
-					switch (platform)
+					switch (Application.platform)
 					{
 					case RuntimePlatform.Android:
 						ProfileBackground.PickOnAndroid();
@@ -1141,8 +1051,7 @@ namespace Valmetix
 						ProfileBackground.Feedback("Picking photos is not ready here yet.");
 						return;
 					}
-					string text = path;
-					ProfileBackground.Report(string.IsNullOrEmpty(text) ? "No image picked." : ProfileBackground.UploadFile(text));
+					ProfileBackground.Report(string.IsNullOrEmpty(path) ? "No image picked." : ProfileBackground.UploadFile(path));
 				}
 				catch (Exception exception)
 				{
@@ -1160,8 +1069,7 @@ namespace Valmetix
 
 		private static void PickOnIos()
 		{
-			bool flag = GameObject.Find("ValmetixProfileBackgroundReceiver") == null;
-			if (flag)
+			if (GameObject.Find("ValmetixProfileBackgroundReceiver") == null)
 			{
 				GameObject gameObject = new GameObject("ValmetixProfileBackgroundReceiver");
 				UnityEngine.Object.DontDestroyOnLoad(gameObject);
@@ -1173,22 +1081,21 @@ namespace Valmetix
 
 		private static void PickOnAndroid()
 		{
-			bool flag = GameObject.Find("ValmetixProfileBackgroundReceiver") == null;
-			if (flag)
+			if (GameObject.Find("ValmetixProfileBackgroundReceiver") == null)
 			{
 				GameObject gameObject = new GameObject("ValmetixProfileBackgroundReceiver");
 				UnityEngine.Object.DontDestroyOnLoad(gameObject);
 				gameObject.AddComponent<ProfileBackgroundReceiver>();
 			}
-			using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 			{
-				using (AndroidJavaObject @static = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity"))
+				using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
 				{
-					using (AndroidJavaClass androidJavaClass2 = new AndroidJavaClass("com.avakingame.pixelwars.ProfileImagePicker"))
+					using (AndroidJavaClass picker = new AndroidJavaClass("com.avakingame.pixelwars.ProfileImagePicker"))
 					{
-						androidJavaClass2.CallStatic("pick", new object[]
+						picker.CallStatic("pick", new object[]
 						{
-							@static,
+							activity,
 							"ValmetixProfileBackgroundReceiver",
 							"OnAndroidPicked",
 							2048
@@ -1203,19 +1110,16 @@ namespace Valmetix
 		{
 			problem = "File not found.";
 			FileInfo fileInfo = new FileInfo(path);
-			bool flag = !fileInfo.Exists;
 			byte[] result;
-			if (flag)
+			if (!fileInfo.Exists)
 			{
 				result = null;
 			}
 			else
 			{
-				bool flag2 = ProfileBackground.IsGif(path);
-				if (flag2)
+				if (ProfileBackground.IsGif(path))
 				{
-					bool flag3 = fileInfo.Length > 8388608L;
-					if (flag3)
+					if (fileInfo.Length > 8388608L)
 					{
 						problem = "Gif is over the 8MB limit.";
 						result = null;
@@ -1227,43 +1131,38 @@ namespace Valmetix
 				}
 				else
 				{
-					bool flag4 = Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor;
-					if (flag4)
+					if (Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor)
 					{
-						string text = ProfileBackground.ToPortraitJpeg(path);
-						bool flag5 = text != null;
-						if (flag5)
+						string converted = ProfileBackground.ToPortraitJpeg(path);
+						if (converted != null)
 						{
-							path = text;
+							path = converted;
 						}
 						fileInfo = new FileInfo(path);
 					}
-					bool flag6 = fileInfo.Length > 134217728L;
-					if (flag6)
+					if (fileInfo.Length > 134217728L)
 					{
 						problem = "That file is over 128MB.";
 						result = null;
 					}
 					else
 					{
-						byte[] array = File.ReadAllBytes(path);
-						bool flag7 = array.Length <= 8388608L && (ProfileBackground.LooksLikeJpeg(array) || ProfileBackground.LooksLikePng(array));
-						if (flag7)
+						byte[] data = File.ReadAllBytes(path);
+						if (data.Length <= 8388608L && (ProfileBackground.LooksLikeJpeg(data) || ProfileBackground.LooksLikePng(data)))
 						{
-							result = array;
+							result = data;
 						}
 						else
 						{
-							byte[] array2 = ProfileBackground.Recode(array);
-							bool flag8 = array2 == null;
-							if (flag8)
+							byte[] recoded = ProfileBackground.Recode(data);
+							if (recoded == null)
 							{
 								problem = "Could not read that image.";
 								result = null;
 							}
 							else
 							{
-								result = array2;
+								result = recoded;
 							}
 						}
 					}
@@ -1274,74 +1173,68 @@ namespace Valmetix
 
 		private static string ToPortraitJpeg(string path)
 		{
-			string text = Path.Combine(Application.temporaryCachePath, "valmetix_background_jpg.jpg");
-			string action;
+			string output = Path.Combine(Application.temporaryCachePath, "valmetix_background_jpg.jpg");
+			string result;
 			try
 			{
-				bool flag = File.Exists(text);
-				if (flag)
+				if (File.Exists(output))
 				{
-					File.Delete(text);
+					File.Delete(output);
 				}
-				string text2;
+				string resize;
 				if (ProfileBackground.LongSide(path) <= 2048)
 				{
-					text2 = "";
+					resize = "";
 				}
 				else
 				{
-					string str = " -resize ";
-					int num = 2048;
-					text2 = str + num.ToString();
+					resize = " -resize " + 2048.ToString();
 				}
-				string text3 = text2;
-				bool flag2 = !ProfileBackground.Run("-auto-orient -quality " + 90.ToString() + text3 + " " + ProfileBackground.Quote(path) + " " + ProfileBackground.Quote(text), out action);
-				if (flag2)
+				if (!ProfileBackground.Run("-auto-orient -quality " + 90.ToString() + resize + " " + ProfileBackground.Quote(path) + " " + ProfileBackground.Quote(output), out result))
 				{
-					action = null;
+					result = null;
 				}
 				else
 				{
-					action = (File.Exists(text) ? text : null);
+					result = (File.Exists(output) ? output : null);
 				}
 			}
 			catch (Exception)
 			{
-				action = null;
+				result = null;
 			}
-			return action;
+			return result;
 		}
 
 		private static int LongSide(string path)
 		{
-			string text;
-			bool flag = !ProfileBackground.Run("-hide_banner -v error -select_streams v:0 -show_entries stream=width,height -of default=noprint_wrappers=1 " + ProfileBackground.Quote(path), out text);
+			string reading;
 			int result;
-			if (flag)
+			if (!ProfileBackground.Run("-hide_banner -v error -select_streams v:0 -show_entries stream=width,height -of default=noprint_wrappers=1 " + ProfileBackground.Quote(path), out reading))
 			{
 				result = 0;
 			}
 			else
 			{
-				int num = 0;
+				int longest = 0;
 				char[] separator = new char[]
 				{
 					'\n'
 				};
-				foreach (string text2 in text.Split(separator, StringSplitOptions.None))
+				foreach (string line in reading.Split(separator, StringSplitOptions.None))
 				{
 					char[] separator2 = new char[]
 					{
 						':'
 					};
-					string[] array = text2.Trim().Split(separator2, StringSplitOptions.None);
-					int num2;
-					if (array.Length == 2 && array[0].StartsWith("width", StringComparison.Ordinal) && int.TryParse(array[1].Trim(), out num2))
+					string[] parts = line.Trim().Split(separator2, StringSplitOptions.None);
+					int width;
+					if (parts.Length == 2 && parts[0].StartsWith("width", StringComparison.Ordinal) && int.TryParse(parts[1].Trim(), out width))
 					{
-						num = Math.Max(num, num2);
+						longest = Math.Max(longest, width);
 					}
 				}
-				result = num;
+				result = longest;
 			}
 			return result;
 		}
@@ -1371,47 +1264,44 @@ namespace Valmetix
 
 		private static byte[] Recode(byte[] data)
 		{
-			Texture2D texture2D = new Texture2D(2, 2, TextureFormat.RGBA32, false);
+			Texture2D decoded = new Texture2D(2, 2, TextureFormat.RGBA32, false);
 			byte[] result;
 			try
 			{
-				bool flag = !texture2D.LoadImage(data);
-				if (flag)
+				if (!decoded.LoadImage(data))
 				{
 					result = null;
 				}
 				else
 				{
-					Texture2D texture2D2 = ProfileBackground.MaxSided(texture2D);
+					Texture2D sized = ProfileBackground.MaxSided(decoded);
 					try
 					{
-						byte[] array = texture2D2.EncodeToJPG(90);
-						result = ((array != null && array.Length <= 8388608) ? array : null);
+						byte[] jpeg = sized.EncodeToJPG(90);
+						result = ((jpeg != null && jpeg.Length <= 8388608) ? jpeg : null);
 					}
 					finally
 					{
-						bool flag2 = texture2D2 != texture2D;
-						if (flag2)
+						if (sized != decoded)
 						{
-							UnityEngine.Object.Destroy(texture2D2);
+							UnityEngine.Object.Destroy(sized);
 						}
 					}
 				}
 			}
 			finally
 			{
-				UnityEngine.Object.Destroy(texture2D);
+				UnityEngine.Object.Destroy(decoded);
 			}
 			return result;
 		}
 
 		private static Texture2D MaxSided(Texture2D source)
 		{
-			int num = source.width;
-			int num2 = source.height;
-			bool flag = Math.Max(num, num2) <= 2048;
+			int width = source.width;
+			int height = source.height;
 			Texture2D result;
-			if (flag)
+			if (Math.Max(width, height) <= 2048)
 			{
 				result = source;
 			}
@@ -1420,16 +1310,15 @@ namespace Valmetix
 				RenderTexture active = RenderTexture.active;
 				Texture texture = source;
 				RenderTexture renderTexture = null;
-				while (Math.Max(num, num2) > 2048)
+				while (Math.Max(width, height) > 2048)
 				{
-					float num3 = Mathf.Max(0.5f, 2048f / (float)Math.Max(num, num2));
-					num = Math.Max(1, Mathf.RoundToInt((float)num * num3));
-					num2 = Math.Max(1, Mathf.RoundToInt((float)num2 * num3));
-					RenderTexture temporary = RenderTexture.GetTemporary(num, num2, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
+					float scale = Mathf.Max(0.5f, 2048f / (float)Math.Max(width, height));
+					width = Math.Max(1, Mathf.RoundToInt((float)width * scale));
+					height = Math.Max(1, Mathf.RoundToInt((float)height * scale));
+					RenderTexture temporary = RenderTexture.GetTemporary(width, height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
 					temporary.filterMode = FilterMode.Bilinear;
 					Graphics.Blit(texture, temporary);
-					bool flag2 = renderTexture != null;
-					if (flag2)
+					if (renderTexture != null)
 					{
 						RenderTexture.ReleaseTemporary(renderTexture);
 					}
@@ -1437,20 +1326,19 @@ namespace Valmetix
 					texture = temporary;
 				}
 				RenderTexture.active = renderTexture;
-				Texture2D texture2D = new Texture2D(num, num2, TextureFormat.RGB24, false);
-				texture2D.ReadPixels(new Rect(0f, 0f, (float)num, (float)num2), 0, 0);
-				texture2D.Apply(false, false);
+				Texture2D shrunk = new Texture2D(width, height, TextureFormat.RGB24, false);
+				shrunk.ReadPixels(new Rect(0f, 0f, (float)width, (float)height), 0, 0);
+				shrunk.Apply(false, false);
 				RenderTexture.active = active;
 				RenderTexture.ReleaseTemporary(renderTexture);
-				result = texture2D;
+				result = shrunk;
 			}
 			return result;
 		}
 
 		private static void Finish(int status)
 		{
-			bool flag = !ProfileBackground.s_Uploading;
-			if (!flag)
+			if (ProfileBackground.s_Uploading)
 			{
 				ProfileBackground.s_Uploading = false;
 				UIManager uimanager = Services.UIManager;
@@ -1458,10 +1346,10 @@ namespace Valmetix
 				{
 					uimanager.PopSpinner("valmetix_profile_background");
 				}
-				bool flag2 = status == 200;
-				ProfileBackground.Feedback(flag2 ? "Background uploaded." : ((status == 415) ? "Stay under 8MB and use a normal image." : "Upload failed."));
-				ProfileBackground.Report(flag2 ? "Uploaded." : ("Upload failed: HTTP " + status.ToString()));
-				if (flag2)
+				bool succeeded = status == 200;
+				ProfileBackground.Feedback(succeeded ? "Background uploaded." : ((status == 415) ? "Stay under 8MB and use a normal image." : "Upload failed."));
+				ProfileBackground.Report(succeeded ? "Uploaded." : ("Upload failed: HTTP " + status.ToString()));
+				if (succeeded)
 				{
 					ProfileBackground.DropCache();
 					ProfileBackground.Equip();
@@ -1472,22 +1360,19 @@ namespace Valmetix
 		private static void DropCache()
 		{
 			string souqa = Services.User?.CleanSouqaID;
-			bool flag = string.IsNullOrEmpty(souqa);
-			if (!flag)
+			if (!string.IsNullOrEmpty(souqa))
 			{
 				ProfileBackground.s_Meta.Remove(souqa);
 				foreach (ProfileBackground profileBackground in new List<ProfileBackground>(ProfileBackground.s_Live))
 				{
-					bool flag2 = profileBackground != null && profileBackground.m_Souqa == souqa;
-					if (flag2)
+					if (profileBackground != null && profileBackground.m_Souqa == souqa)
 					{
 						profileBackground.Show(souqa);
 					}
 				}
 				foreach (RawImage rawImage in new List<RawImage>(ProfileBackground.s_Cells))
 				{
-					bool flag3 = rawImage != null;
-					if (flag3)
+					if (rawImage != null)
 					{
 						ProfileBackground.ShowCellStill(rawImage);
 					}
@@ -1498,12 +1383,10 @@ namespace Valmetix
 		private static void Equip()
 		{
 			ProfileEditPurchaseBar bar = ProfileBackground.s_Bar;
-			bool flag = bar == null || !bar.isActiveAndEnabled;
-			if (!flag)
+			if (!(bar == null || !bar.isActiveAndEnabled))
 			{
-				Transform transform = bar.transform.Find("ValmetixUploadBackground");
-				bool flag2 = transform == null || !transform.gameObject.activeInHierarchy || Services.User?.UserEntry?.CurrentBackgroundId == "zzJBCustomBgrnd1";
-				if (!flag2)
+				Transform uploadBar = bar.transform.Find("ValmetixUploadBackground");
+				if (!(uploadBar == null || !uploadBar.gameObject.activeInHierarchy || Services.User?.UserEntry?.CurrentBackgroundId == "zzJBCustomBgrnd1"))
 				{
 					Action onEquipPressed = bar.OnEquipPressed;
 					if (onEquipPressed != null)
@@ -1519,10 +1402,10 @@ namespace Valmetix
 			bool result;
 			try
 			{
-				byte[] array = new byte[6];
+				byte[] header = new byte[6];
 				using (FileStream fileStream = File.OpenRead(path))
 				{
-					result = (fileStream.Read(array, 0, array.Length) == array.Length && AnimatedProfilePicture.IsGif(array));
+					result = (fileStream.Read(header, 0, header.Length) == header.Length && AnimatedProfilePicture.IsGif(header));
 				}
 			}
 			catch (Exception)
