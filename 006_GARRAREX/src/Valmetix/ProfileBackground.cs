@@ -27,7 +27,7 @@ namespace Valmetix
 				return;
 			}
 			string souqa = (person != null) ? person.CleanSouqaID : null;
-			bool showCustom = item != null && item.ID == "zzJBCustomBgrnd1" && !string.IsNullOrEmpty(souqa);
+			bool showCustom = item != null && item.ID == CustomId && !string.IsNullOrEmpty(souqa);
 			ProfileBackground overlay = ProfileBackground.Find(background, showCustom);
 			if (overlay != null)
 			{
@@ -65,7 +65,7 @@ namespace Valmetix
 					UIManager uimanager = Services.UIManager;
 					if (uimanager != null)
 					{
-						uimanager.PushSpinner("valmetix_profile_background", "", null);
+						uimanager.PushSpinner(SpinnerKey, "", null);
 					}
 					var uploadRequest = WebServices.UploadMedia(WebServices.MediaImageType.profile_background, raw, delegate (IWebRequest reply)
 					{
@@ -113,7 +113,7 @@ namespace Valmetix
 				{
 					image.uvRect = new Rect(0f, 0f, 1f, 1f);
 				}
-				if (item != null && item.ID == "zzJBCustomBgrnd1")
+				if (item != null && item.ID == CustomId)
 				{
 					ProfileBackground.s_Cells.Add(image);
 					ProfileBackground.ShowCellStill(image);
@@ -125,8 +125,8 @@ namespace Valmetix
 		{
 			if (bar != null)
 			{
-				Transform uploadBar = bar.transform.Find("ValmetixUploadBackground");
-				if (!(item != null && item.ID == "zzJBCustomBgrnd1" && type == State_ProfileEdit2.ButtonTypes.Background))
+				Transform uploadBar = bar.transform.Find(UploadName);
+				if (!(item != null && item.ID == CustomId && type == State_ProfileEdit2.ButtonTypes.Background))
 				{
 					if (uploadBar != null)
 					{
@@ -155,8 +155,8 @@ namespace Valmetix
 			}
 			else
 			{
-				Transform existingRow = profileEditCells.transform.parent.Find("ValmetixUploadBackgroundRow");
-				bool shopHasCustom = GARRAREX.Services.Shop.GetItemSync("zzJBCustomBgrnd1") != null;
+				Transform existingRow = profileEditCells.transform.parent.Find(RowName);
+				bool shopHasCustom = GARRAREX.Services.Shop.GetItemSync(CustomId) != null;
 				if (existingRow != null || !shopHasCustom)
 				{
 					if (existingRow != null)
@@ -167,11 +167,11 @@ namespace Valmetix
 				else
 				{
 					ProfileEditCells row = Instantiate<ProfileEditCells>(profileEditCells, profileEditCells.transform.parent);
-					row.name = "ValmetixUploadBackgroundRow";
+					row.name = RowName;
 					row.transform.SetSiblingIndex(profileEditCells.transform.GetSiblingIndex() + 1);
 					row.ToggleHighlight(false);
-					row.ValmetixTitle.text = "UPLOAD BACKGROUND";
-					row.SetValue("Picture or GIF", null);
+					row.ValmetixTitle.text = RowTitle;
+					row.SetValue(RowValue, null);
 					row.Callback = delegate (State_ProfileEdit2.ButtonTypes buttonType)
 					{
 						ProfileBackground.OnUploadRow(row);
@@ -201,7 +201,7 @@ namespace Valmetix
 				Action<string> showBackground = ProfileBackground.s_ShowBackground;
 				if (showBackground != null)
 				{
-					showBackground("zzJBCustomBgrnd1");
+					showBackground(CustomId);
 				}
 				row.StartCoroutine(ProfileBackground.PickWhenShown());
 			}
@@ -221,13 +221,13 @@ namespace Valmetix
 
 		private static bool BarReady()
 		{
-			Transform uploadBar = (ProfileBackground.s_Bar != null) ? ProfileBackground.s_Bar.transform.Find("ValmetixUploadBackground") : null;
+			Transform uploadBar = (ProfileBackground.s_Bar != null) ? ProfileBackground.s_Bar.transform.Find(UploadName) : null;
 			return uploadBar != null && uploadBar.gameObject.activeInHierarchy;
 		}
 
 		private static ProfileBackground Find(GARRAREXImage background, bool create)
 		{
-			Transform existing = background.transform.Find("ValmetixProfileBackground");
+			Transform existing = background.transform.Find(OverlayName);
 			ProfileBackground result;
 			if (existing != null)
 			{
@@ -241,7 +241,7 @@ namespace Valmetix
 				}
 				else
 				{
-					GameObject gameObject = new GameObject("ValmetixProfileBackground", new Type[]
+					GameObject gameObject = new GameObject(OverlayName, new Type[]
 					{
 						typeof(RectTransform)
 					});
@@ -743,7 +743,7 @@ namespace Valmetix
 		internal static GifAnimation OpenGif(byte[] data, out string problem)
 		{
 			problem = null;
-			GifAnimation gifAnimation = GifAnimation.Parse(data, 2073600);
+			GifAnimation gifAnimation = GifAnimation.Parse(data, LargestGifArea);
 			if (data == null)
 			{
 				problem = "gif empty";
@@ -752,11 +752,11 @@ namespace Valmetix
 			{
 				if (gifAnimation == null)
 				{
-					problem = ((data.Length >= 10 && (long)((int)data[6] | (int)data[7] << 8) * (long)((int)data[8] | (int)data[9] << 8) > 2073600L) ? ("gif bigger than " + 2073600.ToString() + "px") : "gif unusable");
+					problem = ((data.Length >= 10 && (long)((int)data[6] | (int)data[7] << 8) * (long)((int)data[8] | (int)data[9] << 8) > LargestGifArea) ? ("gif bigger than " + LargestGifArea.ToString() + "px") : "gif unusable");
 				}
 				else
 				{
-					if (gifAnimation.PixelsPerSecond > (float)((!Application.isMobilePlatform) ? 16000000 : 5000000))
+					if (gifAnimation.PixelsPerSecond > ((!Application.isMobilePlatform) ? DesktopGifBudget : MobileGifBudget))
 					{
 						problem = "gif decodes to " + (gifAnimation.PixelsPerSecond / 1000000f).ToString("0.0") + "M pixels a second";
 						gifAnimation = null;
@@ -829,7 +829,7 @@ namespace Valmetix
 			ProfileBackground.s_Gifs[url] = data;
 			ProfileBackground.s_GifOrder.Remove(url);
 			ProfileBackground.s_GifOrder.Add(url);
-			while (ProfileBackground.s_GifOrder.Count > 4)
+			while (ProfileBackground.s_GifOrder.Count > KeptGifs)
 			{
 				ProfileBackground.s_Gifs.Remove(ProfileBackground.s_GifOrder[0]);
 				ProfileBackground.s_GifOrder.RemoveAt(0);
@@ -902,7 +902,7 @@ namespace Valmetix
 					{
 						total += fileInfo.Length;
 					}
-					if (total > 67108864L)
+					if (total > GifCacheBytes)
 					{
 						Array.Sort<FileInfo>(files, delegate (FileInfo first, FileInfo second)
 						{
@@ -958,7 +958,7 @@ namespace Valmetix
 		private static void Trim()
 		{
 			ProfileBackground.s_Live.RemoveWhere((ProfileBackground player) => player == null);
-			int excess = ProfileBackground.s_Recent.Count - 4;
+			int excess = ProfileBackground.s_Recent.Count - KeptTextures;
 			for (int i = 0; i < ProfileBackground.s_Recent.Count; i++)
 			{
 				if (excess <= 0)
@@ -988,7 +988,7 @@ namespace Valmetix
 
 		private static GameObject CreateUploadBar(ProfileEditPurchaseBar bar)
 		{
-			Transform source = bar.transform.Find("ValmetixProfileBackgroundReceiver");
+			Transform source = bar.transform.Find(ReceiverName);
 			GameObject result;
 			if (source == null)
 			{
@@ -998,7 +998,7 @@ namespace Valmetix
 			else
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(source.gameObject, source.parent);
-				gameObject.name = "ValmetixUploadBackground";
+				gameObject.name = UploadName;
 				gameObject.transform.SetSiblingIndex(source.GetSiblingIndex() + 1);
 				Button button = gameObject.GetComponent<Button>();
 				if (button != null)
@@ -1015,7 +1015,7 @@ namespace Valmetix
 				{
 					if (image.name == "EquipIcon")
 					{
-						image.LoadImage("res://ui/overhaul/sprites/common/Camera", null, null);
+						image.LoadImage(UploadIcon, null, null);
 					}
 				}
 				ProfileBackground.Report("Upload bar added to the shop.");
@@ -1069,21 +1069,21 @@ namespace Valmetix
 
 		private static void PickOnIos()
 		{
-			if (GameObject.Find("ValmetixProfileBackgroundReceiver") == null)
+			if (GameObject.Find(ReceiverName) == null)
 			{
-				GameObject gameObject = new GameObject("ValmetixProfileBackgroundReceiver");
+				GameObject gameObject = new GameObject(ReceiverName);
 				UnityEngine.Object.DontDestroyOnLoad(gameObject);
 				gameObject.AddComponent<ProfileBackgroundReceiver>();
 			}
-			IosImagePicker.Pick("ValmetixProfileBackgroundReceiver", "OnAndroidPicked", 2048);
+			IosImagePicker.Pick(ReceiverName, "OnAndroidPicked", LargestSide);
 			ProfileBackground.Report("Opening photo library.");
 		}
 
 		private static void PickOnAndroid()
 		{
-			if (GameObject.Find("ValmetixProfileBackgroundReceiver") == null)
+			if (GameObject.Find(ReceiverName) == null)
 			{
-				GameObject gameObject = new GameObject("ValmetixProfileBackgroundReceiver");
+				GameObject gameObject = new GameObject(ReceiverName);
 				UnityEngine.Object.DontDestroyOnLoad(gameObject);
 				gameObject.AddComponent<ProfileBackgroundReceiver>();
 			}
@@ -1096,9 +1096,9 @@ namespace Valmetix
 						picker.CallStatic("pick", new object[]
 						{
 							activity,
-							"ValmetixProfileBackgroundReceiver",
+							ReceiverName,
 							"OnAndroidPicked",
-							2048
+							LargestSide
 						});
 						ProfileBackground.Report("Opening gallery.");
 					}
@@ -1182,15 +1182,15 @@ namespace Valmetix
 					File.Delete(output);
 				}
 				string resize;
-				if (ProfileBackground.LongSide(path) <= 2048)
+				if (ProfileBackground.LongSide(path) <= LargestSide)
 				{
 					resize = "";
 				}
 				else
 				{
-					resize = " -resize " + 2048.ToString();
+					resize = " -resize " + LargestSide.ToString();
 				}
-				if (!ProfileBackground.Run("-auto-orient -quality " + 90.ToString() + resize + " " + ProfileBackground.Quote(path) + " " + ProfileBackground.Quote(output), out result))
+				if (!ProfileBackground.Run("-auto-orient -quality " + JpegQuality.ToString() + resize + " " + ProfileBackground.Quote(path) + " " + ProfileBackground.Quote(output), out result))
 				{
 					result = null;
 				}
@@ -1277,8 +1277,8 @@ namespace Valmetix
 					Texture2D sized = ProfileBackground.MaxSided(decoded);
 					try
 					{
-						byte[] jpeg = sized.EncodeToJPG(90);
-						result = ((jpeg != null && jpeg.Length <= 8388608) ? jpeg : null);
+						byte[] jpeg = sized.EncodeToJPG(JpegQuality);
+						result = ((jpeg != null && jpeg.Length <= LargestUpload) ? jpeg : null);
 					}
 					finally
 					{
@@ -1301,7 +1301,7 @@ namespace Valmetix
 			int width = source.width;
 			int height = source.height;
 			Texture2D result;
-			if (Math.Max(width, height) <= 2048)
+			if (Math.Max(width, height) <= LargestSide)
 			{
 				result = source;
 			}
@@ -1310,7 +1310,7 @@ namespace Valmetix
 				RenderTexture active = RenderTexture.active;
 				Texture texture = source;
 				RenderTexture renderTexture = null;
-				while (Math.Max(width, height) > 2048)
+				while (Math.Max(width, height) > LargestSide)
 				{
 					float scale = Mathf.Max(0.5f, 2048f / (float)Math.Max(width, height));
 					width = Math.Max(1, Mathf.RoundToInt((float)width * scale));
@@ -1344,7 +1344,7 @@ namespace Valmetix
 				UIManager uimanager = Services.UIManager;
 				if (uimanager != null)
 				{
-					uimanager.PopSpinner("valmetix_profile_background");
+					uimanager.PopSpinner(SpinnerKey);
 				}
 				bool succeeded = status == 200;
 				ProfileBackground.Feedback(succeeded ? "Background uploaded." : ((status == 415) ? "Stay under 8MB and use a normal image." : "Upload failed."));
@@ -1385,8 +1385,8 @@ namespace Valmetix
 			ProfileEditPurchaseBar bar = ProfileBackground.s_Bar;
 			if (!(bar == null || !bar.isActiveAndEnabled))
 			{
-				Transform uploadBar = bar.transform.Find("ValmetixUploadBackground");
-				if (!(uploadBar == null || !uploadBar.gameObject.activeInHierarchy || Services.User?.UserEntry?.CurrentBackgroundId == "zzJBCustomBgrnd1"))
+				Transform uploadBar = bar.transform.Find(UploadName);
+				if (!(uploadBar == null || !uploadBar.gameObject.activeInHierarchy || Services.User?.UserEntry?.CurrentBackgroundId == CustomId))
 				{
 					Action onEquipPressed = bar.OnEquipPressed;
 					if (onEquipPressed != null)
