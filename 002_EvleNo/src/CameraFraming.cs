@@ -20,15 +20,15 @@ namespace EvleNo
                 IDictionary<string, object> dictionary = data as IDictionary<string, object>;
                 if (dictionary == null) return;
                 Type framingType = Type.GetType("APog.CameraFraming");
-                object value;
-                if (dictionary.TryGetValue("title", out value))
+                object titleValue;
+                if (dictionary.TryGetValue("title", out titleValue))
                 {
-                    framingType?.GetMethod("SetTitle", BindingFlags.Static | BindingFlags.Public)?.Invoke(null, new object[] { (value as string ?? "") });
+                    framingType?.GetMethod("SetTitle", BindingFlags.Static | BindingFlags.Public)?.Invoke(null, new object[] { (titleValue as string ?? "") });
                 }
-                object value2;
-                if (dictionary.TryGetValue("subtitle", out value2))
+                object subtitleValue;
+                if (dictionary.TryGetValue("subtitle", out subtitleValue))
                 {
-                    framingType?.GetMethod("SetSubtitle", BindingFlags.Static | BindingFlags.Public)?.Invoke(null, new object[] { (value2 as string ?? "") });
+                    framingType?.GetMethod("SetSubtitle", BindingFlags.Static | BindingFlags.Public)?.Invoke(null, new object[] { (subtitleValue as string ?? "") });
                 }
             }
             catch (Exception exception)
@@ -47,18 +47,18 @@ namespace EvleNo
                 if (!(data is IDictionary<string, object> dictionary)) 
                     return;
                 
-                object value;
-                if (dictionary.TryGetValue("camera_dolly_name", out value))
-                    PinDolly(value as string);
+                object dollyValue;
+                if (dictionary.TryGetValue("camera_dolly_name", out dollyValue))
+                    PinDolly(dollyValue as string);
                 
-                object value2;
-                if (!dictionary.TryGetValue("auxPhotoCameraFraming", out value2)) return;
-                string text = value2 as string;
+                object framingValue;
+                if (!dictionary.TryGetValue("auxPhotoCameraFraming", out framingValue)) return;
+                string framing = framingValue as string;
                 
-                if (text == "none") { Clear("set to none"); return; }
+                if (framing == "none") { Clear("set to none"); return; }
                 
-                if (!Apply(text))
-                    Report("bad framing value: " + (value2 != null ? value2.ToString() : null));
+                if (!Apply(framing))
+                    Report("bad framing value: " + (framingValue != null ? framingValue.ToString() : null));
             }
             catch (Exception exception)
             {
@@ -66,20 +66,20 @@ namespace EvleNo
             }
         }
 
-        private static bool Apply(string text)
+        private static bool Apply(string framing)
         {
-            string[] array = (text ?? "").Split(',');
-            float y;
+            string[] parts = (framing ?? "").Split(',');
+            float duration;
             float target_size;
             float height;
-            if (array.Length != 3 || !TryParseFloat(array[0], out y) || !TryParseFloat(array[1], out target_size) || !TryParseFloat(array[2], out height))
+            if (parts.Length != 3 || !TryParseFloat(parts[0], out duration) || !TryParseFloat(parts[1], out target_size) || !TryParseFloat(parts[2], out height))
                 return false;
             
             Type photoCameraType = PhotoCameraType();
             if (photoCameraType == null) return true;
             photoCameraType.GetField("automatic_switch_setting", BindingFlags.Static | BindingFlags.Public)?.SetValue(null, new Dictionary<string, object>
             {
-                { "duration", y },
+                { "duration", duration },
                 {
                     "target_size",
                     target_size
@@ -87,15 +87,15 @@ namespace EvleNo
             });
             
             BeginTransition(photoCameraType);
-            Component component = Anchor();
-            if (component == null)
+            Component anchor = Anchor();
+            if (anchor == null)
                 return Report("no anchor") != null;
-            component.GetType().GetField("HasOverrideCameraHeightSettings", BindingFlags.Instance | BindingFlags.Public)?.SetValue(component, (object)true);
+            anchor.GetType().GetField("HasOverrideCameraHeightSettings", BindingFlags.Instance | BindingFlags.Public)?.SetValue(anchor, true);
             
-            Component component2 = component.GetComponent("PhotoCameraHeightSettingsOverride");
-            component2?.GetType().GetField("HeightSettings", BindingFlags.Instance | BindingFlags.Public)?.SetValue(component2, new Vector3(0f, height, 0f));
+            Component heightOverride = anchor.GetComponent("PhotoCameraHeightSettingsOverride");
+            heightOverride?.GetType().GetField("HeightSettings", BindingFlags.Instance | BindingFlags.Public)?.SetValue(heightOverride, new Vector3(0f, height, 0f));
             framed = true;
-            Report("framed dur=" + y.ToString() + " size=" + target_size.ToString() + " height=" + height.ToString());
+            Report("framed dur=" + duration.ToString() + " size=" + target_size.ToString() + " height=" + height.ToString());
             return true;
         }
 
@@ -111,8 +111,8 @@ namespace EvleNo
             
             if (framed)
             {
-                Component component = Anchor();
-                component?.GetType().GetMethod("set_HasOverrideCameraHeightSettings", BindingFlags.Instance | BindingFlags.Public)?.Invoke(component, new object[] { false });
+                Component anchor = Anchor();
+                anchor?.GetType().GetMethod("set_HasOverrideCameraHeightSettings", BindingFlags.Instance | BindingFlags.Public)?.Invoke(anchor, new object[] { false });
                 
                 framed = false;
                 Report("cleared (" + why + ")");
@@ -126,13 +126,13 @@ namespace EvleNo
             object service = context?.GetType().GetMethod("GetService", new Type[] { typeof(string) })?.Invoke(context, new object[] { dollyName });
             if (service == null) return;
             Type serviceType = service.GetType();
-            bool flag = (bool)(serviceType.GetProperty("IsReady", BindingFlags.Instance | BindingFlags.Public)?.GetValue(service) ?? false);
-            if (!flag) return;
-            object value = serviceType.GetProperty("instance", BindingFlags.Instance | BindingFlags.Public)?.GetValue(service);
-            if (value == null) return;
+            bool isReady = (bool)(serviceType.GetProperty("IsReady", BindingFlags.Instance | BindingFlags.Public)?.GetValue(service) ?? false);
+            if (!isReady) return;
+            object dollyInstance = serviceType.GetProperty("instance", BindingFlags.Instance | BindingFlags.Public)?.GetValue(service);
+            if (dollyInstance == null) return;
             serviceType.GetMethod("DOUU", Type.EmptyTypes)?.Invoke(service, null);
-            value.GetType().GetMethod("OnCameraPathActivated", new Type[] { typeof(bool) })?.Invoke(value, new object[] { true });
-            CanvasGroup canvasGroup = value.GetType().GetField("OarDollyCamera", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(value) as CanvasGroup;
+            dollyInstance.GetType().GetMethod("OnCameraPathActivated", new Type[] { typeof(bool) })?.Invoke(dollyInstance, new object[] { true });
+            CanvasGroup canvasGroup = dollyInstance.GetType().GetField("OarDollyCamera", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(dollyInstance) as CanvasGroup;
             if (canvasGroup == null) return;
             Type.GetType("rgis`1+Action[APog.CameraFramingRuntime]")?.GetMethod("Invoke", new Type[] { typeof(object), typeof(bool) })?.Invoke(null, new object[] { canvasGroup, false });
             canvasGroup.alpha = 1f;
@@ -172,10 +172,10 @@ namespace EvleNo
             return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result);
         }
 
-        private static string Report(string text)
+        private static string Report(string message)
         {
-            Debug.Log("[CameraFraming] " + text);
-            return text;
+            Debug.Log("[CameraFraming] " + message);
+            return message;
         }
     }
 }
