@@ -299,40 +299,40 @@ public class Panel_Popup : Panel
 		SetupComponentView(data, m_TopViewPrefabs, data.TopData?.GetPrefabType, ref m_TopView);
 		SetupComponentView(data, m_BodyViewPrefabs, data.BodyData?.GetPrefabType, ref m_BodyView);
 		SetupComponentView(data, m_BottomViewPrefabs, data.BottomData?.GetPrefabType, ref m_BottomView);
-		float num = data.PreferedHeight;
-		float num2 = ((m_TopView == null) ? 0f : m_TopView.Height);
-		float num3 = ((m_BottomView == null) ? 0f : m_BottomView.Height);
-		if (num > 0f)
+		float height = data.PreferedHeight;
+		float topHeight = ((m_TopView == null) ? 0f : m_TopView.Height);
+		float bottomHeight = ((m_BottomView == null) ? 0f : m_BottomView.Height);
+		if (height > 0f)
 		{
 			if (m_BodyView != null)
 			{
 				// The body takes whatever height the header and footer leave. For example, a
 				// preferred height of 600 with top 100 and bottom 60 gives 440.
-				m_BodyView.SetHeight(data.PreferedHeight - num2 - num3);
+				m_BodyView.SetHeight(data.PreferedHeight - topHeight - bottomHeight);
 				// Shifts the body by half the difference between header and footer so it sits
 				// centred in the gap between them. For example, top 100 and bottom 60 give a Y of
 				// -20.
-				m_BodyView.SetAnchoredPositionY((0f - (num2 - num3)) / 2f);
+				m_BodyView.SetAnchoredPositionY((0f - (topHeight - bottomHeight)) / 2f);
 			}
 		}
 		else
 		{
 			// Without a preferred height, the popup is exactly the sum of its present sections.
-			num = num2 + num3 + ((m_BodyView == null) ? 0f : m_BodyView.Height);
+			height = topHeight + bottomHeight + ((m_BodyView == null) ? 0f : m_BodyView.Height);
 		}
-		m_RTPopup.sizeDelta = new Vector2(data.PreferedWidth, num);
+		m_RTPopup.sizeDelta = new Vector2(data.PreferedWidth, height);
 		if (style.RoundedCorners)
 		{
 			// The 22 minimum is applied after the popup size is set, so only the background strips
 			// grow to fit the rounded corner sprite, not the popup itself.
-			num2 = Mathf.Max(num2, 22f);
-			num3 = Mathf.Max(num3, 22f);
+			topHeight = Mathf.Max(topHeight, 22f);
+			bottomHeight = Mathf.Max(bottomHeight, 22f);
 		}
-		m_RTTopBackground.sizeDelta = new Vector2(0f, num2);
+		m_RTTopBackground.sizeDelta = new Vector2(0f, topHeight);
 		// These offsets stretch the body background between the header and footer strips.
-		m_RTBodyBackground.offsetMax = new Vector2(0f, 0f - num2);
-		m_RTBodyBackground.offsetMin = new Vector2(0f, num3);
-		m_RTBottomBackground.sizeDelta = new Vector2(0f, num3);
+		m_RTBodyBackground.offsetMax = new Vector2(0f, 0f - topHeight);
+		m_RTBodyBackground.offsetMin = new Vector2(0f, bottomHeight);
+		m_RTBottomBackground.sizeDelta = new Vector2(0f, bottomHeight);
 		if (data.BackgroundColor.HasValue)
 		{
 			m_ImgBackground.color = data.BackgroundColor.Value;

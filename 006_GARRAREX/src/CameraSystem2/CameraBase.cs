@@ -714,14 +714,14 @@ public sealed class CameraBase : MonoBehaviour, ICameraBase
 		eCameraModes currentModeType = GetCurrentModeType();
 		if (!(m_physicalCamera == null) && m_physicalCamera.isActiveAndEnabled && currentModeType != eCameraModes.endEnum)
 		{
-			float num = (m_currentSettings.m_MaxOffset - m_currentSettings.m_MinOffset) * m_zoomMultiplier + m_currentSettings.m_MinOffset;
+			float screenOffset = (m_currentSettings.m_MaxOffset - m_currentSettings.m_MinOffset) * m_zoomMultiplier + m_currentSettings.m_MinOffset;
 			// The settings value is scaled by minus a third of the screen width and by the aspect
 			// multiplier. For example, 0.1 at 1920x1080 gives 0.1 * -640 * 0.75 = -48.
-			num *= (float)(-Screen.width) / 3f * m_currentOffsetAspectMultiplier;
+			screenOffset *= -Screen.width / 3f * m_currentOffsetAspectMultiplier;
 			Camera unityCamera = m_physicalCamera.GetUnityCamera();
-			if (!Mathf.Approximately(m_lastScreenOffset, num) || m_previousFOV != unityCamera.fieldOfView || m_previousNearClipPlane != unityCamera.nearClipPlane || m_previousFarClipPlane != unityCamera.farClipPlane || m_forceRefreshOffset)
+			if (!Mathf.Approximately(m_lastScreenOffset, screenOffset) || m_previousFOV != unityCamera.fieldOfView || m_previousNearClipPlane != unityCamera.nearClipPlane || m_previousFarClipPlane != unityCamera.farClipPlane || m_forceRefreshOffset)
 			{
-				m_lastScreenOffset = num;
+				m_lastScreenOffset = screenOffset;
 				m_previousFOV = unityCamera.fieldOfView;
 				m_previousNearClipPlane = unityCamera.nearClipPlane;
 				m_previousFarClipPlane = unityCamera.farClipPlane;
@@ -1035,11 +1035,11 @@ public sealed class CameraBase : MonoBehaviour, ICameraBase
 	public static void OffsetCameraProjectionByViewport(Camera camera, float screenWidth, float screenHeight, float viewportLeft, float viewportRight, float viewportTop, float viewportBottom, float percent)
 	{
 		percent = Mathf.Clamp01(percent);
-		float num = Mathf.Abs(viewportRight - viewportLeft);
+		float width = Mathf.Abs(viewportRight - viewportLeft);
 		Mathf.Abs(viewportTop - viewportBottom);
-		float num2 = num * percent;
-		float num3 = (viewportLeft + num2) / screenWidth;
+		float offset = width * percent;
+		float x = (viewportLeft + offset) / screenWidth;
 		float y = (viewportBottom - viewportTop) / screenHeight;
-		CameraMaths.UpdateUnityCameraProjectionMatrix(new Vector2(num3, y), camera);
+		CameraMaths.UpdateUnityCameraProjectionMatrix(new Vector2(x, y), camera);
 	}
 }

@@ -239,9 +239,9 @@ namespace GARRAREX.UI {
 			m_BtnBlock.gameObject.SetActive((buttons & State_Profile.ContextButtons.Block) != State_Profile.ContextButtons.None);
 		}
 
-		private void SetInfoWidget(int index, string val, string title) {
+		private void SetInfoWidget(int index, string value, string title) {
 			if (index < m_InfoWidgets.Count) {
-				m_InfoWidgets[index].Initialise(val, title);
+				m_InfoWidgets[index].Initialise(value, title);
 			}
 		}
 
@@ -252,23 +252,23 @@ namespace GARRAREX.UI {
 		/// unit is shown. A registration time of 0 or below keeps "...".
 		/// </summary>
 		private static string GetTimeFromCreated(Person person) {
-			string text = "...";
+			string elapsedText = "...";
 			if (person.Profile.DateRegistered > 0L) {
-				DateTime dateTime = new DateTime(1970, 1, 1).AddSeconds(person.Profile.DateRegistered);
-				TimeSpan timeSpan = WebServices.ServerTime - dateTime;
-				DateTime dateTime2 = DateTime.MinValue + timeSpan;
-				int num = dateTime2.Year - 1;
-				int num2 = dateTime2.Month - 1;
-				int num3 = dateTime2.Day - 1;
-				if (num > 0) {
-					text = ("{0} {1}").F(num, (num != 1) ? Localisation.GetText("Years") : Localisation.GetText("Year"));
-				} else if (num2 > 0) {
-					text = ("{0} {1}").F(num2, (num2 != 1) ? Localisation.GetText("Months") : Localisation.GetText("Month"));
+				DateTime registered = new DateTime(1970, 1, 1).AddSeconds(person.Profile.DateRegistered);
+				TimeSpan timeSpan = WebServices.ServerTime - registered;
+				DateTime elapsedDate = DateTime.MinValue + timeSpan;
+				int years = elapsedDate.Year - 1;
+				int months = elapsedDate.Month - 1;
+				int days = elapsedDate.Day - 1;
+				if (years > 0) {
+					elapsedText = ("{0} {1}").F(years, (years != 1) ? Localisation.GetText("Years") : Localisation.GetText("Year"));
+				} else if (months > 0) {
+					elapsedText = ("{0} {1}").F(months, (months != 1) ? Localisation.GetText("Months") : Localisation.GetText("Month"));
 				} else {
-					text = ("{0} {1}").F(num3, (num3 != 1) ? Localisation.GetText("Days") : Localisation.GetText("Day"));
+					elapsedText = ("{0} {1}").F(days, (days != 1) ? Localisation.GetText("Days") : Localisation.GetText("Day"));
 				}
 			}
-			return text;
+			return elapsedText;
 		}
 
 		/// <summary>
@@ -280,8 +280,8 @@ namespace GARRAREX.UI {
 				return person.Profile.Hits.ToString();
 			}
 			if (person.Profile.Hits >= 1000 && person.Profile.Hits < 1000000) {
-				float num = Mathf.Round(person.Profile.Hits / 1000f);
-				return ("{0}k").F(num);
+				float thousands = Mathf.Round(person.Profile.Hits / 1000f);
+				return ("{0}k").F(thousands);
 			}
 			return "> 1 m";
 		}

@@ -93,9 +93,9 @@ namespace Homebrew.Elements
         {
             if (elementData.TryGetValue("Input", out var dataPathObj))
             {
-                if (dataPathObj is string str && Homebrew.Core.Utils.ValidDataPath(str))
+                if (dataPathObj is string dataPath && Homebrew.Core.Utils.ValidDataPath(dataPath))
                 {
-                    _inputDataPath = Homebrew.Core.Utils.CleanDataPath(str);
+                    _inputDataPath = Homebrew.Core.Utils.CleanDataPath(dataPath);
                     _bucketName = Utils.FetchPanelBucketName(PanelRef);
                 }
             }

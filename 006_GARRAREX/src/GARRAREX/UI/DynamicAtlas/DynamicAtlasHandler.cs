@@ -176,9 +176,9 @@ namespace GARRAREX.UI.DynamicAtlas
 			}
 			// The cache is keyed by the source object itself, so the same instance returns its
 			// existing segment.
-			if (m_SegmentRef.TryGetValue(image, out var value))
+			if (m_SegmentRef.TryGetValue(image, out var segment))
 			{
-				return value;
+				return segment;
 			}
 			// A configured m_TextureFormat overrides the source format. Atlases are grouped by
 			// format, one list per format.
@@ -191,9 +191,9 @@ namespace GARRAREX.UI.DynamicAtlas
 			{
 				return null;
 			}
-			if (m_SegmentRef.TryGetValue(texture, out var value))
+			if (m_SegmentRef.TryGetValue(texture, out var segment))
 			{
-				return value;
+				return segment;
 			}
 			return AddImage(m_TextureFormat ?? texture.format, (DynamicAtlas<T> atlas) => AddImage(atlas, texture, uid), texture);
 		}
@@ -204,9 +204,9 @@ namespace GARRAREX.UI.DynamicAtlas
 			{
 				return null;
 			}
-			if (m_SegmentRef.TryGetValue(sprite, out var value))
+			if (m_SegmentRef.TryGetValue(sprite, out var segment))
 			{
-				return value;
+				return segment;
 			}
 			return AddImage(m_TextureFormat ?? sprite.texture.format, (DynamicAtlas<T> atlas) => AddImage(atlas, sprite, uid), sprite);
 		}
@@ -216,26 +216,26 @@ namespace GARRAREX.UI.DynamicAtlas
 			// Zip entries are keyed by archive and path together, so the same path in two archives
 			// is cached separately.
 			var key = (zipFile, filePath);
-			if (m_SegmentRef.TryGetValue(key, out var value))
+			if (m_SegmentRef.TryGetValue(key, out var segment))
 			{
-				return ImageLoadTask.Create(value, callback);
+				return ImageLoadTask.Create(segment, callback);
 			}
-			if (m_LoadingTasks.TryGetValue(key, out var value2))
+			if (m_LoadingTasks.TryGetValue(key, out var loadTask))
 			{
 				// A second request for the same source joins the running load instead of starting
 				// another one.
-				value2.OnTaskFinished += callback;
-				return value2;
+				loadTask.OnTaskFinished += callback;
+				return loadTask;
 			}
-			value2 = ImageLoadTask.Create(zipFile, filePath, m_TextureFormat, (Image image) => OnLoadPVR(image), callback);
+			loadTask = ImageLoadTask.Create(zipFile, filePath, m_TextureFormat, (Image image) => OnLoadPVR(image), callback);
 			// The loader may finish inside Create, and then this callback has already run its
 			// Remove. Adding the task now would leave a stale entry, so only pending tasks are
 			// registered.
-			if (!value2.Complete)
+			if (!loadTask.Complete)
 			{
-				m_LoadingTasks.Add(key, value2);
+				m_LoadingTasks.Add(key, loadTask);
 			}
-			return value2;
+			return loadTask;
 			T OnLoadPVR(Image image)
 			{
 				// Reset and Dispose enumerate m_LoadingTasks while disposing tasks, and each
@@ -258,21 +258,21 @@ namespace GARRAREX.UI.DynamicAtlas
 
 		public ImageLoadTask LoadUrl(string url, Action<ImageLoadTask> callback, ImageOptions options = null, string uid = null)
 		{
-			if (m_SegmentRef.TryGetValue(url, out var value))
+			if (m_SegmentRef.TryGetValue(url, out var segment))
 			{
-				return ImageLoadTask.Create(value, callback);
+				return ImageLoadTask.Create(segment, callback);
 			}
-			if (m_LoadingTasks.TryGetValue(url, out var value2))
+			if (m_LoadingTasks.TryGetValue(url, out var loadTask))
 			{
-				value2.OnTaskFinished += callback;
-				return value2;
+				loadTask.OnTaskFinished += callback;
+				return loadTask;
 			}
-			value2 = ImageLoadTask.Create(url, options, m_TextureFormat, (Image image) => OnLoadUrl(image), callback);
-			if (!value2.Complete)
+			loadTask = ImageLoadTask.Create(url, options, m_TextureFormat, (Image image) => OnLoadUrl(image), callback);
+			if (!loadTask.Complete)
 			{
-				m_LoadingTasks.Add(url, value2);
+				m_LoadingTasks.Add(url, loadTask);
 			}
-			return value2;
+			return loadTask;
 			T OnLoadUrl(Image image)
 			{
 				if (m_CancellingRequests)
@@ -317,14 +317,14 @@ namespace GARRAREX.UI.DynamicAtlas
 		/// </summary>
 		public DynamicAtlas<T> GetAtlas(int index)
 		{
-			foreach (List<DynamicAtlas<T>> list in m_AtlasLists.Values)
+			foreach (List<DynamicAtlas<T>> atlases in m_AtlasLists.Values)
 			{
-				if (index < list.Count)
+				if (index < atlases.Count)
 				{
-					return list[index];
+					return atlases[index];
 				}
 
-				index -= list.Count;
+				index -= atlases.Count;
 			}
 
 			return null;
@@ -344,10 +344,10 @@ namespace GARRAREX.UI.DynamicAtlas
 			}
 			foreach (KeyValuePair<TextureFormat, List<DynamicAtlas<T>>> atlasList in m_AtlasLists)
 			{
-				List<DynamicAtlas<T>> value = atlasList.Value;
-				for (int i = 0; i < value.Count; i++)
+				List<DynamicAtlas<T>> atlases = atlasList.Value;
+				for (int i = 0; i < atlases.Count; i++)
 				{
-					value[i].Apply();
+					atlases[i].Apply();
 				}
 			}
 			m_IsDirty = false;
@@ -358,55 +358,55 @@ namespace GARRAREX.UI.DynamicAtlas
 			// Segments can only migrate when more than one atlas exists, so no list is needed
 			// otherwise.
 			List<T> tmpMigratedSegments = ((m_AtlasCount > 1) ? new List<T>() : null);
-			foreach (KeyValuePair<TextureFormat, List<DynamicAtlas<T>>> atlasList2 in m_AtlasLists)
+			foreach (KeyValuePair<TextureFormat, List<DynamicAtlas<T>>> atlasList in m_AtlasLists)
 			{
-				List<DynamicAtlas<T>> value = atlasList2.Value;
-				if (value == null)
+				List<DynamicAtlas<T>> atlases = atlasList.Value;
+				if (atlases == null)
 				{
 					continue;
 				}
 				// Per-atlas repacking is skipped when all segments share one fixed size.
 				if (!m_FixedSegmentSize.HasValue)
 				{
-					for (int i = 0; i < value.Count; i++)
+					for (int i = 0; i < atlases.Count; i++)
 					{
-						value[i].Repack();
+						atlases[i].Repack();
 					}
 				}
 				// Moves segments from later atlases into earlier ones, working from the last atlas
 				// back. Index 0 is never a source, so each format keeps its first atlas.
-				for (int num = value.Count - 1; num > 0; num--)
+				for (int sourceIndex = atlases.Count - 1; sourceIndex > 0; sourceIndex--)
 				{
-					DynamicAtlas<T> dynamicAtlas = value[num];
-					for (int j = 0; j < num; j++)
+					DynamicAtlas<T> sourceAtlas = atlases[sourceIndex];
+					for (int j = 0; j < sourceIndex; j++)
 					{
-						DynamicAtlas<T> dynamicAtlas2 = value[j];
+						DynamicAtlas<T> targetAtlas = atlases[j];
 						tmpMigratedSegments?.Clear();
-						DynamicAtlas<T>.Merge(dynamicAtlas, dynamicAtlas2, tmpMigratedSegments);
+						DynamicAtlas<T>.Merge(sourceAtlas, targetAtlas, tmpMigratedSegments);
 						if (tmpMigratedSegments != null)
 						{
 							for (int k = 0; k < tmpMigratedSegments.Count; k++)
 							{
-								OnSegmentMigrated(dynamicAtlas, dynamicAtlas2, tmpMigratedSegments[k]);
+								OnSegmentMigrated(sourceAtlas, targetAtlas, tmpMigratedSegments[k]);
 							}
 						}
-						// An emptied atlas is destroyed. The break is needed because value[num] no
+						// An emptied atlas is destroyed. The break is needed because atlases[sourceIndex] no
 						// longer refers to it.
-						if (dynamicAtlas.GetActiveSpace() == 0)
+						if (sourceAtlas.GetActiveSpace() == 0)
 						{
-							dynamicAtlas.Dispose();
-							value.RemoveAt(num);
-							OnAtlasDestroyed(dynamicAtlas);
+							sourceAtlas.Dispose();
+							atlases.RemoveAt(sourceIndex);
+							OnAtlasDestroyed(sourceAtlas);
 							m_AtlasCount--;
 							break;
 						}
 					}
 				}
-				for (int l = 0; l < value.Count; l++)
+				for (int l = 0; l < atlases.Count; l++)
 				{
 					// Tries each smaller size from the smallest up and stops at the first one the
 					// atlas fits. The current size is never exceeded.
-					for (int m = 0, sizeIndex = value[l].SizeIndex; m < sizeIndex && !value[l].Resize(m); m++)
+					for (int m = 0, sizeIndex = atlases[l].SizeIndex; m < sizeIndex && !atlases[l].Resize(m); m++)
 					{
 					}
 				}
@@ -434,22 +434,22 @@ namespace GARRAREX.UI.DynamicAtlas
 			{
 				foreach (KeyValuePair<TextureFormat, List<DynamicAtlas<T>>> atlasList in m_AtlasLists)
 				{
-					List<DynamicAtlas<T>> value = atlasList.Value;
-					if (value == null)
+					List<DynamicAtlas<T>> atlases = atlasList.Value;
+					if (atlases == null)
 					{
 						continue;
 					}
 					// Every atlas except the first is destroyed; the first is reset and reused.
-					for (int num = value.Count - 1; num > 0; num--)
+					for (int i = atlases.Count - 1; i > 0; i--)
 					{
-						value[num].Dispose();
-						OnAtlasDestroyed(value[num]);
-						value.RemoveAt(num);
+						atlases[i].Dispose();
+						OnAtlasDestroyed(atlases[i]);
+						atlases.RemoveAt(i);
 						m_AtlasCount--;
 					}
-					if (value.Count > 0)
+					if (atlases.Count > 0)
 					{
-						value[0].Reset();
+						atlases[0].Reset();
 					}
 					m_IsDirty = true;
 				}
@@ -469,12 +469,12 @@ namespace GARRAREX.UI.DynamicAtlas
 			m_SegmentRef.Clear();
 			foreach (KeyValuePair<TextureFormat, List<DynamicAtlas<T>>> atlasList in m_AtlasLists)
 			{
-				List<DynamicAtlas<T>> value = atlasList.Value;
+				List<DynamicAtlas<T>> atlases = atlasList.Value;
 				// Unlike Reset, this destroys every atlas, including index 0.
-				for (int num = value.Count - 1; num >= 0; num--)
+				for (int i = atlases.Count - 1; i >= 0; i--)
 				{
-					value[num].Dispose();
-					OnAtlasDestroyed(value[num]);
+					atlases[i].Dispose();
+					OnAtlasDestroyed(atlases[i]);
 				}
 			}
 			m_AtlasLists.Clear();
@@ -484,24 +484,24 @@ namespace GARRAREX.UI.DynamicAtlas
 
 		public float GetActiveRatio()
 		{
-			int num = 0;
-			int num2 = 0;
+			int activeSpace = 0;
+			int fullCapacity = 0;
 			foreach (KeyValuePair<TextureFormat, List<DynamicAtlas<T>>> atlasList in m_AtlasLists)
 			{
-				List<DynamicAtlas<T>> value = atlasList.Value;
-				for (int i = 0; i < value.Count; i++)
+				List<DynamicAtlas<T>> atlases = atlasList.Value;
+				for (int i = 0; i < atlases.Count; i++)
 				{
-					num += value[i].GetActiveSpace();
-					num2 += value[i].GetFullCapacity();
+					activeSpace += atlases[i].GetActiveSpace();
+					fullCapacity += atlases[i].GetFullCapacity();
 				}
 			}
 			// With no atlases the ratio is 0 rather than a division by zero. For example, 3,000
 			// used out of 4,000 gives 0.75.
-			if (num2 <= 0)
+			if (fullCapacity <= 0)
 			{
 				return 0f;
 			}
-			return (float)num / (float)num2;
+			return (float)activeSpace / fullCapacity;
 		}
 
 		protected virtual void OnAtlasCreated(DynamicAtlas<T> atlas)
@@ -548,22 +548,21 @@ namespace GARRAREX.UI.DynamicAtlas
 					listWithFormat.Add(dynamicAtlas);
 					m_AtlasCount++;
 				}
-				var (eResult, item) = submitImage(dynamicAtlas);
-				switch (eResult)
+				var (result, segment) = submitImage(dynamicAtlas);
+				switch (result)
 				{
 				case TexturePage.eResult.Success:
 				{
 					m_IsDirty = true;
-					T val = item;
-					m_SegmentRef.Add(reference, val);
+					m_SegmentRef.Add(reference, segment);
 					// Releasing the segment drops its cache entry, so a later request packs the
 					// image again.
-					val.TextureSegment.OnReleasedEventHandler += delegate
+					segment.TextureSegment.OnReleasedEventHandler += delegate
 					{
 						m_SegmentRef.Remove(reference);
 					};
-					OnSegmentAdded(dynamicAtlas, val);
-					return val;
+					OnSegmentAdded(dynamicAtlas, segment);
+					return segment;
 				}
 				// Any result other than Success or OutOfSpace stops the search; only OutOfSpace moves on
 				// to the next atlas.
@@ -602,18 +601,18 @@ namespace GARRAREX.UI.DynamicAtlas
 
 		protected List<DynamicAtlas<T>> GetListWithFormat(TextureFormat format)
 		{
-			if (m_AtlasLists.TryGetValue(format, out var value))
+			if (m_AtlasLists.TryGetValue(format, out var atlases))
 			{
-				return value;
+				return atlases;
 			}
 			// While requests are being cancelled, no new format list is created.
 			if (m_CancellingRequests)
 			{
 				return null;
 			}
-			value = new List<DynamicAtlas<T>>();
-			m_AtlasLists.Add(format, value);
-			return value;
+			atlases = new List<DynamicAtlas<T>>();
+			m_AtlasLists.Add(format, atlases);
+			return atlases;
 		}
 
 		private static (TexturePage.eResult, T) AddImage(DynamicAtlas<T> atlas, Image image, string uid)

@@ -87,9 +87,9 @@ namespace GARRAREX.UI.Panels
 
 		private void SetDownloadStatCallback()
 		{
-			DownloadManager instance = ServiceLocator.Instance.GetInstance<DownloadManager>();
+			DownloadManager downloadManager = ServiceLocator.Instance.GetInstance<DownloadManager>();
 			BestHTTPDownloader bestHTTPDownloader;
-			if (instance != null && instance.GetDownloader<BestHTTPDownloader>("http", out bestHTTPDownloader))
+			if (downloadManager != null && downloadManager.GetDownloader<BestHTTPDownloader>("http", out bestHTTPDownloader))
 			{
 				bestHTTPDownloader.OnDownloadProgress += this.OnDownloadProgress;
 			}
@@ -97,9 +97,9 @@ namespace GARRAREX.UI.Panels
 
 		private void UnSetDownloadStatCallback()
 		{
-			DownloadManager instance = ServiceLocator.Instance.GetInstance<DownloadManager>();
+			DownloadManager downloadManager = ServiceLocator.Instance.GetInstance<DownloadManager>();
 			BestHTTPDownloader bestHTTPDownloader;
-			if (instance != null && instance.GetDownloader<BestHTTPDownloader>("http", out bestHTTPDownloader))
+			if (downloadManager != null && downloadManager.GetDownloader<BestHTTPDownloader>("http", out bestHTTPDownloader))
 			{
 				bestHTTPDownloader.OnDownloadProgress -= this.OnDownloadProgress;
 			}
@@ -124,13 +124,13 @@ namespace GARRAREX.UI.Panels
 			{
 				float percent = (float)bytes / (float)total * 100f;
 				this.ToggleRandomMessages(false);
-				string text = Brivator.Localisation.GetText("Downloading");
-				string text2 = Brivator.Localisation.GetText("Total");
+				string downloadingLabel = Brivator.Localisation.GetText("Downloading");
+				string totalLabel = Brivator.Localisation.GetText("Total");
 				this.m_TxtMessage.text = string.Format("{0} {1:0} kB - {2} {3:0} kB", new object[]
 				{
-					text,
+					downloadingLabel,
 					Math.Round((double)bytes / 1000.0),
-					text2,
+					totalLabel,
 					Math.Round((double)total / 1000.0)
 				});
 				this.UpdatePercent(percent);
@@ -147,14 +147,14 @@ namespace GARRAREX.UI.Panels
 			Panel_LoadingScreen.m_LiveCount++;
 			this.m_LoadingQueue = new Queue<Panel_LoadingScreen.LoadingStep>();
 			this.m_ImgBg = base.transform.FindComponent<GARRAREXImage>("ImgBg");
-			Transform transform = base.transform.Find("People");
+			Transform people = base.transform.Find("People");
 			int i = 0;
-			int childCount = transform.childCount;
+			int childCount = people.childCount;
 			while (i < childCount)
 			{
-				Transform transform2 = transform.Find(i.ToString());
-				this.m_ImgPerson.Add(transform2.GetComponent<GARRAREXImage>());
-				this.m_RectPerson.Add(transform2.GetComponent<RectTransform>());
+				Transform person = people.Find(i.ToString());
+				this.m_ImgPerson.Add(person.GetComponent<GARRAREXImage>());
+				this.m_RectPerson.Add(person.GetComponent<RectTransform>());
 				i++;
 			}
 			// Notifications stay locked while the panel lives; OnDestroy unlocks under the same
@@ -241,46 +241,46 @@ namespace GARRAREX.UI.Panels
 			if (this.m_LoadingQueue.Count > 0)
 			{
 				Panel_LoadingScreen.LoadingStep loadingStep = this.m_LoadingQueue.Peek();
-				float num = 0f;
-				int num2 = 0;
+				float futureProgress = 0f;
+				int doneCount = 0;
 				int i = 0;
 				while (i < loadingStep.FutureList.Length)
 				{
 					if (loadingStep.FutureList[i].IsDone)
 					{
-						num2++;
+						doneCount++;
 					}
-					num += loadingStep.FutureList[i].Progress;
+					futureProgress += loadingStep.FutureList[i].Progress;
 					i++;
 				}
-				float num3 = 0f;
+				float progress = 0f;
 				if (loadingStep.FutureList != null)
 				{
 					// When all futures are done, the step is dequeued and progress snaps to its
 					// RangeStep; it never moves back.
-					if (num2 == loadingStep.FutureList.Length)
+					if (doneCount == loadingStep.FutureList.Length)
 					{
 						this.m_LoadingQueue.Dequeue();
 						if (loadingStep.RangeStep > this.m_CurrentProgress)
 						{
 							this.m_CurrentProgress = loadingStep.RangeStep;
 						}
-						num3 = this.m_CurrentProgress;
+						progress = this.m_CurrentProgress;
 					}
 					else
 					{
 						// Otherwise the bar interpolates by average future progress. For example,
 						// current 0.2, RangeStep 0.6, futures at 0.5 and 1.0: average 0.75 gives
 						// 0.2 + 0.75 * 0.4 = 0.5, which shows as 50.
-						num /= (float)loadingStep.FutureList.Length;
-						num3 = this.m_CurrentProgress + num * (loadingStep.RangeStep - this.m_CurrentProgress);
+						futureProgress /= loadingStep.FutureList.Length;
+						progress = this.m_CurrentProgress + futureProgress * (loadingStep.RangeStep - this.m_CurrentProgress);
 					}
 				}
-				if (num3 >= 1f)
+				if (progress >= 1f)
 				{
-					num3 = 1f;
+					progress = 1f;
 				}
-				this.UpdatePercent((float)((int)(num3 * 100f)));
+				this.UpdatePercent((float)((int)(progress * 100f)));
 			}
 			LoadProgressEvent loadEvent = Panel_LoadingScreen.LoadEvent;
 			if (loadEvent == null)
@@ -535,26 +535,26 @@ namespace GARRAREX.UI.Panels
 		{
 			if (this.m_ShowRandomMessages)
 			{
-				string text = string.Empty;
+				string message = string.Empty;
 				// Even odds between the two sets. Range's int maximum is exclusive, giving
 				// LoadingMessage_01..47 and ToolTip_1..5, in line with the count constants.
 				if (UnityEngine.Random.Range(0, 2) == 0)
 				{
-					int num = UnityEngine.Random.Range(1, 48);
-					text = ZString.Format<int>("LoadingMessage_{0:00}", num);
+					int messageIndex = UnityEngine.Random.Range(1, 48);
+					message = ZString.Format<int>("LoadingMessage_{0:00}", messageIndex);
 				}
 				else
 				{
-					int num2 = UnityEngine.Random.Range(1, 6);
-					text = ZString.Format<int>("ToolTip_{0:0}", num2);
+					int tipIndex = UnityEngine.Random.Range(1, 6);
+					message = ZString.Format<int>("ToolTip_{0:0}", tipIndex);
 				}
-				text = Brivator.Localisation.IsKeyLocalised(text) ? Brivator.Localisation.GetText(text) : string.Empty;
+				message = Brivator.Localisation.IsKeyLocalised(message) ? Brivator.Localisation.GetText(message) : string.Empty;
 				// A key with no translation falls back to "Loading".
-				if (string.IsNullOrEmpty(text))
+				if (string.IsNullOrEmpty(message))
 				{
-					text = Brivator.Localisation.GetText("Loading");
+					message = Brivator.Localisation.GetText("Loading");
 				}
-				this.m_TxtMessage.text = text;
+				this.m_TxtMessage.text = message;
 				this.m_Bar.anchoredPosition = Panel_LoadingScreen.m_BarWithText;
 				return;
 			}

@@ -139,18 +139,18 @@ namespace Brivator.UI.Panels.Components
 			case UIInteractionHUD.eContextView.PATHING:
 			{
 				Localisation.RemoveReplacement("<USERNAME>");
-				ProcessedText text3 = ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText("Interact_Description_Pathing"), new KeyValuePair<string, string>("<USERNAME>", GARRAREX.Services.UIInteractionHUD.OtherUserProcessedName ?? GARRAREX.Services.UIInteractionHUD.OtherUserName));
-				string buttonText3 = GARRAREX.LocalisationKeys.Cancel.Localise();
-				m_View.ShowInfo(text3, buttonText3);
+				ProcessedText infoText = ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText("Interact_Description_Pathing"), new KeyValuePair<string, string>("<USERNAME>", GARRAREX.Services.UIInteractionHUD.OtherUserProcessedName ?? GARRAREX.Services.UIInteractionHUD.OtherUserName));
+				string buttonText = GARRAREX.LocalisationKeys.Cancel.Localise();
+				m_View.ShowInfo(infoText, buttonText);
 				break;
 			}
 			case UIInteractionHUD.eContextView.WAITING_SENDER:
 			case UIInteractionHUD.eContextView.WAITING_RECEIVER:
 			{
 				Localisation.RemoveReplacement("<USERNAME>");
-				ProcessedText text4 = ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText("Interact_Description_Waiting"), new KeyValuePair<string, string>("<USERNAME>", GARRAREX.Services.UIInteractionHUD.OtherUserProcessedName ?? GARRAREX.Services.UIInteractionHUD.OtherUserName));
-				string buttonText4 = GARRAREX.LocalisationKeys.Cancel.Localise();
-				m_View.ShowInfo(text4, buttonText4);
+				ProcessedText infoText = ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText("Interact_Description_Waiting"), new KeyValuePair<string, string>("<USERNAME>", GARRAREX.Services.UIInteractionHUD.OtherUserProcessedName ?? GARRAREX.Services.UIInteractionHUD.OtherUserName));
+				string buttonText = GARRAREX.LocalisationKeys.Cancel.Localise();
+				m_View.ShowInfo(infoText, buttonText);
 				break;
 			}
 			case UIInteractionHUD.eContextView.PERFORMING_SENDER:
@@ -158,7 +158,7 @@ namespace Brivator.UI.Panels.Components
 			{
 				Localisation.RemoveReplacement("<INTERACTION>");
 				Localisation.RemoveReplacement("<USERNAME>");
-				string text = Localisation.GetText("Interact_Description_Performing");
+				string description = Localisation.GetText("Interact_Description_Performing");
 				Dictionary<string, string> replacements = new Dictionary<string, string>
 				{
 					{
@@ -170,9 +170,9 @@ namespace Brivator.UI.Panels.Components
 						GARRAREX.Services.UIInteractionHUD.OtherUserProcessedName ?? GARRAREX.Services.UIInteractionHUD.OtherUserName
 					}
 				};
-				ProcessedText text2 = ProcessedTextFactory.GetProcessedTextWithReplacements(text, replacements);
+				ProcessedText infoText = ProcessedTextFactory.GetProcessedTextWithReplacements(description, replacements);
 				string buttonText = Localisation.GetText("Stop");
-				m_View.ShowInfo(text2, buttonText);
+				m_View.ShowInfo(infoText, buttonText);
 				break;
 			}
 			case UIInteractionHUD.eContextView.RESPONDING:
@@ -182,25 +182,25 @@ namespace Brivator.UI.Panels.Components
 				// confirmation left over from an earlier view.
 				SetupFriendState(GARRAREX.Services.UIInteractionHUD.OtherUserSouqaId);
 				m_View.ToggleIgnore(isActive: false, string.Empty);
-				ProcessedText text5 = default(ProcessedText);
-				string text6 = string.Empty;
-				string text7 = string.Empty;
+				ProcessedText infoText = default(ProcessedText);
+				string positiveText = string.Empty;
+				string negativeText = string.Empty;
 				switch (state)
 				{
 				case UIInteractionHUD.eContextView.RESPONDING:
 				{
 					ShowTutorial(NUXManager.eActiveProgression.Interaction_Sent);
 					Localisation.RemoveReplacement("<USERNAME>");
-					text5 = ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText("Interact_Description_Respond"), new KeyValuePair<string, string>("<USERNAME>", GARRAREX.Services.UIInteractionHUD.OtherUserProcessedName ?? GARRAREX.Services.UIInteractionHUD.OtherUserName));
-					text6 = GARRAREX.LocalisationKeys.Yes.Localise();
-					text7 = GARRAREX.LocalisationKeys.No.Localise();
+					infoText = ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText("Interact_Description_Respond"), new KeyValuePair<string, string>("<USERNAME>", GARRAREX.Services.UIInteractionHUD.OtherUserProcessedName ?? GARRAREX.Services.UIInteractionHUD.OtherUserName));
+					positiveText = GARRAREX.LocalisationKeys.Yes.Localise();
+					negativeText = GARRAREX.LocalisationKeys.No.Localise();
 					break;
 				}
 				case UIInteractionHUD.eContextView.ACCEPTORDECLINE:
 				{
 					ShowTutorial(NUXManager.eActiveProgression.Interaction_Receive);
-					string text8 = Localisation.GetText("Interact_Description_AcceptDecline");
-					Dictionary<string, string> replacements2 = new Dictionary<string, string>
+					string description = Localisation.GetText("Interact_Description_AcceptDecline");
+					Dictionary<string, string> replacements = new Dictionary<string, string>
 					{
 						{
 							"<INTERACTION>",
@@ -211,13 +211,13 @@ namespace Brivator.UI.Panels.Components
 							GARRAREX.Services.UIInteractionHUD.OtherUserProcessedName ?? GARRAREX.Services.UIInteractionHUD.OtherUserName
 						}
 					};
-					text5 = ProcessedTextFactory.GetProcessedTextWithReplacements(text8, replacements2);
-					text6 = GARRAREX.LocalisationKeys.Accept.Localise();
-					text7 = GARRAREX.LocalisationKeys.Decline.Localise();
+					infoText = ProcessedTextFactory.GetProcessedTextWithReplacements(description, replacements);
+					positiveText = GARRAREX.LocalisationKeys.Accept.Localise();
+					negativeText = GARRAREX.LocalisationKeys.Decline.Localise();
 					break;
 				}
 				}
-				m_View.ShowAccept(text5, text6, text7);
+				m_View.ShowAccept(infoText, positiveText, negativeText);
 				break;
 			}
 			case UIInteractionHUD.eContextView.BUSYUSER:
@@ -235,30 +235,30 @@ namespace Brivator.UI.Panels.Components
 			{
 				items.Sort(delegate(ShopItem x, ShopItem y)
 				{
-					bool num = GARRAREX.Services.User.IsItemOwned(x, placedOnly: false);
-					bool flag = GARRAREX.Services.User.IsItemOwned(y, placedOnly: false);
+					bool xOwned = GARRAREX.Services.User.IsItemOwned(x, placedOnly: false);
+					bool yOwned = GARRAREX.Services.User.IsItemOwned(y, placedOnly: false);
 					// Owned items sort before unowned ones, then by name. If x is owned and y is
 					// not, false.CompareTo(true) gives -1, so x comes first. Two owned items "Hug"
 					// and "Bow" end up ordered Bow, Hug.
-					return (num != flag) ? flag.CompareTo(num) : x.Name.CompareTo(y.Name);
+					return (xOwned != yOwned) ? yOwned.CompareTo(xOwned) : x.Name.CompareTo(y.Name);
 				});
-				List<TypedCellData<ShopItem>> list = new List<TypedCellData<ShopItem>>(items.Count);
+				List<TypedCellData<ShopItem>> animationCells = new List<TypedCellData<ShopItem>>(items.Count);
 				for (int i = 0; i < items.Count; i++)
 				{
 					TypedCellData<ShopItem> typedCellData = new TypedCellData<ShopItem>(items[i].ID, new Vector2(208f, 208f), 1, "Animation");
 					typedCellData.SetData(items[i]);
 					typedCellData.OnPressed = (Action<ShopItem>)Delegate.Combine(typedCellData.OnPressed, new Action<ShopItem>(OnCellPressed));
-					list.Add(typedCellData);
+					animationCells.Add(typedCellData);
 				}
-				DropDownData<List<TypedCellData<ShopItem>>> val = new DropDownData<List<TypedCellData<ShopItem>>>
+				DropDownData<List<TypedCellData<ShopItem>>> dropDownData = new DropDownData<List<TypedCellData<ShopItem>>>
 				{
 					Id = id,
-					Data = list
+					Data = animationCells
 				};
-				TypedCellData<DropDownData<List<TypedCellData<ShopItem>>>> typedCellData2 = new TypedCellData<DropDownData<List<TypedCellData<ShopItem>>>>(id, new Vector2(208f, 64f), 2, "DropDown");
-				typedCellData2.SetData(val);
-				typedCellData2.OnPressed = (Action<DropDownData<List<TypedCellData<ShopItem>>>>)Delegate.Combine(typedCellData2.OnPressed, new Action<DropDownData<List<TypedCellData<ShopItem>>>>(OnDropDownPressed));
-				m_CellData.Add(typedCellData2);
+				TypedCellData<DropDownData<List<TypedCellData<ShopItem>>>> dropDownCell = new TypedCellData<DropDownData<List<TypedCellData<ShopItem>>>>(id, new Vector2(208f, 64f), 2, "DropDown");
+				dropDownCell.SetData(dropDownData);
+				dropDownCell.OnPressed = (Action<DropDownData<List<TypedCellData<ShopItem>>>>)Delegate.Combine(dropDownCell.OnPressed, new Action<DropDownData<List<TypedCellData<ShopItem>>>>(OnDropDownPressed));
+				m_CellData.Add(dropDownCell);
 			}
 			callback.AttemptInvoke();
 		}
@@ -318,9 +318,9 @@ namespace Brivator.UI.Panels.Components
 				ShowBusy(otherName);
 				yield break;
 			}
-			string text = "avakin-interactions";
-			int otherVersion = GARRAREX.Services.LifeClient.GetUserFeatureVersion(otherUserId, text);
-			if (!FeatureVersions.IsVersionCompatible(text, otherVersion))
+			string featureName = "avakin-interactions";
+			int otherVersion = GARRAREX.Services.LifeClient.GetUserFeatureVersion(otherUserId, featureName);
+			if (!FeatureVersions.IsVersionCompatible(featureName, otherVersion))
 			{
 				ShowErrorMessage(otherName, "Interact_UserOldVersion");
 				// The other user's client reports a feature version that cannot run this
@@ -468,8 +468,8 @@ namespace Brivator.UI.Panels.Components
 				baseCellData?.SetSelected(selected: true);
 				// If the header is not found, FindIndex returns -1 and the children are inserted
 				// at index 0.
-				int num = m_CellData.FindIndex((BaseCellData c) => c.Id == data.Id) + 1;
-				m_CellData.InsertRange(num, data.Data);
+				int insertIndex = m_CellData.FindIndex((BaseCellData c) => c.Id == data.Id) + 1;
+				m_CellData.InsertRange(insertIndex, data.Data);
 			}
 			else
 			{
@@ -486,8 +486,8 @@ namespace Brivator.UI.Panels.Components
 		private void ShowErrorMessage(string otherNickname, string errorKey)
 		{
 			Localisation.RemoveReplacement("<USERNAME>");
-			ProcessedText text = ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText(errorKey), new KeyValuePair<string, string>("<USERNAME>", otherNickname));
-			m_View.ShowInfo(text, Localisation.GetText("Chat_Close"));
+			ProcessedText errorText = ProcessedTextFactory.GetProcessedTextWithReplacements(Localisation.GetText(errorKey), new KeyValuePair<string, string>("<USERNAME>", otherNickname));
+			m_View.ShowInfo(errorText, Localisation.GetText("Chat_Close"));
 		}
 
 		private void ShowBusy(string name)
@@ -529,25 +529,25 @@ namespace Brivator.UI.Panels.Components
 				return;
 			}
 			// The privacy setting is read from live user data when it is available, and otherwise
-			// from the friends list entry. If neither exists, flag stays false.
+			// from the friends list entry. If neither exists, requestsFromEveryone stays false.
 			LifeUserData userData = GARRAREX.Services.LifeClient.GetUserData(userId);
-			bool flag;
+			bool requestsFromEveryone;
 			if (userData != null)
 			{
-				flag = userData.FriendRequestsFrom == PrivacySettings.eOptions.Everyone;
+				requestsFromEveryone = userData.FriendRequestsFrom == PrivacySettings.eOptions.Everyone;
 			}
 			else
 			{
 				Friend person = FriendsManager.GetPerson(userId);
-				flag = person != null && person.UserEntry.FriendRequestFrom == PrivacySettings.eOptions.Everyone;
+				requestsFromEveryone = person != null && person.UserEntry.FriendRequestFrom == PrivacySettings.eOptions.Everyone;
 			}
 			// Once requests from everyone are allowed, the "requests disabled" tooltip shown by
 			// OnAddFriendPressed no longer applies and is closed.
-			if (flag && m_DisplayedToolTip != null)
+			if (requestsFromEveryone && m_DisplayedToolTip != null)
 			{
 				m_DisplayedToolTip.OnClose();
 			}
-			m_View.ToggleAddFriend(true, flag, Localisation.GetText("Add"));
+			m_View.ToggleAddFriend(true, requestsFromEveryone, Localisation.GetText("Add"));
 		}
 
 		private void OnFriendStateChange(Person friend, Friend.eState previousState, Friend.eState nextState, bool userAction)
@@ -666,18 +666,18 @@ namespace Brivator.UI.Panels.Components
 			}
 			else
 			{
-				Friend friend2 = FriendsManager.GetPerson(userId);
-				if (friend2 == null)
+				Friend person = FriendsManager.GetPerson(userId);
+				if (person == null)
 				{
 					// An unknown user gets a new Friend entry first, so that SendRequest has a
 					// person to act on.
-					friend2 = new Friend(userId, string.Empty, local: false);
-					FriendsManager.AddPerson(friend2);
+					person = new Friend(userId, string.Empty, local: false);
+					FriendsManager.AddPerson(person);
 				}
 				// The button is hidden before the request is sent. On Failed it stays hidden. On
 				// FailedDisabled it is rebuilt from the current privacy state.
 				m_View.ToggleAddFriend(false, false, string.Empty);
-				FriendsManager.SendRequest(friend2, delegate(FriendsManager.UIResponseState state)
+				FriendsManager.SendRequest(person, delegate(FriendsManager.UIResponseState state)
 				{
 					switch (state)
 					{
