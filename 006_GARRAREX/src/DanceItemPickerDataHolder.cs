@@ -326,13 +326,13 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
 
     public List<IItemPickerItem> GetItems(Predicate<IItemPickerItem> filter)
     {
-        var list = GetItems(true, false);
+        var items = GetItems(true, false);
 
         // A null filter returns every item.
         if (filter != null)
-            list = list.FindAll(filter);
+            items = items.FindAll(filter);
 
-        return list;
+        return items;
     }
 
     public List<IItemPickerItem> GetSuggestions(Predicate<IItemPickerItem> filter)
@@ -366,7 +366,7 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
 
                 if (!string.IsNullOrEmpty(animationPath))
                 {
-                    var owned = src.FindAll(item5 => User.IsItemOwned(item5, false));
+                    var owned = src.FindAll(candidate => User.IsItemOwned(candidate, false));
 
                     for (int idx = 0; idx < owned.Count; ++idx)
                     {
@@ -494,14 +494,14 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
         priorityList.Sort((x, y) => { return y.Value.CompareTo(x.Value); });
 
         // -- Build return list --
-        var list = new List<IItemPickerItem>();
+        var suggestions = new List<IItemPickerItem>();
 
         // The first pass takes owned items, skipping any already in the sequence. The second pass
         // fills the remaining slots with unowned items, skipping duplicates. If m_SuggestionCount
         // was never set, it stays 0 and the result is empty.
         for (int idx = 0; idx < priorityList.Count; ++idx)
         {
-            if (list.Count >= m_SuggestionCount)
+            if (suggestions.Count >= m_SuggestionCount)
                 break;
 
             var item = priorityList[idx].Key;
@@ -509,37 +509,37 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
             if (!User.IsItemOwned(item, false))
                 continue;
 
-            if (list.Contains(item))
+            if (suggestions.Contains(item))
                 continue;
 
             if (Sequence != null)
             {
                 if (!Sequence.Contains(item.ID))
-                    list.Add(item);
+                    suggestions.Add(item);
             }
             else
             {
-                list.Add(item);
+                suggestions.Add(item);
             }
         }
 
         for (int idx = 0; idx < priorityList.Count; ++idx)
         {
-            if (list.Count >= m_SuggestionCount)
+            if (suggestions.Count >= m_SuggestionCount)
                 break;
 
             var item = priorityList[idx].Key;
 
-            if (list.Contains(item))
+            if (suggestions.Contains(item))
                 continue;
 
             if (User.IsItemOwned(item, false))
                 continue;
 
-            list.Add(item);
+            suggestions.Add(item);
         }
 
-        return list;
+        return suggestions;
     }
 
     public void RefreshCurrentFilterTags ()
@@ -628,22 +628,22 @@ public class DanceItemPickerDataHolder : BaseItemPickerDataHolder
                             if (s_TagOrderedByLoca == null)
                                 s_TagOrderedByLoca = new List<int>();
 
-                            var i1 = s_TagOrderedByLoca.IndexOf(stA);
-                            var i2 = s_TagOrderedByLoca.IndexOf(stB);
+                            var orderA = s_TagOrderedByLoca.IndexOf(stA);
+                            var orderB = s_TagOrderedByLoca.IndexOf(stB);
 
-                            if (i1 < 0 || i2 < 0)
+                            if (orderA < 0 || orderB < 0)
                             {
-                                if (i1 < 0)
+                                if (orderA < 0)
                                     AddTagByLocaOrder(stA);
 
-                                if (i2 < 0)
+                                if (orderB < 0)
                                     AddTagByLocaOrder(stB);
 
-                                i1 = s_TagOrderedByLoca.IndexOf(stA);
-                                i2 = s_TagOrderedByLoca.IndexOf(stB);
+                                orderA = s_TagOrderedByLoca.IndexOf(stA);
+                                orderB = s_TagOrderedByLoca.IndexOf(stB);
                             }
 
-                            ret = i1.CompareTo(i2);
+                            ret = orderA.CompareTo(orderB);
                         }
 
                         break;

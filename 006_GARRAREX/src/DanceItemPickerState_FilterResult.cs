@@ -103,9 +103,9 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 			cellView.OnClickEvent = OnItemClicked;
 			cellView.OnLongPressBeginEvent = OnItemLongPressBegin;
 			cellView.OnLongPressEndEvent = OnItemLongPressEnd;
-			bool flag = m_Selected != null && m_Selected.m_DataIndex == cellData.DataIndex;
-			cellView.SetBorderVisibility(flag);
-			if (flag)
+			bool isSelected = m_Selected != null && m_Selected.m_DataIndex == cellData.DataIndex;
+			cellView.SetBorderVisibility(isSelected);
+			if (isSelected)
 			{
 				m_Selected.m_CellView = cellView;
 			}
@@ -154,12 +154,12 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 				m_View.ToggleFavouriteButton(visible: true, isFav);
 				return;
 			}
-			for (int num = 0; num < _items.Count; num++)
+			for (int index = 0; index < _items.Count; index++)
 			{
-				IItemPickerItem itemPickerItem = _items[num];
-				if (itemPickerItem is IAnimationItem animationItem2 && actionAnimationPath.Contains(animationItem2.AnimationParams.AnimationItems[0].Name))
+				IItemPickerItem itemPickerItem = _items[index];
+				if (itemPickerItem is IAnimationItem pathItem && actionAnimationPath.Contains(pathItem.AnimationParams.AnimationItems[0].Name))
 				{
-					SelectItem(num, itemPickerItem);
+					SelectItem(index, itemPickerItem);
 					return;
 				}
 			}
@@ -174,18 +174,18 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 			int unownedCount = 0;
 			_items = m_DataHolder.GetItems(delegate(IItemPickerItem item)
 			{
-				bool flag = User.IsItemOwned(item);
+				bool isOwned = User.IsItemOwned(item);
 				// The cap is checked before the count rises, and only items that pass FilterItems
 				// are counted. With a limit of 2, unowned items stop being admitted once three
 				// have passed. Which ones survive depends on the order GetItems visits them,
 				// because sorting happens afterwards.
-				if (!flag && unownedCount > m_DataHolder.TagFilterUnownedLimit)
+				if (!isOwned && unownedCount > m_DataHolder.TagFilterUnownedLimit)
 				{
 					return false;
 				}
 				if (FilterItems(item))
 				{
-					if (!flag)
+					if (!isOwned)
 					{
 						unownedCount++;
 					}
@@ -217,17 +217,17 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 			_items.Sort(Sort);
 			// If the first sorted item is already unowned, no divider row is added. Otherwise
 			// exactly one Line row goes in before the first unowned item.
-			bool flag = !User.IsItemOwned(_items[0], allowPreview: true);
+			bool unownedReached = !User.IsItemOwned(_items[0], allowPreview: true);
 			for (int i = 0; i < _items.Count; i++)
 			{
 				if (!(_items[i] is IAnimationItem animationItem))
 				{
 					continue;
 				}
-				if (!flag && i > 0 && !User.IsItemOwned(animationItem, allowPreview: true))
+				if (!unownedReached && i > 0 && !User.IsItemOwned(animationItem, allowPreview: true))
 				{
 					m_CellData.Add(new DanceItemPickerCellData_Line());
-					flag = true;
+					unownedReached = true;
 				}
 				// DataIndex is the position in _items, not in m_CellData. Once a divider row is
 				// present, the two lists no longer line up.
@@ -247,40 +247,40 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 	{
 		// At most two tag names are shown. With 5 tags, two names follow and the "more" text gets
 		// COUNT 3.
-		int num = Mathf.Min(m_FilterRequiredTags.Count, 2);
-		string[] array = new string[num];
+		int shownCount = Mathf.Min(m_FilterRequiredTags.Count, 2);
+		string[] tagNames = new string[shownCount];
 		var tagMap = ShopItem.DefaultLookupTable.TagMap;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < shownCount; i++)
 		{
-			array[i] = m_DataHolder.GetTagLocalisation(m_FilterRequiredTags[i]);
+			tagNames[i] = m_DataHolder.GetTagLocalisation(m_FilterRequiredTags[i]);
 		}
-		string text = string.Join(", ", array);
-		if (m_FilterRequiredTags.Count > num)
+		string title = string.Join(", ", tagNames);
+		if (m_FilterRequiredTags.Count > shownCount)
 		{
-			text = text + " " + Brivator.Localisation.GetTextWithReplacements("ItemPicker_Dance_filter_more", new Dictionary<string, string>
+			title = title + " " + Brivator.Localisation.GetTextWithReplacements("ItemPicker_Dance_filter_more", new Dictionary<string, string>
 			{
 				{
 					"<COUNT>",
-					(m_FilterRequiredTags.Count - num).ToString()
+					(m_FilterRequiredTags.Count - shownCount).ToString()
 				}
 			});
 		}
-		return text;
+		return title;
 	}
 
-	private void OnItemClicked(DanceItemPickerCellView_Item obj)
+	private void OnItemClicked(DanceItemPickerCellView_Item cellView)
 	{
 		// The old selection is cleared before any new one, so at most one cell shows a border.
 		CleanCellSelection();
-		ShopItem itemBundle = obj.AnimationItem.ItemBundle;
-		bool flag = User.IsItemOwned(itemBundle);
-		bool flag2 = DanceRoutineUserSettings.Instance.IsFavourite(itemBundle.ID);
+		ShopItem itemBundle = cellView.AnimationItem.ItemBundle;
+		bool isOwned = User.IsItemOwned(itemBundle);
+		bool isFavourite = DanceRoutineUserSettings.Instance.IsFavourite(itemBundle.ID);
 		if (!m_SearchId.IsNullOrWhiteSpace())
 		{
 			int areaId = GARRAREX.Services.Apartment.AreaId;
-			new AnimationSearchActions(m_SearchId, itemBundle.ID, flag2, flag ? "use" : "purchase", areaId).SetCategorySelected(itemBundle.SubcategoryAsString).Send();
+			new AnimationSearchActions(m_SearchId, itemBundle.ID, isFavourite, isOwned ? "use" : "purchase", areaId).SetCategorySelected(itemBundle.SubcategoryAsString).Send();
 		}
-		if (flag)
+		if (isOwned)
 		{
 			switch (itemBundle.CategoryAsString)
 			{
@@ -294,31 +294,31 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 				TaskManager.UpdateDailyTasks("single_action", 1, itemBundle.ID, TaskManager.eDuplicateState.Any);
 				break;
 			}
-			SelectItem(obj.Data.DataIndex, itemBundle);
-			m_Selected.m_CellView = obj;
-			m_Selected.m_CellData = obj.Data;
+			SelectItem(cellView.Data.DataIndex, itemBundle);
+			m_Selected.m_CellView = cellView;
+			m_Selected.m_CellData = cellView.Data;
 			m_Selected.m_CellView.SetBorderVisibility(visible: true);
-			m_View.ToggleFavouriteButton(visible: true, flag2);
-			PlayItem(obj.AnimationItem, DanceItemPickerDataHolder.IsLoopCategory(itemBundle), m_DataHolder.GetLastRoute().Id, SCOPE_KEY, null);
+			m_View.ToggleFavouriteButton(visible: true, isFavourite);
+			PlayItem(cellView.AnimationItem, DanceItemPickerDataHolder.IsLoopCategory(itemBundle), m_DataHolder.GetLastRoute().Id, SCOPE_KEY, null);
 		}
 		else
 		{
 			m_DataHolder.OnDanceElementSelected.AttemptInvoke((DanceItemPickerCellView_Item)null);
-			ShowQuickShop(PurchaseManager.eScope.DanceItemPicker_Filter, obj.AnimationItem.ItemBundle, m_DataHolder.GetLastRoute().Id, SCOPE_KEY, null);
+			ShowQuickShop(PurchaseManager.eScope.DanceItemPicker_Filter, cellView.AnimationItem.ItemBundle, m_DataHolder.GetLastRoute().Id, SCOPE_KEY, null);
 		}
 	}
 
-	private void OnItemLongPressBegin(DanceItemPickerCellView_Item obj)
+	private void OnItemLongPressBegin(DanceItemPickerCellView_Item cellView)
 	{
 		// DataIndex indexes _items directly.
-		if (obj != null && _items[obj.Data.DataIndex] is ShopItem itemBundle)
+		if (cellView != null && _items[cellView.Data.DataIndex] is ShopItem itemBundle)
 		{
-			RectTransform rectTransform = obj.gameObject.GetComponent<RectTransform>();
+			RectTransform rectTransform = cellView.gameObject.GetComponent<RectTransform>();
 			ShowPreview(rectTransform, itemBundle, m_DataHolder.GetLastRoute().Id, SCOPE_KEY, null);
 		}
 	}
 
-	private void OnItemLongPressEnd(DanceItemPickerCellView_Item obj)
+	private void OnItemLongPressEnd(DanceItemPickerCellView_Item cellView)
 	{
 		DismissPreview();
 	}
@@ -329,12 +329,12 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 		// FavouriteAnimation reports success.
 		if (m_Selected?.m_Item != null && User.IsItemOwned(m_Selected.m_Item) && DanceRoutineUserSettings.Instance.FavouriteAnimation(m_Selected.m_Item.ID))
 		{
-			bool flag = DanceRoutineUserSettings.Instance.IsFavourite(m_Selected.m_Item.ID);
-			m_View.ToggleFavouriteButton(visible: true, flag);
-			DanceItemPickerDataHolder.SendMetrics(flag ? DanceItemPickerDataHolder.eMetricEvent.State_FavouriteItem : DanceItemPickerDataHolder.eMetricEvent.State_FavouriteItem_Remove, m_Selected.m_Item.ID, m_DataHolder.GetLastRoute().Id, SCOPE_KEY, null);
+			bool isFavourite = DanceRoutineUserSettings.Instance.IsFavourite(m_Selected.m_Item.ID);
+			m_View.ToggleFavouriteButton(visible: true, isFavourite);
+			DanceItemPickerDataHolder.SendMetrics(isFavourite ? DanceItemPickerDataHolder.eMetricEvent.State_FavouriteItem : DanceItemPickerDataHolder.eMetricEvent.State_FavouriteItem_Remove, m_Selected.m_Item.ID, m_DataHolder.GetLastRoute().Id, SCOPE_KEY, null);
 			if (m_Selected.m_CellView != null)
 			{
-				m_Selected.m_CellView.SetFavouriteVisibility(flag);
+				m_Selected.m_CellView.SetFavouriteVisibility(isFavourite);
 			}
 		}
 	}
@@ -393,12 +393,12 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 		bool isOwnedA = User.IsItemOwned(a);
 		// The comparison runs b against a so that owned items come first. With a owned and b
 		// unowned, false.CompareTo(true) is -1, so a sorts first.
-		int num = User.IsItemOwned(b).CompareTo(isOwnedA);
-		if (num == 0)
+		int comparison = User.IsItemOwned(b).CompareTo(isOwnedA);
+		if (comparison == 0)
 		{
-			num = (isOwnedA ? DanceItemPickerDataHolder.SortItem(a as ShopItem, b as ShopItem, m_DataHolder.SortingFilterOwned) : DanceItemPickerDataHolder.SortItem(a as ShopItem, b as ShopItem, m_DataHolder.SortingFilterUnowned));
+			comparison = (isOwnedA ? DanceItemPickerDataHolder.SortItem(a as ShopItem, b as ShopItem, m_DataHolder.SortingFilterOwned) : DanceItemPickerDataHolder.SortItem(a as ShopItem, b as ShopItem, m_DataHolder.SortingFilterUnowned));
 		}
-		return num;
+		return comparison;
 	}
 
 	public void UpdateSearch(string search, bool filtersOpened = false)
@@ -418,19 +418,19 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 	private void SendSearchTelemetryMessage(bool filtersOpened = false)
 	{
 		var tagMap = ShopItem.DefaultLookupTable.TagMap;
-		string text = "";
+		string filtersUsed = "";
 		for (int i = 0; i < m_FilterRequiredTags.Count; i++)
 		{
-			int num = m_FilterRequiredTags[i];
+			int tagIndex = m_FilterRequiredTags[i];
 			// Out-of-range tag indices are dropped. Tags 3 and 7 give "name3;name7".
-			if (num > -1 && num < tagMap.Count)
+			if (tagIndex > -1 && tagIndex < tagMap.Count)
 			{
-				string text2 = tagMap[num];
-				if (text != "")
+				string tagName = tagMap[tagIndex];
+				if (filtersUsed != "")
 				{
-					text2 = ";" + text2;
+					tagName = ";" + tagName;
 				}
-				text += text2;
+				filtersUsed += tagName;
 			}
 		}
 		// A new id is created per search. Item clicks only send telemetry while this id is set.
@@ -439,7 +439,7 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 		AnimationSearchFunctions animationSearchFunctions = new AnimationSearchFunctions(m_SearchId, m_SearchText, filtersOpened, _items.Count, areaId);
 		if (m_FilterRequiredTags.Count > 0)
 		{
-			animationSearchFunctions.SetFiltersUsed(text);
+			animationSearchFunctions.SetFiltersUsed(filtersUsed);
 		}
 		animationSearchFunctions.Send();
 	}

@@ -1355,15 +1355,15 @@ public abstract class EditApartmentSubState : State
 
 	protected void RefreshSideButtonList()
 	{
-		var list = m_SubStateData.m_SideButtonData;
-		for (int i = 0; i < list.Count; ++i)
+		var sideButtons = m_SubStateData.m_SideButtonData;
+		for (int i = 0; i < sideButtons.Count; ++i)
 		{
-			list[i].m_Enabled = IsSideButtonEnabled(list[i].m_Id);
-			list[i].m_Interactable = IsSideButtonInteractable(list[i].m_Id);
-			list[i].m_OnPressedEvent = OnSideButtonClicked;
+			sideButtons[i].m_Enabled = IsSideButtonEnabled(sideButtons[i].m_Id);
+			sideButtons[i].m_Interactable = IsSideButtonInteractable(sideButtons[i].m_Id);
+			sideButtons[i].m_OnPressedEvent = OnSideButtonClicked;
 		}
 
-		m_Panel.PopulateSideButtons(list);
+		m_Panel.PopulateSideButtons(sideButtons);
 	}
 
 	protected void SetItemPickerCategoryButton(ItemPickerCategory category)

@@ -206,41 +206,41 @@ public class State_EditApartment : GameStateWithStateMachine
 	/// </summary>
 	public static void DeserializeEditApartmentItemPickerData()
 	{
-		Dictionary<string, object> dictionary;
-		Services.Configuration.GetValue<Dictionary<string, object>>("EditApartment", out dictionary);
-		if (dictionary == null || dictionary.Count == 0)
+		Dictionary<string, object> config;
+		Services.Configuration.GetValue<Dictionary<string, object>>("EditApartment", out config);
+		if (config == null || config.Count == 0)
 		{
 			TextAsset textAsset = Resources.Load<TextAsset>("UI/Overhaul/JSON/EditApartmentItemPicker");
-			dictionary = JsonReader.Deserialize<Dictionary<string, object>>(textAsset.text);
+			config = JsonReader.Deserialize<Dictionary<string, object>>(textAsset.text);
 			Resources.UnloadAsset(textAsset);
 		}
 		State_EditApartment.m_SortState = States.ItemPicker.SortState.EditApartment;
-		string text;
-		if (dictionary.GetValidEntry<string>("SortState", out text, null))
+		string sortStateName;
+		if (config.GetValidEntry<string>("SortState", out sortStateName, null))
 		{
 			States.ItemPicker.SortState sortState;
-			if (Enum.TryParse<States.ItemPicker.SortState>(text, out sortState))
+			if (Enum.TryParse<States.ItemPicker.SortState>(sortStateName, out sortState))
 			{
 				State_EditApartment.m_SortState = sortState;
 			}
 		}
-		string text2;
-		string text3;
+		string pickerKey;
+		string categoryName;
 		if (State_EditApartment.m_Default == State_EditApartment.eItemPickerType.Room)
 		{
-			text2 = "ItemPickerRoom";
-			text3 = "EditApartmentRoom";
+			pickerKey = "ItemPickerRoom";
+			categoryName = "EditApartmentRoom";
 		}
 		else
 		{
 			// Only the shop picker has two layouts, and IsNewType chooses between ItemPickerNew
 			// and ItemPickerOld.
-			bool validEntry;
-			dictionary.GetValidEntry<bool>("IsNewType", out validEntry, false);
-			text2 = (validEntry ? "ItemPickerNew" : "ItemPickerOld");
-			text3 = "EditApartmentFurniture";
+			bool isNewType;
+			config.GetValidEntry<bool>("IsNewType", out isNewType, false);
+			pickerKey = (isNewType ? "ItemPickerNew" : "ItemPickerOld");
+			categoryName = "EditApartmentFurniture";
 		}
-		ItemPickerCategory category = ItemPickerCategoryData.GetCategory(text3);
+		ItemPickerCategory category = ItemPickerCategoryData.GetCategory(categoryName);
 		// A category that already exists is reused. Only the LocalGolem child is re-checked, so
 		// repeated calls never add Search, Placed or Recent twice.
 		if (category != null)
@@ -248,27 +248,27 @@ public class State_EditApartment : GameStateWithStateMachine
 			InsertLocalGolemCategory(category);
 			return;
 		}
-		Dictionary<string, object> dictionary2;
-		if (dictionary.GetValidEntry<Dictionary<string, object>>(text2, out dictionary2, null))
+		Dictionary<string, object> pickerConfig;
+		if (config.GetValidEntry<Dictionary<string, object>>(pickerKey, out pickerConfig, null))
 		{
-			ItemPickerCategoryData.Deserialise(dictionary2);
-			ItemPickerCategory category3 = ItemPickerCategoryData.GetCategory(text3);
-			InsertLocalGolemCategory(category3);
+			ItemPickerCategoryData.Deserialise(pickerConfig);
+			ItemPickerCategory builtCategory = ItemPickerCategoryData.GetCategory(categoryName);
+			InsertLocalGolemCategory(builtCategory);
 			// Search is appended last. Placed and then Recent are both inserted at index 0, so the
 			// children start Recent, Placed and end with Search.
-			category3.AddChild(new SearchItemPickerCategory(new List<string>())
+			builtCategory.AddChild(new SearchItemPickerCategory(new List<string>())
 			{
 				Id = "EditApartmentSearched",
 				Key = "Search",
 				LocalisationOverride = "ItemPicker_Search"
 			}, false);
-			category3.InsertChild(new ItemIdsItemPickerCategory(new List<string>())
+			builtCategory.InsertChild(new ItemIdsItemPickerCategory(new List<string>())
 			{
 				Id = "EditApartmentPlaced",
 				Key = "PlacedItems",
 				LocalisationOverride = "ItemPicker_PlacedItems"
 			}, 0, false);
-			category3.InsertChild(new ItemIdsItemPickerCategory(new List<string>())
+			builtCategory.InsertChild(new ItemIdsItemPickerCategory(new List<string>())
 			{
 				Id = "EditApartmentRecent",
 				Key = "RecentItems",
@@ -278,7 +278,7 @@ public class State_EditApartment : GameStateWithStateMachine
 		}
 		// Reached only when the category is not yet built and the config has no section for this
 		// layout.
-		LogService.LogError(ZString.Format<string>("Error : State_EditApartment - unknown item picker type:{0}", text2), null, null);
+		LogService.LogError(ZString.Format<string>("Error : State_EditApartment - unknown item picker type:{0}", pickerKey), null, null);
 
 		// The Contains check keeps the shared LocalGolem category from being added more than once.
 		void InsertLocalGolemCategory(ItemPickerCategory editCategory)
@@ -300,7 +300,7 @@ public class State_EditApartment : GameStateWithStateMachine
 		{
 			return;
 		}
-		string text;
+		string categoryName;
 		if (State_EditApartment.m_Default == State_EditApartment.eItemPickerType.Room)
 		{
 			if (this.HolderRoom != null)
@@ -313,7 +313,7 @@ public class State_EditApartment : GameStateWithStateMachine
 				SortStyle = State_EditApartment.m_SortState
 			};
 			this.m_SubStateData.m_DataHolder = this.HolderRoom;
-			text = "EditApartmentRoom";
+			categoryName = "EditApartmentRoom";
 		}
 		else
 		{
@@ -327,7 +327,7 @@ public class State_EditApartment : GameStateWithStateMachine
 				SortStyle = State_EditApartment.m_SortState
 			};
 			this.m_SubStateData.m_DataHolder = this.HolderShop;
-			text = "EditApartmentFurniture";
+			categoryName = "EditApartmentFurniture";
 		}
 		// Shows every item whatever its ownership, including hidden ones. Prices are never shown
 		// and level-locked items are left out.
@@ -340,7 +340,7 @@ public class State_EditApartment : GameStateWithStateMachine
 			IgnoreHiddenForOwnershipCheck = false,
 			RemoveAllIfOnlyChild = false
 		};
-		ItemPickerCategory category = ItemPickerCategoryData.GetCategory(text);
+		ItemPickerCategory category = ItemPickerCategoryData.GetCategory(categoryName);
 		itemPickerData.AddRoute(category);
 		// Subscribed before AddData so that filtering started by AddData raises events that reach
 		// these handlers.

@@ -285,27 +285,26 @@ public class State_ItemPicker : GameStateWithStateMachine
 			return;
 		}
 		m_DataHolder.ResetEquipList();
-		List<ItemDetails> mIcontrollerDetailsList = m_DataHolder.EditableAvakin.ModifiableConfig.GetDetails();
+		List<ItemDetails> detailsList = m_DataHolder.EditableAvakin.ModifiableConfig.GetDetails();
 		List<UniTask<IItemPickerItem>> taskSet = new List<UniTask<IItemPickerItem>>();
-		foreach (ItemDetails item in mIcontrollerDetailsList)
+		foreach (ItemDetails details in detailsList)
 		{
-			if (item.HasItem)
+			if (details.HasItem)
 			{
-				UniTask<IItemPickerItem> item2 = ItemManager.GetItem(item.ItemId);
-				taskSet.Add(item2);
+				UniTask<IItemPickerItem> itemTask = ItemManager.GetItem(details.ItemId);
+				taskSet.Add(itemTask);
 			}
 		}
 		// All lookups start before any is awaited. Entries stay in the same order as the item
 		// details.
 		IItemPickerItem[] equippedArray = await UniTask.WhenAll(taskSet);
-		IItemPickerItem[] array = equippedArray;
-		foreach (IItemPickerItem mItem in array)
+		foreach (IItemPickerItem equippedItem in equippedArray)
 		{
 			// Null results are skipped. Unowned items are equipped only when prices are always
 			// shown.
-			if (mItem != null && (m_Setup.InitialData.PriceDisplayType == ItemPickerData.PriceDisplay.Always || Services.User.IsItemOwned(mItem, true)))
+			if (equippedItem != null && (m_Setup.InitialData.PriceDisplayType == ItemPickerData.PriceDisplay.Always || Services.User.IsItemOwned(equippedItem, true)))
 			{
-				m_DataHolder.Equip(forceEquip: true, mItem);
+				m_DataHolder.Equip(forceEquip: true, equippedItem);
 			}
 		}
 		// Receives the full array, including null and unowned entries that were not equipped

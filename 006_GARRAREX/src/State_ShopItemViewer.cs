@@ -1317,19 +1317,19 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		}
 	}
 
-	private void SpawnAnimationPanel(int start, List<string> paths, GameObject obj, Action<int> callback, List<string> icons = null)
+	private void SpawnAnimationPanel(int start, List<string> paths, GameObject target, Action<int> callback, List<string> icons = null)
 	{
 		// Null or empty paths never create a bar; they only hide an existing one.
-		var readidata = paths != null && paths.Count > 0;
+		var hasPaths = paths != null && paths.Count > 0;
 
 		Panel_ShopAnimationBar animationPanel = null;
 		if (m_MiscPanel.ContainsKey("Anim"))
 		{
 			animationPanel = m_MiscPanel["Anim"] as Panel_ShopAnimationBar;
 
-			if (readidata)
+			if (hasPaths)
 			{
-				animationPanel.Initialise(paths, obj, icons, start);
+				animationPanel.Initialise(paths, target, icons, start);
 				animationPanel.OnPressed = callback;
 
 				var animationState = animationPanel.AnimationState;
@@ -1349,13 +1349,13 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 				}
 			}
 		}
-		else if (readidata)
+		else if (hasPaths)
 		{
 			var relationships = new PanelRelationships();
 			relationships.AddReference(m_Panel);
 			animationPanel = Services.UIManager.Push<Panel_ShopAnimationBar>(relationships, eShowType.SHOW, eLetterboxStyle.NONE);
 			m_MiscPanel.Add("Anim", animationPanel);
-			animationPanel.Initialise(paths, obj, icons, start);
+			animationPanel.Initialise(paths, target, icons, start);
 			animationPanel.OnPressed = callback;
 		}
 	}
@@ -1370,7 +1370,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		}
 	}
 
-	private void SpawnColourPanel(List<Panel_ShopColourBar.ColourListData> data1)
+	private void SpawnColourPanel(List<Panel_ShopColourBar.ColourListData> colourLists)
 	{
 		var relationships = new PanelRelationships();
 		relationships.AddReference(m_Panel);
@@ -1387,7 +1387,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 			m_MiscPanel.Add("Colour", colourPanel);
 		}
 
-		colourPanel.Initialise(data1);
+		colourPanel.Initialise(colourLists);
 	}
 	private void DeactivateColourPanel()
 	{
@@ -1488,17 +1488,17 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 
 		// Enum.Parse throws ArgumentException if the subcategory is not an eSlots name.
 		var slot = (AvakinEnums.eSlots) Enum.Parse(typeof(AvakinEnums.eSlots), item.SubcategoryAsString);
-		var list = Shop.GetColourList(item.ColorParams);
+		var colours = Shop.GetColourList(item.ColorParams);
 		// A colour bar appears only when there is more than one colour to choose. Two-colour slots
 		// get a second row with the same palette under the "hair2" context.
-		if (list.Count > 1)
+		if (colours.Count > 1)
 		{
 			var data = new List<Panel_ShopColourBar.ColourListData>();
-			data.Add(new Panel_ShopColourBar.ColourListData() {Colours = list, Current = item.DefaultColor, Context = item.GetActualSubcategory(), OnPressed = OnAvakinColourPressed});
+			data.Add(new Panel_ShopColourBar.ColourListData() {Colours = colours, Current = item.DefaultColor, Context = item.GetActualSubcategory(), OnPressed = OnAvakinColourPressed});
 
 			if (EAConstants.ItemsWithTwoColours.Contains(slot))
 			{
-				data.Add(new Panel_ShopColourBar.ColourListData() {Colours = list, Current = item.DefaultColor, Context = "hair2", OnPressed = OnAvakinColourPressed});
+				data.Add(new Panel_ShopColourBar.ColourListData() {Colours = colours, Current = item.DefaultColor, Context = "hair2", OnPressed = OnAvakinColourPressed});
 			}
 
 			SpawnColourPanel(data);
@@ -1569,9 +1569,9 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		var path = paths.Count > 0 ? paths[index] : item.AnimationParams.AnimationItems[index].BundleName;
 		m_EditableAvakin.Controller.PlayAction(path, loopable);
 
-		SpawnAnimationPanel(index, paths, m_EditableAvakin.Controller.gameObject, (index2) =>
+		SpawnAnimationPanel(index, paths, m_EditableAvakin.Controller.gameObject, (selectedIndex) =>
 		{
-			OnAnimationItemSelected(item, index2);
+			OnAnimationItemSelected(item, selectedIndex);
 		});
 	}
 
@@ -1619,11 +1619,11 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 			icons.Add("local://Shop/animation_" + AnimationBundle.GetBehaviourFromName(paths[i]));
 		}
 
-		SpawnAnimationPanel(index, paths, m_EditableAvakin.Controller.gameObject, (index2) =>
+		SpawnAnimationPanel(index, paths, m_EditableAvakin.Controller.gameObject, (selectedIndex) =>
 		{
 			// The handler yields, so a panel press restarts it as a coroutine on the avatar
 			// controller.
-			m_EditableAvakin.Controller.StartCoroutine(OnAnimationSetSelected(item, index2));
+			m_EditableAvakin.Controller.StartCoroutine(OnAnimationSetSelected(item, selectedIndex));
 		}, icons);
 	}
 
@@ -1682,9 +1682,9 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 			paths.Add(item.AnimationParams.AnimationItems[i].BundleName);
 		}
 
-		SpawnAnimationPanel(index, paths, m_EditableAvakin.Controller.gameObject, (index2) =>
+		SpawnAnimationPanel(index, paths, m_EditableAvakin.Controller.gameObject, (selectedIndex) =>
 		{
-			OnAnimationGroupSelected(item, index2);
+			OnAnimationGroupSelected(item, selectedIndex);
 		});
 	}
 
@@ -1826,7 +1826,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		SpawnAnimationPanel(0, names, go, Services.Main.ItemViewer.NetActorSequencePlayer.SequenceButtonPressed);
 	}
 
-	private void OnFurnitureLoaded(IInventoryItem item, GameObject obj, AssetBundle bundle)
+	private void OnFurnitureLoaded(IInventoryItem item, GameObject furniture, AssetBundle bundle)
 	{
 		// An animated agent takes precedence: the colour bar is considered only when none was
 		// found.
@@ -1857,8 +1857,8 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		var headTintItem = item as IColourItem;
 		if (headTintItem != null && !foundAnimatedAgent)
 		{
-			var list = Shop.GetColourList(headTintItem.ColorParams);
-			if (list.Count > 1)
+			var colours = Shop.GetColourList(headTintItem.ColorParams);
+			if (colours.Count > 1)
 			{
 				var itemPick = item as IItemPickerItem;
 				if (itemPick != null)
@@ -1867,7 +1867,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 					{
 						new Panel_ShopColourBar.ColourListData()
 						{
-							Colours = list,
+							Colours = colours,
 							Current = headTintItem.DefaultColor,
 							Context = itemPick.GetActualSubcategory(),
 							OnPressed = OnFurnitureColourPressed

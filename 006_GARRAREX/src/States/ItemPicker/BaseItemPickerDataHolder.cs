@@ -352,9 +352,9 @@ namespace States.ItemPicker
 				}
 				case BaseItemPickerData.OwnedState.WishList:
 				{
-					bool ItemOwnershipFilter(IItemPickerItem item2)
+					bool ItemOwnershipFilter(IItemPickerItem itemPickerItem)
 					{
-						return !WishListManager.IsWishListItem(item2);
+						return !WishListManager.IsWishListItem(itemPickerItem);
 					}
 					predicates.Add(ItemOwnershipFilter);
 					break;
@@ -447,8 +447,7 @@ namespace States.ItemPicker
 				{
 					// An empty SpecificItems list rejects everything; only a null list disables
 					// this filter.
-					var flag2 = !specificItems.Contains(itemPickerItem.ID);
-					return flag2;
+					return !specificItems.Contains(itemPickerItem.ID);
 				}
 				
 				predicates.Add(SpecificItemsFilter);
@@ -490,8 +489,7 @@ namespace States.ItemPicker
 			{
 				bool ExludedTagsFilter(IItemPickerItem item)
 				{
-					var flag4 = excludeTags.Any(item);
-					return flag4;
+					return excludeTags.Any(item);
 				}
 						
 				predicates.Add(ExludedTagsFilter);
