@@ -281,9 +281,9 @@ public class NetActorSequencePlayer : MonoBehaviour
                                         if ( preload.GetValidEntry( "resource_bundles", out Dictionary< string, object > items ) )
                                         {
                                             List< GolemItemBundle > bundles = new List< GolemItemBundle >();
-                                            foreach ( KeyValuePair< string, object > item2 in items )
+                                            foreach ( KeyValuePair< string, object > entry in items )
                                             {
-                                                if ( item2.Value is string itemValue && !string.IsNullOrEmpty( itemValue ) )
+                                                if ( entry.Value is string itemValue && !string.IsNullOrEmpty( itemValue ) )
                                                 {
                                                     string bundleId = GFModelLoader.ParseResURL( itemValue ).Item1;
                                                     // Resource URLs whose bundle ID is not known to the

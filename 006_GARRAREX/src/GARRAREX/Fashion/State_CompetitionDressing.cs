@@ -1257,12 +1257,12 @@ namespace GARRAREX.Fashion
                                 {
                                     while (brandEnumerator.MoveNext())
                                     {
-                                        BrandItem item2 = brandEnumerator.Current.Value;
+                                        BrandItem brandItem = brandEnumerator.Current.Value;
                                         // Brand names match exactly and case-sensitively, and the
                                         // first match wins.
-                                        if (item2.Name.Equals(brandName, StringComparison.Ordinal))
+                                        if (brandItem.Name.Equals(brandName, StringComparison.Ordinal))
                                         {
-                                            data.BrandIDs.Add(item2.ID);
+                                            data.BrandIDs.Add(brandItem.ID);
                                             brandFound = true;
                                             break;
                                         }

@@ -124,8 +124,8 @@ namespace GARRAREX.LibChat
 
                 var ret = GetMessageDeserializationType(type);
 
-                var obj = (Message)message.ToObject(ret);
-                messages.Add(obj);
+                var typedMessage = (Message)message.ToObject(ret);
+                messages.Add(typedMessage);
             }
             return messages;
         }
@@ -218,7 +218,7 @@ namespace GARRAREX.LibChat
         /// so the storage lookup uses the same key. A stored JToken is converted once and replaced
         /// by the typed object. After that, a read only hits for a type that object satisfies.
         /// </summary>
-        bool LocalCacheContains<T>(CachingConstants.CacheType cacheType, ref string key, out T obj1)
+        bool LocalCacheContains<T>(CachingConstants.CacheType cacheType, ref string key, out T value)
         {
             if (key == null)
             {
@@ -231,21 +231,21 @@ namespace GARRAREX.LibChat
 
                 if (localCacheObj is T)
                 {
-                    obj1 = (T)localCacheObj;
+                    value = (T)localCacheObj;
                     return true;
                 }
 
                 if (localCacheObj is JToken jToken)
                 {
-                    var obj = jToken.ToObject<T>();
+                    var converted = jToken.ToObject<T>();
                     m_LocalCache[key] = null;
-                    m_LocalCache[key] = obj;
-                    obj1 = obj;
+                    m_LocalCache[key] = converted;
+                    value = converted;
                     return true;
                 }
             }
 
-            obj1 = default;
+            value = default;
             return false;
         }
 

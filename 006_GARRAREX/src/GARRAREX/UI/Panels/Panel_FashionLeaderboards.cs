@@ -177,21 +177,21 @@ namespace GARRAREX.UI.Panels
 
     private void AutoSelectContest(ContestGroup group)
     {
-      Contest contest = (Contest) null;
-      bool flag = false;
+      Contest contest = null;
+      bool hasEntry = false;
       for (int index = 0; index < group.ContestList.Count; ++index)
       {
         if (contest == null)
         {
           contest = group.ContestList[index];
-          flag = contest.HasEntryData;
+          hasEntry = contest.HasEntryData;
         }
         else if (group.ContestList[index].HasEntryData)
         {
           contest = group.ContestList[index];
-          flag = true;
+          hasEntry = true;
         }
-        else if (!flag)
+        else if (!hasEntry)
           contest = group.ContestList[index];
       }
       this.SetupContest(contest);
@@ -285,12 +285,12 @@ namespace GARRAREX.UI.Panels
           // slot 4 is Friends.
           this.m_BtnTiers[3].interactable = this.m_LeaderboardType != Panel_FashionLeaderboards.eLeaderboardType.Global;
           this.m_BtnTiers[4].interactable = this.m_LeaderboardType == Panel_FashionLeaderboards.eLeaderboardType.Global;
-          CanvasGroup component1 = ((Component) this.m_BtnTiers[3]).GetComponent<CanvasGroup>();
-          if ((UnityEngine.Object) component1 != (UnityEngine.Object) null)
-            component1.alpha = this.m_LeaderboardType == Panel_FashionLeaderboards.eLeaderboardType.Global ? 1f : 0.5f;
-          CanvasGroup component2 = ((Component) this.m_BtnTiers[4]).GetComponent<CanvasGroup>();
-          if ((UnityEngine.Object) component2 != (UnityEngine.Object) null)
-            component2.alpha = this.m_LeaderboardType == Panel_FashionLeaderboards.eLeaderboardType.Global ? 0.5f : 1f;
+          CanvasGroup globalGroup = this.m_BtnTiers[3].GetComponent<CanvasGroup>();
+          if (globalGroup != null)
+            globalGroup.alpha = this.m_LeaderboardType == Panel_FashionLeaderboards.eLeaderboardType.Global ? 1f : 0.5f;
+          CanvasGroup friendsGroup = this.m_BtnTiers[4].GetComponent<CanvasGroup>();
+          if (friendsGroup != null)
+            friendsGroup.alpha = this.m_LeaderboardType == Panel_FashionLeaderboards.eLeaderboardType.Global ? 0.5f : 1f;
           // The sprite slot is the tier's enum value minus one; for example, a value of 3 uses
           // slot 2.
           int index = (int) (this.m_SelectContest.ContestLevel - 1);
@@ -316,9 +316,9 @@ namespace GARRAREX.UI.Panels
       int rows = this.m_CurrentBoard != null ? this.m_CurrentBoard.Count : 0;
       if (this.m_LeaderboardType == Panel_FashionLeaderboards.eLeaderboardType.Friend)
       {
-        int num = 8;
-        this.m_BtnInvite.SetActive(rows > num);
-        rows = rows < num ? num : rows;
+        int minFriendRows = 8;
+        this.m_BtnInvite.SetActive(rows > minFriendRows);
+        rows = rows < minFriendRows ? minFriendRows : rows;
       }
       this.m_Scroller.Reload(rows, 0.0f);
       // Zero rows only happens on the Global tab with no board or an empty one.
@@ -391,20 +391,20 @@ namespace GARRAREX.UI.Panels
       if (!(cell is LeaderboardElement))
         return;
       // A null entry means a padded row, which shows an invite cell numbered from 1.
-      LeaderboardEntry index1 = this.m_CurrentBoard?.GetIndex(index);
+      LeaderboardEntry entry = this.m_CurrentBoard?.GetIndex(index);
       LeaderboardElement leaderboardElement = cell as LeaderboardElement;
       if (!((UnityEngine.Object) leaderboardElement != (UnityEngine.Object) null))
         return;
-      if (index1 != null)
-        leaderboardElement.Initialise(index1, new Action<LeaderboardElement, LeaderboardEntry>(this.OnSelectedAction), this.m_Is43Device);
+      if (entry != null)
+        leaderboardElement.Initialise(entry, new Action<LeaderboardElement, LeaderboardEntry>(this.OnSelectedAction), this.m_Is43Device);
       else
         leaderboardElement.InitialiseInvite(index + 1, new Action(this.OnBtnInviteFriends), this.m_Is43Device);
       // Cells are recycled, so the highlight is reapplied by entry reference. m_SelectedElement
       // follows whichever cell currently shows the selected entry.
       if (this.m_SelectedEntry != null)
       {
-        leaderboardElement.SetSelected(this.m_SelectedEntry == index1);
-        if (this.m_SelectedEntry != index1)
+        leaderboardElement.SetSelected(this.m_SelectedEntry == entry);
+        if (this.m_SelectedEntry != entry)
           return;
         this.m_SelectedElement = leaderboardElement;
       }
@@ -414,7 +414,7 @@ namespace GARRAREX.UI.Panels
         // reload.
         if (index != 0)
           return;
-        this.OnSelectedAction(leaderboardElement, index1);
+        this.OnSelectedAction(leaderboardElement, entry);
       }
     }
 
@@ -429,19 +429,19 @@ namespace GARRAREX.UI.Panels
     private void LoadGlobalLeaderboardCallback(
       Async.Future<FashionLeaderboardService.FashionLeaderboardEntry> result)
     {
-      bool flag = true;
+      bool loaded = true;
       if (result.IsSuccess)
       {
         FashionLeaderboardService.FashionLeaderboardEntry data = result.Get();
         if (data != null)
         {
           // A missing board key keeps whatever board the previous load stored.
-          Leaderboard leaderboard1 = data.Get("global_leaderboard");
-          if (leaderboard1 != null)
-            this.m_GlobalBoard = leaderboard1;
-          Leaderboard leaderboard2 = data.Get("friend_leaderboard");
-          if (leaderboard2 != null)
-            this.m_FriendBoard = leaderboard2;
+          Leaderboard globalBoard = data.Get("global_leaderboard");
+          if (globalBoard != null)
+            this.m_GlobalBoard = globalBoard;
+          Leaderboard friendBoard = data.Get("friend_leaderboard");
+          if (friendBoard != null)
+            this.m_FriendBoard = friendBoard;
           // The player's own entry is merged into both boards so it can appear in the lists and
           // the user row.
           if (this.m_SelectContest.HasEntryData)
@@ -455,12 +455,12 @@ namespace GARRAREX.UI.Panels
           this.OnBtnLeaderboardTypePressed(true);
         }
         else
-          flag = false;
+          loaded = false;
       }
       else
-        flag = false;
+        loaded = false;
       // A failed or empty response shows an error and closes the panel through the back action.
-      if (flag)
+      if (loaded)
         return;
       PopupController.ShowMessage(PopupDataFactory.eButtonType.Confirm, string.Empty, Localisation.GetText("Fashion_Error_Leaderboard"));
       this.OnBtnBackPessed();
