@@ -1,5 +1,5 @@
-// Stand-in for the game's web API (006_GARRAREX's WebServices): the sign-in and account routes of area A that the
-// other files lack, and the consents' texts. No mail is sent from here: a password reset only checks that an account
+// Stand-in for the game's web API (006_GARRAREX's WebServices): the sign-in and account routes that the other
+// files lack, and the consents' texts. No mail is sent from here: a password reset only checks that an account
 // has that address. A consent's uuid is its kind and version ("terms.1"); the game shows one panel per kind (age, terms,
 // cmp) and sends the consents the player accepted with the next login.
 using System;

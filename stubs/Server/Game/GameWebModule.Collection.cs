@@ -1,4 +1,4 @@
-// Stand-in for the game's web API (006_GARRAREX's WebServices), area I: a profile's collection counts (the profile
+// Stand-in for the game's web API (006_GARRAREX's WebServices): a profile's collection counts (the profile
 // answer's "collection": {"apartments", "clothes", "petkins"}, which Person.CollectionData reads and the profile's
 // detail panel shows). They are counted from the items the player owns by their places in the item database the CDN
 // serves (content/asset_db/Database1/LifeEnglish.db2), as the game's PurchaseManager.UpdateUserCollectionStats

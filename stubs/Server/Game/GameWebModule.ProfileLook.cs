@@ -1,4 +1,4 @@
-// Stand-in for the game's web API (006_GARRAREX's WebServices), area I (I07): the avatar a profile shows, the profile
+// Stand-in for the game's web API (006_GARRAREX's WebServices): the avatar a profile shows, the profile
 // answer's "root" (his body object's data) and "outfit" (his outfit object's data), which Person.AvakinsData reads and
 // the profile's avatar panel loads and names. It is the one his "current_avakin" user entry names ({"id": body,
 // "outfit": outfit}), else his first outfit, as the game's User.CheckNewConfigIds picks it.

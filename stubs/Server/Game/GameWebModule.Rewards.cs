@@ -1,4 +1,4 @@
-// Stand-in for the game's web API (006_GARRAREX's WebServices): rewards and progression, area L. The daily tasks
+// Stand-in for the game's web API (006_GARRAREX's WebServices): rewards and progression. The daily tasks
 // (task/1/daily/1/get, update, claim) of the seed's "daily_tasks" ({"id", "action", "title", "description", "target",
 // "reward_coins", "reward_xp"}) and their main task "daily_task_phase" ({"id", "title", "description", "reward_gems", "reward_xp"}, done once every
 // task of the day is claimed); progress and claims hold for the UTC day.
