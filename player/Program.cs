@@ -53,7 +53,7 @@ namespace Player
                 return 2;
             }
             EngineLoop.MakeCurrentThreadMain();
-            // The automation transport (X03): a driver's queries over the UI tree, on 127.0.0.1:PORT, one line each.
+            // The automation transport: a driver's queries over the UI tree, on 127.0.0.1:PORT, one line each.
             if (automationPort > 0) GARRAREX.Automation.Runtime.QueryResponder.Serve(new GARRAREX.Automation.Runtime.TcpLineTransport(automationPort));
             RunInitializeOnLoadMethods(true);
             // The add-on loader's part: as the engine starts, before the first scene, it starts 002's and 004's entry points.
