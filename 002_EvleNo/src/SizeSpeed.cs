@@ -219,7 +219,7 @@ public static class SizeSpeed
     private static float Resize(Entry entry)
     {
         // Invisible avatars are left as they are.
-        if (((object)entry.Avatar).GetType().GetProperty("IsInvisible", Instance)?.GetValue(entry.Avatar) is bool invisible && invisible)
+        if (entry.Avatar.GetType().GetProperty("IsInvisible", Instance)?.GetValue(entry.Avatar) is bool invisible && invisible)
             return 0;
 
         var transform = entry.Avatar.transform;
