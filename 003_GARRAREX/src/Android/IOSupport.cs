@@ -78,7 +78,7 @@ namespace GARRAREX.Android
                     if (lEntry != null)
                     {
                         lData = new byte[lEntry.Size];
-                        lZipFileHandle.GetInputStream(lEntry).Read(lData, 0, (int)lData.Length);
+                        lZipFileHandle.GetInputStream(lEntry).Read(lData, 0, lData.Length);
                         lSuccess = true;
                     }
                 }

@@ -35,7 +35,7 @@ namespace Experimental
                     uint b = (hexVal & 0x0000FF00) >> 8;
                     uint a = (hexVal & 0x000000FF);
                     
-                    return new Color32( System.Convert.ToByte((uint)r), System.Convert.ToByte((uint)g), System.Convert.ToByte((uint)b), System.Convert.ToByte((uint)a));
+                    return new Color32( System.Convert.ToByte(r), System.Convert.ToByte(g), System.Convert.ToByte(b), System.Convert.ToByte(a));
                 }
                 else
                 {

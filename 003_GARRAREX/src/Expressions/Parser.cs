@@ -66,7 +66,7 @@ namespace GARRAREX.Expressions
 
 			// Any token left after the root is built means some operands had no operator joining
 			// them, e.g. "1 2".
-			LogicalExpression tree = CreateExpression((Token)mInput.Pop());
+			LogicalExpression tree = CreateExpression(mInput.Pop());
 
 			if (mInput.Count > 0 || tree == null)
 				throw new FormatException("Invalid expression");
@@ -89,16 +89,16 @@ namespace GARRAREX.Expressions
 			else if (token.IsBinaryOperator())
 			{
 				// binary operator
-				LogicalExpression rhs = CreateExpression((Token)mInput.Pop());
+				LogicalExpression rhs = CreateExpression(mInput.Pop());
 				// The right operand is popped first because postfix puts it last: for 1 2 -, 2
 				// becomes rhs, then 1 becomes lhs.
-				LogicalExpression lhs = CreateExpression((Token)mInput.Pop());
+				LogicalExpression lhs = CreateExpression(mInput.Pop());
 				return new BinaryExpression(token, lhs, rhs);
 			}
 			else if (token.IsUnaryOperator())
 			{
 				// unary or function operator
-				LogicalExpression operand = CreateExpression((Token)mInput.Pop());
+				LogicalExpression operand = CreateExpression(mInput.Pop());
 				return new UnaryExpression(token, operand);
 			}
 			else if (token.Type == Token.FUNC)
@@ -109,7 +109,7 @@ namespace GARRAREX.Expressions
 				{
 					// Arguments come off the stack in reverse, so the array is filled from the
 					// last index down.
-					operands[i] = CreateExpression((Token)mInput.Pop());
+					operands[i] = CreateExpression(mInput.Pop());
 				}
 				return new FunctionExpression(token, operands);
 			}
@@ -397,7 +397,7 @@ namespace GARRAREX.Expressions
 						// inputSize counts tokens emitted so far; a function call compares it with
 						// the value recorded at its '('.
 						inputSize++;
-						output((Token)token);
+						output(token);
 						break;
 
 					// operator transfer immediately to the output stream if they are greater precedence tha all
@@ -425,7 +425,7 @@ namespace GARRAREX.Expressions
 
 						while(mStack.Count > 0)
 						{
-							int top = ((Token)mStack.Peek()).Precedence();
+							int top = mStack.Peek().Precedence();
 
 							// operators with the same precedence operator are applied in a left to right direction---this results
 							// in less-operand operators being applied before greater-operand operators, eg 1-2+3-4 = -2, not
@@ -437,7 +437,7 @@ namespace GARRAREX.Expressions
 								// operator on the top of the op stack has greater or equal precedence, so apply
 								// it to the lhs and rhs operands now
 								inputSize++;
-								output((Token)mStack.Pop());
+								output(mStack.Pop());
 							}
 							else
 								break;
@@ -464,17 +464,17 @@ namespace GARRAREX.Expressions
 					case Token.COMMA:
 
 						// process all operators on the operator stack
-						while(mStack.Count > 0 && ((Token)mStack.Peek()).Type != Token.LPAREN)
+						while(mStack.Count > 0 && mStack.Peek().Type != Token.LPAREN)
 						{
 							// apply to lhs and rhs output now, not reference
 							inputSize++;
-							output((Token)mStack.Pop());
+							output(mStack.Pop());
 						}
 
 						// A comma outside any parentheses throws; inside them, it bumps the count
 						// on the nearest '('.
-						if (mStack.Count > 0 && ((Token)mStack.Peek()).Type == Token.LPAREN)
-							((Token)mStack.Peek()).NumCommas++;
+						if (mStack.Count > 0 && mStack.Peek().Type == Token.LPAREN)
+							mStack.Peek().NumCommas++;
 						else
 						{
 							// we should only fall through the LPAR
@@ -485,24 +485,24 @@ namespace GARRAREX.Expressions
 					// right parentheses close a previous left parentheses.  Pop all operators
 					// from the operand stack until we read the matching paren.
 					case Token.RPAREN:
-						while(mStack.Count > 0 && ((Token)mStack.Peek()).Type != Token.LPAREN)
+						while(mStack.Count > 0 && mStack.Peek().Type != Token.LPAREN)
 						{
 							// apply to lhs and rhs output now, not reference
 							inputSize++;
-							output((Token)mStack.Pop());
+							output(mStack.Pop());
 						}
 
-						if(mStack.Count > 0 && ((Token)mStack.Peek()).Type == Token.LPAREN)
+						if(mStack.Count > 0 && mStack.Peek().Type == Token.LPAREN)
 						{
 							// pop the left paren and see if we have a function construct
-							Token rparen = (Token)mStack.Pop();
+							Token rparen = mStack.Pop();
 							// A FUNC just under the '(' owns these parentheses. Its argument count
 							// is 1 if anything was emitted since the '(', plus one per comma:
 							// f(a,b) gives 1+1=2, and f() gives 0.
-							if(mStack.Count > 0 && ((Token)mStack.Peek()).Type == Token.FUNC)
+							if(mStack.Count > 0 && mStack.Peek().Type == Token.FUNC)
 							{
 								// capture function info from the operator stack to the output
-								Token func = (Token)mStack.Pop();
+								Token func = mStack.Pop();
 
 								// we will cheat here and always use the size of the output stack
 								// unless this is a zero-length call
@@ -533,13 +533,13 @@ namespace GARRAREX.Expressions
 			while(mStack.Count > 0)
 			{
 				// An unmatched '(' still on the stack means the input ended inside parentheses.
-				if(((Token)mStack.Peek()).Type == Token.LPAREN)
+				if(mStack.Peek().Type == Token.LPAREN)
 				{
 					// we have a left paren but we will never reach a matching right
 					throw new FormatException ("Mismatched parentheses");
 				}
 
-				output((Token)mStack.Pop());
+				output(mStack.Pop());
 			}
 		}
 
