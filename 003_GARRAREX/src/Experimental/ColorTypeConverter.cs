@@ -40,10 +40,8 @@ namespace Experimental
                     }
 
                     // Channels are stored as 0–255 and divided down to Unity's 0–1 range.
-                    Color bindable = new Color(float.Parse(colors[0]) / 255.0f, float.Parse(colors[1]) / 255.0f,
+                    return new Color(float.Parse(colors[0]) / 255.0f, float.Parse(colors[1]) / 255.0f,
                         float.Parse(colors[2]) / 255.0f, float.Parse(colors[3]) / 255.0f);
-
-                    return bindable;
                 }
                 
 
@@ -96,9 +94,7 @@ namespace Experimental
                     values.Add((float) Convert.ChangeType(lList[i], typeof(float)));
                 }
 
-                Color bindable = new Color(values[0] / 255.0f, values[1] / 255.0f, values[2] / 255.0f, values[3] / 255.0f);
-
-                return bindable;
+                return new Color(values[0] / 255.0f, values[1] / 255.0f, values[2] / 255.0f, values[3] / 255.0f);
             }
             catch (Exception e)
             {
