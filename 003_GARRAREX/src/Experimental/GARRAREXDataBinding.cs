@@ -249,24 +249,24 @@ namespace Experimental
                     var stripped = dataPath.Path.Trim(new char[]{'*'});
                     var searchStrings = stripped.Split('/');
                     
-                    object output1 = null;
-                    var found = searchBucket.FindValidEntry<object>(searchStrings[0], out output1);
+                    object entry = null;
+                    var found = searchBucket.FindValidEntry<object>(searchStrings[0], out entry);
 
                     if (found)
                     {
                         // if array
                         object foundParams = null;
-                        if (output1.GetType() == typeof(List<object>))
+                        if (entry.GetType() == typeof(List<object>))
                         {
-                            var list = (List<object>) output1;
+                            var list = (List<object>) entry;
                             // Lists are filtered by each item's ToString.
                             foundParams = list.FindAll(item => {return item.ToString().Contains(searchStrings[1]); });
                         }
                         
                         // if dict
-                        if (output1.GetType() == typeof(Dictionary<string, object>))
+                        if (entry.GetType() == typeof(Dictionary<string, object>))
                         {
-                            var dictionary = (Dictionary<string, object>) output1;
+                            var dictionary = (Dictionary<string, object>) entry;
                             // Dictionaries are filtered by key, and only the matching values are
                             // returned, as a List<object>.
                             foundParams = dictionary.Where(item => {return item.Key.Contains(searchStrings[1]); })
