@@ -83,15 +83,15 @@ namespace DorroDor {
                 activeCamera = manager?.GetMethod("GetActiveCameraController", Type.EmptyTypes);
                 cameraTransform = activeCamera?.ReturnType.GetMethod("get_CurrentCameraTransform", Type.EmptyTypes);
             }
-            TypeT manager2 = cameraManager?.GetValue(null);
-            if (manager2 is null || cameraType is null || activeCamera is null || cameraTransform is null) {
+            TypeT managerInstance = cameraManager?.GetValue(null);
+            if (managerInstance is null || cameraType is null || activeCamera is null || cameraTransform is null) {
                 return null;
             }
-            TextT type = cameraType.Invoke(manager2, null)?.ToString();
+            TextT type = cameraType.Invoke(managerInstance, null)?.ToString();
             if (type != "ThirdPerson" && type != "FirstPerson") {
                 return null;
             }
-            TypeT controller = activeCamera.Invoke(manager2, null);
+            TypeT controller = activeCamera.Invoke(managerInstance, null);
             return controller is null ? null : cameraTransform.Invoke(controller, null) as Transform;
         };
 
