@@ -3,72 +3,55 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using IdT = System.String;
-using KeyT = System.Collections.IDictionary;
-using ListT = System.Collections.IList;
-using MatrixT = UnityEngine.Matrix4x4;
-using ModLogT = UnityEngine.Debug;
-using NumT = System.Single;
-using PropT = System.Reflection.PropertyInfo;
-using QuatT = UnityEngine.Quaternion;
-using ReflT = System.Reflection.BindingFlags;
-using TextT = System.String;
-using TypeT = System.Object;
-using VecT = UnityEngine.Vector3;
-using BoolT = System.Boolean;
-using IntT = System.Int32;
-using FloatT = System.Single;
-using MethodT = System.Reflection.MethodInfo;
-using ArrayT = System.Array;
-using ActionT = System.Action;
 
 namespace DorroDor {
     public static class ItemPhysics {
-        public const TextT Prefix = "JB_Physics_";
-        const NumT Tolerance = 0.015f;
-        private const ReflT Fields = ReflT.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
-        public const TextT OnKey = "valmetix_physics_on";
-        public const TextT HairKey = "valmetix_physics_hair";
-        public const TextT ClothesKey = "valmetix_physics_clothes";
-        public const TextT BreezeKey = "valmetix_physics_breeze";
-        public static BoolT Enabled {
+        public const string Prefix = "JB_Physics_";
+        const float Tolerance = 0.015f;
+        private const BindingFlags Fields = BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
+        public const string OnKey = "valmetix_physics_on";
+        public const string HairKey = "valmetix_physics_hair";
+        public const string ClothesKey = "valmetix_physics_clothes";
+        public const string BreezeKey = "valmetix_physics_breeze";
+        public static bool Enabled {
             get; set;
         }
-        public static BoolT Preview {
+        public static bool Preview {
             get; private set;
         }
-        public static BoolT Active {
+        public static bool Active {
             get {
                 return Enabled && LocalOn;
             }
         }
-        public static NumT Refresh {
+        public static float Refresh {
             get; private set;
         } = 60.0f;
-        public static IntT TuningVersion {
+        public static int TuningVersion {
             get; private set;
         }
-        public static IntT PlayerRound {
+        public static int PlayerRound {
             get; private set;
         }
-        private static FloatT nextPlayers;
-        private static Dictionary<TextT, ItemTuning> choices = new Dictionary<TextT, ItemTuning>();
-        private static IntT appliedVersion;
-        private static readonly Dictionary<IdT, VecT> players = new Dictionary<IdT, VecT>();
-        private static readonly HashSet<IdT> reportedPlayers = new HashSet<IdT>();
-        private static IntT playersFrame = -1;
-        private static PropT cameraManager;
-        private static MethodT cameraType;
-        private static MethodT activeCamera;
-        private static MethodT cameraTransform;
-        private static BoolT cameraLooked;
-        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<TypeT, List<Chain>> Plans = new System.Runtime.CompilerServices.ConditionalWeakTable<TypeT, List<Chain>>();
-        private static readonly (TextT bone, NumT angle, VecT axis)[][] Poses = {
-            new[] { ("spine", 20f, VecT.right), ("l_upperarm", 70f, VecT.forward), ("r_upperarm", -70f, VecT.forward), ("l_thigh", -40f, VecT.right), ("r_thigh", 40f, VecT.right) },
-            new[] { ("l_thigh", 40f, VecT.right), ("r_thigh", -40f, VecT.right) },
-            new[] { ("l_thigh", -80f, VecT.right), ("r_thigh", -80f, VecT.right), ("l_calf", 80f, VecT.right), ("r_calf", 80f, VecT.right) }
+        private static float nextPlayers;
+        private static Dictionary<string, ItemTuning> choices = new Dictionary<string, ItemTuning>();
+        private static int appliedVersion;
+        private static readonly Dictionary<string, Vector3> players = new Dictionary<string, Vector3>();
+        private static readonly HashSet<string> reportedPlayers = new HashSet<string>();
+        private static int playersFrame = -1;
+        private static PropertyInfo cameraManager;
+        private static MethodInfo cameraType;
+        private static MethodInfo activeCamera;
+        private static MethodInfo cameraTransform;
+        private static bool cameraLooked;
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, List<Chain>> Plans = new System.Runtime.CompilerServices.ConditionalWeakTable<object, List<Chain>>();
+        private static readonly (string bone, float angle, Vector3 axis)[][] Poses = {
+            new[] { ("spine", 20f, Vector3.right), ("l_upperarm", 70f, Vector3.forward), ("r_upperarm", -70f, Vector3.forward), ("l_thigh", -40f, Vector3.right), ("r_thigh", 40f, Vector3.right) },
+            new[] { ("l_thigh", 40f, Vector3.right), ("r_thigh", -40f, Vector3.right) },
+            new[] { ("l_thigh", -80f, Vector3.right), ("r_thigh", -80f, Vector3.right), ("l_calf", 80f, Vector3.right), ("r_calf", 80f, Vector3.right) }
         };
 
         /// <summary>Who the clothes answer to. A game calls in here with its own camera when there is one; otherwise the camera in view is used, found through the game's camera controller and resolved once.</summary>
@@ -77,21 +60,21 @@ namespace DorroDor {
         } = () => {
             if (!cameraLooked) {
                 cameraLooked = true;
-                cameraManager = Type.GetType("Il2CppServices.CameraService.CameraManager, Avakin")?.GetProperty("Instance", ReflT.Public | ReflT.Static);
+                cameraManager = Type.GetType("Il2CppServices.CameraService.CameraManager, Avakin")?.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static);
                 Type manager = cameraManager?.PropertyType;
                 cameraType = manager?.GetMethod("get_CurrentCameraType", Type.EmptyTypes);
                 activeCamera = manager?.GetMethod("GetActiveCameraController", Type.EmptyTypes);
                 cameraTransform = activeCamera?.ReturnType.GetMethod("get_CurrentCameraTransform", Type.EmptyTypes);
             }
-            TypeT managerInstance = cameraManager?.GetValue(null);
+            object managerInstance = cameraManager?.GetValue(null);
             if (managerInstance is null || cameraType is null || activeCamera is null || cameraTransform is null) {
                 return null;
             }
-            TextT type = cameraType.Invoke(managerInstance, null)?.ToString();
+            string type = cameraType.Invoke(managerInstance, null)?.ToString();
             if (type != "ThirdPerson" && type != "FirstPerson") {
                 return null;
             }
-            TypeT controller = activeCamera.Invoke(managerInstance, null);
+            object controller = activeCamera.Invoke(managerInstance, null);
             return controller is null ? null : cameraTransform.Invoke(controller, null) as Transform;
         };
 
@@ -105,36 +88,36 @@ namespace DorroDor {
         }
 
         // -------- local settings --------
-        public static BoolT LocalOn {
+        public static bool LocalOn {
             get; private set;
         } = true;
-        public static VecT Local {
+        public static Vector3 Local {
             get; private set;
-        } = VecT.one;
+        } = Vector3.one;
         public static void Initialize() {
             Preview = File.Exists(Path.Combine(Application.streamingAssetsPath, "DorroDor.settings"));
             Enabled = Preview;
             if (Preview) {
-                ModLogT.Log("[DorroDor] test drive: settings file present, switched on for the whole session");
+                Debug.Log("[DorroDor] test drive: settings file present, switched on for the whole session");
             }
             LocalOn = PlayerPrefs.GetInt(OnKey, 1) != 0;
-            Local = new VecT(Mathf.Clamp(PlayerPrefs.GetFloat(HairKey, 1), 0f, 2f), Mathf.Clamp(PlayerPrefs.GetFloat(ClothesKey, 1), 0f, 2f), Mathf.Clamp(PlayerPrefs.GetFloat(BreezeKey, 1), 0f, 2f));
-            ModLogT.Log("[DorroDor] local settings: " + (LocalOn ? "on" : "off") + ", " + Local.ToString());
-            TextT path = Path.Combine(Application.streamingAssetsPath, "DorroDor.configuration.json");
+            Local = new Vector3(Mathf.Clamp(PlayerPrefs.GetFloat(HairKey, 1), 0f, 2f), Mathf.Clamp(PlayerPrefs.GetFloat(ClothesKey, 1), 0f, 2f), Mathf.Clamp(PlayerPrefs.GetFloat(BreezeKey, 1), 0f, 2f));
+            Debug.Log("[DorroDor] local settings: " + (LocalOn ? "on" : "off") + ", " + Local.ToString());
+            string path = Path.Combine(Application.streamingAssetsPath, "DorroDor.configuration.json");
             if (File.Exists(path) && Apply(File.ReadAllText(path))) {
-                ModLogT.Log("[DorroDor] applied the configuration shipped with the client");
+                Debug.Log("[DorroDor] applied the configuration shipped with the client");
             }
             GameObject holder = new GameObject("DorroDor");
             Object.DontDestroyOnLoad(holder);
             holder.AddComponent<ItemPhysicsLink>();
         }
-        public static TextT Text(TypeT value) {
+        public static string Text(object value) {
             return value is null || value.GetType().FullName != "System.String" ? null : value.ToString();
         }
-        private static TypeT Field(KeyT entry, IdT key) {
+        private static object Field(IDictionary entry, string key) {
             return entry is null || !entry.Contains(key) ? null : entry[key];
         }
-        private static NumT Number(TypeT value, NumT fallback = 0.0f) {
+        private static float Number(object value, float fallback = 0.0f) {
             if (value is null || value is bool) {
                 return fallback;
             }
@@ -144,96 +127,96 @@ namespace DorroDor {
                 return fallback;
             }
         }
-        private static Dictionary<TextT, TypeT> Decode(TextT json) {
-            MethodT parse = Type.GetType("Newtonsoft.Json.JsonConvert, Newtonsoft.Json")?.GetMethod("DeserializeObject", new[] { typeof(string), typeof(Type) });
-            return Plain(parse?.Invoke(null, new object[] { json, typeof(Dictionary<TextT, TypeT>) })) as Dictionary<TextT, TypeT>;
+        private static Dictionary<string, object> Decode(string json) {
+            MethodInfo parse = Type.GetType("Newtonsoft.Json.JsonConvert, Newtonsoft.Json")?.GetMethod("DeserializeObject", new[] { typeof(string), typeof(Type) });
+            return Plain(parse?.Invoke(null, new object[] { json, typeof(Dictionary<string, object>) })) as Dictionary<string, object>;
         }
         // The reader hands nested objects and arrays back as its own tokens; they are read as plain dictionaries and lists.
-        private static TypeT Plain(TypeT value) {
-            TextT kind = value?.GetType().Name;
-            if (value is Dictionary<TextT, TypeT> || kind == "JObject") {
-                Dictionary<TextT, TypeT> fields = new Dictionary<TextT, TypeT>();
-                foreach (TypeT pair in (IEnumerable)value) {
+        private static object Plain(object value) {
+            string kind = value?.GetType().Name;
+            if (value is Dictionary<string, object> || kind == "JObject") {
+                Dictionary<string, object> fields = new Dictionary<string, object>();
+                foreach (object pair in (IEnumerable)value) {
                     Type entry = pair.GetType();
-                    fields[(TextT)(entry.GetProperty("Key") ?? entry.GetProperty("Name")).GetValue(pair)] = Plain(entry.GetProperty("Value").GetValue(pair));
+                    fields[(string)(entry.GetProperty("Key") ?? entry.GetProperty("Name")).GetValue(pair)] = Plain(entry.GetProperty("Value").GetValue(pair));
                 }
                 return fields;
             }
             if (kind == "JArray") {
-                List<TypeT> items = new List<TypeT>();
-                foreach (TypeT item in (IEnumerable)value) {
+                List<object> items = new List<object>();
+                foreach (object item in (IEnumerable)value) {
                     items.Add(Plain(item));
                 }
                 return items;
             }
             return kind == "JValue" ? value.GetType().GetProperty("Value").GetValue(value) : value;
         }
-        public static TextT Encode(TypeT value) {
-            MethodT write = Type.GetType("Newtonsoft.Json.JsonConvert, Newtonsoft.Json")?.GetMethod("SerializeObject", new[] { typeof(object) });
+        public static string Encode(object value) {
+            MethodInfo write = Type.GetType("Newtonsoft.Json.JsonConvert, Newtonsoft.Json")?.GetMethod("SerializeObject", new[] { typeof(object) });
             return Text(write?.Invoke(null, new object[] { value }));
         }
 
         /// <summary>Applies a delivered configuration; returns whether it was one to apply.</summary>
-        public static BoolT Apply(TextT json) {
+        public static bool Apply(string json) {
             if (string.IsNullOrEmpty(json)) {
                 return false;
             }
-            Dictionary<TextT, TypeT> settings;
+            Dictionary<string, object> settings;
             try {
                 settings = Decode(json);
             } catch (Exception exception) {
-                ModLogT.LogWarning("[DorroDor] the configuration failed to decode: " + exception.Message);
+                Debug.LogWarning("[DorroDor] the configuration failed to decode: " + exception.Message);
                 return false;
             }
             if (settings is null) {
-                ModLogT.LogWarning("[DorroDor] the item physics setting could not be read");
+                Debug.LogWarning("[DorroDor] the item physics setting could not be read");
                 return false;
             }
             return Adopt(settings, json);
         }
-        private static BoolT Adopt(Dictionary<TextT, TypeT> settings, TextT json = null) {
-            IntT version = (IntT)Number(settings.TryGetValue("version", out TypeT value) ? value : null);
-            if (version <= 0 || !settings.TryGetValue("styles", out TypeT list) || !(list is ListT styles)) {
+        private static bool Adopt(Dictionary<string, object> settings, string json = null) {
+            int version = (int)Number(settings.TryGetValue("version", out object value) ? value : null);
+            if (version <= 0 || !settings.TryGetValue("styles", out object list) || !(list is IList styles)) {
                 return false;
             }
-            NumT refresh = Number(settings.TryGetValue("refresh", out TypeT rate) ? rate : null);
+            float refresh = Number(settings.TryGetValue("refresh", out object rate) ? rate : null);
             if (refresh > 0f) {
                 Refresh = Mathf.Clamp(refresh, 2.0f, 600.0f);
             }
-            if (settings.TryGetValue("enabled", out TypeT enabled) && enabled is bool on) {
+            if (settings.TryGetValue("enabled", out object enabled) && enabled is bool on) {
                 Enabled = on;
             }
             if (version == appliedVersion) {
                 return true;
             }
-            TextT text = json ?? "";
-            foreach (TypeT entry in styles) {
-                KeyT fields = entry as KeyT;
+            string text = json ?? "";
+            foreach (object entry in styles) {
+                IDictionary fields = entry as IDictionary;
                 if (fields != null) {
                     Style style = Style.Named(Text(Field(fields, "style")));
-                    NumT length = Number(Field(fields, "lengthFraction"));
-                    NumT width = Number(Field(fields, "width"));
+                    float length = Number(Field(fields, "lengthFraction"));
+                    float width = Number(Field(fields, "width"));
                     if (style != null && length > 0f && width > 0f) {
                         style.Set(length, Number(Field(fields, "spacing")), Number(Field(fields, "minSpan")), Number(Field(fields, "points")), Number(Field(fields, "stiffness")), Number(Field(fields, "damping")), Number(Field(fields, "gravity")), width, Number(Field(fields, "breeze")));
                         if (fields.Contains("upper") || text.Contains("\"upper\"")) {
                             style.Upper = Mathf.Clamp01(Number(Field(fields, "upper")));
                         }
-                        NumT swing = Number(Field(fields, "swing"));
+                        float swing = Number(Field(fields, "swing"));
                         if (swing > 0f) {
                             style.Swing = Mathf.Clamp(swing, 10f, 90f);
                         }
                     }
                 }
             }
-            Dictionary<TextT, ItemTuning> tunings = new Dictionary<TextT, ItemTuning>();
-            if (settings.TryGetValue("items", out TypeT itemList) && itemList is ListT items) {
-                foreach (TypeT entry in items) {
-                    KeyT fields = entry as KeyT;
+            Dictionary<string, ItemTuning> tunings = new Dictionary<string, ItemTuning>();
+            if (settings.TryGetValue("items", out object itemList) && itemList is IList items) {
+                foreach (object entry in items) {
+                    IDictionary fields = entry as IDictionary;
                     if (fields != null) {
-                        TextT item = Text(Field(fields, "item"));
-                        TextT kind = Text(Field(fields, "style"));
+                        string item = Text(Field(fields, "item"));
+                        string kind = Text(Field(fields, "style"));
                         if (!string.IsNullOrEmpty(item) && (kind == "Auto" || kind == "off" || Style.Named(kind) != null)) {
-                            NumT softness = Number(Field(fields, "softness"));
+                            float softness = Number(Field(fields, "softness"));
                             tunings[item] = new ItemTuning { item = item, kind = kind, softness = softness > 0f ? Mathf.Clamp(softness, 0.25f, 4f) : 1f };
                         }
                     }
@@ -242,92 +225,92 @@ namespace DorroDor {
             choices = tunings;
             appliedVersion = version;
             TuningVersion++;
-            ModLogT.Log("[DorroDor] adopted the item physics configuration, version " + version.ToString() + ", hair breeze " + Style.Hair.Breeze.ToString() + ", " + tunings.Count.ToString() + " item choices");
+            Debug.Log("[DorroDor] adopted the item physics configuration, version " + version.ToString() + ", hair breeze " + Style.Hair.Breeze.ToString() + ", " + tunings.Count.ToString() + " item choices");
             return true;
         }
 
         /// <summary>Restores every style and forgets all choices.</summary>
         public static void Restore() {
             Style.Restore();
-            choices = new Dictionary<TextT, ItemTuning>();
+            choices = new Dictionary<string, ItemTuning>();
             appliedVersion = 0;
             TuningVersion++;
         }
-        public static TextT Choice(IdT item) {
+        public static string Choice(string item) {
             return !choices.TryGetValue(item, out ItemTuning choice) || choice.kind == "Auto" ? null : choice.kind;
         }
-        public static NumT Softness(IdT item) {
+        public static float Softness(string item) {
             return choices.TryGetValue(item, out ItemTuning choice) ? choice.softness : 1.0f;
         }
 
         // -------- reports, so the server can shape a naive configuration --------
 
         /// <summary>What the code has seen, per item: the style it suspects and how many chains it got.</summary>
-        private static readonly Dictionary<IdT, IdT> seen = new Dictionary<IdT, IdT>();
-        private static readonly Dictionary<IdT, IdT> reported = new Dictionary<IdT, IdT>();
-        public static void Note(IdT item, Style automatic, IntT chains) {
+        private static readonly Dictionary<string, string> seen = new Dictionary<string, string>();
+        private static readonly Dictionary<string, string> reported = new Dictionary<string, string>();
+        public static void Note(string item, Style automatic, int chains) {
             lock (seen) {
                 seen[item] = Style.Name(automatic) + "|" + chains.ToString();
             }
         }
-        public static IdT Seen(IdT item) {
+        public static string Seen(string item) {
             lock (seen) {
-                return seen.TryGetValue(item, out IdT value) ? value : null;
+                return seen.TryGetValue(item, out string value) ? value : null;
             }
         }
-        public static Dictionary<IdT, IdT> Unreported() {
-            Dictionary<IdT, IdT> fresh = new Dictionary<IdT, IdT>();
+        public static Dictionary<string, string> Unreported() {
+            Dictionary<string, string> fresh = new Dictionary<string, string>();
             lock (seen) {
-                foreach (KeyValuePair<IdT, IdT> suspect in seen) {
-                    if (!reported.TryGetValue(suspect.Key, out IdT sent) || sent != suspect.Value) {
+                foreach (KeyValuePair<string, string> suspect in seen) {
+                    if (!reported.TryGetValue(suspect.Key, out string sent) || sent != suspect.Value) {
                         fresh[suspect.Key] = suspect.Value;
                     }
                 }
             }
             return fresh;
         }
-        public static void Reported(Dictionary<IdT, IdT> sent) {
+        public static void Reported(Dictionary<string, string> sent) {
             lock (seen) {
-                foreach (KeyValuePair<IdT, IdT> suspect in sent) {
+                foreach (KeyValuePair<string, string> suspect in sent) {
                     reported[suspect.Key] = suspect.Value;
                 }
             }
         }
 
         // -------- the user's settings --------
-        public static void SetLocal(BoolT on, FloatT hair, FloatT clothes, FloatT breeze) {
+        public static void SetLocal(bool on, float hair, float clothes, float breeze) {
             LocalOn = on;
-            Local = new VecT(Mathf.Clamp(hair, 0f, 2f), Mathf.Clamp(clothes, 0f, 2f), Mathf.Clamp(breeze, 0f, 2f));
+            Local = new Vector3(Mathf.Clamp(hair, 0f, 2f), Mathf.Clamp(clothes, 0f, 2f), Mathf.Clamp(breeze, 0f, 2f));
             PlayerPrefs.SetInt(OnKey, on ? 1 : 0);
             PlayerPrefs.SetFloat(HairKey, Local.x);
             PlayerPrefs.SetFloat(ClothesKey, Local.y);
             PlayerPrefs.SetFloat(BreezeKey, Local.z);
             PlayerPrefs.Save();
             TuningVersion++;
-            ModLogT.Log("[DorroDor] local settings changed: " + (on ? "on" : "off") + ", " + Local.ToString());
+            Debug.Log("[DorroDor] local settings changed: " + (on ? "on" : "off") + ", " + Local.ToString());
         }
-        public static void ServerSwitch(TextT value) {
-            BoolT on = value == "true" || value == "on";
+        public static void ServerSwitch(string value) {
+            bool on = value == "true" || value == "on";
             if (on == Enabled) {
                 return;
             }
             Enabled = on;
             TuningVersion++;
-            ModLogT.Log("[DorroDor] switched " + (on ? "on" : "off"));
+            Debug.Log("[DorroDor] switched " + (on ? "on" : "off"));
         }
-        public static void Players(TextT table) {
+        public static void Players(string table) {
             players.Clear();
-            foreach (TextT chunk in (table ?? "").Split(';')) {
-                TextT[] row = chunk.Split(',');
+            foreach (string chunk in (table ?? "").Split(';')) {
+                string[] row = chunk.Split(',');
                 if (row.Length >= 4 && row[0].Length > 0) {
-                    players[row[0]] = new VecT(Factor(row[1]), Factor(row[2]), Factor(row[3]));
+                    players[row[0]] = new Vector3(Factor(row[1]), Factor(row[2]), Factor(row[3]));
                 }
             }
             nextPlayers = 0.0f;
-            ModLogT.Log("[DorroDor] players received: " + players.Count.ToString() + " rows");
+            Debug.Log("[DorroDor] players received: " + players.Count.ToString() + " rows");
         }
-        private static NumT Factor(TextT text) {
-            return !NumT.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out NumT value) ? 1f : Mathf.Clamp(value, 0f, 2f);
+        private static float Factor(string text) {
+            return !float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float value) ? 1f : Mathf.Clamp(value, 0f, 2f);
         }
 
         // Gives the newest table to every listed wearer's drivers, at most twice a second.
@@ -341,15 +324,15 @@ namespace DorroDor {
             if (players.Count == 0) {
                 return;
             }
-            var avatars = Type.GetType("Il2CppServices.AvatarsService.MainAvatarService, Avakin")?.GetProperty("Instance", ReflT.Public | ReflT.Static)?.GetValue(null);
-            MethodT byId = avatars?.GetType().GetMethod("GetAvatarById", new[]{ typeof(string) });
+            var avatars = Type.GetType("Il2CppServices.AvatarsService.MainAvatarService, Avakin")?.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static)?.GetValue(null);
+            MethodInfo byId = avatars?.GetType().GetMethod("GetAvatarById", new[]{ typeof(string) });
             if (byId is null) {
                 return;
             }
-            foreach (KeyValuePair<IdT, VecT> row in players) {
+            foreach (KeyValuePair<string, Vector3> row in players) {
                 // The wearer is the closet's RoomBodyView, whose instance is where the drivers are.
                 Component closet = byId.Invoke(avatars, new object[]{ row.Key }) as Component;
-                Component body = closet == null ? null : closet.GetType().GetProperty("AvatarInstance", ReflT.Instance | ReflT.Public)?.GetValue(closet) as Component;
+                Component body = closet == null ? null : closet.GetType().GetProperty("AvatarInstance", BindingFlags.Instance | BindingFlags.Public)?.GetValue(closet) as Component;
                 if (body == null) {
                     continue;
                 }
@@ -358,21 +341,21 @@ namespace DorroDor {
                     driver.TakePlayer(row.Value, PlayerRound);
                 }
                 if (reportedPlayers.Add(row.Key + "@" + drivers.Length)) {
-                    ModLogT.Log("[DorroDor] shared the neighbourhood with " + row.Key + " at (" + row.Value.ToString() + "), " + drivers.Length + " drivers there");
+                    Debug.Log("[DorroDor] shared the neighbourhood with " + row.Key + " at (" + row.Value.ToString() + "), " + drivers.Length + " drivers there");
                 }
             }
         }
 
         // -------- reflection on the game's model data --------
-        public static TypeT Read(TypeT target, IdT name) {
-            return target.GetType().GetField(name, ReflT.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+        public static object Read(object target, string name) {
+            return target.GetType().GetField(name, BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
         }
-        private static void Write(TypeT target, IdT name, TypeT value) {
-            target.GetType().GetField(name, ReflT.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+        private static void Write(object target, string name, object value) {
+            target.GetType().GetField(name, BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
         }
 
         /// <summary>A mesh's item: its name without a trailing numbered level-of-detail suffix.</summary>
-        public static TextT Item(TextT mesh) {
+        public static string Item(string mesh) {
             int at = mesh.LastIndexOf("_LOD", StringComparison.Ordinal);
             if (at <= 0) {
                 return mesh;
@@ -384,24 +367,24 @@ namespace DorroDor {
             }
             return mesh.Substring(0, at);
         }
-        public static List<Chain> Planned(TypeT model) {
+        public static List<Chain> Planned(object model) {
             return Plans.TryGetValue(model, out List<Chain> chains) ? chains : null;
         }
-        private static MatrixT World(ArrayT nodes, int index) {
-            MatrixT world = MatrixT.identity;
+        private static Matrix4x4 World(Array nodes, int index) {
+            Matrix4x4 world = Matrix4x4.identity;
             int steps = 0;
             while (index >= 0) {
                 if (++steps > nodes.Length) {
                     throw new InvalidDataException("the node hierarchy loops");
                 }
-                TypeT node = nodes.GetValue(index);
-                world = MatrixT.TRS((VecT)Read(node, "pos"), (QuatT)Read(node, "rot"), (VecT)Read(node, "scl")) * world;
+                object node = nodes.GetValue(index);
+                world = Matrix4x4.TRS((Vector3)Read(node, "pos"), (Quaternion)Read(node, "rot"), (Vector3)Read(node, "scl")) * world;
                 index = (int)Read(node, "parentIndex");
             }
             return world;
         }
-        public static NumT RootWeight(BoneWeight weight, int[] bones, int root) {
-            NumT total = 0f;
+        public static float RootWeight(BoneWeight weight, int[] bones, int root) {
+            float total = 0f;
             if (weight.weight0 > 0f && bones[weight.boneIndex0] == root) {
                 total += weight.weight0;
             }
@@ -416,18 +399,18 @@ namespace DorroDor {
             }
             return total;
         }
-        private static void Accumulate(Dictionary<int, NumT> totals, int node, NumT weight) {
-            totals.TryGetValue(node, out NumT total);
+        private static void Accumulate(Dictionary<int, float> totals, int node, float weight) {
+            totals.TryGetValue(node, out float total);
             totals[node] = total + weight;
         }
-        private static NumT Angle(VecT point, VecT centre) {
+        private static float Angle(Vector3 point, Vector3 centre) {
             return Mathf.Atan2(point.x - centre.x, point.z - centre.z);
         }
-        private static NumT Gap(NumT from, NumT to) {
+        private static float Gap(float from, float to) {
             return Mathf.Abs(Mathf.DeltaAngle(from * Mathf.Rad2Deg, to * Mathf.Rad2Deg)) * Mathf.Deg2Rad;
         }
 
-        public static void Prepare(TypeT model) {
+        public static void Prepare(object model) {
             AvatarGlow.Prepare(model);
             ItemMotion.Prepare(model);
             if (!Active) {
@@ -440,15 +423,15 @@ namespace DorroDor {
                     Plans.Add(model, List);
                 }
             } catch (Exception exception) {
-                ModLogT.LogWarning("[DorroDor] " + exception.Message);
+                Debug.LogWarning("[DorroDor] " + exception.Message);
             }
         }
 
-        static List<Chain> Plan(TypeT model) {
+        static List<Chain> Plan(object model) {
             WorldCache cache = new WorldCache();
-            ArrayT meshes = (ArrayT)Read(model, "Bones");
-            cache.nodes = (ArrayT)Read(model, "Nodes");
-            ArrayT nodes = cache.nodes;
+            Array meshes = (Array)Read(model, "Bones");
+            cache.nodes = (Array)Read(model, "Nodes");
+            Array nodes = cache.nodes;
             int Count = nodes.Length;
             string[] names = new string[Count];
             Dictionary<string, int> indices = new Dictionary<string, int>();
@@ -464,8 +447,8 @@ namespace DorroDor {
             // Only meshes some style wants are grouped; every candidate is still noted.
             var byMesh = new Dictionary<string, List<object>>();
             var observed = new HashSet<string>();
-            foreach (TypeT mesh in meshes) {
-                TextT item = Item((string)Read(mesh, "name"));
+            foreach (object mesh in meshes) {
+                string item = Item((string)Read(mesh, "name"));
                 if (Style.Candidate(item)) {
                     observed.Add(item);
                 }
@@ -477,22 +460,22 @@ namespace DorroDor {
                 }
                 group.Add(mesh);
             }
-            foreach (TextT item in observed) {
+            foreach (string item in observed) {
                 Note(item, Style.Automatic(item), 0);
             }
             if (byMesh.Count == 0) {
                 return null;
             }
             // World matrices are cached, so each is computed once.
-            cache.worlds = new Dictionary<int, MatrixT>();
+            cache.worlds = new Dictionary<int, Matrix4x4>();
             Shape shape = Shape.Of(indices, cache.At);
             Skull skull = Skull.Of(meshes);
             // Node matrices in a few representative poses, so reskinned vertices can be checked against them.
-            MatrixT[][] posed = new MatrixT[Poses.Length][];
+            Matrix4x4[][] posed = new Matrix4x4[Poses.Length][];
             for (int pose = 0; pose < Poses.Length; pose++) {
                 posed[pose] = World(nodes, names, Poses[pose]);
             }
-            var planned = new List<(List<object> entries, Style style, IntT site, Lift lift, List<Chain> chains)>();
+            var planned = new List<(List<object> entries, Style style, int site, Lift lift, List<Chain> chains)>();
             foreach (KeyValuePair<string, List<object>> bone in byMesh) {
                 Style style = Style.For(bone.Key);
                 if (!indices.TryGetValue(style.Root, out int index)) {
@@ -502,9 +485,9 @@ namespace DorroDor {
                     continue;
                 }
                 object original = null;
-                foreach (TypeT candidate in bone.Value) {
-                    VecT[] found = (VecT[])Read(candidate, "Vertices");
-                    if (original is null || (IntT)Read(candidate, "UvSet") < (IntT)Read(original, "UvSet") || (IntT)Read(candidate, "UvSet") == (IntT)Read(original, "UvSet") && found.Length > ((VecT[])Read(original, "Vertices")).Length) {
+                foreach (object candidate in bone.Value) {
+                    Vector3[] found = (Vector3[])Read(candidate, "Vertices");
+                    if (original is null || (int)Read(candidate, "UvSet") < (int)Read(original, "UvSet") || (int)Read(candidate, "UvSet") == (int)Read(original, "UvSet") && found.Length > ((Vector3[])Read(original, "Vertices")).Length) {
                         original = candidate;
                     }
                 }
@@ -526,60 +509,60 @@ namespace DorroDor {
                 }
             }
             Type boneType = nodes.GetType().GetElementType();
-            ArrayT extended = Array.CreateInstance(boneType, Count + points);
+            Array extended = Array.CreateInstance(boneType, Count + points);
             Array.Copy(nodes, extended, Count);
             int appended = Count;
             var final = new List<Chain>();
-            var turns = new List<ActionT>();
+            var turns = new List<Action>();
             foreach (var entry in planned) {
-                MatrixT site = cache.At(entry.site);
+                Matrix4x4 site = cache.At(entry.site);
                 int first = appended;
                 for (int line = 0; line < entry.chains.Count; line++) {
                     Chain chain = entry.chains[line];
                     int Count2 = chain.Points.Length;
                     chain.Names = new string[Count2];
-                    chain.LocalPosition = new VecT[Count2];
-                    chain.LocalRotation = new QuatT[Count2];
+                    chain.LocalPosition = new Vector3[Count2];
+                    chain.LocalRotation = new Quaternion[Count2];
                     for (int point = 0; point < Count2; point++) {
-                        TypeT node = Activator.CreateInstance(boneType, true);
+                        object node = Activator.CreateInstance(boneType, true);
                         chain.Names[point] = Prefix + chain.Item + "_" + line.ToString() + "_" + point.ToString();
                         chain.LocalPosition[point] = site.inverse.MultiplyPoint3x4(chain.Points[point]);
-                        chain.LocalRotation[point] = QuatT.Inverse(site.rotation);
+                        chain.LocalRotation[point] = Quaternion.Inverse(site.rotation);
                         Write(node, "name", chain.Names[point]);
                         Write(node, "parentIndex", entry.site);
                         Write(node, "pos", chain.LocalPosition[point]);
                         Write(node, "rot", chain.LocalRotation[point]);
-                        Write(node, "scl", VecT.one);
+                        Write(node, "scl", Vector3.one);
                         extended.SetValue(node, appended++);
                     }
                     if (skull != null && indices.TryGetValue("head", out int head)) {
-                        (VecT a, VecT b, NumT radius) = skull.Capsule();
-                        MatrixT inverse = cache.At(head).inverse;
+                        (Vector3 a, Vector3 b, float radius) = skull.Capsule();
+                        Matrix4x4 inverse = cache.At(head).inverse;
                         chain.SkullA = inverse.MultiplyPoint3x4(a);
                         chain.SkullB = inverse.MultiplyPoint3x4(b);
                         chain.SkullRadius = radius;
                     }
                     final.Add(chain);
                 }
-                MatrixT[] inverses = new MatrixT[appended - first];
+                Matrix4x4[] inverses = new Matrix4x4[appended - first];
                 for (int index = 0; index < inverses.Length; index++) {
                     inverses[index] = World(extended, first + index).inverse;
                 }
                 foreach (object mesh in entry.entries) {
-                    ActionT turn = Skin(mesh, entry.style, shape, entry.lift, entry.site, site.GetColumn(3), entry.chains, first, inverses, posed);
+                    Action turn = Skin(mesh, entry.style, shape, entry.lift, entry.site, site.GetColumn(3), entry.chains, first, inverses, posed);
                     if (turn != null) {
                         turns.Add(turn);
                     }
                 }
             }
             Write(model, "Nodes", extended);
-            foreach (ActionT turn in turns) {
+            foreach (Action turn in turns) {
                 turn();
             }
             return final;
         }
 
-        private static void Spread(Dictionary<int, NumT> totals, BoneWeight weight, int[] bones, int root, NumT share) {
+        private static void Spread(Dictionary<int, float> totals, BoneWeight weight, int[] bones, int root, float share) {
             if (weight.weight0 > 0f && bones[weight.boneIndex0] != root) {
                 Accumulate(totals, bones[weight.boneIndex0], weight.weight0 * share);
             }
@@ -595,22 +578,22 @@ namespace DorroDor {
         }
 
         /// <summary>Cuts the loose part of a mesh into angular sectors and runs one hanging line down each.</summary>
-        private static List<Chain> Lines(TextT item, Style style, Shape shape, Lift lift, TypeT mesh, string[] names, int root, Func<int, MatrixT> world) {
+        private static List<Chain> Lines(string item, Style style, Shape shape, Lift lift, object mesh, string[] names, int root, Func<int, Matrix4x4> world) {
             List<Chain> lines = new List<Chain>();
-            VecT[] vertices = (VecT[])Read(mesh, "Vertices");
+            Vector3[] vertices = (Vector3[])Read(mesh, "Vertices");
             BoneWeight[] weights = (BoneWeight[])Read(mesh, "BoneWeights");
             int[] bones = (int[])Read(mesh, "BoneIndices");
             if (vertices == null || weights == null || bones == null || weights.Length != vertices.Length) {
                 return lines;
             }
-            VecT centre = world(root).GetColumn(3);
-            NumT[] loose = new NumT[vertices.Length];
+            Vector3 centre = world(root).GetColumn(3);
+            float[] loose = new float[vertices.Length];
             List<int> moving = new List<int>();
-            NumT[] strict = style.Kind == Kind.Static ? null : new NumT[vertices.Length];
-            BoolT legged = style.Kind == Kind.Skirt && Choice(item) == null && shape.Legged(vertices);
+            float[] strict = style.Kind == Kind.Static ? null : new float[vertices.Length];
+            bool legged = style.Kind == Kind.Skirt && Choice(item) == null && shape.Legged(vertices);
             List<int> strictMoving = new List<int>();
             for (int vertex = 0; vertex < vertices.Length; vertex++) {
-                NumT rooted = RootWeight(weights[vertex], bones, root);
+                float rooted = RootWeight(weights[vertex], bones, root);
                 loose[vertex] = style.Kind == Kind.Static ? Lift.Loose(lift, vertices[vertex], rooted) : shape.Loose(style, vertices[vertex], rooted, legged) * shape.Unshod(weights[vertex], bones);
                 if (loose[vertex] >= 0.25f) {
                     moving.Add(vertex);
@@ -626,7 +609,7 @@ namespace DorroDor {
                 return lines;
             }
             int sectors = style.Kind == Kind.Static ? style.Sectors : Mathf.Clamp(moving.Count / 6, 4, style.Sectors);
-            NumT width = Mathf.PI * 2f / sectors;
+            float width = Mathf.PI * 2f / sectors;
             List<int>[] bins = new List<int>[sectors];
             foreach (int vertex in moving) {
                 int sector = Mathf.Clamp(Mathf.FloorToInt((Angle(vertices[vertex], centre) + Mathf.PI) / width), 0, sectors - 1);
@@ -638,14 +621,14 @@ namespace DorroDor {
                 if (bin == null || bin.Count < Mathf.Max(least, moving.Count * 0.03f)) {
                     continue;
                 }
-                NumT top = NumT.MinValue;
-                NumT bottom = NumT.MaxValue;
-                NumT sin = 0f;
-                NumT cos = 0f;
+                float top = float.MinValue;
+                float bottom = float.MaxValue;
+                float sin = 0f;
+                float cos = 0f;
                 foreach (int vertex in bin) {
                     top = Mathf.Max(top, vertices[vertex].y);
                     bottom = Mathf.Min(bottom, vertices[vertex].y);
-                    NumT angle = Angle(vertices[vertex], centre);
+                    float angle = Angle(vertices[vertex], centre);
                     sin += Mathf.Sin(angle);
                     cos += Mathf.Cos(angle);
                 }
@@ -653,26 +636,26 @@ namespace DorroDor {
                     continue;
                 }
                 if (style.Kind != Kind.Static && style.Upper > 0f) {
-                    NumT upper = style.Kind == Kind.Cape ? shape.Shoulder : shape.Hip.y;
+                    float upper = style.Kind == Kind.Cape ? shape.Shoulder : shape.Hip.y;
                     if (upper > top) {
                         top = Mathf.Lerp(top, upper, style.Upper);
                     }
                 }
                 int count = Mathf.Clamp(Mathf.RoundToInt((top - bottom) / style.Spacing) + 1, 3, style.MaxPoints);
-                NumT step = (top - bottom) / (count - 1);
-                VecT[] points = new VecT[count];
-                BoolT[] filled = new BoolT[count];
+                float step = (top - bottom) / (count - 1);
+                Vector3[] points = new Vector3[count];
+                bool[] filled = new bool[count];
                 string[][] carriers = new string[count][];
                 int[][] carrierNodes = new int[count][];
-                MatrixT[][] carrierRest = new MatrixT[count][];
-                NumT[][] shares = new NumT[count][];
+                Matrix4x4[][] carrierRest = new Matrix4x4[count][];
+                float[][] shares = new float[count][];
                 for (int point = 0; point < count; point++) {
-                    NumT height = top - point * step;
-                    VecT sum = VecT.zero;
-                    NumT total = 0f;
-                    Dictionary<int, NumT> totals = new Dictionary<int, NumT>();
+                    float height = top - point * step;
+                    Vector3 sum = Vector3.zero;
+                    float total = 0f;
+                    Dictionary<int, float> totals = new Dictionary<int, float>();
                     foreach (int vertex in bin) {
-                        NumT near = Mathf.Max(0f, 1f - Mathf.Abs(vertices[vertex].y - height) / step);
+                        float near = Mathf.Max(0f, 1f - Mathf.Abs(vertices[vertex].y - height) / step);
                         if (near <= 0f) {
                             continue;
                         }
@@ -684,8 +667,8 @@ namespace DorroDor {
                     if (filled[point]) {
                         points[point] = sum / total;
                     }
-                    List<KeyValuePair<int, NumT>> ranked = new List<KeyValuePair<int, NumT>>();
-                    foreach (KeyValuePair<int, NumT> pair in totals) {
+                    List<KeyValuePair<int, float>> ranked = new List<KeyValuePair<int, float>>();
+                    foreach (KeyValuePair<int, float> pair in totals) {
                         if (pair.Key >= 0 && pair.Key < names.Length && pair.Value > 0f) {
                             ranked.Add(pair);
                         }
@@ -695,16 +678,16 @@ namespace DorroDor {
                         ranked.RemoveRange(4, ranked.Count - 4);
                     }
                     if (ranked.Count == 0) {
-                        ranked.Add(new KeyValuePair<int, NumT>(root, 1f));
+                        ranked.Add(new KeyValuePair<int, float>(root, 1f));
                     }
-                    NumT sumShares = 0f;
-                    foreach (KeyValuePair<int, NumT> pair in ranked) {
+                    float sumShares = 0f;
+                    foreach (KeyValuePair<int, float> pair in ranked) {
                         sumShares += pair.Value;
                     }
                     carriers[point] = new string[ranked.Count];
                     carrierNodes[point] = new int[ranked.Count];
-                    carrierRest[point] = new MatrixT[ranked.Count];
-                    shares[point] = new NumT[ranked.Count];
+                    carrierRest[point] = new Matrix4x4[ranked.Count];
+                    shares[point] = new float[ranked.Count];
                     for (int carrier = 0; carrier < ranked.Count; carrier++) {
                         carriers[point][carrier] = names[ranked[carrier].Key];
                         carrierNodes[point][carrier] = ranked[carrier].Key;
@@ -733,7 +716,7 @@ namespace DorroDor {
                     } else if (above >= count) {
                         points[point] = points[below];
                     } else {
-                        points[point] = VecT.Lerp(points[below], points[above], (NumT)(point - below) / (above - below));
+                        points[point] = Vector3.Lerp(points[below], points[above], (float)(point - below) / (above - below));
                     }
                 }
                 for (int point = 0; point < count; point++) {
@@ -745,14 +728,14 @@ namespace DorroDor {
             return lines;
         }
 
-        private static MatrixT[] World(ArrayT nodes, string[] names, (TextT bone, NumT angle, VecT axis)[] pose) {
-            PoseWalk walk = new PoseWalk { nodes = nodes, pose = pose, names = names, result = new MatrixT[nodes.Length], state = new byte[nodes.Length] };
+        private static Matrix4x4[] World(Array nodes, string[] names, (string bone, float angle, Vector3 axis)[] pose) {
+            PoseWalk walk = new PoseWalk { nodes = nodes, pose = pose, names = names, result = new Matrix4x4[nodes.Length], state = new byte[nodes.Length] };
             for (int index = 0; index < nodes.Length; index++) {
                 Posed(index, ref walk);
             }
             return walk.result;
         }
-        private static MatrixT Posed(int index, ref PoseWalk walk) {
+        private static Matrix4x4 Posed(int index, ref PoseWalk walk) {
             if (walk.state[index] == 2) {
                 return walk.result[index];
             }
@@ -760,13 +743,13 @@ namespace DorroDor {
                 throw new InvalidDataException("the node hierarchy loops");
             }
             walk.state[index] = 1;
-            TypeT node = walk.nodes.GetValue(index);
+            object node = walk.nodes.GetValue(index);
             int parent = (int)Read(node, "parentIndex");
-            MatrixT local = MatrixT.TRS((VecT)Read(node, "pos"), (QuatT)Read(node, "rot"), (VecT)Read(node, "scl"));
-            MatrixT world = parent >= 0 ? Posed(parent, ref walk) * local : local;
-            foreach ((TextT bone, NumT angle, VecT axis) turn in walk.pose) {
+            Matrix4x4 local = Matrix4x4.TRS((Vector3)Read(node, "pos"), (Quaternion)Read(node, "rot"), (Vector3)Read(node, "scl"));
+            Matrix4x4 world = parent >= 0 ? Posed(parent, ref walk) * local : local;
+            foreach ((string bone, float angle, Vector3 axis) turn in walk.pose) {
                 if (turn.bone == walk.names[index]) {
-                    world = MatrixT.TRS(world.GetColumn(3), QuatT.AngleAxis(turn.angle, turn.axis) * world.rotation, world.lossyScale);
+                    world = Matrix4x4.TRS(world.GetColumn(3), Quaternion.AngleAxis(turn.angle, turn.axis) * world.rotation, world.lossyScale);
                 }
             }
             walk.result[index] = world;
@@ -775,34 +758,34 @@ namespace DorroDor {
         }
 
         /// <summary>Where a chain point's node ends up in a pose, as a blend of its carriers' motion.</summary>
-        private static MatrixT Follow(Chain chain, int point, MatrixT[] posed) {
-            VecT position = VecT.zero;
+        private static Matrix4x4 Follow(Chain chain, int point, Matrix4x4[] posed) {
+            Vector3 position = Vector3.zero;
             Vector4 sum = Vector4.zero;
-            QuatT reference = posed[chain.CarrierNodes[point][0]].rotation * QuatT.Inverse(chain.CarrierRest[point][0].rotation);
+            Quaternion reference = posed[chain.CarrierNodes[point][0]].rotation * Quaternion.Inverse(chain.CarrierRest[point][0].rotation);
             for (int carrier = 0; carrier < chain.CarrierNodes[point].Length; carrier++) {
-                MatrixT now = posed[chain.CarrierNodes[point][carrier]];
-                NumT share = chain.Shares[point][carrier];
+                Matrix4x4 now = posed[chain.CarrierNodes[point][carrier]];
+                float share = chain.Shares[point][carrier];
                 position += (now * chain.CarrierRest[point][carrier].inverse).MultiplyPoint3x4(chain.Points[point]) * share;
-                QuatT turn = now.rotation * QuatT.Inverse(chain.CarrierRest[point][carrier].rotation);
-                NumT signed = QuatT.Dot(reference, turn) < 0f ? -share : share;
+                Quaternion turn = now.rotation * Quaternion.Inverse(chain.CarrierRest[point][carrier].rotation);
+                float signed = Quaternion.Dot(reference, turn) < 0f ? -share : share;
                 sum += new Vector4(turn.x, turn.y, turn.z, turn.w) * signed;
             }
             sum.Normalize();
-            return MatrixT.TRS(position, new QuatT(sum.x, sum.y, sum.z, sum.w), VecT.one) * MatrixT.Translate(-chain.Points[point]);
+            return Matrix4x4.TRS(position, new Quaternion(sum.x, sum.y, sum.z, sum.w), Vector3.one) * Matrix4x4.Translate(-chain.Points[point]);
         }
 
         /// <summary>Prepares a mesh's new skinning onto the chains; returns the write that installs it, or null when nothing moved.</summary>
-        private static ActionT Skin(TypeT mesh, Style style, Shape shape, Lift lift, int root, VecT centre, List<Chain> chains, int first, MatrixT[] inverses, MatrixT[][] posed) {
-            VecT[] vertices = (VecT[])Read(mesh, "Vertices");
+        private static Action Skin(object mesh, Style style, Shape shape, Lift lift, int root, Vector3 centre, List<Chain> chains, int first, Matrix4x4[] inverses, Matrix4x4[][] posed) {
+            Vector3[] vertices = (Vector3[])Read(mesh, "Vertices");
             BoneWeight[] original = (BoneWeight[])Read(mesh, "BoneWeights");
             int[] slots = (int[])Read(mesh, "BoneIndices");
-            MatrixT[] binds = (MatrixT[])Read(mesh, "Bindposes");
+            Matrix4x4[] binds = (Matrix4x4[])Read(mesh, "Bindposes");
             if (vertices == null || original == null || slots == null || binds == null || original.Length != vertices.Length) {
                 return null;
             }
             int[] bones = new int[slots.Length + inverses.Length];
             Array.Copy(slots, bones, slots.Length);
-            MatrixT[] bindposes = new MatrixT[bones.Length];
+            Matrix4x4[] bindposes = new Matrix4x4[bones.Length];
             Array.Copy(binds, bindposes, slots.Length);
             for (int added = 0; added < inverses.Length; added++) {
                 bones[slots.Length + added] = first + added;
@@ -814,9 +797,9 @@ namespace DorroDor {
                 starts[chain] = next;
                 next += chains[chain].Points.Length;
             }
-            MatrixT[][] following = new MatrixT[posed.Length][];
+            Matrix4x4[][] following = new Matrix4x4[posed.Length][];
             for (int pose = 0; pose < posed.Length; pose++) {
-                following[pose] = new MatrixT[inverses.Length];
+                following[pose] = new Matrix4x4[inverses.Length];
                 for (int chain = 0; chain < chains.Count; chain++) {
                     for (int point = 0; point < chains[chain].Points.Length; point++) {
                         following[pose][starts[chain] - slots.Length + point] = Follow(chains[chain], point, posed[pose]);
@@ -824,22 +807,22 @@ namespace DorroDor {
                 }
             }
             BoneWeight[] weights = (BoneWeight[])original.Clone();
-            BoolT legged = style.Kind == Kind.Skirt && chains.Count > 0 && Choice(chains[0].Item) == null && shape.Legged(vertices);
-            List<KeyValuePair<int, NumT>> mixed = new List<KeyValuePair<int, NumT>>(10);
-            List<KeyValuePair<int, NumT>> line = new List<KeyValuePair<int, NumT>>(4);
-            VecT[] target = new VecT[posed.Length];
+            bool legged = style.Kind == Kind.Skirt && chains.Count > 0 && Choice(chains[0].Item) == null && shape.Legged(vertices);
+            List<KeyValuePair<int, float>> mixed = new List<KeyValuePair<int, float>>(10);
+            List<KeyValuePair<int, float>> line = new List<KeyValuePair<int, float>>(4);
+            Vector3[] target = new Vector3[posed.Length];
             int changed = 0;
             for (int vertex = 0; vertex < weights.Length; vertex++) {
-                NumT rooted = RootWeight(original[vertex], slots, root);
-                NumT loose = style.Kind == Kind.Static ? Lift.Loose(lift, vertices[vertex], rooted) : shape.Loose(style, vertices[vertex], rooted, legged) * shape.Unshod(original[vertex], slots);
+                float rooted = RootWeight(original[vertex], slots, root);
+                float loose = style.Kind == Kind.Static ? Lift.Loose(lift, vertices[vertex], rooted) : shape.Loose(style, vertices[vertex], rooted, legged) * shape.Unshod(original[vertex], slots);
                 if (loose < 0.02f) {
                     continue;
                 }
-                NumT angle = Angle(vertices[vertex], centre);
+                float angle = Angle(vertices[vertex], centre);
                 int nearest = -1;
-                NumT nearestGap = NumT.MaxValue;
+                float nearestGap = float.MaxValue;
                 for (int chain = 0; chain < chains.Count; chain++) {
-                    NumT gap = Gap(angle, chains[chain].Angle);
+                    float gap = Gap(angle, chains[chain].Angle);
                     if (gap < nearestGap) {
                         nearestGap = gap;
                         nearest = chain;
@@ -848,19 +831,19 @@ namespace DorroDor {
                 if (nearestGap > chains[nearest].Width) {
                     continue;
                 }
-                NumT side = Mathf.Sign(Mathf.DeltaAngle(chains[nearest].Angle * Mathf.Rad2Deg, angle * Mathf.Rad2Deg));
+                float side = Mathf.Sign(Mathf.DeltaAngle(chains[nearest].Angle * Mathf.Rad2Deg, angle * Mathf.Rad2Deg));
                 int neighbour = -1;
-                NumT neighbourGap = NumT.MaxValue;
+                float neighbourGap = float.MaxValue;
                 for (int chain = 0; chain < chains.Count; chain++) {
                     if (chain != nearest && Mathf.Sign(Mathf.DeltaAngle(chains[nearest].Angle * Mathf.Rad2Deg, chains[chain].Angle * Mathf.Rad2Deg)) == side) {
-                        NumT gap = Gap(chains[nearest].Angle, chains[chain].Angle);
+                        float gap = Gap(chains[nearest].Angle, chains[chain].Angle);
                         if (gap < neighbourGap) {
                             neighbourGap = gap;
                             neighbour = chain;
                         }
                     }
                 }
-                NumT blend = 0f;
+                float blend = 0f;
                 if (neighbour >= 0 && neighbourGap <= chains[nearest].Width * 1.6f) {
                     blend = Mathf.Clamp01(nearestGap / neighbourGap);
                 } else {
@@ -876,41 +859,41 @@ namespace DorroDor {
                     Share(line, chains[neighbour], starts[neighbour], vertices[vertex].y, blend);
                 }
                 BoneWeight weight = original[vertex];
-                NumT drift = 0f;
+                float drift = 0f;
                 for (int pose = 0; pose < posed.Length; pose++) {
                     target[pose] = Skin(weight, vertices[vertex], pose, posed, slots, binds, following);
-                    VecT carried = VecT.zero;
-                    foreach (KeyValuePair<int, NumT> entry in line) {
+                    Vector3 carried = Vector3.zero;
+                    foreach (KeyValuePair<int, float> entry in line) {
                         carried += following[pose][entry.Key - slots.Length].MultiplyPoint3x4(vertices[vertex]) * entry.Value;
                     }
-                    drift = Mathf.Max(drift, VecT.Distance(target[pose], carried));
+                    drift = Mathf.Max(drift, Vector3.Distance(target[pose], carried));
                 }
                 if (drift > 0f) {
                     loose = Mathf.Min(loose, Tolerance / drift);
                 }
                 BoneWeight packed = weight;
-                BoolT fits = false;
+                bool fits = false;
                 for (int attempt = 0; attempt < 5 && loose >= 0.02f && !fits; attempt++, loose *= 0.5f) {
                     mixed.Clear();
                     if (weight.weight0 > 0f) {
-                        mixed.Add(new KeyValuePair<int, NumT>(weight.boneIndex0, weight.weight0 * (1f - loose)));
+                        mixed.Add(new KeyValuePair<int, float>(weight.boneIndex0, weight.weight0 * (1f - loose)));
                     }
                     if (weight.weight1 > 0f) {
-                        mixed.Add(new KeyValuePair<int, NumT>(weight.boneIndex1, weight.weight1 * (1f - loose)));
+                        mixed.Add(new KeyValuePair<int, float>(weight.boneIndex1, weight.weight1 * (1f - loose)));
                     }
                     if (weight.weight2 > 0f) {
-                        mixed.Add(new KeyValuePair<int, NumT>(weight.boneIndex2, weight.weight2 * (1f - loose)));
+                        mixed.Add(new KeyValuePair<int, float>(weight.boneIndex2, weight.weight2 * (1f - loose)));
                     }
                     if (weight.weight3 > 0f) {
-                        mixed.Add(new KeyValuePair<int, NumT>(weight.boneIndex3, weight.weight3 * (1f - loose)));
+                        mixed.Add(new KeyValuePair<int, float>(weight.boneIndex3, weight.weight3 * (1f - loose)));
                     }
-                    foreach (KeyValuePair<int, NumT> entry in line) {
-                        mixed.Add(new KeyValuePair<int, NumT>(entry.Key, entry.Value * loose));
+                    foreach (KeyValuePair<int, float> entry in line) {
+                        mixed.Add(new KeyValuePair<int, float>(entry.Key, entry.Value * loose));
                     }
                     packed = Packed(mixed);
                     fits = true;
                     for (int pose = 0; pose < posed.Length && fits; pose++) {
-                        if (VecT.Distance(Skin(packed, vertices[vertex], pose, posed, slots, binds, following), target[pose]) > 0.02025f) {
+                        if (Vector3.Distance(Skin(packed, vertices[vertex], pose, posed, slots, binds, following), target[pose]) > 0.02025f) {
                             fits = false;
                         }
                     }
@@ -933,14 +916,14 @@ namespace DorroDor {
             };
         }
 
-        private static VecT Skin(BoneWeight weight, VecT vertex, int pose, MatrixT[][] posed, int[] bones, MatrixT[] binds, MatrixT[][] following) {
-            VecT Moved(int slot) {
+        private static Vector3 Skin(BoneWeight weight, Vector3 vertex, int pose, Matrix4x4[][] posed, int[] bones, Matrix4x4[] binds, Matrix4x4[][] following) {
+            Vector3 Moved(int slot) {
                 if (slot >= bones.Length) {
                     return following[pose][slot - bones.Length].MultiplyPoint3x4(vertex);
                 }
                 return (posed[pose][bones[slot]] * binds[slot]).MultiplyPoint3x4(vertex);
             }
-            VecT result = VecT.zero;
+            Vector3 result = Vector3.zero;
             if (weight.weight0 > 0f) {
                 result += Moved(weight.boneIndex0) * weight.weight0;
             }
@@ -956,16 +939,16 @@ namespace DorroDor {
             return result;
         }
 
-        private static BoneWeight Packed(List<KeyValuePair<int, NumT>> entries) {
+        private static BoneWeight Packed(List<KeyValuePair<int, float>> entries) {
             entries.Sort((a, b) => b.Value.CompareTo(a.Value));
             int used = Mathf.Min(4, entries.Count);
-            NumT total = 0f;
+            float total = 0f;
             for (int index = 0; index < used; index++) {
                 total += entries[index].Value;
             }
             BoneWeight packed = default(BoneWeight);
             for (int index = 0; index < used; index++) {
-                NumT share = entries[index].Value / total;
+                float share = entries[index].Value / total;
                 if (index == 0) {
                     packed.boneIndex0 = entries[index].Key;
                     packed.weight0 = share;
@@ -984,23 +967,23 @@ namespace DorroDor {
         }
 
         /// <summary>Adds the two chain nodes around a height, split by how far between them it lies.</summary>
-        private static void Share(List<KeyValuePair<int, NumT>> entries, Chain chain, int first, NumT height, NumT weight) {
+        private static void Share(List<KeyValuePair<int, float>> entries, Chain chain, int first, float height, float weight) {
             if (weight <= 0f) {
                 return;
             }
             int count = chain.Points.Length;
-            NumT along = Mathf.Clamp01((chain.Top - height) / (chain.Top - chain.Bottom)) * (count - 1);
+            float along = Mathf.Clamp01((chain.Top - height) / (chain.Top - chain.Bottom)) * (count - 1);
             int below = Mathf.Min(Mathf.FloorToInt(along), count - 2);
-            NumT fraction = along - below;
+            float fraction = along - below;
             if (1f - fraction > 0f) {
-                entries.Add(new KeyValuePair<int, NumT>(first + below, weight * (1f - fraction)));
+                entries.Add(new KeyValuePair<int, float>(first + below, weight * (1f - fraction)));
             }
             if (fraction > 0f) {
-                entries.Add(new KeyValuePair<int, NumT>(first + below + 1, weight * fraction));
+                entries.Add(new KeyValuePair<int, float>(first + below + 1, weight * fraction));
             }
         }
 
-        public static void Attach(TypeT model, Transform avatar, Transform meshRoot) {
+        public static void Attach(object model, Transform avatar, Transform meshRoot) {
             AvatarGlow.Attach(meshRoot);
             ItemMotion.Attach(model, avatar, meshRoot);
             if (!Active) {
@@ -1016,15 +999,15 @@ namespace DorroDor {
                 }
                 meshRoot.gameObject.AddComponent<ItemPhysicsDriver>().Setup(avatar, chains);
             } catch (Exception exception) {
-                ModLogT.LogWarning("[DorroDor] " + exception.Message);
+                Debug.LogWarning("[DorroDor] " + exception.Message);
             }
         }
 
         private sealed class WorldCache {
-            public Dictionary<int, MatrixT> worlds;
-            public ArrayT nodes;
-            internal MatrixT At(int node) {
-                if (!worlds.TryGetValue(node, out MatrixT world)) {
+            public Dictionary<int, Matrix4x4> worlds;
+            public Array nodes;
+            internal Matrix4x4 At(int node) {
+                if (!worlds.TryGetValue(node, out Matrix4x4 world)) {
                     worlds.Add(node, world = World(nodes, node));
                 }
                 return world;
@@ -1033,9 +1016,9 @@ namespace DorroDor {
 
         private struct PoseWalk {
             public byte[] state;
-            public MatrixT[] result;
-            public ArrayT nodes;
-            public (TextT bone, NumT angle, VecT axis)[] pose;
+            public Matrix4x4[] result;
+            public Array nodes;
+            public (string bone, float angle, Vector3 axis)[] pose;
             public string[] names;
         }
     }
