@@ -59,7 +59,7 @@ namespace LibChat.API
         public List<string> DirectMessageMemberChatIds { get; set; }
         public string Category { get; set; }
         public int MaxMembers { get; set; } = 2;
-        public long MinTsn { get; set; } = (long) 1;
+        public long MinTsn { get; set; } = 1;
 
         [JsonIgnore]
         public SortedDictionary<long, Message> Messages
@@ -435,7 +435,7 @@ namespace LibChat.API
             await ThreadHistory.GetInitialHistoryAsync(count);
         }
         
-        public async Task GetHistoryAsync(int count, long maxTsn = (long) 0, long minTsn = (long) 0)
+        public async Task GetHistoryAsync(int count, long maxTsn = 0, long minTsn = 0)
         {
             await ThreadHistory.GetHistoryAsync(count, maxTsn, minTsn);
         }

@@ -482,7 +482,7 @@ public class ThreadHistory
         var updatedMessages = new List<(long, EventType)>();
         foreach (var update in _secondaryMessagesBuffer)
         {
-            var targetMessageId = (long)update.Value.Target;
+            var targetMessageId = update.Value.Target;
 
             switch (update.Value.MessageType)
             {
