@@ -288,18 +288,18 @@ namespace LibChat.API
                         "The max members when retrieving the thread with the id " + getResult.Thread.Id + " was 0, check with backend why this is happening.");
 
                     var resultProper = await _connection.SendMessage(require);
-                    foreach (var getResult1 in resultProper.ThreadGet.Results)
+                    foreach (var refetchedResult in resultProper.ThreadGet.Results)
                     {
-                        if (getResult1.Thread.Id != getResult.Thread.Id) continue;
+                        if (refetchedResult.Thread.Id != getResult.Thread.Id) continue;
 
-                        if (getResult1.Thread.Spec.MaxMembers == 0)
+                        if (refetchedResult.Thread.Spec.MaxMembers == 0)
                         {
                             _logger.LogMessage(Logging.LogLevel.Error,
                                 "Libchat: CRITICAL ERROR: We cannot get the max member for the thread id: " + getResult.Thread.Id);
                         }
                         else
                         {
-                            maxMembers = getResult1.Thread.Spec.MaxMembers;
+                            maxMembers = refetchedResult.Thread.Spec.MaxMembers;
                         }
                     }
                 }
@@ -351,10 +351,10 @@ namespace LibChat.API
                 _ => DefaultTypeAndErr(messageType)
             };
 
-            Type DefaultTypeAndErr(MessageType messageType2)
+            Type DefaultTypeAndErr(MessageType unsupportedType)
             {
                 _logger.LogMessage(Logging.LogLevel.Error,
-                    $"LibChat: Error when deserializing the messageType: {messageType2}, there was no supported type to cast to on deserialization.");
+                    $"LibChat: Error when deserializing the messageType: {unsupportedType}, there was no supported type to cast to on deserialization.");
                 return typeof(Message);
             }
         }

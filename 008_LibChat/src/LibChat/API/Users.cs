@@ -126,7 +126,7 @@ namespace LibChat.API
             }
 
             var ext = _externalToUserId;
-            var int0 = _internalToUserId;
+            var internalTable = _internalToUserId;
 
             // Both lists were filled together from the same users, so index i pairs them. Existing
             // keys are not overwritten.
@@ -137,18 +137,18 @@ namespace LibChat.API
                     ext.Add(extReference[i].Key, extReference[i].Value);
                 }
 
-                if (!int0.ContainsKey(intReference[i].Key))
+                if (!internalTable.ContainsKey(intReference[i].Key))
                 {
-                    int0.Add(intReference[i].Key, intReference[i].Value);
+                    internalTable.Add(intReference[i].Key, intReference[i].Value);
                 }
             }
 
             // Both tables are saved to the cache after every call.
             _cache.PutCacheItem(CachingConstants.CacheType.ExternalReferenceTable, ext);
-            _cache.PutCacheItem(CachingConstants.CacheType.InternalReferenceTable, int0);
+            _cache.PutCacheItem(CachingConstants.CacheType.InternalReferenceTable, internalTable);
 
             _externalToUserId = ext;
-            _internalToUserId = int0;
+            _internalToUserId = internalTable;
 
             ExternalToUserId = ext;
 
