@@ -117,10 +117,10 @@ namespace DG.Tweening
         // ---- Material ----
 
         public static TweenerCore<Color, Color, ColorOptions> DOColor(this Material target, Color endValue, float duration)
-            => DOTweenModuleUI.DOColor((Object)target, endValue, duration);
+            => DOTweenModuleUI.DOColor(target, endValue, duration);
 
         public static Tweener DOFade(this Material target, float endValue, float duration)
-            => DOTweenModuleUI.DOFade((Object)target, endValue, duration);
+            => DOTweenModuleUI.DOFade(target, endValue, duration);
 
         public static TweenerCore<Color, Color, ColorOptions> DOColor(this Material target, Color endValue, string property, float duration)
             => MaterialColor(target, endValue, property, duration);
@@ -147,7 +147,7 @@ namespace DG.Tweening
             float local = 0f;
             return Targeted(DOTween.To(
                 () => get != null ? (float)get.Invoke(target, new[] { property }) : local,
-                x => { local = x; set?.Invoke(target, new[] { property, (object)x }); },
+                x => { local = x; set?.Invoke(target, new[] { property, x }); },
                 endValue, duration), target);
         }
 
@@ -158,7 +158,7 @@ namespace DG.Tweening
             Color local = Color.white;
             return Targeted(DOTween.To(
                 () => get != null ? (Color)get.Invoke(target, new[] { property }) : local,
-                x => { local = x; set?.Invoke(target, new[] { property, (object)x }); },
+                x => { local = x; set?.Invoke(target, new[] { property, x }); },
                 endValue, duration), target);
         }
 
@@ -169,7 +169,7 @@ namespace DG.Tweening
             Vector4 local = Vector4.zero;
             return Targeted(DOTween.To(
                 () => get != null ? (Vector4)get.Invoke(target, new[] { property }) : local,
-                x => { local = x; set?.Invoke(target, new[] { property, (object)x }); },
+                x => { local = x; set?.Invoke(target, new[] { property, x }); },
                 endValue, duration), target);
         }
     }

@@ -18,7 +18,7 @@ namespace StubServer.Game
             // MessageManager asks for the mail sent since it last looked (Unix milliseconds, as the game shows dates) and keeps it on the device.
             WithSession("msg/1/message/1/list", call => GameReply.Ok(new JsonObject
             {
-                ["messages"] = new JsonArray(call.Account.Messages.Where(m => (long)m["date_sent"] >= call.Long("last_accessed")).Select(m => (JsonNode)m.DeepClone()).ToArray()),
+                ["messages"] = new JsonArray(call.Account.Messages.Where(m => (long)m["date_sent"] >= call.Long("last_accessed")).Select(m => m.DeepClone()).ToArray()),
             }));
             WithSession("msg/1/message/1/send", SendMail);
             WithSession("reward/1/reward/1/receive", ReceiveMailReward);

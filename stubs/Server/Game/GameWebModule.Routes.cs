@@ -124,7 +124,7 @@ namespace StubServer.Game
             WithSession("obj/1/object/1/remove", call => call.Account.Objects.Remove(call.Text("id") ?? string.Empty) ? GameReply.Ok() : GameReply.Error(404, "object not found"));
             WithSession("obj/1/object/1/list", call => GameReply.Ok(new JsonObject
             {
-                ["objects"] = new JsonArray(call.Account.Objects.Values.Where(o => (string)o["type"] == call.Text("type")).Select(o => (JsonNode)o.DeepClone()).ToArray()),
+                ["objects"] = new JsonArray(call.Account.Objects.Values.Where(o => (string)o["type"] == call.Text("type")).Select(o => o.DeepClone()).ToArray()),
             }));
             WithSession("obj/1/object/1/update_many", call =>
             {
@@ -160,7 +160,7 @@ namespace StubServer.Game
             {
                 // An entry with "user_ids" is for those players only.
                 ["entries"] = new JsonArray(call.Data.MarketFeed.Where(e => !(e["user_ids"] is JsonArray users) || users.Any(u => (long)u == call.Account.UserId))
-                    .Select(e => (JsonNode)e.DeepClone()).ToArray()),
+                    .Select(e => e.DeepClone()).ToArray()),
             }));
             WithSession("marketing/1/feed/1/restricted", call => GameReply.Ok(new JsonObject
             {
@@ -172,7 +172,7 @@ namespace StubServer.Game
             {
                 ["posts"] = new JsonArray(call.Data.NewsPosts
                     .Where(p => !(p["audience"] is JsonArray audience) || audience.Any(id => (long)id == call.Account.UserId))
-                    .Select(p => (JsonNode)p.DeepClone()).ToArray()),
+                    .Select(p => p.DeepClone()).ToArray()),
             }));
             WithSession("news/1/feed/1/comment", call =>
             {

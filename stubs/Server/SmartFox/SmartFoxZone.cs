@@ -457,7 +457,7 @@ namespace StubServer.SmartFox
                 {
                     case "ch":
                         var history = user.Room?.History ?? new List<JsonObject>();
-                        Reply(user, new JsonObject { ["r"] = "ch", ["h"] = new JsonArray(history.Select(h => (JsonNode)h.DeepClone()).ToArray()) });
+                        Reply(user, new JsonObject { ["r"] = "ch", ["h"] = new JsonArray(history.Select(h => h.DeepClone()).ToArray()) });
                         break;
                     case "chg":
                         bool made = user.Room != null && data["ID"] != null;
