@@ -147,15 +147,15 @@ namespace DorroDor
             Dictionary<string, int> nodeIndex = new Dictionary<string, int>();
             for (int i = 0; i < bindposes.Length; i++)
             {
-                string n = (string)ItemPhysics.Read(bindposes.GetValue(i), Q.s(3799, 22));
-                if (n.StartsWith(Q.s(24001, 193), StringComparison.Ordinal))
+                string name = (string)ItemPhysics.Read(bindposes.GetValue(i), Q.s(3799, 22));
+                if (name.StartsWith(Q.s(24001, 193), StringComparison.Ordinal))
                 {
                     return null;
                 }
 
-                if (!nodeIndex.ContainsKey(n))
+                if (!nodeIndex.ContainsKey(name))
                 {
-                    nodeIndex.Add(n, i);
+                    nodeIndex.Add(name, i);
                 }
             }
 
@@ -465,11 +465,10 @@ namespace DorroDor
             Vector3 rootWorldPos, List<Tuple<float, Vector3[], float, float>> limbs, int limbBase,
             int[] limbFirst, Matrix4x4[] limbInverse)
         {
-            object m = mesh;
-            Vector3[] verts = (Vector3[])ItemPhysics.Read(m, Q.s(15056, 25));
-            BoneWeight[] source = (BoneWeight[])ItemPhysics.Read(m, Q.s(60811, 26));
-            int[] oldBones = (int[])ItemPhysics.Read(m, Q.s(44924, 27));
-            Matrix4x4[] oldPoses = (Matrix4x4[])ItemPhysics.Read(m, Q.s(13502, 116));
+            Vector3[] verts = (Vector3[])ItemPhysics.Read(mesh, Q.s(15056, 25));
+            BoneWeight[] source = (BoneWeight[])ItemPhysics.Read(mesh, Q.s(60811, 26));
+            int[] oldBones = (int[])ItemPhysics.Read(mesh, Q.s(44924, 27));
+            Matrix4x4[] oldPoses = (Matrix4x4[])ItemPhysics.Read(mesh, Q.s(13502, 116));
             if (verts == null || source == null || oldBones == null || oldPoses == null ||
                 source.Length != verts.Length)
             {
@@ -552,15 +551,15 @@ namespace DorroDor
                 return null;
             }
 
-            Bounds bounds = (Bounds)ItemPhysics.Read(m, Q.s(4653, 117));
+            Bounds bounds = (Bounds)ItemPhysics.Read(mesh, Q.s(4653, 117));
             bounds.Expand(1.2f);
 
             return delegate
             {
-                Write(m, Q.s(44924, 27), bones);
-                Write(m, Q.s(13502, 116), poses);
-                Write(m, Q.s(60811, 26), weights);
-                Write(m, Q.s(4653, 117), bounds);
+                Write(mesh, Q.s(44924, 27), bones);
+                Write(mesh, Q.s(13502, 116), poses);
+                Write(mesh, Q.s(60811, 26), weights);
+                Write(mesh, Q.s(4653, 117), bounds);
             };
         }
 
