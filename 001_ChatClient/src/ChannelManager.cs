@@ -378,8 +378,7 @@ namespace ChatClient
                 switch (m)
                 {
                     case TextMessage txt:
-                         var cmd = ConvertToTextMessage(txt);
-                         ret[index] = cmd;
+                         ret[index] = ConvertToTextMessage(txt);
                          break;
                     default:
                         throw new BadArgsException("Unsupported message type.");
@@ -416,10 +415,10 @@ namespace ChatClient
                 {
                     if (args.Message.Payload.Is(MsgChannelUnsubscribed.Descriptor))
                     {
-                        var pl = args.Message.Payload.Unpack<MsgChannelUnsubscribed>();
-                        if (pl.ChannelId == ID)
+                        var unsubscribed = args.Message.Payload.Unpack<MsgChannelUnsubscribed>();
+                        if (unsubscribed.ChannelId == ID)
                         {
-                            _Logger.AddField("unsubscribe_reason", pl.Reason)
+                            _Logger.AddField("unsubscribe_reason", unsubscribed.Reason)
                                 .Log(LogLevel.Info, $"Channel has been unsubscribed.");
                             await RemoveManagedSubscription();
                         }
