@@ -29,8 +29,7 @@ namespace GARRAREX.Caching.V1
         {
             if (m_ApplicationDataPath == null)
             {
-                var p = Application.dataPath;
-                m_ApplicationDataPath = p;
+                m_ApplicationDataPath = Application.dataPath;
             }
             return m_ApplicationDataPath;
         }

@@ -153,11 +153,11 @@ namespace GARRAREX.Caching.V1 {
                             if (m_AverageEntryDataSize > 1024)
                                 throw new Exception();
 
-                            long n = manifestFile.Position;
+                            long recordStart = manifestFile.Position;
                             // The version read from the file is passed on, not
                             // MANIFEST_FILE_VERSION.
                             ICache.EntryHeader entry = ICache.EntryHeader.CreateFromStream(br, version);
-                            manifestFile.Position = n + m_AverageEntryDataSize;
+                            manifestFile.Position = recordStart + m_AverageEntryDataSize;
                             lock (m_CacheManifest) {
                                 m_CacheManifest.TryAdd(entry.m_Hash, entry);
                             }
