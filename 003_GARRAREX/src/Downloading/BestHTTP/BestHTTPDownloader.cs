@@ -198,8 +198,7 @@ namespace GARRAREX.Downloading.BestHTTP
 				}
 				else
 				{
-					float lProgress = (float)downloaded / downloadLength;
-					Future.Progress = lProgress;
+					Future.Progress = (float)downloaded / downloadLength;
 				}
 			}
 
