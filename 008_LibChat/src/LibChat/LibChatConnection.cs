@@ -106,33 +106,33 @@ namespace LibChat
                         if (packet.Event is null)
                                 return;
 
-                        var e_ = packet.Event;
+                        var chatEvent = packet.Event;
 
-                        EventType type = e_.DiscernEventType();
+                        EventType type = chatEvent.DiscernEventType();
                         Logging.LogMessage(Logging.LogLevel.Info, $"Received event: {type}");
 
                         // Only one event payload is expected to be set. The first non-null payload
                         // supplies the thread id, and an empty string marks an event with no
                         // thread.
-                        string? threadId = e_.Delivery?.ThreadId ??
-                                          e_.Typing?.ThreadId ??
-                                          e_.CursorChange?.ThreadId ??
-                                          e_.NewPost?.ThreadId ??
-                                          e_.RosterChange?.ThreadId ??
-                                          e_.ThreadChange?.ThreadId ?? "";
+                        string? threadId = chatEvent.Delivery?.ThreadId ??
+                                          chatEvent.Typing?.ThreadId ??
+                                          chatEvent.CursorChange?.ThreadId ??
+                                          chatEvent.NewPost?.ThreadId ??
+                                          chatEvent.RosterChange?.ThreadId ??
+                                          chatEvent.ThreadChange?.ThreadId ?? "";
 
                         if (string.IsNullOrEmpty(threadId)) return;
 
                         // True only when a roster change removes the current user. It is passed to
                         // GetThreadAsync so the thread can still be resolved for a user who is
                         // leaving it.
-                        bool userRemovalEvent = e_.RosterChange is not null;
+                        bool userRemovalEvent = chatEvent.RosterChange is not null;
                         if (userRemovalEvent)
                         {
                                 userRemovalEvent = false;
-                                for (int i = 0; i < e_.RosterChange.Changes.Count; i++)
-                                        if (e_.RosterChange.Changes[i].ChangeCase == Event.Types.RosterChange.Types.Change.ChangeOneofCase.Removed &&
-                                          e_.RosterChange.Changes[i].UserId == SessionData.UserId)
+                                for (int i = 0; i < chatEvent.RosterChange.Changes.Count; i++)
+                                        if (chatEvent.RosterChange.Changes[i].ChangeCase == Event.Types.RosterChange.Types.Change.ChangeOneofCase.Removed &&
+                                          chatEvent.RosterChange.Changes[i].UserId == SessionData.UserId)
                                         {
                                               userRemovalEvent = true;
                                               break;
@@ -163,27 +163,27 @@ namespace LibChat
                         switch (type)
                         {
                                 case EventType.Delivery:
-                                        await HandleDeliveryEvent(e_, thread);
+                                        await HandleDeliveryEvent(chatEvent, thread);
                                         break;
                                 case EventType.Typing:
-                                        HandleTypingEvent(e_, thread);
+                                        HandleTypingEvent(chatEvent, thread);
                                         break;
                                 case EventType.CursorChange:
-                                        await HandleCursorChange(e_, thread);
+                                        await HandleCursorChange(chatEvent, thread);
                                         break;
                                 case EventType.NewPost:
                                         // The event type is derived separately from the payload,
                                         // so NewPost is checked for null before use. The other
                                         // cases dereference their payload directly.
-                                        if (e_.NewPost == null)
+                                        if (chatEvent.NewPost == null)
                                         {
                                             Logging.LogMessage(Logging.LogLevel.Error,$"The e.NewPost variable was null when trying to handle a new post");
                                             break;
                                         }
-                                        HandleNewPost(e_.NewPost.NewPosts, thread);
+                                        HandleNewPost(chatEvent.NewPost.NewPosts, thread);
                                         break;
                                 case EventType.RosterChange:
-                                        await HandleRosterChangeEvent(e_, thread);
+                                        await HandleRosterChangeEvent(chatEvent, thread);
                                         break;
                                 case EventType.ThreadChange:
                                         HandleThreadChange(thread);
@@ -678,8 +678,8 @@ namespace LibChat
                         // to the caller.
                         response = Response.Parser.ParseFrom(receivedMessage);
 
-                        string request_name_2 = response.DiscernResponseType();
-                               Logging.LogMessage(Logging.LogLevel.Info, "(RETURN):" + request_name_2 );
+                        string response_name = response.DiscernResponseType();
+                               Logging.LogMessage(Logging.LogLevel.Info, "(RETURN):" + response_name );
 
                         switch (response.Error)
                         {
