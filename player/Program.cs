@@ -262,12 +262,12 @@ namespace Player
 
         void Wait(string arg)
         {
-            string a = arg.Trim().ToLowerInvariant();
-            if (a.EndsWith("s") && double.TryParse(a.TrimEnd('s'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double seconds))
+            string amount = arg.Trim().ToLowerInvariant();
+            if (amount.EndsWith("s") && double.TryParse(amount.TrimEnd('s'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double seconds))
             {
                 m_WaitUntil = m_Clock.Elapsed.TotalSeconds + seconds;
             }
-            else if (int.TryParse(a, out int frames))
+            else if (int.TryParse(amount, out int frames))
             {
                 m_WaitFrames = frames;
             }
