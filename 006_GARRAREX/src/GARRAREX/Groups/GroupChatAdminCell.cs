@@ -11,7 +11,7 @@ namespace GARRAREX.Groups
         /// </summary>
         private const float CellHeight = 70;
 
-        public string CellIdentifier { get; set; } = "GroupChatAdmin";
+        public string CellIdentifier { get; set; } = CellId;
         public float CellSize { get; set; } = CellHeight;
 
         public GroupChatAdminData AdminData { get; }

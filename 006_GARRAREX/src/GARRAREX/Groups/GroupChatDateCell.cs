@@ -11,7 +11,7 @@ namespace GARRAREX.Groups
         private const string CellId = "GroupChatDate";
         private const float CellHeight = 70;
 
-        public string CellIdentifier { get; set; } = "GroupChatDate";
+        public string CellIdentifier { get; set; } = CellId;
         public float CellSize { get; set; } = CellHeight;
 
         public DateTime DateTime { get; }

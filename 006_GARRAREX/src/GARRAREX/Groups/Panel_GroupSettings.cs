@@ -125,9 +125,9 @@ namespace GARRAREX.Groups
             if (showAnimation)
             {
               this.AnimateTransform.localScale = Vector3.zero;
-              this.AnimateTransform.DOScale(Vector3.one, 0.25f).SetEase(Ease.OutBack);
+              this.AnimateTransform.DOScale(Vector3.one, PANEL_ANIMATE_IN).SetEase(Ease.OutBack);
               this.AnimateCanvas.alpha = 0.0f;
-              this.AnimateCanvas.DOFade(1f, 0.25f);
+              this.AnimateCanvas.DOFade(1f, PANEL_ANIMATE_IN);
             }
         }
 

@@ -99,7 +99,7 @@ namespace GARRAREX.Groups
         private void OnHeaderResized(float size)
         {
             Vector2 offsetMin = this.m_ButtonRect.offsetMin;
-            offsetMin.x = size + -33f;
+            offsetMin.x = size + BtnRectOffset;
             this.m_ButtonRect.offsetMin = offsetMin;
             this.SetHeaderButtonWidth();
         }
@@ -111,8 +111,8 @@ namespace GARRAREX.Groups
         /// </summary>
         private void SetHeaderButtonWidth()
         {
-            float num = Mathf.Abs(this.m_ButtonRect.rect.width / this.m_BtnTabList.Count);
-            float width = Mathf.Clamp(num, 240f, 400f);
+            float sharedWidth = Mathf.Abs(this.m_ButtonRect.rect.width / this.m_BtnTabList.Count);
+            float width = Mathf.Clamp(sharedWidth, BtnWidthMin, BtnWidthMax);
             foreach (Component mBtnTab in this.m_BtnTabList)
               SetLayoutElementWidth(mBtnTab.gameObject, width);
         }

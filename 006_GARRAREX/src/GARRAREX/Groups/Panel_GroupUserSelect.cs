@@ -92,9 +92,9 @@ namespace GARRAREX.Groups
             if (showAnimation)
             {
               this.AnimateTransform.localScale = Vector3.zero;
-              this.AnimateTransform.DOScale(Vector3.one, 0.25f).SetEase(Ease.OutBack);
+              this.AnimateTransform.DOScale(Vector3.one, PanelAnimateIn).SetEase(Ease.OutBack);
               this.AnimateCanvas.alpha = 0.0f;
-              this.AnimateCanvas.DOFade(1f, 0.25f);
+              this.AnimateCanvas.DOFade(1f, PanelAnimateIn);
             }
         }
 
@@ -124,7 +124,7 @@ namespace GARRAREX.Groups
         /// <summary>
         /// The search box appears only above 20 users; exactly 20 keeps it hidden.
         /// </summary>
-        public void ShowSearchBar(int count) => this.m_SearchBox.SetActive(count > 20);
+        public void ShowSearchBar(int count) => this.m_SearchBox.SetActive(count > SearchBarCount);
 
         /// <summary>
         /// The cell data and the right padding update at once, but the scroller itself reloads two
@@ -146,7 +146,7 @@ namespace GARRAREX.Groups
         /// <summary>
         /// Fewer than 5 users gives 10 units of right padding; 5 or more gives 40.
         /// </summary>
-        private void HandleScrollBar() => this.m_Scroller.EnhancedScrollerComponent.padding.right = this.m_UserCount < 5 ? 10 : 40;
+        private void HandleScrollBar() => this.m_Scroller.EnhancedScrollerComponent.padding.right = this.m_UserCount < ScrollBarVisibleCount ? ScrollBarOffsetWithout : ScrollBarOffsetWith;
 
         /// <summary>
         /// Only GroupUserSelectionCell views reach the owner. OnCellCreated is invoked directly, so

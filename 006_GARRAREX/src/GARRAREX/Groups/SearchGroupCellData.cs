@@ -22,8 +22,8 @@ namespace GARRAREX.Groups
 
       public SearchGroupCellData(GroupData group)
       {
-        this.CellIdentifier = "GroupSearch";
-        this.CellSize = 128f;
+        this.CellIdentifier = CellId;
+        this.CellSize = CellHeight;
         this.Group = group;
         this.GroupType = this.Group.GroupType;
       }

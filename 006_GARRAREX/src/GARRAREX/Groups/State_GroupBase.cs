@@ -12,7 +12,7 @@ namespace GARRAREX.Groups
 
         protected State_Groups.GroupStateData Data { get; set; }
 
-        protected State_GroupBase() => this.Id = "State_GroupBase";
+        protected State_GroupBase() => this.Id = IdKey;
 
         public override void AttachData(object obj)
         {

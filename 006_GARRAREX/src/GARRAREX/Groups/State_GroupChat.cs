@@ -31,7 +31,7 @@ namespace GARRAREX.Groups
 
         private Panel_GroupChatTooltip ReportToolTip { get; set; }
 
-        public State_GroupChat() => this.Id = "State_GroupChat";
+        public State_GroupChat() => this.Id = IdKey;
 
         public override void AttachData(object obj)
         {

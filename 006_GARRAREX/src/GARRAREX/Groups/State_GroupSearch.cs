@@ -52,7 +52,7 @@ namespace GARRAREX.Groups
 
 		public State_GroupSearch()
 		{
-			base.Id = "State_GroupSearch";
+			base.Id = IdKey;
 		}
 
 		public override void AttachData(object obj)
@@ -81,7 +81,7 @@ namespace GARRAREX.Groups
 			{
 				SetState(eStates.Recommended).Forget();
 			}
-			SetOptionCount("search", Services.GroupManager.SearchCount);
+			SetOptionCount(SearchKey, Services.GroupManager.SearchCount);
 			m_Panel.SetFilterIndicator(Services.GroupManager.SearchFilter.FilterCount());
 			Services.GroupManager.GroupUpdateAction += OnGroupUpdateAction;
 			Services.ApplicationBackHandler.RegisterBackDelegate(m_Panel.gameObject, OnClosePressed);
@@ -183,8 +183,8 @@ namespace GARRAREX.Groups
 			case eStates.Recommended:
 			{
 				await RecommendedGroups();
-				SetOptionHighlight("recommended");
-				SetOptionCount("recommended", Services.GroupManager.RecommendedCount);
+				SetOptionHighlight(RecommendedKey);
+				SetOptionCount(RecommendedKey, Services.GroupManager.RecommendedCount);
 				break;
 			}
 			case eStates.Searching:
@@ -200,8 +200,8 @@ namespace GARRAREX.Groups
 				m_Panel.SetSearchResult(searchFilter.Query);
 				m_Panel.SetSearchResultCount(count);
 				m_Panel.SetEmptyStateText(LocalisationKeys.SearchNoResults);
-				SetOptionHighlight("search");
-				SetOptionCount("search", count);
+				SetOptionHighlight(SearchKey);
+				SetOptionCount(SearchKey, count);
 				break;
 			}
 			default:
@@ -348,15 +348,15 @@ namespace GARRAREX.Groups
 			{
 				new GroupOptionButton.ButtonSetup
 				{
-					Id = "recommended",
-					SpriteId = "icon_recommended",
+					Id = RecommendedKey,
+					SpriteId = RecommendedSprite,
 					SpriteSize = new Vector2(90f, 90f),
 					OnPressAction = OnRecommendedPressed
 				},
 				new GroupOptionButton.ButtonSetup
 				{
-					Id = "search",
-					SpriteId = "Search",
+					Id = SearchKey,
+					SpriteId = SearchSprite,
 					SpriteSize = new Vector2(70f, 70f),
 					OnPressAction = OnSearchPressed
 				}

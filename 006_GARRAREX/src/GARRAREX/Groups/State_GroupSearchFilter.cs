@@ -31,7 +31,7 @@ namespace GARRAREX.Groups
 
 		public State_GroupSearchFilter()
 		{
-			base.Id = "State_GroupSearchFilter";
+			base.Id = IdKey;
 		}
 
 		public override void AttachData(object obj)

@@ -22,7 +22,7 @@ namespace GARRAREX.Groups
 
 		public State_GroupSettings()
 		{
-			base.Id = "State_GroupSettings";
+			base.Id = IdKey;
 		}
 
 		protected override void OnEnter()
