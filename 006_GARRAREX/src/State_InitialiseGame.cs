@@ -497,7 +497,7 @@ public class State_InitialiseGame : State_BaseBootup
 			GolemService.CachingEnabled = cachingEnabled;
 		}
 
-		if (configuration.GetValue("disable_auto_signin", out bool value) && value)
+		if (configuration.GetValue("disable_auto_signin", out bool disableAutoSignIn) && disableAutoSignIn)
 		{
 			Brivator.LoginHelper.ClearLoginPrefs();
 		}
@@ -533,9 +533,9 @@ public class State_InitialiseGame : State_BaseBootup
 
 		configuration.TryToRevertFrameRate();
 
-		if (configuration.GetValue("lod_testing", out bool value3))
+		if (configuration.GetValue("lod_testing", out bool lodTesting))
 		{
-			Globals.LODTesting = value3;
+			Globals.LODTesting = lodTesting;
 		}
 
 		if (configuration.GetValue("budget_profiling.enabled", out bool enableBudgets) && enableBudgets)
@@ -543,7 +543,7 @@ public class State_InitialiseGame : State_BaseBootup
 			Services.LiveProfiler.EnableBudgetProfiler();
 		}
 
-		if (configuration.GetValue("clear_cache", out bool value5) && value5)
+		if (configuration.GetValue("clear_cache", out bool clearCache) && clearCache)
 		{
 			LogService.LogWarning(ZString.Format("Cache Clean Cause: {0}", "DeepLinking"));
 			Caching.ClearCache();
@@ -556,7 +556,7 @@ public class State_InitialiseGame : State_BaseBootup
 
 		if (Ref.AvakinGraphicsManager.Exists)
 		{
-			Services.AvakinGraphicsManager.Debug = (configuration.GetValue("avakin.graphics.debug", out bool value6) && value6);
+			Services.AvakinGraphicsManager.Debug = (configuration.GetValue("avakin.graphics.debug", out bool graphicsDebug) && graphicsDebug);
 		}
 
 		// Kept last so that the data and content URLs reflect the CDN settings applied above.

@@ -176,9 +176,8 @@ namespace GARRAREX
 		internal static void HandleMetricDebugShow(string value, Configuration.ValueOverrideLevel level)
 		{
 			Services.Configuration.RemoveListener("metric_visual.show", HandleMetricDebugShow);
-			// The flag is re-read through GetValue instead of parsing the string argument. The out
-			// variable is named value2 because value is taken by the parameter.
-			if (Services.Configuration.GetValue("metric_visual.show", out bool value2) && value2)
+			// The flag is re-read through GetValue instead of parsing the string argument.
+			if (Services.Configuration.GetValue("metric_visual.show", out bool show) && show)
 			{
 				GARRAREX.DebugTools.MetricDebug.ForceShow();
 			}
