@@ -91,17 +91,17 @@ namespace Smartfox.Networking.Components.UI
 
         private class PendingPanel : PendingTask
         {
-            private readonly Type _t;
+            private readonly Type _panelType;
             private readonly string _closeRef;
             private readonly Action<Panel> _onPush;
             private readonly string _panelRef;
             private readonly eShowType _showType;
             private readonly eLetterboxStyle _letterboxStyle;
 
-            public PendingPanel(Type t, string taskRef, string closeRef, Action<Panel> onPush, string panelRef = null,
+            public PendingPanel(Type panelType, string taskRef, string closeRef, Action<Panel> onPush, string panelRef = null,
                 eShowType showType = eShowType.SHOW, eLetterboxStyle letterboxStyle = eLetterboxStyle.NONE) : base(taskRef)
             {
-                _t = t;
+                _panelType = panelType;
                 _closeRef = closeRef;
                 _onPush = onPush;
                 _panelRef = panelRef;
@@ -118,7 +118,7 @@ namespace Smartfox.Networking.Components.UI
                     BindingFlags.Instance | BindingFlags.NonPublic);
                 if (methodInfo != null)
                 {
-                    var generic = methodInfo.MakeGenericMethod(_t);
+                    var generic = methodInfo.MakeGenericMethod(_panelType);
                     // Runs on UIManager.NetActorController, not on the instance that queued the
                     // task.
                     if (generic.Invoke(UIManager.NetActorController, new object[] {_panelRef, _showType, _letterboxStyle}) is Panel panel)
@@ -157,15 +157,15 @@ namespace Smartfox.Networking.Components.UI
 
         private class PendingGameState : PendingTask
         {
-            private readonly Type _t;
+            private readonly Type _stateType;
             private readonly string _closeRef;
             private readonly object _gameStateConfig;
             private readonly Action _onPush;
 
-            public PendingGameState(Type t, string taskRef, string closeRef, object gameStateConfig, Action onPush) : base(
+            public PendingGameState(Type stateType, string taskRef, string closeRef, object gameStateConfig, Action onPush) : base(
                 taskRef)
             {
-                _t = t;
+                _stateType = stateType;
                 _closeRef = closeRef;
                 _gameStateConfig = gameStateConfig;
                 _onPush = onPush;
@@ -179,12 +179,12 @@ namespace Smartfox.Networking.Components.UI
                     BindingFlags.Instance | BindingFlags.Public);
                 if (methodInfo != null)
                 {
-                    var generic = methodInfo.MakeGenericMethod(_t);
+                    var generic = methodInfo.MakeGenericMethod(_stateType);
                     generic.Invoke(Services.GameStateManager, new object[] {_gameStateConfig, null});
                     _onPush?.Invoke();
                     // The state counts as active whatever Push did, since its result is not
                     // checked.
-                    return new ActiveGameState(TaskRef, _closeRef, _t);
+                    return new ActiveGameState(TaskRef, _closeRef, _stateType);
                 }
 
                 return null;
@@ -194,12 +194,12 @@ namespace Smartfox.Networking.Components.UI
         private class ActiveGameState : ActiveTask
         {
             private readonly string _closeRef;
-            private readonly Type _t;
+            private readonly Type _stateType;
 
-            public ActiveGameState(string taskRef, string closeRef, Type t) : base(taskRef)
+            public ActiveGameState(string taskRef, string closeRef, Type stateType) : base(taskRef)
             {
                 _closeRef = closeRef;
-                _t = t;
+                _stateType = stateType;
             }
 
             public override void Destroy()
@@ -212,7 +212,7 @@ namespace Smartfox.Networking.Components.UI
                         BindingFlags.Instance | BindingFlags.Public);
                     if (methodInfo != null)
                     {
-                        var generic = methodInfo.MakeGenericMethod(_t);
+                        var generic = methodInfo.MakeGenericMethod(_stateType);
                         generic.Invoke(Services.GameStateManager, new object[] {null});
                         Services.LifeClient.NotifyRemote(_closeRef);
                     }
@@ -230,7 +230,7 @@ namespace Smartfox.Networking.Components.UI
         /// flushes the pending queue as a side effect, so queued tasks open before the caller's own
         /// push.
         /// </summary>
-        private bool CheckBlocking(Type t)
+        private bool CheckBlocking(Type requestedType)
         {
             var hitSpecialPanel = false;
 
@@ -241,7 +241,7 @@ namespace Smartfox.Networking.Components.UI
                     // A Speech panel open while another Speech panel is requested does not block
                     // the new one. It still keeps the queue from being released below, because it
                     // is still on screen.
-                    if (t == activePanel && activePanel == typeof(Panel_Speech))
+                    if (requestedType == activePanel && activePanel == typeof(Panel_Speech))
                     {
                         hitSpecialPanel = true; //It's just about to close
                         continue;
