@@ -25,7 +25,7 @@ public class State_Store_Popup : GameState
 
 	public State_Store_Popup()
 	{
-		base.Id = "State_Store_Popup";
+		base.Id = IdKey;
 	}
 
 	public override void AttachData(object obj)

@@ -67,7 +67,7 @@ public class State_Subscription : GameStateWithStateMachine
 
 	public State_Subscription()
 	{
-		base.Id = "State_Subscription";
+		base.Id = IdKey;
 	}
 
 	public override void AttachData(object obj)

@@ -51,7 +51,7 @@ public class State_TravelOpen : State_TravelBase
     this.m_PublicApartmentPath = extraData;
   }
 
-  public State_TravelOpen() => this.Id = "State_TravelOpen";
+  public State_TravelOpen() => this.Id = IdKey;
 
   protected override void OnEnter()
   {
@@ -220,9 +220,9 @@ public class State_TravelOpen : State_TravelBase
   {
     // The challenge is granted only for a join from the Top 20 list sorted by Rating; the 18+ list
     // does not count.
-    if (this.m_CurrentCategory != State_TravelOpen.CategoryType.Top20 || this.m_CurrentFilter != State_TravelOpen.FilterType.Rating || Brivator.Hub.IsChallengeComplete("Life_CreamOfTheCrop"))
+    if (this.m_CurrentCategory != State_TravelOpen.CategoryType.Top20 || this.m_CurrentFilter != State_TravelOpen.FilterType.Rating || Brivator.Hub.IsChallengeComplete(AchievementKey))
       return;
-    Brivator.Hub.CompleteChallenge("Life_CreamOfTheCrop", false);
+    Brivator.Hub.CompleteChallenge(AchievementKey, false);
   }
 
   private void OnFeaturedPressed()

@@ -38,7 +38,7 @@ namespace Valmetix
                 return;
             }
 
-            request.SetHeader("X-Norravik-ClientPlatform", Brivator.HostPlatform.GetPlatform().ToString());
+            request.SetHeader(PlatformHeader, Brivator.HostPlatform.GetPlatform().ToString());
 
             string token = WebServices.Session?.JWTSessionToken;
             if (string.IsNullOrEmpty(token))
@@ -46,7 +46,7 @@ namespace Valmetix
                 return;
             }
 
-            request.SetHeader("X-Norravik-JWTSession", token);
+            request.SetHeader(SessionHeader, token);
 
             // Remove the session header whenever a redirect target leaves the private
             // origin, so a cross-origin redirect target never receives the token.

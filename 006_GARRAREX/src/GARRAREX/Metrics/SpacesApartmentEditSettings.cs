@@ -29,7 +29,7 @@ namespace GARRAREX.Metrics
 		}
 
 		public SpacesApartmentEditSettings(global::Apartment apartment)
-			: base("spaces_apartment_edit_settings") {
+			: base(METRIC_EVENT_NAME) {
 			SetAreaDetails(apartment);
 		}
 	}

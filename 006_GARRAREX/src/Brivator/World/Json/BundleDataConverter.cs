@@ -160,32 +160,32 @@ namespace Brivator.World.Json
             var data = (BundleData)value;
             writer.WriteStartObject();
 
-            writer.WritePropertyName("RoomData");
+            writer.WritePropertyName(JsonNames.roomData);
             writer.WriteStartObject();
 
-            writer.WritePropertyName("Path");
+            writer.WritePropertyName(JsonNames.path);
             writer.WriteValue(data.path);
 
-            writer.WritePropertyName("m_AllowDynamicShaderReplacement");
+            writer.WritePropertyName(JsonNames.allowDynamicShaderReplacement);
             writer.WriteValue(data.allowDynamicShaderReplacement);
 
-            writer.WritePropertyName("m_DateVersion");
+            writer.WritePropertyName(JsonNames.dateVersion);
             writer.WriteValue(data.dateVersion);
 
-            writer.WritePropertyName("m_MajorVersion");
+            writer.WritePropertyName(JsonNames.majorVersion);
             writer.WriteValue(data.majorVersion);
 
-            writer.WritePropertyName("m_MinorVersion");
+            writer.WritePropertyName(JsonNames.minorVersion);
             writer.WriteValue(data.minorVersion);
 
-            writer.WritePropertyName("m_Paths");
+            writer.WritePropertyName(JsonNames.pathfindingData);
             // The reader only accepts this value as a JSON array, which it reads as shorts and
             // narrows back to bytes.
             serializer.Serialize(writer, data.pathfindingData == null ? null : Array.ConvertAll(data.pathfindingData, b => (short)b), typeof(short[]));
 
             writer.WriteEndObject();
 
-            writer.WritePropertyName("RoomNode");
+            writer.WritePropertyName(JsonNames.roomNodes);
             // A null roomNodes is written as JSON null, which the reader ignores because it only
             // acts on StartArray under this name.
             serializer.Serialize(writer, data.roomNodes);

@@ -140,31 +140,31 @@ namespace Brivator.World.Json
             var data = (LightingData)value;
             writer.WriteStartObject();
 
-            writer.WritePropertyName("Fog");
+            writer.WritePropertyName(JsonNames.fog);
             writer.WriteValue(data.fog);
 
-            writer.WritePropertyName("FogColor");
+            writer.WritePropertyName(JsonNames.fogColor);
             GARRAREXColorConverter.WriteColorStringRGBA(writer, data.fogColor);
 
-            writer.WritePropertyName("FogMode");
+            writer.WritePropertyName(JsonNames.fogMode);
             writer.WriteValue(data.fogMode);
 
-            writer.WritePropertyName("FogDensity");
+            writer.WritePropertyName(JsonNames.fogDensity);
             writer.WriteValue(data.fogDensity);
 
-            writer.WritePropertyName("FogSart");
+            writer.WritePropertyName(JsonNames.fogStart);
             writer.WriteValue(data.fogStartDistance);
 
-            writer.WritePropertyName("FogEnd");
+            writer.WritePropertyName(JsonNames.fogEnd);
             writer.WriteValue(data.fogEndDistance);
 
-            writer.WritePropertyName("AmbientLight");
+            writer.WritePropertyName(JsonNames.ambientLight);
             GARRAREXColorConverter.WriteColorStringRGBA(writer, data.ambientLight);
 
-            writer.WritePropertyName("LightmapCount");
+            writer.WritePropertyName(JsonNames.lightmapCount);
             writer.WriteValue(data.lightmapCount);
 
-            writer.WritePropertyName("GI_BakedLightmapData");
+            writer.WritePropertyName(JsonNames.giBakedLightmapData);
             // A null array is written as JSON null, which the reader skips, leaving the field
             // unchanged.
             serializer.Serialize(writer, data.giBakedLightmapData);

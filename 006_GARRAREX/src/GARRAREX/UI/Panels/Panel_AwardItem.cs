@@ -1350,29 +1350,24 @@ namespace GARRAREX.UI.Panels
 
         private void AnimateTitle()
         {
-            const float delay = 0.8f;
-            
             // Fade in title text
-            Sequence titleSequence = DOTween.Sequence().SetDelay(delay);
+            Sequence titleSequence = DOTween.Sequence().SetDelay(TitleTextFadeDelay);
             titleSequence.Append(m_TitleText.DOFade(1.0f, TitleTextFadeDuration).SetEase(TitleTextFadeEaseType));
         }
         
         private void AnimateText()
         {
-            const float delay = 0.8f;
-            float startDelay = 3f;
-            
             AnimateTitle();
             
             // Fade in message text (Shop Message is set by RewardShopItemUI)
-            Sequence messageSequence = DOTween.Sequence().SetDelay(delay);
+            Sequence messageSequence = DOTween.Sequence().SetDelay(TitleTextFadeDelay);
             // The message and title fade in together at 0.8s, and the continue prompt follows at
             // 3s.
             messageSequence.Append(m_MessageText.DOFade(1.0f, TitleTextFadeDuration).SetEase(TitleTextFadeEaseType));
             
             // Fade in continue text
             
-            AnimateButtonText(startDelay);
+            AnimateButtonText(ContinueTextFadeDelay);
         }
 
         private void AnimateButtonText(float initialDelay)

@@ -387,7 +387,7 @@ namespace GARRAREX.UI.Panels
 		{
 			if (m_InstantiatedItems == null)
 			{
-				m_InstantiatedItems = new List<MiniGameTutorialCardUI>(3);
+				m_InstantiatedItems = new List<MiniGameTutorialCardUI>(MaxVisibleCards);
 			}
 			
 			Color cardTitleColor = UIUtils.GetColourFromHTML(m_DefaultCardTitleColour, m_Settings.TutorialCardTitleTextColour);

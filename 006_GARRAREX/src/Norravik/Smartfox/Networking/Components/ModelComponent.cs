@@ -282,7 +282,7 @@ namespace Norravik.Smartfox.Networking.Components
 			}
 		}
 
-		[NetActionProcessor("model_animation")]
+		[NetActionProcessor(ACTION_ANIMATION)]
 		private IEnumerator ActionAnimation(ExecutionContext context, LifeAction lAction)
 		{
 			if (m_Animation == null || !lAction.m_Params.GetValidEntry("name", out string animationName))
@@ -388,7 +388,7 @@ namespace Norravik.Smartfox.Networking.Components
 			}
 		}
 
-		[NetActionProcessor("model_animation_stop")]
+		[NetActionProcessor(ACTION_ANIMATION_STOP)]
 		private IEnumerator ActionAnimationStop(ExecutionContext context, LifeAction action)
 		{
 			if (!(m_Animation == null))
@@ -400,14 +400,14 @@ namespace Norravik.Smartfox.Networking.Components
 			yield break;
 		}
 
-		[NetActionProcessor("model_animation_reset")]
+		[NetActionProcessor(ACTION_ANIMATION_RESET)]
 		private IEnumerator ActionAnimationReset(ExecutionContext context, LifeAction action)
 		{
 			ResetAnimation();
 			yield break;
 		}
 
-		[NetActionProcessor("model_set_visible")]
+		[NetActionProcessor(ACTION_SET_VISIBLE)]
 		private IEnumerator ActionSetVisible(ExecutionContext context, LifeAction lAction)
 		{
 			return ModelSetVisible(context, lAction.m_Params, m_MeshGo, Vector3.one, _visualEffects, ACTION_SET_VISIBLE).ToCoroutine();
@@ -472,13 +472,13 @@ namespace Norravik.Smartfox.Networking.Components
 			}
 		}
 
-		[NetActionProcessor("model_attach_ready")]
+		[NetActionProcessor(ACTION_ATTACH_READY)]
 		private IEnumerator ActionAttachReady(ExecutionContext context, LifeAction action)
 		{
 			yield break;
 		}
 
-		[NetActionProcessor("model_play_particle")]
+		[NetActionProcessor(ACTION_PLAY_PARTICLE)]
 		private IEnumerator ActionPlayParticle(ExecutionContext context, LifeAction lAction)
 		{
 			if (m_MeshGo == null)
