@@ -56,18 +56,18 @@ public class DanceItemPickerPreview : MonoBehaviour
 		m_AnimationItem = item.AnimationParams.AnimationItems[0];
 		// The old model is destroyed so that PlayPreview below builds a fresh one for the new
 		// item.
-		if ((Object)m_WhoAvakin != (Object)null)
+		if (m_WhoAvakin != null)
 		{
 			Object.Destroy(m_WhoAvakin);
 			m_WhoAvakin = null;
 		}
 		m_TxtLabel.text = item.Name;
-		bool flag = GARRAREX.Services.User.IsItemOwned(item);
+		bool owned = GARRAREX.Services.User.IsItemOwned(item);
 		// The cost widget is shown only for unowned items with a sale price above zero. If the
 		// item's level is above the player's level, a lock is shown instead of the price.
-		if (!flag && item.SaleCost > 0)
+		if (!owned && item.SaleCost > 0)
 		{
-			((Component)m_GARRAREXCost).gameObject.SetActive(true);
+			m_GARRAREXCost.gameObject.SetActive(true);
 			if (item.Level > GARRAREX.Services.XPManager.Level)
 			{
 				m_GARRAREXCost.InitialiseLock(item, false);
@@ -79,9 +79,9 @@ public class DanceItemPickerPreview : MonoBehaviour
 		}
 		else
 		{
-			((Component)m_GARRAREXCost).gameObject.SetActive(false);
+			m_GARRAREXCost.gameObject.SetActive(false);
 		}
-		((Component)m_ImgFavorite).gameObject.SetActive(flag && DanceRoutineUserSettings.Instance.IsFavourite(item.ID));
+		m_ImgFavorite.gameObject.SetActive(owned && DanceRoutineUserSettings.Instance.IsFavourite(item.ID));
 		PlayPreview();
 	}
 
@@ -91,14 +91,14 @@ public class DanceItemPickerPreview : MonoBehaviour
 		// The arrow's world y is converted into this panel's local space and kept 32 units inside
 		// its top and bottom edges. For example, with yMin -200 and yMax 200 the arrow stays
 		// between -168 and 168.
-		float num = m_CachedTrans.InverseTransformPoint(new Vector3(0f, arrowY)).y;
-		num = Mathf.Clamp(num, m_CachedTrans.rect.yMin + 32f, m_CachedTrans.rect.yMax - 32f);
-		m_ArrowTrans.anchoredPosition = new Vector2(0f, num);
+		float arrowLocalY = m_CachedTrans.InverseTransformPoint(new Vector3(0f, arrowY)).y;
+		arrowLocalY = Mathf.Clamp(arrowLocalY, m_CachedTrans.rect.yMin + 32f, m_CachedTrans.rect.yMax - 32f);
+		m_ArrowTrans.anchoredPosition = new Vector2(0f, arrowLocalY);
 	}
 
 	private void PlayPreview()
 	{
-		if ((Object)m_WhoAvakin == (Object)null)
+		if (m_WhoAvakin == null)
 		{
 			InitWhoAvakin();
 		}
@@ -107,7 +107,7 @@ public class DanceItemPickerPreview : MonoBehaviour
 
 	public void StopPreview()
 	{
-		if ((Object)m_WhoAvakin != (Object)null)
+		if (m_WhoAvakin != null)
 		{
 			Object.Destroy(m_WhoAvakin);
 			m_WhoAvakin = null;
@@ -116,7 +116,7 @@ public class DanceItemPickerPreview : MonoBehaviour
 
 	private void InitWhoAvakin()
 	{
-		if ((Object)m_WhoAvakin == (Object)null)
+		if (m_WhoAvakin == null)
 		{
 			m_WhoAvakin = Brivator.Avakin.CreateWho("ShopWho", QualityOptions.FrontEndAvakinSettings);
 		}
@@ -130,6 +130,6 @@ public class DanceItemPickerPreview : MonoBehaviour
 		// Reading .material gives this renderer its own material instance, so tinting it black
 		// does not affect other avatars.
 		m_WhoAvakin.GetComponentInChildren<SkinnedMeshRenderer>().material.color = Color.black;
-		m_WhoAvakin.SetParentObject(((Component)m_WhoParent).gameObject);
+		m_WhoAvakin.SetParentObject(m_WhoParent.gameObject);
 	}
 }

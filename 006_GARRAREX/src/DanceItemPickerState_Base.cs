@@ -106,12 +106,12 @@ public abstract class DanceItemPickerState_Base : State
 					AnimationState animationState = enumerator.Current as AnimationState;
 					if (animationState != null && animationState.name.Contains(item.BundleName))
 					{
-						// The flag is true when the state's speed is zero (paused), so the
+						// paused is true when the state's speed is zero, so the
 						// animation resumes. The event receives the opposite value. The early
 						// return skips metrics and daily tasks.
-						bool flag = !(animationState.speed > 0f);
-						GARRAREX.Services.LifeClient.LiveAvatar.Avakin.ToggleAnimationPlaying(flag);
-						m_DataHolder.m_StateData.m_OnTogglePlayPauseEvent.AttemptInvoke(item, !flag);
+						bool paused = !(animationState.speed > 0f);
+						GARRAREX.Services.LifeClient.LiveAvatar.Avakin.ToggleAnimationPlaying(paused);
+						m_DataHolder.m_StateData.m_OnTogglePlayPauseEvent.AttemptInvoke(item, !paused);
 						return;
 					}
 				}

@@ -65,15 +65,15 @@ public class DanceItemPickerState_Filter : DanceItemPickerState_Base
 
 		public int GetSelectedCount()
 		{
-			int num = 0;
+			int selectedCount = 0;
 			for (int i = 0; i < m_Tags.Count; i++)
 			{
 				if (m_Tags[i].m_Selected)
 				{
-					num++;
+					selectedCount++;
 				}
 			}
-			return num;
+			return selectedCount;
 		}
 
 		public void ResetCount()
@@ -118,12 +118,12 @@ public class DanceItemPickerState_Filter : DanceItemPickerState_Base
 		private static int SortTags(TagData a, TagData b)
 		{
 			// Tags with more owned items come first, and ties are ordered by name.
-			int num = b.m_OwnedCount.CompareTo(a.m_OwnedCount);
-			if (num == 0)
+			int order = b.m_OwnedCount.CompareTo(a.m_OwnedCount);
+			if (order == 0)
 			{
-				num = a.m_Title.CompareTo(b.m_Title);
+				order = a.m_Title.CompareTo(b.m_Title);
 			}
-			return num;
+			return order;
 		}
 	}
 
@@ -135,7 +135,7 @@ public class DanceItemPickerState_Filter : DanceItemPickerState_Base
 
 	protected override void OnEnter()
 	{
-		DanceItemPickerDataHolder.SendMetrics(DanceItemPickerDataHolder.eMetricEvent.State_Enter, "filter_select", m_DataHolder.GetLastRoute().Id);
+		DanceItemPickerDataHolder.SendMetrics(DanceItemPickerDataHolder.eMetricEvent.State_Enter, SCOPE_KEY, m_DataHolder.GetLastRoute().Id);
 		Dictionary<string, object> currentFilters = m_DataHolder.GetCurrentFilters();
 		if (currentFilters != null)
 		{
@@ -144,26 +144,26 @@ public class DanceItemPickerState_Filter : DanceItemPickerState_Base
 			{
 				// Only string-array filters become folders. Tag names missing from the tag map are
 				// dropped, and a folder with no known tags is left out.
-				string[] array = item.Value as string[];
-				if (array == null)
+				string[] tagNames = item.Value as string[];
+				if (tagNames == null)
 				{
 					continue;
 				}
-				List<TagData> list = new List<TagData>(array.Length);
-				for (int i = 0; i < array.Length; i++)
+				List<TagData> tags = new List<TagData>(tagNames.Length);
+				for (int i = 0; i < tagNames.Length; i++)
 				{
-					int num = tagMap.IndexOf(array[i]);
-					if (num > -1)
+					int tagIndex = tagMap.IndexOf(tagNames[i]);
+					if (tagIndex > -1)
 					{
-						string tagLocalisation = m_DataHolder.GetTagLocalisation(num);
-						list.Add(new TagData(num, tagLocalisation));
+						string tagLocalisation = m_DataHolder.GetTagLocalisation(tagIndex);
+						tags.Add(new TagData(tagIndex, tagLocalisation));
 					}
 				}
 				// The counts are still zero here, so this ordering is effectively by tag name.
-				list.Sort((TagData a, TagData tagData2) => a.Title.CompareTo(tagData2.Title));
-				if (list.Count > 0)
+				tags.Sort((TagData a, TagData b) => a.Title.CompareTo(b.Title));
+				if (tags.Count > 0)
 				{
-					m_Folders.Add(new FilterFolder(m_DataHolder.GetTagLocalisation(item.Key), list));
+					m_Folders.Add(new FilterFolder(m_DataHolder.GetTagLocalisation(item.Key), tags));
 				}
 			}
 		}
@@ -275,16 +275,16 @@ public class DanceItemPickerState_Filter : DanceItemPickerState_Base
 
 	private void RefreshSelectedCount()
 	{
-		int num = 0;
+		int selectedCount = 0;
 		for (int i = 0; i < m_Folders.Count; i++)
 		{
-			num += m_Folders[i].GetSelectedCount();
+			selectedCount += m_Folders[i].GetSelectedCount();
 		}
 		// The View button appears only once at least one tag is selected; otherwise the hint text
 		// is shown.
-		m_View.ShowTopButton(num > 0);
-		m_View.ShowTopText(num < 1);
-		m_View.SetFilterCount(num);
+		m_View.ShowTopButton(selectedCount > 0);
+		m_View.ShowTopText(selectedCount < 1);
+		m_View.SetFilterCount(selectedCount);
 	}
 
 	private void OnFolderClickEvent(int folderIdx)
@@ -316,7 +316,7 @@ public class DanceItemPickerState_Filter : DanceItemPickerState_Base
 	{
 		// Selected indices are gathered in folder order. A tag present in two folders can appear
 		// twice.
-		List<int> list = new List<int>();
+		List<int> selectedTagIndices = new List<int>();
 		for (int i = 0; i < m_Folders.Count; i++)
 		{
 			FilterFolder folder = m_Folders[i];
@@ -325,11 +325,11 @@ public class DanceItemPickerState_Filter : DanceItemPickerState_Base
 				TagData tagData = folder.Tags[j];
 				if (tagData.m_Selected)
 				{
-					list.Add(tagData.m_Index);
+					selectedTagIndices.Add(tagData.m_Index);
 				}
 			}
 		}
-		DanceItemPickerState_FilterResult.FilterData enterData = new DanceItemPickerState_FilterResult.FilterData(m_DataHolder, list);
+		DanceItemPickerState_FilterResult.FilterData enterData = new DanceItemPickerState_FilterResult.FilterData(m_DataHolder, selectedTagIndices);
 		base.m_OwningManager.Push<DanceItemPickerState_FilterResult>(enterData);
 	}
 

@@ -279,9 +279,7 @@ public class LiveDrawerView_DanceItemPicker : LiveDrawerView
         // This is the distance of the cell's leading edge from the current scroll position, and it
         // is negative once the cell is scrolled past. ScrollerJumpToData takes this value back, so
         // a GetOffset then ScrollerJumpToData pair restores where the cell sat on screen.
-        float offset = cellViewPos - m_Scroller.EnhancedScrollerComponent.ScrollPosition;
-
-        return offset;
+        return cellViewPos - m_Scroller.EnhancedScrollerComponent.ScrollPosition;
     }
 
     public void AddCellInformation( List<iEnhancedScrollerCellInformation> information )
