@@ -218,19 +218,19 @@ public class Panel_ShopBillboard : Panel
 
     public void SetPrice(ShopItem item)
     {
-        ((Component)m_GARRAREXCost).gameObject.SetActive(true);
+        m_GARRAREXCost.gameObject.SetActive(true);
         m_GARRAREXCost.Initialise(item, true);
     }
 
     public void HidePrice()
     {
-        ((Component)m_GARRAREXCost).gameObject.SetActive(false);
+        m_GARRAREXCost.gameObject.SetActive(false);
     }
     
     public void HideDisplayTags()
     {
-        ((Component)m_TagImg).gameObject.SetActive(false);
-        ((Component)m_TagTxt).gameObject.SetActive(false);
+        m_TagImg.gameObject.SetActive(false);
+        m_TagTxt.gameObject.SetActive(false);
         
         if (m_subscriptionFlagRoot != null)
         {
@@ -275,8 +275,8 @@ public class Panel_ShopBillboard : Panel
         bool visibleTag = onSale || isNew || isTimeLimited || isClassic;
 
         ((Graphic)m_GARRAREXCost.Text).color = Color.white;
-        ((Component)m_TagImg).gameObject.SetActive(visibleTag);
-        ((Component)m_TagTxt).gameObject.SetActive(visibleTag);
+        m_TagImg.gameObject.SetActive(visibleTag);
+        m_TagTxt.gameObject.SetActive(visibleTag);
 
         if (onSale)
         {
@@ -307,24 +307,24 @@ public class Panel_ShopBillboard : Panel
 
     public void SetMainImageActive(bool state)
     {
-        ((Component)m_ImgMain).gameObject.SetActive(state);
+        m_ImgMain.gameObject.SetActive(state);
     }
 
     public void SetGalleryImagesActive(bool state)
     {
-        ((Component)m_TxtViewItems).gameObject.SetActive(state);
+        m_TxtViewItems.gameObject.SetActive(state);
         m_GalleryHolder.SetActive(state);
     }
 
     public void SetHorizontalScrollerActive(bool state)
     {
-        ((Component)m_TxtViewItems).gameObject.SetActive(state);
-        ((Component)m_HorizontalScroller).gameObject.SetActive(state);
+        m_TxtViewItems.gameObject.SetActive(state);
+        m_HorizontalScroller.gameObject.SetActive(state);
     }
 
     public void SetVerticalScrollerActive(bool state)
     {
-        ((Component)m_VerticalScroller).gameObject.SetActive(state);
+        m_VerticalScroller.gameObject.SetActive(state);
     }
 
     public void SetBtnPurchaseInteractable(bool interactable)
@@ -340,7 +340,7 @@ public class Panel_ShopBillboard : Panel
 
     public void SetBtnGiftActive(bool active)
     {
-        ((Component)m_BtnGift).gameObject.SetActive(active);
+        m_BtnGift.gameObject.SetActive(active);
     }
 
     public void SetBtnGiftInteractable(bool interactable)
@@ -361,7 +361,7 @@ public class Panel_ShopBillboard : Panel
 
     public void SetBtnToggleViewActive(bool active)
     {
-        ((Component)m_BtnToggleView).gameObject.SetActive(active);
+        m_BtnToggleView.gameObject.SetActive(active);
     }
 
     public void ShowEnterApartmentPreview(bool owned)
@@ -451,7 +451,7 @@ public class Panel_ShopBillboard : Panel
 
     public void SetOwned(bool state)
     {
-        ((Component)m_ImgOwned).gameObject.SetActive(state);
+        m_ImgOwned.gameObject.SetActive(state);
         m_ImgOwnedIcon.SetActive(state);
     }
 
@@ -467,12 +467,12 @@ public class Panel_ShopBillboard : Panel
 
     public void SetShare(bool active)
     {
-        ((Component)m_ButtonShare).gameObject.SetActive(active);
+        m_ButtonShare.gameObject.SetActive(active);
     }
 
     public void SetWishList(bool state, bool favourite, bool pressed = false)
     {
-        ((Component)m_BtnWishlist).gameObject.SetActive(state);
+        m_BtnWishlist.gameObject.SetActive(state);
 
         m_ImgWishList.overrideSprite = favourite ? WishListManager.Icon : null;
         m_ImgWishList.Color = favourite ? WishListManager.IconColour : Color.white;
@@ -843,7 +843,7 @@ public class Panel_ShopFrontend : Panel_ShopFrontendBase
 
         try
         {
-            ((Component)cell.CellButton).gameObject.AddComponent<TutorialTag>().SetTag(data.ID);
+            cell.CellButton.gameObject.AddComponent<TutorialTag>().SetTag(data.ID);
         }
         catch (Exception exception)
         {

@@ -33,7 +33,7 @@ namespace DebugDraw
             // ZTest Always draws lines on top of scene geometry.
             s_material.SetInt("_ZTest", (int)CompareFunction.Always);
             // ZWrite 0 keeps lines from occluding anything drawn after them.
-            s_material.SetInt("_ZWrite", (int)0);
+            s_material.SetInt("_ZWrite", 0);
             return s_material;
         }
         /// <summary>

@@ -37,7 +37,7 @@ namespace GARRAREX.UI.Panels
       if (!(element is LeaderboardStarPowerElement))
         return;
       (element as LeaderboardStarPowerElement).Initialise(this.m_Leaderboard.GetEntry(index), new Action(this.OnSelectUserEntry));
-      ((Component) element).gameObject.SetActive(true);
+      element.gameObject.SetActive(true);
     }
 
     public void OnBackClicked()

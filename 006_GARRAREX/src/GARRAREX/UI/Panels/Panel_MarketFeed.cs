@@ -91,7 +91,7 @@ namespace GARRAREX.UI.Panels
 	            {
 		            for(int i =0 ; i < data.Count; i++)
 		            {
-			            prefabList.Add((int)1);
+			            prefabList.Add(1);
 		            }
 		            
 		            return prefabList;
