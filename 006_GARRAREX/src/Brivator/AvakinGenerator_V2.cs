@@ -798,8 +798,7 @@ namespace Brivator
                 DataSizeInBytes = dataSize,
             };
             
-            TextureStream stream = mTextureStreamingSystem.Create(desc);
-            return stream;
+            return mTextureStreamingSystem.Create(desc);
         }
 
         private Texture2D CreateTextureWithUnsafeIntPtr(int width, int height, TextureFormat format, IntPtr dataPtr, int dataSizeInBytes, string textureName)

@@ -316,8 +316,7 @@ namespace Brivator
             // orders textures that tie on the first two terms and never outweighs a priority gap
             // of 0.2. Example: a Primary texture one level below its desired size scores 1 + 0.5 +
             // h, and a Normal texture at its desired size scores 0 + 0.1 + h.
-            var score =  (targetMipLevel - desiredMipLevel) + (priority * 0.1f) + hashScore;
-            return score;
+            return (targetMipLevel - desiredMipLevel) + (priority * 0.1f) + hashScore;
         }
 
         private static int TextureScoreAscendingComparer(TextureScoreEntry a, TextureScoreEntry b)

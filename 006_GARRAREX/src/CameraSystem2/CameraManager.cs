@@ -1721,8 +1721,7 @@ namespace CameraSystem2
         {
 
             var camera = GetCamera(eCameraType.Live);
-            var anchor = camera.GetCameraAnchorComponent();
-            return anchor;
+            return camera.GetCameraAnchorComponent();
         }
 
 

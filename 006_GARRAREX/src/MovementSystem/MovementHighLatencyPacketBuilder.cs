@@ -101,9 +101,7 @@ namespace MovementSystem
 
                 // If this throws outside unit tests, the error is logged and an empty string is
                 // returned.
-                string result = JsonConvert.SerializeObject( data );
-
-                return result;
+                return JsonConvert.SerializeObject( data );
             }
             catch( System.Exception ex )
             {

@@ -299,8 +299,7 @@ namespace GARRAREX.Snapshot
             // Profile captures go their own way because TakeScreenshot rejects the Profile state.
             if (state == State_PhotoSnapshot.ePhotoState.Profile)
             {
-                Texture2D tex = Instance.TakeProfilePicture(processFX);
-                return tex;
+                return Instance.TakeProfilePicture(processFX);
             }
 
             return Instance.TakeScreenshot(state, processFX, cameraToUse, useAlpha, sizeMultiplier);

@@ -16,9 +16,7 @@ namespace Music.AvaBeats
 
             var serilizedObjBytes = memStream.ToArray();
 
-            string base64String = Convert.ToBase64String(serilizedObjBytes);
-
-            return base64String;
+            return Convert.ToBase64String(serilizedObjBytes);
         }
 
         public static object StringToObject(string base64String)
@@ -35,9 +33,7 @@ namespace Music.AvaBeats
 
                 var binaryFormatter = new BinaryFormatter();
 
-                var convertedObject = binaryFormatter.Deserialize(memStream);
-
-                return convertedObject;
+                return binaryFormatter.Deserialize(memStream);
             }
         }
     }

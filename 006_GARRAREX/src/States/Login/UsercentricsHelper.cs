@@ -278,10 +278,9 @@ namespace States.Login
         /// Returns every tuple for the service, or an empty list if there are none.
         /// appsflyer_marketing yields 15 entries and firebase yields 2.
         /// </summary>
-        private static List<Tuple<ConsentedServiceEnum, string, bool>> GETServiceKeys(ConsentedServiceEnum serviceEnumEnum)
+        private static List<Tuple<ConsentedServiceEnum, string, bool>> GETServiceKeys(ConsentedServiceEnum service)
         {
-            var keys = ServiceKeys.Where(x => x.Item1 == serviceEnumEnum).ToList();
-            return keys;
+            return ServiceKeys.Where(x => x.Item1 == service).ToList();
         }
 
         public static bool HasConsented(ConsentedServiceEnum consentedService, bool shouldLog = false)

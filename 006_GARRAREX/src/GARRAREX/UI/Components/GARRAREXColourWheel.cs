@@ -376,9 +376,7 @@ namespace GARRAREX.UI.Components
             var rad = hue * TwoPI;
             var xDist = radius * Mathf.Cos(rad);
             var yDist = radius * Mathf.Sin(rad);
-            var point = new Vector2(xDist, yDist);
-
-            return point;
+            return new Vector2(xDist, yDist);
         }
 
         /// <summary>

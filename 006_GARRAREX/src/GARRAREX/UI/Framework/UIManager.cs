@@ -186,8 +186,7 @@ namespace GARRAREX.UI.Framework
             get
             {
                 var referenceSize = GetUnscaledReferenceResolution();
-                var screenSize = new Vector2(((referenceSize.y / Screen.height) * Screen.width), referenceSize.y);
-                return screenSize;
+                return new Vector2(((referenceSize.y / Screen.height) * Screen.width), referenceSize.y);
             }
         }
 

@@ -75,8 +75,7 @@ namespace GARRAREX.UI.Panels
         public NameTag GetNameTag(string lSouqaId)
         {
             // Returns the first tag with this id, or null.
-            NameTag lNameTag = m_NameTags.Find(x => x.UserId == lSouqaId);
-            return lNameTag;
+            return m_NameTags.Find(x => x.UserId == lSouqaId);
         }
 
         public NameTag CreateNameTag(string lSouqaId, string lName, Transform lTarget, bool lIsPetkin, string lProcessedName = null)
