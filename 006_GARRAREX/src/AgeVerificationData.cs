@@ -338,7 +338,7 @@ public class AgeVerificationData
            // refreshed.
            case 409:
             {
-                // Duplicate Face LOG-11449
+                // Duplicate face
                 ProcessSuccessfulAgeVerification();
                 AccountStatus = eAccountStatus.overage;
                 ProcessStatus = eProcessStatus.success;
@@ -348,7 +348,7 @@ public class AgeVerificationData
             // Only Blocked and RetryAllowed change. ProcessStatus is kept, so the screen
             // GetCurrentStatus picks depends on it.
             case 412:
-                // No Face Publicly Visible LOG-11453   
+                // No face publicly visible
                 RetryAllowed       = false;
                 Blocked            = true;
                 return eStatus.NotStartedIDVerification;

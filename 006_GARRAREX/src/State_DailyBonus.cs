@@ -226,7 +226,7 @@ public class State_DailyBonus : GameState
                 Create<DailyBonusAdsVideoAvailable>().Send();
                 break;
             case Advert.eAdState.REWARD:
-                // GARRAREX-9779 - Obtain the Player's Balance again after they've received the reward from their Advert of their Daily Bonus. Want to automatically claim the reward that they earned from the Advert.
+                // Obtain the Player's Balance again after they've received the reward from their Advert of their Daily Bonus. Want to automatically claim the reward that they earned from the Advert.
                 GetAdvertRewardFromServer();
                 break;
             case Advert.eAdState.FINISHED:
@@ -268,7 +268,7 @@ public class State_DailyBonus : GameState
         }
         while (attemptNumber < 3 && /*IF the Coin Amount hasn't Changed*/Services.User.Currency.Coins == oldCoinAmount);
 
-        // GARRAREX-9779 Award the player their reward, whether or not they have been successfully granted the right Balance of Advert Coins from their Daily Bonus.
+        // Award the player their reward, whether or not they have been successfully granted the right Balance of Advert Coins from their Daily Bonus.
         m_PanelAwardItem.AwardAdvertReward();
     }
 
@@ -290,7 +290,7 @@ public class State_DailyBonus : GameState
                     {
                         BaseClaimData.RewardUI advertRewardUI = new BaseClaimData.RewardUI()
                         {
-                            // GARRAREX-9779 Changes to advert Reward UI Panel in Daily Bonus Screen to represent the advert Reward as being indentical to the rest of the Rewards.
+                            // The advert reward's panel on the Daily Bonus screen looks like the other rewards'.
                             // We want the Title to say "Advert Reward" now, as we need the button to show the 'Open Advert' CTA now to the player.
                             TitleText = GetText("Bonus_Advert_Reward_Title")
                         };
@@ -353,7 +353,7 @@ public class State_DailyBonus : GameState
     }
 
     /// <summary>
-    /// GARRAREX-9779 Show Advert Button is attached to Award Item Panel, play the advert on that type of a click.
+    /// The Show Advert button on the Award Item panel plays the advert.
     /// </summary>
     void DidPressShowAdButton()
     {
@@ -409,7 +409,7 @@ public class State_DailyBonus : GameState
     {
         DismissAwardItemPanel();
 
-        // GARRAREX-9475 Update the Daily Bonus Panel only if on the current Week.
+        // Update the Daily Bonus Panel only if on the current Week.
         if (m_Panel != null)
         {
             if(m_Index == m_Data.WeekIdx)

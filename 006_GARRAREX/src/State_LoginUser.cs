@@ -226,7 +226,7 @@ public class State_LoginUser : State_LoginBase
         // The login step runs at 84%. Both failure paths set 100%.
         State_Login.SetLoadingPercentage(84, "Attempt Login");
         
-        // CAL-4010 We realised that the timeout period for all steps within the Login flow was very aggressive and generic.
+        // We realised that the timeout period for all steps within the Login flow was very aggressive and generic.
         // we would easily timeout at 30s with very little feedback other than a single error
         // so we're allowing 2 steps to happen.
         // this was causing issues with things that genuinely took over 30s to complete,

@@ -62,18 +62,18 @@ public class State_PhotoMode : GameStateWithStateMachine {
         Services.UILiveHUD.DrawerController.PopAll();
         Services.UILiveHUD.DrawerController.ShowSideIcon = false;
         // The drawer is linked to the photo panel only when the homebrew mini-game panel is
-        // absent. Otherwise r stays null and no relationships are passed.
-        PanelRelationships r = null;
+        // absent. Otherwise relationships stays null and none are passed.
+        PanelRelationships relationships = null;
         {
             var drawerPanel = Services.UIManager.Get<Brivator.UI.Panels.Panel_LiveDrawer>();
-            var hbMiniGPanel = Services.UIManager.Get<Homebrew.Panels.Panel_HomebrewMiniGame>();//fix for MBC-18923
+            var hbMiniGPanel = Services.UIManager.Get<Homebrew.Panels.Panel_HomebrewMiniGame>();
             if (drawerPanel != null && hbMiniGPanel == null) {
-                r = new PanelRelationships();
-                r.AddReference(drawerPanel);
+                relationships = new PanelRelationships();
+                relationships.AddReference(drawerPanel);
             }
         }
 
-        m_Panel = Services.UIManager.Push<Panel_PhotoMode_Front>(r);
+        m_Panel = Services.UIManager.Push<Panel_PhotoMode_Front>(relationships);
         m_Panel.OnBackPressed = OnBackPressed;
         m_Panel.OnInfoPressed = OnInfoPressed;
         m_Panel.OnMoodPressed = OnMoodPressed;

@@ -120,7 +120,6 @@ namespace CameraSystem2
 					}
 					else 
 					{
-						// To sort JNY-1573
 						if( Mathf.Abs( DEFAULT_NECK_HEIGHT - m_targetNeckOffset.y ) < 0.5f )
 						{
 							// Standing heights strictly between 1.0 and 2.0 settle on 1.5. For

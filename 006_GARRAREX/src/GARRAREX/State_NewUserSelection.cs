@@ -114,7 +114,7 @@ namespace GARRAREX
             if (m_SelectedAvakin != null)
             {
                 // We get an asset load error here if we're returning from item picker. We are calling this function because
-                // we need to replay reaction animations. [SC-3512]
+                // we need to replay reaction animations.
                 m_Panel.ChangeUIModelToConfig(m_NewUserData.GetEditableAvakin.Controller.m_AvakinConfig, GetRandomAnimationForAvakin(m_SelectedAvakin));
             }
             
