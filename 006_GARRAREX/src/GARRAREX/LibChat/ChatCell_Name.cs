@@ -144,8 +144,8 @@ namespace GARRAREX.LibChat
 			{
 				if (m_Data.ChatMember.UserId.HasValue)
 				{
-					string str = m_Data.ChatMember.UserId.ToString();
-					Services.GameStateManager.Push<State_Profile>(str);
+					string userId = m_Data.ChatMember.UserId.ToString();
+					Services.GameStateManager.Push<State_Profile>(userId);
 				}
 			}
 		}

@@ -928,43 +928,43 @@ namespace GARRAREX.LibChat
                 // re-added; they only seed lastAt and lastUser, so grouping and day separators
                 // continue from what is already on screen. Every other message is new to this
                 // list.
-                List<Message> message = messages.Values.Select(x => x).Where(y =>
+                List<Message> orderedMessages = messages.Values.Select(x => x).Where(y =>
                         !m_displayedMessages.Contains(y.Tsn) || y.Tsn == lastDisplayedLowTsn || y.Tsn == lastDisplayedHighTsn).OrderBy(x => x.Tsn).ToList();
-                for (var index = 0; index < message.Count; index++)
+                for (var index = 0; index < orderedMessages.Count; index++)
                 {
                     //add possible new items,,edited items,,deleted items
-                    var message1 = message[index];
-                    if (ProcessMessage(message1))
+                    var message = orderedMessages[index];
+                    if (ProcessMessage(message))
                     {
-                        if (message1.Tsn == lastDisplayedHighTsn)
+                        if (message.Tsn == lastDisplayedHighTsn)
                         {
-                            if (message1.MessageType == MessageType.Post)
+                            if (message.MessageType == MessageType.Post)
                             {
-                                lastAt = message1.At;
-                                lastUser = Services.LibChatManager.ChatManager.GetOrCreateMember(message1.User);
+                                lastAt = message.At;
+                                lastUser = Services.LibChatManager.ChatManager.GetOrCreateMember(message.User);
                             }
                         }
-                        else if (message1.Tsn == lastDisplayedLowTsn)
+                        else if (message.Tsn == lastDisplayedLowTsn)
                         {
-                            var messageDay = ChatThreadManager.ConvertTimeStamp(message1.At);
-                            if (message1.At - lastAt > NanosecondSecond * Services.LibChatManager.ChatSettings.MessageGroupingTimeout)
+                            var messageDay = ChatThreadManager.ConvertTimeStamp(message.At);
+                            if (message.At - lastAt > NanosecondSecond * Services.LibChatManager.ChatSettings.MessageGroupingTimeout)
                             {
                                 var lastDay = ChatThreadManager.ConvertTimeStamp(lastAt);
                                 if (messageDay.Day != lastDay.Day && lastAt > 0)
                                 {
-                                    m_UIData.Add(new ChatCellNewDayData($"{DateId}{message1.Tsn}", message1.Tsn, messageDay));
+                                    m_UIData.Add(new ChatCellNewDayData($"{DateId}{message.Tsn}", message.Tsn, messageDay));
                                 }
                             }
                         }
                         else
                         {
-                            if (m_displayedMessages.Contains(message1.Tsn))
+                            if (m_displayedMessages.Contains(message.Tsn))
                             {
                                 LogService.LogError("Tried to display a message that should already be displayed..");
                                 continue;
                             }
-                            m_displayedMessages.Add(message1.Tsn);
-                            AddUIData(message1, ref lastUser, ref m_UIData, ref lastAt, textObj, openReactions, openMessageOptions);
+                            m_displayedMessages.Add(message.Tsn);
+                            AddUIData(message, ref lastUser, ref m_UIData, ref lastAt, textObj, openReactions, openMessageOptions);
                             messageUpdated = true;
                         }
                     }

@@ -39,18 +39,18 @@ namespace GARRAREX.LibChat
                     {
                         case 1:
                             
-                            if( jObject.TryGetValue( "Message", out var token1 ) )
+                            if( jObject.TryGetValue( "Message", out var messageToken ) )
                             {
-                                text = (string)token1;
+                                text = (string)messageToken;
 
                             }
                             text = LifeCompression.UnescapeUTF16(text);
                             break;
                         case 2:
                             
-                            if( jObject.TryGetValue( "text", out var token ) )
+                            if( jObject.TryGetValue( "text", out var textToken ) )
                             {
-                                text = (string)token;
+                                text = (string)textToken;
 
                             }
                             text = LifeCompression.UnescapeUTF16(text);
