@@ -178,16 +178,16 @@ public class Panel_Shop : Panel
         Vector2 sizeDelta = RTTxtHeader.sizeDelta;
         sizeDelta.x = width + 16f;
         RTTxtHeader.sizeDelta = sizeDelta;
-        float width2 = Mathf.Max(RTTxtHeader.anchoredPosition.x + RTTxtHeader.rect.width + 64f, 448f);
+        float headerWidth = Mathf.Max(RTTxtHeader.anchoredPosition.x + RTTxtHeader.rect.width + 64f, 448f);
         sizeDelta = RTHeader.sizeDelta;
         // The tab scroller's left edge follows the header width, so the tabs always start right
         // after the header.
-        if (width2 != sizeDelta.x)
+        if (headerWidth != sizeDelta.x)
         {
-            sizeDelta.x = width2;
+            sizeDelta.x = headerWidth;
             RTHeader.sizeDelta = sizeDelta;
             sizeDelta = RTTabScroller.offsetMin;
-            sizeDelta.x = width2;
+            sizeDelta.x = headerWidth;
             RTTabScroller.offsetMin = sizeDelta;
         }
     }

@@ -41,7 +41,7 @@ public class State_EditAvakinWardrobe : State
 
 	public State_EditAvakinWardrobe()
 	{
-		base.Id = "State_EditAvakinWardrobe";
+		base.Id = IdKey;
 	}
 
 	public override void AttachData(object obj)
@@ -122,13 +122,13 @@ public class State_EditAvakinWardrobe : State
 		}
 		// Only half the configured look limit is shown. For example, looks = 20 gives 10 cells,
 		// and saved looks past that count get no cell.
-		int num = value.looks / 2;
+		int cellCount = value.looks / 2;
 		if (m_CellData == null)
 		{
-			m_CellData = new List<WardrobeCellData>(num);
+			m_CellData = new List<WardrobeCellData>(cellCount);
 		}
 		m_CellData.Clear();
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < cellCount; i++)
 		{
 			if (i < looksForGender.Count)
 			{
@@ -194,17 +194,17 @@ public class State_EditAvakinWardrobe : State
 		}
 		if (m_CurrentConfig != null)
 		{
-			WardrobeCell cell = m_Panel.GetCell(m_CurrentConfig.Id);
-			if (cell != null)
+			WardrobeCell previousCell = m_Panel.GetCell(m_CurrentConfig.Id);
+			if (previousCell != null)
 			{
-				cell.ToggleSelected(isSelected: false);
+				previousCell.ToggleSelected(isSelected: false);
 			}
 		}
 		m_CurrentConfig = config;
-		WardrobeCell cell2 = m_Panel.GetCell(m_CurrentConfig.Id);
-		if (cell2 != null)
+		WardrobeCell selectedCell = m_Panel.GetCell(m_CurrentConfig.Id);
+		if (selectedCell != null)
 		{
-			cell2.ToggleSelected(isSelected: true);
+			selectedCell.ToggleSelected(isSelected: true);
 		}
 		OnConfigChanged();
 		m_Panel.SetSave(save: true);

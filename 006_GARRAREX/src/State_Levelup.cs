@@ -18,7 +18,7 @@ public class State_Levelup : GameState
 
 	public State_Levelup()
 	{
-		base.Id = "State_Levelup";
+		base.Id = IdKey;
 	}
 
 	protected override void OnEnter()
@@ -62,11 +62,11 @@ public class State_Levelup : GameState
 	{
 		// Badge tier is the level divided by ten, rounded down. For example, level 27 gives tier 2
 		// and level 9 gives tier 0.
-		int num = (int)Mathf.Floor((float)Services.XPManager.Level / 10f);
+		int badgeTier = (int)Mathf.Floor((float)Services.XPManager.Level / 10f);
 		List<BaseClaimData> list = new List<BaseClaimData>();
 		BaseClaimData.RewardUI baseDataUI = new BaseClaimData.RewardUI
 		{
-			ImageURL = Cysharp.Text.ZString.Format("cdn://content/thumbnails/virtual/badge/badge_default_new_{0}_256.webp", num),
+			ImageURL = Cysharp.Text.ZString.Format("cdn://content/thumbnails/virtual/badge/badge_default_new_{0}_256.webp", badgeTier),
 			BaseImageURL = "cdn://content/minigame_panels/badges/bagde_white.webp"
 		};
 		// The level entry is always first. Coins and gems are added only when positive, and the

@@ -1698,11 +1698,11 @@ public class State_Shop : State {
 
         if (data.HasSaleItems) {
             int higherPercentage = 0;
-            var items2 = child.Items;
-            if (items2 != null) {
+            var items = child.Items;
+            if (items != null) {
                 // Cast requires every child item to be a ShopItem. The 0 prepended to the sequence
                 // keeps the result from going below zero.
-                higherPercentage = items2.Cast<ShopItem>().Select(shopItem => shopItem.SalePercent).Prepend(higherPercentage).Max();
+                higherPercentage = items.Cast<ShopItem>().Select(shopItem => shopItem.SalePercent).Prepend(higherPercentage).Max();
             }
             
             data.HigherSaleDiscount = higherPercentage;

@@ -652,19 +652,19 @@ namespace CameraSystem2
 
 				float pitchYTarget = MovementSystem.Maths.Lerp3(MousePitchBaseSpeedMin, MousePitchBaseSpeed, MousePitchBaseSpeedMax, stiffnessMultiplierPan);
 
-				var delta2 = m_movementController.ProcessMouseDrag(dt, screenPosition, CameraBase.ScreenDelta);
+				var dragDelta = m_movementController.ProcessMouseDrag(dt, screenPosition, CameraBase.ScreenDelta);
 				
 				// With Valmetix.TouchCamera.On, the drag delta is scaled and replaces the accumulators
 				// without dt. Otherwise speed times delta times dt is added to them.
 				if (Valmetix.TouchCamera.On)
 				{
-					m_KeyboardRotDelta = delta2.x * Valmetix.TouchCamera.Scale;
-					m_KeyboardPitchDelta = delta2.y * Valmetix.TouchCamera.Scale;
+					m_KeyboardRotDelta = dragDelta.x * Valmetix.TouchCamera.Scale;
+					m_KeyboardPitchDelta = dragDelta.y * Valmetix.TouchCamera.Scale;
 				}
 				else
 				{
-					m_KeyboardRotDelta += yawYTarget * delta2.x * dt;
-					m_KeyboardPitchDelta += pitchYTarget * delta2.y * dt;
+					m_KeyboardRotDelta += yawYTarget * dragDelta.x * dt;
+					m_KeyboardPitchDelta += pitchYTarget * dragDelta.y * dt;
 				}
 			}
 		}

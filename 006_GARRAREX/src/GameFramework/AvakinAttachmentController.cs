@@ -689,12 +689,12 @@ namespace GameFramework
                 }
             }
 
-            bool outfitAdded2 = false;
+            bool regenerated = false;
             // One regeneration after all layers are pushed, instead of one per layer. The loop
             // below waits for its completion callback.
-            _avakinActionController.AvakinController.RegenerateNoWait(() => outfitAdded2 = true, _currentAttachmentData.OutfitParams.ApplyExclusions);
+            _avakinActionController.AvakinController.RegenerateNoWait(() => regenerated = true, _currentAttachmentData.OutfitParams.ApplyExclusions);
 
-            while (!outfitAdded2)
+            while (!regenerated)
             {
                 await UniTask.Yield();
             }

@@ -121,9 +121,9 @@ namespace GARRAREX.Snapshot
 
         static private void ShowPermissionWriteReasonPopup()
         {
-            string text = "PermissionWriteReason_NonScopedStorage";
+            string messageKey = "PermissionWriteReason_NonScopedStorage";
 
-            PopupController.ShowMessage(PopupDataFactory.eButtonType.Continue, string.Empty, Brivator.Localisation.GetText(text), RequestNativePermissions, null);
+            PopupController.ShowMessage(PopupDataFactory.eButtonType.Continue, string.Empty, Brivator.Localisation.GetText(messageKey), RequestNativePermissions, null);
         }
 
         static private void EditorSaveImageToDevice()
@@ -192,9 +192,9 @@ namespace GARRAREX.Snapshot
 
         static private void ShowPermissionWriteDoNotAskPopup()
         {
-            string text = "PermissionWriteDoNotAsk_NonScopedStorage";
+            string messageKey = "PermissionWriteDoNotAsk_NonScopedStorage";
 
-            PopupData popupData = PopupDataFactory.GetMessage(string.Empty, Brivator.Localisation.GetText(text), LocalisationKeys.Settings.Localise(), () =>
+            PopupData popupData = PopupDataFactory.GetMessage(string.Empty, Brivator.Localisation.GetText(messageKey), LocalisationKeys.Settings.Localise(), () =>
             {
                 // After returning from settings the permission is requested again, which pops this
                 // popup on Granted or loops back here on Denied.
@@ -247,9 +247,9 @@ namespace GARRAREX.Snapshot
 
         static private void ShowPermissionWriteDeniedPopup()
         {
-            string text = "PermissionWriteDenied_NonScopedStorage";
+            string messageKey = "PermissionWriteDenied_NonScopedStorage";
 
-            PopupController.ShowMessage(PopupDataFactory.eButtonType.CancelOK, string.Empty, Brivator.Localisation.GetText(text), RequestNativePermissions, ()=> 
+            PopupController.ShowMessage(PopupDataFactory.eButtonType.CancelOK, string.Empty, Brivator.Localisation.GetText(messageKey), RequestNativePermissions, ()=> 
             {
                 OnMediaSavedCallback(false, string.Empty);
             });

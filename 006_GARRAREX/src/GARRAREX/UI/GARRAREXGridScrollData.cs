@@ -319,23 +319,23 @@ namespace GARRAREX.UI
                     totalSize = size.height;
                 }
 
-                var size2 = totalSize;
+                var remainingSize = totalSize;
                 m_AdjustedCellCount = 0;
 
                 // The zero check stops an endless loop; at least one cell per row is kept.
-                while (cellSize != 0f && size2 > cellSize)
+                while (cellSize != 0f && remainingSize > cellSize)
                 {
                     m_AdjustedCellCount++;
-                    size2 -= cellSize;
+                    remainingSize -= cellSize;
                 }
 
                 if (m_AdjustedCellCount <= 0)
                     m_AdjustedCellCount = 1;
 
-                if (size2 > 5)
-                    size2 -= 5;
+                if (remainingSize > 5)
+                    remainingSize -= 5;
 
-                var spacing = size2 / (m_AdjustedCellCount + 1);
+                var spacing = remainingSize / (m_AdjustedCellCount + 1);
                 if (spacing < m_MinSpacing)
                     spacing = m_MinSpacing;
 
@@ -352,8 +352,8 @@ namespace GARRAREX.UI
                         totalCellSize = (m_AdjustedCellCount * cellSize) + (Spacing * (m_AdjustedCellCount + 1));
                     }
 
-                    size2 = totalSize - (cellSize * m_AdjustedCellCount);
-                    spacing = size2 / (m_AdjustedCellCount + 1);
+                    remainingSize = totalSize - (cellSize * m_AdjustedCellCount);
+                    spacing = remainingSize / (m_AdjustedCellCount + 1);
                     if (spacing < m_MinSpacing)
                         spacing = m_MinSpacing;
 

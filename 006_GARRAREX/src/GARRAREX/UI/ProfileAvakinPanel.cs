@@ -111,8 +111,8 @@ namespace GARRAREX.UI {
 		public void UpdateAnimation(ShopItem item) {
 			if (item != null) {
 				// Only the first animation item's bundle is played.
-				string text = item.AnimationParams.AnimationItems[0].BundleName;
-				m_Avakin.AvakinController.PlayAction(text, true, true);
+				string bundleName = item.AnimationParams.AnimationItems[0].BundleName;
+				m_Avakin.AvakinController.PlayAction(bundleName, true, true);
 			}
 			else {
 				m_Avakin.AvakinController.StopActionAnimation();

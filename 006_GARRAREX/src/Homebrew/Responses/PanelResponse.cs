@@ -89,20 +89,20 @@ namespace Homebrew.Responses
 
                     foreach (IPanelResponse r in responseList)
                     {
-                        ResponseResult r2 = r.Execute(payload, elementID, dataPathIndex);
-                        if (r2.NotifyServer)
+                        ResponseResult responseResult = r.Execute(payload, elementID, dataPathIndex);
+                        if (responseResult.NotifyServer)
                         {
                             result = true;
                         }
-                        if (r2.Error != null)
+                        if (responseResult.Error != null)
                         {
-                            error = r2.Error;
+                            error = responseResult.Error;
                             // The first error or Abort stops this list, and the checks below then
                             // stop the outer chain too. NotifyServer set by earlier responses is
                             // kept.
                             break;
                         }
-                        if (r2.Action == ResponseAction.Abort)
+                        if (responseResult.Action == ResponseAction.Abort)
                         {
                             responseAction = ResponseAction.Abort;
                             break;

@@ -96,7 +96,7 @@ namespace GARRAREX.UI.Framework
 			}
 
 			// Distance to the nearest blocking 3D or 2D object. MaxValue means nothing blocks.
-			float num = float.MaxValue;
+			float hitDistance = float.MaxValue;
 			Ray ray = new Ray();
 			
 			if (eventCamera != null)
@@ -117,7 +117,7 @@ namespace GARRAREX.UI.Framework
 				{
 					if (Physics.Raycast(ray, out RaycastHit hitInfo, maxDistance, m_BlockingMask))
 					{
-						num = hitInfo.distance;
+						hitDistance = hitInfo.distance;
 					}
 				}
 				
@@ -128,7 +128,7 @@ namespace GARRAREX.UI.Framework
 					{
 						// Physics2D reports a fraction of maxDistance. For example, a fraction of
 						// 0.25 with maxDistance 100 gives a distance of 25.
-						num = hit.fraction * maxDistance;
+						hitDistance = hit.fraction * maxDistance;
 					}
 				}
 			}
@@ -201,7 +201,7 @@ namespace GARRAREX.UI.Framework
 			for (int i = 0; i < m_RaycastResults.Count; i++)
 			{
 				GameObject gameObject = m_RaycastResults[i].gameObject;
-				bool flag = true;
+				bool appendGraphic = true;
 
 				float result;
 				if (ignoreReversedGraphics)
@@ -211,17 +211,17 @@ namespace GARRAREX.UI.Framework
 						// Without a camera, a graphic counts as reversed when it faces away from
 						// world forward.
 						Vector3 rhs = gameObject.transform.rotation * Vector3.forward;
-						flag = Vector3.Dot(Vector3.forward, rhs) > 0f;
+						appendGraphic = Vector3.Dot(Vector3.forward, rhs) > 0f;
 					}
 					else
 					{
 						Vector3 lhs = eventCamera.transform.rotation * Vector3.forward;
 						Vector3 rhs = gameObject.transform.rotation * Vector3.forward;
-						flag = (Vector3.Dot(lhs, rhs) > 0f);
+						appendGraphic = (Vector3.Dot(lhs, rhs) > 0f);
 					}
 				}
 				
-				if (!flag)
+				if (!appendGraphic)
 				{
 					continue;
 				}
@@ -244,7 +244,7 @@ namespace GARRAREX.UI.Framework
 				}
 				
 				// Only graphics nearer than the closest blocking object are reported.
-				if (result < num)
+				if (result < hitDistance)
 				{
 					var raycastResult = new RaycastResult
 					{

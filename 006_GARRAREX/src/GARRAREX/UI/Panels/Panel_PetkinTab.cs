@@ -281,12 +281,12 @@ namespace GARRAREX.UI.Panels
 				}
 				m_BtnInfoTweenLoop = true;
 				float y = m_RTBtnInfo.anchoredPosition.y;
-				float num = y + 64f;
+				float raisedY = y + 64f;
 				Sequence s = DOTween.Sequence();
 				m_BtnInfoSeq = s;
-				s.Append(m_RTBtnInfo.DOAnchorPosY(num, 0.25f).SetEase(Ease.OutCubic));
+				s.Append(m_RTBtnInfo.DOAnchorPosY(raisedY, 0.25f).SetEase(Ease.OutCubic));
 				s.Append(m_RTBtnInfo.DOAnchorPosY(y, 0.25f).SetEase(Ease.InCubic));
-				s.Append(m_RTBtnInfo.DOAnchorPosY(num, 0.25f).SetEase(Ease.OutCubic));
+				s.Append(m_RTBtnInfo.DOAnchorPosY(raisedY, 0.25f).SetEase(Ease.OutCubic));
 				s.Append(m_RTBtnInfo.DOAnchorPosY(y, 0.25f).SetEase(Ease.InCubic));
 				// Restart includes this delay by default, so every repeat pauses 1s first.
 				s.SetDelay(1f);

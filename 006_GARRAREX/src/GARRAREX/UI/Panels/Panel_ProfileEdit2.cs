@@ -228,14 +228,14 @@ namespace GARRAREX.UI.Panels
             // A null item hides the bar and removes the scroller's 256 bottom inset. A real item
             // raises the inset so the list clears the bar. ProfileBackground is told in both
             // cases.
-            bool flag = (item != null);
-            if (flag)
+            bool hasItem = (item != null);
+            if (hasItem)
             {
                 this.m_PurchaseBar.UpdateEquip(type);
                 this.m_PurchaseBar.Initialise(item, currentEquipped);
             }
-            this.m_PurchaseBar.gameObject.SetActive(flag);
-            this.m_ScrollerRect.SetBottom(flag ? 256 : 0);
+            this.m_PurchaseBar.gameObject.SetActive(hasItem);
+            this.m_ScrollerRect.SetBottom(hasItem ? 256 : 0);
             ProfileBackground.OnPurchaseBar(this.m_PurchaseBar, item, type);
         }
         public void SetCentralTitle(string text)
