@@ -126,17 +126,17 @@ public class State_Vendors : GameState
 
     private void SetRequiredConsents(bool accepted)
     {
-        foreach (Consent consent2 in Data.Consents.Values.Where((consent2) => consent2.required))
+        foreach (Consent consent in Data.Consents.Values.Where((consent) => consent.required))
         {
-            GDPRDataHandler.ConsentsAcceptedData[consent2.uuid] = accepted;
+            GDPRDataHandler.ConsentsAcceptedData[consent.uuid] = accepted;
         }
     }
     
     private void SetOptionalConsents(bool accepted)
     {
-        foreach (Consent consent2 in Data.Consents.Values.Where((consent2) => !consent2.required))
+        foreach (Consent consent in Data.Consents.Values.Where((consent) => !consent.required))
         {
-            GDPRDataHandler.ConsentsAcceptedData[consent2.uuid] = accepted;
+            GDPRDataHandler.ConsentsAcceptedData[consent.uuid] = accepted;
         }
     }
 

@@ -151,12 +151,12 @@ namespace GARRAREX.UI
 
         }
 
-        private void OnMainImageLoaded(bool success, WebPImage arg2)
+        private void OnMainImageLoaded(bool success, WebPImage image)
         {
             if ( success )
             {
                 m_ImgIcon.gameObject.SetActive(true);
-                m_ImgIcon.texture = arg2.Texture;                
+                m_ImgIcon.texture = image.Texture;                
             }
         }
 

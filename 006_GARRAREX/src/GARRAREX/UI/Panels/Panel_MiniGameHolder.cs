@@ -57,7 +57,7 @@ namespace GARRAREX.UI.Panels
 
         public Panel_UIScore Instantiate(Panel_UIScore.eScorePanelType type, string iconURL, int maxValue = -1, float timesecs = 0f, string name = "", Action cancelAction = null)
         {
-            GameObject go = (GameObject)Instantiate(m_scorePrefab, transform);
+            GameObject go = Instantiate(m_scorePrefab, transform);
             go.transform.localScale = Vector3.one;
             // Text panels, and the enum's default value, are placed first among siblings. Other
             // types follow in creation order.
