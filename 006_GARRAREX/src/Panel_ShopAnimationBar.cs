@@ -28,7 +28,7 @@ public class Panel_ShopAnimationBar : Panel
     public void Initialise(List<string> paths, GameObject obj, List<string> iconPaths, int startIndex)
     {
         // adjust alignment of animation panel for ipad
-        if ((float)Screen.width / (float)Screen.height < 1.4f)
+        if ((float)Screen.width / Screen.height < 1.4f)
             m_ParentPanel.anchoredPosition = new Vector2(-654f, m_ParentPanel.anchoredPosition.y);
         
         // With no object, the method returns early and the spinners and dividers keep their

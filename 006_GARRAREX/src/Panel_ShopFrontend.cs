@@ -172,7 +172,7 @@ public class Panel_ShopBillboard : Panel
         // For right-to-left languages the description is right-aligned.
         if (Localisation.IsRTLLanguage)
         {
-            ((TMP_Text)m_TxtDescription).alignment =
+            m_TxtDescription.alignment =
                 TMPro.TextAlignmentOptions.TopRight;
         }
     }
@@ -203,7 +203,7 @@ public class Panel_ShopBillboard : Panel
 
     public void SetDescription(string text)
     {
-        ((TMP_Text)m_TxtDescription).text = text;
+        m_TxtDescription.text = text;
 
         // The width is fixed and the height unbounded, so the measurement wraps at the real width
         // and returns the full text height.
@@ -274,29 +274,29 @@ public class Panel_ShopBillboard : Panel
 
         bool visibleTag = onSale || isNew || isTimeLimited || isClassic;
 
-        ((Graphic)m_GARRAREXCost.Text).color = Color.white;
+        m_GARRAREXCost.Text.color = Color.white;
         m_TagImg.gameObject.SetActive(visibleTag);
         m_TagTxt.gameObject.SetActive(visibleTag);
 
         if (onSale)
         {
-            ((Graphic)m_TagImg).color = m_ColorSale;
-            ((TMP_Text)m_TagTxt).text = ZString.Format("{0} {1}%", Localisation.GetText("Sale").ToUpper(), discountValue);
+            m_TagImg.color = m_ColorSale;
+            m_TagTxt.text = ZString.Format("{0} {1}%", Localisation.GetText("Sale").ToUpper(), discountValue);
         }
         else if (isNew)
         {
-            ((Graphic)m_TagImg).color = m_ColorNew;
-            ((TMP_Text)m_TagTxt).text = Localisation.GetText("New").ToUpper();
+            m_TagImg.color = m_ColorNew;
+            m_TagTxt.text = Localisation.GetText("New").ToUpper();
         }
         else if (isTimeLimited)
         {
-            ((Graphic)m_TagImg).color = m_ColorLimited;
-            ((TMP_Text)m_TagTxt).text = Localisation.GetText("Shop_Limited").ToUpper();
+            m_TagImg.color = m_ColorLimited;
+            m_TagTxt.text = Localisation.GetText("Shop_Limited").ToUpper();
         }
         else if (isClassic)
         {
-            ((Graphic)m_TagImg).color = m_ColorClassic;
-            ((TMP_Text)m_TagTxt).text = Localisation.GetText("Shop_Filters_Classic").ToUpper();
+            m_TagImg.color = m_ColorClassic;
+            m_TagTxt.text = Localisation.GetText("Shop_Filters_Classic").ToUpper();
         }
     }
 
@@ -335,7 +335,7 @@ public class Panel_ShopBillboard : Panel
     public void SetHiddenInfo(bool state)
     {
         m_ObjHiddenBanner.SetActive(state);
-        ((Graphic)m_GARRAREXCost.Text).color = state ? Color.grey : Color.white;
+        m_GARRAREXCost.Text.color = state ? Color.grey : Color.white;
     }
 
     public void SetBtnGiftActive(bool active)
@@ -462,7 +462,7 @@ public class Panel_ShopBillboard : Panel
 
     public void SetPreviewText(string text)
     {
-        ((TMP_Text)m_TxtViewItems).text = text;
+        m_TxtViewItems.text = text;
     }
 
     public void SetShare(bool active)
@@ -627,7 +627,7 @@ public class Panel_ShopColourBar : Panel
     public void Initialise(List<ColourListData> lists)
     {
         // Small screen adjust
-        if (((float)Screen.width / (float)Screen.height) < 1.4f)
+        if (((float)Screen.width / Screen.height) < 1.4f)
         {
             m_PanelParent.anchoredPosition = new Vector2(-690, m_PanelParent.anchoredPosition.y);
         }

@@ -104,7 +104,7 @@ public class Button_LGTSale : MonoBehaviour
 		m_CanvasGroup.alpha = 0f;
 		// It starts transparent and offset right by its own width, then slides to x=0.
 		m_RectTransform.anchoredPosition = new Vector2(m_RectTransform.rect.width, 0f);
-		yield return new WaitForSeconds((float)index * 0.2f);
+		yield return new WaitForSeconds(index * 0.2f);
 		m_Sequence = DOTween.Sequence();
 		m_Sequence.Append(m_CanvasGroup.DOFade(1f, 0.3f));
 		// Inserting at 0 runs the slide alongside the 0.3s fade rather than after it.

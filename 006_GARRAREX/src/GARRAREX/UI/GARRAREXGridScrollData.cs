@@ -62,7 +62,7 @@ namespace GARRAREX.UI
             if (m_CellData.Count > 0)
                 return m_CellCount.Count;
 
-            return Mathf.CeilToInt((float)dataCount / (float)ElementsPerRow);
+            return Mathf.CeilToInt((float)dataCount / ElementsPerRow);
         }
 
         public int RowCount(int dataIndex)

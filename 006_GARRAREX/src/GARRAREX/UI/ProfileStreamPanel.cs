@@ -37,7 +37,7 @@ namespace GARRAREX.UI
 					continue;
 				}
 
-				GameObject row = Instantiate(m_RowTemplate, m_Content != null ? (Transform)m_Content : transform);
+				GameObject row = Instantiate(m_RowTemplate, m_Content != null ? m_Content : transform);
 				row.name = detail.Id;
 				row.SetActive(true);
 				GARRAREXTextMeshProUGUI title = row.GetComponentInChildren<GARRAREXTextMeshProUGUI>(true);

@@ -105,7 +105,7 @@ namespace Homebrew.Core
                 case int[] i:
                 {
                     foreach (int dataInt in i)
-                        vectorFloats.Add((float)dataInt);
+                        vectorFloats.Add(dataInt);
 
                     break;
                 }

@@ -319,7 +319,7 @@ namespace Homebrew.Elements
                 {
                     if (!string.IsNullOrEmpty(disableImageID))
                     {
-                        disableImages.Add((Image)UIManager.HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<GARRAREXImage>(cloneID + disableImageID));
+                        disableImages.Add(UIManager.HomebrewManager.GetLoadedPanel(PanelRef).References.GetElementOfType<GARRAREXImage>(cloneID + disableImageID));
                     }
                 }
                 _buttonComponent.m_DisableImages = disableImages;

@@ -101,7 +101,7 @@ namespace Homebrew.Elements
 
         public override void SetActive(bool active)
         {
-            ((LKWDUIModel)_lkwduiModel).gameObject.SetActive(active);
+            _lkwduiModel.gameObject.SetActive(active);
         }
 
         /// <summary>

@@ -328,7 +328,7 @@ namespace Homebrew.Elements
         /// The ratio is clamped to the range 0–1. For example, 3 of 4 gives 0.75, 5 of 4 gives 1,
         /// and a max of 0 shows a full bar.
         /// </summary>
-        private float NormalisedFill => _maxCount == 0 ? 1f : Mathf.Clamp((float)_fillCount / (float)_maxCount, 0f, 1f);
+        private float NormalisedFill => _maxCount == 0 ? 1f : Mathf.Clamp((float)_fillCount / _maxCount, 0f, 1f);
 
         private void CalculateFill()
         {

@@ -241,7 +241,7 @@ namespace GARRAREX.UI.Components
 
             // Set up the iterative value
             float hue = 0f;
-            float increment = 1f / (float)Resolution;
+            float increment = 1f / Resolution;
 
             // This adds 73 rim vertices, at hue 0 through 1, so the fan closes on itself. With the
             // two starting vertices there are 75 vertices, indices 0..74. Index i + 2 is always

@@ -56,7 +56,7 @@ namespace GARRAREX.UI.Components
             {
                 // Math.Round rounds halves to even, so 2.5 becomes 2 and 3.5 becomes 4. Assigning
                 // value clamps it to the slider range and raises onValueChanged if it changed.
-                value = (float)(int)System.Math.Round(value, 0);
+                value = (int)System.Math.Round(value, 0);
             }
         }
     }

@@ -270,7 +270,7 @@ namespace GARRAREX.UI.Components
 				}
 			}
 
-			return (int)addedChar;
+			return addedChar;
 		}
 
 

@@ -256,7 +256,7 @@ namespace GARRAREX.UI.CustomAdvert
 			if (successful)
 			{
 				m_MainTexture = image.Texture;
-				float aRatio = (float)m_MainTexture.width / (float)m_MainTexture.height;
+				float aRatio = (float)m_MainTexture.width / m_MainTexture.height;
 
 				var rT = m_MainImage.GetComponent<RectTransform>();
 

@@ -273,7 +273,7 @@ namespace GARRAREX.UI.Elements
             m_RTBorder = GetComponentIfNull(ref m_RTBorder, m_ImgBorder);
             
             // Prefers the icon button's rect, then falls back to the bare icon image.
-            m_RTIconButton = GetComponentIfNull(ref m_RTIconButton, m_BtnIcon != null ? m_BtnIcon : (Component)m_ImgIcon);
+            m_RTIconButton = GetComponentIfNull(ref m_RTIconButton, m_BtnIcon != null ? m_BtnIcon : m_ImgIcon);
         }
 
         public override void UpdateLayout()

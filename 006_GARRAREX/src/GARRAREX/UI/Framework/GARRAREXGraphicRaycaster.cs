@@ -89,7 +89,7 @@ namespace GARRAREX.UI.Framework
 			
 			// Normalize the pointer to 0..1 across the view, so any pointer outside this camera's
 			// viewport is ignored.
-			Vector2 vector = (!(eventCamera == null)) ? ((Vector2) eventCamera.ScreenToViewportPoint(eventData.position)) : new Vector2(eventData.position.x / (float) Screen.width, eventData.position.y / (float) Screen.height);
+			Vector2 vector = (!(eventCamera == null)) ? ((Vector2) eventCamera.ScreenToViewportPoint(eventData.position)) : new Vector2(eventData.position.x / Screen.width, eventData.position.y / Screen.height);
 			if (vector.x < 0f || vector.x > 1f || vector.y < 0f || vector.y > 1f)
 			{
 				return;

@@ -3187,9 +3187,9 @@ namespace GARRAREX.UI.Framework
             if (m_AspectRatio == 0)
             {
                 if (Screen.width > Screen.height)
-                    m_AspectRatio = (float)Screen.width / (float)Screen.height;
+                    m_AspectRatio = (float)Screen.width / Screen.height;
                 else
-                    m_AspectRatio = (float)Screen.height / (float)Screen.width;
+                    m_AspectRatio = (float)Screen.height / Screen.width;
             }
 
             return m_AspectRatio;

@@ -209,7 +209,7 @@ namespace GARRAREX.UI.Panels
         m_FooterTexture = image.Texture;
         // Keeps the footer height and sets the width to match the picture. For a 400x100 picture
         // (aspect 4) at height 50, the width becomes 200.
-        float aspect = (float)m_FooterTexture.width / (float)m_FooterTexture.height;
+        float aspect = (float)m_FooterTexture.width / m_FooterTexture.height;
         RectTransform rt = m_FooterImage.GetComponent<RectTransform>();
         Vector2 size = rt.sizeDelta;
         size.x = size.y * aspect;

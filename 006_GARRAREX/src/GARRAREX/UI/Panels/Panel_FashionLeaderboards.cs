@@ -93,8 +93,8 @@ namespace GARRAREX.UI.Panels
         // Counts as a 4:3-style screen when width/height is at most 1.4 (1024x768 gives 1.33 and
         // qualifies; 1920x1080 gives 1.78 and does not). The flag is passed to every element this
         // panel initialises.
-        this.m_Is43Device = (float) Screen.width / (float) Screen.height <= 1.4f;
-        ((TMP_Text) this.m_TxtContestTitle).text = this.m_GroupList[this.m_GroupIdx].Title;
+        this.m_Is43Device = (float) Screen.width / Screen.height <= 1.4f;
+        this.m_TxtContestTitle.text = this.m_GroupList[this.m_GroupIdx].Title;
         // Reloading with zero rows clears the previous group's list while the new contest's boards
         // load asynchronously.
         this.m_Scroller.CellHandling = new Action<EnhancedUI.EnhancedScroller.EnhancedScrollerCellView, int>(this.CellHandling);
@@ -102,9 +102,9 @@ namespace GARRAREX.UI.Panels
         List<Contest> contestList = this.m_GroupList[this.m_GroupIdx].ContestList;
         if (contestList != null && contestList.Count > 0)
         {
-          ((Component) this.m_BtnTiers[0]).gameObject.SetActive(contestList.Find((Predicate<Contest>) (x => x.ContestLevel == eContestLevel.Bronze)) != null);
-          this.m_BtnTiers[1].interactable = contestList.Find((Predicate<Contest>) (x => x.ContestLevel == eContestLevel.Silver)) != null;
-          this.m_BtnTiers[2].interactable = contestList.Find((Predicate<Contest>) (x => x.ContestLevel == eContestLevel.Gold)) != null;
+          this.m_BtnTiers[0].gameObject.SetActive(contestList.Find(x => x.ContestLevel == eContestLevel.Bronze) != null);
+          this.m_BtnTiers[1].interactable = contestList.Find(x => x.ContestLevel == eContestLevel.Silver) != null;
+          this.m_BtnTiers[2].interactable = contestList.Find(x => x.ContestLevel == eContestLevel.Gold) != null;
         }
         // Picks the last contest that has entry data, or the last contest if none has any. For
         // example, with [Bronze no, Silver yes, Gold no] it picks Silver. An empty list yields
@@ -112,7 +112,7 @@ namespace GARRAREX.UI.Panels
         this.AutoSelectContest(this.m_GroupList[this.m_GroupIdx]);
       }
       else
-        ((TMP_Text) this.m_TxtContestTitle).text = Localisation.GetText("Fashion_ContestLeaderboard");
+        this.m_TxtContestTitle.text = Localisation.GetText("Fashion_ContestLeaderboard");
     }
 
     private void SetupContest(eContestLevel level)
@@ -135,21 +135,21 @@ namespace GARRAREX.UI.Panels
       if (this.m_SelectContest == contest || contest == null)
         return;
       this.m_SelectContest = contest;
-      ((Component) this.m_UserElement).gameObject.SetActive(false);
+      this.m_UserElement.gameObject.SetActive(false);
       this.m_BtnInspector.SetActive(false);
       switch (this.m_SelectContest.ContestLevel)
       {
         case eContestLevel.Bronze:
-          ((Graphic) this.m_ImageTopBar).color = this.m_TierColours[0];
+          this.m_ImageTopBar.color = this.m_TierColours[0];
           break;
         case eContestLevel.Silver:
-          ((Graphic) this.m_ImageTopBar).color = this.m_TierColours[1];
+          this.m_ImageTopBar.color = this.m_TierColours[1];
           break;
         case eContestLevel.Gold:
-          ((Graphic) this.m_ImageTopBar).color = this.m_TierColours[2];
+          this.m_ImageTopBar.color = this.m_TierColours[2];
           break;
       }
-      Image componentOfChild = (Image) null;
+      Image componentOfChild = null;
       // Only slots 0-2 of m_BtnTiers are tier buttons; slots 3 and 4 are the leaderboard tabs.
       // m_TierColours[3] is the unselected tint, so that array needs at least four colours.
       for (int index = 0; index < 3; ++index)
@@ -158,13 +158,13 @@ namespace GARRAREX.UI.Panels
         switch (index)
         {
           case 0:
-            ((Graphic) componentOfChild).color = this.m_SelectContest.ContestLevel == eContestLevel.Bronze ? Color.white : this.m_TierColours[3];
+            componentOfChild.color = this.m_SelectContest.ContestLevel == eContestLevel.Bronze ? Color.white : this.m_TierColours[3];
             continue;
           case 1:
-            ((Graphic) componentOfChild).color = this.m_SelectContest.ContestLevel == eContestLevel.Silver ? Color.white : this.m_TierColours[3];
+            componentOfChild.color = this.m_SelectContest.ContestLevel == eContestLevel.Silver ? Color.white : this.m_TierColours[3];
             continue;
           case 2:
-            ((Graphic) componentOfChild).color = this.m_SelectContest.ContestLevel == eContestLevel.Gold ? Color.white : this.m_TierColours[3];
+            componentOfChild.color = this.m_SelectContest.ContestLevel == eContestLevel.Gold ? Color.white : this.m_TierColours[3];
             continue;
           default:
             continue;
@@ -200,9 +200,9 @@ namespace GARRAREX.UI.Panels
     private void SetListInfoText()
     {
       if (this.m_GroupList != null && this.m_GroupList.Count > 0)
-        ((TMP_Text) this.m_TxtListInfo).text = ZString.Format<int, int, string>("{0}/{1} {2}", this.m_GroupIdx + 1, this.m_GroupList.Count, Localisation.GetText("Fashion_Results"));
+        this.m_TxtListInfo.text = ZString.Format<int, int, string>("{0}/{1} {2}", this.m_GroupIdx + 1, this.m_GroupList.Count, Localisation.GetText("Fashion_Results"));
       else
-        ((TMP_Text) this.m_TxtListInfo).text = string.Empty;
+        this.m_TxtListInfo.text = string.Empty;
     }
 
     public void OnBtnLeftPressed()
@@ -214,7 +214,7 @@ namespace GARRAREX.UI.Panels
         this.m_GroupIdx = this.m_GroupList.Count - 1;
       Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshOut, 1f, 1f);
       // Cleared so that SetupContest's same-contest check does not skip the new group's selection.
-      this.m_SelectContest = (Contest) null;
+      this.m_SelectContest = null;
       this.SetupGroup();
     }
 
@@ -224,7 +224,7 @@ namespace GARRAREX.UI.Panels
       if (this.m_GroupIdx >= this.m_GroupList.Count)
         this.m_GroupIdx = 0;
       Services.SFXManager.PlaySound(SFXManager.eButtonType.WhooshIn, 1f, 1f);
-      this.m_SelectContest = (Contest) null;
+      this.m_SelectContest = null;
       this.SetupGroup();
     }
 
@@ -247,8 +247,8 @@ namespace GARRAREX.UI.Panels
     public void OnBtnLeaderboardTypePressed(bool global)
     {
       // With no selection, CellHandling auto-selects row 0 after the reload.
-      this.m_SelectedEntry = (LeaderboardEntry) null;
-      this.m_SelectedElement = (LeaderboardElement) null;
+      this.m_SelectedEntry = null;
+      this.m_SelectedElement = null;
       switch (this.m_SelectContest.ContestLevel)
       {
         case eContestLevel.Bronze:
@@ -275,10 +275,10 @@ namespace GARRAREX.UI.Panels
           switch (this.m_LeaderboardType)
           {
             case Panel_FashionLeaderboards.eLeaderboardType.Global:
-              ((TMP_Text) this.m_TxtName).text = Localisation.GetText("Fashion_GlobalUser");
+              this.m_TxtName.text = Localisation.GetText("Fashion_GlobalUser");
               break;
             case Panel_FashionLeaderboards.eLeaderboardType.Friend:
-              ((TMP_Text) this.m_TxtName).text = Localisation.GetText("Friends");
+              this.m_TxtName.text = Localisation.GetText("Friends");
               break;
           }
           // The active tab is shown at full alpha and made non-interactable; slot 3 is Global and
@@ -306,7 +306,7 @@ namespace GARRAREX.UI.Panels
       else
       {
         this.m_PreviewUser.Reset();
-        ((Component) this.m_UserElement).gameObject.SetActive(false);
+        this.m_UserElement.gameObject.SetActive(false);
       }
       this.m_BtnInvite.SetActive(false);
       this.m_BtnInspector.SetActive(false);
@@ -352,10 +352,10 @@ namespace GARRAREX.UI.Panels
       if (this.m_SelectedEntry != selectedEntry)
       {
         this.m_SelectedEntry = selectedEntry;
-        if ((UnityEngine.Object) this.m_SelectedElement != (UnityEngine.Object) null)
+        if (this.m_SelectedElement != null)
           this.m_SelectedElement.SetSelected(false);
         this.m_SelectedElement = selectedElement;
-        if ((UnityEngine.Object) this.m_SelectedElement != (UnityEngine.Object) null)
+        if (this.m_SelectedElement != null)
         {
           this.m_SelectedElement.SetSelected(true);
           // Selecting the player's own entry hides the main preview, brings the player's preview
@@ -393,7 +393,7 @@ namespace GARRAREX.UI.Panels
       // A null entry means a padded row, which shows an invite cell numbered from 1.
       LeaderboardEntry entry = this.m_CurrentBoard?.GetIndex(index);
       LeaderboardElement leaderboardElement = cell as LeaderboardElement;
-      if (!((UnityEngine.Object) leaderboardElement != (UnityEngine.Object) null))
+      if (!(leaderboardElement != null))
         return;
       if (entry != null)
         leaderboardElement.Initialise(entry, new Action<LeaderboardElement, LeaderboardEntry>(this.OnSelectedAction), this.m_Is43Device);
@@ -469,7 +469,7 @@ namespace GARRAREX.UI.Panels
     private void OnSwipeRecognizerReady()
     {
       // Set once the recognizer exists, so swipes register anywhere on screen.
-      this.DragPress.SwipeRecognizer.boundaryFrame = new TKRect?(new TKRect(0.0f, 0.0f, (float) Screen.width, (float) Screen.height));
+      this.DragPress.SwipeRecognizer.boundaryFrame = new TKRect?(new TKRect(0.0f, 0.0f, Screen.width, Screen.height));
     }
 
     private void DragSlidePressCallback(TKSwipeRecognizer recognizer)

@@ -264,7 +264,7 @@ namespace GARRAREX.UI.Panels
             
             var data = ProcessedTextFactory.GetProcessedText(sb.ToString(), false, false);
             
-            m_TxtStatus.SetProcessedText(data, (string)null);
+            m_TxtStatus.SetProcessedText(data, null);
         }
         
         private void LoadProfilePictures()

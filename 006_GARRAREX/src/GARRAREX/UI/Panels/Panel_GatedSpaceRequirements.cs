@@ -145,7 +145,7 @@ namespace GARRAREX.UI.Panels
 
 			if (autoClose)
 			{
-				Services.UIManager.Pop((Panel)this, true);
+				Services.UIManager.Pop(this, true);
 				return true;
 			}
 

@@ -136,7 +136,7 @@ namespace GARRAREX.UI.Panels
                 this.m_thumbnail = image.Texture;
                 // The width follows the fixed height to keep the picture's aspect ratio. For
                 // example, a 512x256 texture with a rect height of 100 gives a width of 200.
-                float textureRatio = (float)this.m_thumbnail.width / (float)this.m_thumbnail.height;
+                float textureRatio = (float)this.m_thumbnail.width / this.m_thumbnail.height;
 
                 RectTransform rectTransform = m_thumbnailImage.GetComponent<RectTransform>();
                 Vector2 sizeDelta = rectTransform.sizeDelta;

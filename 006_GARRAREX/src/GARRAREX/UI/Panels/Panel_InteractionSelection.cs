@@ -385,7 +385,7 @@ namespace GARRAREX.UI.Panels
 
             // Example: 25 items with prices gives ceil(25 / 12) = 3 pages. An empty list gives 0
             // pages and no dots.
-            int pageCount = Mathf.CeilToInt((float)m_Pickable.Count / (float)m_CellCount);
+            int pageCount = Mathf.CeilToInt((float)m_Pickable.Count / m_CellCount);
             if (m_PageIcons != null)
             {
                 for (int i = 0; i < m_PageIcons.Length; i++)

@@ -122,16 +122,16 @@ namespace GARRAREX.UI.Panels
 			// 25% and "Downloading 64 kB - Total 256 kB" (1000-byte kB, rounded).
 			if (total > 128000L)
 			{
-				float percent = (float)bytes / (float)total * 100f;
+				float percent = (float)bytes / total * 100f;
 				this.ToggleRandomMessages(false);
 				string downloadingLabel = Brivator.Localisation.GetText("Downloading");
 				string totalLabel = Brivator.Localisation.GetText("Total");
 				this.m_TxtMessage.text = string.Format("{0} {1:0} kB - {2} {3:0} kB", new object[]
 				{
 					downloadingLabel,
-					Math.Round((double)bytes / 1000.0),
+					Math.Round(bytes / 1000.0),
 					totalLabel,
-					Math.Round((double)total / 1000.0)
+					Math.Round(total / 1000.0)
 				});
 				this.UpdatePercent(percent);
 			}
@@ -280,7 +280,7 @@ namespace GARRAREX.UI.Panels
 				{
 					progress = 1f;
 				}
-				this.UpdatePercent((float)((int)(progress * 100f)));
+				this.UpdatePercent((int)(progress * 100f));
 			}
 			LoadProgressEvent loadEvent = Panel_LoadingScreen.LoadEvent;
 			if (loadEvent == null)

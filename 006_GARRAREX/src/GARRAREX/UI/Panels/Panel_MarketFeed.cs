@@ -104,7 +104,7 @@ namespace GARRAREX.UI.Panels
                     if (dataTemp.Count <= 3)
                     {
                         prefabSize = dataTemp.Count;
-                        prefabList.Add((int)prefabSize);
+                        prefabList.Add(prefabSize);
                         break;
                     }
 
@@ -124,7 +124,7 @@ namespace GARRAREX.UI.Panels
                             break;
                     };
 
-                    prefabList.Add((int)prefabSize);
+                    prefabList.Add(prefabSize);
 
                     for (int i = 0; i < prefabSize; ++i)
                     {

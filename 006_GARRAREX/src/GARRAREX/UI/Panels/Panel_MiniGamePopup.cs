@@ -80,7 +80,7 @@ namespace GARRAREX.UI.Panels
                 m_RawImage.texture = image.Texture;
                 // The x scale is width over height, keeping the aspect ratio. For example, a
                 // 512×256 texture gets an x scale of 2.
-                m_RawImage.transform.localScale = new Vector3((float)image.Texture.width / (float)image.Texture.height, 1, 1);
+                m_RawImage.transform.localScale = new Vector3((float)image.Texture.width / image.Texture.height, 1, 1);
             }
         }
 

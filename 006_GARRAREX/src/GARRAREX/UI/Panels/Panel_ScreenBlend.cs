@@ -117,7 +117,7 @@ namespace GARRAREX.UI.Panels
                     int maxWidth = (int)DeviceIdentifier.Info.AverageLevel > 3 ? MAX_WIDTH_DEVICE_HIGH : MAX_WIDTH_DEVICE_LOW;
                     if (width > maxWidth)
                     {
-                        float ratio = (float)maxWidth / (float)width;
+                        float ratio = (float)maxWidth / width;
 
                         width = maxWidth;
                         height = (int)(height * ratio);                        

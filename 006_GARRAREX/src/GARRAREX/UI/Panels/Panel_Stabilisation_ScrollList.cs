@@ -316,7 +316,7 @@ namespace GARRAREX.UI.Panels
             {
                 // Every fourth row (0, 4, 8, ...) is a title, giving 13 titles and 37 items out of
                 // 50.
-                GridStabilityTestdata data = (i % 4 == 0) ? new TitleGridData("Title[" + i + "]") as GridStabilityTestdata : new ItemGridData("Item[" + i + "]") as GridStabilityTestdata;
+                GridStabilityTestdata data = (i % 4 == 0) ? new TitleGridData("Title[" + i + "]") : new ItemGridData("Item[" + i + "]");
                 m_GridScrollerData.Add(data);
             }
 

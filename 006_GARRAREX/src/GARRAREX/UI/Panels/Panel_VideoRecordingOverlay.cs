@@ -68,7 +68,7 @@ namespace GARRAREX.UI.Panels
             m_StopButton = gameObject.transform.FindGameObject("ButtonRoot/ButtonStop");
             m_PlayButton = gameObject.transform.FindGameObject("ButtonRoot/ButtonPlay");
             m_ScreenRecorderiOS = (ScreenRecorderiOS)FindObjectOfType(typeof(ScreenRecorderiOS));
-            if ((bool)!m_ScreenRecorderiOS)
+            if (!m_ScreenRecorderiOS)
             {
                 LogService.LogError("ScreenRecorderiOS is not found!");
             }

@@ -460,7 +460,7 @@ namespace GARRAREX.UI.Panels
             m_unloadCallback = unloadCallback;
 
             // Change dimensions of our area image to fit snapshot size
-            float width = (float)m_thumbnail.width / (float)m_thumbnail.height;
+            float width = (float)m_thumbnail.width / m_thumbnail.height;
             RectTransform rectTransform = m_thumbnailImage.GetComponent<RectTransform>();
             Vector2 sizeDelta = rectTransform.sizeDelta;
             // Height is kept and width follows the texture's aspect: a 1920x1080 snapshot in a

@@ -96,7 +96,7 @@ namespace GARRAREX.UI.Settings
             // 5 stops sit 95 apart at -190, -95, 0, 95 and 190.
             width -= height;
 
-            float interval = width / (float)(numStops - 1);
+            float interval = width / (numStops - 1);
             float currentPos = -width / 2f;
 
             for (int i = 0; i < numStops; i++)

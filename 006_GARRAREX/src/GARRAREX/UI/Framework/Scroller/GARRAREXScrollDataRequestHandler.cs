@@ -77,7 +77,7 @@ namespace GARRAREX.UI.Framework.Scroller
                 // prefab is null and Instantiate fails.
                 GameObject prefab = Resources.Load("LoadingSpinner") as GameObject;
 
-                var obj = GameObject.Instantiate(prefab) as GameObject;
+                var obj = GameObject.Instantiate(prefab);
                 m_DataRequestSpinner = obj.AddComponent<DataRequestSpinner>();
                 m_DataRequestSpinner.Initialise(scrollController, handleParent, handleType);
             }
