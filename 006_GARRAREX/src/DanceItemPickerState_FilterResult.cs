@@ -303,7 +303,7 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 		}
 		else
 		{
-			m_DataHolder.OnDanceElementSelected.AttemptInvoke((DanceItemPickerCellView_Item)null);
+			m_DataHolder.OnDanceElementSelected.AttemptInvoke(null);
 			ShowQuickShop(PurchaseManager.eScope.DanceItemPicker_Filter, cellView.AnimationItem.ItemBundle, m_DataHolder.GetLastRoute().Id, SCOPE_KEY, null);
 		}
 	}

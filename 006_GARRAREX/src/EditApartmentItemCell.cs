@@ -124,7 +124,7 @@ public class EditApartmentItemCell : EnhancedUI.EnhancedScroller.EnhancedScrolle
 			{
 				m_TxtLabel.gameObject.SetActive(false);
                 
-				m_ImgThumbnail.LoadImage((IThumbnailItem)m_Data.Item, OnImageLoaded, new GARRAREXImage.ImageSettings(ShopItem.ThumbnailSize.REGULAR, false, true, 0));
+				m_ImgThumbnail.LoadImage(m_Data.Item, OnImageLoaded, new GARRAREXImage.ImageSettings(ShopItem.ThumbnailSize.REGULAR, false, true, 0));
 
                 gameObject.name = ZString.Format("{0}_{1}", cellIdentifier, m_Data.Item.ID);
             }

@@ -1238,7 +1238,7 @@ public abstract class EditApartmentSubState : State
 		var kbdPan = GetKeyboardMovement();
 		// The pan is scaled by 1 + 1000 × sensitivity, so a sensitivity of 0.001 doubles the key
 		// vector.
-		kbdPan += kbdPan * 1000 * (float)LifeSettings.KbdPanSensitivity;
+		kbdPan += kbdPan * 1000 * LifeSettings.KbdPanSensitivity;
 
 		TranslatePlacementCamera(kbdPan);
 

@@ -406,7 +406,7 @@ public class State_FrontEndDisplay : State
                                 m_Panel.SetupAchievement(
                                     Localisation.GetText(challengeText),
                                     Localisation.GetText(ZString.Format("{0}_Description", challenge.Name)),
-                                    (float)Services.Stats.Get(Services.Stats.getChallengeKey(challenge.Name)) / (float)Services.Stats.getChallengeValue(Services.Stats.getChallengeKey(challenge.Name), challenge.Name)
+                                    (float)Services.Stats.Get(Services.Stats.getChallengeKey(challenge.Name)) / Services.Stats.getChallengeValue(Services.Stats.getChallengeKey(challenge.Name), challenge.Name)
                                 );
 
                                 AttemptToToggleCell(ButtonTypes.Achievement, true);

@@ -62,7 +62,7 @@ public class State_Levelup : GameState
 	{
 		// Badge tier is the level divided by ten, rounded down. For example, level 27 gives tier 2
 		// and level 9 gives tier 0.
-		int badgeTier = (int)Mathf.Floor((float)Services.XPManager.Level / 10f);
+		int badgeTier = (int)Mathf.Floor(Services.XPManager.Level / 10f);
 		List<BaseClaimData> list = new List<BaseClaimData>();
 		BaseClaimData.RewardUI baseDataUI = new BaseClaimData.RewardUI
 		{

@@ -36,7 +36,7 @@ public class State_LoginStart : StateWithStateMachine
 
         public void SetDob(DateTime? dob)
         {
-            Dob = dob.HasValue ? ForceDateToLastDayOfLastMonth(dob.Value) : (DateTime?)null;
+            Dob = dob.HasValue ? ForceDateToLastDayOfLastMonth(dob.Value) : null;
             UserAge = -1;
         }
 

@@ -38,7 +38,7 @@ public class State_MarketFeed : GameState
 	{
 		// Null while an entry opened straight from StateData is showing, because no list panel is
 		// pushed on that path.
-		get { return m_Panel != null ? (Panel)m_Panel : m_OriginalPanel; }
+		get { return m_Panel != null ? m_Panel : m_OriginalPanel; }
 	}
 	
 	public override void AttachData(object obj)

@@ -115,7 +115,7 @@ public class State_MiniGameTutorial : GameState
             // Float division so a partial page still counts. For example, with 3 cards per page, 7
             // cards give 2.33, which rounds up to 3 pages. No cards gives 0 pages, so the first
             // call ends the tutorial at once.
-            float pages = (float)m_Data.PanelSettings.TutorialCardsData.Count / (float)Panel_MiniGameTutorial.CardsPerPage;
+            float pages = (float)m_Data.PanelSettings.TutorialCardsData.Count / Panel_MiniGameTutorial.CardsPerPage;
             m_TotalPages = (int)Mathf.Ceil(pages);
         }
     }

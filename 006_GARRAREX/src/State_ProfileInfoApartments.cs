@@ -399,7 +399,7 @@ public class State_ProfileInfoApartments : State_ProfileInfoBase<Panel_ProfileIn
         // ignored.
         if (data.Item.Id == m_CurrentSelection.Item.Id)
         {
-            m_Panel.UpdateRating(m_CurrentSelection.RatingData.HasValue ? (float)m_CurrentSelection.RatingData.Value.Rating : 0);
+            m_Panel.UpdateRating(m_CurrentSelection.RatingData.HasValue ? m_CurrentSelection.RatingData.Value.Rating : 0);
         }
     }
 

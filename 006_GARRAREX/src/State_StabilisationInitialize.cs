@@ -27,7 +27,7 @@ public class State_StabilisationInitialize : State
     protected override void OnEnter()
     {
         Services.UIManager.Push<Panel_LoadingScreen>();
-        ((MonoBehaviour)Services.MonoBehaviourEvents).StartCoroutine( InitializeCoroutine() );
+        Services.MonoBehaviourEvents.StartCoroutine( InitializeCoroutine() );
     }
 
     private IEnumerator InitializeCoroutine()

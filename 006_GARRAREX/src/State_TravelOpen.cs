@@ -67,7 +67,7 @@ public class State_TravelOpen : State_TravelBase
     this.m_Panel.OnHistoryPressed = new System.Action(this.OnHistoryPressed);
     this.m_Panel.OnFavouritesPressed = new System.Action(this.OnFavouritesPressed);
     this.m_Panel.OnQuickJoinPressed = new System.Action(this.OnQuickJoinPressed);
-    this.m_Panel.OnCellSelected = (Action<TravelScrollItem>) (s => this.OnCellSelected(s));
+    this.m_Panel.OnCellSelected = s => this.OnCellSelected(s);
     this.m_Panel.OnPageLeftPressed = new System.Action(this.OnPageLeftPressed);
     this.m_Panel.OnPageRightPressed = new System.Action(this.OnPageRightPressed);
     this.m_Panel.OnFavouriteSelected = new System.Action(this.OnFavouriteSelected);
@@ -95,31 +95,31 @@ public class State_TravelOpen : State_TravelBase
     Services.NUXManager.OpenNUX(NUXManager.eActiveProgression.Travel_OpenApartments);
     // Ducking is keyed on this instance and is paired with the UnDuck calls in OnExit and
     // OnSuspend.
-    Services.AudioManager.DuckMusicAndAmbient((object) this);
+    Services.AudioManager.DuckMusicAndAmbient(this);
   }
 
   protected override void OnExit()
   {
     base.OnExit();
     // Guards against a panel already destroyed before exit.
-    if ((UnityEngine.Object) this.m_Panel != (UnityEngine.Object) null)
+    if (this.m_Panel != null)
     {
       Services.ApplicationBackHandler.DeregisterBackDelegate(this.m_Panel.gameObject);
-      UIManager.Pop((Panel) this.m_Panel);
+      UIManager.Pop(this.m_Panel);
     }
-    Services.AudioManager.UnDuckMusicAndAmbient((object) this);
+    Services.AudioManager.UnDuckMusicAndAmbient(this);
   }
 
   protected override void OnResume()
   {
     this.m_Panel.Show();
-    Services.AudioManager.DuckMusicAndAmbient((object) this);
+    Services.AudioManager.DuckMusicAndAmbient(this);
   }
 
   protected override void OnSuspend()
   {
     this.m_Panel.Hide();
-    Services.AudioManager.UnDuckMusicAndAmbient((object) this);
+    Services.AudioManager.UnDuckMusicAndAmbient(this);
   }
 
   protected override TravelScrollItem GetCell(TravelInfoDataObject data) => this.m_Panel.GetCell(data);
@@ -278,7 +278,7 @@ public class State_TravelOpen : State_TravelBase
 
   private void OnFeaturedLoaded(SpaceInfoDataRequest.SpaceInfoDataResponse response)
   {
-    UIManager.Pop((Panel) this.m_Popup);
+    UIManager.Pop(this.m_Popup);
     this.m_Panel.ToggleLoadingSpinner(false);
     Dictionary<int, DateTime> dictionary = new Dictionary<int, DateTime>(this.m_OpenApartmentsData.FeaturedApartmentsInfo.Count);
     CultureInfo provider = new CultureInfo("en-GB");
@@ -295,7 +295,7 @@ public class State_TravelOpen : State_TravelBase
         DateTime result;
         // en-GB puts the day first, so "13/4/2023" is 13 April. Month-first strings with a day
         // over 12 fail to parse and are logged.
-        if (!DateTime.TryParse(apartmentsInfo.UpdatedBefore, (IFormatProvider) provider, DateTimeStyles.None, out result))
+        if (!DateTime.TryParse(apartmentsInfo.UpdatedBefore, provider, DateTimeStyles.None, out result))
           LogService.LogError(ZString.Format<string, string>("UpdatedBefore value could not be parsed into a DateTime. Value: \"{0}\", {1}", apartmentsInfo.UpdatedBefore, format));
         else
           dictionary.Add(apartmentsInfo.Id, result);
@@ -314,7 +314,7 @@ public class State_TravelOpen : State_TravelBase
           // and only if they were last updated on or before that date. An area edited after its
           // date drops out, as does any entry with a missing or unparseable date.
           if (dictionary.ContainsKey(travelInfoDataObject.AreaId) && travelInfoDataObject.Area.lastUpdated <= dictionary[travelInfoDataObject.AreaId])
-            data.Add((TravelInfoDataObject) travelInfoDataObject);
+            data.Add(travelInfoDataObject);
         }
         this.SetData(data);
         this.m_Panel.InitialiseFeatured(data);
@@ -363,7 +363,7 @@ public class State_TravelOpen : State_TravelBase
           while (enumerator.MoveNext())
           {
             SpaceInfoDataObject current = enumerator.Current;
-            data.Add((TravelInfoDataObject) current);
+            data.Add(current);
           }
         }
         this.SetData(data);
@@ -409,7 +409,7 @@ public class State_TravelOpen : State_TravelBase
 
   private void OnFavouritesLoaded(SpaceInfoDataRequest.SpaceInfoDataResponse response)
   {
-    UIManager.Pop((Panel) this.m_Popup);
+    UIManager.Pop(this.m_Popup);
     this.m_Panel.ToggleLoadingSpinner(false);
     switch (response.Status)
     {
@@ -420,7 +420,7 @@ public class State_TravelOpen : State_TravelBase
           while (enumerator.MoveNext())
           {
             SpaceInfoDataObject current = enumerator.Current;
-            data.Add((TravelInfoDataObject) current);
+            data.Add(current);
           }
         }
         this.SetData(data);
@@ -428,7 +428,7 @@ public class State_TravelOpen : State_TravelBase
         break;
       // NoFavourites passes null so the panel shows its empty state instead of an error.
       case Assets.Scripts.UI.Data.TravelManager.eSpaceInfoRequestStatus.NoFavourites:
-        this.m_Panel.InitialiseFavourites((List<TravelInfoDataObject>) null);
+        this.m_Panel.InitialiseFavourites(null);
         break;
       default:
         this.OnSFSSceneListFailure();
@@ -456,7 +456,7 @@ public class State_TravelOpen : State_TravelBase
         OpenSpaceInfoDataObject travelInfoDataObject = new OpenSpaceInfoDataObject();
         travelInfoDataObject.SetUID(current.ID);
         travelInfoDataObject.SetAreaShopItem(current);
-        data.Add((TravelInfoDataObject) travelInfoDataObject);
+        data.Add(travelInfoDataObject);
       }
     }
     this.SetData(data);
@@ -500,7 +500,7 @@ public class State_TravelOpen : State_TravelBase
           while (enumerator.MoveNext())
           {
             SpaceInfoDataObject current = enumerator.Current;
-            data.Add((TravelInfoDataObject) current);
+            data.Add(current);
           }
         }
         this.SetData(data);
@@ -533,7 +533,7 @@ public class State_TravelOpen : State_TravelBase
 
   private void OnHistoryLoaded(SpaceInfoDataRequest.SpaceInfoDataResponse response)
   {
-    UIManager.Pop((Panel) this.m_Popup);
+    UIManager.Pop(this.m_Popup);
     this.m_Panel.ToggleLoadingSpinner(false);
     switch (response.Status)
     {
@@ -544,7 +544,7 @@ public class State_TravelOpen : State_TravelBase
           while (enumerator.MoveNext())
           {
             SpaceInfoDataObject current = enumerator.Current;
-            data.Add((TravelInfoDataObject) current);
+            data.Add(current);
           }
         }
         this.SetData(data);
@@ -552,7 +552,7 @@ public class State_TravelOpen : State_TravelBase
         break;
       // For history the empty case comes back as NoAreasFound, not NoFavourites.
       case Assets.Scripts.UI.Data.TravelManager.eSpaceInfoRequestStatus.NoAreasFound:
-        this.m_Panel.InitialiseHistory((List<TravelInfoDataObject>) null);
+        this.m_Panel.InitialiseHistory(null);
         break;
       default:
         this.OnSFSSceneListFailure();
@@ -621,11 +621,11 @@ public class State_TravelOpen : State_TravelBase
       int areaId = spaceInfoDataObject.AreaId;
       GARRAREX.FavouritesManager.AddFavourite(ownerId, areaId);
     }
-    TravelScrollItem cell = this.m_Panel.GetCell((TravelInfoDataObject) spaceInfoDataObject);
-    if ((UnityEngine.Object) cell == (UnityEngine.Object) null)
+    TravelScrollItem cell = this.m_Panel.GetCell(spaceInfoDataObject);
+    if (cell == null)
       return;
     SceneTravelScrollItem sceneItem = cell.GetAs<SceneTravelScrollItem>();
-    if (!((UnityEngine.Object) sceneItem != (UnityEngine.Object) null))
+    if (!(sceneItem != null))
       return;
     sceneItem.DisplayFavouriteIcon();
   }

@@ -412,7 +412,7 @@ namespace GARRAREX
         public static float CalculateListCellHeight(int elementCount)
         {
             var count = (int)(Services.UIManager.ScreenSize.x - m_FilterListPaddingSides) / (int)m_FilterElementSize.x;
-            return (Mathf.CeilToInt(((float)elementCount / (float)count)) + 1) * m_FilterElementSize.y + m_FilterListPaddingBottom;
+            return (Mathf.CeilToInt(((float)elementCount / count)) + 1) * m_FilterElementSize.y + m_FilterListPaddingBottom;
         }
         
         // CELL CALLBACKS

@@ -196,7 +196,7 @@ namespace GARRAREX.Groups
                 case GroupData.TransferOwnershipResponse.Successful:
                     // After a successful transfer, the player leaves the group through the owning
                     // state's group action.
-                    Data.OnGroupAction.AttemptInvoke(State_Groups.GroupStateData.eAction.LeaveGroup, (object)Data.GroupData);
+                    Data.OnGroupAction.AttemptInvoke(State_Groups.GroupStateData.eAction.LeaveGroup, Data.GroupData);
                     break;
                 case GroupData.TransferOwnershipResponse.FailureTransferToMember:
                     GroupData.DisplayErrorPopup(LocalisationKeys.GroupsTransferOwnershipError, Data.GroupData.LastErrorMessage);

@@ -360,7 +360,7 @@ namespace States.FTUE
                     CheckConfigChange = checkChange;
                 }
 
-                parameters.GetValidEntry("localisation", out Dictionary<string, object> localisation, (Dictionary<string, object>)null);
+                parameters.GetValidEntry("localisation", out Dictionary<string, object> localisation, null);
                 // A missing table falls back to an empty one, so lookups use their defaults, such
                 // as "MISSING_TEXT".
                 Localisation = localisation ?? new Dictionary<string, object>();
@@ -456,7 +456,7 @@ namespace States.FTUE
                 const float OffsetMin = 1f;
                 const float OffsetMax = 1.4f;
 
-                float ratio = (float)Screen.width / (float)Screen.height;
+                float ratio = (float)Screen.width / Screen.height;
 
                 if (ratio < RatioMin)
                 {

@@ -205,7 +205,7 @@ namespace States.Marketplace
 		private void CreatePanel<T>() where T : UI.Overhaul.Panel.Marketplace.Panel_MarketplaceItems
 		{
 			// Create new Item Picker Panel
-			_panelMarketplaceItems = (UI.Overhaul.Panel.Marketplace.Panel_MarketplaceItems)UIManager.Push<T>();
+			_panelMarketplaceItems = UIManager.Push<T>();
 			_panelMarketplaceItems.OnItemSelected = OnItemSelected;
 			_panelMarketplaceItems.OnPrevPressed = OnPagePrev;
 			_panelMarketplaceItems.OnNextPressed = OnPageNext;

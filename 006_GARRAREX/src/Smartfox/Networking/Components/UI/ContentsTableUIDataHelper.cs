@@ -81,7 +81,7 @@ namespace Smartfox.Networking.Components.UI
 						
 						if(onPanelAddedCallback != null)
 						{
-							onPanelAddedCallback(actionID, (Panel_BaseMiniGame)contentsPanel);
+							onPanelAddedCallback(actionID, contentsPanel);
 						}
 					}
 					
