@@ -491,13 +491,13 @@ public class AudioManager : MonoBehaviour
     {
         // Sample-based duration in double precision. For example, 441000 samples at 44100 Hz gives
         // exactly 10 s.
-        return (double)clip.samples / (double)clip.frequency;
+        return (double)clip.samples / clip.frequency;
     }
 
     public static double GetClipTimeElapsed(AudioSource source)
     {
         // timeSamples keeps the elapsed time sample-accurate, unlike a float time.
-        return (double)source.timeSamples / (double)source.clip.frequency;
+        return (double)source.timeSamples / source.clip.frequency;
     }
 
     public static double GetClipTimeLeft(AudioSource source)
@@ -509,7 +509,7 @@ public class AudioManager : MonoBehaviour
     {
         // 120 bpm gives 0.5 s per beat. A bpm of 0 gives positive infinity rather than throwing,
         // because this is double division.
-        return (60.0 / (double)bpm);
+        return (60.0 / bpm);
     }
 
     public static double GetBarLength(uint bpm, uint beatsPerBarNumerator, uint beatsPerBarDenominator)
@@ -520,7 +520,7 @@ public class AudioManager : MonoBehaviour
          *                                60/124 * 5
          */
 
-        return 60.0d / (double)bpm * (double)beatsPerBarNumerator * (4.0d / (double)beatsPerBarDenominator);
+        return 60.0d / bpm * beatsPerBarNumerator * (4.0d / beatsPerBarDenominator);
     }
 
     private void CameraAnchorChangedCallback(CameraAnchor anchor)

@@ -43,7 +43,7 @@ public class AudioTrackNetActor : NetActorComponent
                 m_Params = new Dictionary<string, object>
                 {
                     { "loaded", m_MusicPlayer != null },
-                    { "tracks_count", (uint)(m_MusicPlayer != null ? m_MusicPlayer.GetTotalTracks() : 0) }
+                    { "tracks_count", m_MusicPlayer != null ? m_MusicPlayer.GetTotalTracks() : 0 }
                 }
             };
 

@@ -41,7 +41,7 @@ public static class GARRAREXTools
         int g = (GARRAREXMath.HexToDecimal( text [offset + 2] ) << 4) | GARRAREXMath.HexToDecimal( text [offset + 3] );
         int b = (GARRAREXMath.HexToDecimal( text [offset + 4] ) << 4) | GARRAREXMath.HexToDecimal( text [offset + 5] );
         float f = 1f / 255f;
-        return new Color( f * (float)r, f * (float)g, f * (float)b );
+        return new Color( f * r, f * g, f * b );
     }
 
     // Parses an RRGGBB color from the start of the string; a leading '#' is skipped.

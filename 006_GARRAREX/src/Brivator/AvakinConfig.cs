@@ -77,7 +77,7 @@ namespace Brivator
 		/// <summary>The slot's colour; null when the slot has none.</summary>
 		public Color? GetColour(string slot)
 		{
-			return Json.ItemDetails.TryGetValue(slot, out ItemDetails details) && details.HasColour ? details.Color : (Color?)null;
+			return Json.ItemDetails.TryGetValue(slot, out ItemDetails details) && details.HasColour ? details.Color : null;
 		}
 
 		public void SetState(VisibilityState state)

@@ -575,7 +575,7 @@ namespace Brivator
 		public float? GetActionAnimationLength(string animationPath)
 		{
 			AnimationState clip = GetAnimation?[animationPath];
-			return clip != null ? clip.length : (float?)null;
+			return clip != null ? clip.length : null;
 		}
 
 		public float GetActionAnimationTime()

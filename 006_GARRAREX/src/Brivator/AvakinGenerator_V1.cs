@@ -1038,7 +1038,7 @@ namespace Brivator
                 {
                     AvakinUnityPlugin.AvakinGenerator_FillTexture(
                         textureType,
-                        (System.IntPtr)textureData.GetUnsafeIntPtr(),
+                        textureData.GetUnsafeIntPtr(),
                         false, null, true);
 
                     // Skin uses Diffuse priority; the normal and detail maps below use Normal, and
@@ -1086,7 +1086,7 @@ namespace Brivator
                     {
                         AvakinUnityPlugin.AvakinGenerator_FillTexture(
                             textureType,
-                            (System.IntPtr)textureData.GetUnsafeIntPtr(),
+                            textureData.GetUnsafeIntPtr(),
                             false, null, true);
 
                         var priority = AvakinTextureStreamSystem.TexturePriority.Normal;
@@ -1125,7 +1125,7 @@ namespace Brivator
                     {
                         AvakinUnityPlugin.AvakinGenerator_FillTexture(
                             textureType,
-                            (System.IntPtr)textureData.GetUnsafeIntPtr(),
+                            textureData.GetUnsafeIntPtr(),
                             false, null, true);
 
                         var priority = AvakinTextureStreamSystem.TexturePriority.Normal;
@@ -1184,7 +1184,7 @@ namespace Brivator
                     // until that task has left Pending.
                     using (NativeArray<Color32> dynamicTextureData = new NativeArray<Color32>(textureSizeInBytes >> 2, Allocator.TempJob, NativeArrayOptions.ClearMemory))
                     {
-                        var getTextureTask = GARRAREX.Services.UgcAvatar.RenderItemTextures(textureType, (IntPtr)dynamicTextureData.GetUnsafeIntPtr(), lRequest.UserId);
+                        var getTextureTask = GARRAREX.Services.UgcAvatar.RenderItemTextures(textureType, dynamicTextureData.GetUnsafeIntPtr(), lRequest.UserId);
                         while (getTextureTask.Status == UniTaskStatus.Pending)
                         {
                             yield return null;

@@ -1421,7 +1421,7 @@ namespace Brivator
                             LogService.Log("HERE");
                         }
 
-                        int length = (int)lGenerationData.m_MouthImage.m_Data.GetCapcity();
+                        int length = lGenerationData.m_MouthImage.m_Data.GetCapcity();
                         lIntegrationData.m_TextureCollection.m_MouthTexture = CreateTextureWithUnsafeIntPtr(lGenerationData.m_MouthImage.m_Width, lGenerationData.m_MouthImage.m_Height, TextureFormat.RGBA32, lGenerationData.m_MouthImage.m_Data.GetPtr(), length, ZString.Format("{0}_MouthTexture", lRequest.m_UniqueIdentifer));
                         lIntegrationData.m_MouthCompressedImages = lGenerationData.m_MouthCompressedData;
 

@@ -1137,7 +1137,7 @@ namespace Brivator
                     // FileMode.Create truncates an existing file, so a rewrite with a shorter
                     // chain leaves no stale bytes.
                     using var fileStream = new FileStream(CacheKeyToFilepath(fileOperation.FileDescription.Key),
-                        FileMode.Create, FileAccess.ReadWrite, FileShare.None, (int)DataUtils.GetSizeInBytes(16, DataUnit.Kilobyte));
+                        FileMode.Create, FileAccess.ReadWrite, FileShare.None, DataUtils.GetSizeInBytes(16, DataUnit.Kilobyte));
                     var bw = new BinaryWriter(fileStream);
                     // The file starts with a 16-byte header: width, height, format and the data
                     // size, each as int32. The raw mip chain follows it.
@@ -1169,7 +1169,7 @@ namespace Brivator
                 using (FileReadPerformanceMarker.Auto())
                 {
                     using (var fileStream = new FileStream(CacheKeyToFilepath(key), FileMode.Open,
-                        FileAccess.Read, FileShare.Read, (int)DataUtils.GetSizeInBytes(16, DataUnit.Kilobyte), FileOptions.SequentialScan))
+                        FileAccess.Read, FileShare.Read, DataUtils.GetSizeInBytes(16, DataUnit.Kilobyte), FileOptions.SequentialScan))
                     {
                         using var binaryReader = new BinaryReader(fileStream);
                         // The offset uses the stored source size from the header, not the

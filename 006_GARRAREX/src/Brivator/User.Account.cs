@@ -52,7 +52,7 @@ namespace Brivator
 		public int FriendCount => FriendsManager.FriendsCount;
 
 		/// <summary>When the account was made (UTC); null while it is not known.</summary>
-		public DateTime? RegisteredDT => CreatedDT > 0 ? DateTimeOffset.FromUnixTimeSeconds(CreatedDT).UtcDateTime : (DateTime?)null;
+		public DateTime? RegisteredDT => CreatedDT > 0 ? DateTimeOffset.FromUnixTimeSeconds(CreatedDT).UtcDateTime : null;
 		/// <summary>Unix seconds of the previous visit, before this session's login.</summary>
 		public long LastAccessedDT { get; private set; }
 		public float SupportIndex { get; private set; }

@@ -602,8 +602,8 @@ public sealed class CameraBase : MonoBehaviour, ICameraBase
 		{
 			m_screenSize.Item1 = Screen.width;
 			m_screenSize.Item2 = Screen.height;
-			m_screenDelta.x = 1f / (float)m_screenSize.Item1;
-			m_screenDelta.y = 1f / (float)m_screenSize.Item2;
+			m_screenDelta.x = 1f / m_screenSize.Item1;
+			m_screenDelta.y = 1f / m_screenSize.Item2;
 		}
 	}
 
@@ -616,7 +616,7 @@ public sealed class CameraBase : MonoBehaviour, ICameraBase
 		CalculateScreenDelta();
 		if (!(m_screenSize.Item1 == 0f) && m_screenSize.Item2 != 0)
 		{
-			m_currentOffsetAspectMultiplier = m_defaultOffsetAspect / ((float)m_screenSize.Item1 / (float)m_screenSize.Item2);
+			m_currentOffsetAspectMultiplier = m_defaultOffsetAspect / ((float)m_screenSize.Item1 / m_screenSize.Item2);
 		}
 		else
 		{

@@ -1935,7 +1935,7 @@ namespace CameraSystem2
         // IMPROVE right now this only reads, it doesn't initialise very effectively
         public static bool GetCameraLastInterestScreenPosition(ref Vector3 screenPosition)
         {
-            var activeExclusiveCamera = ((ICameraManager)Services.CameraManager).GetActiveExclusiveCamera();
+            var activeExclusiveCamera = Services.CameraManager.GetActiveExclusiveCamera();
             var activeCameraMode = activeExclusiveCamera.GetCurrentModeType();
             if (activeExclusiveCamera.CameraType != eCameraType.Live)
             {
@@ -1970,7 +1970,7 @@ namespace CameraSystem2
 
         public bool EnableSceneCameraRotateToLookAt(Vector3 LookAt, bool snap)
         {
-            var activeExclusiveCamera = ((ICameraManager)Services.CameraManager).GetActiveExclusiveCamera();
+            var activeExclusiveCamera = Services.CameraManager.GetActiveExclusiveCamera();
             var activeCameraMode = activeExclusiveCamera.GetCurrentModeType();
             if (activeExclusiveCamera.CameraType == eCameraType.Live && activeCameraMode == eCameraModes.ThirdPerson)
             {
@@ -1983,7 +1983,7 @@ namespace CameraSystem2
 
         public bool DisableSceneCameraRotateToLookAt(bool snap)
         {
-            var activeExclusiveCamera = ((ICameraManager)Services.CameraManager).GetActiveExclusiveCamera();
+            var activeExclusiveCamera = Services.CameraManager.GetActiveExclusiveCamera();
             var activeCameraMode = activeExclusiveCamera.GetCurrentModeType();
             if (activeExclusiveCamera.CameraType == eCameraType.Live && activeCameraMode == eCameraModes.ThirdPerson)
             {
@@ -2104,7 +2104,7 @@ namespace CameraSystem2
                 m_portraitChatModeUnityCamera.enabled = true;
                 var unityCamera = GetCurrentActiveUnityCamera();
                 m_portraitChatModeUnityCamera.CopyFrom(unityCamera);
-                m_portraitChatModeUnityCamera.depth = (int)depthUI;
+                m_portraitChatModeUnityCamera.depth = depthUI;
                 m_portraitChatModeUnityCamera.pixelRect = new Rect(
                     screenPosition.x,
                     screenPosition.y,

@@ -210,7 +210,7 @@ namespace GameFramework
                 if(duration != 0)
                 {
                     // Example: duration 2 becomes a 2000 ms delay.
-                    await UniTask.Delay((int)(duration * 1000));
+                    await UniTask.Delay(duration * 1000);
                     if(currentTextureCount == materialData.TextureChangeCount)
                     {
                         // The restore uses the last texture loaded through a texture property for

@@ -793,7 +793,7 @@ namespace MovementSystem
             if (count <= 0)
                 return (0, 0);
 
-            return (sum / (float)count, count);
+            return (sum / count, count);
         }
 
         /// <summary>

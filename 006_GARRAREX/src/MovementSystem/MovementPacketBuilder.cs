@@ -54,7 +54,7 @@ namespace MovementSystem
 					QuatY = m_rotation.y,
 					QuatZ = m_rotation.z,
 					QuatW = m_rotation.w,
-					AnimationState = (byte)m_animationState,
+					AnimationState = m_animationState,
 					AnimationSpeed = m_animationSpeed
 				};
 				// The property names of MovementPacketData become the JSON keys, so renaming them

@@ -755,7 +755,7 @@ namespace Valmetix
                         continue;
 
                     LockwoodModel parsed = new LockwoodModel();
-                    using (Stream stream = new NativeMemoryStream(modelFile.DataPtr, (long)modelFile.Size))
+                    using (Stream stream = new NativeMemoryStream(modelFile.DataPtr, modelFile.Size))
                         if (!parsed.LoadModel(stream))
                             continue;
 

@@ -519,15 +519,15 @@ namespace Valmetix
 		{
 			Rect rect = this.m_Image.rectTransform.rect;
 			Rect uv = new Rect(0f, 0f, 1f, 1f);
-			float ratio = (float)this.m_Texture.width / (float)this.m_Texture.height;
+			float ratio = (float)this.m_Texture.width / this.m_Texture.height;
 			if (this.m_Sheet)
 			{
 				uv = ProfileBackground.FrameUv(this.m_Meta, this.m_Texture, this.m_Frame);
-				ratio = (float)this.m_Meta.frame_width / (float)this.m_Meta.frame_height;
+				ratio = (float)this.m_Meta.frame_width / this.m_Meta.frame_height;
 			}
 			if (this.m_Gif != null)
 			{
-				FilterMode filterMode = (Mathf.Max(rect.width / (float)this.m_Gif.Width, rect.height / (float)this.m_Gif.Height) >= 2f) ? FilterMode.Point : FilterMode.Bilinear;
+				FilterMode filterMode = (Mathf.Max(rect.width / this.m_Gif.Width, rect.height / this.m_Gif.Height) >= 2f) ? FilterMode.Point : FilterMode.Bilinear;
 				if (this.m_GifTexture.filterMode != filterMode)
 				{
 					this.m_GifTexture.filterMode = filterMode;
@@ -627,13 +627,13 @@ namespace Valmetix
 
 		private static Rect FrameUv(ProfileBackgroundMeta meta, Texture2D texture, int frame)
 		{
-			float uvWidth = (float)meta.frame_width / (float)texture.width;
-			float uvHeight = (float)meta.frame_height / (float)texture.height;
-			float halfTexelU = 0.5f / (float)texture.width;
-			float halfTexelV = 0.5f / (float)texture.height;
+			float uvWidth = (float)meta.frame_width / texture.width;
+			float uvHeight = (float)meta.frame_height / texture.height;
+			float halfTexelU = 0.5f / texture.width;
+			float halfTexelV = 0.5f / texture.height;
 			int column = frame % meta.columns;
 			int row = frame / meta.columns;
-			return new Rect((float)column * uvWidth + halfTexelU, 1f - (float)(row + 1) * uvHeight + halfTexelV, uvWidth - 2f * halfTexelU, uvHeight - 2f * halfTexelV);
+			return new Rect(column * uvWidth + halfTexelU, 1f - (row + 1) * uvHeight + halfTexelV, uvWidth - 2f * halfTexelU, uvHeight - 2f * halfTexelV);
 		}
 
 		private static void ShowCellStill(RawImage image)
@@ -650,7 +650,7 @@ namespace Valmetix
 							if (still != null && image != null && ProfileBackground.s_Cells.Contains(image))
 							{
 								image.texture = still;
-								image.uvRect = ProfileBackground.CoverUv(new Rect(0f, 0f, 1f, 1f), (float)still.width / (float)still.height, image.rectTransform.rect);
+								image.uvRect = ProfileBackground.CoverUv(new Rect(0f, 0f, 1f, 1f), (float)still.width / still.height, image.rectTransform.rect);
 								ProfileBackground.Touch(meta.url);
 							}
 						});
@@ -752,7 +752,7 @@ namespace Valmetix
 			{
 				if (gifAnimation == null)
 				{
-					problem = ((data.Length >= 10 && (long)((int)data[6] | (int)data[7] << 8) * (long)((int)data[8] | (int)data[9] << 8) > LargestGifArea) ? ("gif bigger than " + LargestGifArea.ToString() + "px") : "gif unusable");
+					problem = ((data.Length >= 10 && (long)(data[6] | data[7] << 8) * (data[8] | data[9] << 8) > LargestGifArea) ? ("gif bigger than " + LargestGifArea.ToString() + "px") : "gif unusable");
 				}
 				else
 				{
@@ -1312,9 +1312,9 @@ namespace Valmetix
 				RenderTexture renderTexture = null;
 				while (Math.Max(width, height) > LargestSide)
 				{
-					float scale = Mathf.Max(0.5f, 2048f / (float)Math.Max(width, height));
-					width = Math.Max(1, Mathf.RoundToInt((float)width * scale));
-					height = Math.Max(1, Mathf.RoundToInt((float)height * scale));
+					float scale = Mathf.Max(0.5f, 2048f / Math.Max(width, height));
+					width = Math.Max(1, Mathf.RoundToInt(width * scale));
+					height = Math.Max(1, Mathf.RoundToInt(height * scale));
 					RenderTexture temporary = RenderTexture.GetTemporary(width, height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
 					temporary.filterMode = FilterMode.Bilinear;
 					Graphics.Blit(texture, temporary);
@@ -1327,7 +1327,7 @@ namespace Valmetix
 				}
 				RenderTexture.active = renderTexture;
 				Texture2D shrunk = new Texture2D(width, height, TextureFormat.RGB24, false);
-				shrunk.ReadPixels(new Rect(0f, 0f, (float)width, (float)height), 0, 0);
+				shrunk.ReadPixels(new Rect(0f, 0f, width, height), 0, 0);
 				shrunk.Apply(false, false);
 				RenderTexture.active = active;
 				RenderTexture.ReleaseTemporary(renderTexture);

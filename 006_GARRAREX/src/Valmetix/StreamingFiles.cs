@@ -29,7 +29,7 @@ namespace Valmetix
 					using (AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 					using (AndroidJavaObject activity = unity.GetStatic<AndroidJavaObject>("currentActivity"))
 					using (AndroidJavaObject assets = activity.Call<AndroidJavaObject>("getAssets"))
-					using (AndroidJavaObject input = assets.Call<AndroidJavaObject>("open", (object)relative))
+					using (AndroidJavaObject input = assets.Call<AndroidJavaObject>("open", relative))
 					using (AndroidJavaObject reader = new AndroidJavaObject("java.io.BufferedReader", input, "UTF-8"))
 					using (reader.Call<AndroidJavaObject>("mark", 1))
 					{

@@ -45,7 +45,7 @@ namespace Brivator.AreaSettings
 		/// <summary>The definition of an area shop item's scene (its area path and file version).</summary>
 		public static AreaAssetDef FromShopItem(ShopItem shopItem)
 		{
-			return FromScenePath(shopItem?.AreaParams?.AreaPath, shopItem != null ? shopItem.FileVersion : (int?)null);
+			return FromScenePath(shopItem?.AreaParams?.AreaPath, shopItem != null ? shopItem.FileVersion : null);
 		}
 	}
 }
