@@ -259,9 +259,9 @@ public class AppsFlyerService : MonoBehaviour, IDependsOnServices
             case DeepLinkStatus.FOUND:
                 LogService.Log("OnDeepLink", dpea.isDeferred() ? "This is a deferred deep link" : "This is a direct deep link");
                 Dictionary<string, object>  deepLinkObj = null;
-                if ((Dictionary<string, object>)dpea.deepLink != null)
+                if (dpea.deepLink != null)
                 {
-                    LogService.Log(((Dictionary<string, object>)dpea.deepLink).GetJsonString());
+                    LogService.Log(dpea.deepLink.GetJsonString());
                 }
                 if (deepLinkObj != null)
                 {

@@ -41,7 +41,7 @@ public class UserCentricsDebugVU
         }
 
         // The null callback means the consent response from this debug entry is discarded.
-        Usercentrics.Instance.ShowFirstLayer((UnityAction<UsercentricsConsentUserResponse>) null);
+        Usercentrics.Instance.ShowFirstLayer(null);
     }
 
     [DebuggableMethod(Path = "Show Second Layer")]
@@ -63,6 +63,6 @@ public class UserCentricsDebugVU
 
         BannerSettings bannerSettings = new BannerSettings(null, null, null, "");
         // The consent response is discarded here too.
-        Usercentrics.Instance.ShowSecondLayer(bannerSettings, (UnityAction<UsercentricsConsentUserResponse>) null);
+        Usercentrics.Instance.ShowSecondLayer(bannerSettings, null);
     }
 }

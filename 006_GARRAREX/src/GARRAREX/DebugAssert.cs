@@ -343,7 +343,7 @@ namespace GARRAREX
             // Matching values return here without entering the generic path and its conversions.
             if (expected == actual)
                 return true;
-            return AreEqual<sbyte>(expected, actual, (string)null);
+            return AreEqual<sbyte>(expected, actual, null);
         }
 
         // Asserts that the value provided matches the expected value (bool, int, float, object).
@@ -360,7 +360,7 @@ namespace GARRAREX
             // Differing values return here without entering the generic path.
             if (expected != actual)
                 return true;
-            return AreNotEqual<sbyte>(expected, actual, (string)null);
+            return AreNotEqual<sbyte>(expected, actual, null);
         }
 
         // Asserts that the value provided does not match the expected value (bool, int, float, object).
@@ -378,7 +378,7 @@ namespace GARRAREX
             // Matching values return here without entering the generic path.
             if (expected == actual)
                 return true;
-            return AreEqual<byte>(expected, actual, (string)null);
+            return AreEqual<byte>(expected, actual, null);
         }
 
         // Asserts that the value provided matches the expected value (bool, int, float, object).
@@ -394,7 +394,7 @@ namespace GARRAREX
         {
             if (expected != actual)
                 return true;
-            return AreNotEqual<byte>(expected, actual, (string)null);
+            return AreNotEqual<byte>(expected, actual, null);
         }
 
         // Asserts that the value provided does not match the expected value (bool, int, float, object).
@@ -412,7 +412,7 @@ namespace GARRAREX
             // Matching values return here without entering the generic path.
             if (expected == actual)
                 return true;
-            return AreEqual<char>(expected, actual, (string)null);
+            return AreEqual<char>(expected, actual, null);
         }
 
         // Asserts that the value provided matches the expected value (bool, int, float, object).
@@ -428,7 +428,7 @@ namespace GARRAREX
         {
             if (expected != actual)
                 return true;
-            return AreNotEqual<char>(expected, actual, (string)null);
+            return AreNotEqual<char>(expected, actual, null);
         }
 
         // Asserts that the value provided does not match the expected value (bool, int, float, object).
@@ -445,7 +445,7 @@ namespace GARRAREX
             // Matching values return here without entering the generic path.
             if (expected == actual)
                 return true;
-            return AreEqual<short>(expected, actual, (string)null);
+            return AreEqual<short>(expected, actual, null);
         }
 
         static public bool AreEqual(short expected, short actual, string message)
@@ -460,7 +460,7 @@ namespace GARRAREX
         {
             if (expected != actual)
                 return true;
-            return AreNotEqual<short>(expected, actual, (string)null);
+            return AreNotEqual<short>(expected, actual, null);
         }
 
         static public bool AreNotEqual(short expected, short actual, string message)
@@ -477,7 +477,7 @@ namespace GARRAREX
             // Matching values return here without entering the generic path.
             if (expected == actual)
                 return true;
-            return AreEqual<ushort>(expected, actual, (string)null);
+            return AreEqual<ushort>(expected, actual, null);
         }
 
         static public bool AreEqual(ushort expected, ushort actual, string message)
@@ -492,7 +492,7 @@ namespace GARRAREX
         {
             if (expected != actual)
                 return true;
-            return AreNotEqual<ushort>(expected, actual, (string)null);
+            return AreNotEqual<ushort>(expected, actual, null);
         }
 
         static public bool AreNotEqual(ushort expected, ushort actual, string message)
@@ -509,7 +509,7 @@ namespace GARRAREX
             // Matching values return here without entering the generic path.
             if (expected == actual)
                 return true;
-            return AreEqual<int>(expected, actual, (string)null);
+            return AreEqual<int>(expected, actual, null);
         }
 
         static public bool AreEqual(int expected, int actual, string message)
@@ -524,7 +524,7 @@ namespace GARRAREX
         {
             if (expected != actual)
                 return true;
-            return AreNotEqual<int>(expected, actual, (string)null);
+            return AreNotEqual<int>(expected, actual, null);
         }
 
         static public bool AreNotEqual(int expected, int actual, string message)
@@ -541,7 +541,7 @@ namespace GARRAREX
             // Matching values return here without entering the generic path.
             if (expected == actual)
                 return true;
-            return AreEqual<uint>(expected, actual, (string)null);
+            return AreEqual<uint>(expected, actual, null);
         }
 
         static public bool AreEqual(uint expected, uint actual, string message)
@@ -556,7 +556,7 @@ namespace GARRAREX
         {
             if (expected != actual)
                 return true;
-            return AreNotEqual<uint>(expected, actual, (string)null);
+            return AreNotEqual<uint>(expected, actual, null);
         }
 
         static public bool AreNotEqual(uint expected, uint actual, string message)
@@ -573,7 +573,7 @@ namespace GARRAREX
             // Matching values return here without entering the generic path.
             if (expected == actual)
                 return true;
-            return AreEqual<long>(expected, actual, (string)null);
+            return AreEqual<long>(expected, actual, null);
         }
 
         static public bool AreEqual(long expected, long actual, string message)
@@ -588,7 +588,7 @@ namespace GARRAREX
         {
             if (expected != actual)
                 return true;
-            return AreNotEqual<long>(expected, actual, (string)null);
+            return AreNotEqual<long>(expected, actual, null);
         }
 
         static public bool AreNotEqual(long expected, long actual, string message)
@@ -605,7 +605,7 @@ namespace GARRAREX
             // Matching values return here without entering the generic path.
             if (expected == actual)
                 return true;
-            return AreEqual<ulong>(expected, actual, (string)null);
+            return AreEqual<ulong>(expected, actual, null);
         }
 
         static public bool AreEqual(ulong expected, ulong actual, string message)
@@ -622,7 +622,7 @@ namespace GARRAREX
                 return true;
             // With no type argument, this binds to the non-generic ulong overload below, which
             // repeats the check and then calls the generic one.
-            return AreNotEqual(expected, actual, (string)null);
+            return AreNotEqual(expected, actual, null);
         }
 
         static public bool AreNotEqual(ulong expected, ulong actual, string message)

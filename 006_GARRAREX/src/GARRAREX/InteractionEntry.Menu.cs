@@ -34,7 +34,7 @@ namespace GARRAREX
 		public BaseInteractionEvent Event { get; }
 
 		/// <summary>What the manager files the entry under: the object the menu stands for.</summary>
-		public object UniqueObject => Interaction != null ? (object)Interaction.RootGameObject : Event;
+		public object UniqueObject => Interaction != null ? Interaction.RootGameObject : Event;
 
 		public ShopItem ShopItem => Interaction != null ? Interaction.Item : null;
 

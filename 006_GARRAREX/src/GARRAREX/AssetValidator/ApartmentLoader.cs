@@ -23,7 +23,7 @@ namespace GARRAREX.AssetValidator
         /// </summary>
         private IEnumerator LoadAssetCorountine(UnityCoroutineTaskRetVal<GameObject, ShopItem>.Context lContext)
         {
-            ShopItem shopItem = lContext.Arg as ShopItem;
+            ShopItem shopItem = lContext.Arg;
 
             bool lIsLoadingScene = true;
             AreaAssetDef areaAssetDef = AreaAssetDef.FromShopItem(shopItem);

@@ -47,7 +47,7 @@ namespace GARRAREX.AssetValidator
                 }
             }
 
-            var percentage = (int)(((float)blackTotal / (float)colors.Length) * 100);
+            var percentage = (int)(((float)blackTotal / colors.Length) * 100);
 
             ResetScale(lAsset);
             Object.Destroy(capturedTexture);

@@ -438,7 +438,7 @@ namespace GARRAREX.Chat
                     if (modData.GetValidEntry("m", out jsonString, null) && !string.IsNullOrEmpty(jsonString))
                     {
                         // The edited message arrives as base64 text that decodes to a JSON object.
-                        this.Deserialize((System.Collections.Generic.Dictionary<string, object>)LifeCompression.DecodeBase64(jsonString).GetJsonData());
+                        this.Deserialize(LifeCompression.DecodeBase64(jsonString).GetJsonData());
                         Modified = true;
                     }
                     else

@@ -437,7 +437,7 @@ namespace GARRAREX.LibChat
 			ChatMember member = GetMember(user.Id);
 			if (member == null)
 			{
-				long? userId = long.TryParse(user.ExternalId, out long id) ? id : (long?)null;
+				long? userId = long.TryParse(user.ExternalId, out long id) ? id : null;
 				member = new ChatMember(userId, user.Id, Color.white);
 				m_Members[user.Id] = member;
 			}

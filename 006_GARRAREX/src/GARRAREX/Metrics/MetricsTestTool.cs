@@ -30,7 +30,7 @@ namespace GARRAREX.Metrics
       this.m_UnusableMetricsClasses.Clear();
       // Scans every loaded assembly. IsSubclassOf matches indirect subclasses too, and the
       // abstract base itself is excluded.
-      IEnumerable<Type> source = AppDomain.CurrentDomain.GetAssemblies().SelectMany<Assembly, Type>((Func<Assembly, IEnumerable<Type>>) (assembly => assembly.GetTypes())).Where<Type>((Func<Type, bool>) (type => type.IsSubclassOf(typeof (MetricEventContainer))));
+      IEnumerable<Type> source = AppDomain.CurrentDomain.GetAssemblies().SelectMany<Assembly, Type>(assembly => assembly.GetTypes()).Where<Type>(type => type.IsSubclassOf(typeof (MetricEventContainer)));
       foreach (Type type in source)
       {
         TestMetricsEventContainer MetricEventContainer = new TestMetricsEventContainer(type.Name , type);

@@ -63,7 +63,7 @@ private object GetDefaultValue(Type valueType) {
     if (valueType == typeof(float)) return 123f;
     if (valueType == typeof(double)) return 1234d;
     if (valueType == typeof(long)) return 12345L;
-    if (valueType == typeof(Decimal)) return (Decimal) 123456m;   
+    if (valueType == typeof(Decimal)) return 123456m;   
     if (valueType == typeof(global::Apartment))
     {    
         // Apartment parameters use the apartment the user is in, so such events can only be built

@@ -330,13 +330,13 @@ namespace GARRAREX.Snapshot
                     // 800x1280 screen becomes 1024x1638.
                     if (rtWidth < MAX_WIDTH_APARTMENT)
                     {
-                        scale = (float)rtHeight / (float)rtWidth;
+                        scale = (float)rtHeight / rtWidth;
                         rtWidth = MAX_WIDTH_APARTMENT;
                         rtHeight = (int)(rtWidth * scale);
                     }
                     else if (rtHeight < MAX_HEIGHT_APARTMENT)
                     {
-                        scale = (float)rtWidth / (float)rtHeight;
+                        scale = (float)rtWidth / rtHeight;
                         rtHeight = MAX_HEIGHT_APARTMENT;
                         rtWidth = (int)(rtHeight * scale);
                     }
@@ -346,7 +346,7 @@ namespace GARRAREX.Snapshot
                         // that leaves the height under 512, scale by height instead. A 2436x1125
                         // screen first gives 1024x472, then 1108x512, so the render target always
                         // covers the 1024x512 crop.
-                        scale = (float)MAX_WIDTH_APARTMENT / (float)Screen.width;
+                        scale = (float)MAX_WIDTH_APARTMENT / Screen.width;
 
                         // Resize the width and the height based on the ratio scale we just created
                         rtWidth = MAX_WIDTH_APARTMENT;
@@ -354,7 +354,7 @@ namespace GARRAREX.Snapshot
 
                         if (rtHeight < MAX_HEIGHT_APARTMENT)
                         {
-                            scale = (float)MAX_HEIGHT_APARTMENT / (float)Screen.height;
+                            scale = (float)MAX_HEIGHT_APARTMENT / Screen.height;
 
                             rtHeight = MAX_HEIGHT_APARTMENT;
                             rtWidth = (int)(Screen.width * scale);
@@ -370,7 +370,7 @@ namespace GARRAREX.Snapshot
                     // above max threshold
                     if (width > targetSize)
                     {
-                        float hw_ratio = (float)height / (float)width;
+                        float hw_ratio = (float)height / width;
                         width = targetSize;
                         height = (int)(width * hw_ratio);
                     }

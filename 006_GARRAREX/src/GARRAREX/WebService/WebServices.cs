@@ -462,7 +462,7 @@ namespace GARRAREX.WebService
 			return Submit("profile/1/username/1/validate", new Dictionary<string, object> { { "username", username } }, request =>
 			{
 				UsernameData data = request.ResponseStatus == eResponseStatus.Successful ? UsernameData.FromDictionary(request.ResponseData) : null;
-				callback?.Invoke(data, request.StatusCode == HTTPStatusCode.NULL ? (int?)null : request.StatusCode);
+				callback?.Invoke(data, request.StatusCode == HTTPStatusCode.NULL ? null : request.StatusCode);
 			}, Public_JSON);
 		}
 

@@ -14,8 +14,8 @@ namespace GARRAREX.Data.Resources
         /// With no attempts recorded, these float divisions give NaN or infinity rather than
         /// throwing.
         /// </summary>
-        public float SuccessRate => (float)SuccessCount.GetValue() / (float)AttemptCount.GetValue();
-        public float CacheHitRate => (float)CacheHitCount.GetValue() / (float)AttemptCount.GetValue();
+        public float SuccessRate => (float)SuccessCount.GetValue() / AttemptCount.GetValue();
+        public float CacheHitRate => (float)CacheHitCount.GetValue() / AttemptCount.GetValue();
 
         public ResourceStatistics()
         {
