@@ -70,9 +70,9 @@ namespace EvleNo
         {
             string[] parts = (framing ?? "").Split(',');
             float duration;
-            float target_size;
+            float targetSize;
             float height;
-            if (parts.Length != 3 || !TryParseFloat(parts[0], out duration) || !TryParseFloat(parts[1], out target_size) || !TryParseFloat(parts[2], out height))
+            if (parts.Length != 3 || !TryParseFloat(parts[0], out duration) || !TryParseFloat(parts[1], out targetSize) || !TryParseFloat(parts[2], out height))
                 return false;
             
             Type photoCameraType = PhotoCameraType();
@@ -82,7 +82,7 @@ namespace EvleNo
                 { "duration", duration },
                 {
                     "target_size",
-                    target_size
+                    targetSize
                 }
             });
             
@@ -95,7 +95,7 @@ namespace EvleNo
             Component heightOverride = anchor.GetComponent("PhotoCameraHeightSettingsOverride");
             heightOverride?.GetType().GetField("HeightSettings", BindingFlags.Instance | BindingFlags.Public)?.SetValue(heightOverride, new Vector3(0f, height, 0f));
             framed = true;
-            Report("framed dur=" + duration.ToString() + " size=" + target_size.ToString() + " height=" + height.ToString());
+            Report("framed dur=" + duration.ToString() + " size=" + targetSize.ToString() + " height=" + height.ToString());
             return true;
         }
 

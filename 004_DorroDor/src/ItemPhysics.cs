@@ -11,7 +11,7 @@ namespace DorroDor {
     public static class ItemPhysics {
         public const string Prefix = "JB_Physics_";
         const float Tolerance = 0.015f;
-        private const BindingFlags Fields = BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
+        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
         public const string OnKey = "valmetix_physics_on";
         public const string HairKey = "valmetix_physics_hair";
         public const string ClothesKey = "valmetix_physics_clothes";
@@ -348,10 +348,10 @@ namespace DorroDor {
 
         // -------- reflection on the game's model data --------
         public static object Read(object target, string name) {
-            return target.GetType().GetField(name, BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+            return target.GetType().GetField(name, Fields).GetValue(target);
         }
         private static void Write(object target, string name, object value) {
-            target.GetType().GetField(name, BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+            target.GetType().GetField(name, Fields).SetValue(target, value);
         }
 
         /// <summary>A mesh's item: its name without a trailing numbered level-of-detail suffix.</summary>

@@ -157,7 +157,7 @@ public class DanceItemPickerState_FilterResult : DanceItemPickerState_Base
 			for (int index = 0; index < _items.Count; index++)
 			{
 				IItemPickerItem itemPickerItem = _items[index];
-				if (itemPickerItem is IAnimationItem pathItem && actionAnimationPath.Contains(pathItem.AnimationParams.AnimationItems[0].Name))
+				if (itemPickerItem is IAnimationItem candidate && actionAnimationPath.Contains(candidate.AnimationParams.AnimationItems[0].Name))
 				{
 					SelectItem(index, itemPickerItem);
 					return;

@@ -78,7 +78,7 @@ public class State_EditAvakinWardrobe : State
 			CameraSystem2.ICameraBase camera = CameraManager.GetCamera(CameraSystem2.eCameraType.Frontend);
 			// The screen width cancels out, so the offset is always 856 * 0.0010227272, about
 			// 0.875, whatever the resolution.
-			float screenOffset = (global::GARRAREX.Services.UIManager.ScreenSize.x - (global::GARRAREX.Services.UIManager.ScreenSize.x - 856f)) * 0.0010227272f;
+			float screenOffset = (global::GARRAREX.Services.UIManager.ScreenSize.x - (global::GARRAREX.Services.UIManager.ScreenSize.x - (RightPanelSize + RightPanelSpacing))) * PixelCameraRatio;
 			camera.SetFocusAndScreenOffset(true, cameraFocusSetting, CameraFocusSetting.eFocus.EditAvakinFront, screenOffset);
 		}
 	}

@@ -36,9 +36,9 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		}
 
 		m_Panel.OnBackPressed = OnBackPressed;
-		m_Panel.BottomBarController.BtnBack.gameObject.SetActive(!Data.useClose);
+		m_Panel.BottomBarController.BtnBack.gameObject.SetActive(!m_Data.useClose);
 		m_Panel.OnClosePressed = OnBackPressed;
-		m_Panel.CloseButtonController.gameObject.SetActive(Data.useClose);
+		m_Panel.CloseButtonController.gameObject.SetActive(m_Data.useClose);
 		m_Panel.OnLeftPressed = OnLeftPressed;
 		m_Panel.OnRightPressed = OnRightPressed;
 
@@ -64,7 +64,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		Services.UIManager.PushSpinner("ShopItem", "");
 		m_Panel.BottomBarController.Reset(false, false, false, false, false, false);
 
-		if (Data.BlendIn)
+		if (m_Data.BlendIn)
 		{
 			// The first blend runs with zero duration on entry; the second runs for 0.15s once the
 			// preview is shown.
@@ -84,15 +84,15 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		// The avatar's current hidden-underwear flag becomes the starting choice carried across
 		// previews.
 		m_UnderwearMemory = m_EditableAvakin.ModifiableConfig.Json.HiddenUnderwear;
-		if (Data.HasBundleItem)
+		if (m_Data.HasBundleItem)
 		{
 			m_IsInBundleMode = true;
 		}
-		if (Data.PreviewItem != null)
+		if (m_Data.PreviewItem != null)
 		{
 			// The back handler is registered only after the first item has loaded, so back cannot
 			// fire while that load is still in progress.
-			OnItemSelected(Data.PreviewItem, (future) => OnPreviewReady());
+			OnItemSelected(m_Data.PreviewItem, (future) => OnPreviewReady());
 		}
 		else
 		{
@@ -101,7 +101,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 
 		void OnPreviewReady()
 		{
-			if (Data.BlendIn)
+			if (m_Data.BlendIn)
 			{
 				Panel_ScreenBlend.ScreenBlend(Panel_ScreenBlend.eFadeType.Out, 0.15f, false, null, null);
 			}
@@ -150,11 +150,11 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 
 		m_Panel.SetShare(ShopUtils.ShareSettings.shareEnabled);
 
-		// This reads Data.PreviewItem.ID, so a reset requires a non-null preview item. It reselects
+		// This reads m_Data.PreviewItem.ID, so a reset requires a non-null preview item. It reselects
 		// only when the item actually changed.
-		if ((m_PreviousItem == null) || !m_PreviousItem.ID.Equals(Data.PreviewItem.ID))
+		if ((m_PreviousItem == null) || !m_PreviousItem.ID.Equals(m_Data.PreviewItem.ID))
 		{
-			OnItemSelected(Data.PreviewItem, null);
+			OnItemSelected(m_Data.PreviewItem, null);
 		}
 	}
 
@@ -203,7 +203,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 			Services.CameraManager.GetCamera(m_cameraType).StartTweenTimeBased(0.75f, m_petkinLastCameraSettings);
 		}
 		RestoreZoomIfAvatar(!m_ManuallyZoomedOut);
-		OnItemSelected(Data.PreviewItem, null);
+		OnItemSelected(m_Data.PreviewItem, null);
 
 	}
 
@@ -233,14 +233,14 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 	{
 		m_EnterFromLeft = false;
 
-		Data.Transition.AttemptInvoke(false);
+		m_Data.Transition.AttemptInvoke(false);
 	}
 
 	private void OnRightPressed()
 	{
 		m_EnterFromLeft = true;
 
-		Data.Transition.AttemptInvoke(true);
+		m_Data.Transition.AttemptInvoke(true);
 	}
 
 	private void OnBuildPressed()
@@ -248,23 +248,23 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		m_ResumeActions += UpdateBuildableItem;
 		m_ResumeActions += () =>
 		{
-			SetupOwnership(Data.PreviewItem);
+			SetupOwnership(m_Data.PreviewItem);
 		};
-		BuildItem(Data.PreviewItem);
+		BuildItem(m_Data.PreviewItem);
 
-		if (Data.MetricData != null)
+		if (m_Data.MetricData != null)
 		{
-			Data.MetricData[ShopUtils.MetricKeys.Action] = "send_to_build_machine";
-			new GARRAREX.Metrics.UserRetailShopItemPreviewed(Data.MetricData).Send();
+			m_Data.MetricData[ShopUtils.MetricKeys.Action] = "send_to_build_machine";
+			new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_Data.MetricData).Send();
 		}
 	}
 
 	private void OnPurchasedExternalPressed()
 	{
-		if (Data.MetricData != null)
+		if (m_Data.MetricData != null)
 		{
-			Data.MetricData[ShopUtils.MetricKeys.Action] = "buy_external";
-			new GARRAREX.Metrics.UserRetailShopItemPreviewed(Data.MetricData).Send();
+			m_Data.MetricData[ShopUtils.MetricKeys.Action] = "buy_external";
+			new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_Data.MetricData).Send();
 
 			Services.GARRAREXMetrics.GetAllPlatforms().SendAppEvent("buy_external");
 		}
@@ -272,36 +272,36 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		var pushStateData = new State_NativeEComShop.PushStateData
 		{
 			ItemID = m_NativeEComItemID,
-			MetricData = Data.MetricData,
-			AvakinRewardItem = Data.PreviewItem.ID
+			MetricData = m_Data.MetricData,
+			AvakinRewardItem = m_Data.PreviewItem.ID
 		};
 		Services.GameStateManager.Push<State_NativeEComShop>(pushStateData);
 	}
 
 	private void OnPurchasePressed()
 	{
-		if (Data.PreviewItem == null)
+		if (m_Data.PreviewItem == null)
 		{
 			return;
 		}
 
 		// Subscriber-only items send non-subscribers to the subscription screen instead of buying.
-		if (Data.PreviewItem.Subscription && !Services.User.IsSubscribed)
+		if (m_Data.PreviewItem.Subscription && !Services.User.IsSubscribed)
 		{
 			Services.GameStateManager.Push<State_Subscription>(new State_Subscription.AttachSubscriptionData(State_Subscription.eEntryLocation.Shop));
 		}
 		else
 		{
 			// In bundle mode the bundle is bought in place of the previewed item.
-			ShopItem item = m_IsInBundleMode ? Data.BundleItem : Data.PreviewItem;
+			ShopItem item = m_IsInBundleMode ? m_Data.BundleItem : m_Data.PreviewItem;
 
 			PurchaseItems(new List<ShopItem> { item }, GetPurchaseScope(item));
 			Services.UIManager.TopBarManager.ToggleVisiblity("ItemViewer", false);
 
-			if (Data.MetricData != null)
+			if (m_Data.MetricData != null)
 			{
-				Data.MetricData[ShopUtils.MetricKeys.Action] = ShopUtils.MetricKeys.BuyItemButton;
-				new GARRAREX.Metrics.UserRetailShopItemPreviewed(Data.MetricData).Send();
+				m_Data.MetricData[ShopUtils.MetricKeys.Action] = ShopUtils.MetricKeys.BuyItemButton;
+				new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_Data.MetricData).Send();
 			}
 		}
 	}
@@ -321,10 +321,10 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 				metricAction = "buy_item_cancel";
 				break;
 		}
-		if (Data.MetricData != null)
+		if (m_Data.MetricData != null)
 		{
-			Data.MetricData[ShopUtils.MetricKeys.Action] = metricAction;
-			new GARRAREX.Metrics.UserRetailShopItemPreviewed(Data.MetricData).Send();
+			m_Data.MetricData[ShopUtils.MetricKeys.Action] = metricAction;
+			new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_Data.MetricData).Send();
 		}
 	}
 
@@ -332,9 +332,9 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 	{
 		// Only giftable subscription or subscriber-discount items ask for confirmation first.
 		// Every other case opens the gift options directly.
-		if (Data.PreviewItem.CanGiftItem() == PurchaseManager.eGiftable.YES)
+		if (m_Data.PreviewItem.CanGiftItem() == PurchaseManager.eGiftable.YES)
 		{
-			if (Data.PreviewItem.HaveSubscriptionDiscount() || Data.PreviewItem.Subscription)
+			if (m_Data.PreviewItem.HaveSubscriptionDiscount() || m_Data.PreviewItem.Subscription)
 			{
 				PopupData popupData = PopupDataFactory.GetMessage(PopupDataFactory.eButtonType.NoYes, Brivator.Localisation.GetText("Warning"), Brivator.Localisation.GetText("Subscribers_GiftWarning"), ShowGiftOptions);
 				popupData.VisualStyle = PopupData.Style.eTheme.White;
@@ -350,21 +350,21 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 
 	private void ShowGiftOptions()
 	{
-		ShopItem targetItem = m_IsInBundleMode && Data.HasBundleItem ? Data.BundleItem : Data.PreviewItem;
-		if (GiftItem(targetItem, Data.PurchasingScope, m_Panel, m_Panel.GiftBtnRectTransform)
-		    && Data.MetricData != null)
+		ShopItem targetItem = m_IsInBundleMode && m_Data.HasBundleItem ? m_Data.BundleItem : m_Data.PreviewItem;
+		if (GiftItem(targetItem, m_Data.PurchasingScope, m_Panel, m_Panel.GiftBtnRectTransform)
+		    && m_Data.MetricData != null)
 		{
-			Data.MetricData[ShopUtils.MetricKeys.Action] = "select_gift_option";
-			new GARRAREX.Metrics.UserRetailShopItemPreviewed(Data.MetricData).Send();
+			m_Data.MetricData[ShopUtils.MetricKeys.Action] = "select_gift_option";
+			new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_Data.MetricData).Send();
 		}
 	}
 
 	protected override void OnGiftBackPressed()
 	{
-		if (Data.MetricData != null)
+		if (m_Data.MetricData != null)
 		{
-			Data.MetricData[ShopUtils.MetricKeys.Action] = "cancel_gift_option";
-			new GARRAREX.Metrics.UserRetailShopItemPreviewed(Data.MetricData).Send();
+			m_Data.MetricData[ShopUtils.MetricKeys.Action] = "cancel_gift_option";
+			new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_Data.MetricData).Send();
 		}
 	}
 
@@ -372,10 +372,10 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 	{
 		base.OnGiftFriendSelected(friends, items, scope);
 
-		if (Data.MetricData != null)
+		if (m_Data.MetricData != null)
 		{
-			Data.MetricData[ShopUtils.MetricKeys.Action] = "select_friend";
-			new GARRAREX.Metrics.UserRetailShopItemPreviewed(Data.MetricData).Send();
+			m_Data.MetricData[ShopUtils.MetricKeys.Action] = "select_friend";
+			new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_Data.MetricData).Send();
 		}
 	}
 
@@ -384,10 +384,10 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		base.OnGiftFinished(state, items);
 
 		if (state == PurchaseManager.ePurchaseState.Cancelled
-		    && Data.MetricData != null)
+		    && m_Data.MetricData != null)
 		{
-			Data.MetricData[ShopUtils.MetricKeys.Action] = "cancel_gift_option";
-			new GARRAREX.Metrics.UserRetailShopItemPreviewed(Data.MetricData).Send();
+			m_Data.MetricData[ShopUtils.MetricKeys.Action] = "cancel_gift_option";
+			new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_Data.MetricData).Send();
 		}
 	}
 
@@ -439,7 +439,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 
 			case AvakinConfig.VisibilityState.Reset:
 			case AvakinConfig.VisibilityState.Default:
-				m_EditableAvakin.ViewFaceItems(Data.PreviewItem.GetActualSubcategory());
+				m_EditableAvakin.ViewFaceItems(m_Data.PreviewItem.GetActualSubcategory());
 				m_Panel.SetClothesToggleIcon("ToggleClothes");
 				break;
 		}
@@ -468,7 +468,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 
 	private void OnBrandPressed()
 	{
-		Data.BrandLink();
+		m_Data.BrandLink();
 	}
 
 	private void OnUnderwearToggle(bool state)
@@ -478,22 +478,22 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		m_UnderwearMemory = m_EditableAvakin.ModifiableConfig.Json.HiddenUnderwear;
 
 		// If owned, it doesn't call UpdateOwnership
-		if (Services.User.IsItemOwned(Data.PreviewItem))
+		if (Services.User.IsItemOwned(m_Data.PreviewItem))
 		{
 			UpdateOwnership(null, true);
 		}
 
-		if (Data.MetricData != null)
+		if (m_Data.MetricData != null)
 		{
-			Data.MetricData[ShopUtils.MetricKeys.Action] = state ? "underwear_set_to_hidden" : "underwear_set_to_visible";
-			new GARRAREX.Metrics.UserRetailShopItemPreviewed(Data.MetricData).Send();
+			m_Data.MetricData[ShopUtils.MetricKeys.Action] = state ? "underwear_set_to_hidden" : "underwear_set_to_visible";
+			new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_Data.MetricData).Send();
 		}
 	}
 
 	private void UpdateUnderwearToggle()
 	{
 		Services.Configuration.GetValue("UnderwearExclusion", out GARRAREX.ConfigurationClasses.UnderwearExclusion underwearExclusion);
-		if (underwearExclusion != null && underwearExclusion.enabled && EquipmentManager.DoesItemHaveUnderwearToggleTag(Data.PreviewItem))
+		if (underwearExclusion != null && underwearExclusion.enabled && EquipmentManager.DoesItemHaveUnderwearToggleTag(m_Data.PreviewItem))
 		{
 			m_Panel.SetUnderwear(!m_EditableAvakin.ModifiableConfig.Json.HiddenUnderwear, m_EditableAvakin.ModifiableConfig.Json.HiddenUnderwear);
 			if (m_EditableAvakin.IsGenderFemale)
@@ -515,7 +515,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 	private async UniTask TryEquipAndSave()
 	{
 		Services.UIManager.PushSpinner("ShopSave", "");
-		EditableAvakin.SaveResults saveAvakinResult = await m_EditableAvakin.TryEquipAndSaveAsync(Data.PreviewItem, false);
+		EditableAvakin.SaveResults saveAvakinResult = await m_EditableAvakin.TryEquipAndSaveAsync(m_Data.PreviewItem, false);
 		if (saveAvakinResult != EditableAvakin.SaveResults.Success)
 		{
 			LogService.LogError("Problem trying to save modified avakin.");
@@ -524,17 +524,17 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 
 		m_Panel.SetEquip(Panel_ShopItemViewer.eButtonDisplayState.Inactive);
 
-		if (Data.MetricData != null)
+		if (m_Data.MetricData != null)
 		{
-			Data.MetricData[ShopUtils.MetricKeys.Action] = "equip_item";
-			new GARRAREX.Metrics.UserRetailShopItemPreviewed(Data.MetricData).Send();
+			m_Data.MetricData[ShopUtils.MetricKeys.Action] = "equip_item";
+			new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_Data.MetricData).Send();
 		}
 		m_EquipPopup = null;
 	}
 
 	private void OnFavouritePetkinPressed()
 	{
-		PetkinUserSettings.SaveFavouritePetkin(Data.PreviewItem.ID);
+		PetkinUserSettings.SaveFavouritePetkin(m_Data.PreviewItem.ID);
 		m_Panel.SetEquip(Panel_ShopItemViewer.eButtonDisplayState.Inactive);
 
 		// Other PetkinFavourite interactions NEED to be disabled
@@ -544,7 +544,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 			{
 				// The new favourite's interaction is disabled, and every other petkin's is
 				// re-enabled.
-				inter.SetEnabled(inter.Interaction.Item.ID != Data.PreviewItem.ID);
+				inter.SetEnabled(inter.Interaction.Item.ID != m_Data.PreviewItem.ID);
 			}
 		}
 
@@ -561,7 +561,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		m_IsInfoShowing = false;
 		BundleMetrics.RecordEvent(BundleMetrics.SingleItemToggle, m_IsInBundleMode ? "to_item" : "to_bundle");
 		m_IsInBundleMode = !m_IsInBundleMode;
-		UpdateDisplayInfo(m_IsInBundleMode && Data.HasBundleItem ? Data.BundleItem : Data.PreviewItem);
+		UpdateDisplayInfo(m_IsInBundleMode && m_Data.HasBundleItem ? m_Data.BundleItem : m_Data.PreviewItem);
 		m_Panel.SetBundleText(m_IsInBundleMode ? Brivator.Localisation.GetText("Single") : Brivator.Localisation.GetText("Bundle"));
 	}
 
@@ -599,10 +599,10 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 
 		m_Panel.SetZoom(!zoomIn, zoomIn);
 
-		if (Data.MetricData != null)
+		if (m_Data.MetricData != null)
 		{
-			Data.MetricData[ShopUtils.MetricKeys.Action] = zoomIn ? "view_zoomed_in" : "view_zoomed_out";
-			new GARRAREX.Metrics.UserRetailShopItemPreviewed(Data.MetricData).Send();
+			m_Data.MetricData[ShopUtils.MetricKeys.Action] = zoomIn ? "view_zoomed_in" : "view_zoomed_out";
+			new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_Data.MetricData).Send();
 		}
 	}
 
@@ -778,7 +778,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 	private void CleanupLastItem(bool force = false)
 	{
 		BaseItemPickerData.PickerType previousType = BaseItemPickerData.PickerType.None;
-		BaseItemPickerData.PickerType currentType = GetItemType(Data.PreviewItem);
+		BaseItemPickerData.PickerType currentType = GetItemType(m_Data.PreviewItem);
 
 		// Disable actionAnimation y'all
 		if (m_PreviousItem != null)
@@ -821,7 +821,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 							// The avatar is only reverted between two wearables if gender or slot
 							// changed, or both are tattoos. Otherwise the previewed look is kept,
 							// so consecutive items in one slot replace each other.
-							if (IsEditableAvakinRefreshable(Data.PreviewItem, m_PreviousItem))
+							if (IsEditableAvakinRefreshable(m_Data.PreviewItem, m_PreviousItem))
 							{
 								if (m_EditableAvakin.IsTempAvakin)
 								{
@@ -1046,7 +1046,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 				m_EditableAvakin.Controller.gameObject.SetActive(false);
 				OnAreaItemSelected(item, () =>
 				{
-					Services.Main.ItemViewer.ShowItem(Data.PreviewItem, m_EnterFromLeft, OnFurnitureLoaded);
+					Services.Main.ItemViewer.ShowItem(m_Data.PreviewItem, m_EnterFromLeft, OnFurnitureLoaded);
 				});
 				break;
 
@@ -1054,7 +1054,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 				m_EditableAvakin.Controller.gameObject.SetActive(false);
 				OnFurnitureItemSelected(item, () =>
 				{
-					Services.Main.ItemViewer.ShowItem(Data.PreviewItem, m_EnterFromLeft, OnFurnitureLoaded);
+					Services.Main.ItemViewer.ShowItem(m_Data.PreviewItem, m_EnterFromLeft, OnFurnitureLoaded);
 				});
 				break;
 
@@ -1062,7 +1062,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 				m_EditableAvakin.Controller.gameObject.SetActive(false);
 				OnFurnitureItemSelected(item, () =>
 				{
-					Services.Main.ItemViewer.ShowGolemItem(Data.PreviewItem, m_EnterFromLeft, OnGolemItemLoaded);
+					Services.Main.ItemViewer.ShowGolemItem(m_Data.PreviewItem, m_EnterFromLeft, OnGolemItemLoaded);
 				});
 				break;
 
@@ -1100,23 +1100,23 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 		m_Panel.PurchaseView.ShowPurchaseView();
 		m_Panel.SetItemName(item.Name);
 		// Shown as one-based. For example, CurrentIndex 0 with ItemCount 12 reads "1 / 12".
-		m_Panel.SetItemCount(ZString.Format("{0} / {1}", Data.CurrentIndex + 1, Data.ItemCount));
-		UpdateDisplayInfo(m_IsInBundleMode && Data.HasBundleItem ? Data.BundleItem : Data.PreviewItem);
+		m_Panel.SetItemCount(ZString.Format("{0} / {1}", m_Data.CurrentIndex + 1, m_Data.ItemCount));
+		UpdateDisplayInfo(m_IsInBundleMode && m_Data.HasBundleItem ? m_Data.BundleItem : m_Data.PreviewItem);
 
 		m_Panel.TriggerLoadingBarUpdate(() => Services.Main.ItemViewer.GetResourceRequestProgress());
 
-		if (Data.HasBundleItem)
+		if (m_Data.HasBundleItem)
 		{
 			m_Panel.SetBundleText(m_IsInBundleMode ? Brivator.Localisation.GetText("Single") : Brivator.Localisation.GetText("Bundle"));
-			m_Panel.SetBundle(true, Data.ItemCount > 1);
+			m_Panel.SetBundle(true, m_Data.ItemCount > 1);
 		}
 		else
 		{
-			m_Panel.SetBundle(false, Data.ItemCount > 1);
+			m_Panel.SetBundle(false, m_Data.ItemCount > 1);
 		}
 		// The preview item is recorded, not the argument, because the next cleanup compares
-		// against Data.PreviewItem.
-		m_PreviousItem = Data.PreviewItem;
+		// against m_Data.PreviewItem.
+		m_PreviousItem = m_Data.PreviewItem;
 		context.Complete();
 	}
 
@@ -1176,7 +1176,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 			var brand = Services.Shop.GetBrandItem(item.BrandID);
 			if (brand != null)
 			{
-				m_Panel.SetBrandWithBrand(!Data.DisableBrandLink, brand);
+				m_Panel.SetBrandWithBrand(!m_Data.DisableBrandLink, brand);
 			}
 			else
 			{
@@ -1188,7 +1188,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 			m_Panel.SetBrandWithItem(item);
 		}
 
-		if (Data.ViewingOnly)
+		if (m_Data.ViewingOnly)
 		{
 			m_Panel.HidePurchaseInfo();
 			m_Panel.SetBuy(Panel_ShopItemViewer.eButtonDisplayState.Hidden, false);
@@ -1253,13 +1253,13 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 	}
 
 	/// <summary>
-	/// With no item this checks Data.PreviewItem, and it does nothing in view-only mode. Only
+	/// With no item this checks m_Data.PreviewItem, and it does nothing in view-only mode. Only
 	/// wearables, animation sets and petkins have an equip state.
 	/// </summary>
 	private void UpdateOwnership(ShopItem item = null, bool onlyOwnershipCheck = false)
 	{
-		ShopItem checkItem = (item != null) ? item : Data.PreviewItem;
-		if (checkItem == null || Data.ViewingOnly)
+		ShopItem checkItem = (item != null) ? item : m_Data.PreviewItem;
+		if (checkItem == null || m_Data.ViewingOnly)
 		{
 			return;
 		}
@@ -1306,8 +1306,8 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 	/// </summary>
 	private void UpdateBuildableItem()
 	{
-		if (Data.PreviewItem.BuildItem && !Services.User.IsItemOwned(Data.PreviewItem)
-		    && !Data.PreviewItem.Hidden && !m_IsInBundleMode && (Data.PreviewItem.Level <= Services.XPManager.Level) && !Data.ViewingOnly)
+		if (m_Data.PreviewItem.BuildItem && !Services.User.IsItemOwned(m_Data.PreviewItem)
+		    && !m_Data.PreviewItem.Hidden && !m_IsInBundleMode && (m_Data.PreviewItem.Level <= Services.XPManager.Level) && !m_Data.ViewingOnly)
 		{
 			m_Panel.SetBuild(Panel_ShopItemViewer.eButtonDisplayState.Active);
 		}
@@ -1484,7 +1484,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 			m_EditableAvakin.Controller.ChangeMood(eMood.Neutral);
 		}
 
-		SetCameraMode(Data.PreviewItem);
+		SetCameraMode(m_Data.PreviewItem);
 
 		// Enum.Parse throws ArgumentException if the subcategory is not an eSlots name.
 		var slot = (AvakinEnums.eSlots) Enum.Parse(typeof(AvakinEnums.eSlots), item.SubcategoryAsString);
@@ -1535,7 +1535,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 				return;
 			}
 
-			m_Panel.SetEquip(Data.ViewingOnly == false ? Panel_ShopItemViewer.eButtonDisplayState.Inactive : Panel_ShopItemViewer.eButtonDisplayState.Hidden);
+			m_Panel.SetEquip(m_Data.ViewingOnly == false ? Panel_ShopItemViewer.eButtonDisplayState.Inactive : Panel_ShopItemViewer.eButtonDisplayState.Hidden);
 		}
 	}
 
@@ -1666,7 +1666,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 	/* Animation Groups */
 	private void OnAnimationGroupSelected(ShopItem item, int index = 0)
 	{
-		OnZoom(Data.PreviewItem.GetActualSubcategory());
+		OnZoom(m_Data.PreviewItem.GetActualSubcategory());
 
 		// The coroutine runs on m_Panel, so it must also be stopped there. Otherwise two runs
 		// could position the same partner at once.
@@ -1795,10 +1795,10 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 
 	private void OnApartmentLink()
 	{
-		Data.ApartmentLink.AttemptInvoke(Data.PreviewItem);
+		m_Data.ApartmentLink.AttemptInvoke(m_Data.PreviewItem);
 		m_ResumeActions += () =>
 		{
-			SetupOwnership(Data.PreviewItem);
+			SetupOwnership(m_Data.PreviewItem);
 		};
 	}
 
@@ -1977,10 +1977,10 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 
 	private void OnBundleLink()
 	{
-		Data.BundleLink.AttemptInvoke(Data.PreviewItem);
+		m_Data.BundleLink.AttemptInvoke(m_Data.PreviewItem);
 		m_ResumeActions += () =>
 		{
-			SetupOwnership(Data.PreviewItem);
+			SetupOwnership(m_Data.PreviewItem);
 		};
 	}
 
@@ -2023,7 +2023,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 
 	private void OnBackPressed()
 	{
-		Data.BackPressed.AttemptInvoke();
+		m_Data.BackPressed.AttemptInvoke();
 	}
 
 	#endregion
@@ -2039,7 +2039,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 
 	private void OnWishListPressed()
 	{
-		ShopItem item = Data.PreviewItem;
+		ShopItem item = m_Data.PreviewItem;
 		if (item == null)
 		{
 			return;
@@ -2065,10 +2065,10 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 			WishListManager.ShowFeedback(!wasWishListed, m_Panel.FeedbackRect);
 
 			// Metric
-			if (Data.MetricData != null)
+			if (m_Data.MetricData != null)
 			{
-				Data.MetricData[ShopUtils.MetricKeys.Action] = wasWishListed ? ShopUtils.MetricKeys.RemoveFromWishlist : ShopUtils.MetricKeys.AddToWishlist;
-				new GARRAREX.Metrics.UserRetailShopItemPreviewed(Data.MetricData).Send();
+				m_Data.MetricData[ShopUtils.MetricKeys.Action] = wasWishListed ? ShopUtils.MetricKeys.RemoveFromWishlist : ShopUtils.MetricKeys.AddToWishlist;
+				new GARRAREX.Metrics.UserRetailShopItemPreviewed(m_Data.MetricData).Send();
 			}
 		}
 	}
@@ -2083,7 +2083,7 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 			var nativeTitleKey = "Share_ShopItem_NativeTitle";
 
 			//Chose appropriate share description based on supported item type
-			var shopItem = Data.PreviewItem;
+			var shopItem = m_Data.PreviewItem;
 			var itemType = GetItemType(shopItem);
 
 			// Types without a case here keep the generic share keys. The native title key is
@@ -2206,7 +2206,6 @@ public class State_ShopItemViewer : State_ShopBaseItemDetail
 	#region Data
 
 	private const string IdKey = "State_ShopItemViewer";
-	private AttachmentData Data => m_Data;
 	/// <summary>
 	/// Shared across instances and kept after exit. Each popup button path clears it again.
 	/// </summary>

@@ -625,7 +625,7 @@ public class State_TravelOpen : State_TravelBase
     if (cell == null)
       return;
     SceneTravelScrollItem sceneItem = cell.GetAs<SceneTravelScrollItem>();
-    if (!(sceneItem != null))
+    if (sceneItem == null)
       return;
     sceneItem.DisplayFavouriteIcon();
   }

@@ -196,7 +196,7 @@ namespace Valmetix
 
 		private static void OnUploadRow(ProfileEditCells row)
 		{
-			if (!(ProfileBackground.s_Uploading || row == null))
+			if (!ProfileBackground.s_Uploading && row != null)
 			{
 				Action<string> showBackground = ProfileBackground.s_ShowBackground;
 				if (showBackground != null)
@@ -883,7 +883,7 @@ namespace Valmetix
 
 		private static void WriteCache(string file, byte[] data)
 		{
-			if (!(file == null || data == null))
+			if (file != null && data != null)
 			{
 				try
 				{
@@ -1119,7 +1119,7 @@ namespace Valmetix
 			{
 				if (ProfileBackground.IsGif(path))
 				{
-					if (fileInfo.Length > 8388608L)
+					if (fileInfo.Length > LargestUpload)
 					{
 						problem = "Gif is over the 8MB limit.";
 						result = null;
@@ -1148,7 +1148,7 @@ namespace Valmetix
 					else
 					{
 						byte[] data = File.ReadAllBytes(path);
-						if (data.Length <= 8388608L && (ProfileBackground.LooksLikeJpeg(data) || ProfileBackground.LooksLikePng(data)))
+						if (data.Length <= LargestUpload && (ProfileBackground.LooksLikeJpeg(data) || ProfileBackground.LooksLikePng(data)))
 						{
 							result = data;
 						}
@@ -1312,7 +1312,7 @@ namespace Valmetix
 				RenderTexture renderTexture = null;
 				while (Math.Max(width, height) > LargestSide)
 				{
-					float scale = Mathf.Max(0.5f, 2048f / Math.Max(width, height));
+					float scale = Mathf.Max(0.5f, (float)LargestSide / Math.Max(width, height));
 					width = Math.Max(1, Mathf.RoundToInt(width * scale));
 					height = Math.Max(1, Mathf.RoundToInt(height * scale));
 					RenderTexture temporary = RenderTexture.GetTemporary(width, height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
@@ -1383,7 +1383,7 @@ namespace Valmetix
 		private static void Equip()
 		{
 			ProfileEditPurchaseBar bar = ProfileBackground.s_Bar;
-			if (!(bar == null || !bar.isActiveAndEnabled))
+			if (bar != null && bar.isActiveAndEnabled)
 			{
 				Transform uploadBar = bar.transform.Find(UploadName);
 				if (!(uploadBar == null || !uploadBar.gameObject.activeInHierarchy || Services.User?.UserEntry?.CurrentBackgroundId == CustomId))

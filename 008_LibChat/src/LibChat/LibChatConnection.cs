@@ -645,8 +645,8 @@ namespace LibChat
                                 await Task.Delay(backoff);
                                 try
                                 {
-                                       var request_name = e.DiscernRequestType();
-                                       Logging.LogMessage(Logging.LogLevel.Info, "(SENT):" + request_name );
+                                       var requestName = e.DiscernRequestType();
+                                       Logging.LogMessage(Logging.LogLevel.Info, "(SENT):" + requestName );
                                        // Any exception is logged and treated like no reply, so the
                                        // loop retries it.
                                        receivedMessage = await ClientTransport.ReceiveMessage(e.ToByteArray(), Options.RequestTimeout);
@@ -678,8 +678,8 @@ namespace LibChat
                         // to the caller.
                         response = Response.Parser.ParseFrom(receivedMessage);
 
-                        string response_name = response.DiscernResponseType();
-                               Logging.LogMessage(Logging.LogLevel.Info, "(RETURN):" + response_name );
+                        string responseName = response.DiscernResponseType();
+                               Logging.LogMessage(Logging.LogLevel.Info, "(RETURN):" + responseName );
 
                         switch (response.Error)
                         {

@@ -928,7 +928,7 @@ namespace GARRAREX.LibChat
                 // re-added; they only seed lastAt and lastUser, so grouping and day separators
                 // continue from what is already on screen. Every other message is new to this
                 // list.
-                List<Message> orderedMessages = messages.Values.Select(x => x).Where(y =>
+                List<Message> orderedMessages = messages.Values.Where(y =>
                         !m_displayedMessages.Contains(y.Tsn) || y.Tsn == lastDisplayedLowTsn || y.Tsn == lastDisplayedHighTsn).OrderBy(x => x.Tsn).ToList();
                 for (var index = 0; index < orderedMessages.Count; index++)
                 {

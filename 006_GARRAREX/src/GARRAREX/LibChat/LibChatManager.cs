@@ -415,7 +415,6 @@ namespace GARRAREX.LibChat
 
         public Future<global::LibChat.API.Thread> CreateGroupThread(Action<Future<global::LibChat.API.Thread>> callback = null)
         {
-            // The cast fixes which overload receives the null.
             var threadTask = m_Connection.Threads.CreateGroupAsync(null);
             var future = Future<global::LibChat.API.Thread>.Create(callback);
 

@@ -163,7 +163,7 @@ namespace Homebrew.Elements
         {
             textComponent.color = _textColor;
             textComponent.richText = _richText;
-            textComponent.fontSize = ClampFontSize(_fontSize);
+            textComponent.fontSize = GARRAREXText.ClampFontSize(_fontSize);
             textComponent.fontStyle = _fontStyles;
             textComponent.enableAutoSizing = _bestFit;
             // With no range, min and max equal the unclamped configured size.
@@ -174,7 +174,7 @@ namespace Homebrew.Elements
             }
             else
             {
-                var size = ClampBestFitSize((int) _bestFitRange.x, (int) _bestFitRange.y);
+                var size = GARRAREXText.ClampBestFitSize((int) _bestFitRange.x, (int) _bestFitRange.y);
                 textComponent.fontSizeMin = size.Item1;
                 textComponent.fontSizeMax = size.Item2;
             }
@@ -185,26 +185,13 @@ namespace Homebrew.Elements
             textComponent.text = _text;
         }
 
-        private static Pair<int, int> ClampBestFitSize(int min, int max)
-        {
-            // (5, 150) gives (10, 100). For an inverted range such as (120, 80), both become 80.
-            max = Mathf.Clamp(max, 10, 100);
-            min = Mathf.Clamp(min, 10, max);
-            return new Pair<int,int>(min, max);
-        }
-
-        private static int ClampFontSize(int size)
-        {
-            return Mathf.Clamp(size, 10, 200);
-        }
-
         public override void ResetComponent(object componentObject)
         {
             TMP_Text garrarexText = (GARRAREXTextMeshProUGUI) componentObject;
             garrarexText.font = null;
             garrarexText.text = "";
             garrarexText.enableAutoSizing = false;
-            // Matches the field default of 40 and the ClampFontSize bounds of 10–200.
+            // Matches the field default of 40 and the GARRAREXText.ClampFontSize bounds of 10–200.
             garrarexText.fontSize = 40;
             garrarexText.fontSizeMin = 10;
             garrarexText.fontSizeMax = 200;

@@ -126,7 +126,7 @@ namespace LibChat.API
             }
 
             var ext = _externalToUserId;
-            var internalTable = _internalToUserId;
+            var intTable = _internalToUserId;
 
             // Both lists were filled together from the same users, so index i pairs them. Existing
             // keys are not overwritten.
@@ -137,18 +137,18 @@ namespace LibChat.API
                     ext.Add(extReference[i].Key, extReference[i].Value);
                 }
 
-                if (!internalTable.ContainsKey(intReference[i].Key))
+                if (!intTable.ContainsKey(intReference[i].Key))
                 {
-                    internalTable.Add(intReference[i].Key, intReference[i].Value);
+                    intTable.Add(intReference[i].Key, intReference[i].Value);
                 }
             }
 
             // Both tables are saved to the cache after every call.
             _cache.PutCacheItem(CachingConstants.CacheType.ExternalReferenceTable, ext);
-            _cache.PutCacheItem(CachingConstants.CacheType.InternalReferenceTable, internalTable);
+            _cache.PutCacheItem(CachingConstants.CacheType.InternalReferenceTable, intTable);
 
             _externalToUserId = ext;
-            _internalToUserId = internalTable;
+            _internalToUserId = intTable;
 
             ExternalToUserId = ext;
 

@@ -393,7 +393,7 @@ namespace GARRAREX.UI.Panels
       // A null entry means a padded row, which shows an invite cell numbered from 1.
       LeaderboardEntry entry = this.m_CurrentBoard?.GetIndex(index);
       LeaderboardElement leaderboardElement = cell as LeaderboardElement;
-      if (!(leaderboardElement != null))
+      if (leaderboardElement == null)
         return;
       if (entry != null)
         leaderboardElement.Initialise(entry, new Action<LeaderboardElement, LeaderboardEntry>(this.OnSelectedAction), this.m_Is43Device);
