@@ -108,7 +108,10 @@ namespace GARRAREX.Groups
         {
             // Shutting down here does not leave the chat, because leaveGroup is false.
             ShutdownChatClient(false).Forget();
-            Services.Client.HintCallback -= PresenceHintUpdate;
+            if (Services.Client != null)
+            {
+                Services.Client.HintCallback -= PresenceHintUpdate;
+            }
             DebugUnregister();
         }
 
