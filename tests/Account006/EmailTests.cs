@@ -18,7 +18,8 @@ namespace Tests.Account006
         /// A14: the front end's E-mail settings (State_EmailVerificationSettings) tell an account with an address that it
         /// has one when it asks to link one. From the account page, the popup shows the current address; a malformed new one is marked, one another account holds is
         /// refused by the server, a free one is taken ("E-mail address changed"); the marketing opt-in alone is saved;
-        /// the Verify row's popup asks the server for the validation mail and closes.
+        /// the Verify row's popup asks the server for the validation mail and closes. A second change the same day is refused
+        /// with the served cooldown (one change a day) and the date the server gives.
         /// </summary>
         [Fact]
         public async Task TheAddressIsChangedToAFreeOneAndTheOptInSaved()
@@ -34,6 +35,8 @@ namespace Tests.Account006
                 + "retype NewEmailSection/InputField player2@example.com\nuntil \"\\\"Save changes\\\"  @\"\nclick ChangeEmailButton\nuntil \"E-mail address changed\"\nuntil no Panel_VerifyEmail\n"
                 + ToThePopup("Settings_ChangeEmail") + "screen\nclick ToggleSwitchSection/Toggle/Button\nuntil \"\\\"Save changes\\\"  @\"\nclick ChangeEmailButton\n"
                 + "until \"Marketing preference saved\"\nuntil no Panel_VerifyEmail\n"
+                + ToThePopup("Settings_ChangeEmail") + "type NewEmailSection/InputField player3@example.com\nuntil \"\\\"Save changes\\\"  @\"\nclick ChangeEmailButton\nuntil Panel_Popup(Clone)/RTPopup\nscreen\n"
+                + "click BtnRight\nuntil no Panel_Popup(Clone)/RTPopup\nclick " + Popup + "BtnClose\nuntil no Panel_VerifyEmail\n"
                 + ToThePopup("Settings_ValidateEmail") + "click VerifyEmailButton\nuntil no Panel_VerifyEmail\nscreen\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
             // The front end's e-mail settings: an account with an address is told so when it asks to link one.
@@ -50,12 +53,14 @@ namespace Tests.Account006
             // Opened again, the popup shows the changed address as the current one.
             Assert.Contains("input \"player2@example.com\"  @" + Popup + "CurrentEmailSection/InputField", screens[3]);
             Assert.Contains("until: saw \"Marketing preference saved\"", output);
-            Assert.DoesNotContain("Panel_VerifyEmail", screens[4]);
+            Assert.DoesNotContain("Panel_VerifyEmail", screens[5]);
             StubServer.Game.GameData data = StubServer.Game.GameWebModule.Of(server.App).Data;
             lock (data.Lock)
             {
                 Assert.Equal("player2@example.com", data.Accounts[1001].Email);
                 Assert.True(data.Accounts[1001].AllowEmailMarketing);
+                string until = System.DateTimeOffset.FromUnixTimeSeconds(data.Accounts[1001].EmailChangedAt + 86400).ToLocalTime().ToString("f");
+                Assert.Contains("text \"You can change your e-mail address 1 times in a while. Try again after " + until + ".\"", screens[4]);
             }
         }
 
