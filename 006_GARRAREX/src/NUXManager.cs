@@ -254,8 +254,8 @@ public class NUXManager : MonoBehaviour
 		{
 			m_Panel.Setup(lData);
 			m_Panel.SetPageButtons(m_Page < m_Current.Pages.Length - 1, m_Page > 0, m_Page, m_Current.Pages.Length);
-			// The panel this manager pushed came hidden: it shows once its page is set up.
-			if (m_PushedPanel && m_Page == 0)
+			// The panel comes hidden (this manager's push, or the one handed in): it shows once its page is set up.
+			if (m_Page == 0)
 			{
 				m_Panel.Show();
 			}
@@ -268,9 +268,9 @@ public class NUXManager : MonoBehaviour
 		m_Current = null;
 		Panel_Speech lPanel = m_Panel;
 		m_Panel = null;
-		if (m_PushedPanel && lPanel != null)
+		if (lPanel != null)
 		{
-			Services.UIManager.Pop<Panel_Speech>(true);
+			Services.UIManager.Pop(lPanel);
 		}
 		lRequest?.Callback?.Invoke(completed);
 		ProcessQueue();

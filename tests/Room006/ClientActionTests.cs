@@ -363,6 +363,15 @@ namespace Tests.Room006
 				Script.Notified(other, heard, "party/join");
 				player.Send("until no \"Join the contest\"\n");
 
+				// The script's NUX pages one after another (the empty one left out); the last one's close is told to the script.
+				Assert.True(zone.SendActorActions("area_1_0", "party", new JsonArray(
+					Script.Action("client_proxy", "client_ui_panel", new JsonObject { ["panel"] = "nux", ["messages"] = new JsonArray("Welcome aboard the ferry.", "", "Hold the rail when it rocks."), ["completed_success_ref"] = "party/read", ["completed_fail_ref"] = "party/unread" }))));
+				player.Send("until \"Welcome aboard the ferry.\" 20s\nclick Panel_Speech(Clone)/Overlay\nuntil \"Hold the rail when it rocks.\" 20s\nscreen\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech(Clone)\n");
+				string pages = await player.SeenAsync("=== screen: scene 'Main'", 4);
+				Assert.Contains("until: saw \"Welcome aboard the ferry.\"", pages);
+				Assert.Contains("text \"Hold the rail when it rocks.\"  @UGUI(Clone)/Canvas/Panel_Speech(Clone)/BubbleTrans/BodyRect/MainText", PlayerRun.LastScreen(pages));
+				Script.Notified(other, heard, "party/read");
+
 				// An item picker whose item carries a tooltip: the press on its subheader shows the tooltip's text.
 				Assert.True(zone.SendActorActions("area_1_0", "party", new JsonArray(
 					Script.Action("client_proxy", "client_ui_panel", new JsonObject { ["panel"] = "item_picker", ["selected_item"] = "silk",
@@ -373,6 +382,7 @@ namespace Tests.Room006
 				string output = player.End("screen\nquit\n");
 				Assert.Contains("text \"Only during the party.\"  @UGUI(Clone)/Canvas/Panel_TextTooltip(Clone)/TxtBody", PlayerRun.LastScreen(output));
 				Assert.DoesNotContain("Join the contest", PlayerRun.LastScreen(output));
+				Assert.DoesNotContain("Hold the rail", PlayerRun.LastScreen(output));
 			}
 			finally
 			{
