@@ -33,17 +33,21 @@ namespace Tests.Settings006
         }
 
         /// <summary>
-        /// The other routes while running: fashion, daily tasks, the reward wheel (its scope), earn coins, the build
-        /// machine, a failed external checkout (its popup), an outside web address (opened by the platform), the
-        /// platform's settings (none here), travel (its social spots; the chat link is area H's: tests/Chat006) and a paid external
-        /// checkout (the item's confirmation, closed by its OK).
+        /// The other routes while running: fashion's vote and leaderboard (each page's Back comes to the fashion front),
+        /// fashion, daily tasks, the reward wheel (its scope), earn coins, the build machine, a failed external checkout
+        /// (its popup), an outside web address (opened by the platform), the platform's settings (none here), travel (its
+        /// social spots; the chat link is area H's: tests/Chat006) and a paid external checkout (the item's confirmation,
+        /// closed by its OK).
         /// </summary>
         [Fact]
         public async Task EachOtherRouteTakesThePlayerToItsPlace()
         {
             await using GameServer server = await GameServer.StartAsync();
             string output = PlayerRun.Run(server, PlayerRun.LogIn + PlayerRun.ToTheFrontEnd
-                + "deeplink avakinlife://fashion\nuntil State_Fashion\ndeeplink avakinlife://dailytask\nuntil State_DailyTask\n"
+                + "deeplink avakinlife://fashion/vote\nuntil Panel_FashionVotingFront(Clone)/BtnJudge\nscreen\nclick Panel_FashionVotingFront(Clone)/BtnBack\nuntil no State_FashionVoting\nscreen\n"
+                + "click Panel_FashionFront(Clone)/BtnExit\nuntil no State_Fashion\ndeeplink avakinlife://fashion/leaderboard\nuntil Panel_FashionLeaderboardReward(Clone)/PanelGo/BtnContinue\n"
+                + "click Continue\nuntil Leaderboard(Clone)/TextName\nscreen\nclick Panel_FashionLeaderboards(Clone)/BtnBack\nuntil no State_FashionLeaderboards\nscreen\n"
+                + "click Panel_FashionFront(Clone)/BtnExit\nuntil no State_Fashion\ndeeplink avakinlife://fashion\nuntil State_Fashion\ndeeplink avakinlife://dailytask\nuntil State_DailyTask\n"
                 + "deeplink avakinlife://spinner/Login\nuntil State_RewardWheel\ndeeplink avakinlife://earncoins\nuntil State_EarnCoins\n"
                 + "deeplink avakinlife://buildmachine\nuntil State_BuildMachine\n"
                 + "deeplink avakinlife://checkoutpaymentnotify?itemIds=7&event=checkout&outcome=FAIL\nuntil State_NativeEComItemOrderFailed\nscreen\n"
@@ -53,6 +57,14 @@ namespace Tests.Settings006
                 + "deeplink avakinlife://checkoutpaymentnotify?itemIds=7001&event=checkout&outcome=SUCCESS\nuntil Panel_NativeEComItemOrderConfirmation(Clone)/BtnOk\nscreen\n"
                 + "click Panel_NativeEComItemOrderConfirmation(Clone)/BtnOk\nuntil no Panel_NativeEComItemOrderConfirmation\nquit\n");
             string[] screens = output.Split("=== screen: ").Skip(2).ToArray();
+            // Fashion's vote link opens the voting, its leaderboard link the leaderboards; each Back comes to the fashion front.
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Fashion > State_FashionVoting", screens[0]);
+            Assert.Contains("text \"Night Out\"  @UGUI(Clone)/Canvas/Panel_FashionVotingFront(Clone)/TextTitle", screens[0]);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Fashion" + System.Environment.NewLine, screens[1]);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Fashion > State_FashionLeaderboards", screens[2]);
+            Assert.Contains("text \"Retro\"  @UGUI(Clone)/Canvas/Panel_FashionLeaderboards(Clone)/TxtContestTitle", screens[2]);
+            Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Fashion" + System.Environment.NewLine, screens[3]);
+            screens = screens.Skip(4).ToArray();
             Assert.Contains("game states: State_Bootup > State_FrontEnd [State_FrontEndDisplay] > State_Fashion > State_DailyTask > State_RewardWheel"
                 + " > State_EarnCoins > State_BuildMachine > State_NativeEComItemOrderFailed", screens[0]);
             Assert.Contains("text \"Your order could not be completed\"", screens[0]);

@@ -7,7 +7,7 @@ namespace GARRAREX.Fashion
 	/// The fashion hub: its front panel, and from there the contests open for entries. It checks
 	/// fashion is open to the player first (else explains why and leaves). Pushed from the front
 	/// end, or by a fashion deep link (a DeepLinkObject; "Group" with a group id opens that group's
-	/// contests at once).
+	/// contests at once, "Vote" the voting and "Leaderboard" the leaderboards, as the front's buttons do).
 	/// </summary>
 	public class State_Fashion : State
 	{
@@ -48,6 +48,14 @@ namespace GARRAREX.Fashion
 				if (m_DeepLink.Type == "Group" && m_DeepLink.Data is int groupId)
 				{
 					m_OwningManager.Push<State_FashionCompetitionFront>(new FashionData(Exit, groupId));
+				}
+				else if (m_DeepLink.Type == "Vote")
+				{
+					OpenVoting();
+				}
+				else if (m_DeepLink.Type == "Leaderboard")
+				{
+					OpenLeaderboards();
 				}
 				else
 				{
