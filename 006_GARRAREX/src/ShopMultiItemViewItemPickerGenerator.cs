@@ -27,6 +27,8 @@ public static class ShopMultiItemViewItemPickerGenerator
 		initialData.PriceDisplayType = ItemPickerData.PriceDisplay.Shop;
 		initialData.Snap = selectFirst ? ItemPickerData.SnapType.SelectFirst : ItemPickerData.SnapType.None;
 		initialData.IsOneShot = true;
+		// The leave check's Remove takes off only worn items, so a list of anything else (furniture) leaves unchecked.
+		initialData.ExitHasItemChecks = items.TrueForAll(item => item.IsEquipment);
 
 		return new ItemPickerSetupData
 		{

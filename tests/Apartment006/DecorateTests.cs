@@ -106,8 +106,9 @@ namespace Tests.Apartment006
         }
 
         /// <summary>
-        /// In a studio (G01): Stella in her own studio (its scene as the loft's) opens the editor from the drawer, puts her owned chair
-        /// down about 3.3 m ahead and saves; left for the front end and entered again, the chair stands where it was saved.
+        /// In a studio (G01): Stella in her own studio (its scene as the loft's) opens the editor from the drawer; the sofa she cannot pay
+        /// for is refused in the item picker, whose Back returns to the editor; she puts her owned chair down about 3.3 m ahead and
+        /// saves; left for the front end and entered again, the chair stands where it was saved.
         /// </summary>
         [Fact]
         public async Task StellaPutsHerChairDownInHerStudioAndSavesAndItStandsThereOnHerNextVisit()
@@ -118,8 +119,16 @@ namespace Tests.Apartment006
             player.Send(PlayerRun.LogIn.Replace("player@", "shopc1@").Replace("password1", "password55") + PlayerRun.ToTheFrontEnd);
             string editor = await Screen(player, ToTheEditor + "click Category_seating/Btn\nuntil Item_chair_wood_01/ImgBackground\n", 1);
             Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing]", editor);
+            // The sofa (400) is more than she has: its purchase refused ("Not enough funds", No), Back leaves the picker to the editor, her coins as they were.
+            long coins = module.Data.Accounts[1055].Coins;
+            string refused = await Screen(player, "click Item_getmore\nuntil Item_sofa_basic_01/ImgBackground\nclick Item_sofa_basic_01\nuntil sofa_basic_01/Btn\nclick sofa_basic_01/Btn\n"
+                + "until PurchaseButton/Button\nclick PurchaseButton/Button\nuntil Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\nclick Panel_ItemPickerPurchase(Clone)/ConfirmPanel/BtnAccept\n"
+                + "until \"Not enough funds\"\nclick PopupBottomView_LeftRightButtons(Clone)/BtnLeft\nuntil no Panel_Popup(Clone)\nclick Panel_ItemPicker(Clone)/BtnBack\nuntil no Panel_ItemPicker(Clone) 10s\n", 2);
+            Assert.DoesNotContain("You don't own this item yet", refused);
+            Assert.Contains("game states: State_EditApartment [EditApartmentSubState_Placing]\n", refused);
+            Assert.Equal(coins, module.Data.Accounts[1055].Coins);
             string saved = await Screen(player, "drag Item_chair_wood_01 900\nuntil no Category_seating/Btn\ndrag Panel_EditApartment(Clone)/HitArea 100\n"
-                + "click Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\nclick EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 2);
+                + "click Panel_EditApartment(Clone)/HitArea\nuntil FurnitureAdjust/Card/Slider\nclick EditApartmentSideButton_save/Button\nuntil \"game states: none (app state Live)\"\n", 3);
             Assert.Contains("text \"Your home is saved.\"", saved);
             for (int i = 0; i < 300 && module.Data.Areas["3020"].Layout == null; i++)
             {
@@ -128,6 +137,7 @@ namespace Tests.Apartment006
             lock (module.Data.Lock)
             {
                 Assert.Matches("\"itemID\":\"chair_wood_01\"[^}]*\"pos\":\\[0\\.0,-1\\.55,3\\.29", module.Data.Areas["3020"].Layout.ToJsonString());
+                Assert.DoesNotContain("sofa_basic_01", module.Data.Areas["3020"].Layout.ToJsonString());
             }
             player.Send("click Panel_Speech(Clone)/Overlay\nuntil cell_EditApartment/Button 10s\nclick Panel_LiveDrawer(Clone)/Drawer/ContentArea/SquaredButtons/Container/cell_Exit/Button\n"
                 + "until ButtonHolder/Ok\nclick ButtonHolder/Ok\nuntil Panel_Frontend2(Clone)/ApartmentsCell 60s\n" + ToTheEditor + "tree\n");
