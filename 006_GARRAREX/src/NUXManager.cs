@@ -67,7 +67,6 @@ public class NUXManager : MonoBehaviour
 	Request m_Current;
 	int m_Page;
 	Panel_Speech m_Panel;
-	bool m_PushedPanel;
 
 	void Awake()
 	{
@@ -209,8 +208,7 @@ public class NUXManager : MonoBehaviour
 			Finish(true);
 			return;
 		}
-		m_PushedPanel = m_Current.Panel == null;
-		m_Panel = m_PushedPanel ? Services.UIManager.Push<Panel_Speech>(null, eShowType.HIDE) : m_Current.Panel;
+		m_Panel = m_Current.Panel == null ? Services.UIManager.Push<Panel_Speech>(null, eShowType.HIDE) : m_Current.Panel;
 		ShowPage();
 	}
 
