@@ -59,7 +59,7 @@ namespace Tests.Chat006
                 // filter refuses is told, and the group's own name typed back is no longer called unusable.
                 + "click \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\nretype Panel_ConversationGroupNameEdit(Clone)/InputName rudeword\n"
                 + "until \"This name can't be used\" 30s\nretype Panel_ConversationGroupNameEdit(Clone)/InputName Besties\nuntil no \"This name can't be used\" 10s\n"
-                + "retype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\n"
+                + "retype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nuntil no \"(disabled)  @UGUI(Clone)/Canvas/Panel_ConversationGroupNameEdit(Clone)/BtnSave\" 30s\n"
                 + "click Panel_ConversationGroupNameEdit(Clone)/BtnSave\nuntil no Panel_ConversationGroupNameEdit(Clone) 30s\nuntil \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/ChatGroup/TxtName\" 30s\n"
                 // The friend removed: her details' Remove, confirmed; the conversation tells of it.
                 + "click Container/1002/BtnCustomButton\nuntil Panel_FriendsDetail(Clone)/AnimateTran/InfoRect/TxtName\nuntil \"Remove Friend?\"\n"
@@ -149,7 +149,7 @@ namespace Tests.Chat006
             // Her settings opened again make her the admin (the hand-over's roster change): she renames the group.
             string herGame = friend.End("until \"Player left the group\" 30s\nclick Panel_Conversation(Clone)/BtnSettings\nuntil " + Members + "1002/TxtStatus 30s\n"
                 + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Delete group/Btn\"\nscreen\nclick \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\n"
-                + "retype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\nclick Panel_ConversationGroupNameEdit(Clone)/BtnSave\n"
+                + "retype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nuntil no \"(disabled)  @UGUI(Clone)/Canvas/Panel_ConversationGroupNameEdit(Clone)/BtnSave\" 30s\nclick Panel_ConversationGroupNameEdit(Clone)/BtnSave\n"
                 + "until \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_ConversationEdit(Clone)/ChatGroup/TxtName\" 30s\nquit\n");
             string admin = PlayerRun.LastScreen(herGame);
             Assert.Contains("text \"Admin\"  @UGUI(Clone)/Canvas/" + Members + "1002/TxtStatus", admin);
@@ -243,7 +243,7 @@ namespace Tests.Chat006
             const string Renamed = "text \"Best friends\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/";
             player.Send("click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n"
                 + "click Panel_ConversationEdit(Clone)/MenuOptionBtn\nuntil \"Edit group/Btn\"\nclick \"Edit group/Btn\"\nuntil Panel_ConversationGroupNameEdit(Clone)/InputName\n"
-                + "retype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nwait 1s\nclick Panel_ConversationGroupNameEdit(Clone)/BtnSave\nuntil no Panel_ConversationGroupNameEdit(Clone) 30s\n"
+                + "retype Panel_ConversationGroupNameEdit(Clone)/InputName Best friends\nuntil no \"(disabled)  @UGUI(Clone)/Canvas/Panel_ConversationGroupNameEdit(Clone)/BtnSave\" 30s\nclick Panel_ConversationGroupNameEdit(Clone)/BtnSave\nuntil no Panel_ConversationGroupNameEdit(Clone) 30s\n"
                 + "click Panel_ConversationEdit(Clone)/BtnExit\nuntil no Panel_ConversationEdit(Clone)\nuntil \"text \\\"Best friends\\\"  @UGUI(Clone)/Canvas/Panel_Conversation(Clone)/ThreadScroller\" 30s\nscreen\n"
                 + "click Panel_Conversation(Clone)/BtnSettings\nuntil Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName 30s\n");
             string renamed = PlayerRun.LastScreen(await player.SeenAsync("until: saw \"Panel_ConversationEdit(Clone)/Scroller/Scroller/Container/1002/TxtName\"", 2));
