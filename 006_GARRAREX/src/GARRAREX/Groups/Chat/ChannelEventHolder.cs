@@ -189,8 +189,7 @@ namespace GARRAREX.Groups.Chat
 			// A sent message's own event replaces its tracker.
 			var messageIds = new HashSet<string>(m_Channel.GetEvents().Select(e => e.Root.MessageID).Where(id => id != null));
 			m_Trackers.RemoveAll(t => messageIds.Contains(t.Root.MessageID));
-			// An event before the channel's first read is shown with it, by the full build that the read raises (a new
-			// message pending then would turn that build into a history build, which needs messages shown already).
+			// An event before the channel's first read is shown with it, by the full build that the read raises.
 			if (!m_Read)
 				return;
 			Raise(eEventUpdate.ReceivedEvent);

@@ -189,7 +189,7 @@ namespace GARRAREX.Groups.Chat
             // builds collapse into one rebuild.
             if (updateType > UpdateChatData)
             {
-                UpdateChatData = UpdateChatData == UpdateType.NewMessage ? UpdateType.History : updateType;
+                UpdateChatData = updateType;
             }
 
             ListenerConversation.AttemptInvoke(eventUpdate);
