@@ -165,6 +165,7 @@ namespace GARRAREX.LibChat
                         break;
 
                     case CachingConstants.CacheType.ThreadHistory:
+                        future = _service.LookUpThreadHistoryEntry(key, tcs);
                         break;
 
                     default:
