@@ -187,7 +187,7 @@ namespace DorroDor
             foreach (var chain in chains)
             {
                 if (chain.SkullRadius <= 0f) continue;
-                if (named.TryGetValue("Head:HeadClothes:HAIRcontainer:Bone001:Bone002:Bone003:Skull", out var skull))
+                if (named.TryGetValue("head", out var skull))
                 {
                     skullBone = skull; skullA = chain.SkullA; skullB = chain.SkullB; skullRadius = chain.SkullRadius;
                     break;

@@ -134,10 +134,13 @@ namespace Tests.DorroDor
         }
 
         // D3: a driver on the avatar steps the chains each LateUpdate while its renderers are seen; moving the avatar leaves the hem behind its targets.
+        // A head mesh gives the chains a skull collider on the head.
         [Fact]
         public void Driver_SimulatesChainsAsTheAvatarMoves()
         {
             TestModel model = ItemModel.Skirt();
+            var head = new TestMesh { name = "head_test_LOD0", Vertices = new[] { new Vector3(-0.1f, 1.6f, -0.1f), new Vector3(0.1f, 1.6f, 0.1f), new Vector3(-0.1f, 1.9f, 0.1f), new Vector3(0.1f, 1.9f, -0.1f) } };
+            model.Bones = new[] { model.Bones[0], head };
             ItemPhysics.Prepare(model);
             Transform avatar = ItemModel.Build(model);
 
@@ -146,6 +149,7 @@ namespace Tests.DorroDor
             ItemPhysicsDriver driver = avatar.GetComponent<ItemPhysicsDriver>();
             Assert.NotNull(driver);
             Assert.Equal(ItemPhysics.Planned(model).Count, driver.Chains);
+            Assert.Equal(1, driver.Capsules);
 
             for (int frame = 0; frame < 6; frame++)
             {
