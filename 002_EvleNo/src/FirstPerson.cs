@@ -143,7 +143,7 @@ namespace EvleNo {
       posed = false;
       if (!wanted && blend <= 0f) return;
       Camera camera = CurrentCamera();
-      if (camera == null || GameMode() != "FirstPerson" || !RefreshAvatar()) {
+      if (camera == null || !GameMode().StartsWith("FirstPerson ", StringComparison.Ordinal) || !RefreshAvatar()) {
         blend = 0f;
         Reveal();
         return;
