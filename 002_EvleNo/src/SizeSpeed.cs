@@ -376,7 +376,7 @@ public static class SizeSpeed
 
     private static object Reference(string name)
     {
-        var type = Type.GetType("Assembly-CSharp.App, Assembly-CSharp");
+        var type = Type.GetType("App, Assembly-CSharp");
         var scope = type?.GetNestedType("Data", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
 
         var data = scope?.GetField(name, Static)?.GetValue(null);
