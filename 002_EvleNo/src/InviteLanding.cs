@@ -143,7 +143,7 @@ namespace EvleNo
 
         internal static Component Label(Transform root)
         {
-            var type = Type.GetType("LocalizedText");
+            var type = Type.GetType("LocalizedText, Assembly-CSharp");
             if (type == null) return null;
             var text = type.GetProperty("text");
             return root.GetComponentsInChildren(type, true)
@@ -178,14 +178,14 @@ namespace EvleNo
 
         private static bool NotNativelyBlocked()
         {
-            var nativeConfig = Type.GetType("GameConfig")?.GetField("nativeInstance", Static)?.GetValue(null);
+            var nativeConfig = Type.GetType("GameConfig, Assembly-CSharp")?.GetField("nativeInstance", Static)?.GetValue(null);
             return nativeConfig?.GetType().GetProperty("blockNativeModifications")?.GetValue(nativeConfig) as bool? == false;
         }
 
         // The game's remote config is reached by reflection.
         private static Dictionary<string, object> Settings()
         {
-            var remote = Type.GetType("RemoteConfigModule")?.GetProperty("Instance", Static)?.GetValue(null);
+            var remote = Type.GetType("RemoteConfigModule, Assembly-CSharp")?.GetProperty("Instance", Static)?.GetValue(null);
             var get = remote?.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(m => m.Name == "TryGetJson" && m.IsGenericMethodDefinition && m.GetParameters().Length == 2);
             if (get == null) return null;

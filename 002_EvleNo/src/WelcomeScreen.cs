@@ -86,7 +86,7 @@ namespace EvleNo
             if (string.IsNullOrEmpty(url)) return;
 
             const int LoadSize = 2;
-            Type media = Type.GetType("MediaLoadingManager");
+            Type media = Type.GetType("MediaLoadingManager, Assembly-CSharp");
             ConstructorInfo read = media?.GetConstructor(new[] { typeof(string), typeof(bool), typeof(int) });
             MethodInfo loaded = media?.GetMethod("LoadImage_ImageBG");
             if (read == null || loaded == null) { InviteLanding.Report("photo reader not found"); return; }
