@@ -59,6 +59,11 @@ namespace Tests.Framework
             File.WriteAllBytes(Path.Combine(reopened.CachePath, hash.ToString("X")), new byte[] { 1, 2 });
             Assert.Equal(V2.ICache.StatusCode.CRC_FAILED, reopened.Read(hash, Read()).Status);
             Assert.Equal(V2.ICache.StatusCode.NOT_FOUND, new V2.HDDCache("tier").Read(hash, Read()).Status);
+
+            // Through the V1 facade, as the game registers its tiers, a write keeps its tag.
+            var legacy = new V2.CacheLegacyFacade(new V2.HDDCache("tier"));
+            Assert.Equal(V1.ICache.StatusCode.OK, Await(legacy.Write("c", V1.ICache.WriteOptions.Default().SetETag("\"e3\""), body)));
+            Assert.Equal(V1.ICache.StatusCode.OK, Await(legacy.Read("c", V1.ICache.ReadOptions.Default().SetETag("\"e3\""))).Item1);
         }
 
         [Fact]

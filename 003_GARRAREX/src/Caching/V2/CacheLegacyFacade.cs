@@ -28,6 +28,7 @@ namespace GARRAREX.Caching.V2
             }
 
             m_V2Cache = cache;
+            m_HashFunction = global::GARRAREX.Caching.V1.ICache.StringHashFunction;
         }
 
         #endregion
@@ -63,13 +64,15 @@ namespace GARRAREX.Caching.V2
 
         protected internal override StatusCode Write( uint lHash, WriteOptions lOptions, byte[] lValue )
         {
-            var options = global::GARRAREX.Caching.V2.ICache.WriteOptions.Default();
+            var options = global::GARRAREX.Caching.V2.ICache.WriteOptions.Default()
+                .SetVersion(lOptions.Version).SetETag(lOptions.ETag).SetExpiration(lOptions.HasExpiration ? lOptions.Expiration : -1);
             return ConvertStatusCode(m_V2Cache.Write(lHash, options, lValue));
         }
 
         protected internal override StatusCode Write( uint lHash, WriteOptions lOptions, byte[] lValue, uint crc32 )
         {
-            var options = global::GARRAREX.Caching.V2.ICache.WriteOptions.Default();
+            var options = global::GARRAREX.Caching.V2.ICache.WriteOptions.Default().SetCRC32(crc32)
+                .SetVersion(lOptions.Version).SetETag(lOptions.ETag).SetExpiration(lOptions.HasExpiration ? lOptions.Expiration : -1);
             return ConvertStatusCode(m_V2Cache.Write(lHash, options, lValue));
         }
 
