@@ -32,6 +32,8 @@ namespace Tests.Framework
             Assert.True(binding.Resolve("@ui/menu/count", out int count));
             Assert.Equal(3, count);
             Assert.False(binding.Resolve("@ui/none", out string _));
+            Assert.True(binding.Resolve("@ui/*title/x*", out object none));
+            Assert.Null(none);
 
             Assert.True(binding.UpdateData("@ui/title", "Bye"));
             Assert.True(binding.Resolve("@ui/menu/label", out label));

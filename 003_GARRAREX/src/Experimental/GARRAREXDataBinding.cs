@@ -321,7 +321,7 @@ namespace Experimental
                 }
 
                 // for everything else - if its a dict, check to see if its function
-                if (lOutput.GetType() == typeof(Dictionary<string, object>))
+                if (lOutput?.GetType() == typeof(Dictionary<string, object>))
                 {
                     Dictionary<string, object> ret = new Dictionary<string, object>();
                     // The merge writes into the "parameter" dictionary stored in the bucket, so
