@@ -14,9 +14,12 @@ public class AudioProcessedAsset : PlayableAsset
     public override Playable CreatePlayable(PlayableGraph graph, GameObject go)
     {
         var playable = ScriptPlayable<AudioProcessedBehaviour>.Create(graph);
-        playable.GetBehaviour();
+        AudioProcessedBehaviour behaviour = playable.GetBehaviour();
 
         PreprocessedAudio preprocessed = preprocessedAudio.Resolve(graph.GetResolver());
+        behaviour.owner = preprocessed;
+        behaviour.sampleData = preprocessed.sampleData;
+        behaviour.lengthPerSample = preprocessed.audioClip != null && preprocessed.audioClip.frequency > 0 ? 1.0 / preprocessed.audioClip.frequency : 0.0;
 
         var playableOutput = AudioPlayableOutput.Create(graph, "Audio", go.GetComponent<AudioSource>());
 

@@ -219,5 +219,19 @@ namespace Tests.Music006
 				owner.Disconnect();
 			}
 		}
+
+		/// <summary>A timeline's clip of a preprocessed song: its behaviour reads the song's levels, so the graph starts.</summary>
+		[Fact]
+		public void AProcessedAudioClipStartsWithTheSongsLevels()
+		{
+			var song = UnityEngine.ScriptableObject.CreateInstance<PreprocessedAudio>();
+			song.audioClip = UnityEngine.AudioClip.Create("song", 44100, 1, 44100, false);
+			var asset = UnityEngine.ScriptableObject.CreateInstance<AudioProcessedAsset>();
+			asset.preprocessedAudio = new UnityEngine.Playables.ExposedReference<PreprocessedAudio> { defaultValue = song };
+			UnityEngine.Playables.PlayableGraph graph = UnityEngine.Playables.PlayableGraph.Create();
+			var playable = (UnityEngine.Playables.ScriptPlayable<AudioProcessedBehaviour>)asset.CreatePlayable(graph, new UnityEngine.GameObject("Song", typeof(UnityEngine.AudioSource)));
+			graph.Play();
+			Assert.Same(song.sampleData, playable.GetBehaviour().sampleData);
+		}
 }
 }
