@@ -303,7 +303,7 @@ public class AvakinInteractionEvent : BaseInteractionEvent
                     Services.UIInteractionHUD.CurrentContext == UIInteractionHUD.eContextView.PERFORMING_SENDER)
                 {
                     string title = LocalisationKeys.InteractCancelPopupTitle.Localise();
-                    string body = LocalisationKeys.InteractUnblockPopupBody.Localise();
+                    string body = LocalisationKeys.InteractCancelPopupBody.Localise();
                     // Confirming cancels the interaction in progress before opening a new one with
                     // this player.
                     PopupController.ShowMessage(PopupDataFactory.eButtonType.NoYes, title, body, () =>

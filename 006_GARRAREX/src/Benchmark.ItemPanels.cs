@@ -106,12 +106,12 @@ public partial class Benchmark : MonoBehaviour, IOnServiceRegistered
                     return "LockedBronze";
                 }
 
-                if (item.ContainsTag(ShopItemIndex.FashionBronzeTag.Index()))
+                if (item.ContainsTag(ShopItemIndex.FashionSilverTag.Index()))
                 {
                     return "LockedSilver";
                 }
 
-                if (item.ContainsTag(ShopItemIndex.FashionBronzeTag.Index()))
+                if (item.ContainsTag(ShopItemIndex.FashionGoldTag.Index()))
                 {
                     return "LockedGold";
                 }

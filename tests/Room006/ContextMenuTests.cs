@@ -94,12 +94,18 @@ namespace Tests.Room006
 				Assert.Equal("1001", offer["u"]);
 				Assert.Equal(1, System.Convert.ToInt32(offer["t"]));
 				Assert.Equal("gift_rose", ((Dictionary<string, object>)offer["d"])["id"]);
+				// While the gift is open, Interact asks to stop it first: the cancel popup's own text, not the unblock one's.
+				player.Send("click Container/Cell(Clone)#4\nuntil \"Stop the current interaction?\"\nscreen\nclick PopupBottomView_LeftRightButtons(Clone)/BtnLeft\nuntil no Panel_Popup(Clone)\nwait 1s\npress space\nuntil Container/Cell(Clone)\n");
+				string cancel = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 4));
+				Assert.Contains("Stop the current interaction?", cancel);
+				Assert.DoesNotContain("You blocked interactions", cancel);
+				Assert.DoesNotContain("<USERNAME>", cancel);
 
 				// The server took its price from the account's coins; once the other user accepts it the player's balance
 				// is read again: the top bar shows the coins fallen by 50.
 				other.SendXtMessage("me", "ir", new System.Collections.Hashtable { { "o", offer["o"] }, { "r", 0 }, { "re", 0 } });
 				player.Send("until \"4,950\"\nscreen\n");
-				string paid = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 4));
+				string paid = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 5));
 				Assert.Contains("game states: none (app state Live)", paid);
 				Assert.Contains("text \"4,950\"  @UGUI(Clone)/Canvas/Panel_TopBar(Clone)/GARRAREXCurrency/currencyList/Coins/currencyUI/counterUI/TxtValue", paid);
 

@@ -178,6 +178,7 @@ namespace GARRAREX
 		public static readonly LocalisationKey FriendsBlockedCountPlural = new LocalisationKey("FriendsBlockedCountPlural");
 		public static readonly LocalisationKey FriendsBlockedCountSingle = new LocalisationKey("FriendsBlockedCountSingle");
 		public static readonly LocalisationKey FriendsFriendCountPlural = new LocalisationKey("FriendsFriendCountPlural");
+		public static readonly LocalisationKey FriendsFriendCountSingle = new LocalisationKey("FriendsFriendCountSingle");
 		public static readonly LocalisationKey FriendsFriendUnableToJoin = new LocalisationKey("FriendsFriendUnableToJoin");
 		public static readonly LocalisationKey FriendsFriendsInvitedRecently = new LocalisationKey("FriendsFriendsInvitedRecently");
 		public static readonly LocalisationKey FriendsReceivedCountPlural = new LocalisationKey("FriendsReceivedCountPlural");
@@ -336,6 +337,7 @@ namespace GARRAREX
 		public static readonly LocalisationKey IapTimeOutPurchase = new LocalisationKey("IapTimeOutPurchase");
 		public static readonly LocalisationKey IapTimeOutValidate = new LocalisationKey("IapTimeOutValidate");
 		public static readonly LocalisationKey InsufficientFunds = new LocalisationKey("InsufficientFunds");
+		public static readonly LocalisationKey InteractCancelPopupBody = new LocalisationKey("InteractCancelPopupBody");
 		public static readonly LocalisationKey InteractCancelPopupTitle = new LocalisationKey("InteractCancelPopupTitle");
 		public static readonly LocalisationKey InteractCsmUnblock = new LocalisationKey("InteractCsmUnblock");
 		public static readonly LocalisationKey InteractDescriptionIgnore = new LocalisationKey("InteractDescriptionIgnore");

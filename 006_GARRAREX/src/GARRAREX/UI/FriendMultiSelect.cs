@@ -37,7 +37,7 @@ namespace GARRAREX.UI
 			{
 				case ButtonType.Friend:
 					{
-						m_TxtFriendCount.text = count == 1 ? LocalisationKeys.FriendsBlockedCountSingle.Localise() : LocalisationKeys.FriendsFriendCountPlural.LocaliseWithReplacement("<FRIENDS>", count.ToString());
+						m_TxtFriendCount.text = count == 1 ? LocalisationKeys.FriendsFriendCountSingle.Localise() : LocalisationKeys.FriendsFriendCountPlural.LocaliseWithReplacement("<FRIENDS>", count.ToString());
 						break;
 					}
 				case ButtonType.Pending:
