@@ -111,4 +111,30 @@ namespace Tests.Pets006
 			Assert.NotEmpty(System.IO.Directory.GetFiles(string.IsNullOrEmpty(pictures) ? System.IO.Path.Combine(player.Root, "persistent") : pictures, "Beach-*.png"));
 		}
 	}
+
+	/// <summary>Photo mode's Portrait looks through the portrait virtual camera, and photo mode again through the landscape one.</summary>
+	[Collection("Engine")]
+	public class PhotoCameraTests
+	{
+		[Fact]
+		public void ThePortraitFlagPicksThePortraitCamera()
+		{
+			UnityEngine.EngineLoop.Reset();
+			var photo = new UnityEngine.GameObject("CAM_LIVE").AddComponent<CameraSystem2.CameraModePhoto>();
+			var landscape = new UnityEngine.GameObject("CAM_V_LIVE_PHOTO").AddComponent<CameraSystem2.CameraVirtual>();
+			var portrait = new UnityEngine.GameObject("CAM_V_LIVE_PHOTO_PORTRAIT").AddComponent<CameraSystem2.CameraVirtual>();
+			const System.Reflection.BindingFlags Field = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			typeof(CameraSystem2.CameraModePhoto).GetField("m_photoVirtualCamera", Field).SetValue(photo, landscape);
+			typeof(CameraSystem2.CameraModePhoto).GetField("m_photoPortraitVirtualCamera", Field).SetValue(photo, portrait);
+
+			photo.SetPortraitMode(true);
+			Assert.Same(portrait, photo.GetActiveVirtualCamera());
+			Assert.True(portrait.enabled);
+			Assert.False(landscape.enabled);
+			photo.SetPortraitMode(false);
+			Assert.Same(landscape, photo.GetActiveVirtualCamera());
+			Assert.True(landscape.enabled);
+			Assert.False(portrait.enabled);
+		}
+	}
 }

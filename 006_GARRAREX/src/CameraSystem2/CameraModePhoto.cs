@@ -113,7 +113,7 @@ namespace CameraSystem2
             if (m_portraitMode != yes)
             {
                 m_portraitMode = yes;
-                if (m_portraitMode)
+                if (!m_portraitMode)
                 {
                     m_photoVirtualCamera.enabled = true;
                     m_photoPortraitVirtualCamera.enabled = false;
