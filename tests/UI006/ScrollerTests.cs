@@ -99,5 +99,23 @@ namespace Tests.UI006
             Assert.Equal(3, grid.ElementsPerRow);
             Assert.Equal(3, grid.StartOfRowIndex(4));
         }
+
+        [Fact]
+        public void AnAspectWhoseWidthControlsTheHeightKeepsTheRatioAsWidthOverHeight()
+        {
+            EngineLoop.Reset();
+            var parent = new GameObject("Cell", typeof(RectTransform));
+            var banner = new GameObject("Banner", typeof(RectTransform));
+            banner.transform.SetParent(parent.transform);
+            var rect = banner.GetComponent<RectTransform>();
+            rect.sizeDelta = new Vector2(400f, 100f);
+            var aspect = banner.AddComponent<GARRAREX.UI.Components.SimpleAspectRatio>();
+            aspect.m_AspectMode = AspectRatioFitter.AspectMode.WidthControlsHeight;
+            aspect.m_AspectRatio = 2f;
+            aspect.m_Padding = new List<string>();
+
+            aspect.CalculateLayout();
+            Assert.Equal(new Vector2(400f, 200f), rect.rect.size);
+        }
     }
 }

@@ -155,7 +155,7 @@ namespace Homebrew.Components
                             else if (LayoutType == GARRAREXLayoutGroup.eLayoutType.Vertical &&
                                     aspectElem.m_AspectMode == AspectRatioFitter.AspectMode.WidthControlsHeight)
                             {
-                                fixedVal = _childTrans[idx].rect.width * aspectElem.m_AspectRatio;
+                                fixedVal = aspectElem.m_AspectRatio == 0 ? 0 : _childTrans[idx].rect.width / aspectElem.m_AspectRatio;
                                 _childObjectData[idx].FixedHeight = (int)fixedVal;
                             }
                         }

@@ -86,8 +86,8 @@ namespace GARRAREX.UI.Components
             else if (m_AspectMode == AspectRatioFitter.AspectMode.WidthControlsHeight)
             {
                 RectTransform rTransform = GetComponent<RectTransform>();
-                // Here the ratio multiplies the width, so it acts as height over width.
-                selfSizeDelta = new Vector2(rTransform.rect.width, rTransform.rect.width * m_AspectRatio);
+                // The width is divided by the ratio, which stays width over height as in the other modes.
+                selfSizeDelta = new Vector2(rTransform.rect.width, rTransform.rect.width / m_AspectRatio);
             }
             else if (m_AspectMode == AspectRatioFitter.AspectMode.HeightControlsWidth)
             {
