@@ -680,11 +680,13 @@ namespace GARRAREX.UI.Components
 			// Find the panel.
 			if (m_Panel == null)
 			{
-				// The search starts at the parent and walks up until a Panel is found.
+				// The search starts at the parent and walks up until a Panel is found or the top is passed.
 				Transform node = m_CachedTrans;
 				do
 				{
 					node = node.transform.parent;
+					if (node == null)
+						break;
 					m_Panel = node.GetComponent<Panel>();
 				}
 				while (node != null && m_Panel == null);
@@ -693,8 +695,9 @@ namespace GARRAREX.UI.Components
 			// This collects particle systems under the whole frame, not only under the new model.
 			var particleSystems = GetComponentsInChildren<ParticleSystem>(true);
 
-			foreach (var particleSystem in particleSystems)
-				m_Panel.RegisterParticleSystem(particleSystem);
+			if (m_Panel != null)
+				foreach (var particleSystem in particleSystems)
+					m_Panel.RegisterParticleSystem(particleSystem);
 
 			SetReflectionProbe();
 			Services.UIManager.StartCoroutine(GetBoundsCR());
