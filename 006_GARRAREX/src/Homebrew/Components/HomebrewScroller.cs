@@ -104,7 +104,7 @@ namespace Homebrew.Components
                 // An id that matches no button leaves the snap buttons unchanged.
                 GARRAREXButton button = UIManager.HomebrewManager.GetLoadedPanel(panelRef).References.GetElementOfType<GARRAREXButton>(value);
                 if (button != null)
-                    SetSnapButton(button, true);
+                    SetSnapButton(button, false);
             }
         }
         public string SnapLeftButton
@@ -113,7 +113,7 @@ namespace Homebrew.Components
             {
                 GARRAREXButton button = UIManager.HomebrewManager.GetLoadedPanel(panelRef).References.GetElementOfType<GARRAREXButton>(value);
                 if (button != null)
-                    SetSnapButton(button, false);
+                    SetSnapButton(button, true);
             }
         }
 
