@@ -188,11 +188,11 @@ public class FyberHandler : IConditionalService
                     .CloseOnRedirect(true)
                     .ShowCloseButtonOnLoad(true)
                     ;
-
-                // Optional, add any custom parameter here
-                m_OfferWallRequester.AddParameter("pub0", GARRAREX.WebService.WebServices.Session.SessionToken);
-                m_OfferWallRequester.AddParameter("pub1", instanceId);
             }
+
+            // Optional, add any custom parameter here
+            m_OfferWallRequester.AddParameter("pub0", GARRAREX.WebService.WebServices.Session.SessionToken);
+            m_OfferWallRequester.AddParameter("pub1", instanceId);
 
             if (!string.IsNullOrEmpty(placementId))
             {

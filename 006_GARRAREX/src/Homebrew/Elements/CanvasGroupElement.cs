@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Homebrew.Elements
 {
     /// <summary>
-    /// Wraps Unity's CanvasGroup. The defaults are fully opaque, interactable, not blocking
+    /// Wraps Unity's CanvasGroup. The defaults are fully opaque, interactable, blocking
     /// raycasts and inheriting parent groups.
     /// </summary>
     public class CanvasGroupElement : AbstractHomebrewElement
@@ -14,10 +14,10 @@ namespace Homebrew.Elements
         public float m_Alpha = 1.0f;
         public bool m_Interactable = true;
         /// <summary>
-        /// While false, elements under this group are skipped by raycasts, so clicks pass through
-        /// unless the data sets BlockRaycast.
+        /// While false, elements under this group are skipped by raycasts, so clicks pass through;
+        /// the data sets it with BlockRaycast.
         /// </summary>
-        public bool m_BlockRaycast = false;
+        public bool m_BlockRaycast = true;
         public bool m_IgnoreParent = false;
         private CanvasGroup m_CanvasGroupComponent;
         

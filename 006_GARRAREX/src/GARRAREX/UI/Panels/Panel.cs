@@ -472,6 +472,7 @@ namespace GARRAREX.UI.Panels
         {
             m_OffsetParent = panel;
             m_OffsetIDX = offset;
+            m_IsInsertedOffset = insert;
             if (insert)
             {
                 // Inserting shifts existing children at or after the offset up by one. Example:

@@ -214,9 +214,9 @@ namespace GARRAREX.UI.Panels
 				if (!ClientProxyComponent.CheckTags(m_serverVisibilityVars))
 				{
 					yield return null;
-				}
 
-				InternalHide(showAnimation: true, shouldDestroy: true, null);
+					InternalHide(showAnimation: true, shouldDestroy: true, null);
+				}
 			}
 		}
 

@@ -100,7 +100,6 @@ namespace GARRAREX.UI.Panels
 
         public void SetTextIndex(int index, int maxIndex)
         {
-            m_TextDropdown.value = index;
             // Options are rebuilt only when their count changes. Labels are one-based, so maxIndex
             // 4 gives 1 to 5.
             if (maxIndex != m_TextDropdown.options.Count-1)
@@ -113,6 +112,7 @@ namespace GARRAREX.UI.Panels
 
                 m_TextDropdown.options = values;
             }
+            m_TextDropdown.value = index;
             // Prev and Next are disabled at the ends, which keeps IncrementTextIndex in range.
             m_BtnTextPrev.interactable = (index > 0);
             m_BtnTextNext.interactable = (index < maxIndex);
