@@ -98,8 +98,7 @@ namespace Tests.Room006
 				player.Send("click Container/Cell(Clone)#4\nuntil \"Stop the current interaction?\"\nscreen\nclick PopupBottomView_LeftRightButtons(Clone)/BtnLeft\nuntil no Panel_Popup(Clone)\nwait 1s\npress space\nuntil Container/Cell(Clone)\n");
 				string cancel = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'", 4));
 				Assert.Contains("Stop the current interaction?", cancel);
-				Assert.DoesNotContain("You blocked interactions", cancel);
-				Assert.DoesNotContain("<USERNAME>", cancel);
+				Assert.Contains("Starting a new interaction ends the one under way.", cancel);
 
 				// The server took its price from the account's coins; once the other user accepts it the player's balance
 				// is read again: the top bar shows the coins fallen by 50.

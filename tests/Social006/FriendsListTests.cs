@@ -28,8 +28,7 @@ namespace Tests.Social006
             Assert.Contains("text \"Friends\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/HeaderAdjuster/TxtTitle", list);
             Assert.Contains("button \"Friend\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/ScrollerRect/Scroller/Scroller/Container/1002/Btn", list);
             // One friend is counted by the friend tab's own singular, not the Blocked tab's ("1 player").
-            Assert.Contains("@UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/TxtFriendCount", list);
-            Assert.DoesNotContain("text \"1 player\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/TxtFriendCount", list);
+            Assert.Contains("text \"1 friend\"  @UGUI(Clone)/Canvas/Panel_Friends(Clone)/MultiSelectHeader/TxtFriendCount", list);
             Assert.Contains("until: saw \"No friend requests\"", output);
             Assert.Contains("until: saw \"Nobody blocked\"", output);
 
