@@ -64,16 +64,12 @@ namespace GARRAREX.Caching.V2
 
         protected internal override StatusCode Write( uint lHash, WriteOptions lOptions, byte[] lValue )
         {
-            var options = global::GARRAREX.Caching.V2.ICache.WriteOptions.Default()
-                .SetVersion(lOptions.Version).SetETag(lOptions.ETag).SetExpiration(lOptions.HasExpiration ? lOptions.Expiration : -1);
-            return ConvertStatusCode(m_V2Cache.Write(lHash, options, lValue));
+            return ConvertStatusCode(m_V2Cache.Write(lHash, ConvertWriteOptions(lOptions), lValue));
         }
 
         protected internal override StatusCode Write( uint lHash, WriteOptions lOptions, byte[] lValue, uint crc32 )
         {
-            var options = global::GARRAREX.Caching.V2.ICache.WriteOptions.Default().SetCRC32(crc32)
-                .SetVersion(lOptions.Version).SetETag(lOptions.ETag).SetExpiration(lOptions.HasExpiration ? lOptions.Expiration : -1);
-            return ConvertStatusCode(m_V2Cache.Write(lHash, options, lValue));
+            return ConvertStatusCode(m_V2Cache.Write(lHash, ConvertWriteOptions(lOptions).SetCRC32(crc32), lValue));
         }
 
         protected internal override StatusCode WriteHeader( uint lHash, WriteOptions lOptions )
@@ -97,6 +93,14 @@ namespace GARRAREX.Caching.V2
 
         #endregion
         #region Helpers
+
+        private static global::GARRAREX.Caching.V2.ICache.WriteOptions ConvertWriteOptions(WriteOptions writeOptions)
+        {
+            // The entry keeps the V1 caller's version, tag and expiration (-1 when it set none).
+            return global::GARRAREX.Caching.V2.ICache.WriteOptions.Default()
+                .SetVersion(writeOptions.Version).SetETag(writeOptions.ETag)
+                .SetExpiration(writeOptions.HasExpiration ? writeOptions.Expiration : -1);
+        }
 
         private static global::GARRAREX.Caching.V2.ICache.ReadOptions ConvertReadOptions(ReadOptions readOptions)
         {
