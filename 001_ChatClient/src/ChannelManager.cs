@@ -343,7 +343,7 @@ namespace ChatClient
         {
             // A stopped keeper is reported as NotSubscribedException, which SafeCall retries once.
             if (exc is ConnectionKeeperStoppedException)
-                return new NotSubscribedException("Channel not subscribed.");
+                return new NotSubscribedException("Channel not subscribed.", exc);
 
             if (exc is CommandException connExc)
             {
@@ -645,7 +645,7 @@ namespace ChatClient
                     
                     await _ChannelManager.GetEventsAsync(from, to, maxEvents, cancellationToken);
                 }
-                catch (ConnectionKeeperStoppedException)
+                catch (NotSubscribedException exc) when (exc.Cause is ConnectionKeeperStoppedException)
                 {
                     throw new EventProviderDisabledException();
                 }

@@ -8,9 +8,10 @@ namespace ChatClient
         internal const Protocol.ErrorCode CODE = Protocol.ErrorCode.NotSubscribed;
 
         /// <summary>
-        /// The code passed is the enum member name, not the ERR009 string.
+        /// The code passed is the enum member name, not the ERR009 string. Cause is the stop of the
+        /// connection keeper when that is what is reported.
         /// </summary>
-        public NotSubscribedException(string message): base(CODE.ToString(), message)
+        public NotSubscribedException(string message, System.Exception? cause = null): base(CODE.ToString(), message, cause)
         {
         }
     }

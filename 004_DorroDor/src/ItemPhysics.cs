@@ -418,8 +418,9 @@ namespace DorroDor {
             }
             try {
                 List<Chain> List = Plan(model);
-                Plans.Remove(model);
+                // Derived content gives no plan and keeps the one it was extended with.
                 if (List != null) {
+                    Plans.Remove(model);
                     Plans.Add(model, List);
                 }
             } catch (Exception exception) {

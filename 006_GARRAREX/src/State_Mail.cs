@@ -952,9 +952,9 @@ public class State_Mail : GARRAREX.GameStateWithStateMachine
 
 		// Give coins and items
 		string itemLootBoxID = null;
-		if (lDict.GetValidEntry("item_ids", out Dictionary<string, object>[] itemIds))
+		if (lDict.GetValidEntry("item_ids", out Dictionary<string, object>[] itemIds) && itemIds.Length > 0)
 		{
-			itemLootBoxID = itemIds[0].ToString();
+			itemIds[0].GetValidEntry("unique_id", out itemLootBoxID);
 		}
 
 		// The string-list form of item_ids is read only when the dictionary-array form gave null.

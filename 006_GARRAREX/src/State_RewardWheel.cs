@@ -103,6 +103,7 @@ public class State_RewardWheel : GameState
 
         _advertCallbacksInitialized = false;
 
+        InitialiseAdvert();
         InitialisePanel().Forget();
     }
 

@@ -16,7 +16,7 @@ namespace Tests.Chat006
 	public class VoiceTests
 	{
 		const string VoiceOn = "click BtnSettings/Btn\nuntil Panel_Settings\nclick NavButtonView_Tab_Audio\nuntil Valmetix_VoiceChat/ToggleWidget/Button\n"
-			+ "click Valmetix_VoiceChat/ToggleWidget/Button\nuntil valmetix.voice.feedback.enabled\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech(Clone)\n";
+			+ "click Valmetix_VoiceChat/ToggleWidget/Button\nuntil \"Voice chat is on.\"\nclick Panel_Speech(Clone)/Overlay\nuntil no Panel_Speech(Clone)\n";
 		const string OpenPopup = "until Panel_ContextMenu(Clone)/Panel/Main/BtnCenter/Name/TxtTitle\nwait 1s\npress space\nuntil Container/Cell(Clone)\n";
 		const string MemoRow = "group chat #PUBLIC/Scroller/Scroller/Container/UIChatMsg(Clone)/ValmetixVoiceMemoRow";
 
@@ -39,14 +39,14 @@ namespace Tests.Chat006
 				using PlayerRun player = PlayerRun.Start(server);
 				// The other player's profile (the context menu's first interaction) offers the mute; pressed, he is muted.
 				player.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + VoiceOn + "deeplink avakinlife://area/1\n" + PlayerRun.InRoom + OpenPopup
-					+ "click Container/Cell(Clone)#1\nuntil ValmetixVoiceProfileButton 30s\nscreen\nclick ValmetixVoiceProfileButton\nuntil valmetix.voice.muted 10s\nscreen\n"
+					+ "click Container/Cell(Clone)#1\nuntil ValmetixVoiceProfileButton 30s\nscreen\nclick ValmetixVoiceProfileButton\nuntil \"Player muted.\" 10s\nscreen\n"
 					+ "press escape\nuntil no ValmetixVoiceProfileButton 10s\n");
-				string output = await player.SeenAsync("until: saw \"valmetix.voice.muted\"");
-				Assert.Contains("\"voice_mute\"  @", PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked", StringComparison.Ordinal))));
+				string output = await player.SeenAsync("until: saw \"Player muted.\"");
+				Assert.Contains("\"Mute voice\"  @", PlayerRun.LastScreen(output.Substring(0, output.LastIndexOf("clicked", StringComparison.Ordinal))));
 				output = await player.SeenAsync("=== screen", CountOf(output, "=== screen") + 1);
 				string muted = PlayerRun.LastScreen(output);
-				Assert.Contains("text \"valmetix.voice.muted\"", muted);
-				Assert.Contains("\"voice_unmute\"  @", muted);
+				Assert.Contains("text \"Player muted.\"", muted);
+				Assert.Contains("\"Unmute voice\"  @", muted);
 
 				// The room's voice channel is joined (the zone named it and signed the tokens).
 				output = await player.SeenAsync("[Valmetix] voice joined area_1_0");

@@ -128,9 +128,10 @@ namespace Tests.DorroDor
             Assert.Contains(mesh.BoneWeights, weight => weight.boneIndex0 > 0 || weight.boneIndex1 > 0);
             Assert.Equal("Skirt|" + chains.Count, ItemPhysics.Seen("skirt_test"));
 
-            // Derived content is never processed again.
+            // Derived content is never processed again, and keeps the plan it was extended with.
             ItemPhysics.Prepare(model);
-            Assert.Null(ItemPhysics.Planned(model));
+            Assert.Same(chains, ItemPhysics.Planned(model));
+            Assert.Equal(10 + points, model.Nodes.Length);
         }
 
         // D3: a driver on the avatar steps the chains each LateUpdate while its renderers are seen; moving the avatar leaves the hem behind its targets.

@@ -34,6 +34,7 @@ namespace Tests.Framework
             Assert.False(binding.Resolve("@ui/none", out string _));
             Assert.True(binding.Resolve("@ui/*title/x*", out object none));
             Assert.Null(none);
+            Assert.False(binding.Resolve("@ui/*nothing/x*", out object _));
 
             Assert.True(binding.UpdateData("@ui/title", "Bye"));
             Assert.True(binding.Resolve("@ui/menu/label", out label));

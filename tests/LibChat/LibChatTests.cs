@@ -355,6 +355,13 @@ namespace Tests.LibChat
             Assert.False((await me.Connection.Ping()).WasSucceeded);
             Assert.Equal(3, pings);
             Assert.Single(timeouts.Events);
+
+            // A user that cannot be fetched (no try answered) starts no connection.
+            var unknown = await ChatClient.StartAsync(backend, Me, transport: (session, bytes) =>
+                Request.Parser.ParseFrom(bytes).RequestCase == Request.RequestOneofCase.UserGet
+                    ? Task.FromException<byte[]>(new global::LibChat.Exceptions.TimeoutException())
+                    : Task.FromResult(session.Handle(bytes)));
+            Assert.Null(unknown.Connection);
         });
 
         [Fact]

@@ -38,12 +38,14 @@ namespace Tests.Room006
 						["body_text"] = "Well done", ["page_two_subtitle_text"] = "Tap to continue", ["level"] = 5,
 						["backgroundImageUrl"] = "cdn://content/images/night_1001.webp",
 						["characterImgURL"] = "cdn://content/images/night_1002.webp",
+						["badgeImgURL"] = "cdn://content/images/night_1004.webp",
 					}))));
 				player.Send("until Panel_LevelUp(Clone)/Page2/TxtSubTitle 30s\nscreen\n");
 				string shown = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
 				Assert.Contains("text \"Level up!\"  " + Panel + "TxtLevelUpTitle", shown);
 				Assert.Contains("text \"You reached a new level.\"  " + Panel + "TxtLevelUpSubTitle", shown);
 				Assert.Contains("text \"5\"  " + Panel + "Badge/TxtLevel", shown);
+				Assert.Contains("image \"res_night_1004.webp\"", shown);
 				Assert.Contains("text \"Tap to continue\"  " + Panel + "Page2/TxtSubTitle", shown);
 
 				Assert.True(zone.SendActorActions("area_1_0", "levels", new JsonArray(

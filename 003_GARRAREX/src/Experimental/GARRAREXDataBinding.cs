@@ -278,6 +278,12 @@ namespace Experimental
                         // dictionary, this gives null.
                         lOutput = (T) foundParams;
                     }
+                    else
+                    {
+                        // A missing leading entry returns false with the default value.
+                        lOutput = default;
+                        return false;
+                    }
 
                 }
                 else

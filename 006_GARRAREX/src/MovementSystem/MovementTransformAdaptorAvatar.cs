@@ -39,11 +39,10 @@ namespace MovementSystem
 		public override void SetPositionAndRotation(Vector3 position, float azimuthRad)
 		{
 			m_unityTransform.position = position;
-			// Quaternion.Euler takes degrees, so azimuthRad is applied as degrees: 90 gives a
-			// quarter turn.
-			m_unityTransform.localRotation = Quaternion.Euler(0, azimuthRad, 0);
+			// Quaternion.Euler takes degrees, so azimuthRad is converted: PI / 2 gives a quarter turn.
+			m_unityTransform.localRotation = Quaternion.Euler(0, azimuthRad * Mathf.Rad2Deg, 0);
 			m_targetPosition = position;
-			m_targetRotation = new Vector3(0, azimuthRad, 0);
+			m_targetRotation = new Vector3(0, azimuthRad * Mathf.Rad2Deg, 0);
 		}
 
 		//------------------------------------------------------------------

@@ -111,6 +111,7 @@ namespace Valmetix
             Stop();
             m_Image = image;
             m_Souqa = souqa;
+            s_Shown.Add(this);
             var request = ++m_Request;
 
             GetMeta(souqa, meta =>

@@ -247,7 +247,7 @@ namespace Valmetix
             if (s_InFlight != null)
             {
                 ChatTranslationState active = s_InFlight.ValmetixTranslation;
-                if (active != null && active.Pending && !active.TimedOut) return;
+                if (active != null && active.Pending && active.Sent && !active.TimedOut) return;
                 s_InFlight = null;
             }
             LifeClient lifeClient = GARRAREX.Services.LifeClient;

@@ -508,11 +508,11 @@ namespace Valmetix
             string mirrored;
             if (name.StartsWith("CharacterLeftHand", StringComparison.Ordinal))
             {
-                mirrored = "CharacterRightHand" + name.Substring(4);
+                mirrored = "CharacterRightHand" + name.Substring("CharacterLeftHand".Length);
             }
             else if (name.StartsWith("CharacterRightHand", StringComparison.Ordinal))
             {
-                mirrored = "CharacterLeftHand" + name.Substring(5);
+                mirrored = "CharacterLeftHand" + name.Substring("CharacterRightHand".Length);
             }
             else
             {

@@ -1190,7 +1190,7 @@ namespace Valmetix
 				{
 					resize = " -resize " + LargestSide.ToString();
 				}
-				if (!ProfileBackground.Run("-auto-orient -quality " + JpegQuality.ToString() + resize + " " + ProfileBackground.Quote(path) + " " + ProfileBackground.Quote(output), out result))
+				if (!ProfileBackground.Run("convert", "-auto-orient -quality " + JpegQuality.ToString() + resize + " " + ProfileBackground.Quote(path) + " " + ProfileBackground.Quote(output), out result))
 				{
 					result = null;
 				}
@@ -1210,7 +1210,7 @@ namespace Valmetix
 		{
 			string reading;
 			int result;
-			if (!ProfileBackground.Run("-hide_banner -v error -select_streams v:0 -show_entries stream=width,height -of default=noprint_wrappers=1 " + ProfileBackground.Quote(path), out reading))
+			if (!ProfileBackground.Run("ffprobe", "-hide_banner -v error -select_streams v:0 -show_entries stream=width,height -of default=noprint_wrappers=1 " + ProfileBackground.Quote(path), out reading))
 			{
 				result = 0;
 			}
@@ -1239,10 +1239,10 @@ namespace Valmetix
 			return result;
 		}
 
-		private static bool Run(string arguments, out string reading)
+		private static bool Run(string program, string arguments, out string reading)
 		{
 			reading = string.Empty;
-			var startInfo = new ProcessStartInfo("ffmpeg", arguments);
+			var startInfo = new ProcessStartInfo(program, arguments);
 			startInfo.UseShellExecute = false;
 			startInfo.CreateNoWindow = true;
 			startInfo.RedirectStandardOutput = true;

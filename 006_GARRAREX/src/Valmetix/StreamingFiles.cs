@@ -30,12 +30,14 @@ namespace Valmetix
 					using (AndroidJavaObject activity = unity.GetStatic<AndroidJavaObject>("currentActivity"))
 					using (AndroidJavaObject assets = activity.Call<AndroidJavaObject>("getAssets"))
 					using (AndroidJavaObject input = assets.Call<AndroidJavaObject>("open", relative))
-					using (AndroidJavaObject reader = new AndroidJavaObject("java.io.BufferedReader", input, "UTF-8"))
-					using (reader.Call<AndroidJavaObject>("mark", 1))
+					using (AndroidJavaObject streamReader = new AndroidJavaObject("java.io.InputStreamReader", input, "UTF-8"))
+					using (AndroidJavaObject reader = new AndroidJavaObject("java.io.BufferedReader", streamReader))
 					{
-						string first = reader.Call<bool>("ready") ? reader.Call<string>("readLine") : string.Empty;
+						reader.Call("mark", 1);
+						string text = string.Empty;
+						for (string line = reader.Call<string>("readLine"); line != null; line = reader.Call<string>("readLine")) text += line + "\n";
 						reader.Call("close");
-						return first;
+						return text;
 					}
 				}
 				string file = Path.Combine(Application.streamingAssetsPath, relative);

@@ -297,6 +297,7 @@ namespace Valmetix
             catch (Exception e)
             {
                 Debug.LogWarning("[Valmetix] voice join failed " + channel + ": " + e.Message);
+                s_RetryAt = Time.realtimeSinceStartup + RetrySeconds;
                 s_Joining = false;
                 return;
             }
@@ -427,7 +428,7 @@ namespace Valmetix
             PruneTokens(now);
             AskRoom(now);
 
-            if (s_State == State.Failed && now >= s_RetryAt && !string.IsNullOrEmpty(s_Channel)) Refresh();
+            if ((s_State == State.Failed || (s_State == State.Ready && s_Joined != s_Channel && !s_Joining)) && now >= s_RetryAt && !string.IsNullOrEmpty(s_Channel)) Refresh();
 
             if (!InChannel) return;
 

@@ -594,7 +594,7 @@ namespace Valmetix
 
         public static void Feedback(string text)
         {
-            Services.UIManager?.ShowFeedback(text);
+            Services.UIManager?.ShowFeedback(Brivator.Localisation.GetText(text));
         }
 
         private static bool ConfigFlag(string key) {

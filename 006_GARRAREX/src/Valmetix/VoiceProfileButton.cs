@@ -20,9 +20,7 @@ namespace Valmetix
         public void ShowLabel()
         {
             if (Label == null) return;
-            // The localisation key is cleared before the text is assigned directly.
-            Label.LocalisationKey = string.Empty;
-            Label.text = VoiceChat.IsMuted(UserId) ? "voice_unmute" : "voice_mute";
+            Label.LocalisationKey = VoiceChat.IsMuted(UserId) ? "voice_unmute" : "voice_mute";
         }
     }
 }

@@ -492,6 +492,9 @@ namespace LibChat
 
                         Response resp = await SendMessage(req);
 
+                        // Every attempt timed out: SendMessage has raised its TimeoutEvent.
+                        if (resp is null) return Error.Error;
+
                         if (resp.Error != Error.None || resp.UserGet == null)
                         {
                             // During maintenance, a cached external id that matches the requested

@@ -95,6 +95,7 @@ namespace GARRAREX.Groups
 
             Data.GroupData.GroupUpdateAction -= OnGroupUpdateAction;
 
+            Services.ApplicationBackHandler.DeregisterBackDelegate(Panel.gameObject);
             Services.ApplicationTabHandler.DeregisterTabDelegate(Panel, Panel.HandleTabPress);
 
             Services.UIManager.Pop<Panel_GroupTab>(true);

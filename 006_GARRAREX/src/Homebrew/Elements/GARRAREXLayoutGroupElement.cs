@@ -19,6 +19,7 @@ namespace Homebrew.Elements
         private string _layoutType;
         private Homebrew.Layouts.LayoutGroup _layoutGroup;
         private Type _elementType;
+        private object _layoutComponent;
         public override Type ElementType => _elementType; // Return the appropriate LayoutGroup type
 
         public GARRAREXLayoutGroupElement(string elementID, string parentID, string panelRef, Dictionary<string, object> elementData)
@@ -58,6 +59,7 @@ namespace Homebrew.Elements
 
         public override object PopulateComponent(object componentObject)
         {
+            _layoutComponent = componentObject;
             _layoutGroup.SetupLayoutComponent(componentObject);
             return _layoutGroup; // Return the layout group
         }
@@ -72,9 +74,9 @@ namespace Homebrew.Elements
         public override void UpdateElement(Dictionary<string, object> newData)
         {
             base.UpdateElement(newData);
-            if (_layoutGroup != null)
+            if (_layoutComponent != null)
             {
-                PopulateComponent(_layoutGroup); // Update the layout group with new data
+                PopulateComponent(_layoutComponent); // Update the layout component with new data
             }
         }
     }

@@ -199,6 +199,7 @@ namespace Ugc.Marketplace
 
 			if (data == null)
 			{
+				await UniTask.SwitchToMainThread();
 				PopupController.ShowMessage(PopupDataFactory.eButtonType.Confirm, "", "MarketplaceError".Localise());
 				return null;
 			}

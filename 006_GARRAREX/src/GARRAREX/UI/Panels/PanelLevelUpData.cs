@@ -22,8 +22,10 @@ namespace GARRAREX.UI.Panels
 		public int m_LevelTextSize;
 
 		public Texture2D m_BackgroundImg;
-		/// <summary>The image around the level number; null keeps the panel's own.</summary>
+		/// <summary>The badge image; null hides it.</summary>
 		public Texture2D m_BadgeImage;
+		/// <summary>The image around the level number; null keeps the panel's own.</summary>
+		public Texture2D m_LevelSurroundImage;
 		public Texture2D m_CharacterImg;
 		public Vector2 m_LevelSurroundOffset;
 		public Vector3 m_LevelSurroundScale = Vector3.one;

@@ -320,9 +320,9 @@ namespace GARRAREX.UI.Panels
             }
 
             Setup(levelUp.m_LeftTitleText, levelUp.m_SubTitleText, levelUp.m_BodyText, levelUp.m_PageTwoTitle, levelUp.m_PageTwoSubTitle,
-                levelUp.m_LevelText, levelUp.m_BackgroundImg, levelUp.m_CharacterImg, null, rewards.ToArray(), null,
+                levelUp.m_LevelText, levelUp.m_BackgroundImg, levelUp.m_CharacterImg, levelUp.m_BadgeImage, rewards.ToArray(), null,
                 levelUp.m_TitleColour, levelUp.m_PageTwoTitleColour, levelUp.m_LevelPosOffset, levelUp.m_LevelTextSize,
-                levelUp.m_BadgeImage, levelUp.m_LevelSurroundOffset, levelUp.m_LevelSurroundScale, levelUp.m_DropShadow, levelUp.m_RewardsBorder);
+                levelUp.m_LevelSurroundImage, levelUp.m_LevelSurroundOffset, levelUp.m_LevelSurroundScale, levelUp.m_DropShadow, levelUp.m_RewardsBorder);
             Services.UIManager.SetPanelVisibility(this, null, eShowType.SHOW);
         }
 
