@@ -33,7 +33,6 @@ namespace Valmetix
 					using (AndroidJavaObject streamReader = new AndroidJavaObject("java.io.InputStreamReader", input, "UTF-8"))
 					using (AndroidJavaObject reader = new AndroidJavaObject("java.io.BufferedReader", streamReader))
 					{
-						reader.Call("mark", 1);
 						string text = string.Empty;
 						for (string line = reader.Call<string>("readLine"); line != null; line = reader.Call<string>("readLine")) text += line + "\n";
 						reader.Call("close");
