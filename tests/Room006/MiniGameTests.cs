@@ -330,11 +330,13 @@ namespace Tests.Room006
 				player.Send(PlayerRun.LogIn + PlayerRun.InRoom);
 				await player.SeenAsync("until: saw \"Panel_NameTags(Clone)/CachedRT/NameTag_");
 
-				// The script's own panel: a title and a Play button, laid out in its Homebrew JSON.
+				// The script's own panel: a title, a timer (formatted, with no format string) and a Play button, laid out in its Homebrew JSON.
 				var layout = new JsonObject
 				{
 					["Objects"] = new JsonArray(
 						new JsonObject { ["ID"] = "HbTitle", ["Components"] = new JsonArray(new JsonObject { ["ElementType"] = "lkwdtext", ["Text"] = "Treasure hunt" }) },
+						new JsonObject { ["ID"] = "HbTimer", ["Components"] = new JsonArray(new JsonObject { ["ElementType"] = "lkwdtext" },
+							new JsonObject { ["ElementType"] = "lkwdtextcountdown", ["CountdownDuration"] = 90, ["FormatTime"] = true, ["StartAutomatically"] = false }) },
 						new JsonObject { ["ID"] = "HbPlay", ["Components"] = new JsonArray(new JsonObject { ["ElementType"] = "lkwdimage" }, new JsonObject { ["ElementType"] = "lkwdbutton" }) }),
 				};
 				Assert.True(zone.SendActorActions("area_1_0", "hunt", new JsonArray(
@@ -346,6 +348,7 @@ namespace Tests.Room006
 				player.Send("until HbPlay\nscreen\n");
 				string shown = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
 				Assert.Contains("text \"Treasure hunt\"  @UGUI(Clone)/Canvas/hunt#hunt_intro/HbTitle", shown);
+				Assert.Contains("text \"01:30\"  @UGUI(Clone)/Canvas/hunt#hunt_intro/HbTimer", shown);
 				Assert.Contains("button \"HbPlay\"  @UGUI(Clone)/Canvas/hunt#hunt_intro/HbPlay", shown);
 
 				// Its button tells the script (the panel's reference), naming the panel and the element pressed.

@@ -145,11 +145,11 @@ namespace Homebrew.Components
             }
             else
             {
-                // Runs only after the trigger's last sequence has finished. Clearing the trigger
-                // afterwards marks the animation as idle.
-                OnAnimationComplete.AttemptInvoke();
-
+                // Runs only after the trigger's last sequence has finished. The trigger is cleared
+                // first, marking the animation as idle, so a callback that plays again keeps its own.
                 m_ActiveTrigger = "";
+
+                OnAnimationComplete.AttemptInvoke();
             }
         }
         #endregion Methods 

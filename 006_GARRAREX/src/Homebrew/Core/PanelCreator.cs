@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Homebrew.Components;
@@ -268,11 +269,11 @@ namespace Homebrew.Core
 		/// <summary>
 		/// Scales a pixel value authored at the reference resolution to the root size. Example:
 		/// "20" horizontally with a 1280-wide root gives 20 / 1920 * 1280 = 13.33. Convert.ToSingle
-		/// throws if the input is not a number.
+		/// reads it with the invariant culture and throws if it is not a number.
 		/// </summary>
 		private static float ConvertReferencedPadding(string input, ElementController controller, bool horizontal)
 		{
-			float conversionMultiplier = Convert.ToSingle(input) / (horizontal ? ReferenceResolution.x : ReferenceResolution.y);
+			float conversionMultiplier = Convert.ToSingle(input, CultureInfo.InvariantCulture) / (horizontal ? ReferenceResolution.x : ReferenceResolution.y);
 			return (horizontal ? controller.ReferencedRootSize.x : controller.ReferencedRootSize.y) * conversionMultiplier;
 		}
 
@@ -316,28 +317,28 @@ namespace Homebrew.Core
 
 			var padding = data.Padding;
 			float xMinPadding = padding[0].Contains("%")
-				? percentSize.x * Convert.ToSingle(padding[0].Replace("%", ""))
+				? percentSize.x * Convert.ToSingle(padding[0].Replace("%", ""), CultureInfo.InvariantCulture)
 				: applyAsReferenced
 					? ConvertReferencedPadding(padding[0], controller, true)
-					: Convert.ToSingle(padding[0]);
+					: Convert.ToSingle(padding[0], CultureInfo.InvariantCulture);
 			
 			float xMaxPadding = padding[1].Contains("%")
-				? percentSize.x * Convert.ToSingle(padding[1].Replace("%", ""))
+				? percentSize.x * Convert.ToSingle(padding[1].Replace("%", ""), CultureInfo.InvariantCulture)
 				: applyAsReferenced
 					? ConvertReferencedPadding(padding[1], controller, true)
-					: Convert.ToSingle(padding[1]);
+					: Convert.ToSingle(padding[1], CultureInfo.InvariantCulture);
 			
 			float yMinPadding = padding[2].Contains("%")
-				? percentSize.y * Convert.ToSingle(padding[2].Replace("%", ""))
+				? percentSize.y * Convert.ToSingle(padding[2].Replace("%", ""), CultureInfo.InvariantCulture)
 				: applyAsReferenced
 					? ConvertReferencedPadding(padding[2], controller, false)
-					: Convert.ToSingle(padding[2]);
+					: Convert.ToSingle(padding[2], CultureInfo.InvariantCulture);
 			
 			float yMaxPadding = padding[3].Contains("%")
-				? percentSize.y * Convert.ToSingle(padding[3].Replace("%", ""))
+				? percentSize.y * Convert.ToSingle(padding[3].Replace("%", ""), CultureInfo.InvariantCulture)
 				: applyAsReferenced
 					? ConvertReferencedPadding(padding[3], controller, false)
-					: Convert.ToSingle(padding[3]);
+					: Convert.ToSingle(padding[3], CultureInfo.InvariantCulture);
 
 			// Use fixed width
 			if (fixedSize.x != 0)

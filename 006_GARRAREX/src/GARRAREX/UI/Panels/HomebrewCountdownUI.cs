@@ -85,6 +85,11 @@ namespace GARRAREX.UI.Panels
                     m_ParsedFormat.Add(parsedStr);
                 }
             }
+            else if (m_FormatTime)
+            {
+                // Formatting without a format string shows minutes and seconds: 90 s gives 01:30.
+                m_ParsedFormat.AddRange(new[] { "", "" });
+            }
             TotalDuration = data.Duration;
 
             CounterEndTimeEpoch = data.EndTimeEpoch;

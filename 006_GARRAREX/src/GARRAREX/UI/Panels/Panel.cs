@@ -650,13 +650,14 @@ namespace GARRAREX.UI.Panels
             HideAttachments(showAnimation, shouldDestroy);
 
             // When the panel is already Hidden, or is Hiding and no animation is requested, the
-            // panel is finished now. A hide animation that is already running is left to complete
-            // on its own.
+            // panel is finished now and the caller is called back. A hide animation that is
+            // already running is left to complete on its own.
             if (m_AnimationState == eAnimationState.Hidden || m_AnimationState == eAnimationState.Hiding)
             {
                 if (m_AnimationState != eAnimationState.Hiding || !showAnimation)
                 {
                     AfterHide();
+                    onFinished?.Invoke();
                 }
                 return;
             }
@@ -681,6 +682,7 @@ namespace GARRAREX.UI.Panels
             {
                 m_AnimationState = eAnimationState.Hidden;
                 AfterHide();
+                onFinished?.Invoke();
             }
         }
 
