@@ -112,7 +112,7 @@ namespace Tests.Pets006
 		}
 	}
 
-	/// <summary>Photo mode's Portrait looks through the portrait virtual camera, and photo mode again through the landscape one.</summary>
+	/// <summary>Photo mode's Portrait looks through the portrait virtual camera, and photo mode again through the landscape one; a cinema mode with no look-at target snaps.</summary>
 	[Collection("Engine")]
 	public class PhotoCameraTests
 	{
@@ -135,6 +135,8 @@ namespace Tests.Pets006
 			Assert.Same(landscape, photo.GetActiveVirtualCamera());
 			Assert.True(landscape.enabled);
 			Assert.False(portrait.enabled);
+			// A cinema mode that tracks no look-at target snaps too.
+			new UnityEngine.GameObject("CAM_CINEMA").AddComponent<CameraSystem2.CameraModeSimpleCinema>().Snap();
 		}
 	}
 }

@@ -118,11 +118,21 @@ namespace Tests.Room006
 					["binding_target"] = "1001",
 					["active_user_list_binding"] = "cafe_active",
 					["localization_map"] = new JsonObject { ["cafe_barista"] = "Barista" },
+				}),
+				// The career rota of a worker with no XP yet shows 0 XP.
+				Script.Action("client_proxy", "client_ui_panel", new JsonObject
+				{
+					["panel"] = "career_workrota_dialog", ["title_text"] = "Plaza Café career",
+					["current_level_starting_xp"] = 0, ["current_xp"] = 0, ["next_level_xp_required"] = 2000,
+					["badgeImageUrl"] = "cdn://content/icons/outfit.webp", ["rotaIconUrl"] = "cdn://content/icons/skin.webp",
 				}))));
-			string output = player.End("until \"Plaza Café shift\"\nuntil ActiveUserScroller/Container/cellPrefab(Clone)/TxtRole 20s\nscreen\nquit\n");
-			string rota = PlayerRun.LastScreen(output);
+			player.Send("until \"Plaza Café shift\"\nuntil ActiveUserScroller/Container/cellPrefab(Clone)/TxtRole 20s\nscreen\n");
+			string rota = PlayerRun.LastScreen(await player.SeenAsync("=== screen: scene 'Main'"));
 			Assert.Contains("text \"Barista\"  @UGUI(Clone)/Canvas/Panel_WorkRota(Clone)/ActiveList/ActiveUserScroller/Container/cellPrefab(Clone)/TxtRole", rota);
 			Assert.DoesNotContain("timeRemainingText", rota);
+			// Once the rota closes, the career rota comes up.
+			string output = player.End("click Panel_WorkRota(Clone)/closeButton\nuntil \"Plaza Café career\"\nscreen\nquit\n");
+			Assert.Contains("text \"0/2000 XP\"", PlayerRun.LastScreen(output));
 		}
 
 		/// <summary>A queue's rows as the script keeps them on a user variable: [{user_id, status_key}, …].</summary>

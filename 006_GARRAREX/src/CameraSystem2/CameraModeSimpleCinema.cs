@@ -529,10 +529,13 @@ namespace CameraSystem2
 
         public override void Snap()
         {
-	        // Requires a tracked look-at transform. The other smoothers jump to the targets they
-	        // already hold.
-	        Vector3 lookAtPosition = m_lookAtTransform.position;
-	        m_lookAtPositionSmoother.SetTarget(lookAtPosition);
+	        // A tracked look-at transform gives the look-at target; the smoothers jump to the
+	        // targets they hold.
+	        if (m_lookAtTransform)
+	        {
+		        Vector3 lookAtPosition = m_lookAtTransform.position;
+		        m_lookAtPositionSmoother.SetTarget(lookAtPosition);
+	        }
 	        
 	        m_tripodRootPositionSmoother.Snap();
 	        m_lookAtPositionSmoother.Snap();

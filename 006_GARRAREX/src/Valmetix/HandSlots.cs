@@ -404,12 +404,12 @@ namespace Valmetix
             float uOffset = Estimate(cutting, "uvOffset", 0.5f);
             float vMax = Estimate(cutting, "vMax", 0.5f);
             Set(cutting, "uvOffset", uOffset * scaleU + offsetU);
-            Set(cutting, "vMax", vMax * scaleU);
+            Set(cutting, "vMax", vMax * scaleV + offsetV);
             if (sample.materialIndex >= 0 && sample.materialIndex < materials.Length && materials[sample.materialIndex] != null)
                 cutting.diffuseTextureName = materials[sample.materialIndex].diffuseTextureName;
 
             fit = new Vector4(scaleU, offsetU, scaleV, offsetV);
-            Debug.Log("[LockwoodValmetixAddHand] cutoff fit " + bandName + " rt " + (uOffset * scaleU + offsetU).ToString(NumberFormat) + " " + (vMax * scaleU).ToString(NumberFormat) + " tex " + cutting.diffuseTextureName);
+            Debug.Log("[LockwoodValmetixAddHand] cutoff fit " + bandName + " rt " + (uOffset * scaleU + offsetU).ToString(NumberFormat) + " " + (vMax * scaleV + offsetV).ToString(NumberFormat) + " tex " + cutting.diffuseTextureName);
             return true;
         }
 

@@ -123,9 +123,8 @@ namespace Smartfox.Networking.Components
 			lLookAt.position = lLookAtNode.position;
 			lLookAt.rotation = lLookAtNode.rotation;
 			
-			// This shifts the named camera node itself, so each call with a non-zero offset moves
-			// it further from where it started.
-			lCamNode.position += lCamOffset;
+			// The camera offset is added to a copy of the node's position; the node stays put.
+			var lCamPosition = lCamNode.position + lCamOffset;
 			lLookAt.position += lLookAtOffset;
 
 			var cameraManager = Services.CameraManager;
@@ -135,14 +134,14 @@ namespace Smartfox.Networking.Components
 			if (m_isCinematicMode)
 			{
 				cameraManager.SetCinematicLookAt(lLookAt, lSnap);
-				cameraManager.SetCinematicTripod(lCamNode.position, lSnap);
+				cameraManager.SetCinematicTripod(lCamPosition, lSnap);
 				cameraManager.SetCinematicMaxDistance(lMaxDistance, lSnap);
 			}
 			else
 			{
 				cameraManager.EnterCinematicModeLookAtFromTripod(
 					lLookAt,
-					lCamNode.position,
+					lCamPosition,
 					lMaxDistance,
 					lSnap
 				);
@@ -225,9 +224,9 @@ namespace Smartfox.Networking.Components
 			lAction.m_Params.GetValidEntry("career_header_text", out string careerHeaderText);
 			lAction.m_Params.GetValidEntry("career_title_text", out string careerTitleText);
 			lAction.m_Params.GetValidEntry("interacting_player_career_level", out string careerLevelText);
-			lAction.m_Params.GetValidEntry("current_level_starting_xp", out float currentLevelStartingXp);
-			lAction.m_Params.GetValidEntry("current_xp", out float currentXp);
-			lAction.m_Params.GetValidEntry("next_level_xp_required", out float nextLevelXpRequired);
+			lAction.m_Params.GetValidEntry("current_level_starting_xp", out float currentLevelStartingXp, defaultValue:2000.0f);
+			lAction.m_Params.GetValidEntry("current_xp", out float currentXp, defaultValue:140.0f);
+			lAction.m_Params.GetValidEntry("next_level_xp_required", out float nextLevelXpRequired, defaultValue:5000.0f);
 			lAction.m_Params.GetValidEntry("is_max_level", out bool isMaxLevel);
 
 			var gradientColours = new List<Color>();
@@ -312,8 +311,8 @@ namespace Smartfox.Networking.Components
 						{
 							if (panel is Panel_CareerWorkRota careerWorkRotaPanel)
 							{
-								// Zero XP values fall back to fixed numbers, so a server sending
-								// current_xp 0 shows 140. Fewer than two gradient colours fall
+								// Missing XP values fall back to fixed numbers (read above); a
+								// current_xp of 0 shows 0. Fewer than two gradient colours fall
 								// back to the default pair, and an empty header uses the default
 								// text.
 								careerWorkRotaPanel.SetupPanel
@@ -326,9 +325,9 @@ namespace Smartfox.Networking.Components
 										CareerHeaderText = string.IsNullOrEmpty(careerHeaderText) ? "Your Human Career level:" : careerHeaderText,
 										CareerTitleText = careerTitleText,
 										CareerLevelText = careerLevelText,
-										CurrentLevelStartingXP = currentLevelStartingXp == 0 ? 2000 : currentLevelStartingXp,
-										CurrentXP = currentXp == 0 ? 140 : currentXp,
-										NextLevelXPRequired = nextLevelXpRequired == 0 ? 5000 : nextLevelXpRequired,
+										CurrentLevelStartingXP = currentLevelStartingXp,
+										CurrentXP = currentXp,
+										NextLevelXPRequired = nextLevelXpRequired,
 										GradientColours = gradientColours.Count >= 2 ? gradientColours : 
 											new List<Color> { "#3E89D9".FromHexString(), "#0A5CC2".FromHexString() },
 										LevelProgressionFillColour = levelProgressionFillColour,
