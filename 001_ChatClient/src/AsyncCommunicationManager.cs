@@ -325,7 +325,7 @@ namespace ChatClient
             using var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, tts.Token);
             try
             {
-                holder.Command.Headers.Add(_TrackingHeader, _TrackingID);
+                holder.Command.Headers[_TrackingHeader] = _TrackingID;
                 await _Transport.SendAsync(new Frame(
                     Transport.Type.Binary,
                     _ProtocolCodec.Encode(holder.Command)

@@ -5,6 +5,7 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using ChatClient;
+using ChatClient.Transport;
 using Xunit;
 
 namespace Tests.ChatClient
@@ -25,6 +26,14 @@ namespace Tests.ChatClient
             await channel.ShutdownAsync();
             await client.ShutdownAsync();
             await Until(async () => (await OnlineUsersAsync()).Length == 0, "the connection closed");
+
+            // The same command executed again, as a retry does, goes out and is answered again.
+            var commMgr = new AsyncCommunicationManager(Log, await WebSocketsTransport.ConnectAsync(Log, Endpoint), new ProtobufCodec(), "test");
+            commMgr.StartProcessing();
+            var auth = global::ChatClient.Protocol.ProtocolHelper.WrapPayload(1, "cmd/auth", new global::ChatClient.Protocol.CmdAuthIn { Token = "1001" });
+            await commMgr.ExecuteAsync(auth);
+            Assert.Equal(1, (await commMgr.ExecuteAsync(auth)).RequestId);
+            await commMgr.ShutdownAsync();
         }
 
         [Fact]

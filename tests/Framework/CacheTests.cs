@@ -94,6 +94,8 @@ namespace Tests.Framework
             Assert.Equal(V1.ICache.StatusCode.OK, hit.Item1);
             Assert.Equal(body, hit.Item2);
             Assert.Equal(body, Await(ram.Read("key", read)).Item2);
+            // A stream write whose file cannot be opened reports the failure.
+            Assert.Equal((uint) V1.ICache.StatusCode.IO_EXCEPTION, ram.Write("no-such-folder/key", (object) null, body));
             Assert.NotEqual(V1.ICache.StatusCode.OK, Await(new V1.APPCache("bundle").Write("other", V1.ICache.WriteOptions.Default(), body)));
         }
     }

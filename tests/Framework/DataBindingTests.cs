@@ -17,7 +17,7 @@ namespace Tests.Framework
         {
             var binding = new GARRAREXDataBinding();
             string file = Path.GetTempFileName();
-            File.WriteAllText(file, "{\"title\": \"Hello\", \"menu\": {\"label\": \"@ui/title\", \"count\": 3}}");
+            File.WriteAllText(file, "{\"title\": \"Hello\", \"menu\": {\"label\": \"@ui/title\", \"count\": 3, \"gone\": \"@gone/title\"}}");
             try
             {
                 binding.LoadLocalData("ui", file, false, DataBucket.Mode.Dynamic);
@@ -32,6 +32,7 @@ namespace Tests.Framework
             Assert.True(binding.Resolve("@ui/menu/count", out int count));
             Assert.Equal(3, count);
             Assert.False(binding.Resolve("@ui/none", out string _));
+            Assert.False(binding.Resolve("@ui/menu/gone", out string _));
             Assert.True(binding.Resolve("@ui/*title/x*", out object none));
             Assert.Null(none);
             Assert.False(binding.Resolve("@ui/*nothing/x*", out object _));

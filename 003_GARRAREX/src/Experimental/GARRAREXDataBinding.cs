@@ -188,6 +188,7 @@ namespace Experimental
                         }
                         else
                         {
+                            searchBucket = null;
                             LogService.LogError("Local context needed for " + lDataPath);
                         }
                         
@@ -203,6 +204,7 @@ namespace Experimental
                         }
                         else
                         {
+                            searchBucket = null;
                             // An unknown bucket whose name contains a registered event type as a
                             // substring yields an action dictionary instead of data. With listener
                             // "app", "@app:open/menu?id=3" gives { uri: "app:open/menu",
