@@ -254,6 +254,13 @@ namespace Tests.LibChat
             await Chat.Until(() => thread.Messages.ContainsKey(4) && thread.Messages.ContainsKey(5), 8000);
             Assert.Contains(backend.HistoryRequests, r => r.MaxTsn == 5 && r.MinTsn == 4);
             await thread.Close();
+
+            // A gap below the lowest tsn marks only the tsns strictly between, whichever is passed first.
+            var gaps = new MissingTsnFetcher();
+            gaps.InjectDependencies(((LibChatConnection)me.Connection).Logging, null, null, null);
+            gaps.InsertTsnGaps(9, 5, false);
+            gaps.InsertTsnGaps(10, 13, false);
+            Assert.Equal("6-8 11-12", string.Join(" ", gaps.GetMissingTsnRanges().Select(r => $"{r.First()}-{r.Last()}")));
         });
 
         [Fact]

@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
+using GARRAREX.LocalNotification;
 using StubServer.SmartFox;
 using Xunit;
 
@@ -39,6 +42,18 @@ namespace Tests.Settings006
 
             Assert.Contains("LocalNotificationPC - Dummy HasPermission" + System.Environment.NewLine + "No Permission Granted", output);
             Assert.Contains("State_Travel > State_TravelFront", travel);
+
+            // A backend SCHEDULE without an id returns the id the service gave it (desktop's -1), so a REVOKE can name it.
+            GARRAREX.ServiceLocator.Instance.RegisterInstance<ILocalNotification>(new LocalNotificationPC());
+            try
+            {
+                Assert.Equal(-1, new BackendNotificationData(new Dictionary<string, object> { ["action"] = "SCHEDULE", ["scheduled_at"] = DateTime.UtcNow.AddHours(1).ToString("o"),
+                    ["data"] = new Dictionary<string, object> { ["message"] = "Come back" } }).Process());
+            }
+            finally
+            {
+                GARRAREX.ServiceLocator.Instance.UnregisterInstance<ILocalNotification>();
+            }
         }
     }
 }

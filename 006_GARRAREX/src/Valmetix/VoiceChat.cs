@@ -302,7 +302,7 @@ namespace Valmetix
                 return;
             }
             s_Joining = false;
-            if (s_Channel != channel) Refresh();
+            Refresh();
         }
 
         static async void Leave()

@@ -134,10 +134,10 @@ namespace GARRAREX.LocalNotification
 				{
 					newNotificationData.Id = m_NotificationId.Value;
 				}
-				Services.LocalNotification.ScheduleNotification(newNotificationData);
+				int scheduledId = Services.LocalNotification.ScheduleNotification(newNotificationData);
 				if (!m_NotificationId.HasValue)
 				{
-					m_NotificationId = newNotificationData.Id;
+					m_NotificationId = scheduledId;
 				}
 			}
 		}

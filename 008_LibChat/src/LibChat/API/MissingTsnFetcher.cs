@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -64,7 +65,7 @@ namespace LibChat.API
 
         private async void RefetchTsnGaps()
         {
-            if (_missingTsns.Count <= 0)
+            if (Count() <= 0)
             {
                 return;
             }
@@ -74,14 +75,18 @@ namespace LibChat.API
             {
                 // We are going to clear if its too large because processing the resp blocks processing
                 // of new message events
-                _missingTsns.Clear();
+                lock (_missingTsns)
+                {
+                    _missingTsns.Clear();
+                }
                 await _missingTsnGapLimitReached();
                 return;
             }
 
+            // Null when another thread removed the last gap since the check above.
             var _missingTsnRanges = GetMissingTsnRanges();
 
-            for (var i = 0; i < _missingTsnRanges.Count; i++)
+            for (var i = 0; i < _missingTsnRanges?.Count; i++)
             {
                 var minTsn = _missingTsnRanges[i].First();
                 var maxTsn = _missingTsnRanges[i].Last();
@@ -97,7 +102,10 @@ namespace LibChat.API
 
         public int Count()
         {
-            return _missingTsns.Count;
+            lock (_missingTsns)
+            {
+                return _missingTsns.Count;
+            }
         }
 
         /// <summary>
@@ -106,43 +114,46 @@ namespace LibChat.API
         /// </summary>
         public List<MissingTsnRange> GetMissingTsnRanges()
         {
-            if (_missingTsns.Count == 0)
+            lock (_missingTsns)
             {
-                _logger.LogMessage(Logging.LogLevel.Error, "Tried to get missing tsn ranges when there were no missing tsn's.");
-                return null;
+                if (_missingTsns.Count == 0)
+                {
+                    _logger.LogMessage(Logging.LogLevel.Error, "Tried to get missing tsn ranges when there were no missing tsn's.");
+                    return null;
+                }
+
+                var toReturn = new List<MissingTsnRange>();
+
+                var currentTsnRange = new MissingTsnRange(_logger);
+
+                // ElementAt walks the set from the start on each call, so this loop is quadratic in
+                // the set size.
+                for (var i = 0; i < _missingTsns.Count; i++)
+                {
+                    //initialize the list on the first tsn
+                    if (i == 0)
+                    {
+                        currentTsnRange.InsertTsnGap(_missingTsns.ElementAt(i));
+                        continue;
+                    }
+
+                    //if the tsn is within the range or to the right of the range (the range may be constructed on the right side if the range holds non-sequential tsns) then insert it into the current missing tsn gap
+                    if (currentTsnRange.IsInsideRange(_missingTsns.ElementAt(i)))
+                    {
+                        currentTsnRange.InsertTsnGap(_missingTsns.ElementAt(i));
+                    }
+                    else//create a new tsn gap range and reset the current tsn gap range
+                    {
+                        toReturn.Add(currentTsnRange);
+                        currentTsnRange = new MissingTsnRange(_logger);
+                        currentTsnRange.InsertTsnGap(_missingTsns.ElementAt(i));
+                    }
+                }
+
+                toReturn.Add(currentTsnRange);
+
+                return toReturn;
             }
-
-            var toReturn = new List<MissingTsnRange>();
-
-            var currentTsnRange = new MissingTsnRange(_logger);
-
-            // ElementAt walks the set from the start on each call, so this loop is quadratic in
-            // the set size.
-            for (var i = 0; i < _missingTsns.Count; i++)
-            {
-                //initialize the list on the first tsn
-                if (i == 0)
-                {
-                    currentTsnRange.InsertTsnGap(_missingTsns.ElementAt(i));
-                    continue;
-                }
-
-                //if the tsn is within the range or to the right of the range (the range may be constructed on the right side if the range holds non-sequential tsns) then insert it into the current missing tsn gap
-                if (currentTsnRange.IsInsideRange(_missingTsns.ElementAt(i)))
-                {
-                    currentTsnRange.InsertTsnGap(_missingTsns.ElementAt(i));
-                }
-                else//create a new tsn gap range and reset the current tsn gap range
-                {
-                    toReturn.Add(currentTsnRange);
-                    currentTsnRange = new MissingTsnRange(_logger);
-                    currentTsnRange.InsertTsnGap(_missingTsns.ElementAt(i));
-                }
-            }
-
-            toReturn.Add(currentTsnRange);
-
-            return toReturn;
         }
 
 
@@ -151,14 +162,17 @@ namespace LibChat.API
         /// </summary>
         public long First()
         {
-            if (_missingTsns.Count == 0)
+            lock (_missingTsns)
             {
-                _logger.LogMessage(Logging.LogLevel.Error, "Tried to get the first value from a missing tsn gap when it had none.");
-                // -1 signals an empty set; callers must check for it.
-                return -1;
-            }
+                if (_missingTsns.Count == 0)
+                {
+                    _logger.LogMessage(Logging.LogLevel.Error, "Tried to get the first value from a missing tsn gap when it had none.");
+                    // -1 signals an empty set; callers must check for it.
+                    return -1;
+                }
 
-            return _missingTsns.First();
+                return _missingTsns.First();
+            }
         }
 
         /// <summary>
@@ -166,22 +180,25 @@ namespace LibChat.API
         /// </summary>
         public void InsertTsnGaps(long tsn, long tsnComparitor, bool forwards)
         {
-            // Forwards, the values strictly between the two are added, e.g. comparator 10 and tsn
-            // 14 adds 11, 12 and 13.
-            var seekFrom = forwards ? (tsnComparitor + 1) : (tsnComparitor - 1);
+            // The values strictly between the two are added, either way round, e.g. comparator 10
+            // and tsn 14 (or tsn 10 and comparator 14) add 11, 12 and 13.
+            var seekFrom = Math.Min(tsn, tsnComparitor) + 1;
 
             _logger.LogMessage(Logging.LogLevel.Warning, $"Inserted the missing tsn range from: {seekFrom} to {tsn}");
 
-            for (long i = seekFrom; i < tsn; i++)
+            lock (_missingTsns)
             {
-                // Duplicates are logged and skipped, not added twice.
-                if (!_missingTsns.Contains(i))
+                for (long i = seekFrom; i < Math.Max(tsn, tsnComparitor); i++)
                 {
-                    _missingTsns.Add(i);
-                }
-                else
-                {
-                    _logger.LogMessage(Logging.LogLevel.Warning, "Tried to insert a tsn gap in the MissingTsnGap range that was already present.");
+                    // Duplicates are logged and skipped, not added twice.
+                    if (!_missingTsns.Contains(i))
+                    {
+                        _missingTsns.Add(i);
+                    }
+                    else
+                    {
+                        _logger.LogMessage(Logging.LogLevel.Warning, "Tried to insert a tsn gap in the MissingTsnGap range that was already present.");
+                    }
                 }
             }
         }
@@ -191,9 +208,12 @@ namespace LibChat.API
         /// </summary>
         public void RemoveFromTsnGaps(long tsn)
         {
-            if (_missingTsns.Contains(tsn))
+            lock (_missingTsns)
             {
-                _missingTsns.Remove(tsn);
+                if (_missingTsns.Contains(tsn))
+                {
+                    _missingTsns.Remove(tsn);
+                }
             }
         }
     }
