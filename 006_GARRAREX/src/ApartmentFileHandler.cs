@@ -1103,6 +1103,13 @@ public class ApartmentFileHandler : MonoBehaviour
                         objectDict.Add("isLocked", true);
                     }
 
+                    // The item's audio mute, which loading sets on its audio sources from "muted".
+                    AudioSource lAudioSource = lChild.GetComponentInChildren<AudioSource>(true);
+                    if (lAudioSource != null && lAudioSource.mute)
+                    {
+                        objectDict.Add("muted", true);
+                    }
+
                     if (lPlacementObject.GolemItem != null)
                     {
                         objectDict.Add("version", lPlacementObject.GolemItem.VersionID);

@@ -1302,6 +1302,7 @@ public class PopupDataFactory
         PopupBodyData_AgeConfirmation bodyData = new PopupBodyData_AgeConfirmation();
         bodyData.TopText = topText;
         bodyData.BottomText = bottomText;
+        bodyData.OnDateUpdatedEvent = OnAgeUpdated;
 
         var coloredButtonBottomData = new PopupBottomData_ColoredButton();
         var buttonCancel = new PopupBottomData_ColoredButton.ColoredButtonData(

@@ -60,7 +60,8 @@ namespace Tests.Groups006
             ownerRun.Send(PlayerRun.LogIn + PlayerRun.ToTheFrontEnd + "screen\n"
                 + "click GroupsCell\nuntil \"Beach Club\"\nscreen\n" + ToTheNameStep
                 + "type NameInputField/InputField Beach Club\nuntil \"That group name is already taken.\"\nscreen\n"
-                + $"click {Popup}BtnLeft\nuntil no Panel_GroupPopup(Clone)\n" + CreateSunsetCrew + "screen\n"
+                + $"click {Popup}BtnLeft\nuntil no Panel_GroupPopup(Clone)\n" + "retype NameInputField/InputField Sunset Crew\nuntil \"button \\\"Next\\\"  @\"\n"
+                + "retype NameInputField/InputField \nclick NameInputField/RectIcon/ImgIcon\nuntil \"Enter at least 3 characters.\" 5s\n" + CreateSunsetCrew + "screen\n"
                 + "click Manage\nuntil Panel_GroupManagement(Clone)/BtnInvite\nwait 1s\nclick Panel_GroupManagement(Clone)/BtnInvite\nuntil BtnFriendCode\nwait 1s\n"
                 + "click BtnFriendCode\nuntil Panel_GroupFriendCode(Clone)/CanvasGroup/InputField\ntype Panel_GroupFriendCode(Clone)/CanvasGroup/InputField F00001006\n"
                 + "click BtnSubmit\nuntil \"Invite sent!\"\nscreen\n");
@@ -91,6 +92,8 @@ namespace Tests.Groups006
             Assert.DoesNotContain("No groups to recommend", recommended);
             // J02: a taken name is refused as the player types it; the overview shows what was entered.
             Assert.Contains("until: saw \"That group name is already taken.\"", owner);
+            // A free name cleared to blank is no longer taken as valid: the field's icon tells the minimum length.
+            Assert.Contains("until: saw \"Enter at least 3 characters.\"", owner);
             string overview = ScreenAfter(owner, "until: saw \"Panel_GroupCreateOverview(Clone)/BtnNext\"");
             Assert.Contains("text \"Sunset Crew\"  @UGUI(Clone)/Canvas/Panel_GroupCreateOverview(Clone)/TxtName", overview);
             Assert.Contains("text \"Friends who meet at sunset\"", overview);

@@ -210,11 +210,14 @@ namespace GARRAREX.Groups
                 return;
             }
 
-            // Blank or whitespace-only text is stored as empty. The icon and validity flags keep
-            // their previous values.
+            // Blank or whitespace-only text is stored as empty, neither valid nor available, and
+            // the icon shows the minimum length when there is one.
             if (string.IsNullOrWhiteSpace(value))
             {
                 InputValue = string.Empty;
+                IsInputValid = false;
+                IsNameAvailable = false;
+                SetIconState(m_MinimumLimit > 0 ? IconType.MinimumLength : IconType.Edit);
 
                 UpdateLimitText();
                 OnInputEditEnded.AttemptInvoke(InputValue);

@@ -632,24 +632,23 @@ namespace GARRAREX.UI.Emoji
         #region Public methods
 
         /// <summary>
-        /// Replacements are applied after processing, so the replaced values are never scanned for
-        /// emoji or RTL. RTL is checked by the current language, whatever this instance's
-        /// m_CheckRTL says.
+        /// Replacements are applied before processing, so the emoji positions index the text as
+        /// rendered and the replaced values are scanned for emoji and RTL too. RTL is checked by
+        /// the current language, whatever this instance's m_CheckRTL says.
         /// </summary>
         public static ProcessedText GetProcessedTextWithReplacements(string text, KeyValuePair<string, string> replacement, bool richText = false)
         {
-            ProcessedText processed = GetProcessedText(text, Localisation.IsRTLLanguage, richText);
-            processed.Text = processed.Text.Replace(replacement.Key, replacement.Value);
+            ProcessedText processed = GetProcessedText(text.Replace(replacement.Key, replacement.Value), Localisation.IsRTLLanguage, richText);
             return processed;
         }
 
         public static ProcessedText GetProcessedTextWithReplacements(string text, Dictionary<string, string> replacements, bool richText = false)
         {
-            ProcessedText processed = GetProcessedText(text, Localisation.IsRTLLanguage, richText);
             foreach (var replacement in replacements)
             {
-                processed.Text = processed.Text.Replace(replacement.Key, replacement.Value);
+                text = text.Replace(replacement.Key, replacement.Value);
             }
+            ProcessedText processed = GetProcessedText(text, Localisation.IsRTLLanguage, richText);
             return processed;
         }
 
