@@ -255,11 +255,11 @@ namespace Tests.LibChat
             Assert.Contains(backend.HistoryRequests, r => r.MaxTsn == 5 && r.MinTsn == 4);
             await thread.Close();
 
-            // A gap below the lowest tsn marks only the tsns strictly between, whichever is passed first.
+            // A gap below the lowest tsn, like one above the highest, marks only the tsns strictly between.
             var gaps = new MissingTsnFetcher();
             gaps.InjectDependencies(((LibChatConnection)me.Connection).Logging, null, null, null);
             gaps.InsertTsnGaps(9, 5, false);
-            gaps.InsertTsnGaps(10, 13, false);
+            gaps.InsertTsnGaps(13, 10, true);
             Assert.Equal("6-8 11-12", string.Join(" ", gaps.GetMissingTsnRanges().Select(r => $"{r.First()}-{r.Last()}")));
         });
 

@@ -519,7 +519,10 @@ namespace GARRAREX.Caching.V1
         {
             Stream lWriteHandle;
             Write(lKey, lOptions, out lWriteHandle);
-            if (lWriteHandle == null) return (uint) StatusCode.IO_EXCEPTION;
+            if (lWriteHandle == null)
+            {
+                return (uint) StatusCode.IO_EXCEPTION;
+            }
 
             using (lWriteHandle)
             {

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -180,15 +179,15 @@ namespace LibChat.API
         /// </summary>
         public void InsertTsnGaps(long tsn, long tsnComparitor, bool forwards)
         {
-            // The values strictly between the two are added, either way round, e.g. comparator 10
-            // and tsn 14 (or tsn 10 and comparator 14) add 11, 12 and 13.
-            var seekFrom = Math.Min(tsn, tsnComparitor) + 1;
+            // Forwards or backwards, callers pass the upper tsn first and the values strictly
+            // between the two are added, e.g. comparator 10 and tsn 14 add 11, 12 and 13.
+            var seekFrom = tsnComparitor + 1;
 
             _logger.LogMessage(Logging.LogLevel.Warning, $"Inserted the missing tsn range from: {seekFrom} to {tsn}");
 
             lock (_missingTsns)
             {
-                for (long i = seekFrom; i < Math.Max(tsn, tsnComparitor); i++)
+                for (long i = seekFrom; i < tsn; i++)
                 {
                     // Duplicates are logged and skipped, not added twice.
                     if (!_missingTsns.Contains(i))
