@@ -44,6 +44,9 @@ namespace Tests.Framework
 
             Assert.True(binding.Resolve("@local/name", out string name, new Dictionary<string, object> { { "name", "Ann" } }));
             Assert.Equal("Ann", name);
+            // The same path in another bucket is no circle.
+            Assert.True(binding.Resolve("@local/title", out string moved, new Dictionary<string, object> { { "title", "@ui/title" } }));
+            Assert.Equal("Bye", moved);
         }
 
         [Fact]

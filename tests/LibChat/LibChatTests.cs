@@ -261,6 +261,16 @@ namespace Tests.LibChat
             gaps.InsertTsnGaps(9, 5, false);
             gaps.InsertTsnGaps(13, 10, true);
             Assert.Equal("6-8 11-12", string.Join(" ", gaps.GetMissingTsnRanges().Select(r => $"{r.First()}-{r.Last()}")));
+
+            // A re-fetch whose history request throws (the network is down) leaves the fetching running.
+            var requests = 0;
+            var failing = new MissingTsnFetcher();
+            failing.InjectDependencies(((LibChatConnection)me.Connection).Logging, ConnectionFactory.GetDefaultOptions,
+                (count, maxTsn, minTsn, recursiveBypass, compactToBypass) => System.Threading.Interlocked.Increment(ref requests) > 0 ? throw new TimeoutException("offline") : null, null);
+            failing.InsertTsnGaps(9, 5, false);
+            failing.StartFetching();
+            await Chat.Until(() => requests >= 2, 8000);
+            failing.StopFetching();
         });
 
         [Fact]

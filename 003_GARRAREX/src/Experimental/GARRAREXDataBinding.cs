@@ -170,8 +170,8 @@ namespace Experimental
             // resolve data path - will potentially require a chain
             bool resolveComplete = false;
             
-            // track all searchPaths through chained resolves
-            var searchPaths = new List<string> {dataPath.Path};
+            // track all searchPaths through chained resolves, each with its bucket
+            var searchPaths = new List<string> {dataPath.Bucket + ":" + dataPath.Path};
             string output;
             while (resolveComplete == false)
             {
@@ -314,15 +314,16 @@ namespace Experimental
                         return false;
                     }
                     
-                    // test for circular reference
-                    if (searchPaths.Contains(newDataPath.Path))
+                    // test for circular reference; "this" names the bucket that held the reference
+                    var searchPath = (newDataPath.Bucket == "this" ? searchBucket.Name : newDataPath.Bucket) + ":" + newDataPath.Path;
+                    if (searchPaths.Contains(searchPath))
                     {
-                        LogService.LogError("Circular reference found! " + newDataPath.Path);
+                        LogService.LogError("Circular reference found! " + searchPath);
                         lOutput = default;
                         return false;
                     }
                             
-                    searchPaths.Add(newDataPath.Path);
+                    searchPaths.Add(searchPath);
                     // The new address's bucket and query replace the old ones for the next pass.
                     dataPath = newDataPath;
                     continue;

@@ -925,7 +925,8 @@ namespace Brivator
         /// <summary>
         /// drawAllItems is true only for the first material blit across all items. A null or empty
         /// list fills gray once. Each item adds its AO texture plus a texture and a blend mask per
-        /// material, so an item with four materials adds 9 entries against a cache capacity of 8.
+        /// material; the cache (capacity 8) drops the least recently used, never the AO or the
+        /// material being drawn.
         /// </summary>
         private async UniTask ComposeUgcItemTexture(AvakinUnityPlugin.TextureType textureType, IntPtr textureOutput, string[] itemIdList)
         {
@@ -965,6 +966,10 @@ namespace Brivator
                     bool isFirst = true;
                     foreach (var material in ugcItem.Materials)
                     {
+                        // Every blit reads the item's AO texture: using it keeps it the most
+                        // recent entry, so the materials' own entries never drop it from the cache.
+                        m_UgcResourceCache.TryGetValue(ugcItem.TemplateVariant.AoTexture.Name, out _);
+
                         // Add texture and blend mask to the native cache
                         var textureData = await material.Texture.GetBytes();
                         if (textureData != null)

@@ -56,13 +56,15 @@ namespace LibChat.API
         {
             while (!_refetchCancellationTokenSource.IsCancellationRequested)
             {
-                // Not awaited, so a pass can still be running when the next one starts.
-                RefetchTsnGaps();
+                // Not awaited, so a pass can still be running when the next one starts. A pass
+                // that fails (a history request that throws) is logged and the loop goes on.
+                _ = RefetchTsnGaps().ContinueWith(pass => _logger.LogMessage(Logging.LogLevel.Error,
+                    $"Re-fetching the tsn gaps failed: {pass.Exception?.GetBaseException().Message}"), TaskContinuationOptions.OnlyOnFaulted);
                 await Task.Delay(2000);
             }
         }
 
-        private async void RefetchTsnGaps()
+        private async Task RefetchTsnGaps()
         {
             if (Count() <= 0)
             {

@@ -99,6 +99,7 @@ namespace GARRAREX.UI.Components
 		private Transform m_RTCameraFocusTransform = null;
 
 		private RenderTexture m_ModelRenderTexture = null;
+		private GameObject m_ModelCamera = null;
 
 		private SkinnedMeshRenderer		m_SkinnedMeshRenderer;
 		private RectTransform			m_CachedTrans;
@@ -994,8 +995,12 @@ namespace GARRAREX.UI.Components
 			{
 				if (m_RenderTextureTargetImage != null)
 				{
-					// An existing texture is reused, so later resizes keep the same size and
-					// target.
+					// An unset size takes the target image's size. An existing texture is
+					// reused, so later resizes keep the same size and target.
+					if (m_RenderTextureSize == Vector2Int.zero)
+					{
+						m_RenderTextureSize = Vector2Int.RoundToInt(m_RenderTextureTargetImage.rectTransform.rect.size);
+					}
 					m_ModelRenderTexture = m_ModelRenderTexture ?? new RenderTexture(m_RenderTextureSize.x, m_RenderTextureSize.y, 24);
 					SetupCameraForModel(m_ModelRenderTexture);
 					m_RenderTextureTargetImage.texture = m_ModelRenderTexture;
@@ -1009,8 +1014,12 @@ namespace GARRAREX.UI.Components
 
 		private void SetupCameraForModel(RenderTexture targetTexture)
 		{
+			// A later load or resize replaces the camera made before, so one camera renders into
+			// the texture.
+			Destroy(m_ModelCamera);
 			var cameraObject = new GameObject("ModelCamera");
 			cameraObject.SetParentObject(m_RenderTextureTargetImage.gameObject.GetParentObject());
+			m_ModelCamera = cameraObject;
 			var camera = cameraObject.AddComponent<Camera>();
 
 			var modelBounds = m_GameObject.GetRendererBounds(false);
@@ -1038,6 +1047,7 @@ namespace GARRAREX.UI.Components
 
 		private void ReleaseRenderTexture()
 		{
+			Destroy(m_ModelCamera);
 			Destroy(m_ModelRenderTexture);
 		}
 

@@ -297,8 +297,8 @@ namespace Smartfox.Networking.Components
 				yield return null;
 			}
 
-			// If either image ends in any state other than READY, no panel is pushed and the
-			// action is never listed. The bindings stay in _disposableItems.
+			// If either image ends in any state other than READY, the failure is logged, no panel
+			// is pushed and the action is never listed. The bindings stay in _disposableItems.
 			if (badgeImg.State == WebPImage.eState.READY && 
 			    rotaIcon.State == WebPImage.eState.READY)
 			{
@@ -370,6 +370,10 @@ namespace Smartfox.Networking.Components
 				// The action is listed only after the push, and both panel callbacks check for it
 				// before acting.
 				_currentActions.Add(actionId);
+			}
+			else
+			{
+				LogService.LogError($"UIPanelCareerWorkRotaDialog - One or more images failed to load...\nbadge state: {badgeImg.State}\nrota icon state: {rotaIcon.State}");
 			}
         }
         #endregion

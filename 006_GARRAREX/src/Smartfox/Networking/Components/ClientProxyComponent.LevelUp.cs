@@ -198,12 +198,12 @@ namespace Smartfox.Networking.Components
 			{
 				if (rewardCurrencyImgs.All(webPImg => webPImg.State == WebPImage.eState.READY))
 				{
-					// Currency images come first and item thumbnails follow, so rewardsAmounts
-					// must be sent in that same order.
+					// Currency images come first and item thumbnails follow in the order of
+					// rewardItems, so rewardsAmounts must be sent in that same order.
 					Texture2D[] rewardImages = rewardCurrencyImgs.Select(webPImg => webPImg.Texture).ToArray();
 						
 					if (rewardItemThumbs != null)
-						rewardImages = rewardImages.Concat(rewardItemThumbs.Values.ToArray()).ToArray();
+						rewardImages = rewardImages.Concat(foundShopItems.Where(item => rewardItemThumbs.ContainsKey(item.ID)).Select(item => rewardItemThumbs[item.ID])).ToArray();
 
 					// Aligns amounts with images. With 3 images and amounts [5], amounts become
 					// [5,0,0]. With 2 images and amounts [5,6,7], every amount is dropped and the
