@@ -266,7 +266,11 @@ namespace Tests.LibChat
             var requests = 0;
             var failing = new MissingTsnFetcher();
             failing.InjectDependencies(((LibChatConnection)me.Connection).Logging, ConnectionFactory.GetDefaultOptions,
-                (count, maxTsn, minTsn, recursiveBypass, compactToBypass) => System.Threading.Interlocked.Increment(ref requests) > 0 ? throw new TimeoutException("offline") : null, null);
+                (count, maxTsn, minTsn, recursiveBypass, compactToBypass) =>
+                {
+                    System.Threading.Interlocked.Increment(ref requests);
+                    throw new TimeoutException("offline");
+                }, null);
             failing.InsertTsnGaps(9, 5, false);
             failing.StartFetching();
             await Chat.Until(() => requests >= 2, 8000);
