@@ -99,7 +99,7 @@ namespace GARRAREX.UI.Components
 		private Transform m_RTCameraFocusTransform = null;
 
 		private RenderTexture m_ModelRenderTexture = null;
-		private GameObject m_ModelCamera = null;
+		private GameObject m_ModelCameraObject = null;
 
 		private SkinnedMeshRenderer		m_SkinnedMeshRenderer;
 		private RectTransform			m_CachedTrans;
@@ -1016,10 +1016,10 @@ namespace GARRAREX.UI.Components
 		{
 			// A later load or resize replaces the camera made before, so one camera renders into
 			// the texture.
-			Destroy(m_ModelCamera);
+			Destroy(m_ModelCameraObject);
 			var cameraObject = new GameObject("ModelCamera");
 			cameraObject.SetParentObject(m_RenderTextureTargetImage.gameObject.GetParentObject());
-			m_ModelCamera = cameraObject;
+			m_ModelCameraObject = cameraObject;
 			var camera = cameraObject.AddComponent<Camera>();
 
 			var modelBounds = m_GameObject.GetRendererBounds(false);
@@ -1047,7 +1047,7 @@ namespace GARRAREX.UI.Components
 
 		private void ReleaseRenderTexture()
 		{
-			Destroy(m_ModelCamera);
+			Destroy(m_ModelCameraObject);
 			Destroy(m_ModelRenderTexture);
 		}
 
